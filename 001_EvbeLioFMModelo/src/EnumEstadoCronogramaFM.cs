@@ -1,0 +1,10 @@
+namespace EvbeLio.FM.Modelo
+{
+    public enum EnumEstadoCronogramaFM
+    {
+        /// <summary>
+        /// Values 1 to 4; a default 0 is not a valid state.
+        /// </summary>
+        Proceso = 1, Proyectado = 2, Bloqueado = 3, Aprobado = 4
+    }
+}

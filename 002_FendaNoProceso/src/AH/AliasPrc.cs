@@ -1,0 +1,9 @@
+namespace FendaNo.Proceso.AH
+{
+    internal class AliasPrc
+    {
+        public AliasPrc()
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using EvbeLio.FM.Modelo;
+
+namespace EvbeLio.CL.Modelo
+{
+    /// <summary>
+    /// Groups a periodic item with its garnishment and subtype. The two accumulated totals are
+    /// nullable, so null stays distinct from zero.
+    /// </summary>
+    public class NovedadGALBEDEX_M
+    {
+        /// <summary>
+        /// Objeto de novedades GALBEDEX
+        /// </summary>
+        public NovPeriodica_MFM Novedad { get; set; }
+
+        /// <summary>
+        /// Objeto de embargos GALBEDEX
+        /// </summary>
+        public Embargo_MFM Embargo { get; set; }
+
+        /// <summary>
+        /// Objeto subtipo embargo GALBEDEX
+        /// </summary>
+        public EmbargoSubTipo_MFM EmbargoSubTipo { get; set; }
+
+        /// <summary>
+        /// Valor acumulado mensual de la novedad del empleado en general
+        /// </summary>
+        public decimal? ValorAcumuladoVinculacion { get; set; }
+
+        /// <summary>
+        /// Valor acumulado mensual de la novedad del empleado en todas sus vinculaciones
+        /// </summary>
+        public decimal? ValorAcumuladoTotal { get; set; }
+    }
+}

@@ -1,0 +1,115 @@
+using System.Data;
+using EVROLIN.HG.BD;
+
+namespace EvbeLio.EL.BD
+{
+    /// <summary>
+    /// Reads the open activities for an employee's work zones and writes or removes that employee's
+    /// sign-ups in ActividadInscripcion_TSO.
+    /// </summary>
+    public class InscripcionActividadBD : BaseBD
+    {
+        private InscripcionActividadDs dsInscripcionActividad;
+        private IDbConnection cnBD;
+        private IDbCommand dcSel;
+        private IDbCommand dcIns;
+        private IDbCommand dcDel;
+        private IDbDataAdapter daDatos;
+
+        public InscripcionActividadBD(Motor MotorBD)
+            : base(MotorBD)
+        {
+            dsInscripcionActividad = new InscripcionActividadDs();
+            // All three commands share this one connection, so it is disposed only once, with the
+            // class.
+            cnBD = Motor.CrearConnection();
+            dcSel = Motor.CrearCommand(cnBD);
+            dcIns = Motor.CrearCommand(cnBD);
+            dcDel = Motor.CrearCommand(cnBD);
+            daDatos = Motor.CrearDataAdapter(dcSel);
+        }
+
+        public void CargarDatos(decimal codEmpleado)
+        {
+            // Activities reach the employee through plan, work centre and zone. Only activities
+            // whose status matches configuration key 1251 are listed, with "2" used when the key
+            // is not set.
+            dcSel.CommandText =
+                "SELECT ac.codactividad, sp.subprograma, ac.actividad, " +
+                "ea.estadoactividad, ac.fechaini, ac.fechafin " +
+                "FROM ActividadCronograma_TSO ac, SubProgramaPlanSegSal_TSO sp, " +
+                "EstadoActividad_TSO ea, PlanSegSalTrabajo_TSO pst, " +
+                "ZonaXCentroTrabajo_VISO zct, EmpleadoXZonaTrabajo_TSO ezt " +
+                "WHERE sp.codsubprograma = ac.codsubprograma " +
+                "AND ea.codestadoactividad = ac.codestadoactividad " +
+                "AND pst.codplansegsaltrabajo = ac.codplansegsaltrabajo " +
+                "AND zct.codcentrotrabajo = pst.codcentrotrabajo " +
+                "AND ezt.codzona = zct.codzona AND ezt.codempleado = " +
+                codEmpleado.ToString() + " AND ea.codestadoactividad = " +
+                Motor.LeerConfiguracion(1251, "2") +
+                " ORDER BY ac.fechaini";
+            // The table name must match the one DataSource reads.
+            Motor.CargarDatos(dsInscripcionActividad,daDatos, "InscripcionActividad", true);
+        }
+
+        public void Insertar(decimal codActividad, decimal codEmpleado)
+        {
+            dcIns.CommandText =
+                "INSERT INTO ActividadInscripcion_TSO (codactividad, codempleado) VALUES (" +
+                Motor.CrearParam(dcIns, "CodActividad", codActividad) + ", " +
+                Motor.CrearParam(dcIns, "CodEmpleado", codEmpleado) + ")";
+            Motor.EjecutarNoQuery(dcIns);
+        }
+
+        public void Borrar(decimal codActividad, decimal codEmpleado)
+        {
+            dcDel.CommandText =
+                "DELETE FROM ActividadInscripcion_TSO WHERE codactividad = " +
+                Motor.CrearParam(dcDel, "CodActividad", codActividad) +
+                " AND codempleado = " + Motor.CrearParam(dcDel, "CodEmpleado", codEmpleado);
+            Motor.EjecutarNoQuery(dcDel);
+        }
+
+        public bool EstaInscrito(decimal codActividad, decimal codEmpleado)
+        {
+            string strSql =
+                "SELECT 1 FROM ActividadInscripcion_TSO WHERE codactividad = " +
+                codActividad.ToString() + " AND codempleado = " + codEmpleado.ToString();
+            // Any result that converts to an empty string, such as the supplied default, counts as
+            // not signed up.
+            string strInscrito = Motor.LeerEscalar(strSql, string.Empty).ToString();
+            if (string.IsNullOrEmpty(strInscrito))
+                return false;
+            else
+                return true;
+        }
+
+        public DataTable DataSource
+        {
+            get
+            {
+                return dsInscripcionActividad.Tables["InscripcionActividad"];
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                dsInscripcionActividad.Dispose();
+                cnBD.Dispose();
+                dcSel.Dispose();
+                dcIns.Dispose();
+                dcDel.Dispose();
+            }
+            // Fields are cleared even when not disposing, so the object cannot be used again after
+            // disposal.
+            dsInscripcionActividad = null;
+            cnBD = null;
+            dcSel = null;
+            dcIns = null;
+            dcDel = null;
+            base.Dispose(disposing);
+        }
+    }
+}

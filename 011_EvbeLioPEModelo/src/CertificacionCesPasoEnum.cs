@@ -1,0 +1,16 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    ///  Paso de un proceso de certificación.
+    ///   El el campo CTLGPASO de la tabla PRESTACIONCERTIFICACION
+    /// </summary>
+    public enum CertificacionCesPasoEnum
+    {
+        /// <summary>
+        /// Stored values. ProcesoFinalizado is 90, not 3, so values 3 to 89 are unused.
+        /// </summary>
+        ProcesoIniciado = 1,
+        EnValidacion = 2,
+        ProcesoFinalizado=90
+    }
+}

@@ -1,0 +1,12 @@
+namespace EvbeLio.SS.Modelo
+{
+    public class EntidadSalud_MSS
+    {
+        /// <summary>
+        /// Nullable, unlike the other codes; check before using it as a key.
+        /// </summary>
+        public decimal? CODENTIDADSALUD { get; set; }
+        public string NIT { get; set; }
+        public string ENTIDADSALUD { get; set; }
+    }
+}

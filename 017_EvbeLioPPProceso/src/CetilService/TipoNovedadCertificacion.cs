@@ -1,0 +1,38 @@
+using System;
+using System.Diagnostics;
+using System.Xml.Serialization;
+using System.Xml.Schema;
+using System.ComponentModel;
+namespace EvbeLio.PP.Proceso.CetilService
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://webservices.cetil.minhacienda.gov.co/InformacionVinculacion")]
+    public partial class TipoNovedadCertificacion : object, System.ComponentModel.INotifyPropertyChanged {
+        
+        private TipoNovedadCertificacionTipoNovedadCertificacion tipoNovedadCertificacionField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        public TipoNovedadCertificacionTipoNovedadCertificacion tipoNovedadCertificacion {
+            get {
+                return this.tipoNovedadCertificacionField;
+            }
+            set {
+                this.tipoNovedadCertificacionField = value;
+                this.RaisePropertyChanged("tipoNovedadCertificacion");
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Diagnostics;
+using System.Xml.Serialization;
+using System.Xml.Schema;
+using System.ComponentModel;
+namespace EvbeLio.PP.Proceso.CetilService
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.9032.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://webservices.cetil.minhacienda.gov.co/InformacionVinculacion")]
+    public partial class tipoTipoEmpleado : object, System.ComponentModel.INotifyPropertyChanged {
+        
+        private string codTipoEmpleadoField;
+        
+        private string nomTipoEmpleadoField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        public string codTipoEmpleado {
+            get {
+                return this.codTipoEmpleadoField;
+            }
+            set {
+                this.codTipoEmpleadoField = value;
+                this.RaisePropertyChanged("codTipoEmpleado");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
+        public string nomTipoEmpleado {
+            get {
+                return this.nomTipoEmpleadoField;
+            }
+            set {
+                this.nomTipoEmpleadoField = value;
+                this.RaisePropertyChanged("nomTipoEmpleado");
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Data.SqlClient;
+using EvbeLio.CL.Modelo.CLDataSetTableAdapters;
+using EvbeLio.CL.Modelo.CLDataSetTableAdapters;
+using EVROLIN.HG.Comun;
+using EvbeLio.CL.Modelo.Esquemas;
+
+namespace EvbeLio.CL.BD
+{
+    /// <summary>
+    /// Lists address naming codes from DireccionNomenclatura_TH, using the CodNomenclatura and
+    /// Nomenclatura columns.
+    /// </summary>
+    public class DireccionNomenclaturaLsSel : EVROLIN.HG.BD.LsSel
+    {
+        public DireccionNomenclaturaLsSel(EVROLIN.HG.BD.Motor MotorBD, bool AgregarSeleccionar, string sCondicion)
+           : base(MotorBD, "DireccionNomenclatura_TH", "CodNomenclatura", "Nomenclatura", sCondicion, "Nomenclatura", false)
+        {
+
+
+            this.AgregarSeleccionar = AgregarSeleccionar;
+        }
+    }
+} 

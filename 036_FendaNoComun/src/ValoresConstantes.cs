@@ -1,0 +1,59 @@
+namespace FendaNo.Comun
+{
+       public enum EnumIntCesantiasCarpeta
+    {
+        Galbedex,
+        Entidad
+    }
+    public enum EnumModoConexion
+    {
+        CadenaSimple = 1,
+        CadenaCompleta = 2        
+    }
+
+    public enum EnumModoConexionApi
+    {
+        Normal = 1,
+        ValidarCertificado = 2
+    }
+
+    public enum EnumNovedadCarpeta
+    {
+        Docente = 0        
+    }
+
+    public enum EnumOrigenVinculacionCarpeta
+    {
+        Origen = 0
+    }
+    
+    /// <summary>
+    /// Numbers differ from EnumPESharepointCarpeta: ReversoNomina is 4 here and 3 there, so map
+    /// between them by name.
+    /// </summary>
+    public enum EnumPECarpeta
+    {
+        Docente,
+        Entidad,
+        CuotaParte,
+        CuotaParteOT,
+        ReversoNomina
+    }
+
+    public enum EnumPESharepointCarpeta
+    {
+        Docente,
+        Entidad,
+        CuotaParte,
+        ReversoNomina
+    }
+
+   /// <summary>
+   /// There is no 2, so (EnumProveedorBD)2 holds an unnamed value.
+   /// </summary>
+   public enum EnumProveedorBD
+    {
+        SQLServer = 1,
+        Oracle = 3
+    }
+}

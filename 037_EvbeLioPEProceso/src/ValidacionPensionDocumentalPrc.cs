@@ -1,0 +1,48 @@
+using EVROLIN.HG.BD;
+using EVROLIN.HG.Proceso;
+using EvbeLio.PE.BD;
+using EvbeLio.PE.Modelo;
+using Microsoft.SharePoint.Client;
+using Newtonsoft.Json;
+using System.Data.Odbc;
+using System.Diagnostics.Eventing.Reader;
+
+namespace EvbeLio.PE.Proceso
+{
+    /// <summary>
+    /// Checks the permission and fills the filter list used to validate pension documents.
+    /// </summary>
+    public class ValidacionPensionDocumentalPrc : BasePrc
+    {
+        private PrestacionDocumentoBD _procesoDocumentoBD;
+
+        public ValidacionPensionDocumentalPrc(Motor MotorBD) : base(MotorBD)
+        {
+            this._procesoDocumentoBD = new PrestacionDocumentoBD(this.Motor);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _procesoDocumentoBD.Dispose();
+            }
+            _procesoDocumentoBD = null;
+            base.Dispose(disposing);
+        }
+
+        public void CargarFiltro(FiltroPensionViewModel filtro)
+        {
+            // The permission check runs before any filter data is loaded.
+            PrestacionPrc.ValidarPermiso(this.Motor, "ValidarDocumentosPension", "S");
+
+            
+
+            using (PrestacionPensionPrc procesoPD = new PrestacionPensionPrc(this.Motor))
+            {
+                // Overwrites FiltroLista on the same object that is passed in as the load's input.
+                filtro.FiltroLista  = procesoPD.CargarFiltroValidacionDocumental(filtro);
+            }
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using EvbeLio.FM.Modelo;
+using EvbeLio.PE.BD.Contexto;
+using System;
+using EvbeLio.PE.Modelo;
+using System.Linq;
+using System.Collections.Generic;
+using LinqKit;
+using System.Data.Entity;
+using EVROLIN.HG.Comun;
+using EVROLIN.HG.BD;
+
+namespace EvbeLio.PE.BD
+{
+    public partial class LiquidacionPrestacionProcesoBD : BaseBD
+    {
+        public Decimal ObtenerValorAuxilio(Decimal codPrestacion, String codConcepto, DateTime fecha)
+        {
+            // FECHAFIN must equal fecha exactly. With no matching row, the sum is zero.
+            var r = _PEPrestacionContexto.HistoriaSalarialAuxilio_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODCONCEPTO == codConcepto && x.FECHAFIN == fecha).ToList();
+            return r != null ? r.Sum(x => x.VALOR) : Decimal.Zero;
+        }
+
+        /// <summary>
+        /// Details are deleted and saved before the header. A failure on the header leaves the
+        /// details already removed.
+        /// </summary>
+        public void LimpiarLiquidacion(Decimal codPrestacion)
+        {
+            var PrestacionLiqDet = _PEPrestacionContexto.PrestacionLiquidacionDet_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+            if (PrestacionLiqDet != null)
+            {
+                _PEPrestacionContexto.PrestacionLiquidacionDet_MPE.RemoveRange(PrestacionLiqDet);
+                _PEPrestacionContexto.SaveChanges();
+            }
+
+            var PrestacionLiq = _PEPrestacionContexto.PrestacionLiquidacion_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (PrestacionLiq != null)
+            {
+                _PEPrestacionContexto.PrestacionLiquidacion_MPE.Remove(PrestacionLiq);
+                _PEPrestacionContexto.SaveChanges();
+            }
+        }
+
+        public void InsertarLiquidacion(PrestacionLiquidacion_MPE prestacionLiquidacion)
+        {
+            _PEPrestacionContexto.PrestacionLiquidacion_MPE.Add(prestacionLiquidacion);
+            _PEPrestacionContexto.SaveChanges();
+        }
+
+        public void InsertarLiquidacionDet(PrestacionLiquidacionDet_MPE prestacionLiquidacionDet)
+        {
+            _PEPrestacionContexto.PrestacionLiquidacionDet_MPE.Add(prestacionLiquidacionDet);
+            _PEPrestacionContexto.SaveChanges();
+        }
+
+        public LiquidacionFactor_MPE SeleccionarLiquidacionFactor(Decimal codPrestacion)
+        {
+            return _PEPrestacionContexto.LiquidacionFactor_MPE.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacion);
+        }
+
+        public List<PrestacionLiquidacionDet_M> SeleccionarLiquidacionDetRef(Decimal codPrestacion)
+        {
+            var prestacion = _PEPrestacionContexto.PrestacionOT_VPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            // Precondition: the prestación, its type and the parent type must all exist, or a
+            // NullReferenceException is thrown.
+            var codTipoPrestacionPadre = _PEPrestacionContexto.TipoPrestacionOT_MPE.FirstOrDefault(x => x.CODTIPOPRESTACION == prestacion.CODTIPOPRESTACION).CODTIPOPRESTACIONPADRE;
+
+            var tipoPrestacionPadre = _PEPrestacionContexto.TipoPrestacionOT_MPE.FirstOrDefault(x => x.CODTIPOPRESTACION == codTipoPrestacionPadre).TIPOPRE;
+            // Only a parent type with TIPOPRE "CES" is read from the referenced prestación's
+            // factor details. Any other type reuses that prestación's stored liquidation details,
+            // and a missing CODPRESTACIONREF becomes 0.
+            if (tipoPrestacionPadre != "CES")
+                return SeleccionarLiquidacionDet(prestacion.CODPRESTACIONREF.GetValueOrDefault());
+            else
+            {
+                // This is an inner join, so factor detail rows with no matching Factor_MPE are
+                // left out.
+                List<PrestacionLiquidacionDet_M> result =
+                    (from pl in _PEPrestacionContexto.LiquidacionFactorDetalle_MPE
+                     join pf in _PEPrestacionContexto.Factor_MPE on pl.CODFACTOR equals pf.CODFACTOR
+                     where pl.CODPRESTACIONECONOMICA == prestacion.CODPRESTACIONREF
+                     select new PrestacionLiquidacionDet_M() { CODFACTOR = pl.CODFACTOR, FACTOR = pf.FACTOR, VALOR = pl.VALOR }).ToList();
+                return result;
+            }                     
+        }
+
+        public List<HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(Decimal codEmpleado, DateTime? fechaDesde = null, Boolean soloVinculacionDetalle = false)
+        {
+            List<HistoriaLabConsolidada_MPP> result =
+                _historiaLabConsolidadaContexto.HistoriaLabConsolidada_MPP.Where(x =>
+                    x.CODEMPLEADO == codEmpleado &&
+                    (!fechaDesde.HasValue || (x.FECHAFIN ?? DateTime.Now) > fechaDesde.Value) &&
+                    (!soloVinculacionDetalle || x.ESNOVEDADVINCULACION == "N")).ToList();
+            return result;
+        }
+    }
+}

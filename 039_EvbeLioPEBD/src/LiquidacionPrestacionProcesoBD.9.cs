@@ -1,0 +1,16 @@
+using EVROLIN.HG.BD;
+using EVROLIN.HG.Comun;
+using EvbeLio.PE.Modelo;
+using EvbeLio.PE.Modelo.DataSetPEUtilTableAdapters;
+using EvbeLio.PE.BD.Constantes;
+using EvbeLio.PE.Modelo.Entidades;
+using EvbeLio.PP.Modelo;
+using System.Data.Common;
+using EvbeLio.FM.Modelo;
+
+namespace EvbeLio.PE.BD
+{
+    public partial class LiquidacionPrestacionProcesoBD : BaseBD
+    {
+    }
+}

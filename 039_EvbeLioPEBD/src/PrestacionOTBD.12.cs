@@ -1,0 +1,202 @@
+using EvbeLio.PE.BD.Contexto;
+using EvbeLio.PE.Modelo;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Dynamic.Core;
+
+namespace EvbeLio.PE.BD
+{
+    public partial class PrestacionOTBD : EVROLIN.HG.BD.BaseBD
+    {
+        /// <summary>
+        /// Actualiza los datos de cuenta (tipo de cuenta, banco y número de cuenta) según el tipo de prestación padre,
+        /// y los nombres, tipo de documento y número de documento del empleado
+        /// </summary>
+        public void actualizarPrestacionReproceso(SolicitudOTViewModel solicitud)
+        {
+            // Expects a row for CodPrestacion. A missing row ends in a NullReferenceException at
+            // the switch.
+            var prestacionOT = _contexto.PrestacionOT_VPE.FirstOrDefault(x => x.CODPRESTACION == solicitud.CodPrestacion);
+            // Codes 2 and 3 both write to the PrestacionOTAux_MPE row. Any other code leaves the
+            // account data untouched.
+            switch (prestacionOT.CODTIPOPRESTACIONPADRE)
+            {
+                case 1m:
+                case 4m:
+                case 5m:
+                case 6m:
+                    var cesantía = _contexto.PrestacionOTCes_MPE.FirstOrDefault(x => x.CODPRESTACION == solicitud.CodPrestacion);
+                    cesantía.CODCUENTATIPO = solicitud.CodCuentaTipo;
+                    cesantía.CODBANCO = solicitud.CodBanco;
+                    cesantía.NUMCUENTA = solicitud.NumCuenta;
+                    break;
+                case 3m:
+                    var cesantíaPen = _contexto.PrestacionOTAux_MPE.FirstOrDefault(x => x.CODPRESTACION == solicitud.CodPrestacion);
+                    cesantíaPen.CODCUENTATIPO = solicitud.CodCuentaTipo;
+                    cesantíaPen.CODBANCO = solicitud.CodBanco;
+                    cesantíaPen.NUMCUENTA = solicitud.NumCuenta;
+                    break;
+                case 2m:
+                    var auxilio = _contexto.PrestacionOTAux_MPE.FirstOrDefault(x => x.CODPRESTACION == solicitud.CodPrestacion);
+                    auxilio.CODCUENTATIPO = solicitud.CodCuentaTipo;
+                    auxilio.CODBANCO = solicitud.CodBanco;
+                    auxilio.NUMCUENTA = solicitud.NumCuenta;
+                    break;
+            }
+
+            var prestacionInfo = _contexto.PrestacionInfo_MPE.FirstOrDefault(x => x.CODPRESTACION == solicitud.CodPrestacion);
+            // Splits on spaces, ignoring repeated ones. Three parts are taken as first name and
+            // two surnames, and NOMBRE2 keeps its stored value. Four or more fill NOMBRE1,
+            // NOMBRE2, APELLIDO1 and APELLIDO2 in order, and parts after the fourth are dropped.
+            // For example, "Ana María Pérez Gómez Ruiz" loses "Ruiz".
+            string[] nombre = solicitud.Empleado.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (nombre.Length == 3)
+            {
+                prestacionInfo.NOMBRE1 = nombre[0];
+
+                prestacionInfo.APELLIDO1 = nombre[1];
+                prestacionInfo.APELLIDO2 = nombre[2];
+            }
+            else if (nombre.Length > 3)
+            {
+                prestacionInfo.NOMBRE1 = nombre[0];
+                prestacionInfo.NOMBRE2 = nombre[1];
+                prestacionInfo.APELLIDO1 = nombre[2];
+                prestacionInfo.APELLIDO2 = nombre[3];
+            }
+            else
+            {
+                // Fewer than three parts throws before SaveChanges, so this method does not save
+                // the account changes made above.
+                throw new ApplicationException("El nombre es incorrecto");
+            }
+
+            prestacionInfo.NUMDOCUMENTO = solicitud.NumeroDocumento;
+            prestacionInfo.CODTIPODOCUMENTO = solicitud.CodTipoDocumento;
+
+            // A single save commits the account, name and document changes together.
+            _contexto.SaveChanges();
+        }
+
+        public Vinculacion_MPP SeleccionarVinculacion(decimal numVinculacion)
+        {
+            return _contexto.Vinculacion_MPP.FirstOrDefault(x => x.NUMVINCULACION == numVinculacion);
+        }
+
+        public void ActualizarFechaDeceso(decimal codPrestacion, DateTime fechaDeceso)
+        {
+            // Expects the row to exist. ActualizarPrestacionInfo updates the same field but skips
+            // a missing row instead.
+            var prestacionInfo = _contexto.PrestacionInfo_MPE.Where(x => x.CODPRESTACION == codPrestacion).FirstOrDefault();
+            prestacionInfo.FECHADECESO = fechaDeceso;
+
+            _contexto.SaveChanges();
+        }
+
+        public void ActualizarNoTieneDerecho(decimal codBeneficiario, string noTieneDerecho)
+        {
+            var beneficiario = _contexto.PrestacionOTBeneficiario.FirstOrDefault(x => x.CODPRESTACIONOTBENEFICIARIO == codBeneficiario);
+            // A missing beneficiary is skipped without error and nothing is saved.
+            if (beneficiario != null)
+            {
+                beneficiario.NOTIENEDERECHO = noTieneDerecho;
+                // A beneficiary without entitlement loses its payment percentage and suspension
+                // mark.
+                beneficiario.PORCENTAJEPAGO = null;
+                beneficiario.SUSPENDIDO = null;
+
+                _contexto.SaveChanges();
+            }
+        }
+
+        public List<PrestacionOTBeneficiario> SeleccionarListaBeneficiario(decimal codPrestacion)
+        {
+            return _contexto.PrestacionOTBeneficiario.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+        }
+
+        public void ActualizarUltimaInconsistencia(decimal codBeneficiario, string ultimaInconsistencia)
+        {
+            var beneficiario = _contexto.PrestacionOTBeneficiario.FirstOrDefault(x => x.CODPRESTACIONOTBENEFICIARIO == codBeneficiario);
+            if (beneficiario != null)
+            {
+                beneficiario.ULTIMAINCONSISTENCIA = ultimaInconsistencia;
+                _contexto.SaveChanges();
+            }
+        }
+
+        // Actualiza el motivo de la solicitud
+        // según el tipo de prestación
+        public void actualizarSolicitudOT(SolicitudOTViewModel solicitud)
+        {
+            var prestacionOT = _contexto.PrestacionOT_VPE.FirstOrDefault(x => x.CODPRESTACION == solicitud.CodPrestacion);
+            string tipo = TipoPresXCodTipoPrestacion(solicitud.CodTipoPrestacion);
+
+            //Actualizar motivo en diferentes prestaciones: PEN/AUX/CES
+            if (tipo == "PEN") {
+                var pen = SeleccionarPrestacionPen(solicitud.CodPrestacion);
+                pen.CODMOTIVO = solicitud.CodMotivo;
+            } 
+            if (tipo == "AUX")
+            {
+                var aux = SeleccionarPrestacionAux(solicitud.CodPrestacion);
+                aux.CODMOTIVO = solicitud.CodMotivo;
+            } 
+            if (tipo == "CES")
+            {
+                var cesantias = SeleccionarPrestacionCes(solicitud.CodPrestacion);
+                cesantias.CODMOTIVO = solicitud.CodMotivo;
+            } 
+
+            _contexto.SaveChanges();
+
+        }
+
+        public void ActualizarMotivoSolicitudOT(decimal codPrestacion, decimal codMotivoSolicitud, string tipoPrestacion)
+        {
+            switch (tipoPrestacion)
+            {
+                case "PEN":
+                    var pen = SeleccionarPrestacionPen(codPrestacion);
+                    pen.CODMOTIVO = codMotivoSolicitud;
+                    break;
+                case "CES":
+                    var cesantias = SeleccionarPrestacionCes(codPrestacion);
+                    cesantias.CODMOTIVO = codMotivoSolicitud;
+                    break;
+                case "AUX":
+                    var aux = SeleccionarPrestacionAux(codPrestacion);
+                    aux.CODMOTIVO = codMotivoSolicitud;
+                    break;
+                default:
+                    // Throws before SaveChanges, so nothing is written for an unknown type.
+                    throw new ApplicationException("Actualizar motivo: Tipo de prestación no válido");
+            }
+
+            _contexto.SaveChanges();
+        }
+
+        public void ActualizarPrestacionInfo(decimal codPrestacion, PrestacionInfo_MPE modelo)
+        {
+            var infoBeneficiario = _contexto.PrestacionInfo_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (infoBeneficiario != null)
+            {
+                // Only the date of death is taken from the model. Its other fields are ignored.
+                infoBeneficiario.FECHADECESO = modelo.FECHADECESO;
+                _contexto.SaveChanges();
+            }
+        }
+
+        public List<PrestacionOTBeneficiario> SeleccionarBeneficiarioLista(decimal codPrestacion, bool filtrarTieneDerecho = false)
+        {
+            var lista = _contexto.PrestacionOTBeneficiario.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+            if (filtrarTieneDerecho)
+            {
+                // Only the exact value "S" excludes a beneficiary. Null or any other value keeps
+                // it.
+                if (lista != null && lista.Any()) lista = lista.Where(x => x.NOTIENEDERECHO != "S").ToList();
+            }
+            return lista;
+        }
+    }
+}

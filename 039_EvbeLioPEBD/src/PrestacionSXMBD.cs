@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using System.Data.Entity.Core.Objects;
+using System.Data.SqlClient;
+using System.Data.Entity;
+using System.Linq.Expressions;
+using EVROLIN.HG.BD;
+using EvbeLio.PE.BD.Contexto;
+using EvbeLio.PE.Modelo;
+using EvbeLio.FM.Modelo;
+using EvbeLio.PP.Modelo;
+using EvbeLio.CL.Modelo;
+using EvbeLio.HG.Modelo;
+using EVROLIN.HG.Comun;
+using Linq = System.Linq;
+using System.Linq.Dynamic.Core;
+
+namespace EvbeLio.PE.BD
+{
+    #region Clase PrestacionSXMBD
+
+    public class PrestacionSXMBD : BaseBD
+    {
+        #region Atributos
+
+        private PEPrestacionContexto _contexto;
+        private BDContextoPrestacionesEconomicas _contextoPE;
+
+        #endregion
+
+        #region Propiedades
+
+        public DbContextTransaction Transaction { get; set; }
+
+        #endregion
+
+        #region Constructor
+
+        public PrestacionSXMBD(Motor MotorBD)
+            : base(MotorBD)
+        {
+            _contexto = new PEPrestacionContexto(Motor);
+            _contextoPE = new BDContextoPrestacionesEconomicas(Motor);
+        }
+
+        #endregion
+
+        #region Dispose
+
+        protected override void Dispose(bool disposing)
+        {
+            // The context is disposed only on explicit disposal, but the reference is cleared in
+            // either case.
+            if (disposing)
+            {
+                _contexto.Dispose();
+            }
+
+            _contexto = null;
+            base.Dispose(disposing);
+        }
+
+        #endregion
+
+        #region Métodos Públicos
+
+        public List<MotivoNegacionSXM_MPE> ObtenerMotivoNegacionSXM()
+        {
+            return _contexto.MotivoNegacionSXM_MPE.ToList();
+        }
+
+        public MotivoNegacionSXM_MPE ObtenerMotivoNegacionSXMXCod(decimal codMotivo)
+        {
+            return _contexto.MotivoNegacionSXM_MPE.FirstOrDefault(x => x.CODMOTIVONEGACION == codMotivo);
+        }
+
+        public RespuestaPrestacion_MPE ObtenerDatosRespuestaRef(decimal codPrestacionEconomica)
+        {
+            // This reads from the economic-benefits context, not _contexto. Returns null when the
+            // benefit has no response.
+            var oRespuestaPrestacion = _contextoPE.RespuestaPrestacion_MPE
+                .FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica);
+
+            return oRespuestaPrestacion;
+        }
+
+        public VinculacionDet_MPP ObtenerUltimaVinculacionDocente(decimal codEmpleado)
+        {
+            // Open-ended appointments come first, because a null FECHAFIN sorts true and true
+            // orders above false. After them the latest end date wins. Returns null when the
+            // employee has no appointment.
+            return _contexto.VinculacionDet_MPP
+                .Where(x => x.CODEMPLEADO == codEmpleado)
+                .OrderByDescending(x => x.FECHAFIN == null)
+                .ThenByDescending(x => x.FECHAFIN).FirstOrDefault();
+        }
+
+        public List<ProcesoPrestacion_MPE> ObtenerProcesoPrestacionXCod(decimal codPrestacion)
+        {
+            return _contexto.ProcesoPrestacion_MPE
+                .Where(x => x.CODPRESTACIONECONOMICA == codPrestacion)
+                .ToList();
+        }
+
+        /// <summary>
+        /// The next code is the table-wide maximum plus one, with no filter by benefit. An empty
+        /// table yields 1; a maximum of 41 yields 42.
+        /// </summary>
+        public decimal ObtenerConsecutivoProcesoPrestacion()
+        {
+            decimal id = 0;
+            if (_contexto.ProcesoPrestacionOT_MPE.Any())
+                id = _contexto.ProcesoPrestacionOT_MPE.Max(x => x.CODPROCESOPRESTACION);
+
+            return ++id;
+        }
+
+        public void InsertarProcesoPrestacionDesistido(decimal codPrestacion, string usuarioActualiza = "")
+        {
+            var oProceso = new ProcesoPrestacionOT_MPE
+            {
+                CODPROCESOPRESTACION = ObtenerConsecutivoProcesoPrestacion(),
+                CODPRESTACION = codPrestacion,
+                CODPROCESOPASO = 99m,
+                CODESTADOPASO = 5m,
+                CODESTADOPRESTACION = 99m,
+                FECHA = DateTime.Now,
+                USUARIO = string.IsNullOrWhiteSpace(usuarioActualiza) ? Motor.Certificado.Usuario : usuarioActualiza
+            };
+
+            _contexto.ProcesoPrestacionOT_MPE.Add(oProceso);
+            // Saves immediately, so the withdrawn step is stored even if the caller does nothing
+            // further.
+            _contexto.SaveChanges();
+        }
+
+        public ProcesoPrestacionOT_MPE ProcesoPrestacion(decimal codPrestacion)
+        {
+            // The newest step is taken to be the one with the highest code, not the latest FECHA.
+            // Returns null when none exists.
+            return _contexto.ProcesoPrestacionOT_MPE
+                .Where(x => x.CODPRESTACION == codPrestacion)
+                .OrderByDescending(x => x.CODPROCESOPRESTACION)
+                .FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Changes only the step with the highest CODPROCESOPRESTACION. The benefit must already
+        /// have a step; otherwise oProceso is null and the assignment throws.
+        /// </summary>
+        public void ActualizarEstadoProcesoPrestacion(decimal codPrestacion, decimal codEstadoPaso)
+        {
+            var oProceso = ProcesoPrestacion(codPrestacion);
+            oProceso.CODESTADOPASO = codEstadoPaso;
+            oProceso.FECHAMODIFICACION = DateTime.Now;
+            oProceso.USUARIOMODIFICACION = Motor.Certificado.Usuario;
+
+            _contexto.SaveChanges();
+        }
+
+        public List<ObservacionEmbargoSXM_MPE> SeleccionarObsEmbargoLista(decimal codPrestacion)
+        {
+            return _contexto.ObservacionEmbargoSXM_MPE
+                .Where(x => x.CODPRESTACIONECONOMICA == codPrestacion)
+                .ToList();
+        }
+
+        public void InsertarObservacionEmbargo(decimal codPrestacion, string observacion, string mostrarAEmpleado = null)
+        {
+            decimal idConsecutivo = 0;
+            if (_contexto.ObservacionEmbargoSXM_MPE.Any(x => x.CODPRESTACIONECONOMICA == codPrestacion))
+                idConsecutivo = _contexto.ObservacionEmbargoSXM_MPE.Max(x => x.CODOBSERVACION);
+
+            var ObservacionEmb = new ObservacionEmbargoSXM_MPE
+            {
+                CODOBSERVACION = ++idConsecutivo,
+                CODPRESTACIONECONOMICA = codPrestacion,
+                OBSERVACION = observacion,
+                USUARIO = Motor.Certificado.Usuario,
+                FECHA = DateTime.Now
+            };
+
+            _contexto.ObservacionEmbargoSXM_MPE.Add(ObservacionEmb);
+            _contexto.SaveChanges();
+        }
+
+        #endregion
+    }
+
+    #endregion
+}

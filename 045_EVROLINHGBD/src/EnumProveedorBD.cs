@@ -1,0 +1,12 @@
+namespace EVROLIN.HG.BD
+{
+    /// <summary>
+    /// Numbering starts at 1, so an unset value (0) names no provider.
+    /// </summary>
+    public enum EnumProveedorBD
+    {
+        SqlClient = 1,
+        Oledb = 2,
+        OracleClient = 3
+    }
+} 

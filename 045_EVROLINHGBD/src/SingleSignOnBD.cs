@@ -1,0 +1,12 @@
+namespace EVROLIN.HG.BD
+{
+    public class SingleSignOnBD : BaseBD
+    {
+        public SingleSignOnBD(Motor MotorBD) : base(MotorBD)
+        {
+
+        }
+
+
+    }
+}

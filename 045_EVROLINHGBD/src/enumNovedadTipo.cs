@@ -1,0 +1,23 @@
+namespace EVROLIN.HG.BD
+{
+    public enum enumNovedadTipo
+    {
+        Planta = 1, 
+        /// <summary>
+        /// The implicit values continue from Planta, Ocasionales 2 through Viaticos 7; 8 and 9 are
+        /// unassigned.
+        /// </summary>
+        Ocasionales, 
+        Periodicas, 
+        Ausencias, 
+        Vacaciones, 
+        IntegracionDUE, 
+        Viaticos,
+        Donacion = 10,
+        InformacionBancaria = 11,
+        Fondos = 12,
+        ValidacionPlanta = 13,
+        PlantaPensionados= 14,
+        ActivacionSuspensionPensionados=15
+    }
+}

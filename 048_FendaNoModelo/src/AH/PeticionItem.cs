@@ -1,0 +1,35 @@
+using FendaNo.Comun;
+using System;
+
+namespace FendaNo.Modelo.AH
+{
+    /// <summary>
+    /// Request row as listed, with its file if one exists.
+    /// </summary>
+    public class PeticionItem
+    {
+        public decimal CODPETICION { get; set; }
+        public string PETICION { get; set; }
+        public DateTime FECHA { get; set; }
+        public string ESTADO { get; set; }
+        public string ESTADODESCRIPCION { get; set; }
+        public byte[] ARCHIVO { get; set; }
+        public string FORMATO { get; set; }
+        /// <summary>
+        /// Returns a data URI for the file, or "#" when ARCHIVO is null.
+        /// </summary>
+        public string ObtenerArchivoBase64()
+        {
+            if (this.ARCHIVO != null)
+            {
+                // MIME type comes from PETICION with FORMATO as the extension, e.g. "Listado" and
+                // "pdf" give "Listado.pdf".
+                var mimeType = MimeTypes.GetContentType(this.PETICION + "." + this.FORMATO);
+                var imreStr = "data:" + mimeType + ";base64," + Convert.ToBase64String(this.ARCHIVO, 0, this.ARCHIVO.Length);
+                return imreStr;
+            }
+            else
+                return "#";
+        }
+    }
+}

@@ -1,0 +1,130 @@
+namespace FendaNo.Modelo.FM;
+
+public enum EnumConsultaOrigen
+{
+    Galbedex = 1,
+    Secretarias
+}
+
+/// <summary>
+/// Starts at 1, and later values follow declaration order. Add new states only at the end.
+/// </summary>
+public enum EnumEstadoAsignado
+{
+    Asignado = 1,
+    Liquidado,
+    Pagado,
+    EnCronograma,
+    Confirmado,
+    Rechazado,
+    Reportado,
+    Devuelto,
+    RechazoCronograma,
+    RechazoBancario,
+    ProcesoFallecido
+}
+
+public enum EnumEstadoCronogramaFM
+{
+    Proceso = 1,
+    Proyectado,
+    Bloqueado,
+    Aprobado
+}
+
+public enum EnumEstadoEmbargo
+{
+    /// <summary>
+    /// Values are char codes, e.g. Asignado is 'A', which is 65.
+    /// </summary>
+    Asignado = 'A',
+    Pagado = 'P',
+    Modificando = 'M',
+    Reportado = 'R',
+    Historico = 'H',
+    Confirmado = 'C'
+}
+
+public enum EnumEstadoEnCronogramaBono
+{
+    SinAsignar = 0,
+    Asignado = 1,
+    Reportado = 2
+}
+
+public enum EnumEstadoEnCronogramaFallo
+{
+    SinAsignar = 0,
+    Asignado = 1,
+    Reportado = 2
+}
+
+public enum EnumEstadoEnCronogramaTraslado
+{
+    SinAsignar = 0,
+    Asignado = 1,
+    Reportado = 2
+}
+
+public enum EnumEstadoNovedad
+{
+    NovedadReportada = 1,
+    NovedadAprobada,
+    NovedadRechazada,
+    NovedadCancelada,
+    NovedadDevuelta,
+    /// <summary>
+    /// Numbering jumps: 10 and 97 to 99 are fixed codes, not positions.
+    /// </summary>
+    AprobadoPorReportar = 10,
+    CambioBeneficiario = 97,
+    SolicitudIniciada,
+    SolicitudFinalizada
+}
+
+public enum EnumEstadoPago
+{
+    Reportado = 1,
+    Devuelta,
+    Aprobada,
+    NoReportada,
+    Suspendido
+}
+
+public enum EnumEstadoPaso
+{
+    EnProceso = 1,
+    Resuelto,
+    Devuelto,
+    Rechazado
+}
+
+public enum EnumEstadoTRamite
+{
+    Radicada = 1,
+    EnRevisionGALBEDEX,
+    Notificacion,
+    EnCompletitudDocumental,
+}
+
+public enum EnumFMPadreCotizanteEstadoNovedad
+{
+    /// <summary>
+    /// Explicit codes 101 to 112, 122 and 197. Existing codes must not be renumbered.
+    /// </summary>
+    NovedadReportada = 101,
+    SolicitudIniciada = 102,
+    NovedadPreAprobada = 103,
+    NovedadAprobada = 104,
+    NovedadRechazada = 105,
+    NovedadCancelada = 106,
+    NovedadDevueltaAfiliación = 107,
+    NovedadDevueltaIngresosRecaudos = 108,
+    SolicitudFinalizada = 109,
+    PendientePagare = 110,
+    NovedadAprobadaPorReportar = 111,
+    MensualidaPago = 112,
+    NovedadReportadaActualizacion = 122,
+    Cambio_padre_cotizante = 197,
+
+}

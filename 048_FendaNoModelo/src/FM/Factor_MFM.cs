@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace FendaNo.Modelo.FM
+{
+    public class Factor_MFM
+    {
+        /// <summary>
+        /// Key is text, not decimal, unlike most codes in this namespace.
+        /// </summary>
+        public string CODFACTOR { get; set; }
+        public string FACTOR { get; set; }
+        public decimal CODFACTORTIPO { get; set; }
+        public string APLICAPECESANTIAS { get; set; }
+        public string APLICAINTCESANTIAS { get; set; }
+    }
+}

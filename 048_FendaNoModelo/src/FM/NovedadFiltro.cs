@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace FendaNo.Modelo.FM
+{
+    public class NovedadFiltro
+    {
+        public decimal? CodAfiliado { get; set; }
+        /// <summary>
+        /// A string, matching NovPeriodica_MFM.CODFACTOR.
+        /// </summary>
+        public string CodFactor { get; set; }
+        public string Estado { get; set; }
+        /// <summary>
+        /// Not initialised, so it stays null until assigned. Check it before enumerating.
+        /// </summary>
+        public List<NovedadFiltroItem> ResultadoFiltro { get; set; }
+    }
+
+    public class NovedadFiltroItem
+    {
+        public NovPeriodica_MFM NovPeriodica_MFM { get; set; }
+        public Afiliado_MFM Afiliado_MFM { get; set; }
+        public Factor_MFM Factor_MFM { get; set; }
+    }
+}

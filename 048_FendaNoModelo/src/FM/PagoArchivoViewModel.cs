@@ -1,0 +1,13 @@
+namespace FendaNo.Modelo.FM
+{
+    /// <summary>
+    /// Modelo utilizado para archivo plano TXT de pagos 
+    /// </summary>
+    public class PagoArchivoViewModel
+    {
+        /// <summary>
+        /// CodCronograma
+        /// </summary>
+        public string CodCronogramaTexto { get; set; }
+    }
+}

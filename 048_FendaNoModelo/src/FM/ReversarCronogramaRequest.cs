@@ -1,0 +1,18 @@
+using FendaNo.Modelo.EMPL;
+using FendaNo.Modelo.JSON.ArchivosPlanos;
+using FendaNo.Modelo.PE.Contratacion;
+using FendaNo.Modelo.PE.Parametricas;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Pensionado;
+
+namespace FendaNo.Modelo.FM
+{
+    /// <summary>
+    /// Identifies the schedule only by its text code.
+    /// </summary>
+    public class ReversarCronogramaRequest
+    {
+        public string CodCronogramaTexto { get; set; }
+       
+    }
+}

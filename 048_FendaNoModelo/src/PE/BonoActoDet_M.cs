@@ -1,0 +1,16 @@
+using System;
+
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// Wraps one detail and flow record with their status and an optional start and end date.
+    /// </summary>
+    public class BonoActoDet_M
+    {
+        public BonoActoDet_MPE BonoActoDet { get; set; }
+        public BonoActoFlujo_MPE BonoActoFlujo  { get; set; }
+        public string Estado { get; set; }
+        public DateTime? FechaIni { get; set; }
+        public DateTime? FechaFin { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using FendaNo.Modelo.Comun;
+using FendaNo.Modelo.Particular.PE;
+using FendaNo.Modelo.PE.Validaciones.Conciliacion.Creacion;
+using Microsoft.AspNetCore.Http;
+using System.ComponentModel.DataAnnotations;
+
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// Uploaded report file; model binding leaves it null when no file is posted.
+    /// </summary>
+    public class ConciliacionSolicitudViewModel
+    {
+        public IFormFile ReporteArchivo { get; set; }
+    }
+}

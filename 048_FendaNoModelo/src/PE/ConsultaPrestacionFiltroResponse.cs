@@ -1,0 +1,12 @@
+using FendaNo.Modelo.Comun;
+
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// FiltroLista is null, not empty, when never assigned.
+    /// </summary>
+    public class ConsultaPrestacionFiltroResponse
+    {
+        public List<ConsultaPrestacionFiltroItem> FiltroLista { get; set; }
+    }
+}

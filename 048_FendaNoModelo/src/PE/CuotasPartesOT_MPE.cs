@@ -1,0 +1,21 @@
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// Same shape as CuotasPartesPension_MPE but a separate type; ESTADO and METODOENVIO are
+    /// numeric codes.
+    /// </summary>
+    public class CuotasPartesOT_MPE
+    {
+        public decimal CODFONDO { get; set; }
+        public decimal CODPRESTACION { get; set; }
+        public decimal ESTADO { get; set; }
+        public decimal METODOENVIO { get; set; }
+        public DateTime FECHAENTREGA { get; set; }
+        public string RADICADO { get; set; }
+        public DateTime? FECHARADICADO { get; set; }
+        public string OBSERVACION { get; set; }
+        public string SOPORTENOMBRE { get; set; }
+        public string SOPORTENOMBREORIGINAL { get; set; }
+        public string SOPORTERUTA { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// Same values as EnumEstadoFNA_TO; change both together.
+    /// </summary>
+    public enum EnumEstadoFNA
+    {
+        Liquidado = 1,
+        Confirmado = 2,
+    }
+}

@@ -1,0 +1,15 @@
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// Matches EnumEstadoPaso_TO, including Revocado = 6.
+    /// </summary>
+    public enum EnumEstadoPasoTutela
+    {
+        EnProceso = 1,
+        Resuelto = 2,
+        Devuelto = 3,
+        Rechazado = 4,
+        Finalizado = 5,
+        Revocado = 6
+    }
+}

@@ -1,0 +1,14 @@
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// Holds only 39, the same number as in the HG.TO version.
+    /// </summary>
+    public enum EnumMotivoEscalamiento
+    {
+        /// <remarks>
+        /// Valor para cambios en la temporalidad del area #0004
+        /// </remarks>
+
+        ActualizacionDatosBasicos = 39
+    }
+}

@@ -1,0 +1,17 @@
+namespace FendaNo.Modelo.PE
+{
+    public enum EnumTipoPrestacion
+    {
+        CesantiasDefinitivas = 5,
+        CesantiasParciales = 6,
+        CesantiasDefinitivasBeneficiarios = 7,
+        /// <summary>
+        /// Jumps from 7 to 30; the CesantiasParciales variants run 30 to 34.
+        /// </summary>
+        CesantiasParcialesVivienda = 30,
+        CesantiasParcialesConstruccion = 31,
+        CesantiasParcialesRemodelacion = 32,
+        CesantiasParcialesLiberacionGravamen = 33,
+        CesantiasParcialesEducacion = 34
+    }
+}

@@ -1,0 +1,37 @@
+using FendaNo.Comun;
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// FNA header record. Every field except CODFNA is nullable. Arithmetic on a null amount such
+    /// as VALORTRANSFERIDO, VRNETO or SALDO yields null, not zero, so check for null before
+    /// summing.
+    /// </summary>
+    public class FNA_MCL
+    {
+        public decimal CODFNA { get; set; }
+        public decimal? CODTIPODOCUMENTO { get; set; }
+        public decimal? NUMERODOCUMENTO { get; set; }
+        public decimal? VALORTRANSFERIDO { get; set; }
+        public decimal? REPORTESMEDIO { get; set; }
+        public decimal? INTMEDIO { get; set; }
+        public decimal? ANTICIPOSFNA { get; set; }
+        public decimal? FALTANTES { get; set; }
+        public decimal? VRNETO { get; set; }
+        public decimal? SALDO { get; set; }
+        public string OBSERVACIONESFNA { get; set; }
+        public string OBSERVACIONESFOMAG { get; set; }
+        public decimal? PERIODO { get; set; }
+        public decimal? CODESTADOFNA { get; set; }
+        public decimal? VALORINTERESES { get; set; }
+        public DateTime? FECHANUEVOSALDO { get; set; }
+        public DateTime? FECHAPAGOINTERESES { get; set; }
+        public string ORIGEN { get; set; }
+        public decimal? CODENTIDAD { get; set; }
+        public decimal? CODPRESTACIONECONOMICA { get; set; }
+
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// One action logged against a consolidated labour-history row. It keeps both the stored and
+    /// the original file name, plus the path.
+    /// </summary>
+    public class GestionHistoriaLaboral_MPP
+    {
+        public decimal CODGESTIONHISTORIALABORAL { get; set; }
+        public decimal CODHISTORIALABCONSOLIDADA { get; set; }
+        public decimal CODMOTIVOHISTORIALAB { get; set; }
+        public decimal CODENTIDAD { get; set; }
+        public string USUARIO { get; set; }
+        public string OBSERVACIONES { get; set; }
+        public DateTime FECHA { get; set; }
+        public string NOMBREARCHIVO { get; set; }
+        public string NOMBREARCHIVOORIGINAL { get; set; }
+        public string RUTA { get; set; }
+    }
+}

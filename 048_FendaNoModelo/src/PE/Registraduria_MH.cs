@@ -1,0 +1,41 @@
+using System;
+
+namespace FendaNo.Modelo.PE
+{
+    /// <summary>
+    /// Typed counterpart of RespuestaRegistraduria_M. Dates are DateTime here, not strings, so the
+    /// text values must be parsed before copying. FECHACONSULTA has no field there.
+    /// </summary>
+    public class Registraduria_MH
+    {
+        public string NUMDOCUMENTO { get; set; }
+        public string PRIMERNOMBRE { get; set; }
+        public string SEGUNDONOMBRE { get; set; }
+        public string PRIMERAPELLIDO { get; set; }
+        public string SEGUNDOAPELLIDO { get; set; }
+        public string PARTICULA { get; set; }
+        /// <summary>
+        /// Not nullable, unlike the other dates here, so an unset value reads as DateTime.MinValue
+        /// rather than null.
+        /// </summary>
+        public DateTime FECHANACIMIENTO { get; set; }
+        public string LUGARNACIMIENTO { get; set; }
+        public string GENERO { get; set; }
+        public DateTime? FECHADEFUNCION { get; set; }
+        public string SERIAL { get; set; }
+        public DateTime? FECHAEXPEDICION { get; set; }
+        public string ESTADOCEDULA { get; set; }
+        public string DEPARTAMENTO { get; set; }
+        public string MUNICIPIO { get; set; }
+        public string ANORESOLUCION { get; set; }
+        public string INFORMANTE { get; set; }
+        public string LUGARNOVEDAD { get; set; }
+        public string LUGARPREPARACION { get; set; }
+        public string NUMERO { get; set; }
+        public string ESTATURA { get; set; }
+        public DateTime? FECHAAFECTACION { get; set; }
+        public DateTime? FECHAREFERENCIA { get; set; }
+        public string GRUPOSANGUINEO { get; set; }
+        public DateTime? FECHACONSULTA { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace FendaNo.Modelo.PE.TO
+{
+    /// <summary>
+    /// Categories 1 to 4; default 0 is not a category.
+    /// </summary>
+    public enum EnumCategoriaPension_TO
+    {
+        Comun = 1,
+        Invalidez = 2,
+        Fallecido = 3,
+        Ajuste = 4
+    }
+}

@@ -1,0 +1,31 @@
+namespace FendaNo.Modelo.PE.TO
+{
+    /// <summary>
+    /// Request record. FECHA and ESTADOFECHA are non-nullable and hold DateTime.MinValue when never
+    /// set.
+    /// </summary>
+    public class Peticion_MPE_TO
+    {
+        public decimal CODPETICION { get; set; }
+        public string PETICION { get; set; }
+        public string USUARIO { get; set; }
+        public DateTime FECHA { get; set; }
+        public string PETICIONTIPO { get; set; }
+        public string? PARAMXML { get; set; }
+        public string ESTADO { get; set; }
+        public string? ESTADODESCRIPCION { get; set; }
+        public DateTime ESTADOFECHA { get; set; }
+        public string? PROPIETARIO { get; set; }
+        public string? CODCONEXION { get; set; }
+        /// <summary>
+        /// PESO is required. A missing value becomes 0.
+        /// </summary>
+        public decimal PESO { get; set; }
+        public DateTime? FECHAINI { get; set; }
+        public string? CODMODULO { get; set; }
+        public string? MODULO { get; set; }
+        public decimal? CODREPORTE { get; set; }
+        public decimal? REFERENCIA { get; set; }
+        public string? USUARIOIP { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvbeLio.EL
+{
+    public abstract partial class CerrarSesionUC
+    {
+        protected global::System.Web.UI.WebControls.Button btnCerrar;
+    }
+}

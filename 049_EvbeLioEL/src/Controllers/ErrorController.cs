@@ -1,0 +1,13 @@
+using System.Web.Mvc;
+
+namespace EvbeLio.EL.Controllers
+{
+    public class ErrorController : Controller
+    {
+        // GET: Error
+        public ActionResult General()
+        {
+            return View("Error");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvbeLio.Web
+{
+    public partial class ArchivoVer
+    {
+        protected global::System.Web.UI.WebControls.Label lblMensajes;
+    }
+}

@@ -1,0 +1,13 @@
+using System.Web;
+using System.Web.Mvc;
+
+namespace EvbeLio.EL
+{
+    public class FilterConfig
+    {
+        public static void RegisterGlobalFilters(GlobalFilterCollection filters)
+        {
+            filters.Add(new HandleErrorAttribute());
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace EVROLIN.HG.Comun
+{
+    /// <summary>
+    /// Values start at 1, so default(ExcepcionTipo) is 0 and matches no member. Code comparing raw
+    /// numbers relies on these explicit values.
+    /// </summary>
+    public enum ExcepcionTipo
+    {
+        /// <summary>
+        /// Excepcion de tipo Exitoso para notificar sin inconvenientes la culminacion de una accion
+        /// </summary>
+        EXITOSO = 1,
+        /// <summary>
+        /// Excepcion de tipo Informativo informa que una solicitud de algo se ha procesado sin problemas
+        /// </summary>
+        INFORMACION = 2,
+        /// <summary>
+        /// Excepcion de tipo Advertencia que informa que una acción se ha realizado pero la ejecución del código obtuvo algunas fallas
+        /// </summary>
+        ADVERTENCIA = 3,
+        /// <summary>
+        /// Excepcion de tipo Error que informa que una acción se no se ha realizado
+        /// </summary>
+        ERROR = 4
+    }
+}

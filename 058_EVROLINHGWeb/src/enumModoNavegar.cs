@@ -1,0 +1,15 @@
+namespace EVROLIN.HG.Web
+{
+    /// <summary>
+    /// formamos los modos de navegar
+    /// </summary>
+    public enum enumModoNavegar
+    {
+        /// <summary>
+        /// Especifico is 2 and AutoLLamarse is 3, and zero names no member.
+        /// </summary>
+        Llamador = 1,
+        Especifico,
+        AutoLLamarse
+    }
+}

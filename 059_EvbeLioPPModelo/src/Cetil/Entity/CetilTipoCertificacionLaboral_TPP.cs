@@ -1,0 +1,12 @@
+namespace EvbeLio.PP.Modelo.Cetil.Entity
+{
+    public class CetilTipoCertificacionLaboral_TPP
+    {
+        public int     CODTIPOCERTLABORAL { get; set; }
+        public string  DESCRIPCION { get; set; }
+        /// <summary>
+        /// HABILITADA is a string, not a bool, so compare its value explicitly.
+        /// </summary>
+        public string  HABILITADA { get; set; }
+    }
+}

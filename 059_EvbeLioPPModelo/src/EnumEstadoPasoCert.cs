@@ -1,0 +1,17 @@
+namespace EvbeLio.PP.Modelo
+{
+    /// <summary>
+    /// Enumerador para los posibles diferentes tipos de estados de la certificacion
+    /// </summary>
+    public enum EnumEstadoPasoCert
+    {
+        /// <summary>
+        /// Starts at 1; an unset value of 0 matches no step state.
+        /// </summary>
+        EnProceso = 1,
+        Resuelto = 2,
+        Devuelto = 3,
+        Rechazado = 4,
+        CerrarSolicitud = 5
+    }
+}

@@ -1,0 +1,16 @@
+namespace EvbeLio.PP.Modelo
+{
+    /// <summary>
+    /// Almacena los tipos de los origenes de carpeta
+    /// </summary>
+    public enum EnumOrigenPPCarpeta
+    {
+        /// <summary>
+        /// Docente and Entidad share numbers with EnumPPCarpeta; Origen, 2, has no counterpart
+        /// there.
+        /// </summary>
+        Docente = 0,
+        Entidad = 1,
+        Origen = 2
+    }
+}

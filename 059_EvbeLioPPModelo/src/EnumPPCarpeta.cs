@@ -1,0 +1,11 @@
+namespace EvbeLio.PP.Modelo
+{
+    public enum EnumPPCarpeta
+    {
+        /// <summary>
+        /// Values are implicit, 0 and 1; reordering the members changes them.
+        /// </summary>
+        Docente,
+        Entidad
+    }
+}

@@ -1,0 +1,15 @@
+namespace EvbeLio.PP.Modelo
+{
+    /// <summary>
+    /// Enumerador para los tipos de historia
+    /// </summary>
+    public enum EnumTipoHistoria
+    {
+        /// <summary>
+        /// Implicit values 0 and 1, unlike Laboral 1 and Salarial 2 in
+        /// EnumCertificacionControlTipo.
+        /// </summary>
+        Laboral,
+        Salarial
+    }
+}

@@ -1,0 +1,18 @@
+using EvbeLio.GE.Modelo;
+using EvbeLio.HG.Modelo;
+using EvbeLio.PE.Modelo;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace EvbeLio.PP.Modelo
+{
+    /// <summary>
+    /// Employee code and display name pair for staff transfers.
+    /// </summary>
+    public class TrasladoEmpleado_M
+    {
+        public decimal CODEMPLEADO { get; set; }
+
+        public string EMPLEADO { get; set; }
+    }
+}
