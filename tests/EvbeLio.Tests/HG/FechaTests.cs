@@ -1,0 +1,18 @@
+using EVROLIN.HG.Comun;
+using Xunit;
+
+namespace EvbeLio.Tests.HG
+{
+    public class FechaTests
+    {
+        [Theory]
+        [InlineData("2024-02-01", "2024-02-29", 30)]   // a month that ends the range counts as 30, even February
+        [InlineData("2024-01-15", "2024-03-31", 76)]
+        [InlineData("2024-03-31", "2024-01-15", -76)]  // reversed arguments give the negative count
+        [InlineData("2024-01-31", "2024-01-31", 0)]    // a single day on the 31st counts as 0
+        public void DiferenciaDias_cuenta_meses_de_30_dias(string inicio, string fin, int esperado)
+        {
+            Assert.Equal(esperado, Fecha.DiferenciaDias(DateTime.Parse(inicio), DateTime.Parse(fin)));
+        }
+    }
+}
