@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using FendaNo.Comun;
 
 namespace EvbeLio.HG.Modelo
 {
