@@ -1,6 +1,9 @@
 using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
+using PensionActo_MPE = FendaNo.Modelo.PE.PensionActo_MPE;
+using PrestacionDocPension_MPE = FendaNo.Modelo.PE.PrestacionDocPension_MPE;
+using TipoDocumentoPre_MPE = FendaNo.Modelo.PE.TipoDocumentoPre_MPE;
 
 namespace EvbeLio.PP.Modelo
 {
