@@ -1,8 +1,12 @@
+using VinculacionDet_MTPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
+using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
+using HistoriaSalarial_MPE = FendaNo.Modelo.Particular.PE.HistoriaSalarial_MPE;
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using EvbeLio.TL.Modelo;
 
 namespace EvbeLio.PE.Modelo;
 

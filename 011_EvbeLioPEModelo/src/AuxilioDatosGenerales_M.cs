@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using System.ComponentModel.DataAnnotations;
 
 namespace EvbeLio.PE.Modelo

@@ -1,8 +1,9 @@
+using AuxilioActoDetItem_M = FendaNo.Modelo.PE.TO.AuxilioActoDetItem_M_TO;
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Mvc;
-using EvbeLio.TL.Modelo;
 using EvbeLio.HG.Modelo;
 
 namespace EvbeLio.PE.Modelo

@@ -1,3 +1,5 @@
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 

@@ -1000,9 +1000,13 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumTipoSolicitudCesantias
     {
+        NA = 0,
         Definitivas = 5,        
         ParcialesEducacion = 34,
         ParcialesVivienda = 30,
+        Definitiva = Definitivas,
+        Educacion = ParcialesEducacion,
+        Vivienda = ParcialesVivienda,
     }
 
     public enum EnumTipoTasa

@@ -1,5 +1,4 @@
 using EvbeLio.HG.Modelo;
-using EvbeLio.TL.Modelo;
 
 namespace EvbeLio.PE.Modelo
 {

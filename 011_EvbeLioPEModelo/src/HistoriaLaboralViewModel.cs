@@ -1,3 +1,6 @@
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using HistoriaSalarial_MPE = FendaNo.Modelo.Particular.PE.HistoriaSalarial_MPE;
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 

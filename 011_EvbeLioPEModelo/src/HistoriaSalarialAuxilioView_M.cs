@@ -1,4 +1,3 @@
-using EvbeLio.PE.Modelo.Entidades;
 
 namespace EvbeLio.PE.Modelo
 {

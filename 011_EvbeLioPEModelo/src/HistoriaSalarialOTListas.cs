@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 using EvbeLio.HG.Modelo;

@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using System;
 
 namespace EvbeLio.PE.Modelo;

@@ -1,4 +1,4 @@
-using EvbeLio.TL.Modelo;
+using PasoAPensionadoValor_M = FendaNo.Modelo.PE.TO.PasoAPensionadoValor_M_TO;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 

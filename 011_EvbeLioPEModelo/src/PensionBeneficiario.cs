@@ -1,4 +1,3 @@
-using EvbeLio.PE.Modelo.Entidades;
 using System;
 
 namespace EvbeLio.PE.Modelo

@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
 

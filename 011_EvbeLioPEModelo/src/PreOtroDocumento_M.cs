@@ -1,4 +1,4 @@
-using EvbeLio.PE.Util;
+using FendaNo.Modelo.PE;
 using System.Collections.Generic;
 
 namespace EvbeLio.PE.Modelo

@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using EvbeLio.TL.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Modelo
 {

@@ -1,3 +1,5 @@
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using FendaNo.Modelo.PE;
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>

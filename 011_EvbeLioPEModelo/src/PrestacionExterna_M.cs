@@ -1,3 +1,8 @@
+using Embargo_MPE = FendaNo.Modelo.PE.TO.Embargo_MPE_TO;
+using NovPeriodica_MPE = FendaNo.Modelo.PE.TO.NovPeriodica_MPE_TO;
+using Afiliado_MPE = FendaNo.Modelo.PE.TO.Afiliado_MPE_TO;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 

@@ -1,3 +1,4 @@
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
 using System.ComponentModel.DataAnnotations;
 
 

@@ -1,5 +1,5 @@
+using FendaNo.Modelo.PE;
 using EvbeLio.HG.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using EvbeLio.HG.Modelo;
 
 namespace EvbeLio.PE.Modelo

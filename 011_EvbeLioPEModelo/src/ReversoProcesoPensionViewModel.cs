@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using System.Collections.Generic;
 
 namespace EvbeLio.PE.Modelo

@@ -1,3 +1,5 @@
+using FendaNo.Modelo.PE;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 using EVROLIN.HG.Comun;
 using System;
 using System.Collections.Generic;

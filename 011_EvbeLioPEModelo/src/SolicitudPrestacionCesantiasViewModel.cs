@@ -1,3 +1,5 @@
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-using EvbeLio.PE.Modelo.Entidades;
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 

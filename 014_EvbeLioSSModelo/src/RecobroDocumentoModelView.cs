@@ -1,4 +1,4 @@
-using EvbeLio.SS.Modelo.Utilidades.Compartidos;
+using FendaNo.Comun;
 using System;
 
 namespace EvbeLio.SS.Modelo

@@ -1,5 +1,3 @@
-using EvbeLio.SS.Modelo.Utilidades;
-using EvbeLio.SS.Modelo.Utilidades.Atributos;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
