@@ -1,6 +1,3 @@
-using Comun.RespuestaPago;
-using FendaNo.Modelo.Nomina;
-using FendaNo.Modelo.PE.Novedades;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Pensionado;
 using System;

@@ -1,7 +1,3 @@
-using FendaNo.Modelo.EMPL;
-using FendaNo.Modelo.JSON.ArchivosPlanos;
-using FendaNo.Modelo.PE.Contratacion;
-using FendaNo.Modelo.PE.Parametricas;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Pensionado;
 using System;

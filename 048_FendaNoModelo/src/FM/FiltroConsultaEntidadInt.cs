@@ -1,4 +1,3 @@
-using FendaNo.Modelo.PE.Contratacion;
 using FendaNo.Modelo.Pensionado;
 using System.Collections.Generic;
 

@@ -1,5 +1,3 @@
-using FendaNo.Modelo.Comun;
-using FendaNo.Modelo.PE.Validaciones.Conciliacion.Consulta;
 
 namespace FendaNo.Modelo.PE
 {

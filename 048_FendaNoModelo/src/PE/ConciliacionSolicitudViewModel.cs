@@ -1,6 +1,4 @@
-using FendaNo.Modelo.Comun;
 using FendaNo.Modelo.Particular.PE;
-using FendaNo.Modelo.PE.Validaciones.Conciliacion.Creacion;
 using Microsoft.AspNetCore.Http;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,4 +1,3 @@
-using FendaNo.Modelo.Comun;
 using Microsoft.AspNetCore.Http;
 
 namespace FendaNo.Modelo.PE

@@ -1,4 +1,3 @@
-using FendaNo.Modelo.Comun;
 
 namespace FendaNo.Modelo.PE
 {

@@ -1,4 +1,3 @@
-using FendaNo.Comun.Enumeradores;
 
 namespace FendaNo.Modelo.PE
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FendaNo.Modelo.Comun.Filtro;
-using FendaNo.Modelo.Utilidades;
 
 namespace FendaNo.Modelo.PE
 {

@@ -1,4 +1,3 @@
-using FendaNo.Comun.Extensions;
 using System;
 using System.Collections.Generic;
 

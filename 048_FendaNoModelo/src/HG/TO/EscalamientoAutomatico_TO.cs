@@ -1,5 +1,3 @@
-using FendaNo.Modelo.EnumsModelo.Enums;
-using FendaNo.Modelo.Helpers;
 using System.Security.Principal;
 
 namespace FendaNo.Modelo.HG.TO

@@ -1,4 +1,3 @@
-using FendaNo.Modelo.Helpers;
 using System;
 using System.Collections.Generic;
 

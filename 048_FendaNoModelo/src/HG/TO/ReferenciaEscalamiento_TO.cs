@@ -1,4 +1,3 @@
-using FendaNo.Modelo.EnumsModelo.Enums;
 using System;
 
 namespace FendaNo.Modelo.HG.TO

@@ -1,4 +1,3 @@
-using FendaNo.Modelo.BASE;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

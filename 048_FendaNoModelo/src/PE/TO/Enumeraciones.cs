@@ -421,6 +421,7 @@ namespace FendaNo.Modelo.PE.TO
     /// </summary>
     public enum EnumTipoSolicitudCesantias_TO
     {
+        ninguna = 0,
         ParcialesVivienda = 30,
         Definitivas = 5,
         ParcialesEducacion = 34

@@ -1,4 +1,3 @@
-using FendaNo.Modelo.EL;
 using System.Collections.Generic;
 using System.Linq;
 
