@@ -22,4 +22,13 @@ namespace FendaNo.Modelo.PP.TO
         public DateTime FECHAINI { get; set; }
         public DateTime? FECHAFIN { get; set; }
     }
+
+    /// <summary>
+    /// Un periodo de la historia salarial Cetil (CETILHISTORIASALARIAL_TPP), misma llave que la laboral.
+    /// </summary>
+    public class CetilHistoriaSalarial_MPP_TO
+    {
+        public decimal CODEMPLEADO { get; set; }
+        public decimal CONSECUTIVO { get; set; }
+    }
 }
