@@ -73,7 +73,7 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumCategoriaPension
     {
-        Comun=1, Invalidez=2, Fallecido=3, Ajuste=4
+        Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4
     }
 
     public enum EnumCausaFallecimiento

@@ -16,7 +16,7 @@ namespace EvbeLio.PE.Modelo
         /// </summary>
         public static bool PuedeEditar(decimal codEstadoPrestacion)
         {
-            List<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeEditar();
+            IList<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeEditar();
             if (listaEstados.Contains(codEstadoPrestacion))
             {
                 return true;
@@ -32,7 +32,7 @@ namespace EvbeLio.PE.Modelo
         /// </summary>
         public static bool PuedeAdjuntar(decimal codEstadoPrestacion)
         {
-            List<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeAdjuntar();
+            IList<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeAdjuntar();
 
             if (listaEstados.Contains(codEstadoPrestacion))
             {
