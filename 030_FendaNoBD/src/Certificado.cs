@@ -188,7 +188,7 @@ namespace FendaNo.BD
         {
             get
             {
-                return (eProveedorBD);
+                return ((TO.EnumProveedorBD_TO)eProveedorBD);
             }
         }
         public EnumTipoBD TipoBD

@@ -1,9 +1,6 @@
 using Dapper;
 using FendaNo.Comun;
-using FendaNo.Comun.Excepciones;
 using FendaNo.Modelo;
-using FendaNo.Modelo.BDContexto;
-using FendaNo.Modelo.BDContexto.TablasPyG;
 
 namespace FendaNo.BD
 {

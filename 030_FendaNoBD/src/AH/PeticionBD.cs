@@ -1,5 +1,4 @@
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Interfaz.Configuracion;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.EntityFrameworkCore;
@@ -8,6 +7,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using SecuenciaGlobal_MH = FendaNo.Modelo.AH.SecuenciaGlobal_MH;
 
 namespace FendaNo.BD.AH
 {

@@ -1,5 +1,4 @@
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Modelo;
 using FendaNo.Modelo.AH;
 using Microsoft.EntityFrameworkCore;
 

@@ -1,11 +1,9 @@
 #region Librerias
 
 using FendaNo.BD.Contexto;
-using FendaNo.BD.Restrictions;
 using FendaNo.Comun;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.Restrictions;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;

@@ -24,7 +24,7 @@ namespace FendaNo.BD.Contexto
             // the context is first used. Compatibility "11" makes Oracle generate SQL that Oracle
             // 11 accepts.
             if (_settings.ProveedorBD == 3) // Oracle
-                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility("11"));
+                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19));
             else if (_settings.ProveedorBD == 1) // SqlServer
                 optionsBuilder.UseSqlServer(_cadenaConexion);
             else

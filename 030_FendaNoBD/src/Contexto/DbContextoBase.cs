@@ -37,9 +37,9 @@ namespace FendaNo.BD.Contexto
             // the provider must already come from the options.
             if (!string.IsNullOrWhiteSpace(_cadenaConexion) && _settings is not null)
             {
-                if (_settings.ProveedorBD == (int)Comun.Enumerados.Enumerados.Proveedor.Oracle)
-                    optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility("11"));
-                else if (_settings.ProveedorBD == (int)Comun.Enumerados.Enumerados.Proveedor.MSSQL)
+                if (_settings.ProveedorBD == (int)Comun.EnumProveedorBD.Oracle)
+                    optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19));
+                else if (_settings.ProveedorBD == (int)Comun.EnumProveedorBD.SQLServer)
                     optionsBuilder.UseSqlServer(_cadenaConexion);
                 else
                     throw new ApplicationException("Proveedor de BD desconocido");

@@ -23,7 +23,7 @@ namespace FendaNo.BD.Contexto
         /// Builds the context from an engine value and a connection string instead of injected
         /// options.
         /// </summary>
-        public FMContexto(Comun.Motor motor, string cadenaConexion) : base(motor, cadenaConexion) { }
+        public FMContexto(Motor motor, string cadenaConexion) : base(motor, cadenaConexion) { }
         public DbSet<PrestacionEncabezado_MPE> PrestacionEncabezado_MPE { get; set; }
         public DbSet<Cronograma_MFM> Cronograma_MFM { get; set; }
         public DbSet<EstadoCronograma_MFM> EstadoCronograma_MFM { get; set; }

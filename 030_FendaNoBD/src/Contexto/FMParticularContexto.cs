@@ -5,6 +5,7 @@ using FendaNo.Modelo.Pensionado;
 using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.EntityFrameworkCore;
 using System;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace FendaNo.BD.Contexto
 {
@@ -27,7 +28,7 @@ namespace FendaNo.BD.Contexto
             // here, on the context's first use rather than at construction, and a null settings
             // object fails the same way.
             if (_settings.ProveedorBD == 3)
-                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility("11"));
+                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19));
             else if (_settings.ProveedorBD == 1)
                 optionsBuilder.UseSqlServer(_cadenaConexion);
             else

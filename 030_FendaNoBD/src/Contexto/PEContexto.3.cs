@@ -7,6 +7,8 @@ using FendaNo.Modelo.PP;
 using FendaNo.Modelo.Particular.FM;
 using FendaNo.Modelo.Particular.PE;
 using Microsoft.EntityFrameworkCore;
+using Ciudad_MH = FendaNo.Modelo.PE.Ciudad_MH;
+using Departamento_MH = FendaNo.Modelo.PE.Departamento_MH;
 
 namespace FendaNo.BD.Contexto
 {

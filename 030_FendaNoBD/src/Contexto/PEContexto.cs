@@ -6,6 +6,8 @@ using FendaNo.Modelo.FM;
 using FendaNo.Modelo.Particular.FM;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.Modelo.PP;
+using Ciudad_MH = FendaNo.Modelo.PE.Ciudad_MH;
+using Departamento_MH = FendaNo.Modelo.PE.Departamento_MH;
 
 namespace FendaNo.BD.Contexto
 {

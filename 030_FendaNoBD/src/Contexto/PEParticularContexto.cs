@@ -8,6 +8,12 @@ using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Pensionado;
 using Microsoft.EntityFrameworkCore;
 using Oracle.EntityFrameworkCore;
+using RolAccion_MH = FendaNo.Modelo.AH.RolAccion_MH;
+using AccionObjeto_MH = FendaNo.Modelo.AH.AccionObjeto_MH;
+using SecuenciaGlobal_MH = FendaNo.Modelo.PE.PEParticular.SecuenciaGlobal_MH;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
+using VinculacionDet_MPP = FendaNo.Modelo.PE.PEParticular.VinculacionDet_MPP;
+using Configuracion2_MH = FendaNo.Modelo.PE.PEParticular.Configuracion2_MH;
 
 namespace FendaNo.BD.Contexto
 {
@@ -51,7 +57,7 @@ namespace FendaNo.BD.Contexto
             // accepts, so paging is not sent as OFFSET/FETCH. LINQ written against this context
             // has to stay translatable in that mode.
             if (_settings.ProveedorBD == 3)
-                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility("11"));
+                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19));
             else if (_settings.ProveedorBD == 1)
                 optionsBuilder.UseSqlServer(_cadenaConexion);
             else

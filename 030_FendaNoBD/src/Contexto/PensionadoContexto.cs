@@ -4,6 +4,9 @@ using FendaNo.Modelo.Pensionado;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.AH;
+using Vinculacion_MPP = FendaNo.Modelo.Pensionado.Vinculacion_MPP;
+using VinculacionDet_MPP = FendaNo.Modelo.Pensionado.VinculacionDet_MPP;
+using Configuracion2_MH = FendaNo.Modelo.AH.Configuracion2_MH;
 
 namespace FendaNo.BD.Contexto
 {

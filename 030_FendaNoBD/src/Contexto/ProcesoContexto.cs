@@ -30,9 +30,9 @@ namespace FendaNo.BD.Contexto
             // The engine is chosen per instance from the settings. Any Motor value other than
             // Oracle and SqlServer throws, so a new engine needs its own branch here. The "11"
             // compatibility level keeps the generated Oracle SQL within what Oracle 11 accepts.
-            if (_settings.ProveedorBD == Motor.Oracle)
-                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility("11"));
-            else if (_settings.ProveedorBD == Motor.SqlServer)
+            if (_settings.ProveedorBD == (int)EnumProveedorBD.Oracle)
+                optionsBuilder.UseOracle(_cadenaConexion, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19));
+            else if (_settings.ProveedorBD == (int)EnumProveedorBD.SQLServer)
                 optionsBuilder.UseSqlServer(_cadenaConexion); // Usa SQL Server
             else
                 throw new ApplicationException("Proveedor de BD desconocido");

@@ -5,7 +5,6 @@ namespace FendaNo.BD.FM
     using FendaNo.Modelo.FM;
     using FendaNo.Modelo.PE;
     using System.Collections.Generic;
-    using System.Data.Entity;
     using System.Linq;
 
     public class CertCesantiaseInteresesBD : BaseBD

@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.FM;
 using FendaNo.Comun;
-using FendaNo.Modelo.MOV;
-using FendaNo.Comun.Paginado;
 using Microsoft.EntityFrameworkCore;
 using FendaNo.Modelo.PE;
 

@@ -1,5 +1,4 @@
 using FendaNo.BD.Contexto;
-using FendaNo.Modelo.Constantes;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;

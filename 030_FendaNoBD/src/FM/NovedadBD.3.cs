@@ -1,13 +1,7 @@
 using FendaNo.BD.Contexto;
-using FendaNo.BD.DTO;
-using FendaNo.BD.DTO.PE;
-using FendaNo.BD.FM.Context;
 using FendaNo.BD.PE;
-using FendaNo.BD.PE.Context;
 using FendaNo.Comun;
 using FendaNo.Modelo;
-using FendaNo.Modelo.Cartera;
-using FendaNo.Modelo.CTZ_ZALRATIA;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
@@ -16,7 +10,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static FendaNo.Comun.ExceptionsBusiness;
 
 namespace FendaNo.BD.FM
 {

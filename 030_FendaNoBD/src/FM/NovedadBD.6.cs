@@ -1,4 +1,3 @@
-using HumanoAPP.Helpers;
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;

@@ -11,6 +11,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
+using Configuracion2_MH = FendaNo.Modelo.AH.Configuracion2_MH;
 
 namespace FendaNo.BD.FM
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using FendaNo.Modelo.FM;
-using HumanoAPP.Helpers;
 using FendaNo.Modelo.PE;
 using FendaNo.BD.Contexto;
 using Dapper;

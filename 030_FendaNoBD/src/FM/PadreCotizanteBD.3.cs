@@ -1,21 +1,13 @@
 using System;
 using FendaNo.BD.Contexto;
-using FendaNo.Codigo;
 using FendaNo.Comun;
-using FendaNo.Comun.Dapper;
-using FendaNo.Modelo.Entidades.Reporting;
-using FendaNo.Modelo.Exceptions;
-using FendaNo.Comun.Constantes;
 using Microsoft.EntityFrameworkCore;
-using FendaNo.Modelo.Dtos;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.FM.FiltrosDTO;
 using Oracle.ManagedDataAccess.Client;
 using System.Data.SqlClient;
 using FendaNo.Modelo;
 using System.Linq;
 using System.Threading.Tasks;
-using FendaNo.Modelo.Comun;
 using FendaNo.Modelo.Pensionado;
 using Newtonsoft.Json.Linq;
 

@@ -5,11 +5,8 @@ using System.Data;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using FendaNo.Comun.Excepciones;
-using FendaNo.Comun.DTO.FM;
 using System.Data.Common;
 using System.Linq.Expressions;
-using EntityFramework.BulkInsert.Extensions;
 using FendaNo.Modelo;
 using FclConstants = FendaNo.Comun.Constantes.FclConstants;
 

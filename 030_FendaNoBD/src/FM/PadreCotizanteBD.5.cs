@@ -1,9 +1,6 @@
 using Dapper;
 using FendaNo.BD.Contexto;
-using FendaNo.BD.Utils;
-using FendaNo.Comun.Utils;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.Utils;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Oracle.ManagedDataAccess.Client;
@@ -62,7 +59,7 @@ namespace FendaNo.BD.FM
             // query runs.
             var parametroConexion = new OracleConnection(cadenaConexionParticular);
             
-            using (var ctx = new FendaNo.BD.Contexto.PEParticularContexto(parametroConexion))
+            using (var ctx = new FendaNo.BD.Contexto.PEParticularContexto(parametroConexion, Motor.Settings))
             {
                 IQueryable<PadreCotizanteFiltroPagoMensualItem> query = ctx.MensualidadPago.Select(x => new PadreCotizanteFiltroPagoMensualItem
                 {

@@ -9,7 +9,7 @@ using FendaNo.Modelo.FM;
 
 namespace FendaNo.BD.FM
 {
-    public class PadreCotizanteBD : BaseBD
+    public partial class PadreCotizanteBD : BaseBD
     {
         #region metodos
         /// <summary>

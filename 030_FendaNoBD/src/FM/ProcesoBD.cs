@@ -6,8 +6,6 @@ using FendaNo.Modelo.PE;
 using Dapper;
 using FendaNo.Modelo;
 using Microsoft.EntityFrameworkCore;
-using Domain;
-using FendaNo.Comun.ClasesTransversales;
 using static Dapper.SqlMapper;
 
 namespace FendaNo.BD.FM

@@ -5,7 +5,6 @@ using FendaNo.Modelo.FM;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.PE.Procesos.EnvioMensajeria;
 using FendaNo.Modelo.PP;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;

@@ -1,8 +1,6 @@
 using FendaNo.BD;
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Context;
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.AP;
 using FendaNo.Modelo.FM;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
@@ -12,7 +10,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using FendaNo.Comun.Enums;
-using static FendaNo.Comun.Enums.Enumerador;
 using static Microsoft.EntityFrameworkCore.DbLoggerCategory;
 
 namespace FendaNo.BD.FM

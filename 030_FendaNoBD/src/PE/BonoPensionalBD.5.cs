@@ -13,7 +13,7 @@ namespace FendaNo.BD.PE
     /// <summary>
     /// Data access for pension bond requests, built on the _contexto of BaseBD.
     /// </summary>
-    public class BonoPensionalBD : BaseBD
+    public partial class BonoPensionalBD : BaseBD
     {
         /// <summary>
         /// Lists pending bond requests for the inbox, mapped to BonosFiltroItem.

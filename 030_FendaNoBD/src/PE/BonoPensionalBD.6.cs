@@ -1,11 +1,6 @@
 using FendaNo.BD;
-using FendaNo.BD.PE.Busquedas;
-using FendaNo.BD.PE.Modelos;
 using FendaNo.Comun;
-using FendaNo.Comun.DTO_Datos;
-using FendaNo.Comun.DTO_Datos.PE;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.PE.Maestras;
 using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
@@ -18,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace FendaNo.BD.PE
 {
-    public class BonoPensionalBD : BaseBD
+    public partial class BonoPensionalBD : BaseBD
     {
         #region PASOS
 

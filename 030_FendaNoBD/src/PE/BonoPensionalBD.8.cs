@@ -1,13 +1,10 @@
 using FendaNo.Comun;
-using FendaNo.Comun.Templates.Base;
-using FendaNo.Modelo.Global;
 using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using FendaNo.Modelo.DTO;
 using Dapper;
 using Microsoft.EntityFrameworkCore;
 

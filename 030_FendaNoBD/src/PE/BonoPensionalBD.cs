@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using FendaNo.Comun.Datos;
-using FendaNo.Comun.Modelo;
 using FendaNo.Modelo.PE;
 using FendaNo.BD.Contexto;
 using System.Threading.Tasks;

@@ -1,8 +1,6 @@
 using Dapper;
 using FendaNo.BD.Contexto;
 using FendaNo.BD.FM;
-using FendaNo.Comun.Helpers;
-using FendaNo.Comun.VO;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.EntityFrameworkCore;
@@ -13,7 +11,6 @@ using System.Data;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using static FendaNo.Comun.Enums.Enumerador;
 
 namespace FendaNo.BD.PE
 {

@@ -1,6 +1,5 @@
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.Sistema;
 
 using System.Collections.Generic;
 using System.Linq;

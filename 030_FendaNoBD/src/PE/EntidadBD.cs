@@ -1,5 +1,4 @@
 using Dapper;
-using Helper;
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;

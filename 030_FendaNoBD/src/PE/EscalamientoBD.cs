@@ -1,7 +1,5 @@
 using FendaNo.BD.Contexto;
-using FendaNo.BD.LINQ;
 using FendaNo.Comun;
-using FendaNo.Comun.Helper;
 using FendaNo.Modelo;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.PE;

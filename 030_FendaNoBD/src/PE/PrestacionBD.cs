@@ -1,11 +1,8 @@
-using FendaNo.BD.Comun;
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Excepciones;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;
 using System.Linq;
-using static FendaNo.BD.Parametros;
 
 namespace FendaNo.BD.PE
 {

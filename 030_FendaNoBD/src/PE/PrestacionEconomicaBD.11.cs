@@ -5,11 +5,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using FendaNo.Comun.BD;
 using Oracle.ManagedDataAccess.Client;
 using FendaNo.Comun;
-using FendaNo.Comun.Report;
-using FendaNo.Comun.Log;
 using System.Net.Http;
 using Newtonsoft.Json;
 using FendaNo.Modelo;
@@ -19,14 +16,10 @@ using Microsoft.EntityFrameworkCore;
 using Oracle.EntityFrameworkCore.Metadata;
 using System.Reflection.Emit;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.Service;
-using FendaNo.Comun.NegocioIntegracion;
 using System.Net.Http.Headers;
 using FendaNo.Modelo.PE;
 using static FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 using Microsoft.EntityFrameworkCore.Storage;
-using FendaNo.Modelo.CL;
-using static FendaNo.Modelo.PE.ProcesoPrestacionSubPension_M;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 
 namespace FendaNo.BD.PE

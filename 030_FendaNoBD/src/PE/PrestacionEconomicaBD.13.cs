@@ -13,12 +13,9 @@ using Dapper;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.Common;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using Document = FendaNo.Modelo.PE.Document;
-using FendaNo.BD.DigitalizacionData;
-using Services;
 
 namespace FendaNo.BD.PE
 {

@@ -1,11 +1,8 @@
 using Dapper;
 using FendaNo.BD.Contexto;
-using FendaNo.BD.PEParticular;
-using FendaNo.BD.UtilidadesBD;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.SSV;
 using Microsoft.EntityFrameworkCore;
 using System.Data;
 using System.Data.Common;

@@ -1,13 +1,5 @@
-using Comun.Notificacion;
 using Dapper;
-using FendaNo.BD.Utilidades;
-using FendaNo.Comun.Constante;
-using FendaNo.Comun.Constantes;
-using FendaNo.Comun.Parametro;
-using FendaNo.Comun.UtilidadesAudi;
-using FendaNo.Comun.Utils;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.SAC;
 using Microsoft.EntityFrameworkCore;
 using System.Data;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using FendaNo.Comun.Logs;
 using FendaNo.Modelo.PE;
 using System.Linq;
 using Dapper;

@@ -2,7 +2,6 @@ using FendaNo.BD.Contexto;
 using FendaNo.Comun;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.VFC;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;

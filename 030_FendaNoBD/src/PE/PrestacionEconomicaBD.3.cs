@@ -1,6 +1,5 @@
 using FendaNo.Modelo;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.PA;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Internal;
 using Microsoft.EntityFrameworkCore.Storage;
@@ -16,9 +15,8 @@ using FendaNo.Modelo.Particular.PE;
 
 namespace FendaNo.BD.PE
 {
-    public class PrestacionEconomicaBD : BaseBD
+    public partial class PrestacionEconomicaBD : BaseBD
     {
-        private readonly PEContexto _contexto;
 
         public async Task<IList<FiltroPensionReverso>> CargarFiltroPension(FiltroPensionViewModel filtro, bool validarUsuario, List<decimal> estadosValidos)
         {

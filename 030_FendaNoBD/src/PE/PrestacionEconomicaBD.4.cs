@@ -4,12 +4,10 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using Dapper;
-using DD;
 using FendaNo.Modelo.PE;
 using FendaNo.BD.Contexto;
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
-using FendaNo.Modelo.Util;
 
 namespace FendaNo.BD.PE
 {

@@ -1,7 +1,5 @@
 using FendaNo.BD.Contexto;
-using FendaNo.BD.Resultado;
 using FendaNo.Modelo;
-using FendaNo.BD.Pensiones.Constantes;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
@@ -11,12 +9,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.PA;
 using FendaNo.Modelo.PE;
 using FendaNo.BD.PE;
 using System.Reflection.Emit;
 using Dapper;
-using FendaNo.BD.PE.Constantes;
 using FendaNo.Comun;
 
 namespace FendaNo.BD.PE

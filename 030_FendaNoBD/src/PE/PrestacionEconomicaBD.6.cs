@@ -5,9 +5,7 @@ using Dapper;
 using Newtonsoft.Json;
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.DTO.PE;
 using FendaNo.Modelo.FM;
-using FendaNo.BD.BDOracle;
 
 namespace FendaNo.BD.PE
 {

@@ -1,17 +1,13 @@
 using FendaNo.Modelo;
-using FendaNo.Modelo.BasesCliente.VaCore;
-using System.Data.Entity.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.XSD.XSD1;
 using FendaNo.Modelo.PE.PEParticular;
 using Dapper;
 
-using FendaNo.Modelo.AlMaAv;
 using System.Data;
 
 namespace FendaNo.BD.PE

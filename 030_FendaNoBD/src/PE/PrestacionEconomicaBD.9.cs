@@ -1,23 +1,14 @@
 using Dapper;
-using FendaNo.BD.MF;
 using FendaNo.Comun;
 using FendaNo.Modelo;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.FOVIS;
-using FendaNo.Modelo.ModeloRepotes;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.SAT.Contratacion;
-using FendaNo.Modelo.SAT.Lista;
-using FendaNo.Modelo.SAT.Maestros;
-using FendaNo.Modelo.SAT.Mensajes;
-using FendaNo.Modelo.SAT.Modelo;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using UF;
 
 
 

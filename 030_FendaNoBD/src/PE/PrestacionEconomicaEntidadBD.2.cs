@@ -1,12 +1,9 @@
-using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Linq;
 using Dapper;
 using System;
 using System.Collections.Generic;
 using System.Transactions;
-using FendaNo.Comun.Textos;
-using FendaNo.Modelo.Autenticacion.Entity;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.FM;

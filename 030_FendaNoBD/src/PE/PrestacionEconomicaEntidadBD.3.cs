@@ -1,16 +1,11 @@
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Utilidades;
-using FendaNo.Modelo.Veltenex;
-using FendaNo.Modelo.DataTable;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.PE.CamposPE;
 using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
-using Org.BouncyCastle.Ocsp;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

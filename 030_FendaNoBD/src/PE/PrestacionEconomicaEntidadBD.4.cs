@@ -6,21 +6,10 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using Humano.Comun;
-using Humano.Comun.Operadores;
-using FendaNo.BD.PE.PEParticular;
-using FendaNo.Comun.Constantes;
-using FendaNo.Comun.Expresiones;
-using FendaNo.Modelo.DTO.PE.Autorreconocimiento;
-using FendaNo.Modelo.DTO.PE.ExportarGiros;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.FM.Constantes;
-using FendaNo.Modelo.FM.DocumentosRyC;
-using FendaNo.Modelo.FM.Temp;
 using Microsoft.EntityFrameworkCore;
-using FendaNo.Modelo.PE.TempModel;
 
 namespace FendaNo.BD.PE
 {

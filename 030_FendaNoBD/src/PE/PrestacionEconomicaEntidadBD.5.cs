@@ -6,7 +6,6 @@ using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.VisualBasic;
-using static FendaNo.Modelo.EnumTipoDocumentoAfiliado;
 
 namespace FendaNo.BD.PE
 {

@@ -1,4 +1,3 @@
-using FendaNo.Modelo.DTO.Comun.AB;
 using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
@@ -6,13 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.FM.Embargo;
-using FendaNo.Modelo.Utilitario;
-using FendaNo.Comun.Funcion;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.Modelo.PE.PEParticular;
-using HumanoGALVOVEL_V2.Modelo.Clases.DTO;
-using HumanoGALVOVEL_V2.Modelos.Framework;
 
 namespace FendaNo.BD.PE;
 public partial class PrestacionEconomicaEntidadBD : BaseBD, IDisposable

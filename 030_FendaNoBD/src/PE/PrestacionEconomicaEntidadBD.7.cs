@@ -1,5 +1,4 @@
 using FendaNo.Comun;
-using FendaNo.Comun.Helper;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;

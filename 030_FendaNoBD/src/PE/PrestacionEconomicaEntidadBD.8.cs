@@ -7,15 +7,10 @@ using System.Data;
 using System.Linq;
 using Microsoft.EntityFrameworkCore.Internal;
 using Microsoft.EntityFrameworkCore;
-using FendaNo.Modelo.AT;
 using FendaNo.Modelo;
 
 using System;
 
-using FendaNo.Modelo.Particular.ServiciosDispacher;
-using FendaNo.Modelo.Particular.SolicitudPrestacionEconomica;
-using FendaNo.Modelo.Particular.ProcesoPrestacionEconomica;
-using FendaNo.Modelo.Particular.Administrativas.RegistrarEmpleado;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Particular.PE;
 using System.Threading.Tasks;

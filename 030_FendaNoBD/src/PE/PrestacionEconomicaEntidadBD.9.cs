@@ -1,10 +1,5 @@
 using FendaNo.BD.Contexto;
-using FendaNo.BD.Manager;
-using FendaNo.BD.Transaccional;
-using FendaNo.Comun.Funciones;
-using FendaNo.Comun.Global;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.PE.Asistencias;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Particular.PE;
 using Microsoft.EntityFrameworkCore;

@@ -1,7 +1,4 @@
 using FendaNo.BD.Contexto;
-using FendaNo.BD.Manager;
-using FendaNo.Comun.Funciones;
-using FendaNo.Comun.Global;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;

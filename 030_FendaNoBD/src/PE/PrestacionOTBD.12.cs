@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace FendaNo.BD.PE;
 
-public class PrestacionOTBD : BaseBD
+public partial class PrestacionOTBD : BaseBD
 {
     /// <summary>
     /// Este metodo, busca lo datos necesarios para precargar el motivo de prestacion

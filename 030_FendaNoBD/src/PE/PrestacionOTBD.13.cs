@@ -1,12 +1,4 @@
-using FendaNo.BD.SAB;
-using FendaNo.BD.TH;
-using FendaNo.BD.TH.Maestros;
-using FendaNo.Comun.Logs;
-using FendaNo.Modelo.ORC;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.SAB;
-using FendaNo.Modelo.SAB.BP;
-using FendaNo.Modelo.TH;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Internal;
 using Microsoft.EntityFrameworkCore.Storage;

@@ -3,14 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using System.Data.Entity.SqlServer;
-using System.Data.Entity.Core.Mapping;
-using FendaNo.Comun.OperacionResultado;
-using FendaNo.BD.Recursos;
 using Oracle.ManagedDataAccess.Client;
 using Oracle.ManagedDataAccess.Types;
 using System.Data;
-using FendaNo.BD.Oracle;
 using Microsoft.EntityFrameworkCore;
 using static System.Collections.Specialized.BitVector32;
 

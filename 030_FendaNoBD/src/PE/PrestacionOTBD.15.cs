@@ -3,20 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using FendaNo.Comun;
-using FendaNo.Comun.Informe;
-using FendaNo.Modelo.ME;
-using FendaNo.Comun.Mensajes;
 using Microsoft.EntityFrameworkCore;
 using System.Threading.Tasks;
-using FendaNo.Modelo.Base;
-using FendaNo.Modelo.Consulta;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.PE.CompAux;
-using FendaNo.Modelo.PE.EncuestaAux;
-using FendaNo.Modelo.PE.FiltroAux;
-using FendaNo.Modelo.PE.LiquidacionOTAux;
-using FendaNo.Modelo.PE.ProcesoPrestacionOTAux;
-using BLL.PIB.Enumerado;
 
 namespace FendaNo.BD.PE
 {

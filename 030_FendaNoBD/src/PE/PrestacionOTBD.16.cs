@@ -7,7 +7,7 @@ using FendaNo.Modelo.PE;
 
 namespace FendaNo.BD.PE
 {
-    public class PrestacionOTBD : BaseBD
+    public partial class PrestacionOTBD : BaseBD
     {
         public async Task<string> ObtenerTipoDocumento_Asignado(decimal codPrestacion)
         {

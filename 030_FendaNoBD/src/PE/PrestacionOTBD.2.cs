@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static FendaNo.Comun.Constantes;
 
 namespace FendaNo.BD.PE
 {

@@ -3,7 +3,6 @@ using FendaNo.Comun;
 using FendaNo.Modelo;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.Programa_Extra;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
 using System;
@@ -134,20 +133,7 @@ namespace FendaNo.BD.PE
             return itemDetActual;
         }
 
-        public async Task<decimal> UltimoConsecutivoLiquidacion(decimal codPrestacion)
-        {
-
-            var registro = await _contexto.PrestacionLiquidacion_MPE
-                .Where(x => x.CODPRESTACION == codPrestacion)
-                .OrderByDescending(x => x.ITEM)
-                .FirstOrDefaultAsync();
-
-            if (registro == null)
-                return 0;
-
-            // A result of 0 means the claim has no settlement item yet or its latest ITEM is null.
-            return registro.ITEM ?? 0;
-        }
+        // UltimoConsecutivoLiquidacion: merged with PrestacionOTBD.13.cs, whose copy (PreLiquidacion_H_MPE.CONSECUTIVO) its callers need
 
         public async Task<PreLiquidacion_H_MPE> SeleccionarLiquidacionItemAnterior(decimal codPrestacion)
         {

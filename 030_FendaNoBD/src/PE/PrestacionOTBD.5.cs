@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Excepciones;
 using FendaNo.Modelo.PE;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
 using Dapper;
 using System.Runtime.Intrinsics.X86;
-using FendaNo.Comun.Helpers;
 using System.Runtime.CompilerServices;
 using FendaNo.Modelo.PP;
 

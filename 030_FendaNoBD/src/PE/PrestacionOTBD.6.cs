@@ -1,11 +1,6 @@
 using FendaNo.Comun;
-using FendaNo.Comun.Dto;
 using FendaNo.Modelo;
-using FendaNo.Modelo.CF;
-using FendaNo.Modelo.DF;
-using FendaNo.Modelo.OPF;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.Seguridad;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
@@ -14,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace FendaNo.BD.PE
 {
-    public class PrestacionOTBD:BaseBD
+    public partial class PrestacionOTBD : BaseBD
     {
         /// <summary>
         /// Lista de filtros que seran utilizados en la opcion de reversos de orden de trabajo para pensión

@@ -1,10 +1,5 @@
 using Microsoft.EntityFrameworkCore;
-using FendaNo.Comun.Constantes;
-using FendaNo.Modelo.BC;
-using FendaNo.Modelo.BS;
-using FendaNo.Modelo.Constantes;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.SEG;
 using Oracle.ManagedDataAccess.Client;
 using System;
 using System.Collections.Generic;
@@ -13,9 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using FendaNo.Modelo;
 using System.Security.Cryptography;
-using FendaNo.Modelo.MAELEM;
-using static FendaNo.Comun.Metodos.DevolverOracleHelp;
-using static FendaNo.Modelo.PE.RespuestaOTFiltroViewModel;
 using System.Data.Common;
 
 namespace FendaNo.BD.PE

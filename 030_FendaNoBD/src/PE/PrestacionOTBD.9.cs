@@ -1,8 +1,6 @@
-using FendaNo.Comun.DTO;
 using FendaNo.Modelo.PE;
 using FendaNo.BD.PE;
 using System.Linq;
-using FendaNo.Modelo.DTO;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Threading.Tasks;

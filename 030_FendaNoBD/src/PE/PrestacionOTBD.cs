@@ -2,7 +2,6 @@ using FendaNo.BD;
 using FendaNo.BD.Contexto;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.PE.Reportes;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections;

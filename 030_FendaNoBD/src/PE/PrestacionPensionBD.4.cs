@@ -5,11 +5,8 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Dapper;
 using FendaNo.Comun;
-using FendaNo.Modelo.Entidades;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
-using static FendaNo.Comun.Constantes;
-using static FendaNo.Modelo.PE.Constantes.EstadosOperacionesPE;
 using static Dapper.SqlMapper;
 
 namespace FendaNo.BD.PE

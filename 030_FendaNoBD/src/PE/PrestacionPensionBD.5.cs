@@ -5,11 +5,9 @@ using System.Threading.Tasks;
 using FendaNo.Comun;
 using System.Security.Cryptography;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.AdministradorArchivosGenericos;
 using Oracle.EntityFrameworkCore;
 using Dapper;
 using System.Data;
-using FendaNo.Modelo.DatosReporte;
 using Microsoft.EntityFrameworkCore;
 
 namespace FendaNo.BD.PE

@@ -1,4 +1,3 @@
-using FendaNo.Comun.Constante;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PP;
 using Microsoft.EntityFrameworkCore;
@@ -11,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace FendaNo.BD.PE
 {
-    public class PrestacionPensionBD : BaseBD
+    public partial class PrestacionPensionBD : BaseBD
     {
         public async Task CambioEstadoPrestacionPension(decimal codPrestacion, decimal codProcesoPrestacionActual, decimal codEstadoPasoActual, decimal codProcesoPasoNuevo, decimal codPrestacionEstadoNuevo, string obs)
         {

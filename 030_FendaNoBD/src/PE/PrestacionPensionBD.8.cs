@@ -1,8 +1,4 @@
-using FendaNo.Comun.Excepciones;
-using FendaNo.Modelo.Administracion;
-using FendaNo.Modelo.General;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.RequestReponse;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
@@ -11,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace FendaNo.BD.PE
 {
-    public class PrestacionPensionBD : BaseBD
+    public partial class PrestacionPensionBD : BaseBD
     {
         public async Task<Prestacion_MPE> getPrestacion(decimal codPrestacion)
         {

@@ -1,6 +1,5 @@
 using FendaNo.BD;
 using FendaNo.BD.Contexto;
-using FendaNo.Modelo.Generico;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;

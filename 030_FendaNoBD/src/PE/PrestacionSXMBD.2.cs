@@ -6,8 +6,6 @@ using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.EntityFrameworkCore;
 using Dapper;
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Dtos.PE;
-using FendaNo.Modelo.PE.Config;
 
 namespace FendaNo.BD.PE;
 

@@ -7,28 +7,20 @@ using System.Linq;
 using FendaNo.BD.Contexto;
 using FendaNo.Comun;
 using FendaNo.Modelo;
-using FendaNo.Modelo.SYG;
 using Dapper;
-using FendaNo.Alertas;
-using FendaNo.Modelo.ADM;
-using FendaNo.Modelo.GI;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.VM;
 using Microsoft.EntityFrameworkCore;
-using FendaNo.Modelo.Entidades.PE;
 using System.Runtime.Intrinsics.X86;
 using System.Runtime.Intrinsics.Arm;
 using Microsoft.EntityFrameworkCore.Metadata.Internal;
 using System.Security.Cryptography;
-using FendaNo.Modelo.PE.ReembolsoRenta;
 
 namespace FendaNo.BD.PE
 {
-    public class PrestacionSXMBD : BaseBD
+    public partial class PrestacionSXMBD : BaseBD
     {
-        private readonly FMContexto _FMContexto;
 
         public UsuarioAsignaVM ObtenerUsuarioAsignarGALBEDEX(string rol,List<decimal> estadosValidos,decimal codAsignacion)
         {

@@ -1,10 +1,7 @@
 using FendaNo.BD.Contexto;
 using FendaNo.Comun;
-using FendaNo.Modelo.Common;
-using FendaNo.Modelo.Exceptions;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.Personalizacion;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
@@ -130,7 +127,7 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<List<LiquidacionOTViewModel>> CrearObjetoViewModelAsync(string cadenaConexionParticular, decimal codPrestacion)
         {
-            var _context = new PEParticularContexto(cadenaConexionParticular);
+            var _context = new PEParticularContexto(cadenaConexionParticular, Motor.Settings);
             var query = _contexto.PrestacionEconomicaView
                         .Where(x => x.CODPRESTACIONECONOMICA == codPrestacion)
                         .Select(x => new LiquidacionOTViewModel

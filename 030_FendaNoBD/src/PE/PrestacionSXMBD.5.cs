@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using FendaNo.BD.Contexto;
-using FendaNo.BD.PE.DAL;
 using FendaNo.Modelo;
 using System.Data;
 using System.Data.SqlClient;

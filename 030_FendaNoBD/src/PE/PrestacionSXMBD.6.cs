@@ -5,18 +5,13 @@ using System.Threading.Tasks;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
-using FendaNo.BD.Adaptador;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.Vistas;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.BD.Contexto;
 using System.Data;
 using Dapper;
-using FendaNo.Modelo.Excepciones;
-using FendaNo.Modelo.Particular.Colpensiones;
-using FendaNo.Adaptador;
 using FendaNo.Modelo.Pensionado;
 using Oracle.ManagedDataAccess.Client;
 using Microsoft.EntityFrameworkCore.Diagnostics;
@@ -24,6 +19,7 @@ using Oracle.EntityFrameworkCore.Infrastructure;
 using Oracle.EntityFrameworkCore.Storage.Internal;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.EntityFrameworkCore.SqlServer.Storage.Internal;
+using VinculacionDet_MPP = FendaNo.Modelo.PE.PEParticular.VinculacionDet_MPP;
 
 namespace FendaNo.BD.PE
 {

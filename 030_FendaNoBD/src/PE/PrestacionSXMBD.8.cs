@@ -1,7 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Comun;
 using FendaNo.Modelo;
-using FendaNo.Modelo.OportunidadPrestacion_M;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
 using System;

@@ -13,7 +13,6 @@ using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
 using System.Data.Common;
 using Oracle.EntityFrameworkCore.Metadata;
-using FendaNo.Modelo.Others;
 
 namespace FendaNo.BD.PE
 {

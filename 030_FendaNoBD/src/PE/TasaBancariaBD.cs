@@ -1,5 +1,4 @@
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Extensiones;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
 using FendaNo.Comun;
-using FendaNo.Comun.BD;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;

@@ -1,13 +1,8 @@
 using Dapper;
-using FendaNo.BD.Adr;
 using FendaNo.Comun;
 using FendaNo.Modelo;
-using FendaNo.Modelo.NORVOZA;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.PE.Historico;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.PE.TDR;
-using FendaNo.Modelo.Vistas;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Microsoft.EntityFrameworkCore;
 using System.Security.Cryptography.X509Certificates;
 using Oracle.ManagedDataAccess.Client;
 using FendaNo.Modelo;
-using FendaNo.Utilidades;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;

@@ -1,5 +1,4 @@
 using FendaNo.BD.Contexto;
-using FendaNo.Comun.Excepciones;
 using FendaNo.Modelo;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;

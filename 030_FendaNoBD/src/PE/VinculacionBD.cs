@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaNo.BD.Contexto;
 using FendaNo.Comun;
-using FendaNo.Modelo.PE.VinculacionPostulacion;
-using FendaNo.Modelo.SIAT;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.SEG;
 
 namespace FendaNo.BD.PE
 {

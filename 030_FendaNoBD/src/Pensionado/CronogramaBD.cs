@@ -2,13 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using FendaNo.BD.Contexto;
-using FendaNo.BD.Modelo;
 using FendaNo.Modelo;
-using FendaNo.Modelo.PE.Financiero;
-using FendaNo.Modelo.PE.Liquidacion;
-using FendaNo.Modelo.PE.Pensionado;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.PE.Calculo;
 
 using System.Collections.Generic;
 using FendaNo.Modelo.Pensionado;

@@ -1,5 +1,3 @@
-using FendaNo.Comun.Busquedas;
-using FendaNo.Comun.Extensores;
 using Microsoft.EntityFrameworkCore;
 using FendaNo.Modelo.AH;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
@@ -14,6 +12,9 @@ using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.EntityFrameworkCore.Utilities;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP.TO;
+using Conexion_MH_TO = FendaNo.Modelo.PE.TO.Conexion_MH_TO;
+using Entidad_MH_TO = FendaNo.Modelo.PE.TO.Entidad_MH_TO;
+using Vinculacion_MPP_TO = FendaNo.Modelo.PE.TO.Vinculacion_MPP_TO;
 
 namespace FendaNo.BD.Contexto.TO
 {
@@ -33,7 +34,7 @@ namespace FendaNo.BD.Contexto.TO
         /// Constructor for use without dependency injection. The motor value and connection string
         /// go straight to the base type.
         /// </summary>
-        public BDContextoPrestacionesEconomicas_TO(BDContextoPrestacionesEconomicas_TO.Motor motor, string cadenaConexion) : base(motor, cadenaConexion) { 
+        public BDContextoPrestacionesEconomicas_TO(Motor motor, string cadenaConexion) : base(motor, cadenaConexion) { 
         }
 
         public DbSet<TipoPrestacion_MPE_TO> TipoPrestacion_MPE  { get; set; }

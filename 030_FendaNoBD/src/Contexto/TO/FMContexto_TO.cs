@@ -4,6 +4,7 @@ using FendaNo.Modelo.FM.TO;
 using FendaNo.Modelo.PE.TO;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
+using Conexion_MH_TO = FendaNo.Modelo.FM.TO.Conexion_MH_TO;
 
 namespace FendaNo.BD.Contexto.TO
 {

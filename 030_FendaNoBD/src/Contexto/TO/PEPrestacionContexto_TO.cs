@@ -4,6 +4,9 @@ using FendaNo.Modelo.PP.TO;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.FM.TO;
 using FendaNo.Modelo.FM;
+using Parentesco_MPP_TO = FendaNo.Modelo.PE.TO.Parentesco_MPP_TO;
+using Entidad_MH_TO = FendaNo.Modelo.PE.TO.Entidad_MH_TO;
+using Vinculacion_MPP_TO = FendaNo.Modelo.PE.TO.Vinculacion_MPP_TO;
 
 namespace FendaNo.BD.Contexto.TO
 {

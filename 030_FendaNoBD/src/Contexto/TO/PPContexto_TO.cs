@@ -1,11 +1,12 @@
-using FendaNo.Comun.Serilog.Interface;
 using FendaNo.Modelo;
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.PE.Base;
 using FendaNo.Modelo.PE.TO;
-using FendaNo.Modelo.PP.Base;
 using FendaNo.Modelo.PP.TO;
 using Microsoft.EntityFrameworkCore;
+using Conexion_MH_TO = FendaNo.Modelo.PP.TO.Conexion_MH_TO;
+using Entidad_MH_TO = FendaNo.Modelo.PP.TO.Entidad_MH_TO;
+using Parentesco_MPP_TO = FendaNo.Modelo.PP.TO.Parentesco_MPP_TO;
+using Vinculacion_MPP_TO = FendaNo.Modelo.PE.TO.Vinculacion_MPP_TO;
 
 namespace FendaNo.BD.Contexto.TO
 {

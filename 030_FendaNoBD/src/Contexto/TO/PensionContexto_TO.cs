@@ -1,7 +1,5 @@
-using FendaNo.BD.Mapeo.TO;
 using FendaNo.Modelo;
 using FendaNo.Modelo.FM.TO;
-using FendaNo.Modelo.PA.TO;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP.TO;
 using Microsoft.EntityFrameworkCore;

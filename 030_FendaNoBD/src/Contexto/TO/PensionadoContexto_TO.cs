@@ -5,6 +5,7 @@ using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.Modelo.FM.TO;
 using FendaNo.Modelo.AH;
+using Vinculacion_MPP_TO = FendaNo.Modelo.PE.TO.Vinculacion_MPP_TO;
 
 namespace FendaNo.BD.Contexto.TO
 {

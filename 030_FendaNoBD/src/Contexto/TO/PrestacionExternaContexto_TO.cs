@@ -1,6 +1,5 @@
 using FendaNo.BD;
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.GA;
 using Microsoft.EntityFrameworkCore;
 
 namespace FendaNo.BD.Contexto.TO
@@ -33,7 +32,7 @@ namespace FendaNo.BD.Contexto.TO
         /// <summary>
         /// Obtiene o establece la tabla PRESTACIONECONOMICA_TPE
         /// </summary>
-        public DbSet<Modelo.PE.TO.PrestacionEconomica_MPE_TO> PrestacionEconomica_MPE { get; set; }
+        public DbSet<PrestacionEconomica_MPE_TO> PrestacionEconomica_MPE { get; set; }
 
         /// <summary>
         /// Obtiene o establece la tabla PRESTACIONINFORMACION_TPE
@@ -68,7 +67,7 @@ namespace FendaNo.BD.Contexto.TO
         /// <summary>
         /// Obtiene o establece la tabla PRESTACIONECONOMICAEXT_TPE
         /// </summary>
-        public DbSet<Modelo.PE.TO.PrestacionEconomicaExt_MPE_TO> PrestacionEconomicaExt_MPE { get; set; }
+        public DbSet<PrestacionEconomicaExt_MPE_TO> PrestacionEconomicaExt_MPE { get; set; }
 
         /// <summary>
         /// Obtiene o establece la tabla PRESTACIONINFORMACIONEXT_TPE
@@ -125,7 +124,7 @@ namespace FendaNo.BD.Contexto.TO
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             //Configuramos el entity PrestacionEconomica_MPE_TO
-            modelBuilder.Entity<Modelo.PE.TO.PrestacionEconomica_MPE_TO>().ToTable("PRESTACIONECONOMICA_TPE")
+            modelBuilder.Entity<PrestacionEconomica_MPE_TO>().ToTable("PRESTACIONECONOMICA_TPE")
                 .HasKey(m => new { m.CODPRESTACIONECONOMICA });
 
             //Configuramos el entity PrestacionInformacion_MPE_TO
@@ -153,7 +152,7 @@ namespace FendaNo.BD.Contexto.TO
                 .HasKey(m => new { m.CODEMBARGO });
 
             //Configuramos el entity PrestacionEconomicaExt_MPE_TO
-            modelBuilder.Entity<Modelo.PE.TO.PrestacionEconomicaExt_MPE_TO>().ToTable("PRESTACIONECONOMICAEXT_TPE")
+            modelBuilder.Entity<PrestacionEconomicaExt_MPE_TO>().ToTable("PRESTACIONECONOMICAEXT_TPE")
                 .HasKey(m => new { m.CODPRESTACIONECONOMICA });
 
             //Configuramos el entity PrestacionInformacionExt_MPE_TO

@@ -1,5 +1,4 @@
 using FendaNo.BD.Contexto.TO;
-using FendaNo.BD.Persistencia.TO;
 using FendaNo.Modelo.FM.TO;
 using System.Linq;
 

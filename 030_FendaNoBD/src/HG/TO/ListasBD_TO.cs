@@ -3,7 +3,6 @@ namespace FendaNo.BD.HG.TO
     using Dapper;
     using FendaNo.BD.Contexto;
     using FendaNo.BD.Contexto.TO;
-    using FendaNo.BD.ExtensionMethods;
     using FendaNo.Comun;
     using FendaNo.Modelo.PE;
     using FendaNo.Modelo.PP;

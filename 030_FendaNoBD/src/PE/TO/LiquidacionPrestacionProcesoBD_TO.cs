@@ -5,16 +5,8 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PP.TO;
 using System.Collections.Generic;
 using System.Linq;
-using FendaNo.Modelo.AE;
 using Microsoft.EntityFrameworkCore;
-using FendaNo.Comun.PE.TO;
-using FendaNo.Comun.Comun;
-using FendaNo.Comun.PP.TO;
-using FendaNo.BD.CO.TO;
-using FendaNo.Comun.AE.TO;
-using FendaNo.BD.CO;
 using Dapper;
-using FendaNo.Modelo.AR;
 
 namespace FendaNo.BD.PE.TO
 

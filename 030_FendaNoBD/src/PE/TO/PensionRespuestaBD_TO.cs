@@ -1,11 +1,7 @@
 using FendaNo.BD.Contexto;
 using FendaNo.BD.Contexto.TO;
 using FendaNo.Comun;
-using FendaNo.Comun.TO;
 using FendaNo.Modelo;
-using FendaNo.Modelo.ADM;
-using FendaNo.Modelo.CC;
-using FendaNo.Modelo.GE;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using Microsoft.EntityFrameworkCore;

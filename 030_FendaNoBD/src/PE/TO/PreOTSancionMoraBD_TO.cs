@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FendaNo.BD.Contexto.TO;
-using FendaNo.BD.General;
 using FendaNo.Modelo.PE.TO;
 
 namespace FendaNo.BD.PE.TO

@@ -1,6 +1,5 @@
 using FendaNo.BD.Contexto;
 using FendaNo.BD.Contexto.TO;
-using FendaNo.BD.Rep.TO;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;

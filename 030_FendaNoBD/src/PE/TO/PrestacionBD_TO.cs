@@ -7,13 +7,10 @@ namespace FendaNo.BD.PE.TO
     using FendaNo.Modelo;
     using FendaNo.Modelo.FM;
     using FendaNo.Modelo.PE;
-    using FendaNo.Modelo.PE.Enumerado;
     using FendaNo.BD.Contexto;
     using FendaNo.BD.Contexto.TO;
     using FendaNo.Modelo.PE.TO;
     //------------------------
-    using Comun.Fecha;
-    using Comun.Excepcion.BaseDeDatos;
     using Microsoft.EntityFrameworkCore;
 
     public partial class PrestacionBD_TO : BaseBD

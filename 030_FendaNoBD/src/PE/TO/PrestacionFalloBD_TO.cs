@@ -1,11 +1,5 @@
-using FendaNo.BD.Contexto.CA;
-using FendaNo.BD.Contexto.EA;
-using FendaNo.BD.Contexto.EAMAG;
-using FendaNo.BD.Contexto.PE;
 using FendaNo.BD.Contexto.TO;
 using FendaNo.Comun;
-using FendaNo.Modelo.CA;
-using FendaNo.Modelo.EA;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using Microsoft.EntityFrameworkCore;

@@ -1,7 +1,6 @@
 using Dapper;
 using FendaNo.BD.Contexto;
 using FendaNo.BD.Contexto.TO;
-using FendaNo.BD.PE.TO.Interface;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;

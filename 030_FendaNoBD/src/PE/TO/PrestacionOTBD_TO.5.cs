@@ -9,8 +9,6 @@ using System.Collections.Concurrent;
 using System.Data.SqlTypes;
 using Microsoft.EntityFrameworkCore;
 using Oracle.ManagedDataAccess.Client;
-using FendaNo.Modelo.PE.Seguridad;
-using FendaNo.Modelo.PE.Configuracion;
 using System.Linq;
 
 namespace FendaNo.BD.PE.TO

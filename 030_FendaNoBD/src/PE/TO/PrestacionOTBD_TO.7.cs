@@ -1,8 +1,4 @@
-using FendaNo.BD.Contexto.PC;
-using FendaNo.Comun.Constantes;
-using FendaNo.Comun.DTO;
 using FendaNo.BD.Contexto.TO;
-using FendaNo.Modelo.PC;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;

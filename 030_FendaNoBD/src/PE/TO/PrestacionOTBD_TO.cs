@@ -1,7 +1,6 @@
 namespace FendaNo.BD.PE.TO
 {
     using FendaNo.BD.Contexto;
-    using FendaNo.BD.Contexto.PE;
     using FendaNo.BD.Contexto.TO;
     using FendaNo.Modelo.PE;
     using FendaNo.Comun;
@@ -13,7 +12,7 @@ namespace FendaNo.BD.PE.TO
     using System.Data;
     using System.Linq;
 
-    public class PrestacionOTBD_TO : BaseBD
+    public partial class PrestacionOTBD_TO : BaseBD
     {
 
         private readonly PEPrestacionContexto_TO _contexto;

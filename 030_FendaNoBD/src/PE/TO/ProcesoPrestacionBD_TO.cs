@@ -1,4 +1,3 @@
-using FendaNo.BD.Comun;
 using FendaNo.BD.Contexto;
 using FendaNo.BD.Contexto.TO;
 using FendaNo.Comun;

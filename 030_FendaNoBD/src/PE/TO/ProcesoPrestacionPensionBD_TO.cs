@@ -4,7 +4,6 @@ using FendaNo.Modelo;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
-using FendaNo.Comun.TO;
 
 namespace FendaNo.BD.PE.TO
 {

@@ -1,5 +1,4 @@
 using Oracle.ManagedDataAccess.Client;
-using FendaNo.Comun.TO;
 using Dapper;
 using Oracle.EntityFrameworkCore.Query.Internal;
 using FendaNo.Modelo.PE.TO;

@@ -1,11 +1,9 @@
-using FendaNo.BD.Contexto.PE;
 using FendaNo.BD.Contexto.TO;
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.Pensionado;
-using FendaNo.Modelo.TO;
 using System.Collections.Generic;
 using System.Linq;
 using static Dapper.SqlMapper;

@@ -6,7 +6,6 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.BD.Contexto.TO;
 using System.Data.SqlClient;
-using FendaNo.BD.Contexto.PE;
 using Dapper;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.BD.Contexto;

@@ -1,7 +1,6 @@
 using Dapper;
 using FendaNo.BD.Contexto;
 using FendaNo.BD.Contexto.TO;
-using FendaNo.BD.PP.TO.Extension;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.Pensionado;
@@ -13,7 +12,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
-using FendaNo.Modelo.PE.Dto;
 
 namespace FendaNo.BD.PP.TO
 {

@@ -8,7 +8,7 @@ namespace FendaNo.BD.PP.TO
     public class CertificacionCetilBD_TO : BaseBD
     {
         private BDContextoCertificacion_TO _contexto;
-        public CertificacionCetilBD_TO(Comun.Motor MotorBD) : base(MotorBD)
+        public CertificacionCetilBD_TO(Motor MotorBD) : base(MotorBD)
         {
             _contexto = MotorBD.BDContextoCertificacion_TO;
         }

@@ -13,7 +13,7 @@ namespace FendaNo.BD.PP.TO
         private BDContextoCertificacion_TO _contexto;
         private readonly IDbConnection _dbConnection;
 
-        public CertificacionDocumentoBD_TO(Comun.Motor motor) : base(motor)
+        public CertificacionDocumentoBD_TO(Motor motor) : base(motor)
         {
             _contexto = motor.BDContextoCertificacion_TO;
             // The Dapper query goes through this raw Oracle connection, not through the EF context

@@ -8,7 +8,7 @@ namespace FendaNo.BD.PP.TO
     public class EmpleadoBD_TO : BaseBD
     {
         private readonly PPContexto_TO _contexto;
-        public EmpleadoBD_TO(Comun.Motor motor) : base(motor)
+        public EmpleadoBD_TO(Motor motor) : base(motor)
         {
             _contexto = motor.PPContexto_TO;
         }

@@ -5,7 +5,6 @@ using FendaNo.BD.Contexto.TO;
 using FendaNo.Modelo;
 using Microsoft.EntityFrameworkCore;
 using FendaNo.Modelo.Particular.PE;
-using FendaNo.Modelo.AE;
 using FendaNo.Modelo.PE;
 using FendaNo.BD.Contexto;
 using FendaNo.Comun;

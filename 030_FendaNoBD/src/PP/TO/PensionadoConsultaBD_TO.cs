@@ -1,5 +1,3 @@
-using FendaNo.Comun.Contexto;
-using FendaNo.Comun.Mensajeria;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PP.TO;
 using System.Linq;

@@ -4,7 +4,6 @@ using FendaNo.Modelo;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PP.TO;
-using FendaNo.Modelo.TO;
 using Microsoft.EntityFrameworkCore.SqlServer;
 using Microsoft.EntityFrameworkCore.Storage;
 using System;

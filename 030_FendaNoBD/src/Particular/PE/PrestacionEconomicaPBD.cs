@@ -1,8 +1,4 @@
 using FendaNo.BD.Contexto;
-using FendaNo.BD.Enum;
-using FendaNo.BD.Extensores;
-using FendaNo.BD.Particular.Datos;
-using FendaNo.Comun.Excepciones;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.FM;
