@@ -1,7 +1,4 @@
 // Clases del modelo que 030 pide con un nombre y que FendaNo.Modelo tiene con otro (sufijo _TO).
-global using PagoCesantia_MCL = FendaNo.Modelo.PE.TO.PagoCesantia_MCL_TO;
-global using PagoCesantiaExt_MCL = FendaNo.Modelo.PE.TO.PagoCesantiaExt_MCL_TO;
-global using PensionActoDet_MPE = FendaNo.Modelo.PE.TO.PensionActoDet_MPE_TO;
 global using OrigenEscalamiento_MTH = FendaNo.Modelo.HG.TO.OrigenEscalamiento_MTH_TO;
 global using MotivoCertificacion_MPP = FendaNo.Modelo.PP.TO.MotivoCertificacion_MPP_TO;
 global using PasoXProcesoCertificacion_MPP = FendaNo.Modelo.PP.TO.PasoXProcesoCertificacion_MPP_TO;
@@ -12,10 +9,6 @@ global using NivelContratacion_MPP = FendaNo.Modelo.PE.TO.NivelContratacion_MPE_
 global using MotivoInvalidez_MPE = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
 // y al revés: contextos TO que piden con sufijo _TO clases que FendaNo.Modelo.PE tiene sin él.
 global using Certificacion_MPP_TO = FendaNo.Modelo.PE.Certificacion_MPP;
-global using CertificacionEmpleado_MPP_TO = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
-global using CertificacionAsignacion_MPP_TO = FendaNo.Modelo.PE.CertificacionAsignacion_MPP;
 global using CertificacionDocumentos_MPP_TO = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
-global using PrestacionEconomica_MPE_TO = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
-global using PrestacionEconomicaExt_MPE_TO = FendaNo.Modelo.PE.PrestacionEconomicaExt_MPE;
 global using ValidacionEmpleado_MPP_TO = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
 global using ActoAdministrativo_MTH_TO = FendaNo.Modelo.PE.ActoAdministrativo_MH;
