@@ -1,5 +1,11 @@
 using System.Collections.Generic;
 using EvbeLio.PE.Modelo;
+using HistoriaLabConsolidada_MPP = FendaNo.Modelo.PE.HistoriaLabConsolidada_MPP;
+using Empleado = FendaNo.Modelo.PE.Empleado;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using Anticipo = FendaNo.Modelo.PE.Anticipo;
+using PrestacionAsignacion_MPE = FendaNo.Modelo.PE.PrestacionAsignacion_MPE;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
 
 namespace EvbeLio.FM.Modelo
 {

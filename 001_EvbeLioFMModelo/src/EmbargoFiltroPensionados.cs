@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using EmbargoFiltroItem = FendaNo.Modelo.FM.EmbargoFiltroItem;
 
 namespace EvbeLio.FM.Modelo
 {

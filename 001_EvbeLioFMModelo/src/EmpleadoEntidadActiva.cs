@@ -1,5 +1,6 @@
 using EvbeLio.PP.Modelo;
 using System;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
 
 namespace EvbeLio.FM.Modelo
 {

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using EvbeLio.PE.Modelo;
+using Entidad_MH = FendaNo.Modelo.PE.Entidad_MH;
+using PensionadoRUAF_MPE = FendaNo.Modelo.Particular.PE.PensionadoRUAF_MPE;
 
 namespace EvbeLio.FM.Modelo
 {

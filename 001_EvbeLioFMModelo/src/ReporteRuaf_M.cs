@@ -2,6 +2,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.SS.Modelo;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
+using PensionadoRUAF_MPE = FendaNo.Modelo.Particular.PE.PensionadoRUAF_MPE;
 
 namespace EvbeLio.FM.Modelo
 {

@@ -1,5 +1,10 @@
 using System;
 using System.Collections.Generic;
+using Embargo_MFM = FendaNo.Modelo.FM.Embargo_MFM;
+using EmbargoAplica_MFM = FendaNo.Modelo.FM.EmbargoAplica_MFM;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
+using Factor_MFM = FendaNo.Modelo.FM.Factor_MFM;
 
 namespace EvbeLio.FM.Modelo
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EvbeLio.PE.Modelo;
+using Empleado = FendaNo.Modelo.PE.Empleado;
 
 namespace EvbeLio.FM.Modelo
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
+using Anticipo = FendaNo.Modelo.PE.Anticipo;
 // Clase para manejar la consulta en cesantías y omitir el uso de DataTable
 namespace EvbeLio.CL.Modelo
 {

@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
+using Embargo_MFM = FendaNo.Modelo.FM.Embargo_MFM;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using EmbargoAplica_MFM = FendaNo.Modelo.FM.EmbargoAplica_MFM;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.CL.Modelo
 {

@@ -1,6 +1,7 @@
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using System.Collections.Generic;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
 
 namespace EvbeLio.CL.Modelo
 {

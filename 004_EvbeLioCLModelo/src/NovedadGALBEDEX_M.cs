@@ -1,4 +1,6 @@
 using EvbeLio.FM.Modelo;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using Embargo_MFM = FendaNo.Modelo.FM.Embargo_MFM;
 
 namespace EvbeLio.CL.Modelo
 {

@@ -1,4 +1,6 @@
 using EvbeLio.PP.Modelo;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.CL.Modelo
 {
@@ -27,7 +29,7 @@ namespace EvbeLio.CL.Modelo
         /// <summary>
         /// Vinculación actual.
         /// </summary>
-        public EvbeLio.PE.Modelo.Vinculacion_MPP Vinculacion { get; set; }
+        public FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP Vinculacion { get; set; }
 
         /// <summary>
         /// Vinculación Det actual.

@@ -22,13 +22,13 @@ namespace EvbeLio.CL.Modelo
         {
             NovPeriodica = new NovPeriodica_MCL();
             Vinculacion = new EvbeLio.PP.Modelo.Vinculacion_MPP();
-            Empleado = new EvbeLio.PP.Modelo.Empleado_MPP();
+            Empleado = new FendaNo.Modelo.Particular.FM.Empleado_MPP();
             Concepto = new Concepto_MCL();
 
         }
         public NovPeriodica_MCL NovPeriodica { get; set; }
 
-        public EvbeLio.PP.Modelo.Empleado_MPP Empleado { get; set; }
+        public FendaNo.Modelo.Particular.FM.Empleado_MPP Empleado { get; set; }
         
         public Concepto_MCL Concepto { get; set; }
 
@@ -45,13 +45,13 @@ namespace EvbeLio.CL.Modelo
         {
             NovOcasional = new NovOcasional_MCL();
             Vinculacion = new EvbeLio.PP.Modelo.Vinculacion_MPP();
-            Empleado = new EvbeLio.PP.Modelo.Empleado_MPP();
+            Empleado = new FendaNo.Modelo.Particular.FM.Empleado_MPP();
             Concepto = new Concepto_MCL();
 
         }
         public NovOcasional_MCL NovOcasional { get; set; }
         
-        public EvbeLio.PP.Modelo.Empleado_MPP Empleado { get; set; }
+        public FendaNo.Modelo.Particular.FM.Empleado_MPP Empleado { get; set; }
 
         public Concepto_MCL Concepto { get; set; }
 
@@ -68,7 +68,7 @@ namespace EvbeLio.CL.Modelo
         {
             HistoricoLiquidacion = new Liquidacion_MCL();
             Vinculacion = new EvbeLio.PP.Modelo.Vinculacion_MPP();
-            Empleado = new EvbeLio.PP.Modelo.Empleado_MPP();
+            Empleado = new FendaNo.Modelo.Particular.FM.Empleado_MPP();
             Concepto = new Concepto_MCL();
             Proceso = new Proceso_MCL();
             ProcesoLiquidacion_MCL = new ProcesoLiquidacion_MCL();
@@ -78,7 +78,7 @@ namespace EvbeLio.CL.Modelo
         }
         public Liquidacion_MCL HistoricoLiquidacion { get; set; }
 
-        public EvbeLio.PP.Modelo.Empleado_MPP Empleado { get; set; }
+        public FendaNo.Modelo.Particular.FM.Empleado_MPP Empleado { get; set; }
 
         public Concepto_MCL Concepto { get; set; }
 

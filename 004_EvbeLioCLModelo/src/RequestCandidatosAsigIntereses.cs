@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EvbeLio.PE.Modelo;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
 
 namespace EvbeLio.CL.Modelo
 {
