@@ -1,4 +1,5 @@
 using EvbeLio.PP.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.EO.Modelo
 {
