@@ -1,4 +1,3 @@
-using EvbeLio.PP.Comun;
 using EvbeLio.PP.BD;
 using System;
 using System.Data;

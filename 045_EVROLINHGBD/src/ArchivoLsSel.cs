@@ -1,4 +1,3 @@
-using EvbeLio.PP.Comun;
 using EvbeLio.PP.BD;
 
 namespace EVROLIN.HG.BD

@@ -1,3 +1,4 @@
+using Direccion_MTH = EvbeLio.FM.Modelo.Direccion_MTH;
 using System;
 using System.Data;
 using System.Linq;
@@ -315,7 +316,7 @@ namespace EVROLIN.HG.BD
         /// Entity Framework lookup through the shared context. Returns null when no address has
         /// this code.
         /// </summary>
-        public Humano.HG.Modelo.Direccion_MTH Seleccionar(decimal CodDirecccion)
+        public Direccion_MTH Seleccionar(decimal CodDirecccion)
         {
             return  BDContexto.Direccion_MTH.FirstOrDefault(x => x.CODDIRECCION == CodDirecccion);
         }

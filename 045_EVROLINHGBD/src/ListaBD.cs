@@ -1,6 +1,5 @@
 using System;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Seguridad;
 using System.Data;
 
 

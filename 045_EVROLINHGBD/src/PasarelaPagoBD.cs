@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Data;
-using EVROLIN.HG.Log;
 
 namespace EVROLIN.HG.BD
 {

@@ -2,7 +2,6 @@ using EVROLIN.HG.Comun;
 using System;
 using System.Data;
 using System.Data.Common;
-using EVROLIN.HG.Comun.AT;
 
 
 namespace EVROLIN.HG.BD

@@ -1,13 +1,5 @@
 using log4net.Config;
 using Newtonsoft.Json;
-using EVROLIN.HG.Comun.Constantes;
-using EVROLIN.HG.Comun.Dependencias;
-using EVROLIN.HG.Comun.Directorios;
-using EVROLIN.HG.Comun.Dto;
-using EVROLIN.HG.Comun.Excepciones;
-using EVROLIN.HG.Comun.Extensions;
-using EVROLIN.HG.Comun.Globales;
-using EVROLIN.HG.Modelo;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,6 +1,4 @@
 using log4net.Config;
-using EVROLIN.HG.Comun.Extensions;
-using EVROLIN.HG.Comun.Globales;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Humano = EvbeLio;
 using System;
 using System.Collections.Generic;
 using System.Linq;
