@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.ReporteDsTableAdapters;
 using EVROLIN.HG.Comun;
 
 namespace EVROLIN.HG.BD

@@ -1,3 +1,4 @@
+using Proveedores = EVROLIN.HG.BD;
 using log4net.Config;
 using System;
 using System.Data;
