@@ -12,6 +12,11 @@ using EvbeLio.PP.Modelo;
 
 using Newtonsoft.Json;
 
+using Entidad_MH = EvbeLio.HG.Modelo.Entidad_MH;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
+using Escalamiento_MTH = FendaNo.Modelo.PE.Escalamiento_MTH;
+
 namespace EVROLIN.HG.BD
 {
     public class EscalamientoBD : BaseBD

@@ -7,6 +7,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.HG.Modelo;
 using System.Data;
 using System.Data.OracleClient;
+using EscalamientonDocumento = FendaNo.Modelo.PE.EscalamientonDocumento;
 
 
 namespace EVROLIN.HG.BD
