@@ -19,6 +19,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Hosting;
 using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
 using EvbeLio.GALBEDEX.Negocio.ServiciosEntidad;
+using SL.FendaNo.Negocio.ServiciosEntidad;
 using Microsoft.EntityFrameworkCore;
 using Oracle.EntityFrameworkCore;
 using Microsoft.OpenApi.Models;

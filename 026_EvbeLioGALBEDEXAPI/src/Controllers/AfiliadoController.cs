@@ -1,9 +1,7 @@
 using FendaNo.Comun;
-using FendaNo.Modelo.Entidad;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
-using EvbeLio.GALBEDEX.Negocio.ServiciosEntidad;
 using EvbeLio.GALBEDEX.Recursos.Comun;
 
 namespace EvbeLio.GALBEDEX.API.Controllers

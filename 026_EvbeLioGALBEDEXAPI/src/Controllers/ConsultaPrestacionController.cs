@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Mvc;
 using Polly;
 using EvbeLio.GALBEDEX.Interfaces;
 using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
-using EvbeLio.GALBEDEX.Negocio.ServiciosEntidad;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;

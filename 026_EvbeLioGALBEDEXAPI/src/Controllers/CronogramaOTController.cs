@@ -1,5 +1,4 @@
 using FendaNo.Modelo.FM;
-using FendaNo.Recursos;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using EvbeLio.GALBEDEX.Interfaces;

@@ -1,6 +1,4 @@
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.Autorizacion;
-using FendaNo.Modelo.Entidad;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

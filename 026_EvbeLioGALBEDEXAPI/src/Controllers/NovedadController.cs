@@ -1,4 +1,3 @@
-using FendaNo.BD.Repositorio.General;
 using FendaNo.Modelo.FM;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

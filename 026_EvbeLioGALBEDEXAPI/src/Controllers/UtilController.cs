@@ -2,11 +2,8 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Threading.Tasks;
 
-using EvbeLio.GALBEDEX.Negocio;
 using FendaNo.Modelo;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.USUARIO;
-using FendaNo.Ayuda;
 using System;
 using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
 

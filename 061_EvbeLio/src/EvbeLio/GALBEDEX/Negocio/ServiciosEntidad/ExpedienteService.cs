@@ -3,7 +3,6 @@ using FendaNo.Modelo.FM;
 using FendaNo.Modelo.HG;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.SM;
 using FendaNo.Proceso.PE;
 using EvbeLio.GALBEDEX.Interfaces;
 using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;

@@ -6,8 +6,8 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Proceso.FM;
 using FendaNo.Proceso.PE;
-using SL.FendaNo.Interfaces;
-using SL.FendaNo.Interfaces.ServiciosEntidad;
+using EvbeLio.GALBEDEX.Interfaces;
+using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
 using System;
 using System.Threading.Tasks;
 

@@ -1,5 +1,5 @@
-using SL.FendaNo.Interfaces;
-using SL.FendaNo.Interfaces.ServiciosEntidad;
+using EvbeLio.GALBEDEX.Interfaces;
+using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
 using FendaNo.BD;
 using FendaNo.Proceso.FM;
 using FendaNo.Proceso.PE;

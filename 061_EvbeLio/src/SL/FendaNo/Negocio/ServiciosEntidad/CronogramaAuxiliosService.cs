@@ -4,8 +4,8 @@ using FendaNo.Modelo.HG;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.FM;
 using FendaNo.Proceso.PE;
-using SL.FendaNo.Interfaces;
-using SL.FendaNo.Interfaces.ServiciosEntidad;
+using EvbeLio.GALBEDEX.Interfaces;
+using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
 
 namespace SL.FendaNo.Negocio.ServiciosEntidad
 {

@@ -1,0 +1,9 @@
+using System;
+
+namespace EvbeLio.GALBEDEX.Interfaces
+{
+    public interface IExceptionHandler
+    {
+        string GetMessage(Exception ex);
+    }
+}
