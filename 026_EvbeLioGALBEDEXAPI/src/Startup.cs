@@ -47,7 +47,9 @@ namespace EvbeLio.GALBEDEX.API
         public void ConfigureServices(IServiceCollection services)
         {
 
-            services.AddControllers();
+            // Names stay as written and case tells them apart: error bodies such as { error, Error, message }
+            // otherwise collide and answer 500.
+            services.AddControllers().AddJsonOptions(o => { o.JsonSerializerOptions.PropertyNamingPolicy = null; o.JsonSerializerOptions.PropertyNameCaseInsensitive = false; });
             services.AddHttpContextAccessor();
             services.AddSingleton<IHttpContextAccessor, HttpContextAccessor>();
             services.AddSingleton<ILogService, LogService>();
@@ -152,16 +154,16 @@ namespace EvbeLio.GALBEDEX.API
                 // receive empty connection strings.
                 cadenaConexionGN = $"Data Source={gnServidor};User Id={gnUsuario};Password={gnClave}";
                 // Compatibility "11" makes EF Core generate SQL that Oracle 11 accepts, for
-                // example paging without OFFSET/FETCH.
-                services.AddDbContext<PEContexto>(options => options.UseOracle(cadenaConexionGN, c => c.UseOracleSQLCompatibility("11")));
-                services.AddDbContext<CertificacionContexto>(options => options.UseOracle(cadenaConexionGN, c => c.UseOracleSQLCompatibility("11")));
+                // example paging without OFFSET/FETCH. The Oracle provider for EF Core 10 takes 19 as its oldest.
+                services.AddDbContext<PEContexto>(options => options.UseOracle(cadenaConexionGN, c => c.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)));
+                services.AddDbContext<CertificacionContexto>(options => options.UseOracle(cadenaConexionGN, c => c.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)));
 
                 cadenaConexionFM = $"Data Source={fmServidor};User Id={fmUsuario};Password={fmClave}";
-                services.AddDbContext<FMContexto>(options => options.UseOracle(cadenaConexionFM, c => c.UseOracleSQLCompatibility("11")));
-                services.AddDbContext<AHContexto>(options => options.UseOracle(cadenaConexionFM, c => c.UseOracleSQLCompatibility("11")));
+                services.AddDbContext<FMContexto>(options => options.UseOracle(cadenaConexionFM, c => c.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)));
+                services.AddDbContext<AHContexto>(options => options.UseOracle(cadenaConexionFM, c => c.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)));
                 
                 cadenaConexionPen = $"Data Source={penServidor};User Id={penUsuario};Password={penClave}";
-                services.AddDbContext<PensionadoContexto>(options => options.UseOracle(cadenaConexionPen, c => c.UseOracleSQLCompatibility("11")));
+                services.AddDbContext<PensionadoContexto>(options => options.UseOracle(cadenaConexionPen, c => c.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)));
 
             }
             else throw new NotSupportedException("Proveedor de BD no soportado");
