@@ -2,6 +2,7 @@ using System.Data.Entity;
 using System.Collections.Generic;
 using System.Linq;
 using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD.Contexto;
 
 namespace EVROLIN.HG.BD

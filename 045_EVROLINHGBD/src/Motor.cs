@@ -1487,7 +1487,7 @@ namespace EVROLIN.HG.BD
                 var res = objContext.AliasNumeroDet_MH.Where(x => x.CODALIASNUMERO == codAliasNumero).ToList();
                 Dictionary<string, string> dicRet = new Dictionary<string, string>();
                 // Duplicate or null CODENTRADA values make Add throw.
-                foreach (var re in res ?? new List<Humano.HG.Modelo.AliasNumeroDet_MH>())
+                foreach (var re in res ?? new List<Humano.PP.Modelo.AliasNumeroDet_MH>())
                     dicRet.Add(re.CODENTRADA, re.CODSALIDA);
                 return dicRet;
             }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using EVROLIN.HG.BD.Contexto;
 using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
 
 namespace EVROLIN.HG.BD
 {

@@ -96,7 +96,7 @@ namespace EVROLIN.HG.BD
             _HGContexto.SaveChanges();
         }
 
-        public List<Humano.HG.Modelo.Entidad_MH> SeleccionarEntidades()
+        public List<Humano.PP.Modelo.Entidad_MH> SeleccionarEntidades()
         {
             return _HGContexto.Entidad_MH
                 .Where(x => x.IGNORARALCONSOLIDAR != "S")

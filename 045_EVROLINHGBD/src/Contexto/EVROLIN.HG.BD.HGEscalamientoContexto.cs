@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
 
-using Entidad_MH = EvbeLio.HG.Modelo.Entidad_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
 using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
 using Escalamiento_MTH = FendaNo.Modelo.PE.Escalamiento_MTH;

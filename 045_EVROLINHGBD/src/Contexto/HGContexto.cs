@@ -1,10 +1,10 @@
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data.Entity;
-using AliasNumeroDet_MH = EvbeLio.HG.Modelo.AliasNumeroDet_MH;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
 using Direccion_MTH = EvbeLio.FM.Modelo.Direccion_MTH;
 using Empleado_MPP = FendaNo.Modelo.Pensionado.Empleado_MPP;
-using Entidad_MH = EvbeLio.HG.Modelo.Entidad_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 
 namespace EVROLIN.HG.BD.Contexto
