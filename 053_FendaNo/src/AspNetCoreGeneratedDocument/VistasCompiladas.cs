@@ -1,0 +1,8 @@
+// Los documentos compilados de esta carpeta que solo traen sus metadatos de clase se registran aqui,
+// para que MVC los encuentre en la ruta de su vista (como ya hacen Areas_PE_Views_Fallo_RepartoFallo.cs y FendaNo.Web.cs).
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Areas_PE_Views_Conciliacion__TabSolicitudConciliacion), @"mvc.1.0.view", @"/Areas/PE/Views/Conciliacion/_TabSolicitudConciliacion.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Areas_PE_Views_PrestacionOT__TabSolicitud), @"mvc.1.0.view", @"/Areas/PE/Views/PrestacionOT/_TabSolicitud.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Areas_PE_Views_PrestacionSXM__TabSolicitud), @"mvc.1.0.view", @"/Areas/PE/Views/PrestacionSXM/_TabSolicitud.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Areas_PE_Views_Shared__PrestacionDocumentos), @"mvc.1.0.view", @"/Areas/PE/Views/Shared/_PrestacionDocumentos.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Areas_PE_Views_Traslado__TabTiempoServicio), @"mvc.1.0.view", @"/Areas/PE/Views/Traslado/_TabTiempoServicio.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Views_Shared_BuscarValidaciones), @"mvc.1.0.view", @"/Views/Shared/BuscarValidaciones.cshtml")]
