@@ -1,9 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Modelo;
-using FendaNo.Modelo.Administrador;
 using FendaNo.Modelo.FM;
-using FendaNo.Proceso.Administracion;
-using FendaNo.Proceso.Excepciones;
 using FendaNo.Web.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
@@ -14,7 +11,6 @@ using FendaNo.Proceso.AH;
 using FendaNo.Modelo.AH;
 using FendaNo.Web.Services;
 using FendaNo.Proceso.FM;
-using FendaNo.Proceso.Seguridad;
 using FendaNo.Proceso.Alerta;
 using FendaNo.Modelo.Alerta;
 using FendaNo.Proceso.Email;

@@ -5,7 +5,6 @@ using FendaNo.Modelo.PE;
 using FendaNo.Proceso;
 using FendaNo.Proceso.FM;
 using FendaNo.Web.Controllers;
-using FendaNo.Web.Extensiones;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

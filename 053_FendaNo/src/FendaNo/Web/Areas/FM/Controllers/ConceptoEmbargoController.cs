@@ -3,7 +3,6 @@ using FendaNo.Modelo.AH;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.Pensionado;
 using FendaNo.Proceso.FM;
-using FendaNo.Proceso.SC;
 using FendaNo.Web.Controllers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

@@ -1,7 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.Seguridad;
 using FendaNo.Proceso.FM;
 using FendaNo.Web.Controllers;
 using Microsoft.AspNetCore.Authorization;

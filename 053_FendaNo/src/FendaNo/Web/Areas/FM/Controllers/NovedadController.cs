@@ -10,7 +10,6 @@ using FendaNo.Comun;
 using FendaNo.Modelo;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.AF;
 using FendaNo.Proceso.FM;
 using Microsoft.AspNetCore.Authorization;
 using FendaNo.Modelo.PE;

@@ -9,7 +9,6 @@ using FendaNo.Proceso.FM;
 using FendaNo.Web.Controllers;
 using Microsoft.AspNetCore.Authorization;
 using FendaNo.Proceso.Particular.FM;
-using FendaNo.Modelo.AF;
 using FendaNo.Modelo.PE;
 namespace FendaNo.Web.Areas.FM.Controllers
 {

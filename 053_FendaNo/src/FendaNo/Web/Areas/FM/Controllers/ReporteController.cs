@@ -4,7 +4,6 @@ using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.PE;
 using FendaNo.Web.Controllers;
-using FendaNo.Web.Extension;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

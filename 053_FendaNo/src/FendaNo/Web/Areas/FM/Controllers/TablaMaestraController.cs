@@ -1,7 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Modelo.FM;
 using FendaNo.Proceso.FM;
-using FendaNo.Utilidades;
 using FendaNo.Web.Controllers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;

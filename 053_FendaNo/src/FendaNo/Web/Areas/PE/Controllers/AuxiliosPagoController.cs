@@ -1,5 +1,4 @@
 using FendaNo.BD;
-using FendaNo.Comun.OV;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.FM;

@@ -1,7 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Comun;
 using FendaNo.Modelo;
-using FendaNo.Modelo.Seguridad;
 using FendaNo.Proceso;
 using System;
 using System.Collections.Generic;

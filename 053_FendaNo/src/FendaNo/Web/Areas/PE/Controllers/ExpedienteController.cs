@@ -1,7 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
-using FendaNo.Modelo.PE.ActualizacionPrestacion;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Proceso.PE;
 using FendaNo.Web.Controllers;

@@ -1,7 +1,5 @@
 using FendaNo.Modelo.PE.TO;
-using FendaNo.Modelo.Varios;
 using FendaNo.Proceso.PE.TO;
-using FendaNo.Web.Model;
 using FendaNo.Web.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

@@ -1,7 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Proceso.PE.TO;
-using FendaNo.Web.Model;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -6,7 +6,6 @@ using FendaNo.Modelo.PE.TO;
 using FendaNo.Proceso.FM;
 using FendaNo.Proceso.PE.TO;
 using FendaNo.Proceso.PP.TO;
-using FendaNo.Web.Helpers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -5,7 +5,6 @@ using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP;
-using FendaNo.Modelo.Util;
 using FendaNo.Proceso;
 using FendaNo.Proceso.PE;
 

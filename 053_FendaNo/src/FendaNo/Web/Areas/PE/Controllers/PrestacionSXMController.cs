@@ -12,7 +12,6 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.FM;
 using FendaNo.Proceso;
 using FendaNo.Proceso.PE;
-using FendaNo.Modelo.Enumerado;
 using FendaNo.Comun;
 using FendaNo.Modelo;
 

@@ -1,5 +1,4 @@
 using FendaNo.BD;
-using FendaNo.Comun.Extensions;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.PE;
 using Microsoft.AspNetCore.Authorization;

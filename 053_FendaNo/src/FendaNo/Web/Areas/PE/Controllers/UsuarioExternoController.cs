@@ -14,7 +14,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.Configuration;
 using FendaNo.Proceso;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.Utilitarios;
 using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Microsoft.Extensions.Hosting;
