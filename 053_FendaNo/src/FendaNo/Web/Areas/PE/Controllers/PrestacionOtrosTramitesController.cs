@@ -259,7 +259,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 listaTipoPrestacion = CargarListaPE_TO<TipoPrestacionOT_MPE>(x => x.CODTIPOPRESTACIONPADRE == codTipoPrestacionPadre);
             }
 
-            ViewData["ListaTipoPrestacion"] = CargarSelectList(listaTipoPrestacion, "CODTIPOPRESTACION", "TIPOPRESTACION", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaTipoPrestacion"] = CargarSelectList(listaTipoPrestacion, "CODTIPOPRESTACION", "TIPOPRESTACION", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         private void CargarListaTipoTramite(decimal codTipoPrestacion)
@@ -269,7 +269,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
             var lsTipoTramite = CargarListaPE_TO<TipoTramiteOT_MPE>(x => listId.Contains(x.CODTIPOTRAMITE));
 
-            ViewData["ListaTipoTramite"] = CargarSelectList(lsTipoTramite, "CODTIPOTRAMITE", "TIPOTRAMITE", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaTipoTramite"] = CargarSelectList(lsTipoTramite, "CODTIPOTRAMITE", "TIPOTRAMITE", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         private async Task CargarListaMotivoDesistimiento()
@@ -295,7 +295,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                                                                     && x.CODTIPOPRESTACION != TipoPrestacionOTEnum.CorreccionDatosGalbedex
                                                                     ).OrderBy(o => o.TIPOPRESTACION);
             }
-            ViewData["ListaTipoPrestacionPadre"] = CargarSelectList(listaTipoPrestacion, "CODTIPOPRESTACION", "TIPOPRESTACION", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaTipoPrestacionPadre"] = CargarSelectList(listaTipoPrestacion, "CODTIPOPRESTACION", "TIPOPRESTACION", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         [HttpGet]
@@ -506,7 +506,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             var lsMotivo = CargarListaPE_TO<PrestacionOTMotivo_VPE>(x => x.CODTIPOPRESTACIONPADRE == codTipoPrestacionPadre &&
                                                                         x.CODTIPOPRESTACION == codTipoPrestacion &&
                                                                         x.CODTIPOTRAMITE == codTipoTramite);
-            ViewData["ListaMotivo"] = CargarSelectList(lsMotivo, "CODMOTIVO", "MOTIVO", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaMotivo"] = CargarSelectList(lsMotivo, "CODMOTIVO", "MOTIVO", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         private void CargarListaRadicacionPrevia(decimal codEmpleado, decimal codTipoPrestacion)
@@ -514,7 +514,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             var lsPrestacionPrevias = CargarListaPE_TO<PrestacionPrevias_VPE>(x => x.CODEMPLEADO == codEmpleado
                                                                                  && x.CODTIPOPRESTACION == codTipoPrestacion
                 );
-            ViewData["ListaRadicacionPrevia"] = CargarSelectList(lsPrestacionPrevias, "CODPRESTACIONECONOMICA", "RADICADOXAA", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaRadicacionPrevia"] = CargarSelectList(lsPrestacionPrevias, "CODPRESTACIONECONOMICA", "RADICADOXAA", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         private void CargarListaPensionReconocida(string numDocumento, decimal codTipoDocumento, decimal codTipoPrestacion)
@@ -526,7 +526,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                                                              { key = x.NumVinculacionRef, value = $"Radicado: {x.NumeroRadicado} / Acto: {x.NumeroActo}" }).ToList();
 
                 ViewData["ListaPensionReconocida"] = CargarSelectList(lsPensionesMapped, "key", "value",
-                                                                        selecTexto: false, todos: false, vacio: false);
+                                                                        agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
             }
             else
                 ViewData["ListaPensionReconocida"] = new List<SelectListItem>();
@@ -538,9 +538,9 @@ namespace FendaNo.Web.Areas.PE.Controllers
             var clasesGeneralesPrc = new FendaNo.Proceso.PE.TO.PrestacionPrc(Motor);
             var listaNo = clasesGeneralesPrc.ObtenerListaDecimalConfig(Motor, "PREOT_NOPARENTESCO", "13,14");
             var lsParentesco = CargarListaPE_TO<ParentescoRepresentante_MPE>().ToList();
-            ViewData["ListaParentesco"] = CargarSelectList(lsParentesco, "CODPARENTESCO", "PARENTESCO", todos: false, selecTexto: false, vacio: false);
+            ViewData["ListaParentesco"] = CargarSelectList(lsParentesco, "CODPARENTESCO", "PARENTESCO", agregarItemTodo: false, agregarItemSeleccionar: false, agregarItemNinguno: false);
             lsParentesco = lsParentesco.FindAll(x => !listaNo.Contains(x.CODPARENTESCO));
-            ViewData["ListaParentescoBen"] = CargarSelectList(lsParentesco, "CODPARENTESCO", "PARENTESCO", todos: false, selecTexto: false, vacio: false);
+            ViewData["ListaParentescoBen"] = CargarSelectList(lsParentesco, "CODPARENTESCO", "PARENTESCO", agregarItemTodo: false, agregarItemSeleccionar: false, agregarItemNinguno: false);
         }
 
         private async Task CargarListaTipoCuenta()
@@ -558,13 +558,13 @@ namespace FendaNo.Web.Areas.PE.Controllers
         private void CargarListaTipoFallo()
         {
             var listaTipoFallo = CargarListaPE_TO<TipoOTFallo_MPE>(x => x.CODTIPOFALLO != 0).OrderBy(x => x.CODTIPOFALLO);
-            ViewData["ListaTipoFallo"] = CargarSelectList(listaTipoFallo, "CODTIPOFALLO", "TIPOFALLO", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaTipoFallo"] = CargarSelectList(listaTipoFallo, "CODTIPOFALLO", "TIPOFALLO", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         private void CargarListaInstancia()
         {
             var listaTipoInstancia = CargarListaPE_TO<TipoOTInstancia_MPE>(x => x.CODTIPOINSTANCIA != 0).OrderBy(x => x.CODTIPOINSTANCIA);
-            ViewData["ListaInstancia"] = CargarSelectList(listaTipoInstancia, "CODTIPOINSTANCIA", "TIPOINSTANCIA", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaInstancia"] = CargarSelectList(listaTipoInstancia, "CODTIPOINSTANCIA", "TIPOINSTANCIA", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         private async Task CargarListaTipoDocumento()
@@ -887,13 +887,13 @@ namespace FendaNo.Web.Areas.PE.Controllers
         private void CargarListaSancionMoraRespuesta()
         {
             var lsMotivoSancion = CargarListaPE_TO<SancionMoraRespuesta_MPE_TO>();
-            ViewData["ListaSancionMoraRespuesta"] = CargarSelectList(lsMotivoSancion, "CODSANCIONMORARESPUESTA", "SANCIONMORARESPUESTA", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaSancionMoraRespuesta"] = CargarSelectList(lsMotivoSancion, "CODSANCIONMORARESPUESTA", "SANCIONMORARESPUESTA", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         private void CargarListaTipoCesantia()
         {
             var lsTipoCesantia = CargarListaPE_TO<PresOTTipoCes_TPE>();
-            ViewData["ListaTipoCesantia"] = CargarSelectList(lsTipoCesantia, "CODTIPOCES", "TIPOCES", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaTipoCesantia"] = CargarSelectList(lsTipoCesantia, "CODTIPOCES", "TIPOCES", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
         }
 
         [HttpGet]
@@ -911,7 +911,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
             var lsMotivoCesantia = CargarListaPE_TO<PresOTCesMotivo_TPE>(x => x.FASE ==1
                                     && listaTipoCesantiaxMotivoCesantia.Contains(x.CODMOTIVOCES));
-            ViewData["ListaMotivoCesantia"] = CargarSelectList(lsMotivoCesantia, "CODMOTIVOCES", "MOTIVO", selecTexto: false, todos: false, vacio: false);
+            ViewData["ListaMotivoCesantia"] = CargarSelectList(lsMotivoCesantia, "CODMOTIVOCES", "MOTIVO", agregarItemSeleccionar: false, agregarItemTodo: false, agregarItemNinguno: false);
             
         }
 
