@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Linq.Expressions;
 using EvbeLio.CL.BD;
-using EvbeLio.TL.Modelo;
 
 namespace EvbeLio.PP.Negocio
 {

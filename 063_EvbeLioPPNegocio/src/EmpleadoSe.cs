@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.DM;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
 using EvbeLio.PP.BD;

@@ -1,5 +1,4 @@
 using EvbeLio.PP.Entidades;
-using EvbeLio.PP.Entidades.AuthenticationClient;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Interfaces;
 using System;

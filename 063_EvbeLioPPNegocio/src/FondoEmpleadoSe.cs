@@ -1,5 +1,4 @@
 using EvbeLio.PP.Entidades;
-using EvbeLio.PP.Datos.CustomModel;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Interfaces;
 using System;

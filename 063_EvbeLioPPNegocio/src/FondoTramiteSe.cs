@@ -2,8 +2,6 @@ using Newtonsoft.Json;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
-using EvbeLio.TL.Modelo;
-using EvbeLio.TL.Proceso;
 using System;
 using System.Data.Entity;
 using System.Linq;

@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EVROLIN.HG.Comun;
-using EvbeLio.TL.Modelo;
-using EvbeLio.TL.Proceso;
 using System.Data.Entity;
 using System.Data.Entity.Validation;
 using System.Data.Common;

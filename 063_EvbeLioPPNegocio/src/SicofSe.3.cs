@@ -6,17 +6,12 @@ using System.Linq.Expressions;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Lenguaje;
-using EVROLIN.HG.Comun.Mensajes;
-using EVROLIN.HG.Contratos;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
-using static EVROLIN.HG.Datos.DatoGeneral;
 
 #pragma warning disable CS1591
 namespace EvbeLio.PP.Negocio

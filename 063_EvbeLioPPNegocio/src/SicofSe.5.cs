@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using EvbeLio.PP.Interfaces;
-using EvbeLio.TL.Modelo;
-using EvbeLio.TL.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;

@@ -1,15 +1,9 @@
 using Microsoft.EntityFrameworkCore.Internal;
-using EVROLIN.HG.BD.Interfaces;
-using EVROLIN.HG.Comun.Interfaces;
-using EvbeLio.CL.BD.Interfaces;
-using EvbeLio.PP.BD.Interfaces;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.BD.Interfaces;
-using EvbeLio.TL.Proceso;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,12 +1,7 @@
 using Microsoft.EntityFrameworkCore;
-using EVROLIN.HG.Comun.Enumeradores;
-using EVROLIN.HG.Comun.Modelos;
-using EVROLIN.HG.Comun.Utilidades;
-using EvbeLio.CL.BD.Database;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
-using EvbeLio.PP.Recursos.Servicio;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,7 +16,7 @@ namespace EvbeLio.PP.Negocio
     /// service with Estado and Respuesta set. On an exception, the handler processes it and Estado
     /// is not set to true here.
     /// </summary>
-    public class SicofSe : ISicofSe
+    public partial class SicofSe : ISicofSe
     {
         private readonly HumanoDbContext _contexto;
         private readonly IResponseService _responseService;

@@ -1,15 +1,9 @@
-using EvbeLio.PP.API.Extensions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using EvbeLio.PP.API.Models;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
-using EvbeLio.PP.Negocio.ModeloDatos;
-using EvbeLio.PP.Negocio.ModeloDatos.AporteVrTrabajador;
-using EvbeLio.PP.Negocio.ModeloDatos.Nomina;
-using EvbeLio.PP.Negocio.ModeloDatos.Recaudos;
-using EvbeLio.PP.Negocio.ModeloDatos.Recaudos.Procedimientos;
 using System;
 using System.IdentityModel.Tokens.Jwt;
 using System.Linq;

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using EVROLIN.HG.BD.DataContext;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
 using System;

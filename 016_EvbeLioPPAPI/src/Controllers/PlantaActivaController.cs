@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using EvbeLio.PP.API.Models;
 using EvbeLio.PP.Datos;
-using EvbeLio.PP.Datos.Servicios;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Interfaces.ServiciosEntidad;

@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.StaticFiles;
-using EvbeLio.PP.Entidades.ModelEntity;
-using EvbeLio.PP.Entidades.ModelEntity.Modelo;
 using EvbeLio.PP.Interfaces;
 
 namespace EvbeLio.PP.API.Controllers

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using EvbeLio.PP.API.Models;
-using EvbeLio.PP.Entidades.ModelEntity;
 using EvbeLio.PP.Interfaces;
 using System;
 using System.Linq;

@@ -7,11 +7,9 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
-using EvbeLio.PP.Entidades.Common;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Interfaces.ServiciosEntidad;
 using EVROLIN.HG.Comun.Entidades;
-using EvbeLio.PP.Proceso.Herramientas;
 using EvbeLio.PP.Recursos;
 
 namespace EvbeLio.PP.Negocio.ServiciosEntidad

@@ -2,16 +2,13 @@ using Microsoft.EntityFrameworkCore.Metadata.Internal;
 using Newtonsoft.Json;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Interfaces;
-using EvbeLio.PP.Interfaces.ServiciosDominio;
 using EvbeLio.PP.Interfaces.ServiciosEntidad;
-using EvbeLio.PP.Recursos.AppSettingsConfig;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
-using EvbeLio.PP.Interfaces.Modelo;
 using System.Data.Entity;
 
 namespace EvbeLio.PP.Negocio.ServiciosEntidad

@@ -1,0 +1,28 @@
+using EVROLIN.HG.BD;
+using Microsoft.EntityFrameworkCore;
+
+namespace EvbeLio.PP.Datos
+{
+    /// <summary>
+    /// Contexto que Startup registra por petición: da a los servicios el Motor y el PPContext de la
+    /// conexión que Startup (o ConexionDB) dejó en Conexion a partir del token.
+    /// </summary>
+    public class HumanoDbContext : DbContext
+    {
+        /// <summary>
+        /// Conexión vigente; compartida por todo el proceso.
+        /// </summary>
+        public static Conexion Conexion { get; set; }
+
+        public HumanoDbContext(DbContextOptions<HumanoDbContext> options) : base(options)
+        {
+        }
+
+        public Motor Motor => Conexion.Motor;
+
+        /// <summary>
+        /// Un PPContext nuevo sobre el Motor; quien lo pide lo libera.
+        /// </summary>
+        public PPContext PPContext => new PPContext(Motor);
+    }
+}

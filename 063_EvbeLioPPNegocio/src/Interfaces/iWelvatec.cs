@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using EvbeLio.PP.Entidades;
+
+namespace EvbeLio.PP.Interfaces
+{
+    /// <summary>
+    /// Contrato del servicio Welvatec: los métodos que llama su controlador.
+    /// </summary>
+    public interface iWelvatec
+    {
+        Task<IResponseService> ServidoresActivos();
+    }
+}
