@@ -35,14 +35,14 @@ namespace EvbeLio.PP.Negocio
                         var sucursal = new { CODSUCURSAL = resultado.CODSUCURSAL.ToString().PadLeft(2, '0'),
                                              SUCURSAL = resultado.SUCURSAL}; 
                                                                                
-                        _responseService.EstablecerRespuesta(true, await Task.FromResult(sucursal), result: 1);                         
+                        _responseService.EstablecerRespuesta(true, await Task.FromResult(sucursal), Transaccion: 1);                         
                     }
                     else
                     {                         
                         // Not found gives Estado false with no data and result 0. The catch block
                         // sets Estado false but leaves result unset, so callers can tell an absent
                         // branch from a failure.
-                        _responseService.EstablecerRespuesta(false, null, result: 0);                       
+                        _responseService.EstablecerRespuesta(false, null, Transaccion: 0);                       
                     }
                     
                     return _responseService;
@@ -78,11 +78,11 @@ namespace EvbeLio.PP.Negocio
                     {                               
                         // Task.FromResult is already completed, so this await never yields and the
                         // method runs synchronously.
-                        _responseService.EstablecerRespuesta(true, await Task.FromResult(resultado), result: 1);                        
+                        _responseService.EstablecerRespuesta(true, await Task.FromResult(resultado), Transaccion: 1);                        
                     }
                     else
                     {                        
-                        _responseService.EstablecerRespuesta(false, null, result: 0);                        
+                        _responseService.EstablecerRespuesta(false, null, Transaccion: 0);                        
                     }
                     
                     return _responseService;

@@ -79,7 +79,7 @@ namespace EvbeLio.PP.Negocio
                     _responseService.Estado = true;
                     // Respuesta holds a deferred projection over lista. It is evaluated when read,
                     // after the context is disposed, and only touches fields already in memory.
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -175,7 +175,7 @@ namespace EvbeLio.PP.Negocio
                     List<ModeloPersonal> lista = ObtenerListadoPersonalFormateado(query.AsQueryable(), true);
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -249,7 +249,7 @@ namespace EvbeLio.PP.Negocio
                     List<ModeloPersonal> lista = ObtenerListadoPersonalFormateado(query.AsQueryable(), true);
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -338,7 +338,7 @@ namespace EvbeLio.PP.Negocio
                     List<ModeloPersonal> lista = ObtenerListadoPersonalFormateado(query.AsQueryable(), true);
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -376,7 +376,7 @@ namespace EvbeLio.PP.Negocio
 
                     var query = await queryAsync;
                     _responseService.Estado = true;
-                    _responseService.Respuesta = query;
+                    _responseService.Resultado = query;
                 }
             }
             catch (Exception ex)
@@ -415,7 +415,7 @@ namespace EvbeLio.PP.Negocio
                     var query = await queryAsync;
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = query;
+                    _responseService.Resultado = query;
                 }
             }
             catch (Exception ex)
@@ -457,7 +457,7 @@ namespace EvbeLio.PP.Negocio
                     var query = await queryAsync;
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = query;
+                    _responseService.Resultado = query;
                 }
             }
             catch (Exception ex)
@@ -491,7 +491,7 @@ namespace EvbeLio.PP.Negocio
                 _responseService.Estado = true;
                 // Result waits for the procedure here. A failure arrives wrapped in
                 // AggregateException and goes to the handler.
-                _responseService.Respuesta = data.Result.ToList();
+                _responseService.Resultado = data.Result.ToList();
             }
             catch (Exception ex)
             {
@@ -520,7 +520,7 @@ namespace EvbeLio.PP.Negocio
                 _responseService.Estado = true;
                 // Result blocks until the procedure returns. The rows are copied to a list before
                 // being returned.
-                _responseService.Respuesta = data.Result.ToList();
+                _responseService.Resultado = data.Result.ToList();
             }
             catch (Exception ex)
             {

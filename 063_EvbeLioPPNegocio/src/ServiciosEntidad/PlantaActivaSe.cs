@@ -69,11 +69,11 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     NumeroContrato = x.NUMEROCONTRATO,
                     FechaInicioContrato = x.FECHAINICIOCONTRATO.Value
                 }).ToListAsync();
-                _responseService.Respuesta = list;
+                _responseService.Resultado = list;
             }
             catch (Exception ex)
             {
-                _exceptionHandler.HandlerException(ex);
+                _exceptionHandler.HandleException(ex);
             }
 
             // Returned on success and failure alike, so no exception leaves this method.
@@ -120,11 +120,11 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     FechaInicioContrato = x.FECHAINICIOCONTRATO.Value,
                     FechaRetiro = x.FECHARETIRO
                 }).ToListAsync();
-                _responseService.Respuesta = list;
+                _responseService.Resultado = list;
             }
             catch (Exception ex)
             {
-                _exceptionHandler.HandlerException(ex);
+                _exceptionHandler.HandleException(ex);
             }
 
             return _responseService;
@@ -182,11 +182,11 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     FechaCreacion = x.FECHACREACION?.ToString("dd/MM/yyyy") ?? ""
                 }).ToList();
                 ausentismo2.AddRange(vacaciones);
-                _responseService.Respuesta = ausentismo2;
+                _responseService.Resultado = ausentismo2;
             }
             catch (Exception ex)
             {
-                _exceptionHandler.HandlerException(ex);
+                _exceptionHandler.HandleException(ex);
             }
             return _responseService;
         }
