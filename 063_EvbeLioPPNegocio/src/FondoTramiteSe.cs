@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
+using EvbeLio.PE.Entidades;
 using EvbeLio.PP.Interfaces;
 using System;
 using System.Data.Entity;
