@@ -24,5 +24,19 @@ namespace EvbeLio.PP.Datos
         /// Un PPContext nuevo sobre el Motor; quien lo pide lo libera.
         /// </summary>
         public PPContext PPContext => new PPContext(Motor);
+
+        private PPContext hgContext;
+
+        /// <summary>
+        /// El PPContext de esta petición para las tablas generales (fondos, cuentas, frecuencias):
+        /// el mismo en cada uso, para que lo agregado se guarde con su SaveChangesAsync.
+        /// </summary>
+        public PPContext HGContext => hgContext ??= new PPContext(Motor);
+
+        public override void Dispose()
+        {
+            hgContext?.Dispose();
+            base.Dispose();
+        }
     }
 }
