@@ -2,16 +2,13 @@ using Microsoft.EntityFrameworkCore.Metadata.Internal;
 using Newtonsoft.Json;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Interfaces;
-using EvbeLio.PP.Interfaces.ServiciosDominio;
 using EvbeLio.PP.Interfaces.ServiciosEntidad;
-using EvbeLio.PP.Recursos.AppSettingsConfig;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
-using EvbeLio.PP.Interfaces.Modelo;
 using System.Data.Entity;
 
 namespace EvbeLio.PP.Negocio.ServiciosEntidad
@@ -72,11 +69,11 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     NumeroContrato = x.NUMEROCONTRATO,
                     FechaInicioContrato = x.FECHAINICIOCONTRATO.Value
                 }).ToListAsync();
-                _responseService.Respuesta = list;
+                _responseService.Resultado = list;
             }
             catch (Exception ex)
             {
-                _exceptionHandler.HandlerException(ex);
+                _exceptionHandler.HandleException(ex);
             }
 
             // Returned on success and failure alike, so no exception leaves this method.
@@ -123,11 +120,11 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     FechaInicioContrato = x.FECHAINICIOCONTRATO.Value,
                     FechaRetiro = x.FECHARETIRO
                 }).ToListAsync();
-                _responseService.Respuesta = list;
+                _responseService.Resultado = list;
             }
             catch (Exception ex)
             {
-                _exceptionHandler.HandlerException(ex);
+                _exceptionHandler.HandleException(ex);
             }
 
             return _responseService;
@@ -185,11 +182,11 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     FechaCreacion = x.FECHACREACION?.ToString("dd/MM/yyyy") ?? ""
                 }).ToList();
                 ausentismo2.AddRange(vacaciones);
-                _responseService.Respuesta = ausentismo2;
+                _responseService.Resultado = ausentismo2;
             }
             catch (Exception ex)
             {
-                _exceptionHandler.HandlerException(ex);
+                _exceptionHandler.HandleException(ex);
             }
             return _responseService;
         }
