@@ -372,7 +372,7 @@ namespace EvbeLio.PP.Datos
         {
             // The default schema is replaced only for the Oracle provider; other providers keep
             // Entity Framework's default schema.
-            if (motor.Certificado.ProveedorBD == EnumProveedorBD.ProveedorOracle)
+            if (motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
             {
                 modelBuilder.HasDefaultSchema(string.Empty);
             }
