@@ -18,6 +18,15 @@ namespace HostWeb
             // ApplicationHost loads this type from the site's bin folder.
             File.Copy(typeof(Programa).Assembly.Location, Path.Combine(sitio, "bin", "HostWeb.exe"), true);
             var host = (Anfitrion)ApplicationHost.CreateApplicationHost(typeof(Anfitrion), "/", sitio);
+            // The listener runs inside the ASP.NET domain: an HttpListenerContext can't cross application domains.
+            host.Escuchar(prefijo);
+        }
+    }
+
+    public class Anfitrion : MarshalByRefObject
+    {
+        public void Escuchar(string prefijo)
+        {
             var oyente = new HttpListener();
             oyente.Prefixes.Add(prefijo);
             oyente.Start();
@@ -25,18 +34,11 @@ namespace HostWeb
             while (true)
             {
                 var contexto = oyente.GetContext();
-                try { host.Atender(contexto); }
+                var peticion = new Peticion(contexto);
+                try { HttpRuntime.ProcessRequest(peticion); peticion.Terminada.WaitOne(); }
                 catch (Exception ex) { Console.Error.WriteLine(ex); contexto.Response.StatusCode = 500; }
                 finally { contexto.Response.Close(); }
             }
-        }
-    }
-
-    public class Anfitrion : MarshalByRefObject
-    {
-        public void Atender(HttpListenerContext contexto)
-        {
-            HttpRuntime.ProcessRequest(new Peticion(contexto));
         }
 
         public override object InitializeLifetimeService() { return null; }
@@ -45,6 +47,8 @@ namespace HostWeb
     class Peticion : SimpleWorkerRequest
     {
         readonly HttpListenerContext contexto;
+        // Set when ASP.NET has finished the request (async handlers such as MVC's end after ProcessRequest returns).
+        public readonly System.Threading.ManualResetEvent Terminada = new System.Threading.ManualResetEvent(false);
 
         public Peticion(HttpListenerContext contexto)
             : base(contexto.Request.Url.AbsolutePath.TrimStart('/'), contexto.Request.Url.Query.TrimStart('?'), new StringWriter())
@@ -81,5 +85,17 @@ namespace HostWeb
 
         public override void SendResponseFromMemory(byte[] data, int length) { contexto.Response.OutputStream.Write(data, 0, length); }
         public override void FlushResponse(bool finalFlush) { contexto.Response.OutputStream.Flush(); }
+        public override void EndOfRequest() { Terminada.Set(); }
+
+        public override void SendResponseFromFile(string filename, long offset, long length)
+        {
+            using (var archivo = File.OpenRead(filename))
+            {
+                archivo.Seek(offset, SeekOrigin.Begin);
+                var datos = new byte[length < 0 ? archivo.Length - offset : length];
+                int leidos = archivo.Read(datos, 0, datos.Length);
+                contexto.Response.OutputStream.Write(datos, 0, leidos);
+            }
+        }
     }
 }

@@ -1,0 +1,1 @@
+<%@ Application Inherits="EvbeLio.Web.Global" Language="C#" %>
