@@ -1,0 +1,73 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+namespace EvbeLio.Tests.Web012
+{
+    /// <summary>
+    /// Serves the assembled EvbeLio.Web site folder (build/EvbeLio.Web/bin/sitio) with the stand-in host under Mono,
+    /// as the README's start command does, and stops it at the end.
+    /// </summary>
+    public sealed class SitioWeb : IDisposable
+    {
+        public const int Puerto = 18012;
+        readonly Process proceso;
+        public readonly HttpClient Cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false })
+        {
+            BaseAddress = new Uri("http://127.0.0.1:" + Puerto + "/"),
+            Timeout = TimeSpan.FromSeconds(180)
+        };
+
+        public SitioWeb()
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            var inicio = new ProcessStartInfo("mono")
+            {
+                WorkingDirectory = raiz,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            inicio.ArgumentList.Add("stubs/HostWeb/bin/Debug/net48/HostWeb.exe");
+            inicio.ArgumentList.Add("build/EvbeLio.Web/bin/sitio");
+            inicio.ArgumentList.Add(Puerto.ToString());
+            proceso = Process.Start(inicio)!;
+            proceso.BeginOutputReadLine();
+            proceso.BeginErrorReadLine();
+            var limite = DateTime.Now.AddSeconds(60);
+            while (true)
+            {
+                try { using (new TcpClient("127.0.0.1", Puerto)) break; }
+                catch (SocketException) when (DateTime.Now < limite && !proceso.HasExited) { Thread.Sleep(250); }
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!proceso.HasExited) proceso.Kill();
+            proceso.Dispose();
+        }
+    }
+
+    public class ArranqueWebTests : IClassFixture<SitioWeb>
+    {
+        readonly SitioWeb sitio;
+        public ArranqueWebTests(SitioWeb sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // Global.Application_Start -> RouteConfig: "{codmoduloUI}/{controller}/{action}/{id}"; Home/Index sends to the host page.
+        [InlineData("HG/Home/Index", true)]
+        [InlineData("AH/Home/Index", true)]
+        // RegisterAllAreas put the PP area route ("PP/{controller}/...", PP controller namespaces only) first: it takes the URL
+        // and finds no HomeController there.
+        [InlineData("PP/Home/Index", false)]
+        public async Task Las_rutas_del_arranque_llevan_al_HomeController_salvo_el_area_PP(string url, bool llegaAlHome)
+        {
+            var respuesta = await sitio.Cliente.GetAsync(url);
+            Assert.Equal(llegaAlHome, respuesta.StatusCode == HttpStatusCode.Found
+                && respuesta.Headers.Location!.ToString().EndsWith("/Default.aspx"));
+        }
+    }
+}
