@@ -5,7 +5,7 @@ using EVROLIN.HG.Comun.Entidades;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Proceso;
 using EvbeLio.HG.Modelo;
-using EvbeLio.HG.Modelo.RespuestaLiquidacionCartera;
+using static EvbeLio.HG.Modelo.RespuestaLiquidacionCartera;
 using EvbeLio.LP.Prc;
 using System;
 using System.Collections.Generic;
