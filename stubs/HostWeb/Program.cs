@@ -56,6 +56,18 @@ namespace HostWeb
             this.contexto = contexto;
         }
 
+        // SimpleWorkerRequest takes what follows the first '/' of the page as path info, so pages in subfolders (CL/, PP/, ...)
+        // were not found: the whole path is the file path here.
+        public override string GetUriPath() { return contexto.Request.Url.AbsolutePath; }
+        public override string GetFilePath() { return contexto.Request.Url.AbsolutePath; }
+        public override string GetPathInfo() { return ""; }
+        public override string GetRawUrl() { return contexto.Request.RawUrl; }
+        public override string GetFilePathTranslated()
+        {
+            string relativa = Uri.UnescapeDataString(contexto.Request.Url.AbsolutePath.TrimStart('/')).Replace('/', Path.DirectorySeparatorChar);
+            return Path.Combine(HttpRuntime.AppDomainAppPath, relativa);
+        }
+
         public override string GetHttpVerbName() { return contexto.Request.HttpMethod; }
         public override string GetRemoteAddress() { return contexto.Request.RemoteEndPoint.Address.ToString(); }
         public override string GetKnownRequestHeader(int index) { return contexto.Request.Headers[GetKnownRequestHeaderName(index)]; }

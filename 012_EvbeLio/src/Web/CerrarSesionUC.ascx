@@ -1,2 +1,2 @@
-<%@ Control Language="C#" Inherits="EvbeLio.Web.CerrarSesionUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.CerrarSesionUC" %>
 <asp:Button ID="btnCerrar" runat="server" Text="Cerrar sesión" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="EvbeLio.Web.Humano" %>
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.Humano" %>
 <%@ Register TagPrefix="uc" TagName="PanelSuperiorUC" Src="~/PanelSuperiorUC.ascx" %>
 <%@ Register TagPrefix="uc" TagName="PanelIzquierdoUC" Src="~/PanelIzquierdoUC.ascx" %>
 <%@ Register TagPrefix="uc" TagName="PanelInferiorUC" Src="~/PanelInferiorUC.ascx" %>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="EvbeLio.Web.Ingresar" %>
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.Ingresar" %>
 <%@ Register TagPrefix="uc" TagName="IngresarUC" Src="~/IngresarUC.ascx" %>
 <!DOCTYPE html>
 <html>

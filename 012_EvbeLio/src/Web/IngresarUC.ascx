@@ -1,4 +1,4 @@
-<%@ Control Language="C#" Inherits="EvbeLio.Web.IngresarUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.IngresarUC" %>
 <asp:Panel ID="pnlEntidad" runat="server">
     <asp:TextBox ID="txtEntidad" runat="server" AutoPostBack="true" />
 </asp:Panel>

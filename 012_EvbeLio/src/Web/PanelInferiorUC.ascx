@@ -1,1 +1,1 @@
-<%@ Control Language="C#" Inherits="EvbeLio.Web.PanelInferiorUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.PanelInferiorUC" %>

@@ -1,4 +1,4 @@
-<%@ Control Language="C#" Inherits="EvbeLio.Web.PanelIzquierdoUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.PanelIzquierdoUC" %>
 <div id="MenuPrincipal" runat="server"></div>
 <div id="MenuPrincipalProceso" runat="server"></div>
 <asp:Table ID="htbEstado" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Control Language="C#" Inherits="EvbeLio.Web.PanelSuperiorUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.PanelSuperiorUC" %>
 <asp:Panel ID="HG_PanelSuperiorNavegacion" runat="server">
     <a id="btnHG_Nuevo" runat="server">Nuevo</a>
     <a id="btnHG_Filtro" runat="server">Filtro</a>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="EvbeLio.Web.TablaSistemaUC" %>
+<asp:Table ID="tbSistema" runat="server" />
