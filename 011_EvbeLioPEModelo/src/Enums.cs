@@ -73,7 +73,7 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumCategoriaPension
     {
-        Comun=1, Invalidez=2, Fallecido=3, Ajuste=4
+        Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4
     }
 
     public enum EnumCausaFallecimiento
@@ -1000,9 +1000,13 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumTipoSolicitudCesantias
     {
+        NA = 0,
         Definitivas = 5,        
         ParcialesEducacion = 34,
         ParcialesVivienda = 30,
+        Definitiva = Definitivas,
+        Educacion = ParcialesEducacion,
+        Vivienda = ParcialesVivienda,
     }
 
     public enum EnumTipoTasa

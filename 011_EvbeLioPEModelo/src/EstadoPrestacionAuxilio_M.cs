@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,7 @@ namespace EvbeLio.PE.Modelo
         /// </summary>
         public static bool PuedeEditar(decimal codEstadoPrestacion)
         {
-            List<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeEditar();
+            IList<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeEditar();
             if (listaEstados.Contains(codEstadoPrestacion))
             {
                 return true;
@@ -31,7 +32,7 @@ namespace EvbeLio.PE.Modelo
         /// </summary>
         public static bool PuedeAdjuntar(decimal codEstadoPrestacion)
         {
-            List<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeAdjuntar();
+            IList<decimal> listaEstados = EstadoPrestacionAuxilioEnum.ListaPuedeAdjuntar();
 
             if (listaEstados.Contains(codEstadoPrestacion))
             {

@@ -2,14 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Comun;
 using EVROLIN.HG.BD.Contexto;
-using EVROLIN.HG.BD.EnviarCorreo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Enumerados;
 using EvbeLio.HG.Modelo;
 using System.Data;
 using System.Data.OracleClient;
+using EscalamientonDocumento = FendaNo.Modelo.PE.EscalamientonDocumento;
 
 
 namespace EVROLIN.HG.BD
