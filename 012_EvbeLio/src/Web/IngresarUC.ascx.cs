@@ -12,15 +12,10 @@ using EvbeLio.AH.BD;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Proceso;
 using System.Configuration.Assemblies;
-using EvbeLio.SO.Proceso;
 using EvbeLio.CL.Proceso;
-using EvbeLio.LP.Prc;
-using EvbeLio.SP.Proceso;
 using EvbeLio.EO.Proceso;
 using EvbeLio.PP.Proceso;
 using EvbeLio.SS.Proceso;
-using EvbeLio.VT.Proceso;
-using EvbeLio.Rpt.Proceso;
 using System.Net.Http;
 using System.Collections.Generic;
 

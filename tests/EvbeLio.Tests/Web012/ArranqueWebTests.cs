@@ -69,5 +69,33 @@ namespace EvbeLio.Tests.Web012
             Assert.Equal(llegaAlHome, respuesta.StatusCode == HttpStatusCode.Found
                 && respuesta.Headers.Location!.ToString().EndsWith("/Default.aspx"));
         }
+
+        [Fact]
+        public async Task ValidarSesion_responde_0_sin_sesion()
+        {
+            // SeguridadController.ValidarSesion (AllowAnonymous): the pages' session check gets "0" before sign-in.
+            var respuesta = await sitio.Cliente.PostAsync("HG/Seguridad/ValidarSesion", new StringContent(""));
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            Assert.Equal("{\"data\":\"0\"}", await respuesta.Content.ReadAsStringAsync());
+        }
+
+        [Fact(Skip = "IngresarUC waits for EVROLIN.HG.Proceso.UtilHGPrc (047): unskip when it builds")]
+        public async Task Ingresar_muestra_el_formulario_y_el_ingreso_llega_a_la_base_de_datos()
+        {
+            var pagina = await sitio.Cliente.GetStringAsync("Ingresar.aspx");
+            Assert.Contains("IngresarUC1$txtUsuario", pagina);
+            string Campo(string nombre) => System.Text.RegularExpressions.Regex.Match(pagina, "id=\"" + nombre + "\" value=\"([^\"]*)\"").Groups[1].Value;
+            var formulario = new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["__VIEWSTATE"] = Campo("__VIEWSTATE"),
+                ["__EVENTVALIDATION"] = Campo("__EVENTVALIDATION"),
+                ["IngresarUC1$txtUsuario"] = "HUMANO",
+                ["IngresarUC1$txtClave"] = "x",
+                ["IngresarUC1$btnAceptar"] = "Ingresar"
+            });
+            // No SQL Server here: Motor's first read (security setting 27) fails and IngresarUC shows its own message.
+            var respuesta = await (await sitio.Cliente.PostAsync("Ingresar.aspx", formulario)).Content.ReadAsStringAsync();
+            Assert.Contains("Error en leerConfiguracionSeguridad (var=27)", respuesta);
+        }
     }
 }

@@ -1,5 +1,4 @@
 using EVROLIN.HG.Comun;
-using EvbeLio.SO.Proceso;
 using System.Web;
 using System.Web.Mvc;
 
