@@ -15,6 +15,7 @@ using FendaNo.Modelo.PP.TO;
 using Conexion_MH_TO = FendaNo.Modelo.PE.TO.Conexion_MH_TO;
 using Entidad_MH_TO = FendaNo.Modelo.PE.TO.Entidad_MH_TO;
 using Vinculacion_MPP_TO = FendaNo.Modelo.PE.TO.Vinculacion_MPP_TO;
+using InformacionGeneral_TO = FendaNo.Modelo.PE.TO.InformacionGeneral_TO;
 
 namespace FendaNo.BD.Contexto.TO
 {

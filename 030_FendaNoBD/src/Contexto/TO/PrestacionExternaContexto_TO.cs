@@ -1,5 +1,6 @@
 using FendaNo.BD;
 using FendaNo.Modelo.AH;
+using FendaNo.Modelo.PE.TO;
 using Microsoft.EntityFrameworkCore;
 
 namespace FendaNo.BD.Contexto.TO

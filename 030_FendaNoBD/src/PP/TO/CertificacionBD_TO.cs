@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using AliasNumeroDet_MH_TO = FendaNo.Modelo.PE.TO.AliasNumeroDet_MH_TO;
 using System.Text.RegularExpressions;
 
 namespace FendaNo.BD.PP.TO
