@@ -341,9 +341,11 @@ namespace FendaNo.BD.AH
         {
             // This is a left join, so every user is listed even when no Rol_MH row matches.
             var q = from u in _AHContexto.Usuario_MH
-                    join r in _AHContexto.Rol_MH
-                    on u.USUARIO equals r.USUARIO into ur
-                    from rol in ur.DefaultIfEmpty()
+                    join ru in _AHContexto.RolUsuario_MH
+                    on u.USUARIO equals ru.USUARIO into ur
+                    from rolUsuario in ur.DefaultIfEmpty()
+                    join r in _AHContexto.Rol_MH on rolUsuario.ROL equals r.ROL into rr
+                    from rol in rr.DefaultIfEmpty()
                     select new { Usuario = u, Rol = rol };
 
             var data = await q.ToListAsync();

@@ -4,6 +4,7 @@ namespace FendaNo.BD.FM
     using FendaNo.Modelo;
     using FendaNo.Modelo.FM;
     using FendaNo.Modelo.PE;
+    using Microsoft.EntityFrameworkCore;
     using System.Collections.Generic;
     using System.Linq;
 

@@ -32,13 +32,13 @@ namespace FendaNo.BD.FM
             List<Peticion_MPE> peticiones = new List<Peticion_MPE>();
             switch (tipoContexto)
             {
-                case EnumTipoContextoCertIngRet.MAP_MDV:
+                case EnumTipoContextoCertIngRet.SED:
                     // Requests whose module is "EL" are left out.
                     peticiones = _contexto.Peticion_MPE.Where(x => x.CODREPORTE == codigoReporte
                                                                    && x.CODMODULO != "EL")
                         .ToList();
                     break;
-                case EnumTipoContextoCertIngRet.PYE_MDV:
+                case EnumTipoContextoCertIngRet.NominaPensionado:
                     // The pensioner database keeps its own CIR_CODREP setting, so the two
                     // databases can filter by different report codes. Both fall back to 10650, and
                     // a non-numeric value throws FormatException.

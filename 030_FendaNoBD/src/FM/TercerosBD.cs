@@ -283,7 +283,7 @@ namespace FendaNo.BD.FM
 
                     Log_MFM modeloGuardar = new Log_MFM()
                     {
-                        TIPO = EnumTipoLog.error.ToString(),
+                        TIPO = EnumTipoLog.Error.ToString(),
                         MENSAJE = mensajeCorto,
                         DESCRIPCION = descripcionCorta,
                         AREA = "FM",

@@ -15,7 +15,6 @@ using Oracle.ManagedDataAccess.Client;
 using FendaNo.Modelo.AH;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using Document = FendaNo.Modelo.PE.Document;
 
 namespace FendaNo.BD.PE
 {

@@ -1,6 +1,7 @@
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.PE;
 using Dapper;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;
 using System;
 using System.Collections.Generic;
@@ -265,15 +266,40 @@ namespace FendaNo.BD.PE
             // Any tipoPrestacion value not listed falls through without updating anything.
             switch (tipoPrestacion)
             {
-                case EnumTipoPrestacionConsulta.PENSION:
+                case EnumTipoPrestacionConsulta.Pension:
                     ActualizarConsultaBeneficiario(cedulasBeneficiarios, _contexto.PensionBeneficiario_MPE);
                     break;
-                case EnumTipoPrestacionConsulta.AUXILIO:
+                case EnumTipoPrestacionConsulta.Auxilio:
                     ActualizarConsultaBeneficiario(cedulasBeneficiarios, _contexto.AuxilioBeneficiario_MPE);
                     break;
-                case EnumTipoPrestacionConsulta.OTRA_PRESTACION:
+                case EnumTipoPrestacionConsulta.OtrosTramites:
                     ActualizarConsultaBeneficiario(cedulasBeneficiarios, _contexto.PrestacionOTBeneficiario_MPE);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Marca la consulta RNEC en la fila del beneficiario (pension, auxilio u otra prestacion), con la misma regla
+        /// que ActualizarConsultaPrestacion. Un representante se ubica por el documento del beneficiario que representa.
+        /// </summary>
+        private void ActualizarConsultaBeneficiario<T>(List<ActualizarConsultaPrestacion> consultas, DbSet<T> beneficiarios) where T : class
+        {
+            decimal estadoNoVigente = decimal.Parse(MotorExtension.LeerConfiguracion2(Motor, "RNEC_COD_NOVIGENTE", "100"));
+
+            using (IDbContextTransaction transaccion = _contexto.Database.BeginTransaction())
+            {
+                foreach (ActualizarConsultaPrestacion consulta in consultas)
+                {
+                    string numeroDocumento = consulta.EsRepresentante ? consulta.NumeroDocumentoBeneficiario : consulta.NumeroDocumento;
+                    T beneficiario = beneficiarios.FirstOrDefault(x => EF.Property<decimal>(x, "CODPRESTACION") == consulta.CodPrestacion
+                        && EF.Property<string>(x, "NUMDOCUMENTO") == numeroDocumento);
+                    var entrada = _contexto.Entry(beneficiario);
+                    entrada.Property("CONSULTA_RNEC").CurrentValue = "S";
+                    entrada.Property("CODESTADODOC_RNEC").CurrentValue = consulta.CodEstadoDocumento == "null" ? estadoNoVigente : decimal.Parse(consulta.CodEstadoDocumento);
+                    entrada.Property("FECHA_RNEC").CurrentValue = DateTime.Now;
+                }
+                _contexto.SaveChanges();
+                transaccion.Commit();
             }
         }
     }

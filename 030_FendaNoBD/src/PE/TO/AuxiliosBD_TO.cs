@@ -628,6 +628,19 @@ namespace FendaNo.BD.PE.TO
             }
         }
 
+        /// <summary>
+        /// Usuarios activos (INACTIVO "N") con permiso "U" sobre el objeto, de la vista UsuarioXObjeto_VPE de la entidad,
+        /// como en PrestacionEconomicaBD.ObtenerUsuariosSED.
+        /// </summary>
+        public List<string> ObtenerUsuariosSED(string objeto, string cadenaConexion)
+        {
+            using (var _peParticularContexto = new PEParticularContexto(cadenaConexion, Motor.Settings))
+            {
+                return _peParticularContexto.UsuarioXObjeto_VPE.Where(x => x.INACTIVO == "N" && x.PERMISO == "U" && x.OBJETO == objeto)
+                    .Select(x => x.USUARIO).Distinct().ToList();
+            }
+        }
+
         public List<string> ObtenerUsuariosGalbedex(string accion)
         {
             return (from u in _FMContexto.Usuario_MH

@@ -1,0 +1,47 @@
+using FendaNo.BD;
+using FendaNo.BD.Contexto;
+using FendaNo.Comun;
+using Microsoft.EntityFrameworkCore;
+using Xunit;
+
+namespace EvbeLio.Tests.FendaNoBD
+{
+    public class MotorTests
+    {
+        private static Motor CrearMotor(EnumProveedorBD proveedor)
+        {
+            var certificado = new Certificado("usuario", "clave", "127.0.0.1", proveedor, EnumTipoBD.SqlServer, "1", "maquina", "127.0.0.1", "127.0.0.1");
+            return new Motor(certificado) { Settings = new Settings_M { ProveedorBD = (int)proveedor }, Usuario = "usuario" };
+        }
+
+        // El contexto toma el proveedor de Settings.ProveedorBD (1 SQL Server, 3 Oracle) sin abrir la conexion.
+        [Theory]
+        [InlineData(1, "Microsoft.EntityFrameworkCore.SqlServer")]
+        [InlineData(3, "Oracle.EntityFrameworkCore")]
+        public void Contexto_elige_el_proveedor_segun_settings(int proveedor, string esperado)
+        {
+            using var contexto = new PEContexto(CrearMotor((EnumProveedorBD)proveedor), "Data Source=127.0.0.1;User Id=u;Password=p");
+            Assert.Equal(esperado, contexto.Database.ProviderName);
+        }
+
+        [Fact]
+        public void Contexto_con_proveedor_desconocido_falla()
+        {
+            var motor = CrearMotor(EnumProveedorBD.SQLServer);
+            motor.Settings.ProveedorBD = 2;
+            using var contexto = new PEContexto(motor, "Data Source=127.0.0.1");
+            Assert.Throws<ApplicationException>(() => contexto.Database.ProviderName);
+        }
+
+        // Los parametros de las consultas llevan el prefijo del proveedor del certificado.
+        [Theory]
+        [InlineData(EnumProveedorBD.SQLServer, "@p0", typeof(System.Data.SqlClient.SqlParameter))]
+        [InlineData(EnumProveedorBD.Oracle, ":p0", typeof(Oracle.ManagedDataAccess.Client.OracleParameter))]
+        public void CrearParamEF_usa_el_prefijo_y_el_parametro_del_proveedor(EnumProveedorBD proveedor, string nombre, Type tipo)
+        {
+            var lista = new List<object>();
+            Assert.Equal(nombre, CrearMotor(proveedor).CrearParamEF(lista, 5m));
+            Assert.IsType(tipo, Assert.Single(lista));
+        }
+    }
+}
