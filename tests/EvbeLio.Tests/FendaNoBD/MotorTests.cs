@@ -43,5 +43,23 @@ namespace EvbeLio.Tests.FendaNoBD
             Assert.Equal(nombre, CrearMotor(proveedor).CrearParamEF(lista, 5m));
             Assert.IsType(tipo, Assert.Single(lista));
         }
+
+        // Las funciones de Sql escriben el SQL del motor del certificado.
+        [Theory]
+        [InlineData(EnumTipoBD.Oracle, "TO_CHAR(CAMPO)")]
+        [InlineData(EnumTipoBD.SqlServer, "Convert(varchar,CAMPO)")]
+        public void Sql_convierte_a_texto_segun_el_motor(EnumTipoBD tipoBD, string esperado)
+        {
+            var certificado = new Certificado("usuario", "clave", "127.0.0.1", EnumProveedorBD.SQLServer, tipoBD, "1", "maquina", "127.0.0.1", "127.0.0.1");
+            Assert.Equal(esperado, new Motor(certificado).Sql.ConvChar("CAMPO"));
+        }
+
+        [Fact]
+        public void Sql_escapa_cadenas_y_deja_NULL_para_numeros_invalidos()
+        {
+            var sql = CrearMotor(EnumProveedorBD.SQLServer).Sql;
+            Assert.Equal("'it''s'", sql.Cadena("it's"));
+            Assert.Equal("NULL", sql.Numero("abc"));
+        }
     }
 }
