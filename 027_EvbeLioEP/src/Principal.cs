@@ -394,7 +394,7 @@ namespace EvbeLio.EP
                                             {
                                                 sCodConexion = oProcesoEstadoBD.CodConexion(Prc);
                                                 oProcesoEstadoBD.InfoConexion(sCodConexion);
-                                                oCertificadoTemp = new Certificado(oProcesoEstadoBD.UsuarioBD, SeguridadBD.Desencriptar(oProcesoEstadoBD.ClaveBD, sClaveBD), oProcesoEstadoBD.ConexionBD, certificado.ProveedorBD, certificado.TipoBD, sCodConexion, sHost);
+                                                oCertificadoTemp = new Certificado(oProcesoEstadoBD.UsuarioBD, SeguridadBD.Desencriptar(oProcesoEstadoBD.ClaveBD, sClaveBD), oProcesoEstadoBD.ConexionBD, certificado.ProveedorBD, certificado.TipoBD, sCodConexion, sHost, string.Empty, string.Empty);
                                             }
                                         }
                                         else
@@ -403,7 +403,7 @@ namespace EvbeLio.EP
                                             {
                                                 sCodConexion = oPeticionBD.CodConexion(Prc);
                                                 oPeticionBD.InfoConexion(sCodConexion);
-                                                oCertificadoTemp = new Certificado(oPeticionBD.UsuarioBD, SeguridadBD.Desencriptar(oPeticionBD.ClaveBD, sClaveBD), oPeticionBD.ConexionBD, certificado.ProveedorBD, certificado.TipoBD, sCodConexion, sHost);
+                                                oCertificadoTemp = new Certificado(oPeticionBD.UsuarioBD, SeguridadBD.Desencriptar(oPeticionBD.ClaveBD, sClaveBD), oPeticionBD.ConexionBD, certificado.ProveedorBD, certificado.TipoBD, sCodConexion, sHost, string.Empty, string.Empty);
                                             }
                                         }
                                     }
@@ -1025,9 +1025,9 @@ namespace EvbeLio.EP
                                         // exception text. This covers failures while reading
                                         // parameters, stamping the start, parsing and queuing.
                                         if (bEstadoProceso == true)
-                                            oProcesoEstadoBD.CambiarEstadoFinal(Prc, "E", ex.ToString());
+                                            oProcesoEstadoBD.CambiarEstadoFinal(Prc, "E", ex.ToString(), 0);
                                         else
-                                            oPeticionBD.CambiarEstado(Prc, enumPeticionEstado.ErrorFinal, ex.ToString());
+                                            oPeticionBD.CambiarEstado(Prc, enumPeticionEstado.Error, ex.ToString());
 
                                     }
                                 }
@@ -1343,7 +1343,7 @@ namespace EvbeLio.EP
             iProveedorBD = int.Parse((configurationAppSettings.GetValue("ProveedorBD", typeof(int))).ToString());
             // The main connection always runs with entity "humano", machine "localhost" and user
             // "humano".
-            oCertificado = new Certificado(sUsuarioBD, sClaveBD, sCadenaConexion, (EnumProveedorBD)iProveedorBD, (EnumTipoBD)iTipoBD, "humano", "localhost");
+            oCertificado = new Certificado(sUsuarioBD, sClaveBD, sCadenaConexion, (EnumProveedorBD)iProveedorBD, (EnumTipoBD)iTipoBD, "humano", "localhost", string.Empty, string.Empty);
             oCertificado.Usuario = "humano";
 
             MultiConexion = (configurationAppSettings.GetValue("MultiConexion", typeof(string))).ToString();
