@@ -14,7 +14,14 @@ namespace FendaNo.Comun
     public enum EnumModoConexionApi
     {
         Normal = 1,
-        ValidarCertificado = 2
+        ValidarCertificado = 2,
+        // names that the FendaNo.Proceso (002) http clients pass; ClienteHttpGeneral does not read the mode
+        Seguro = 3,
+        Version2 = 4,
+        Cuerpo = 5,
+        DirectaInterna = 6,
+        Produccion = 7,
+        SERVICIO_AUTENTICACION = 8
     }
 
     public enum EnumNovedadCarpeta

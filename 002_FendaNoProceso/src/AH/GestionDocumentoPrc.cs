@@ -13,6 +13,7 @@ using FendaNo.Modelo.AH;
 using Microsoft.AspNetCore.StaticFiles;
 using ClosedXML.Excel;
 using System.Dynamic;
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 namespace FendaNo.Proceso.AH
 {

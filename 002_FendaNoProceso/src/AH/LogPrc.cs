@@ -35,7 +35,7 @@ namespace FendaNo.Proceso.AH
                     descripcion = descripcion.Substring(0, 1000);
                 Log_MFM Log = new Log_MFM
                 {
-                    TIPO = EnumTipoLog.ERROR.ToString(),
+                    TIPO = EnumTipoLog.Error.ToString(),
                     MENSAJE = mensaje,
                     DESCRIPCION = descripcion,
                     AREA = area,
@@ -69,7 +69,7 @@ namespace FendaNo.Proceso.AH
                 descripcion = descripcion.Substring(0, 2000);
             Log_MFM Log = new Log_MFM
             {
-                TIPO = EnumTipoLog.INFORMACION.ToString(),
+                TIPO = EnumTipoLog.Informacion.ToString(),
                 MENSAJE = mensaje,
                 DESCRIPCION = descripcion,
                 FECHA = DateTime.Now,

@@ -1,5 +1,4 @@
-using FendaNo.BD.Excepciones;
-
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 namespace FendaNo.Proceso.AH;
 
 public class ReportePrc : BasePrc

@@ -44,7 +44,7 @@ namespace FendaNo.Proceso.AH
 
             await _usuarioBD.CrearRegistroAsync(usuario);
 
-            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.CrearUsuario, usuario.USUARIO);
+            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.Crear, usuario.USUARIO);
 
             return mensajeAlReplicar;
         }
@@ -52,7 +52,7 @@ namespace FendaNo.Proceso.AH
         public async Task<string> EliminarUsuario(string usuario)
         {
             await _usuarioBD.EliminarUsuario(usuario);
-            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.EliminarUsuario, usuario);
+            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.Eliminar, usuario);
 
             return mensajeAlReplicar;
         }
@@ -62,7 +62,7 @@ namespace FendaNo.Proceso.AH
             SeguridadPrc seguridad = new SeguridadPrc();
 
             await _usuarioBD.EditarUsuario(usuario);
-            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.EditarUsuario, usuario.USUARIO);
+            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.Editar, usuario.USUARIO);
             return mensajeAlReplicar;
         }
 
@@ -190,14 +190,14 @@ namespace FendaNo.Proceso.AH
 
             switch (accion)
             {
-                case ReplicarUsuarioAccion.CrearUsuario:
+                case ReplicarUsuarioAccion.Crear:
                     var usuarioCrear = await _usuarioBD.SeleccionarAsync(replicarUsuario.Usuario.USUARIO);
                     if (usuarioCrear != null)
                         await _usuarioBD.EliminarUsuario(replicarUsuario.Usuario.USUARIO);
 
                     await _usuarioBD.CrearRegistroAsync(replicarUsuario.Usuario);
                     break;
-                case ReplicarUsuarioAccion.EditarUsuario:
+                case ReplicarUsuarioAccion.Editar:
                     var usuarioEditar = await _usuarioBD.SeleccionarAsync(replicarUsuario.Usuario.USUARIO);
                     if (usuarioEditar == null)
                     {
@@ -213,7 +213,7 @@ namespace FendaNo.Proceso.AH
                     }
                     
                     break;
-                case ReplicarUsuarioAccion.EliminarUsuario:
+                case ReplicarUsuarioAccion.Eliminar:
                     var usuarioEliminar = await _usuarioBD.SeleccionarAsync(replicarUsuario.Usuario.USUARIO);
                     if (usuarioEliminar == null)
                         return;

@@ -1,5 +1,4 @@
 using FendaNo.BD;
-using FendaNo.BD.Alerta;
 using FendaNo.Comun;
 using FendaNo.Modelo;
 using FendaNo.Modelo.Alerta;

@@ -24,7 +24,7 @@ namespace FendaNo.Proceso.ClienteHttp
             return await _pollyConfig.PoliticaReintentos.ExecuteAsync(async () =>
             {
                 return await _clienteHttpGeneral.PostAsync<RespuestaCliente<string>, CredencialesHosvital>(
-                    url, credenciales, token: "");
+                    url, credenciales, bearerToken: "");
             });
         }
     }

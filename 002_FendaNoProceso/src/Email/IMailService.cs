@@ -1,5 +1,4 @@
 using FendaNo.Comun.Enums;
-using FendaNo.Comun.Tools;
 using FendaNo.Modelo;
 using FendaNo.Modelo.Email;
 using Microsoft.Extensions.Configuration;
@@ -13,7 +12,6 @@ using Polly.Retry;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using FendaNo.BD;
-using FendaNo.Modelo.CF;
 
 namespace FendaNo.Proceso.Email
 {

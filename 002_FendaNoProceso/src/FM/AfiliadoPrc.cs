@@ -1,6 +1,5 @@
 using FendaNo.BD;
 using FendaNo.BD.FM;
-using FendaNo.Modelo.EC;
 using FendaNo.Modelo.FM;
 using System;
 using System.Collections.Generic;

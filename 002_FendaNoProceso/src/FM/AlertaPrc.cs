@@ -1,5 +1,4 @@
 using FendaNo.BD;
-using FendaNo.Modelo.CT;
 using FendaNo.Modelo.FM;
 using Newtonsoft.Json;
 using System.Net.Http;

@@ -14,6 +14,7 @@ using FendaNo.Modelo.PE;
 using FendaNo.Proceso.ClienteHttp;
 using FendaNo.Proceso.ClienteHttp.ApiDorlenex;
 using FendaNo.Proceso.Particular;
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 namespace FendaNo.Proceso.FM
 {

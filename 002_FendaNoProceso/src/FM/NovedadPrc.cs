@@ -3,7 +3,6 @@ using FendaNo.BD.Contexto;
 using FendaNo.BD.FM;
 using FendaNo.Comun;
 using FendaNo.Comun.Enums;
-using FendaNo.Modelo.AF.FM;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.Alerta;
 using FendaNo.Modelo.Email;
@@ -27,6 +26,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static FendaNo.BD.BaseBD;
+using LogServiceHosvitalBD = FendaNo.BD.FM.NovedadBD;
 
 namespace FendaNo.Proceso.FM
 {

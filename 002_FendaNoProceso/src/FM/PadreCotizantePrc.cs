@@ -17,6 +17,7 @@ using FendaNo.Proceso.ClienteHttp.Hosvital.Servicios;
 using Newtonsoft.Json;
 using FendaNo.Modelo.Particular.FM;
 using FendaNo.Proceso.Email;
+using LogServiceHosvitalBD = FendaNo.BD.FM.NovedadBD;
 
 namespace FendaNo.Proceso.FM
 {

@@ -17,14 +17,14 @@ namespace FendaNo.Proceso.FM
 {
     public class PagoIntCesantiasPrc : BasePrc
     {
-        private readonly ProcesoPrc _procesoPrc;
+        private readonly AH.ProcesoPrc _procesoPrc;
         private readonly CronogramaPrc _cronogramaPrc;
         private readonly int _cantidadCamposIntCesantias;
         private readonly UsuarioBD _usuarioBD;
 
         public PagoIntCesantiasPrc(Motor motor) : base(motor)
         {
-            _procesoPrc = new ProcesoPrc(motor);
+            _procesoPrc = new AH.ProcesoPrc(motor);
             _cronogramaPrc = new CronogramaPrc(motor);
             _usuarioBD = new UsuarioBD(motor);
             _cantidadCamposIntCesantias = 4;

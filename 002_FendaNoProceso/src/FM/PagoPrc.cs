@@ -4,7 +4,6 @@ using FendaNo.Comun;
 using FendaNo.Comun.Enums;
 using FendaNo.Modelo;
 using FendaNo.Modelo.AH;
-using FendaNo.Modelo.AT;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.ClienteHttp.ApiDorlenex;

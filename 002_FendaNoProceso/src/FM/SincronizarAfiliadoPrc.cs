@@ -2,7 +2,6 @@ using FendaNo.BD;
 using FendaNo.BD.FM;
 using FendaNo.Comun;
 using FendaNo.Comun.Enums;
-using FendaNo.Modelo.CT;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.ClienteHttp.ApiDorlenex;

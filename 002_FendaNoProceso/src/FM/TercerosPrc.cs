@@ -3,6 +3,7 @@ using FendaNo.Modelo.FM;
 using FendaNo.BD;
 using FendaNo.Modelo.PE;
 using Microsoft.AspNetCore.Http;
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 namespace FendaNo.Proceso.FM
 {

@@ -4,10 +4,9 @@ using System.IO;
 using FendaNo.BD;
 using FendaNo.BD.AH;
 using FendaNo.BD.PE;
-using FendaNo.BD.R;
-using FendaNo.BD.SOC;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;
+using FendaNo.Comun;
 
 namespace FendaNo.Proceso.PE
 {

@@ -1,6 +1,7 @@
 using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
+using FendaNo.Comun;
 
 namespace FendaNo.Proceso.PE
 {

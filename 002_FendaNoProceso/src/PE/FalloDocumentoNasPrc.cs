@@ -3,6 +3,7 @@ using FendaNo.Modelo.PE;
 using System;
 using System.IO;
 using System.Net;
+using FendaNo.Comun;
 
 namespace FendaNo.Proceso.PE
 {

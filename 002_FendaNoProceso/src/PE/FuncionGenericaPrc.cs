@@ -1,9 +1,5 @@
 using FendaNo.BD;
 using FendaNo.BD.PE;
-using FendaNo.Modelo.PE.CreacionTablaTrabajadorInput;
-using FendaNo.Modelo.PE.CreacionNominaCalculoInput;
-using FendaNo.Modelo.PE.HistoricoPlanillaInput;
-using FendaNo.Modelo.PE.CreacionNominaCalculoOutput;
 using Dapper;
 using System.Linq.Expressions;
 

@@ -1,13 +1,6 @@
 using DocumentFormat.OpenXml.Wordprocessing;
 using FendaNo.BD;
 using FendaNo.BD.PE;
-using FendaNo.Comun.Helpers;
-using FendaNo.Modelo.Configuracion;
-using FendaNo.Modelo.PE.CalculoPrestacionesInput;
-using FendaNo.Modelo.PE.CalculoPrestacionesOutput;
-using FendaNo.Modelo.PE.VacacionSemestralInput;
-using FendaNo.Proceso.Common.Helpers;
-using FendaNo.Proceso.PE.Helpers;
 using Microsoft.EntityFrameworkCore;
 using System.Collections;
 

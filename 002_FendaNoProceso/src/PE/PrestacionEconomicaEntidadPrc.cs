@@ -3,7 +3,6 @@ using FendaNo.BD.Contexto;
 using FendaNo.BD.PE;
 using FendaNo.Comun;
 using FendaNo.Modelo.FM;
-using FendaNo.Modelo.ModeloTemporal.PE;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Particular.PE;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
-using FendaNo.BD.Support;
 using FendaNo.Modelo;
 
 

@@ -1,12 +1,9 @@
 using DocumentFormat.OpenXml.Drawing.Charts;
 using FendaNo.BD;
-using FendaNo.BD.CA;
 using FendaNo.BD.PE;
-using FendaNo.Comun.Paginador;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.Particular.PE;
-using FendaNo.Proceso.CA;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using FendaNo.BD;
 using FendaNo.BD.AH;
-using FendaNo.BD.NM;
 using FendaNo.BD.PE;
 using FendaNo.Comun;
 using FendaNo.Comun.Enums;

@@ -1,10 +1,10 @@
-using Extensions;
 using FendaNo.BD;
 using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using FendaNo.Comun;
 
 namespace FendaNo.Proceso.PE
 {

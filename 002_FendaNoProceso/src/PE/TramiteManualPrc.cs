@@ -8,6 +8,7 @@ using FendaNo.Proceso.AH;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.FM;
 using System.IO;
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 namespace FendaNo.Proceso.PE
 {

@@ -1,6 +1,4 @@
 using FendaNo.Comun.Enums;
-using FendaNo.Comun.Enums.PosFijo;
-using FendaNo.Modelo.Common;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Proceso.PE;

@@ -4,10 +4,7 @@ using FendaNo.BD.HG.TO;
 using FendaNo.Comun;
 using FendaNo.Modelo.HG;
 using FendaNo.Modelo.HG.TO;
-using FendaNo.Modelo.SG;
-using FendaNo.Modelo.TH;
 using FendaNo.Proceso;
-using FendaNo.Proceso.TH.Selects;
 using Newtonsoft.Json;
 using System;
 

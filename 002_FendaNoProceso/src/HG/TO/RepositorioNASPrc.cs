@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using ConexionDocumentos_TO = FendaNo.Comun.ConnectToSharedFolder;
 
 namespace FendaNo.Proceso.HG.TO
 {
@@ -120,6 +121,20 @@ namespace FendaNo.Proceso.HG.TO
             memoryStream.Seek(0, SeekOrigin.Begin);
             return memoryStream;
 
+        }
+
+        public void EliminarDocumento(string ruta, string nombreArchivo)
+        {
+            string carpetaDestino = ValidarCarpeta(ruta);
+
+            using (var conexion = new ConexionDocumentos_TO(_servidor, _credenciales))
+            {
+                carpetaDestino = CombinarRuta(carpetaDestino, nombreArchivo);
+
+                // Como en NovedadDocumentoNasPrc, un archivo que no existe no es error.
+                if (File.Exists(carpetaDestino))
+                    File.Delete(carpetaDestino);
+            }
         }
     }
 }

@@ -6,7 +6,6 @@ using FendaNo.Modelo.HG.TO;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Proceso.AH;
-using FendaNo.Proceso.HG.TO.Comun;
 using FendaNo.Proceso.PE;
 using FendaNo.Proceso.Particular;
 using System;

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Ciudad_MH = FendaNo.Modelo.PE.Ciudad_MH;
 
 namespace FendaNo.Proceso.PE.TO
 {

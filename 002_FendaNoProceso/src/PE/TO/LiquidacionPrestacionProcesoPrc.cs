@@ -1,11 +1,6 @@
 using FendaNo.Modelo;
-using FendaNo.Proceso.HG.TO.Comun;
 using FendaNo.Modelo.PE.TO;
-using FendaNo.Modelo.PE.TO.Reporte;
 using FendaNo.Modelo.PP.TO;
-using FendaNo.Proceso.Logica;
-using FendaNo.Proceso.Comun;
-using FendaNo.Modelo.BASE.TO;
 using FendaNo.BD.PE.TO;
 
 namespace FendaNo.Proceso.PE.TO {

@@ -1,4 +1,3 @@
-using FendaNo.Modelo.BASE.TO;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.BD.PE.TO;
 using System.Linq.Expressions;

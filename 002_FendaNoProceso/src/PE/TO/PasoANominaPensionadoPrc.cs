@@ -1,9 +1,7 @@
 using FendaNo.Modelo;
-using FendaNo.Modelo.BASE.TO;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.BD.PE.TO;
-using FendaNo.Proceso.HG.TO.Comun;
 
 namespace FendaNo.Proceso.PE.TO {
     /// <summary>

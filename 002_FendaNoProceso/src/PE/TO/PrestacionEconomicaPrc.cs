@@ -14,7 +14,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Beneficiario_MPE = FendaNo.Modelo.Particular.PE.Beneficiario_MPE;
 using BeneficiarioSolicitud_MPE = FendaNo.Modelo.PE.PEParticular.BeneficiarioSolicitud_MPE;
 using Empleado_M = FendaNo.Modelo.PE.PEParticular.Empleado_M;
 using HistoriaLaboral_MPE = FendaNo.Modelo.Particular.PE.HistoriaLaboral_MPE;

@@ -1,5 +1,4 @@
 using FendaNo.BD;
-using FendaNo.Comun.Servicio;
 using FendaNo.Modelo.PE.TO;
 using System.Collections.Generic;
 using System.Runtime.Intrinsics.X86;

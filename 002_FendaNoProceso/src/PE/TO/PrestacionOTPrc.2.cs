@@ -1,17 +1,13 @@
 using FendaNo.BD;
-using FendaNo.BD.CE.TO;
 using FendaNo.BD.PE.TO;
 using FendaNo.Comun.HG.TO;
 using FendaNo.Modelo;
 using FendaNo.Modelo.HG.TO;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
-using FendaNo.Proceso.EX.TO;
 using FendaNo.Proceso.HG.TO;
 using FendaNo.Proceso.PE;
 using FendaNo.Proceso.PP.TO;
-using FendaNo.Comun.Excepciones;
-using FendaNo.Proceso.PE.TO.BO;
 
 namespace FendaNo.Proceso.PE.TO
 {

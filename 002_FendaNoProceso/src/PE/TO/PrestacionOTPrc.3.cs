@@ -5,18 +5,15 @@ using System.Data;
 using System.Linq;
 using FendaNo.BD.PE.TO;
 using FendaNo.Comun;
-using FendaNo.ContratosRespuesta.Web;
 using FendaNo.Modelo;
 using FendaNo.BD;
 
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.HG;
-using FendaNo.BD.GD;
 
 
 
-using HUMANO.Web;
 using FendaNo.Proceso.HG.TO;
 
 namespace FendaNo.Proceso.PE.TO

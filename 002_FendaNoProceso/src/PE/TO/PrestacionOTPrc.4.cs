@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using DocumentFormat.OpenXml.Office2013.Excel;
 using FendaNo.BD;
-using FendaNo.Modelo.BasicasTO;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using Microsoft.EntityFrameworkCore;
 using FendaNo.Modelo;
-using FendaNo.Proceso.Tablas;
 
 namespace FendaNo.Proceso.PE.TO
 {

@@ -17,13 +17,9 @@ namespace FendaNo.Proceso.PE.TO
     /// <summary>
     /// Workflow for other-type benefit requests. Storage goes through PrestacionOTBD_TO.
     /// </summary>
-    public class PrestacionOTPrc : BasePrc
+    public partial class PrestacionOTPrc : BasePrc
     {
-        private readonly PrestacionOTBD_TO _prestacionOTBD;
-        private readonly PrestacionPrc _prestacionPrc;
-        private readonly ProcesoPrestacionPrc _procesoPrestacionPrc;
-        private readonly PrestacionPensionPrc _prestacionPensionPrc;
-        private readonly SolicitudPrestacionPensionPrc _solicitudPrestacionPensionPrc;
+        // its fields (_prestacionOTBD, _prestacionPrc, _procesoPrestacionPrc, _prestacionPensionPrc, _solicitudPrestacionPensionPrc) are declared and set in PrestacionOTPrc.cs
 
         /// <summary>
         /// Merges fund periods so that no day is counted twice. Periods are taken in order of

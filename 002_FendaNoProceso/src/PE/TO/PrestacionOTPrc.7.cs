@@ -5,7 +5,6 @@ using FendaNo.Comun.HG.TO;
 using FendaNo.Modelo;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
-using FendaNo.Modelo.RV.TO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

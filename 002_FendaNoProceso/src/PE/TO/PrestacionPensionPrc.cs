@@ -5,27 +5,20 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaNo.BD;
 using FendaNo.BD.PE.TO;
-using FendaNo.BD.TB;
-using FendaNo.Comun.HG.RSC;
 using FendaNo.Comun.HG.TO;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.HG.TO;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
-using FendaNo.Modelo.PE.RE.TO;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Proceso.HG.TO;
-using FendaNo.Proceso.HG.TO.Comun;
 using FendaNo.Proceso.Particular;
-using FendaNo.Proceso.PE.RE.TO;
-using FendaNo.Proceso.PE.TB;
-using FendaNo.Proceso.PS.TO;
-using FendaNo.Modelo.PE.PP.TO;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.Proceso.PP.TO;
 using FendaNo.BD.Contexto.TO;
 using FendaNo.Modelo.HG;
 using System.IO;
+using HistoriaLabConsolidada_MPP_TO = FendaNo.Modelo.PE.TO.HistoriaLabConsolidada_MPP_TO;
 
 namespace FendaNo.Proceso.PE.TO
 {

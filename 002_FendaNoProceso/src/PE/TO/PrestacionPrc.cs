@@ -13,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using static FendaNo.Comun.HG.TO.Enumerado_TO;
+using AliasNumeroDet_MH_TO = FendaNo.Modelo.PE.TO.AliasNumeroDet_MH_TO;
 
 namespace FendaNo.Proceso.PE.TO;
 

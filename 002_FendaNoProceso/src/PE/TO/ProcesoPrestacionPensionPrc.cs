@@ -1,7 +1,6 @@
 using FendaNo.BD;
 using FendaNo.BD.PE.TO;
 using FendaNo.Comun.HG.TO;
-using FendaNo.Comun.PP.TO;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.HG;
 using FendaNo.Modelo.HG.TO;
@@ -9,7 +8,6 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP;
 using FendaNo.Modelo.PP.TO;
-using FendaNo.Modelo.PP.vw;
 using FendaNo.Proceso.HG;
 using FendaNo.Proceso.PP.TO;
 using Microsoft.AspNetCore.Http;

@@ -14,7 +14,7 @@ using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.Proceso.Email;
 using FendaNo.Proceso.HG.TO;
-using FendaNo.Proceso.HG.TO.Comun;
+using HistoriaLaboral_TO = FendaNo.Modelo.PE.TO.HistoriaLaboral_TO;
 
 namespace FendaNo.Proceso.PE.TO
 {

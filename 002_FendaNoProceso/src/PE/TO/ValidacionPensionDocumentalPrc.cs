@@ -1,7 +1,5 @@
 using FendaNo.BD;
 using FendaNo.BD.PE.TO;
-using FendaNo.Comun.Enums.PosFijo;
-using FendaNo.Modelo.Common;
 using FendaNo.Modelo.PE.TO;
 namespace FendaNo.Proceso.PE.TO;
 

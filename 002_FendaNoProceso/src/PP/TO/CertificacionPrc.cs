@@ -12,6 +12,7 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.Proceso.ClienteHttp;
+using InformacionGeneral_TO = FendaNo.Modelo.PP.TO.InformacionGeneral_TO;
 
 namespace FendaNo.Proceso.PP.TO
 {

@@ -6,7 +6,6 @@ using FendaNo.BD.HG.TO;
 using FendaNo.Comun.HG.TO;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PP.TO;
-using FendaNo.Modelo.PP.WS;
 
 namespace FendaNo.Proceso.PP.TO
 {

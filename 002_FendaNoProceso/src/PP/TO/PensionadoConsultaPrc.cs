@@ -5,7 +5,6 @@ using FendaNo.BD;
 using FendaNo.BD.PP.TO;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PP.TO;
-using FendaNo.Modelo.PP.WS;
 
 namespace FendaNo.Proceso.PP.TO
 {

@@ -1,11 +1,8 @@
-using FendaNo.Proceso.BD.TO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using FendaNo.BD;
-using FendaNo.Modelo.BD;
-using FendaNo.Comun.TO;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
@@ -13,13 +10,11 @@ using FendaNo.Modelo.FM;
 using FendaNo.Proceso.PE.TO;
 using FendaNo.Proceso.HG.TO;
 using FendaNo.Modelo.PP;
-using FendaNo.Proceso.WS;
 using FendaNo.Modelo.Particular.PE;
-using FendaNo.Proceso.BD;
 using Microsoft.AspNetCore.Http;
-using FendaNo.Modelo.NM;
 using FendaNo.Proceso.HG;
 using FendaNo.BD.HG.TO;
+using InformacionEscalafon_TO = FendaNo.Modelo.PP.TO.InformacionEscalafon_TO;
 
 namespace FendaNo.Proceso.PP.TO
 {

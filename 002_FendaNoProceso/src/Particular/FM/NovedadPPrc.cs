@@ -3,7 +3,6 @@ using FendaNo.BD.Contexto;
 using FendaNo.BD.Particular.FM;
 using FendaNo.Comun.Enums;
 using FendaNo.Modelo;
-using FendaNo.Modelo.Api;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.Particular.FM;
 using System;
@@ -11,6 +10,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
+using Ciudad_MH = FendaNo.Modelo.Particular.FM.Ciudad_MH;
 
 namespace FendaNo.Proceso.Particular.FM
 {

@@ -1,0 +1,38 @@
+using FendaNo.BD;
+using FendaNo.BD.PE;
+using FendaNo.Modelo.PE;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace FendaNo.Proceso
+{
+    /// <summary>
+    /// Clase base de los procesos: guarda el motor que los procesos pasan a sus clases BD,
+    /// y las consultas de entidades que los procesos piden sin nombrar su clase BD.
+    /// </summary>
+    public class BasePrc
+    {
+        protected Motor Motor { get; }
+
+        public BasePrc(Motor motor)
+        {
+            this.Motor = motor;
+        }
+
+        /// <summary>
+        /// Lista de entidades (Entidad_MH).
+        /// </summary>
+        public async Task<List<Entidad_MH>> SeleccionarEntidadListaAsync()
+        {
+            return await new PrestacionEconomicaBD(Motor).SeleccionarEntidadListaAsync();
+        }
+
+        /// <summary>
+        /// Primera entidad marcada para usar el API (USARAPI = "S"), o null.
+        /// </summary>
+        public async Task<Entidad_MH> SeleccionarEntidadQueUsaAPI()
+        {
+            return await new PrestacionEconomicaBD(Motor).SeleccionarEntidadQueUsaAPI();
+        }
+    }
+}
