@@ -1,12 +1,7 @@
 using Microsoft.EntityFrameworkCore;
-using EVROLIN.HG.Comun.Enumeradores;
-using EVROLIN.HG.Comun.Modelos;
-using EVROLIN.HG.Comun.Utilidades;
-using EvbeLio.CL.BD.Database;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
-using EvbeLio.PP.Recursos.Servicio;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,7 +16,7 @@ namespace EvbeLio.PP.Negocio
     /// service with Estado and Respuesta set. On an exception, the handler processes it and Estado
     /// is not set to true here.
     /// </summary>
-    public class SicofSe : ISicofSe
+    public partial class SicofSe : ISicofSe
     {
         private readonly HumanoDbContext _contexto;
         private readonly IResponseService _responseService;
@@ -84,7 +79,7 @@ namespace EvbeLio.PP.Negocio
                     _responseService.Estado = true;
                     // Respuesta holds a deferred projection over lista. It is evaluated when read,
                     // after the context is disposed, and only touches fields already in memory.
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -180,7 +175,7 @@ namespace EvbeLio.PP.Negocio
                     List<ModeloPersonal> lista = ObtenerListadoPersonalFormateado(query.AsQueryable(), true);
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -254,7 +249,7 @@ namespace EvbeLio.PP.Negocio
                     List<ModeloPersonal> lista = ObtenerListadoPersonalFormateado(query.AsQueryable(), true);
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -343,7 +338,7 @@ namespace EvbeLio.PP.Negocio
                     List<ModeloPersonal> lista = ObtenerListadoPersonalFormateado(query.AsQueryable(), true);
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = ObtenerEstructura(lista);
+                    _responseService.Resultado = ObtenerEstructura(lista);
                 }
             }
             catch (Exception ex)
@@ -381,7 +376,7 @@ namespace EvbeLio.PP.Negocio
 
                     var query = await queryAsync;
                     _responseService.Estado = true;
-                    _responseService.Respuesta = query;
+                    _responseService.Resultado = query;
                 }
             }
             catch (Exception ex)
@@ -420,7 +415,7 @@ namespace EvbeLio.PP.Negocio
                     var query = await queryAsync;
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = query;
+                    _responseService.Resultado = query;
                 }
             }
             catch (Exception ex)
@@ -462,7 +457,7 @@ namespace EvbeLio.PP.Negocio
                     var query = await queryAsync;
 
                     _responseService.Estado = true;
-                    _responseService.Respuesta = query;
+                    _responseService.Resultado = query;
                 }
             }
             catch (Exception ex)
@@ -496,7 +491,7 @@ namespace EvbeLio.PP.Negocio
                 _responseService.Estado = true;
                 // Result waits for the procedure here. A failure arrives wrapped in
                 // AggregateException and goes to the handler.
-                _responseService.Respuesta = data.Result.ToList();
+                _responseService.Resultado = data.Result.ToList();
             }
             catch (Exception ex)
             {
@@ -525,7 +520,7 @@ namespace EvbeLio.PP.Negocio
                 _responseService.Estado = true;
                 // Result blocks until the procedure returns. The rows are copied to a list before
                 // being returned.
-                _responseService.Respuesta = data.Result.ToList();
+                _responseService.Resultado = data.Result.ToList();
             }
             catch (Exception ex)
             {
