@@ -1,6 +1,6 @@
 using FendaNo.BD;
-using FendaNo.BD.PE;
 using FendaNo.Modelo.PE;
+using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -8,7 +8,8 @@ namespace FendaNo.Proceso
 {
     /// <summary>
     /// Clase base de los procesos: guarda el motor que los procesos pasan a sus clases BD,
-    /// y las consultas de entidades que los procesos piden sin nombrar su clase BD.
+    /// y las consultas de entidades que los procesos piden sin nombrar su clase BD
+    /// (las mismas de PrestacionEconomicaBD, sobre PEContexto).
     /// </summary>
     public class BasePrc
     {
@@ -24,7 +25,7 @@ namespace FendaNo.Proceso
         /// </summary>
         public async Task<List<Entidad_MH>> SeleccionarEntidadListaAsync()
         {
-            return await new PrestacionEconomicaBD(Motor).SeleccionarEntidadListaAsync();
+            return await Motor.PEContexto.Entidad_MH.ToListAsync();
         }
 
         /// <summary>
@@ -32,7 +33,7 @@ namespace FendaNo.Proceso
         /// </summary>
         public async Task<Entidad_MH> SeleccionarEntidadQueUsaAPI()
         {
-            return await new PrestacionEconomicaBD(Motor).SeleccionarEntidadQueUsaAPI();
+            return await Motor.PEContexto.Entidad_MH.FirstOrDefaultAsync(x => x.USARAPI == "S");
         }
     }
 }

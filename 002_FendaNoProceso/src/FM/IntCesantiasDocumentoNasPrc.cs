@@ -74,9 +74,9 @@ namespace FendaNo.Proceso.FM
             switch (carpeta.ToUpperInvariant())
             {
                 case "GALBEDEX":
-                    return DescargarDocumento(entidadAsignado, Comun.EnumIntCesantiasCarpeta.RespuestaGALBEDEX, nombreArchivo);
+                    return DescargarDocumento(entidadAsignado, Comun.EnumIntCesantiasCarpeta.Galbedex, nombreArchivo);
                 case "ENTIDAD":
-                    return DescargarDocumento(entidadAsignado, Comun.EnumIntCesantiasCarpeta.RespuestaEntidad, nombreArchivo);
+                    return DescargarDocumento(entidadAsignado, Comun.EnumIntCesantiasCarpeta.Entidad, nombreArchivo);
                 default:
                     throw new ApplicationException("Nombre de carpeta desconocido. Nombre: " + carpeta);
             }

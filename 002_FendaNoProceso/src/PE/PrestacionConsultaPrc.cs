@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;  
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 namespace FendaNo.Proceso.PE
 {

@@ -5,6 +5,7 @@ using System.IO;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo;
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 
 namespace FendaNo.Proceso.PE
