@@ -61,7 +61,7 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<string, T>(
                         metodoHttp,
-                        modeloIn: modeloIn,
+                        solicitud: modeloIn,
                         motor,
                         apiDorlenexUrl,
                         configuracionUri
@@ -71,7 +71,7 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<T, string>(
                         metodoHttp,
-                        modeloIn: "",
+                        solicitud: "",
                         motor,
                         apiDorlenexUrl,
                         configuracionUri,

@@ -133,7 +133,7 @@ namespace FendaNo.Proceso.FM
             if (usarApi)
                 return await ClienteApiDorlenex.ConsumirApiConfigurada<NovedadBeneficiarioViewModel, string>(
                     MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-                    "APIBEN_CARGNOV", queryString: $"codNovedad={CodNovedad}");
+                    "APIBEN_CARGNOV", cadenaConsulta: $"codNovedad={CodNovedad}");
             // Sources are tried in order: partner API, then pensioner database, then the default
             // database. ENTPEN must be numeric, or decimal.Parse throws.
             if (!string.IsNullOrWhiteSpace(codEntidadPens) && codEntidad == decimal.Parse(codEntidadPens))
@@ -753,7 +753,7 @@ namespace FendaNo.Proceso.FM
             if (usarApi)
                 return await ClienteApiDorlenex.ConsumirApiConfigurada<List<NovedadObservacion_MFM>, string>(
                                     MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-                                    "APIBEN_SELOBSNOVE", queryString: $"codNovedad={codNovedad}");
+                                    "APIBEN_SELOBSNOVE", cadenaConsulta: $"codNovedad={codNovedad}");
             else if(!string.IsNullOrWhiteSpace(codEntidadPens) && decimal.Parse(codEntidadPens) == codEntidad){
                 string cadenaConexionPensionados = Conexion.ObtenerCadenaConexionXEntidad(Motor, decimal.Parse(codEntidadPens));
                 NovedadBD bd = new NovedadBD(Motor, cadenaConexionPensionados);
