@@ -2,7 +2,6 @@ using FendaNo.BD;
 using FendaNo.BD.FM;
 using FendaNo.Comun;
 using FendaNo.Comun.Enums;
-using FendaNo.Modelo.CT;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.ClienteHttp.ApiDorlenex;
@@ -62,7 +61,7 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<string, T>(
                         metodoHttp,
-                        modeloIn: modeloIn,
+                        solicitud: modeloIn,
                         motor,
                         apiDorlenexUrl,
                         configuracionUri
@@ -72,7 +71,7 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<T, string>(
                         metodoHttp,
-                        modeloIn: "",
+                        solicitud: "",
                         motor,
                         apiDorlenexUrl,
                         configuracionUri,

@@ -3,7 +3,6 @@ using FendaNo.BD.Contexto;
 using FendaNo.BD.FM;
 using FendaNo.Comun;
 using FendaNo.Comun.Enums;
-using FendaNo.Modelo.AF.FM;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.Alerta;
 using FendaNo.Modelo.Email;
@@ -27,6 +26,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static FendaNo.BD.BaseBD;
+using LogServiceHosvitalBD = FendaNo.BD.FM.NovedadBD;
 
 namespace FendaNo.Proceso.FM
 {
@@ -133,7 +133,7 @@ namespace FendaNo.Proceso.FM
             if (usarApi)
                 return await ClienteApiDorlenex.ConsumirApiConfigurada<NovedadBeneficiarioViewModel, string>(
                     MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-                    "APIBEN_CARGNOV", queryString: $"codNovedad={CodNovedad}");
+                    "APIBEN_CARGNOV", cadenaConsulta: $"codNovedad={CodNovedad}");
             // Sources are tried in order: partner API, then pensioner database, then the default
             // database. ENTPEN must be numeric, or decimal.Parse throws.
             if (!string.IsNullOrWhiteSpace(codEntidadPens) && codEntidad == decimal.Parse(codEntidadPens))
@@ -753,7 +753,7 @@ namespace FendaNo.Proceso.FM
             if (usarApi)
                 return await ClienteApiDorlenex.ConsumirApiConfigurada<List<NovedadObservacion_MFM>, string>(
                                     MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-                                    "APIBEN_SELOBSNOVE", queryString: $"codNovedad={codNovedad}");
+                                    "APIBEN_SELOBSNOVE", cadenaConsulta: $"codNovedad={codNovedad}");
             else if(!string.IsNullOrWhiteSpace(codEntidadPens) && decimal.Parse(codEntidadPens) == codEntidad){
                 string cadenaConexionPensionados = Conexion.ObtenerCadenaConexionXEntidad(Motor, decimal.Parse(codEntidadPens));
                 NovedadBD bd = new NovedadBD(Motor, cadenaConexionPensionados);

@@ -4,8 +4,8 @@ using System.Linq;
 using System.IO;
 using FendaNo.Comun;
 using FendaNo.Modelo.PE;
-using FendaNo.BD.Support;
 using FendaNo.Modelo;
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 
 namespace FendaNo.Proceso.PE
