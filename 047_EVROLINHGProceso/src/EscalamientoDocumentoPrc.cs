@@ -1,6 +1,8 @@
 using EVROLIN.HG.Proceso.ClienteHttp;
 using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE;
+using EscalamientoDocumento_MTH = EvbeLio.HG.Modelo.EscalamientoDocumento_MTH;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,7 @@ using it = iTextSharp.text;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using iTSPDF = iTextSharp.text.pdf;
-using PRCDatos = EVROLIN.HG.Comun.DatosPRCService;
+// using PRCDatos = EVROLIN.HG.Comun.DatosPRCService;  (a service reference that no part holds; the alias is never used)
 using System.Xml.Xsl;
 using SpreadsheetLight;
 using System.Xml.Serialization;

@@ -1,5 +1,6 @@
 using EVROLIN.HG.BD;
 using EVROLIN.NTF.MD;
+using FendaNo.Modelo.Alerta;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -93,7 +94,7 @@ namespace EVROLIN.HG.Proceso
         /// "/GALBEDEX/ProcesoNovedad/Filtro" is appended to that base.
         /// </summary>
         public async Task NotificacionInsertar(decimal CodEmpleado, decimal CodEmpleadoEmisor, decimal CodNotificacion, decimal CodNotificacionOrigen,
-            string Descripcion, string DetOrigen, string Enlace, string Parametros)
+            string Descripcion, string DetOrigen, string Enlace, string Parametros = null)
         {
             NotificacionIngresarELMD NotificacionIngresar = new NotificacionIngresarELMD();
             NotificacionIngresar.CodEmpleado = CodEmpleado;

@@ -32,7 +32,7 @@ namespace EVROLIN.HG.Proceso
             int Paginas = rPlantilla.NumberOfPages;
 
             // Static flag, so it applies to every Document in the process.
-            Document.Compress = true;
+            // Document.Compress = true;  (iTextSharp.LGPLv2.Core holds it as a read-only field, always true)
             Document dPDF = new Document();
             PdfWriter wWriter = PdfWriter.GetInstance(dPDF, Salida);
 

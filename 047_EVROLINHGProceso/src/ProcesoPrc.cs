@@ -1,6 +1,6 @@
 using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
-using SL.PRC.MD;
+using EVROLIN.PRC.MD; // ProcesoMD: the web's ProcesosController names it here (SL.PRC.MD is no namespace of this code)
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

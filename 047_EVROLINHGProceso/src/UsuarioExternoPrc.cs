@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.HG.Modelo;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EVROLIN.HG.Proceso
 {
