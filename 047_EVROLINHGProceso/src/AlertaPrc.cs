@@ -35,11 +35,11 @@ namespace EVROLIN.HG.Proceso
         /// </summary>
         public void Insertaralerta(string CodAlerta, string Alerta, string CodModulo, string Mensaje, string Consulta, string Activo,decimal CodAlertaNivel)
         {
-            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("Codalerta", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(Alerta)) Validacion.AgregarRequerido("Alerta", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(CodModulo)) Validacion.AgregarRequerido("Codmodulo", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(Consulta)) Validacion.AgregarRequerido("Consulta", ExcepcionTipo.Requerido);
-            else if (CodAlertaNivel == 0) Validacion.AgregarRequerido("Codalertanivel", ExcepcionTipo.Requerido);
+            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("Codalerta", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(Alerta)) Validacion.AgregarRequerido("Alerta", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(CodModulo)) Validacion.AgregarRequerido("Codmodulo", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(Consulta)) Validacion.AgregarRequerido("Consulta", ExcepcionTipo.ERROR);
+            else if (CodAlertaNivel == 0) Validacion.AgregarRequerido("Codalertanivel", ExcepcionTipo.ERROR);
             
             Validacion.Validar();
 
@@ -56,11 +56,11 @@ namespace EVROLIN.HG.Proceso
         /// </summary>
         public void Modificaralerta(string CodAlerta, string Alerta, string CodModulo, string Mensaje, string Consulta, string Activo,decimal CodAlertaNivel)
         {
-            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("Codalerta", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(Alerta)) Validacion.AgregarRequerido("Alerta", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(CodModulo)) Validacion.AgregarRequerido("Codmodulo", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(Consulta)) Validacion.AgregarRequerido("Consulta", ExcepcionTipo.Requerido);
-            else if (CodAlertaNivel == 0) Validacion.AgregarRequerido("Codalertanivel", ExcepcionTipo.Requerido);
+            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("Codalerta", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(Alerta)) Validacion.AgregarRequerido("Alerta", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(CodModulo)) Validacion.AgregarRequerido("Codmodulo", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(Consulta)) Validacion.AgregarRequerido("Consulta", ExcepcionTipo.ERROR);
+            else if (CodAlertaNivel == 0) Validacion.AgregarRequerido("Codalertanivel", ExcepcionTipo.ERROR);
 
             Validacion.Validar();
 
@@ -77,12 +77,12 @@ namespace EVROLIN.HG.Proceso
         /// </summary>
         public void Insertar(string CodConexion, string CodAlerta, Decimal Prioridad, Decimal Frecuencia, string UnidadTiempo, DateTime FechaEjecucionAutomatica, string UsuarioResponsable, object UsuarioSupervisor, string EnviarCorreo, string Esmaual, string Esnotificacion, string Rol)
         {
-            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("CodAlerta", ExcepcionTipo.Requerido);
-            else if (Frecuencia == 0) Validacion.AgregarRequerido("Frecuencia", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(UnidadTiempo)) Validacion.AgregarRequerido("Unidadtiempo", ExcepcionTipo.Requerido);
-            else if (DateTime.TryParse(Convert.ToString(FechaEjecucionAutomatica), out FechaEjecucionAutomatica)) Validacion.AgregarRequerido("Fechaejecucionautomatica", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(UsuarioResponsable)) Validacion.AgregarRequerido("Usuarios", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(Rol)) Validacion.AgregarRequerido("Roles", ExcepcionTipo.Requerido);
+            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("CodAlerta", ExcepcionTipo.ERROR);
+            else if (Frecuencia == 0) Validacion.AgregarRequerido("Frecuencia", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(UnidadTiempo)) Validacion.AgregarRequerido("Unidadtiempo", ExcepcionTipo.ERROR);
+            else if (DateTime.TryParse(Convert.ToString(FechaEjecucionAutomatica), out FechaEjecucionAutomatica)) Validacion.AgregarRequerido("Fechaejecucionautomatica", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(UsuarioResponsable)) Validacion.AgregarRequerido("Usuarios", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(Rol)) Validacion.AgregarRequerido("Roles", ExcepcionTipo.ERROR);
             Validacion.Validar();
 
             bdAlerta.Insertar(CodConexion, CodAlerta, Prioridad, Frecuencia, UnidadTiempo, FechaEjecucionAutomatica, UsuarioResponsable, UsuarioSupervisor, EnviarCorreo.Equals("") ? "N" : "S", Esmaual.Equals("") ? "N" : "S", Esnotificacion.Equals("") ? "N" : "S", Rol);
@@ -93,13 +93,13 @@ namespace EVROLIN.HG.Proceso
         /// </summary>
         public void Modificar(string CodConexion, string CodAlerta, Decimal Prioridad, Decimal Frecuencia, string UnidadTiempo, DateTime FechaEjecucionAutomatica, string UsuarioResponsable, string UsuarioSupervisor, string EnviarCorreo, string Esmaual, string Esnotificacion, string Rol)
         {
-            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("CodAlerta", ExcepcionTipo.Requerido);
-            else if (Frecuencia == 0) Validacion.AgregarRequerido("Frecuencia", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(UnidadTiempo)) Validacion.AgregarRequerido("Unidadtiempo", ExcepcionTipo.Requerido);
-            else if (DateTime.TryParse(Convert.ToString(FechaEjecucionAutomatica), out FechaEjecucionAutomatica)) Validacion.AgregarRequerido("Fechaejecucionautomatica", ExcepcionTipo.Requerido);
+            if (string.IsNullOrEmpty(CodAlerta)) Validacion.AgregarRequerido("CodAlerta", ExcepcionTipo.ERROR);
+            else if (Frecuencia == 0) Validacion.AgregarRequerido("Frecuencia", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(UnidadTiempo)) Validacion.AgregarRequerido("Unidadtiempo", ExcepcionTipo.ERROR);
+            else if (DateTime.TryParse(Convert.ToString(FechaEjecucionAutomatica), out FechaEjecucionAutomatica)) Validacion.AgregarRequerido("Fechaejecucionautomatica", ExcepcionTipo.ERROR);
 
-            else if (string.IsNullOrEmpty(UsuarioResponsable)) Validacion.AgregarRequerido("Usuarios", ExcepcionTipo.Requerido);
-            else if (string.IsNullOrEmpty(Rol)) Validacion.AgregarRequerido("Roles", ExcepcionTipo.Requerido);
+            else if (string.IsNullOrEmpty(UsuarioResponsable)) Validacion.AgregarRequerido("Usuarios", ExcepcionTipo.ERROR);
+            else if (string.IsNullOrEmpty(Rol)) Validacion.AgregarRequerido("Roles", ExcepcionTipo.ERROR);
 
             Validacion.Validar();
 

@@ -196,7 +196,7 @@ namespace EVROLIN.HG.Proceso
                         {
                             // The status is set to partial success before sending, so a send that
                             // fails later leaves the request visibly unfinished.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ExitoParcial, Traduccion.Traducir("Enviando Archivo a Destino Configurado"));
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error /* ExitoParcial in the enum this was written for: the state is stored as its first letter, E, as for Error */, Traduccion.Traducir("Enviando Archivo a Destino Configurado"));
                             bdDestinoEnviar.DestinoEnviar(CodPeticion, lsNombreArchivo, iCodDestinoEnviar);
                         }
                     }                        
@@ -724,7 +724,7 @@ namespace EVROLIN.HG.Proceso
 					}
 					drSel = Motor.CrearDataReader(cmdComando);
 					
-					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Procesando,"Extración de Datos");
+					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"Extración de Datos");
 	
 					while(drSel.Read())
 					{
@@ -754,7 +754,7 @@ namespace EVROLIN.HG.Proceso
 					{
 						if (cnBD.State == ConnectionState.Open)
 							cnBD.Close();
-						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Procesando,"Insertando Archivo");
+						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"Insertando Archivo");
 						
 						InsertarArchivo(CodPeticion,lstream,"TXT");
 						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Terminado,"Archivo Terminado");

@@ -23,7 +23,7 @@ namespace EVROLIN.HG.Proceso
         /// </summary>
         public virtual void Ejecutar()
         {
-            bdPeticion.CambiarEstado(this.lCodPeticion,enumPeticionEstado.Procesando,"Proceso iniciado");
+            bdPeticion.CambiarEstado(this.lCodPeticion,enumPeticionEstado.Proceso,"Proceso iniciado");
         }
 	}
 }

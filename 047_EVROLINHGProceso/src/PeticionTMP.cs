@@ -21,7 +21,7 @@ namespace EVROLIN.HG.Proceso
             for (int i = 1; i <= 10; i++)
             {
                 System.Threading.Thread.Sleep(new Random().Next(100, 3000));
-                bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Procesando, "i=" + i.ToString());
+                bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Proceso, "i=" + i.ToString());
             }
             bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Terminado, "");
             Terminado = true;

@@ -13,7 +13,8 @@ namespace EVROLIN.HG.Proceso.ClienteHttp
         ESC_API_DOCDEL = 5,
         ESC_API_DOCPOST = 6,
         ESC_API_ASIGUSUARIO = 7,
-        ESC_API_VALIDARUSURIO = 8
+        ESC_API_VALIDARUSURIO = 8,
+        ESCAPICREAR = 9
 
     }
 }
