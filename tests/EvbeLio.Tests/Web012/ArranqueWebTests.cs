@@ -79,7 +79,7 @@ namespace EvbeLio.Tests.Web012
             Assert.Equal("{\"data\":\"0\"}", await respuesta.Content.ReadAsStringAsync());
         }
 
-        [Fact(Skip = "IngresarUC waits for EVROLIN.HG.Proceso.UtilHGPrc (047): unskip when it builds")]
+        [Fact]
         public async Task Ingresar_muestra_el_formulario_y_el_ingreso_llega_a_la_base_de_datos()
         {
             var pagina = await sitio.Cliente.GetStringAsync("Ingresar.aspx");
