@@ -5,6 +5,10 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AuxilioActoDetItem_M = FendaNo.Modelo.PE.TO.AuxilioActoDetItem_M_TO;
+using FendaNo.Modelo.PE;
+using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {

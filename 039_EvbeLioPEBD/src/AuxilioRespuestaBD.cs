@@ -3,6 +3,9 @@ using System.Linq;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
+using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad_MPE_TO;
+using FendaNo.Modelo.PE;
+using PeticionReporte_M = FendaNo.Modelo.PE.TO.PeticionReporte_M_TO;
 
 namespace EvbeLio.PE.BD
 {

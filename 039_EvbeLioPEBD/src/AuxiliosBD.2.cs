@@ -5,6 +5,8 @@ using System.Data.Entity;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using PrestacionReconocidaXAuxilio = EvbeLio.PE.Modelo.PrestacionReconocidaXAuxilio;
 
 namespace EvbeLio.PE.BD
 {

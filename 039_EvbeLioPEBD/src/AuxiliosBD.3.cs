@@ -1,13 +1,12 @@
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Filtros;
-using EvbeLio.PE.Modelo.Filtros.Auxilios;
-using EvbeLio.PE.Modelo.Filtros.Personas;
-using EvbeLio.PE.Modelo.Motor;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.BD
 {

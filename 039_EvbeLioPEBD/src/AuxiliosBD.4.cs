@@ -9,6 +9,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using System.Data.Entity;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

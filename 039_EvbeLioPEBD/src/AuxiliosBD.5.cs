@@ -12,6 +12,8 @@ using EVROLIN.HG.Comun;
 using System.Data.Entity;
 using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE;
+using SolicitudAuxilio_M = EvbeLio.PE.Modelo.SolicitudAuxilio_M;
 
 namespace EvbeLio.PE.BD
 {

@@ -1,7 +1,6 @@
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Extensions;
 using EvbeLio.FM.Modelo;
 using System;
 using System.Collections.Generic;
@@ -9,6 +8,9 @@ using System.Linq;
 using System.Linq.Expressions;
 using static EvbeLio.PE.Modelo.PrestacionEstadosEnum;
 using static EvbeLio.PE.Modelo.Utilidades.MensajesHTML_MPE;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -11,6 +11,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.FM.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.PE;
 
 
 namespace EvbeLio.PE.BD

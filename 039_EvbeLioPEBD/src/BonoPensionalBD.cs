@@ -9,8 +9,13 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Modelo;
 using LinqKit;
+using FendaNo.Modelo.PE;
+using AFP_MH = EvbeLio.HG.Modelo.AFP_MH;
+using BonoAsignacionDet_MPE = EvbeLio.PE.Modelo.BonoAsignacionDet_MPE;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
+using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 namespace EvbeLio.PE.BD
 {

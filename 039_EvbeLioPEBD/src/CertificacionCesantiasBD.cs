@@ -7,7 +7,11 @@ using System.Text.RegularExpressions;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
-using EVROLIN.HG.Comun.Extension;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using UsuarioExterno_MPE = FendaNo.Modelo.PE.TO.UsuarioExterno_MPE_TO;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

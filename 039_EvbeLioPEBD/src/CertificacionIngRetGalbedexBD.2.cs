@@ -1,4 +1,3 @@
-using Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.FM.Modelo;

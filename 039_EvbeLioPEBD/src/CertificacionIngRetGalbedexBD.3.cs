@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.BD.Contexto;
+using FendaNo.Modelo.PE;
 namespace EvbeLio.PE.BD
 {
     public partial class CertificacionIngRetGalbedexBD : BaseBD

@@ -4,6 +4,11 @@ using System.Linq;
 using System.Linq.Dynamic.Core;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
+using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.BD
 {

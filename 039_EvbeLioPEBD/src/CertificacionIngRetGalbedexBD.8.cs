@@ -26,7 +26,7 @@ namespace EvbeLio.PE.BD
 
         #region ObtenerEmpleadoInfo
 
-        public Humano.PP.Modelo.Empleado_MPP ObtenerEmpleadoInfo(decimal codEmpleado)
+        public FendaNo.Modelo.Pensionado.Empleado_MPP ObtenerEmpleadoInfo(decimal codEmpleado)
         {
             var query = _contextoPensionado.Empleado_MPP.Where(x => x.CODEMPLEADO == codEmpleado);
             return query.FirstOrDefault();
@@ -36,7 +36,7 @@ namespace EvbeLio.PE.BD
 
         #region Obtener Pensionado
 
-        public Humano.PP.Modelo.Empleado_MPP ObtenerPensionado(string numeroDocumento, decimal codTipoDocumento)
+        public FendaNo.Modelo.Pensionado.Empleado_MPP ObtenerPensionado(string numeroDocumento, decimal codTipoDocumento)
         {
             // Both document number and type must match.
             var query = _contextoPensionado.Empleado_MPP.Where(x => x.NUMDOCUMENTO == numeroDocumento && x.CODTIPODOCUMENTO ==codTipoDocumento);
@@ -47,7 +47,7 @@ namespace EvbeLio.PE.BD
 
         #region Obtener Pensionado
 
-        public Humano.PP.Modelo.Empleado_MPP ObtenerPensionado(decimal codEmpleado)
+        public FendaNo.Modelo.Pensionado.Empleado_MPP ObtenerPensionado(decimal codEmpleado)
         {
             var query = _contextoPensionado.Empleado_MPP.Where(x => x.CODEMPLEADO == codEmpleado);
             return query.FirstOrDefault();
@@ -57,7 +57,7 @@ namespace EvbeLio.PE.BD
 
         #region Obtener Pensionado Por Representante
 
-        public Humano.PP.Modelo.Empleado_MPP ObtenerPensionadoPorRepresentante(string numeroDocumento, decimal codTipoDocumento)
+        public FendaNo.Modelo.Pensionado.Empleado_MPP ObtenerPensionadoPorRepresentante(string numeroDocumento, decimal codTipoDocumento)
         {
             // Only representatives with CODESTADO 1 are considered; if several match, the first
             // one returned is used and the rest are ignored.

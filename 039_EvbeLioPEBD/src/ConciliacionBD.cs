@@ -5,6 +5,8 @@ using System.Data.Entity;
 using System.Linq;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
+using FendaNo.Modelo.PE;
+using TipoCasoXModelo_MPE = EvbeLio.PE.Modelo.TipoCasoXModelo_MPE;
 
 
 namespace EvbeLio.PE.BD

@@ -1,7 +1,6 @@
 using System.Data;
 
 using EVROLIN.HG.BD;
-using EvbeLio.PE.Modelo.DataSets;
 
 namespace EvbeLio.PE.BD
 {

@@ -7,6 +7,12 @@ using EvbeLio.PP.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using EnumEstadoPasoFallo = EvbeLio.PE.Modelo.EnumEstadoPasoFallo;
+using Fallo_MPE = EvbeLio.PE.Modelo.Fallo_MPE;
+using TablaAjusteDet_MPE = EvbeLio.PE.Modelo.TablaAjusteDet_MPE;
+using EnumEstadoFallo = EvbeLio.PE.Modelo.EnumEstadoFallo;
+using EnumProcesoPasoFallo = EvbeLio.PE.Modelo.EnumProcesoPasoFallo;
 
 namespace EvbeLio.PE.BD
 {

@@ -2,9 +2,7 @@ using System;
 using System.Data;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EvbeLio.FM.Modelo.DS;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.DS;
 
 namespace EvbeLio.PE.BD
 {

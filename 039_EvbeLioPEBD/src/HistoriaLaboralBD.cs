@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
+using FendaNo.Modelo.Particular.PE;
 
 namespace EvbeLio.PE.BD
 {
@@ -16,7 +17,7 @@ namespace EvbeLio.PE.BD
         #endregion
 
         #region Constructor
-        public HistoriaLaboralBD(HG.BD.Motor MotorBD) : base(MotorBD)
+        public HistoriaLaboralBD(EVROLIN.HG.BD.Motor MotorBD) : base(MotorBD)
         {
             _contexto = new BDContextoPrestacionesEconomicas(Motor);
         }

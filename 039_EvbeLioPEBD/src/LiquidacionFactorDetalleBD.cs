@@ -6,6 +6,9 @@ using System.Data;
 using System.Linq;
 using System.Data.Entity;
 using LinqKit;
+using FendaNo.Modelo.PE.PEParticular;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
+using VinculacionDetOtros = FendaNo.Modelo.PE.TO.VinculacionDetOtros_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -8,6 +8,9 @@ using LinqKit;
 using System.Data.Entity;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 namespace EvbeLio.PE.BD
 {

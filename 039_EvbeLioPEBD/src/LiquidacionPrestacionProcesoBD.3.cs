@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
 using System.Linq;
+using EvbeLio.CL.Modelo;
 
 namespace EvbeLio.PE.BD
 {

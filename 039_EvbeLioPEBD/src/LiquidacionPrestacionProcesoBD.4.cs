@@ -5,6 +5,11 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using EvbeLio.CL.Modelo;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 
 namespace EvbeLio.PE.BD
 {

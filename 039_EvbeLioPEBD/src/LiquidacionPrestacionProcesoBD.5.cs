@@ -7,6 +7,9 @@ using System.Linq;
 using System;
 using LinqKit;
 using System.Data.Entity;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -10,9 +10,7 @@ using LinqKit;
 using System.Linq.Dynamic.Core;
 using EVROLIN.HG.Comun;
 using EvbeLio.CL.Modelo;
-using EvbeLio.PE.BD.Anotacion;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Filtro;
 
 namespace EvbeLio.PE.BD
 {

@@ -7,6 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using TasaBancaria_MPE = EvbeLio.PE.Modelo.TasaBancaria_MPE;
+using TasaDTF_MPE = EvbeLio.PE.Modelo.TasaDTF_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -12,7 +12,6 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using System.Data.Entity.Core.Objects;
-using EvbeLio.HG.Modelo.LMD._Reporte;
 using System.Data.SqlClient;
 using System.Data.Entity;
 using System.Data;

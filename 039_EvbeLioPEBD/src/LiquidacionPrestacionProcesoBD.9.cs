@@ -1,9 +1,6 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.DataSetPEUtilTableAdapters;
-using EvbeLio.PE.BD.Constantes;
-using EvbeLio.PE.Modelo.Entidades;
 using EvbeLio.PP.Modelo;
 using System.Data.Common;
 using EvbeLio.FM.Modelo;

@@ -10,10 +10,13 @@ using EvbeLio.HG.Modelo;
 using EVROLIN.HG.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.BD
 {
-    public class LiquidacionPrestacionProcesoBD : BaseBD
+    public partial class LiquidacionPrestacionProcesoBD : BaseBD
     {
         private HistoriaLabConsolidadaContexto _historiaLabConsolidadaContexto;
         private PEPrestacionContexto _PEPrestacionContexto;

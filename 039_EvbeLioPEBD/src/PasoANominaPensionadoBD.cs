@@ -9,6 +9,11 @@ using System.Data;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
+using FendaNo.Modelo.Pensionado;
+using PasoAPensionadoValor_M = FendaNo.Modelo.PE.TO.PasoAPensionadoValor_M_TO;
+using Pension_MPP = EvbeLio.PP.Modelo.Pension_MPP;
+using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.BD
 {

@@ -39,7 +39,7 @@ namespace EvbeLio.PE.BD
             base.Dispose(disposing);
         }
 
-        public Modelo.PensionActo_MPE SeleccionarPensionActo(decimal codPensionActo)
+        public FendaNo.Modelo.PE.PensionActo_MPE SeleccionarPensionActo(decimal codPensionActo)
         {
             return _pensionContexto.PensionActo_MPE.FirstOrDefault(x => x.CODPENSIONACTO == codPensionActo);
         }
@@ -49,7 +49,7 @@ namespace EvbeLio.PE.BD
             return _pensionContexto.PensionRecurso_MPE.Any(x => x.CODPENSIONACTO == codPensionActo);
         }
 
-        public List<Modelo.PensionActoDet_MPE> SeleccionarPensionActoDetLista(decimal codPrestacion, string estado = "")
+        public List<FendaNo.Modelo.PE.PensionActoDet_MPE> SeleccionarPensionActoDetLista(decimal codPrestacion, string estado = "")
         {
             // An empty estado matches every state. Any other value filters the step details to
             // that exact state.
@@ -63,13 +63,13 @@ namespace EvbeLio.PE.BD
             return query.ToList();
         }
 
-        public List<Modelo.PensionActoDetItem_M> SeleccionarPensionActoDetLista(decimal codPensionActo)
+        public List<FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO> SeleccionarPensionActoDetLista(decimal codPensionActo)
         {
             var query =
                 from pad in _pensionContexto.PensionActoDet_MPE
                 join paf in _pensionContexto.PensionActoFlujo_MPE on pad.CODPENSIONACTOFLUJO equals paf.CODPENSIONACTOFLUJO
                 where pad.CODPENSIONACTO == codPensionActo
-                select new Modelo.PensionActoDetItem_M
+                select new FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO
                 {
                     PensionActoDet = pad,
                     PensionActoFlujo = paf
@@ -100,24 +100,24 @@ namespace EvbeLio.PE.BD
             return resultado;
         }
 
-        public List<Modelo.PensionActoFlujo_MPE> SeleccionarPensionActoFlujoLista()
+        public List<FendaNo.Modelo.PE.PensionActoFlujo_MPE> SeleccionarPensionActoFlujoLista()
         {
             return _pensionContexto.PensionActoFlujo_MPE.ToList();
         }
 
-        public Modelo.PensionAsignacionDet_MPE SeleccionarPensionAsignacionDet(decimal codPrestacion, decimal codPensionAsignacion)
+        public FendaNo.Modelo.PE.PensionAsignacionDet_MPE SeleccionarPensionAsignacionDet(decimal codPrestacion, decimal codPensionAsignacion)
         {
             return _pensionContexto.PensionAsignacionDet_MPE
                 .FirstOrDefault(x => x.CODPRESTACION == codPrestacion
                     && x.CODPENSIONASIGNACION == codPensionAsignacion);
         }
 
-        public Modelo.Peticion_MPE SeleccionarPeticion(decimal codPeticion)
+        public FendaNo.Modelo.PE.Peticion_MPE SeleccionarPeticion(decimal codPeticion)
         {
             return _pensionContexto.Peticion_MPE.FirstOrDefault(x => x.CODPETICION == codPeticion);
         }
 
-        public void InsertarPensionActoAceptacion(Modelo.PensionActoDet_M modelo, Modelo.PensionActoFlujo_MPE pasoSiguiente, Modelo.PensionActo_MPE pensionActo, Dictionary<string, string> parametrosReporte, decimal? codReporte)
+        public void InsertarPensionActoAceptacion(FendaNo.Modelo.PE.PensionActoDet_M modelo, FendaNo.Modelo.PE.PensionActoFlujo_MPE pasoSiguiente, FendaNo.Modelo.PE.PensionActo_MPE pensionActo, Dictionary<string, string> parametrosReporte, decimal? codReporte)
         {
             // All the SaveChanges calls below run inside one transaction. If a report or petition
             // lookup throws, Commit is never reached and disposing the transaction rolls back the
@@ -144,7 +144,7 @@ namespace EvbeLio.PE.BD
                     if (_pensionContexto.PensionActoDet_MPE.Any())
                         codPensionActoDet = _pensionContexto.PensionActoDet_MPE.Max(x => x.CODPENSIONACTODET);
 
-                    Modelo.PensionActoDet_MPE actoDetSiguiente = new Modelo.PensionActoDet_MPE()
+                    FendaNo.Modelo.PE.PensionActoDet_MPE actoDetSiguiente = new FendaNo.Modelo.PE.PensionActoDet_MPE()
                     {
                         CODPENSIONACTODET = ++codPensionActoDet,
                         CODPENSIONACTO = modelo.PensionActoDetActual.CODPENSIONACTO,
@@ -171,7 +171,7 @@ namespace EvbeLio.PE.BD
                     // A null codReporte becomes 0. The lookup then runs for code 0 and throws if
                     // no such report exists.
                     decimal codigo = codReporte.GetValueOrDefault();
-                    Modelo.Reporte_MPE reporte = _pensionContexto.Reporte_MPE.FirstOrDefault(x => x.CODREPORTE == codigo);
+                    FendaNo.Modelo.PE.TO.Reporte_MPE_TO reporte = _pensionContexto.Reporte_MPE.FirstOrDefault(x => x.CODREPORTE == codigo);
                     if (reporte == null)
                         throw new ApplicationException(string.Format("No se encontró un reporte que se pueda firmar. CodReporte: {0}", codigo));
 
@@ -180,7 +180,7 @@ namespace EvbeLio.PE.BD
 
                     // A null CODPETICION likewise becomes 0 and fails the lookup below.
                     codigo = pensionActo.CODPETICION.GetValueOrDefault();
-                    Modelo.Peticion_MPE peticion = _pensionContexto.Peticion_MPE.FirstOrDefault(x => x.CODPETICION == codigo);
+                    FendaNo.Modelo.PE.Peticion_MPE peticion = _pensionContexto.Peticion_MPE.FirstOrDefault(x => x.CODPETICION == codigo);
                     if (peticion == null)
                         throw new ApplicationException(string.Format("No se encontró una petición que se pueda firmar. CodPeticion: {0}", codigo));
 
@@ -208,7 +208,7 @@ namespace EvbeLio.PE.BD
             }
         }
 
-        public Modelo.Usuario_MH CargarUsuario(string usuario)
+        public EvbeLio.FM.Modelo.Usuario_MH CargarUsuario(string usuario)
         {
             return _pensionContexto.Usuario_MH.FirstOrDefault(x => x.USUARIO == usuario);
         }
@@ -218,7 +218,7 @@ namespace EvbeLio.PE.BD
             return _pensionContexto.Usuario_MFM.FirstOrDefault(x => x.USUARIO == usuario);
         }
 
-        public List<Modelo.Usuario_MH> CargarUsuarioLista(string rol)
+        public List<EvbeLio.FM.Modelo.Usuario_MH> CargarUsuarioLista(string rol)
         {
             var query =
                 from ru in _pensionContexto.RolUsuario_MH
@@ -244,7 +244,7 @@ namespace EvbeLio.PE.BD
         /// Unlike acceptance, a return only updates the current step. It adds no next step, does
         /// not move the act's flow, and runs without an explicit transaction.
         /// </summary>
-        public void InsertarPensionActoDevolucion(Modelo.PensionActoDet_M modelo)
+        public void InsertarPensionActoDevolucion(FendaNo.Modelo.PE.PensionActoDet_M modelo)
         {
             var detalle = _pensionContexto.PensionActoDet_MPE.FirstOrDefault(x => x.CODPENSIONACTODET == modelo.PensionActoDetActual.CODPENSIONACTODET);
             if (detalle != null)
@@ -257,12 +257,12 @@ namespace EvbeLio.PE.BD
             }
         }
 
-        public Modelo.PensionRecurso_MPE SeleccionarPensionRecurso(decimal codPensionRecurso)
+        public FendaNo.Modelo.PE.PensionRecurso_MPE SeleccionarPensionRecurso(decimal codPensionRecurso)
         {
             return _pensionContexto.PensionRecurso_MPE.FirstOrDefault(x => x.CODPENSIONRECURSO == codPensionRecurso);
         }
 
-        public List<Modelo.PensionRecurso_MPE> SeleccionarPensionRecursoLista(decimal codPensionActo)
+        public List<FendaNo.Modelo.PE.PensionRecurso_MPE> SeleccionarPensionRecursoLista(decimal codPensionActo)
         {
             return _pensionContexto.PensionRecurso_MPE.Where(x => x.CODPENSIONACTO == codPensionActo).ToList();
         }
@@ -271,7 +271,7 @@ namespace EvbeLio.PE.BD
         /// Any key already set on modelo is overwritten with the table maximum plus one, or 1 when
         /// the table is empty.
         /// </summary>
-        public void InsertarPensionRecurso(Modelo.PensionRecurso_MPE modelo)
+        public void InsertarPensionRecurso(FendaNo.Modelo.PE.PensionRecurso_MPE modelo)
         {
             decimal codPensionRecurso = 0;
             if (_pensionContexto.PensionRecurso_MPE.Any())
@@ -284,7 +284,7 @@ namespace EvbeLio.PE.BD
 
         public void ActualizarPensionActo(decimal codPensionActo, string nombreArchivoOriginal, string nombreArchivo, string ruta)
         {
-            Modelo.PensionActo_MPE acto = _pensionContexto.PensionActo_MPE.FirstOrDefault(x => x.CODPENSIONACTO == codPensionActo);
+            FendaNo.Modelo.PE.PensionActo_MPE acto = _pensionContexto.PensionActo_MPE.FirstOrDefault(x => x.CODPENSIONACTO == codPensionActo);
             if (acto != null)
             {
                 acto.NOMBREARCHIVOORIGINAL = nombreArchivoOriginal;
@@ -294,23 +294,23 @@ namespace EvbeLio.PE.BD
             }
         }
 
-        public List<Modelo.PensionActoDetItem_M> SeleccionarPensionActoDetListaXProceso(decimal codPrestacion, decimal codProcesoPrestacionPension)
+        public List<FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO> SeleccionarPensionActoDetListaXProceso(decimal codPrestacion, decimal codProcesoPrestacionPension)
         {
             // Only the first act for this benefit and process is used. If none exists, an empty
             // list is returned instead of null.
-            Modelo.PensionActo_MPE acto = _pensionContexto.PensionActo_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODPROCESOPRESTACIONPENSION == codProcesoPrestacionPension);
+            FendaNo.Modelo.PE.PensionActo_MPE acto = _pensionContexto.PensionActo_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODPROCESOPRESTACIONPENSION == codProcesoPrestacionPension);
             if (acto != null)
                 return SeleccionarPensionActoDetLista(acto.CODPENSIONACTO);
             else
-                return new List<Modelo.PensionActoDetItem_M>();
+                return new List<FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO>();
         }
 
-        public List<Modelo.ProcesoPrestacionPension_MPE> SeleccionarProcesoPensionLista(decimal codPrestacion, decimal codEstadoPrestacionPension)
+        public List<FendaNo.Modelo.PE.ProcesoPrestacionPension_MPE> SeleccionarProcesoPensionLista(decimal codPrestacion, decimal codEstadoPrestacionPension)
         {
             return _pensionContexto.ProcesoPrestacionPension_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODESTADOPRESTACIONPENSION == codEstadoPrestacionPension).ToList();
         }
 
-        public Modelo.ActoNotifPension_MPE ObtenerNotificacionActo(decimal codPrestacion, decimal codActo)
+        public FendaNo.Modelo.PE.ActoNotifPension_MPE ObtenerNotificacionActo(decimal codPrestacion, decimal codActo)
         {
             return _pensionContexto.ActoNotifPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODPENSIONACTO == codActo);
         }

@@ -8,6 +8,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

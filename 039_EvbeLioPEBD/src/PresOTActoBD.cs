@@ -5,6 +5,14 @@ using System.Data.Entity.Validation;
 using System.Data.Entity;
 
 using EvbeLio.PE.Modelo;
+using EvbeLio.FM.Modelo;
+using FendaNo.Modelo.PE;
+using PresOTActoDet_M = EvbeLio.PE.Modelo.PresOTActoDet_M;
+using PresOTActoDet_MPE = EvbeLio.PE.Modelo.PresOTActoDet_MPE;
+using PresOTActoFlujo_MPE = EvbeLio.PE.Modelo.PresOTActoFlujo_MPE;
+using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
+using PresOTRecurso_MPE = EvbeLio.PE.Modelo.PresOTRecurso_MPE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {

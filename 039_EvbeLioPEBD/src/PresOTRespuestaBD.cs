@@ -4,8 +4,14 @@ using System.Data.SqlClient;
 using System.Data.Entity;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
-using EVROLIN.HG.Comun.BD;
 using EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
+using PeticionReporte_M = FendaNo.Modelo.PE.TO.PeticionReporte_M_TO;
+using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
+using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
+using PresOTResultadoEntidad_MPE = EvbeLio.PE.Modelo.PresOTResultadoEntidad_MPE;
+using PresOTResultado_MPE = EvbeLio.PE.Modelo.PresOTResultado_MPE;
+using PresOTActoDet_MPE = EvbeLio.PE.Modelo.PresOTActoDet_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -6,6 +6,11 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
+using ProcesoActo_MPE = FendaNo.Modelo.PE.TO.ProcesoActo_MPE_TO;
+using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

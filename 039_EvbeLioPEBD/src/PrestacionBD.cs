@@ -11,6 +11,14 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
+using PrestacionError_MPE = FendaNo.Modelo.PE.TO.PrestacionError_MPE_TO;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PreOtroDocumentoItem_M = EvbeLio.PE.Modelo.PreOtroDocumentoItem_M;
+using PreOtroDocumento_MPE = EvbeLio.PE.Modelo.PreOtroDocumento_MPE;
+using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
 namespace EvbeLio.PE.BD
 {
 	public partial class PrestacionBD : BaseBD

@@ -5,6 +5,13 @@ using System.Linq.Dynamic.Core;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
+using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using PrestacionDocumentoObs_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoObs_MPE_TO;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
+using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PE.BD
 {

@@ -1,11 +1,10 @@
+using FendaNo.Modelo.PE;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
 namespace EvbeLio.PE.BD
 {
-    using Dominio;
     using LinqKit;
     using Modelo;
-    using EvbeLio.BD.Contexto;
     using EvbeLio.CL.Modelo;
-    using EvbeLio.CL.Modelo.ResponseModel;
     using EvbeLio.FM.Modelo;
     using EvbeLio.HG.BD;
     using EvbeLio.HG.Modelo;

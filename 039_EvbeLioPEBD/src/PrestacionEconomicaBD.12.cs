@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using FendaNo.Modelo.FM;
 
 namespace EvbeLio.PE.BD
 {

@@ -9,7 +9,7 @@ namespace EvbeLio.PE.BD
 {
 	public partial class PrestacionEconomicaBD : EVROLIN.HG.BD.BaseBD
 	{
-		public IEnumerable<Modelo.PrestacionEconomica_MPE> ObtenerPrestacionEconomicaLista(decimal codTipoDocumento, string numeroDocumento, bool soloPagadas = false)
+		public IEnumerable<FendaNo.Modelo.PE.PrestacionEconomica_MPE> ObtenerPrestacionEconomicaLista(decimal codTipoDocumento, string numeroDocumento, bool soloPagadas = false)
 		{
 			return (from pi in _contexto.PrestacionInformacion_MPE
 					join pe in _contexto.PrestacionEconomica_MPE
@@ -31,7 +31,7 @@ namespace EvbeLio.PE.BD
 			}
 		}
 
-		public void AplicarDesembargo(decimal codEmbargo, IEnumerable<FM.Modelo.NovPeriodica_MFM> novPeriodicaLista, bool usarTransaccion = true)
+		public void AplicarDesembargo(decimal codEmbargo, IEnumerable<FendaNo.Modelo.FM.NovPeriodica_MFM> novPeriodicaLista, bool usarTransaccion = true)
 		{
 			if (usarTransaccion)
 			{
@@ -48,7 +48,7 @@ namespace EvbeLio.PE.BD
 			}
 		}
 
-		private void AplicarDesembargoNoTrx(decimal codEmbargo, IEnumerable<FM.Modelo.NovPeriodica_MFM> novPeriodicaLista)
+		private void AplicarDesembargoNoTrx(decimal codEmbargo, IEnumerable<FendaNo.Modelo.FM.NovPeriodica_MFM> novPeriodicaLista)
 		{
 			// One timestamp is shared, so the garnishment and its deductions get identical
 			// modification times.

@@ -5,6 +5,11 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.BD
 {

@@ -7,6 +7,15 @@ using System.Data.Entity;
 using LinqKit;
 using EvbeLio.PE.BD.Contexto;
 using System.Linq.Dynamic.Core;
+using EvbeLio.CL.Modelo;
+using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
 
 namespace EvbeLio.PE.BD
 {

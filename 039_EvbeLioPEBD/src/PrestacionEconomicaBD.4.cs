@@ -4,6 +4,9 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Data.Entity;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -6,6 +6,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
 using EvbeLio.CL.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -6,6 +6,10 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

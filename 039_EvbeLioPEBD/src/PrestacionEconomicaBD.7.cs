@@ -7,6 +7,10 @@ using System.Data.SqlClient;
 using EVROLIN.HG.BD;
 using LinqKit;
 using System.Data.Entity;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using InformacionGeneral = FendaNo.Modelo.PE.TO.InformacionGeneral_TO;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Text.RegularExpressions;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

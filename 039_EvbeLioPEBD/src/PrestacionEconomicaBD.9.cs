@@ -5,6 +5,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
 using System.Linq;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE.PEParticular;
+using EvbeLio.CL.Modelo;
+using FendaNo.Modelo.PE;
+using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
 
 namespace EvbeLio.PE.BD
 {

@@ -11,14 +11,14 @@ namespace EvbeLio.PE.BD
 {
     public partial class PrestacionEconomicaBD : BaseBD
     {
-        Humano.PE.BD.Contexto.BDContextoPrestacionesEconomicas _contexto;
+        Contexto.BDContextoPrestacionesEconomicas _contexto;
 
         public DbContextTransaction Transaction { get; set; }
 
         public PrestacionEconomicaBD(EVROLIN.HG.BD.Motor MotorBD)
             : base(MotorBD)
         {
-            _contexto = new Humano.PE.BD.Contexto.BDContextoPrestacionesEconomicas(this.Motor);
+            _contexto = new Contexto.BDContextoPrestacionesEconomicas(this.Motor);
         }
 
         protected override void Dispose(bool disposing)
@@ -37,7 +37,7 @@ namespace EvbeLio.PE.BD
         /// A caller may pass its own context so the read shares it; null falls back to this
         /// instance's context.
         /// </summary>
-        public EvbeLio.PE.Modelo.PrestacionEconomica_MPE Seleccionar(decimal codPrestacionEconomica, Humano.PE.BD.Contexto.BDContextoPrestacionesEconomicas contexto = null)
+        public FendaNo.Modelo.PE.PrestacionEconomica_MPE Seleccionar(decimal codPrestacionEconomica, Contexto.BDContextoPrestacionesEconomicas contexto = null)
         {
 
             if (contexto == null)
@@ -48,7 +48,7 @@ namespace EvbeLio.PE.BD
 
         }
 
-        public List<EvbeLio.PE.Modelo.PrestacionEconomica_MPE> SeleccionarXEmpleado(decimal codEmpleado, EvbeLio.PE.Modelo.EnumTipoEstadoPrestacion tipoEstadoPrestacion)
+        public List<FendaNo.Modelo.PE.PrestacionEconomica_MPE> SeleccionarXEmpleado(decimal codEmpleado, EvbeLio.PE.Modelo.EnumTipoEstadoPrestacion tipoEstadoPrestacion)
         {
             var lista = (from pe in _contexto.PrestacionEconomica_MPE
                          join ep in _contexto.EstadoPrestacion_MPE on pe.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION
@@ -61,7 +61,7 @@ namespace EvbeLio.PE.BD
             return lista;
         }
 
-        public List<EvbeLio.PE.Modelo.PrestacionEconomica_MPE> SeleccionarListaXCronograma(string codCronograma)
+        public List<FendaNo.Modelo.PE.PrestacionEconomica_MPE> SeleccionarListaXCronograma(string codCronograma)
         {
             return _contexto.PrestacionEconomica_MPE.Where(x => x.CODCRONOGRAMA == codCronograma).ToList();
 
@@ -72,7 +72,7 @@ namespace EvbeLio.PE.BD
             return _contexto.PrestacionInformacion_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).FirstOrDefault();
         }
 
-        public List<EvbeLio.PE.Modelo.PrestacionEconomica_MPE> SeleccionarLista(decimal codEmpleado)
+        public List<FendaNo.Modelo.PE.PrestacionEconomica_MPE> SeleccionarLista(decimal codEmpleado)
         {
             return _contexto.PrestacionEconomica_MPE.Where(x => x.CODEMPLEADO == codEmpleado).ToList();
 
@@ -93,7 +93,7 @@ namespace EvbeLio.PE.BD
             return lista.ToList();
         }
 
-        public List<EvbeLio.PE.Modelo.EstadoPrestacion_MPE> SeleccionarEstadoLista()
+        public List<FendaNo.Modelo.PE.EstadoPrestacion_MPE> SeleccionarEstadoLista()
         {
             return _contexto.EstadoPrestacion_MPE.ToList();
         }
@@ -101,7 +101,7 @@ namespace EvbeLio.PE.BD
         /// <summary>
         /// Same optional-context rule as Seleccionar.
         /// </summary>
-        public List<EvbeLio.PE.Modelo.PrestacionEconomica_MPE> SeleccionarRadicadoPrevio(decimal codEmpleado, Humano.PE.BD.Contexto.BDContextoPrestacionesEconomicas contexto = null)
+        public List<FendaNo.Modelo.PE.PrestacionEconomica_MPE> SeleccionarRadicadoPrevio(decimal codEmpleado, Contexto.BDContextoPrestacionesEconomicas contexto = null)
         {
             if (contexto == null)
                 contexto = _contexto;

@@ -1,11 +1,11 @@
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Excepciones;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

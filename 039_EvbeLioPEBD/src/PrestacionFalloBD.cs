@@ -4,6 +4,10 @@ using EVROLIN.HG.BD;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using LiquidacionFactor_M = FendaNo.Modelo.PE.TO.LiquidacionFactor_M_TO;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
+using TipoFallo_MPE = FendaNo.Modelo.PE.TO.TipoFallo_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -4,6 +4,9 @@ using EVROLIN.HG.BD;
 using System.Data.Entity;
 using System.Linq;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Pensionado;
 
 namespace EvbeLio.PE.BD
 {

@@ -5,6 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Dynamic.Core;
+using FendaNo.Modelo.PE;
+using FactorManualRef_M = EvbeLio.PE.Modelo.FactorManualRef_M;
+using FactorManualRef_MPE = EvbeLio.PE.Modelo.FactorManualRef_MPE;
 
 namespace EvbeLio.PE.BD
 {

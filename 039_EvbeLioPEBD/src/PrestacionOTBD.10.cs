@@ -6,6 +6,9 @@ using System;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Dynamic.Core;
+using FendaNo.Modelo.PE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 
 namespace EvbeLio.PE.BD
 {

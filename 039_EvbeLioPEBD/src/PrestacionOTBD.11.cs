@@ -7,6 +7,8 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using LinqKit;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.PE;
+using PensionSilencioAdmin_MPE = EvbeLio.PE.Modelo.PensionSilencioAdmin_MPE;
 
 namespace EvbeLio.PE.BD
 {

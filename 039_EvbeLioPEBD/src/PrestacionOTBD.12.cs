@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Dynamic.Core;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

@@ -3,6 +3,8 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
 
 namespace EvbeLio.PE.BD
 {

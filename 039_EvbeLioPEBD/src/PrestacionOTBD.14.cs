@@ -14,6 +14,8 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using LinqKit;
 using System.Linq.Dynamic.Core;
+using FendaNo.Modelo.PE;
+using PrestacionPrevias_VPE = EvbeLio.PE.Modelo.PrestacionPrevias_VPE;
 
 namespace EvbeLio.PE.BD
 {

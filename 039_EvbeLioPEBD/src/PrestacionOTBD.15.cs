@@ -4,13 +4,13 @@ using System.Linq;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.BD.Repositorio;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
 using LinqKit;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

@@ -5,6 +5,9 @@ using System.Linq;
 
 using EvbeLio.PE.Modelo;
 using DAL = EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.BD
 {

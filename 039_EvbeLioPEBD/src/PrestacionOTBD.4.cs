@@ -1,13 +1,12 @@
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Dominio;
 using EvbeLio.PE.BD.Contexto;
-using EvbeLio.PE.Dominio;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PP.Dominio;
 using System;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
+using FendaNo.Modelo.PE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 
 namespace EvbeLio.PE.BD
 {

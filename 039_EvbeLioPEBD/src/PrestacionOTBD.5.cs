@@ -1,11 +1,13 @@
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Motor;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Data.Entity;
 using System.Linq;
 using LinqKit;
+using FendaNo.Modelo.PE;
+using PrestacionOTCtrl_MPE = EvbeLio.PE.Modelo.PrestacionOTCtrl_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 
 namespace EvbeLio.PE.BD {
     public partial class PrestacionOTBD : BaseBD {

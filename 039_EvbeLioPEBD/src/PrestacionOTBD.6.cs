@@ -1,14 +1,11 @@
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Paginacion;
-using EvbeLio.PE.Modelo.Paginacion.EPS;
-using EvbeLio.PE.Modelo.Reportes;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Modelo;
-using EVROLIN.HG.Comun.Utilidades;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 
 namespace EvbeLio.PE.BD
 {

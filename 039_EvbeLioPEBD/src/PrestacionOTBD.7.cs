@@ -6,12 +6,12 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {
-    public class PrestacionOTBD : EVROLIN.HG.BD.BaseBD
+    public partial class PrestacionOTBD : EVROLIN.HG.BD.BaseBD
     {
-        private PEPrestacionContexto _contexto;
 
         /// <summary>
         /// Returns BASICO from the employee's type 1 or 2 row with the latest start date whose

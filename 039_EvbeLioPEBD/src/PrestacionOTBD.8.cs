@@ -5,6 +5,9 @@ using System.Data.Entity;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 
 namespace EvbeLio.PE.BD
 {

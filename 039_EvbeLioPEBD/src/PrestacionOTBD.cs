@@ -8,6 +8,11 @@ using EVROLIN.HG.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using System.Data.Entity.Core.Objects;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
+using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
 
 namespace EvbeLio.PE.BD
 {

@@ -7,6 +7,10 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using System.Data.Entity;
 using EvbeLio.FM.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Pensionado;
+using PensionPorcentajeControl_MPE = FendaNo.Modelo.PE.TO.PensionPorcentajeControl_MPE_TO;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.BD
 {

@@ -1,5 +1,5 @@
 using LinqKit;
-using static Motor;
+using static EVROLIN.HG.BD.Motor;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
@@ -8,6 +8,9 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;
 
 namespace EvbeLio.PE.BD
 {

@@ -3,6 +3,7 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

@@ -5,14 +5,12 @@ using System.Linq;
 using System.Linq.Expressions;
 using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
-using EvbeLio.PE.BD.ComandosLectura;
-using EvbeLio.PE.Comun;
 using EvbeLio.PE.BD.Contexto;
-using EvbeLio.PE.Comun.Busquedas;
 using EvbeLio.PE.Modelo;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

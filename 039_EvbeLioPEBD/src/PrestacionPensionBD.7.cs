@@ -12,6 +12,8 @@ using System.Data.Entity.Core.Objects;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Comun;
 using System.Xml.Serialization;
+using FendaNo.Modelo.PE;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
 
 namespace EvbeLio.PE.BD
 {

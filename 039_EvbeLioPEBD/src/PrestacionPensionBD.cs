@@ -15,6 +15,10 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.PE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using FiltroPensionItem = EvbeLio.PE.Modelo.FiltroPensionItem;
+using SubTipoPension_MPE = EvbeLio.PE.Modelo.SubTipoPension_MPE;
 
 
 namespace EvbeLio.PE.BD

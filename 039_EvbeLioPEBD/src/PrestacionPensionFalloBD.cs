@@ -5,6 +5,12 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using System.Data.Entity;
 using System.Linq.Expressions;
+using FendaNo.Modelo.PE;
+using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.BD
 {
@@ -12,11 +18,11 @@ namespace EvbeLio.PE.BD
     /// Data access for court-ruling benefit requests. It owns one context built on the engine, and
     /// that context lives until Dispose.
     /// </summary>
-    public class PrestacionPensionFalloBD : HG.BD.BaseBD
+    public class PrestacionPensionFalloBD : EVROLIN.HG.BD.BaseBD
     {
         private PEPrestacionContexto _contexto;
 
-        public PrestacionPensionFalloBD(HG.BD.Motor MotorBD)
+        public PrestacionPensionFalloBD(EVROLIN.HG.BD.Motor MotorBD)
             : base(MotorBD)
         {
             _contexto = new PEPrestacionContexto(Motor);

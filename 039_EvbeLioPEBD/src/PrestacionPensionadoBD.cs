@@ -10,6 +10,11 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Pensionado;
+using Pension_MPP = EvbeLio.PP.Modelo.Pension_MPP;
+using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.BD
 {
@@ -18,12 +23,12 @@ namespace EvbeLio.PE.BD
     /// and pensioner, employee and link tables through _contexto. Every save in this class goes
     /// through _contextoPrestacion only.
     /// </summary>
-    public class PrestacionPensionadoBD : HG.BD.BaseBD
+    public class PrestacionPensionadoBD : EVROLIN.HG.BD.BaseBD
     {
         private PensionadoContexto _contexto;
         private PEPrestacionContexto _contextoPrestacion;
 
-        public PrestacionPensionadoBD(HG.BD.Motor MotorBD)
+        public PrestacionPensionadoBD(EVROLIN.HG.BD.Motor MotorBD)
            : base(MotorBD)
         {
             _contexto = new PensionadoContexto(Motor);

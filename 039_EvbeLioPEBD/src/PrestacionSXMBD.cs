@@ -15,6 +15,8 @@ using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Comun;
 using Linq = System.Linq;
 using System.Linq.Dynamic.Core;
+using FendaNo.Modelo.PE;
+using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

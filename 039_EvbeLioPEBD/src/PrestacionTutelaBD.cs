@@ -4,13 +4,18 @@ using System.Data.Entity;
 using System.Linq;
 using System.Linq.Dynamic.Core;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Dtos;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using CriterioDocTutela_MPE = EvbeLio.PE.Modelo.CriterioDocTutela_MPE;
+using JuzgadoTutela_MPE = EvbeLio.PE.Modelo.JuzgadoTutela_MPE;
+using PresDocTutCriterio_MPE = EvbeLio.PE.Modelo.PresDocTutCriterio_MPE;
+using TipoInstanciaTutela_MPE = EvbeLio.PE.Modelo.TipoInstanciaTutela_MPE;
+using EnumTutelaAsignacion = EvbeLio.PE.Modelo.EnumTutelaAsignacion;
 
 namespace EvbeLio.PE.BD
 {

@@ -1,9 +1,6 @@
 using EvbeLio.PE.BD.Contexto;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Enumerador;
-using EVROLIN.HG.Comun.ModeloVista;
-using EVROLIN.HG.Comun.ModeloVista.Filtros;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
@@ -12,6 +9,14 @@ using System.Data;
 using LinqKit;
 using System.Data.Common;
 using System.Transactions;
+using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using ProcesoPrestacion = FendaNo.Modelo.PE.TO.ProcesoPrestacion_TO;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 
 namespace EvbeLio.PE.BD
 {

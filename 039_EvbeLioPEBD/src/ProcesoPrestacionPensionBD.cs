@@ -8,6 +8,8 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using System.Data.Entity;
 using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 
 namespace EvbeLio.PE.BD
 {

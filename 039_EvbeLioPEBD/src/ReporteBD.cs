@@ -8,6 +8,11 @@ using EVROLIN.HG.BD;
 using System.Data.Entity;
 using LinqKit;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using ParametroReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroReporte_MH;
+using ParametroTipoReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroTipo_MH;
 
 namespace EvbeLio.PE.BD
 {

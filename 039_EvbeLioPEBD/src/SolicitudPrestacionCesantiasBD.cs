@@ -6,6 +6,10 @@ using EVROLIN.HG.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.CL.Modelo;
 using System.Data.SqlClient;
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
+using EvbeLio.FM.Modelo;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

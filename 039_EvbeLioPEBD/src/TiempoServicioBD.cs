@@ -8,6 +8,7 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using LinqKit;
 using EvbeLio.PP.Modelo;
+using VinculacionSeleccionada = FendaNo.Modelo.PE.TO.VinculacionSeleccionada_TO;
 
 namespace EvbeLio.PE.BD
 {

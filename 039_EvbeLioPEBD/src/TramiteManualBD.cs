@@ -6,6 +6,8 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using System.Linq.Expressions;
 using System.Data.Entity;
+using FendaNo.Modelo.PE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.BD
 {

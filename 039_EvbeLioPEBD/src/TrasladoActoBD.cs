@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Dynamic.Core;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

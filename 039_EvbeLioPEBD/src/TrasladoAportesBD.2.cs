@@ -8,8 +8,8 @@ using System.Data.SqlClient;
 
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
-using EvbeLio.PE.Comun;
 using EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

@@ -9,13 +9,11 @@ using EvbeLio.PE.BD.Contexto;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.FM.Modelo;
-using EvbeLio.PE.BD.FabricaServicios;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
-using EvbeLio.PE.BD.Enumerado;
-using EvbeLio.PE.BD.DTO;
 using System.Linq.Dynamic.Core;
 using System.Data.Entity.Infrastructure;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

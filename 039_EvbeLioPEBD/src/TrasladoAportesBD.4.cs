@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using EvbeLio.PP.Modelo;
 using System.Data.Entity;
+using FendaNo.Modelo.PE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 
 namespace EvbeLio.PE.BD
@@ -91,7 +94,7 @@ namespace EvbeLio.PE.BD
             return query.FirstOrDefault();
         }
 
-        public EvbeLio.PP.Modelo.VariableEsquema_MCL ObtenerVinculacionDet(string variable, DateTime fechaCorte, decimal codEsquema)
+        public EvbeLio.CL.Modelo.VariableEsquema_MCL ObtenerVinculacionDet(string variable, DateTime fechaCorte, decimal codEsquema)
         {
             var param = new
             {
@@ -110,7 +113,7 @@ namespace EvbeLio.PE.BD
             return query.FirstOrDefault();
         }
 
-        public EvbeLio.PE.Modelo.TablaAjusteDet_MCL ObtenerIPC(DateTime fechaCorte)
+        public FendaNo.Modelo.PE.TablaAjusteDet_MCL ObtenerIPC(DateTime fechaCorte)
         {
             var param = new
             {

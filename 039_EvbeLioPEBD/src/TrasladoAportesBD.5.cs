@@ -7,10 +7,13 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using LinqKit;
 using System.Data.Entity;
+using FendaNo.Modelo.PE;
+using EnumEstadoPrestacionTraslado = EvbeLio.PE.Modelo.EnumEstadoPrestacionTraslado;
+using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 namespace EvbeLio.PE.BD
 {
-    public partial class TrasladoAportesBD : BaseBD<PEPrestacionContexto>
+    public partial class TrasladoAportesBD : BaseBD
     {
         #region Métodos Públicos
 

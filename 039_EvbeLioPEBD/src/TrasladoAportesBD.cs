@@ -15,6 +15,8 @@ using System.Data.Entity.Core.Metadata.Edm;
 using EvbeLio.PE.BD.Contexto;
 using System.Linq.Dynamic.Core;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using AFP_MH = EvbeLio.HG.Modelo.AFP_MH;
 
 namespace EvbeLio.PE.BD
 {

@@ -7,6 +7,22 @@ using EVROLIN.HG.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
+using Afiliado_MPE = FendaNo.Modelo.PE.TO.Afiliado_MPE_TO;
+using Embargo_MPE = FendaNo.Modelo.PE.TO.Embargo_MPE_TO;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using NovPeriodica_MPE = FendaNo.Modelo.PE.TO.NovPeriodica_MPE_TO;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
+using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
+using AfiliadoExt_MFM = FendaNo.Modelo.PE.TO.AfiliadoExt_MFM_TO;
+using EmbargoExt_MFM = FendaNo.Modelo.PE.TO.EmbargoExt_MFM_TO;
+using NovPeriodicaExt_MFM = FendaNo.Modelo.PE.TO.NovPeriodicaExt_MFM_TO;
+using PrestacionInformacionExt_MPE = FendaNo.Modelo.PE.TO.PrestacionInformacionExt_MPE_TO;
+using PagoCesantiaExt_MCL = EvbeLio.PP.Modelo.PagoCesantiaExt_MCL;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.BD
 {

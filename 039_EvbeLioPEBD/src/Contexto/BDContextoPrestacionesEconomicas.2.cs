@@ -6,6 +6,50 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration;
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
+using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
+using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using PrestacionDocumentoFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoFallo_MPE_TO;
+using PrestacionDocumentoObs_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoObs_MPE_TO;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
+using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
+using ProcesoActo_MPE = FendaNo.Modelo.PE.TO.ProcesoActo_MPE_TO;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using TipoFallo_MPE = FendaNo.Modelo.PE.TO.TipoFallo_MPE_TO;
+using UsuarioExterno_MPE = FendaNo.Modelo.PE.TO.UsuarioExterno_MPE_TO;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
+using Banco_MPE = EvbeLio.PE.Modelo.Banco_MPE;
+using BeneficiarioRegla_MPE = EvbeLio.PE.Modelo.BeneficiarioRegla_MPE;
+using CausaRetiro_MPP = EvbeLio.PE.Modelo.CausaRetiro_MPP;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using CriterioDocOT_MPE = EvbeLio.PE.Modelo.CriterioDocOT_MPE;
+using CriterioDocPension_MPE = EvbeLio.PE.Modelo.CriterioDocPension_MPE;
+using CriterioDocumento_MPE = EvbeLio.PE.Modelo.CriterioDocumento_MPE;
+using EmbargoSubTipo_MFM = EvbeLio.FM.Modelo.EmbargoSubTipo_MFM;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using PresDocOTCriterio_MPE = EvbeLio.PE.Modelo.PresDocOTCriterio_MPE;
+using PresDocPenCriterio_MPE = EvbeLio.PE.Modelo.PresDocPenCriterio_MPE;
+using PrestacionEstadoTramite_MPP = EvbeLio.PE.Modelo.PrestacionEstadoTramite_MPP;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
+using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
+using ResultadoPrestacion_MPE = EvbeLio.PE.Modelo.ResultadoPrestacion_MPE;
+using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
+using ParametroReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroReporte_MH;
+using ParametroTipoReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroTipo_MH;
+using FendaNo.Modelo.Pensionado;
+using InformacionBancaria_MPP = EvbeLio.FM.Modelo.InformacionBancaria_MPP;
 
 #endregion
 
@@ -165,7 +209,7 @@ namespace EvbeLio.PE.BD.Contexto
 
             // The generic argument spells out the namespace while Entity<> uses the imported name.
             // Both must resolve to the same type or this line does not compile.
-            EntityTypeConfiguration<EvbeLio.PE.Modelo.PrestacionDocumentoObs_MPE> PrestacionDocumentoObs_MPEnfig = modelBuilder.Entity<PrestacionDocumentoObs_MPE>().ToTable("PRESTACIONDOCUMENTOOBS_TPE");
+            EntityTypeConfiguration<PrestacionDocumentoObs_MPE> PrestacionDocumentoObs_MPEnfig = modelBuilder.Entity<PrestacionDocumentoObs_MPE>().ToTable("PRESTACIONDOCUMENTOOBS_TPE");
             PrestacionDocumentoObs_MPEnfig.HasKey(m => new
             {
                 m.CODPRESTACIONDOCUMENTOOBS
@@ -336,7 +380,7 @@ namespace EvbeLio.PE.BD.Contexto
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<EvbeLio.FM.Modelo.Factor_MPE> Factor_MPEnfig = modelBuilder.Entity<EvbeLio.FM.Modelo.Factor_MPE>().ToTable("FACTOR_TPE");
+            EntityTypeConfiguration<Factor_MPE> Factor_MPEnfig = modelBuilder.Entity<Factor_MPE>().ToTable("FACTOR_TPE");
             Factor_MPEnfig.HasKey(m => new
             {
                 m.CODFACTOR
@@ -360,7 +404,7 @@ namespace EvbeLio.PE.BD.Contexto
                 m.CODRESULTADOPRESTACION
             });
 
-            EntityTypeConfiguration<EvbeLio.FM.Modelo.NovPeriodica_MFM> NovPeriodica_MFMConfig = modelBuilder.Entity<EvbeLio.FM.Modelo.NovPeriodica_MFM>().ToTable("NOVPERIODICA_TFM");
+            EntityTypeConfiguration<NovPeriodica_MFM> NovPeriodica_MFMConfig = modelBuilder.Entity<NovPeriodica_MFM>().ToTable("NOVPERIODICA_TFM");
             NovPeriodica_MFMConfig.HasKey(m => new
             {
                 m.CODNOVPERIODICA
@@ -369,9 +413,9 @@ namespace EvbeLio.PE.BD.Contexto
             // decimal(18,6) leaves twelve digits before the point and six after, so
             // 123456789012.123456 fits. With the default decimal(18,2) the last four decimals
             // would be dropped.
-            modelBuilder.Entity<EvbeLio.FM.Modelo.NovPeriodica_MFM>().Property(m => m.VALOR).HasPrecision(18, 6);
+            modelBuilder.Entity<NovPeriodica_MFM>().Property(m => m.VALOR).HasPrecision(18, 6);
 
-            EntityTypeConfiguration<EvbeLio.FM.Modelo.Embargo_MFM> EmbargoConfig = modelBuilder.Entity<EvbeLio.FM.Modelo.Embargo_MFM>().ToTable("EMBARGO_TFM");
+            EntityTypeConfiguration<Embargo_MFM> EmbargoConfig = modelBuilder.Entity<Embargo_MFM>().ToTable("EMBARGO_TFM");
             EmbargoConfig.HasKey(m => new
             {
                 m.CODEMBARGO
@@ -651,7 +695,7 @@ namespace EvbeLio.PE.BD.Contexto
             // One row per CODPRESTACION and CODPENSIONASIGNACION.
             PensionAsignacionDet_MPEConfig.HasKey(m => new { m.CODPRESTACION, m.CODPENSIONASIGNACION });
 
-            EntityTypeConfiguration<EvbeLio.PP.Modelo.Empleado_MPP> Empleado_MPPConfig = modelBuilder.Entity<EvbeLio.PP.Modelo.Empleado_MPP>().ToTable("EMPLEADO_TPP");
+            EntityTypeConfiguration<Empleado_MPP> Empleado_MPPConfig = modelBuilder.Entity<Empleado_MPP>().ToTable("EMPLEADO_TPP");
             Empleado_MPPConfig.HasKey(m => new
             {
                 m.CODEMPLEADO

@@ -5,6 +5,24 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EVROLIN.HG.BD.Contexto;
 using EVROLIN.HG.BD;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
+using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using Banco_MPE = EvbeLio.PE.Modelo.Banco_MPE;
+using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
+using FactorManualTipoOperacion_MPE = EvbeLio.PE.Modelo.FactorManualTipoOperacion_MPE;
+using FactorManualTipoValor_MPE = EvbeLio.PE.Modelo.FactorManualTipoValor_MPE;
+using PresOTCesMotivo_TPE = EvbeLio.PE.Modelo.PresOTCesMotivo_TPE;
+using PresOTResultado_MPE = EvbeLio.PE.Modelo.PresOTResultado_MPE;
+using PresOTTipoCes_TPE = EvbeLio.PE.Modelo.PresOTTipoCes_TPE;
+using PrestacionOTMotivo_VPE = EvbeLio.PE.Modelo.PrestacionOTMotivo_VPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using PrestacionPrevias_VPE = EvbeLio.PE.Modelo.PrestacionPrevias_VPE;
+using SubTipoPension_MPE = EvbeLio.PE.Modelo.SubTipoPension_MPE;
+using TipoOTFallo_MPE = EvbeLio.PE.Modelo.TipoOTFallo_MPE;
+using TipoPreOtroDocumento_MPE = EvbeLio.PE.Modelo.TipoPreOtroDocumento_MPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

@@ -11,6 +11,7 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using System.Data.Entity.Core.Objects;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

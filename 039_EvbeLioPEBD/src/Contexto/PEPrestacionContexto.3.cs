@@ -9,6 +9,11 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using System.Linq.Expressions;
+using FendaNo.Modelo.PE;
+using BonoAsignacionDet_MPE = EvbeLio.PE.Modelo.BonoAsignacionDet_MPE;
+using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
+using TDocumentoXBono_MPE = EvbeLio.PE.Modelo.TDocumentoXBono_MPE;
+using TipoPrestacionBono_MPE = EvbeLio.PE.Modelo.TipoPrestacionBono_MPE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

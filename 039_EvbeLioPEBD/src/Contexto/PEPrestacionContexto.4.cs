@@ -9,6 +9,8 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using System.Linq.Expressions;
+using FendaNo.Modelo.PE;
+using TDocumentoXTraslado_MPE = EvbeLio.PE.Modelo.TDocumentoXTraslado_MPE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

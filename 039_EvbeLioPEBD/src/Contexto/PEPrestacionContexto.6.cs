@@ -11,6 +11,7 @@ using EVROLIN.HG.BD.Contexto;
 using EVROLIN.HG.Comun;
 
 using EvbeLio.PE.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

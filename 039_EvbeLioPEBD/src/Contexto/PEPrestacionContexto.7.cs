@@ -4,6 +4,20 @@ using System.Data.Entity;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using CausaRetiro_MPP = EvbeLio.PE.Modelo.CausaRetiro_MPP;
+using FactorManualRef_MPE = EvbeLio.PE.Modelo.FactorManualRef_MPE;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
+using PreOtroDocumento_MPE = EvbeLio.PE.Modelo.PreOtroDocumento_MPE;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
+using PresOTOnOffCtrl_MPE = EvbeLio.PE.Modelo.PresOTOnOffCtrl_MPE;
+using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
+using PrestacionOTCtrl_MPE = EvbeLio.PE.Modelo.PrestacionOTCtrl_MPE;
+using PrestacionPrevias_VPE = EvbeLio.PE.Modelo.PrestacionPrevias_VPE;
+using TipoPreOtroDocumento_MPE = EvbeLio.PE.Modelo.TipoPreOtroDocumento_MPE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

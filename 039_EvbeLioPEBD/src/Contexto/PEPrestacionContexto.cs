@@ -4,11 +4,53 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.BD.Contexto;
 
 using EvbeLio.PE.Modelo;
-using PP = EvbeLio.PP.Modelo;
-using FM = EvbeLio.FM.Modelo;
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
+using Empleado_MIPP = FendaNo.Modelo.PE.TO.Empleado_MIPP_TO;
+using EvbeLio.FM.Modelo;
+using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using FiltroPensionValDocumentos_VPE = FendaNo.Modelo.PE.TO.FiltroPensionValDocumentos_VPE_TO;
+using Parentesco_MPP = FendaNo.Modelo.PE.TO.Parentesco_MPP_TO;
+using PensionAsignacion_MPE = FendaNo.Modelo.PE.TO.PensionAsignacion_MPE_TO;
+using PensionPorcentajeControl_MPE = FendaNo.Modelo.PE.TO.PensionPorcentajeControl_MPE_TO;
+using PrestacionError_MPE = FendaNo.Modelo.PE.TO.PrestacionError_MPE_TO;
+using PrestacionPension_VPE = FendaNo.Modelo.PE.TO.PrestacionPension_VPE_TO;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using UsuarioExterno_MPE = FendaNo.Modelo.PE.TO.UsuarioExterno_MPE_TO;
+using AFP_MH = EvbeLio.HG.Modelo.AFP_MH;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using Banco_MPE = EvbeLio.PE.Modelo.Banco_MPE;
+using CriterioDocOT_MPE = EvbeLio.PE.Modelo.CriterioDocOT_MPE;
+using CriterioDocPension_MPE = EvbeLio.PE.Modelo.CriterioDocPension_MPE;
+using CriterioDocumento_MPE = EvbeLio.PE.Modelo.CriterioDocumento_MPE;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
+using FactorManualTipoOperacion_MPE = EvbeLio.PE.Modelo.FactorManualTipoOperacion_MPE;
+using FactorManualTipoValor_MPE = EvbeLio.PE.Modelo.FactorManualTipoValor_MPE;
+using PensionSilencioAdmin_MPE = EvbeLio.PE.Modelo.PensionSilencioAdmin_MPE;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PresDocOTCriterio_MPE = EvbeLio.PE.Modelo.PresDocOTCriterio_MPE;
+using PresDocPenCriterio_MPE = EvbeLio.PE.Modelo.PresDocPenCriterio_MPE;
+using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using PrestacionReverso_MPE = EvbeLio.PE.Modelo.PrestacionReverso_MPE;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
+using SubTipoPension_MPE = EvbeLio.PE.Modelo.SubTipoPension_MPE;
+using TipoOTFallo_MPE = EvbeLio.PE.Modelo.TipoOTFallo_MPE;
+using TipoOTInstancia_MPE = EvbeLio.PE.Modelo.TipoOTInstancia_MPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.BD.Contexto
 {
+    using PP = EvbeLio.PP.Modelo;
+    using FM = EvbeLio.FM.Modelo;
+
     public partial class PEPrestacionContexto : HGContextoBase
     {
         /// <summary>
@@ -83,7 +125,7 @@ namespace EvbeLio.PE.BD.Contexto
         /// Three employee sets map distinct types: PP.Empleado_MPP here, Empleado below and
         /// Empleado_MIPP further down. Pick the set by the type a query needs.
         /// </summary>
-        public DbSet<PP.Empleado_MPP> Empleado_MPP { get; set; }
+        public DbSet<FendaNo.Modelo.Pensionado.Empleado_MPP> Empleado_MPP { get; set; }
 
         /// <summary>
         /// Vinculacion_MPP and VinculacionTipo_MPP are unqualified while VinculacionDet_MPP is
@@ -95,7 +137,7 @@ namespace EvbeLio.PE.BD.Contexto
 
         public DbSet<VinculacionTipo_MPP> VinculacionTipo_MPP { get; set; }
 
-        public DbSet<PP.Docente_MPP> Docente_MPP { get; set; }
+        public DbSet<FendaNo.Modelo.PE.PEParticular.Docente_MPP> Docente_MPP { get; set; }
 
         public DbSet<Empleado> Empleado { get; set; }
 
@@ -230,7 +272,7 @@ namespace EvbeLio.PE.BD.Contexto
         /// Qualified with PP, while TablaAjusteDet_MCL below is not. The suffix alone does not tell
         /// which namespace a type comes from.
         /// </summary>
-        public DbSet<PP.VariableEsquema_MCL> VariableEsquema_MCL { get; set; }
+        public DbSet<EvbeLio.CL.Modelo.VariableEsquema_MCL> VariableEsquema_MCL { get; set; }
 
         public DbSet<IndemnizacionMeses_MPE> IndemnizacionMeses_MPE { get; set; }
 
@@ -291,7 +333,7 @@ namespace EvbeLio.PE.BD.Contexto
 
         public DbSet<SubTipoXTipoPension_MPE> SubTipoXTipoPension_MPE { get; set; }
 
-        public DbSet<PP.Pensionado_MPP> Pensionado_MPP { get; set; }
+        public DbSet<FendaNo.Modelo.Pensionado.Pensionado_MPP> Pensionado_MPP { get; set; }
 
         public DbSet<PensionSilencioAdmin_MPE> PensionSilencioAdmin_MPE { get; set; }
 
@@ -301,7 +343,7 @@ namespace EvbeLio.PE.BD.Contexto
 
         public DbSet<PP.Pension_MPP> Pension_MPP { get; set; }
 
-        public DbSet<PP.TipoPrestacion_MPP> TipoPrestacion_MPP { get; set; }
+        public DbSet<FendaNo.Modelo.Pensionado.TipoPrestacion_MPP> TipoPrestacion_MPP { get; set; }
 
         public DbSet<PrestacionOTBeneficiario> PrestacionOTBeneficiario { get; set; }
 
@@ -309,7 +351,7 @@ namespace EvbeLio.PE.BD.Contexto
 
         public DbSet<AccionObjeto_MH> AccionObjeto_MH { get; set; }
 
-        public DbSet<FM.Liquidacion_MCL> Liquidacion_MCL { get; set; }
+        public DbSet<EvbeLio.CL.Modelo.Liquidacion_MCL> Liquidacion_MCL { get; set; }
 
         public DbSet<PrestacionFactorManual_MPE> PrestacionFactorManual_MPE { get; set; }
 
@@ -327,7 +369,7 @@ namespace EvbeLio.PE.BD.Contexto
         /// The type comes from the FM namespace despite its MPE suffix. PrestacionFactor_MPE and
         /// LiquidacionFactor_MPE are separate, unqualified types.
         /// </summary>
-        public DbSet<FM.Factor_MPE> Factor_MPE { get; set; }
+        public DbSet<FendaNo.Modelo.PE.PEParticular.Factor_MPE> Factor_MPE { get; set; }
 
         public DbSet<ProcesoPrestacion_MPE> ProcesoPrestacion_MPE { get; set; }
 

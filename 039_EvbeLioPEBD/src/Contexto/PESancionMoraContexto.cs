@@ -4,6 +4,12 @@ using EvbeLio.PE.Modelo;
 using System.Data.Entity;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Infrastructure;
+using FendaNo.Modelo.PE;
+using Fallo_MPE = EvbeLio.PE.Modelo.Fallo_MPE;
+using TablaAjusteDet_MPE = EvbeLio.PE.Modelo.TablaAjusteDet_MPE;
+using TasaBancaria_MPE = EvbeLio.PE.Modelo.TasaBancaria_MPE;
+using TasaDTF_MPE = EvbeLio.PE.Modelo.TasaDTF_MPE;
+using TipoCasoXModelo_MPE = EvbeLio.PE.Modelo.TipoCasoXModelo_MPE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

@@ -5,6 +5,22 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.BD.Contexto;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration.Conventions;
+using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad_MPE_TO;
+using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Pensionado;
+using PensionAsignacion_MPE = FendaNo.Modelo.PE.TO.PensionAsignacion_MPE_TO;
+using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
+using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using Empleado_MVPP = EvbeLio.PP.Modelo.Empleado_MVPP;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Registraduria_MH = EvbeLio.HG.Modelo.Registraduria_MH;
+using RolUsuario_MH = EvbeLio.HG.Modelo.RolUsuario_MH;
+using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.BD.Contexto
 {

@@ -1,3 +1,14 @@
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
+using EvbeLio.FM.Modelo;
+using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Pensionado;
+using PasoAPensionadoConsulta_MPP = FendaNo.Modelo.PE.TO.PasoAPensionadoConsulta_MPP_TO;
+using PasoAPensionadoDestinoDet_MPP = FendaNo.Modelo.PE.TO.PasoAPensionadoDestinoDet_MPP_TO;
+using PasoAPensionadoDestino_MPP = FendaNo.Modelo.PE.TO.PasoAPensionadoDestino_MPP_TO;
+using PensionadoTipo_MH = FendaNo.Modelo.PP.TO.PensionadoTipo_MH_TO;
+using Ciudad_MH = EvbeLio.FM.Modelo.Ciudad_MH;
+using Registraduria_MH = EvbeLio.HG.Modelo.Registraduria_MH;
 namespace EvbeLio.PE.BD.Contexto
 {
     using System.Data.Entity;

@@ -1,10 +1,23 @@
-using EVROLIN.HG.BD.Comun.Modelo;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.BD.Contexto;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration.Conventions;
 using EvbeLio.FM.Modelo;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using PresOTAsignacion_MPE = FendaNo.Modelo.PE.TO.PresOTAsignacion_MPE_TO;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using PresOTActoDet_MPE = EvbeLio.PE.Modelo.PresOTActoDet_MPE;
+using PresOTActoFlujo_MPE = EvbeLio.PE.Modelo.PresOTActoFlujo_MPE;
+using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
+using PresOTRecurso_MPE = EvbeLio.PE.Modelo.PresOTRecurso_MPE;
+using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
+using PresOTResultadoEntidad_MPE = EvbeLio.PE.Modelo.PresOTResultadoEntidad_MPE;
+using PresOTResultado_MPE = EvbeLio.PE.Modelo.PresOTResultado_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.BD.Contexto {
 

@@ -3,6 +3,15 @@ using EVROLIN.HG.BD.Contexto;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using System.Data.Entity;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using CriterioDocTutela_MPE = EvbeLio.PE.Modelo.CriterioDocTutela_MPE;
+using CriterioDocumento_MPE = EvbeLio.PE.Modelo.CriterioDocumento_MPE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using JuzgadoTutela_MPE = EvbeLio.PE.Modelo.JuzgadoTutela_MPE;
+using PresDocTutCriterio_MPE = EvbeLio.PE.Modelo.PresDocTutCriterio_MPE;
+using TDocumentoXTutela_MPE = EvbeLio.PE.Modelo.TDocumentoXTutela_MPE;
+using TipoInstanciaTutela_MPE = EvbeLio.PE.Modelo.TipoInstanciaTutela_MPE;
 
 namespace EvbeLio.PE.BD.Contexto
 {

@@ -1,5 +1,19 @@
 using EvbeLio.PE.Modelo;
 using System.Data.Entity;
+using AfiliadoExt_MFM = FendaNo.Modelo.PE.TO.AfiliadoExt_MFM_TO;
+using Afiliado_MPE = FendaNo.Modelo.PE.TO.Afiliado_MPE_TO;
+using EmbargoExt_MFM = FendaNo.Modelo.PE.TO.EmbargoExt_MFM_TO;
+using Embargo_MPE = FendaNo.Modelo.PE.TO.Embargo_MPE_TO;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using NovPeriodicaExt_MFM = FendaNo.Modelo.PE.TO.NovPeriodicaExt_MFM_TO;
+using NovPeriodica_MPE = FendaNo.Modelo.PE.TO.NovPeriodica_MPE_TO;
+using PrestacionInformacionExt_MPE = FendaNo.Modelo.PE.TO.PrestacionInformacionExt_MPE_TO;
+using PagoCesantiaExt_MCL = EvbeLio.PP.Modelo.PagoCesantiaExt_MCL;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using PrestacionEstadoTramite_MPP = EvbeLio.PE.Modelo.PrestacionEstadoTramite_MPP;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
 
 namespace EvbeLio.PE.BD.Contexto
 {
@@ -8,7 +22,7 @@ namespace EvbeLio.PE.BD.Contexto
     /// </summary>
     public class PrestacionExternaContexto : EVROLIN.HG.BD.Contexto.HGContextoBase
     {
-        public PrestacionExternaContexto(HG.BD.Motor motor) : base(motor)
+        public PrestacionExternaContexto(EVROLIN.HG.BD.Motor motor) : base(motor)
         {
             // Passing null turns off Entity Framework's database initializer, so it never creates,
             // migrates or checks the schema, and all these tables must already exist. The setting

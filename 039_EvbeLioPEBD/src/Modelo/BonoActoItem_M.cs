@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using FendaNo.Modelo.PE;
+
+namespace EvbeLio.PE.Modelo
+{
+    public class BonoActoItem_M
+    {
+        public decimal CodBonoActo { get; set; }
+        public BonoActo_MPE BonoActo { get; set; }
+        public string EsPasoFinal { get; set; }
+        public string Paso { get; set; }
+        public string EstadoAADet { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace EvbeLio.PE.Modelo
+{
+    public class CuotasPartesOT_H_MPE {
+        public decimal CODCUOTASPARTESOT { get; set; }
+        public decimal CODFONDO { get; set; }
+        public decimal CODPRESTACION { get; set; }
+        public decimal ESTADO { get; set; }
+        public decimal METODOENVIO { get; set; }
+        public DateTime FECHAENTREGA { get; set; }
+        public string RADICADO { get; set; }
+        public DateTime? FECHARADICADO { get; set; }
+        public string OBSERVACION { get; set; }
+        public string SOPORTENOMBRE { get; set; }
+        public string SOPORTENOMBREORIGINAL { get; set; }
+        public string SOPORTERUTA { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace EvbeLio.PE.Modelo
+{
+    public class PrestacionPagoCesantia_MPE
+    {
+        public decimal CODPRESTACIONECONOMICA { get; set; }
+        public decimal CONSECUTIVO { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace EvbeLio.PE.Modelo
+{
+    public class TablaConsulta_MPE
+    {
+    }
+}

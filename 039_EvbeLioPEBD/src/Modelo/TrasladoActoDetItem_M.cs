@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using FendaNo.Modelo.PE;
+
+namespace EvbeLio.PE.Modelo
+{
+    public class TrasladoActoDetItem_M
+    {
+        public TrasladoActoDet_MPE TrasladoActoDet { get; set; }
+        public TrasladoActoFlujo_MPE TrasladoActoFlujo { get; set; }
+        public string Estado { get; set; }
+    }
+}
