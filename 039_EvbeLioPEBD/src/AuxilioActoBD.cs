@@ -9,6 +9,7 @@ using AuxilioActoDetItem_M = FendaNo.Modelo.PE.TO.AuxilioActoDetItem_M_TO;
 using FendaNo.Modelo.PE;
 using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using AuxilioActoDet_M = FendaNo.Modelo.PE.TO.AuxilioActoDet_M_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -5,7 +5,7 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad_MPE_TO;
 using FendaNo.Modelo.PE;
-using PeticionReporte_M = FendaNo.Modelo.PE.TO.PeticionReporte_M_TO;
+using AuxilioRespuesta_MPE = FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {

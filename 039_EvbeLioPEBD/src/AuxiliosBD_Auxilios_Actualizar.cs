@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using static EvbeLio.PE.Modelo.PrestacionEstadosEnum;
-using static EvbeLio.PE.Modelo.Utilidades.MensajesHTML_MPE;
 using FendaNo.Modelo.PE;
 using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;

@@ -12,6 +12,7 @@ using EvbeLio.FM.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using FendaNo.Modelo.PE;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
 
 
 namespace EvbeLio.PE.BD

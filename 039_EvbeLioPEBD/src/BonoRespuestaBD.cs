@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FendaNo.Modelo.PE;
-using PeticionReporte_M = FendaNo.Modelo.PE.TO.PeticionReporte_M_TO;
 using BonoAsignacionDet_MPE = EvbeLio.PE.Modelo.BonoAsignacionDet_MPE;
 
 namespace EvbeLio.PE.BD

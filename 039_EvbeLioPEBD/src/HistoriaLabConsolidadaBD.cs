@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
 using LinqKit;
+using LinqKit.Core;
 using EvbeLio.PP.Modelo;
 
 namespace EvbeLio.PE.BD

@@ -7,6 +7,7 @@ using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using FendaNo.Modelo.Particular.PE;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {

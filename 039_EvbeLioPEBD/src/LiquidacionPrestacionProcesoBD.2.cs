@@ -11,6 +11,7 @@ using EVROLIN.HG.BD;
 using EvbeLio.PP.Modelo;
 using FendaNo.Modelo.PE;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using PrestacionLiquidacionDet_M = FendaNo.Modelo.PE.TO.PrestacionLiquidacionDet_M_TO;
 
 namespace EvbeLio.PE.BD
 {

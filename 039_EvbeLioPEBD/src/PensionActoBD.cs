@@ -117,7 +117,7 @@ namespace EvbeLio.PE.BD
             return _pensionContexto.Peticion_MPE.FirstOrDefault(x => x.CODPETICION == codPeticion);
         }
 
-        public void InsertarPensionActoAceptacion(FendaNo.Modelo.PE.PensionActoDet_M modelo, FendaNo.Modelo.PE.PensionActoFlujo_MPE pasoSiguiente, FendaNo.Modelo.PE.PensionActo_MPE pensionActo, Dictionary<string, string> parametrosReporte, decimal? codReporte)
+        public void InsertarPensionActoAceptacion(FendaNo.Modelo.PE.TO.PensionActoDet_M_TO modelo, FendaNo.Modelo.PE.PensionActoFlujo_MPE pasoSiguiente, FendaNo.Modelo.PE.PensionActo_MPE pensionActo, Dictionary<string, string> parametrosReporte, decimal? codReporte)
         {
             // All the SaveChanges calls below run inside one transaction. If a report or petition
             // lookup throws, Commit is never reached and disposing the transaction rolls back the
@@ -244,7 +244,7 @@ namespace EvbeLio.PE.BD
         /// Unlike acceptance, a return only updates the current step. It adds no next step, does
         /// not move the act's flow, and runs without an explicit transaction.
         /// </summary>
-        public void InsertarPensionActoDevolucion(FendaNo.Modelo.PE.PensionActoDet_M modelo)
+        public void InsertarPensionActoDevolucion(FendaNo.Modelo.PE.TO.PensionActoDet_M_TO modelo)
         {
             var detalle = _pensionContexto.PensionActoDet_MPE.FirstOrDefault(x => x.CODPENSIONACTODET == modelo.PensionActoDetActual.CODPENSIONACTODET);
             if (detalle != null)

@@ -8,7 +8,6 @@ using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.PE;
 using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
 using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
-using PeticionReporte_M = FendaNo.Modelo.PE.TO.PeticionReporte_M_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -13,6 +13,7 @@ using PresOTActoFlujo_MPE = EvbeLio.PE.Modelo.PresOTActoFlujo_MPE;
 using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
 using PresOTRecurso_MPE = EvbeLio.PE.Modelo.PresOTRecurso_MPE;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -6,7 +6,6 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using EVROLIN.HG.BD;
 using FendaNo.Modelo.PE;
-using PeticionReporte_M = FendaNo.Modelo.PE.TO.PeticionReporte_M_TO;
 using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
 using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
 using PresOTResultadoEntidad_MPE = EvbeLio.PE.Modelo.PresOTResultadoEntidad_MPE;

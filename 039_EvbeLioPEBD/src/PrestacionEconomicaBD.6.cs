@@ -10,6 +10,7 @@ using EvbeLio.PP.Modelo;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.Particular.PE;
 using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {

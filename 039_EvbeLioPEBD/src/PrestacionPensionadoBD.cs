@@ -15,6 +15,7 @@ using FendaNo.Modelo.Pensionado;
 using Pension_MPP = EvbeLio.PP.Modelo.Pension_MPP;
 using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
 using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
+using PrestacionLiquidacionDet_M = FendaNo.Modelo.PE.TO.PrestacionLiquidacionDet_M_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Dynamic.Core;
 using FendaNo.Modelo.PE;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Linq.Dynamic.Core;
 using FendaNo.Modelo.PE;
-using PeticionReporte_M = FendaNo.Modelo.PE.TO.PeticionReporte_M_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -50,6 +50,7 @@ using ParametroReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroReporte_MH;
 using ParametroTipoReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroTipo_MH;
 using FendaNo.Modelo.Pensionado;
 using InformacionBancaria_MPP = EvbeLio.FM.Modelo.InformacionBancaria_MPP;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 #endregion
 

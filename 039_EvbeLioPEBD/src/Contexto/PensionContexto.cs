@@ -21,6 +21,7 @@ using Registraduria_MH = EvbeLio.HG.Modelo.Registraduria_MH;
 using RolUsuario_MH = EvbeLio.HG.Modelo.RolUsuario_MH;
 using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
 using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
+using AuxilioRespuesta_MPE = FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO;
 
 namespace EvbeLio.PE.BD.Contexto
 {

@@ -5,5 +5,6 @@ namespace EvbeLio.PE.Modelo
 {
     public class PrestacionTiempoAuxilio_MPE
     {
+        public decimal CODESTADOPRESTACION { get; set; }
     }
 }
