@@ -1,0 +1,42 @@
+using System;
+using System.Data;
+
+namespace EvbeLio.PE.BD
+{
+    /// <summary>
+    /// DataSet tipado de ArchivoSolicitudBD, en su forma más simple: las tablas que se piden por
+    /// nombre, con las columnas y filas tipadas que leen sus llamadores. Motor.CargarDatos las llena.
+    /// </summary>
+    public class ArchivoSolicitudDs : DataSet
+    {
+        public ArchivoSolicitudDs()
+        {
+            DataSetName = "ArchivoSolicitudDs";
+            Tables.Add(new ArchivoSolicitud_TPEDataTable());
+        }
+
+        public class ArchivoSolicitud_TPEDataTable : DataTable
+        {
+            public ArchivoSolicitud_TPEDataTable() : base("ArchivoSolicitud_TPE")
+            {
+            }
+
+            protected override Type GetRowType()
+            {
+                return typeof(ArchivoSolicitud_TPERow);
+            }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return new ArchivoSolicitud_TPERow(builder);
+            }
+        }
+
+        public class ArchivoSolicitud_TPERow : DataRow
+        {
+            internal ArchivoSolicitud_TPERow(DataRowBuilder builder) : base(builder)
+            {
+            }
+        }
+    }
+}
