@@ -120,6 +120,25 @@ namespace EvbeLio.PE.BD
                 .Where(x => x.CODPETICION == codPeticion).FirstOrDefault();
         }
 
+        /// <summary>
+        /// Archivo generado por una petición, con el nombre y el estado de la petición; null si la
+        /// petición no tiene archivo.
+        /// </summary>
+        public PeticionArchivo_M SeleccionarPeticionArchivo(decimal codPeticion)
+        {
+            return (from p in _contexto.Peticion_MPE
+                    join pa in _contexto.PeticionArchivo_MPE on p.CODPETICION equals pa.CODPETICION
+                    where p.CODPETICION == codPeticion
+                    select new PeticionArchivo_M
+                    {
+                        CODPETICION = p.CODPETICION,
+                        PETICION = p.PETICION,
+                        FORMATO = pa.FORMATO,
+                        ARCHIVOBYTE = pa.ARCHIVO,
+                        ESTADO = p.ESTADO
+                    }).FirstOrDefault();
+        }
+
         public List<FirmaDigitalGestionar_MPE> SeleccionarFirmaDigitalGestionar(decimal codPeticion)
         {
             return _contexto.FirmaDigitalGestionar_MPE
