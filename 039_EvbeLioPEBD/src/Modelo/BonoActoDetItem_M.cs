@@ -1,9 +1,10 @@
-using System;
-using System.Collections.Generic;
 using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de BonoActoBD.
+    /// </summary>
     public class BonoActoDetItem_M
     {
         public BonoActoDet_MPE BonoActoDet { get; set; }

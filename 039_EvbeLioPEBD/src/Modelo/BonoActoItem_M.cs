@@ -1,9 +1,10 @@
-using System;
-using System.Collections.Generic;
 using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de BonoActoBD, BonoRespuestaBD.
+    /// </summary>
     public class BonoActoItem_M
     {
         public decimal CodBonoActo { get; set; }

@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de BonoActoBD, BonoRespuestaBD, PEPrestacionContexto.2.
+    /// </summary>
     public class BonoRecurso_MPE
     {
         public decimal CODBONOACTO { get; set; }

@@ -1,8 +1,10 @@
 using System;
-using System.Collections.Generic;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de BonoRespuestaBD, PEPrestacionContexto.2.
+    /// </summary>
     public class BonoRespuesta_MPE
     {
         public decimal CODPRESTACION { get; set; }

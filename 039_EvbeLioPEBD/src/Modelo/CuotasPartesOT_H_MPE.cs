@@ -1,9 +1,12 @@
 using System;
-using System.Collections.Generic;
 
 namespace EvbeLio.PE.Modelo
 {
-    public class CuotasPartesOT_H_MPE {
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.7, PrestacionOTBD.7.
+    /// </summary>
+    public class CuotasPartesOT_H_MPE
+    {
         public decimal CODCUOTASPARTESOT { get; set; }
         public decimal CODFONDO { get; set; }
         public decimal CODPRESTACION { get; set; }

@@ -1,9 +1,12 @@
 using System;
-using System.Collections.Generic;
 
 namespace EvbeLio.PE.Modelo
 {
-    public class CuotasPartesPension_H_MPE {
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto, PrestacionPensionBD, PrestacionPensionBD.2.
+    /// </summary>
+    public class CuotasPartesPension_H_MPE
+    {
         public decimal CODCUOTASPARTESPENSION { get; set; }
         public decimal CODFONDO { get; set; }
         public decimal CODPRESTACION { get; set; }

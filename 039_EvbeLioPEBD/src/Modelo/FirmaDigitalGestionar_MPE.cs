@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Registro de FIRMADIGITALGESTIONAR_TFD, con las columnas que leen y escriben las clases BD de prestaciones.
+    /// </summary>
     public class FirmaDigitalGestionar_MPE
     {
         public decimal CODPETICION { get; set; }

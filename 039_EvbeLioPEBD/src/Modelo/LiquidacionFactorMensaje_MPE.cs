@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Registro de LIQUIDACIONFACTORMENSAJE_TPE, con las columnas que leen y escriben las clases BD de prestaciones.
+    /// </summary>
     public class LiquidacionFactorMensaje_MPE
     {
         public decimal CODPRESTACIONECONOMICA { get; set; }

@@ -1,9 +1,10 @@
-using System;
-using System.Collections.Generic;
 using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de FalloBD.
+    /// </summary>
     public class PagoFalloItem
     {
         public Fallo_MPE Fallo { get; set; }

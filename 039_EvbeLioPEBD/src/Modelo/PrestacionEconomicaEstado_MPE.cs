@@ -1,8 +1,10 @@
 using System;
-using System.Collections.Generic;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Registro de PRESTACIONECONOMICAESTADO_TPE, con las columnas que leen y escriben las clases BD de prestaciones.
+    /// </summary>
     public class PrestacionEconomicaEstado_MPE
     {
         public decimal CODPRESTACIONECONOMICA { get; set; }

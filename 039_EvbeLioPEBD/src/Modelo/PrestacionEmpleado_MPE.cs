@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto, PrestacionBD.
+    /// </summary>
     public class PrestacionEmpleado_MPE
     {
         public decimal CODEMPLEADO { get; set; }

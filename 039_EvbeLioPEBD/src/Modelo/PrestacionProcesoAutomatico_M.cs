@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de PrestacionEconomicaBD.11.
+    /// </summary>
     public class PrestacionProcesoAutomatico_M
     {
     }

@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Registro de PRESTACIONSECUENCIA_TPE, con las columnas que leen y escriben las clases BD de prestaciones.
+    /// </summary>
     public class PrestacionSecuencia_MPE
     {
         public decimal CODENTIDAD { get; set; }

@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.
+    /// </summary>
     public class PrestacionTiempoPension_MVPE
     {
     }

@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de BonoRespuestaBD, PEPrestacionContexto.2, TrasladoRespuestaBD.
+    /// </summary>
     public class ResultBonosTraslados_MPE
     {
         public decimal CODRESULTBONOSTRASLADOS { get; set; }

@@ -1,9 +1,10 @@
-using System;
-using System.Collections.Generic;
 using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de TrasladoActoBD.
+    /// </summary>
     public class TrasladoActoDetItem_M
     {
         public TrasladoActoDet_MPE TrasladoActoDet { get; set; }

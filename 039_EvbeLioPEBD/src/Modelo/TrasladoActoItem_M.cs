@@ -1,9 +1,10 @@
-using System;
-using System.Collections.Generic;
 using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de TrasladoActoBD, TrasladoRespuestaBD.
+    /// </summary>
     public class TrasladoActoItem_M
     {
         public decimal CodTrasladoActo { get; set; }

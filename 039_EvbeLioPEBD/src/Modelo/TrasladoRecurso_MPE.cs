@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoActoBD, TrasladoRespuestaBD.
+    /// </summary>
     public class TrasladoRecurso_MPE
     {
         public decimal CODTRASLADOACTO { get; set; }

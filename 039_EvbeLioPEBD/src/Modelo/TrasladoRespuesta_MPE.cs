@@ -1,8 +1,10 @@
 using System;
-using System.Collections.Generic;
 
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoRespuestaBD.
+    /// </summary>
     public class TrasladoRespuesta_MPE
     {
         public decimal CODPRESTACION { get; set; }

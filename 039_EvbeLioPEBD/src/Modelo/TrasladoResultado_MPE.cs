@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoRespuestaBD.
+    /// </summary>
     public class TrasladoResultado_MPE
     {
         public decimal CODRESULTBONOSTRASLADOS { get; set; }

@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de HistoriaLabConsolidadaBD.
+    /// </summary>
     public class ValidarCertificadoFiltroItem
     {
         public decimal CodEntidad { get; set; }

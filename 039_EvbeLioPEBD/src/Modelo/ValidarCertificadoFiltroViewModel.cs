@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace EvbeLio.PE.Modelo
 {
+    /// <summary>
+    /// Modelo que arman las consultas de HistoriaLabConsolidadaBD.
+    /// </summary>
     public class ValidarCertificadoFiltroViewModel
     {
         public string Empleado { get; set; }
