@@ -1,9 +1,11 @@
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de PrestacionEconomicaBD.11.
+    /// Prestación que un proceso automático (notificación, desistimiento tácito) debe mover, con la conexión de su entidad.
     /// </summary>
     public class PrestacionProcesoAutomatico_M
     {
+        public decimal CODPRESTACIONECONOMICA { get; set; }
+        public string CODCONEXION { get; set; }
     }
 }

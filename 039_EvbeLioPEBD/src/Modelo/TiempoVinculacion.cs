@@ -1,9 +1,19 @@
+using System;
+
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de PrestacionEconomicaBD.6.
+    /// Vinculación del empleado con sus fechas de ingreso, retiro, nombramiento y posesión, como la lee PrestacionEconomicaBD.CargarTiempoVinculacion; ORIGEN marca de dónde sale la fila.
     /// </summary>
     public class TiempoVinculacion
     {
+        public decimal NUMVINCULACION { get; set; }
+        public DateTime? FECHAINGRESO { get; set; }
+        public DateTime? FECHARETIRO { get; set; }
+        public DateTime? NOMBRAMIENTOFECHA { get; set; }
+        public string NOMBRAMIENTONUMERO { get; set; }
+        public DateTime? POSESIONFECHA { get; set; }
+        public string POSESIONNUMERO { get; set; }
+        public string ORIGEN { get; set; }
     }
 }
