@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Aplicacion;
-using EVROLIN.HG.BD.Comun;
 
 namespace EvbeLio.CL.BD
 {

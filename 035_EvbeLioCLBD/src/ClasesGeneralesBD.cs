@@ -4,10 +4,6 @@ using System.Linq;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EvbeLio.FM.Modelo.Entidades;
-using EvbeLio.FM.Modelo.CLDataSets;
-using EvbeLio.HG.Modelo.CLDataSets;
-using EvbeLio.CL.Modelo.CLDataSets;
 namespace EvbeLio.CL.BD
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using EvbeLio.CL.BD.CompensatorioDisfruteDsTableAdapters;
 using EVROLIN.HG.Comun;
 
 namespace EvbeLio.CL.BD

@@ -1,7 +1,6 @@
 namespace EvbeLio.CL.BD
 {
     using Modelo;
-    using Recursos;
     using EVROLIN.HG.BD;
     using System.Data;
 

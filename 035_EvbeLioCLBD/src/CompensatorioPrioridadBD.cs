@@ -4,7 +4,6 @@ namespace EvbeLio.CL.BD
     using EVROLIN.HG.BD;
     using System.Data;
     using Modelo;
-    using Recursos;
 
     /// <summary>
     /// Priority of each pay concept for compensatory time, keyed by CodConcepto in

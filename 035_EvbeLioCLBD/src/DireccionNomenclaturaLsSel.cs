@@ -1,8 +1,5 @@
 using System.Data.SqlClient;
-using EvbeLio.CL.Modelo.CLDataSetTableAdapters;
-using EvbeLio.CL.Modelo.CLDataSetTableAdapters;
 using EVROLIN.HG.Comun;
-using EvbeLio.CL.Modelo.Esquemas;
 
 namespace EvbeLio.CL.BD
 {

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Data.Entity;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Auxiliares;
 using EvbeLio.FM.Modelo;
 using EvbeLio.CL.BD.Contexto;
 using EvbeLio.CL.Modelo;

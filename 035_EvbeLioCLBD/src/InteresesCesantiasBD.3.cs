@@ -3,6 +3,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
+using EvbeLio.PP.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,12 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using EvbeLio.PE.Modelo;
 using System.Data;
-using EVROLIN.HG.Comun.Mensaje;
-using EVROLIN.HG.Comun.Traduccion;
 using System.Data.Entity;
-using EVROLIN.HG.BD.Generico.Utility;
-using EVROLIN.HG.Comun.Modelo;
-using EVROLIN.HG.Comun.Utilitario;
 using System.Runtime.Remoting.Contexts;
 using EvbeLio.PP.Modelo;
 

@@ -1,14 +1,8 @@
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Modelo;
-using EVROLIN.HG.Modelo.Constantes;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
-using EvbeLio.HG.Modelo.EnumRango;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Constantes;
-using EvbeLio.PE.Modelo.Grupos;
 using EvbeLio.PP.Modelo;
-using EvbeLio.PP.Modelo.Filtro;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

@@ -53,7 +53,7 @@ namespace EvbeLio.CL.BD
          return motor.LeerConfiguracion(6425, "N") == "S";
       }
 
-      public EvbeLio.PP.Modelo.Pensionado_MPP SeleccionarPensionado(decimal numVinculacion)
+      public FendaNo.Modelo.Pensionado.Pensionado_MPP SeleccionarPensionado(decimal numVinculacion)
       {
          return _CLPensionadoContexto.Pensionado_MPP.FirstOrDefault(x => x.NUMVINCULACION == numVinculacion);
       }
@@ -112,7 +112,7 @@ namespace EvbeLio.CL.BD
          return query.ToList();
       }
 
-      public List<EvbeLio.PE.Modelo.InformacionBancaria_MPP> SeleccionarInfoBancariaLista(decimal codEmpleado)
+      public List<EvbeLio.FM.Modelo.InformacionBancaria_MPP> SeleccionarInfoBancariaLista(decimal codEmpleado)
       {
          return _CLPensionadoContexto.InformacionBancaria_MPP.Where(x => x.CODEMPLEADO == codEmpleado).ToList();
       }

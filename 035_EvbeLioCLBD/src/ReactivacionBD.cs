@@ -9,7 +9,6 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
 using System.Data.Entity;
-using EvbeLio.CL.Modelo.Reglas;
 using EvbeLio.PP.BD;
 
 

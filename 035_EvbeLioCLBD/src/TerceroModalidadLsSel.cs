@@ -1,6 +1,6 @@
 namespace EvbeLio.CL.BD
 {
-    using HG.BD;
+    using EVROLIN.HG.BD;
 
     public class TerceroModalidadLsSel : LsSel
     {

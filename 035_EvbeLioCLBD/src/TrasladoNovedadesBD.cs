@@ -2,16 +2,8 @@ using System;
 using System.Data;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
-using EvbeLio.FM.Modelo.FMDataSetTableAdapters;
-using EvbeLio.CL.Modelo.CLDataSetTableAdapters;
-using EvbeLio.CL.Modelo.Esquemas;
 using EvbeLio.HG.Modelo;
-using EvbeLio.HG.Modelo.HGDataSetTableAdapters;
-using EvbeLio.PE.Modelo.Esquemas;
-using EvbeLio.PE.Modelo.PEDataSetTableAdapters;
 using EVROLIN.HG.Comun;
-using TipoModificaLiquidacion = EvbeLio.FM.Modelo.Esquemas.ConstanteFM.TipoModificaLiquidacion;
-using EvbeLio.PP.Modelo.Esquemas;
 
 namespace EvbeLio.CL.BD
 {

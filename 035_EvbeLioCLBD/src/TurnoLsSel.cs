@@ -1,6 +1,6 @@
 namespace EvbeLio.CL.BD
 {
-    using HG.BD;
+    using EVROLIN.HG.BD;
 
     /// <summary>
     /// Lists Turno_TPP rows; only the "all" entry can be requested.

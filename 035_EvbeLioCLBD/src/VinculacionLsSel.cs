@@ -1,6 +1,6 @@
 namespace EvbeLio.CL.BD
 {
-    using HG.BD;
+    using EVROLIN.HG.BD;
 
     /// <summary>
     /// Lists Vinculacion_VIPP rows; only the "all" entry can be requested.

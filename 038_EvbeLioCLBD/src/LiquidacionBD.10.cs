@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.OleDb;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.DatosBase;
 
 namespace EvbeLio.CL.BD
 {

@@ -582,29 +582,7 @@ namespace EvbeLio.CL.BD
             }
         }
 
-        /// <summary>
-        /// Turns a comma-separated list into one bound parameter per item and returns their
-        /// placeholders joined by ", ", ready for an IN (...) clause. Names are prefijo plus a
-        /// zero-based index, so each call on one command needs its own prefix.
-        /// </summary>
-        private string ParametrosLista(IDbCommand cmd, string prefijo, string lista)
-        {
-            // A null, empty or blank list is returned as is and creates no parameters.
-            if (string.IsNullOrWhiteSpace(lista))
-                return lista;
-            var nombres = new List<string>();
-            foreach (string item in lista.Split(','))
-            {
-                string valor = item.Trim();
-                // An item wrapped in single quotes is unquoted, and doubled quotes inside it are
-                // undone, so 'A', 'B''C' become the values A and B'C. Splitting happens before
-                // unquoting, so a comma inside quotes still splits the item.
-                if (valor.Length >= 2 && valor[0] == '\'' && valor[valor.Length - 1] == '\'')
-                    valor = valor.Substring(1, valor.Length - 2).Replace("''", "'");
-                nombres.Add(Motor.CrearParam(cmd, prefijo + nombres.Count, valor));
-            }
-            return string.Join(", ", nombres);
-        }
+        // ParametrosLista: second copy left out; the kept copy is in LiquidacionBD.12.cs.
         #endregion
 
         #region SumaConceptoFecha

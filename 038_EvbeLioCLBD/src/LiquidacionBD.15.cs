@@ -8,8 +8,6 @@ using System.Text;
 using EVROLIN.HG.BD;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
-using EvbeLio.CL.Modelo.TCL;
-using EvbeLio.CL.Modelo.TLQ;
 using EvbeLio.PP.Modelo;
 
 namespace EvbeLio.CL.BD

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Data;
-using Common.Datos;
 using EVROLIN.HG.BD;
 
 namespace EvbeLio.CL.BD

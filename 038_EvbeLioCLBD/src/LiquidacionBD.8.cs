@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using Motor = EVROLIN.HG.BD.BasicoBD;
 
 namespace EvbeLio.CL.BD
 {

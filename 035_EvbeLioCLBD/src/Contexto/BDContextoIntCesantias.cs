@@ -7,6 +7,22 @@ using EvbeLio.FM.Modelo;
 using System.Data.Entity.ModelConfiguration.Conventions;
 using EvbeLio.PP.Modelo;
 using EvbeLio.HG.Modelo;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using Factor_MFM = FendaNo.Modelo.FM.Factor_MFM;
+using Embargo_MFM = FendaNo.Modelo.FM.Embargo_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
+using EmbargoAplica_MFM = FendaNo.Modelo.FM.EmbargoAplica_MFM;
+using ProcesoInteresesCes_MFM = FendaNo.Modelo.FM.ProcesoInteresesCes_MFM;
+using ProcesoPasoIntCes_MFM = FendaNo.Modelo.FM.ProcesoPasoIntCes_MFM;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using TipoPrestacion_MPE = FendaNo.Modelo.PE.TipoPrestacion_MPE;
+using EstadoPrestacion_MPE = FendaNo.Modelo.PE.EstadoPrestacion_MPE;
+using Peticion_MPE = FendaNo.Modelo.PE.Peticion_MPE;
+using PeticionArchivo_MPE = FendaNo.Modelo.PE.PeticionArchivo_MPE;
+using PrestacionOTCes_MPE = FendaNo.Modelo.PE.PrestacionOTCes_MPE;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Empleado_MIPP = FendaNo.Modelo.PE.TO.Empleado_MIPP_TO;
 
 namespace EvbeLio.CL.BD.Contexto
 {

@@ -2,6 +2,8 @@ using System.Data.Entity;
 using System.Data.Common;
 using EvbeLio.CL.Modelo;
 using EvbeLio.PP.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using NovVinculacion_MPP = FendaNo.Modelo.PE.PEParticular.NovVinculacion_MPP;
 
 namespace EvbeLio.CL.BD.Contexto
 {

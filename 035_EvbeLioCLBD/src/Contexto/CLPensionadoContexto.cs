@@ -7,6 +7,12 @@ using EvbeLio.FM.Modelo;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Data.Entity.ModelConfiguration.Conventions;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using Empleado_MPP = FendaNo.Modelo.Pensionado.Empleado_MPP;
+using Embargo_MFM = FendaNo.Modelo.FM.Embargo_MFM;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using EmbargoAplica_MFM = FendaNo.Modelo.FM.EmbargoAplica_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
 
 namespace EvbeLio.CL.BD.Contexto
 {
