@@ -632,7 +632,7 @@ WHERE
             // Oracle takes the EXISTS form, because it does not accept DELETE with a JOIN. Every
             // other provider uses the "Server" command with DELETE ... JOIN. The permission check
             // and the audit entry are the same on both branches.
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
             {
                 Motor.Seguridad.Permiso("BorrarLiquidacion", "E");
                 Motor.ValorParam(dcDelMensajeProcesoEmpleado, "CodNomina", CodNomina);
@@ -669,7 +669,7 @@ WHERE
         {
             // The same provider split as BorrarLiquidacionMensajeEmpleado, applied to
             // LiquidacionBaseProceso_TCL.
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
             {
                 Motor.Seguridad.Permiso("BorrarLiquidacion", "E");
                 Motor.ValorParam(dcDelLiqBaseProcesoProcEmpleado, "CodNomina", CodNomina);

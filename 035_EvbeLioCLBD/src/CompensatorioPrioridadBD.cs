@@ -62,7 +62,7 @@ namespace EvbeLio.CL.BD
         {
             // On SQL Server inside an active transaction nothing is loaded. The table keeps its
             // previous contents, so a snapshot taken right after reflects the earlier load.
-            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !this.Motor.TransaccionActiva))
+            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !this.Motor.TransaccionActiva))
             {
                 this.Motor.ValorParam(this.dcSel, "CodConcepto", CodConcepto);
                 this.Motor.CargarDatos(this.TablaCompensatorioPrioridad, this.dcSel, false);

@@ -912,7 +912,7 @@ namespace EvbeLio.CL.BD
             IDbCommand comando = Motor.CrearCommand(cnBD);
             // Row limiting depends on the provider: TOP 1 for SQL Server and ROWNUM=1 for Oracle.
             // The method returns 0 when nothing is found.
-            comando.CommandText = "Select " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? " TOP 1 " : string.Empty) + " PORCENTAJE from ResultadoRetencion_TCl RR INNER JOIN VINCULACION_TPP V ON V.NUMVINCULACION = RR.NUMVINCULACION  Where v.CodEmpleado=" + CodEmpleado.ToString() + " and RR.FechaIni=" + Motor.Sql.Fecha(FechaIni.ToShortDateString()) + " and RR.FechaFin=" + Motor.Sql.Fecha(FechaFin.ToShortDateString()) + " and RR.Procedimiento=2" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM=1 " : string.Empty) + " Order by RR.NUMVINCULACION desc";
+            comando.CommandText = "Select " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? " TOP 1 " : string.Empty) + " PORCENTAJE from ResultadoRetencion_TCl RR INNER JOIN VINCULACION_TPP V ON V.NUMVINCULACION = RR.NUMVINCULACION  Where v.CodEmpleado=" + CodEmpleado.ToString() + " and RR.FechaIni=" + Motor.Sql.Fecha(FechaIni.ToShortDateString()) + " and RR.FechaFin=" + Motor.Sql.Fecha(FechaFin.ToShortDateString()) + " and RR.Procedimiento=2" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM=1 " : string.Empty) + " Order by RR.NUMVINCULACION desc";
             return decimal.Parse(Motor.LeerEscalar(comando, "0").ToString());
         }
 

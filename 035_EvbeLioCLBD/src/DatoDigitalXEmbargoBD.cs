@@ -158,8 +158,8 @@ namespace EvbeLio.CL.BD
             DatoDigitalXEmbargoDs.DATODIGITALXEMBARGO_TCLDataTable dtdatodigitalxembargo_tcl = new DatoDigitalXEmbargoDs.DATODIGITALXEMBARGO_TCLDataTable();
 
             //Evitar generar error de transaccionalidad cuando todavía no hay datos guardados
-            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlServer) ||
-                (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer && !Motor.TransaccionActiva))
+            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient) ||
+                (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSeleccionar, "CODDATODIGITALXEMBARGO", Modelo.CODDATODIGITALXEMBARGO);
 

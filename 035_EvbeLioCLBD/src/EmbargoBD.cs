@@ -342,7 +342,7 @@ namespace EvbeLio.CL.BD
             // Loads on every provider except SQL Server with an active transaction. In that case
             // nothing is read and DataSource keeps its earlier rows. This overload writes no audit
             // entry.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcSel, "NumEmbargo", NumEmbargo);

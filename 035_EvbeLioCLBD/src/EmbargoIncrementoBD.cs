@@ -169,7 +169,7 @@ namespace EvbeLio.CL.BD
 
             // The query is skipped only on Oracle while a transaction is active. The table then
             // stays empty and null is returned.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSeleccionar, "NUMVINCULACION", Modelo.NUMVINCULACION);
                 Motor.ValorParam(dcSeleccionar, "NUMEMBARGO", Modelo.NUMEMBARGO);

@@ -299,7 +299,7 @@ namespace EvbeLio.CL.BD
                         " AND p.CodGrupoProcedencia = " + Motor.CrearParam(Comando, "GrupoProcedencia") + "\r\n" +
                         " )\r\n" +
                         " And a.numvinculacion = l.numvinculacion\r\n" +
-                        ") " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OleDb) ? " L" : string.Empty);
+                        ") " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oledb) ? " L" : string.Empty);
 
                 Motor.ValorParam(Comando, "ColeccionCnc", ColeccionCnc);
                 Motor.ValorParam(Comando, "NumVinculacion", NumVinculacion);
@@ -358,7 +358,7 @@ namespace EvbeLio.CL.BD
                     " AND p.CodGrupoProcedencia = " + Motor.CrearParam(Comando, "GrupoProcedencia") + "\r\n" +
                     " )\r\n" +
                     " And a.numvinculacion = l.numvinculacion\r\n" +
-                    ") " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OleDb) ? " L" : string.Empty);
+                    ") " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oledb) ? " L" : string.Empty);
 
                 Motor.ValorParam(Comando, "ColeccionCnc", ColeccionCnc);
                 Motor.ValorParam(Comando, "NumVinculacion", NumVinculacion);

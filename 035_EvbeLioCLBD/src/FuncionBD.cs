@@ -256,7 +256,7 @@ namespace EvbeLio.CL.BD
 			// On Oracle with an active transaction the reload is skipped, so dsFuncion keeps
 			// whatever it held before and audit snapshots taken after this call show that older
 			// content. All other providers always reload.
-			if ((Motor.Certificado.ProveedorBD!=EVROLIN.HG.BD.EnumProveedorBD.Oracle)||(Motor.Certificado.ProveedorBD==EVROLIN.HG.BD.EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+			if ((Motor.Certificado.ProveedorBD!=EVROLIN.HG.BD.EnumProveedorBD.OracleClient)||(Motor.Certificado.ProveedorBD==EVROLIN.HG.BD.EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
 			{
 				//Asigna los parámetros
 				Motor.ValorParam(dcSel, "CodFuncion", CodFuncion);

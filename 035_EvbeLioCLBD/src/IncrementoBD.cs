@@ -205,7 +205,7 @@ namespace EvbeLio.CL.BD
         public IncrementoDs.INCREMENTO_TCLRow Seleccionar(IncrementoDs.INCREMENTO_TCLRow Modelo, bool auditoriaConsulta)
         {
             IncrementoDs.INCREMENTO_TCLDataTable dtINCREMENTO_TCL = new IncrementoDs.INCREMENTO_TCLDataTable();
-            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlServer) || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer && !Motor.TransaccionActiva))
+            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient) || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSeleccionar, "CODINCREMENTO", (object)Modelo.CODINCREMENTO);
                 Motor.CargarDatos(dtINCREMENTO_TCL, dcSeleccionar, true);
@@ -282,7 +282,7 @@ namespace EvbeLio.CL.BD
                 // Oracle appends "," to each code and strips the trailing one. SQL Server prefixes
                 // ", " and STUFF removes the first two characters. For groups 3 and 7, Oracle
                 // gives "3,7" and SQL Server gives "3, 7".
-                if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle))
+                if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient))
                 {
                     dcFiltrar.CommandText = @"SELECT rtrim (xmlagg (xmlelement (e,EG.CODESQUEMAGRUPO || ',')).extract ('//text()'), ',') CODESQUEMAGRUPO
                                     FROM ESQUEMAGRUPO_TCL EG

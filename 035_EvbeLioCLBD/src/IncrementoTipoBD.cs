@@ -161,7 +161,7 @@ namespace EvbeLio.CL.BD
         {
             IncrementoDs.INCREMENTOTIPO_TCLDataTable dtIncrementoTipo = new IncrementoDs.INCREMENTOTIPO_TCLDataTable();
 
-            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle) || ((Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle) && !Motor.TransaccionActiva))
+            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient) || ((Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient) && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSeleccionar, "CODINCREMENTOTIPO", Modelo.CODINCREMENTOTIPO);
                 Motor.CargarDatos(dtIncrementoTipo, dcSeleccionar, true);

@@ -646,7 +646,7 @@ namespace EvbeLio.CL.BD
             // is active. When the load is skipped, dsNovOcasionalAuditoria keeps the rows from its
             // previous load. This overload writes no trail entry and does not call
             // PermisoVinculacion, and EsHumanoEL skips its table permission check.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcSel, "CodConcepto", CodConcepto);
@@ -665,7 +665,7 @@ namespace EvbeLio.CL.BD
             // Follows the same provider and transaction rule as the overload above.
             // FechaLiquidacion is left out of the key so Borrar can read the before-image using
             // only the key it receives. This overload never checks the table permission.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSelBorrarAuditoria, "NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcSelBorrarAuditoria, "CodConcepto", CodConcepto);

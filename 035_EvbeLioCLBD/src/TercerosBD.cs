@@ -635,7 +635,7 @@ namespace EvbeLio.CL.BD
 			// transaction is active. When the load is skipped, dsDatos keeps whatever the last
 			// load left. Audit snapshots taken inside an Oracle transaction therefore show that
 			// earlier data, not the current row.
-			if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+			if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
 			{
 				dsDatos = new DataSet();
 				dcSel.Parameters.Clear();

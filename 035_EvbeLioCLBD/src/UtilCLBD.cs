@@ -839,7 +839,7 @@ namespace EvbeLio.CL.BD
 
                 // Oracle needs FROM DUAL for a SELECT without a table. Only origin 6 builds such a
                 // SELECT, so the suffix is added only then.
-                if (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.Oracle && Origen == 6)
+                if (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.OracleClient && Origen == 6)
                     cmdSQL.CommandText += " FROM DUAL";
 
                 // Returns -1 when the function gives no value.

@@ -99,7 +99,7 @@ namespace EvbeLio.CL.BD
 
 		public void Seleccionar(decimal CodVacacionesSimuladas, bool auditoriaConsulta)
 		{
-			if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+			if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
 			{
 				Motor.ValorParam(dcSel,"CodVacacionesSimuladas", CodVacacionesSimuladas);
 				Motor.CargarDatos(TablaVacacionesSimuladas, dcSel, false);

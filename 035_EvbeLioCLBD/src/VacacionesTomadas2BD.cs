@@ -421,10 +421,10 @@ private IDbCommand dcSel;
                                          "VC.VACACIONESDERECHOFIN FECHAFIN,"+
                                          "VC.TIPO DIASTIPO,"+
                                          "VC.TIPO TIPODISFRUTE,"+
-                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? "SYSDATE" : "GETDATE()") + " FECHAINITIEMPO," +
-                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? "SYSDATE" : "GETDATE()") + " FECHAFINTIEMPO," +
-                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? "SYSDATE" : "GETDATE()") + " FECHAINIDINERO," +
-                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? "SYSDATE" : "GETDATE()") + " FECHAFINDINERO," +
+                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "SYSDATE" : "GETDATE()") + " FECHAINITIEMPO," +
+                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "SYSDATE" : "GETDATE()") + " FECHAFINTIEMPO," +
+                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "SYSDATE" : "GETDATE()") + " FECHAINIDINERO," +
+                                         (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "SYSDATE" : "GETDATE()") + " FECHAFINDINERO," +
                                          Motor.Sql.TruncNumeric2("VC.DIASTIEMPO") + " DIASTIEMPO," +
                                          Motor.Sql.TruncNumeric2("VC.DIASDINERO") + " DIASDINERO" +
                                          " FROM VACACIONESTOMADAS2_VUCL VC"+
@@ -1145,8 +1145,8 @@ private IDbCommand dcSel;
 
         private void SeleccionarAuditoria(decimal numVinculacion, decimal Periodo)
         {
-            if (!Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer) || 
-                Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer) && !Motor.TransaccionActiva)
+            if (!Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) || 
+                Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) && !Motor.TransaccionActiva)
             {
                 using (IDbCommand dcAuditoria = Motor.CrearCommand(cnBD))
                 {

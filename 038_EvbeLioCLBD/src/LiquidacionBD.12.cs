@@ -172,9 +172,9 @@ namespace EvbeLio.CL.BD
             if (CodProceso == enumProcesoL.Nomina)
             {
                 if (ExisteProcesoLiquidacionParcial())
-                    sIn = ((int)enumProcesoL.Liquidacion).ToString();
+                    sIn = ((int)enumProcesoL.Nomina).ToString();
                 else
-                    sIn = ((int)enumProcesoL.Liquidacion).ToString();
+                    sIn = ((int)enumProcesoL.Nomina).ToString();
             }
             else
                 sIn = ((int)CodProceso).ToString();

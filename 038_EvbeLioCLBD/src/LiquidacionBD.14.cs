@@ -176,7 +176,7 @@ namespace EvbeLio.CL.BD
                                     " + _tablaLiquidacion + @" L 
                                     WHERE
                                     1=1
-                                    AND " + Motor.Sql.ConvChar(Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? "EXTRACT(YEAR FROM L.FECHAINI)" : "YEAR(L.FECHAINI)") + @" >=" +
+                                    AND " + Motor.Sql.ConvChar(Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? "EXTRACT(YEAR FROM L.FECHAINI)" : "YEAR(L.FECHAINI)") + @" >=" +
                                             Motor.CrearParam(dcAux, "Periodo", Periodo) + @"
                                     AND L.CODEMPLEADO=" + Motor.CrearParam(dcAux, "CodEmpleado", CodEmpleado) + @"
                                     AND L.CODCONCEPTO=" + Motor.CrearParam(dcAux, "CodConcepto", ConceptoTP);

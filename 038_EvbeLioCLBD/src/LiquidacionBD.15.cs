@@ -384,9 +384,9 @@ SELECT * FROM GRUPOS UNION SELECT * FROM GRUPOSULTIMO";
             {
                 using (IDbCommand dcFormula = Motor.CrearCommand(cnFormula))
                 {
-                    dcFormula.CommandText = "Select " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? "" : " TOP 1 ") +
+                    dcFormula.CommandText = "Select " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "" : " TOP 1 ") +
                         " FECHA, CODNOMINA  from LIQUIDACION_TCL where CodEmpleado=" + Motor.CrearParam(dcFormula, "CodEmpleado") +
-                        " and NumVinculacion=" + Motor.CrearParam(dcFormula, "NumVinculacion") + " and ClaseConcepto = 'VN'" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND rownum=1 " : "") + "  ORDER BY FECHA DESC";
+                        " and NumVinculacion=" + Motor.CrearParam(dcFormula, "NumVinculacion") + " and ClaseConcepto = 'VN'" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND rownum=1 " : "") + "  ORDER BY FECHA DESC";
                     Motor.ValorParam(dcFormula, "CodEmpleado", dCodEmpleado);
                     Motor.ValorParam(dcFormula, "NumVinculacion", dNumVinculacion);
                     cnFormula.Open();
@@ -594,7 +594,7 @@ SELECT * FROM GRUPOS UNION SELECT * FROM GRUPOSULTIMO";
                     // placeholder gets no parameter here.
                     if (dcLiquidacionCondicion.CommandText.Contains("@" + item.Key + "@"))
                     {
-                        dcLiquidacionCondicion.CommandText = p(dcLiquidacionCondicion.CommandText, "@" + item.Key + "@", Motor.CrearParam(dcLiquidacionCondicion, item.Key));
+                        dcLiquidacionCondicion.CommandText = ReemplazarPrimero(dcLiquidacionCondicion.CommandText, "@" + item.Key + "@", Motor.CrearParam(dcLiquidacionCondicion, item.Key));
                         // Any occurrence still left is mapped to the same parameter name, so one
                         // value serves every occurrence of the key.
                         if (dcLiquidacionCondicion.CommandText.Contains("@" + item.Key + "@"))

@@ -511,7 +511,7 @@ namespace EvbeLio.CL.BD
 				// SQL Server limits the result with TOP 1 and Oracle with ROWNUM = 1, so a single
 				// date is read on either provider. The date read is one month before the
 				// vacation's FECHAINI.
-				dcFechaIniVac.CommandText = "(SELECT " + (Motor.Certificado.ProveedorBD==EnumProveedorBD.SQLServer? "TOP 1":string.Empty) + " " + Motor.Sql.FechaAddMonths("VA.FECHAINI", -1) +
+				dcFechaIniVac.CommandText = "(SELECT " + (Motor.Certificado.ProveedorBD==EnumProveedorBD.SqlClient? "TOP 1":string.Empty) + " " + Motor.Sql.FechaAddMonths("VA.FECHAINI", -1) +
 											"\r\n                            FROM NOVPERIODICA_TCL NP" +
 											"\r\n                            INNER JOIN VINCULACION_TPP V ON V.NUMVINCULACION=NP.NUMVINCULACION " +
 											"\r\n                            INNER JOIN COLECCIONCONCEPTO_TCL CC ON TRIM(CC.CODCONCEPTO) = NP.CODCONCEPTO" +
@@ -522,7 +522,7 @@ namespace EvbeLio.CL.BD
 											"\r\n                                    (NP.FechaFin >= " + Motor.CrearParam(dcFechaIniVac, "FechaIni", (object)dFechaIniLiq) + " OR NP.FechaFin IS NULL) AND" +
 											"\r\n                                    NP.ORIGEN IN (3,14) AND" +
 											"\r\n                                    NP.NUMVINCULACION = " + Motor.CrearParam(dcFechaIniVac, "NumVinculacion", (object)dNumVinculacion) + " " +
-											(Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty) + " )";
+											(Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty) + " )";
 				string dFechaIniLiqBase = Motor.LeerEscalar(dcFechaIniVac, "").ToString();
 
 				// An empty or blank result means no matching vacation novelty, and the base is

@@ -32,7 +32,7 @@ namespace EvbeLio.CL.BD
                     // The row limit depends on the provider: TOP 1 on SQL Server, ROWNUM = 1 on
                     // Oracle. Only one value is read back, so both branches must stay in step when
                     // the query changes.
-                    dcConsultar.CommandText = @"(SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer ? "TOP 1" : string.Empty) +
+                    dcConsultar.CommandText = @"(SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? "TOP 1" : string.Empty) +
                             @" " + Motor.Sql.Last_day(Motor.Sql.FechaAddMonths("CASE WHEN AU.ESPRORROGA = 'S' THEN (SELECT AU1.FECHAOCURRENCIA FROM AUSENCIA_TSS AU1 " +
                             "WHERE AU1.NUMVINCULACION = AU.NUMVINCULACION AND AU1.SECUENCIAAUSENCIA = " + sSecuencia + " ) ELSE AU.FECHAOCURRENCIA END", -1)) +
                             @"
@@ -45,7 +45,7 @@ namespace EvbeLio.CL.BD
                                     (NP.FechaFin >= " + Motor.CrearParam(dcConsultar, "FechaIni", dFechaIniLiq) + " OR NP.FechaFin IS NULL) AND" +
                                     @" NP.ORIGEN = 4 AND
                                     NP.NUMVINCULACION = " + Motor.CrearParam(dcConsultar, "NumVinculacion", NumVinculacion) +
-                                    " " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty) +
+                                    " " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty) +
                                     " )";
 
                     // An empty string means no row matched, which leads to the return of 0 below.

@@ -350,7 +350,7 @@ namespace EvbeLio.CL.BD
                     // the total is never NULL. For example, stored rows of 500 plus a ValorActual
                     // of 120 give 620, and no rows give 120.
                     sumac.CommandText = "SELECT ("
-                                      + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.SQLServer) ? "ISNULL(" : "NVL(")
+                                      + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer) ? "ISNULL(" : "NVL(")
                                       + "(SELECT SUM(l.Valor) "
                                       + " FROM " + _tablaLiquidacion + " l, Vinculacion_TPP v WHERE "
                                       + "v.NumVinculacion = l.NumVinculacion "

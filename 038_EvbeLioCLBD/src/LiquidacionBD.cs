@@ -295,7 +295,7 @@ namespace EvbeLio.CL.BD
             // must yield at least one item in SQL list form. On SQL Server a NUMERIC without
             // precision is NUMERIC(18,0), so CupoDisponible comes back without decimals there. SUM
             // over no matching rows gives NULL on both providers.
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
                 dcSelInfoAdicionalVinculacion.CommandText += "TO_NUMBER((SELECT SUM(VALOR) FROM " + _tablaLiquidacion + " WHERE CODNOMINA = " + Motor.CrearParam(dcSelInfoAdicionalVinculacion, "CodNomina") + " AND NUMVINCULACION = " + Motor.CrearParam(dcSelInfoAdicionalVinculacion, "NumVinculacion") + " AND CodConcepto IN (" + ObtenerConceptosDisponibilidadCupo() + "))) CupoDisponible,";
             else
                 dcSelInfoAdicionalVinculacion.CommandText += "CONVERT(NUMERIC,(SELECT SUM(VALOR) FROM " + _tablaLiquidacion + " WHERE CODNOMINA = " + Motor.CrearParam(dcSelInfoAdicionalVinculacion, "CodNomina") + " AND NUMVINCULACION = " + Motor.CrearParam(dcSelInfoAdicionalVinculacion, "NumVinculacion") + " AND CodConcepto IN (" + ObtenerConceptosDisponibilidadCupo() + "))) CupoDisponible,";
@@ -311,7 +311,7 @@ namespace EvbeLio.CL.BD
                                                             AND L2.FECHA BETWEEN LB2.FECHAINI AND LB2.FECHAFIN
                                                         ) DIASLABORADOS,
                                                         (SELECT 
-                                                                " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer ? " TOP 1 " : string.Empty) + @"
+                                                                " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? " TOP 1 " : string.Empty) + @"
                                                                 (CASE WHEN L2.VALOR IS NOT NULL THEN L2.VALOR ELSE 0 END) VALORPROCRET 
                                                             FROM 
                                                                 " + _tablaLiquidacion + @" L2 
@@ -319,10 +319,10 @@ namespace EvbeLio.CL.BD
                                                             WHERE 
                                                                 L2.NUMVINCULACION=L.NUMVINCULACION 
                                                                 AND L2.CODNOMINA=L.CODNOMINA 
-                                                                AND L2.CODCONCEPTO = " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " (SELECT configuracion FROM CONFIGURACION_TH WHERE CODCONFIGURACION=6063) " : " dbo.CONFIGURACION_FRH(6063) ") + @"
-                                                                " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM=1 " : string.Empty) + @" 
+                                                                AND L2.CODCONCEPTO = " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " (SELECT configuracion FROM CONFIGURACION_TH WHERE CODCONFIGURACION=6063) " : " dbo.CONFIGURACION_FRH(6063) ") + @"
+                                                                " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM=1 " : string.Empty) + @" 
                                                             ) PROCEDIMIENTORETENCION,
-                                                        SUM(CASE WHEN L.CODCONCEPTO = " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " (SELECT configuracion FROM CONFIGURACION_TH WHERE CODCONFIGURACION=6064) " : " dbo.CONFIGURACION_FRH(6064) ") + @" THEN L.VALOR ELSE 0 END) PORCENTAJERETENCION,
+                                                        SUM(CASE WHEN L.CODCONCEPTO = " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " (SELECT configuracion FROM CONFIGURACION_TH WHERE CODCONFIGURACION=6064) " : " dbo.CONFIGURACION_FRH(6064) ") + @" THEN L.VALOR ELSE 0 END) PORCENTAJERETENCION,
                                                         LB.NUMCUENTA,
                                                         LB.TIPOCUENTA CUENTATIPO,
                                                         CI.CIUDAD CIUDADUBICACIONLABORAL

@@ -258,7 +258,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaDias);
                 this.columnaCodNomina = new DataColumn("CodNomina", typeof(decimal));
                 this.Columns.Add(this.columnaCodNomina);
-                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(decimal));
+                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(string));
                 this.Columns.Add(this.columnaDiasTipo);
             }
 
@@ -410,9 +410,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodNominaColumn] = value; }
             }
 
-            public decimal DiasTipo
+            public string DiasTipo
             {
-                get { return (decimal)this[this.tabla.DiasTipoColumn]; }
+                get { return (string)this[this.tabla.DiasTipoColumn]; }
                 set { this[this.tabla.DiasTipoColumn] = value; }
             }
 
@@ -512,7 +512,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaPeriodo);
                 this.columnaDias = new DataColumn("Dias", typeof(decimal));
                 this.Columns.Add(this.columnaDias);
-                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(decimal));
+                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(string));
                 this.Columns.Add(this.columnaDiasTipo);
                 this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIni);
@@ -612,9 +612,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DiasColumn] = value; }
             }
 
-            public decimal DiasTipo
+            public string DiasTipo
             {
-                get { return (decimal)this[this.tabla.DiasTipoColumn]; }
+                get { return (string)this[this.tabla.DiasTipoColumn]; }
                 set { this[this.tabla.DiasTipoColumn] = value; }
             }
 
@@ -2990,11 +2990,11 @@ namespace EvbeLio.CL.BD
         {
             private DataColumn columnaFechaIni;
             private DataColumn columnaVinculacionDet;
+            private DataColumn columnaCodSituacionLaboral;
+            private DataColumn columnaFechaIniLiq;
             private DataColumn columnaFechaFin;
             private DataColumn columnaFrecuenciaFechaIni;
             private DataColumn columnaFrecuenciaFechaFin;
-            private DataColumn columnaCodSituacionLaboral;
-            private DataColumn columnaFechaIniLiq;
 
             public VinculacionDetDataTable()
             {
@@ -3003,16 +3003,16 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaIni);
                 this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(string));
                 this.Columns.Add(this.columnaVinculacionDet);
+                this.columnaCodSituacionLaboral = new DataColumn("CodSituacionLaboral", typeof(decimal));
+                this.Columns.Add(this.columnaCodSituacionLaboral);
+                this.columnaFechaIniLiq = new DataColumn("FechaIniLiq", typeof(DateTime));
+                this.Columns.Add(this.columnaFechaIniLiq);
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
                 this.columnaFrecuenciaFechaIni = new DataColumn("FrecuenciaFechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFrecuenciaFechaIni);
                 this.columnaFrecuenciaFechaFin = new DataColumn("FrecuenciaFechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFrecuenciaFechaFin);
-                this.columnaCodSituacionLaboral = new DataColumn("CodSituacionLaboral", typeof(decimal));
-                this.Columns.Add(this.columnaCodSituacionLaboral);
-                this.columnaFechaIniLiq = new DataColumn("FechaIniLiq", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaIniLiq);
             }
 
             internal VinculacionDetDataTable(DataTable table)
@@ -3024,11 +3024,11 @@ namespace EvbeLio.CL.BD
             {
                 this.columnaFechaIni = base.Columns["FechaIni"];
                 this.columnaVinculacionDet = base.Columns["VinculacionDet"];
+                this.columnaCodSituacionLaboral = base.Columns["CodSituacionLaboral"];
+                this.columnaFechaIniLiq = base.Columns["FechaIniLiq"];
                 this.columnaFechaFin = base.Columns["FechaFin"];
                 this.columnaFrecuenciaFechaIni = base.Columns["FrecuenciaFechaIni"];
                 this.columnaFrecuenciaFechaFin = base.Columns["FrecuenciaFechaFin"];
-                this.columnaCodSituacionLaboral = base.Columns["CodSituacionLaboral"];
-                this.columnaFechaIniLiq = base.Columns["FechaIniLiq"];
             }
 
             protected VinculacionDetDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -3045,6 +3045,16 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaVinculacionDet; }
             }
 
+            public DataColumn CodSituacionLaboralColumn
+            {
+                get { return this.columnaCodSituacionLaboral; }
+            }
+
+            public DataColumn FechaIniLiqColumn
+            {
+                get { return this.columnaFechaIniLiq; }
+            }
+
             public DataColumn FechaFinColumn
             {
                 get { return this.columnaFechaFin; }
@@ -3058,16 +3068,6 @@ namespace EvbeLio.CL.BD
             public DataColumn FrecuenciaFechaFinColumn
             {
                 get { return this.columnaFrecuenciaFechaFin; }
-            }
-
-            public DataColumn CodSituacionLaboralColumn
-            {
-                get { return this.columnaCodSituacionLaboral; }
-            }
-
-            public DataColumn FechaIniLiqColumn
-            {
-                get { return this.columnaFechaIniLiq; }
             }
 
             public int Count
@@ -3127,6 +3127,18 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.VinculacionDetColumn] = value; }
             }
 
+            public decimal CodSituacionLaboral
+            {
+                get { return (decimal)this[this.tabla.CodSituacionLaboralColumn]; }
+                set { this[this.tabla.CodSituacionLaboralColumn] = value; }
+            }
+
+            public DateTime FechaIniLiq
+            {
+                get { return (DateTime)this[this.tabla.FechaIniLiqColumn]; }
+                set { this[this.tabla.FechaIniLiqColumn] = value; }
+            }
+
             public DateTime FechaFin
             {
                 get { return (DateTime)this[this.tabla.FechaFinColumn]; }
@@ -3143,18 +3155,6 @@ namespace EvbeLio.CL.BD
             {
                 get { return (DateTime)this[this.tabla.FrecuenciaFechaFinColumn]; }
                 set { this[this.tabla.FrecuenciaFechaFinColumn] = value; }
-            }
-
-            public decimal CodSituacionLaboral
-            {
-                get { return (decimal)this[this.tabla.CodSituacionLaboralColumn]; }
-                set { this[this.tabla.CodSituacionLaboralColumn] = value; }
-            }
-
-            public DateTime FechaIniLiq
-            {
-                get { return (DateTime)this[this.tabla.FechaIniLiqColumn]; }
-                set { this[this.tabla.FechaIniLiqColumn] = value; }
             }
 
             public bool IsFechaIniNull()
@@ -3175,6 +3175,26 @@ namespace EvbeLio.CL.BD
             public void SetVinculacionDetNull()
             {
                 this[this.tabla.VinculacionDetColumn] = DBNull.Value;
+            }
+
+            public bool IsCodSituacionLaboralNull()
+            {
+                return this.IsNull(this.tabla.CodSituacionLaboralColumn);
+            }
+
+            public void SetCodSituacionLaboralNull()
+            {
+                this[this.tabla.CodSituacionLaboralColumn] = DBNull.Value;
+            }
+
+            public bool IsFechaIniLiqNull()
+            {
+                return this.IsNull(this.tabla.FechaIniLiqColumn);
+            }
+
+            public void SetFechaIniLiqNull()
+            {
+                this[this.tabla.FechaIniLiqColumn] = DBNull.Value;
             }
 
             public bool IsFechaFinNull()
@@ -3205,26 +3225,6 @@ namespace EvbeLio.CL.BD
             public void SetFrecuenciaFechaFinNull()
             {
                 this[this.tabla.FrecuenciaFechaFinColumn] = DBNull.Value;
-            }
-
-            public bool IsCodSituacionLaboralNull()
-            {
-                return this.IsNull(this.tabla.CodSituacionLaboralColumn);
-            }
-
-            public void SetCodSituacionLaboralNull()
-            {
-                this[this.tabla.CodSituacionLaboralColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaIniLiqNull()
-            {
-                return this.IsNull(this.tabla.FechaIniLiqColumn);
-            }
-
-            public void SetFechaIniLiqNull()
-            {
-                this[this.tabla.FechaIniLiqColumn] = DBNull.Value;
             }
         }
 
@@ -4632,7 +4632,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaPeriodo);
                 this.columnaDias = new DataColumn("Dias", typeof(decimal));
                 this.Columns.Add(this.columnaDias);
-                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(decimal));
+                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(string));
                 this.Columns.Add(this.columnaDiasTipo);
                 this.columnaDay = new DataColumn("Day", typeof(string));
                 this.Columns.Add(this.columnaDay);
@@ -4748,9 +4748,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DiasColumn] = value; }
             }
 
-            public decimal DiasTipo
+            public string DiasTipo
             {
-                get { return (decimal)this[this.tabla.DiasTipoColumn]; }
+                get { return (string)this[this.tabla.DiasTipoColumn]; }
                 set { this[this.tabla.DiasTipoColumn] = value; }
             }
 
