@@ -527,7 +527,7 @@ WHERE
                 // Under Entity Framework the alias form "DELETE LB FROM LIQUIDACIONBASE_TCL AS LB"
                 // is built. Other providers get "DELETE FROM LIQUIDACIONBASE_TCL LB". Both forms
                 // must keep the LB alias, because the subqueries refer to it.
-                dcDelGeneracion.CommandText = "DELETE " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.EntityFramework) ? "LB" : string.Empty) + " FROM LIQUIDACIONBASE_TCL " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.EntityFramework) ? "AS" : string.Empty) + " LB WHERE LB.CODNOMINA=" + Motor.CrearParam(dcDelGeneracion, "CODNOMINA", CodNomina) + @"
+                dcDelGeneracion.CommandText = "DELETE " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "LB" : string.Empty) + " FROM LIQUIDACIONBASE_TCL " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "AS" : string.Empty) + " LB WHERE LB.CODNOMINA=" + Motor.CrearParam(dcDelGeneracion, "CODNOMINA", CodNomina) + @"
                                         AND LB.NUMVINCULACION=" + Motor.CrearParam(dcDelGeneracion, "NUMVINCULACION", NumVinculacion) + @"
                                         AND NOT EXISTS (SELECT 1 FROM LIQUIDACIONBASEPROCESO_TCL LBP WHERE LBP.CODNOMINA=LB.CODNOMINA AND LBP.NUMVINCULACION=LB.NUMVINCULACION AND LBP.CODPROCESO !=" + Motor.CrearParam(dcDelGeneracion, "PROCESO", Proceso) + @")
                                         AND NOT EXISTS (SELECT 1 FROM LIQUIDACION_TCL L WHERE L.CODNOMINA=LB.CODNOMINA AND L.NUMVINCULACION=LB.NUMVINCULACION AND L.CODPROCESO != " + Motor.NombreParam("PROCESO") + ")";

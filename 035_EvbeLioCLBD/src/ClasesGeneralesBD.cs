@@ -235,7 +235,7 @@ namespace EvbeLio.CL.BD
                            " + Motor.Sql.Owner() + @"cuotas_frcl(L.codnomina, V.numvinculacion, C.codconcepto, " + Motor.Sql.Owner() + @"configuracion_frh(1014), L.valortotal, L.valoracumulado, L.valornovperiodica)
                            " + Motor.Sql.Concat() + @" 
                            CASE
-                               WHEN (L.valornovocasional IS NOT NULL) THEN ' ('" + Motor.Sql.Concat() + @" " + ((Motor.Certificado.TipoBD == EnumTipoBD.SqlClient) ? " CONVERT(VARCHAR, L.valornovocasional) " : " L.valornovocasional ") + Motor.Sql.Concat() + @" ')' ELSE '' 
+                               WHEN (L.valornovocasional IS NOT NULL) THEN ' ('" + Motor.Sql.Concat() + @" " + ((Motor.Certificado.TipoBD == EnumTipoBD.SqlServer) ? " CONVERT(VARCHAR, L.valornovocasional) " : " L.valornovocasional ") + Motor.Sql.Concat() + @" ')' ELSE '' 
                            END as ""Cuotas""
                     FROM Vinculacion_VIPP V
                     JOIN " + tablaLiquidacion + @" L ON L.NUMVINCULACION = V.NUMVINCULACION

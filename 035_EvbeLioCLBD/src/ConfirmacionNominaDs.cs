@@ -35,21 +35,12 @@ namespace EvbeLio.CL.BD
         public partial class VinculacionConfirmarDataTable : TypedTableBase<VinculacionConfirmarRow>
         {
             private DataColumn columnaNumVinculacion;
-            private DataColumn columnaFechaIni;
-            private DataColumn columnaFechaFin;
-            private DataColumn columnaValor;
 
             public VinculacionConfirmarDataTable()
             {
                 this.TableName = "VinculacionConfirmar";
                 this.columnaNumVinculacion = new DataColumn("NumVinculacion", typeof(decimal));
                 this.Columns.Add(this.columnaNumVinculacion);
-                this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaIni);
-                this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaFin);
-                this.columnaValor = new DataColumn("Valor", typeof(decimal));
-                this.Columns.Add(this.columnaValor);
             }
 
             protected VinculacionConfirmarDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -59,21 +50,6 @@ namespace EvbeLio.CL.BD
             public DataColumn NumVinculacionColumn
             {
                 get { return this.columnaNumVinculacion; }
-            }
-
-            public DataColumn FechaIniColumn
-            {
-                get { return this.columnaFechaIni; }
-            }
-
-            public DataColumn FechaFinColumn
-            {
-                get { return this.columnaFechaFin; }
-            }
-
-            public DataColumn ValorColumn
-            {
-                get { return this.columnaValor; }
             }
 
             public int Count
@@ -127,24 +103,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.NumVinculacionColumn] = value; }
             }
 
-            public DateTime FechaIni
-            {
-                get { return (DateTime)this[this.tabla.FechaIniColumn]; }
-                set { this[this.tabla.FechaIniColumn] = value; }
-            }
-
-            public DateTime FechaFin
-            {
-                get { return (DateTime)this[this.tabla.FechaFinColumn]; }
-                set { this[this.tabla.FechaFinColumn] = value; }
-            }
-
-            public decimal Valor
-            {
-                get { return (decimal)this[this.tabla.ValorColumn]; }
-                set { this[this.tabla.ValorColumn] = value; }
-            }
-
             public bool IsNumVinculacionNull()
             {
                 return this.IsNull(this.tabla.NumVinculacionColumn);
@@ -153,36 +111,6 @@ namespace EvbeLio.CL.BD
             public void SetNumVinculacionNull()
             {
                 this[this.tabla.NumVinculacionColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaIniNull()
-            {
-                return this.IsNull(this.tabla.FechaIniColumn);
-            }
-
-            public void SetFechaIniNull()
-            {
-                this[this.tabla.FechaIniColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaFinNull()
-            {
-                return this.IsNull(this.tabla.FechaFinColumn);
-            }
-
-            public void SetFechaFinNull()
-            {
-                this[this.tabla.FechaFinColumn] = DBNull.Value;
-            }
-
-            public bool IsValorNull()
-            {
-                return this.IsNull(this.tabla.ValorColumn);
-            }
-
-            public void SetValorNull()
-            {
-                this[this.tabla.ValorColumn] = DBNull.Value;
             }
         }
 

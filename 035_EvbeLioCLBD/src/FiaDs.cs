@@ -163,12 +163,15 @@ namespace EvbeLio.CL.BD
         public partial class GrupoRiesgo_TPPDataTable : TypedTableBase<GrupoRiesgo_TPPRow>
         {
             private DataColumn columnaPorcRiesgo;
+            private DataColumn columnaCodGrupoRiesgo;
 
             public GrupoRiesgo_TPPDataTable()
             {
                 this.TableName = "GrupoRiesgo_TPP";
                 this.columnaPorcRiesgo = new DataColumn("PorcRiesgo", typeof(decimal));
                 this.Columns.Add(this.columnaPorcRiesgo);
+                this.columnaCodGrupoRiesgo = new DataColumn("CodGrupoRiesgo", typeof(decimal));
+                this.Columns.Add(this.columnaCodGrupoRiesgo);
             }
 
             protected GrupoRiesgo_TPPDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -178,6 +181,11 @@ namespace EvbeLio.CL.BD
             public DataColumn PorcRiesgoColumn
             {
                 get { return this.columnaPorcRiesgo; }
+            }
+
+            public DataColumn CodGrupoRiesgoColumn
+            {
+                get { return this.columnaCodGrupoRiesgo; }
             }
 
             public int Count
@@ -231,6 +239,12 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.PorcRiesgoColumn] = value; }
             }
 
+            public decimal CodGrupoRiesgo
+            {
+                get { return (decimal)this[this.tabla.CodGrupoRiesgoColumn]; }
+                set { this[this.tabla.CodGrupoRiesgoColumn] = value; }
+            }
+
             public bool IsPorcRiesgoNull()
             {
                 return this.IsNull(this.tabla.PorcRiesgoColumn);
@@ -240,6 +254,16 @@ namespace EvbeLio.CL.BD
             {
                 this[this.tabla.PorcRiesgoColumn] = DBNull.Value;
             }
+
+            public bool IsCodGrupoRiesgoNull()
+            {
+                return this.IsNull(this.tabla.CodGrupoRiesgoColumn);
+            }
+
+            public void SetCodGrupoRiesgoNull()
+            {
+                this[this.tabla.CodGrupoRiesgoColumn] = DBNull.Value;
+            }
         }
 
         [Serializable]
@@ -247,17 +271,6 @@ namespace EvbeLio.CL.BD
         {
             private DataColumn columnaCodigo;
             private DataColumn columnaValor;
-            private DataColumn columnaCodVariable;
-            private DataColumn columnaTipoFondo;
-            private DataColumn columnaCodAlterno;
-            private DataColumn columnaCodTercero;
-            private DataColumn columnaCodigoSalida;
-            private DataColumn columnaDescripcion;
-            private DataColumn columnaModo;
-            private DataColumn columnaFormaPresentacion;
-            private DataColumn columnaCodFondoTipo;
-            private DataColumn columnaNovedadTipo;
-            private DataColumn columnaFechaEfectiva;
 
             public FiaAfiliacionModo_TCLDataTable()
             {
@@ -266,28 +279,6 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodigo);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
-                this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
-                this.Columns.Add(this.columnaCodVariable);
-                this.columnaTipoFondo = new DataColumn("TipoFondo", typeof(string));
-                this.Columns.Add(this.columnaTipoFondo);
-                this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(decimal));
-                this.Columns.Add(this.columnaCodAlterno);
-                this.columnaCodTercero = new DataColumn("CodTercero", typeof(decimal));
-                this.Columns.Add(this.columnaCodTercero);
-                this.columnaCodigoSalida = new DataColumn("CodigoSalida", typeof(decimal));
-                this.Columns.Add(this.columnaCodigoSalida);
-                this.columnaDescripcion = new DataColumn("Descripcion", typeof(string));
-                this.Columns.Add(this.columnaDescripcion);
-                this.columnaModo = new DataColumn("Modo", typeof(string));
-                this.Columns.Add(this.columnaModo);
-                this.columnaFormaPresentacion = new DataColumn("FormaPresentacion", typeof(string));
-                this.Columns.Add(this.columnaFormaPresentacion);
-                this.columnaCodFondoTipo = new DataColumn("CodFondoTipo", typeof(decimal));
-                this.Columns.Add(this.columnaCodFondoTipo);
-                this.columnaNovedadTipo = new DataColumn("NovedadTipo", typeof(string));
-                this.Columns.Add(this.columnaNovedadTipo);
-                this.columnaFechaEfectiva = new DataColumn("FechaEfectiva", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaEfectiva);
             }
 
             protected FiaAfiliacionModo_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -302,61 +293,6 @@ namespace EvbeLio.CL.BD
             public DataColumn ValorColumn
             {
                 get { return this.columnaValor; }
-            }
-
-            public DataColumn CodVariableColumn
-            {
-                get { return this.columnaCodVariable; }
-            }
-
-            public DataColumn TipoFondoColumn
-            {
-                get { return this.columnaTipoFondo; }
-            }
-
-            public DataColumn CodAlternoColumn
-            {
-                get { return this.columnaCodAlterno; }
-            }
-
-            public DataColumn CodTerceroColumn
-            {
-                get { return this.columnaCodTercero; }
-            }
-
-            public DataColumn CodigoSalidaColumn
-            {
-                get { return this.columnaCodigoSalida; }
-            }
-
-            public DataColumn DescripcionColumn
-            {
-                get { return this.columnaDescripcion; }
-            }
-
-            public DataColumn ModoColumn
-            {
-                get { return this.columnaModo; }
-            }
-
-            public DataColumn FormaPresentacionColumn
-            {
-                get { return this.columnaFormaPresentacion; }
-            }
-
-            public DataColumn CodFondoTipoColumn
-            {
-                get { return this.columnaCodFondoTipo; }
-            }
-
-            public DataColumn NovedadTipoColumn
-            {
-                get { return this.columnaNovedadTipo; }
-            }
-
-            public DataColumn FechaEfectivaColumn
-            {
-                get { return this.columnaFechaEfectiva; }
             }
 
             public int Count
@@ -416,72 +352,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorColumn] = value; }
             }
 
-            public decimal CodVariable
-            {
-                get { return (decimal)this[this.tabla.CodVariableColumn]; }
-                set { this[this.tabla.CodVariableColumn] = value; }
-            }
-
-            public string TipoFondo
-            {
-                get { return (string)this[this.tabla.TipoFondoColumn]; }
-                set { this[this.tabla.TipoFondoColumn] = value; }
-            }
-
-            public decimal CodAlterno
-            {
-                get { return (decimal)this[this.tabla.CodAlternoColumn]; }
-                set { this[this.tabla.CodAlternoColumn] = value; }
-            }
-
-            public decimal CodTercero
-            {
-                get { return (decimal)this[this.tabla.CodTerceroColumn]; }
-                set { this[this.tabla.CodTerceroColumn] = value; }
-            }
-
-            public decimal CodigoSalida
-            {
-                get { return (decimal)this[this.tabla.CodigoSalidaColumn]; }
-                set { this[this.tabla.CodigoSalidaColumn] = value; }
-            }
-
-            public string Descripcion
-            {
-                get { return (string)this[this.tabla.DescripcionColumn]; }
-                set { this[this.tabla.DescripcionColumn] = value; }
-            }
-
-            public string Modo
-            {
-                get { return (string)this[this.tabla.ModoColumn]; }
-                set { this[this.tabla.ModoColumn] = value; }
-            }
-
-            public string FormaPresentacion
-            {
-                get { return (string)this[this.tabla.FormaPresentacionColumn]; }
-                set { this[this.tabla.FormaPresentacionColumn] = value; }
-            }
-
-            public decimal CodFondoTipo
-            {
-                get { return (decimal)this[this.tabla.CodFondoTipoColumn]; }
-                set { this[this.tabla.CodFondoTipoColumn] = value; }
-            }
-
-            public string NovedadTipo
-            {
-                get { return (string)this[this.tabla.NovedadTipoColumn]; }
-                set { this[this.tabla.NovedadTipoColumn] = value; }
-            }
-
-            public DateTime FechaEfectiva
-            {
-                get { return (DateTime)this[this.tabla.FechaEfectivaColumn]; }
-                set { this[this.tabla.FechaEfectivaColumn] = value; }
-            }
-
             public bool IsCodigoNull()
             {
                 return this.IsNull(this.tabla.CodigoColumn);
@@ -501,128 +371,21 @@ namespace EvbeLio.CL.BD
             {
                 this[this.tabla.ValorColumn] = DBNull.Value;
             }
-
-            public bool IsCodVariableNull()
-            {
-                return this.IsNull(this.tabla.CodVariableColumn);
-            }
-
-            public void SetCodVariableNull()
-            {
-                this[this.tabla.CodVariableColumn] = DBNull.Value;
-            }
-
-            public bool IsTipoFondoNull()
-            {
-                return this.IsNull(this.tabla.TipoFondoColumn);
-            }
-
-            public void SetTipoFondoNull()
-            {
-                this[this.tabla.TipoFondoColumn] = DBNull.Value;
-            }
-
-            public bool IsCodAlternoNull()
-            {
-                return this.IsNull(this.tabla.CodAlternoColumn);
-            }
-
-            public void SetCodAlternoNull()
-            {
-                this[this.tabla.CodAlternoColumn] = DBNull.Value;
-            }
-
-            public bool IsCodTerceroNull()
-            {
-                return this.IsNull(this.tabla.CodTerceroColumn);
-            }
-
-            public void SetCodTerceroNull()
-            {
-                this[this.tabla.CodTerceroColumn] = DBNull.Value;
-            }
-
-            public bool IsCodigoSalidaNull()
-            {
-                return this.IsNull(this.tabla.CodigoSalidaColumn);
-            }
-
-            public void SetCodigoSalidaNull()
-            {
-                this[this.tabla.CodigoSalidaColumn] = DBNull.Value;
-            }
-
-            public bool IsDescripcionNull()
-            {
-                return this.IsNull(this.tabla.DescripcionColumn);
-            }
-
-            public void SetDescripcionNull()
-            {
-                this[this.tabla.DescripcionColumn] = DBNull.Value;
-            }
-
-            public bool IsModoNull()
-            {
-                return this.IsNull(this.tabla.ModoColumn);
-            }
-
-            public void SetModoNull()
-            {
-                this[this.tabla.ModoColumn] = DBNull.Value;
-            }
-
-            public bool IsFormaPresentacionNull()
-            {
-                return this.IsNull(this.tabla.FormaPresentacionColumn);
-            }
-
-            public void SetFormaPresentacionNull()
-            {
-                this[this.tabla.FormaPresentacionColumn] = DBNull.Value;
-            }
-
-            public bool IsCodFondoTipoNull()
-            {
-                return this.IsNull(this.tabla.CodFondoTipoColumn);
-            }
-
-            public void SetCodFondoTipoNull()
-            {
-                this[this.tabla.CodFondoTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsNovedadTipoNull()
-            {
-                return this.IsNull(this.tabla.NovedadTipoColumn);
-            }
-
-            public void SetNovedadTipoNull()
-            {
-                this[this.tabla.NovedadTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaEfectivaNull()
-            {
-                return this.IsNull(this.tabla.FechaEfectivaColumn);
-            }
-
-            public void SetFechaEfectivaNull()
-            {
-                this[this.tabla.FechaEfectivaColumn] = DBNull.Value;
-            }
         }
 
         [Serializable]
         public partial class Coleccion_thDataTable : TypedTableBase<Coleccion_thRow>
         {
             private DataColumn columnaColeccion;
+            private DataColumn columnaCodColeccion;
 
             public Coleccion_thDataTable()
             {
                 this.TableName = "Coleccion_th";
                 this.columnaColeccion = new DataColumn("Coleccion", typeof(string));
                 this.Columns.Add(this.columnaColeccion);
+                this.columnaCodColeccion = new DataColumn("CodColeccion", typeof(decimal));
+                this.Columns.Add(this.columnaCodColeccion);
             }
 
             protected Coleccion_thDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -632,6 +395,11 @@ namespace EvbeLio.CL.BD
             public DataColumn ColeccionColumn
             {
                 get { return this.columnaColeccion; }
+            }
+
+            public DataColumn CodColeccionColumn
+            {
+                get { return this.columnaCodColeccion; }
             }
 
             public int Count
@@ -685,6 +453,12 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ColeccionColumn] = value; }
             }
 
+            public decimal CodColeccion
+            {
+                get { return (decimal)this[this.tabla.CodColeccionColumn]; }
+                set { this[this.tabla.CodColeccionColumn] = value; }
+            }
+
             public bool IsColeccionNull()
             {
                 return this.IsNull(this.tabla.ColeccionColumn);
@@ -694,68 +468,35 @@ namespace EvbeLio.CL.BD
             {
                 this[this.tabla.ColeccionColumn] = DBNull.Value;
             }
+
+            public bool IsCodColeccionNull()
+            {
+                return this.IsNull(this.tabla.CodColeccionColumn);
+            }
+
+            public void SetCodColeccionNull()
+            {
+                this[this.tabla.CodColeccionColumn] = DBNull.Value;
+            }
         }
 
         [Serializable]
         public partial class VariableEsquema_TCLDataTable : TypedTableBase<VariableEsquema_TCLRow>
         {
-            private DataColumn columnaCodigo;
-            private DataColumn columnaValor;
             private DataColumn columnaCodVariable;
-            private DataColumn columnaTipoFondo;
-            private DataColumn columnaCodAlterno;
-            private DataColumn columnaCodTercero;
-            private DataColumn columnaCodigoSalida;
-            private DataColumn columnaDescripcion;
-            private DataColumn columnaModo;
-            private DataColumn columnaFormaPresentacion;
-            private DataColumn columnaCodFondoTipo;
-            private DataColumn columnaNovedadTipo;
-            private DataColumn columnaFechaEfectiva;
+            private DataColumn columnaValor;
 
             public VariableEsquema_TCLDataTable()
             {
                 this.TableName = "VariableEsquema_TCL";
-                this.columnaCodigo = new DataColumn("Codigo", typeof(decimal));
-                this.Columns.Add(this.columnaCodigo);
-                this.columnaValor = new DataColumn("Valor", typeof(decimal));
-                this.Columns.Add(this.columnaValor);
                 this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
                 this.Columns.Add(this.columnaCodVariable);
-                this.columnaTipoFondo = new DataColumn("TipoFondo", typeof(string));
-                this.Columns.Add(this.columnaTipoFondo);
-                this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(decimal));
-                this.Columns.Add(this.columnaCodAlterno);
-                this.columnaCodTercero = new DataColumn("CodTercero", typeof(decimal));
-                this.Columns.Add(this.columnaCodTercero);
-                this.columnaCodigoSalida = new DataColumn("CodigoSalida", typeof(decimal));
-                this.Columns.Add(this.columnaCodigoSalida);
-                this.columnaDescripcion = new DataColumn("Descripcion", typeof(string));
-                this.Columns.Add(this.columnaDescripcion);
-                this.columnaModo = new DataColumn("Modo", typeof(string));
-                this.Columns.Add(this.columnaModo);
-                this.columnaFormaPresentacion = new DataColumn("FormaPresentacion", typeof(string));
-                this.Columns.Add(this.columnaFormaPresentacion);
-                this.columnaCodFondoTipo = new DataColumn("CodFondoTipo", typeof(decimal));
-                this.Columns.Add(this.columnaCodFondoTipo);
-                this.columnaNovedadTipo = new DataColumn("NovedadTipo", typeof(string));
-                this.Columns.Add(this.columnaNovedadTipo);
-                this.columnaFechaEfectiva = new DataColumn("FechaEfectiva", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaEfectiva);
+                this.columnaValor = new DataColumn("Valor", typeof(decimal));
+                this.Columns.Add(this.columnaValor);
             }
 
             protected VariableEsquema_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
             {
-            }
-
-            public DataColumn CodigoColumn
-            {
-                get { return this.columnaCodigo; }
-            }
-
-            public DataColumn ValorColumn
-            {
-                get { return this.columnaValor; }
             }
 
             public DataColumn CodVariableColumn
@@ -763,54 +504,9 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaCodVariable; }
             }
 
-            public DataColumn TipoFondoColumn
+            public DataColumn ValorColumn
             {
-                get { return this.columnaTipoFondo; }
-            }
-
-            public DataColumn CodAlternoColumn
-            {
-                get { return this.columnaCodAlterno; }
-            }
-
-            public DataColumn CodTerceroColumn
-            {
-                get { return this.columnaCodTercero; }
-            }
-
-            public DataColumn CodigoSalidaColumn
-            {
-                get { return this.columnaCodigoSalida; }
-            }
-
-            public DataColumn DescripcionColumn
-            {
-                get { return this.columnaDescripcion; }
-            }
-
-            public DataColumn ModoColumn
-            {
-                get { return this.columnaModo; }
-            }
-
-            public DataColumn FormaPresentacionColumn
-            {
-                get { return this.columnaFormaPresentacion; }
-            }
-
-            public DataColumn CodFondoTipoColumn
-            {
-                get { return this.columnaCodFondoTipo; }
-            }
-
-            public DataColumn NovedadTipoColumn
-            {
-                get { return this.columnaNovedadTipo; }
-            }
-
-            public DataColumn FechaEfectivaColumn
-            {
-                get { return this.columnaFechaEfectiva; }
+                get { return this.columnaValor; }
             }
 
             public int Count
@@ -858,102 +554,16 @@ namespace EvbeLio.CL.BD
                 this.tabla = (VariableEsquema_TCLDataTable)this.Table;
             }
 
-            public decimal Codigo
-            {
-                get { return (decimal)this[this.tabla.CodigoColumn]; }
-                set { this[this.tabla.CodigoColumn] = value; }
-            }
-
-            public decimal Valor
-            {
-                get { return (decimal)this[this.tabla.ValorColumn]; }
-                set { this[this.tabla.ValorColumn] = value; }
-            }
-
             public decimal CodVariable
             {
                 get { return (decimal)this[this.tabla.CodVariableColumn]; }
                 set { this[this.tabla.CodVariableColumn] = value; }
             }
 
-            public string TipoFondo
+            public decimal Valor
             {
-                get { return (string)this[this.tabla.TipoFondoColumn]; }
-                set { this[this.tabla.TipoFondoColumn] = value; }
-            }
-
-            public decimal CodAlterno
-            {
-                get { return (decimal)this[this.tabla.CodAlternoColumn]; }
-                set { this[this.tabla.CodAlternoColumn] = value; }
-            }
-
-            public decimal CodTercero
-            {
-                get { return (decimal)this[this.tabla.CodTerceroColumn]; }
-                set { this[this.tabla.CodTerceroColumn] = value; }
-            }
-
-            public decimal CodigoSalida
-            {
-                get { return (decimal)this[this.tabla.CodigoSalidaColumn]; }
-                set { this[this.tabla.CodigoSalidaColumn] = value; }
-            }
-
-            public string Descripcion
-            {
-                get { return (string)this[this.tabla.DescripcionColumn]; }
-                set { this[this.tabla.DescripcionColumn] = value; }
-            }
-
-            public string Modo
-            {
-                get { return (string)this[this.tabla.ModoColumn]; }
-                set { this[this.tabla.ModoColumn] = value; }
-            }
-
-            public string FormaPresentacion
-            {
-                get { return (string)this[this.tabla.FormaPresentacionColumn]; }
-                set { this[this.tabla.FormaPresentacionColumn] = value; }
-            }
-
-            public decimal CodFondoTipo
-            {
-                get { return (decimal)this[this.tabla.CodFondoTipoColumn]; }
-                set { this[this.tabla.CodFondoTipoColumn] = value; }
-            }
-
-            public string NovedadTipo
-            {
-                get { return (string)this[this.tabla.NovedadTipoColumn]; }
-                set { this[this.tabla.NovedadTipoColumn] = value; }
-            }
-
-            public DateTime FechaEfectiva
-            {
-                get { return (DateTime)this[this.tabla.FechaEfectivaColumn]; }
-                set { this[this.tabla.FechaEfectivaColumn] = value; }
-            }
-
-            public bool IsCodigoNull()
-            {
-                return this.IsNull(this.tabla.CodigoColumn);
-            }
-
-            public void SetCodigoNull()
-            {
-                this[this.tabla.CodigoColumn] = DBNull.Value;
-            }
-
-            public bool IsValorNull()
-            {
-                return this.IsNull(this.tabla.ValorColumn);
-            }
-
-            public void SetValorNull()
-            {
-                this[this.tabla.ValorColumn] = DBNull.Value;
+                get { return (decimal)this[this.tabla.ValorColumn]; }
+                set { this[this.tabla.ValorColumn] = value; }
             }
 
             public bool IsCodVariableNull()
@@ -966,172 +576,37 @@ namespace EvbeLio.CL.BD
                 this[this.tabla.CodVariableColumn] = DBNull.Value;
             }
 
-            public bool IsTipoFondoNull()
+            public bool IsValorNull()
             {
-                return this.IsNull(this.tabla.TipoFondoColumn);
+                return this.IsNull(this.tabla.ValorColumn);
             }
 
-            public void SetTipoFondoNull()
+            public void SetValorNull()
             {
-                this[this.tabla.TipoFondoColumn] = DBNull.Value;
-            }
-
-            public bool IsCodAlternoNull()
-            {
-                return this.IsNull(this.tabla.CodAlternoColumn);
-            }
-
-            public void SetCodAlternoNull()
-            {
-                this[this.tabla.CodAlternoColumn] = DBNull.Value;
-            }
-
-            public bool IsCodTerceroNull()
-            {
-                return this.IsNull(this.tabla.CodTerceroColumn);
-            }
-
-            public void SetCodTerceroNull()
-            {
-                this[this.tabla.CodTerceroColumn] = DBNull.Value;
-            }
-
-            public bool IsCodigoSalidaNull()
-            {
-                return this.IsNull(this.tabla.CodigoSalidaColumn);
-            }
-
-            public void SetCodigoSalidaNull()
-            {
-                this[this.tabla.CodigoSalidaColumn] = DBNull.Value;
-            }
-
-            public bool IsDescripcionNull()
-            {
-                return this.IsNull(this.tabla.DescripcionColumn);
-            }
-
-            public void SetDescripcionNull()
-            {
-                this[this.tabla.DescripcionColumn] = DBNull.Value;
-            }
-
-            public bool IsModoNull()
-            {
-                return this.IsNull(this.tabla.ModoColumn);
-            }
-
-            public void SetModoNull()
-            {
-                this[this.tabla.ModoColumn] = DBNull.Value;
-            }
-
-            public bool IsFormaPresentacionNull()
-            {
-                return this.IsNull(this.tabla.FormaPresentacionColumn);
-            }
-
-            public void SetFormaPresentacionNull()
-            {
-                this[this.tabla.FormaPresentacionColumn] = DBNull.Value;
-            }
-
-            public bool IsCodFondoTipoNull()
-            {
-                return this.IsNull(this.tabla.CodFondoTipoColumn);
-            }
-
-            public void SetCodFondoTipoNull()
-            {
-                this[this.tabla.CodFondoTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsNovedadTipoNull()
-            {
-                return this.IsNull(this.tabla.NovedadTipoColumn);
-            }
-
-            public void SetNovedadTipoNull()
-            {
-                this[this.tabla.NovedadTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaEfectivaNull()
-            {
-                return this.IsNull(this.tabla.FechaEfectivaColumn);
-            }
-
-            public void SetFechaEfectivaNull()
-            {
-                this[this.tabla.FechaEfectivaColumn] = DBNull.Value;
+                this[this.tabla.ValorColumn] = DBNull.Value;
             }
         }
 
         [Serializable]
         public partial class FondoEmpresaDataTable : TypedTableBase<FondoEmpresaRow>
         {
-            private DataColumn columnaCodigo;
-            private DataColumn columnaValor;
-            private DataColumn columnaCodVariable;
             private DataColumn columnaTipoFondo;
             private DataColumn columnaCodAlterno;
             private DataColumn columnaCodTercero;
-            private DataColumn columnaCodigoSalida;
-            private DataColumn columnaDescripcion;
-            private DataColumn columnaModo;
-            private DataColumn columnaFormaPresentacion;
-            private DataColumn columnaCodFondoTipo;
-            private DataColumn columnaNovedadTipo;
-            private DataColumn columnaFechaEfectiva;
 
             public FondoEmpresaDataTable()
             {
                 this.TableName = "FondoEmpresa";
-                this.columnaCodigo = new DataColumn("Codigo", typeof(decimal));
-                this.Columns.Add(this.columnaCodigo);
-                this.columnaValor = new DataColumn("Valor", typeof(decimal));
-                this.Columns.Add(this.columnaValor);
-                this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
-                this.Columns.Add(this.columnaCodVariable);
                 this.columnaTipoFondo = new DataColumn("TipoFondo", typeof(string));
                 this.Columns.Add(this.columnaTipoFondo);
                 this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(decimal));
                 this.Columns.Add(this.columnaCodAlterno);
                 this.columnaCodTercero = new DataColumn("CodTercero", typeof(decimal));
                 this.Columns.Add(this.columnaCodTercero);
-                this.columnaCodigoSalida = new DataColumn("CodigoSalida", typeof(decimal));
-                this.Columns.Add(this.columnaCodigoSalida);
-                this.columnaDescripcion = new DataColumn("Descripcion", typeof(string));
-                this.Columns.Add(this.columnaDescripcion);
-                this.columnaModo = new DataColumn("Modo", typeof(string));
-                this.Columns.Add(this.columnaModo);
-                this.columnaFormaPresentacion = new DataColumn("FormaPresentacion", typeof(string));
-                this.Columns.Add(this.columnaFormaPresentacion);
-                this.columnaCodFondoTipo = new DataColumn("CodFondoTipo", typeof(decimal));
-                this.Columns.Add(this.columnaCodFondoTipo);
-                this.columnaNovedadTipo = new DataColumn("NovedadTipo", typeof(string));
-                this.Columns.Add(this.columnaNovedadTipo);
-                this.columnaFechaEfectiva = new DataColumn("FechaEfectiva", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaEfectiva);
             }
 
             protected FondoEmpresaDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
             {
-            }
-
-            public DataColumn CodigoColumn
-            {
-                get { return this.columnaCodigo; }
-            }
-
-            public DataColumn ValorColumn
-            {
-                get { return this.columnaValor; }
-            }
-
-            public DataColumn CodVariableColumn
-            {
-                get { return this.columnaCodVariable; }
             }
 
             public DataColumn TipoFondoColumn
@@ -1147,41 +622,6 @@ namespace EvbeLio.CL.BD
             public DataColumn CodTerceroColumn
             {
                 get { return this.columnaCodTercero; }
-            }
-
-            public DataColumn CodigoSalidaColumn
-            {
-                get { return this.columnaCodigoSalida; }
-            }
-
-            public DataColumn DescripcionColumn
-            {
-                get { return this.columnaDescripcion; }
-            }
-
-            public DataColumn ModoColumn
-            {
-                get { return this.columnaModo; }
-            }
-
-            public DataColumn FormaPresentacionColumn
-            {
-                get { return this.columnaFormaPresentacion; }
-            }
-
-            public DataColumn CodFondoTipoColumn
-            {
-                get { return this.columnaCodFondoTipo; }
-            }
-
-            public DataColumn NovedadTipoColumn
-            {
-                get { return this.columnaNovedadTipo; }
-            }
-
-            public DataColumn FechaEfectivaColumn
-            {
-                get { return this.columnaFechaEfectiva; }
             }
 
             public int Count
@@ -1229,24 +669,6 @@ namespace EvbeLio.CL.BD
                 this.tabla = (FondoEmpresaDataTable)this.Table;
             }
 
-            public decimal Codigo
-            {
-                get { return (decimal)this[this.tabla.CodigoColumn]; }
-                set { this[this.tabla.CodigoColumn] = value; }
-            }
-
-            public decimal Valor
-            {
-                get { return (decimal)this[this.tabla.ValorColumn]; }
-                set { this[this.tabla.ValorColumn] = value; }
-            }
-
-            public decimal CodVariable
-            {
-                get { return (decimal)this[this.tabla.CodVariableColumn]; }
-                set { this[this.tabla.CodVariableColumn] = value; }
-            }
-
             public string TipoFondo
             {
                 get { return (string)this[this.tabla.TipoFondoColumn]; }
@@ -1263,78 +685,6 @@ namespace EvbeLio.CL.BD
             {
                 get { return (decimal)this[this.tabla.CodTerceroColumn]; }
                 set { this[this.tabla.CodTerceroColumn] = value; }
-            }
-
-            public decimal CodigoSalida
-            {
-                get { return (decimal)this[this.tabla.CodigoSalidaColumn]; }
-                set { this[this.tabla.CodigoSalidaColumn] = value; }
-            }
-
-            public string Descripcion
-            {
-                get { return (string)this[this.tabla.DescripcionColumn]; }
-                set { this[this.tabla.DescripcionColumn] = value; }
-            }
-
-            public string Modo
-            {
-                get { return (string)this[this.tabla.ModoColumn]; }
-                set { this[this.tabla.ModoColumn] = value; }
-            }
-
-            public string FormaPresentacion
-            {
-                get { return (string)this[this.tabla.FormaPresentacionColumn]; }
-                set { this[this.tabla.FormaPresentacionColumn] = value; }
-            }
-
-            public decimal CodFondoTipo
-            {
-                get { return (decimal)this[this.tabla.CodFondoTipoColumn]; }
-                set { this[this.tabla.CodFondoTipoColumn] = value; }
-            }
-
-            public string NovedadTipo
-            {
-                get { return (string)this[this.tabla.NovedadTipoColumn]; }
-                set { this[this.tabla.NovedadTipoColumn] = value; }
-            }
-
-            public DateTime FechaEfectiva
-            {
-                get { return (DateTime)this[this.tabla.FechaEfectivaColumn]; }
-                set { this[this.tabla.FechaEfectivaColumn] = value; }
-            }
-
-            public bool IsCodigoNull()
-            {
-                return this.IsNull(this.tabla.CodigoColumn);
-            }
-
-            public void SetCodigoNull()
-            {
-                this[this.tabla.CodigoColumn] = DBNull.Value;
-            }
-
-            public bool IsValorNull()
-            {
-                return this.IsNull(this.tabla.ValorColumn);
-            }
-
-            public void SetValorNull()
-            {
-                this[this.tabla.ValorColumn] = DBNull.Value;
-            }
-
-            public bool IsCodVariableNull()
-            {
-                return this.IsNull(this.tabla.CodVariableColumn);
-            }
-
-            public void SetCodVariableNull()
-            {
-                this[this.tabla.CodVariableColumn] = DBNull.Value;
             }
 
             public bool IsTipoFondoNull()
@@ -1366,110 +716,20 @@ namespace EvbeLio.CL.BD
             {
                 this[this.tabla.CodTerceroColumn] = DBNull.Value;
             }
-
-            public bool IsCodigoSalidaNull()
-            {
-                return this.IsNull(this.tabla.CodigoSalidaColumn);
-            }
-
-            public void SetCodigoSalidaNull()
-            {
-                this[this.tabla.CodigoSalidaColumn] = DBNull.Value;
-            }
-
-            public bool IsDescripcionNull()
-            {
-                return this.IsNull(this.tabla.DescripcionColumn);
-            }
-
-            public void SetDescripcionNull()
-            {
-                this[this.tabla.DescripcionColumn] = DBNull.Value;
-            }
-
-            public bool IsModoNull()
-            {
-                return this.IsNull(this.tabla.ModoColumn);
-            }
-
-            public void SetModoNull()
-            {
-                this[this.tabla.ModoColumn] = DBNull.Value;
-            }
-
-            public bool IsFormaPresentacionNull()
-            {
-                return this.IsNull(this.tabla.FormaPresentacionColumn);
-            }
-
-            public void SetFormaPresentacionNull()
-            {
-                this[this.tabla.FormaPresentacionColumn] = DBNull.Value;
-            }
-
-            public bool IsCodFondoTipoNull()
-            {
-                return this.IsNull(this.tabla.CodFondoTipoColumn);
-            }
-
-            public void SetCodFondoTipoNull()
-            {
-                this[this.tabla.CodFondoTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsNovedadTipoNull()
-            {
-                return this.IsNull(this.tabla.NovedadTipoColumn);
-            }
-
-            public void SetNovedadTipoNull()
-            {
-                this[this.tabla.NovedadTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaEfectivaNull()
-            {
-                return this.IsNull(this.tabla.FechaEfectivaColumn);
-            }
-
-            public void SetFechaEfectivaNull()
-            {
-                this[this.tabla.FechaEfectivaColumn] = DBNull.Value;
-            }
         }
 
         [Serializable]
         public partial class ModoTipoDataTable : TypedTableBase<ModoTipoRow>
         {
-            private DataColumn columnaCodigo;
-            private DataColumn columnaValor;
-            private DataColumn columnaCodVariable;
-            private DataColumn columnaTipoFondo;
-            private DataColumn columnaCodAlterno;
-            private DataColumn columnaCodTercero;
             private DataColumn columnaCodigoSalida;
             private DataColumn columnaDescripcion;
             private DataColumn columnaModo;
             private DataColumn columnaFormaPresentacion;
-            private DataColumn columnaCodFondoTipo;
-            private DataColumn columnaNovedadTipo;
-            private DataColumn columnaFechaEfectiva;
+            private DataColumn columnaCodigo;
 
             public ModoTipoDataTable()
             {
                 this.TableName = "ModoTipo";
-                this.columnaCodigo = new DataColumn("Codigo", typeof(decimal));
-                this.Columns.Add(this.columnaCodigo);
-                this.columnaValor = new DataColumn("Valor", typeof(decimal));
-                this.Columns.Add(this.columnaValor);
-                this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
-                this.Columns.Add(this.columnaCodVariable);
-                this.columnaTipoFondo = new DataColumn("TipoFondo", typeof(string));
-                this.Columns.Add(this.columnaTipoFondo);
-                this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(decimal));
-                this.Columns.Add(this.columnaCodAlterno);
-                this.columnaCodTercero = new DataColumn("CodTercero", typeof(decimal));
-                this.Columns.Add(this.columnaCodTercero);
                 this.columnaCodigoSalida = new DataColumn("CodigoSalida", typeof(decimal));
                 this.Columns.Add(this.columnaCodigoSalida);
                 this.columnaDescripcion = new DataColumn("Descripcion", typeof(string));
@@ -1478,46 +738,12 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaModo);
                 this.columnaFormaPresentacion = new DataColumn("FormaPresentacion", typeof(string));
                 this.Columns.Add(this.columnaFormaPresentacion);
-                this.columnaCodFondoTipo = new DataColumn("CodFondoTipo", typeof(decimal));
-                this.Columns.Add(this.columnaCodFondoTipo);
-                this.columnaNovedadTipo = new DataColumn("NovedadTipo", typeof(string));
-                this.Columns.Add(this.columnaNovedadTipo);
-                this.columnaFechaEfectiva = new DataColumn("FechaEfectiva", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaEfectiva);
+                this.columnaCodigo = new DataColumn("Codigo", typeof(decimal));
+                this.Columns.Add(this.columnaCodigo);
             }
 
             protected ModoTipoDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
             {
-            }
-
-            public DataColumn CodigoColumn
-            {
-                get { return this.columnaCodigo; }
-            }
-
-            public DataColumn ValorColumn
-            {
-                get { return this.columnaValor; }
-            }
-
-            public DataColumn CodVariableColumn
-            {
-                get { return this.columnaCodVariable; }
-            }
-
-            public DataColumn TipoFondoColumn
-            {
-                get { return this.columnaTipoFondo; }
-            }
-
-            public DataColumn CodAlternoColumn
-            {
-                get { return this.columnaCodAlterno; }
-            }
-
-            public DataColumn CodTerceroColumn
-            {
-                get { return this.columnaCodTercero; }
             }
 
             public DataColumn CodigoSalidaColumn
@@ -1540,19 +766,9 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaFormaPresentacion; }
             }
 
-            public DataColumn CodFondoTipoColumn
+            public DataColumn CodigoColumn
             {
-                get { return this.columnaCodFondoTipo; }
-            }
-
-            public DataColumn NovedadTipoColumn
-            {
-                get { return this.columnaNovedadTipo; }
-            }
-
-            public DataColumn FechaEfectivaColumn
-            {
-                get { return this.columnaFechaEfectiva; }
+                get { return this.columnaCodigo; }
             }
 
             public int Count
@@ -1600,42 +816,6 @@ namespace EvbeLio.CL.BD
                 this.tabla = (ModoTipoDataTable)this.Table;
             }
 
-            public decimal Codigo
-            {
-                get { return (decimal)this[this.tabla.CodigoColumn]; }
-                set { this[this.tabla.CodigoColumn] = value; }
-            }
-
-            public decimal Valor
-            {
-                get { return (decimal)this[this.tabla.ValorColumn]; }
-                set { this[this.tabla.ValorColumn] = value; }
-            }
-
-            public decimal CodVariable
-            {
-                get { return (decimal)this[this.tabla.CodVariableColumn]; }
-                set { this[this.tabla.CodVariableColumn] = value; }
-            }
-
-            public string TipoFondo
-            {
-                get { return (string)this[this.tabla.TipoFondoColumn]; }
-                set { this[this.tabla.TipoFondoColumn] = value; }
-            }
-
-            public decimal CodAlterno
-            {
-                get { return (decimal)this[this.tabla.CodAlternoColumn]; }
-                set { this[this.tabla.CodAlternoColumn] = value; }
-            }
-
-            public decimal CodTercero
-            {
-                get { return (decimal)this[this.tabla.CodTerceroColumn]; }
-                set { this[this.tabla.CodTerceroColumn] = value; }
-            }
-
             public decimal CodigoSalida
             {
                 get { return (decimal)this[this.tabla.CodigoSalidaColumn]; }
@@ -1660,82 +840,10 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FormaPresentacionColumn] = value; }
             }
 
-            public decimal CodFondoTipo
+            public decimal Codigo
             {
-                get { return (decimal)this[this.tabla.CodFondoTipoColumn]; }
-                set { this[this.tabla.CodFondoTipoColumn] = value; }
-            }
-
-            public string NovedadTipo
-            {
-                get { return (string)this[this.tabla.NovedadTipoColumn]; }
-                set { this[this.tabla.NovedadTipoColumn] = value; }
-            }
-
-            public DateTime FechaEfectiva
-            {
-                get { return (DateTime)this[this.tabla.FechaEfectivaColumn]; }
-                set { this[this.tabla.FechaEfectivaColumn] = value; }
-            }
-
-            public bool IsCodigoNull()
-            {
-                return this.IsNull(this.tabla.CodigoColumn);
-            }
-
-            public void SetCodigoNull()
-            {
-                this[this.tabla.CodigoColumn] = DBNull.Value;
-            }
-
-            public bool IsValorNull()
-            {
-                return this.IsNull(this.tabla.ValorColumn);
-            }
-
-            public void SetValorNull()
-            {
-                this[this.tabla.ValorColumn] = DBNull.Value;
-            }
-
-            public bool IsCodVariableNull()
-            {
-                return this.IsNull(this.tabla.CodVariableColumn);
-            }
-
-            public void SetCodVariableNull()
-            {
-                this[this.tabla.CodVariableColumn] = DBNull.Value;
-            }
-
-            public bool IsTipoFondoNull()
-            {
-                return this.IsNull(this.tabla.TipoFondoColumn);
-            }
-
-            public void SetTipoFondoNull()
-            {
-                this[this.tabla.TipoFondoColumn] = DBNull.Value;
-            }
-
-            public bool IsCodAlternoNull()
-            {
-                return this.IsNull(this.tabla.CodAlternoColumn);
-            }
-
-            public void SetCodAlternoNull()
-            {
-                this[this.tabla.CodAlternoColumn] = DBNull.Value;
-            }
-
-            public bool IsCodTerceroNull()
-            {
-                return this.IsNull(this.tabla.CodTerceroColumn);
-            }
-
-            public void SetCodTerceroNull()
-            {
-                this[this.tabla.CodTerceroColumn] = DBNull.Value;
+                get { return (decimal)this[this.tabla.CodigoColumn]; }
+                set { this[this.tabla.CodigoColumn] = value; }
             }
 
             public bool IsCodigoSalidaNull()
@@ -1778,34 +886,14 @@ namespace EvbeLio.CL.BD
                 this[this.tabla.FormaPresentacionColumn] = DBNull.Value;
             }
 
-            public bool IsCodFondoTipoNull()
+            public bool IsCodigoNull()
             {
-                return this.IsNull(this.tabla.CodFondoTipoColumn);
+                return this.IsNull(this.tabla.CodigoColumn);
             }
 
-            public void SetCodFondoTipoNull()
+            public void SetCodigoNull()
             {
-                this[this.tabla.CodFondoTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsNovedadTipoNull()
-            {
-                return this.IsNull(this.tabla.NovedadTipoColumn);
-            }
-
-            public void SetNovedadTipoNull()
-            {
-                this[this.tabla.NovedadTipoColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaEfectivaNull()
-            {
-                return this.IsNull(this.tabla.FechaEfectivaColumn);
-            }
-
-            public void SetFechaEfectivaNull()
-            {
-                this[this.tabla.FechaEfectivaColumn] = DBNull.Value;
+                this[this.tabla.CodigoColumn] = DBNull.Value;
             }
         }
 
@@ -2314,45 +1402,21 @@ namespace EvbeLio.CL.BD
         [Serializable]
         public partial class FondoxEmpleado_TPPDataTable : TypedTableBase<FondoxEmpleado_TPPRow>
         {
-            private DataColumn columnaCodigo;
-            private DataColumn columnaValor;
-            private DataColumn columnaCodVariable;
-            private DataColumn columnaTipoFondo;
+            private DataColumn columnaCodFondoTipo;
             private DataColumn columnaCodAlterno;
             private DataColumn columnaCodTercero;
-            private DataColumn columnaCodigoSalida;
-            private DataColumn columnaDescripcion;
-            private DataColumn columnaModo;
-            private DataColumn columnaFormaPresentacion;
-            private DataColumn columnaCodFondoTipo;
             private DataColumn columnaNovedadTipo;
             private DataColumn columnaFechaEfectiva;
 
             public FondoxEmpleado_TPPDataTable()
             {
                 this.TableName = "FondoxEmpleado_TPP";
-                this.columnaCodigo = new DataColumn("Codigo", typeof(decimal));
-                this.Columns.Add(this.columnaCodigo);
-                this.columnaValor = new DataColumn("Valor", typeof(decimal));
-                this.Columns.Add(this.columnaValor);
-                this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
-                this.Columns.Add(this.columnaCodVariable);
-                this.columnaTipoFondo = new DataColumn("TipoFondo", typeof(string));
-                this.Columns.Add(this.columnaTipoFondo);
+                this.columnaCodFondoTipo = new DataColumn("CodFondoTipo", typeof(decimal));
+                this.Columns.Add(this.columnaCodFondoTipo);
                 this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(decimal));
                 this.Columns.Add(this.columnaCodAlterno);
                 this.columnaCodTercero = new DataColumn("CodTercero", typeof(decimal));
                 this.Columns.Add(this.columnaCodTercero);
-                this.columnaCodigoSalida = new DataColumn("CodigoSalida", typeof(decimal));
-                this.Columns.Add(this.columnaCodigoSalida);
-                this.columnaDescripcion = new DataColumn("Descripcion", typeof(string));
-                this.Columns.Add(this.columnaDescripcion);
-                this.columnaModo = new DataColumn("Modo", typeof(string));
-                this.Columns.Add(this.columnaModo);
-                this.columnaFormaPresentacion = new DataColumn("FormaPresentacion", typeof(string));
-                this.Columns.Add(this.columnaFormaPresentacion);
-                this.columnaCodFondoTipo = new DataColumn("CodFondoTipo", typeof(decimal));
-                this.Columns.Add(this.columnaCodFondoTipo);
                 this.columnaNovedadTipo = new DataColumn("NovedadTipo", typeof(string));
                 this.Columns.Add(this.columnaNovedadTipo);
                 this.columnaFechaEfectiva = new DataColumn("FechaEfectiva", typeof(DateTime));
@@ -2363,24 +1427,9 @@ namespace EvbeLio.CL.BD
             {
             }
 
-            public DataColumn CodigoColumn
+            public DataColumn CodFondoTipoColumn
             {
-                get { return this.columnaCodigo; }
-            }
-
-            public DataColumn ValorColumn
-            {
-                get { return this.columnaValor; }
-            }
-
-            public DataColumn CodVariableColumn
-            {
-                get { return this.columnaCodVariable; }
-            }
-
-            public DataColumn TipoFondoColumn
-            {
-                get { return this.columnaTipoFondo; }
+                get { return this.columnaCodFondoTipo; }
             }
 
             public DataColumn CodAlternoColumn
@@ -2391,31 +1440,6 @@ namespace EvbeLio.CL.BD
             public DataColumn CodTerceroColumn
             {
                 get { return this.columnaCodTercero; }
-            }
-
-            public DataColumn CodigoSalidaColumn
-            {
-                get { return this.columnaCodigoSalida; }
-            }
-
-            public DataColumn DescripcionColumn
-            {
-                get { return this.columnaDescripcion; }
-            }
-
-            public DataColumn ModoColumn
-            {
-                get { return this.columnaModo; }
-            }
-
-            public DataColumn FormaPresentacionColumn
-            {
-                get { return this.columnaFormaPresentacion; }
-            }
-
-            public DataColumn CodFondoTipoColumn
-            {
-                get { return this.columnaCodFondoTipo; }
             }
 
             public DataColumn NovedadTipoColumn
@@ -2473,28 +1497,10 @@ namespace EvbeLio.CL.BD
                 this.tabla = (FondoxEmpleado_TPPDataTable)this.Table;
             }
 
-            public decimal Codigo
+            public decimal CodFondoTipo
             {
-                get { return (decimal)this[this.tabla.CodigoColumn]; }
-                set { this[this.tabla.CodigoColumn] = value; }
-            }
-
-            public decimal Valor
-            {
-                get { return (decimal)this[this.tabla.ValorColumn]; }
-                set { this[this.tabla.ValorColumn] = value; }
-            }
-
-            public decimal CodVariable
-            {
-                get { return (decimal)this[this.tabla.CodVariableColumn]; }
-                set { this[this.tabla.CodVariableColumn] = value; }
-            }
-
-            public string TipoFondo
-            {
-                get { return (string)this[this.tabla.TipoFondoColumn]; }
-                set { this[this.tabla.TipoFondoColumn] = value; }
+                get { return (decimal)this[this.tabla.CodFondoTipoColumn]; }
+                set { this[this.tabla.CodFondoTipoColumn] = value; }
             }
 
             public decimal CodAlterno
@@ -2509,36 +1515,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodTerceroColumn] = value; }
             }
 
-            public decimal CodigoSalida
-            {
-                get { return (decimal)this[this.tabla.CodigoSalidaColumn]; }
-                set { this[this.tabla.CodigoSalidaColumn] = value; }
-            }
-
-            public string Descripcion
-            {
-                get { return (string)this[this.tabla.DescripcionColumn]; }
-                set { this[this.tabla.DescripcionColumn] = value; }
-            }
-
-            public string Modo
-            {
-                get { return (string)this[this.tabla.ModoColumn]; }
-                set { this[this.tabla.ModoColumn] = value; }
-            }
-
-            public string FormaPresentacion
-            {
-                get { return (string)this[this.tabla.FormaPresentacionColumn]; }
-                set { this[this.tabla.FormaPresentacionColumn] = value; }
-            }
-
-            public decimal CodFondoTipo
-            {
-                get { return (decimal)this[this.tabla.CodFondoTipoColumn]; }
-                set { this[this.tabla.CodFondoTipoColumn] = value; }
-            }
-
             public string NovedadTipo
             {
                 get { return (string)this[this.tabla.NovedadTipoColumn]; }
@@ -2551,44 +1527,14 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaEfectivaColumn] = value; }
             }
 
-            public bool IsCodigoNull()
+            public bool IsCodFondoTipoNull()
             {
-                return this.IsNull(this.tabla.CodigoColumn);
+                return this.IsNull(this.tabla.CodFondoTipoColumn);
             }
 
-            public void SetCodigoNull()
+            public void SetCodFondoTipoNull()
             {
-                this[this.tabla.CodigoColumn] = DBNull.Value;
-            }
-
-            public bool IsValorNull()
-            {
-                return this.IsNull(this.tabla.ValorColumn);
-            }
-
-            public void SetValorNull()
-            {
-                this[this.tabla.ValorColumn] = DBNull.Value;
-            }
-
-            public bool IsCodVariableNull()
-            {
-                return this.IsNull(this.tabla.CodVariableColumn);
-            }
-
-            public void SetCodVariableNull()
-            {
-                this[this.tabla.CodVariableColumn] = DBNull.Value;
-            }
-
-            public bool IsTipoFondoNull()
-            {
-                return this.IsNull(this.tabla.TipoFondoColumn);
-            }
-
-            public void SetTipoFondoNull()
-            {
-                this[this.tabla.TipoFondoColumn] = DBNull.Value;
+                this[this.tabla.CodFondoTipoColumn] = DBNull.Value;
             }
 
             public bool IsCodAlternoNull()
@@ -2609,56 +1555,6 @@ namespace EvbeLio.CL.BD
             public void SetCodTerceroNull()
             {
                 this[this.tabla.CodTerceroColumn] = DBNull.Value;
-            }
-
-            public bool IsCodigoSalidaNull()
-            {
-                return this.IsNull(this.tabla.CodigoSalidaColumn);
-            }
-
-            public void SetCodigoSalidaNull()
-            {
-                this[this.tabla.CodigoSalidaColumn] = DBNull.Value;
-            }
-
-            public bool IsDescripcionNull()
-            {
-                return this.IsNull(this.tabla.DescripcionColumn);
-            }
-
-            public void SetDescripcionNull()
-            {
-                this[this.tabla.DescripcionColumn] = DBNull.Value;
-            }
-
-            public bool IsModoNull()
-            {
-                return this.IsNull(this.tabla.ModoColumn);
-            }
-
-            public void SetModoNull()
-            {
-                this[this.tabla.ModoColumn] = DBNull.Value;
-            }
-
-            public bool IsFormaPresentacionNull()
-            {
-                return this.IsNull(this.tabla.FormaPresentacionColumn);
-            }
-
-            public void SetFormaPresentacionNull()
-            {
-                this[this.tabla.FormaPresentacionColumn] = DBNull.Value;
-            }
-
-            public bool IsCodFondoTipoNull()
-            {
-                return this.IsNull(this.tabla.CodFondoTipoColumn);
-            }
-
-            public void SetCodFondoTipoNull()
-            {
-                this[this.tabla.CodFondoTipoColumn] = DBNull.Value;
             }
 
             public bool IsNovedadTipoNull()

@@ -191,7 +191,7 @@ namespace EvbeLio.CL.BD
         {
             // The row is loaded unless the provider is OleDbOffice with an active transaction. In
             // that case dsFormula keeps whatever it held before.
-            if (this.Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.OleDbOffice || (this.Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.OleDbOffice && this.Motor.TransaccionActiva == false))
+            if (this.Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.Oledb || (this.Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.Oledb && this.Motor.TransaccionActiva == false))
             {
                 Motor.ValorParam(dcSel,"CodFormulaGrupo", CodFormulaGrupo );
                 Motor.ValorParam(dcSel,"CodConcepto", CodConcepto );

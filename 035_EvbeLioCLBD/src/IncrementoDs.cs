@@ -319,7 +319,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaINCREMENTOTIPO);
                 this.columnaDESCRIPCION = new DataColumn("DESCRIPCION", typeof(string));
                 this.Columns.Add(this.columnaDESCRIPCION);
-                this.columnaVALORTIPO = new DataColumn("VALORTIPO", typeof(decimal));
+                this.columnaVALORTIPO = new DataColumn("VALORTIPO", typeof(string));
                 this.Columns.Add(this.columnaVALORTIPO);
             }
 
@@ -454,9 +454,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DESCRIPCIONColumn] = value; }
             }
 
-            public decimal VALORTIPO
+            public string VALORTIPO
             {
-                get { return (decimal)this[this.tabla.VALORTIPOColumn]; }
+                get { return (string)this[this.tabla.VALORTIPOColumn]; }
                 set { this[this.tabla.VALORTIPOColumn] = value; }
             }
 
@@ -556,17 +556,6 @@ namespace EvbeLio.CL.BD
             private DataColumn columnaTIPOVALOR;
             private DataColumn columnaOBSERVACIONES;
             private DataColumn columnaFECHACREACION;
-            private DataColumn columnaNUMVINCULACION;
-            private DataColumn columnaDETORIGEN;
-            private DataColumn columnaCODCONCEPTO;
-            private DataColumn columnaSECUENCIANOVPERIODICAANT;
-            private DataColumn columnaVALORANT;
-            private DataColumn columnaVALORTOTALANT;
-            private DataColumn columnaVALORACUMULADOANT;
-            private DataColumn columnaSECUENCIANOVPERIODICAACT;
-            private DataColumn columnaVALORACT;
-            private DataColumn columnaFECHAINIINCREMENTO;
-            private DataColumn columnaFECHAFININCREMENTO;
 
             public INCREMENTOAPLICADO_TCLDataTable()
             {
@@ -595,28 +584,6 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaOBSERVACIONES);
                 this.columnaFECHACREACION = new DataColumn("FECHACREACION", typeof(DateTime));
                 this.Columns.Add(this.columnaFECHACREACION);
-                this.columnaNUMVINCULACION = new DataColumn("NUMVINCULACION", typeof(decimal));
-                this.Columns.Add(this.columnaNUMVINCULACION);
-                this.columnaDETORIGEN = new DataColumn("DETORIGEN", typeof(string));
-                this.Columns.Add(this.columnaDETORIGEN);
-                this.columnaCODCONCEPTO = new DataColumn("CODCONCEPTO", typeof(decimal));
-                this.Columns.Add(this.columnaCODCONCEPTO);
-                this.columnaSECUENCIANOVPERIODICAANT = new DataColumn("SECUENCIANOVPERIODICAANT", typeof(decimal));
-                this.Columns.Add(this.columnaSECUENCIANOVPERIODICAANT);
-                this.columnaVALORANT = new DataColumn("VALORANT", typeof(decimal));
-                this.Columns.Add(this.columnaVALORANT);
-                this.columnaVALORTOTALANT = new DataColumn("VALORTOTALANT", typeof(decimal));
-                this.Columns.Add(this.columnaVALORTOTALANT);
-                this.columnaVALORACUMULADOANT = new DataColumn("VALORACUMULADOANT", typeof(decimal));
-                this.Columns.Add(this.columnaVALORACUMULADOANT);
-                this.columnaSECUENCIANOVPERIODICAACT = new DataColumn("SECUENCIANOVPERIODICAACT", typeof(decimal));
-                this.Columns.Add(this.columnaSECUENCIANOVPERIODICAACT);
-                this.columnaVALORACT = new DataColumn("VALORACT", typeof(decimal));
-                this.Columns.Add(this.columnaVALORACT);
-                this.columnaFECHAINIINCREMENTO = new DataColumn("FECHAINIINCREMENTO", typeof(DateTime));
-                this.Columns.Add(this.columnaFECHAINIINCREMENTO);
-                this.columnaFECHAFININCREMENTO = new DataColumn("FECHAFININCREMENTO", typeof(DateTime));
-                this.Columns.Add(this.columnaFECHAFININCREMENTO);
             }
 
             protected INCREMENTOAPLICADO_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -681,61 +648,6 @@ namespace EvbeLio.CL.BD
             public DataColumn FECHACREACIONColumn
             {
                 get { return this.columnaFECHACREACION; }
-            }
-
-            public DataColumn NUMVINCULACIONColumn
-            {
-                get { return this.columnaNUMVINCULACION; }
-            }
-
-            public DataColumn DETORIGENColumn
-            {
-                get { return this.columnaDETORIGEN; }
-            }
-
-            public DataColumn CODCONCEPTOColumn
-            {
-                get { return this.columnaCODCONCEPTO; }
-            }
-
-            public DataColumn SECUENCIANOVPERIODICAANTColumn
-            {
-                get { return this.columnaSECUENCIANOVPERIODICAANT; }
-            }
-
-            public DataColumn VALORANTColumn
-            {
-                get { return this.columnaVALORANT; }
-            }
-
-            public DataColumn VALORTOTALANTColumn
-            {
-                get { return this.columnaVALORTOTALANT; }
-            }
-
-            public DataColumn VALORACUMULADOANTColumn
-            {
-                get { return this.columnaVALORACUMULADOANT; }
-            }
-
-            public DataColumn SECUENCIANOVPERIODICAACTColumn
-            {
-                get { return this.columnaSECUENCIANOVPERIODICAACT; }
-            }
-
-            public DataColumn VALORACTColumn
-            {
-                get { return this.columnaVALORACT; }
-            }
-
-            public DataColumn FECHAINIINCREMENTOColumn
-            {
-                get { return this.columnaFECHAINIINCREMENTO; }
-            }
-
-            public DataColumn FECHAFININCREMENTOColumn
-            {
-                get { return this.columnaFECHAFININCREMENTO; }
             }
 
             public int Count
@@ -855,72 +767,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FECHACREACIONColumn] = value; }
             }
 
-            public decimal NUMVINCULACION
-            {
-                get { return (decimal)this[this.tabla.NUMVINCULACIONColumn]; }
-                set { this[this.tabla.NUMVINCULACIONColumn] = value; }
-            }
-
-            public string DETORIGEN
-            {
-                get { return (string)this[this.tabla.DETORIGENColumn]; }
-                set { this[this.tabla.DETORIGENColumn] = value; }
-            }
-
-            public decimal CODCONCEPTO
-            {
-                get { return (decimal)this[this.tabla.CODCONCEPTOColumn]; }
-                set { this[this.tabla.CODCONCEPTOColumn] = value; }
-            }
-
-            public decimal SECUENCIANOVPERIODICAANT
-            {
-                get { return (decimal)this[this.tabla.SECUENCIANOVPERIODICAANTColumn]; }
-                set { this[this.tabla.SECUENCIANOVPERIODICAANTColumn] = value; }
-            }
-
-            public decimal VALORANT
-            {
-                get { return (decimal)this[this.tabla.VALORANTColumn]; }
-                set { this[this.tabla.VALORANTColumn] = value; }
-            }
-
-            public decimal VALORTOTALANT
-            {
-                get { return (decimal)this[this.tabla.VALORTOTALANTColumn]; }
-                set { this[this.tabla.VALORTOTALANTColumn] = value; }
-            }
-
-            public decimal VALORACUMULADOANT
-            {
-                get { return (decimal)this[this.tabla.VALORACUMULADOANTColumn]; }
-                set { this[this.tabla.VALORACUMULADOANTColumn] = value; }
-            }
-
-            public decimal SECUENCIANOVPERIODICAACT
-            {
-                get { return (decimal)this[this.tabla.SECUENCIANOVPERIODICAACTColumn]; }
-                set { this[this.tabla.SECUENCIANOVPERIODICAACTColumn] = value; }
-            }
-
-            public decimal VALORACT
-            {
-                get { return (decimal)this[this.tabla.VALORACTColumn]; }
-                set { this[this.tabla.VALORACTColumn] = value; }
-            }
-
-            public DateTime FECHAINIINCREMENTO
-            {
-                get { return (DateTime)this[this.tabla.FECHAINIINCREMENTOColumn]; }
-                set { this[this.tabla.FECHAINIINCREMENTOColumn] = value; }
-            }
-
-            public DateTime FECHAFININCREMENTO
-            {
-                get { return (DateTime)this[this.tabla.FECHAFININCREMENTOColumn]; }
-                set { this[this.tabla.FECHAFININCREMENTOColumn] = value; }
-            }
-
             public bool IsCODINCREMENTONull()
             {
                 return this.IsNull(this.tabla.CODINCREMENTOColumn);
@@ -1040,133 +886,12 @@ namespace EvbeLio.CL.BD
             {
                 this[this.tabla.FECHACREACIONColumn] = DBNull.Value;
             }
-
-            public bool IsNUMVINCULACIONNull()
-            {
-                return this.IsNull(this.tabla.NUMVINCULACIONColumn);
-            }
-
-            public void SetNUMVINCULACIONNull()
-            {
-                this[this.tabla.NUMVINCULACIONColumn] = DBNull.Value;
-            }
-
-            public bool IsDETORIGENNull()
-            {
-                return this.IsNull(this.tabla.DETORIGENColumn);
-            }
-
-            public void SetDETORIGENNull()
-            {
-                this[this.tabla.DETORIGENColumn] = DBNull.Value;
-            }
-
-            public bool IsCODCONCEPTONull()
-            {
-                return this.IsNull(this.tabla.CODCONCEPTOColumn);
-            }
-
-            public void SetCODCONCEPTONull()
-            {
-                this[this.tabla.CODCONCEPTOColumn] = DBNull.Value;
-            }
-
-            public bool IsSECUENCIANOVPERIODICAANTNull()
-            {
-                return this.IsNull(this.tabla.SECUENCIANOVPERIODICAANTColumn);
-            }
-
-            public void SetSECUENCIANOVPERIODICAANTNull()
-            {
-                this[this.tabla.SECUENCIANOVPERIODICAANTColumn] = DBNull.Value;
-            }
-
-            public bool IsVALORANTNull()
-            {
-                return this.IsNull(this.tabla.VALORANTColumn);
-            }
-
-            public void SetVALORANTNull()
-            {
-                this[this.tabla.VALORANTColumn] = DBNull.Value;
-            }
-
-            public bool IsVALORTOTALANTNull()
-            {
-                return this.IsNull(this.tabla.VALORTOTALANTColumn);
-            }
-
-            public void SetVALORTOTALANTNull()
-            {
-                this[this.tabla.VALORTOTALANTColumn] = DBNull.Value;
-            }
-
-            public bool IsVALORACUMULADOANTNull()
-            {
-                return this.IsNull(this.tabla.VALORACUMULADOANTColumn);
-            }
-
-            public void SetVALORACUMULADOANTNull()
-            {
-                this[this.tabla.VALORACUMULADOANTColumn] = DBNull.Value;
-            }
-
-            public bool IsSECUENCIANOVPERIODICAACTNull()
-            {
-                return this.IsNull(this.tabla.SECUENCIANOVPERIODICAACTColumn);
-            }
-
-            public void SetSECUENCIANOVPERIODICAACTNull()
-            {
-                this[this.tabla.SECUENCIANOVPERIODICAACTColumn] = DBNull.Value;
-            }
-
-            public bool IsVALORACTNull()
-            {
-                return this.IsNull(this.tabla.VALORACTColumn);
-            }
-
-            public void SetVALORACTNull()
-            {
-                this[this.tabla.VALORACTColumn] = DBNull.Value;
-            }
-
-            public bool IsFECHAINIINCREMENTONull()
-            {
-                return this.IsNull(this.tabla.FECHAINIINCREMENTOColumn);
-            }
-
-            public void SetFECHAINIINCREMENTONull()
-            {
-                this[this.tabla.FECHAINIINCREMENTOColumn] = DBNull.Value;
-            }
-
-            public bool IsFECHAFININCREMENTONull()
-            {
-                return this.IsNull(this.tabla.FECHAFININCREMENTOColumn);
-            }
-
-            public void SetFECHAFININCREMENTONull()
-            {
-                this[this.tabla.FECHAFININCREMENTOColumn] = DBNull.Value;
-            }
         }
 
         [Serializable]
         public partial class INCREMENTOAPLICADODET_TCLDataTable : TypedTableBase<INCREMENTOAPLICADODET_TCLRow>
         {
             private DataColumn columnaCODINCREMENTOAPLICADO;
-            private DataColumn columnaCODINCREMENTO;
-            private DataColumn columnaCODINCREMENTOTIPO;
-            private DataColumn columnaINCREMENTO;
-            private DataColumn columnaVALOR;
-            private DataColumn columnaVALORBASE;
-            private DataColumn columnaFECHAINICIAL;
-            private DataColumn columnaFECHAFINAL;
-            private DataColumn columnaESTADO;
-            private DataColumn columnaTIPOVALOR;
-            private DataColumn columnaOBSERVACIONES;
-            private DataColumn columnaFECHACREACION;
             private DataColumn columnaNUMVINCULACION;
             private DataColumn columnaDETORIGEN;
             private DataColumn columnaCODCONCEPTO;
@@ -1178,34 +903,13 @@ namespace EvbeLio.CL.BD
             private DataColumn columnaVALORACT;
             private DataColumn columnaFECHAINIINCREMENTO;
             private DataColumn columnaFECHAFININCREMENTO;
+            private DataColumn columnaFECHACREACION;
 
             public INCREMENTOAPLICADODET_TCLDataTable()
             {
                 this.TableName = "INCREMENTOAPLICADODET_TCL";
                 this.columnaCODINCREMENTOAPLICADO = new DataColumn("CODINCREMENTOAPLICADO", typeof(decimal));
                 this.Columns.Add(this.columnaCODINCREMENTOAPLICADO);
-                this.columnaCODINCREMENTO = new DataColumn("CODINCREMENTO", typeof(decimal));
-                this.Columns.Add(this.columnaCODINCREMENTO);
-                this.columnaCODINCREMENTOTIPO = new DataColumn("CODINCREMENTOTIPO", typeof(decimal));
-                this.Columns.Add(this.columnaCODINCREMENTOTIPO);
-                this.columnaINCREMENTO = new DataColumn("INCREMENTO", typeof(string));
-                this.Columns.Add(this.columnaINCREMENTO);
-                this.columnaVALOR = new DataColumn("VALOR", typeof(decimal));
-                this.Columns.Add(this.columnaVALOR);
-                this.columnaVALORBASE = new DataColumn("VALORBASE", typeof(decimal));
-                this.Columns.Add(this.columnaVALORBASE);
-                this.columnaFECHAINICIAL = new DataColumn("FECHAINICIAL", typeof(DateTime));
-                this.Columns.Add(this.columnaFECHAINICIAL);
-                this.columnaFECHAFINAL = new DataColumn("FECHAFINAL", typeof(DateTime));
-                this.Columns.Add(this.columnaFECHAFINAL);
-                this.columnaESTADO = new DataColumn("ESTADO", typeof(string));
-                this.Columns.Add(this.columnaESTADO);
-                this.columnaTIPOVALOR = new DataColumn("TIPOVALOR", typeof(string));
-                this.Columns.Add(this.columnaTIPOVALOR);
-                this.columnaOBSERVACIONES = new DataColumn("OBSERVACIONES", typeof(string));
-                this.Columns.Add(this.columnaOBSERVACIONES);
-                this.columnaFECHACREACION = new DataColumn("FECHACREACION", typeof(DateTime));
-                this.Columns.Add(this.columnaFECHACREACION);
                 this.columnaNUMVINCULACION = new DataColumn("NUMVINCULACION", typeof(decimal));
                 this.Columns.Add(this.columnaNUMVINCULACION);
                 this.columnaDETORIGEN = new DataColumn("DETORIGEN", typeof(string));
@@ -1228,6 +932,8 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFECHAINIINCREMENTO);
                 this.columnaFECHAFININCREMENTO = new DataColumn("FECHAFININCREMENTO", typeof(DateTime));
                 this.Columns.Add(this.columnaFECHAFININCREMENTO);
+                this.columnaFECHACREACION = new DataColumn("FECHACREACION", typeof(DateTime));
+                this.Columns.Add(this.columnaFECHACREACION);
             }
 
             protected INCREMENTOAPLICADODET_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -1237,61 +943,6 @@ namespace EvbeLio.CL.BD
             public DataColumn CODINCREMENTOAPLICADOColumn
             {
                 get { return this.columnaCODINCREMENTOAPLICADO; }
-            }
-
-            public DataColumn CODINCREMENTOColumn
-            {
-                get { return this.columnaCODINCREMENTO; }
-            }
-
-            public DataColumn CODINCREMENTOTIPOColumn
-            {
-                get { return this.columnaCODINCREMENTOTIPO; }
-            }
-
-            public DataColumn INCREMENTOColumn
-            {
-                get { return this.columnaINCREMENTO; }
-            }
-
-            public DataColumn VALORColumn
-            {
-                get { return this.columnaVALOR; }
-            }
-
-            public DataColumn VALORBASEColumn
-            {
-                get { return this.columnaVALORBASE; }
-            }
-
-            public DataColumn FECHAINICIALColumn
-            {
-                get { return this.columnaFECHAINICIAL; }
-            }
-
-            public DataColumn FECHAFINALColumn
-            {
-                get { return this.columnaFECHAFINAL; }
-            }
-
-            public DataColumn ESTADOColumn
-            {
-                get { return this.columnaESTADO; }
-            }
-
-            public DataColumn TIPOVALORColumn
-            {
-                get { return this.columnaTIPOVALOR; }
-            }
-
-            public DataColumn OBSERVACIONESColumn
-            {
-                get { return this.columnaOBSERVACIONES; }
-            }
-
-            public DataColumn FECHACREACIONColumn
-            {
-                get { return this.columnaFECHACREACION; }
             }
 
             public DataColumn NUMVINCULACIONColumn
@@ -1349,6 +1000,11 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaFECHAFININCREMENTO; }
             }
 
+            public DataColumn FECHACREACIONColumn
+            {
+                get { return this.columnaFECHACREACION; }
+            }
+
             public int Count
             {
                 get { return this.Rows.Count; }
@@ -1398,72 +1054,6 @@ namespace EvbeLio.CL.BD
             {
                 get { return (decimal)this[this.tabla.CODINCREMENTOAPLICADOColumn]; }
                 set { this[this.tabla.CODINCREMENTOAPLICADOColumn] = value; }
-            }
-
-            public decimal CODINCREMENTO
-            {
-                get { return (decimal)this[this.tabla.CODINCREMENTOColumn]; }
-                set { this[this.tabla.CODINCREMENTOColumn] = value; }
-            }
-
-            public decimal CODINCREMENTOTIPO
-            {
-                get { return (decimal)this[this.tabla.CODINCREMENTOTIPOColumn]; }
-                set { this[this.tabla.CODINCREMENTOTIPOColumn] = value; }
-            }
-
-            public string INCREMENTO
-            {
-                get { return (string)this[this.tabla.INCREMENTOColumn]; }
-                set { this[this.tabla.INCREMENTOColumn] = value; }
-            }
-
-            public decimal VALOR
-            {
-                get { return (decimal)this[this.tabla.VALORColumn]; }
-                set { this[this.tabla.VALORColumn] = value; }
-            }
-
-            public decimal VALORBASE
-            {
-                get { return (decimal)this[this.tabla.VALORBASEColumn]; }
-                set { this[this.tabla.VALORBASEColumn] = value; }
-            }
-
-            public DateTime FECHAINICIAL
-            {
-                get { return (DateTime)this[this.tabla.FECHAINICIALColumn]; }
-                set { this[this.tabla.FECHAINICIALColumn] = value; }
-            }
-
-            public DateTime FECHAFINAL
-            {
-                get { return (DateTime)this[this.tabla.FECHAFINALColumn]; }
-                set { this[this.tabla.FECHAFINALColumn] = value; }
-            }
-
-            public string ESTADO
-            {
-                get { return (string)this[this.tabla.ESTADOColumn]; }
-                set { this[this.tabla.ESTADOColumn] = value; }
-            }
-
-            public string TIPOVALOR
-            {
-                get { return (string)this[this.tabla.TIPOVALORColumn]; }
-                set { this[this.tabla.TIPOVALORColumn] = value; }
-            }
-
-            public string OBSERVACIONES
-            {
-                get { return (string)this[this.tabla.OBSERVACIONESColumn]; }
-                set { this[this.tabla.OBSERVACIONESColumn] = value; }
-            }
-
-            public DateTime FECHACREACION
-            {
-                get { return (DateTime)this[this.tabla.FECHACREACIONColumn]; }
-                set { this[this.tabla.FECHACREACIONColumn] = value; }
             }
 
             public decimal NUMVINCULACION
@@ -1532,6 +1122,12 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FECHAFININCREMENTOColumn] = value; }
             }
 
+            public DateTime FECHACREACION
+            {
+                get { return (DateTime)this[this.tabla.FECHACREACIONColumn]; }
+                set { this[this.tabla.FECHACREACIONColumn] = value; }
+            }
+
             public bool IsCODINCREMENTOAPLICADONull()
             {
                 return this.IsNull(this.tabla.CODINCREMENTOAPLICADOColumn);
@@ -1540,116 +1136,6 @@ namespace EvbeLio.CL.BD
             public void SetCODINCREMENTOAPLICADONull()
             {
                 this[this.tabla.CODINCREMENTOAPLICADOColumn] = DBNull.Value;
-            }
-
-            public bool IsCODINCREMENTONull()
-            {
-                return this.IsNull(this.tabla.CODINCREMENTOColumn);
-            }
-
-            public void SetCODINCREMENTONull()
-            {
-                this[this.tabla.CODINCREMENTOColumn] = DBNull.Value;
-            }
-
-            public bool IsCODINCREMENTOTIPONull()
-            {
-                return this.IsNull(this.tabla.CODINCREMENTOTIPOColumn);
-            }
-
-            public void SetCODINCREMENTOTIPONull()
-            {
-                this[this.tabla.CODINCREMENTOTIPOColumn] = DBNull.Value;
-            }
-
-            public bool IsINCREMENTONull()
-            {
-                return this.IsNull(this.tabla.INCREMENTOColumn);
-            }
-
-            public void SetINCREMENTONull()
-            {
-                this[this.tabla.INCREMENTOColumn] = DBNull.Value;
-            }
-
-            public bool IsVALORNull()
-            {
-                return this.IsNull(this.tabla.VALORColumn);
-            }
-
-            public void SetVALORNull()
-            {
-                this[this.tabla.VALORColumn] = DBNull.Value;
-            }
-
-            public bool IsVALORBASENull()
-            {
-                return this.IsNull(this.tabla.VALORBASEColumn);
-            }
-
-            public void SetVALORBASENull()
-            {
-                this[this.tabla.VALORBASEColumn] = DBNull.Value;
-            }
-
-            public bool IsFECHAINICIALNull()
-            {
-                return this.IsNull(this.tabla.FECHAINICIALColumn);
-            }
-
-            public void SetFECHAINICIALNull()
-            {
-                this[this.tabla.FECHAINICIALColumn] = DBNull.Value;
-            }
-
-            public bool IsFECHAFINALNull()
-            {
-                return this.IsNull(this.tabla.FECHAFINALColumn);
-            }
-
-            public void SetFECHAFINALNull()
-            {
-                this[this.tabla.FECHAFINALColumn] = DBNull.Value;
-            }
-
-            public bool IsESTADONull()
-            {
-                return this.IsNull(this.tabla.ESTADOColumn);
-            }
-
-            public void SetESTADONull()
-            {
-                this[this.tabla.ESTADOColumn] = DBNull.Value;
-            }
-
-            public bool IsTIPOVALORNull()
-            {
-                return this.IsNull(this.tabla.TIPOVALORColumn);
-            }
-
-            public void SetTIPOVALORNull()
-            {
-                this[this.tabla.TIPOVALORColumn] = DBNull.Value;
-            }
-
-            public bool IsOBSERVACIONESNull()
-            {
-                return this.IsNull(this.tabla.OBSERVACIONESColumn);
-            }
-
-            public void SetOBSERVACIONESNull()
-            {
-                this[this.tabla.OBSERVACIONESColumn] = DBNull.Value;
-            }
-
-            public bool IsFECHACREACIONNull()
-            {
-                return this.IsNull(this.tabla.FECHACREACIONColumn);
-            }
-
-            public void SetFECHACREACIONNull()
-            {
-                this[this.tabla.FECHACREACIONColumn] = DBNull.Value;
             }
 
             public bool IsNUMVINCULACIONNull()
@@ -1761,6 +1247,16 @@ namespace EvbeLio.CL.BD
             {
                 this[this.tabla.FECHAFININCREMENTOColumn] = DBNull.Value;
             }
+
+            public bool IsFECHACREACIONNull()
+            {
+                return this.IsNull(this.tabla.FECHACREACIONColumn);
+            }
+
+            public void SetFECHACREACIONNull()
+            {
+                this[this.tabla.FECHACREACIONColumn] = DBNull.Value;
+            }
         }
 
         [Serializable]
@@ -1780,7 +1276,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaValor);
                 this.columnaEstado = new DataColumn("Estado", typeof(string));
                 this.Columns.Add(this.columnaEstado);
-                this.columnaValorTipo = new DataColumn("ValorTipo", typeof(decimal));
+                this.columnaValorTipo = new DataColumn("ValorTipo", typeof(string));
                 this.Columns.Add(this.columnaValorTipo);
             }
 
@@ -1871,9 +1367,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.EstadoColumn] = value; }
             }
 
-            public decimal ValorTipo
+            public string ValorTipo
             {
-                get { return (decimal)this[this.tabla.ValorTipoColumn]; }
+                get { return (string)this[this.tabla.ValorTipoColumn]; }
                 set { this[this.tabla.ValorTipoColumn] = value; }
             }
 

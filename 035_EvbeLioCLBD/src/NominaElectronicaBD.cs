@@ -156,7 +156,7 @@ namespace EvbeLio.CL.BD
             // Reloads unless the provider is OracleODP inside an active transaction. In that case
             // the dataset keeps whatever it last held, and the audit snapshots taken by Insertar
             // and Actualizar reflect that earlier load.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleODP || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleODP && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "codPeticion", codPeticion);
                 Motor.CargarDatos(dsNominaElectronica, daDatos, "NominaElectronica_TCL");

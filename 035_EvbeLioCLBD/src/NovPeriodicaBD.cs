@@ -515,7 +515,7 @@ namespace EvbeLio.CL.BD
             // Under ExcelEEPP the snapshot is loaded only outside a transaction. Inside one,
             // dsNovPeriodicaAuditoria keeps whatever the previous load left, so the before and
             // after images sent to Pista can be equal or can describe an earlier row.
-            if (Motor.Certificado.ProveedorBD != HG.EnumProveedorBD.ExcelEEPP || Motor.Certificado.ProveedorBD == HG.EnumProveedorBD.ExcelEEPP && !Motor.TransaccionActiva)
+            if (Motor.Certificado.ProveedorBD != HG.EnumProveedorBD.Oledb || Motor.Certificado.ProveedorBD == HG.EnumProveedorBD.Oledb && !Motor.TransaccionActiva)
             {
                 Motor.ValorParam(dcSel,"NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcSel,"CodConcepto", CodConcepto);

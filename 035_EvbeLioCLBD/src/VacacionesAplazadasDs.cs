@@ -52,7 +52,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaFin);
                 this.columnaDiasTomados = new DataColumn("DiasTomados", typeof(decimal));
                 this.Columns.Add(this.columnaDiasTomados);
-                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(decimal));
+                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(string));
                 this.Columns.Add(this.columnaDiasTipo);
             }
 
@@ -187,9 +187,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DiasTomadosColumn] = value; }
             }
 
-            public decimal DiasTipo
+            public string DiasTipo
             {
-                get { return (decimal)this[this.tabla.DiasTipoColumn]; }
+                get { return (string)this[this.tabla.DiasTipoColumn]; }
                 set { this[this.tabla.DiasTipoColumn] = value; }
             }
 

@@ -103,7 +103,7 @@ namespace EvbeLio.CL.BD
 
         public void Seleccionar(decimal CodVacacionesColectivas, Boolean auditoriaConsulta)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Azure | (Motor.Certificado.ProveedorBD == EnumProveedorBD.Azure && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient | (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "CodVacacionesColectivas", CodVacacionesColectivas);
                 Motor.CargarDatos(TablaVacacionesColectivas, dcSel, false);
@@ -174,7 +174,7 @@ namespace EvbeLio.CL.BD
 
         public DataTable Seleccionar(decimal CodVacacionesColectivas, decimal NumVinculacion)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Azure | (Motor.Certificado.ProveedorBD == EnumProveedorBD.Azure && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient | (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 IDbCommand dcSeleccionar;
 

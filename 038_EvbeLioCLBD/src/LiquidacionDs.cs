@@ -2990,11 +2990,11 @@ namespace EvbeLio.CL.BD
         {
             private DataColumn columnaFechaIni;
             private DataColumn columnaVinculacionDet;
-            private DataColumn columnaCodSituacionLaboral;
-            private DataColumn columnaFechaIniLiq;
             private DataColumn columnaFechaFin;
             private DataColumn columnaFrecuenciaFechaIni;
             private DataColumn columnaFrecuenciaFechaFin;
+            private DataColumn columnaCodSituacionLaboral;
+            private DataColumn columnaFechaIniLiq;
 
             public VinculacionDetDataTable()
             {
@@ -3003,16 +3003,16 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaIni);
                 this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(string));
                 this.Columns.Add(this.columnaVinculacionDet);
-                this.columnaCodSituacionLaboral = new DataColumn("CodSituacionLaboral", typeof(decimal));
-                this.Columns.Add(this.columnaCodSituacionLaboral);
-                this.columnaFechaIniLiq = new DataColumn("FechaIniLiq", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaIniLiq);
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
                 this.columnaFrecuenciaFechaIni = new DataColumn("FrecuenciaFechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFrecuenciaFechaIni);
                 this.columnaFrecuenciaFechaFin = new DataColumn("FrecuenciaFechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFrecuenciaFechaFin);
+                this.columnaCodSituacionLaboral = new DataColumn("CodSituacionLaboral", typeof(decimal));
+                this.Columns.Add(this.columnaCodSituacionLaboral);
+                this.columnaFechaIniLiq = new DataColumn("FechaIniLiq", typeof(DateTime));
+                this.Columns.Add(this.columnaFechaIniLiq);
             }
 
             internal VinculacionDetDataTable(DataTable table)
@@ -3024,11 +3024,11 @@ namespace EvbeLio.CL.BD
             {
                 this.columnaFechaIni = base.Columns["FechaIni"];
                 this.columnaVinculacionDet = base.Columns["VinculacionDet"];
-                this.columnaCodSituacionLaboral = base.Columns["CodSituacionLaboral"];
-                this.columnaFechaIniLiq = base.Columns["FechaIniLiq"];
                 this.columnaFechaFin = base.Columns["FechaFin"];
                 this.columnaFrecuenciaFechaIni = base.Columns["FrecuenciaFechaIni"];
                 this.columnaFrecuenciaFechaFin = base.Columns["FrecuenciaFechaFin"];
+                this.columnaCodSituacionLaboral = base.Columns["CodSituacionLaboral"];
+                this.columnaFechaIniLiq = base.Columns["FechaIniLiq"];
             }
 
             protected VinculacionDetDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -3045,16 +3045,6 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaVinculacionDet; }
             }
 
-            public DataColumn CodSituacionLaboralColumn
-            {
-                get { return this.columnaCodSituacionLaboral; }
-            }
-
-            public DataColumn FechaIniLiqColumn
-            {
-                get { return this.columnaFechaIniLiq; }
-            }
-
             public DataColumn FechaFinColumn
             {
                 get { return this.columnaFechaFin; }
@@ -3068,6 +3058,16 @@ namespace EvbeLio.CL.BD
             public DataColumn FrecuenciaFechaFinColumn
             {
                 get { return this.columnaFrecuenciaFechaFin; }
+            }
+
+            public DataColumn CodSituacionLaboralColumn
+            {
+                get { return this.columnaCodSituacionLaboral; }
+            }
+
+            public DataColumn FechaIniLiqColumn
+            {
+                get { return this.columnaFechaIniLiq; }
             }
 
             public int Count
@@ -3127,18 +3127,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.VinculacionDetColumn] = value; }
             }
 
-            public decimal CodSituacionLaboral
-            {
-                get { return (decimal)this[this.tabla.CodSituacionLaboralColumn]; }
-                set { this[this.tabla.CodSituacionLaboralColumn] = value; }
-            }
-
-            public DateTime FechaIniLiq
-            {
-                get { return (DateTime)this[this.tabla.FechaIniLiqColumn]; }
-                set { this[this.tabla.FechaIniLiqColumn] = value; }
-            }
-
             public DateTime FechaFin
             {
                 get { return (DateTime)this[this.tabla.FechaFinColumn]; }
@@ -3155,6 +3143,18 @@ namespace EvbeLio.CL.BD
             {
                 get { return (DateTime)this[this.tabla.FrecuenciaFechaFinColumn]; }
                 set { this[this.tabla.FrecuenciaFechaFinColumn] = value; }
+            }
+
+            public decimal CodSituacionLaboral
+            {
+                get { return (decimal)this[this.tabla.CodSituacionLaboralColumn]; }
+                set { this[this.tabla.CodSituacionLaboralColumn] = value; }
+            }
+
+            public DateTime FechaIniLiq
+            {
+                get { return (DateTime)this[this.tabla.FechaIniLiqColumn]; }
+                set { this[this.tabla.FechaIniLiqColumn] = value; }
             }
 
             public bool IsFechaIniNull()
@@ -3175,26 +3175,6 @@ namespace EvbeLio.CL.BD
             public void SetVinculacionDetNull()
             {
                 this[this.tabla.VinculacionDetColumn] = DBNull.Value;
-            }
-
-            public bool IsCodSituacionLaboralNull()
-            {
-                return this.IsNull(this.tabla.CodSituacionLaboralColumn);
-            }
-
-            public void SetCodSituacionLaboralNull()
-            {
-                this[this.tabla.CodSituacionLaboralColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaIniLiqNull()
-            {
-                return this.IsNull(this.tabla.FechaIniLiqColumn);
-            }
-
-            public void SetFechaIniLiqNull()
-            {
-                this[this.tabla.FechaIniLiqColumn] = DBNull.Value;
             }
 
             public bool IsFechaFinNull()
@@ -3225,6 +3205,26 @@ namespace EvbeLio.CL.BD
             public void SetFrecuenciaFechaFinNull()
             {
                 this[this.tabla.FrecuenciaFechaFinColumn] = DBNull.Value;
+            }
+
+            public bool IsCodSituacionLaboralNull()
+            {
+                return this.IsNull(this.tabla.CodSituacionLaboralColumn);
+            }
+
+            public void SetCodSituacionLaboralNull()
+            {
+                this[this.tabla.CodSituacionLaboralColumn] = DBNull.Value;
+            }
+
+            public bool IsFechaIniLiqNull()
+            {
+                return this.IsNull(this.tabla.FechaIniLiqColumn);
+            }
+
+            public void SetFechaIniLiqNull()
+            {
+                this[this.tabla.FechaIniLiqColumn] = DBNull.Value;
             }
         }
 
@@ -4620,7 +4620,6 @@ namespace EvbeLio.CL.BD
         {
             private DataColumn columnaPeriodo;
             private DataColumn columnaDias;
-            private DataColumn columnaDiasTipo;
             private DataColumn columnaDay;
             private DataColumn columnaMonth;
             private DataColumn columnaAddMonths;
@@ -4632,8 +4631,6 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaPeriodo);
                 this.columnaDias = new DataColumn("Dias", typeof(decimal));
                 this.Columns.Add(this.columnaDias);
-                this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(string));
-                this.Columns.Add(this.columnaDiasTipo);
                 this.columnaDay = new DataColumn("Day", typeof(string));
                 this.Columns.Add(this.columnaDay);
                 this.columnaMonth = new DataColumn("Month", typeof(string));
@@ -4651,7 +4648,6 @@ namespace EvbeLio.CL.BD
             {
                 this.columnaPeriodo = base.Columns["Periodo"];
                 this.columnaDias = base.Columns["Dias"];
-                this.columnaDiasTipo = base.Columns["DiasTipo"];
                 this.columnaDay = base.Columns["Day"];
                 this.columnaMonth = base.Columns["Month"];
                 this.columnaAddMonths = base.Columns["AddMonths"];
@@ -4669,11 +4665,6 @@ namespace EvbeLio.CL.BD
             public DataColumn DiasColumn
             {
                 get { return this.columnaDias; }
-            }
-
-            public DataColumn DiasTipoColumn
-            {
-                get { return this.columnaDiasTipo; }
             }
 
             public DataColumn DayColumn
@@ -4748,12 +4739,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DiasColumn] = value; }
             }
 
-            public string DiasTipo
-            {
-                get { return (string)this[this.tabla.DiasTipoColumn]; }
-                set { this[this.tabla.DiasTipoColumn] = value; }
-            }
-
             public string Day
             {
                 get { return (string)this[this.tabla.DayColumn]; }
@@ -4790,16 +4775,6 @@ namespace EvbeLio.CL.BD
             public void SetDiasNull()
             {
                 this[this.tabla.DiasColumn] = DBNull.Value;
-            }
-
-            public bool IsDiasTipoNull()
-            {
-                return this.IsNull(this.tabla.DiasTipoColumn);
-            }
-
-            public void SetDiasTipoNull()
-            {
-                this[this.tabla.DiasTipoColumn] = DBNull.Value;
             }
 
             public bool IsDayNull()

@@ -66,7 +66,7 @@ namespace EvbeLio.CL.BD.Contexto
         /// Vinculación detalle.<para />	
         /// Conocida en la base de datos como la tabla <b>VINCULACIONDET_TPP</b>	
         /// </summary>	
-        public System.Data.Entity.DbSet<EvbeLio.CL.Modelo.VinculacionDetP_MPP> VinculacionDet_MPP { get; set; }
+        public System.Data.Entity.DbSet<FendaNo.Modelo.Pensionado.VinculacionDet_MPP> VinculacionDet_MPP { get; set; }
         /// <summary>	
         /// Grado.<para />	
         /// Conocida en la base de datos como la tabla <b>GRADO_TPP</b>	
@@ -146,7 +146,7 @@ namespace EvbeLio.CL.BD.Contexto
             modelBuilder.Entity<EvbeLio.CL.Modelo.Formula_MRVCL>().ToTable("FORMULA_VRCL").HasKey(m => new { m.CODCONCEPTO });
             base.OnModelCreating(modelBuilder);
             // *** MODELO PRINCIPAL ***
-            modelBuilder.Entity<EvbeLio.CL.Modelo.VinculacionDetP_MPP>().ToTable("VINCULACIONDET_TPP").HasKey(m => new { m.NUMVINCULACION, m.VINCULACIONDET });
+            modelBuilder.Entity<FendaNo.Modelo.Pensionado.VinculacionDet_MPP>().ToTable("VINCULACIONDET_TPP").HasKey(m => new { m.NUMVINCULACION, m.VINCULACIONDET });
             // *** MODELO PRINCIPAL ***
             modelBuilder.Entity<EvbeLio.CL.Modelo.Grado_MPP>().ToTable("GRADO_TPP").HasKey(m => new { m.CODGRADO });
             // *** MODELO PRINCIPAL ***
