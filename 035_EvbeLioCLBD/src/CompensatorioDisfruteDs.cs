@@ -145,7 +145,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodActoAdministrativo);
                 this.columnaFechaActoAdministrativo = new DataColumn("FechaActoAdministrativo", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaActoAdministrativo);
-                this.columnaNumeroActoAdministrativo = new DataColumn("NumeroActoAdministrativo", typeof(decimal));
+                this.columnaNumeroActoAdministrativo = new DataColumn("NumeroActoAdministrativo", typeof(string));
                 this.Columns.Add(this.columnaNumeroActoAdministrativo);
             }
 
@@ -258,9 +258,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaActoAdministrativoColumn] = value; }
             }
 
-            public decimal NumeroActoAdministrativo
+            public string NumeroActoAdministrativo
             {
-                get { return (decimal)this[this.tabla.NumeroActoAdministrativoColumn]; }
+                get { return (string)this[this.tabla.NumeroActoAdministrativoColumn]; }
                 set { this[this.tabla.NumeroActoAdministrativoColumn] = value; }
             }
 

@@ -175,7 +175,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaTmpFechaReaj);
                 this.columnaObs = new DataColumn("Obs", typeof(string));
                 this.Columns.Add(this.columnaObs);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaFechaLiquidacion = new DataColumn("FechaLiquidacion", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaLiquidacion);
@@ -320,9 +320,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ObsColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 

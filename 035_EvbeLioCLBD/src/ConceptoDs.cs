@@ -55,7 +55,7 @@ namespace EvbeLio.CL.BD
             public Concepto_TCLDataTable()
             {
                 this.TableName = "Concepto_TCL";
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaConcepto = new DataColumn("Concepto", typeof(string));
                 this.Columns.Add(this.columnaConcepto);
@@ -71,11 +71,11 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaEsSalarial);
                 this.columnaEsNovedad = new DataColumn("EsNovedad", typeof(string));
                 this.Columns.Add(this.columnaEsNovedad);
-                this.columnaCodUnidadNovedad = new DataColumn("CodUnidadNovedad", typeof(decimal));
+                this.columnaCodUnidadNovedad = new DataColumn("CodUnidadNovedad", typeof(string));
                 this.Columns.Add(this.columnaCodUnidadNovedad);
-                this.columnaCodReglaValidacion = new DataColumn("CodReglaValidacion", typeof(decimal));
+                this.columnaCodReglaValidacion = new DataColumn("CodReglaValidacion", typeof(string));
                 this.Columns.Add(this.columnaCodReglaValidacion);
-                this.columnaCodDominio = new DataColumn("CodDominio", typeof(decimal));
+                this.columnaCodDominio = new DataColumn("CodDominio", typeof(string));
                 this.Columns.Add(this.columnaCodDominio);
                 this.columnaPrioridadDescuento = new DataColumn("PrioridadDescuento", typeof(decimal));
                 this.Columns.Add(this.columnaPrioridadDescuento);
@@ -87,7 +87,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaEsBeneficio);
                 this.columnaEsPrestacionGALBEDEX = new DataColumn("EsPrestacionGALBEDEX", typeof(string));
                 this.Columns.Add(this.columnaEsPrestacionGALBEDEX);
-                this.columnaCodConceptoBase = new DataColumn("CodConceptoBase", typeof(decimal));
+                this.columnaCodConceptoBase = new DataColumn("CodConceptoBase", typeof(string));
                 this.Columns.Add(this.columnaCodConceptoBase);
                 this.columnaTipoTercero = new DataColumn("TipoTercero", typeof(string));
                 this.Columns.Add(this.columnaTipoTercero);
@@ -103,7 +103,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaIntervenido);
                 this.columnaCodTerceroIntervencion = new DataColumn("CodTerceroIntervencion", typeof(decimal));
                 this.Columns.Add(this.columnaCodTerceroIntervencion);
-                this.columnaCodigoProceso = new DataColumn("CodigoProceso", typeof(decimal));
+                this.columnaCodigoProceso = new DataColumn("CodigoProceso", typeof(string));
                 this.Columns.Add(this.columnaCodigoProceso);
             }
 
@@ -281,9 +281,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (Concepto_TCLDataTable)this.Table;
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -329,21 +329,21 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.EsNovedadColumn] = value; }
             }
 
-            public decimal CodUnidadNovedad
+            public string CodUnidadNovedad
             {
-                get { return (decimal)this[this.tabla.CodUnidadNovedadColumn]; }
+                get { return (string)this[this.tabla.CodUnidadNovedadColumn]; }
                 set { this[this.tabla.CodUnidadNovedadColumn] = value; }
             }
 
-            public decimal CodReglaValidacion
+            public string CodReglaValidacion
             {
-                get { return (decimal)this[this.tabla.CodReglaValidacionColumn]; }
+                get { return (string)this[this.tabla.CodReglaValidacionColumn]; }
                 set { this[this.tabla.CodReglaValidacionColumn] = value; }
             }
 
-            public decimal CodDominio
+            public string CodDominio
             {
-                get { return (decimal)this[this.tabla.CodDominioColumn]; }
+                get { return (string)this[this.tabla.CodDominioColumn]; }
                 set { this[this.tabla.CodDominioColumn] = value; }
             }
 
@@ -377,9 +377,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.EsPrestacionGALBEDEXColumn] = value; }
             }
 
-            public decimal CodConceptoBase
+            public string CodConceptoBase
             {
-                get { return (decimal)this[this.tabla.CodConceptoBaseColumn]; }
+                get { return (string)this[this.tabla.CodConceptoBaseColumn]; }
                 set { this[this.tabla.CodConceptoBaseColumn] = value; }
             }
 
@@ -425,9 +425,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodTerceroIntervencionColumn] = value; }
             }
 
-            public decimal CodigoProceso
+            public string CodigoProceso
             {
-                get { return (decimal)this[this.tabla.CodigoProcesoColumn]; }
+                get { return (string)this[this.tabla.CodigoProcesoColumn]; }
                 set { this[this.tabla.CodigoProcesoColumn] = value; }
             }
 

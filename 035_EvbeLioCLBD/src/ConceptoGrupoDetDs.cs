@@ -31,7 +31,7 @@ namespace EvbeLio.CL.BD
             public ConceptoGrupoDetDataTable()
             {
                 this.TableName = "ConceptoGrupoDet";
-                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(decimal));
+                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(string));
                 this.Columns.Add(this.columnaCodConceptoGrupo);
             }
 
@@ -89,9 +89,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (ConceptoGrupoDetDataTable)this.Table;
             }
 
-            public decimal CodConceptoGrupo
+            public string CodConceptoGrupo
             {
-                get { return (decimal)this[this.tabla.CodConceptoGrupoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoGrupoColumn]; }
                 set { this[this.tabla.CodConceptoGrupoColumn] = value; }
             }
 

@@ -41,9 +41,9 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodCuentaPresupuestal);
                 this.columnaCuentaPresupuestal = new DataColumn("CuentaPresupuestal", typeof(string));
                 this.Columns.Add(this.columnaCuentaPresupuestal);
-                this.columnaCodPadre = new DataColumn("CodPadre", typeof(decimal));
+                this.columnaCodPadre = new DataColumn("CodPadre", typeof(string));
                 this.Columns.Add(this.columnaCodPadre);
-                this.columnaNivel = new DataColumn("Nivel", typeof(decimal));
+                this.columnaNivel = new DataColumn("Nivel", typeof(string));
                 this.Columns.Add(this.columnaNivel);
                 this.columnaCodArbolFormato = new DataColumn("CodArbolFormato", typeof(decimal));
                 this.Columns.Add(this.columnaCodArbolFormato);
@@ -149,15 +149,15 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CuentaPresupuestalColumn] = value; }
             }
 
-            public decimal CodPadre
+            public string CodPadre
             {
-                get { return (decimal)this[this.tabla.CodPadreColumn]; }
+                get { return (string)this[this.tabla.CodPadreColumn]; }
                 set { this[this.tabla.CodPadreColumn] = value; }
             }
 
-            public decimal Nivel
+            public string Nivel
             {
-                get { return (decimal)this[this.tabla.NivelColumn]; }
+                get { return (string)this[this.tabla.NivelColumn]; }
                 set { this[this.tabla.NivelColumn] = value; }
             }
 

@@ -47,7 +47,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaNOMBRE);
                 this.columnaARCHIVO = new DataColumn("ARCHIVO", typeof(string));
                 this.Columns.Add(this.columnaARCHIVO);
-                this.columnaKBYTES = new DataColumn("KBYTES", typeof(string));
+                this.columnaKBYTES = new DataColumn("KBYTES", typeof(decimal));
                 this.Columns.Add(this.columnaKBYTES);
                 this.columnaFORMATO = new DataColumn("FORMATO", typeof(string));
                 this.Columns.Add(this.columnaFORMATO);
@@ -167,9 +167,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ARCHIVOColumn] = value; }
             }
 
-            public string KBYTES
+            public decimal KBYTES
             {
-                get { return (string)this[this.tabla.KBYTESColumn]; }
+                get { return (decimal)this[this.tabla.KBYTESColumn]; }
                 set { this[this.tabla.KBYTESColumn] = value; }
             }
 

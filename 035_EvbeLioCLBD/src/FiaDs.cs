@@ -275,7 +275,7 @@ namespace EvbeLio.CL.BD
             public FiaAfiliacionModo_TCLDataTable()
             {
                 this.TableName = "FiaAfiliacionModo_TCL";
-                this.columnaCodigo = new DataColumn("Codigo", typeof(decimal));
+                this.columnaCodigo = new DataColumn("Codigo", typeof(string));
                 this.Columns.Add(this.columnaCodigo);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
@@ -340,9 +340,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (FiaAfiliacionModo_TCLDataTable)this.Table;
             }
 
-            public decimal Codigo
+            public string Codigo
             {
-                get { return (decimal)this[this.tabla.CodigoColumn]; }
+                get { return (string)this[this.tabla.CodigoColumn]; }
                 set { this[this.tabla.CodigoColumn] = value; }
             }
 
@@ -489,7 +489,7 @@ namespace EvbeLio.CL.BD
             public VariableEsquema_TCLDataTable()
             {
                 this.TableName = "VariableEsquema_TCL";
-                this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
+                this.columnaCodVariable = new DataColumn("CodVariable", typeof(string));
                 this.Columns.Add(this.columnaCodVariable);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
@@ -554,9 +554,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (VariableEsquema_TCLDataTable)this.Table;
             }
 
-            public decimal CodVariable
+            public string CodVariable
             {
-                get { return (decimal)this[this.tabla.CodVariableColumn]; }
+                get { return (string)this[this.tabla.CodVariableColumn]; }
                 set { this[this.tabla.CodVariableColumn] = value; }
             }
 
@@ -597,9 +597,9 @@ namespace EvbeLio.CL.BD
             public FondoEmpresaDataTable()
             {
                 this.TableName = "FondoEmpresa";
-                this.columnaTipoFondo = new DataColumn("TipoFondo", typeof(string));
+                this.columnaTipoFondo = new DataColumn("TipoFondo", typeof(decimal));
                 this.Columns.Add(this.columnaTipoFondo);
-                this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(decimal));
+                this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(string));
                 this.Columns.Add(this.columnaCodAlterno);
                 this.columnaCodTercero = new DataColumn("CodTercero", typeof(decimal));
                 this.Columns.Add(this.columnaCodTercero);
@@ -669,15 +669,15 @@ namespace EvbeLio.CL.BD
                 this.tabla = (FondoEmpresaDataTable)this.Table;
             }
 
-            public string TipoFondo
+            public decimal TipoFondo
             {
-                get { return (string)this[this.tabla.TipoFondoColumn]; }
+                get { return (decimal)this[this.tabla.TipoFondoColumn]; }
                 set { this[this.tabla.TipoFondoColumn] = value; }
             }
 
-            public decimal CodAlterno
+            public string CodAlterno
             {
-                get { return (decimal)this[this.tabla.CodAlternoColumn]; }
+                get { return (string)this[this.tabla.CodAlternoColumn]; }
                 set { this[this.tabla.CodAlternoColumn] = value; }
             }
 
@@ -738,7 +738,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaModo);
                 this.columnaFormaPresentacion = new DataColumn("FormaPresentacion", typeof(string));
                 this.Columns.Add(this.columnaFormaPresentacion);
-                this.columnaCodigo = new DataColumn("Codigo", typeof(decimal));
+                this.columnaCodigo = new DataColumn("Codigo", typeof(string));
                 this.Columns.Add(this.columnaCodigo);
             }
 
@@ -840,9 +840,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FormaPresentacionColumn] = value; }
             }
 
-            public decimal Codigo
+            public string Codigo
             {
-                get { return (decimal)this[this.tabla.CodigoColumn]; }
+                get { return (string)this[this.tabla.CodigoColumn]; }
                 set { this[this.tabla.CodigoColumn] = value; }
             }
 
@@ -920,7 +920,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaRetiroFecha);
                 this.columnaCodEmpleado = new DataColumn("CodEmpleado", typeof(decimal));
                 this.Columns.Add(this.columnaCodEmpleado);
-                this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(string));
+                this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(decimal));
                 this.Columns.Add(this.columnaVinculacionDet);
                 this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIni);
@@ -1053,9 +1053,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodEmpleadoColumn] = value; }
             }
 
-            public string VinculacionDet
+            public decimal VinculacionDet
             {
-                get { return (string)this[this.tabla.VinculacionDetColumn]; }
+                get { return (decimal)this[this.tabla.VinculacionDetColumn]; }
                 set { this[this.tabla.VinculacionDetColumn] = value; }
             }
 
@@ -1219,7 +1219,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodGrupoRiesgo);
                 this.columnaCodVinculacionNovedad = new DataColumn("CodVinculacionNovedad", typeof(decimal));
                 this.Columns.Add(this.columnaCodVinculacionNovedad);
-                this.columnaBasico = new DataColumn("Basico", typeof(string));
+                this.columnaBasico = new DataColumn("Basico", typeof(decimal));
                 this.Columns.Add(this.columnaBasico);
             }
 
@@ -1332,9 +1332,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodVinculacionNovedadColumn] = value; }
             }
 
-            public string Basico
+            public decimal Basico
             {
-                get { return (string)this[this.tabla.BasicoColumn]; }
+                get { return (decimal)this[this.tabla.BasicoColumn]; }
                 set { this[this.tabla.BasicoColumn] = value; }
             }
 
@@ -1413,11 +1413,11 @@ namespace EvbeLio.CL.BD
                 this.TableName = "FondoxEmpleado_TPP";
                 this.columnaCodFondoTipo = new DataColumn("CodFondoTipo", typeof(decimal));
                 this.Columns.Add(this.columnaCodFondoTipo);
-                this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(decimal));
+                this.columnaCodAlterno = new DataColumn("CodAlterno", typeof(string));
                 this.Columns.Add(this.columnaCodAlterno);
                 this.columnaCodTercero = new DataColumn("CodTercero", typeof(decimal));
                 this.Columns.Add(this.columnaCodTercero);
-                this.columnaNovedadTipo = new DataColumn("NovedadTipo", typeof(string));
+                this.columnaNovedadTipo = new DataColumn("NovedadTipo", typeof(decimal));
                 this.Columns.Add(this.columnaNovedadTipo);
                 this.columnaFechaEfectiva = new DataColumn("FechaEfectiva", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaEfectiva);
@@ -1503,9 +1503,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodFondoTipoColumn] = value; }
             }
 
-            public decimal CodAlterno
+            public string CodAlterno
             {
-                get { return (decimal)this[this.tabla.CodAlternoColumn]; }
+                get { return (string)this[this.tabla.CodAlternoColumn]; }
                 set { this[this.tabla.CodAlternoColumn] = value; }
             }
 
@@ -1515,9 +1515,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodTerceroColumn] = value; }
             }
 
-            public string NovedadTipo
+            public decimal NovedadTipo
             {
-                get { return (string)this[this.tabla.NovedadTipoColumn]; }
+                get { return (decimal)this[this.tabla.NovedadTipoColumn]; }
                 set { this[this.tabla.NovedadTipoColumn] = value; }
             }
 

@@ -36,9 +36,9 @@ namespace EvbeLio.CL.BD
             public Formula_TCLDataTable()
             {
                 this.TableName = "Formula_TCL";
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
-                this.columnaCodFormulaGrupo = new DataColumn("CodFormulaGrupo", typeof(decimal));
+                this.columnaCodFormulaGrupo = new DataColumn("CodFormulaGrupo", typeof(string));
                 this.Columns.Add(this.columnaCodFormulaGrupo);
                 this.columnaPrioridad = new DataColumn("Prioridad", typeof(decimal));
                 this.Columns.Add(this.columnaPrioridad);
@@ -129,15 +129,15 @@ namespace EvbeLio.CL.BD
                 this.tabla = (Formula_TCLDataTable)this.Table;
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
-            public decimal CodFormulaGrupo
+            public string CodFormulaGrupo
             {
-                get { return (decimal)this[this.tabla.CodFormulaGrupoColumn]; }
+                get { return (string)this[this.tabla.CodFormulaGrupoColumn]; }
                 set { this[this.tabla.CodFormulaGrupoColumn] = value; }
             }
 

@@ -33,7 +33,7 @@ namespace EvbeLio.CL.BD
             public FormulaGrupo_TCLDataTable()
             {
                 this.TableName = "FormulaGrupo_TCL";
-                this.columnaCodFormulaGrupo = new DataColumn("CodFormulaGrupo", typeof(decimal));
+                this.columnaCodFormulaGrupo = new DataColumn("CodFormulaGrupo", typeof(string));
                 this.Columns.Add(this.columnaCodFormulaGrupo);
                 this.columnaFormulaGrupo = new DataColumn("FormulaGrupo", typeof(string));
                 this.Columns.Add(this.columnaFormulaGrupo);
@@ -105,9 +105,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (FormulaGrupo_TCLDataTable)this.Table;
             }
 
-            public decimal CodFormulaGrupo
+            public string CodFormulaGrupo
             {
-                get { return (decimal)this[this.tabla.CodFormulaGrupoColumn]; }
+                get { return (string)this[this.tabla.CodFormulaGrupoColumn]; }
                 set { this[this.tabla.CodFormulaGrupoColumn] = value; }
             }
 

@@ -64,7 +64,7 @@ namespace EvbeLio.CL.BD
                 this.TableName = "Formulacion";
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaValorHist = new DataColumn("ValorHist", typeof(decimal));
                 this.Columns.Add(this.columnaValorHist);
@@ -287,9 +287,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 

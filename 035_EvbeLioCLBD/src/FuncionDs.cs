@@ -46,7 +46,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCampoSalida);
                 this.columnaOperador = new DataColumn("Operador", typeof(string));
                 this.Columns.Add(this.columnaOperador);
-                this.columnaValorDefecto = new DataColumn("ValorDefecto", typeof(decimal));
+                this.columnaValorDefecto = new DataColumn("ValorDefecto", typeof(string));
                 this.Columns.Add(this.columnaValorDefecto);
             }
 
@@ -159,9 +159,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.OperadorColumn] = value; }
             }
 
-            public decimal ValorDefecto
+            public string ValorDefecto
             {
-                get { return (decimal)this[this.tabla.ValorDefectoColumn]; }
+                get { return (string)this[this.tabla.ValorDefectoColumn]; }
                 set { this[this.tabla.ValorDefectoColumn] = value; }
             }
 

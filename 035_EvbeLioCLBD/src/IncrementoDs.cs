@@ -912,9 +912,9 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCODINCREMENTOAPLICADO);
                 this.columnaNUMVINCULACION = new DataColumn("NUMVINCULACION", typeof(decimal));
                 this.Columns.Add(this.columnaNUMVINCULACION);
-                this.columnaDETORIGEN = new DataColumn("DETORIGEN", typeof(string));
+                this.columnaDETORIGEN = new DataColumn("DETORIGEN", typeof(decimal));
                 this.Columns.Add(this.columnaDETORIGEN);
-                this.columnaCODCONCEPTO = new DataColumn("CODCONCEPTO", typeof(decimal));
+                this.columnaCODCONCEPTO = new DataColumn("CODCONCEPTO", typeof(string));
                 this.Columns.Add(this.columnaCODCONCEPTO);
                 this.columnaSECUENCIANOVPERIODICAANT = new DataColumn("SECUENCIANOVPERIODICAANT", typeof(decimal));
                 this.Columns.Add(this.columnaSECUENCIANOVPERIODICAANT);
@@ -1062,15 +1062,15 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.NUMVINCULACIONColumn] = value; }
             }
 
-            public string DETORIGEN
+            public decimal DETORIGEN
             {
-                get { return (string)this[this.tabla.DETORIGENColumn]; }
+                get { return (decimal)this[this.tabla.DETORIGENColumn]; }
                 set { this[this.tabla.DETORIGENColumn] = value; }
             }
 
-            public decimal CODCONCEPTO
+            public string CODCONCEPTO
             {
-                get { return (decimal)this[this.tabla.CODCONCEPTOColumn]; }
+                get { return (string)this[this.tabla.CODCONCEPTOColumn]; }
                 set { this[this.tabla.CODCONCEPTOColumn] = value; }
             }
 
@@ -1262,18 +1262,18 @@ namespace EvbeLio.CL.BD
         [Serializable]
         public partial class IncrementoXTipoDataTable : TypedTableBase<IncrementoXTipoRow>
         {
-            private DataColumn columnaTipoValor;
             private DataColumn columnaValor;
+            private DataColumn columnaTipoValor;
             private DataColumn columnaEstado;
             private DataColumn columnaValorTipo;
 
             public IncrementoXTipoDataTable()
             {
                 this.TableName = "IncrementoXTipo";
-                this.columnaTipoValor = new DataColumn("TipoValor", typeof(string));
-                this.Columns.Add(this.columnaTipoValor);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
+                this.columnaTipoValor = new DataColumn("TipoValor", typeof(string));
+                this.Columns.Add(this.columnaTipoValor);
                 this.columnaEstado = new DataColumn("Estado", typeof(string));
                 this.Columns.Add(this.columnaEstado);
                 this.columnaValorTipo = new DataColumn("ValorTipo", typeof(string));
@@ -1284,14 +1284,14 @@ namespace EvbeLio.CL.BD
             {
             }
 
-            public DataColumn TipoValorColumn
-            {
-                get { return this.columnaTipoValor; }
-            }
-
             public DataColumn ValorColumn
             {
                 get { return this.columnaValor; }
+            }
+
+            public DataColumn TipoValorColumn
+            {
+                get { return this.columnaTipoValor; }
             }
 
             public DataColumn EstadoColumn
@@ -1349,16 +1349,16 @@ namespace EvbeLio.CL.BD
                 this.tabla = (IncrementoXTipoDataTable)this.Table;
             }
 
-            public string TipoValor
-            {
-                get { return (string)this[this.tabla.TipoValorColumn]; }
-                set { this[this.tabla.TipoValorColumn] = value; }
-            }
-
             public decimal Valor
             {
                 get { return (decimal)this[this.tabla.ValorColumn]; }
                 set { this[this.tabla.ValorColumn] = value; }
+            }
+
+            public string TipoValor
+            {
+                get { return (string)this[this.tabla.TipoValorColumn]; }
+                set { this[this.tabla.TipoValorColumn] = value; }
             }
 
             public string Estado
@@ -1373,16 +1373,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorTipoColumn] = value; }
             }
 
-            public bool IsTipoValorNull()
-            {
-                return this.IsNull(this.tabla.TipoValorColumn);
-            }
-
-            public void SetTipoValorNull()
-            {
-                this[this.tabla.TipoValorColumn] = DBNull.Value;
-            }
-
             public bool IsValorNull()
             {
                 return this.IsNull(this.tabla.ValorColumn);
@@ -1391,6 +1381,16 @@ namespace EvbeLio.CL.BD
             public void SetValorNull()
             {
                 this[this.tabla.ValorColumn] = DBNull.Value;
+            }
+
+            public bool IsTipoValorNull()
+            {
+                return this.IsNull(this.tabla.TipoValorColumn);
+            }
+
+            public void SetTipoValorNull()
+            {
+                this[this.tabla.TipoValorColumn] = DBNull.Value;
             }
 
             public bool IsEstadoNull()

@@ -46,7 +46,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaDescripcion);
                 this.columnaObs = new DataColumn("Obs", typeof(string));
                 this.Columns.Add(this.columnaObs);
-                this.columnaConfirmado = new DataColumn("Confirmado", typeof(string));
+                this.columnaConfirmado = new DataColumn("Confirmado", typeof(bool));
                 this.Columns.Add(this.columnaConfirmado);
             }
 
@@ -159,9 +159,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ObsColumn] = value; }
             }
 
-            public string Confirmado
+            public bool Confirmado
             {
-                get { return (string)this[this.tabla.ConfirmadoColumn]; }
+                get { return (bool)this[this.tabla.ConfirmadoColumn]; }
                 set { this[this.tabla.ConfirmadoColumn] = value; }
             }
 

@@ -43,7 +43,7 @@ namespace EvbeLio.CL.BD
                 this.TableName = "NovIncapacidad_TCL";
                 this.columnaEstado = new DataColumn("Estado", typeof(string));
                 this.Columns.Add(this.columnaEstado);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaSecuencia = new DataColumn("Secuencia", typeof(decimal));
                 this.Columns.Add(this.columnaSecuencia);
@@ -51,7 +51,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaIni);
                 this.columnaNumeroDias = new DataColumn("NumeroDias", typeof(decimal));
                 this.Columns.Add(this.columnaNumeroDias);
-                this.columnaCodDiagnosticoTipo = new DataColumn("CodDiagnosticoTipo", typeof(decimal));
+                this.columnaCodDiagnosticoTipo = new DataColumn("CodDiagnosticoTipo", typeof(string));
                 this.Columns.Add(this.columnaCodDiagnosticoTipo);
                 this.columnaCodActoAdministrativo = new DataColumn("CodActoAdministrativo", typeof(decimal));
                 this.Columns.Add(this.columnaCodActoAdministrativo);
@@ -175,9 +175,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.EstadoColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -199,9 +199,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.NumeroDiasColumn] = value; }
             }
 
-            public decimal CodDiagnosticoTipo
+            public string CodDiagnosticoTipo
             {
-                get { return (decimal)this[this.tabla.CodDiagnosticoTipoColumn]; }
+                get { return (string)this[this.tabla.CodDiagnosticoTipoColumn]; }
                 set { this[this.tabla.CodDiagnosticoTipoColumn] = value; }
             }
 

@@ -26,6 +26,7 @@ namespace EvbeLio.CL.BD
         [Serializable]
         public partial class NovOcasional_TCLDataTable : TypedTableBase<NovOcasional_TCLRow>
         {
+            private DataColumn columnaCodJuzgado;
             private DataColumn columnaCodConcepto;
             private DataColumn columnaClaseConcepto;
             private DataColumn columnaFechaLiquidacion;
@@ -48,12 +49,13 @@ namespace EvbeLio.CL.BD
             private DataColumn columnaTmpFechaReaj;
             private DataColumn columnaTieneReferencia;
             private DataColumn columnaCodDependenciaRef;
-            private DataColumn columnaCodJuzgado;
 
             public NovOcasional_TCLDataTable()
             {
                 this.TableName = "NovOcasional_TCL";
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodJuzgado = new DataColumn("CodJuzgado", typeof(decimal));
+                this.Columns.Add(this.columnaCodJuzgado);
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaClaseConcepto = new DataColumn("ClaseConcepto", typeof(string));
                 this.Columns.Add(this.columnaClaseConcepto);
@@ -69,15 +71,15 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaEstado);
                 this.columnaESRELIQUIDACION = new DataColumn("ESRELIQUIDACION", typeof(string));
                 this.Columns.Add(this.columnaESRELIQUIDACION);
-                this.columnaCODCENTROCOSTO = new DataColumn("CODCENTROCOSTO", typeof(decimal));
+                this.columnaCODCENTROCOSTO = new DataColumn("CODCENTROCOSTO", typeof(string));
                 this.Columns.Add(this.columnaCODCENTROCOSTO);
                 this.columnaCODAREA = new DataColumn("CODAREA", typeof(decimal));
                 this.Columns.Add(this.columnaCODAREA);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
-                this.columnaOrigen = new DataColumn("Origen", typeof(string));
+                this.columnaOrigen = new DataColumn("Origen", typeof(decimal));
                 this.Columns.Add(this.columnaOrigen);
-                this.columnaDetOrigen = new DataColumn("DetOrigen", typeof(string));
+                this.columnaDetOrigen = new DataColumn("DetOrigen", typeof(decimal));
                 this.Columns.Add(this.columnaDetOrigen);
                 this.columnaFechaCreacion = new DataColumn("FechaCreacion", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaCreacion);
@@ -95,14 +97,17 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaTmpFechaReaj);
                 this.columnaTieneReferencia = new DataColumn("TieneReferencia", typeof(string));
                 this.Columns.Add(this.columnaTieneReferencia);
-                this.columnaCodDependenciaRef = new DataColumn("CodDependenciaRef", typeof(decimal));
+                this.columnaCodDependenciaRef = new DataColumn("CodDependenciaRef", typeof(string));
                 this.Columns.Add(this.columnaCodDependenciaRef);
-                this.columnaCodJuzgado = new DataColumn("CodJuzgado", typeof(decimal));
-                this.Columns.Add(this.columnaCodJuzgado);
             }
 
             protected NovOcasional_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
             {
+            }
+
+            public DataColumn CodJuzgadoColumn
+            {
+                get { return this.columnaCodJuzgado; }
             }
 
             public DataColumn CodConceptoColumn
@@ -215,11 +220,6 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaCodDependenciaRef; }
             }
 
-            public DataColumn CodJuzgadoColumn
-            {
-                get { return this.columnaCodJuzgado; }
-            }
-
             public int Count
             {
                 get { return this.Rows.Count; }
@@ -265,9 +265,15 @@ namespace EvbeLio.CL.BD
                 this.tabla = (NovOcasional_TCLDataTable)this.Table;
             }
 
-            public decimal CodConcepto
+            public decimal CodJuzgado
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (decimal)this[this.tabla.CodJuzgadoColumn]; }
+                set { this[this.tabla.CodJuzgadoColumn] = value; }
+            }
+
+            public string CodConcepto
+            {
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -313,9 +319,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ESRELIQUIDACIONColumn] = value; }
             }
 
-            public decimal CODCENTROCOSTO
+            public string CODCENTROCOSTO
             {
-                get { return (decimal)this[this.tabla.CODCENTROCOSTOColumn]; }
+                get { return (string)this[this.tabla.CODCENTROCOSTOColumn]; }
                 set { this[this.tabla.CODCENTROCOSTOColumn] = value; }
             }
 
@@ -331,15 +337,15 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorColumn] = value; }
             }
 
-            public string Origen
+            public decimal Origen
             {
-                get { return (string)this[this.tabla.OrigenColumn]; }
+                get { return (decimal)this[this.tabla.OrigenColumn]; }
                 set { this[this.tabla.OrigenColumn] = value; }
             }
 
-            public string DetOrigen
+            public decimal DetOrigen
             {
-                get { return (string)this[this.tabla.DetOrigenColumn]; }
+                get { return (decimal)this[this.tabla.DetOrigenColumn]; }
                 set { this[this.tabla.DetOrigenColumn] = value; }
             }
 
@@ -391,16 +397,20 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.TieneReferenciaColumn] = value; }
             }
 
-            public decimal CodDependenciaRef
+            public string CodDependenciaRef
             {
-                get { return (decimal)this[this.tabla.CodDependenciaRefColumn]; }
+                get { return (string)this[this.tabla.CodDependenciaRefColumn]; }
                 set { this[this.tabla.CodDependenciaRefColumn] = value; }
             }
 
-            public decimal CodJuzgado
+            public bool IsCodJuzgadoNull()
             {
-                get { return (decimal)this[this.tabla.CodJuzgadoColumn]; }
-                set { this[this.tabla.CodJuzgadoColumn] = value; }
+                return this.IsNull(this.tabla.CodJuzgadoColumn);
+            }
+
+            public void SetCodJuzgadoNull()
+            {
+                this[this.tabla.CodJuzgadoColumn] = DBNull.Value;
             }
 
             public bool IsCodConceptoNull()
@@ -621,16 +631,6 @@ namespace EvbeLio.CL.BD
             public void SetCodDependenciaRefNull()
             {
                 this[this.tabla.CodDependenciaRefColumn] = DBNull.Value;
-            }
-
-            public bool IsCodJuzgadoNull()
-            {
-                return this.IsNull(this.tabla.CodJuzgadoColumn);
-            }
-
-            public void SetCodJuzgadoNull()
-            {
-                this[this.tabla.CodJuzgadoColumn] = DBNull.Value;
             }
         }
     }

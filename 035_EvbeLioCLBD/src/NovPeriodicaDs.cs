@@ -63,13 +63,13 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaSecuenciaNovPeriodica);
                 this.columnaObs = new DataColumn("Obs", typeof(string));
                 this.Columns.Add(this.columnaObs);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
-                this.columnaDetOrigen = new DataColumn("DetOrigen", typeof(string));
+                this.columnaDetOrigen = new DataColumn("DetOrigen", typeof(decimal));
                 this.Columns.Add(this.columnaDetOrigen);
                 this.columnaValorTotal = new DataColumn("ValorTotal", typeof(decimal));
                 this.Columns.Add(this.columnaValorTotal);
@@ -89,17 +89,17 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaEstado);
                 this.columnaFechaCreacion = new DataColumn("FechaCreacion", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaCreacion);
-                this.columnaOrigen = new DataColumn("Origen", typeof(string));
+                this.columnaOrigen = new DataColumn("Origen", typeof(decimal));
                 this.Columns.Add(this.columnaOrigen);
                 this.columnaIntervenido = new DataColumn("Intervenido", typeof(string));
                 this.Columns.Add(this.columnaIntervenido);
                 this.columnaCodTerceroIntervencion = new DataColumn("CodTerceroIntervencion", typeof(decimal));
                 this.Columns.Add(this.columnaCodTerceroIntervencion);
-                this.columnaCodigoProceso = new DataColumn("CodigoProceso", typeof(decimal));
+                this.columnaCodigoProceso = new DataColumn("CodigoProceso", typeof(string));
                 this.Columns.Add(this.columnaCodigoProceso);
                 this.columnaCODJUZGADO = new DataColumn("CODJUZGADO", typeof(decimal));
                 this.Columns.Add(this.columnaCODJUZGADO);
-                this.columnaNUMERORADICADOTERMINACION = new DataColumn("NUMERORADICADOTERMINACION", typeof(decimal));
+                this.columnaNUMERORADICADOTERMINACION = new DataColumn("NUMERORADICADOTERMINACION", typeof(string));
                 this.Columns.Add(this.columnaNUMERORADICADOTERMINACION);
             }
 
@@ -269,9 +269,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ObsColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -287,9 +287,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorColumn] = value; }
             }
 
-            public string DetOrigen
+            public decimal DetOrigen
             {
-                get { return (string)this[this.tabla.DetOrigenColumn]; }
+                get { return (decimal)this[this.tabla.DetOrigenColumn]; }
                 set { this[this.tabla.DetOrigenColumn] = value; }
             }
 
@@ -347,9 +347,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaCreacionColumn] = value; }
             }
 
-            public string Origen
+            public decimal Origen
             {
-                get { return (string)this[this.tabla.OrigenColumn]; }
+                get { return (decimal)this[this.tabla.OrigenColumn]; }
                 set { this[this.tabla.OrigenColumn] = value; }
             }
 
@@ -365,9 +365,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodTerceroIntervencionColumn] = value; }
             }
 
-            public decimal CodigoProceso
+            public string CodigoProceso
             {
-                get { return (decimal)this[this.tabla.CodigoProcesoColumn]; }
+                get { return (string)this[this.tabla.CodigoProcesoColumn]; }
                 set { this[this.tabla.CodigoProcesoColumn] = value; }
             }
 
@@ -377,9 +377,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CODJUZGADOColumn] = value; }
             }
 
-            public decimal NUMERORADICADOTERMINACION
+            public string NUMERORADICADOTERMINACION
             {
-                get { return (decimal)this[this.tabla.NUMERORADICADOTERMINACIONColumn]; }
+                get { return (string)this[this.tabla.NUMERORADICADOTERMINACIONColumn]; }
                 set { this[this.tabla.NUMERORADICADOTERMINACIONColumn] = value; }
             }
 
@@ -633,13 +633,13 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaValorIncremento);
                 this.columnaNumVinculacion = new DataColumn("NumVinculacion", typeof(decimal));
                 this.Columns.Add(this.columnaNumVinculacion);
-                this.columnaDetOrigen = new DataColumn("DetOrigen", typeof(string));
+                this.columnaDetOrigen = new DataColumn("DetOrigen", typeof(decimal));
                 this.Columns.Add(this.columnaDetOrigen);
                 this.columnaCodIncremento = new DataColumn("CodIncremento", typeof(decimal));
                 this.Columns.Add(this.columnaCodIncremento);
                 this.columnaCodIncrementoTipo = new DataColumn("CodIncrementoTipo", typeof(decimal));
                 this.Columns.Add(this.columnaCodIncrementoTipo);
-                this.columnaIncremento = new DataColumn("Incremento", typeof(string));
+                this.columnaIncremento = new DataColumn("Incremento", typeof(decimal));
                 this.Columns.Add(this.columnaIncremento);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
@@ -655,13 +655,13 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaFinalIncremento);
                 this.columnaObs = new DataColumn("Obs", typeof(string));
                 this.Columns.Add(this.columnaObs);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIni);
                 this.columnaSecuenciaNovPeriodica = new DataColumn("SecuenciaNovPeriodica", typeof(decimal));
                 this.Columns.Add(this.columnaSecuenciaNovPeriodica);
-                this.columnaOrigen = new DataColumn("Origen", typeof(string));
+                this.columnaOrigen = new DataColumn("Origen", typeof(decimal));
                 this.Columns.Add(this.columnaOrigen);
                 this.columnaValorTotal = new DataColumn("ValorTotal", typeof(decimal));
                 this.Columns.Add(this.columnaValorTotal);
@@ -868,9 +868,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.NumVinculacionColumn] = value; }
             }
 
-            public string DetOrigen
+            public decimal DetOrigen
             {
-                get { return (string)this[this.tabla.DetOrigenColumn]; }
+                get { return (decimal)this[this.tabla.DetOrigenColumn]; }
                 set { this[this.tabla.DetOrigenColumn] = value; }
             }
 
@@ -886,9 +886,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodIncrementoTipoColumn] = value; }
             }
 
-            public string Incremento
+            public decimal Incremento
             {
-                get { return (string)this[this.tabla.IncrementoColumn]; }
+                get { return (decimal)this[this.tabla.IncrementoColumn]; }
                 set { this[this.tabla.IncrementoColumn] = value; }
             }
 
@@ -934,9 +934,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ObsColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -952,9 +952,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.SecuenciaNovPeriodicaColumn] = value; }
             }
 
-            public string Origen
+            public decimal Origen
             {
-                get { return (string)this[this.tabla.OrigenColumn]; }
+                get { return (decimal)this[this.tabla.OrigenColumn]; }
                 set { this[this.tabla.OrigenColumn] = value; }
             }
 

@@ -34,7 +34,7 @@ namespace EvbeLio.CL.BD
                 this.TableName = "Presupuesto_TCL";
                 this.columnaCodPresupuestoEstado = new DataColumn("CodPresupuestoEstado", typeof(decimal));
                 this.Columns.Add(this.columnaCodPresupuestoEstado);
-                this.columnaPresupuesto = new DataColumn("Presupuesto", typeof(string));
+                this.columnaPresupuesto = new DataColumn("Presupuesto", typeof(decimal));
                 this.Columns.Add(this.columnaPresupuesto);
             }
 
@@ -103,9 +103,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodPresupuestoEstadoColumn] = value; }
             }
 
-            public string Presupuesto
+            public decimal Presupuesto
             {
-                get { return (string)this[this.tabla.PresupuestoColumn]; }
+                get { return (decimal)this[this.tabla.PresupuestoColumn]; }
                 set { this[this.tabla.PresupuestoColumn] = value; }
             }
 

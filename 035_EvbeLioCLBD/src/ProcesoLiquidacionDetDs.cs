@@ -40,7 +40,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodFrecuencia);
                 this.columnaFechaCorte = new DataColumn("FechaCorte", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaCorte);
-                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(decimal));
+                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(string));
                 this.Columns.Add(this.columnaCodConceptoGrupo);
             }
 
@@ -131,9 +131,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaCorteColumn] = value; }
             }
 
-            public decimal CodConceptoGrupo
+            public string CodConceptoGrupo
             {
-                get { return (decimal)this[this.tabla.CodConceptoGrupoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoGrupoColumn]; }
                 set { this[this.tabla.CodConceptoGrupoColumn] = value; }
             }
 

@@ -34,7 +34,7 @@ namespace EvbeLio.CL.BD
             public ReglaValidacion_TCLDataTable()
             {
                 this.TableName = "ReglaValidacion_TCL";
-                this.columnaCodReglaValidacion = new DataColumn("CodReglaValidacion", typeof(decimal));
+                this.columnaCodReglaValidacion = new DataColumn("CodReglaValidacion", typeof(string));
                 this.Columns.Add(this.columnaCodReglaValidacion);
                 this.columnaReglaValidacion = new DataColumn("ReglaValidacion", typeof(string));
                 this.Columns.Add(this.columnaReglaValidacion);
@@ -113,9 +113,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (ReglaValidacion_TCLDataTable)this.Table;
             }
 
-            public decimal CodReglaValidacion
+            public string CodReglaValidacion
             {
-                get { return (decimal)this[this.tabla.CodReglaValidacionColumn]; }
+                get { return (string)this[this.tabla.CodReglaValidacionColumn]; }
                 set { this[this.tabla.CodReglaValidacionColumn] = value; }
             }
 

@@ -32,7 +32,7 @@ namespace EvbeLio.CL.BD
             public Variable_TCLDataTable()
             {
                 this.TableName = "Variable_TCL";
-                this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
+                this.columnaCodVariable = new DataColumn("CodVariable", typeof(string));
                 this.Columns.Add(this.columnaCodVariable);
                 this.columnaVariable = new DataColumn("Variable", typeof(string));
                 this.Columns.Add(this.columnaVariable);
@@ -97,9 +97,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (Variable_TCLDataTable)this.Table;
             }
 
-            public decimal CodVariable
+            public string CodVariable
             {
-                get { return (decimal)this[this.tabla.CodVariableColumn]; }
+                get { return (string)this[this.tabla.CodVariableColumn]; }
                 set { this[this.tabla.CodVariableColumn] = value; }
             }
 

@@ -36,7 +36,7 @@ namespace EvbeLio.CL.BD
             public VariableEsquema_TCLDataTable()
             {
                 this.TableName = "VariableEsquema_TCL";
-                this.columnaCodVariable = new DataColumn("CodVariable", typeof(decimal));
+                this.columnaCodVariable = new DataColumn("CodVariable", typeof(string));
                 this.Columns.Add(this.columnaCodVariable);
                 this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIni);
@@ -129,9 +129,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (VariableEsquema_TCLDataTable)this.Table;
             }
 
-            public decimal CodVariable
+            public string CodVariable
             {
-                get { return (decimal)this[this.tabla.CodVariableColumn]; }
+                get { return (string)this[this.tabla.CodVariableColumn]; }
                 set { this[this.tabla.CodVariableColumn] = value; }
             }
 

@@ -246,7 +246,7 @@ namespace EvbeLio.CL.BD
                 this.TableName = "VacacionesDerecho";
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
-                this.columnaAcumuladoDiasL = new DataColumn("AcumuladoDiasL", typeof(string));
+                this.columnaAcumuladoDiasL = new DataColumn("AcumuladoDiasL", typeof(decimal));
                 this.Columns.Add(this.columnaAcumuladoDiasL);
                 this.columnaEstado = new DataColumn("Estado", typeof(string));
                 this.Columns.Add(this.columnaEstado);
@@ -256,7 +256,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaPeriodo);
                 this.columnaDias = new DataColumn("Dias", typeof(decimal));
                 this.Columns.Add(this.columnaDias);
-                this.columnaCodNomina = new DataColumn("CodNomina", typeof(decimal));
+                this.columnaCodNomina = new DataColumn("CodNomina", typeof(string));
                 this.Columns.Add(this.columnaCodNomina);
                 this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(string));
                 this.Columns.Add(this.columnaDiasTipo);
@@ -374,9 +374,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaFinColumn] = value; }
             }
 
-            public string AcumuladoDiasL
+            public decimal AcumuladoDiasL
             {
-                get { return (string)this[this.tabla.AcumuladoDiasLColumn]; }
+                get { return (decimal)this[this.tabla.AcumuladoDiasLColumn]; }
                 set { this[this.tabla.AcumuladoDiasLColumn] = value; }
             }
 
@@ -404,9 +404,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DiasColumn] = value; }
             }
 
-            public decimal CodNomina
+            public string CodNomina
             {
-                get { return (decimal)this[this.tabla.CodNominaColumn]; }
+                get { return (string)this[this.tabla.CodNominaColumn]; }
                 set { this[this.tabla.CodNominaColumn] = value; }
             }
 
@@ -909,7 +909,7 @@ namespace EvbeLio.CL.BD
             public CalendarioDataTable()
             {
                 this.TableName = "Calendario";
-                this.columnaFechaNoHabil = new DataColumn("FechaNoHabil", typeof(DateTime));
+                this.columnaFechaNoHabil = new DataColumn("FechaNoHabil", typeof(string));
                 this.Columns.Add(this.columnaFechaNoHabil);
             }
 
@@ -977,9 +977,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (CalendarioDataTable)this.Table;
             }
 
-            public DateTime FechaNoHabil
+            public string FechaNoHabil
             {
-                get { return (DateTime)this[this.tabla.FechaNoHabilColumn]; }
+                get { return (string)this[this.tabla.FechaNoHabilColumn]; }
                 set { this[this.tabla.FechaNoHabilColumn] = value; }
             }
 
@@ -1022,7 +1022,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaDiasLaborados);
                 this.columnaCargoEmpresa = new DataColumn("CargoEmpresa", typeof(string));
                 this.Columns.Add(this.columnaCargoEmpresa);
-                this.columnaNivelContratacion = new DataColumn("NivelContratacion", typeof(decimal));
+                this.columnaNivelContratacion = new DataColumn("NivelContratacion", typeof(string));
                 this.Columns.Add(this.columnaNivelContratacion);
                 this.columnaDependencia = new DataColumn("Dependencia", typeof(string));
                 this.Columns.Add(this.columnaDependencia);
@@ -1050,7 +1050,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaBanco);
                 this.columnaCuentaTipo = new DataColumn("CuentaTipo", typeof(string));
                 this.Columns.Add(this.columnaCuentaTipo);
-                this.columnaNumCuenta = new DataColumn("NumCuenta", typeof(decimal));
+                this.columnaNumCuenta = new DataColumn("NumCuenta", typeof(string));
                 this.Columns.Add(this.columnaNumCuenta);
             }
 
@@ -1226,9 +1226,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CargoEmpresaColumn] = value; }
             }
 
-            public decimal NivelContratacion
+            public string NivelContratacion
             {
-                get { return (decimal)this[this.tabla.NivelContratacionColumn]; }
+                get { return (string)this[this.tabla.NivelContratacionColumn]; }
                 set { this[this.tabla.NivelContratacionColumn] = value; }
             }
 
@@ -1310,9 +1310,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CuentaTipoColumn] = value; }
             }
 
-            public decimal NumCuenta
+            public string NumCuenta
             {
-                get { return (decimal)this[this.tabla.NumCuentaColumn]; }
+                get { return (string)this[this.tabla.NumCuentaColumn]; }
                 set { this[this.tabla.NumCuentaColumn] = value; }
             }
 
@@ -1503,7 +1503,7 @@ namespace EvbeLio.CL.BD
             public NovOcasionalDataTable()
             {
                 this.TableName = "NovOcasional";
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaFECHACREACION = new DataColumn("FECHACREACION", typeof(DateTime));
                 this.Columns.Add(this.columnaFECHACREACION);
@@ -1635,9 +1635,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (NovOcasionalDataTable)this.Table;
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -1797,7 +1797,7 @@ namespace EvbeLio.CL.BD
                 this.TableName = "LiqHistorica";
                 this.columnaFecha = new DataColumn("Fecha", typeof(DateTime));
                 this.Columns.Add(this.columnaFecha);
-                this.columnaCodNomina = new DataColumn("CodNomina", typeof(decimal));
+                this.columnaCodNomina = new DataColumn("CodNomina", typeof(string));
                 this.Columns.Add(this.columnaCodNomina);
                 this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIni);
@@ -1807,7 +1807,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodEsquema);
                 this.columnaFechaNomina = new DataColumn("FechaNomina", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaNomina);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
@@ -1925,9 +1925,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaColumn] = value; }
             }
 
-            public decimal CodNomina
+            public string CodNomina
             {
-                get { return (decimal)this[this.tabla.CodNominaColumn]; }
+                get { return (string)this[this.tabla.CodNominaColumn]; }
                 set { this[this.tabla.CodNominaColumn] = value; }
             }
 
@@ -1955,9 +1955,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaNominaColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -2990,29 +2990,29 @@ namespace EvbeLio.CL.BD
         {
             private DataColumn columnaFechaIni;
             private DataColumn columnaVinculacionDet;
+            private DataColumn columnaCodSituacionLaboral;
+            private DataColumn columnaFechaIniLiq;
             private DataColumn columnaFechaFin;
             private DataColumn columnaFrecuenciaFechaIni;
             private DataColumn columnaFrecuenciaFechaFin;
-            private DataColumn columnaCodSituacionLaboral;
-            private DataColumn columnaFechaIniLiq;
 
             public VinculacionDetDataTable()
             {
                 this.TableName = "VinculacionDet";
                 this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIni);
-                this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(string));
+                this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(decimal));
                 this.Columns.Add(this.columnaVinculacionDet);
+                this.columnaCodSituacionLaboral = new DataColumn("CodSituacionLaboral", typeof(decimal));
+                this.Columns.Add(this.columnaCodSituacionLaboral);
+                this.columnaFechaIniLiq = new DataColumn("FechaIniLiq", typeof(DateTime));
+                this.Columns.Add(this.columnaFechaIniLiq);
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
                 this.columnaFrecuenciaFechaIni = new DataColumn("FrecuenciaFechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFrecuenciaFechaIni);
                 this.columnaFrecuenciaFechaFin = new DataColumn("FrecuenciaFechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFrecuenciaFechaFin);
-                this.columnaCodSituacionLaboral = new DataColumn("CodSituacionLaboral", typeof(decimal));
-                this.Columns.Add(this.columnaCodSituacionLaboral);
-                this.columnaFechaIniLiq = new DataColumn("FechaIniLiq", typeof(DateTime));
-                this.Columns.Add(this.columnaFechaIniLiq);
             }
 
             internal VinculacionDetDataTable(DataTable table)
@@ -3024,11 +3024,11 @@ namespace EvbeLio.CL.BD
             {
                 this.columnaFechaIni = base.Columns["FechaIni"];
                 this.columnaVinculacionDet = base.Columns["VinculacionDet"];
+                this.columnaCodSituacionLaboral = base.Columns["CodSituacionLaboral"];
+                this.columnaFechaIniLiq = base.Columns["FechaIniLiq"];
                 this.columnaFechaFin = base.Columns["FechaFin"];
                 this.columnaFrecuenciaFechaIni = base.Columns["FrecuenciaFechaIni"];
                 this.columnaFrecuenciaFechaFin = base.Columns["FrecuenciaFechaFin"];
-                this.columnaCodSituacionLaboral = base.Columns["CodSituacionLaboral"];
-                this.columnaFechaIniLiq = base.Columns["FechaIniLiq"];
             }
 
             protected VinculacionDetDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -3045,6 +3045,16 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaVinculacionDet; }
             }
 
+            public DataColumn CodSituacionLaboralColumn
+            {
+                get { return this.columnaCodSituacionLaboral; }
+            }
+
+            public DataColumn FechaIniLiqColumn
+            {
+                get { return this.columnaFechaIniLiq; }
+            }
+
             public DataColumn FechaFinColumn
             {
                 get { return this.columnaFechaFin; }
@@ -3058,16 +3068,6 @@ namespace EvbeLio.CL.BD
             public DataColumn FrecuenciaFechaFinColumn
             {
                 get { return this.columnaFrecuenciaFechaFin; }
-            }
-
-            public DataColumn CodSituacionLaboralColumn
-            {
-                get { return this.columnaCodSituacionLaboral; }
-            }
-
-            public DataColumn FechaIniLiqColumn
-            {
-                get { return this.columnaFechaIniLiq; }
             }
 
             public int Count
@@ -3121,10 +3121,22 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaIniColumn] = value; }
             }
 
-            public string VinculacionDet
+            public decimal VinculacionDet
             {
-                get { return (string)this[this.tabla.VinculacionDetColumn]; }
+                get { return (decimal)this[this.tabla.VinculacionDetColumn]; }
                 set { this[this.tabla.VinculacionDetColumn] = value; }
+            }
+
+            public decimal CodSituacionLaboral
+            {
+                get { return (decimal)this[this.tabla.CodSituacionLaboralColumn]; }
+                set { this[this.tabla.CodSituacionLaboralColumn] = value; }
+            }
+
+            public DateTime FechaIniLiq
+            {
+                get { return (DateTime)this[this.tabla.FechaIniLiqColumn]; }
+                set { this[this.tabla.FechaIniLiqColumn] = value; }
             }
 
             public DateTime FechaFin
@@ -3145,18 +3157,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FrecuenciaFechaFinColumn] = value; }
             }
 
-            public decimal CodSituacionLaboral
-            {
-                get { return (decimal)this[this.tabla.CodSituacionLaboralColumn]; }
-                set { this[this.tabla.CodSituacionLaboralColumn] = value; }
-            }
-
-            public DateTime FechaIniLiq
-            {
-                get { return (DateTime)this[this.tabla.FechaIniLiqColumn]; }
-                set { this[this.tabla.FechaIniLiqColumn] = value; }
-            }
-
             public bool IsFechaIniNull()
             {
                 return this.IsNull(this.tabla.FechaIniColumn);
@@ -3175,6 +3175,26 @@ namespace EvbeLio.CL.BD
             public void SetVinculacionDetNull()
             {
                 this[this.tabla.VinculacionDetColumn] = DBNull.Value;
+            }
+
+            public bool IsCodSituacionLaboralNull()
+            {
+                return this.IsNull(this.tabla.CodSituacionLaboralColumn);
+            }
+
+            public void SetCodSituacionLaboralNull()
+            {
+                this[this.tabla.CodSituacionLaboralColumn] = DBNull.Value;
+            }
+
+            public bool IsFechaIniLiqNull()
+            {
+                return this.IsNull(this.tabla.FechaIniLiqColumn);
+            }
+
+            public void SetFechaIniLiqNull()
+            {
+                this[this.tabla.FechaIniLiqColumn] = DBNull.Value;
             }
 
             public bool IsFechaFinNull()
@@ -3205,26 +3225,6 @@ namespace EvbeLio.CL.BD
             public void SetFrecuenciaFechaFinNull()
             {
                 this[this.tabla.FrecuenciaFechaFinColumn] = DBNull.Value;
-            }
-
-            public bool IsCodSituacionLaboralNull()
-            {
-                return this.IsNull(this.tabla.CodSituacionLaboralColumn);
-            }
-
-            public void SetCodSituacionLaboralNull()
-            {
-                this[this.tabla.CodSituacionLaboralColumn] = DBNull.Value;
-            }
-
-            public bool IsFechaIniLiqNull()
-            {
-                return this.IsNull(this.tabla.FechaIniLiqColumn);
-            }
-
-            public void SetFechaIniLiqNull()
-            {
-                this[this.tabla.FechaIniLiqColumn] = DBNull.Value;
             }
         }
 
@@ -3423,7 +3423,7 @@ namespace EvbeLio.CL.BD
             public CargoListaDataTable()
             {
                 this.TableName = "CargoLista";
-                this.columnaCodCargo = new DataColumn("CodCargo", typeof(decimal));
+                this.columnaCodCargo = new DataColumn("CodCargo", typeof(string));
                 this.Columns.Add(this.columnaCodCargo);
                 this.columnaGrado = new DataColumn("Grado", typeof(string));
                 this.Columns.Add(this.columnaGrado);
@@ -3499,9 +3499,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (CargoListaDataTable)this.Table;
             }
 
-            public decimal CodCargo
+            public string CodCargo
             {
-                get { return (decimal)this[this.tabla.CodCargoColumn]; }
+                get { return (string)this[this.tabla.CodCargoColumn]; }
                 set { this[this.tabla.CodCargoColumn] = value; }
             }
 
@@ -3541,7 +3541,7 @@ namespace EvbeLio.CL.BD
             public SentenciaDataTable()
             {
                 this.TableName = "Sentencia";
-                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(decimal));
+                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(string));
                 this.Columns.Add(this.columnaCodConceptoGrupo);
                 this.columnaCodTablaAjuste = new DataColumn("CodTablaAjuste", typeof(decimal));
                 this.Columns.Add(this.columnaCodTablaAjuste);
@@ -3617,9 +3617,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (SentenciaDataTable)this.Table;
             }
 
-            public decimal CodConceptoGrupo
+            public string CodConceptoGrupo
             {
-                get { return (decimal)this[this.tabla.CodConceptoGrupoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoGrupoColumn]; }
                 set { this[this.tabla.CodConceptoGrupoColumn] = value; }
             }
 
@@ -3671,7 +3671,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaMesLiquidacion);
                 this.columnaDiaLiquidacion = new DataColumn("DiaLiquidacion", typeof(decimal));
                 this.Columns.Add(this.columnaDiaLiquidacion);
-                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(decimal));
+                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(string));
                 this.Columns.Add(this.columnaCodConceptoGrupo);
                 this.columnaCodProceso = new DataColumn("CodProceso", typeof(decimal));
                 this.Columns.Add(this.columnaCodProceso);
@@ -3795,9 +3795,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DiaLiquidacionColumn] = value; }
             }
 
-            public decimal CodConceptoGrupo
+            public string CodConceptoGrupo
             {
-                get { return (decimal)this[this.tabla.CodConceptoGrupoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoGrupoColumn]; }
                 set { this[this.tabla.CodConceptoGrupoColumn] = value; }
             }
 
@@ -4054,7 +4054,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaFin);
                 this.columnaFechaNomina = new DataColumn("FechaNomina", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaNomina);
-                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(decimal));
+                this.columnaCodConceptoGrupo = new DataColumn("CodConceptoGrupo", typeof(string));
                 this.Columns.Add(this.columnaCodConceptoGrupo);
                 this.columnaCodProceso = new DataColumn("CodProceso", typeof(decimal));
                 this.Columns.Add(this.columnaCodProceso);
@@ -4166,9 +4166,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaNominaColumn] = value; }
             }
 
-            public decimal CodConceptoGrupo
+            public string CodConceptoGrupo
             {
-                get { return (decimal)this[this.tabla.CodConceptoGrupoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoGrupoColumn]; }
                 set { this[this.tabla.CodConceptoGrupoColumn] = value; }
             }
 
@@ -4245,7 +4245,7 @@ namespace EvbeLio.CL.BD
             public NovPeriodicaDias30DataTable()
             {
                 this.TableName = "NovPeriodicaDias30";
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIni);
@@ -4377,9 +4377,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (NovPeriodicaDias30DataTable)this.Table;
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -4943,7 +4943,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaValorAcumulado);
                 this.columnaValorLiquidacion = new DataColumn("ValorLiquidacion", typeof(decimal));
                 this.Columns.Add(this.columnaValorLiquidacion);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
             }
 
@@ -5047,9 +5047,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorLiquidacionColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -5251,7 +5251,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaTipoConcepto);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaFechaOcurrencia = new DataColumn("FechaOcurrencia", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaOcurrencia);
@@ -5387,9 +5387,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -5523,7 +5523,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaValorTotal);
                 this.columnaValorAcumulado = new DataColumn("ValorAcumulado", typeof(decimal));
                 this.Columns.Add(this.columnaValorAcumulado);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaTipoConcepto = new DataColumn("TipoConcepto", typeof(string));
                 this.Columns.Add(this.columnaTipoConcepto);
@@ -5703,9 +5703,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.ValorAcumuladoColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
