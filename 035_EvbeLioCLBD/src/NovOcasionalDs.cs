@@ -26,7 +26,6 @@ namespace EvbeLio.CL.BD
         [Serializable]
         public partial class NovOcasional_TCLDataTable : TypedTableBase<NovOcasional_TCLRow>
         {
-            private DataColumn columnaCodJuzgado;
             private DataColumn columnaCodConcepto;
             private DataColumn columnaClaseConcepto;
             private DataColumn columnaFechaLiquidacion;
@@ -49,12 +48,11 @@ namespace EvbeLio.CL.BD
             private DataColumn columnaTmpFechaReaj;
             private DataColumn columnaTieneReferencia;
             private DataColumn columnaCodDependenciaRef;
+            private DataColumn columnaCodJuzgado;
 
             public NovOcasional_TCLDataTable()
             {
                 this.TableName = "NovOcasional_TCL";
-                this.columnaCodJuzgado = new DataColumn("CodJuzgado", typeof(decimal));
-                this.Columns.Add(this.columnaCodJuzgado);
                 this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaClaseConcepto = new DataColumn("ClaseConcepto", typeof(string));
@@ -99,15 +97,12 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaTieneReferencia);
                 this.columnaCodDependenciaRef = new DataColumn("CodDependenciaRef", typeof(string));
                 this.Columns.Add(this.columnaCodDependenciaRef);
+                this.columnaCodJuzgado = new DataColumn("CodJuzgado", typeof(decimal));
+                this.Columns.Add(this.columnaCodJuzgado);
             }
 
             protected NovOcasional_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
             {
-            }
-
-            public DataColumn CodJuzgadoColumn
-            {
-                get { return this.columnaCodJuzgado; }
             }
 
             public DataColumn CodConceptoColumn
@@ -220,6 +215,11 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaCodDependenciaRef; }
             }
 
+            public DataColumn CodJuzgadoColumn
+            {
+                get { return this.columnaCodJuzgado; }
+            }
+
             public int Count
             {
                 get { return this.Rows.Count; }
@@ -263,12 +263,6 @@ namespace EvbeLio.CL.BD
             internal NovOcasional_TCLRow(DataRowBuilder rb) : base(rb)
             {
                 this.tabla = (NovOcasional_TCLDataTable)this.Table;
-            }
-
-            public decimal CodJuzgado
-            {
-                get { return (decimal)this[this.tabla.CodJuzgadoColumn]; }
-                set { this[this.tabla.CodJuzgadoColumn] = value; }
             }
 
             public string CodConcepto
@@ -403,14 +397,10 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodDependenciaRefColumn] = value; }
             }
 
-            public bool IsCodJuzgadoNull()
+            public decimal CodJuzgado
             {
-                return this.IsNull(this.tabla.CodJuzgadoColumn);
-            }
-
-            public void SetCodJuzgadoNull()
-            {
-                this[this.tabla.CodJuzgadoColumn] = DBNull.Value;
+                get { return (decimal)this[this.tabla.CodJuzgadoColumn]; }
+                set { this[this.tabla.CodJuzgadoColumn] = value; }
             }
 
             public bool IsCodConceptoNull()
@@ -631,6 +621,16 @@ namespace EvbeLio.CL.BD
             public void SetCodDependenciaRefNull()
             {
                 this[this.tabla.CodDependenciaRefColumn] = DBNull.Value;
+            }
+
+            public bool IsCodJuzgadoNull()
+            {
+                return this.IsNull(this.tabla.CodJuzgadoColumn);
+            }
+
+            public void SetCodJuzgadoNull()
+            {
+                this[this.tabla.CodJuzgadoColumn] = DBNull.Value;
             }
         }
     }

@@ -42,8 +42,8 @@ namespace EvbeLio.CL.BD
         [Serializable]
         public partial class VacacionesDerechoDataTable : TypedTableBase<VacacionesDerechoRow>
         {
-            private DataColumn columnaDias;
             private DataColumn columnaDiasTipo;
+            private DataColumn columnaDias;
             private DataColumn columnaPeriodo;
             private DataColumn columnaTipoDisfrute;
             private DataColumn columnaFechaIni;
@@ -52,10 +52,10 @@ namespace EvbeLio.CL.BD
             public VacacionesDerechoDataTable()
             {
                 this.TableName = "VacacionesDerecho";
-                this.columnaDias = new DataColumn("Dias", typeof(decimal));
-                this.Columns.Add(this.columnaDias);
                 this.columnaDiasTipo = new DataColumn("DiasTipo", typeof(string));
                 this.Columns.Add(this.columnaDiasTipo);
+                this.columnaDias = new DataColumn("Dias", typeof(decimal));
+                this.Columns.Add(this.columnaDias);
                 this.columnaPeriodo = new DataColumn("Periodo", typeof(decimal));
                 this.Columns.Add(this.columnaPeriodo);
                 this.columnaTipoDisfrute = new DataColumn("TipoDisfrute", typeof(string));
@@ -70,14 +70,14 @@ namespace EvbeLio.CL.BD
             {
             }
 
-            public DataColumn DiasColumn
-            {
-                get { return this.columnaDias; }
-            }
-
             public DataColumn DiasTipoColumn
             {
                 get { return this.columnaDiasTipo; }
+            }
+
+            public DataColumn DiasColumn
+            {
+                get { return this.columnaDias; }
             }
 
             public DataColumn PeriodoColumn
@@ -145,16 +145,16 @@ namespace EvbeLio.CL.BD
                 this.tabla = (VacacionesDerechoDataTable)this.Table;
             }
 
-            public decimal Dias
-            {
-                get { return (decimal)this[this.tabla.DiasColumn]; }
-                set { this[this.tabla.DiasColumn] = value; }
-            }
-
             public string DiasTipo
             {
                 get { return (string)this[this.tabla.DiasTipoColumn]; }
                 set { this[this.tabla.DiasTipoColumn] = value; }
+            }
+
+            public decimal Dias
+            {
+                get { return (decimal)this[this.tabla.DiasColumn]; }
+                set { this[this.tabla.DiasColumn] = value; }
             }
 
             public decimal Periodo
@@ -181,16 +181,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaFinColumn] = value; }
             }
 
-            public bool IsDiasNull()
-            {
-                return this.IsNull(this.tabla.DiasColumn);
-            }
-
-            public void SetDiasNull()
-            {
-                this[this.tabla.DiasColumn] = DBNull.Value;
-            }
-
             public bool IsDiasTipoNull()
             {
                 return this.IsNull(this.tabla.DiasTipoColumn);
@@ -199,6 +189,16 @@ namespace EvbeLio.CL.BD
             public void SetDiasTipoNull()
             {
                 this[this.tabla.DiasTipoColumn] = DBNull.Value;
+            }
+
+            public bool IsDiasNull()
+            {
+                return this.IsNull(this.tabla.DiasColumn);
+            }
+
+            public void SetDiasNull()
+            {
+                this[this.tabla.DiasColumn] = DBNull.Value;
             }
 
             public bool IsPeriodoNull()

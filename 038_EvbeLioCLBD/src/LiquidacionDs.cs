@@ -4620,9 +4620,6 @@ namespace EvbeLio.CL.BD
         {
             private DataColumn columnaPeriodo;
             private DataColumn columnaDias;
-            private DataColumn columnaDay;
-            private DataColumn columnaMonth;
-            private DataColumn columnaAddMonths;
 
             public VacacionesAplazadasDerDataTable()
             {
@@ -4631,12 +4628,6 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaPeriodo);
                 this.columnaDias = new DataColumn("Dias", typeof(decimal));
                 this.Columns.Add(this.columnaDias);
-                this.columnaDay = new DataColumn("Day", typeof(string));
-                this.Columns.Add(this.columnaDay);
-                this.columnaMonth = new DataColumn("Month", typeof(string));
-                this.Columns.Add(this.columnaMonth);
-                this.columnaAddMonths = new DataColumn("AddMonths", typeof(string));
-                this.Columns.Add(this.columnaAddMonths);
             }
 
             internal VacacionesAplazadasDerDataTable(DataTable table)
@@ -4648,9 +4639,6 @@ namespace EvbeLio.CL.BD
             {
                 this.columnaPeriodo = base.Columns["Periodo"];
                 this.columnaDias = base.Columns["Dias"];
-                this.columnaDay = base.Columns["Day"];
-                this.columnaMonth = base.Columns["Month"];
-                this.columnaAddMonths = base.Columns["AddMonths"];
             }
 
             protected VacacionesAplazadasDerDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -4665,21 +4653,6 @@ namespace EvbeLio.CL.BD
             public DataColumn DiasColumn
             {
                 get { return this.columnaDias; }
-            }
-
-            public DataColumn DayColumn
-            {
-                get { return this.columnaDay; }
-            }
-
-            public DataColumn MonthColumn
-            {
-                get { return this.columnaMonth; }
-            }
-
-            public DataColumn AddMonthsColumn
-            {
-                get { return this.columnaAddMonths; }
             }
 
             public int Count
@@ -4739,24 +4712,6 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DiasColumn] = value; }
             }
 
-            public string Day
-            {
-                get { return (string)this[this.tabla.DayColumn]; }
-                set { this[this.tabla.DayColumn] = value; }
-            }
-
-            public string Month
-            {
-                get { return (string)this[this.tabla.MonthColumn]; }
-                set { this[this.tabla.MonthColumn] = value; }
-            }
-
-            public string AddMonths
-            {
-                get { return (string)this[this.tabla.AddMonthsColumn]; }
-                set { this[this.tabla.AddMonthsColumn] = value; }
-            }
-
             public bool IsPeriodoNull()
             {
                 return this.IsNull(this.tabla.PeriodoColumn);
@@ -4775,36 +4730,6 @@ namespace EvbeLio.CL.BD
             public void SetDiasNull()
             {
                 this[this.tabla.DiasColumn] = DBNull.Value;
-            }
-
-            public bool IsDayNull()
-            {
-                return this.IsNull(this.tabla.DayColumn);
-            }
-
-            public void SetDayNull()
-            {
-                this[this.tabla.DayColumn] = DBNull.Value;
-            }
-
-            public bool IsMonthNull()
-            {
-                return this.IsNull(this.tabla.MonthColumn);
-            }
-
-            public void SetMonthNull()
-            {
-                this[this.tabla.MonthColumn] = DBNull.Value;
-            }
-
-            public bool IsAddMonthsNull()
-            {
-                return this.IsNull(this.tabla.AddMonthsColumn);
-            }
-
-            public void SetAddMonthsNull()
-            {
-                this[this.tabla.AddMonthsColumn] = DBNull.Value;
             }
         }
 
