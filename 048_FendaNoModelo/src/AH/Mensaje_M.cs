@@ -12,7 +12,8 @@ namespace FendaNo.Modelo.AH
     {
         Insertar,
         Actualizar,
-        Consultar
+        Consultar,
+        SinResultados
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Oracle.EntityFrameworkCore;
 using System;
 
 namespace FendaNo.Web
@@ -170,30 +171,30 @@ namespace FendaNo.Web
                 cadenaConexionGN = $"Data Source={servidorGN};User Id={usuarioGN};Password={claveGN}";
 
                 // Compatibility "11" makes the provider avoid SQL newer than Oracle 11, such as
-                // OFFSET/FETCH paging.
-                services.AddDbContext<PEContexto>(options => options.UseOracle(cadenaConexionGN, x => x.UseOracleSQLCompatibility("11")),
+                // OFFSET/FETCH paging. The Oracle provider for EF Core 10 takes 19 as its oldest.
+                services.AddDbContext<PEContexto>(options => options.UseOracle(cadenaConexionGN, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)),
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped,
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
 
-                services.AddDbContext<CertificacionContexto>(options => options.UseOracle(cadenaConexionGN, x => x.UseOracleSQLCompatibility("11")),
+                services.AddDbContext<CertificacionContexto>(options => options.UseOracle(cadenaConexionGN, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)),
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped,
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
 
 
                 cadenaConexionFM = $"Data Source={servidorFM};User Id={usuarioFM};Password={claveFM}";
 
-                services.AddDbContext<FMContexto>(options => options.UseOracle(cadenaConexionFM, x => x.UseOracleSQLCompatibility("11")),
+                services.AddDbContext<FMContexto>(options => options.UseOracle(cadenaConexionFM, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)),
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped,
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
 
-                services.AddDbContext<AHContexto>(options => options.UseOracle(cadenaConexionFM, x => x.UseOracleSQLCompatibility("11")),
+                services.AddDbContext<AHContexto>(options => options.UseOracle(cadenaConexionFM, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)),
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped,
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
 
 
                 cadenaConexionPen = $"Data Source={servidorPen};User Id={usuarioPen};Password={clavePen}";
 
-                services.AddDbContext<PensionadoContexto>(options => options.UseOracle(cadenaConexionPen, x => x.UseOracleSQLCompatibility("11")),
+                services.AddDbContext<PensionadoContexto>(options => options.UseOracle(cadenaConexionPen, x => x.UseOracleSQLCompatibility(OracleSQLCompatibility.DatabaseVersion19)),
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped,
                     Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped);
             }

@@ -68,11 +68,11 @@ public class ProcesoHostedService: IHostedService, IDisposable
                             // Codes that match neither case load nothing, but they still get a new
                             // next-run date below.
                             switch((EnumProcesoFM)(int)item.CODPROCESO ) {
-                                case EnumProcesoFM.INDICADORES:
+                                case EnumProcesoFM.CargaIndicadores:
                                     await procesoPrc.InsertarLogInformacion("Ejecución de procesos","Evaluando indicadores");
                                     await procesoPrc.CargarIndicadores(); 
                                     break;
-                                case EnumProcesoFM.ALERTAS:
+                                case EnumProcesoFM.CargaAlertas:
                                     await procesoPrc.InsertarLogInformacion("Ejecución de procesos","Evaluando alertas");
                                     await procesoPrc.CargarAlertas();
                                     break;
