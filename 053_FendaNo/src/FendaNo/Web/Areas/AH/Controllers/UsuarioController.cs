@@ -77,7 +77,7 @@ namespace FendaNo.Web.Areas.AH.Controllers
                 string mensajeAlReplicar = await _usuarioPrc.CrarRegistroAsync(usuarioNuevo);
                 if (string.IsNullOrWhiteSpace(mensajeAlReplicar))
                 {
-                    AgregarMensaje(EnumModoMensaje.CreacionExitosa);
+                    AgregarMensaje(EnumModoMensaje.Insertar);
                 }
                 else
                 {
@@ -122,7 +122,7 @@ namespace FendaNo.Web.Areas.AH.Controllers
                 string mensajeAlReplicar = await _usuarioPrc.EditarUsuario(usuarioEditar);
                 if (string.IsNullOrWhiteSpace(mensajeAlReplicar))
                 {
-                    AgregarMensaje(EnumModoMensaje.EdicionExitosa);
+                    AgregarMensaje(EnumModoMensaje.Actualizar);
                 }
                 else
                 {

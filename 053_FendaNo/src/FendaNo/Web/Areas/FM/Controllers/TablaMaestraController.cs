@@ -146,7 +146,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 await _tablaMaestraPrc.GuardarVistaDinamica(registroClase, tabla);
 
-                this.AgregarMensaje(EnumModoMensaje.Guardado);
+                this.AgregarMensaje(EnumModoMensaje.Insertar);
 
             }
             catch (Exception ex)
@@ -324,7 +324,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 }
 
-                AgregarMensaje(EnumModoMensaje.Actualizado);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
             }
             catch (Exception ex)
@@ -490,11 +490,11 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 if (modelo.Modo == "I")
                 {
-                    this.AgregarMensaje(EnumModoMensaje.Guardado);
+                    this.AgregarMensaje(EnumModoMensaje.Insertar);
                 }
                 else if (modelo.Modo == "U")
                 {
-                    this.AgregarMensaje(EnumModoMensaje.Actualizado);
+                    this.AgregarMensaje(EnumModoMensaje.Actualizar);
                 }
                 else
                 {

@@ -57,7 +57,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             try
             {
                 await _prestacionFactorPrc.Insertar(modelo);
-                AgregarMensaje(EnumModoMensaje.Guardar);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 // Redirect after a successful insert so a browser refresh cannot post the same
                 // factor twice; a fresh Crear form opens, carrying IDMM from TempData.
                 return RedirectToAction("Crear", new { IDMM = TempData["IDMM"], modo = "I" });

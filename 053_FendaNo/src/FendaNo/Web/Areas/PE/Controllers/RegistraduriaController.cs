@@ -12,7 +12,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 {
     [Area("PE")]
     [Authorize(Policy = "GalbedexAuthorization")]
-    public class RegistraduriaController : Controllers.BaseController
+    public class RegistraduriaController : Web.Controllers.BaseController
     {
         private readonly RegistraduriaElraLiarc _registraduriaElraLiarc;
 

@@ -15,7 +15,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 {
     [Area("PE")]
     [Authorize(Policy = "GalbedexAuthorization")]
-    public class RespuestaAuxiliosController : Controllers.BaseController
+    public class RespuestaAuxiliosController : Web.Controllers.BaseController
     {
         private readonly PrestacionAuxilioPrc _prestacionAuxilioPrc;
         public RespuestaAuxiliosController(Motor motor) : base(motor)

@@ -65,7 +65,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 modelo.Tasa = modelo.TasaStr.Contains(".") ? decimal.Parse(modelo.TasaStr, System.Globalization.CultureInfo.InvariantCulture) : decimal.Parse(modelo.TasaStr);
                 modelo.TasaCorriente = modelo.TasaCorrienteStr.Contains(".") ? decimal.Parse(modelo.TasaCorrienteStr, System.Globalization.CultureInfo.InvariantCulture) : decimal.Parse(modelo.TasaCorrienteStr);
                 await _tasaBancariaPrc.Insertar(modelo);
-                AgregarMensaje(EnumModoMensaje.Insercion);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 // Redirecting to a blank create form lets another rate be entered, and a refresh
                 // doesn't post again. IDMM from TempData goes along in the query string.
                 return RedirectToAction("Crear", new { IDMM = TempData["IDMM"], Modo = "I" });
@@ -110,7 +110,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 modelo.Tasa = modelo.TasaStr.Contains(".") ? decimal.Parse(modelo.TasaStr, System.Globalization.CultureInfo.InvariantCulture) : decimal.Parse(modelo.TasaStr);
                 modelo.TasaCorriente = modelo.TasaCorrienteStr.Contains(".") ? decimal.Parse(modelo.TasaCorrienteStr, System.Globalization.CultureInfo.InvariantCulture) : decimal.Parse(modelo.TasaCorrienteStr);
                 await _tasaBancariaPrc.Actualizar(modelo);
-                AgregarMensaje(EnumModoMensaje.Actualizacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 // After an update, the user goes back to the filter screen rather than the form.
                 return RedirectToAction("Filtro", new { IDMM = TempData["IDMM"], Modo = "I" });
             }

@@ -63,7 +63,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 // throws, and the form is shown again.
                 modelo.Tasa = modelo.TasaString.Contains(".") ? decimal.Parse(modelo.TasaString, System.Globalization.CultureInfo.InvariantCulture) : decimal.Parse(modelo.TasaString);
                 await _tasaDTFPrc.Insertar(modelo);
-                AgregarMensaje(EnumModoMensaje.Insercion);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 // Redirecting to a blank create form stops a refresh from posting again. IDMM from
                 // TempData goes along in the query string.
                 return RedirectToAction("Crear", new { IDMM = TempData["IDMM"], Modo = "I" });
@@ -108,7 +108,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             {
                 modelo.Tasa = modelo.TasaString.Contains(".") ? decimal.Parse(modelo.TasaString, System.Globalization.CultureInfo.InvariantCulture) : decimal.Parse(modelo.TasaString);
                 await _tasaDTFPrc.Actualizar(modelo);
-                AgregarMensaje(EnumModoMensaje.Actualizacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 return RedirectToAction("Filtro", new { IDMM = TempData["IDMM"], Modo = "I" });
             }
             catch (ApplicationException ex)

@@ -72,7 +72,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 // comma is read. A null FactorStr throws and is shown as a message.
                 modelo.Factor = modelo.FactorStr.Contains(".") ? decimal.Parse(modelo.FactorStr, CultureInfo.InvariantCulture) : decimal.Parse(modelo.FactorStr);
                 await _tasaIPCPrc.Insertar(modelo);
-                AgregarMensaje(EnumModoMensaje.Insertado);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 // Redirects to a fresh create form after saving, so a page refresh cannot post the
                 // same insert twice.
                 return RedirectToAction("Crear", new { IDMM = TempData["IDMM"], M = "I" });
@@ -123,7 +123,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 // same decimal.
                 modelo.Factor = modelo.FactorStr.Contains(".") ? decimal.Parse(modelo.FactorStr, CultureInfo.InvariantCulture) : decimal.Parse(modelo.FactorStr);
                 await _tasaIPCPrc.Actualizar(modelo);
-                AgregarMensaje(EnumModoMensaje.Actualizado);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 // After an update, the user returns to the filter screen, not the edit form.
                 return RedirectToAction("Filtro", new { IDMM = TempData["IDMM"], M = "I" });
             }
