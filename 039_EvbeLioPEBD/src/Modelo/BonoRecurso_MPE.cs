@@ -1,0 +1,11 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Modelo que arman las consultas de BonoActoBD, BonoRespuestaBD, PEPrestacionContexto.2.
+    /// </summary>
+    public class BonoRecurso_MPE
+    {
+        public decimal CODBONOACTO { get; set; }
+        public decimal CODBONORECURSO { get; set; }
+    }
+}

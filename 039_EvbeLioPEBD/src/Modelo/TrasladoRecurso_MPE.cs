@@ -1,0 +1,11 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoActoBD, TrasladoRespuestaBD.
+    /// </summary>
+    public class TrasladoRecurso_MPE
+    {
+        public decimal CODTRASLADOACTO { get; set; }
+        public decimal CODTRASLADORECURSO { get; set; }
+    }
+}
