@@ -3,7 +3,6 @@ using System.Data;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using EVROLIN.HG.BD;
-using Sistema;
 
 namespace EvbeLio.SO.BD
 {
@@ -508,7 +507,7 @@ namespace EvbeLio.SO.BD
             // NLS_NUMERIC_CHARACTERS setting. Both branches must return the same columns
             // (Etiqueta, Promedio, Calculo) and the same level bands, or the screen will show
             // different results on each provider.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle)
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient)
             {
                 // The level falls as the score rises. A sum from 0 to 1 is 'Alta', above 1 up to 2
                 // is 'Media', and above 2 up to 3 is 'Baja'. A sum below 0 or above 3 leaves

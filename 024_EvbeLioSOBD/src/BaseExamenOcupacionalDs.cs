@@ -4,19 +4,11 @@ namespace EvbeLio.SO.BD {
     /// <summary>
     ///Represents a strongly typed in-memory cache of data.
     ///</summary>
-    [global::System.Serializable()]
-    [global::System.ComponentModel.DesignerCategoryAttribute("code")]
-    [global::System.ComponentModel.ToolboxItem(true)]
-    [global::System.Xml.Serialization.XmlSchemaProviderAttribute("GetTypedDataSetSchema")]
-    [global::System.Xml.Serialization.XmlRootAttribute("BaseExamenOcupacionalDs")]
-    [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.DataSet")]
     public partial class BaseExamenOcupacionalDs : global::System.Data.DataSet {
         
         /// <summary>
         ///Represents the strongly named DataTable class.
         ///</summary>
-        [global::System.Serializable()]
-        [global::System.Xml.Serialization.XmlSchemaProviderAttribute("GetTypedTableSchema")]
         public partial class CONDICIONESSALUD_TSSDataTable : global::System.Data.TypedTableBase<CONDICIONESSALUD_TSSRow> {
             /// <summary>
             /// Builds the whole schema in one pass: first every column with its type, then the

@@ -58,7 +58,7 @@ namespace EvbeLio.SO.BD
             string sql;
             int CantInspecciones = 0;
 
-            sql = "Select 1 From PESVENCUESTA_TSS Where " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? "TO_CHAR(CAST(FECHA AS DATE))" : "CAST(FECHA AS DATE)") + " = '" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? Convert.ToDateTime(Fecha).ToString("dd/MM/yy") : Convert.ToDateTime(Fecha).ToString("yyyy-MM-dd")) + "' AND CodEmpleado = " + Motor.Sql.Cadena(CodEmpleado.ToString()) + " AND ACTIVO = 1";
+            sql = "Select 1 From PESVENCUESTA_TSS Where " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? "TO_CHAR(CAST(FECHA AS DATE))" : "CAST(FECHA AS DATE)") + " = '" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? Convert.ToDateTime(Fecha).ToString("dd/MM/yy") : Convert.ToDateTime(Fecha).ToString("yyyy-MM-dd")) + "' AND CodEmpleado = " + Motor.Sql.Cadena(CodEmpleado.ToString()) + " AND ACTIVO = 1";
             CantInspecciones = Convert.ToInt32(Motor.LeerEscalar(sql, 0));
             return CantInspecciones;
         }

@@ -4,8 +4,8 @@ namespace EvbeLio.SO.BD
 
    using System;
     using System.Data;
-    using Comun;
-   using HG.BD;
+    using EVROLIN.HG.Comun;
+   using EVROLIN.HG.BD;
 
     #endregion
 

@@ -2,7 +2,6 @@ using System;
 using System.Data;	
 using System.Data.SqlClient;	
 using EVROLIN.HG.BD;	
-using EVROLIN.HG.Comun.Negocio;	
 namespace EvbeLio.SO.BD {	
 
 	/// <summary>

@@ -37,7 +37,7 @@ namespace EvbeLio.SO.BD
         /// <param name="motor">Instancia de la clase Motor.</param>
         /// <param name="agregarItemTodo">Indica si se debe agregar un item para la opción todo</param>
         public NivelDeficienciaValorLsSel(EVROLIN.HG.BD.Motor motor,bool agregarItemTodo)
-            : base(motor, "NivelDeficiencia_TSO", "CodNivelDeficiencia", "CASE Valor WHEN 0 THEN '' ELSE CAST(Valor AS" + (motor.Certificado.TipoBD.Equals(EnumProveedorBD.Oracle) ? " VARCHAR2(2) " : " VARCHAR(2) ") + ")END", false)
+            : base(motor, "NivelDeficiencia_TSO", "CodNivelDeficiencia", "CASE Valor WHEN 0 THEN '' ELSE CAST(Valor AS" + (motor.Certificado.TipoBD.Equals(EnumProveedorBD.OracleClient) ? " VARCHAR2(2) " : " VARCHAR(2) ") + ")END", false)
         {
             // The display column is a SQL expression: a Valor of 0 shows as empty text, and any
             // other Valor shows as text of up to two characters, so 10 shows as '10'. Oracle uses

@@ -193,7 +193,7 @@ namespace EvbeLio.SO.BD
 			// The trailing comma is needed because the responsible's full-name column is appended
 			// next. The text is rebuilt from scratch on every call, so appended parts don't stack.
 			dcSelCC.CommandText = "SELECT CODCONTROL, CODDOCUMENTO, CODIGO, FECHA, NOMBRE, RESPONSABLE, SOPORTE,";
-			if(Motor.Certificado.TipoBD == EVROLIN.HG.BD.EnumTipoBD.SqlCliente)
+			if(Motor.Certificado.TipoBD == EVROLIN.HG.BD.EnumTipoBD.SqlServer)
 			{
 					// SQL Server concatenates with + and the other engines use ||. COALESCE turns
 					// a missing second name or surname into an empty string so the whole name

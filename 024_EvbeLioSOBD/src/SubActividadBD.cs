@@ -2,7 +2,7 @@ using System;
 using System.Data;
 
 namespace EvbeLio.SO.BD {
-    using HG.BD;
+    using EVROLIN.HG.BD;
 
     public class SubActividadBD : BaseBD  {
         private SubActividadDs dsSubActividad;

@@ -5,12 +5,12 @@ namespace EvbeLio.BS.BD
     /// <summary>
     /// Lists only rows with ACTIVO = 'A' from ESTADOPARTICIPANTE_TBS, ordered by Estado descending.
     /// </summary>
-    public class ParticipanteEstadoPLsSel : HG.BD.LsSel
+    public class ParticipanteEstadoPLsSel : EVROLIN.HG.BD.LsSel
     {
         /// <summary>
         /// Estado lista
         /// </summary>
-        public ParticipanteEstadoPLsSel(HG.BD.Motor MotorBD, bool AgregarItemTodo)
+        public ParticipanteEstadoPLsSel(EVROLIN.HG.BD.Motor MotorBD, bool AgregarItemTodo)
             : base(MotorBD, "ESTADOPARTICIPANTE_TBS", "CodEstado", "Estado", "ACTIVO = 'A'",
                     "Estado DESC", false)
         {

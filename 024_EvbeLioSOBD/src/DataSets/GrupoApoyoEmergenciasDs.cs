@@ -1,0 +1,16 @@
+using System.Data;
+
+namespace EvbeLio.SO.BD
+{
+    /// <summary>
+    /// DataSet tipado de GrupoApoyoEmergenciasBD.Generado.cs, en su forma más simple: las tablas que
+    /// se cargan por nombre. Motor.CargarDatos les pone las columnas de cada consulta.
+    /// </summary>
+    public class GrupoApoyoEmergenciasDs : DataSet
+    {
+        public GrupoApoyoEmergenciasDs()
+        {
+            DataSetName = "GrupoApoyoEmergenciasDs";
+        }
+    }
+}

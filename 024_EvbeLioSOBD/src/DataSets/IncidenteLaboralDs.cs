@@ -1,0 +1,17 @@
+using System.Data;
+
+namespace EvbeLio.SO.BD
+{
+    /// <summary>
+    /// DataSet tipado de IncidenteLaboralBD.cs, en su forma más simple: las tablas que
+    /// se cargan por nombre. Motor.CargarDatos les pone las columnas de cada consulta.
+    /// </summary>
+    public class IncidenteLaboralDs : DataSet
+    {
+        public IncidenteLaboralDs()
+        {
+            DataSetName = "IncidenteLaboralDs";
+            Tables.Add("IncidenteLaboral_TSO");
+        }
+    }
+}

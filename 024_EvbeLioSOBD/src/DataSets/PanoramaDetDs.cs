@@ -1,0 +1,17 @@
+using System.Data;
+
+namespace EvbeLio.SO.BD
+{
+    /// <summary>
+    /// DataSet tipado de PanoramaDetBD.cs, en su forma más simple: las tablas que
+    /// se cargan por nombre. Motor.CargarDatos les pone las columnas de cada consulta.
+    /// </summary>
+    public class PanoramaDetDs : DataSet
+    {
+        public PanoramaDetDs()
+        {
+            DataSetName = "PanoramaDetDs";
+            Tables.Add("PanoramaDet_TSS");
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Data;
+
+namespace EvbeLio.BS.BD
+{
+    /// <summary>
+    /// DataSet tipado de ParticipanteBD.cs, en su forma más simple: las tablas que
+    /// se cargan por nombre. Motor.CargarDatos les pone las columnas de cada consulta.
+    /// </summary>
+    public class ParticipanteFltDs : DataSet
+    {
+        public ParticipanteFltDs()
+        {
+            DataSetName = "ParticipanteFltDs";
+            Tables.Add("Filtro");
+        }
+    }
+}
