@@ -31,6 +31,14 @@ namespace EvbeLio.BS.BD
                 Columns.Add("CODTIPODATODIGITAL", typeof(decimal));
             }
 
+            public DATODIGITALXPARTICIPANTE_TBSRow AddDATODIGITALXPARTICIPANTE_TBSRow(decimal CODDATODIGITALXPARTICIPANTE, string NUMDOCPARTICIPANTE, decimal CODEQUIPO, string NOMBRE, byte[] ARCHIVO, decimal KBYTES, string FORMATO, DateTime FECHACREACION, decimal CODTIPODATODIGITAL)
+            {
+                DATODIGITALXPARTICIPANTE_TBSRow row = (DATODIGITALXPARTICIPANTE_TBSRow)NewRow();
+                row.ItemArray = new object[] { CODDATODIGITALXPARTICIPANTE, NUMDOCPARTICIPANTE, CODEQUIPO, NOMBRE, ARCHIVO, KBYTES, FORMATO, FECHACREACION, CODTIPODATODIGITAL };
+                Rows.Add(row);
+                return row;
+            }
+
             protected override Type GetRowType()
             {
                 return typeof(DATODIGITALXPARTICIPANTE_TBSRow);
