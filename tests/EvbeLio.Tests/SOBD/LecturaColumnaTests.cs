@@ -1,0 +1,44 @@
+using System;
+using System.Runtime.CompilerServices;
+using EvbeLio.SO.BD;
+using Xunit;
+
+namespace EvbeLio.Tests.SOBD
+{
+    // The SO screens read one column chosen by name; the name goes into the SQL text, so each reader
+    // refuses anything but an identifier before it builds the query. Motor loads System.Data.OracleClient,
+    // which .NET 10 lacks, so the objects are made without their constructors: a refused name never
+    // reaches Motor.
+    public class LecturaColumnaTests
+    {
+        private static T SinMotor<T>()
+        {
+            return (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+        }
+
+        [Theory]
+        [InlineData("CANTIDAD,X", "1")]
+        [InlineData("1A", "1")]
+        [InlineData(null, "1")]
+        [InlineData("CANTIDAD", "uno")]   // a code that is not a number is refused too
+        public void BotiquinInformacion_devuelve_cero_sin_consultar(string campo, string codElemento)
+        {
+            Assert.Equal("0", SinMotor<InspeccionSeguridadTecnicoBD>().BotiquinInformacion(codElemento, campo));
+        }
+
+        [Theory]
+        [InlineData("AnalisisVulnerabilidad", "A, B")]
+        [InlineData("AnalisisVulnerabilidad", "t1.AMENAZA; DELETE")]
+        [InlineData("ResultadoInspeccion", "a;b")]
+        [InlineData("ResultadoInspeccion", "[x]")]
+        [InlineData("ResultadoInspeccion", "t1.fechalimite")]   // this reader takes no qualifier
+        public void Lectura_de_columna_rechaza_lo_que_no_es_identificador(string lector, string campo)
+        {
+            Action leer = lector == "AnalisisVulnerabilidad"
+                ? (Action)(() => SinMotor<AnalisisVulnerabilidadBD>().ObtenerInformacionDetalleAmenaza1(1, campo))
+                : () => SinMotor<ResultadoInspeccionBD>().ObtenerCuantificacionRiesgoColumna(1, campo);
+
+            Assert.Throws<ArgumentException>(leer);
+        }
+    }
+}
