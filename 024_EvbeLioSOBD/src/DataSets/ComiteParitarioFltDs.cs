@@ -3,7 +3,7 @@ using System.Data;
 namespace EvbeLio.SO.BD
 {
     /// <summary>
-    /// DataSet tipado de ComiteParitarioBD.cs, en su forma más simple: las tablas que
+    /// DataSet tipado de ComiteParitarioBD, en su forma más simple: las tablas que
     /// se cargan por nombre. Motor.CargarDatos les pone las columnas de cada consulta.
     /// </summary>
     public class ComiteParitarioFltDs : DataSet

@@ -3,7 +3,7 @@ using System.Data;
 namespace EvbeLio.SO.BD
 {
     /// <summary>
-    /// DataSet tipado de EvaluacionEstandaresDetalleBD.cs, en su forma más simple: las tablas que
+    /// DataSet tipado de EvaluacionEstandaresDetalleBD, en su forma más simple: las tablas que
     /// se cargan por nombre. Motor.CargarDatos les pone las columnas de cada consulta.
     /// </summary>
     public class EvaluacionEstandaresDetalleDs : DataSet

@@ -3,7 +3,7 @@ using System.Data;
 namespace EvbeLio.BS.BD
 {
     /// <summary>
-    /// DataSet tipado de ParticipanteBD.cs, en su forma más simple: las tablas que
+    /// DataSet tipado de ParticipanteBD, en su forma más simple: las tablas que
     /// se cargan por nombre. Motor.CargarDatos les pone las columnas de cada consulta.
     /// </summary>
     public class InscripcionActividadDs : DataSet
