@@ -4,10 +4,6 @@ using System.Linq;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EvbeLio.FM.Modelo.Entidades;
-using EvbeLio.FM.Modelo.CLDataSets;
-using EvbeLio.HG.Modelo.CLDataSets;
-using EvbeLio.CL.Modelo.CLDataSets;
 namespace EvbeLio.CL.BD
 {
     /// <summary>
@@ -239,7 +235,7 @@ namespace EvbeLio.CL.BD
                            " + Motor.Sql.Owner() + @"cuotas_frcl(L.codnomina, V.numvinculacion, C.codconcepto, " + Motor.Sql.Owner() + @"configuracion_frh(1014), L.valortotal, L.valoracumulado, L.valornovperiodica)
                            " + Motor.Sql.Concat() + @" 
                            CASE
-                               WHEN (L.valornovocasional IS NOT NULL) THEN ' ('" + Motor.Sql.Concat() + @" " + ((Motor.Certificado.TipoBD == EnumTipoBD.SqlClient) ? " CONVERT(VARCHAR, L.valornovocasional) " : " L.valornovocasional ") + Motor.Sql.Concat() + @" ')' ELSE '' 
+                               WHEN (L.valornovocasional IS NOT NULL) THEN ' ('" + Motor.Sql.Concat() + @" " + ((Motor.Certificado.TipoBD == EnumTipoBD.SqlServer) ? " CONVERT(VARCHAR, L.valornovocasional) " : " L.valornovocasional ") + Motor.Sql.Concat() + @" ')' ELSE '' 
                            END as ""Cuotas""
                     FROM Vinculacion_VIPP V
                     JOIN " + tablaLiquidacion + @" L ON L.NUMVINCULACION = V.NUMVINCULACION

@@ -3,6 +3,9 @@ using System.Linq;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
+using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad_MPE_TO;
+using FendaNo.Modelo.PE;
+using AuxilioRespuesta_MPE = FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {

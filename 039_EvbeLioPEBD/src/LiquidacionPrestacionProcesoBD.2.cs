@@ -8,6 +8,10 @@ using LinqKit;
 using System.Data.Entity;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using PrestacionLiquidacionDet_M = FendaNo.Modelo.PE.TO.PrestacionLiquidacionDet_M_TO;
 
 namespace EvbeLio.PE.BD
 {

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Linq.Dynamic.Core;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.BD
 {

@@ -1,0 +1,10 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoRespuestaBD.
+    /// </summary>
+    public class TrasladoResultado_MPE
+    {
+        public decimal CODRESULTBONOSTRASLADOS { get; set; }
+    }
+}
