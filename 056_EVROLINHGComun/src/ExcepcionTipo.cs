@@ -21,6 +21,14 @@ namespace EVROLIN.HG.Comun
         /// <summary>
         /// Excepcion de tipo Error que informa que una acción se no se ha realizado
         /// </summary>
-        ERROR = 4
+        ERROR = 4,
+        // Names under which the web base classes (058 IUserControl, IUserControlFiltro, GestorConsultaUC,
+        // ProcesoContinuoController) read these kinds; the last three are kinds of their own.
+        Informacion = INFORMACION,
+        Advertencia = ADVERTENCIA,
+        Error = ERROR,
+        Interrogacion = 5,
+        Cuerpo = 6,
+        Aplicacion = 7
     }
 }

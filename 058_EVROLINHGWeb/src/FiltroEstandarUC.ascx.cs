@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.Rpt.Proceso;
 
 namespace EVROLIN.HG.Web
 {

@@ -58,7 +58,8 @@ namespace EVROLIN.HG.Web
 
         public abstract void Configuracion();
 
-        public abstract void Eliminar(Dictionary<string, string> ParametrosReservados);
+        // virtual: many screens have no Eliminar (the toolbar calls it only when ConfigurarBotones enables it)
+        public virtual void Eliminar(Dictionary<string, string> ParametrosReservados) { }
 
         /// <summary>
         /// Permite configurar los botones Eliminar, Editar, Nuevo y Guardar. Si no se implementan estos botones, entonces no serán visibles.

@@ -54,7 +54,8 @@ namespace EVROLIN.HG.Web
 
         public abstract void Exportar();
 
-        public abstract void Descargar(Dictionary<string, string> ParametrosReservados);
+        // virtual: many screens have no Descargar (the toolbar calls it only when ConfigurarBotones enables it)
+        public virtual void Descargar(Dictionary<string, string> ParametrosReservados) { }
 
         public bool bImplementaExportar
         {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using EvbeLio.Rpt.Proceso;
 using EVROLIN.HG.Proceso;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.BD;

@@ -6,8 +6,6 @@ namespace EVROLIN.HG.Web.Controllers
     using System.Web;
     using System.Web.Mvc;
     using System.Web.Mvc.Ajax;
-    using EVROLIN.HG.BD.Models;
-    using EVROLIN.HG.Web.Controles;
 
     #endregion Using
 

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.Mvc;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Web.Models;
 using EvbeLio.HG.BD;
 using EvbeLio.HG.Modelo;
 

@@ -1,11 +1,7 @@
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BDCatalogos;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Colecciones;
-using EVROLIN.HG.Modelo.Exepciones;
 using EvbeLio.HG.BD;
 using EvbeLio.HG.Modelo;
-using EvbeLio.Rpt.Proceso;
 using System;
 using System.Web;
 using System.Web.Mvc;

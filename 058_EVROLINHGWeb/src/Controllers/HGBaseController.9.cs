@@ -1,6 +1,5 @@
 using EVROLIN.HG.BD;
 using EvbeLio.HG.BD;
-using EVROLIN.HG.Web.Helper;
 using System;
 using System.Web.Mvc;
 

@@ -15,7 +15,7 @@ namespace EVROLIN.HG.Web.Controllers
     /// Agrupa toda la lógica y gestión basica de los control: Validaciones, Session , TempData , ViewBag
     /// </summary>
     [AuthorizeAttribute]
-    public class HGBaseController :  Controller
+    public partial class HGBaseController :  Controller
     {
         #region "Propiedades"
         private Motor motor;

@@ -1,6 +1,5 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.NTS.MD;
 using System.Web;
 using System.Web.Mvc;
 
