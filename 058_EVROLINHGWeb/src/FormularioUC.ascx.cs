@@ -7,8 +7,6 @@ using System.Web.UI.WebControls;
 using System.Xml;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
-using EVROLIN.NTF.BD;
-using EVROLIN.NTS.BD;
 
 namespace EVROLIN.HG.Web
 {

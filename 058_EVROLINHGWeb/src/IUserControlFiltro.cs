@@ -48,13 +48,14 @@ namespace EVROLIN.HG.Web
             }
         }
 
-        public abstract void Configuracion();
+        // virtual: the filters and the toolbar (PanelSuperiorUC, itself a filter) implement only what they use; the toolbar
+        // calls Eliminar/Exportar only when ConfigurarBotones enables them, and Descargar is called by no toolbar
+        public virtual void Configuracion() { }
 
-        public abstract void Eliminar(Dictionary<string, string> ParametrosReservados);
+        public virtual void Eliminar(Dictionary<string, string> ParametrosReservados) { }
 
-        public abstract void Exportar();
+        public virtual void Exportar() { }
 
-        // virtual: many screens have no Descargar (the toolbar calls it only when ConfigurarBotones enables it)
         public virtual void Descargar(Dictionary<string, string> ParametrosReservados) { }
 
         public bool bImplementaExportar

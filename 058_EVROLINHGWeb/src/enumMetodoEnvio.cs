@@ -12,6 +12,10 @@ namespace EVROLIN.HG.Web
         ServerTransfer,
         ResponseRedirect,
         ResponseWriteFile,
-        ResponseTransmitFile
+        ResponseTransmitFile,
+        // read by 012's ReporteVer: SinLiCommandLine takes the older send (EnvioAnterior), and for an employee's digital
+        // file is turned into Servicio, which EnvioArchivo sends as its default (WriteFile)
+        SinLiCommandLine,
+        Servicio
     }
 }

@@ -10,6 +10,11 @@ namespace EVROLIN.HG.Web
         /// </summary>
         Llamador = 1,
         Especifico,
-        AutoLLamarse
+        AutoLLamarse,
+        // modes that 012's screens store in Session["Navegar"] (ArchivoFltUC, ListaFltUC, TablasMaestras2UC)
+        EnEjecucion,
+        modo_Nuevo,
+        Gestion,
+        Insercion
     }
 }
