@@ -1,0 +1,118 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+namespace EvbeLio.Tests.HGWeb
+{
+    /// <summary>
+    /// Serves build/EvbeLio.Web/bin/sitio with the stand-in host under Mono (as the README's start command), with one probe
+    /// page written beside the site's pages for the run: the HG user controls need the host page and a signed-in session,
+    /// which need the database, so the probe loads them by LoadControl inside a real ASP.NET request instead.
+    /// </summary>
+    public sealed class SitioHG : IDisposable
+    {
+        public const int Puerto = 18058;
+        readonly Process proceso;
+        readonly string sonda;
+        public readonly HttpClient Cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false })
+        {
+            BaseAddress = new Uri("http://127.0.0.1:" + Puerto + "/"),
+            Timeout = TimeSpan.FromSeconds(180)
+        };
+
+        public SitioHG()
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaHG058.aspx");
+            File.WriteAllText(sonda, Sonda);
+            var inicio = new ProcessStartInfo("mono") { WorkingDirectory = raiz, RedirectStandardOutput = true, RedirectStandardError = true };
+            inicio.ArgumentList.Add("stubs/HostWeb/bin/Debug/net48/HostWeb.exe");
+            inicio.ArgumentList.Add("build/EvbeLio.Web/bin/sitio");
+            inicio.ArgumentList.Add(Puerto.ToString());
+            proceso = Process.Start(inicio)!;
+            proceso.BeginOutputReadLine();
+            proceso.BeginErrorReadLine();
+            var limite = DateTime.Now.AddSeconds(60);
+            while (true)
+            {
+                try { using (new TcpClient("127.0.0.1", Puerto)) break; }
+                catch (SocketException) when (DateTime.Now < limite && !proceso.HasExited) { Thread.Sleep(250); }
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!proceso.HasExited) proceso.Kill();
+            proceso.Dispose();
+            File.Delete(sonda);
+        }
+
+        // ?uc=path: loads the control and names each control field its code-behind declares that the markup leaves null.
+        // ?tipo=Name&filtro=0|1: IUserControl / IUserControlFiltro.MostrarMensajes(text, kind) and the session keys it sets.
+        const string Sonda = @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Load(object s, EventArgs e) {
+  Response.ContentType = ""text/plain"";
+  if (Request[""uc""] != null) {
+    var c = LoadControl(Request[""uc""]);
+    string faltan = """";
+    for (var t = c.GetType().BaseType; t != null && t.Namespace != ""System.Web.UI""; t = t.BaseType)
+      foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+        if (typeof(Control).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null) faltan += f.Name + "" "";
+    Response.Write(c.GetType().BaseType.FullName + "":"" + faltan.Trim());
+  } else {
+    Session.Clear();
+    var tipo = (EVROLIN.HG.Comun.ExcepcionTipo)Enum.Parse(typeof(EVROLIN.HG.Comun.ExcepcionTipo), Request[""tipo""]);
+    if (Request[""filtro""] == ""1"") ((EVROLIN.HG.Web.IUserControlFiltro)LoadControl(""~/PanelSuperiorUC.ascx"")).MostrarMensajes(""texto"", tipo);
+    else ((EVROLIN.HG.Web.IUserControl)LoadControl(""~/HG/ProcesoEstadoUC.ascx"")).MostrarMensajes(""texto"", tipo);
+    Response.Write(Session[""MENSAJE_RESULTADO_TIPO""] + "":"" + Session[""MENSAJE_RESULTADO_TEXTO""]);
+  }
+}
+</script>";
+    }
+
+    public class ControlesHGTests : IClassFixture<SitioHG>
+    {
+        readonly SitioHG sitio;
+        public ControlesHGTests(SitioHG sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // batch process status, the redirect target of the launchers (IdControl=HG/ProcesoEstadoUC)
+        [InlineData("~/HG/ProcesoEstadoUC.ascx", "EVROLIN.HG.Web.ProcesoEstadoUC")]
+        // notes widget of the home screen (012's Inicio.ascx registers ~/HG/NotaCrear.ascx)
+        [InlineData("~/Inicio.ascx", "EvbeLio.Web.Inicio")]
+        [InlineData("~/HG/FavoritosAdminUC.ascx", "EVROLIN.HG.Web.FavoritosAdminUC")]
+        [InlineData("~/HG/NotaBuscarFlt.ascx", "EVROLIN.HG.Web.NotaBuscarFltUC")]
+        public async Task El_marcado_de_cada_control_HG_compila_y_trae_los_controles_de_su_codigo(string uc, string clase)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
+            Assert.Equal(clase + ":", texto);
+        }
+
+        [Theory]
+        // message kind -> the bootstrap class the host page shows; the entry forms (IUserControl) keep only
+        // error/information/warning, the filters (IUserControlFiltro) every kind
+        [InlineData("0", "Informacion", "success:texto")]
+        [InlineData("0", "Advertencia", "warning:texto")]
+        [InlineData("0", "Error", "danger:texto")]
+        [InlineData("0", "Interrogacion", ":")]
+        [InlineData("1", "Interrogacion", "info:texto")]
+        [InlineData("1", "Cuerpo", "success:texto")]
+        public async Task MostrarMensajes_deja_en_sesion_la_clase_del_mensaje(string filtro, string tipo, string esperado)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?filtro=" + filtro + "&tipo=" + tipo);
+            Assert.Equal(esperado, texto);
+        }
+
+        [Fact]
+        public async Task RecursosController_es_servido_por_la_ruta_del_modulo()
+        {
+            // HG/Recursos/Obtener reads the labels service (localhost:54197, absent here): MVC serves the route.
+            var respuesta = await sitio.Cliente.GetAsync("HG/Recursos/Obtener?Codmodulo=HG&Cultura=es&CodigoEtiqueta=X&texto=Y");
+            Assert.True(respuesta.Headers.Contains("X-AspNetMvc-Version"));
+        }
+    }
+}
