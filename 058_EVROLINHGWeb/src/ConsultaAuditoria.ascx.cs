@@ -81,7 +81,7 @@ namespace EVROLIN.HG.Web
             if (!IsPostBack)
             {
 
-                dtt1 = class_consulauditoria.consulta_accionauditoria(Motor, class_consulauditoria.sqlusuarios);
+                dtt1 = class_consulauditoria.consulta_accionauditoria(Motor, class_consulauditoria.get_sqlusuarios());
                 drp_usuarios = fill_combos(dtt1, drp_usuarios);
             }
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using EvbeLio.Rpt.Proceso;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
@@ -863,10 +864,10 @@ namespace EVROLIN.HG.Web
             {
                 switch (Motor.Certificado.ProveedorBD)
                 {
-                    case EnumProveedorBD.Oracle:
+                    case EnumProveedorBD.OracleClient:
                         Consulta = Consulta.Replace(":" + o.Key.ToString(), "'" + o.Value.ToString().Replace("'", "''") + "'");
                         break;
-                    case EnumProveedorBD.SQLServer:
+                    case EnumProveedorBD.SqlClient:
                         Consulta = Consulta.Replace("@" + o.Key.ToString(), "'" + o.Value.ToString().Replace("'", "''") + "'");
                         break;
                 }
@@ -1304,11 +1305,11 @@ namespace EVROLIN.HG.Web
                 string VistaSql = FiltroVista.Substring(FiltroVista.Length - 2, 2);
 
                 if (EsFiltroSqlFrom)
-                    Guid = Exportar.GenerarExportar("Filtro " + FiltroVista.Replace("_VU" + VistaSql, string.Empty), VistaSql, "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer) ? "TOP 5000" : string.Empty) + " " + Encabezados + " FROM " + FiltroSqlFrom + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND ROWNUM < 5001" : string.Empty));
+                    Guid = Exportar.GenerarExportar("Filtro " + FiltroVista.Replace("_VU" + VistaSql, string.Empty), VistaSql, "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "TOP 5000" : string.Empty) + " " + Encabezados + " FROM " + FiltroSqlFrom + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND ROWNUM < 5001" : string.Empty));
                 else if(EsFiltroSqlCommand)
-                    Guid = Exportar.GenerarExportar("Filtro " + FiltroVista.Replace("_VU" + VistaSql, string.Empty), VistaSql, "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer) ? "TOP 5000" : string.Empty) + " " + Encabezados + " FROM " + FiltroVista + " WHERE 1=1 " + FiltroCommandWhere + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND ROWNUM < 5001" : string.Empty));
+                    Guid = Exportar.GenerarExportar("Filtro " + FiltroVista.Replace("_VU" + VistaSql, string.Empty), VistaSql, "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "TOP 5000" : string.Empty) + " " + Encabezados + " FROM " + FiltroVista + " WHERE 1=1 " + FiltroCommandWhere + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND ROWNUM < 5001" : string.Empty));
                 else                
-                    Guid = Exportar.GenerarExportar("Filtro " + FiltroVista.Replace("_VU" + VistaSql, string.Empty), VistaSql, "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer) ? "TOP 5000" : string.Empty) + " " + Encabezados + " FROM " + FiltroVista + " WHERE 1=1 " + FiltroSqlWhere + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND ROWNUM < 5001" : string.Empty));
+                    Guid = Exportar.GenerarExportar("Filtro " + FiltroVista.Replace("_VU" + VistaSql, string.Empty), VistaSql, "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "TOP 5000" : string.Empty) + " " + Encabezados + " FROM " + FiltroVista + " WHERE 1=1 " + FiltroSqlWhere + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND ROWNUM < 5001" : string.Empty));
 
                 //Resultado Procesar
                 MostrarMensajeExito("Se creó la petición " + Guid + " en donde encontrará la información exportada.");

@@ -57,7 +57,7 @@ namespace EVROLIN.HG.Web
             if (!this.Page.IsPostBack)
             {
                 // Bound on the first load only. View state keeps the items on postbacks.
-                ParametroTipoLsSel sel = new ParametroTipoLsSel(Motor);
+                ParametroTipoLsSel sel = new ParametroTipoLsSel(Motor, false);
                 sel.CargarDatos();
                 ddlCodParametroTipo.DataSource = sel.DataSource;
                 ddlCodParametroTipo.DataTextField = sel.DataTextField;

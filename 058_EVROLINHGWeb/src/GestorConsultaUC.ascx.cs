@@ -778,7 +778,7 @@ namespace EVROLIN.HG.Web
             using (GestorConsultaPrc Prc = new GestorConsultaPrc(Motor))
             {
                 Prc.CargarParamEntradaObligatorio(CodConsulta);
-                dtConsulta = Prc.bdGestorConsulta.DataSourceParamEntradaObligatorio;
+                dtConsulta = (GestorConsultaDs.ParamEntradaObligatorioDataTable)Prc.bdGestorConsulta.DataSourceParamEntradaObligatorio;
             }
 
             if (dtConsulta.Rows.Count == 0)
@@ -908,7 +908,7 @@ namespace EVROLIN.HG.Web
             {
                 Prc.CargarParametros(CodConsulta);
 
-                GestorConsultaDs.ParametroDataTable dtParam = Prc.bdGestorConsulta.DataSourceParametro;
+                GestorConsultaDs.ParametroDataTable dtParam = (GestorConsultaDs.ParametroDataTable)Prc.bdGestorConsulta.DataSourceParametro;
 
                 lblMensaje.Text = "";
 
@@ -984,7 +984,7 @@ namespace EVROLIN.HG.Web
                 {
                     Prc.CargarParametro(Tabla, Columna);
 
-                    dtParametro = Prc.bdGestorConsulta.DataSourceParametroEntrada;
+                    dtParametro = (GestorConsultaDs.ParametroEntradaDataTable)Prc.bdGestorConsulta.DataSourceParametroEntrada;
 
                     if (dtParametro.Rows.Count == 1)
                     {

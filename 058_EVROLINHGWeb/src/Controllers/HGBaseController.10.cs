@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using EvbeLio.Rpt.Proceso;
 using EVROLIN.HG.Proceso;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.BD;
@@ -40,7 +41,7 @@ namespace EVROLIN.HG.Web.Controllers
         public ContentResult BuscarProgramacionHorasDescripcion(string Codigo)
         {
             string descripcion = string.Empty;
-            using (Humano.HG.BD.ClasesGeneralesHGBD db = new Humano.HG.BD.ClasesGeneralesHGBD(Motor))
+            using (EvbeLio.HG.BD.ClasesGeneralesHGBD db = new EvbeLio.HG.BD.ClasesGeneralesHGBD(Motor))
             {
                 if (!string.IsNullOrWhiteSpace(Codigo))
                     descripcion = db.ValidarProgramacionHoras(Codigo);
@@ -61,7 +62,7 @@ namespace EVROLIN.HG.Web.Controllers
             long codPeticion = 0;
             using (ExportarFiltroPrc ExportarFiltroPrc = new ExportarFiltroPrc(Motor))
             {
-                string Sql = "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlServer) ? "TOP 5000" : string.Empty) + " * FROM " + NombreVistaUsuario + " WHERE 1=1 " + sqlWhere + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND ROWNUM < 5001" : string.Empty);
+                string Sql = "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "TOP 5000" : string.Empty) + " * FROM " + NombreVistaUsuario + " WHERE 1=1 " + sqlWhere + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND ROWNUM < 5001" : string.Empty);
                 codPeticion = ExportarFiltroPrc.GenerarExportar("Filtro " + Area + " " + Url.RequestContext.RouteData.Values["controller"].ToString() + " ", CodModulo, Sql);
                 Mensajes.Agregar("Se creó la petición " + codPeticion.ToString() + " en donde encontrará la información exportada.");
                 MostrarMensajes(Mensajes);
@@ -74,7 +75,7 @@ namespace EVROLIN.HG.Web.Controllers
             long codPeticion = 0;
             using (ExportarFiltroPrc ExportarFiltroPrc = new ExportarFiltroPrc(Motor))
             {
-                Sql = "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlServer) ? "TOP 5000" : string.Empty) + " * FROM (" + Sql + ") WHERE 1=1 " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND ROWNUM < 5001" : string.Empty);
+                Sql = "SELECT " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "TOP 5000" : string.Empty) + " * FROM (" + Sql + ") WHERE 1=1 " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND ROWNUM < 5001" : string.Empty);
                 codPeticion = ExportarFiltroPrc.GenerarExportar("Filtro " + Area + " " + Url.RequestContext.RouteData.Values["controller"].ToString() + " ", CodModulo, Sql);
                 Mensajes.Agregar("Se creó la petición " + codPeticion.ToString() + " en donde encontrará la información exportada.");
                 MostrarMensajes(Mensajes);
@@ -88,7 +89,7 @@ namespace EVROLIN.HG.Web.Controllers
                 Dictionary<string, string> parametrosVisibles = new Dictionary<string, string>();
                 Dictionary<string, string> parametrosOcultos = new Dictionary<string, string>();
                 string tags = string.Empty;
-                FiltroEstandarPrc.CargarFiltroCommandMVC(string.Empty, null, ref parametrosVisibles, ref parametrosOcultos, ref tags, null, sVistaUsuario);
+                FiltroEstandarPrc.CargarFiltroCommandMVC(string.Empty, null, out parametrosVisibles, out parametrosOcultos, out tags, null, sVistaUsuario);
             }
         }
 
@@ -143,7 +144,7 @@ namespace EVROLIN.HG.Web.Controllers
             {
                 RepositorioNASPrc repositorioNAS = new RepositorioNASPrc();
                 var rutaArchivo = repositorioNAS.DescargarDocumento(System.IO.Path.Combine("Archivos", "HabeasData"), "Politica-tratamiento-datos.pdf");
-                string contentType = MimeTypes.GetContentType("Politica-tratamiento-datos.pdf");
+                string contentType = MimeTypesUtil.GetContentType("Politica-tratamiento-datos.pdf");
 
                 return File(rutaArchivo, contentType, "Politica-tratamiento-datos.pdf");
             }

@@ -252,7 +252,7 @@ namespace EVROLIN.HG.Web.Controllers
 
         public PartialViewResult BuscarEmpleado(string CampoCodigo="CodEmpleado", string CampoDescripcion="Empleado", string CodEmpleado = "", string Empleado = "", string CampoEtiqueta = "Empleado", bool EsRequerido = false, bool CampoDescripcionHabilitado = false, string Clase = "", bool disabled = false)
         {
-            ViewBag.JsBuscar = BuscarJs.BuscarEmpleado("", CampoCodigo, CampoDescripcion);
+            ViewBag.JsBuscar = BuscarJs.BuscarEmpleadoConPostBackIl("", CampoCodigo, CampoDescripcion);
             ViewBag.CampoCodigo = CampoCodigo;
             ViewBag.CampoDescripcion = CampoDescripcion;
             ViewBag.Codigo = CodEmpleado;
