@@ -86,6 +86,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/Inicio.ascx", "EvbeLio.Web.Inicio")]
         [InlineData("~/HG/FavoritosAdminUC.ascx", "EVROLIN.HG.Web.FavoritosAdminUC")]
         [InlineData("~/HG/NotaBuscarFlt.ascx", "EVROLIN.HG.Web.NotaBuscarFltUC")]
+        // dynamic forms (IdControl=HG/FormularioUC)
+        [InlineData("~/HG/FormularioUC.ascx", "EVROLIN.HG.Web.FormularioUC")]
         public async Task El_marcado_de_cada_control_HG_compila_y_trae_los_controles_de_su_codigo(string uc, string clase)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
