@@ -51,12 +51,15 @@ namespace EvbeLio.Tests.HGWeb
         }
 
         // ?uc=path: loads the control and names each control field its code-behind declares that the markup leaves null.
+        // ?vista=path: compiles a Razor view as MVC would and gives its base page type.
         // ?tipo=Name&filtro=0|1: IUserControl / IUserControlFiltro.MostrarMensajes(text, kind) and the session keys it sets.
         const string Sonda = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
 protected void Page_Load(object s, EventArgs e) {
   Response.ContentType = ""text/plain"";
-  if (Request[""uc""] != null) {
+  if (Request[""vista""] != null) {
+    Response.Write(System.Web.Compilation.BuildManager.GetCompiledType(Request[""vista""]).BaseType.Name);
+  } else if (Request[""uc""] != null) {
     var c = LoadControl(Request[""uc""]);
     string faltan = """";
     for (var t = c.GetType().BaseType; t != null && t.Namespace != ""System.Web.UI""; t = t.BaseType)
@@ -107,6 +110,19 @@ protected void Page_Load(object s, EventArgs e) {
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?filtro=" + filtro + "&tipo=" + tipo);
             Assert.Equal(esperado, texto);
+        }
+
+        [Theory]
+        // HGBaseController's partials for every module's screens, and the HG controllers' entry views
+        [InlineData("~/Views/Shared/Buscar.cshtml", "WebViewPage`1")]
+        [InlineData("~/Views/Shared/MensajeValidacion.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Procesos/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/ProcesoContinuo/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
+        public async Task Las_vistas_HG_compilan_como_vistas_MVC(string vista, string basePagina)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
+            Assert.Equal(basePagina, texto);
         }
 
         [Fact]
