@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using Motor = EVROLIN.HG.BD.BasicoBD;
 
 namespace EvbeLio.CL.BD
 {
@@ -147,7 +146,7 @@ namespace EvbeLio.CL.BD
                      and VD.FechaIni=(Select Max(FechaIni) from VinculacionDet_TPP VD2
                                       where V.NumVinculacion = VD2.NumVinculacion
                                             and VD2.TipoReg!=4 and VD2.FechaIni<={Motor.Sql.Fecha(FechaFin)}
-                                            and ( (VD2.FechaFin is null or VD2.FechaFin>={Motor.Sql.Fecha(FechaIni)} OR (V.RETIROFECHALIQ IS NOT NULL AND V.RETIROFECHALIQ >= { Motor.Sql.Fecha(FechaIni)})) OR (V.RETIROFECHALIQ IS NOT NULL AND V.RETIROFECHALIQ < {Motor.Sql.Fecha(FechaIni)} AND EXISTS(SELECT { (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.SqlServer ? " TOP 1 " : string.Empty) } 1 FROM { _tablaLiquidacion } L WHERE L.CODEMPLEADO=VD2.CODEMPLEADO AND L.NUMVINCULACION=VD2.NUMVINCULACION AND L.CODPROCESO != 10 AND L.FECHALIQUIDACION BETWEEN {Motor.Sql.Fecha(FechaIni)} AND { Motor.Sql.Fecha(FechaFin) }{ (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.Oracle ? $" AND ROWNUM=1 " : string.Empty) }))" + " )" + $@"
+                                            and ( (VD2.FechaFin is null or VD2.FechaFin>={Motor.Sql.Fecha(FechaIni)} OR (V.RETIROFECHALIQ IS NOT NULL AND V.RETIROFECHALIQ >= { Motor.Sql.Fecha(FechaIni)})) OR (V.RETIROFECHALIQ IS NOT NULL AND V.RETIROFECHALIQ < {Motor.Sql.Fecha(FechaIni)} AND EXISTS(SELECT { (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.SqlClient ? " TOP 1 " : string.Empty) } 1 FROM { _tablaLiquidacion } L WHERE L.CODEMPLEADO=VD2.CODEMPLEADO AND L.NUMVINCULACION=VD2.NUMVINCULACION AND L.CODPROCESO != 10 AND L.FECHALIQUIDACION BETWEEN {Motor.Sql.Fecha(FechaIni)} AND { Motor.Sql.Fecha(FechaFin) }{ (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.OracleClient ? $" AND ROWNUM=1 " : string.Empty) }))" + " )" + $@"
                                       )   and V.CodEmpleado ={Motor.Sql.Numero(CodEmpleado)}";
                 dcSel.CommandText += " order by VD.NumVinculacion, V.FechaIngresoEmpresa";
                 cnBD.Open();

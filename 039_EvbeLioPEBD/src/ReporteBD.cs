@@ -8,6 +8,11 @@ using EVROLIN.HG.BD;
 using System.Data.Entity;
 using LinqKit;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.PE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using ParametroReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroReporte_MH;
+using ParametroTipoReporte_MPE = FendaNo.Modelo.PE.PEParticular.ParametroTipo_MH;
 
 namespace EvbeLio.PE.BD
 {
@@ -113,6 +118,25 @@ namespace EvbeLio.PE.BD
         {
             return _contexto.Peticion_MPE
                 .Where(x => x.CODPETICION == codPeticion).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Archivo generado por una petición, con el nombre y el estado de la petición; null si la
+        /// petición no tiene archivo.
+        /// </summary>
+        public PeticionArchivo_M SeleccionarPeticionArchivo(decimal codPeticion)
+        {
+            return (from p in _contexto.Peticion_MPE
+                    join pa in _contexto.PeticionArchivo_MPE on p.CODPETICION equals pa.CODPETICION
+                    where p.CODPETICION == codPeticion
+                    select new PeticionArchivo_M
+                    {
+                        CODPETICION = p.CODPETICION,
+                        PETICION = p.PETICION,
+                        FORMATO = pa.FORMATO,
+                        ARCHIVOBYTE = pa.ARCHIVO,
+                        ESTADO = p.ESTADO
+                    }).FirstOrDefault();
         }
 
         public List<FirmaDigitalGestionar_MPE> SeleccionarFirmaDigitalGestionar(decimal codPeticion)

@@ -2,7 +2,6 @@ using FendaNo.BD;
 using FendaNo.BD.FM;
 using FendaNo.Comun;
 using FendaNo.Comun.Enums;
-using FendaNo.Modelo.CT;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.ClienteHttp.ApiDorlenex;
@@ -44,7 +43,7 @@ namespace FendaNo.Proceso.FM
 
             var response = await EjecutarAccion(
                                 motor: Motor,
-                                modeloIn: modeloIn,
+                                solicitud: modeloIn,
                                 accion: SeleccionarUltimosAfiliados,
                                 metodoHttp: MetodosHttpEnum.Post,
                                 configuracionUri: "API_SINCRAFICONS"
@@ -281,7 +280,7 @@ namespace FendaNo.Proceso.FM
             {
                 response = await ClienteApiDorlenex.ConsumirApiConfigurada<ValidarAfiliacionResponse_M, ValidarAfiliacionRequest_M>(
                             metodoHttp,
-                            modeloIn: modeloIn,
+                            solicitud: modeloIn,
                             motor,
                             apiDorlenexUrl,
                             configuracionUri
@@ -303,7 +302,7 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<string, T2>(
                         metodoHttp,
-                        modeloIn: modeloIn,
+                        solicitud: modeloIn,
                         motor,
                         apiDorlenexUrl,
                         configuracionUri
@@ -313,7 +312,7 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<T2, string>(
                         metodoHttp,
-                        modeloIn: "",
+                        solicitud: "",
                         motor,
                         apiDorlenexUrl,
                         configuracionUri,

@@ -1,0 +1,11 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Registro de FIRMADIGITALGESTIONAR_TFD, con las columnas que leen y escriben las clases BD de prestaciones.
+    /// </summary>
+    public class FirmaDigitalGestionar_MPE
+    {
+        public decimal CODPETICION { get; set; }
+        public string PASO { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.
+    /// </summary>
+    public class ProcesoAccionSM_MPE
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Registro de TIPOPROCESOFALLO_TPE, con las columnas que leen y escriben las clases BD de prestaciones.
+    /// </summary>
+    public class TipoProcesoFallo_MPE
+    {
+        public decimal CODTIPOPROCESOFALLO { get; set; }
+        public decimal CODTIPOPROCESOFALLOPADRE { get; set; }
+    }
+}

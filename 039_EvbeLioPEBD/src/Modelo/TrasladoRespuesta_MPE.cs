@@ -1,0 +1,20 @@
+using System;
+
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoRespuestaBD.
+    /// </summary>
+    public class TrasladoRespuesta_MPE
+    {
+        public decimal CODPRESTACION { get; set; }
+        public decimal CODACTOADMINISTRATIVO { get; set; }
+        public DateTime? FECHAACTOADMINISTRATIVO { get; set; }
+        public decimal NUMEROACTOADMINISTRATIVO { get; set; }
+        public string MOTIVOACTOADMINISTRATIVO { get; set; }
+        public DateTime? FECHAMODIFICACION { get; set; }
+        public string USUARIOMODIFICACION { get; set; }
+        public DateTime? FECHACREACION { get; set; }
+        public string USUARIOCREACION { get; set; }
+    }
+}
