@@ -51,13 +51,18 @@ namespace EvbeLio.Tests.HGWeb
         }
 
         // ?uc=path: loads the control and names each control field its code-behind declares that the markup leaves null.
+        // ?token=1&tabla=..&condicion=..: the lookup token BuscarJs.BuscarIl puts in the page, read back as 012's Buscar.aspx does.
         // ?vista=path: compiles a Razor view as MVC would and gives its base page type.
         // ?tipo=Name&filtro=0|1: IUserControl / IUserControlFiltro.MostrarMensajes(text, kind) and the session keys it sets.
         const string Sonda = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
 protected void Page_Load(object s, EventArgs e) {
   Response.ContentType = ""text/plain"";
-  if (Request[""vista""] != null) {
+  if (Request[""token""] != null) {
+    string js = EVROLIN.HG.Web.BuscarJs.BuscarIl(Request[""tabla""], ""Codigo"", ""Descripcion"", Request[""condicion""], ""txtCod"", ""txtDesc"");
+    string token = js.Split('\'')[1];
+    Response.Write(EVROLIN.HG.Proceso.Encriptar.Desencripta(token).Replace(@""\'"", ""'""));
+  } else if (Request[""vista""] != null) {
     Response.Write(System.Web.Compilation.BuildManager.GetCompiledType(Request[""vista""]).BaseType.Name);
   } else if (Request[""uc""] != null) {
     var c = LoadControl(Request[""uc""]);
@@ -89,6 +94,19 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/Inicio.ascx", "EvbeLio.Web.Inicio")]
         [InlineData("~/HG/FavoritosAdminUC.ascx", "EVROLIN.HG.Web.FavoritosAdminUC")]
         [InlineData("~/HG/NotaBuscarFlt.ascx", "EVROLIN.HG.Web.NotaBuscarFltUC")]
+        // standard filter grid of every module's filter screens (~/HG/FiltroEstandarUC.ascx) and filter options
+        [InlineData("~/HG/FiltroEstandarUC.ascx", "EVROLIN.HG.Web.FiltroEstandarUC")]
+        [InlineData("~/HG/OpcionesFiltro.ascx", "EVROLIN.HG.Web.OpcionesFiltroUC")]
+        // alerts and subscriptions, schedules, saved queries, audit trail, data entry
+        [InlineData("~/HG/AlertaSuscripcionFltUC.ascx", "EVROLIN.HG.Web.AlertaSuscripcionFltUC")]
+        [InlineData("~/HG/AlertaSuscripcionUC.ascx", "EVROLIN.HG.Web.AlertaSuscripcionUC")]
+        [InlineData("~/HG/AlertaOcurrenciaFltUC.ascx", "EVROLIN.HG.Web.AlertaOcurrenciaFltUC")]
+        [InlineData("~/HG/PeriodicidadFlt.ascx", "EVROLIN.HG.Web.PeriodicidadFltUC")]
+        [InlineData("~/HG/PeriodicidadUC.ascx", "EVROLIN.HG.Web.PeriodicidadUC")]
+        [InlineData("~/HG/GestorConsultaFltUC.ascx", "EvbeLio.GE.Web.GestorConsultaFltUC")]
+        [InlineData("~/HG/ConsultaAuditoria.ascx", "EVROLIN.HG.Web.ConsultaAuditoria")]
+        [InlineData("~/HG/EntradaDatosUC.ascx", "EVROLIN.HG.Web.EntradaDatosUC")]
+        [InlineData("~/HG/FormularioFltUC.ascx", "EVROLIN.HG.Web.FormularioFltUC")]
         // dynamic forms (IdControl=HG/FormularioUC)
         [InlineData("~/HG/FormularioUC.ascx", "EVROLIN.HG.Web.FormularioUC")]
         public async Task El_marcado_de_cada_control_HG_compila_y_trae_los_controles_de_su_codigo(string uc, string clase)
@@ -123,6 +141,28 @@ protected void Page_Load(object s, EventArgs e) {
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
             Assert.Equal(basePagina, texto);
+        }
+
+        [Theory]
+        // the lookup pop-up gets table, code, description, condition and the two target boxes; quotes travel escaped
+        [InlineData("PPCiudad", "", "PPCiudad;Codigo;Descripcion;;txtCod;txtDesc")]
+        [InlineData("Auditoria_TH", "MODULO='HG'", "Auditoria_TH;Codigo;Descripcion;MODULO='HG';txtCod;txtDesc")]
+        public async Task El_token_de_BuscarJs_lleva_la_busqueda_a_la_pagina_Buscar(string tabla, string condicion, string esperado)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?token=1&tabla=" + Uri.EscapeDataString(tabla) + "&condicion=" + Uri.EscapeDataString(condicion));
+            Assert.Equal(esperado, texto);
+        }
+
+        [Theory]
+        // HGBaseController ([Authorize]) sends its screens to the sign-in page before anything else; an unknown controller does not
+        [InlineData("HG/ProcesoContinuo/Filtro", true)]
+        [InlineData("HG/Procesos/Index", true)]
+        [InlineData("HG/NoExiste/Index", false)]
+        public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)
+        {
+            var respuesta = await sitio.Cliente.GetAsync(url);
+            Assert.Equal(pideIngreso, respuesta.StatusCode == HttpStatusCode.Found
+                && respuesta.Headers.Location!.ToString().EndsWith("/Ingresar.aspx?ReturnUrl=%2f" + url.Replace("/", "%2f")));
         }
 
         [Fact]
