@@ -6,6 +6,6 @@ namespace EVROLIN.NTS.MD
     public class NotaListaMD
     {
         public long CODNOTALISTA { get; set; }
-        public long CODNOTA { get; set; }
+        public decimal CODNOTA { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace EVROLIN.NTS.MD
     /// </summary>
     public class Notas
     {
-        public long CODNOTA { get; set; }
+        public decimal CODNOTA { get; set; }
         public string USUARIO { get; set; }
         public string TITULO { get; set; }
         public string DESCRIPCION { get; set; }
