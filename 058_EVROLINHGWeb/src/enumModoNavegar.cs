@@ -15,6 +15,7 @@ namespace EVROLIN.HG.Web
         EnEjecucion,
         modo_Nuevo,
         Gestion,
-        Insercion
+        Insercion,
+        Registro
     }
 }

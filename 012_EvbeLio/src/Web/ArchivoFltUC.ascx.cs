@@ -32,7 +32,7 @@ namespace EvbeLio.Web
             Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
             Page.RegisterStartupScript("ConfirmarEliminar", Scripts.ConfirmarEliminar());
             //Buscar Archivo
-            btnCodArchivo.Attributes.Add("OnClick", HG.Web.BuscarJs.BuscarArchivoConPostBackIl("", txtCodArchivo.ClientID, txtNombreArchivo.ClientID));
+            btnCodArchivo.Attributes.Add("OnClick", EVROLIN.HG.Web.BuscarJs.BuscarArchivoConPostBackIl("", txtCodArchivo.ClientID, txtNombreArchivo.ClientID));
             if (!Page.IsPostBack)
                 {
                 try

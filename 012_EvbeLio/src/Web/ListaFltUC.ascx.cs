@@ -129,7 +129,7 @@ namespace EvbeLio.Web
             }
 
             //Excepciones del botón eliminar
-            GridView grid = FiltroEstandarUC1.FiltroRegilla;
+            GridView grid = (GridView)FiltroEstandarUC1.FiltroRegilla;
 
             // The standard consult column is hidden. The two custom columns are shown and get
             // relabelled in RowDataBound.

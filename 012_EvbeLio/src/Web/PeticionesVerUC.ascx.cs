@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Web;
-using EVROLIN.HG.Web.Logica;
 
 namespace EvbeLio.Web
 {
