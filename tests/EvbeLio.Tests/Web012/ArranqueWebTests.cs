@@ -80,6 +80,15 @@ namespace EvbeLio.Tests.Web012
         }
 
         [Fact]
+        public async Task La_pagina_principal_sin_sesion_lleva_a_Ingresar()
+        {
+            // Humano_Init (Default.aspx): no Session["Certificado"] -> sign out and go to the sign-in page.
+            var respuesta = await sitio.Cliente.GetAsync("Default.aspx?IdControl=Inicio");
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Ingresar.aspx", respuesta.Headers.Location!.ToString());
+        }
+
+        [Fact]
         public async Task Ingresar_muestra_el_formulario_y_el_ingreso_llega_a_la_base_de_datos()
         {
             var pagina = await sitio.Cliente.GetStringAsync("Ingresar.aspx");
