@@ -7,7 +7,6 @@ using Microsoft.Extensions.Configuration;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using EvbeLio.PE.Interfaces.ServiciosEntidad;
-using EvbeLio.PE.Modelo.APIModelos;
 using System.Security.Cryptography;
 using EvbeLio.PE.Interfaces;
 using LogicaNegocio = EvbeLio.PE.Negocio;

@@ -48,7 +48,7 @@ namespace EvbeLio.PE.Negocio
             {
                 // The integer casts to the enums do not validate. An out-of-range number yields an
                 // undefined enum value instead of an exception.
-                Certificado = new Certificado(sUsuarioBD, sClaveBD, sCadenaConexion, (HG.BD.EnumProveedorBD)iProveedorBD, (HG.BD.EnumTipoBD)iTipoBD, sEnt, sHost, sSeguridadIntegrada, sIpAddress, sIpClient, 1)
+                Certificado = new Certificado(sUsuarioBD, sClaveBD, sCadenaConexion, (EnumProveedorBD)iProveedorBD, (EnumTipoBD)iTipoBD, sEnt, sHost, sSeguridadIntegrada, sIpAddress, sIpClient, 1)
                 {
                     Usuario = usuario
                 };

@@ -5,8 +5,6 @@ using EvbeLio.FM.Interfaces;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using static EvbeLio.FM.Recursos.Aplicacion;
-using EvbeLio.FM.API.Models;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.FM.Recursos;

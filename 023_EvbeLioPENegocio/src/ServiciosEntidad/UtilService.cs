@@ -53,7 +53,7 @@ namespace EvbeLio.PE.Negocio.ServiciosEntidad
                 // From here on, a failure is labelled as a failure while building the response.
                 prefijoError = "Error Repuesta: ";
                 _responseService.Estado = true;
-                _responseService.EstablecerRespuesta(estado: true, respuesta: new Modelo.AsignarPagoPrestacionResponse()
+                _responseService.EstablecerRespuesta(estado: true, respuesta: new FendaNo.Modelo.PE.TO.AsignarPagoPrestacionResponse_TO()
                 {
                     Mensaje = "Ok"
                 }, totalElementosFiltrados: 0);

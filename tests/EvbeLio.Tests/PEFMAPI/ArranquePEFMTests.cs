@@ -1,0 +1,84 @@
+using System.Net.Sockets;
+using System.Security.Claims;
+using EVROLIN.HG.BD;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace EvbeLio.Tests.PEFMAPI
+{
+    /// <summary>
+    /// EvbeLio.PE.API and EvbeLio.FM.API on .NET 10: the net48 Motor they build per request, and their Startups.
+    /// No SQL Server listens on 127.0.0.1: every job stops at its first database call.
+    /// </summary>
+    public class ArranquePEFMTests
+    {
+        private const string Cadena = "Data Source=127.0.0.1,1433;Connect Timeout=3";
+
+        private static bool ConexionRechazada(Exception ex)
+        {
+            for (Exception e = ex; e != null; e = e.InnerException)
+                if (e is SocketException s && s.SocketErrorCode == SocketError.ConnectionRefused) return true;
+            return ex is System.Data.SqlClient.SqlException;
+        }
+
+        [Fact]
+        public void Motor_se_crea_en_net10_y_reporta_el_servidor_ausente()
+        {
+            var certificado = new Certificado("humano", "", Cadena, EnumProveedorBD.SqlClient, EnumTipoBD.SqlServer,
+                "humano", "localhost", "N", "127.0.0.1", "127.0.0.1");
+
+            var motor = new Motor(certificado);
+
+            Exception ex = Assert.ThrowsAny<Exception>(() => motor.LeerConfiguracion2("ABC123", ""));
+            Assert.True(ConexionRechazada(ex), ex.ToString());
+        }
+
+        // The request scope as the Startup builds it for a caller whose token carries the connection fields that the
+        // clients send to log in (PrestacionEconomicaPrc.ObtenerToken, ClienteApiGALBEDEX.ObtenerTokenFM).
+        private static IServiceScope Peticion(Action<IServiceCollection> configurar)
+        {
+            var servicios = new ServiceCollection();
+            configurar(servicios);
+            IServiceScope alcance = servicios.BuildServiceProvider().CreateScope();
+            var usuario = new ClaimsPrincipal(new ClaimsIdentity(new[]
+            {
+                new Claim("CadenaConexion", Cadena), new Claim("UsuarioBD", "humano"), new Claim("ClaveBD", ""),
+                new Claim("ProveedorBD", "1"), new Claim("TipoBD", "1"), new Claim("Entidad", "1"), new Claim("Usuario", "humano")
+            }, "Bearer"));
+            alcance.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext { User = usuario };
+            return alcance;
+        }
+
+        private static IConfiguration Configuracion() => new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+        {
+            ["Jwt:Key"] = "clave-de-prueba-de-al-menos-32-caracteres", ["SeguridadIntegrada"] = "N"
+        }).Build();
+
+        [Fact]
+        public async Task PE_Util_Validar_con_el_token_del_cliente_llega_a_la_BD_y_responde_error_ADO()
+        {
+            using IServiceScope peticion = Peticion(s => new EvbeLio.PE.API.Startup(Configuracion()).ConfigureServices(s));
+
+            var util = peticion.ServiceProvider.GetRequiredService<EvbeLio.PE.Interfaces.ServiciosEntidad.IUtilService>();
+            EvbeLio.PE.Interfaces.IResponseService respuesta = await util.Validar();
+
+            Assert.False(respuesta.Estado);
+            Assert.StartsWith("Error ADO.NET: ", Assert.Single(respuesta.Errores));
+        }
+
+        [Fact]
+        public void FM_Contexto_de_la_peticion_toma_la_conexion_del_token()
+        {
+            using IServiceScope peticion = Peticion(s => new EvbeLio.FM.API.Startup(Configuracion()).ConfigureServices(s));
+
+            var contexto = peticion.ServiceProvider.GetRequiredService<EvbeLio.FM.Negocio.Contexto>();
+
+            Assert.Equal("", contexto.Error);
+            Assert.Equal("humano", contexto.Certificado.Usuario);
+            Exception ex = Assert.ThrowsAny<Exception>(() => contexto.Motor.LeerConfiguracion2("ABC123", ""));
+            Assert.True(ConexionRechazada(ex), ex.ToString());
+        }
+    }
+}
