@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 using EvbeLio.PE.Interfaces;
 using EvbeLio.PE.Interfaces.ServiciosEntidad;
 using EvbeLio.PE.Modelo;
+using UltimaAfiliacionRequest = FendaNo.Modelo.PE.TO.UltimaAfiliacionRequest_TO;
 using EvbeLio.PP.Modelo;
 using System.Threading.Tasks;
 

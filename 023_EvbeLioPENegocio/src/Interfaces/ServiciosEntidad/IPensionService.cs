@@ -1,6 +1,7 @@
 using EvbeLio.PE.Interfaces;
 using EvbeLio.PE.Interfaces.ServiciosEntidad;
 using EvbeLio.PE.Modelo;
+using UltimaAfiliacionRequest = FendaNo.Modelo.PE.TO.UltimaAfiliacionRequest_TO;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
