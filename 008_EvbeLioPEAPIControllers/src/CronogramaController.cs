@@ -2,6 +2,9 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using EvbeLio.PE.Interfaces.ServiciosEntidad;
 using EvbeLio.PE.Modelo;
+using PagoPrestacionRequest = FendaNo.Modelo.PE.TO.PagoPrestacionRequest_TO;
+using RemoverPagoPrestacionRequest = FendaNo.Modelo.PE.TO.RemoverPagoPrestacionRequest_TO;
+using AsignarPagoPrestacionRequest = FendaNo.Modelo.PE.TO.AsignarPagoPrestacionRequest_TO;
 using System;
 using System.Threading.Tasks;
 

@@ -12,6 +12,8 @@ using EvbeLio.PE.Interfaces;
 using LogicaNegocio = EvbeLio.PE.Negocio;
 using EvbeLio.PE.Recursos;
 using EvbeLio.PE.Modelo;
+using PagoPrestacionRequest = FendaNo.Modelo.PE.TO.PagoPrestacionRequest_TO;
+using RemoverPagoPrestacionRequest = FendaNo.Modelo.PE.TO.RemoverPagoPrestacionRequest_TO;
 using FMModelo = EvbeLio.FM.Modelo;
 
 namespace EvbeLio.PE.API.Controllers

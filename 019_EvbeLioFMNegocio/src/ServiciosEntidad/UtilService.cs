@@ -4,6 +4,7 @@ using EvbeLio.FM.Interfaces.ServiciosEntidad;
 using EvbeLio.FM.Modelo;
 using EvbeLio.FM.Proceso;
 using EvbeLio.PE.Modelo;
+using AsignarPagoPrestacionResponse = FendaNo.Modelo.PE.TO.AsignarPagoPrestacionResponse_TO;
 using EvbeLio.PE.Proceso;
 using System;
 using System.Threading.Tasks;

@@ -2,6 +2,8 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Interfaces;
 using EvbeLio.PE.Interfaces.ServiciosEntidad;
 using EvbeLio.PE.Modelo;
+using PagoPrestacionRequest = FendaNo.Modelo.PE.TO.PagoPrestacionRequest_TO;
+using RemoverPagoPrestacionRequest = FendaNo.Modelo.PE.TO.RemoverPagoPrestacionRequest_TO;
 using EvbeLio.PE.Proceso;
 using System;
 using System.Threading.Tasks;
