@@ -2,6 +2,8 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Interfaces;
 using EvbeLio.PE.Interfaces.ServiciosEntidad;
 using EvbeLio.PE.Modelo;
+using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
+using RemoverPagoPrestacionResponse = FendaNo.Modelo.PE.TO.RemoverPagoPrestacionResponse_TO;
 using EvbeLio.PE.Proceso;
 using System;
 using System.Threading.Tasks;
