@@ -7,12 +7,13 @@ using Microsoft.Extensions.Configuration;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using EvbeLio.PE.Interfaces.ServiciosEntidad;
-using EvbeLio.PE.Modelo.APIModelos;
 using System.Security.Cryptography;
 using EvbeLio.PE.Interfaces;
 using LogicaNegocio = EvbeLio.PE.Negocio;
 using EvbeLio.PE.Recursos;
 using EvbeLio.PE.Modelo;
+using PagoPrestacionRequest = FendaNo.Modelo.PE.TO.PagoPrestacionRequest_TO;
+using RemoverPagoPrestacionRequest = FendaNo.Modelo.PE.TO.RemoverPagoPrestacionRequest_TO;
 using FMModelo = EvbeLio.FM.Modelo;
 
 namespace EvbeLio.PE.API.Controllers
