@@ -1,11 +1,8 @@
 using EvbeLio.FM.Modelo;
-using EvbeLio.GE.BD;
-using EvbeLio.GE.BD.Fachada;
 using EvbeLio.GE.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Transport;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Proceso.ClienteHttp;
 using EVROLIN.NTF.MD;

@@ -1,4 +1,5 @@
 using System;
+using EVROLIN.HG.Proceso;
 using System.Collections.Generic;
 using System.Linq;
 using EvbeLio.PP.BD;

@@ -1,11 +1,8 @@
 using EvbeLio.FM.Modelo;
-using EvbeLio.GE.BD;
-using EvbeLio.GE.BD.Fachada;
 using EvbeLio.GE.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Transport;
 using EVROLIN.HG.Proceso;
 using EVROLIN.NTF.MD;
 using System;
@@ -94,7 +91,7 @@ namespace EvbeLio.PP.Proceso
         /// codTipoAfiliado must have a value. A null prints as an empty string, and int.Parse then
         /// throws.
         /// </summary>
-        public static CambioTipoAfiliacion AgregarCambioTipoAfiliacion(EvbeLio.FM.Modelo.Novedad_MFM novedad, decimal? codTipoAfiliado,
+        public static CambioTipoAfiliacion AgregarCambioTipoAfiliacion(FendaNo.Modelo.FM.Novedad_MFM novedad, decimal? codTipoAfiliado,
                                                 AliasNumeroDetPrc aliasNumeroDetPrc, DatosHosvital datosHosvital = null)
         {
             CambioTipoAfiliacion cambioTipoAfiliacion = new CambioTipoAfiliacion()

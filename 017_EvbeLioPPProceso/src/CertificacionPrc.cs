@@ -1,6 +1,5 @@
 using Polly;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Contrato;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Proceso.ClienteHttp;

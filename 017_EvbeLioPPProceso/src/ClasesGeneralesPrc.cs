@@ -534,7 +534,7 @@ namespace EvbeLio.PP.Proceso {
             return ConfigurarLista(lista, agregarItemTodo, agregarItemSeleccionar, agregarItemNinguno);
         }
 
-        private HG.BD.LsSel ConfigurarListaConCondicion(string condicion, ListasPP lista, bool agregarItemTodo, bool agregarItemSeleccionar, bool agregarItemNinguno) {
+        private EVROLIN.HG.BD.LsSel ConfigurarListaConCondicion(string condicion, ListasPP lista, bool agregarItemTodo, bool agregarItemSeleccionar, bool agregarItemNinguno) {
             lista.AgregarItemTodo = agregarItemTodo;
             // Condicion is overwritten here, so any filter set on the list before this call is
             // lost. Methods that preset Condicion (parentesco, estado civil, sexo, vinculación) go
@@ -596,7 +596,7 @@ namespace EvbeLio.PP.Proceso {
         /// Leaves Condicion untouched, so a filter assigned before the call survives. The three
         /// item flags are set before CargarDatos so the load sees them.
         /// </summary>
-        private HG.BD.LsSel ConfigurarLista(ListasPP lista, bool agregarItemTodo, bool agregarItemSeleccionar, bool agregarItemNinguno) {
+        private EVROLIN.HG.BD.LsSel ConfigurarLista(ListasPP lista, bool agregarItemTodo, bool agregarItemSeleccionar, bool agregarItemNinguno) {
             lista.AgregarItemTodo = agregarItemTodo;
             lista.AgregarSeleccionar = agregarItemSeleccionar;
             lista.AgregarItemNinguno = agregarItemNinguno;

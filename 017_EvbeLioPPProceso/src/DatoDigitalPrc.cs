@@ -7,7 +7,7 @@ namespace EvbeLio.PP.Proceso
 {
     public class DatoDigitalPrc : BasePrc
     {
-        public DatoDigitalPrc(HG.BD.Motor MotorBD) : base(MotorBD)
+        public DatoDigitalPrc(EVROLIN.HG.BD.Motor MotorBD) : base(MotorBD)
         {
         }
         /// <summary>

@@ -30,7 +30,7 @@ namespace EvbeLio.PP.Proceso
         /// Both data components get the same Motor, esHumanoEL and usuario. The two flags are kept
         /// so that nested process components are created with the same values.
         /// </summary>
-        public DepuracionDependenciaPrc(HG.BD.Motor MotorBD, bool esHumanoEL, decimal usuario) : base(MotorBD)
+        public DepuracionDependenciaPrc(EVROLIN.HG.BD.Motor MotorBD, bool esHumanoEL, decimal usuario) : base(MotorBD)
         {
             _bdDepuracionDependencia = new DepuracionDependenciaBD(Motor, esHumanoEL, usuario);
             _bdDepuracionEmpleado = new DepuracionEmpleadoBD(Motor, esHumanoEL, usuario);

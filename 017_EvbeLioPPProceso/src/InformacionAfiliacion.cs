@@ -75,7 +75,7 @@ namespace EvbeLio.PP.Proceso
         /// Same mapping for Novedad_MFM, except that AffiliateTypeCode has no "1" fallback:
         /// whatever CODTIPOAFILIADO formats to is sent.
         /// </summary>
-        public static AffiliateData AgregarAffiliateData(EvbeLio.FM.Modelo.Novedad_MFM novedad, AliasNumeroDetPrc aliasNumeroDetPrc)
+        public static AffiliateData AgregarAffiliateData(FendaNo.Modelo.FM.Novedad_MFM novedad, AliasNumeroDetPrc aliasNumeroDetPrc)
         {
             var affiliateData = new AffiliateData()
             {
@@ -160,7 +160,7 @@ namespace EvbeLio.PP.Proceso
         /// Same field-by-field mapping as the Novedad_M overload, for Novedad_MFM records. When
         /// either overload changes, change the other to match.
         /// </summary>
-        public static PersonData AgregarPersonData(EvbeLio.FM.Modelo.Novedad_MFM novedad, AliasNumeroDetPrc aliasNumeroDetPrc)
+        public static PersonData AgregarPersonData(FendaNo.Modelo.FM.Novedad_MFM novedad, AliasNumeroDetPrc aliasNumeroDetPrc)
         {
             var PeronData = new PersonData
             {

@@ -1,4 +1,5 @@
 using EVROLIN.HG.BD;
+using EVROLIN.HG.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System;

@@ -1,5 +1,4 @@
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Contrato;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;

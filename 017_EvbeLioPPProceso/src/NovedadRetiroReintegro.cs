@@ -1,11 +1,8 @@
 using EvbeLio.FM.Modelo;
-using EvbeLio.GE.BD;
-using EvbeLio.GE.BD.Fachada;
 using EvbeLio.GE.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Transport;
 using EVROLIN.HG.Proceso;
 using EVROLIN.NTF.MD;
 using System;
@@ -65,7 +62,7 @@ namespace EvbeLio.PP.Proceso
         /// anything else sends an empty code. Whichever type is given, the date is always today and
         /// the cause is always "14".
         /// </summary>
-        public static NovedadRetiroReintegro AgregarRetiroReintegro(EvbeLio.FM.Modelo.Novedad_MFM novedad, string tipoNovedad,
+        public static NovedadRetiroReintegro AgregarRetiroReintegro(FendaNo.Modelo.FM.Novedad_MFM novedad, string tipoNovedad,
                             AliasNumeroDetPrc aliasNumeroDetPrc)
         {
             NovedadRetiroReintegro retiroOretiroReintegro = new NovedadRetiroReintegro()

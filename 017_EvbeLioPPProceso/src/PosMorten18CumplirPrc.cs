@@ -1,4 +1,5 @@
 using System;
+using EVROLIN.HG.Proceso;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvbeLio.FM.BD;

@@ -2,6 +2,7 @@ using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using System;
+using EVROLIN.HG.Proceso;
 using System.Threading.Tasks;
 
 namespace EvbeLio.PP.Proceso

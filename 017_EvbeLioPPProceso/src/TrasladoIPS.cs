@@ -1,11 +1,8 @@
 using EvbeLio.FM.Modelo;
-using EvbeLio.GE.BD;
-using EvbeLio.GE.BD.Fachada;
 using EvbeLio.GE.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Transport;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Proceso.ClienteHttp;
 using EVROLIN.NTF.MD;
@@ -68,7 +65,7 @@ namespace EvbeLio.PP.Proceso
         /// Same mapping as the Novedad_M overload, read from a Novedad_MFM. Only the document type
         /// goes through aliasNumeroDetPrc; the affiliate type is the given code printed as is.
         /// </summary>
-        public static TrasladoIPS AgregarTrasladoIPS(EvbeLio.FM.Modelo.Novedad_MFM novedad, decimal codTipoAfiliado,
+        public static TrasladoIPS AgregarTrasladoIPS(FendaNo.Modelo.FM.Novedad_MFM novedad, decimal codTipoAfiliado,
                                                         AliasNumeroDetPrc aliasNumeroDetPrc)
         {
             TrasladoIPS trasladoIPS = new TrasladoIPS()

@@ -3,6 +3,7 @@ using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.BD;
 using System;
+using EVROLIN.HG.Proceso;
 using System.Data;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using EVROLIN.HG.Proceso;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Enumerados;
 using System.Data;
 
 namespace EvbeLio.PP.Proceso
