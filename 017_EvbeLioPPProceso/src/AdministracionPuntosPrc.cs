@@ -5,7 +5,6 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.BD;
-using EvbeLio.GE.BD;
 using EvbeLio.CL.BD;
 using EvbeLio.AH.BD;
 using EVROLIN.NTF.MD;

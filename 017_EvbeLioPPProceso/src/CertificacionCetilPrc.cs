@@ -671,7 +671,7 @@ namespace EvbeLio.PP.Proceso
                 }
                 catch (Exception e)
                 {
-                    string mensajeE = HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(e);
+                    string mensajeE = EVROLIN.HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(e);
                     // Every failure, including a code other than Item00, reaches callers as a
                     // plain Exception. Its message comes from UtilHGPrc, and neither the original
                     // type nor the inner exception is kept.

@@ -536,9 +536,9 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public void ValidarCronograma()
         {
-            using (HG.BD.UtilHGBD bd = new HG.BD.UtilHGBD(Motor))
+            using (EVROLIN.HG.BD.UtilHGBD bd = new EVROLIN.HG.BD.UtilHGBD(Motor))
             {
-                EVROLIN.HG.BD.EstadoCronograma estadoCronograma = bd.CronogramaNovedad(HG.BD.enumNovedadTipo.Depuracion);
+                EVROLIN.HG.BD.EstadoCronograma estadoCronograma = bd.CronogramaNovedad(EVROLIN.HG.BD.enumNovedadTipo.Depuracion);
                 if (!estadoCronograma.ObtenerEstado())
                     throw new System.ApplicationException(estadoCronograma.ObtenerMensaje().ToString());
             }

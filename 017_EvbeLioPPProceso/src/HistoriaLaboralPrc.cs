@@ -15,7 +15,6 @@ using PPPrc = EvbeLio.PP.Proceso;
 using HGPrc = EVROLIN.HG.Proceso;
 using PPModelo = EvbeLio.PP.Modelo;
 using FM = EvbeLio.FM.Modelo;
-using GE1 = EvbeLio.GE.BD;
 
 namespace EvbeLio.PP.Proceso
 {
@@ -55,7 +54,7 @@ namespace EvbeLio.PP.Proceso
             if (String.IsNullOrEmpty(Pais))
                 throw new ApplicationException("El Código del País es obligatorio");
             if (!String.IsNullOrEmpty(Pais)
-                && !HG.Validar.EsNumero(Pais.ToString()))
+                && !EVROLIN.HG.Comun.Validar.EsNumero(Pais.ToString()))
                 throw new ApplicationException("El Código del País no es válido");
             using (HistoriaLaboralBD objbd = new HistoriaLaboralBD(Motor))
             {

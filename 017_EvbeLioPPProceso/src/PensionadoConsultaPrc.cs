@@ -12,7 +12,6 @@ namespace EvbeLio.PP.Proceso
     using EvbeLio.CL.BD;
     using EvbeLio.FM.BD;
     using System.IO;
-    using EvbeLio.GE.BD;
     using EvbeLio.HG.Modelo;
     using EvbeLio.CL.Modelo;
 

@@ -11,8 +11,6 @@ using System.Configuration;
 using System.Web;
 using EVROLIN.HG.Proceso;
 using EvbeLio.FM.Modelo;
-using EvbeLio.AH.Modelo;
-using EvbeLio.AH.Proceso;
 using System.Data;
 using System.Threading.Tasks;
 

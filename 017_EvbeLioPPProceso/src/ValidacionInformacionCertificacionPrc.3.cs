@@ -5,14 +5,12 @@ using System.Linq;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.GE.BD;
 using EvbeLio.GE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.AH.BD;
-using EvbeLio.AH.Modelo;
 using System.Data;
 
 namespace EvbeLio.PP.Proceso

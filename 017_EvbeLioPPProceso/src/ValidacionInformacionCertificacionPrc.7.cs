@@ -7,7 +7,6 @@ using EvbeLio.PP.Modelo.ParametrosLB;
 
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
 using EvbeLio.FM.Modelo;
 using EvbeLio.GE.Modelo;

@@ -5,11 +5,8 @@ using EVROLIN.HG.Proceso;
 using System.Xml;
 using EVROLIN.HG.Comun;
 using EvbeLio.PP.Modelo;
-using EvbeLio.AH.Modelo;
-using EvbeLio.AH.Proceso;
 using System.Data.OleDb;
 using EvbeLio.PP.BD;
-using EvbeLio.GE.BD;
 
 
 

@@ -15,7 +15,6 @@ using EOBD = EvbeLio.EO.BD;
 using EvbeLio.EO.Modelo;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
-using EvbeLio.GE.BD;
 using EvbeLio.CL.Proceso;
 
 namespace EvbeLio.PP.Proceso
