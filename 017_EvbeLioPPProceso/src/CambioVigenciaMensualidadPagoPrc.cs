@@ -7,6 +7,7 @@ namespace EvbeLio.PP.Proceso
     using EvbeLio.FM.Modelo;
     using EvbeLio.HG.Modelo;
     using EvbeLio.PP.Modelo;
+using NovPeriodica_MCL = EvbeLio.CL.Modelo.NovPeriodica_MCL;
 
     /// <summary>
     /// Recurring job that handles each pending validity change of a contributing parent. It writes

@@ -4,6 +4,7 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
+using CertificacionDocumento_MPP = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

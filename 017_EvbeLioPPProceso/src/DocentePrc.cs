@@ -19,6 +19,8 @@ using EvbeLio.PP.Modelo;
 using static EvbeLio.PP.BD.DocenteDs;
 using System.Web;
 using EVROLIN.NTF.MD;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
+using OrigenVincDocumento_MPP = FendaNo.Modelo.PE.PEParticular.OrigenVincDocumento_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -13,6 +13,7 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.BD;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -7,6 +7,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Configuration;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
 namespace EvbeLio.PP.Proceso
 {
     public class HistoriaSalConsolidadaPrc : BasePrc

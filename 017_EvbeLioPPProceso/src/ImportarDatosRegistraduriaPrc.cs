@@ -174,7 +174,7 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public void ValidarTransaccion(string CodEmpleado, bool FlagTransaccion)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlServer)
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient)
             {
                 Motor.BeginTransaction();
             }

@@ -164,7 +164,7 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public void ValidarTransaccion(string CodEmpleado, bool FlagTransaccion)
         {
-            if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.SqlServer)
+            if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.SqlClient)
                 Motor.BeginTransaction();
 
 

@@ -16,6 +16,8 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using static EvbeLio.FM.Modelo.EnumFMTipoAfiliado;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -8,6 +8,10 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using NovPeriodica_MCL = EvbeLio.CL.Modelo.NovPeriodica_MCL;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -14,6 +14,12 @@ namespace EvbeLio.PP.Proceso
     using System.IO;
     using EvbeLio.HG.Modelo;
     using EvbeLio.CL.Modelo;
+    using PensionActo_MPE = FendaNo.Modelo.PE.PensionActo_MPE;
+    using PensionadoConsultaEmpleado = FendaNo.Modelo.PE.PensionadoConsultaEmpleado;
+    using PensionadoRepresentante_MPP = FendaNo.Modelo.Pensionado.PensionadoRepresentante_MPP;
+    using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+    using PrestacionDocPension_MPE = FendaNo.Modelo.PE.PrestacionDocPension_MPE;
+    using TipoDocumentoPre_MPE = FendaNo.Modelo.PE.TipoDocumentoPre_MPE;
 
     public class PensionadoConsultaPrc : BasePrc
     {

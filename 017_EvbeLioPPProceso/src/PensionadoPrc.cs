@@ -12,6 +12,12 @@ using EvbeLio.PE.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.FM.BD;
 using EVROLIN.HG.Comun;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using PensionAsignacionDet_MPE = FendaNo.Modelo.PE.PensionAsignacionDet_MPE;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
+using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
 
 namespace EvbeLio.PP.Proceso
 {

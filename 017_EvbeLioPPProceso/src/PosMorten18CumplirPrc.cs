@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
 
 namespace EvbeLio.PP.Proceso
 {

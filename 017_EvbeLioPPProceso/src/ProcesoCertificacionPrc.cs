@@ -9,6 +9,10 @@ using System.Configuration;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ProcesoAccionCert_MPP = FendaNo.Modelo.PE.ProcesoAccionCert_MPP;
+using ProcesoCertificacion_MPP = FendaNo.Modelo.PE.ProcesoCertificacion_MPP;
+using ProcesoPasoCert_MPP = FendaNo.Modelo.PE.ProcesoPasoCert_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -16,6 +16,9 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo; 
 using System.Reflection;
+using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
+using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
+using SituacionLaboral_MPP = FendaNo.Modelo.PE.PEParticular.SituacionLaboral_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

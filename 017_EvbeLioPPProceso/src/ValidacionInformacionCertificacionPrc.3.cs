@@ -12,6 +12,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.AH.BD;
 using System.Data;
+using SituacionLaboral_MPP = FendaNo.Modelo.PE.PEParticular.SituacionLaboral_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

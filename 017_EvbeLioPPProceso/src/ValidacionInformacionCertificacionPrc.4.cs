@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
+using InformacionEscalafon = EvbeLio.PE.Modelo.InformacionEscalafon;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -5,6 +5,9 @@ using EvbeLio.PP.Modelo;
 using Newtonsoft.Json;
 using EVROLIN.HG.Comun;
 using EvbeLio.PP.BD;
+using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
+using HistoriaSalConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaSalConsolidadaViewModel;
+using PeriodoMes_M = FendaNo.Modelo.PE.PeriodoMes_M;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -9,6 +9,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.IO;
+using Anticipo = FendaNo.Modelo.PE.Anticipo;
 
 namespace EvbeLio.PP.Proceso
 {

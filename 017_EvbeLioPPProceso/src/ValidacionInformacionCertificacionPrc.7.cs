@@ -20,6 +20,7 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
+using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -9,6 +9,8 @@ using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
+using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
+using HistoriaSalConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaSalConsolidadaViewModel;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -6,6 +6,7 @@ using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
 using System;
 using System.Linq;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

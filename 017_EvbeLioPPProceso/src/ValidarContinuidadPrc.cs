@@ -14,6 +14,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using EvbeLio.FM.Modelo;
 using System.Configuration;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

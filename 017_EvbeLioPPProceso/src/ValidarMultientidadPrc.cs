@@ -4,6 +4,7 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
 using EvbeLio.FM.Modelo;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PP.Proceso
 {

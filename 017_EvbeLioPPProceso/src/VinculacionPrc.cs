@@ -16,6 +16,7 @@ using EvbeLio.EO.Modelo;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.CL.Proceso;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
 
 namespace EvbeLio.PP.Proceso
 {
