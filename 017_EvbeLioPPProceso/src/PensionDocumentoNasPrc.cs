@@ -2,6 +2,7 @@ using System.IO;
 using System.Net;
 using EvbeLio.CL.Proceso;
 using System.Configuration;
+using ConnectToSharedFolder = EVROLIN.HG.Proceso.ConexionDocumentos;
 
 namespace EvbeLio.PP.Proceso
 {
