@@ -77,7 +77,7 @@ namespace EvbeLio.PP.Proceso
 
                         // Field order in the file: 0 document type, 1 document number, 2 start
                         // date, 3 bank, 4 city, 5 branch, 6 account number, 7 account type.
-                        Humano.PP.Modelo.CuentaBancaria_M CuentaModel = new Humano.PP.Modelo.CuentaBancaria_M()
+                        EvbeLio.PP.Modelo.CuentaBancaria_M CuentaModel = new EvbeLio.PP.Modelo.CuentaBancaria_M()
                         {
                             CodTipoDocumento = ValidarNullable<decimal?>(objArray3[0]),
                             NumDocumento = ValidarNullable<string>(objArray3[1]),

@@ -348,7 +348,7 @@ namespace EvbeLio.PP.Proceso
                                 // when the returned value prints as empty text. The new row is
                                 // inserted either way.
                                 case 1:
-                                    using (Humano.PP.BD.FondoXEmpleadoBD bdFondoXEmpleado = new FondoXEmpleadoBD(Motor))
+                                    using (EvbeLio.PP.BD.FondoXEmpleadoBD bdFondoXEmpleado = new FondoXEmpleadoBD(Motor))
                                     {
                                         Novedadtipo = System.Convert.ToDecimal(oNovedadTipo);
                                         // Verifica si existe una Fecha de Afiliación para el empleado.                                

@@ -378,7 +378,7 @@ namespace EvbeLio.PP.Proceso
                     _db.Actualizar(decCodEmpleado, dtFechaFin, cuentaNomina);
                 }
 
-                infoBancaria = new Humano.PE.Modelo.InformacionBancaria_MPP
+                infoBancaria = new FendaNo.Modelo.Pensionado.InformacionBancaria_MPP
                 {
                     CODEMPLEADO = decCodEmpleado,
                     NUMCUENTA = NumCuenta,

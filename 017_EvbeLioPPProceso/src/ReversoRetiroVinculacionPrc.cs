@@ -66,7 +66,7 @@ namespace EvbeLio.PP.Proceso
                 throw new ApplicationException("No se encuentra la entidad. Consulte con su proveedor");
             }
 
-            Humano.FM.Modelo.RespuestaConsultaAfiliado respuestaConsulta = null;
+            EvbeLio.FM.Modelo.RespuestaConsultaAfiliado respuestaConsulta = null;
             // Runs the async call on a pool thread and blocks until it ends, so its continuations
             // don't need the caller's blocked context. GetResult rethrows the original exception,
             // not an AggregateException.
@@ -181,7 +181,7 @@ namespace EvbeLio.PP.Proceso
         /// <param name="numeroDoc">Número de documento del afiliado</param>
         /// <param name="tipoDoc">Tipo de documento del afiliado</param>
         /// <returns>Modelo de respuesta de la consulta</returns>
-        public async System.Threading.Tasks.Task<Humano.FM.Modelo.RespuestaConsultaAfiliado> InteroperabilidadNovedadConsulta(string numeroDoc, decimal tipoDoc)
+        public async System.Threading.Tasks.Task<EvbeLio.FM.Modelo.RespuestaConsultaAfiliado> InteroperabilidadNovedadConsulta(string numeroDoc, decimal tipoDoc)
         {
             string hosvitalUrlLoginConsulta;
             string hosvitalUriLoginConsulta;
@@ -242,7 +242,7 @@ namespace EvbeLio.PP.Proceso
             // throws, and neither returns null, which callers must handle.
             if (respuestaSolicitud.IsSucessfull && !respuestaSolicitud.IsError)
             {
-                resultado = Newtonsoft.Json.JsonConvert.DeserializeObject<Humano.FM.Modelo.RespuestaConsultaAfiliado>(respuestaSolicitud.Result.ToString());
+                resultado = Newtonsoft.Json.JsonConvert.DeserializeObject<EvbeLio.FM.Modelo.RespuestaConsultaAfiliado>(respuestaSolicitud.Result.ToString());
             }
             else
             {
