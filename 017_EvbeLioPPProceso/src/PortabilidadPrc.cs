@@ -1317,8 +1317,8 @@ namespace EvbeLio.PP.Proceso
         /// Maps the web service's employee type to the local model field by field. There is no null
         /// guard, so callers must pass a non-null response object.
         /// </summary>
-        private EvbeLio.PP.Modelo.Empleado_MPP ConvertirModeloEmpleado(EvbeLio.PP.Proceso.WSPortabilidad.Empleado_MPP ModeloExterno) {
-            EvbeLio.PP.Modelo.Empleado_MPP resultado = new EvbeLio.PP.Modelo.Empleado_MPP();
+        private FendaNo.Modelo.Particular.FM.Empleado_MPP ConvertirModeloEmpleado(EvbeLio.PP.Proceso.WSPortabilidad.Empleado_MPP ModeloExterno) {
+            FendaNo.Modelo.Particular.FM.Empleado_MPP resultado = new FendaNo.Modelo.Particular.FM.Empleado_MPP();
             resultado.CODEMPLEADO = ModeloExterno.CODEMPLEADO;
             resultado.NOMBRE1 = ModeloExterno.NOMBRE1;
             resultado.NOMBRE2 = ModeloExterno.NOMBRE2;
@@ -1363,13 +1363,13 @@ namespace EvbeLio.PP.Proceso
         /// A missing address maps to null. ImportarEmpleado uses that to skip the address insert
         /// and pass DBNull.Value as its code.
         /// </summary>
-        private EvbeLio.HG.Modelo.Direccion_MTH ConvertirModeloDireccion(EvbeLio.PP.Proceso.WSPortabilidad.Direccion_MTH ModeloExterno)
+        private EvbeLio.FM.Modelo.Direccion_MTH ConvertirModeloDireccion(EvbeLio.PP.Proceso.WSPortabilidad.Direccion_MTH ModeloExterno)
         {
             if (ModeloExterno == null)
                 return null;
             else
             {
-                EvbeLio.HG.Modelo.Direccion_MTH resultado = new EvbeLio.HG.Modelo.Direccion_MTH();
+                EvbeLio.FM.Modelo.Direccion_MTH resultado = new EvbeLio.FM.Modelo.Direccion_MTH();
                 resultado.CODDIRECCION = ModeloExterno.CODDIRECCION;
                 resultado.CODTIPOVIAPRINCIPAL = ModeloExterno.CODTIPOVIAPRINCIPAL;
                 resultado.NUMVIAPRINCIPAL = ModeloExterno.NUMVIAPRINCIPAL;
@@ -1464,7 +1464,7 @@ namespace EvbeLio.PP.Proceso
         /// CODNORMAVINCULACION, CODVINCULACIONTIPO and CONPASIVOFMG stay at their defaults, so
         /// ImportarDocente sends them as null.
         /// </summary>
-        private List<EvbeLio.PP.Modelo.Docente_MPP> ConvertirModeloDocente(List<EvbeLio.PP.Proceso.WSPortabilidad.Docente_MPP> ModeloDocente)
+        private List<FendaNo.Modelo.PE.PEParticular.Docente_MPP> ConvertirModeloDocente(List<EvbeLio.PP.Proceso.WSPortabilidad.Docente_MPP> ModeloDocente)
         {
             List<Modelo.Docente_MPP> resultado = new List<Modelo.Docente_MPP>();
             foreach (var modelo in ModeloDocente)
