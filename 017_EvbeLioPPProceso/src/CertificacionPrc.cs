@@ -1,6 +1,5 @@
 using Polly;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Contrato;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Proceso.ClienteHttp;
@@ -15,6 +14,9 @@ using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -30,7 +30,7 @@ namespace EvbeLio.PP.Proceso
         /// Both data components get the same Motor, esHumanoEL and usuario. The two flags are kept
         /// so that nested process components are created with the same values.
         /// </summary>
-        public DepuracionDependenciaPrc(HG.BD.Motor MotorBD, bool esHumanoEL, decimal usuario) : base(MotorBD)
+        public DepuracionDependenciaPrc(EVROLIN.HG.BD.Motor MotorBD, bool esHumanoEL, decimal usuario) : base(MotorBD)
         {
             _bdDepuracionDependencia = new DepuracionDependenciaBD(Motor, esHumanoEL, usuario);
             _bdDepuracionEmpleado = new DepuracionEmpleadoBD(Motor, esHumanoEL, usuario);
@@ -536,9 +536,9 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public void ValidarCronograma()
         {
-            using (HG.BD.UtilHGBD bd = new HG.BD.UtilHGBD(Motor))
+            using (EVROLIN.HG.BD.UtilHGBD bd = new EVROLIN.HG.BD.UtilHGBD(Motor))
             {
-                EVROLIN.HG.BD.EstadoCronograma estadoCronograma = bd.CronogramaNovedad(HG.BD.enumNovedadTipo.Depuracion);
+                EVROLIN.HG.BD.EstadoCronograma estadoCronograma = bd.CronogramaNovedad(EVROLIN.HG.BD.enumNovedadTipo.Depuracion);
                 if (!estadoCronograma.ObtenerEstado())
                     throw new System.ApplicationException(estadoCronograma.ObtenerMensaje().ToString());
             }

@@ -7,13 +7,11 @@ using Polly;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.AH.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.EO.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
-using EvbeLio.GE.BD;
 using EvbeLio.GE.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
@@ -21,6 +19,8 @@ using EvbeLio.PP.Modelo;
 using static EvbeLio.PP.BD.DocenteDs;
 using System.Web;
 using EVROLIN.NTF.MD;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
+using OrigenVincDocumento_MPP = FendaNo.Modelo.PE.PEParticular.OrigenVincDocumento_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

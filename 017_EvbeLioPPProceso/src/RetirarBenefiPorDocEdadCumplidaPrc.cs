@@ -1,9 +1,11 @@
 using System;
+using EVROLIN.HG.Proceso;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
 
 namespace EvbeLio.PP.Proceso
 {

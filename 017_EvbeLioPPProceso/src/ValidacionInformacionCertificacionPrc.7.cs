@@ -7,7 +7,6 @@ using EvbeLio.PP.Modelo.ParametrosLB;
 
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
 using EvbeLio.FM.Modelo;
 using EvbeLio.GE.Modelo;
@@ -21,6 +20,7 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
+using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
 
 namespace EvbeLio.PP.Proceso
 {

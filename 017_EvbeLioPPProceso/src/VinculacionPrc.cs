@@ -15,8 +15,8 @@ using EOBD = EvbeLio.EO.BD;
 using EvbeLio.EO.Modelo;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
-using EvbeLio.GE.BD;
 using EvbeLio.CL.Proceso;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
 
 namespace EvbeLio.PP.Proceso
 {
