@@ -1125,7 +1125,7 @@ namespace EvbeLio.PP.BD
             string query = "";
             // The function call and date handling differ by provider: Oracle uses TO_DATE and
             // SYSDATE, the other branch uses dbo., CONVERT style 103 and GETDATE.
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
             {
                 query = $@"
                 

@@ -1735,7 +1735,7 @@ namespace EvbeLio.PP.BD
         public bool ValidarConsecutivo(string Codempleado, string Consecutivo)
         {
             if (Consecutivo == "") Consecutivo = "0";
-            string sqlVaali = "select case when (SELECT DEPTRIBUTARIO FROM FAMILIAR_TPP WHERE CODEMPLEADO = " + Motor.Sql.Cadena(Codempleado) + " AND CONSECUTIVO = " + Motor.Sql.Cadena(Consecutivo) + " AND DEPTRIBUTARIO=1)=1 then 'S' else 'N' end " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " from dual " : "");
+            string sqlVaali = "select case when (SELECT DEPTRIBUTARIO FROM FAMILIAR_TPP WHERE CODEMPLEADO = " + Motor.Sql.Cadena(Codempleado) + " AND CONSECUTIVO = " + Motor.Sql.Cadena(Consecutivo) + " AND DEPTRIBUTARIO=1)=1 then 'S' else 'N' end " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " from dual " : "");
             string obj;
             obj = Motor.LeerEscalar(sqlVaali, 0).ToString();
             if (obj == "N")

@@ -172,7 +172,7 @@ namespace EvbeLio.PP.BD
         {
             // Loads unless the provider is Ninguna while a transaction is active. Any other
             // provider always loads.
-            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.Ninguna || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.Ninguna && !this.Motor.TransaccionActiva))
+            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !this.Motor.TransaccionActiva))
             {
                 this.Motor.Seguridad.PermisoVinculacion(NumVinculacion);
                 this.Motor.ValorParam(this.dcSel, "NumVinculacion", NumVinculacion);

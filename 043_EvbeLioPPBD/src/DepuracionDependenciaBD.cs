@@ -112,7 +112,7 @@ namespace EvbeLio.PP.BD
 			// DepuracionDependenciaDataTable keeps whatever the last load put in it. The update
 			// methods below take their before and after snapshots through this overload, so in
 			// that case both snapshots come from the same earlier load.
-			if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer && !Motor.TransaccionActiva)) {
+			if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva)) {
 				_dc.Parameters.Clear();
 				_dc.CommandText = "SELECT coddepuracionproceso, coddependencia, codempleadoresponsable, coddepuracionestado " +
 							"FROM DepuracionDependencia_TPP " +

@@ -118,7 +118,7 @@ namespace EvbeLio.PP.BD
             // Server inside a transaction nothing is read, and DepuracionEmpleadoDataTable keeps
             // whatever rows it last held. The before and after snapshots that the write methods
             // take through this overload then show those earlier rows.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 _dc.Parameters.Clear();
                 _dc.CommandText = "SELECT coddepuracionproceso, coddependencia, codempleado, observacionrector, observacioninconsistencias, numvinculacion, vinculaciondet, coddepuracionestadoemp, coddepuracionestadomotivo, motivootros, codestadoempfinal, coddepuracionestadoori " //
@@ -145,7 +145,7 @@ namespace EvbeLio.PP.BD
         }
         public void SeleccionarEmpleadoColumna(string codDepuracionProceso, string codDependencia, decimal codEmpleado)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 _dc.Parameters.Clear();
                 _dc.CommandText = "SELECT coddepuracionproceso, coddependencia, codempleado, coddepuracioncolumna, valoractual, valorreportado, cambio " //
@@ -159,7 +159,7 @@ namespace EvbeLio.PP.BD
 
         public void SeleccionarFamiliarColumna(string codDepuracionProceso, string codDependencia, decimal codEmpleado, decimal consecutivo)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 _dc.Parameters.Clear();
                 _dc.CommandText = "SELECT coddepuracionproceso, coddependencia, codempleado, consecutivo, coddepuracioncolumna, valoractual, valorreportado, cambio, consecutivoref " //
@@ -174,7 +174,7 @@ namespace EvbeLio.PP.BD
 
         public void SeleccionarVinculacionDetColumna(string codDepuracionProceso, string codDependencia, decimal codEmpleado, decimal consecutivo)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 _dc.Parameters.Clear();
                 _dc.CommandText = "SELECT coddepuracionproceso, coddependencia, codempleado, consecutivo, coddepuracioncolumna, valoractual, valorreportado, cambio, numvinculacionref, vinculaciondetref " //

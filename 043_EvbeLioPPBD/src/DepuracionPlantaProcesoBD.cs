@@ -79,8 +79,8 @@ namespace EvbeLio.PP.BD
         {
             // On Access, the reload runs only when no transaction is active; on other providers it
             // always runs. Callers then audit the table as it stood before the call.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Access ||
-                      (Motor.Certificado.ProveedorBD == EnumProveedorBD.Access && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oledb ||
+                      (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oledb && !Motor.TransaccionActiva))
             {
                 _dc.Parameters.Clear();
 
@@ -117,8 +117,8 @@ namespace EvbeLio.PP.BD
         public void SeleccionarColumnas(string codDepuracionProceso)
         {
 
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Access ||
-               (Motor.Certificado.ProveedorBD == EnumProveedorBD.Access && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oledb ||
+               (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oledb && !Motor.TransaccionActiva))
             {
 
                 _dc.Parameters.Clear();
@@ -137,8 +137,8 @@ namespace EvbeLio.PP.BD
         /// <param name="codDepuracionProceso">Código del proceso</param>
         public void SeleccionarPasos(string codDepuracionProceso)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Access ||
-               (Motor.Certificado.ProveedorBD == EnumProveedorBD.Access && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oledb ||
+               (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oledb && !Motor.TransaccionActiva))
             {
 
                 _dc.Parameters.Clear();

@@ -144,7 +144,7 @@ namespace EvbeLio.PP.BD
             // The snapshot is loaded unless the provider is Firebird with a transaction open. In
             // that case dsDotacionAuditoria keeps whatever it held from its last load, and that is
             // what gets audited.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Firebird || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Firebird && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
                 Motor.ValorParam(dcSel, "CodElemento", CodElemento);

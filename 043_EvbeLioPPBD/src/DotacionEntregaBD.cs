@@ -195,7 +195,7 @@ namespace EvbeLio.PP.BD {
 
             // On Firebird with an open transaction the reload is skipped. The audit snapshot then
             // holds whatever this instance last loaded.
-            if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.Firebird || (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.Firebird && !Motor.TransaccionActiva)) 
+            if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.SqlClient && !Motor.TransaccionActiva)) 
             {
                 Motor.ValorParam(dcSel, "CodDotacionEntrega", CodDotacionEntrega);
                 Motor.CargarDatos(dsDotacionEntregaAuditoria, daDatos, "DotacionEntrega_TPP");

@@ -95,7 +95,7 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public void Seleccionar(decimal NumVinculacion, decimal CodDotacionEntrega, bool auditoriaConsulta)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && Motor.TransaccionActiva == false))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && Motor.TransaccionActiva == false))
             {
                 Motor.ValorParam(dcSel, "NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcSel, "CodDotacionEntrega", CodDotacionEntrega);

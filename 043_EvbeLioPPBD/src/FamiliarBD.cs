@@ -289,7 +289,7 @@ namespace EvbeLio.PP.BD
 		    // On SQL Server the reload is skipped while a transaction is active, so the audit
 		    // table keeps whatever it held from the previous load. Every other provider always
 		    // reloads.
-		    if ((((Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLSERVER)) || ((Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLSERVER) & (!Motor.TransaccionActiva))))
+		    if ((((Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient)) || ((Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient) & (!Motor.TransaccionActiva))))
             {
                 Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
                 Motor.ValorParam(dcSel, "Consecutivo", Consecutivo);
@@ -747,7 +747,7 @@ namespace EvbeLio.PP.BD
             // TOP 1 for the other.
             switch (Motor.Certificado.ProveedorBD)
             {
-                case EnumProveedorBD.SQLSERVERCOMPACTDB:
+                case EnumProveedorBD.OracleClient:
                     Query = @"	select  consecutivo from familiar_tpp 
                         where codempleado = " + Codempleado.ToString() + @"
                         and fechafindeptributario is null
@@ -758,7 +758,7 @@ namespace EvbeLio.PP.BD
                         FETCH FIRST 1 ROWS ONLY
                         ";
                     break;
-                case EnumProveedorBD.SQLSERVER:
+                case EnumProveedorBD.SqlClient:
                     Query = @"	select top 1 consecutivo from familiar_tpp 
                         where codempleado = " + Codempleado.ToString() + @"
                         and fechafindeptributario is null

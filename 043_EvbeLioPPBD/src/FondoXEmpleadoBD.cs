@@ -282,7 +282,7 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public void Seleccionar(decimal CodEmpleado, decimal CodFondo, decimal CodFondoTipo, DateTime FechaAfiliacion, bool auditoriaConsulta)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Access || Motor.Certificado.ProveedorBD == EnumProveedorBD.Access && !Motor.TransaccionActiva)
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oledb || Motor.Certificado.ProveedorBD == EnumProveedorBD.Oledb && !Motor.TransaccionActiva)
             {
                 // NO Verificar la seguridad
                 // Especificar los valores de los parámetros

@@ -293,8 +293,8 @@ public void  Seleccionar(
             // The condition reduces to "not Oracle, or no active transaction". On Oracle inside a
             // transaction nothing is loaded, and the audit table keeps whatever it held from the
             // previous load.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle
-                || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient
+                || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
                 Motor.ValorParam(dcSel, "Consecutivo", Consecutivo);

@@ -202,8 +202,8 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public void Seleccionar(decimal CodEmpleado, decimal CodIdioma, decimal CodIdiomaDestreza, bool auditoriaConsulta)
         {
-            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer ||
-                Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient ||
+                Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
                 Motor.ValorParam(dcSel, "CodIdioma", CodIdioma);

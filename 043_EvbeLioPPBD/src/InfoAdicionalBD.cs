@@ -115,8 +115,8 @@ namespace EvbeLio.PP.BD
         {
             // Nothing is loaded while an Oracle transaction is active. Callers then serialize
             // whatever the table already holds.
-            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle)
-                || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient)
+                || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
                 Motor.ValorParam(dcSel, "CodInfoAdicionalTipo", CodInfoAdicionalTipo);

@@ -234,8 +234,8 @@ namespace EvbeLio.PP.BD
 			{
 	        // The condition reduces to "not Oracle managed, or no transaction active". When it is
 	        // false nothing is loaded, and dsObsEmpleadoAuditoria keeps its earlier contents.
-	        if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.OracleManaged ||
-             (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.OracleManaged && !Motor.TransaccionActiva))
+	        if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.OracleClient ||
+             (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
 			{
 			Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
 			Motor.ValorParam(dcSel, "Consecutivo", Consecutivo);

@@ -93,7 +93,7 @@ namespace EvbeLio.PP.BD
         {
             // On MSSql inside an active transaction no query runs and a blank entity is returned.
             // Actualizar then records that blank entity as the previous value in the audit trail.
-            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.MSSql || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.MSSql && !this.Motor.TransaccionActiva))
+            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !this.Motor.TransaccionActiva))
             {
                 this.dcSel.CommandText = "SELECT CODPORTABILIDADSOLICITUD, CODCONEXIONSOLICITA, CODCONEXIONDESTINO, CODPORTABILIDADMOTIVO, CODEMPLEADO, USUARIO, ESTADO, OBSERVACIONES, FECHACREACION, FECHAMODIFICACION\r\n                                  FROM PORTABILIDADSOLICITUD_TPP\r\n                                  WHERE CODPORTABILIDADSOLICITUD = " + this.Motor.CrearParam(this.dcSel, "CODPORTABILIDADSOLICITUD", codPortabilidadSolicitud) + " AND\r\n                                        (CODCONEXIONSOLICITA = " + this.Motor.CrearParam(this.dcSel, "CODCONEXIONSOLICITA", this.Motor.Certificado.Entidad) + " OR \r\n                                         CODCONEXIONDESTINO = " + this.Motor.NombreParam("CODCONEXIONSOLICITA") + ")";
                 this.Motor.CargarDatos(this.dsPortabilidad, this.daDatos, "PORTABILIDADSOLICITUD_TPP");

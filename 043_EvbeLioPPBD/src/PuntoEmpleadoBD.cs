@@ -271,7 +271,7 @@ namespace EvbeLio.PP.BD
             // The audit snapshot is loaded unless the provider is OracleDataClient and a
             // transaction is open. When the load is skipped, dsPuntoEmpleadoAuditoria keeps
             // whatever an earlier load left, and the caller's audit entry then holds that.
-            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleDataClient) || ((Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleDataClient) && !Motor.TransaccionActiva))
+            if ((Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient) || ((Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient) && !Motor.TransaccionActiva))
             {
             Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
             Motor.ValorParam(dcSel, "CodSubCategoriaPunto", CodSubCategoriaPunto);

@@ -256,7 +256,7 @@ namespace EvbeLio.PP.BD
 		{
 			// Under DB2 with an active transaction nothing is loaded. The audit dataset then keeps
 			// whatever it held from an earlier call.
-			if (Motor.Certificado.ProveedorBD !=EnumProveedorBD.DB2 ||(Motor.Certificado.ProveedorBD== EnumProveedorBD.DB2  &&   !Motor.TransaccionActiva))
+			if (Motor.Certificado.ProveedorBD !=EnumProveedorBD.SqlClient ||(Motor.Certificado.ProveedorBD== EnumProveedorBD.SqlClient  &&   !Motor.TransaccionActiva))
 			{
 				Motor.ValorParam(dcSel,"CodTrasladoMasivo",CodTrasladoMasivo);
 				Motor.ValorParam(dcSel,"NumVinculacion",NumVinculacion);;

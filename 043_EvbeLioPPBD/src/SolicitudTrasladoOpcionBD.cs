@@ -143,7 +143,7 @@ namespace EvbeLio.PP.BD
 		{
 			// On Oracle with a transaction active, nothing is reloaded, and the audit dataset
 			// keeps whatever it held from the previous call.
-			if (Motor.Certificado.ProveedorBD!=EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD==EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+			if (Motor.Certificado.ProveedorBD!=EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD==EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
 			{
 				Motor.ValorParam(dcSel,"CodTrasladoMasivo",CodTrasladoMasivo);
 				Motor.ValorParam(dcSel,"NumVinculacion",NumVinculacion);

@@ -142,7 +142,7 @@ namespace EvbeLio.PP.BD
 		{
 			// Under MSAccess with an active transaction the reload is skipped, and the audit
 			// dataset keeps whatever it last held.
-			if (Motor.Certificado.ProveedorBD!=EnumProveedorBD.MSAccess || (Motor.Certificado.ProveedorBD==EnumProveedorBD.MSAccess && (!Motor.TransaccionActiva )))
+			if (Motor.Certificado.ProveedorBD!=EnumProveedorBD.Oledb || (Motor.Certificado.ProveedorBD==EnumProveedorBD.Oledb && (!Motor.TransaccionActiva )))
 			{
 				Motor.ValorParam(dcSel, "CodTrasladoMasivo", CodTrasladoMasivo);
 

@@ -170,7 +170,7 @@ namespace EvbeLio.PP.BD
         {
             // Loads only when the provider is not Firebird or no transaction is active. Otherwise
             // nothing is read, and the audit table keeps whatever the previous load left in it.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.Firebird || ( Motor.Certificado.ProveedorBD == EnumProveedorBD.Firebird && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || ( Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "CodTrasladoMasivo", CodTrasladoMasivo);
                 Motor.ValorParam(dcSel, "CodDependencia", CodDependencia);

@@ -160,7 +160,7 @@ namespace EvbeLio.PP.BD
 		{
 			// On Oracle inside an active transaction no read is made, and the audit dataset keeps
 			// whatever it last loaded.
-			if(Motor.Certificado.ProveedorBD != EnumProveedorBD.Oracle || (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle && !Motor.TransaccionActiva))
+			if(Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
 			{
 				Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
 				Motor.ValorParam(dcSel, "CodVerificacionTipo", CodVerificacionTipo);

@@ -429,7 +429,7 @@ namespace EvbeLio.PP.BD
             // The row is reloaded except on SQL Server while a transaction is active. In that case
             // dsVinculacionAuditoria keeps whatever it held from its previous load. Audit images
             // taken then reflect that earlier content, not the current row.
-            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !this.Motor.TransaccionActiva))
+            if (this.Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (this.Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !this.Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "NumVinculacion", NumVinculacion);
 
@@ -1991,7 +1991,7 @@ namespace EvbeLio.PP.BD
                 // Only the first row matters. SQL Server limits it with TOP 1 and Oracle with
                 // ROWNUM=1; other providers get no limit. The scalar is 1 when a liquidation
                 // exists and the default "0" otherwise.
-                dcTemp.CommandText = "SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer ? " TOP 1 " : string.Empty) + " 1 FROM LIQUIDACION_TCL WHERE NUMVINCULACION=" + Motor.CrearParam(dcTemp, "NumVinculacion", NumVinculacion) + " " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM=1 " : string.Empty);
+                dcTemp.CommandText = "SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? " TOP 1 " : string.Empty) + " 1 FROM LIQUIDACION_TCL WHERE NUMVINCULACION=" + Motor.CrearParam(dcTemp, "NumVinculacion", NumVinculacion) + " " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM=1 " : string.Empty);
             }
             Existe = decimal.Parse((Motor.LeerEscalar(dcTemp, "0")).ToString());
 

@@ -191,7 +191,7 @@ namespace EvbeLio.PP.BD
             // The snapshot is refreshed unless the provider is SQL Server and a transaction is
             // active. In that case the audit table keeps whatever was loaded into it last, and the
             // before and after images reflect that.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 //Dar valor a los parametros
                 Motor.ValorParam(dcSel, "NumVinculacion", NumVinculacion);

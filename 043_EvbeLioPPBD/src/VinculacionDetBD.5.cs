@@ -525,7 +525,7 @@ namespace EvbeLio.PP.BD
                 // VD.FECHAFIN is null. The row limit is written per provider (TOP 1 for SQL
                 // Server, ROWNUM = 1 for Oracle), and 0 comes back when nothing overlaps.
                 cmd.CommandText =
-                                    $@"SELECT {(Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer ? "TOP 1" : string.Empty)}
+                                    $@"SELECT {(Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? "TOP 1" : string.Empty)}
                                         VD.VINCULACIONDET 
 
                                       FROM 
@@ -540,7 +540,7 @@ namespace EvbeLio.PP.BD
                                         VD.FECHAFIN BETWEEN FR.FECHAINI AND FR.FECHAFIN OR 
                                         FR.FECHAINI BETWEEN VD.FECHAINI AND VD.FECHAFIN OR 
                                         FR.FECHAFIN BETWEEN VD.FECHAINI AND VD.FECHAFIN
-                                        ){(Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty)}
+                                        ){(Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty)}
                                       ORDER BY VD.VINCULACIONDET DESC ";
                 vinculacionDet = Convert.ToDecimal(Motor.LeerEscalar(cmd, 0));
             }

@@ -22,8 +22,8 @@ namespace EvbeLio.PP.BD
                 // FECHAINI on day 5 and max FECHAFIN on day 12, rows starting or ending on day 12
                 // match. If every FECHAFIN is NULL, the CASE test is not true and MAX(FECHAINI) is
                 // used.
-                dcCertificacion.CommandText = "SELECT" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? " TOP 1 " : string.Empty) + @"  VOCURRENCIAHISTORIA.ORIGENOCURRENCIA
-                    FROM OCURRENCIAHISTORIADETALLE_VUEO VOCURRENCIAHISTORIA WHERE CODOCURRENCIA = " + Motor.CrearParam(dcCertificacion, "codOcurrencia") + " AND (FECHAINI = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) FROM OCURRENCIAHISTORIA_TEO where CODOCURRENCIA = VOCURRENCIAHISTORIA.CODOCURRENCIA) OR FECHAFIN = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) FROM OCURRENCIAHISTORIA_TEO where CODOCURRENCIA = VOCURRENCIAHISTORIA.CODOCURRENCIA))" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty) + " ORDER BY FECHA";
+                dcCertificacion.CommandText = "SELECT" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? " TOP 1 " : string.Empty) + @"  VOCURRENCIAHISTORIA.ORIGENOCURRENCIA
+                    FROM OCURRENCIAHISTORIADETALLE_VUEO VOCURRENCIAHISTORIA WHERE CODOCURRENCIA = " + Motor.CrearParam(dcCertificacion, "codOcurrencia") + " AND (FECHAINI = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) FROM OCURRENCIAHISTORIA_TEO where CODOCURRENCIA = VOCURRENCIAHISTORIA.CODOCURRENCIA) OR FECHAFIN = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) FROM OCURRENCIAHISTORIA_TEO where CODOCURRENCIA = VOCURRENCIAHISTORIA.CODOCURRENCIA))" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty) + " ORDER BY FECHA";
                 Motor.ValorParam(dcCertificacion, "codOcurrencia", CodOcurrencia);
                 ExisteNovedadFecha = Motor.LeerEscalar(dcCertificacion, DBNull.Value).ToString();
             }
@@ -78,8 +78,8 @@ namespace EvbeLio.PP.BD
                 // comes from a FECHAFIN that no row starts on, no state is returned. The second
                 // placeholder uses NombreParam to refer to the same parameter, so one ValorParam
                 // fills both.
-                dcCertificacion.CommandText = "SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? "TOP 1" : string.Empty) + @" CODESTADOOCURRENCIA AS ESTADOOCURRENCIA  FROM OCURRENCIAHISTORIA_TEO 
-                                   Where CODOCURRENCIA =" + Motor.CrearParam(dcCertificacion, "codOcurrencia") + " AND CODESTADOOCURRENCIA IN(1,2,3,4,5)  AND FECHAINI = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) AS FECHAOCURRENCIA  FROM OCURRENCIAHISTORIA_TEO  Where CODOCURRENCIA =" + Motor.NombreParam("codOcurrencia") + " AND CODESTADOOCURRENCIA IN(1,2,3,4,5)) " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty);
+                dcCertificacion.CommandText = "SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? "TOP 1" : string.Empty) + @" CODESTADOOCURRENCIA AS ESTADOOCURRENCIA  FROM OCURRENCIAHISTORIA_TEO 
+                                   Where CODOCURRENCIA =" + Motor.CrearParam(dcCertificacion, "codOcurrencia") + " AND CODESTADOOCURRENCIA IN(1,2,3,4,5)  AND FECHAINI = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) AS FECHAOCURRENCIA  FROM OCURRENCIAHISTORIA_TEO  Where CODOCURRENCIA =" + Motor.NombreParam("codOcurrencia") + " AND CODESTADOOCURRENCIA IN(1,2,3,4,5)) " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty);
                 Motor.ValorParam(dcCertificacion, "codOcurrencia", CodOcurrencia);
                 ExisteNovedadFecha = Motor.LeerEscalar(dcCertificacion, DBNull.Value).ToString();
             }
@@ -95,8 +95,8 @@ namespace EvbeLio.PP.BD
                 // FechaIni, and rows are matched on FECHAFIN only. With no such row the subquery
                 // yields NULL, nothing matches, and the DBNull default comes back in its string
                 // form.
-                dcCertificacion.CommandText = "SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? "TOP 1" : string.Empty) + @" VOCURRENCIAHISTORIA.ORIGENOCURRENCIA
-                    FROM OCURRENCIAHISTORIADETALLE_VUEO VOCURRENCIAHISTORIA WHERE CODOCURRENCIA = " + Motor.CrearParam(dcCertificacion, "codOcurrencia") + " AND (FECHAFIN = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) FROM OCURRENCIAHISTORIA_TEO where CODOCURRENCIA = VOCURRENCIAHISTORIA.CODOCURRENCIA AND FECHAFIN IS NOT NULL AND FECHAFIN >= " + Motor.CrearParam(dcCertificacion, "FechaIni", DbType.Date) + "))" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty) + " ORDER BY FECHA";
+                dcCertificacion.CommandText = "SELECT " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? "TOP 1" : string.Empty) + @" VOCURRENCIAHISTORIA.ORIGENOCURRENCIA
+                    FROM OCURRENCIAHISTORIADETALLE_VUEO VOCURRENCIAHISTORIA WHERE CODOCURRENCIA = " + Motor.CrearParam(dcCertificacion, "codOcurrencia") + " AND (FECHAFIN = (SELECT (CASE WHEN MAX(FECHAFIN) > MAX(FECHAINI) AND MAX(FECHAFIN) IS NOT NULL THEN MAX(FECHAFIN) ELSE MAX(FECHAINI) END) FROM OCURRENCIAHISTORIA_TEO where CODOCURRENCIA = VOCURRENCIAHISTORIA.CODOCURRENCIA AND FECHAFIN IS NOT NULL AND FECHAFIN >= " + Motor.CrearParam(dcCertificacion, "FechaIni", DbType.Date) + "))" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty) + " ORDER BY FECHA";
                 Motor.ValorParam(dcCertificacion, "codOcurrencia", CodOcurrencia);
                 Motor.ValorParam(dcCertificacion, "FechaIni", FechaIni);
                 ExisteNovedadFecha = Motor.LeerEscalar(dcCertificacion, DBNull.Value).ToString();

@@ -96,18 +96,18 @@ namespace EvbeLio.PP.BD
                 // once with CrearParam and later referenced with NombreParam, so one value binds
                 // every place.
                 select.CommandText = @"SELECT  case when " +
-                    " (select "+(Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? "TOP 1" : string.Empty) +
+                    " (select "+(Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? "TOP 1" : string.Empty) +
                     "  codsituacionlaboral from novvinculacion_tpp vn " +                    
                     " where vn.numvinculacion = " + Motor.CrearParam(select, "NumVinculacion", NumVinculacion) +
                     " and vn.fechaini <= " + Motor.CrearParam(select, "fechaCorte", fechaCorte) +
                     " and (vn.fechaFin >= " + Motor.NombreParam("fechaCorte") + " or vn.fechaFin is Null) "+
-                    (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty)+ ") " +
+                    (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty)+ ") " +
                     "  is null then codsituacionlaboral else " +
-                    " (select " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? "TOP 1" : string.Empty) + "  codsituacionlaboral from novvinculacion_tpp vn "+
+                    " (select " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient ? "TOP 1" : string.Empty) + "  codsituacionlaboral from novvinculacion_tpp vn "+
                     " where vn.numvinculacion = " + Motor.NombreParam("NumVinculacion") +
                     " and vn.fechaini <= " + Motor.NombreParam("fechaCorte") +
                     " and (vn.fechaFin >= " + Motor.NombreParam("fechaCorte") + " or vn.fechaFin is Null)" +
-                    (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM = 1 " : string.Empty) + ") end codsitlaboral "+
+                    (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM = 1 " : string.Empty) + ") end codsitlaboral "+
                  " FROM vinculaciondet_tpp vd"+
                  " WHERE numvinculacion = " + Motor.NombreParam("NumVinculacion") +
                  " and vd.fechaini <=" + Motor.NombreParam("fechaCorte") +
@@ -168,7 +168,7 @@ namespace EvbeLio.PP.BD
                 // Calls the database function DEPENDENCIAGOBIERNAXTIPO_FREO with the owner prefix
                 // from Motor.Sql.Owner(). Oracle needs FROM DUAL for a SELECT without a table,
                 // while SQL Server accepts the bare SELECT.
-                select.CommandText = @"SELECT " + Motor.Sql.Owner() + @"DEPENDENCIAGOBIERNAXTIPO_FREO(" + Motor.CrearParam(select, "CODDEPENDENCIA", CodDependencia) + @"," + Motor.CrearParam(select, "TIPO", Tipo) + ") "+(Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle)? " FROM DUAL " : string.Empty);
+                select.CommandText = @"SELECT " + Motor.Sql.Owner() + @"DEPENDENCIAGOBIERNAXTIPO_FREO(" + Motor.CrearParam(select, "CODDEPENDENCIA", CodDependencia) + @"," + Motor.CrearParam(select, "TIPO", Tipo) + ") "+(Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient)? " FROM DUAL " : string.Empty);
                 return Motor.LeerEscalar(select, "").ToString();
             }         
         }
