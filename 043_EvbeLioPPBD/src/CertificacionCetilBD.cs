@@ -1,6 +1,4 @@
-using EvbeLio.PP.BD.Constantes;
 using EvbeLio.PP.BD.Contexto;
-using EvbeLio.PP.BD.Extensiones;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Modelo.Cetil.Entity;
 using EvbeLio.PP.Modelo.Cetil.ViewModel;

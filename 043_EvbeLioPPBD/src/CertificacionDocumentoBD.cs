@@ -1,7 +1,5 @@
 using EVROLIN.HG.BD;
-using EvbeLio.PP.BD.Constantes;
 using EvbeLio.PP.BD.Contexto;
-using EvbeLio.PP.BD.Extensiones;
 using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,9 +4,7 @@ using System.Data.SqlTypes;
 
 using EVROLIN.HG;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.BD.Transaction;
 
 
 

@@ -1,6 +1,5 @@
 using EVROLIN.HG.BD;
 using System;
-using EVROLIN.HG.Comun.DatosComunes;
 using System.Data;
 using Oracle.ManagedDataAccess.Client;
 

@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.Linq;
 
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Utilitario.Mensaje;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;

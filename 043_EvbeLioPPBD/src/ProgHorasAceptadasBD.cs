@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.OracleClient;
 
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Comun;
 
 using EvbeLio.PP.Modelo;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Data.Entity;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Excepcion;
 using EvbeLio.PP.Modelo;
 using IsolationLevel = System.Data.IsolationLevel;
 using EvbeLio.CL.Modelo;
