@@ -5,6 +5,16 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration.Conventions;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Docente_MPP = FendaNo.Modelo.PP.TO.Docente_MPP_TO;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
+using OrigenVincDocumento_MPP = FendaNo.Modelo.PE.PEParticular.OrigenVincDocumento_MPP;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using SituacionLaboral_MPP = FendaNo.Modelo.PP.TO.SituacionLaboral_MPP_TO;
+using TipoDocOrigenVinculacion_MPP = FendaNo.Modelo.PE.PEParticular.TipoDocOrigenVinculacion_MPP;
+using TipoDocumentoNom_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
+using ValidacionEmpleado_MPP = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
 
 namespace EvbeLio.PP.BD.Contexto
 {
