@@ -6,6 +6,10 @@ using EVROLIN.HG.BD;
 using EvbeLio.GE.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
+using ProcesoAccionCert_MPP = FendaNo.Modelo.PE.ProcesoAccionCert_MPP;
+using ProcesoCertificacion_MPP = FendaNo.Modelo.PE.ProcesoCertificacion_MPP;
+using ProcesoPasoCert_MPP = FendaNo.Modelo.PE.ProcesoPasoCert_MPP;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PP.BD
 {
@@ -123,7 +127,7 @@ namespace EvbeLio.PP.BD
                     // The new turn is one above the highest turn across all records, not just this
                     // entity. For example, a highest turn of 7 gives 8, and an empty table gives
                     // 1.
-                    var turnoSiguiente = _context.CertificacionControl_MPP.Max(x => x.TURNO) ?? 0;
+                    var turnoSiguiente = _context.CertificacionControl_MPP.Max(x => (decimal?)x.TURNO) ?? 0;
 
                     registroTurno = new CertificacionControl_MPP
                     {
@@ -149,7 +153,7 @@ namespace EvbeLio.PP.BD
         {
             using (var _context = new BDContextoCertificacion(Motor))
             {
-                var turnoActual = _context.CertificacionControl_MPP.Min(x => x.TURNO) ?? 1;
+                var turnoActual = _context.CertificacionControl_MPP.Min(x => (decimal?)x.TURNO) ?? 1;
 
                 return turnoActual;
             }

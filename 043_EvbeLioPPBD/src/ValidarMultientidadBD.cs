@@ -5,6 +5,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
 using System.Data.Entity;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PP.BD
 {

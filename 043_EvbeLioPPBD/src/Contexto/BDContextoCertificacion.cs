@@ -5,6 +5,19 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.BD.Contexto;
 using EvbeLio.CL.Modelo;
 using EvbeLio.PP.Modelo.Cetil.Entity;
+using CertificacionDocumento_MPP = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
+using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
+using CertificacionTiempo_MVPP = FendaNo.Modelo.PE.CertificacionTiempo_MVPP;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
+using EstadoCertificacion_MPP = FendaNo.Modelo.PE.EstadoCertificacion_MPP;
+using FiltroCertificacion_VPP = FendaNo.Modelo.PE.FiltroCertificacion_VPP;
+using MotivoCertificacion_MPP = FendaNo.Modelo.PP.TO.MotivoCertificacion_MPP_TO;
+using PasoXProcesoCertificacion_MPP = FendaNo.Modelo.PP.TO.PasoXProcesoCertificacion_MPP_TO;
+using ProcesoAccionCert_MPP = FendaNo.Modelo.PE.ProcesoAccionCert_MPP;
+using ProcesoCertificacion_MPP = FendaNo.Modelo.PE.ProcesoCertificacion_MPP;
+using ProcesoCertxMotivoCert_MPP = FendaNo.Modelo.PE.ProcesoCertxMotivoCert_MPP;
+using ProcesoPasoCert_MPP = FendaNo.Modelo.PE.ProcesoPasoCert_MPP;
+using TDocumentoXCertificacion_MPP = FendaNo.Modelo.PP.TO.TDocumentoXCertificacion_MPP_TO;
 #endregion
 namespace EvbeLio.PP.BD.Contexto
 {
