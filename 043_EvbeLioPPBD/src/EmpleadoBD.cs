@@ -13,6 +13,8 @@ namespace EvbeLio.PP.BD
     using System.Linq;
     using System.Text;
     using Newtonsoft.Json;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using ValidacionEmpleado_MPP = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
 
     #endregion
 
