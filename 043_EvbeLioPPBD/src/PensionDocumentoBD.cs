@@ -21,7 +21,6 @@ using System.Web.Configuration;
 using System.Data.Common;
 using System.Web.UI.WebControls;
 using EvbeLio.CL.Modelo;
-using EvbeLio.TL.Modelo;
 
 namespace EvbeLio.PP.BD
 {

@@ -19,7 +19,6 @@ using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
 using EvbeLio.GE.Modelo;
 using EvbeLio.PE.BD.Contexto;
-using EvbeLio.TL.Modelo;
 using Newtonsoft.Json;
 using System.Web;
 using System.Data.Entity;

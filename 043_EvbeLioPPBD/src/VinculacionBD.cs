@@ -12,14 +12,13 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PP.Modelo;
 using System.Linq;
 using EvbeLio.PP.BD.Contexto;
-using EvbeLio.TL.Modelo;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using EvbeLio.PE.BD;
 using System.Web;
-using EvbeLio.PE.Modelo.JSONModel;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
+using Docente_MPP = FendaNo.Modelo.PP.TO.Docente_MPP_TO;
 
 namespace EvbeLio.PP.BD
 {

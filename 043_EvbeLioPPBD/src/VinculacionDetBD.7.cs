@@ -8,7 +8,6 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.EO.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PE.Modelo;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.BD;
 using EVROLIN.HG.BD;

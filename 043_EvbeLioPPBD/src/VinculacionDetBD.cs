@@ -3,7 +3,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.CL.Modelo;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PP.BD.Sql;
 using EvbeLio.PP.Modelo;
 
 namespace EvbeLio.PP.BD

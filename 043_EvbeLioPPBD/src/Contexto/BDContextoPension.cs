@@ -10,7 +10,6 @@ using System.Data.Common;
 using System.Data.Entity;
 using EvbeLio.GE.Modelo;
 using EvbeLio.PE.Modelo;
-using EvbeLio.TL.Modelo;
 
 namespace EvbeLio.PP.BD.Contexto
 {
