@@ -10,6 +10,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EVROLIN.HG.BD;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 
 namespace EvbeLio.PP.BD
 {
