@@ -4,6 +4,8 @@ using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
+using CertificacionDocumento = FendaNo.Modelo.PP.TO.CertificacionDocumento_TO;
+using CertificacionDocumento_MPP = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
 
 namespace EvbeLio.PP.BD
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Web.UI.WebControls;
 using EvbeLio.CL.Modelo;
-using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;

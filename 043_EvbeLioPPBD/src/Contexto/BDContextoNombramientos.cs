@@ -2,6 +2,7 @@ using EVROLIN.HG.BD.Contexto;
 using EvbeLio.EO.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data.Entity;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.PP.BD.Contexto {
     public class BDContextoNombramientos : HGContextoBase {
