@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Aplicacion;
-using EVROLIN.HG.BD.Comun;
 
 namespace EvbeLio.CL.BD
 {
@@ -529,7 +527,7 @@ WHERE
                 // Under Entity Framework the alias form "DELETE LB FROM LIQUIDACIONBASE_TCL AS LB"
                 // is built. Other providers get "DELETE FROM LIQUIDACIONBASE_TCL LB". Both forms
                 // must keep the LB alias, because the subqueries refer to it.
-                dcDelGeneracion.CommandText = "DELETE " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.EntityFramework) ? "LB" : string.Empty) + " FROM LIQUIDACIONBASE_TCL " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.EntityFramework) ? "AS" : string.Empty) + " LB WHERE LB.CODNOMINA=" + Motor.CrearParam(dcDelGeneracion, "CODNOMINA", CodNomina) + @"
+                dcDelGeneracion.CommandText = "DELETE " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "LB" : string.Empty) + " FROM LIQUIDACIONBASE_TCL " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "AS" : string.Empty) + " LB WHERE LB.CODNOMINA=" + Motor.CrearParam(dcDelGeneracion, "CODNOMINA", CodNomina) + @"
                                         AND LB.NUMVINCULACION=" + Motor.CrearParam(dcDelGeneracion, "NUMVINCULACION", NumVinculacion) + @"
                                         AND NOT EXISTS (SELECT 1 FROM LIQUIDACIONBASEPROCESO_TCL LBP WHERE LBP.CODNOMINA=LB.CODNOMINA AND LBP.NUMVINCULACION=LB.NUMVINCULACION AND LBP.CODPROCESO !=" + Motor.CrearParam(dcDelGeneracion, "PROCESO", Proceso) + @")
                                         AND NOT EXISTS (SELECT 1 FROM LIQUIDACION_TCL L WHERE L.CODNOMINA=LB.CODNOMINA AND L.NUMVINCULACION=LB.NUMVINCULACION AND L.CODPROCESO != " + Motor.NombreParam("PROCESO") + ")";
@@ -634,7 +632,7 @@ WHERE
             // Oracle takes the EXISTS form, because it does not accept DELETE with a JOIN. Every
             // other provider uses the "Server" command with DELETE ... JOIN. The permission check
             // and the audit entry are the same on both branches.
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
             {
                 Motor.Seguridad.Permiso("BorrarLiquidacion", "E");
                 Motor.ValorParam(dcDelMensajeProcesoEmpleado, "CodNomina", CodNomina);
@@ -671,7 +669,7 @@ WHERE
         {
             // The same provider split as BorrarLiquidacionMensajeEmpleado, applied to
             // LiquidacionBaseProceso_TCL.
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
             {
                 Motor.Seguridad.Permiso("BorrarLiquidacion", "E");
                 Motor.ValorParam(dcDelLiqBaseProcesoProcEmpleado, "CodNomina", CodNomina);

@@ -6,6 +6,8 @@ using System.Linq.Expressions;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
+using FendaNo.Modelo.Particular.PE;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {
@@ -16,7 +18,7 @@ namespace EvbeLio.PE.BD
         #endregion
 
         #region Constructor
-        public HistoriaLaboralBD(HG.BD.Motor MotorBD) : base(MotorBD)
+        public HistoriaLaboralBD(EVROLIN.HG.BD.Motor MotorBD) : base(MotorBD)
         {
             _contexto = new BDContextoPrestacionesEconomicas(Motor);
         }

@@ -1,0 +1,16 @@
+using FendaNo.Modelo.PE;
+
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Modelo que arman las consultas de BonoActoBD, BonoRespuestaBD.
+    /// </summary>
+    public class BonoActoItem_M
+    {
+        public decimal CodBonoActo { get; set; }
+        public BonoActo_MPE BonoActo { get; set; }
+        public string EsPasoFinal { get; set; }
+        public string Paso { get; set; }
+        public string EstadoAADet { get; set; }
+    }
+}
