@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using FiltroItem = EvbeLio.FM.Modelo.FiltroItem;
+using FiltroViewModel = EvbeLio.FM.Modelo.FiltroViewModel;
 
 namespace EvbeLio.PP.BD
 {

@@ -9,6 +9,9 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using Newtonsoft.Json;
 using EvbeLio.CL.Modelo;
+using SituacionLaboral_MPP = FendaNo.Modelo.PP.TO.SituacionLaboral_MPP_TO;
+using ValidacionEmpleado_MPP = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
+using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
 
 namespace EvbeLio.PP.BD
 {
