@@ -1,11 +1,11 @@
 using EVROLIN.HG.BD;
-using EvbeLio.PP.BD.Constantes;
 using EvbeLio.PP.BD.Contexto;
-using EvbeLio.PP.BD.Extensiones;
 using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
+using CertificacionDocumento = FendaNo.Modelo.PP.TO.CertificacionDocumento_TO;
+using CertificacionDocumento_MPP = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
 
 namespace EvbeLio.PP.BD
 {

@@ -4,9 +4,7 @@ using System.Data.SqlTypes;
 
 using EVROLIN.HG;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.BD.Transaction;
 
 
 
@@ -1735,7 +1733,7 @@ namespace EvbeLio.PP.BD
         public bool ValidarConsecutivo(string Codempleado, string Consecutivo)
         {
             if (Consecutivo == "") Consecutivo = "0";
-            string sqlVaali = "select case when (SELECT DEPTRIBUTARIO FROM FAMILIAR_TPP WHERE CODEMPLEADO = " + Motor.Sql.Cadena(Codempleado) + " AND CONSECUTIVO = " + Motor.Sql.Cadena(Consecutivo) + " AND DEPTRIBUTARIO=1)=1 then 'S' else 'N' end " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " from dual " : "");
+            string sqlVaali = "select case when (SELECT DEPTRIBUTARIO FROM FAMILIAR_TPP WHERE CODEMPLEADO = " + Motor.Sql.Cadena(Codempleado) + " AND CONSECUTIVO = " + Motor.Sql.Cadena(Consecutivo) + " AND DEPTRIBUTARIO=1)=1 then 'S' else 'N' end " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " from dual " : "");
             string obj;
             obj = Motor.LeerEscalar(sqlVaali, 0).ToString();
             if (obj == "N")

@@ -13,6 +13,8 @@ namespace EvbeLio.PP.BD
     using System.Linq;
     using System.Text;
     using Newtonsoft.Json;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using ValidacionEmpleado_MPP = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
 
     #endregion
 
@@ -799,7 +801,7 @@ Motor.CrearParam(this.dcIns, "FechaCabezaDeFamilia", DbType.Date) + "," + Motor.
 
             // Loads the audit snapshot table with no permission check and no audit entry of its
             // own.
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer)
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient)
             {
                 if (dsEmpleadoAuditoria.Tables.Contains("Empleado_TPP"))
                     dsEmpleadoAuditoria.Tables["Empleado_TPP"].Clear();
@@ -809,7 +811,7 @@ Motor.CrearParam(this.dcIns, "FechaCabezaDeFamilia", DbType.Date) + "," + Motor.
             // transaction is open. Inside a transaction, every before and after snapshot therefore
             // serializes an empty table. Other providers load whether or not a transaction is
             // open, and do not clear the table beforehand.
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 this.Motor.ValorParam(this.dcSel, "CodEmpleado", CodEmpleado);
                 this.Motor.CargarDatos(this.dsEmpleadoAuditoria, this.daDatos, "Empleado_TPP");
@@ -1238,11 +1240,11 @@ Motor.CrearParam(this.dcIns, "FechaCabezaDeFamilia", DbType.Date) + "," + Motor.
             // and VALORSUB. Several matching photo or additional-info rows multiply the result
             // rows. The INNER JOIN on TIPODOCUMENTO_TPP drops details whose employee has no
             // document type.
-            string CmdDatos = "select EMP.NUMDOCUMENTO,EMP.NOMBRE1,EMP.NOMBRE2,EMP.APELLIDO1,EMP.APELLIDO2,EMP.FECHANACIMIENTO,EMP.TELEFONO,EMP.DIRECCION,CECO.CENTROCOSTO,(SELECT CASE WHEN d2.Dependencia IS NULL THEN dep.Dependencia ELSE d2.Dependencia END Dependgobierna from DEPENDENCIA_TEO DEP, DependenciaGobiernaXTipo2_VREO dg LEFT JOIN Dependencia_TEO d2 ON d2.CodDependencia = dg.CodDependenciaGobierna, VinculacionDet_TPP vd WHERE DG.CODDEPENDENCIA = VD.CODDEPENDENCIA and DEP.CODDEPENDENCIA = DG.CODDEPENDENCIA and VD.NUMVINCULACION =" + numVinculacion.ToString() + " AND vd.VINCULACIONDET =" + vinculacionDet.ToString() + " ) DEPENDENCIA,(SELECT CASE WHEN d2.Dependencia IS NULL THEN dep.Dependencia ELSE d2.Dependencia END Dependgobierna from DEPENDENCIA_TEO DEP, DependenciaGobiernaXTipo2_VREO dg LEFT JOIN Dependencia_TEO d2 ON d2.CodDependencia = dg.CodDependenciaGobierna, VinculacionDet_TPP vd WHERE DG.CODDEPENDENCIA = VD.CODDEPENDENCIAENCARGO and DEP.CODDEPENDENCIA = DG.CODDEPENDENCIA and VD.NUMVINCULACION =" + numVinculacion.ToString() + " AND vd.VINCULACIONDET =" + vinculacionDet.ToString() + " ) DEPENDENCIAENCARGO,CIUD.CIUDAD,SUCR.SUCURSAL,VINC.FECHAINGRESOEMPRESA,NICO.NIVELCONTRATACION,VIES.VINCULACIONESTADO,VINC.RETIROFECHA,GRAD.GRADO," + this.Motor.Sql.TruncNumeric2("VIDE.BASICO") + " BASICO,caem2.CARGOEMPRESA as CARGOENCARGO," + this.Motor.Sql.TruncNumeric2("VIDE.BASICOENCARGO") + " BASICOENCARGO,ESQU.ESQUEMA, caem.CARGOEMPRESA, DDI.formato,vide.GRADOENCARGO, TD.TIPODOCUMENTO, EMP.MOVIL, CI.CIUDAD, EMP.GRUPOSANGUINEO, (SELECT " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer) ? "TOP 1 " : " ") + " FM.NOMBRE1 " + this.Motor.Sql.Concat() + "' '" + this.Motor.Sql.Concat() + " (CASE WHEN FM.NOMBRE2 IS NULL THEN '' ELSE FM.NOMBRE2 " + this.Motor.Sql.Concat() + "' ' END) " + this.Motor.Sql.Concat() +
+            string CmdDatos = "select EMP.NUMDOCUMENTO,EMP.NOMBRE1,EMP.NOMBRE2,EMP.APELLIDO1,EMP.APELLIDO2,EMP.FECHANACIMIENTO,EMP.TELEFONO,EMP.DIRECCION,CECO.CENTROCOSTO,(SELECT CASE WHEN d2.Dependencia IS NULL THEN dep.Dependencia ELSE d2.Dependencia END Dependgobierna from DEPENDENCIA_TEO DEP, DependenciaGobiernaXTipo2_VREO dg LEFT JOIN Dependencia_TEO d2 ON d2.CodDependencia = dg.CodDependenciaGobierna, VinculacionDet_TPP vd WHERE DG.CODDEPENDENCIA = VD.CODDEPENDENCIA and DEP.CODDEPENDENCIA = DG.CODDEPENDENCIA and VD.NUMVINCULACION =" + numVinculacion.ToString() + " AND vd.VINCULACIONDET =" + vinculacionDet.ToString() + " ) DEPENDENCIA,(SELECT CASE WHEN d2.Dependencia IS NULL THEN dep.Dependencia ELSE d2.Dependencia END Dependgobierna from DEPENDENCIA_TEO DEP, DependenciaGobiernaXTipo2_VREO dg LEFT JOIN Dependencia_TEO d2 ON d2.CodDependencia = dg.CodDependenciaGobierna, VinculacionDet_TPP vd WHERE DG.CODDEPENDENCIA = VD.CODDEPENDENCIAENCARGO and DEP.CODDEPENDENCIA = DG.CODDEPENDENCIA and VD.NUMVINCULACION =" + numVinculacion.ToString() + " AND vd.VINCULACIONDET =" + vinculacionDet.ToString() + " ) DEPENDENCIAENCARGO,CIUD.CIUDAD,SUCR.SUCURSAL,VINC.FECHAINGRESOEMPRESA,NICO.NIVELCONTRATACION,VIES.VINCULACIONESTADO,VINC.RETIROFECHA,GRAD.GRADO," + this.Motor.Sql.TruncNumeric2("VIDE.BASICO") + " BASICO,caem2.CARGOEMPRESA as CARGOENCARGO," + this.Motor.Sql.TruncNumeric2("VIDE.BASICOENCARGO") + " BASICOENCARGO,ESQU.ESQUEMA, caem.CARGOEMPRESA, DDI.formato,vide.GRADOENCARGO, TD.TIPODOCUMENTO, EMP.MOVIL, CI.CIUDAD, EMP.GRUPOSANGUINEO, (SELECT " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "TOP 1 " : " ") + " FM.NOMBRE1 " + this.Motor.Sql.Concat() + "' '" + this.Motor.Sql.Concat() + " (CASE WHEN FM.NOMBRE2 IS NULL THEN '' ELSE FM.NOMBRE2 " + this.Motor.Sql.Concat() + "' ' END) " + this.Motor.Sql.Concat() +
  " FM.APELLIDO1 " + this.Motor.Sql.Concat() + "' '" + this.Motor.Sql.Concat() + " (CASE WHEN FM.APELLIDO2 IS NULL THEN '' ELSE FM.APELLIDO2 END) FROM FAMILIAR_TPP FM " +
- " WHERE FM.CODPARENTESCO = 21 AND EMP.CODEMPLEADO = FM.CODEMPLEADO " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND ROWNUM =1" : " ") + " )  CONTACTO," +
- "(SELECT " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer) ? "TOP 1 " : " ") + " FM.TELEFONO " +
- "FROM FAMILIAR_TPP FM  WHERE FM.CODPARENTESCO = 21 AND EMP.CODEMPLEADO = FM.CODEMPLEADO " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.Oracle) ? " AND ROWNUM =1" : " ") + " ) TELEFONOCONTACTO, " +
+ " WHERE FM.CODPARENTESCO = 21 AND EMP.CODEMPLEADO = FM.CODEMPLEADO " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND ROWNUM =1" : " ") + " )  CONTACTO," +
+ "(SELECT " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "TOP 1 " : " ") + " FM.TELEFONO " +
+ "FROM FAMILIAR_TPP FM  WHERE FM.CODPARENTESCO = 21 AND EMP.CODEMPLEADO = FM.CODEMPLEADO " + (this.Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " AND ROWNUM =1" : " ") + " ) TELEFONOCONTACTO, " +
  " VP.VINCULACIONTIPO, AR.AREA, vide.TIPOREG, CECO.CENTROCOSTO, CE.CENTROCOSTO CENTROCOSTOENCARGO, IA.VALOR, IAS. VALOR VALORSUB " +
  " FROM vinculaciondet_tpp vide LEFT JOIN centrocosto_tpp ceco on VIDE.CODCENTROCOSTO = CECO.CODCENTROCOSTO left join EMPLEADO_TPP EMP on VIDE.CODEMPLEADO=EMP.CODEMPLEADO LEFT JOIN ciudad_th ciud ON vide.codciudadubicacionlaboral = ciud.codciudad LEFT JOIN sucursal_tpp sucr ON vide.codsucursal = sucr.codsucursal LEFT JOIN vinculacion_tpp vinc ON vide.codempleado = vinc.codempleado AND vide.numvinculacion = vinc.numvinculacion LEFT JOIN nivelcontratacion_tpp nico ON vide.codnivelcontratacion = nico.codnivelcontratacion LEFT JOIN vinculacionestado_tpp vies ON vies.codvinculacionestado = vinc.codvinculacionestado LEFT JOIN cargoempresa_tpp caem ON vide.codcargoempresa = caem.codcargoempresa LEFT JOIN grado_tpp grad ON vide.grado = grad.codgrado LEFT JOIN cargoempresa_tpp caem2 ON vide.codencargo = caem2.codcargoempresa LEFT JOIN esquema_tcl esqu ON vide.codesquema = esqu.codesquema " +
  " left join DATODIGITALEMPLEADO_TPP DDI on EMP.codempleado=DDI.CODEMPLEADO and DDI.CODDATODIGITAL=3 and ((" + this.Motor.Sql.Upper("DDI.FORMATO") + " = '.JPG') OR (" + this.Motor.Sql.Upper("DDI.FORMATO") + " ='.PNG'))" +
