@@ -6,7 +6,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.ED.BD;
 using EvbeLio.ED.Modelo;
-using EOProceso = EvbeLio.EO.Proceso;
+// using EOProceso = EvbeLio.EO.Proceso;  (AtributoPrc, MetaPrc and MetaItem stand in the namespace EOProceso itself, 051)
 using System.Web.Script.Serialization;
 using System.Text;
 namespace EvbeLio.ED.Proceso

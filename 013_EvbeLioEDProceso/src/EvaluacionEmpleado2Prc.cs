@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Web;
+// using EVROLIN.HG.Web;  (the web assembly, which this library cannot reference; nothing in this file uses it)
 using EvbeLio.ED.BD;
 using EvbeLio.ED.Modelo;
 using EvbeLio.EO.Proceso;

@@ -1,19 +1,19 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.CE.Modelo;
+// using EvbeLio.CE.Modelo;  (a namespace that no part holds; what this file uses from it stands in EvbeLio.ED.Modelo)
 using EvbeLio.ED.BD;
-using EvbeLio.ED.IBD;
-using EvbeLio.ED.IProceso;
+// using EvbeLio.ED.IBD;  (a namespace that no part holds; what this file uses from it stands in EvbeLio.ED.Modelo)
+// using EvbeLio.ED.IProceso;  (a namespace that no part holds; what this file uses from it stands in EvbeLio.ED.Modelo)
 using EvbeLio.ED.Modelo;
 using EvbeLio.EO.Modelo;
 using EvbeLio.EO.Proceso;
-using EVBELIO.VI.Modelo;
+// using EVBELIO.VI.Modelo;  (a namespace that no part holds; what this file uses from it stands in EvbeLio.ED.Modelo)
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using EvbeLio.Tmp.Modelo.VProc;
+// using EvbeLio.Tmp.Modelo.VProc;  (a namespace that no part holds; what this file uses from it stands in EvbeLio.ED.Modelo)
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

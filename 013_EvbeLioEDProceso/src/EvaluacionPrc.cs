@@ -40,7 +40,7 @@ namespace EvbeLio.ED.Proceso
                 // Zero doubles as the "not loaded yet" marker. If the configuration itself yields
                 // 0, the entry is read again on every access.
                 if(_codClaseRamaJudicial==0)
-                    _codClaseRamaJudicial = Convert.ToDecimal(Motor.LeerConfiguracion((decimal)6230, "0"));
+                    _codClaseRamaJudicial = Convert.ToDecimal(Motor.LeerConfiguracion((int)6230, "0"));
                 return _codClaseRamaJudicial;
             }
         }
@@ -75,11 +75,11 @@ namespace EvbeLio.ED.Proceso
             _evaluacionEmpleado3Prc = new EvaluacionEmpleado3Prc(Motor);
             // These class/type pairs decide routing in IniciarEvaluacion, ReversarEvaluacion,
             // Insertar and Actualizar. All four methods must see the same values.
-            _codClaseEvaluacionProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((decimal)6196, "1"));
-            _codTipoEvaluacionProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((decimal)6197, "8"));
+            _codClaseEvaluacionProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((int)6196, "1"));
+            _codTipoEvaluacionProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((int)6197, "8"));
 
-            _codClaseEvaluacionTemporalesProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((decimal)9440, "1"));
-            _codTipoEvaluacionTemporalesProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((decimal)9441, "36"));
+            _codClaseEvaluacionTemporalesProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((int)9440, "1"));
+            _codTipoEvaluacionTemporalesProvisionales = Convert.ToDecimal(Motor.LeerConfiguracion((int)9441, "36"));
         }
         #endregion
 
@@ -344,9 +344,9 @@ namespace EvbeLio.ED.Proceso
                     // counted as not added.
                     if (sCodJefe == "" || sCodDependencia == "")
                     {
-                        sCodJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)1108, ""));
-                        sCargoJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)1109, ""));
-                        sDepJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)1110, ""));
+                        sCodJefe = Convert.ToString(Motor.LeerConfiguracion((int)1108, ""));
+                        sCargoJefe = Convert.ToString(Motor.LeerConfiguracion((int)1109, ""));
+                        sDepJefe = Convert.ToString(Motor.LeerConfiguracion((int)1110, ""));
                     }
 
 
@@ -463,9 +463,9 @@ namespace EvbeLio.ED.Proceso
             {
                 // When the company position is itself a responsible one, the supervisor is the
                 // configured default team rather than someone in the dependency.
-                CodJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)1108, ""));
-                CargoJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)1109, ""));
-                DependenciaJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)1110, ""));
+                CodJefe = Convert.ToString(Motor.LeerConfiguracion((int)1108, ""));
+                CargoJefe = Convert.ToString(Motor.LeerConfiguracion((int)1109, ""));
+                DependenciaJefe = Convert.ToString(Motor.LeerConfiguracion((int)1110, ""));
             }
             else
             {
@@ -475,7 +475,7 @@ namespace EvbeLio.ED.Proceso
                 // used with placeholder position and area text.
                 if (dtJefe.Rows.Count == 0)
                 {
-                    CodJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)1111, ""));
+                    CodJefe = Convert.ToString(Motor.LeerConfiguracion((int)1111, ""));
                     CargoJefe = "Sin Cargo";
                     DependenciaJefe = "Sin Area";
                 }
@@ -502,7 +502,7 @@ namespace EvbeLio.ED.Proceso
             // configured code with placeholder text.
             if (dtJefe.Rows.Count == 0 || dtJefe.Rows.Count >= 2)//Varios responsables, tipos de vinculación, retornar responsablesUG
             {
-                CodJefe = Convert.ToString(Motor.LeerConfiguracion((decimal)6081, ""));
+                CodJefe = Convert.ToString(Motor.LeerConfiguracion((int)6081, ""));
                 CargoJefe = "Sin Cargo";
                 DependenciaJefe = "Sin Area";
             }

@@ -92,8 +92,8 @@ namespace EvbeLio.ED.BD
         {
             DataTable dt = new DataTable();
 
-            if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.Access ||
-                (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.Access && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.Oledb ||
+                (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.Oledb && !Motor.TransaccionActiva))
             {
                 _commandAuditoria.Parameters.Clear();
 

@@ -383,7 +383,7 @@ namespace EvbeLio.ED.BD
             // built here.
             if (fechaInicioEvaluacion.HasValue)
             {
-                if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer))
+                if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient))
                     sb.Append(" AND X.FECHAINI >= CONVERT(DATETIME, '" + fechaInicioEvaluacion.Value.ToString("yyyy-MM-dd HH:mm:ss") + "', 120)");
                 else
                     sb.Append(" AND X.FECHAINI >= TO_DATE('" + fechaInicioEvaluacion.Value.ToString("yyyy-MM-dd HH:mm:ss") + "', 'YYYY-MM-DD HH24:MI:SS')");
@@ -391,7 +391,7 @@ namespace EvbeLio.ED.BD
 
             if (fechaFinEvaluacion.HasValue)
             {
-                if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SQLServer))
+                if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient))
                     sb.Append(" AND X.FECHAFIN <= CONVERT(DATETIME, '" + fechaFinEvaluacion.Value.ToString("yyyy-MM-dd HH:mm:ss") + "', 120)");
                 else
                     sb.Append(" AND X.FECHAFIN <= TO_DATE('" + fechaFinEvaluacion.Value.ToString("yyyy-MM-dd HH:mm:ss") + "', 'YYYY-MM-DD HH24:MI:SS')");

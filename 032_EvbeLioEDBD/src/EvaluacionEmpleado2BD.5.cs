@@ -8,7 +8,7 @@ namespace EvbeLio.ED.BD
     /// EvbeLio.ED.BD: EvaluacionEmpleado2BD 
     /// Clase de BaseDatos de EvaluacionEmpleado2 
     /// </summary>
-    public partial class EvaluacionEmpleado2BD : HG.BD.BaseBD
+    public partial class EvaluacionEmpleado2BD : EVROLIN.HG.BD.BaseBD
     {
         #region MIENTRAS
 

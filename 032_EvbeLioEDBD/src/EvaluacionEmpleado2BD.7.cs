@@ -4,7 +4,7 @@ using System.Data;
 using EVROLIN.HG.BD;
 using System.Data.Common;
 using EvbeLio.ED.Modelo;
-using EVROLIN.HG.Comun.Datos;
+// using EVROLIN.HG.Comun.Datos;  (a namespace that no part holds; nothing in this file uses it)
 
 namespace EvbeLio.ED.BD
 {

@@ -11,7 +11,7 @@ namespace EvbeLio.ED.BD
     /// the constructor on a single shared connection; each call only sets parameter values and
     /// executes.
     /// </summary>
-    public class EvaluacionEmpleadoElementoCargueMasivoBD : HG.BD.BaseBD
+    public class EvaluacionEmpleadoElementoCargueMasivoBD : EVROLIN.HG.BD.BaseBD
     {
         #region Variables
         private IDbCommand dcUpdObsCompromisos;
@@ -23,7 +23,7 @@ namespace EvbeLio.ED.BD
         #endregion Variables
 
         #region Constructores
-        public EvaluacionEmpleadoElementoCargueMasivoBD(HG.BD.Motor MotorBD)
+        public EvaluacionEmpleadoElementoCargueMasivoBD(EVROLIN.HG.BD.Motor MotorBD)
             : base(MotorBD)
         {
             cnBD = this.Motor.CrearConnection();

@@ -1,8 +1,8 @@
 namespace EvbeLio.ED.BD
 {
-    public class EvidenciaTipo : HG.BD.LsSel
+    public class EvidenciaTipo : EVROLIN.HG.BD.LsSel
     {
-        public EvidenciaTipo(HG.BD.Motor MotorBD, bool AgregarItemTodo) : base(MotorBD, "EvidenciaTipo_TED", "CodEvidenciaTipo", "EvidenciaTipo", false)
+        public EvidenciaTipo(EVROLIN.HG.BD.Motor MotorBD, bool AgregarItemTodo) : base(MotorBD, "EvidenciaTipo_TED", "CodEvidenciaTipo", "EvidenciaTipo", false)
         {
             // The caller's choice overrides the false passed to the base constructor.
             base.AgregarItemTodo = AgregarItemTodo;
