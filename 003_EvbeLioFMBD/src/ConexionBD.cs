@@ -2,6 +2,7 @@ using System.Linq;
 using EVROLIN.HG.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.FM.BD.Contexto;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.FM.BD
 {

@@ -10,6 +10,9 @@ using System.Data;
 using Newtonsoft.Json;
 using System.Data.Entity;
 using System.Linq;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 
 namespace EvbeLio.FM.BD
 {

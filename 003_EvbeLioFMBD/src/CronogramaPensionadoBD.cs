@@ -8,6 +8,7 @@ using System.Data.SqlClient;
 using System.Linq.Expressions;
 using System.Data.Entity.Core.Objects;
 using EvbeLio.FM.BD.Contexto;
+using PensionadoContexto = EvbeLio.PE.BD.Contexto.PensionadoContexto;
 
 namespace EvbeLio.FM.BD
 {
@@ -49,7 +50,7 @@ namespace EvbeLio.FM.BD
         /// Overwrites any earlier schedule and state, including R, and stamps the assignment time.
         /// If no row matches, nothing is saved.
         /// </summary>
-        public void AsignarCronogramaAPensionado(EvbeLio.FM.Modelo.CronogramaItemSeleccionado_M cronogramaItemSeleccionado, string codCronogramaTexto)
+        public void AsignarCronogramaAPensionado(FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M cronogramaItemSeleccionado, string codCronogramaTexto)
         {
             var lbp = _pensionadoContexto.LiquidacionBaseProceso_MCL
                 .FirstOrDefault(x => x.NUMVINCULACION == cronogramaItemSeleccionado.NumVinculacion
@@ -69,7 +70,7 @@ namespace EvbeLio.FM.BD
         /// Lists only rows in state A for the given bank, so reported (R) payments are never
         /// offered for removal.
         /// </summary>
-        public List<EvbeLio.FM.Modelo.CronogramaItemSeleccionado_M> CargarParaRemoverCronogramaAPensionado(string codNomina, decimal codProceso, decimal codBanco)
+        public List<FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M> CargarParaRemoverCronogramaAPensionado(string codNomina, decimal codProceso, decimal codBanco)
         {
             var result = from lbp in _pensionadoContexto.LiquidacionBaseProceso_MCL
                          join lb in _pensionadoContexto.LiquidacionBase_MCL
@@ -78,7 +79,7 @@ namespace EvbeLio.FM.BD
                          && lbp.CODPROCESO == codProceso
                          && lb.CODBANCO == codBanco
                          && lbp.ESTADOENCRONOGRAMA == EvbeLio.FM.Modelo.EnumEstadoEnCronograma.A.ToString()
-                         select new EvbeLio.FM.Modelo.CronogramaItemSeleccionado_M()
+                         select new FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M()
                          {
                              NumVinculacion = lbp.NUMVINCULACION,
                              CodNomina = lbp.CODNOMINA,
@@ -92,7 +93,7 @@ namespace EvbeLio.FM.BD
         /// Clears all three schedule fields together, so the row no longer counts as assigned or
         /// reported. A missing row is silently ignored.
         /// </summary>
-        public void RemoverCronogramaAPensionado(EvbeLio.FM.Modelo.CronogramaItemSeleccionado_M cronogramaItemSeleccionado)
+        public void RemoverCronogramaAPensionado(FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M cronogramaItemSeleccionado)
         {
             var lbp = _pensionadoContexto.LiquidacionBaseProceso_MCL
                 .FirstOrDefault(x => x.NUMVINCULACION == cronogramaItemSeleccionado.NumVinculacion
@@ -171,7 +172,7 @@ namespace EvbeLio.FM.BD
             return result.ToList();
         }
 
-        public List<EvbeLio.FM.Modelo.PagoPensionadoCooperativa_MFM> CargarParaAsignarCooperativaLista(string codNominaProceso, decimal codCronograma, string[] codCuentaTipoCronogramaLista, decimal codTipoCuenta)
+        public List<FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM> CargarParaAsignarCooperativaLista(string codNominaProceso, decimal codCronograma, string[] codCuentaTipoCronogramaLista, decimal codTipoCuenta)
         {
             string codNomina = codNominaProceso.Split('-')[0];
             decimal codProceso = Convert.ToDecimal(codNominaProceso.Split('-')[1]);
@@ -216,7 +217,7 @@ GROUP BY L.CODNOMINA, T.NIT, T.TERCERO, T.CUENTATIPO, T.NUMCUENTA, T.CODBANCO, T
                 }
             }
 
-            var result = lista.Select(x => new EvbeLio.FM.Modelo.PagoPensionadoCooperativa_MFM()
+            var result = lista.Select(x => new FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM()
             {
                 CODNOMINA = x.CODNOMINA,
                 CODTIPODOCUMENTO = x.CODTIPODOCUMENTO,

@@ -4,6 +4,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using System.Collections.Generic;
 using System.Linq;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.FM.BD
 {

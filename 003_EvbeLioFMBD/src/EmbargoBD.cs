@@ -5,6 +5,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
+using DocumentoEmbargoItem_M = FendaNo.Modelo.FM.DocumentoEmbargoItem_M;
+using EmbargoAplica_MFM = FendaNo.Modelo.FM.EmbargoAplica_MFM;
+using EmbargoEditar = FendaNo.Modelo.FM.EmbargoEditar;
+using EmbargoFiltro = FendaNo.Modelo.FM.EmbargoFiltro;
+using EmbargoFiltroItem = FendaNo.Modelo.FM.EmbargoFiltroItem;
+using Embargo_MFM = FendaNo.Modelo.FM.Embargo_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
+using EmbargoSuspension_MFM = FendaNo.Modelo.FM.EmbargoSuspension_MFM;
 
 namespace EvbeLio.FM.BD
 {

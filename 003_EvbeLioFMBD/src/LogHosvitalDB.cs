@@ -3,6 +3,7 @@ using EvbeLio.FM.BD.Contexto;
 using EvbeLio.FM.Modelo;
 using System;
 using System.Linq;
+using LogServicioHosvital_MFM = FendaNo.Modelo.FM.LogServicioHosvital_MFM;
 
 namespace EvbeLio.FM.BD
 {
@@ -25,7 +26,7 @@ namespace EvbeLio.FM.BD
         {
             // The id is one more than the highest stored IDLOG, or 1 for an empty table. It is
             // read now, not when the log is saved.
-            decimal id = 1;
+            int id = 1;
             if (_contexto.LogServiceHosvital.Count() > 0)
             {
                 id = _contexto.LogServiceHosvital.Max(x => x.IDLOG) + 1;

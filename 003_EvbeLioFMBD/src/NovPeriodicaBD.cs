@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EVROLIN.HG.BD;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
 
 namespace EvbeLio.FM.BD
 {

@@ -10,6 +10,10 @@ using System.Data;
 using System.Data.Entity;
 using System.Linq;
 using EvbeLio.PE.Modelo;
+using NovedadObservacion_MFM = FendaNo.Modelo.FM.NovedadObservacion_MFM;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using UsuarioAsignado = FendaNo.Modelo.FM.UsuarioAsignado;
 
 
 namespace EvbeLio.FM.BD

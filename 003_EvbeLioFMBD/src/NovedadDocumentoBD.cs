@@ -4,6 +4,9 @@ using EvbeLio.PE.BD.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NovedadDocumento = FendaNo.Modelo.FM.NovedadDocumento;
+using NovedadDocumentoObs_MFM = FendaNo.Modelo.FM.NovedadDocumentoObs_MFM;
+using NovedadDocumento_MFM = FendaNo.Modelo.FM.NovedadDocumento_MFM;
 
 namespace EvbeLio.FM.BD
 {

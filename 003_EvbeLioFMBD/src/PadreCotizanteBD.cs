@@ -10,6 +10,15 @@ using System.Linq;
 using EVROLIN.HG.Comun;
 using System.Data.Entity;
 using EvbeLio.PE.Modelo;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using MensualidadPago_M = FendaNo.Modelo.FM.MensualidadPago_M;
+using MensualidadPago_MFM = FendaNo.Modelo.FM.MensualidadPago_MFM;
+using NovPeriodica_MCL = EvbeLio.CL.Modelo.NovPeriodica_MCL;
+using NovedadPadreCotizante_MFM = FendaNo.Modelo.FM.NovedadPadreCotizante_MFM;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using UsuarioAsignado = FendaNo.Modelo.FM.UsuarioAsignado;
 
 
 namespace EvbeLio.FM.BD

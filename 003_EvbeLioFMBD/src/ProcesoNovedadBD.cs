@@ -11,6 +11,8 @@ using System.Data.Entity;
 using EvbeLio.FM.Modelo;
 using System.Linq.Expressions;
 using EVROLIN.HG.BD;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 
 namespace EvbeLio.FM.BD
 {

@@ -2,7 +2,6 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.FM.BD.Contexto;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.BD.Contexto;
-using EvbeLio.PE.BD.Util;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data;
@@ -15,11 +14,14 @@ using Polly;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using Newtonsoft.Json;
-using EVROLIN.HG.Proceso.Log;
 using EVROLIN.HG.Proceso.ClienteHttp;
 using System.Threading.Tasks;
 using System.Globalization;
 using System.Data.Entity;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using GenerarTokenEntrada = EVROLIN.HG.Proceso.ClienteHttp.GenerarTokenEntradaFM;
+using PrestacionLoginRespuesta_M = EVROLIN.HG.Proceso.ClienteHttp.LoginRespuestaFM;
+using ProcesoAnexoDoc_MFM = FendaNo.Modelo.FM.ProcesoAnexoDoc_MFM;
 
 namespace EvbeLio.FM.BD
 {
@@ -27,12 +29,12 @@ namespace EvbeLio.FM.BD
     /// Reads and writes attachment records and calls the benefits API with the retry settings from
     /// the application configuration.
     /// </summary>
-    public class ReporteRuafBD : HG.BD.BaseBD
+    public class ReporteRuafBD : EVROLIN.HG.BD.BaseBD
     {
         public readonly PEPrestacionContexto _contextoPePrestacion;
         public readonly FMContexto _contextoFM;
 
-        public ReporteRuafBD(HG.BD.Motor MotorBD)
+        public ReporteRuafBD(EVROLIN.HG.BD.Motor MotorBD)
             : base(MotorBD)
         {
             _contextoPePrestacion = new PEPrestacionContexto(Motor);
@@ -76,7 +78,7 @@ namespace EvbeLio.FM.BD
         /// </summary>
         /// <param name="codConexion"></param>
         /// <returns></returns>
-        private HG.BD.Motor ObtenerMotorEntidad(string codConexion)
+        private EVROLIN.HG.BD.Motor ObtenerMotorEntidad(string codConexion)
         {
             try
             {
@@ -88,14 +90,14 @@ namespace EvbeLio.FM.BD
                     string claveSeguridad = "<CLAVE_SEGURIDAD>";
                     string usuario = conexionBdPensiones.USUARIOBD;
                     string clave = conexionBdPensiones.CLAVEBD;
-                    clave = HG.BD.SeguridadBD.Desencriptar(clave, claveSeguridad);
+                    clave = EVROLIN.HG.BD.SeguridadBD.Desencriptar(clave, claveSeguridad);
                     string cadena = conexionBdPensiones.CADENACONEXION;
                     int tipoBd = Convert.ToInt32(conexionBdPensiones.TIPOBD);
                     int proveedorBD = Convert.ToInt32(conexionBdPensiones.PROVEEDORBD);
-                    HG.BD.Certificado c = new EVROLIN.HG.BD.Certificado(usuario, clave, cadena, (HG.BD.EnumProveedorBD)proveedorBD, (HG.BD.EnumTipoBD)tipoBd, codConexion, string.Empty, string.Empty, string.Empty, decimal.One);
+                    EVROLIN.HG.BD.Certificado c = new EVROLIN.HG.BD.Certificado(usuario, clave, cadena, (EVROLIN.HG.BD.EnumProveedorBD)proveedorBD, (EVROLIN.HG.BD.EnumTipoBD)tipoBd, codConexion, string.Empty, string.Empty, string.Empty, decimal.One);
                     // The new engine takes the current engine's user, so its work is recorded
                     // under the same user.
-                    HG.BD.Motor m = new HG.BD.Motor(c); m.Certificado.Usuario = Motor.Certificado.Usuario;
+                    EVROLIN.HG.BD.Motor m = new EVROLIN.HG.BD.Motor(c); m.Certificado.Usuario = Motor.Certificado.Usuario;
                     return m;
                 }
             }
@@ -103,7 +105,7 @@ namespace EvbeLio.FM.BD
             {
                 // Any failure, decryption included, is rethrown as ApplicationException carrying
                 // only the flattened message text.
-                string mensaje = HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(ex);
+                string mensaje = EVROLIN.HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(ex);
                 throw new ApplicationException("Error estableciendo la conexión de la prestación: " + mensaje);
             }
         }

@@ -4,7 +4,6 @@ using EvbeLio.FM.BD.Contexto;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
-using EvbeLio.SS.Modelo.Auditoria;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;

@@ -8,6 +8,10 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.FM.BD.Contexto;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PP.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Factor_MFM = FendaNo.Modelo.FM.Factor_MFM;
+using EmbargoAplica_MFM = FendaNo.Modelo.FM.EmbargoAplica_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
 
 namespace EvbeLio.FM.BD
 {

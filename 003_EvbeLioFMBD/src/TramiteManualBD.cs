@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.FM.BD
 {

@@ -1,12 +1,42 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.BD.Contexto;
-using EVROLIN.HG.BD.ExtensionesEF;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration.Conventions;
+using AccionObjeto_MH = EvbeLio.HG.Modelo.AccionObjeto_MH;
+using ConciliacionAsigDet_MPE = FendaNo.Modelo.PE.ConciliacionAsigDet_MPE;
+using Conciliacion_MPE = FendaNo.Modelo.PE.Conciliacion_MPE;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
+using EmbargoAplica_MFM = FendaNo.Modelo.FM.EmbargoAplica_MFM;
+using EmbargoSuspension_MFM = FendaNo.Modelo.FM.EmbargoSuspension_MFM;
+using Embargo_MFM = FendaNo.Modelo.FM.Embargo_MFM;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Factor_MFM = FendaNo.Modelo.FM.Factor_MFM;
+using FalloAsigDet_MPE = FendaNo.Modelo.PE.FalloAsigDet_MPE;
+using LogServicioHosvital_MFM = FendaNo.Modelo.FM.LogServicioHosvital_MFM;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using NovedadDocumentoObs_MFM = FendaNo.Modelo.FM.NovedadDocumentoObs_MFM;
+using NovedadDocumento_MFM = FendaNo.Modelo.FM.NovedadDocumento_MFM;
+using NovedadError_MFM = FendaNo.Modelo.FM.NovedadError_MFM;
+using NovedadObservacion_MFM = FendaNo.Modelo.FM.NovedadObservacion_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
+using PagoPensionadoCooperativa_MFM = FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM;
+using PagoPensionadoEmbargo_MFM = FendaNo.Modelo.FM.PagoPensionadoEmbargo_MFM;
+using PagoPresOT_MFM = FendaNo.Modelo.FM.PagoPresOT_MFM;
+using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
+using ProcesoAnexoDoc_MFM = FendaNo.Modelo.FM.ProcesoAnexoDoc_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using RolAccion_MH = EvbeLio.HG.Modelo.RolAccion_MH;
+using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
+using EmpleadoActualizacion_MPP = EvbeLio.FM.Modelo.EmpleadoActualizacion_MPP;
 
 namespace EvbeLio.FM.BD.Contexto
 {

@@ -5,6 +5,21 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.BD.Contexto;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using EstadoPago_MFM = FendaNo.Modelo.FM.EstadoPago_MFM;
+using Liquidacion_MCL = EvbeLio.CL.Modelo.Liquidacion_MCL;
+using MedioPago_MFM = FendaNo.Modelo.FM.MedioPago_MFM;
+using MensualidadPago_MFM = FendaNo.Modelo.FM.MensualidadPago_MFM;
+using MotivoDevolucionNovedad_MFM = FendaNo.Modelo.FM.MotivoDevolucionNovedad_MFM;
+using MotivoRechazoNovedad_MFM = FendaNo.Modelo.FM.MotivoRechazoNovedad_MFM;
+using MotivoRetiroPC_MFM = FendaNo.Modelo.FM.MotivoRetiroPC_MFM;
+using NovPeriodica_MCL = EvbeLio.CL.Modelo.NovPeriodica_MCL;
+using NovedadPadreCotizante_MFM = FendaNo.Modelo.FM.NovedadPadreCotizante_MFM;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.FM.BD.Contexto
 {

@@ -8,5 +8,6 @@ namespace EvbeLio.PE.Modelo
         public decimal CODTIPOTRAMITE { get; set; }
         public decimal CODTIPOPRESTACIONLIQ { get; set; }
         public decimal CODTIPOPRESTACION { get; set; }
+        public decimal CODFACTOR { get; set; }
     }
 }

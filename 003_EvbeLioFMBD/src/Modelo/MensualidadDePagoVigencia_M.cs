@@ -1,0 +1,36 @@
+using System;
+
+namespace EvbeLio.FM.Modelo
+{
+    /// <summary>
+    /// Mensualidad de pago por vigencia (vista MENSUALIDADPAGOVIGENCIA_VFM).
+    /// </summary>
+    public class MensualidadDePagoVigencia_M
+    {
+        public decimal CODNOVEDAD { get; set; }
+
+        public string TIPONOVEDAD { get; set; }
+
+        public decimal VALORACTUAL { get; set; }
+
+        public decimal VALORNUEVO { get; set; }
+
+        public string CEDULA { get; set; }
+
+        public DateTime FECHANACIMIENTO { get; set; }
+
+        public decimal? CODCIUDAD { get; set; }
+
+        public string CIUDAD { get; set; }
+
+        public decimal CODZONACIUDAD { get; set; }
+
+        public decimal CODENTIDAD { get; set; }
+
+        public decimal EDADDESDE { get; set; }
+
+        public decimal EDADHASTA { get; set; }
+
+        public decimal CODEMPLEADO { get; set; }
+    }
+}
