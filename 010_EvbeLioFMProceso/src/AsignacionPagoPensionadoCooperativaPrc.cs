@@ -6,6 +6,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

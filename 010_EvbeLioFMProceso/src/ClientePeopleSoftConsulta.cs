@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Polly;
 using Polly.Retry;
-using EVROLIN.HG.BD.General;
 using EVROLIN.HG.Proceso.ClienteHttp;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using System.Collections.Generic;

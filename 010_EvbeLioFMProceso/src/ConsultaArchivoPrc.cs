@@ -15,6 +15,7 @@ using System.Configuration;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.FM.Proceso
 {

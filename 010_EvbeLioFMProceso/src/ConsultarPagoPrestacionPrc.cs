@@ -13,6 +13,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using EvbeLio.PE.Proceso;
+using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
 
 
 namespace EvbeLio.FM.Proceso

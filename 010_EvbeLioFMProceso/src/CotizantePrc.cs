@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -1,3 +1,4 @@
+using CronogramaItemSeleccionado_M = FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M;
 namespace EvbeLio.FM.Proceso
 {
     using EVROLIN.HG.Proceso;

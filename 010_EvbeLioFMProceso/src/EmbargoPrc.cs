@@ -43,7 +43,7 @@ namespace EvbeLio.FM.Proceso
 
         #region Seleccionar
 
-        public EvbeLio.FM.Modelo.Embargo_MFM SeleccionarAPI(decimal codEmbargo)
+        public FendaNo.Modelo.FM.Embargo_MFM SeleccionarAPI(decimal codEmbargo)
         { 
                 // The local method is passed as the delegate, together with the HTTP verb,
                 // operation name and query string used when the action is routed to a remote
@@ -58,7 +58,7 @@ namespace EvbeLio.FM.Proceso
         /// Selecciona el registro de un embargo
         /// </summary>
         /// <param name="codEmbargo">Codigo del embargo</param>
-        public EvbeLio.FM.Modelo.Embargo_MFM Seleccionar(decimal codEmbargo, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public FendaNo.Modelo.FM.Embargo_MFM Seleccionar(decimal codEmbargo, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             // Each call opens its own EmbargoBD on the supplied motor, falling back to this
             // instance's Motor, and disposes it when the call ends.
@@ -83,7 +83,7 @@ namespace EvbeLio.FM.Proceso
         /// Selecciona el listado para el filtro de embargos
         /// </summary>
         /// <param name="filtro">Objeto con el filtro</param>
-        public System.Collections.Generic.List<Modelo.EmbargoFiltroItem> CargarFiltro(EvbeLio.FM.Modelo.EmbargoFiltro filtro, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public System.Collections.Generic.List<Modelo.EmbargoFiltroItem> CargarFiltro(FendaNo.Modelo.FM.EmbargoFiltro filtro, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (var embargoBD = new EvbeLio.FM.BD.EmbargoBD(motorGALBEDEX ?? Motor))
             {

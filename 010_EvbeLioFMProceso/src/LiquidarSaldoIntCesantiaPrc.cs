@@ -13,7 +13,7 @@ using EvbeLio.PE.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Conexion_MH = EvbeLio.PE.Modelo.Conexion_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -47,7 +47,7 @@ namespace EvbeLio.FM.Proceso
         /// Seleccionar una novedad por su identificador
         /// </summary>
         /// <param name="codNovPeriodica">Identificador de la novedad</param>
-        public EvbeLio.FM.Modelo.NovPeriodica_MFM SeleccionarAPI(decimal codNovPeriodica)
+        public FendaNo.Modelo.FM.NovPeriodica_MFM SeleccionarAPI(decimal codNovPeriodica)
         {
             // Passes Seleccionar as the local action and FMNP_Seleccionar as the remote operation.
             // The two must stay in step when either signature changes.
@@ -59,7 +59,7 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="codNovPeriodica">Identificador de la novedad</param>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        public EvbeLio.FM.Modelo.NovPeriodica_MFM Seleccionar(decimal codNovPeriodica, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public FendaNo.Modelo.FM.NovPeriodica_MFM Seleccionar(decimal codNovPeriodica, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor)) 
             {
@@ -72,7 +72,7 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="detOrigen">Detalle de origen de la novedad</param>
         /// <param name="codOrigen">Identificador del registro que genero la novedad</param>
-        public List<EvbeLio.FM.Modelo.NovPeriodica_MFM> SeleccionarNovedadLista(decimal detOrigen, decimal codOrigen)
+        public List<FendaNo.Modelo.FM.NovPeriodica_MFM> SeleccionarNovedadLista(decimal detOrigen, decimal codOrigen)
         {
             return _novPeriodicaBD.SeleccionarNovedadLista(detOrigen, codOrigen);
         }
@@ -81,7 +81,7 @@ namespace EvbeLio.FM.Proceso
         /// Cargar el filtro para seleccionar la grilla de novedades API
         /// </summary>
         /// <param name="filtro">Modelo del filtro</param>
-        public List<EvbeLio.FM.Modelo.NovedadFiltroItem> CargarFiltroAPI(EvbeLio.FM.Modelo.NovedadFiltro filtro)
+        public List<FendaNo.Modelo.FM.NovedadFiltroItem> CargarFiltroAPI(FendaNo.Modelo.FM.NovedadFiltro filtro)
         {
             return FMUtilPrc.EjecutarAccionMultiAmbiente(Motor, CargarFiltro, filtro, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Post, "FMNP_CargarFiltro", "");
         }
@@ -91,7 +91,7 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="filtro">Modelo del filtro</param>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        public List<EvbeLio.FM.Modelo.NovedadFiltroItem> CargarFiltro(EvbeLio.FM.Modelo.NovedadFiltro filtro, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public List<FendaNo.Modelo.FM.NovedadFiltroItem> CargarFiltro(FendaNo.Modelo.FM.NovedadFiltro filtro, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
@@ -103,7 +103,7 @@ namespace EvbeLio.FM.Proceso
         /// Crear una novedad API
         /// </summary>
         /// <param name="novedad">Datos de la novedad</param>
-        public decimal CrearNovedadAPI(EvbeLio.FM.Modelo.NovPeriodica_MFM novedad, string valor)
+        public decimal CrearNovedadAPI(FendaNo.Modelo.FM.NovPeriodica_MFM novedad, string valor)
         {
             string usaBDFOMAG = ConfigurationManager.AppSettings["UsaBDFOMAG"];
             // The certificate's entity and user are stamped only when UsaBDFOMAG is not "S". This
@@ -117,7 +117,7 @@ namespace EvbeLio.FM.Proceso
             }
             // Mode "I" marks an insert in the shared FMNP_EditarNovedad operation; "U" marks an
             // update.
-            var modelo = new EvbeLio.FM.Modelo.NovedadEditar() { Modo = "I", NovPeriodica = novedad, Valor = valor };
+            var modelo = new FendaNo.Modelo.FM.NovedadEditar() { Modo = "I", NovPeriodica = novedad, Valor = valor };
             return FMUtilPrc.EjecutarAccionMultiAmbiente(Motor, CrearNovedad, modelo, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Post, "FMNP_EditarNovedad", "");
         }
 
@@ -126,7 +126,7 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="modeloIn">Modelo de entrada</param>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        public decimal CrearNovedad(EvbeLio.FM.Modelo.NovedadEditar modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public decimal CrearNovedad(FendaNo.Modelo.FM.NovedadEditar modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using(EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
@@ -185,7 +185,7 @@ namespace EvbeLio.FM.Proceso
         /// Validar si el docente ya tiene una novedad
         /// </summary>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        private void ValidarNovedad(EvbeLio.FM.Modelo.NovPeriodica_MFM novedad, decimal codNovedadActual = 0, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        private void ValidarNovedad(FendaNo.Modelo.FM.NovPeriodica_MFM novedad, decimal codNovedadActual = 0, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
@@ -201,7 +201,7 @@ namespace EvbeLio.FM.Proceso
         /// Cargar una novedad API
         /// </summary>
         /// <param name="codNovPeriodica">Codigo de la novedad</param>
-        public EvbeLio.FM.Modelo.NovedadEditar CargarNovedadAPI(decimal codNovPeriodica)
+        public FendaNo.Modelo.FM.NovedadEditar CargarNovedadAPI(decimal codNovPeriodica)
         {
             var modelo = FMUtilPrc.EjecutarAccionMultiAmbiente(Motor, CargarNovedad, codNovPeriodica, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Get, "FMNP_CargarNovedad", $"codNovedad={codNovPeriodica}");
             if (modelo == null)
@@ -225,12 +225,12 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="codNovPeriodica">Codigo de la novedad</param>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        public EvbeLio.FM.Modelo.NovedadEditar CargarNovedad(decimal codNovPeriodica, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public FendaNo.Modelo.FM.NovedadEditar CargarNovedad(decimal codNovPeriodica, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
                 // Mode "U" prepares the model for the update path.
-                var modelo = new EvbeLio.FM.Modelo.NovedadEditar();
+                var modelo = new FendaNo.Modelo.FM.NovedadEditar();
                 modelo.NovPeriodica = bd.Seleccionar(codNovPeriodica);
                 modelo.Modo = "U";
                 // The decimal is rendered with the current culture and any '.' is then turned into
@@ -253,13 +253,13 @@ namespace EvbeLio.FM.Proceso
         /// Editar una novedad API
         /// </summary>
         /// <param name="novedad">Datos de la novedad</param>
-        public void EditarNovedadAPI(EvbeLio.FM.Modelo.NovPeriodica_MFM novedad, string valor)
+        public void EditarNovedadAPI(FendaNo.Modelo.FM.NovPeriodica_MFM novedad, string valor)
         {
             // Unlike creation, editing always stamps the entity and user, whatever UsaBDFOMAG
             // says.
             novedad.CODCONEXION = this.Motor.Certificado.Entidad;
             novedad.USUARIOMODIFICACION = this.Motor.Certificado.Usuario;
-            var modelo = new EvbeLio.FM.Modelo.NovedadEditar() { Modo = "U", NovPeriodica = novedad, Valor = valor };
+            var modelo = new FendaNo.Modelo.FM.NovedadEditar() { Modo = "U", NovPeriodica = novedad, Valor = valor };
             FMUtilPrc.EjecutarAccionMultiAmbiente(Motor, EditarNovedad, modelo, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Post, "FMNP_EditarNovedad", "");
         }
 
@@ -268,7 +268,7 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="modeloIn">Modelo de entrada</param>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        public void EditarNovedad(EvbeLio.FM.Modelo.NovedadEditar modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public void EditarNovedad(FendaNo.Modelo.FM.NovedadEditar modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
@@ -285,7 +285,7 @@ namespace EvbeLio.FM.Proceso
         /// Validar si se puede editar la novedad
         /// </summary>
         /// <param name="novPeriodica">Modelo de novedad</param>
-        private void ValidarEditarNovedad(EvbeLio.FM.Modelo.NovPeriodica_MFM novPeriodica)
+        private void ValidarEditarNovedad(FendaNo.Modelo.FM.NovPeriodica_MFM novPeriodica)
         {
             if (novPeriodica.ESTADO == "H")
             {
@@ -413,9 +413,9 @@ namespace EvbeLio.FM.Proceso
         /// <param name="codNovedad">Identificador de la novedad</param>
         /// <param name="codAfiliado">Identificador del afiliado</param>
         /// <param name="usuarioConfirmar">Usuario que confirma el descuento</param>
-        public EvbeLio.FM.Modelo.VinculacionPension_M CargarVinculacionPensionMA(decimal codNovedad, decimal codAfiliado, string usuarioConfirmar)
+        public FendaNo.Modelo.FM.VinculacionPension_M CargarVinculacionPensionMA(decimal codNovedad, decimal codAfiliado, string usuarioConfirmar)
         {
-            EvbeLio.FM.Modelo.VinculacionPension_M modelo = new EvbeLio.FM.Modelo.VinculacionPension_M() { CodNovedad = codNovedad };
+            FendaNo.Modelo.FM.VinculacionPension_M modelo = new FendaNo.Modelo.FM.VinculacionPension_M() { CodNovedad = codNovedad };
             var afiliado = SeleccionarAfiliadoAPI(codAfiliado);
             if (afiliado != null)
             {
@@ -474,7 +474,7 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="codNovedad">Identificador de la novedad</param>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        public List<EvbeLio.FM.Modelo.NovedadVinculacionPension_MFM> SeleccionarNovedadVinculacionPensionLista(decimal codNovedad, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public List<FendaNo.Modelo.FM.NovedadVinculacionPension_MFM> SeleccionarNovedadVinculacionPensionLista(decimal codNovedad, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using(EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
@@ -489,7 +489,7 @@ namespace EvbeLio.FM.Proceso
         /// <param name="numVinculacion">Identificador de la vinculación de pensión</param>
         public void AgregarNovedadVinculacionPensionMA(decimal codNovedad, decimal numVinculacion)
         {
-            var modelo = new EvbeLio.FM.Modelo.AgregarNovedadVinculacionPensionIn_M() { CodNovedad = codNovedad, NumVinculacion = numVinculacion };
+            var modelo = new FendaNo.Modelo.FM.AgregarNovedadVinculacionPensionIn_M() { CodNovedad = codNovedad, NumVinculacion = numVinculacion };
             FMUtilPrc.EjecutarAccionMultiAmbiente(Motor, AgregarNovedadVinculacionPension, modelo, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Post, "FMNP_AgregarNovVinPen", "");
         }
 
@@ -498,7 +498,7 @@ namespace EvbeLio.FM.Proceso
         /// </summary>
         /// <param name="modeloIn">Datos de entrada</param>
         /// <param name="motorGALBEDEX">Base de datos del GALBEDEX</param>
-        public void AgregarNovedadVinculacionPension(EvbeLio.FM.Modelo.AgregarNovedadVinculacionPensionIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public void AgregarNovedadVinculacionPension(FendaNo.Modelo.FM.AgregarNovedadVinculacionPensionIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
@@ -517,7 +517,7 @@ namespace EvbeLio.FM.Proceso
         /// <param name="numVinculacion">Identificador de la vinculación de pensión</param>
         public void EliminarNovedadVinculacionPensionMA(decimal codNovedad, decimal numVinculacion)
         {
-            var modelo = new EvbeLio.FM.Modelo.EliminarNovedadVinculacionPensionIn_M() { CodNovedad = codNovedad, NumVinculacion = numVinculacion };
+            var modelo = new FendaNo.Modelo.FM.EliminarNovedadVinculacionPensionIn_M() { CodNovedad = codNovedad, NumVinculacion = numVinculacion };
             FMUtilPrc.EjecutarAccionMultiAmbiente(Motor, EliminarNovedadVinculacionPension, modelo, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Delete, "FMNP_EliminarNovVinPen", "");
         }
 
@@ -525,7 +525,7 @@ namespace EvbeLio.FM.Proceso
         /// Eliminar una novedad vinculacion pension
         /// </summary>
         /// <param name="modeloIn">Datos de entrada</param>
-        public void EliminarNovedadVinculacionPension(EvbeLio.FM.Modelo.EliminarNovedadVinculacionPensionIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public void EliminarNovedadVinculacionPension(FendaNo.Modelo.FM.EliminarNovedadVinculacionPensionIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using(EvbeLio.FM.BD.NovPeriodicaBD bd = new EvbeLio.FM.BD.NovPeriodicaBD(motorGALBEDEX ?? Motor))
             {
@@ -566,7 +566,7 @@ namespace EvbeLio.FM.Proceso
         /// Validar si se puede editar la novedad vinculación pensión
         /// </summary>
         /// <param name="novPeriodica">Modelo de novedad</param>
-        private void ValidarEditarNovedadVinculacionPension(EvbeLio.FM.Modelo.NovPeriodica_MFM novPeriodica)
+        private void ValidarEditarNovedadVinculacionPension(FendaNo.Modelo.FM.NovPeriodica_MFM novPeriodica)
         {
             if (novPeriodica.ESTADO == "H")
             {

@@ -6,6 +6,11 @@ using System.Security;
 using Microsoft.SharePoint.Client;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
+using DocumentoObservacionNovedad = FendaNo.Modelo.FM.DocumentoObservacionNovedad;
+using NovedadDocumento = FendaNo.Modelo.FM.NovedadDocumento;
+using NovedadDocumentoObs_MFM = FendaNo.Modelo.FM.NovedadDocumentoObs_MFM;
+using NovedadDocumentoObservaciones = FendaNo.Modelo.FM.NovedadDocumentoObservaciones;
+using NovedadDocumento_MFM = FendaNo.Modelo.FM.NovedadDocumento_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

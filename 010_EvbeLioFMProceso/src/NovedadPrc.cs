@@ -6,6 +6,9 @@ using EVROLIN.HG.Proceso;
 using System;
 using System.Configuration;
 using System.Threading.Tasks;
+using NovedadObservacion_MFM = FendaNo.Modelo.FM.NovedadObservacion_MFM;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ClienteHttp = EVROLIN.HG.Proceso.ClienteHttp;
 
 namespace EvbeLio.FM.Proceso
 {

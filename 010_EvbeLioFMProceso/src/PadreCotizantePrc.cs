@@ -21,6 +21,15 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using static System.Net.Mime.MediaTypeNames;
+using MensualidadPago_M = FendaNo.Modelo.FM.MensualidadPago_M;
+using NovedadPadreCotizante_MFM = FendaNo.Modelo.FM.NovedadPadreCotizante_MFM;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using PadreCotizanteViewModel = FendaNo.Modelo.FM.PadreCotizanteViewModel;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using RespuestaPadreCotizante_M = FendaNo.Modelo.FM.RespuestaPadreCotizante_M;
+using TieneCapacidadEndeudamiento = FendaNo.Modelo.FM.TieneCapacidadEndeudamiento;
+using ValoresXCiudad_M = FendaNo.Modelo.FM.ValoresXCiudad_M;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -11,6 +11,8 @@ using System.Configuration;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -13,6 +13,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

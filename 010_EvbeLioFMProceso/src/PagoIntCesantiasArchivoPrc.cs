@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

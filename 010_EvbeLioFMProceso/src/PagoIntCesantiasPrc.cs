@@ -18,6 +18,7 @@ using System.Linq;
 using ModeloPE = EvbeLio.PE.Modelo;
 using DataControl = EvbeLio.CL.BD;
 using EvbeLio.SS.Modelo;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

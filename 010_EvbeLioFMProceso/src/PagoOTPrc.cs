@@ -20,6 +20,8 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.SS.Modelo;
 using EvbeLio.CL.Modelo;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoPresOT_MFM = FendaNo.Modelo.FM.PagoPresOT_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Text;
 using System.Net.Http;
 using Newtonsoft.Json;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

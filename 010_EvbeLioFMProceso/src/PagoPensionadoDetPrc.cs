@@ -10,6 +10,9 @@ using EvbeLio.FM.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using System.Text.RegularExpressions;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoPensionadoCooperativa_MFM = FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM;
+using PagoPensionadoEmbargo_MFM = FendaNo.Modelo.FM.PagoPensionadoEmbargo_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

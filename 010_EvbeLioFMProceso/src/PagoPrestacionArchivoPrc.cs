@@ -14,6 +14,7 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

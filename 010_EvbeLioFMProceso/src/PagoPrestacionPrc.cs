@@ -13,7 +13,9 @@ using EVROLIN.HG.Comun;
 using System.Configuration;
 using System.Linq;
 using EvbeLio.CL.Proceso;
-using Conexion_MH = EvbeLio.PE.Modelo.Conexion_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

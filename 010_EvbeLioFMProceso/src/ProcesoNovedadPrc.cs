@@ -11,6 +11,8 @@ using EvbeLio.FM.Modelo;
 using System.Configuration;
 using EvbeLio.PE.BD;
 using EvbeLio.HG.Modelo;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -9,6 +9,7 @@ using EvbeLio.PP.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UsuarioAsignar_M = FendaNo.Modelo.PE.UsuarioAsignar_M;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -9,6 +9,9 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Reflection;
+using EstadoPrestacion_MPE = FendaNo.Modelo.PE.EstadoPrestacion_MPE;
+using ProcesoAccion_MPE = FendaNo.Modelo.Particular.PE.ProcesoAccion_MPE;
+using ProcesoPaso_MPE = FendaNo.Modelo.PE.ProcesoPaso_MPE;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -12,6 +12,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using EvbeLio.PE.Proceso;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -16,6 +16,8 @@ using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using ClienteHttp = EVROLIN.HG.Proceso.ClienteHttp;
 
 namespace EvbeLio.FM.Proceso
 {

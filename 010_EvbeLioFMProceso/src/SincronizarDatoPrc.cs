@@ -14,6 +14,9 @@ using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using EvbeLio.HG.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Factor_MFM = FendaNo.Modelo.FM.Factor_MFM;
+using ClienteHttp = EVROLIN.HG.Proceso.ClienteHttp;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
 
 namespace EvbeLio.FM.Proceso
 {

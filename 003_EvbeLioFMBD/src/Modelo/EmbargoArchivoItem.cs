@@ -5,46 +5,46 @@ namespace EvbeLio.FM.Modelo
     /// </summary>
     public class EmbargoArchivoItem
     {
-        public string SUCURSALORIGEN { get; set; }
+        public string SucursalOrigen { get; set; }
 
-        public string SUCURSALDESTINO { get; set; }
+        public string SucursalDestino { get; set; }
 
-        public decimal TIPOPROCESO { get; set; }
+        public decimal TipoProceso { get; set; }
 
-        public string PROCESO { get; set; }
+        public string Proceso { get; set; }
 
-        public decimal JUZGADO { get; set; }
+        public decimal Juzgado { get; set; }
 
-        public string NUMEROCUENTA { get; set; }
+        public string NumeroCuenta { get; set; }
 
-        public decimal VALORPAGADO { get; set; }
+        public decimal ValorPagado { get; set; }
 
-        public string TIPODOCUMENTODEMANDANTE { get; set; }
+        public string TipoDocumentoDemandante { get; set; }
 
-        public string NUMERODOCUMENTODEMANDANTE { get; set; }
+        public string NumeroDocumentoDemandante { get; set; }
 
-        public decimal TIPODOCUMENTOFUNCIONARIO { get; set; }
+        public decimal TipoDocumentoFuncionario { get; set; }
 
-        public string NUMERODOCUMENTOFUNCIONARIO { get; set; }
+        public string NumeroDocumentoFuncionario { get; set; }
 
-        public string APELLIDOSDEMANDANTE { get; set; }
+        public string ApellidosDemandante { get; set; }
 
-        public string NOMBRESDEMANDANTE { get; set; }
+        public string NombresDemandante { get; set; }
 
-        public string APELLIDOSFUNCIONARIO { get; set; }
+        public string ApellidosFuncionario { get; set; }
 
-        public string NOMBRESFUNCIONARIO { get; set; }
+        public string NombresFuncionario { get; set; }
 
-        public string CODIGODANE { get; set; }
+        public string CodigoDane { get; set; }
 
-        public string CLASEJUZGADO { get; set; }
+        public string ClaseJuzgado { get; set; }
 
-        public string NUMEROJUZGADO { get; set; }
+        public string NumeroJuzgado { get; set; }
 
-        public decimal? ANIOEMBARGO { get; set; }
+        public decimal? AnioEmbargo { get; set; }
 
-        public string NUMEROEXPEDIENTE { get; set; }
+        public string NumeroExpediente { get; set; }
 
-        public string INSTANCIA { get; set; }
+        public string Instancia { get; set; }
     }
 }
