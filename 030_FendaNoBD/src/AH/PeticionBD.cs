@@ -78,16 +78,16 @@ namespace FendaNo.BD.AH
             resultado =  peticionMH
                 .Join(contexto.Empleado_MH, x => x.CODTRABAJADOR, y => y.CODTRABAJADOR, (x, y) => new { x, y })
                 .Join(contexto.Rol_MH, x => x.y.CODROL, y => y.CODROL, (x, y) => new { x.x, x.y, x.y.ROL })
-                .Join(contexto.TipoPeticion_MH, x => x.x.CODTIPOPETICION, y => y.CODTIPOPETICION, (x, y) => new { x.x, x.ROL, y.DESCRIPCION })
+                .Join(contexto.TipoPeticion_MH, x => x.x.PETICIONTIPO, y => y.CODTIPOPETICION, (x, y) => new { x.x, x.ROL, y.DESCRIPCION })
                 .Join(contexto.EstadoPeticion_MH, y => y.x.ESTADO, w => w.ESTADO, (y, w) => new { y.x, y.ROL, y.DESCRIPCION, ESTADODESCIRPCION = w.DESCRIPCION })
                 .Select(x => new PeticionItem
                 {
                     CODPETICION = x.x.CODPETICION,
                     CODROL = x.x.CODROL,
                     ROL = x.ROL,
-                    FECHACREACION = x.x.FECHACREACION,
+                    FECHACREACION = x.x.FECHA,
                     ESTADO = x.x.ESTADO,
-                    CODTIPOPETICION = x.x.CODTIPOPETICION,
+                    CODTIPOPETICION = x.x.PETICIONTIPO,
                     TIPOPETICION = x.DESCRIPCION,
                     ESTADODESCRIPCION = x.ESTADODESCIRPCION,
                     OBSERVACION = x.x.OBSERVACION,
@@ -100,14 +100,14 @@ namespace FendaNo.BD.AH
             if (peticionFiltro != null)
             {
                 // Both null and 0 mean no filter by number.
-                if (peticionFiltro.CODPETICION != null && peticionFiltro.CODPETICION != 0)
-                    resultado = resultado.Where(x => x.CODPETICION == peticionFiltro.CODPETICION);
+                if (peticionFiltro.CodPeticion != null && peticionFiltro.CodPeticion != 0)
+                    resultado = resultado.Where(x => x.CODPETICION == peticionFiltro.CodPeticion);
 
-                if (peticionFiltro.FECHA != null)
+                if (peticionFiltro.Fecha != null)
                 {
                     // This half-open range matches any time on the given day, whatever the time
                     // part of FECHA.
-                    var fechaIni = peticionFiltro.FECHA.Date;
+                    var fechaIni = peticionFiltro.Fecha.Value.Date;
                     var fechaFin = fechaIni.AddDays(1);
                     resultado = resultado.Where(x => x.FECHACREACION >= fechaIni && x.FECHACREACION < fechaFin);
                 }

@@ -38,6 +38,9 @@ namespace FendaNo.BD.Contexto
         public DbSet<FendaNo.Modelo.AH.SecuenciaGlobal_MH> SecuenciaGlobal_MH { get; set; }
 
         public DbSet<FendaNo.Modelo.AH.Peticion_MH> Peticion_MH { get; set; }
+        public DbSet<FendaNo.Modelo.AH.Empleado_MH> Empleado_MH { get; set; }
+        public DbSet<FendaNo.Modelo.AH.TipoPeticion_MH> TipoPeticion_MH { get; set; }
+        public DbSet<FendaNo.Modelo.AH.EstadoPeticion_MH> EstadoPeticion_MH { get; set; }
         public DbSet<FendaNo.Modelo.AH.PeticionArchivo_MH> PeticionArchivo_MH { get; set; }
         public DbSet<FendaNo.Modelo.AH.Proceso_MH> Proceso_MH { get; set; }
         public DbSet<FendaNo.Modelo.FM.RolUsuario_MH> RolUsuario_MH { get; set; }
@@ -77,6 +80,9 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<FendaNo.Modelo.AH.SecuenciaGlobal_MH>().ToTable("SECUENCIAGLOBAL_TH").HasKey(m => new { CODSECUENCIA = m.CODSECUENCIA });
 
             modelBuilder.Entity<FendaNo.Modelo.AH.Peticion_MH>().ToTable("PETICION_TH").HasKey(m => new { CODPETICION = m.CODPETICION });
+            modelBuilder.Entity<FendaNo.Modelo.AH.Empleado_MH>().ToTable("EMPLEADO_TH").HasKey(m => new { m.CODTRABAJADOR });
+            modelBuilder.Entity<FendaNo.Modelo.AH.TipoPeticion_MH>().ToTable("TIPOPETICION_TH").HasKey(m => new { m.CODTIPOPETICION });
+            modelBuilder.Entity<FendaNo.Modelo.AH.EstadoPeticion_MH>().ToTable("ESTADOPETICION_TH").HasKey(m => new { m.ESTADO });
 
             // The anonymous type's member order sets the composite key order, so Find must get
             // CODPETICION first and then TIPOARCHIVO.

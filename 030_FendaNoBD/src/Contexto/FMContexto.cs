@@ -77,6 +77,8 @@ namespace FendaNo.BD.Contexto
         public DbSet<Alerta2_MFM> Alerta2_MFM { get; set; }
         public DbSet<AlertaRol2_MFM> AlertaRol2_MFM { get; set; }
         public DbSet<AlertaUsuario_MFM> AlertaUsuario_MFM { get; set; }
+        public DbSet<Usuario_MFM> Usuario_MFM { get; set; }
+        public DbSet<NovedadMotivo_MFM> NovedadMotivo_MFM { get; set; }
         public DbSet<MotivoRechazoNovedad_MFM> MotivoRechazoNovedad_MFM { get; set; }
         public DbSet<Consulta_MFM> Consulta_MFM { get; set; }
         public DbSet<ConsultaParametro_MFM> ConsultaParametro_MFM { get; set; }
@@ -229,6 +231,8 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<AlertaRol2_MFM>().ToTable("ALERTAROL2_TFM").HasKey(m => new { m.CODALERTA, m.ROL });
             // One row per alert and user.
             modelBuilder.Entity<AlertaUsuario_MFM>().ToTable("ALERTAUSUARIO_TFM").HasKey(m => new { m.CODALERTA, m.USUARIO });
+            modelBuilder.Entity<Usuario_MFM>().ToTable("USUARIO_TFM").HasKey(m => new { m.IDUSUARIO });
+            modelBuilder.Entity<NovedadMotivo_MFM>().ToTable("NOVEDADMOTIVO_TFM").HasKey(m => new { m.CODNOVEDADMOTIVO });
             modelBuilder.Entity<MotivoRechazoNovedad_MFM>().ToTable("MOTIVORECHAZONOVEDAD_TFM").HasKey(m => new { m.CODMOTIVO });
             modelBuilder.Entity<Consulta_MFM>().ToTable("CONSULTA_TFM").HasKey(m => new { m.CODCONSULTA });
             // Parameters are unique within a query, not across queries.

@@ -56,31 +56,31 @@ namespace FendaNo.BD.FM
                 if (filtro.NumIdentificacion != null)
                     consultaQuery = from novedad in consultaQuery 
                                     join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
-                                    where afiliado.IDENTIFICACION.Contains(filtro.NumIdentificacion.Trim())
+                                    where afiliado.NUMERODOCUMENTO.Contains(filtro.NumIdentificacion.Trim())
                                     select novedad;
 
                 if (!string.IsNullOrEmpty(filtro.PrimerApellido))
                     consultaQuery = from novedad in consultaQuery
                                     join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
-                                    where afiliado.PRIMERAPELLIDO.Contains(filtro.PrimerApellido.Trim())
+                                    where afiliado.APELLIDO1.Contains(filtro.PrimerApellido.Trim())
                                     select novedad;
 
                 if (!string.IsNullOrEmpty(filtro.SegundoApellido))
                     consultaQuery = from novedad in consultaQuery
                                     join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
-                                    where afiliado.SEGUNDOAPELLIDO.Contains(filtro.SegundoApellido.Trim())
+                                    where afiliado.APELLIDO2.Contains(filtro.SegundoApellido.Trim())
                                     select novedad;
 
                 if (!string.IsNullOrEmpty(filtro.PrimerNombre))
                     consultaQuery = from novedad in consultaQuery
                                     join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
-                                    where afiliado.PRIMERNOMBRE.Contains(filtro.PrimerNombre.Trim())
+                                    where afiliado.NOMBRE1.Contains(filtro.PrimerNombre.Trim())
                                     select novedad;
 
                 if (!string.IsNullOrEmpty(filtro.SegundoNombre))
                     consultaQuery = from novedad in consultaQuery
                                     join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
-                                    where afiliado.SEGUNDONOMBRE.Contains(filtro.SegundoNombre.Trim())
+                                    where afiliado.NOMBRE2.Contains(filtro.SegundoNombre.Trim())
                                     select novedad;
             }
 

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace FendaNo.BD.FM
 {
-    public partial class NovedadBD : BaseBD<NovedadViewModel, Novedad_MFM>
+    public partial class NovedadBD : BaseBD
     {
         /// <summary>
         /// Cancelling stores the reason in the devolution fields, while rejecting stores it in

@@ -11,6 +11,8 @@ namespace FendaNo.Modelo.AH
         public decimal? CodPeticion { get; set; }
         public string Peticion { get; set; }
         public DateTime? Fecha { get; set; }
+        public string CODTIPOPETICION { get; set; }
+        public string ESTADO { get; set; }
 
         public List<PeticionItem> ResultadoLista { get; set; }
     }

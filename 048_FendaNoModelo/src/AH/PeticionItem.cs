@@ -15,6 +15,14 @@ namespace FendaNo.Modelo.AH
         public string ESTADODESCRIPCION { get; set; }
         public byte[] ARCHIVO { get; set; }
         public string FORMATO { get; set; }
+        public decimal CODROL { get; set; }
+        public string ROL { get; set; }
+        public DateTime FECHACREACION { get; set; }
+        public string CODTIPOPETICION { get; set; }
+        public string TIPOPETICION { get; set; }
+        public string OBSERVACION { get; set; }
+        public string ELIMINABLE { get; set; }
+        public decimal CODTRABAJADOR { get; set; }
         /// <summary>
         /// Returns a data URI for the file, or "#" when ARCHIVO is null.
         /// </summary>

@@ -26,5 +26,8 @@ namespace FendaNo.Modelo.AH
         public decimal? CODREPORTE { get; set; }
         public decimal? REFERENCIA { get; set; }
         public string USUARIOIP { get; set; }
+        public decimal CODTRABAJADOR { get; set; }
+        public decimal CODROL { get; set; }
+        public string OBSERVACION { get; set; }
     }
 }

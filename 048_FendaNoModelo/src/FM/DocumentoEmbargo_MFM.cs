@@ -16,5 +16,7 @@ namespace FendaNo.Modelo.FM
         public string RUTA { get; set; }
         public DateTime FECHA { get; set; }
         public string USUARIO { get; set; }
+        public decimal CodTipoDocumento { get; set; }
+        public string NumeroDocumento { get; set; }
     }
 }

@@ -28,5 +28,8 @@ namespace FendaNo.Modelo.FM
         public decimal? VALORTOTAL { get; set; }
         public decimal? VALORACUMULADO { get; set; }
         public string OBSERVACIONES { get; set; }
+        public string TipoDocumento { get; set; }
+        public decimal IDUSUARIOINGRESO { get; set; }
+        public decimal CODNOVEDADMOTIVO { get; set; }
     }
 }

@@ -9,5 +9,6 @@ namespace FendaNo.Modelo.FM
         public string DESCRIPCIONROL { get; set; }
         public string ROLPADRE { get; set; }
         public string ESPADRE { get; set; }
+        public decimal CODROL { get; set; }
     }
 }

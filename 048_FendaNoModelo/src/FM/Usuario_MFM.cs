@@ -1,3 +1,5 @@
+using System;
+
 namespace FendaNo.Modelo.FM
 {
     /// <summary>
@@ -10,5 +12,7 @@ namespace FendaNo.Modelo.FM
         public string? INACTIVO { get; set; }
         public string? ESTADO { get; set; }
         public string? DESCRIPCIONUSUARIO { get; set; }
+        public decimal IDUSUARIO { get; set; }
+        public DateTime? FECHAAUTORIZACION { get; set; }
     }
 }
