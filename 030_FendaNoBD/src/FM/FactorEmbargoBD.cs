@@ -42,17 +42,17 @@ namespace FendaNo.BD.FM
 
             // A blank or whitespace-only code applies no filter. Otherwise this is a substring
             // match, so "01" also finds "A01B".
-            if (!string.IsNullOrWhiteSpace(modeloFiltro.CODFACTOR))
+            if (!string.IsNullOrWhiteSpace(modeloFiltro.CodFactor))
             {
-                string codFactorBuscar = modeloFiltro.CODFACTOR;
+                string codFactorBuscar = modeloFiltro.CodFactor;
                 consulta = consulta.Where(f => f.CODFACTOR.Contains(codFactorBuscar));
             }
 
             // Zero or a negative value means "any type". The projection does not carry
             // CODFACTORTIPO, so the type is checked by going back to Factor_MFM by code.
-            if (modeloFiltro.CODFACTORTIPO > 0)
+            if (modeloFiltro.CodFactorTipo > 0)
             {
-                decimal tipoBuscar = modeloFiltro.CODFACTORTIPO;
+                decimal tipoBuscar = modeloFiltro.CodFactorTipo;
                 consulta = consulta.Where(f => _contexto.Factor_MFM
                     .Where(fact => fact.CODFACTOR == f.CODFACTOR)
                     .Any(fact => fact.CODFACTORTIPO == tipoBuscar));

@@ -7,6 +7,10 @@ namespace FendaNo.Modelo.FM
         /// </summary>
         Consultar = 0,
         Editar = 1,
-        Eliminar = 2
+        Eliminar = 2,
+        /// <summary>
+        /// The name EmbargoAuxPrc uses for Editar.
+        /// </summary>
+        Modificar = Editar
     }
 }

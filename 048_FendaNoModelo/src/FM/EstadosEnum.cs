@@ -56,7 +56,15 @@ public enum EnumEstadoEnCronogramaFallo
 {
     SinAsignar = 0,
     Asignado = 1,
-    Reportado = 2
+    Reportado = 2,
+    // The members below are only ever read by name (ToString(), stored in ESTADOPAGO and compared as text),
+    // so their numbers carry no meaning.
+    Cargado = 3,
+    SinConfigurar = 4,
+    ConCronograma = 5,
+    SIN_GENERAR = 6,
+    GENERADA = 7,
+    RESUELTA = 8
 }
 
 public enum EnumEstadoEnCronogramaTraslado

@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace FendaNo.Modelo.FM
 {
@@ -12,5 +13,10 @@ namespace FendaNo.Modelo.FM
         public decimal CODFACTORTIPO { get; set; }
         public string APLICAPECESANTIAS { get; set; }
         public string APLICAINTCESANTIAS { get; set; }
+        /// <summary>
+        /// Row id given by the database; never written from here.
+        /// </summary>
+        [DatabaseGenerated(DatabaseGeneratedOption.Computed)]
+        public System.Guid rowguid { get; set; }
     }
 }
