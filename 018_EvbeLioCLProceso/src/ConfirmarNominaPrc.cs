@@ -2,7 +2,6 @@ namespace EvbeLio.CL.Proceso
 {
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Proceso;
-    using EvbeLio.BE.BD;
     using EvbeLio.CL.BD;
     using System;
     using System.Linq;

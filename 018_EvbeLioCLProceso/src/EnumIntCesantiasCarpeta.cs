@@ -2,18 +2,13 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
 using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
-using EvbeLio.CL.Liq.BD;
 using EvbeLio.CL.Modelo;
 using EVROLIN.HG.Comun;
-using EvbeLio.CL.Liq.Proceso;
 using System.Xml.Serialization;
-using EVROLIN.HG.Comun.Excepciones;
-using DSO = EVROLIN.HG.Comun.Datos.DataSetObjetos;
 using EvbeLio.AH.BD;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.SS.BD;
-using EvbeLio.BE.BD;
 
 namespace EvbeLio.CL.Proceso
 {

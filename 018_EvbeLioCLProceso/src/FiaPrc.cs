@@ -136,9 +136,9 @@ namespace EvbeLio.CL.Proceso
         private EvbeLio.CL.BD.FiaBD bdFia;
 
         //Tablas
-        Humano.CL.BD.FiaDs.GrupoRiesgo_TPPDataTable dtTarifaArp;
-        Humano.CL.BD.FiaDs.FiaAfiliacionModo_TCLDataTable dtAfiliacionModo;
-        Humano.CL.BD.FiaDs.Coleccion_thDataTable dtNivCont;
+        EvbeLio.CL.BD.FiaDs.GrupoRiesgo_TPPDataTable dtTarifaArp;
+        EvbeLio.CL.BD.FiaDs.FiaAfiliacionModo_TCLDataTable dtAfiliacionModo;
+        EvbeLio.CL.BD.FiaDs.Coleccion_thDataTable dtNivCont;
 
         #endregion
 
@@ -234,7 +234,7 @@ namespace EvbeLio.CL.Proceso
             // 1 gives "M2,1". The first matching row wins, and no match means mode "N".
             string Key = "M" + TipoFondo.ToString() + "," + dTipoCotizante.ToString();              
             AfiliacionModo = "N";
-            foreach (Humano.CL.BD.FiaDs.FiaAfiliacionModo_TCLRow r in dtAfiliacionModo)
+            foreach (EvbeLio.CL.BD.FiaDs.FiaAfiliacionModo_TCLRow r in dtAfiliacionModo)
             {
                 if (r.Codigo.ToString() == Key)
                 {
@@ -288,7 +288,7 @@ namespace EvbeLio.CL.Proceso
             bdFia.cargarVariableEsquema(CodEsquema, dFechaIni, dFechaFin, cVarPrTodas);
             FiaDs.VariableEsquema_TCLDataTable tab = bdFia.dsFia.VariableEsquema_TCL;
 
-            foreach (Humano.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
+            foreach (EvbeLio.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
             {
                 switch (r.CodVariable)
                 {
@@ -337,7 +337,7 @@ namespace EvbeLio.CL.Proceso
             bdFia.cargarVariableEsquema(CodEsquema, dFechaIni, dFechaFin, cVarPrTodas);
             FiaDs.VariableEsquema_TCLDataTable tab = bdFia.dsFia.VariableEsquema_TCL;
 
-            foreach (Humano.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
+            foreach (EvbeLio.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
             {
                 if (r.CodVariable == CodVariableEsquema)
                 {
@@ -350,7 +350,7 @@ namespace EvbeLio.CL.Proceso
             bdFia.cargarVariableEsquema(CodEsquema, dFechaIni, dFechaFin, cVarPrTodas);
             FiaDs.VariableEsquema_TCLDataTable tab = bdFia.dsFia.VariableEsquema_TCL;
 
-            foreach (Humano.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
+            foreach (EvbeLio.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
             {
                 if (r.CodVariable == CodVariableEsquema)
                 {
@@ -363,7 +363,7 @@ namespace EvbeLio.CL.Proceso
         {
             bdFia.cargarVariableEsquema(CodEsquema, dFechaIni, dFechaFin, cVarPrTodas);
             FiaDs.VariableEsquema_TCLDataTable tab = bdFia.dsFia.VariableEsquema_TCL;
-            foreach (Humano.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
+            foreach (EvbeLio.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
             {
                 if (r.CodVariable == CodVariableEsquema)
                 {
@@ -376,7 +376,7 @@ namespace EvbeLio.CL.Proceso
             bdFia.cargarVariableEsquema(CodEsquema, dFechaIni, dFechaFin, cVarPrTodas);
             FiaDs.VariableEsquema_TCLDataTable tab = bdFia.dsFia.VariableEsquema_TCL;
 
-            foreach (Humano.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
+            foreach (EvbeLio.CL.BD.FiaDs.VariableEsquema_TCLRow r in tab)
             {
                 if (r.CodVariable == CodVariableEsquema)
                 {
@@ -419,7 +419,7 @@ namespace EvbeLio.CL.Proceso
                 bdFia.CargarFondoEmpresa(CodEsquema, dFechaIni, dFechaFin);
             FiaDs.FondoEmpresaDataTable tab = bdFia.dsFia.FondoEmpresa;
             
-            foreach (Humano.CL.BD.FiaDs.FondoEmpresaRow r in tab)
+            foreach (EvbeLio.CL.BD.FiaDs.FondoEmpresaRow r in tab)
             {
                 if (r.TipoFondo <= 12 && r.IsCodAlternoNull())
                     throw new ApplicationException("CodAlterno es nulo para Tercero=" + r.CodTercero);
@@ -738,7 +738,7 @@ namespace EvbeLio.CL.Proceso
                 
                 
                 bdFia.NivelContraColeccion(sColeccionNct);
-                dtNivCont = (Humano.CL.BD.FiaDs.Coleccion_thDataTable)bdFia.dsFia.Coleccion_th;
+                dtNivCont = (EvbeLio.CL.BD.FiaDs.Coleccion_thDataTable)bdFia.dsFia.Coleccion_th;
 
                 
                 
@@ -746,7 +746,7 @@ namespace EvbeLio.CL.Proceso
                 
                 
                 bdFia.CargarAfiliacionModo();
-                dtAfiliacionModo = (Humano.CL.BD.FiaDs.FiaAfiliacionModo_TCLDataTable)bdFia.dsFia.FiaAfiliacionModo_TCL;
+                dtAfiliacionModo = (EvbeLio.CL.BD.FiaDs.FiaAfiliacionModo_TCLDataTable)bdFia.dsFia.FiaAfiliacionModo_TCL;
 
 
                 // The next form number is one past the larger of the last used form and the
@@ -776,7 +776,7 @@ namespace EvbeLio.CL.Proceso
                 bdFia.InsertarFiaSecFormulario(Periodo, sPeriodoProceso, iCodPlanillaTipo.ToString(), TipoSecuencia.ToString(), SecIni, SecFin, "S", Secuencia);
                 Robjeto = "Periodo = " + Periodo + " PeriodoProceso = " + sPeriodoProceso + " CodPlanillaTipo = " + iCodPlanillaTipo.ToString() + " CodTipo = " + TipoSecuencia.ToString() + " Secuencia = " + Secuencia.ToString();
                 Motor.Auditoria.Pista("CL", "GenerarFia", "E", Robjeto);
-                foreach (Humano.CL.BD.FiaDs.ModoTipoRow r in dt)
+                foreach (EvbeLio.CL.BD.FiaDs.ModoTipoRow r in dt)
                 {
                     iNumModo++;
                     clResumen.Clear();
@@ -831,7 +831,7 @@ namespace EvbeLio.CL.Proceso
                     // In mode 5 the ModoTipo code is passed to GenerarEmpleado as the liquidation
                     // area, which switches the CNC load to the area-filtered overload.
                     if (Modo == 5) PeriodoLiqDifAus = CodModo;
-                    foreach (Humano.CL.BD.FiaDs.EmpleadoRow er in tabEmpleado)
+                    foreach (EvbeLio.CL.BD.FiaDs.EmpleadoRow er in tabEmpleado)
                     {
                         vNumVinculacionTmp = er.NumVinculacion;
                         if (!er.IsRetiroFechaNull())
@@ -1036,14 +1036,14 @@ namespace EvbeLio.CL.Proceso
             // The NCT collection entry for the contracting level overrides the default and
             // employee cotizante type. The key is "FIANCT" followed by the level code, so level 3
             // looks up "FIANCT3".
-            dtNivCont = (Humano.CL.BD.FiaDs.Coleccion_thDataTable)bdFia.dsFia.Coleccion_th;
-            Humano.CL.BD.FiaDs.Coleccion_thRow ntr = (Humano.CL.BD.FiaDs.Coleccion_thRow)dtNivCont.Rows.Find(sColeccionNct + rPlanta.CodNivelContratacion.ToString());
+            dtNivCont = (EvbeLio.CL.BD.FiaDs.Coleccion_thDataTable)bdFia.dsFia.Coleccion_th;
+            EvbeLio.CL.BD.FiaDs.Coleccion_thRow ntr = (EvbeLio.CL.BD.FiaDs.Coleccion_thRow)dtNivCont.Rows.Find(sColeccionNct + rPlanta.CodNivelContratacion.ToString());
             if (ntr != null)
             {
                 dTipoCotizante = decimal.Parse(ntr.Coleccion.ToString());                
             }
 
-            Humano.CL.BD.FiaDs.GrupoRiesgo_TPPRow ntc = (Humano.CL.BD.FiaDs.GrupoRiesgo_TPPRow)dtTarifaArp.Rows.Find("K" + rPlanta.CodGrupoRiesgo.ToString());
+            EvbeLio.CL.BD.FiaDs.GrupoRiesgo_TPPRow ntc = (EvbeLio.CL.BD.FiaDs.GrupoRiesgo_TPPRow)dtTarifaArp.Rows.Find("K" + rPlanta.CodGrupoRiesgo.ToString());
 
             //Tarifas ARP
             vTarifaArp = ntc.PorcRiesgo;
@@ -1123,7 +1123,7 @@ namespace EvbeLio.CL.Proceso
             if ((tabFondo.Rows.Count == 0) && (sGrupo == "General"))
                 throw new ApplicationException("Empleado sin Afiliacion a fondo, CodEmpleado=" + CodEmpleado.ToString());
             
-            foreach (Humano.CL.BD.FiaDs.FondoxEmpleado_TPPRow r in tabFondo)
+            foreach (EvbeLio.CL.BD.FiaDs.FondoxEmpleado_TPPRow r in tabFondo)
             {               
                 // Fund types up to 12 must carry CodAlterno, because it is the code written to the
                 // detail row. Types 14 and 31 to 33 only use CodTercero.
@@ -1221,7 +1221,7 @@ namespace EvbeLio.CL.Proceso
             // This loop reads tabFondo after the reload for the following month. It depends on
             // that reload refilling the same FondoxEmpleado_TPP table, so the rows seen here are
             // next-month EPS and AFP rows.
-            foreach (Humano.CL.BD.FiaDs.FondoxEmpleado_TPPRow r in tabFondo)
+            foreach (EvbeLio.CL.BD.FiaDs.FondoxEmpleado_TPPRow r in tabFondo)
             {
                 switch ((int)r.CodFondoTipo)
                 {

@@ -1,5 +1,4 @@
 using EvbeLio.CL.BD;
-using EvbeLio.CL.Liq.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;

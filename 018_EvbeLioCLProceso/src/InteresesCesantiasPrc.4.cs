@@ -2,7 +2,6 @@ using Polly;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.BE.BD;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;

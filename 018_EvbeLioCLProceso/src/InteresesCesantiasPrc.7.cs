@@ -1,15 +1,8 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.HG.Comun;
-using EVROLIN.HG.Modelo.ModeladorGlobal;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.Atributo;
 using EVROLIN.HG.Proceso.ClienteHttp;
-using EVROLIN.HG.Proceso.ModeladoresProxy;
-using EVROLIN.HG.Proceso.Reportes;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.LIQ.Proceso;
-using EvbeLio.CL.LiqProceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;

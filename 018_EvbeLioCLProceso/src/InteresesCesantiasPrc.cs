@@ -1,6 +1,5 @@
 using Polly;
 using Polly.Wrap;
-using EvbeLio.BE.BD;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
@@ -17,10 +16,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Task = System.Threading.Tasks.Task;
 using EvbeLio.AH.BD;
-using EvbeLio.CL.Liq.Proceso;
 using System.Security.Cryptography;
 using System.Data;
-using EvbeLio.CL.Liq.BD;
 using Certificado = EVROLIN.HG.BD.Certificado;
 
 namespace EvbeLio.CL.Proceso

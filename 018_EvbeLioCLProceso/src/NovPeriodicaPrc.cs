@@ -6,7 +6,6 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PP.BD;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
-using EvbeLio.CL.Liq.Proceso;
 using EvbeLio.FM.Modelo;
 using EVROLIN.HG.Proceso;
 

@@ -1,9 +1,6 @@
-using EVROLIN.HG.Auditoria.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Parametro.Comun;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.Comun;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;

@@ -1,11 +1,9 @@
-using EVROLIN.HG.Auditoria.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
 using System;
-using EVROLIN.HG.Proceso.Comun;
 
 namespace EvbeLio.CL.Proceso
 {

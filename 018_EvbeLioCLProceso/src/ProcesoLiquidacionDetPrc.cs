@@ -1,4 +1,3 @@
-using EVROLIN.HG.Auditoria.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;

@@ -2,7 +2,6 @@ using EVROLIN.HG.BD;
 using System.Data;
 
 using CLBD = EvbeLio.CL.BD;
-using CLLiqPrc = EvbeLio.CL.Liq.Proceso;
 using CLModelo = EvbeLio.CL.Modelo;
 
 namespace EvbeLio.CL.Proceso

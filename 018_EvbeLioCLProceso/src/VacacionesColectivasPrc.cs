@@ -35,7 +35,7 @@ namespace EvbeLio.CL.Proceso
         /// Relaciona el motor de base de datos con las clases hijas de BasePrc
         /// </summary>
         /// <param name="MotorPrc"></param>
-        public VacacionesColectivasPrc(HG.BD.Motor MotorPrc)
+        public VacacionesColectivasPrc(EVROLIN.HG.BD.Motor MotorPrc)
             : base(MotorPrc)
         {
             bdVacacionesColectivas = new VacacionesColectivasBD(MotorPrc);

@@ -6,7 +6,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.BD.VacacionesTomadas2DsTableAdapters;
 using EvbeLio.PP.BD;
 
 #endregion

@@ -13,7 +13,6 @@ using EvbeLio.EO.Proceso;
 using EvbeLio.CL.BD.Contexto;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
-using EvbeLio.CL.Liq.Proceso;
 using static EvbeLio.CL.BD.LiquidacionDs;
 
 namespace EvbeLio.CL.Proceso

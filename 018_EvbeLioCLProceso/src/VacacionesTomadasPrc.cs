@@ -1,6 +1,5 @@
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.Liq.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.SS.BD;

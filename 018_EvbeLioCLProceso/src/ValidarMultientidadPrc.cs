@@ -1,7 +1,6 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.Liq.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;

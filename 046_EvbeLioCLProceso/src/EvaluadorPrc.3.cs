@@ -14,15 +14,9 @@ namespace EvbeLio.CL.Proceso
     /// <summary>
     /// Contiene toda la lógica del evaluador de reglas
     /// </summary>
-    [Obsolete("Usar EvaluadorProPrc",true)]
-    public class EvaluadorPrc : BasePrc
+    // the [Obsolete] mark and the fields bdLiq, dtFechaIniLiq/FinLiq, iCodProceso, sCodConceptoGrupo, dCodEsquema, bHayReajuste stand in EvaluadorPrc.cs
+    public partial class EvaluadorPrc : BasePrc
     {
-        public LiquidacionBD bdLiq;
-        private DateTime dtFechaIniLiq, dtFechaFinLiq;
-        private enumProcesoL iCodProceso;
-        private string sCodConceptoGrupo;
-        private decimal dCodEsquema;
-        private bool bHayReajuste;
 
         /// <summary>
         /// Metodo int iNumParam(string Funcion) que verifica el numero de parametos para cada una de las funciones

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EVROLIN.HG.Comun;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.BD.LiquidacionDsTableAdapters;
 
 namespace EvbeLio.CL.Proceso
 {

@@ -6,12 +6,9 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text.RegularExpressions;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.BD.FormulaLiqDsTableAdapters;
-using EvbeLio.CL.BD.LiquidacionDsTableAdapters;
 using EvbeLio.CL.Modelo;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.enumQueries;
 using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.CL.Proceso

@@ -10,8 +10,6 @@ using EvbeLio.CL.Modelo;
 using static EvbeLio.CL.BD.LiquidacionDs;
 using LiquidacionBD = EvbeLio.CL.BD.LiquidacionBD;
 using LiquidacionDs = EvbeLio.CL.BD.LiquidacionDs;
-using static EVROLIN.HG.Comun.ParametroMotorBD;
-using static EvbeLio.CL.BD.CenturiaBD;
 
 namespace EvbeLio.CL.Proceso {
     public partial class EvaluadorProPrc : BasePrc {
@@ -356,7 +354,7 @@ namespace EvbeLio.CL.Proceso {
 								// runs for this segment. A result of 0, which includes a failed
 								// calculation, inserts nothing.
 								diasDescansoRemunerado = CalculaFechaDescansoRemunerado();
-								using (Humano.CL.BD.NovOcasionalBD NovOcasionalBD = new BD.NovOcasionalBD(Motor))
+								using (EvbeLio.CL.BD.NovOcasionalBD NovOcasionalBD = new BD.NovOcasionalBD(Motor))
 								{
 									if (diasDescansoRemunerado > 0) {
 										decimal dLugarEfectivo = SecuenciaNovPeriodica("DIDRLD");
@@ -416,7 +414,7 @@ namespace EvbeLio.CL.Proceso {
 							!EsProcesoRetroactivos(ProcesoPrincipal.Proceso)))
 						{
 							diasDescansoRemunerado = CalculaFechaDescansoRemunerado();
-							using (Humano.CL.BD.NovOcasionalBD NovOcasionalBD = new BD.NovOcasionalBD(Motor))
+							using (EvbeLio.CL.BD.NovOcasionalBD NovOcasionalBD = new BD.NovOcasionalBD(Motor))
 							{
 								if (diasDescansoRemunerado > 0) {
 									decimal dLugarEfectivo = SecuenciaNovPeriodica("DIDRLD");
@@ -513,7 +511,7 @@ namespace EvbeLio.CL.Proceso {
                 DateTime FechaRetiro = drVinculacion.RetiroFecha;
                 int cantDiasDescansoRemun = 0;
                 DayOfWeek diaretiro = FechaRetiro.DayOfWeek;
-                using (Humano.CL.BD.LiquidacionBD liqBD = new BD.LiquidacionBD(Motor, _tablaLiquidacion)) {
+                using (EvbeLio.CL.BD.LiquidacionBD liqBD = new BD.LiquidacionBD(Motor, _tablaLiquidacion)) {
                     if (drVinculacion.CodCalendario == 1) {//Semana Corrida (Lunes a Domingo) // restar dias a la fecha para obtener desde que dia debe empezar a contar
                         if (diaretiro == DayOfWeek.Friday) {
                             fds = FechaRetiro.AddDays(-4);

@@ -5,8 +5,6 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.BD.LiquidacionDsTableAdapters;
-using EvbeLio.CL.BD.FormulaLiqDsTableAdapters;
 using System.Data.SqlClient;
 
 namespace EvbeLio.CL.Proceso

@@ -11,8 +11,6 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
-using EvbeLio.CL.Modelo.PensionLiquidacionPrc.ModelosIbl;
-using EvbeLio.CL.Modelo.PensionLiquidacionPrc.ModelosVariacion;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
@@ -26,7 +24,7 @@ namespace EvbeLio.CL.Proceso
     {
         #region 0.2 ATRIBUTOS
 
-        private DateTime dtFechaRetiro;
+        // dtFechaRetiro stands in EvaluadorProPrc.cs
 
         #endregion
 

@@ -1,6 +1,4 @@
 using EvbeLio.CL.BD;
-using EvbeLio.CL.BD.FormulaLiqDsTableAdapters;
-using EvbeLio.CL.BD.LiquidacionDsTableAdapters;
 using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;

@@ -5,7 +5,6 @@ namespace EvbeLio.CL.Proceso {
     using EVROLIN.HG.Comun;
     using EvbeLio.CL.Modelo;
     using EvbeLio.CL.BD;
-    using EvbeLio.CL.BD.LiquidacionDsTableAdapters;
     using System.Linq;
 
     public partial class EvaluadorProPrc : BasePrc {

@@ -8,7 +8,6 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 
 using EvbeLio.CL.BD;
-using EvbeLio.CL.Liq.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;

@@ -44,7 +44,7 @@ namespace EvbeLio.CL.Proceso
             String clavehash = String.Format("ContadorDiaFecha({0}, {1}, {2})", FechaIni, FechaFin, Dia);
             if (CacheFunciones.ContainsKey(clavehash))
                 return (decimal)CacheFunciones[clavehash];
-            valor = HG.Proceso.UtilHGPrc.ContadorDiaFecha(FechaIni, FechaFin, Dia);
+            valor = EVROLIN.HG.Proceso.UtilHGPrc.ContadorDiaFecha(FechaIni, FechaFin, Dia);
             CacheFunciones.Add(clavehash, valor);
             return valor;
         }
@@ -384,7 +384,7 @@ namespace EvbeLio.CL.Proceso
             valor = 0;
             // A null Valor means the concept has not been evaluated yet. The exception names it so
             // its priority can be checked.
-            foreach (Humano.CL.BD.FormulaLiqDs.FormulacionRow fr in bdLiq.TablaFormulacion)
+            foreach (EvbeLio.CL.BD.FormulaLiqDs.FormulacionRow fr in bdLiq.TablaFormulacion)
             {
                 if (fr.TipoConcepto == TipoConcepto)
                 {

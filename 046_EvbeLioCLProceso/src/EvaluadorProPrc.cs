@@ -303,7 +303,7 @@ namespace EvbeLio.CL.Proceso
         /// Arreglo de errores de retorno
         /// </summary>
         public ArrayList Errores { get; set; }
-        private List<Humano.CL.Modelo.LiquidacionDet_MCL> _liquidacionDetLista { get; set; }
+        private List<EvbeLio.CL.Modelo.LiquidacionDet_MCL> _liquidacionDetLista { get; set; }
 
         public bool EsLimiteNoDeducibleARecalc { get; set; }
         public bool EsExcluirIngresos { get; set; }

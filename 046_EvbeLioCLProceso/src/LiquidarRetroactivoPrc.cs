@@ -12,15 +12,15 @@ namespace EvbeLio.CL.Proceso
     /// up to date. The status codes written here are "P" while running, "T" on completion and "E"
     /// on failure.
     /// </summary>
-    public class LiquidarRetroactivoPrc : HG.Proceso.BasePrc
+    public class LiquidarRetroactivoPrc : EVROLIN.HG.Proceso.BasePrc
     {
-        private HG.Proceso.ProcesoEstadoPrc _procesoEstadoPrc;
+        private EVROLIN.HG.Proceso.ProcesoEstadoPrc _procesoEstadoPrc;
         private BD.LiquidacionBD _liquidacionBD;
 
-        public LiquidarRetroactivoPrc(HG.BD.Motor motor)
+        public LiquidarRetroactivoPrc(EVROLIN.HG.BD.Motor motor)
             : base(motor)
         {
-            _procesoEstadoPrc = new HG.Proceso.ProcesoEstadoPrc(motor);
+            _procesoEstadoPrc = new EVROLIN.HG.Proceso.ProcesoEstadoPrc(motor);
             _liquidacionBD = new BD.LiquidacionBD(motor);
         }
 
@@ -89,7 +89,7 @@ namespace EvbeLio.CL.Proceso
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 _procesoEstadoPrc.EstadoSet(configuracionProceso.CodProceso, "E", "[New]" + ex.ToString(), 0, false);
             }
         }
@@ -124,7 +124,7 @@ namespace EvbeLio.CL.Proceso
 
                 // Each iteration builds its own Motor from the certificate instead of using the
                 // instance Motor.
-                var motor = new HG.BD.Motor(certificado);
+                var motor = new EVROLIN.HG.BD.Motor(certificado);
 
                 // Creación de la configuración por cada registro dentro de la asincronia
                 LiquidacionConfigE configuracionNueva = new LiquidacionConfigE(configuracion.dValorMaximo,
