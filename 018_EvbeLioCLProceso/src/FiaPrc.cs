@@ -2285,7 +2285,7 @@ namespace EvbeLio.CL.Proceso
 
             prcProcesoEstado = new ProcesoEstadoPrc(Motor);
             lCodProcesoEstado = prcProcesoEstado.Nuevo("Formulario Integrado Aportes periodo " + sPeriodo, "FIA");
-            prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Proceso configurado");
+            prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Proceso configurado", 0);
             return lCodProcesoEstado;
         }
         /// <summary>
@@ -2307,7 +2307,7 @@ namespace EvbeLio.CL.Proceso
 
             prcProcesoEstado = new ProcesoEstadoPrc(Motor);
             lCodProcesoEstado = CodProceso;
-            prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Proceso configurado");
+            prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Proceso configurado", 0);
 
         }
         #endregion

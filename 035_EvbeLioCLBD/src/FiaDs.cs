@@ -277,7 +277,7 @@ namespace EvbeLio.CL.BD
                 this.TableName = "FiaAfiliacionModo_TCL";
                 this.columnaCodigo = new DataColumn("Codigo", typeof(string));
                 this.Columns.Add(this.columnaCodigo);
-                this.columnaValor = new DataColumn("Valor", typeof(decimal));
+                this.columnaValor = new DataColumn("Valor", typeof(string));
                 this.Columns.Add(this.columnaValor);
             }
 
@@ -346,9 +346,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodigoColumn] = value; }
             }
 
-            public decimal Valor
+            public string Valor
             {
-                get { return (decimal)this[this.tabla.ValorColumn]; }
+                get { return (string)this[this.tabla.ValorColumn]; }
                 set { this[this.tabla.ValorColumn] = value; }
             }
 

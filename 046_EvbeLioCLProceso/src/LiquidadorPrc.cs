@@ -195,13 +195,13 @@ namespace EvbeLio.CL.Proceso
                 string sEstadoProceso = "";
                 int iProceso = 0;
                 oCodFrecuencia = null; oFechaCorte = null; oCodConceptoGrupo = null;
-                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Cargando datos proceso");
+                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Cargando datos proceso", 0);
                 bdLiq.DatosProcesoLiquidacion(sCodNomina, iCodProcesoLiquidacionDet, ref sEstadoProceso, ref iProceso, ref oCodFrecuencia, ref oFechaCorte, ref oCodConceptoGrupo);
                 // Only processes in state "P" or "E" may run. State "E" marks a rerun of a process
                 // with errors and is passed on as esErroneo.
                 if (sEstadoProceso != "P" && sEstadoProceso != "E")
                 {
-                    prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", "No se puede liquidar un proceso de liquidacion en estado " + sEstadoProceso);
+                    prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", "No se puede liquidar un proceso de liquidacion en estado " + sEstadoProceso, 0);
                     return;
                 }
                 iCodProceso = (enumProcesoL)iProceso;
@@ -297,7 +297,7 @@ namespace EvbeLio.CL.Proceso
             }
             catch (Exception ex)
             {
-                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", ex.Message);
+                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", ex.Message, 0);
             }
             // This runs after every branch and after the catch, so the instance cannot be reused
             // for another run. The early return on a wrong process state leaves before reaching
@@ -311,7 +311,7 @@ namespace EvbeLio.CL.Proceso
             try
             {
 
-                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Cargando vinculaciones a liquidar");
+                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Cargando vinculaciones a liquidar", 0);
                 if (iCodProceso == enumProcesoL.cProcesoL_Novedades)
                 {
                     iCodProcedencia = enumProcedenciaL.cProcedenciaL_Novedades;
@@ -401,7 +401,7 @@ namespace EvbeLio.CL.Proceso
             catch (Exception objError)
             {
                 UtilHG.EventoCatch(objError);
-                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", objError.ToString());
+                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", objError.ToString(), 0);
             }
         }
 
