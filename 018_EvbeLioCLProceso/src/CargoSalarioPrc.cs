@@ -47,7 +47,7 @@ namespace EvbeLio.CL.Proceso
             this.Accion = Accion;
             using (PeticionBD dbPeticion = new PeticionBD(Motor))
             {
-                dbPeticion.CambiarEstado(Peticion, enumPeticionEstado.Procesando, "Iniciando...");
+                dbPeticion.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Iniciando...");
             }
             //Descrga Archivos a Disco
             string sDirectorio = AppDomain.CurrentDomain.BaseDirectory + System.IO.Path.DirectorySeparatorChar + "Archivos" + System.IO.Path.DirectorySeparatorChar;
@@ -103,7 +103,7 @@ namespace EvbeLio.CL.Proceso
                     {
                         // The request status is updated per line so progress shows which line is
                         // being processed.
-                        dbPeticion.CambiarEstado(Peticion, enumPeticionEstado.Procesando, "Procesando Linea:" + iTotalLinea.ToString());
+                        dbPeticion.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Procesando Linea:" + iTotalLinea.ToString());
                     }
                     if (bProcesarLineaEDCargueMasivo(sLinea, sSeparador, sCaso, decimal.Parse(iTotalLinea.ToString())) == true)
                     {
@@ -137,16 +137,16 @@ namespace EvbeLio.CL.Proceso
             {
                 if (ms.Length != 0)
                 {
-                    bdPeticion.CambiarEstado(Peticion, enumPeticionEstado.Procesando, "Insertando Archivo");
+                    bdPeticion.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Insertando Archivo");
                     using (HerramientasReportes herramientaReporte = new HerramientasReportes(Motor))
                     {
                         herramientaReporte.InsertarArchivo(Peticion, ms, "TXT");
                     }
-                    bdPeticion.CambiarEstado(Peticion, enumPeticionEstado.Procesado, "Archivo Procesado");
+                    bdPeticion.CambiarEstado(Peticion, enumPeticionEstado.Terminado, "Archivo Procesado");
                 }
                 else
                 {
-                    bdPeticion.CambiarEstado(Peticion, enumPeticionEstado.Procesado, "Archivo Procesado(Sin Datos)");
+                    bdPeticion.CambiarEstado(Peticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");
                 }
             }
             // The writer is closed only after the insert, because closing a StreamWriter also

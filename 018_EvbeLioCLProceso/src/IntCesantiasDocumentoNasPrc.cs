@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Configuration;
 using System;
+using ConnectToSharedFolder = EVROLIN.HG.Proceso.ConexionDocumentos;
 
 namespace EvbeLio.CL.Proceso
 {
