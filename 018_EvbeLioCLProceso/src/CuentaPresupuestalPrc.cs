@@ -2,7 +2,6 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
 using EVROLIN.HG.BD;
 using static EvbeLio.CL.BD.CuentaPresupuestalDs;
-using static EvbeLio.CL.BD.HistoriaLaboralDs;
 
 
 namespace EvbeLio.CL.Proceso
@@ -72,7 +71,7 @@ namespace EvbeLio.CL.Proceso
             using (CuentaPresupuestalBD bdCuentaPresupuestal = new CuentaPresupuestalBD(Motor))
             {
                 bdCuentaPresupuestal.SeleccionarCuentaPresupuestal(CodCuentaPresupuestal);
-                TablaDatosCuentaPresupuestal = bdCuentaPresupuestal.DatosCuentaPresupuestal;
+                TablaDatosCuentaPresupuestal = (CuentaPresupuestalDs.CUENTAPRESUPUESTAL_TCLDataTable)bdCuentaPresupuestal.DatosCuentaPresupuestal;
                 return TablaDatosCuentaPresupuestal;
             }
         }

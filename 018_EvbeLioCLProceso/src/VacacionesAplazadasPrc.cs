@@ -149,7 +149,7 @@ namespace EvbeLio.CL.Proceso
         private void VerificarCronograma(decimal Numvinculacion)
         {
             using (UtilHGBD bdUtil = new UtilHGBD(this.Motor))
-            using(Humano.PP.BD.VinculacionDetBD bdvinculaciondet = new EvbeLio.PP.BD.VinculacionDetBD(this.Motor))
+            using(EvbeLio.PP.BD.VinculacionDetBD bdvinculaciondet = new EvbeLio.PP.BD.VinculacionDetBD(this.Motor))
             {
                 EVROLIN.HG.BD.EstadoCronograma Estado;
                 decimal NvinculacionDet;

@@ -838,7 +838,7 @@ namespace EvbeLio.CL.Proceso
 
                         if (sCaso == "simulada")
                         {
-                            using (Humano.CL.BD.VacacionesSimuladasBD bdVaca = new Humano.CL.BD.VacacionesSimuladasBD(Motor))
+                            using (EvbeLio.CL.BD.VacacionesSimuladasBD bdVaca = new EvbeLio.CL.BD.VacacionesSimuladasBD(Motor))
                             {
                                 if (bdVaca.VacacionesSimuladasEnProceso(NumVinculacion, CodVacacionesColectivas))
                                     throw new ApplicationException("El " + UtilHG.LeerAppSettings("EtiquetaEmpleado", "Empleado") + " ya cuenta con un registro de vacaciones simuladas en estado P (Proceso)");

@@ -109,7 +109,7 @@ namespace EvbeLio.CL.Proceso
         {
             var iNumeroColumnas = 0;
 
-            var oParam = (ParamProcesar)Comun.Xml.Deserializar(typeof(ParamProcesar), ParamXML);
+            var oParam = (ParamProcesar)EVROLIN.HG.Comun.Xml.Deserializar(typeof(ParamProcesar), ParamXML);
 
             // Separador must be exactly one character, or char.Parse throws.
             var sValor = oParam.Registro.Split(char.Parse(oParam.Separador));
