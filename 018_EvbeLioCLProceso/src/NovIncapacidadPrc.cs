@@ -1,5 +1,6 @@
 using System;
 using EvbeLio.CL.BD;
+using EvbeLio.CL.Modelo;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.BD;
 

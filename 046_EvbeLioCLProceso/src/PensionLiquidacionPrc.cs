@@ -10,6 +10,8 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PE.Modelo;
+using EvbeLio.FM.Modelo;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 
 namespace EvbeLio.CL.Proceso
 {
