@@ -7,7 +7,7 @@ namespace EvbeLio.SS.Proceso
 {
 	public class AnamnesisPrc : BasePrc
 	{ 
-		public AnamnesisPrc(HG.BD.Motor MotorPrc) : base(MotorPrc) { }
+		public AnamnesisPrc(EVROLIN.HG.BD.Motor MotorPrc) : base(MotorPrc) { }
 
 		public IDbCommand CargarFiltro(object CodAnamnesisTipo, object CodUnidad)
 		{ var CodPsiTipo = new AnamnesisBD(Motor);

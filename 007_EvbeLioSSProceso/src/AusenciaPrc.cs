@@ -16,6 +16,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.EO.Proceso;
 using EvbeLio.SS.Modelo;
 using EvbeLio.CL.Modelo;
+using Ausencia_MSS = EvbeLio.SS.Modelo.Ausencia_MSS;
 namespace EvbeLio.SS.Proceso
 {
     /// <summary>

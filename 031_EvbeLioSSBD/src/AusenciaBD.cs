@@ -545,8 +545,8 @@ namespace EvbeLio.SS.BD
             // Under SQL Server with an open transaction the row is not reloaded, so DataSource and
             // every before/after audit image built from it keep whatever the previous load left.
             // With other providers, or with no transaction, it always reloads.
-            if (Motor.Certificado.ProveedorBD !=EnumProveedorBD.SqlServer ||
-               (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD !=EnumProveedorBD.SqlClient ||
+               (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcSel, "SecuenciaAusencia", SecuenciaAusencia);

@@ -12,7 +12,7 @@ namespace EvbeLio.SS.BD
     /// Owns the connection and context it creates and releases both in Dispose, so an instance must
     /// not be used after disposal.
     /// </summary>
-    public class FondoPorEmpeladoBD : HG.BD.BaseBD
+    public class FondoPorEmpeladoBD : EVROLIN.HG.BD.BaseBD
     {
         /// <summary>
         /// Objeto manejar la variable de tipo connection
@@ -34,14 +34,14 @@ namespace EvbeLio.SS.BD
         /// </summary>
         /// <param name="motorBd">objeto que indica el motor de base de datos</param>
 
-        public FondoPorEmpeladoBD(HG.BD.Motor motorBd) : base(motorBd)
+        public FondoPorEmpeladoBD(EVROLIN.HG.BD.Motor motorBd) : base(motorBd)
         {
             this._connection = Motor.CrearConnection();
             this._contexto = new BDContextoRecobro(Motor);
             this._esHumanoEl = false;
         }
 
-        public FondoPorEmpeladoBD(HG.BD.Motor motorBd, bool esHumanoEl) : base(motorBd)
+        public FondoPorEmpeladoBD(EVROLIN.HG.BD.Motor motorBd, bool esHumanoEl) : base(motorBd)
         {
             this._connection = Motor.CrearConnection();
             this._contexto = new BDContextoRecobro(Motor);

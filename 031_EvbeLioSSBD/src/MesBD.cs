@@ -13,7 +13,7 @@ namespace EvbeLio.SS.BD
     /// Owns its connection and context and disposes them; after Dispose the context is null, so the
     /// instance must not be reused.
     /// </summary>
-    public class MesBD : HG.BD.BaseBD
+    public class MesBD : EVROLIN.HG.BD.BaseBD
     {
         /// <summary>
         /// Objeto manejar la variable de tipo connection
@@ -34,7 +34,7 @@ namespace EvbeLio.SS.BD
         /// Constructor de la clase
         /// </summary>
         /// <param name="motorBd">objeto que indica el motor de base de datos</param>
-        public MesBD(HG.BD.Motor motorBd) : base(motorBd)
+        public MesBD(EVROLIN.HG.BD.Motor motorBd) : base(motorBd)
         {
             this._connection = Motor.CrearConnection();
             this._contexto = new BDContextoRecobro(Motor);
@@ -42,7 +42,7 @@ namespace EvbeLio.SS.BD
         }
 
 
-        public MesBD(HG.BD.Motor motorBd, bool esHumanoEl) : base(motorBd)
+        public MesBD(EVROLIN.HG.BD.Motor motorBd, bool esHumanoEl) : base(motorBd)
         {
             this._connection = Motor.CrearConnection();
             this._contexto = new BDContextoRecobro(Motor);
