@@ -200,7 +200,7 @@ namespace EvbeLio.SS.Web
             }
             catch (Exception Ex)
             {
-                HG.Comun.UtilHG.EventoCatch(Ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
                 lblMensajes.Text = Ex.Message;
             }
         }
@@ -252,7 +252,7 @@ namespace EvbeLio.SS.Web
             }
             catch (Exception Ex)
             {
-                HG.Comun.UtilHG.EventoCatch(Ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
                 lblMensajes.Text = Ex.Message;
             }
         }
@@ -276,7 +276,7 @@ namespace EvbeLio.SS.Web
             }
             catch (Exception Ex)
             {
-                HG.Comun.UtilHG.EventoCatch(Ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
                 lblMensajes.Text = Ex.Message;
             }
         }
@@ -349,7 +349,7 @@ namespace EvbeLio.SS.Web
 					}
 					catch (Exception Ex)
 					{
-						HG.Comun.UtilHG.EventoCatch(Ex);
+						EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 						sMensaje = Ex.Message;
 					}
 				}
@@ -442,7 +442,7 @@ namespace EvbeLio.SS.Web
 				}
 				catch (Exception Ex)
 				{
-					HG.Comun.UtilHG.EventoCatch(Ex);
+					EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 					lblMensajes.Text = Ex.Message;
 				}
 			}
@@ -454,7 +454,7 @@ namespace EvbeLio.SS.Web
 		{
 			// Runs at Init, before Load, so Page_Load and every handler have a Motor built from
 			// the session certificate.
-			Motor = new HG.BD.Motor((HG.BD.Certificado)Page.Session["Certificado"]);
+			Motor = new EVROLIN.HG.BD.Motor((EVROLIN.HG.BD.Certificado)Page.Session["Certificado"]);
 		}
 
 		#region "IUserControl"
@@ -482,7 +482,7 @@ namespace EvbeLio.SS.Web
 			}
 			catch (Exception Ex)
 			{
-				HG.Comun.UtilHG.EventoCatch(Ex);
+				EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 				lblMensajes.Text = Ex.Message;
 			}
 		}

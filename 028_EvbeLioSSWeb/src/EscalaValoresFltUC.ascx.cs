@@ -87,7 +87,7 @@ namespace EvbeLio.SS.Web
 			}
 			catch (Exception Ex)
 			{
-				HG.Comun.UtilHG.EventoCatch(Ex);
+				EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 				lblMensajes.Text = Ex.Message;
 			}
 		}
@@ -95,7 +95,7 @@ namespace EvbeLio.SS.Web
 		private void lkbNuevo_Click(object sender, EventArgs e)
 		{
 			//Navegar el Modo Insertar
-			Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Insertar);
+			Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Insertar);
 			// The session navigation state and "Modo=I" must agree, because EscalaValoresUC reads
 			// Modo to choose between insert and update.
 			Response.Redirect("Default.aspx?IdMenu=" + "SSEV" + "&IdControl=" + "SS/EscalaValoresUC" + "&Modo=" + "I");
@@ -104,7 +104,7 @@ namespace EvbeLio.SS.Web
 		#region "IUserControlFiltro"
 		public override void Configuracion()
 		{
-			ConfigurarBotones(seleccionarDatosOpcional: false, insertarDatosOpcional: true, actualizarDatosOpcional: true);
+			ConfigurarBotones(bImplementaNuevo: true);
 		}
 
 		public override void Eliminar(Dictionary<string, string> ParametrosReservados)
@@ -121,7 +121,7 @@ namespace EvbeLio.SS.Web
 			}
 			catch (Exception Ex)
 			{
-				HG.Comun.UtilHG.EventoCatch(Ex);
+				EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 				lblMensajes.Text = Ex.Message;
 			}
 		}

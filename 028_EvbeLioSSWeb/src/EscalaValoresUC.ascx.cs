@@ -115,7 +115,7 @@ namespace EvbeLio.SS.Web
 			}
 			catch (Exception Ex)
 			{
-				HG.Comun.UtilHG.EventoCatch(Ex);
+				EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 				lblMensajes.Text = Ex.Message;
 			}
 		}
@@ -166,7 +166,7 @@ namespace EvbeLio.SS.Web
 				}
 				catch (Exception Ex)
 				{
-					HG.Comun.UtilHG.EventoCatch(Ex);
+					EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 					lblMensajes.Text = Ex.Message;
 				}
 			}
@@ -200,7 +200,7 @@ namespace EvbeLio.SS.Web
 			}
 			catch (Exception Ex)
 			{
-				HG.Comun.UtilHG.EventoCatch(Ex);
+				EVROLIN.HG.Comun.UtilHG.EventoCatch(Ex);
 				lblMensajes.Text = Ex.Message;
 			}
 		}

@@ -16,6 +16,14 @@ namespace EVROLIN.HG.Web
         modo_Nuevo,
         Gestion,
         Insercion,
-        Registro
+        Registro,
+        // modes that 028's (SS) screens store in Session["Navegar"]
+        Filtro,
+        Actualizacion,
+        Editar,
+        InicioTamanoSesion,
+        Insertar,
+        Nuevo,
+        ebNuevoAgregar
     }
 }

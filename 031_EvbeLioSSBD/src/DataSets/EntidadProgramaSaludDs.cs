@@ -25,7 +25,7 @@ namespace EvbeLio.SS.BD
             public EntidadProgramaSalud_TSSDataTable()
             {
                 this.TableName = "EntidadProgramaSalud_TSS";
-                this.columnaCodEntidadSalud = new DataColumn("CodEntidadSalud", typeof(decimal));
+                this.columnaCodEntidadSalud = new DataColumn("CodEntidadSalud", typeof(string));
                 this.Columns.Add(this.columnaCodEntidadSalud);
                 this.columnaLinkAcceso = new DataColumn("LinkAcceso", typeof(string));
                 this.Columns.Add(this.columnaLinkAcceso);
@@ -70,9 +70,9 @@ namespace EvbeLio.SS.BD
                 this.tabla = (EntidadProgramaSalud_TSSDataTable)this.Table;
             }
 
-            public decimal CodEntidadSalud
+            public string CodEntidadSalud
             {
-                get { return (decimal)this[this.tabla.CodEntidadSaludColumn]; }
+                get { return (string)this[this.tabla.CodEntidadSaludColumn]; }
                 set { this[this.tabla.CodEntidadSaludColumn] = value; }
             }
 
