@@ -109,6 +109,20 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/FormularioFltUC.ascx", "EVROLIN.HG.Web.FormularioFltUC")]
         // dynamic forms (IdControl=HG/FormularioUC)
         [InlineData("~/HG/FormularioUC.ascx", "EVROLIN.HG.Web.FormularioUC")]
+        // 028 (SS, occupational health): IdControl=SS/<class>; filters and their entry screens
+        [InlineData("~/SS/AnamnesisFltUC.ascx", "EvbeLio.SS.Web.AnamnesisFltUC")]
+        [InlineData("~/SS/AnamnesisUC.ascx", "EvbeLio.SS.Web.AnamnesisUC")]
+        [InlineData("~/SS/ConsultaMedicaFltUC.ascx", "EvbeLio.SS.Web.ConsultaMedicaFltUC")]
+        [InlineData("~/SS/ConsultaMedicaUC.ascx", "EvbeLio.SS.Web.ConsultaMedicaUC")]
+        [InlineData("~/SS/EstadoSaludFltUC.ascx", "EvbeLio.SS.Web.EstadoSaludFltUC")]
+        [InlineData("~/SS/EstadoSaludUC.ascx", "EvbeLio.SS.Web.EstadoSaludUC")]
+        [InlineData("~/SS/EscalaValoresFltUC.ascx", "EvbeLio.SS.Web.EscalaValoresFltUC")]
+        [InlineData("~/SS/EscalaValoresUC.ascx", "EvbeLio.SS.Web.EscalaValoresUC")]
+        [InlineData("~/SS/ProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.ProgramaSaludFltUC")]
+        [InlineData("~/SS/ProgramaSaludUC.ascx", "EvbeLio.SS.Web.ProgramaSaludUC")]
+        [InlineData("~/SS/EjecucionProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludFltUC")]
+        [InlineData("~/SS/EjecucionProgramaSaludUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludUC")]
+        [InlineData("~/SS/ParticipanteProgramaSaludUC.ascx", "EvbeLio.SS.Web.ParticipanteProgramaSaludUC")]
         public async Task El_marcado_de_cada_control_HG_compila_y_trae_los_controles_de_su_codigo(string uc, string clase)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -158,6 +172,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("HG/ProcesoContinuo/Filtro", true)]
         [InlineData("HG/Procesos/Index", true)]
         [InlineData("HG/NoExiste/Index", false)]
+        // 028's contracts lookup (JSON, on HGBaseController)
+        [InlineData("SS/VinculacionSS/BuscarVinculacionPorCodEmpleado", true)]
         public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

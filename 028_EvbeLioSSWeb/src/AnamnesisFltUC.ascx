@@ -1,0 +1,8 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.SS.Web.AnamnesisFltUC" %>
+<%@ Register TagPrefix="hg" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
+<asp:DropDownList ID="ddlCodAnamnesisTipo" runat="server" />
+<asp:DropDownList ID="ddlCodUnidad" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" />
+<asp:LinkButton ID="lkbNuevo" runat="server" />
+<asp:Label ID="lblMensajes" runat="server" />
+<hg:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
