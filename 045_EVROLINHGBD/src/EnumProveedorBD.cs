@@ -7,6 +7,8 @@ namespace EVROLIN.HG.BD
     {
         SqlClient = 1,
         Oledb = 2,
-        OracleClient = 3
+        OracleClient = 3,
+        Firebird = 4,
+        Postgres = 5
     }
 } 

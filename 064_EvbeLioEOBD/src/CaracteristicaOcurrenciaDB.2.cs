@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace EvbeLio.EO.BD
 {
-    public class CaracteristicaOcurrenciaDB: EVROLIN.HG.BD.BaseBD
+    public partial class CaracteristicaOcurrenciaDB: EVROLIN.HG.BD.BaseBD
     {
         /// <summary>
         /// Returns the rows of CaracteristicaOcurrencia_VEO that match the filled-in fields of

@@ -1,14 +1,11 @@
-using EVROLIN.HG.Modelo;
-using EVROLIN.HG.Modelo.Utilidades;
 using EvbeLio.EO.BD.Contexto;
-using EvbeLio.EO.Modelo.MasDatos;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Linq;
 
 namespace EvbeLio.EO.BD
 {
-    public partial class CaracteristicaOcurrenciaDB : HG.BD.BaseBD 
+    public partial class CaracteristicaOcurrenciaDB : EVROLIN.HG.BD.BaseBD 
     {
 
         public decimal OcurrenciaEnReferenciaAusencia(decimal Numvinculacion)

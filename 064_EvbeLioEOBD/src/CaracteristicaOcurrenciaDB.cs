@@ -7,7 +7,7 @@ namespace EvbeLio.EO.BD
 {
     public partial class CaracteristicaOcurrenciaDB : EVROLIN.HG.BD.BaseBD
     {
-        public CaracteristicaOcurrenciaDB(HG.BD.Motor MotorBD)
+        public CaracteristicaOcurrenciaDB(EVROLIN.HG.BD.Motor MotorBD)
             : base(MotorBD)
         {
             

@@ -1,5 +1,4 @@
 using EVROLIN.HG.BD;
-using EvbeLio.PP.DS;
 
 //PAQUETE: Humano.TP.BD.BD
 namespace EvbeLio.EO.BD

@@ -1,5 +1,4 @@
 using EVROLIN.HG.BD;
-using EvbeLio.PP.DS;
 
 
 //PAQUETE: Humano.EO.BD.BD

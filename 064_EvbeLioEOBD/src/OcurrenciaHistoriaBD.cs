@@ -5,8 +5,6 @@ using System.Data;
 using EVROLIN.HG.BD;
 using System.Data.Entity;
 using EvbeLio.EO.Modelo;
-using EvbeLio.EO.Modelo.EntidadesExternas;
-using static EvbeLio.EO.Modelo.ProcesoPlantaMEO;
 using EvbeLio.CL.Modelo;
 /// <summary>
 /// Clase de acceso a datos de la entidad OCURRENCIAHISTORIA_TEO
