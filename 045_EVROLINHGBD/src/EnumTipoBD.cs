@@ -7,6 +7,7 @@ namespace EVROLIN.HG.BD
     {
         SqlServer = 1,
         Sybase = 2,
-        Oracle = 3
+        Oracle = 3,
+        Infobright = 4
     }
 }

@@ -7,7 +7,42 @@ namespace EvbeLio.EO.BD
 {
     public class AtributoDs : DataSet
     {
-        public AtributoDs() { DataSetName = "AtributoDs"; Tables.Add("Atributo_TEO"); }
+        public AtributoDs() { DataSetName = "AtributoDs"; Tables.Add(new Atributo_TEODataTable()); }
+
+        public class Atributo_TEODataTable : DataTable
+        {
+            public Atributo_TEODataTable() : base("Atributo_TEO")
+            {
+                Columns.Add("CodAtributo", typeof(decimal));
+                Columns.Add("CodAtributoGrupo", typeof(decimal));
+                Columns.Add("CodAtributoTipo", typeof(decimal));
+                Columns.Add("Atributo", typeof(string));
+                Columns.Add("Definicion", typeof(string));
+                Columns.Add("Conducta", typeof(string));
+                Columns.Add("CodCargoNivel", typeof(string));
+                PrimaryKey = new[] { Columns["CodAtributo"] };
+            }
+
+            protected override DataTable CreateInstance() { return new Atributo_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(Atributo_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new Atributo_TEORow(builder); }
+        }
+
+        public class Atributo_TEORow : DataRow
+        {
+            internal Atributo_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public decimal CodAtributo { get { return (decimal)this["CodAtributo"]; } set { this["CodAtributo"] = value; } }
+            public decimal CodAtributoGrupo { get { return (decimal)this["CodAtributoGrupo"]; } set { this["CodAtributoGrupo"] = value; } }
+            public decimal CodAtributoTipo { get { return (decimal)this["CodAtributoTipo"]; } set { this["CodAtributoTipo"] = value; } }
+            public string Atributo { get { return (string)this["Atributo"]; } set { this["Atributo"] = value; } }
+            public string Definicion { get { return (string)this["Definicion"]; } set { this["Definicion"] = value; } }
+            public string Conducta { get { return (string)this["Conducta"]; } set { this["Conducta"] = value; } }
+            public string CodCargoNivel { get { return (string)this["CodCargoNivel"]; } set { this["CodCargoNivel"] = value; } }
+            public bool IsDefinicionNull() { return IsNull("Definicion"); }
+            public bool IsConductaNull() { return IsNull("Conducta"); }
+            public bool IsCodCargoNivelNull() { return IsNull("CodCargoNivel"); }
+        }
     }
 
     public class AtributoCargoDS : DataSet
@@ -35,10 +70,66 @@ namespace EvbeLio.EO.BD
         public CargoDepOcurrenciaDs()
         {
             DataSetName = "CargoDepOcurrenciaDs";
-            Tables.Add("CargoDepOcurrencia_TEO");
+            Tables.Add(new CargoDepOcurrencia_TEODataTable());
             Tables.Add("Filtro");
             Tables.Add("Vacante");
             Tables.Add("VinculacionDetActual");
+        }
+
+        public class CargoDepOcurrencia_TEODataTable : DataTable
+        {
+            public CargoDepOcurrencia_TEODataTable() : base("CargoDepOcurrencia_TEO")
+            {
+                Columns.Add("CodOcurrencia", typeof(decimal));
+                Columns.Add("CodDependencia", typeof(string));
+                Columns.Add("CodCargoEmpresa", typeof(string));
+                Columns.Add("Consecutivo", typeof(decimal));
+                Columns.Add("CodPlantaViabilizadaTipo", typeof(decimal));
+                Columns.Add("CodTurno", typeof(decimal));
+                Columns.Add("CodNivelDicta", typeof(decimal));
+                Columns.Add("Perfil", typeof(string));
+                Columns.Add("CodProyecto", typeof(decimal));
+                Columns.Add("Grado", typeof(string));
+                Columns.Add("CodFuncion", typeof(decimal));
+                Columns.Add("EsReserva", typeof(string));
+                Columns.Add("CodEmpleadoReserva", typeof(decimal));
+                Columns.Add("FechaReserva", typeof(System.DateTime));
+                Columns.Add("EsEliminada", typeof(decimal));
+            }
+
+            protected override DataTable CreateInstance() { return new CargoDepOcurrencia_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(CargoDepOcurrencia_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new CargoDepOcurrencia_TEORow(builder); }
+        }
+
+        public class CargoDepOcurrencia_TEORow : DataRow
+        {
+            internal CargoDepOcurrencia_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public decimal CodOcurrencia { get { return (decimal)this["CodOcurrencia"]; } set { this["CodOcurrencia"] = value; } }
+            public string CodDependencia { get { return (string)this["CodDependencia"]; } set { this["CodDependencia"] = value; } }
+            public string CodCargoEmpresa { get { return (string)this["CodCargoEmpresa"]; } set { this["CodCargoEmpresa"] = value; } }
+            public decimal Consecutivo { get { return (decimal)this["Consecutivo"]; } set { this["Consecutivo"] = value; } }
+            public decimal CodPlantaViabilizadaTipo { get { return (decimal)this["CodPlantaViabilizadaTipo"]; } set { this["CodPlantaViabilizadaTipo"] = value; } }
+            public decimal CodTurno { get { return (decimal)this["CodTurno"]; } set { this["CodTurno"] = value; } }
+            public decimal CodNivelDicta { get { return (decimal)this["CodNivelDicta"]; } set { this["CodNivelDicta"] = value; } }
+            public string Perfil { get { return (string)this["Perfil"]; } set { this["Perfil"] = value; } }
+            public decimal CodProyecto { get { return (decimal)this["CodProyecto"]; } set { this["CodProyecto"] = value; } }
+            public string Grado { get { return (string)this["Grado"]; } set { this["Grado"] = value; } }
+            public decimal CodFuncion { get { return (decimal)this["CodFuncion"]; } set { this["CodFuncion"] = value; } }
+            public string EsReserva { get { return (string)this["EsReserva"]; } set { this["EsReserva"] = value; } }
+            public decimal CodEmpleadoReserva { get { return (decimal)this["CodEmpleadoReserva"]; } set { this["CodEmpleadoReserva"] = value; } }
+            public System.DateTime FechaReserva { get { return (System.DateTime)this["FechaReserva"]; } set { this["FechaReserva"] = value; } }
+            public decimal EsEliminada { get { return (decimal)this["EsEliminada"]; } set { this["EsEliminada"] = value; } }
+            public bool IsCodPlantaViabilizadaTipoNull() { return IsNull("CodPlantaViabilizadaTipo"); }
+            public bool IsCodTurnoNull() { return IsNull("CodTurno"); }
+            public bool IsCodNivelDictaNull() { return IsNull("CodNivelDicta"); }
+            public bool IsPerfilNull() { return IsNull("Perfil"); }
+            public bool IsCodProyectoNull() { return IsNull("CodProyecto"); }
+            public bool IsGradoNull() { return IsNull("Grado"); }
+            public bool IsCodFuncionNull() { return IsNull("CodFuncion"); }
+            public bool IsCodEmpleadoReservaNull() { return IsNull("CodEmpleadoReserva"); }
+            public bool IsFechaReservaNull() { return IsNull("FechaReserva"); }
         }
     }
 
@@ -49,7 +140,28 @@ namespace EvbeLio.EO.BD
 
     public class CargoEmpresaEnfasisDs : DataSet
     {
-        public CargoEmpresaEnfasisDs() { DataSetName = "CargoEmpresaEnfasisDs"; Tables.Add("CargoEmpresaEnfasis_TEO"); Tables.Add("Filtro"); }
+        public CargoEmpresaEnfasisDs() { DataSetName = "CargoEmpresaEnfasisDs"; Tables.Add(new CargoEmpresaEnfasis_TEODataTable()); Tables.Add("Filtro"); }
+
+        public class CargoEmpresaEnfasis_TEODataTable : DataTable
+        {
+            public CargoEmpresaEnfasis_TEODataTable() : base("CargoEmpresaEnfasis_TEO")
+            {
+                Columns.Add("CodCargoEmpresa", typeof(string));
+                Columns.Add("CodEnfasis", typeof(decimal));
+            }
+
+            protected override DataTable CreateInstance() { return new CargoEmpresaEnfasis_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(CargoEmpresaEnfasis_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new CargoEmpresaEnfasis_TEORow(builder); }
+        }
+
+        public class CargoEmpresaEnfasis_TEORow : DataRow
+        {
+            internal CargoEmpresaEnfasis_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public string CodCargoEmpresa { get { return (string)this["CodCargoEmpresa"]; } set { this["CodCargoEmpresa"] = value; } }
+            public decimal CodEnfasis { get { return (decimal)this["CodEnfasis"]; } set { this["CodEnfasis"] = value; } }
+        }
     }
 
     public class DependenciaDS : DataSet
@@ -59,7 +171,28 @@ namespace EvbeLio.EO.BD
 
     public class EnfasisDs : DataSet
     {
-        public EnfasisDs() { DataSetName = "EnfasisDs"; Tables.Add("Enfasis_TEO"); Tables.Add("CargoEmpresaEnfasis"); Tables.Add("Filtro"); }
+        public EnfasisDs() { DataSetName = "EnfasisDs"; Tables.Add(new Enfasis_TEODataTable()); Tables.Add("CargoEmpresaEnfasis"); Tables.Add("Filtro"); }
+
+        public class Enfasis_TEODataTable : DataTable
+        {
+            public Enfasis_TEODataTable() : base("Enfasis_TEO")
+            {
+                Columns.Add("CodEnfasis", typeof(decimal));
+                Columns.Add("Enfasis", typeof(string));
+            }
+
+            protected override DataTable CreateInstance() { return new Enfasis_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(Enfasis_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new Enfasis_TEORow(builder); }
+        }
+
+        public class Enfasis_TEORow : DataRow
+        {
+            internal Enfasis_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public decimal CodEnfasis { get { return (decimal)this["CodEnfasis"]; } set { this["CodEnfasis"] = value; } }
+            public string Enfasis { get { return (string)this["Enfasis"]; } set { this["Enfasis"] = value; } }
+        }
     }
 
     public class IntegracionDUEDS : DataSet
@@ -82,9 +215,106 @@ namespace EvbeLio.EO.BD
         public OcurrenciaHistoriaDs()
         {
             DataSetName = "OcurrenciaHistoriaDs";
-            Tables.Add("OCURRENCIAHISTORIA_TEO");
-            Tables.Add("OCURRENCIAHISTORIARESGUARDO_TEO");
-            Tables.Add("Reemplazos");
+            Tables.Add(new OCURRENCIAHISTORIA_TEODataTable());
+            Tables.Add(new OCURRENCIAHISTORIARESGUARDO_TEODataTable());
+            Tables.Add(new ReemplazosDataTable());
+        }
+
+        public class OCURRENCIAHISTORIA_TEODataTable : DataTable
+        {
+            public OCURRENCIAHISTORIA_TEODataTable() : base("OCURRENCIAHISTORIA_TEO")
+            {
+                Columns.Add("CODOCURRENCIAHISTORIA", typeof(decimal));
+                Columns.Add("CODOCURRENCIA", typeof(decimal));
+                Columns.Add("CICLO", typeof(decimal));
+                Columns.Add("CODESTADOOCURRENCIA", typeof(decimal));
+                Columns.Add("FECHAINI", typeof(System.DateTime));
+                Columns.Add("FECHAFIN", typeof(System.DateTime));
+                Columns.Add("CODORIGENOCURRENCIA", typeof(decimal));
+                Columns.Add("NUMVINCULACION", typeof(decimal));
+                Columns.Add("LLAVE", typeof(string));
+            }
+
+            protected override DataTable CreateInstance() { return new OCURRENCIAHISTORIA_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(OCURRENCIAHISTORIA_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new OCURRENCIAHISTORIA_TEORow(builder); }
+        }
+
+        public class OCURRENCIAHISTORIA_TEORow : DataRow
+        {
+            internal OCURRENCIAHISTORIA_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public decimal CODOCURRENCIAHISTORIA { get { return (decimal)this["CODOCURRENCIAHISTORIA"]; } set { this["CODOCURRENCIAHISTORIA"] = value; } }
+            public decimal CODOCURRENCIA { get { return (decimal)this["CODOCURRENCIA"]; } set { this["CODOCURRENCIA"] = value; } }
+            public decimal CICLO { get { return (decimal)this["CICLO"]; } set { this["CICLO"] = value; } }
+            public decimal CODESTADOOCURRENCIA { get { return (decimal)this["CODESTADOOCURRENCIA"]; } set { this["CODESTADOOCURRENCIA"] = value; } }
+            public System.DateTime FECHAINI { get { return (System.DateTime)this["FECHAINI"]; } set { this["FECHAINI"] = value; } }
+            public System.DateTime FECHAFIN { get { return (System.DateTime)this["FECHAFIN"]; } set { this["FECHAFIN"] = value; } }
+            public decimal CODORIGENOCURRENCIA { get { return (decimal)this["CODORIGENOCURRENCIA"]; } set { this["CODORIGENOCURRENCIA"] = value; } }
+            public decimal NUMVINCULACION { get { return (decimal)this["NUMVINCULACION"]; } set { this["NUMVINCULACION"] = value; } }
+            public string LLAVE { get { return (string)this["LLAVE"]; } set { this["LLAVE"] = value; } }
+            public bool IsFECHAFINNull() { return IsNull("FECHAFIN"); }
+            public bool IsNUMVINCULACIONNull() { return IsNull("NUMVINCULACION"); }
+            public bool IsLLAVENull() { return IsNull("LLAVE"); }
+        }
+
+        public class OCURRENCIAHISTORIARESGUARDO_TEODataTable : DataTable
+        {
+            public OCURRENCIAHISTORIARESGUARDO_TEODataTable() : base("OCURRENCIAHISTORIARESGUARDO_TEO")
+            {
+                Columns.Add("CODOCURRENCIAHISTORIA", typeof(decimal));
+                Columns.Add("CODOCURRENCIA", typeof(decimal));
+                Columns.Add("CICLO", typeof(decimal));
+                Columns.Add("CODESTADOOCURRENCIA", typeof(decimal));
+                Columns.Add("FECHAINI", typeof(System.DateTime));
+                Columns.Add("FECHAFIN", typeof(System.DateTime));
+                Columns.Add("CODORIGENOCURRENCIA", typeof(decimal));
+                Columns.Add("NUMVINCULACION", typeof(decimal));
+                Columns.Add("LLAVE", typeof(string));
+            }
+
+            protected override DataTable CreateInstance() { return new OCURRENCIAHISTORIARESGUARDO_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(OCURRENCIAHISTORIARESGUARDO_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new OCURRENCIAHISTORIARESGUARDO_TEORow(builder); }
+        }
+
+        public class OCURRENCIAHISTORIARESGUARDO_TEORow : DataRow
+        {
+            internal OCURRENCIAHISTORIARESGUARDO_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public decimal CODOCURRENCIAHISTORIA { get { return (decimal)this["CODOCURRENCIAHISTORIA"]; } set { this["CODOCURRENCIAHISTORIA"] = value; } }
+            public decimal CODOCURRENCIA { get { return (decimal)this["CODOCURRENCIA"]; } set { this["CODOCURRENCIA"] = value; } }
+            public decimal CICLO { get { return (decimal)this["CICLO"]; } set { this["CICLO"] = value; } }
+            public decimal CODESTADOOCURRENCIA { get { return (decimal)this["CODESTADOOCURRENCIA"]; } set { this["CODESTADOOCURRENCIA"] = value; } }
+            public System.DateTime FECHAINI { get { return (System.DateTime)this["FECHAINI"]; } set { this["FECHAINI"] = value; } }
+            public System.DateTime FECHAFIN { get { return (System.DateTime)this["FECHAFIN"]; } set { this["FECHAFIN"] = value; } }
+            public decimal CODORIGENOCURRENCIA { get { return (decimal)this["CODORIGENOCURRENCIA"]; } set { this["CODORIGENOCURRENCIA"] = value; } }
+            public decimal NUMVINCULACION { get { return (decimal)this["NUMVINCULACION"]; } set { this["NUMVINCULACION"] = value; } }
+            public string LLAVE { get { return (string)this["LLAVE"]; } set { this["LLAVE"] = value; } }
+            public bool IsFECHAFINNull() { return IsNull("FECHAFIN"); }
+            public bool IsNUMVINCULACIONNull() { return IsNull("NUMVINCULACION"); }
+            public bool IsLLAVENull() { return IsNull("LLAVE"); }
+        }
+
+        public class ReemplazosDataTable : DataTable
+        {
+            public ReemplazosDataTable() : base("Reemplazos")
+            {
+                Columns.Add("CodOcurrenciaHistoria", typeof(decimal));
+                Columns.Add("CodOcurrenciaAnterior", typeof(decimal));
+            }
+
+            protected override DataTable CreateInstance() { return new ReemplazosDataTable(); }
+            protected override System.Type GetRowType() { return typeof(ReemplazosRow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ReemplazosRow(builder); }
+        }
+
+        public class ReemplazosRow : DataRow
+        {
+            internal ReemplazosRow(DataRowBuilder rb) : base(rb) { }
+
+            public decimal CodOcurrenciaHistoria { get { return (decimal)this["CodOcurrenciaHistoria"]; } set { this["CodOcurrenciaHistoria"] = value; } }
+            public decimal CodOcurrenciaAnterior { get { return (decimal)this["CodOcurrenciaAnterior"]; } set { this["CodOcurrenciaAnterior"] = value; } }
         }
     }
 }
