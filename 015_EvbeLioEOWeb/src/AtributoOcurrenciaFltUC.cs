@@ -11,7 +11,6 @@ using EvbeLio.EO.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.AH.BD;
 using EvbeLio.EO.Modelo;
-using EOProceso = EvbeLio.EO.Proceso;
 using PPModelo = EvbeLio.PP.Modelo;
 
 namespace EvbeLio.EO.Web
@@ -237,7 +236,7 @@ namespace EvbeLio.EO.Web
 
             // The current URL is stored in session so that the assignment screen can navigate back
             // here.
-            Session["Navegar"] = new EVROLIN.HG.Web.Navegar(enumModoNavegar.Url, Request.Url.PathAndQuery);
+            Session["Navegar"] = new EVROLIN.HG.Web.Navegar(enumModoNavegar.Especifico, Request.Url.PathAndQuery);
             Response.Redirect("Default.aspx?IdMenu=EOPCCA&IdControl=EO/AsignarAtributoOcurrenciaUC&Modo=I" + "&CodOcurrencia=" + sCodOcurrencia + "&CodDependencia=" + sCodDependencia + "&CodCargoEmpresa=" + sCodCargoEmpresa + "&Consecutivo=" + sConsecutivo);
         }
         #endregion

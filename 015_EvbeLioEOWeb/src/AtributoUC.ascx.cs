@@ -8,7 +8,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.EO.BD;
-using EOProceso = EvbeLio.EO.Proceso;
 
 namespace EvbeLio.EO.Web
 {
@@ -135,7 +134,7 @@ namespace EvbeLio.EO.Web
 
         private void CargarCargoEmpresaNivel()
         {
-            using (var obj = new EOProceso.ClasesGeneralesPrc(this.Motor))
+            using (var obj = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(this.Motor))
             {
                 LsSel olsCargo = obj.CargarListaCargoNivel(false, true, false);
                 UtilUC.CargarLista(this.ddlCargoNivel, olsCargo);

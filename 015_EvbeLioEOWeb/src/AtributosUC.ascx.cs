@@ -53,7 +53,7 @@ namespace EvbeLio.EO.Web
         protected DropDownList ddlCodActoAdmin2;
         protected TextBox txtObjActo1;
         protected TextBox txtObjActo2;
-        private HG.BD.Motor Motor;
+        private EVROLIN.HG.BD.Motor Motor;
         #endregion
 
 
@@ -239,7 +239,7 @@ namespace EvbeLio.EO.Web
             {
                 ddlCodActoAdmin2 = (DropDownList)dgAtributo.Items[i].FindControl("ddlCodActoAdmin2");
 
-                ActoAdministrativoLsSel lsActo = new ActoAdministrativoLsSel(Motor, true);
+                EvbeLio.EO.BD.ActoAdministrativoLsSel lsActo = new EvbeLio.EO.BD.ActoAdministrativoLsSel(Motor, true);
                 lsActo.CargarDatos();
                 this.ddlCodActoAdmin2.DataSource = lsActo.DataSource;
                 this.ddlCodActoAdmin2.DataTextField = lsActo.DataTextField;
@@ -338,7 +338,7 @@ namespace EvbeLio.EO.Web
 
         private void AsignarAtributoUC_Init(object sender, EventArgs e)
         {
-            this.Motor = new HG.BD.Motor((Certificado)this.Page.Session["Certificado"]);
+            this.Motor = new EVROLIN.HG.BD.Motor((Certificado)this.Page.Session["Certificado"]);
         }
 
         private void ddlManualCargo_SelectedIndexChanged(object sender, EventArgs e)
@@ -901,12 +901,12 @@ namespace EvbeLio.EO.Web
             catch (ApplicationException f)
             {
 
-                this.lblMensajes.Text = HG.Proceso.UtilHGPrc.EventoCatch(Motor, f, "EO", "CargoFltUC");
+                this.lblMensajes.Text = EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, f, "EO", "CargoFltUC");
             }
             catch (Exception f)
             {
 
-                this.lblMensajes.Text = HG.Proceso.UtilHGPrc.EventoCatch(Motor, f, "EO", "CargoFltUC");
+                this.lblMensajes.Text = EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, f, "EO", "CargoFltUC");
             }
         }
 
@@ -915,7 +915,7 @@ namespace EvbeLio.EO.Web
             if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem)
             {
                 this.ddlCodActoAdmin1 = (DropDownList)e.Item.Cells[4].FindControl("ddlCodActoAdmin1");
-                ActoAdministrativoLsSel lsActo = new ActoAdministrativoLsSel(this.Motor, true);
+                EvbeLio.EO.BD.ActoAdministrativoLsSel lsActo = new EvbeLio.EO.BD.ActoAdministrativoLsSel(this.Motor, true);
                 lsActo.CargarDatos();
                 this.ddlCodActoAdmin1.DataSource = lsActo.DataSource;
                 this.ddlCodActoAdmin1.DataTextField = lsActo.DataTextField;

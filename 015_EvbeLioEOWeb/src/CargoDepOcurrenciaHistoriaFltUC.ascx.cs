@@ -212,7 +212,7 @@ namespace EvbeLio.EO.Web
 
             // Saving the current path and query lets the detail screen return to this list with
             // the same request parameters.
-            Session["Navegar"] = new Navegar(enumModoNavegar.RegresarInteractivo, Request.Url.PathAndQuery);
+            Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, Request.Url.PathAndQuery);
             // Response.Redirect ends the current response, so nothing after this line runs.
             Response.Redirect("Default.aspx?IdMenu=EOHO&IdControl=EO/CargoDepOcurrenciaHisDetalleFltUC&CodOcurrencia=" + CodOcurrencia);
         }
@@ -224,7 +224,7 @@ namespace EvbeLio.EO.Web
 
             string CodOcurrencia = gridViewRow.Cells[pos_CODOCURRENCIA].Text;
 
-            Session["Navegar"] = new Navegar(enumModoNavegar.RegresarInteractivo, Request.Url.PathAndQuery);
+            Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, Request.Url.PathAndQuery);
             // Same navigation as the Audit link, but it targets the evolution detail screen.
             Response.Redirect("Default.aspx?IdMenu=EOHO&IdControl=EO/OcurrenciaHistoriaDetalleFltUC&CodOcurrencia=" + CodOcurrencia);
         }

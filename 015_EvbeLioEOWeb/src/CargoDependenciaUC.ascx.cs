@@ -420,19 +420,19 @@ namespace EvbeLio.EO.Web
                                     if (this.activaDetalleOcurrencias)
                                     {
                                         NavegarControl.Ejecutar(this, "Cargo Dependencia", sModo);
-                                        Session["Navegar"] = new Navegar(enumModoNavegar.URL, "Default.aspx?IdMenu=EOESCA&IdControl=EO/CargoDependenciaUC&Modo=U&Codigo=" + sCodDependencia + "&Empresa=" + txtCargoEmpresa.Text + "&Consecutivo=" + sConsecutivo + "&Dependencia=" + sDependencia + "&Nivel=" + sNivel + "&EsTotal=" + sEsTotal);
+                                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESCA&IdControl=EO/CargoDependenciaUC&Modo=U&Codigo=" + sCodDependencia + "&Empresa=" + txtCargoEmpresa.Text + "&Consecutivo=" + sConsecutivo + "&Dependencia=" + sDependencia + "&Nivel=" + sNivel + "&EsTotal=" + sEsTotal);
                                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOES&IdControl=EO/CargoDependenciaUC&Modo=U&Codigo=" + sCodDependencia + "&Empresa=" + txtCargoEmpresa.Text + "&Consecutivo=" + sConsecutivo + "&Dependencia=" + sDependencia + "&Nivel=" + sNivel + "&EsTotal=" + sEsTotal, null, "S", sModo);
                                     }
                                     else if (this.bActivarArbol)
                                     {
                                         NavegarControl.Ejecutar(this, "Cargo Dependencia", sModo);
-                                        Session["Navegar"] = new Navegar(enumModoNavegar.URL, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
+                                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
                                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOES&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sEsTotal + "&CodDependenciaActual=" + sCodDependencia, null, "S", sModo);
                                     }
                                     else
                                     {
                                         NavegarControl.Ejecutar(this, "Cargo Dependencia", sModo);
-                                        Session["Navegar"] = new Navegar(enumModoNavegar.URL, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
+                                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
                                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOES&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sCodDependencia + "&NomCarga=" + sDependencia + "&Nivel=" + sNivel + "&EsTotal=" + sEsTotal, null, "S", sModo);
                                     }
                                 }
@@ -446,13 +446,13 @@ namespace EvbeLio.EO.Web
                                     if (this.bActivarArbol)
                                     {
                                         NavegarControl.Ejecutar(this, "Cargo Dependencia", sModo);
-                                        Session["Navegar"] = new Navegar(enumModoNavegar.URL, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
+                                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
                                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOES&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sEsTotal + "&CodDependenciaActual=" + sCodDependencia, null, "S", sModo);
                                     }
                                     else
                                     {
                                         NavegarControl.Ejecutar(this, "Cargo Dependencia", sModo);
-                                        Session["Navegar"] = new Navegar(enumModoNavegar.URL, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
+                                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sDependencia + "&NomCarga=" + sDependencia + "&Nivel=1&EsTotal=" + sEsTotal);
                                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOES&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sCodDependencia + "&NomCarga=" + sDependencia + "&Nivel=" + sNivel + "&EsTotal=" + sEsTotal, null, "S", sModo);
                                     }
                                 }
@@ -1107,7 +1107,7 @@ namespace EvbeLio.EO.Web
             try
             {
                 string codOcurrencia = e.Item.Cells[3].Text;
-                Session["Navegar"] = new Navegar(enumModoNavegar.URL, Request.Url.PathAndQuery);
+                Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, Request.Url.PathAndQuery);
                 Response.Redirect(
                     ("Default.aspx?IdMenu=EOHO&IdControl=EO/OcurrenciaHistoriaDetalleFltUC&CodOcurrencia=" + codOcurrencia));
             }

@@ -485,7 +485,7 @@ namespace EvbeLio.EO.Web {
                                 if (Session["IntegracionDUE"].ToString() == "U") {
 
                                     Session["IntegracionDUE"] = "N";
-                                    Session["Navegar"] = new Navegar(enumModoNavegar.Ir_A, "Default.aspx?IdMenu=EOID&IdControl=EO/IntegracionDUEUC");
+                                    Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOID&IdControl=EO/IntegracionDUEUC");
 
                                    
                                     RedireccionDesdeCRUD("Default.aspx?IdMenu=EOID&IdControl=EO/IntegracionDUEUC",

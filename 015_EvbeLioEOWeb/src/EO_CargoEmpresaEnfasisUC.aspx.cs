@@ -120,7 +120,7 @@ namespace EvbeLio.EO.Web
                         
                         // Points Navegar at this screen in insert mode before leaving for the
                         // list.
-                        Session["Navegar"] = new Navegar(enumModoNavegar.Redirección, "Default.aspx?IdMenu=EOECCE&IdControl=EO/CargoEmpresaEnfasisUC&Modo=I");
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOECCE&IdControl=EO/CargoEmpresaEnfasisUC&Modo=I");
 
                         base.RedireccionDesdeCRUD("Default.aspx?IdMenu=EOECCE&IdControl=EO/CargoEmpresaEnfasisFltUC", null, "S", modo, null);
                     }

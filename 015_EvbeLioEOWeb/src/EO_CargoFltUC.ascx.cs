@@ -14,7 +14,6 @@ using EVROLIN.HG.Proceso;
 
 using EvbeLio.EO.Proceso;
 
-using EOProceso = EvbeLio.EO.Proceso;
 
 
 namespace EvbeLio.EO.Web
@@ -96,7 +95,7 @@ namespace EvbeLio.EO.Web
             string cod = gridViewRow.Cells[i].Text;
                 
             // Records this page's URL, query included, before leaving for attribute assignment.
-            this.Session["Navegar"] = new Navegar(enumModoNavegar.Redirección, this.Request.Url.PathAndQuery);
+            this.Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, this.Request.Url.PathAndQuery);
             // sEnvio=G marks a request from the position grid. The company-position grid sends P.
             this.Response.Redirect("Default.aspx?IdMenu=EOPCCA&IdControl=EO/AsignarAtributoUC&Modo=I&CodCarga=" + cod+"&sTipo=General&sEnvio=G");
         }
@@ -168,7 +167,7 @@ namespace EvbeLio.EO.Web
             // column of dgCargoGeneral.
             string cod = e.Item.Cells[1].Text;
 
-            this.Session["Navegar"] = new Navegar(enumModoNavegar.Redirección, this.Request.Url.PathAndQuery);
+            this.Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, this.Request.Url.PathAndQuery);
             this.Response.Redirect("Default.aspx?IdMenu=EOPCCA&IdControl=EO/AsignarAtributoUC&Modo=I&CodCarga=" + cod + "&sTipo=General&sEnvio=P");
         }
 

@@ -154,7 +154,7 @@ namespace EvbeLio.EO.Web
                     {
                         enfasisPrc.Actualizar(codEnfasis, txtEnfasis.Text.Trim());
 
-                        Session["Navegar"] = new Navegar(enumModoNavegar.Busqueda, "Default.aspx?IdMenu=EOEC&IdControl=EO/EnfasisFltUC");
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOEC&IdControl=EO/EnfasisFltUC");
 
                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOEC&IdControl=EO/EnfasisFltUC", null, "S", modo, null);
                     }
@@ -162,7 +162,7 @@ namespace EvbeLio.EO.Web
                     {
                         enfasisPrc.Insertar(txtEnfasis.Text.Trim());
 
-                        Session["Navegar"] = new Navegar(enumModoNavegar.Busqueda, "Default.aspx?IdMenu=EOEC&IdControl=EO/EnfasisUC&Modo=I");
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOEC&IdControl=EO/EnfasisUC&Modo=I");
                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOEC&IdControl=EO/EnfasisFltUC", null, "S", modo, null);
                     }
                 }

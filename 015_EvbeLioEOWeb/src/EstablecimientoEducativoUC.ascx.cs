@@ -698,7 +698,7 @@ namespace EvbeLio.EO.Web
                                                                     DificilAcceso, this.txtEmail.Text, this.txtDireccionWeb.Text, decimal.Parse(this.txtCodCiudad.Text == "" ? "0" : this.txtCodCiudad.Text), decimal.Parse( this.ddlCaracterizacion.SelectedValue == "" ? "0" : this.ddlCaracterizacion.SelectedValue));
                         }
                         // The navigation target is stored in session before the CRUD redirect.
-                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Navegar, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoUC");
+                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoUC");
                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOEE0&IdControl=EO/EstablecimientoEducativoFltUc&IDMM=EOEE&Modo=I", null, "S", Request["Modo"], null);
                     }
 
@@ -786,7 +786,7 @@ namespace EvbeLio.EO.Web
                                                                    Convert.ToDateTime(this.txtFechaFinal.Text),
                                                                    this.ddlCategoria.SelectedValue);
                         }
-                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Navegar, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoFltUc");
+                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoFltUc");
                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOEE0&IdControl=EO/EstablecimientoEducativoFltUc&IDMM=EOEE&Modo=I", null, "S", Request["Modo"], null);
                     }
                 }

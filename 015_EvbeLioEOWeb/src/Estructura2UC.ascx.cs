@@ -160,7 +160,7 @@ namespace EvbeLio.EO.Web
 							dNivel = vDependencia.ObtenerNivel(sCodEstructura) + 1;
 							// The return target is stored in session before redirecting to the
 							// dependency editor.
-							Session["Navegar"] = new Navegar(enumModoNavegar.Actualizar, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=" + dNivel.ToString() + "&EsTotal=" + sEstructuraTotal);
+							Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=" + dNivel.ToString() + "&EsTotal=" + sEstructuraTotal);
 							Response.Redirect("Default.aspx?IdMenu=EOES&IdControl=EO/DependenciaUC&Modo=I&Codigo=" + sCodEstructura + "&Nivel=" + dNivel.ToString() + "&EsTotal=" + sCodEstructuraPadre + "&HGA=C");
 						}
 						else
@@ -176,7 +176,7 @@ namespace EvbeLio.EO.Web
 						// When the level is not positive, nothing happens and no message is shown.
 						if (dNivel > 0)
 						{
-							Session["Navegar"] = new Navegar(enumModoNavegar.Actualizar, "Default.aspx?IdMenu=EOESFE&IdControl=EO/DependenciaUC&Modo=U&Codigo=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=" + dNivel.ToString() + "&EsTotal=" + sEstructuraTotal);
+							Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/DependenciaUC&Modo=U&Codigo=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=" + dNivel.ToString() + "&EsTotal=" + sEstructuraTotal);
 							Response.Redirect("Default.aspx?IdMenu=EOES&IdControl=EO/DependenciaUC&Modo=U&Codigo=" + sCodEstructura + "&Nivel=" + dNivel.ToString() + "&EsTotal=" + sCodEstructuraPadre + "&HGA=C");
 						}
 					}

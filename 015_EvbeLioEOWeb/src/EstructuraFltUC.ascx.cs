@@ -79,12 +79,12 @@ namespace EvbeLio.EO.Web
                         // CodCarga and EsTotal both get the selected code, and Nivel=1 marks the
                         // root. Estructura2UC relies on that Nivel when it deletes the structure
                         // along with its root dependency.
-                        Session["Navegar"] = new Navegar(enumModoNavegar.Actualizar, "Default.aspx?IdMenu=EOES&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=1&EsTotal=" + sCodEstructura);
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOES&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=1&EsTotal=" + sCodEstructura);
                         Response.Redirect("Default.aspx?IdMenu=EOES&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sCodEstructura + "&Nivel=1&EsTotal=" + sCodEstructura + "&NomCarga=" + sNomEstructura);
                     }
                     else
                     {
-                        Session["Navegar"] = new Navegar(enumModoNavegar.Actualizar, "Default.aspx?IdMenu=EOES&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=1&EsTotal=" + sCodEstructura);
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOES&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNomEstructura + "&Nivel=1&EsTotal=" + sCodEstructura);
                         Response.Redirect("Default.aspx?IdMenu=EOES&IdControl=EO/EstructurasUC&Modo=U&CodCarga=" + sCodEstructura + "&Nivel=1&EsTotal=" + sCodEstructura + "&NomCarga=" + sNomEstructura);
                     }
 				}

@@ -230,7 +230,7 @@ namespace EvbeLio.EO.Web
                     dNivel = dNivel + 1;
                     if (bActivarArbol)
                     {
-                        Session["Navegar"] = new Navegar(enumModoNavegar.UserControl, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U" +
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U" +
                         "&CodCarga=" + sCodEstructura + "" +
                         "&NomCarga=" + sNomEstructura + "" +
                         "&Nivel=" + dNivel.ToString() + "" +
@@ -243,7 +243,7 @@ namespace EvbeLio.EO.Web
                     }
                     else
                     {
-                        Session["Navegar"] = new Navegar(enumModoNavegar.UserControl, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U" +
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U" +
                         "&CodCarga=" + sCodEstructura + "" +
                         "&NomCarga=" + sNomEstructura + "" +
                         "&Nivel=" + dNivel.ToString() + "" +
@@ -272,7 +272,7 @@ namespace EvbeLio.EO.Web
                 {
                     if (bActivarArbol)
                     {
-                        Session["Navegar"] = new Navegar(enumModoNavegar.UserControl, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&HGA=E" +
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&HGA=E" +
                         "&CodCarga=" + sCodEstructura + "" +
                         "&NomCarga=" + sNomEstructura + "" +
                         "&Nivel=" + dNivel.ToString() + "" +
@@ -285,7 +285,7 @@ namespace EvbeLio.EO.Web
                     }
                     else
                     {
-                        Session["Navegar"] = new Navegar(enumModoNavegar.UserControl, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&HGA=E" +
+                        Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=U&HGA=E" +
                         "&CodCarga=" + sCodEstructura + "" +
                         "&NomCarga=" + sNomEstructura + "" +
                         "&Nivel=" + dNivel.ToString() + "" +

@@ -194,7 +194,7 @@ namespace EvbeLio.EO.Web
                         String sCodDependencia = Session["CodDependencia"].ToString();
                         String sCodEstructura = prcIntegracionDUE.ObtenerCodEstructura();
                         Decimal nivel = prcIntegracionDUE.ObtenerNivelPorCodDependencia(sCodDependencia);
-                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.MenuLateral_DesplazamientoIndefinido, "Default.aspx?IdMenu=EOESDE&IdControl=EO/DependenciaUC&Modo=U&Codigo=" + sCodDependencia + "&Nivel=" + nivel.ToString() + "&EsTotal=" + sCodEstructura);
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESDE&IdControl=EO/DependenciaUC&Modo=U&Codigo=" + sCodDependencia + "&Nivel=" + nivel.ToString() + "&EsTotal=" + sCodEstructura);
                         // Navegar and the redirect carry the same target.
                         // Response.Redirect(string) ends the response, so nothing after it runs.
                         Response.Redirect("Default.aspx?IdMenu=EOESDE&IdControl=EO/DependenciaUC&Modo=U&Codigo=" + sCodDependencia + "&Nivel=" + nivel.ToString() + "&EsTotal=" + sCodEstructura);
@@ -514,12 +514,12 @@ namespace EvbeLio.EO.Web
                 Session["IntegracionDUE"] = "S";
                 if (cargueDependenciasusuario)
                 {
-                    Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.MenuLateral_DesplazamientoIndefinido, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=I&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
+                    Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=I&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
                     Response.Redirect("Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
                 }
                 else
                 {
-                    Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.MenuLateral_DesplazamientoIndefinido, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=I&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
+                    Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=I&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
                     Response.Redirect("Default.aspx?IdMenu=EOESFE&IdControl=EO/EstructurasUC&Modo=I&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
                 }                
                    

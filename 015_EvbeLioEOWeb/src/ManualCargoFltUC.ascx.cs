@@ -176,7 +176,7 @@ namespace EvbeLio.EO.Web
         {
             try
             {
-                using (EvbeLio.EO.BD.ManualCargoBD ManualCargoBD = new Humano.EO.BD.ManualCargoBD(Motor))
+                using (EvbeLio.EO.BD.ManualCargoBD ManualCargoBD = new EvbeLio.EO.BD.ManualCargoBD(Motor))
                 {
                     // Deletion is refused when attributes exist or the state is "H", and the
                     // attribute check runs first. ValidarEliminar is set false before throwing,

@@ -275,7 +275,7 @@ namespace EvbeLio.EO.Web
 
             int opcionesNumero = Convert.ToInt32(opciones);
             string filtrosSql = string.Empty;
-            if (Motor.Certificado.TipoBD.Equals(EnumTipoBD.MsSql))
+            if (Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer))
                 filtrosSql += string.Format("{0} = {1}", Motor.Sql.BitAnd("dt.opciones", opcionesNumero), opcionesNumero);
 
             // On other database types the filter stays empty, so the search is not narrowed by
@@ -648,7 +648,7 @@ namespace EvbeLio.EO.Web
 
                 // The current path and query are stored in session before redirecting, so the
                 // detail page has this page's address.
-                Session["Navegar"] = new Navegar(enumModoNavegar.popup,
+                Session["Navegar"] = new Navegar(enumModoNavegar.Especifico,
                     Request.Url.PathAndQuery);
                 Response.Redirect(string.Format(
                     "Default.aspx?IdMenu=EOHO&IdControl=EO/OcurrenciaHistoriaDetalleFltUC&CodOcurrencia={0}",

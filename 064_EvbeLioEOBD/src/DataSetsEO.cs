@@ -135,7 +135,37 @@ namespace EvbeLio.EO.BD
 
     public class CargoDependenciaDS : DataSet
     {
-        public CargoDependenciaDS() { DataSetName = "CargoDependenciaDS"; Tables.Add("CargoDependencia_TEO"); }
+        public CargoDependenciaDS() { DataSetName = "CargoDependenciaDS"; Tables.Add(new CargoDependencia_TEODataTable()); }
+
+        public class CargoDependencia_TEODataTable : DataTable
+        {
+            public CargoDependencia_TEODataTable() : base("CargoDependencia_TEO")
+            {
+                Columns.Add("CodDependencia", typeof(string));
+                Columns.Add("CodCargoEmpresa", typeof(string));
+                Columns.Add("Consecutivo", typeof(decimal));
+                Columns.Add("OcurrenciaCargo", typeof(decimal));
+                Columns.Add("CodDedicacionLaboral", typeof(decimal));
+                Columns.Add("FechaIni", typeof(System.DateTime));
+                Columns.Add("FechaFin", typeof(System.DateTime));
+                Columns.Add("Obs", typeof(string));
+                Columns.Add("CodActoAdministrativo", typeof(decimal));
+                Columns.Add("ActoAdministrativoFecha", typeof(System.DateTime));
+                Columns.Add("ActoAdministrativoNumero", typeof(string));
+            }
+
+            protected override DataTable CreateInstance() { return new CargoDependencia_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(CargoDependencia_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new CargoDependencia_TEORow(builder); }
+        }
+
+        public class CargoDependencia_TEORow : DataRow
+        {
+            internal CargoDependencia_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public string CodDependencia { get { return (string)this["CodDependencia"]; } set { this["CodDependencia"] = value; } }
+            public string CodCargoEmpresa { get { return (string)this["CodCargoEmpresa"]; } set { this["CodCargoEmpresa"] = value; } }
+        }
     }
 
     public class CargoEmpresaEnfasisDs : DataSet
@@ -202,7 +232,42 @@ namespace EvbeLio.EO.BD
 
     public class ManualCargoDs : DataSet
     {
-        public ManualCargoDs() { DataSetName = "ManualCargoDs"; Tables.Add("ManualCargo_TEO"); Tables.Add("Filtro"); }
+        public ManualCargoDs() { DataSetName = "ManualCargoDs"; Tables.Add(new ManualCargo_TEODataTable()); Tables.Add("Filtro"); }
+
+        public class ManualCargo_TEODataTable : DataTable
+        {
+            public ManualCargo_TEODataTable() : base("ManualCargo_TEO")
+            {
+                Columns.Add("CodManualCargo", typeof(decimal));
+                Columns.Add("ManualCargo", typeof(string));
+                Columns.Add("FechaIni", typeof(System.DateTime));
+                Columns.Add("FechaFin", typeof(System.DateTime));
+                Columns.Add("Estado", typeof(string));
+                Columns.Add("CodActoAdministrativo", typeof(decimal));
+                Columns.Add("FechaActoAdministrativo", typeof(System.DateTime));
+                Columns.Add("NumeroActoAdministrativo", typeof(string));
+            }
+
+            protected override DataTable CreateInstance() { return new ManualCargo_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(ManualCargo_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new ManualCargo_TEORow(builder); }
+        }
+
+        public class ManualCargo_TEORow : DataRow
+        {
+            internal ManualCargo_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public string ManualCargo { get { return (string)this["ManualCargo"]; } set { this["ManualCargo"] = value; } }
+            public System.DateTime FechaIni { get { return (System.DateTime)this["FechaIni"]; } set { this["FechaIni"] = value; } }
+            public System.DateTime FechaFin { get { return (System.DateTime)this["FechaFin"]; } set { this["FechaFin"] = value; } }
+            public string Estado { get { return (string)this["Estado"]; } set { this["Estado"] = value; } }
+            public decimal CodActoAdministrativo { get { return (decimal)this["CodActoAdministrativo"]; } set { this["CodActoAdministrativo"] = value; } }
+            public System.DateTime FechaActoAdministrativo { get { return (System.DateTime)this["FechaActoAdministrativo"]; } set { this["FechaActoAdministrativo"] = value; } }
+            public string NumeroActoAdministrativo { get { return (string)this["NumeroActoAdministrativo"]; } set { this["NumeroActoAdministrativo"] = value; } }
+            public bool IsCodActoAdministrativoNull() { return IsNull("CodActoAdministrativo"); }
+            public bool IsFechaActoAdministrativoNull() { return IsNull("FechaActoAdministrativo"); }
+            public bool IsNumeroActoAdministrativoNull() { return IsNull("NumeroActoAdministrativo"); }
+        }
     }
 
     public class MetaDS : DataSet

@@ -7,14 +7,12 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EVROLIN.HG.Web.Controllers;
-using EVROLIN.HG.Web.Resources;
 using System;
 using System.Data;
 using System.Linq;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using EOProceso = EvbeLio.EO.Proceso;
 using EOModelo = EvbeLio.EO.Modelo;
 using EOBD = EvbeLio.EO.BD;
 using System.Diagnostics;
@@ -767,7 +765,7 @@ namespace EvbeLio.EO.Web.Controllers
             string Path = "";
             if (!string.IsNullOrEmpty(Ocurrencia))
             {
-                using (EOProceso.ClasesGeneralesPrc obj = new EOProceso.ClasesGeneralesPrc(this.Motor))
+                using (EvbeLio.EO.Proceso.ClasesGeneralesPrc obj = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(this.Motor))
                 {
                     repetida = obj.ValidarOcurrenciaDependencia(Ocurrencia, "ocurrencia");
                     Path = obj.ObtenerDependenciaPath(repetida);
@@ -1044,7 +1042,7 @@ namespace EvbeLio.EO.Web.Controllers
                 {
                     estado = ocuHistoria.ObtenerEstadoOcurrencia(codOcurrencia, DateTime.Now);
                 }
-                if (estado.Equals(EOProceso.EnumEstadoOcurrencia.Eliminada))
+                if (estado.Equals(EvbeLio.EO.Proceso.EnumEstadoOcurrencia.Eliminada))
                     model.BloquearTodo = true;
                 else
                 {
@@ -1081,11 +1079,11 @@ namespace EvbeLio.EO.Web.Controllers
             FuncioneslLsSel.CargarDatos();
             ViewBag.FuncionList = DataSourceASelectList(FuncioneslLsSel.DataSource, true);
 
-            EOProceso.MotivoCambioOcurrenciaLsSel motivosOcurrencia = new EOProceso.MotivoCambioOcurrenciaLsSel(Motor, modo.Equals("I") ? EOProceso.EnumMotivoCambio.AgregarOcurrencia : modo.Equals("U") ? EOProceso.EnumMotivoCambio.ModificarOcurrencia : EOProceso.EnumMotivoCambio.EliminarOcurrencia, false, true);
+            EvbeLio.EO.Proceso.MotivoCambioOcurrenciaLsSel motivosOcurrencia = new EvbeLio.EO.Proceso.MotivoCambioOcurrenciaLsSel(Motor, modo.Equals("I") ? EvbeLio.EO.Proceso.EnumMotivoCambio.AgregarOcurrencia : modo.Equals("U") ? EvbeLio.EO.Proceso.EnumMotivoCambio.ModificarOcurrencia : EvbeLio.EO.Proceso.EnumMotivoCambio.EliminarOcurrencia, false, true);
             motivosOcurrencia.CargarDatos();
             ViewBag.MotivoList = DataSourceASelectList(motivosOcurrencia.DataSource, true);
 
-            EvbeLio.EO.Proceso.PlantaViabilizadaTipoLsSel plantaViabilizadaTipoLsSel = new EOProceso.PlantaViabilizadaTipoLsSel(Motor, false, true);
+            EvbeLio.EO.Proceso.PlantaViabilizadaTipoLsSel plantaViabilizadaTipoLsSel = new EvbeLio.EO.Proceso.PlantaViabilizadaTipoLsSel(Motor, false, true);
             plantaViabilizadaTipoLsSel.CargarDatos();
             ViewBag.PlantaViabilizadaTipoList = DataSourceASelectList(plantaViabilizadaTipoLsSel.DataSource, true);
 
@@ -1096,15 +1094,15 @@ namespace EvbeLio.EO.Web.Controllers
             {
                 model.DirectivosDocentes = true;
 
-                EOProceso.TurnoLsSel turnoLsSel = new EOProceso.TurnoLsSel(Motor, false, true);
+                EvbeLio.EO.Proceso.TurnoLsSel turnoLsSel = new EvbeLio.EO.Proceso.TurnoLsSel(Motor, false, true);
                 turnoLsSel.CargarDatos();
                 ViewBag.TurnoList = DataSourceASelectList(turnoLsSel.DataSource, true);
 
-                EOProceso.NivelDictaLsSel nivelDictaLsSel = new EOProceso.NivelDictaLsSel(Motor, false, true);
+                EvbeLio.EO.Proceso.NivelDictaLsSel nivelDictaLsSel = new EvbeLio.EO.Proceso.NivelDictaLsSel(Motor, false, true);
                 nivelDictaLsSel.CargarDatos();
                 ViewBag.NivelDictaList = DataSourceASelectList(nivelDictaLsSel.DataSource, true);
 
-                EOProceso.ProyectoLsSel proyectoLsSel = new EOProceso.ProyectoLsSel(Motor, false, true);
+                EvbeLio.EO.Proceso.ProyectoLsSel proyectoLsSel = new EvbeLio.EO.Proceso.ProyectoLsSel(Motor, false, true);
                 proyectoLsSel.CargarDatos();
                 ViewBag.ProyectoList = DataSourceASelectList(proyectoLsSel.DataSource, true);
             }
@@ -1113,7 +1111,7 @@ namespace EvbeLio.EO.Web.Controllers
                 model.Administrativos = true;
 
 
-                EOProceso.GradoLsSel gradoLsSel = new EOProceso.GradoLsSel(CodCargo, Fecha.ParseFecha(sFechaIni), sFechaFin, Motor, false, true);
+                EvbeLio.EO.Proceso.GradoLsSel gradoLsSel = new EvbeLio.EO.Proceso.GradoLsSel(CodCargo, Fecha.ParseFecha(sFechaIni), sFechaFin, Motor, false, true);
                 gradoLsSel.CargarDatos();
                 ViewBag.GradoList = DataSourceASelectList(gradoLsSel.DataSource);
 

@@ -11,7 +11,7 @@ namespace EvbeLio.EO.Web.Controllers
     /// Every action in this controller shares this base; the button layout set in OnActionExecuting
     /// applies before each one runs.
     /// </summary>
-    public class MetasController : HG.Web.Controllers.HGBaseController
+    public class MetasController : EVROLIN.HG.Web.Controllers.HGBaseController
     {
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {

@@ -4,7 +4,7 @@ using System.Web.Mvc;
 
 namespace EvbeLio.EO.Web.Controllers
 {
-    public class OcurrenciaCaracteristicaController : HG.Web.Controllers.HGBaseController 
+    public class OcurrenciaCaracteristicaController : EVROLIN.HG.Web.Controllers.HGBaseController 
     {
         public ActionResult Index()
         {
@@ -113,7 +113,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
