@@ -1,0 +1,57 @@
+using System.Net;
+using EvbeLio.Tests.HGWeb;
+using Xunit;
+
+namespace EvbeLio.Tests.EOWeb
+{
+    /// <summary>
+    /// The EO screens (015) through the site, with the HG fixture's host and probe page (the screens need the host page
+    /// and a signed-in session, which need the database).
+    /// </summary>
+    /// <summary>Runs alone, after the parallel classes, so that its host does not meet the HG tests' host on the same port.</summary>
+    [CollectionDefinition("SitioEO", DisableParallelization = true)]
+    public class SitioEOColeccion { }
+
+    [Collection("SitioEO")]
+    public class ControlesEOTests : IClassFixture<SitioHG>
+    {
+        readonly SitioHG sitio;
+        public ControlesEOTests(SitioHG sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // IdControl=EO/<name>: the markup compiles against its code-behind and gives it every control it declares
+        [InlineData("~/EO/AtributoFltUC.ascx", "EvbeLio.EO.Web.AtributoFltUC")]
+        [InlineData("~/EO/AtributoUC.ascx", "EvbeLio.EO.Web.AtributoUC")]
+        [InlineData("~/EO/AsignarAtributoUC.ascx", "EvbeLio.EO.Web.AsignarAtributoUC")]
+        [InlineData("~/EO/AsignarAtributoOcurrenciaUC.ascx", "EvbeLio.EO.Web.AsignarAtributoOcurrenciaUC")]
+        [InlineData("~/EO/EnfasisFltUC.ascx", "EvbeLio.EO.Web.EnfasisFltUC")]
+        [InlineData("~/EO/EnfasisUC.ascx", "EvbeLio.EO.Web.EnfasisUC")]
+        [InlineData("~/EO/CargoEmpresaEnfasisFltUC.ascx", "EvbeLio.EO.Web.CargoEmpresaEnfasisFltUC")]
+        [InlineData("~/EO/CargoEmpresaEnfasisUC.ascx", "EvbeLio.EO.Web.CargoEmpresaEnfasisUC")]
+        [InlineData("~/EO/ManualCargoFltUC.ascx", "EvbeLio.EO.Web.ManualCargoFltUC")]
+        [InlineData("~/EO/ManualCargoUC.ascx", "EvbeLio.EO.Web.ManualCargoUC")]
+        [InlineData("~/EO/CargoDepOcurrenciaFltUC.ascx", "EvbeLio.EO.Web.CargoDepOcurrenciaFltUC")]
+        [InlineData("~/EO/CargoDepOcurrenciaHistoriaFltUC.ascx", "EvbeLio.EO.Web.CargoDepOcurrenciaHistoriaFltUC")]
+        [InlineData("~/EO/CargoDepOcurrenciaHisDetalleFltUC.ascx", "EvbeLio.EO.Web.CargoDepOcurrenciaHisDetalleFltUC")]
+        // its private ucOpcionesFiltro is not markup: the code fills it by FindControl("opcionesFiltroUC") at Init
+        [InlineData("~/EO/OcurrenciaHistoriaFltUC.ascx", "EvbeLio.EO.Web.OcurrenciaHistoriaFltUC", "ucOpcionesFiltro")]
+        [InlineData("~/EO/OcurrenciaHistoriaDetalleFltUC.ascx", "EvbeLio.EO.Web.OcurrenciaHistoriaDetalleFltUC")]
+        public async Task El_marcado_de_cada_control_EO_compila_y_trae_los_controles_de_su_codigo(string uc, string clase, string faltan = "")
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
+            Assert.Equal(clase + ":" + faltan, texto);
+        }
+
+        [Fact]
+        public async Task La_consulta_de_establecimientos_tiene_su_vista_y_su_ruta()
+        {
+            // the entry view compiles where MotorVistasPersonalizado looks (~/EO/Views/{controller}/{action})
+            var vista = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/EO/Views/ConsultaEstablecimiento/Filtro.cshtml"));
+            Assert.Equal("WebViewPage`1", vista);
+            // the controller is routed as EO/ConsultaEstablecimiento/Filtro and, as an HGBaseController, asks for the sign-in first
+            var respuesta = await sitio.Cliente.GetAsync("EO/ConsultaEstablecimiento/Filtro");
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2fEO%2fConsultaEstablecimiento%2fFiltro", respuesta.Headers.Location!.ToString());
+        }
+    }
+}
