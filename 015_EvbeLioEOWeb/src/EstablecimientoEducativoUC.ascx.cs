@@ -108,7 +108,7 @@ namespace EvbeLio.EO.Web
             // user's edits and the bound items.
             if (!this.Page.IsPostBack)
             {
-                EvbeLio.EO.BD.JornadaLsSel2 Jornada = new EvbeLio.EO.BD.JornadaLsSel2(Motor, true);
+                EvbeLio.EO.BD.JornadaLsSel Jornada = new EvbeLio.EO.BD.JornadaLsSel(Motor, true);
                 Jornada.AgregarSeleccionar = true;
                 Jornada.CargarDatos();
                 this.ddlJornada.DataSource = Jornada.DataSource;

@@ -95,6 +95,14 @@ namespace EvbeLio.EO.BD
         }
 
         /// <summary>
+        /// Nombre de la ciudad (Ciudad_TH); vacio si no existe
+        /// </summary>
+        public string ValidaCiudad(decimal CodCiudad)
+        {
+            return ObtenerDescripcion("Ciudad_TH", "CodCiudad", CodCiudad.ToString(), "Ciudad");
+        }
+
+        /// <summary>
         /// Método genérico para obtener una descripción de cualquier tabla y campo.
         /// </summary>
         /// <param name="tabla">Nombre de la tabla de la cual se obtendrá la descripción</param>

@@ -44,7 +44,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -79,7 +79,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -105,7 +105,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -138,7 +138,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -167,7 +167,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -198,7 +198,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -217,9 +217,9 @@ namespace EvbeLio.EO.Web.Controllers
             using (EOProceso.MetaPrc Proc = new EOProceso.MetaPrc(Motor))
             {
                 List<EOProceso.MetaItem> Lista = Proc.SeleccionarTodasLasMetas();
-                model.ListaMetas = new List<Humano.EO.Modelo.OpcionItem>(
+                model.ListaMetas = new List<EvbeLio.EO.Modelo.OpcionItem>(
                     from x in Lista
-                    select new Humano.EO.Modelo.OpcionItem { 
+                    select new EvbeLio.EO.Modelo.OpcionItem { 
                         Valor = x.CodMeta.ToString(), 
                         Texto = x.Meta,
                         Seleccionado = model.CodMeta != null && model.CodMeta.Value == x.CodMeta

@@ -113,7 +113,7 @@ namespace EvbeLio.EO.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

@@ -33,6 +33,8 @@ namespace EvbeLio.Tests.EOWeb
         [InlineData("~/EO/CargoDepOcurrenciaFltUC.ascx", "EvbeLio.EO.Web.CargoDepOcurrenciaFltUC")]
         [InlineData("~/EO/CargoDepOcurrenciaHistoriaFltUC.ascx", "EvbeLio.EO.Web.CargoDepOcurrenciaHistoriaFltUC")]
         [InlineData("~/EO/CargoDepOcurrenciaHisDetalleFltUC.ascx", "EvbeLio.EO.Web.CargoDepOcurrenciaHisDetalleFltUC")]
+        [InlineData("~/EO/EstablecimientoEducativoFltUc.ascx", "EvbeLio.EO.Web.EstablecimientoEducativoFltUc")]
+        [InlineData("~/EO/EstablecimientoEducativoUC.ascx", "EvbeLio.EO.Web.EstablecimientoEducativoUC")]
         // its private ucOpcionesFiltro is not markup: the code fills it by FindControl("opcionesFiltroUC") at Init
         [InlineData("~/EO/OcurrenciaHistoriaFltUC.ascx", "EvbeLio.EO.Web.OcurrenciaHistoriaFltUC", "ucOpcionesFiltro")]
         [InlineData("~/EO/OcurrenciaHistoriaDetalleFltUC.ascx", "EvbeLio.EO.Web.OcurrenciaHistoriaDetalleFltUC")]
@@ -42,16 +44,20 @@ namespace EvbeLio.Tests.EOWeb
             Assert.Equal(clase + ":" + faltan, texto);
         }
 
-        [Fact]
-        public async Task La_consulta_de_establecimientos_tiene_su_vista_y_su_ruta()
+        [Theory]
+        // menu entries EO/<controller>/Filtro: the entry view compiles where MotorVistasPersonalizado looks
+        // (~/EO/Views/{controller}/{action}), and the route reaches the controller, which as an HGBaseController asks for the sign-in first
+        [InlineData("ConsultaEstablecimiento")]
+        [InlineData("ConsultaVacantes")]
+        [InlineData("Metas")]
+        [InlineData("OcurrenciaCaracteristica")]
+        public async Task Cada_pantalla_MVC_de_EO_tiene_su_vista_y_su_ruta(string controlador)
         {
-            // the entry view compiles where MotorVistasPersonalizado looks (~/EO/Views/{controller}/{action})
-            var vista = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/EO/Views/ConsultaEstablecimiento/Filtro.cshtml"));
+            var vista = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/EO/Views/" + controlador + "/Filtro.cshtml"));
             Assert.Equal("WebViewPage`1", vista);
-            // the controller is routed as EO/ConsultaEstablecimiento/Filtro and, as an HGBaseController, asks for the sign-in first
-            var respuesta = await sitio.Cliente.GetAsync("EO/ConsultaEstablecimiento/Filtro");
+            var respuesta = await sitio.Cliente.GetAsync("EO/" + controlador + "/Filtro");
             Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
-            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2fEO%2fConsultaEstablecimiento%2fFiltro", respuesta.Headers.Location!.ToString());
+            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2fEO%2f" + controlador + "%2fFiltro", respuesta.Headers.Location!.ToString());
         }
     }
 }

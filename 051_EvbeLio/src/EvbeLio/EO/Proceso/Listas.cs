@@ -29,7 +29,7 @@ namespace EvbeLio.EO.Proceso
     
     public class TurnoLsSel : LsSel
     {
-        public TurnoLsSel(Motor MotorBD, bool AgregarItemTodo, bool AgregarItemSeleccionar)
+        public TurnoLsSel(Motor MotorBD, bool AgregarItemTodo = false, bool AgregarItemSeleccionar = false)
             : base(MotorBD, "Turno_TPP", "codturno", "turno", false)
         {
             base.AgregarItemTodo = AgregarItemTodo;
@@ -39,7 +39,7 @@ namespace EvbeLio.EO.Proceso
     
     public class NivelDictaLsSel : LsSel
     {
-        public NivelDictaLsSel(Motor MotorBD, bool AgregarItemTodo, bool AgregarItemSeleccionar)
+        public NivelDictaLsSel(Motor MotorBD, bool AgregarItemTodo = false, bool AgregarItemSeleccionar = false)
             : base(MotorBD, "NivelDicta_TPP", "codniveldicta", "niveldicta", false)
         {
             base.AgregarItemTodo = AgregarItemTodo;
@@ -49,7 +49,7 @@ namespace EvbeLio.EO.Proceso
     
     public class ProyectoLsSel : LsSel
     {
-        public ProyectoLsSel(Motor MotorBD, bool AgregarItemTodo, bool AgregarItemSeleccionar)
+        public ProyectoLsSel(Motor MotorBD, bool AgregarItemTodo = false, bool AgregarItemSeleccionar = false)
             : base(MotorBD, "Proyecto_TEO", "codproyecto", "proyecto", false)
         {
             base.AgregarItemTodo = AgregarItemTodo;
@@ -63,7 +63,7 @@ namespace EvbeLio.EO.Proceso
     /// </summary>
     public class GradoLsSel : LsSel
     {
-        public GradoLsSel(string codCargoEmpresa, DateTime fechaIni, string fechaFin, Motor MotorBD, bool AgregarItemTodo, bool AgregarItemSeleccionar)
+        public GradoLsSel(string codCargoEmpresa, DateTime fechaIni, string fechaFin, Motor MotorBD, bool AgregarItemTodo = false, bool AgregarItemSeleccionar = false)
             : base(MotorBD, "CargoValor_TPP cv INNER JOIN CargoEmpresa_TPP ce ON cv.codcargo = ce.codcargo", "cv.grado", "cv.grado", false)
         {
             // Same condition as ClasesGeneralesPrc.ValidarGrado. Change both together so the list
