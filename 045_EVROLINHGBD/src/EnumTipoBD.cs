@@ -8,6 +8,7 @@ namespace EVROLIN.HG.BD
         SqlServer = 1,
         Sybase = 2,
         Oracle = 3,
-        Infobright = 4
+        Infobright = 4,
+        Firebird = 5
     }
 }

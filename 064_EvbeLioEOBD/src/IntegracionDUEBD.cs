@@ -134,7 +134,7 @@ namespace EvbeLio.EO.BD
             {
                 case EnumTipoBD.Firebird:
                     return "instr(" + Campo + ",'" + CadenaBuscar + "')";
-                case EnumTipoBD.MSSqlServer:
+                case EnumTipoBD.SqlServer:
                     return "CHARINDEX('" + CadenaBuscar + "'," + Campo + ")";
                 default:
                     return "Error en funcion BD.Sql";
@@ -148,7 +148,7 @@ namespace EvbeLio.EO.BD
         {
             switch (Motor.Certificado.TipoBD)
             {
-                case EnumTipoBD.MSSqlServer:
+                case EnumTipoBD.SqlServer:
                     return "SubString(" + Campo + "," + Inicio + "," + Longitud + ")";
                 case EnumTipoBD.Firebird:
                     return "SubStr(" + Campo + "," + Inicio + "," + Longitud + ")";
