@@ -5,6 +5,7 @@ namespace EvbeLio.EO.Web
     using EvbeLio.EO.BD;
     using EvbeLio.EO.Proceso;
     using EvbeLio.PP.BD;
+    using ClasesGeneralesBD = EvbeLio.EO.BD.ClasesGeneralesBD;
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Comun;
     using EVROLIN.HG.Proceso;
@@ -108,7 +109,7 @@ namespace EvbeLio.EO.Web
             // user's edits and the bound items.
             if (!this.Page.IsPostBack)
             {
-                EvbeLio.EO.BD.JornadaLsSel2 Jornada = new EvbeLio.EO.BD.JornadaLsSel2(Motor, true);
+                EvbeLio.EO.BD.JornadaLsSel Jornada = new EvbeLio.EO.BD.JornadaLsSel(Motor, true);
                 Jornada.AgregarSeleccionar = true;
                 Jornada.CargarDatos();
                 this.ddlJornada.DataSource = Jornada.DataSource;
@@ -698,7 +699,7 @@ namespace EvbeLio.EO.Web
                                                                     DificilAcceso, this.txtEmail.Text, this.txtDireccionWeb.Text, decimal.Parse(this.txtCodCiudad.Text == "" ? "0" : this.txtCodCiudad.Text), decimal.Parse( this.ddlCaracterizacion.SelectedValue == "" ? "0" : this.ddlCaracterizacion.SelectedValue));
                         }
                         // The navigation target is stored in session before the CRUD redirect.
-                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Navegar, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoUC");
+                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoUC");
                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOEE0&IdControl=EO/EstablecimientoEducativoFltUc&IDMM=EOEE&Modo=I", null, "S", Request["Modo"], null);
                     }
 
@@ -786,7 +787,7 @@ namespace EvbeLio.EO.Web
                                                                    Convert.ToDateTime(this.txtFechaFinal.Text),
                                                                    this.ddlCategoria.SelectedValue);
                         }
-                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Navegar, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoFltUc");
+                        this.Session["Navegar"] = new Navegar(enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOEE&IdControl=EO/EstablecimientoEducativoFltUc");
                         RedireccionDesdeCRUD("Default.aspx?IdMenu=EOEE0&IdControl=EO/EstablecimientoEducativoFltUc&IDMM=EOEE&Modo=I", null, "S", Request["Modo"], null);
                     }
                 }
