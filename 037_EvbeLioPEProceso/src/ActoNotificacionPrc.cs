@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

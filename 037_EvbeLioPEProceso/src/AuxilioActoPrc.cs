@@ -6,6 +6,8 @@ using System.Linq;
 using EvbeLio.HG.Modelo;
 using System.IO;
 using EvbeLio.FM.Modelo;
+using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 
 namespace EvbeLio.PE.Proceso
 {

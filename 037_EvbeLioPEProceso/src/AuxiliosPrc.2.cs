@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 namespace EvbeLio.PE.Proceso
 {
     #region ** Using **
@@ -16,7 +17,6 @@ namespace EvbeLio.PE.Proceso
     using EvbeLio.PE.Modelo;
     using EvbeLio.PP.BD;
     using EvbeLio.PP.Modelo;
-    using EvbeLio.TL.Modelo;
     using System;
     using System.Collections.Generic;
     using System.Data;

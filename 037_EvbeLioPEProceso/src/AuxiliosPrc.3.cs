@@ -3,8 +3,6 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using Newtonsoft.Json;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.LiquidacionAuxilio;
-using EvbeLio.PE.Proceso.Generic;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
@@ -16,12 +14,15 @@ using System.Web;
 using System.Web.Security.AntiXss;
 using EvbeLio.PP.Modelo;
 using SP = Microsoft.SharePoint.Client;
-using EvbeLio.PE.Proceso.Liquidacion;
 using SCD = EvbeLio.CL.Modelo;
 using DocumentFormat.OpenXml.Office2013.WebExtension;
 using EvbeLio.CL.Proceso;
-using EvbeLio.PE.Proceso.Documentos.Generacion.Liquidacion;
-using EvbeLio.PE.Modelo.Constantes;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_M = EvbeLio.PE.Modelo.Auxilio_M;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using HistoriaSalarialAuxilioView_M = EvbeLio.PE.Modelo.HistoriaSalarialAuxilioView_M;
+using SolicitudAuxilio_M = EvbeLio.PE.Modelo.SolicitudAuxilio_M;
 
 namespace EvbeLio.PE.Proceso
 {

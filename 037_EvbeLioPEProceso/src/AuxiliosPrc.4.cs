@@ -10,6 +10,9 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -7,6 +7,9 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -14,6 +14,11 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using AuxilioDocumento = EvbeLio.PE.Modelo.AuxilioDocumento;
+using AuxilioDocumentoObservacion = EvbeLio.PE.Modelo.AuxilioDocumentoObservacion;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -11,6 +11,11 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using Newtonsoft.Json;
 using ClosedXML.Excel;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using SolicitudAuxilio_M = EvbeLio.PE.Modelo.SolicitudAuxilio_M;
+using Usuario_MFM = EvbeLio.FM.Modelo.Usuario_MFM;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,7 +10,6 @@ using EVROLIN.HG.Comun;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.HG.Modelo;
-using EvbeLio.PE.Modelo.Negocio;
 using EvbeLio.FM.Modelo;
 using System.Data;
 using HG.Servicios;
@@ -380,7 +379,7 @@ namespace EvbeLio.PE.Proceso
         /// Pensioners (Basico has a value) are checked against VALREGPEN-subtype, and everyone else
         /// against VALREG-subtype. An empty setting means there is no restriction.
         /// </summary>
-        private void ValidarRegimenAuxilio(EvbeLio.PE.Modelo.Prestacion_MPE prestacion, EvbeLio.PE.Modelo.Auxilio_MPE auxilio, EvbeLio.PE.Modelo.PrestacionInfo_MPE prestacionInfo)
+        private void ValidarRegimenAuxilio(FendaNo.Modelo.PE.Prestacion_MPE prestacion, EvbeLio.PE.Modelo.Auxilio_MPE auxilio, FendaNo.Modelo.PE.PrestacionInfo_MPE prestacionInfo)
         {
             using (var prestaPrc = new PrestacionPrc(Motor))
             {

@@ -3,13 +3,13 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
 using EvbeLio.HG.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,6 +10,11 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.FM.Modelo;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -1073,7 +1078,7 @@ namespace EvbeLio.PE.Proceso
             return liquidacionBono;
         }
 
-        public List<EvbeLio.PE.Modelo.HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(decimal codEmpleado)
+        public List<FendaNo.Modelo.PE.HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(decimal codEmpleado)
         {
             return _bonoPensionalBD.SeleccionarHistoriaLaboral(codEmpleado);
         }

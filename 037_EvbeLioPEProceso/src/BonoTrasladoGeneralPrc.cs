@@ -10,6 +10,7 @@ using EvbeLio.PP.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 
 namespace EvbeLio.PE.Proceso

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using FendaNo.Modelo.Pensionado;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -3,6 +3,7 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
+using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -1,5 +1,6 @@
 using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
+using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.PE.Proceso
 {

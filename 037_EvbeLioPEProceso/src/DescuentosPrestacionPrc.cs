@@ -6,6 +6,7 @@ using System.Linq;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

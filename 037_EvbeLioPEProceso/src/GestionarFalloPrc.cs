@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

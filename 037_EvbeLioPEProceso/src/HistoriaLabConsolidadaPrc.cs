@@ -9,6 +9,13 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.BD;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using EnumEstadoHistoriaLab = EvbeLio.PE.Modelo.EnumEstadoHistoriaLab;
+using EstadoHistoriaLab_MPP = EvbeLio.PP.Modelo.EstadoHistoriaLab_MPP;
+using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

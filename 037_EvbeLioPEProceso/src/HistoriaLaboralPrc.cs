@@ -4,6 +4,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 
 using System.Collections.Generic;
+using FendaNo.Modelo.Particular.PE;
 
 namespace EvbeLio.PE.Proceso
 {

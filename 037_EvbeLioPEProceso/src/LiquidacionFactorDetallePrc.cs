@@ -11,6 +11,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

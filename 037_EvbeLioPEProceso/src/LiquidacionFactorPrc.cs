@@ -1,7 +1,6 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.BD;
-using EvbeLio.PE.BD.LiquidacionFactorDsTableAdapters;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;

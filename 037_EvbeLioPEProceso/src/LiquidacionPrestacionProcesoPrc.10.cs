@@ -4,7 +4,6 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.PP.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -7,14 +7,14 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Tarjetas;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
-using EvbeLio.PP.Modelo.V_Humano_PP_CONTMENSUAL;
 using EvbeLio.PP.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -1,13 +1,10 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.CL.Modelo.TablaAuxiliar;
-using EvbeLio.CL.Proceso.TablaAuxiliar;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Proceso.PersonalEmpleado;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using System;

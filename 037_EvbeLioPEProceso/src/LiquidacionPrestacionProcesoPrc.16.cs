@@ -5,7 +5,6 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
-using EvbeLio.TL.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
@@ -39,7 +38,7 @@ namespace EvbeLio.PE.Proceso
 
             decimal valor = 0;
             string codConcepto = "BONIPEG";
-            List<EvbeLio.PE.Modelo.HistoriaLabConsolidada_MPP> hco_ls_tempo = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null, true);
+            List<FendaNo.Modelo.PE.HistoriaLabConsolidada_MPP> hco_ls_tempo = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null, true);
             if (hco_ls_tempo == null) throw new ApplicationException("No fue posible cargar la información laboral del empleado");
 
             // An empty history makes Min throw InvalidOperationException.

@@ -4,7 +4,6 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

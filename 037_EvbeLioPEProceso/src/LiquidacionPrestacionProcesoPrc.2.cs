@@ -1,7 +1,5 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Auditoria;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
@@ -13,6 +11,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

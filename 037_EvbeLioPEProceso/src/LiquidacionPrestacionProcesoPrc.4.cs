@@ -13,6 +13,11 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using FendaNo.Modelo.PE;
 
 #endregion
 

@@ -10,7 +10,6 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;

@@ -19,12 +19,16 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Cifrado;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using PrestacionFactorManualItem_M = EvbeLio.PE.Modelo.PrestacionFactorManualItem_M;
+using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -12,7 +12,7 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.PP.Modelo;
 using System.Security.Policy;
-using EvbeLio.PE.Modelo.Agrupaciones;
+using FendaNo.Modelo.PE;
 using static EvbeLio.PE.BD.ActoNotifPensionBD;
 
 namespace EvbeLio.PE.Proceso
@@ -421,7 +421,7 @@ namespace EvbeLio.PE.Proceso
             {
                 using (ReportePrc reportePrc = new ReportePrc(Motor))
                 {
-                    EvbeLio.PE.Modelo.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
+                    FendaNo.Modelo.PE.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
                     if (peticionArchivo == null || peticionArchivo.ESTADO != "T")
                         throw new ApplicationException("El acto administrativo no ha terminado satisfactoriamente su ejecución");
 
@@ -507,7 +507,7 @@ namespace EvbeLio.PE.Proceso
             {
                 using (ReportePrc reportePrc = new ReportePrc(Motor))
                 {
-                    EvbeLio.PE.Modelo.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
+                    FendaNo.Modelo.PE.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
                     if (peticionArchivo != null)
                     {
                         string nombreArchivoActual = peticionArchivo.NOMBREARCHIVOCORTO;

@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using System.IO;
 using System.Xml;
 using System.Data;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -5,10 +5,11 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Comun.Extensions;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD;
+using FendaNo.Modelo.PE;
+using PrestacionOTSancionMora_M = EvbeLio.PE.Modelo.PrestacionOTSancionMora_M;
 
 namespace EvbeLio.PE.Proceso
 {

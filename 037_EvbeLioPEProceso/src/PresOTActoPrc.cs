@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using EvbeLio.PE.Modelo;
 using EvbeLio.HG.Modelo;
-using EvbeLio.TL.Modelo;
 using EvbeLio.PE.BD;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
@@ -12,6 +11,11 @@ using EvbeLio.PP.Proceso;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
 using EvbeLio.FM.Modelo;
+using FendaNo.Modelo.PE;
+using PresOTActoDet_M = EvbeLio.PE.Modelo.PresOTActoDet_M;
+using PresOTActoFlujo_MPE = EvbeLio.PE.Modelo.PresOTActoFlujo_MPE;
+using PresOTActo_M = EvbeLio.PE.Modelo.PresOTActo_M;
+using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -11,6 +11,9 @@ using System.Net;
 using System.Net.Security;
 using System.Security;
 using File = Microsoft.SharePoint.Client.File;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -5,6 +5,11 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Particular.PE;
+using PrestacionDocumentoOT = EvbeLio.PE.Modelo.PrestacionDocumentoOT;
+using PrestacionDocumentoPension = EvbeLio.PE.Modelo.PrestacionDocumentoPension;
 
 namespace EvbeLio.PE.Proceso
 {

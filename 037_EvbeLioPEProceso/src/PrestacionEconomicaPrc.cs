@@ -15,6 +15,25 @@ using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Particular.PE;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
+using Banco_MPE = EvbeLio.PE.Modelo.Banco_MPE;
+using BeneficiarioRegla_MPE = EvbeLio.PE.Modelo.BeneficiarioRegla_MPE;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using FiltroItem = EvbeLio.FM.Modelo.FiltroItem;
+using HistoriaSalarialListas = EvbeLio.PE.Modelo.HistoriaSalarialListas;
+using PagoCesantia_M = EvbeLio.PE.Modelo.PagoCesantia_M;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
+using ResultadoPrestacion_MPE = EvbeLio.PE.Modelo.ResultadoPrestacion_MPE;
+using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -1,3 +1,4 @@
+using FendaNo.Modelo.PE;
 namespace EvbeLio.PE.Proceso
 {
     using EvbeLio.PE.BD;

@@ -8,6 +8,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 
 using EvbeLio.PP.Proceso;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

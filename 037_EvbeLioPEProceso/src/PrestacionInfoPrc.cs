@@ -11,6 +11,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Pensionado;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
+using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -1,19 +1,18 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.Contrato;
-using EVROLIN.HG.Proceso.Util;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.CodeDom;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
 
 namespace EvbeLio.PE.Proceso
 {

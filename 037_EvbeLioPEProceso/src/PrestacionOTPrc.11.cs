@@ -2,23 +2,19 @@ using Microsoft.SharePoint.Client;
 using Polly;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.ServicioNrt.Modelo;
-using EVROLIN.HG.ServicioNrt.Proceso;
-using EVROLIN.HG.ServicioOF;
 using EvbeLio.CL.Modelo;
-using EvbeLio.CL.Modelo.Constante;
 using EvbeLio.CL.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Web.Mvc;
+using FendaNo.Modelo.PE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,6 +10,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
+using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -1,15 +1,12 @@
-using EvbeLio.BD.Comun;
 using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Proceso.Utilidades;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
@@ -22,6 +19,9 @@ using System.Web.Mvc;
 using System.IO;
 using Newtonsoft.Json;
 using EvbeLio.CL.Proceso;
+using FendaNo.Modelo.PE;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 
 namespace EvbeLio.PE.Proceso
 {

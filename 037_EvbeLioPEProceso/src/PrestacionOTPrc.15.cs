@@ -13,6 +13,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using HistoriaSalarialOTListas = EvbeLio.PE.Modelo.HistoriaSalarialOTListas;
+using PEFiltroReparto = EvbeLio.PE.Modelo.PEFiltroReparto;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,7 +10,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
-using EvbeLio.TL.Modelo;
 using Microsoft.SharePoint.Client;
 using System.Data;
 using System.Linq;
@@ -22,6 +21,7 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using ClosedXML.Excel;
 using System.Web;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

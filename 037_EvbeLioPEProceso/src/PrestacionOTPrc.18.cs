@@ -14,6 +14,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using ObservacionReversarNomina = EvbeLio.PE.Modelo.ObservacionReversarNomina;
+using ReversoProcesoPensionViewModel = EvbeLio.PE.Modelo.ReversoProcesoPensionViewModel;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -11,6 +11,10 @@ using EvbeLio.PP.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using Banco_MPE = EvbeLio.PE.Modelo.Banco_MPE;
+using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 
 namespace EvbeLio.PE.Proceso
 {

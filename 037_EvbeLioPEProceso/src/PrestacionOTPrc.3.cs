@@ -15,7 +15,6 @@ using EVROLIN.HG.Comun;
 
 
 using System.Collections;
-using EVROLIN.HG.Comun.Texto;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 

@@ -3,7 +3,6 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Proceso;
-using EvbeLio.TL.Modelo;
 
 using System.Linq.Expressions;
 using System;
@@ -331,12 +330,12 @@ namespace EvbeLio.PE.Proceso
             return Motor.Seguridad.Encriptar("EDITAR") == OP;
         }
 
-        private List<EvbeLio.PE.Modelo.PrestacionObs_MPE> DatosListaObservacionEmpleadoOT(decimal codPrestacion)
+        private List<FendaNo.Modelo.PE.PrestacionObs_MPE> DatosListaObservacionEmpleadoOT(decimal codPrestacion)
         {
-            List<EvbeLio.PE.Modelo.PrestacionObs_MPE> datosListaObservacionEmpleadoOT;
+            List<FendaNo.Modelo.PE.PrestacionObs_MPE> datosListaObservacionEmpleadoOT;
 
             if (codPrestacion <= 0)
-                datosListaObservacionEmpleadoOT = new List<EvbeLio.PE.Modelo.PrestacionObs_MPE>();
+                datosListaObservacionEmpleadoOT = new List<FendaNo.Modelo.PE.PrestacionObs_MPE>();
             else
             {
                 using (PrestacionPrc prc = new PrestacionPrc(Motor))

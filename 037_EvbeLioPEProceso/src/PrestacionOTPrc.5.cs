@@ -1,3 +1,7 @@
+using EvbeLio.PE.Modelo;
+using FendaNo.Modelo.PE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 namespace EvbeLio.PE.Proceso
 {    
     #region Call Namespaces
@@ -6,7 +10,6 @@ namespace EvbeLio.PE.Proceso
     using Humano.PE.Modelo;
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Comun;
-    using EVROLIN.HG.Comun.Log;
     using EVROLIN.HG.Proceso;
     using ClosedXML.Excel;
     using Comun.Cadenas;

@@ -1,9 +1,7 @@
 namespace EvbeLio.PE.Proceso
 {
     using System;
-    using EvbeLio.FM.Modelo.Enumerado;
     using Modelo.Enumerado;
-    using EvbeLio.HG.Modelo.Excepciones;
     using Modelo.Excepciones;
     using Humano.PP.Proceso;
     using EvbeLio.CL.Proceso;
@@ -11,11 +9,8 @@ namespace EvbeLio.PE.Proceso
     using EVROLIN.HG.Proceso;
     using EvbeLio.PE.BD;
     using EvbeLio.PE.Modelo;
-    using EvbeLio.PP.Modelo.Enumerado;
     using ClosedXML.Excel;
     using EvbeLio.PP.BD;
-    using EvbeLio.CL.Modelo.Constantes;
-    using static EvbeLio.HG.Modelo.Excepciones.ExceptionHG;
     using static Modelo.Constantes.PrestacionEstados;
     using static PrestacionXls;
 

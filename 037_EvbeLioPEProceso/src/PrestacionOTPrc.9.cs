@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
+using FendaNo.Modelo.PE;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

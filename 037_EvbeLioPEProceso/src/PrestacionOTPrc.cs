@@ -13,7 +13,8 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
+using FendaNo.Modelo.PE;
+using PrestacionPrevias_VPE = EvbeLio.PE.Modelo.PrestacionPrevias_VPE;
 
 namespace EvbeLio.PE.Proceso
 {

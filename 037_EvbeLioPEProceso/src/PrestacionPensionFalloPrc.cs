@@ -12,6 +12,8 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
+using FendaNo.Modelo.PE;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.Mvc;
+using FendaNo.Modelo.PE;
+using FiltroPensionItem = EvbeLio.PE.Modelo.FiltroPensionItem;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,6 +10,7 @@ using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Comun;
 using EvbeLio.FM.Modelo;
 using EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
 #endregion
 
 namespace EvbeLio.PE.Proceso

@@ -1,6 +1,5 @@
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EVROLIN.HG.Comun.Enumeradores;
 using EVROLIN.HG.Proceso;
 using System;
 using System.Collections.Generic;

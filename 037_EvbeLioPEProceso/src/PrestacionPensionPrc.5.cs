@@ -16,6 +16,8 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using FendaNo.Modelo.PE;
+using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
 
 namespace EvbeLio.PE.Proceso
 {

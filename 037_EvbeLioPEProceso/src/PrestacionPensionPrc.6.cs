@@ -1,7 +1,6 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.BD.Contexto;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.BD.Contexto;
@@ -14,6 +13,10 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using HistoriaSalarialPensionListas = EvbeLio.PE.Modelo.HistoriaSalarialPensionListas;
+using PensionReconocidaPensionado = EvbeLio.PE.Modelo.PensionReconocidaPensionado;
 
 namespace EvbeLio.PE.Proceso
 {

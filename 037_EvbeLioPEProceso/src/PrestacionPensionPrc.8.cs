@@ -2,31 +2,16 @@ using Microsoft.SharePoint.Client;
 using Newtonsoft.Json;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Parametros.Modelo;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
-using EvbeLio.HG.Modelo.HG;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.NomLite;
-using EvbeLio.PE.Modelo.PG;
-using EvbeLio.PE.Modelo.Reporte_E;
-using EvbeLio.PE.Modelo.SEBI;
-using EvbeLio.PE.Modelo.ValidacionPension;
-using EvbeLio.PE.Proceso.NomLite;
-using EvbeLio.PE.Proceso.PG;
-using EvbeLio.PE.Proceso.Reporte;
 using EvbeLio.PP.Modelo.Cetil;
 using EvbeLio.PP.Modelo.Cetil.Entity;
-using EvbeLio.PP.Modelo.PP;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Proceso.PP;
-using EvbeLio.TL.Modelo;
-using EvbeLio.TL.Modelo.NominaBD;
-using EvbeLio.TL.Modelo.RetardoAusenteBD;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -34,6 +19,9 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using FendaNo.Modelo.PE;
+using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -58,7 +46,7 @@ namespace EvbeLio.PE.Proceso
             using (var prestacionBD = new EvbeLio.PE.BD.PensionRespuestaBD(Motor))
             {
                 //Obtener el reporte                
-                EvbeLio.PE.Modelo.Reporte_MPE reporte = repPrc.Seleccionar(codReporte);
+                FendaNo.Modelo.PE.TO.Reporte_MPE_TO reporte = repPrc.Seleccionar(codReporte);
                 if (reporte == null) throw new ApplicationException(string.Format("No existe el reporte con código {0}", codReporte));
 
                 // Obtenemos el usuario que sustancó la prestación
@@ -132,7 +120,7 @@ namespace EvbeLio.PE.Proceso
             using (var prestacionBD = new EvbeLio.PE.BD.PensionRespuestaBD(Motor))
             {
                 //Obtener el reporte                
-                EvbeLio.PE.Modelo.Reporte_MPE reporte = repPrc.Seleccionar(codReporte);
+                FendaNo.Modelo.PE.TO.Reporte_MPE_TO reporte = repPrc.Seleccionar(codReporte);
                 if (reporte == null) throw new ApplicationException(string.Format("No existe el reporte con código {0}", codReporte));
 
                 // Obtenemos el usuario que sustancó la prestación

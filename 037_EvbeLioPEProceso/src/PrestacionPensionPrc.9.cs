@@ -6,16 +6,13 @@ using EVROLIN.HG.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Respuestas;
 using EvbeLio.PP.Modelo.Cetil.Entity;
 using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Proceso;
-using EvbeLio.FM.BD.Entidades;
 using System.Xml.Serialization;
 using EvbeLio.PP.BD;
-using EvbeLio.PP.Modelo.Factores.Tablas;
 using EvbeLio.PP.BD.Contexto;
-using EvbeLio.TL.Modelo;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ClosedXML.Excel;
-using EvbeLio.CL.Modelo.CL;
 using EvbeLio.CL.Proceso;
-using EvbeLio.FM.Modelo.Epi;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.BD.Contexto;
@@ -15,10 +13,10 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo.IntegracionGestor;
-using EvbeLio.TL.Modelo.Integra;
-using EvbeLio.TL.Modelo.Services;
 using Enumerable = System.Linq.Enumerable;
+using FendaNo.Modelo.PE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using SubTipoPension_MPE = EvbeLio.PE.Modelo.SubTipoPension_MPE;
 
 #endregion
 

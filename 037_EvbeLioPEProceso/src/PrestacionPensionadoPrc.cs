@@ -10,6 +10,13 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.HG.Modelo;
 using Pen_MPP = EvbeLio.PP.Modelo.Pension_MPP;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Pensionado;
+using PrestacionDocumentoOT = EvbeLio.PE.Modelo.PrestacionDocumentoOT;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -17,6 +17,12 @@ using System.IO;
 using System.Configuration;
 using EVROLIN.HG.Comun;
 using EvbeLio.PP.Proceso;
+using FendaNo.Modelo.PE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PreOtroDocumentoItem_M = EvbeLio.PE.Modelo.PreOtroDocumentoItem_M;
 
 
 namespace EvbeLio.PE.Proceso

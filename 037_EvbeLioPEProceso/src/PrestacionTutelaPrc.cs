@@ -22,7 +22,12 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using EnumEstadoPasoTutela = EvbeLio.PE.Modelo.EnumEstadoPasoTutela;
+using EnumTutelaAsignacion = EvbeLio.PE.Modelo.EnumTutelaAsignacion;
+using JuzgadoTutela_MPE = EvbeLio.PE.Modelo.JuzgadoTutela_MPE;
+using TipoInstanciaTutela_MPE = EvbeLio.PE.Modelo.TipoInstanciaTutela_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -8,6 +8,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PE.BD;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD.Contexto;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

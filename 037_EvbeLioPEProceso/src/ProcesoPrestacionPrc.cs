@@ -11,6 +11,13 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Particular.PE;
+using CausaRetiro_MPP = EvbeLio.PE.Modelo.CausaRetiro_MPP;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using HistoriaSalarialListas = EvbeLio.PE.Modelo.HistoriaSalarialListas;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

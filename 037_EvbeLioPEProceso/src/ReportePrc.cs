@@ -1,3 +1,4 @@
+using EVROLIN.HG.BD;
 namespace EvbeLio.PE.Proceso
 {
     #region Espacio de nombres

@@ -21,8 +21,17 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Configuration;
 using System.Web.Mvc;
-using EvbeLio.PE.Modelo.ViewModel.SolicitudSXM;
 using System.Globalization;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using Fallo_MPE = EvbeLio.PE.Modelo.Fallo_MPE;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PEFiltroReparto = EvbeLio.PE.Modelo.PEFiltroReparto;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoCasoXModelo_MPE = EvbeLio.PE.Modelo.TipoCasoXModelo_MPE;
 
 #endregion
 

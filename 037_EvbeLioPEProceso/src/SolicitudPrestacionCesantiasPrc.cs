@@ -9,6 +9,9 @@ using EvbeLio.PP.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Pensionado;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,10 +10,13 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
+using FendaNo.Modelo.PE;
+using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
+using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
+using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
 
 #endregion
 

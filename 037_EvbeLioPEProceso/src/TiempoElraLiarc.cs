@@ -8,6 +8,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
+using FendaNo.Modelo.Particular.PE;
 
 namespace EvbeLio.PE.Proceso
 {

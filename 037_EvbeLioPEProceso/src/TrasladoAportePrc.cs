@@ -13,7 +13,6 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
@@ -23,6 +22,10 @@ using System.Data;
 using System.Linq;
 using ProcesoPrc = EvbeLio.CL.Proceso.ProcesoPrc;
 using ProcesoDetPrc = EvbeLio.CL.Proceso.ProcesoDetPrc;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -15,6 +15,14 @@ using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Security;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using HistoriaLaboral = EvbeLio.PE.Modelo.HistoriaLaboral;
+using HistoriaSalarial = EvbeLio.PE.Modelo.HistoriaSalarial;
+using HistoriaSalarialListas = EvbeLio.PE.Modelo.HistoriaSalarialListas;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
+using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

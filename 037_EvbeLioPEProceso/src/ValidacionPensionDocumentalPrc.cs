@@ -6,6 +6,7 @@ using Microsoft.SharePoint.Client;
 using Newtonsoft.Json;
 using System.Data.Odbc;
 using System.Diagnostics.Eventing.Reader;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

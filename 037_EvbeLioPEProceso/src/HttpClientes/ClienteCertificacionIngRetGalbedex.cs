@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Linq;
 
