@@ -8,6 +8,9 @@ using System.IO;
 using EvbeLio.FM.Modelo;
 using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using AuxilioActoDetItem_M = FendaNo.Modelo.PE.TO.AuxilioActoDetItem_M_TO;
+using AuxilioActoEL_M = FendaNo.Modelo.PE.TO.AuxilioActoEL_M_TO;
+using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -19,6 +19,7 @@ using AuxilioDocumento = EvbeLio.PE.Modelo.AuxilioDocumento;
 using AuxilioDocumentoObservacion = EvbeLio.PE.Modelo.AuxilioDocumentoObservacion;
 using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
 
 namespace EvbeLio.PE.Proceso
 {

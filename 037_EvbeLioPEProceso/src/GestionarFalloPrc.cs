@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.PE;
+using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
+using TipoFallo_MPE = FendaNo.Modelo.PE.TO.TipoFallo_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

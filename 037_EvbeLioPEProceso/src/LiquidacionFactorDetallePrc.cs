@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using FendaNo.Modelo.PE;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
+using VinculacionDetOtros = FendaNo.Modelo.PE.TO.VinculacionDetOtros_TO;
 
 namespace EvbeLio.PE.Proceso
 {

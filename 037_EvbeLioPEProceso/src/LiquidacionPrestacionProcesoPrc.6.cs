@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using FendaNo.Modelo.PE;
+using PrestacionStack = FendaNo.Modelo.PE.TO.PrestacionStack_TO;
 
 #endregion
 

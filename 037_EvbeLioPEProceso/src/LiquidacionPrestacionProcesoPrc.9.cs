@@ -13,6 +13,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Modelo.Cetil.Entity;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 #endregion
 
 namespace EvbeLio.PE.Proceso

@@ -29,6 +29,7 @@ using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using PrestacionFactorManualItem_M = EvbeLio.PE.Modelo.PrestacionFactorManualItem_M;
 using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -14,6 +14,12 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using PasoAPensionadoConsulta_MPP = FendaNo.Modelo.PE.TO.PasoAPensionadoConsulta_MPP_TO;
+using PasoAPensionadoDestinoDet_MPP = FendaNo.Modelo.PE.TO.PasoAPensionadoDestinoDet_MPP_TO;
+using PasoAPensionadoDestino_M = FendaNo.Modelo.PE.TO.PasoAPensionadoDestino_M_TO;
+using PasoAPensionadoDestino_MPP = FendaNo.Modelo.PE.TO.PasoAPensionadoDestino_MPP_TO;
+using PasoAPensionadoValor_M = FendaNo.Modelo.PE.TO.PasoAPensionadoValor_M_TO;
+using PasoAPensionado_M = FendaNo.Modelo.PE.TO.PasoAPensionado_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -14,6 +14,10 @@ using EvbeLio.PP.Modelo;
 using System.Security.Policy;
 using FendaNo.Modelo.PE;
 using static EvbeLio.PE.BD.ActoNotifPensionBD;
+using PensionActoDetItem_M = FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO;
+using PensionActoEL_M = FendaNo.Modelo.PE.TO.PensionActoEL_M_TO;
+using PensionDatosGenerales_M = FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO;
+using PensionRecurso_M = FendaNo.Modelo.PE.TO.PensionRecurso_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -14,6 +14,12 @@ using File = Microsoft.SharePoint.Client.File;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
+using PrestacionActoConsultarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoConsultarViewModel_TO;
+using PrestacionActoEditarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoEditarViewModel_TO;
+using PrestacionPeticionViewModel = FendaNo.Modelo.PE.TO.PrestacionPeticionViewModel_TO;
+using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
+using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
+using ProcesoActo_MPE = FendaNo.Modelo.PE.TO.ProcesoActo_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

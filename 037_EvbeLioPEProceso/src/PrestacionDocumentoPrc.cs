@@ -10,6 +10,9 @@ using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Particular.PE;
 using PrestacionDocumentoOT = EvbeLio.PE.Modelo.PrestacionDocumentoOT;
 using PrestacionDocumentoPension = EvbeLio.PE.Modelo.PrestacionDocumentoPension;
+using PrestacionDocumentoFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoFallo_MPE_TO;
+using PrestacionDocumentoObs_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoObs_MPE_TO;
+using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
 {

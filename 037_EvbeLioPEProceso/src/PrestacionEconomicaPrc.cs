@@ -34,6 +34,9 @@ using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
 using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 using ResultadoPrestacion_MPE = EvbeLio.PE.Modelo.ResultadoPrestacion_MPE;
 using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using InformacionGeneral = FendaNo.Modelo.PE.TO.InformacionGeneral_TO;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

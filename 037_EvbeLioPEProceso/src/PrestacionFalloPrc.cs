@@ -1,4 +1,9 @@
 using FendaNo.Modelo.PE;
+using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
+using LiquidacionFactor_M = FendaNo.Modelo.PE.TO.LiquidacionFactor_M_TO;
+using PrestacionFalloEditarViewModel = FendaNo.Modelo.PE.TO.PrestacionFalloEditarViewModel_TO;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
+using TipoFallo_MPE = FendaNo.Modelo.PE.TO.TipoFallo_MPE_TO;
 namespace EvbeLio.PE.Proceso
 {
     using System;

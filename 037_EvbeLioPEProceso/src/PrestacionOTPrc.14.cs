@@ -22,6 +22,7 @@ using EvbeLio.CL.Proceso;
 using FendaNo.Modelo.PE;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -17,6 +17,8 @@ using EVROLIN.HG.Comun;
 using System.Collections;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
+using InformacionGeneralOT = FendaNo.Modelo.PE.TO.InformacionGeneralOT_TO;
+using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -15,6 +15,8 @@ using EvbeLio.CL.Proceso;
 using EvbeLio.PP.Proceso;
 using FendaNo.Modelo.PE;
 using PrestacionPrevias_VPE = EvbeLio.PE.Modelo.PrestacionPrevias_VPE;
+using CrearOTViewModel = FendaNo.Modelo.PE.TO.CrearOTViewModel_TO;
+using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -17,6 +17,7 @@ using FendaNo.Modelo.PE;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 using HistoriaSalarialPensionListas = EvbeLio.PE.Modelo.HistoriaSalarialPensionListas;
 using PensionReconocidaPensionado = EvbeLio.PE.Modelo.PensionReconocidaPensionado;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -18,6 +18,7 @@ using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;
 using PEFiltroReparto = EvbeLio.PE.Modelo.PEFiltroReparto;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

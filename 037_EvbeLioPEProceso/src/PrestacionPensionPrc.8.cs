@@ -22,6 +22,7 @@ using System.Xml.Linq;
 using FendaNo.Modelo.PE;
 using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
 
 namespace EvbeLio.PE.Proceso
 {

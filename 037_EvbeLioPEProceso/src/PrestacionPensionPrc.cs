@@ -17,6 +17,8 @@ using Enumerable = System.Linq.Enumerable;
 using FendaNo.Modelo.PE;
 using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 using SubTipoPension_MPE = EvbeLio.PE.Modelo.SubTipoPension_MPE;
+using CrearPensionViewModel = FendaNo.Modelo.PE.TO.CrearPensionViewModel_TO;
+using PrestacionReconocida = FendaNo.Modelo.PE.TO.PrestacionReconocida_TO;
 
 #endregion
 

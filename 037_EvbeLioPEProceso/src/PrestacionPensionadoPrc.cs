@@ -17,6 +17,8 @@ using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
 using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
+using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
+using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -23,6 +23,7 @@ using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 using PreOtroDocumentoItem_M = EvbeLio.PE.Modelo.PreOtroDocumentoItem_M;
+using InformacionGeneralPension = FendaNo.Modelo.PE.TO.InformacionGeneralPension_TO;
 
 
 namespace EvbeLio.PE.Proceso

@@ -9,6 +9,12 @@ using EvbeLio.PE.BD;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using FendaNo.Modelo.PE;
+using CrearPensionViewModel = FendaNo.Modelo.PE.TO.CrearPensionViewModel_TO;
+using DesistirPensionViewModel = FendaNo.Modelo.PE.TO.DesistirPensionViewModel_TO;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
+using ProcesoAccionPension_M = FendaNo.Modelo.PE.TO.ProcesoAccionPension_M_TO;
+using ProcesoPrestacionPensionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionFiltroViewModel_TO;
+using ProcesoPrestacionPensionViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
 {

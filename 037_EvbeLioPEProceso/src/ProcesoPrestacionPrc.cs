@@ -18,6 +18,11 @@ using CausaRetiro_MPP = EvbeLio.PE.Modelo.CausaRetiro_MPP;
 using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 using HistoriaSalarialListas = EvbeLio.PE.Modelo.HistoriaSalarialListas;
 using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
+using CrearViewModel = FendaNo.Modelo.PE.TO.CrearViewModel_TO;
+using DesistirViewModel = FendaNo.Modelo.PE.TO.DesistirViewModel_TO;
+using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
+using PrestacionInfo = FendaNo.Modelo.PE.TO.PrestacionInfo_TO;
+using ProcesoPrestacionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionFiltroViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -32,6 +32,11 @@ using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using TipoCasoXModelo_MPE = EvbeLio.PE.Modelo.TipoCasoXModelo_MPE;
+using CrearOTViewModel = FendaNo.Modelo.PE.TO.CrearOTViewModel_TO;
+using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
+using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
+using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
 
 #endregion
 

@@ -17,6 +17,7 @@ using FendaNo.Modelo.PE;
 using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
 using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
+using PensionBeneficiario_M = FendaNo.Modelo.PE.TO.PensionBeneficiario_M_TO;
 
 #endregion
 

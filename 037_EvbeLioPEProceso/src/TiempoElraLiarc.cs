@@ -9,6 +9,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.Particular.PE;
+using VinculacionSeleccionada = FendaNo.Modelo.PE.TO.VinculacionSeleccionada_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -23,6 +23,7 @@ using HistoriaSalarial = EvbeLio.PE.Modelo.HistoriaSalarial;
 using HistoriaSalarialListas = EvbeLio.PE.Modelo.HistoriaSalarialListas;
 using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {
