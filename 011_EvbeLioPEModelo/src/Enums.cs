@@ -850,6 +850,10 @@ namespace EvbeLio.PE.Modelo
         EnCurso = 1,
         Finalizadas = 2,
         Todas = 3,
+        // Nombres de PrestacionEconomicaBD.SeleccionarXEmpleado: Radiado sin estado final, Historico con estado final, Todos ambos
+        Radiado = EnCurso,
+        Historico = Finalizadas,
+        Todos = Todas,
     }
 
     public enum EnumTipoFallo

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EVROLIN.HG.Proceso;
+using FendaNo.Modelo.PE.PEParticular;
 
 namespace EvbeLio.PE.Proceso
 {

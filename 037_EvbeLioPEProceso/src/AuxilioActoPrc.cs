@@ -11,6 +11,10 @@ using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using AuxilioActoDetItem_M = FendaNo.Modelo.PE.TO.AuxilioActoDetItem_M_TO;
 using AuxilioActoEL_M = FendaNo.Modelo.PE.TO.AuxilioActoEL_M_TO;
 using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
+using AuxilioActoItem_M = FendaNo.Modelo.PE.TO.AuxilioActoItem_M_TO;
+using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Xml.Linq;
 using FendaNo.Modelo.PE;
 using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad_MPE_TO;
+using FendaNo.Modelo.PE.PEParticular;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,6 +10,8 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using UsuarioExterno_MPE = FendaNo.Modelo.PE.TO.UsuarioExterno_MPE_TO;
+using AuxilioDocumento = EvbeLio.PE.Modelo.AuxilioDocumento;
 
 namespace EvbeLio.PE.Proceso
 {

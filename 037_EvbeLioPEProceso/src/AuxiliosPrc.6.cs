@@ -20,6 +20,7 @@ using AuxilioDocumentoObservacion = EvbeLio.PE.Modelo.AuxilioDocumentoObservacio
 using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
+using FasesEnum = EvbeLio.PE.Modelo.FasesEnum;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -4,6 +4,8 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using EVROLIN.HG.Proceso;
+using FendaNo.Modelo.PE;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -15,6 +15,7 @@ using EvbeLio.PP.Proceso;
 using System;
 using System.Web;
 using System.Web.Mvc;
+using ClasesGeneralesBD = EvbeLio.PE.BD.ClasesGeneralesBD;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -4,6 +4,7 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Linq;
 using EVROLIN.HG.Proceso;
+using DesistirViewModel = FendaNo.Modelo.PE.TO.DesistirViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
 {

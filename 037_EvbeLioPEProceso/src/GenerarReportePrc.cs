@@ -4,6 +4,8 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
+using FendaNo.Modelo.PE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using static EvbeLio.PE.BD.LiquidacionFactorDs;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

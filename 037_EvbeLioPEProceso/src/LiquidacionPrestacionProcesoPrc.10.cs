@@ -10,6 +10,7 @@ using System.Data;
 using System.Linq;
 using System.Xml.XPath;
 using ClosedXML.Excel;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaNo.Modelo.PE;
 using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

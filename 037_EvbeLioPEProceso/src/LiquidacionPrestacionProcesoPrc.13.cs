@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -10,6 +10,7 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.FM.Modelo;
 using Newtonsoft.Json;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

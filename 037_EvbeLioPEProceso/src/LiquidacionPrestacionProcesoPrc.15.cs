@@ -10,6 +10,7 @@ using EvbeLio.PP.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -18,6 +18,7 @@ using EVROLIN.HG.Comun;
 
 using ClosedXML.Excel;
 using EvbeLio.CL.Proceso;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

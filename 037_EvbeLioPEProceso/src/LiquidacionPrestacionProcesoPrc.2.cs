@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -16,6 +16,14 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using MesadaAtrasada_M = FendaNo.Modelo.PE.TO.MesadaAtrasada_M_TO;
+using VinculacionDetOtros = FendaNo.Modelo.PE.TO.VinculacionDetOtros_TO;
+using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
+using PagoCesantia_M = EvbeLio.PE.Modelo.PagoCesantia_M;
+using VariableEsquema_MCL = EvbeLio.CL.Modelo.VariableEsquema_MCL;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -24,65 +24,7 @@ namespace EvbeLio.PE.Proceso
 {
     public partial class LiquidacionPrestacionProcesoPrc : BasePrc
     {
-        #region Variables internas
-        string _codFactor;
-
-        decimal _codEmpleado;
-        decimal _codPrestacion;
-        decimal _codTipoPresOTHom;
-        decimal _codTipoPrestacionLiq;
-        decimal? _codTercero;
-
-        Prestacion_MPE _prestacion;
-        PrestacionInfo_MPE _prestacionInfo;
-        PrestacionPension_MPE _prestacionPension;
-        PrestacionPension_MPE _auxilioPensionAsociada;
-        PrestacionOT_VPE _prestacionOT;
-        PrestacionOTPen_MPE _prestacionOTPen;
-        PrestacionOTCes_MPE _prestacionOTCes;
-        PrestacionOTPensionado_M _prestacionPensionadoFallo;
-        Auxilio_MPE _auxilio;
-        AuxilioSolicitanteExterno_MPE _auxilioSolicitanteExterno;
-        Fallo_M _fallo;
-
-        bool _esPension;
-        bool _esAuxilio;
-        bool _esOT;
-        bool _esOTPen;
-        bool _esOTCes;
-        bool _esOTAux;
-        bool _esFallo;
-        bool _esOTFalloPen;
-        DateTime _fechaFinLiquidacion;
-        DateTime? _fechaRetiro;
-
-        List<PrestacionFormula_MPE> _formulaLista;
-        List<PrestacionFactorManual_MPE> _prestacionfactorManualLista;
-        PrestacionFormula_MPE _formula;
-        Dictionary<string, int> _conceptosRedondear;
-        List<string> _conceptosAfectadosPorFondosPrivados;
-        int _divisorIPC;
-
-        Log_M _log;
-        System.IO.MemoryStream _ms;
-        System.IO.StreamWriter _sw;
-
-        VinculacionDet_MPP _vinculacionDet;
-
-        LiquidacionPrestacionProcesoBD _liquidacionPrestacionProcesoBD;
-
-        /// <summary>
-        /// Esta propiedad muestra si el cálculo fue exitoso. Si el valor es false, ErrorCalculo indica el error que ocurrió en el cálculo.
-        /// </summary>
-        public bool CalculoExitoso { get; set; }
-
-        /// <summary>
-        /// Error del cálculo: Se llena cuando ocurre un error en la función calcular.
-        /// </summary>
-        public string ErrorCalculo { get; set; }
-        #endregion
-
-        public string m_sErrMsg { get; set; }
+        // Los campos están en LiquidacionPrestacionProcesoPrc.cs; CalculoExitoso, ErrorCalculo y m_sErrMsg en LiquidacionPrestacionProcesoPrc.3.cs.
 
         /// <summary>
         /// Inicia el calculo

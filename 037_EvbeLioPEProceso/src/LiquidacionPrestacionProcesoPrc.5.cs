@@ -4,6 +4,7 @@ using EVROLIN.HG.Proceso;
 using System;
 using System.Collections;
 using System.Globalization;
+using PrestacionStack = FendaNo.Modelo.PE.TO.PrestacionStack_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Reflection;
 using FendaNo.Modelo.PE;
 using PrestacionStack = FendaNo.Modelo.PE.TO.PrestacionStack_TO;
+using FraccionFormula = FendaNo.Modelo.PE.TO.FraccionFormula_TO;
 
 #endregion
 

@@ -20,6 +20,9 @@ using PasoAPensionadoDestino_M = FendaNo.Modelo.PE.TO.PasoAPensionadoDestino_M_T
 using PasoAPensionadoDestino_MPP = FendaNo.Modelo.PE.TO.PasoAPensionadoDestino_MPP_TO;
 using PasoAPensionadoValor_M = FendaNo.Modelo.PE.TO.PasoAPensionadoValor_M_TO;
 using PasoAPensionado_M = FendaNo.Modelo.PE.TO.PasoAPensionado_M_TO;
+using EvbeLio.CL.BD;
+using FendaNo.Modelo.FM;
+using PasoAPensionadoReferencia_M = FendaNo.Modelo.PE.TO.PasoAPensionadoReferencia_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

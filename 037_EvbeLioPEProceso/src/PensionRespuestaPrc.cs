@@ -13,6 +13,8 @@ using PensionDatosGenerales_M = FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO;
 using PensionRespuestaEditar_M = FendaNo.Modelo.PE.TO.PensionRespuestaEditar_M_TO;
 using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
 using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using FendaNo.Modelo.PE.PEParticular;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -16,6 +16,12 @@ using PresOTActoDet_M = EvbeLio.PE.Modelo.PresOTActoDet_M;
 using PresOTActoFlujo_MPE = EvbeLio.PE.Modelo.PresOTActoFlujo_MPE;
 using PresOTActo_M = EvbeLio.PE.Modelo.PresOTActo_M;
 using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using PresOTRecurso_MPE = EvbeLio.PE.Modelo.PresOTRecurso_MPE;
+using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
+using PresOTResultado_MPE = EvbeLio.PE.Modelo.PresOTResultado_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -7,6 +7,13 @@ using System.Xml.Linq;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
+using PresOTResultadoEntidad_MPE = EvbeLio.PE.Modelo.PresOTResultadoEntidad_MPE;
+using PresOTResultado_MPE = EvbeLio.PE.Modelo.PresOTResultado_MPE;
+using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

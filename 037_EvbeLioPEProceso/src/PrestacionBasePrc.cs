@@ -4,6 +4,7 @@ using EvbeLio.CL.Proceso;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

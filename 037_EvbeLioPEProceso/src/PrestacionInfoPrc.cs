@@ -17,6 +17,7 @@ using FendaNo.Modelo.Pensionado;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
 using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 
 namespace EvbeLio.PE.Proceso
 {

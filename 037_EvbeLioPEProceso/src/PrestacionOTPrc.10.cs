@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaNo.Modelo.PE;
 using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Proceso;
+using BeneficiarioPrestacion_M = FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {
-    public class PrestacionOTPrc: EVROLIN.HG.Proceso.BasePrc
+    public partial class PrestacionOTPrc: EVROLIN.HG.Proceso.BasePrc
     {
         /// <summary>
         /// Converts each source record of the given benefit kind into a PrestacionOTBeneficiario

@@ -18,6 +18,9 @@ using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
 using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
+using FendaNo.Modelo.Particular.PE;
+using EnumTipoPrestacion = EvbeLio.PE.Modelo.EnumTipoPrestacion;
+using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -23,6 +23,8 @@ using FendaNo.Modelo.PE;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
+using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

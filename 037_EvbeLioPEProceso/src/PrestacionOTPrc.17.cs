@@ -18,6 +18,14 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using FactorManualRef_M = EvbeLio.PE.Modelo.FactorManualRef_M;
+using PensionadoOTDatos = EvbeLio.PE.Modelo.PensionadoOTDatos;
+using FactorManualRef_MPE = EvbeLio.PE.Modelo.FactorManualRef_MPE;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -17,6 +17,10 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using ObservacionReversarNomina = EvbeLio.PE.Modelo.ObservacionReversarNomina;
 using ReversoProcesoPensionViewModel = EvbeLio.PE.Modelo.ReversoProcesoPensionViewModel;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Particular.PE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -19,6 +19,14 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using InformacionGeneralOT = FendaNo.Modelo.PE.TO.InformacionGeneralOT_TO;
 using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using ProcesoPasoOTMD = FendaNo.Modelo.PE.TO.ProcesoPasoOTMD_TO;
+using HistoriaSalarialOTListas = EvbeLio.PE.Modelo.HistoriaSalarialOTListas;
+using PensionadoOTDatos = EvbeLio.PE.Modelo.PensionadoOTDatos;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using HistoriaLaboralPreViewModel = EvbeLio.PE.Modelo.HistoriaLaboralPreViewModel;
+using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -9,6 +9,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -16,7 +16,7 @@ namespace EvbeLio.PE.Proceso
 
     public partial class PrestacionOTPrc : BasePrc
     {
-        private PrestacionOTBD _prestacionOTBD;
+        // _prestacionOTBD está en PrestacionOTPrc.cs.
 
         /// <summary>
         /// Two modes. Without esEditar this registers the request and closes its current step

@@ -14,6 +14,12 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.PE;
 using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
+using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
+using ProcesoPrestacionOT = FendaNo.Modelo.PE.TO.ProcesoPrestacionOT_TO;
+using PrestacionOTCtrl_MPE = EvbeLio.PE.Modelo.PrestacionOTCtrl_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

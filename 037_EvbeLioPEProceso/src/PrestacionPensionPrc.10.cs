@@ -18,6 +18,11 @@ using System.IO;
 using Newtonsoft.Json;
 using EvbeLio.HG.BD;
 using System.Dynamic;
+using FendaNo.Modelo.PE;
+using ObservacionReversarNomina = EvbeLio.PE.Modelo.ObservacionReversarNomina;
+using ReversoProcesoPensionViewModel = EvbeLio.PE.Modelo.ReversoProcesoPensionViewModel;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
 
 namespace EvbeLio.PE.Proceso {
     public partial class PrestacionPensionPrc : BasePrc {

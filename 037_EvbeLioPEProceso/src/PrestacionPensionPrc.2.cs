@@ -11,6 +11,10 @@ using System.Linq;
 using System.Web.Mvc;
 using FendaNo.Modelo.PE;
 using FiltroPensionItem = EvbeLio.PE.Modelo.FiltroPensionItem;
+using FendaNo.Modelo.Particular.PE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using PensionSilencioAdmin_MPE = EvbeLio.PE.Modelo.PensionSilencioAdmin_MPE;
+using PrestacionDocumentoPension = EvbeLio.PE.Modelo.PrestacionDocumentoPension;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -8,6 +8,10 @@ using System.Data;
 using System.Dynamic;
 using System.Linq;
 using System.Xml.XPath;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using UltimaAfiliacionRequest = FendaNo.Modelo.PE.TO.UltimaAfiliacionRequest_TO;
+using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -18,6 +18,9 @@ using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidada
 using HistoriaSalarialPensionListas = EvbeLio.PE.Modelo.HistoriaSalarialPensionListas;
 using PensionReconocidaPensionado = EvbeLio.PE.Modelo.PensionReconocidaPensionado;
 using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using HistoriaLaboralPreViewModel = EvbeLio.PE.Modelo.HistoriaLaboralPreViewModel;
+using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -23,6 +23,8 @@ using DesistirViewModel = FendaNo.Modelo.PE.TO.DesistirViewModel_TO;
 using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
 using PrestacionInfo = FendaNo.Modelo.PE.TO.PrestacionInfo_TO;
 using ProcesoPrestacionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionFiltroViewModel_TO;
+using ExisteResponse = FendaNo.Modelo.PE.TO.ExisteResponse_TO;
+using UsuarioExterno_MH = EvbeLio.HG.Modelo.UsuarioExterno_MH;
 
 namespace EvbeLio.PE.Proceso
 {

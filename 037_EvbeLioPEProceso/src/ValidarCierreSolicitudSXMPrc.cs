@@ -6,6 +6,7 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using System;
+using FendaNo.Modelo.PE;
 namespace EvbeLio.PE.Proceso
 {
     /// <summary>

@@ -7,6 +7,7 @@ using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -7,6 +7,7 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Proceso;
 using System;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

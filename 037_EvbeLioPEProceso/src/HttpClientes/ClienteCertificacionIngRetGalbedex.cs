@@ -4,6 +4,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso.HttpClientes
 {
