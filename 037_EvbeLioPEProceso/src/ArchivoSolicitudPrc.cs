@@ -17,7 +17,7 @@ namespace EvbeLio.PE.Proceso
     /// 1.0.0      20/06/2019      Creación del archivo inicial
     /// </para>
     /// </remarks>
-    public class ArchivoSolicitudPrc : HG.Proceso.BasePrc
+    public class ArchivoSolicitudPrc : EVROLIN.HG.Proceso.BasePrc
     {
         #region Atributos
 
@@ -27,7 +27,7 @@ namespace EvbeLio.PE.Proceso
 
         #region Constructor/Destructor
 
-        public ArchivoSolicitudPrc(HG.BD.Motor MotorBD) : base(MotorBD)
+        public ArchivoSolicitudPrc(EVROLIN.HG.BD.Motor MotorBD) : base(MotorBD)
         {
             bdArchivoSolicitud = new ArchivoSolicitudBD(Motor);
         }

@@ -4,7 +4,6 @@ namespace EvbeLio.PE.Proceso
     #region ** Using **
 
     using ClosedXML.Excel;
-    using Microsoft.SharePoint.Client;
     using Newtonsoft.Json;
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Comun;

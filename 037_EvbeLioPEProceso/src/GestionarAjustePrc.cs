@@ -85,12 +85,12 @@ namespace EvbeLio.PE.Proceso
             gestionarAjuste.AutorizarTxt = Motor.LeerEscalar($"SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = {Motor.Sql.Cadena("PREFLLAUT")}", $"Configurar mensaje").ToString();
         }
 
-        public List<Generales.PrestacionEconomica_MPE> CargarListaRadicacionPrevia(decimal codEmpleado)
+        public List<FendaNo.Modelo.PE.PrestacionEconomica_MPE> CargarListaRadicacionPrevia(decimal codEmpleado)
         {
             return _prestacionEconomicaPrc.SeleccionarRadicadoPrevio(codEmpleado);
         }
 
-        public Generales.PrestacionEconomica_MPE SeleccionarPrestacionEconomica(decimal codPrestacionEconomica)
+        public FendaNo.Modelo.PE.PrestacionEconomica_MPE SeleccionarPrestacionEconomica(decimal codPrestacionEconomica)
         {
             return _prestacionEconomicaPrc.Seleccionar(codPrestacionEconomica);
         }

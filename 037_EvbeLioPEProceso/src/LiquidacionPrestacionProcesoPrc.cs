@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using ClosedXML.Excel;
 using ClosedXML.Excel.Drawings;
-using Microsoft.SharePoint.Client;
 using Newtonsoft.Json.Linq;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;

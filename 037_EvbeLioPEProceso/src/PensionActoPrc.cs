@@ -214,7 +214,7 @@ namespace EvbeLio.PE.Proceso
         /// Returns the users the act can be assigned to next. Which users depends on whether the
         /// next step goes to the sustanciador, to GALBEDEX, or to the step's own user object.
         /// </summary>
-        public List<EvbeLio.PE.Modelo.Usuario_MH> CargarListaAsignarA(decimal codPensionActo)
+        public List<FendaNo.Modelo.PE.TO.Usuario_MH_TO> CargarListaAsignarA(decimal codPensionActo)
         {
             PensionActo_MPE pensionActo = _pensionActoBD.SeleccionarPensionActo(codPensionActo);
             if (pensionActo == null)

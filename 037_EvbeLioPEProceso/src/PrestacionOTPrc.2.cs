@@ -21,7 +21,7 @@ namespace EvbeLio.PE.Proceso
     /// </summary>
     public partial class PrestacionOTPrc : BasePrc
     {
-        public void CalcularFechasPensionOT(MpePE.PrestacionOTPen_MPE prestacion)
+        public void CalcularFechasPensionOT(FendaNo.Modelo.PE.PrestacionOTPen_MPE prestacion)
         {
             var respuesta = new MpePE.PrestacionOTData_M()
             {
@@ -196,7 +196,7 @@ namespace EvbeLio.PE.Proceso
 
         // Funciones
 
-        public MpePE.PrestacionOTData_M ObtenerFechasPensionOT(MpePE.PrestacionOTPen_MPE prestacionOT)
+        public MpePE.PrestacionOTData_M ObtenerFechasPensionOT(FendaNo.Modelo.PE.PrestacionOTPen_MPE prestacionOT)
         {
             var respuesta = new MpePE.PrestacionOTData_M()
             {
@@ -224,7 +224,7 @@ namespace EvbeLio.PE.Proceso
             return respuesta;
         }
 
-        private (MpePE.PrestacionPension_MPE prestacionpension, MpePE.PensionadoOTDatos pensionado) ObtenerDatosPension(decimal codPrestacionRef)
+        private (FendaNo.Modelo.PE.PrestacionPension_MPE prestacionpension, MpePE.PensionadoOTDatos pensionado) ObtenerDatosPension(decimal codPrestacionRef)
         {
             MpePE.PrestacionPension_MPE prestacionpension = null;
             MpePE.PensionadoOTDatos pensionado = null;
@@ -244,7 +244,7 @@ namespace EvbeLio.PE.Proceso
             return (prestacionpension, pensionado);
         }
 
-        private void AsignarFechasBase(MpePE.PrestacionOTData_M respuesta, MpePE.PrestacionPension_MPE prestacionpension, MpePE.PensionadoOTDatos pensionado)
+        private void AsignarFechasBase(MpePE.PrestacionOTData_M respuesta, FendaNo.Modelo.PE.PrestacionPension_MPE prestacionpension, MpePE.PensionadoOTDatos pensionado)
         {
             respuesta.FechaStatus = pensionado?.FechaStatus ?? prestacionpension?.FECHASTATUS;
             respuesta.FechaEfectividad = pensionado?.FechaEfectividad ?? prestacionpension?.FECHAEFECTIVIDAD;
@@ -254,7 +254,7 @@ namespace EvbeLio.PE.Proceso
             respuesta.FechaPrescripcionRef = prestacionpension?.FECHAPRESCRIPCION;
         }
 
-        private void AsignarFechaStatusXFechaEfectividad(MpePE.PrestacionOTPen_MPE prestacionOT, MpePE.PrestacionOTData_M respuesta)
+        private void AsignarFechaStatusXFechaEfectividad(FendaNo.Modelo.PE.PrestacionOTPen_MPE prestacionOT, MpePE.PrestacionOTData_M respuesta)
         {
             var lstFechaRetiro = (from d in Motor.LeerConfiguracion2("PREOT_TRA_FECRET", "3").Split(',') select decimal.Parse(d)).ToList();
 
@@ -280,7 +280,7 @@ namespace EvbeLio.PE.Proceso
             }
         }
 
-        private void CalcularPrescripcion(MpePE.PrestacionOTPen_MPE prestacionOT, MpePE.PrestacionOTData_M respuesta)
+        private void CalcularPrescripcion(FendaNo.Modelo.PE.PrestacionOTPen_MPE prestacionOT, MpePE.PrestacionOTData_M respuesta)
         {
             DateTime fechaDefinida;
 
@@ -364,24 +364,24 @@ namespace EvbeLio.PE.Proceso
 
 
         // Lista todas los procesos de la prestacion
-        public List<MpePE.ProcesoPrestacionOT_MPE> SeleccionarProcesoPrestacion(decimal codPrestacion)
+        public List<FendaNo.Modelo.PE.ProcesoPrestacionOT_MPE> SeleccionarProcesoPrestacion(decimal codPrestacion)
         {
             return _prestacionOTBD.SeleccionarProcesoPrestacion(codPrestacion);
         }
 
-        public MpePE.ProcesoPrestacionOT_MPE ProcesoPrestacion(decimal codProcesoPrestacion)
+        public FendaNo.Modelo.PE.ProcesoPrestacionOT_MPE ProcesoPrestacion(decimal codProcesoPrestacion)
         {
             return _prestacionOTBD.ProcesoPrestacion(codProcesoPrestacion);
         }
 
-        public MpePE.ProcesoPrestacionOT_MPE SeleccionarProcesoPrestacionOT(decimal codProceso)
+        public FendaNo.Modelo.PE.ProcesoPrestacionOT_MPE SeleccionarProcesoPrestacionOT(decimal codProceso)
         {
             return _prestacionOTBD.SeleccionarProcesoPrestacionOT(codProceso);
         }
 
 
 
-        public MpePE.ProcesoPrestacionOT_MPE SeleccionarUltimoProcesoPrestacion(decimal codPrestacion)
+        public FendaNo.Modelo.PE.ProcesoPrestacionOT_MPE SeleccionarUltimoProcesoPrestacion(decimal codPrestacion)
         {
             return _prestacionOTBD.SeleccionarUltimoProcesoPrestacion(codPrestacion);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.SharePoint.Client;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD;
 using EVROLIN.HG.Comun;

@@ -18,7 +18,7 @@ namespace EvbeLio.PE.Proceso
     /// <summary>
     /// Clase para manejar la logica del nego de las prestacionespension, debe ser publica
     /// </summary>
-    public partial class PrestacionPensionPrc: HG.Proceso.BasePrc
+    public partial class PrestacionPensionPrc: EVROLIN.HG.Proceso.BasePrc
     {
         /// <summary>
         /// Adds the days of the linkage records ("S") after normalizing them up to the latest
@@ -166,7 +166,7 @@ namespace EvbeLio.PE.Proceso
             }
             catch (Exception ex)
             {
-                string mensaje = HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(ex);
+                string mensaje = EVROLIN.HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(ex);
                 using (PrestacionPrc prestacionPrc = new PrestacionPrc(Motor))
                     prestacionPrc.InsertarPrestacionError(codPrestacion, "RecalcularFechaStatus", mensaje);
             }

@@ -1,4 +1,3 @@
-using Microsoft.SharePoint.Client;
 using Newtonsoft.Json;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;

@@ -24,14 +24,14 @@ using PrestacionReconocida = FendaNo.Modelo.PE.TO.PrestacionReconocida_TO;
 
 namespace EvbeLio.PE.Proceso
 {
-    public partial class PrestacionPensionPrc : HG.Proceso.BasePrc
+    public partial class PrestacionPensionPrc : EVROLIN.HG.Proceso.BasePrc
     {
         private PrestacionPensionBD _prestacionPensionBD;
 
         private MemoryStream _ms;
         private StreamWriter _sw;
 
-        public PrestacionPensionPrc(HG.BD.Motor MotorBD) : base(MotorBD)
+        public PrestacionPensionPrc(EVROLIN.HG.BD.Motor MotorBD) : base(MotorBD)
         {
             _prestacionPensionBD = new PrestacionPensionBD(Motor);
         }

@@ -63,27 +63,27 @@ namespace EvbeLio.PE.Proceso
         /// <summary>
         /// Codes are passed through unchecked; the data layer decides what an unknown code yields.
         /// </summary>
-        public M.Reporte_MPE Seleccionar(decimal codReporte)
+        public FendaNo.Modelo.PE.TO.Reporte_MPE_TO Seleccionar(decimal codReporte)
         {
             return _reporteBD.Seleccionar(codReporte);
         }
 
-        public M.PeticionArchivo_M SeleccionarPeticionArchivo(decimal codPeticion)
+        public FendaNo.Modelo.PE.PeticionArchivo_M SeleccionarPeticionArchivo(decimal codPeticion)
         {
             return _reporteBD.SeleccionarPeticionArchivo(codPeticion);
         }
 
-        public M.Peticion_MPE SeleccionarPeticion(decimal codPeticion)
+        public FendaNo.Modelo.PE.Peticion_MPE SeleccionarPeticion(decimal codPeticion)
         {
             return _reporteBD.SeleccionarPeticion(codPeticion);
         }
 
-        public List<M.ParametroReporte_MPE> SeleccionarParametro(decimal codReporte)
+        public List<FendaNo.Modelo.PE.PEParticular.ParametroReporte_MH> SeleccionarParametro(decimal codReporte)
         {
             return _reporteBD.SeleccionarParametro(codReporte);
         }
 
-        public List<M.ParametroReporte_M> SeleccionarParametroConTipo(decimal codReporte)
+        public List<FendaNo.Modelo.PE.PEParticular.ParametroReporte_M> SeleccionarParametroConTipo(decimal codReporte)
         {
             return _reporteBD.SeleccionarParametroConTipo(codReporte);
         }

@@ -1517,7 +1517,7 @@ namespace EvbeLio.PE.Proceso
             }
         }
 
-        public EvbeLio.PE.Modelo.Usuario_MH UsuariosSED(string usuario)
+        public FendaNo.Modelo.PE.TO.Usuario_MH_TO UsuariosSED(string usuario)
         {
             using (AuxiliosPrc auxiliosPrc = new AuxiliosPrc(Motor))
             {

@@ -97,7 +97,7 @@ namespace EvbeLio.PE.Proceso
         /// Constructor base
         /// </summary>
         /// <param name="motor"></param>
-        public SolicitarPrestacionPrc(HG.BD.Motor motor) : base(motor)
+        public SolicitarPrestacionPrc(EVROLIN.HG.BD.Motor motor) : base(motor)
         {
             prcClasesGenerales = new ClasesGeneralesPrc(motor);
             bdSolicitarPrestacion = new SolicitarPrestacionBD(motor);

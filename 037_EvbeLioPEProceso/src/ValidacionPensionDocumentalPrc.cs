@@ -2,7 +2,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using Microsoft.SharePoint.Client;
 using Newtonsoft.Json;
 using System.Data.Odbc;
 using System.Diagnostics.Eventing.Reader;
