@@ -4,25 +4,18 @@ using Newtonsoft.Json.Serialization;
 using Polly;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Session;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.BD.Informe;
 using EvbeLio.CL.Modelo;
-using EvbeLio.CL.Modelo.DTO;
-using EvbeLio.CL.Modelo.ViewModel;
 using EvbeLio.CL.Proceso;
-using EvbeLio.CL.Proceso.Informe;
 using EvbeLio.FM.Modelo;
-using EvbeLio.FM.Modelo.DTO;
 using EvbeLio.PE.BD;
-using EvbeLio.PE.BD.Informe;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PP.Modelo.DTO;
 using EvbeLio.PP.Proceso;
 using System;
 using System.Web;
 using System.Web.Mvc;
+using ClasesGeneralesBD = EvbeLio.PE.BD.ClasesGeneralesBD;
 
 namespace EvbeLio.PE.Proceso
 {

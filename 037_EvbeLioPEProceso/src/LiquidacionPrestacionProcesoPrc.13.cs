@@ -4,6 +4,8 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.Particular.PE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -12,6 +12,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using FendaNo.Modelo.PE;
+using PrestacionStack = FendaNo.Modelo.PE.TO.PrestacionStack_TO;
+using FraccionFormula = FendaNo.Modelo.PE.TO.FraccionFormula_TO;
 
 #endregion
 

@@ -12,8 +12,12 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.PP.Modelo;
 using System.Security.Policy;
-using EvbeLio.PE.Modelo.Agrupaciones;
+using FendaNo.Modelo.PE;
 using static EvbeLio.PE.BD.ActoNotifPensionBD;
+using PensionActoDetItem_M = FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO;
+using PensionActoEL_M = FendaNo.Modelo.PE.TO.PensionActoEL_M_TO;
+using PensionDatosGenerales_M = FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO;
+using PensionRecurso_M = FendaNo.Modelo.PE.TO.PensionRecurso_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -210,7 +214,7 @@ namespace EvbeLio.PE.Proceso
         /// Returns the users the act can be assigned to next. Which users depends on whether the
         /// next step goes to the sustanciador, to GALBEDEX, or to the step's own user object.
         /// </summary>
-        public List<EvbeLio.PE.Modelo.Usuario_MH> CargarListaAsignarA(decimal codPensionActo)
+        public List<FendaNo.Modelo.PE.TO.Usuario_MH_TO> CargarListaAsignarA(decimal codPensionActo)
         {
             PensionActo_MPE pensionActo = _pensionActoBD.SeleccionarPensionActo(codPensionActo);
             if (pensionActo == null)
@@ -421,7 +425,7 @@ namespace EvbeLio.PE.Proceso
             {
                 using (ReportePrc reportePrc = new ReportePrc(Motor))
                 {
-                    EvbeLio.PE.Modelo.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
+                    FendaNo.Modelo.PE.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
                     if (peticionArchivo == null || peticionArchivo.ESTADO != "T")
                         throw new ApplicationException("El acto administrativo no ha terminado satisfactoriamente su ejecución");
 
@@ -507,7 +511,7 @@ namespace EvbeLio.PE.Proceso
             {
                 using (ReportePrc reportePrc = new ReportePrc(Motor))
                 {
-                    EvbeLio.PE.Modelo.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
+                    FendaNo.Modelo.PE.PeticionArchivo_M peticionArchivo = reportePrc.SeleccionarPeticionArchivo(codPeticion);
                     if (peticionArchivo != null)
                     {
                         string nombreArchivoActual = peticionArchivo.NOMBREARCHIVOCORTO;

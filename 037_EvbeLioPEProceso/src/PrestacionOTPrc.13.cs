@@ -10,6 +10,17 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
+using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
+using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
+using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
+using FendaNo.Modelo.Particular.PE;
+using EnumTipoPrestacion = EvbeLio.PE.Modelo.EnumTipoPrestacion;
+using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

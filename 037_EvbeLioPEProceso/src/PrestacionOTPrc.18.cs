@@ -14,6 +14,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using ObservacionReversarNomina = EvbeLio.PE.Modelo.ObservacionReversarNomina;
+using ReversoProcesoPensionViewModel = EvbeLio.PE.Modelo.ReversoProcesoPensionViewModel;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Particular.PE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -3,13 +3,19 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Proceso;
-using EvbeLio.TL.Modelo;
 
 using System.Linq.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -331,12 +337,12 @@ namespace EvbeLio.PE.Proceso
             return Motor.Seguridad.Encriptar("EDITAR") == OP;
         }
 
-        private List<EvbeLio.PE.Modelo.PrestacionObs_MPE> DatosListaObservacionEmpleadoOT(decimal codPrestacion)
+        private List<FendaNo.Modelo.PE.PrestacionObs_MPE> DatosListaObservacionEmpleadoOT(decimal codPrestacion)
         {
-            List<EvbeLio.PE.Modelo.PrestacionObs_MPE> datosListaObservacionEmpleadoOT;
+            List<FendaNo.Modelo.PE.PrestacionObs_MPE> datosListaObservacionEmpleadoOT;
 
             if (codPrestacion <= 0)
-                datosListaObservacionEmpleadoOT = new List<EvbeLio.PE.Modelo.PrestacionObs_MPE>();
+                datosListaObservacionEmpleadoOT = new List<FendaNo.Modelo.PE.PrestacionObs_MPE>();
             else
             {
                 using (PrestacionPrc prc = new PrestacionPrc(Motor))

@@ -1,11 +1,7 @@
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Valiosa;
-using EvbeLio.PE.Modelo.Valiosa.PQVRS;
-using EvbeLio.PE.Proceso.Valiosa.PQVRS;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.Valiosa.PQVRS;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.FM.BD;
@@ -13,10 +9,14 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Proceso.Valiosa.PQVRS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

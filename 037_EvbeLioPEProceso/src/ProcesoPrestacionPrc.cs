@@ -11,6 +11,20 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.Modelo.Particular.PE;
+using CausaRetiro_MPP = EvbeLio.PE.Modelo.CausaRetiro_MPP;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using HistoriaSalarialListas = EvbeLio.PE.Modelo.HistoriaSalarialListas;
+using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
+using CrearViewModel = FendaNo.Modelo.PE.TO.CrearViewModel_TO;
+using DesistirViewModel = FendaNo.Modelo.PE.TO.DesistirViewModel_TO;
+using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
+using PrestacionInfo = FendaNo.Modelo.PE.TO.PrestacionInfo_TO;
+using ProcesoPrestacionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionFiltroViewModel_TO;
+using ExisteResponse = FendaNo.Modelo.PE.TO.ExisteResponse_TO;
+using UsuarioExterno_MH = EvbeLio.HG.Modelo.UsuarioExterno_MH;
 
 namespace EvbeLio.PE.Proceso
 {
