@@ -199,7 +199,7 @@ namespace EvbeLio.Rpt.PP
                                 // Progress is reported on the first row and on every 500th row,
                                 // not on every row.
                                 if ((iLineasDetalle == 1) || (iLineasDetalle % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + iLineasDetalle.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iLineasDetalle.ToString());
 
                                 sPlano_Detalles.Clear();
                                 sPlano_Detalles.Append(iAnio.ToString() + sdelimitador);
@@ -246,12 +246,12 @@ namespace EvbeLio.Rpt.PP
                             // detail line. The request is marked Terminada either way.
                             if (iLineasDetalle > 0)
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                                 cArchivoPlanoWF.TerminarGeneracionArchivo();
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                                 cArchivoPlanoWF.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
                             }
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
                         catch (ApplicationException aex)
                         {
@@ -282,7 +282,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
         }
 

@@ -115,7 +115,7 @@ namespace EvbeLio.Rpt.PP
                                 iLineaDetalle++;
                                 // Progress is written every 500 rows.
                                 if ((iLineaDetalle == 0) || (iLineaDetalle % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + iLineaDetalle.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iLineaDetalle.ToString());
 
                                 // Formatea a formato corto los campos de las fechas
                                 string sFecha = DateTime.Parse(lectEncabezado.GetValue(5).ToString()).ToShortDateString();
@@ -145,12 +145,12 @@ namespace EvbeLio.Rpt.PP
                     // saved. The request still ends as Terminada.
                     if (iLineaDetalle > 0)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -188,7 +188,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Parses the XML again on each call and takes the iIndex-th Param under the first

@@ -56,7 +56,7 @@ namespace EvbeLio.Rpt.PP
 
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (IDbConnection conn = cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -140,11 +140,11 @@ namespace EvbeLio.Rpt.PP
 
                             // The file is finished and stored even when no rows were read, so it
                             // may hold only the header.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             prcHerramientas.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
                     }
                 }
@@ -165,7 +165,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Parses the XML again on each call. Type "F" yields a DateTime parsed as yyyy/MM/dd in

@@ -102,7 +102,7 @@ namespace EvbeLio.Rpt.PP
                                 contadorTr += 1;
                                 // Status is written at row 1 and then at every 500th row (500,
                                 // 1000, ...), not on each row.
-                                if ((contadorTr == 1) || (contadorTr % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "En Proceso Detalle - Fila: " + contadorTr.ToString());
+                                if ((contadorTr == 1) || (contadorTr % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + contadorTr.ToString());
 
                                 sbLinea.Clear();
                                 sbLinea.Append(dr[0].ToString() + strSepara);
@@ -142,14 +142,14 @@ namespace EvbeLio.Rpt.PP
 
                         if (contadorTr > 0)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             // The file is finished before InsertarArchivoPlano stores it.
                             prcHerramientas.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         }
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ProcesoGeneracionTerminadoOK, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -158,7 +158,7 @@ namespace EvbeLio.Rpt.PP
                 // the error state with the full exception text.
                 UtilHG.EventoCatch(ex);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ProcesoGeneracionTerminadoError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -180,7 +180,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

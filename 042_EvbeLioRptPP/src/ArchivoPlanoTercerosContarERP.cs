@@ -133,7 +133,7 @@ namespace EvbeLio.Rpt.PP
 
                             // SQL Server joins strings with '+' instead of '||'. The replacement
                             // covers the whole command text.
-                            if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.MSSQLSERVER))
+                            if (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient))
                             {
                                 cmbTabla.CommandText = cmbTabla.CommandText.Replace("||", "+");
                             }
@@ -151,7 +151,7 @@ namespace EvbeLio.Rpt.PP
                                 contadorTr += 1;
                                 // Status is written at row 1 and then at every 500th row (500,
                                 // 1000, ...).
-                                if ((contadorTr == 1) || (contadorTr % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "En Proceso Detalle - Fila: " + contadorTr.ToString());
+                                if ((contadorTr == 1) || (contadorTr % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + contadorTr.ToString());
                                 string stipoDoc = dr[15].ToString().ToUpper();
                                 sbLinea.Clear();
                                 // NULL columns come out as empty text because DBNull.ToString()
@@ -204,14 +204,14 @@ namespace EvbeLio.Rpt.PP
 
                         if (contadorTr > 0)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             // The file is finished before InsertarArchivoPlano stores it.
                             prcHerramientas.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         }
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ProcesoGeneracionTerminadoOK, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -220,7 +220,7 @@ namespace EvbeLio.Rpt.PP
                 // the error state with the full exception text.
                 UtilHG.EventoCatch(ex);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ProcesoGeneracionTerminadoError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -242,7 +242,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.IniciaGeneracion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

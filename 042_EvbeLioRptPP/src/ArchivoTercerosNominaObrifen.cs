@@ -104,7 +104,7 @@ namespace EvbeLio.Rpt.PP
                     using (var txSQL = Motor.CrearCommand(cnBD))
                     {
                         //INICIALIZACION
-                        txSQL.CommandText = "SELECT" + ( (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE)) ? " DISTINCT " : string.Empty) + @"
+                        txSQL.CommandText = "SELECT" + ( (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle)) ? " DISTINCT " : string.Empty) + @"
                                                   '0000' CAMPO2INICIAL,
                                                   '00' CAMPO3INICIAL,
                                                   '01' CAMPO4INICIAL,
@@ -128,7 +128,7 @@ namespace EvbeLio.Rpt.PP
                         // joined match and write one header line per row. Oracle gets DISTINCT
                         // above; other engines get this GROUP BY over the selected constants.
                         // Change the two branches together.
-                        if (!Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE))
+                        if (!Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle))
                             txSQL.CommandText += " group by '0000','00','01','1' ";
 
                         Motor.ValorParam(txSQL, "FechaIni", P_FECHA_INI);
@@ -147,7 +147,7 @@ namespace EvbeLio.Rpt.PP
                                 // progress count. The header comes first, so only the header can
                                 // reach 1. The later sections report only at multiples of 500.
                                 if (iLinea == 1 || (iLinea % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Archivo Inicio - Fila: " + iLinea.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Inicio - Fila: " + iLinea.ToString());
 
                                 sLineaResp.Clear();
 
@@ -211,7 +211,7 @@ namespace EvbeLio.Rpt.PP
                                                   dn.COMPLEMENTO CAMPO26TERCERO,
                                                   EM.TELEFONO CAMPO27TERCERO,
                                                   EMVU.EMAIL CAMPO28TERCERO,
-                                                  " + Motor.Sql.ConvCharConFormato("(em.fechanacimiento) ", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE))? "112" : "yyyymmdd" ) + @" CAMPO29TERCERO,
+                                                  " + Motor.Sql.ConvCharConFormato("(em.fechanacimiento) ", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle))? "112" : "yyyymmdd" ) + @" CAMPO29TERCERO,
                                                   '1' CAMPO32TERCERO,
                                                   EM.MOVIL CAMPO33TERCERO,
                                                   V.NUMVINCULACION
@@ -242,7 +242,7 @@ namespace EvbeLio.Rpt.PP
                                                   dn.COMPLEMENTO, 
                                                   EM.TELEFONO, 
                                                   EMVU.EMAIL, 
-                                                  " + Motor.Sql.ConvCharConFormato("(em.fechanacimiento) ", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE)) ? "112" : "yyyymmdd") + @",
+                                                  " + Motor.Sql.ConvCharConFormato("(em.fechanacimiento) ", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle)) ? "112" : "yyyymmdd") + @",
                                                   EM.MOVIL,
                                                   V.NUMVINCULACION";
 
@@ -267,7 +267,7 @@ namespace EvbeLio.Rpt.PP
                                 iLinea = iLinea + 1;
 
                                 if (iLinea == 1 || (iLinea % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Archivo Tercero - Fila: " + iLinea.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Tercero - Fila: " + iLinea.ToString());
 
                                 sLineaResp.Clear();
 
@@ -422,7 +422,7 @@ namespace EvbeLio.Rpt.PP
                                                   EM.MOVIL CAMPO40CLIENTE,
                                                   '' CAMPO41CLIENTE,
                                                   '' CAMPO42CLIENTE,
-                                                  EMVU.EMAIL CAMPO43CLIENTE," + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE)) ? "112" : "yyyymmdd") + @" CAMPO44CLIENTE,
+                                                  EMVU.EMAIL CAMPO43CLIENTE," + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle)) ? "112" : "yyyymmdd") + @" CAMPO44CLIENTE,
                                                   '' CAMPO45CLIENTE,
                                                   '' CAMPO46CLIENTE,
                                                   '' CAMPO47CLIENTE,
@@ -470,7 +470,7 @@ namespace EvbeLio.Rpt.PP
                                                   dn.COMPLEMENTO, 
                                                   EM.TELEFONO, 
                                                   EMVU.EMAIL, 
-                                                  " + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE)) ? "112" : "yyyymmdd") + @",
+                                                  " + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle)) ? "112" : "yyyymmdd") + @",
                                                   EM.MOVIL,
                                                   V.NUMVINCULACION";
 
@@ -492,7 +492,7 @@ namespace EvbeLio.Rpt.PP
                                                 iLinea = iLinea + 1;
 
                                                 if (iLinea == 1 || (iLinea % 500) == 0)
-                                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Archivo Cliente - Fila: " + iLinea.ToString());
+                                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + iLinea.ToString());
 
                                                 sLineaCollect.Clear();
                                                 //Llenado automatico
@@ -630,7 +630,7 @@ namespace EvbeLio.Rpt.PP
                                                   EM.MOVIL CAMPO24PROVEE2,
                                                   '' CAMPO25PROVEE,
                                                   '' CAMPO26PROVEE,
-                                                  EMVU.EMAIL CAMPO27PROVEE," + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE)) ? "112" : "yyyymmdd") + @" CAMPO25PROVEE2,
+                                                  EMVU.EMAIL CAMPO27PROVEE," + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle)) ? "112" : "yyyymmdd") + @" CAMPO25PROVEE2,
                                                   '000.00' CAMPO29PROVEE,
                                                   '0000000000000.00' CAMPO31PROVEE2,
                                                   '0' CAMPO32PROVEE2,
@@ -673,7 +673,7 @@ namespace EvbeLio.Rpt.PP
                                                   EM.MOVIL,
                                                   V.NUMVINCULACION,
                                                   B.CODBANCO,
-                                                  " + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE)) ? "112" : "yyyymmdd") + @",
+                                                  " + Motor.Sql.ConvCharConFormato("(V.FECHAINGRESOEMPRESA)", (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle)) ? "112" : "yyyymmdd") + @",
                                                   B.NUMCUENTA,
                                                   b.codcuentatipo";
 
@@ -691,7 +691,7 @@ namespace EvbeLio.Rpt.PP
                                                 iLinea = iLinea + 1;
 
                                                 if (iLinea == 1 || (iLinea % 500) == 0)
-                                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Archivo Proveedores 2 - Fila: " + iLinea.ToString());
+                                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Proveedores 2 - Fila: " + iLinea.ToString());
 
                                                 sLineaCollect.Clear();
                                                 //Llenado automatico
@@ -857,7 +857,7 @@ namespace EvbeLio.Rpt.PP
                                                 iLinea = iLinea + 1;
 
                                                 if (iLinea == 1 || (iLinea % 500) == 0)
-                                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Archivo Proveedores - Fila: " + iLinea.ToString());
+                                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Proveedores - Fila: " + iLinea.ToString());
 
                                                 sLineaCollect.Clear();
                                                 //Llenado automatico
@@ -917,7 +917,7 @@ namespace EvbeLio.Rpt.PP
                     using (var txSQL = Motor.CrearCommand(cnBD))
                     {
                         //FINAL
-                        txSQL.CommandText = "SELECT " + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE) ? " DISTINCT " : string.Empty) + @"
+                        txSQL.CommandText = "SELECT " + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? " DISTINCT " : string.Empty) + @"
                                                   '9999' CAMPO2INICIAL,
                                                   '00' CAMPO3INICIAL,
                                                   '01' CAMPO4INICIAL,
@@ -939,7 +939,7 @@ namespace EvbeLio.Rpt.PP
                         // Without DISTINCT or grouping, the trailer query would return one row per
                         // joined match, as with the header. Like the header, it is written only
                         // when at least one employee matches.
-                        if (!Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE)) 
+                        if (!Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle)) 
                             txSQL.CommandText += " group by '99999' ,'00' ,'01' ,'1' ";
 
                         Motor.ValorParam(txSQL, "FechaIni", P_FECHA_INI);
@@ -953,7 +953,7 @@ namespace EvbeLio.Rpt.PP
                                 iLinea = iLinea + 1;
 
                                 if (iLinea == 1 || (iLinea % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Archivo Inicio - Fila: " + iLinea.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Inicio - Fila: " + iLinea.ToString());
 
                                 sLineaResp.Clear();
 
@@ -979,9 +979,9 @@ namespace EvbeLio.Rpt.PP
 
                     // File generation is ended before the insert, so the stored file holds every
                     // line. Terminado is set only after InsertarArchivoPlano returns.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, CodPeticion, "txt");
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
@@ -1052,7 +1052,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
             // Replaces the PeticionBD created in the constructor, using the same Motor.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
     }
 }

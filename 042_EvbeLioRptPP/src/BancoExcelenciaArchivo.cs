@@ -12,6 +12,7 @@ using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.Rpt.PP
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Writes the header line, then one line per retirement or vacancy, then overwrites the record
     /// count. The request status is updated as each step completes.
@@ -128,7 +129,7 @@ namespace EvbeLio.Rpt.PP
                                 // Status is written on row 1 and then every 500 rows (500, 1000,
                                 // …), so the request shows progress without one update per row.
                                 if (numFila == 1 || numFila % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, string.Format("Procesando registro. NumFila={0} ", numFila));
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, string.Format("Procesando registro. NumFila={0} ", numFila));
 
                                 sb.Clear();
 
@@ -195,26 +196,26 @@ namespace EvbeLio.Rpt.PP
                             {
                                 // The count is overwritten before this point so the stored file
                                 // already holds the final total.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                                 prcHerramientas.TerminarGeneracionArchivo();
 
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Inserta Archivo");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
                             }
                             // This is reached for both empty and non-empty results. Only a thrown
                             // exception leads to NoGenerado.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generado, "Archivo Terminado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
                     }
                     catch (ApplicationException ex)
                     {
                         //Actualiza Peticion a estado=No Generado.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.NoGenerado, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     catch (Exception ex)
                     {
                         //Actualiza Peticion a estado=No Generado.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.NoGenerado, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     finally
                     {
@@ -243,7 +244,7 @@ namespace EvbeLio.Rpt.PP
             // prcHerramientas are null. The request is marked EnEjecucion before the parameter XML
             // is read.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // Parameter 0 of the request is the cut-off date and parameter 1 is the report type, 1
             // or 2.
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);

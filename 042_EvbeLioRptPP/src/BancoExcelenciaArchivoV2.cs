@@ -186,7 +186,7 @@ namespace EvbeLio.Rpt.PP
                                             // The status is refreshed on the first record and then
                                             // on every 500th: 1, 500, 1000 and so on.
                                             if (iNumReg == 1 || iNumReg % 500 == 0)
-                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Procesando registros.. ");
+                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Procesando registros.. ");
 
                                             oLinea.Clear();
 
@@ -252,7 +252,7 @@ namespace EvbeLio.Rpt.PP
                                         iNumReg++;
 
                                         if (iNumReg == 1 || iNumReg % 500 == 0)
-                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Procesando registros.. ");
+                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Procesando registros.. ");
 
                                         oLinea.Clear();
 
@@ -315,23 +315,23 @@ namespace EvbeLio.Rpt.PP
                         // inserted.
                         if (iNumReg > 0)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             prcHerramientas.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
                         }
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ACABOOK, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     }
                     catch (ApplicationException Excepcion)
                     {
                         // Errors are not rethrown. The caller sees a failure only as a CANCELADO
                         // request carrying the message built by EventoCatch.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.CANCELADO, UtilHGPrc.EventoCatch(Motor, Excepcion, sModulo, (sEspacioNombres + "." + sNombreClase)));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Cancelado, UtilHGPrc.EventoCatch(Motor, Excepcion, sModulo, (sEspacioNombres + "." + sNombreClase)));
                     }
                     catch (Exception e)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.CANCELADO, UtilHGPrc.EventoCatch(Motor, e, sModulo, (sEspacioNombres + "." + sNombreClase)));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Cancelado, UtilHGPrc.EventoCatch(Motor, e, sModulo, (sEspacioNombres + "." + sNombreClase)));
                     }
                     finally
                     {
@@ -363,7 +363,7 @@ namespace EvbeLio.Rpt.PP
 
             // The status is set to PROCESANDO before the request XML is read. An exception from
             // deserialization leaves Inicializar without reaching the lines below.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // Parameter 0 of the request holds the report type and parameter 1 holds the cut date.
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
@@ -706,7 +706,7 @@ namespace EvbeLio.Rpt.PP
                 // The message carries the running count, for example "Procesando registros...
                 // (1500)".
                 if (iNumReg == 1 || iNumReg % 500 == 0)
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, $"Procesando registros... ({iNumReg})");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, $"Procesando registros... ({iNumReg})");
 
                 // ---------- Línea ----------
                 oLinea.Clear();

@@ -172,7 +172,7 @@ namespace EvbeLio.Rpt.PP
                                         Registros++;
                                         // Updates the request state once per written line, so
                                         // large files cost one state update per line.
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_PROCESANDO, "Procesando registros.. ");
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Procesando registros.. ");
 
                                         oCadenaTest = new StringBuilder();
 
@@ -233,7 +233,7 @@ namespace EvbeLio.Rpt.PP
                                 else if (numValorPorc == 2)
                                 {
                                     Registros++;
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_PROCESANDO, "Procesando registros.. ");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Procesando registros.. ");
 
                                     oCadenaTest = new StringBuilder();
 
@@ -286,25 +286,25 @@ namespace EvbeLio.Rpt.PP
                         // The request is still marked finished without a stored file.
                         if (Registros > 0)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_PROCESANDO, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             prcHerramientas.TerminarGeneracionArchivo();
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_PROCESANDO, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
                         }
                         #endregion
 
                         #region 6. Mensaje terminacion
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_TERMINADO, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         #endregion
                     }
                     catch (ApplicationException oApplicationException)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_ERROR, UtilHGPrc.EventoCatch(Motor, oApplicationException, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, oApplicationException, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     catch (Exception ex)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_ERROR, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     finally
                     {
@@ -328,7 +328,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVO_PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
 
             prcHerramientas = new HerramientasReportes(Motor);

@@ -183,7 +183,7 @@ namespace EvbeLio.Rpt.PP
                 // Only a run in state P is processed. Otherwise the request is rejected and
                 // nothing is deleted or written.
                 if (sNomEstado != "P")
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Rechazado, "El proceso de nomina " + cod_nomina + " NO se encuentra en estado P (EN PROCESO)");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, "El proceso de nomina " + cod_nomina + " NO se encuentra en estado P (EN PROCESO)");
                 else
                 {
                     using (cnBD = Motor.CrearConnection())
@@ -196,7 +196,7 @@ namespace EvbeLio.Rpt.PP
 
                         // The run's earlier rows are deleted before anything is read. This keeps a
                         // rerun from leaving duplicates, and the rows are rebuilt from scratch.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnLinea, "Borrando Datos para evitar Duplicidad");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Borrando Datos para evitar Duplicidad");
                         Motor.ValorParam(dcDelDistribucionAreas, "CodNomina", cod_nomina);
                         Motor.EjecutarNoQuery(dcDelDistribucionAreas);
 
@@ -242,7 +242,7 @@ namespace EvbeLio.Rpt.PP
                                     // Progress goes to the request on the first row and on every
                                     // hundredth row.
                                     if (iFila == 1 || iFila % 100 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnLinea, "En Proceso distribución Areas - Fila: " + iFila.ToString() + "");
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso distribución Areas - Fila: " + iFila.ToString() + "");
 
                                     string numvinculacion = dr.GetValue(0).ToString();
                                     string vinculaciondet = dr.GetValue(1).ToString();
@@ -475,7 +475,7 @@ namespace EvbeLio.Rpt.PP
                                                     // Rounded to one decimal, then passed through
                                                     // Redondeo, the same way as every distributed amount
                                                     // here.
-                                                    valorDistribuido = Redondeo(Math.Round(valorDistribuido, 1));
+                                                    valorDistribuido = Redondeo(Math.Round(valorDistribuido, 1), 3, 1);
 
                                                     lstDistribucion.Add(new DistribucionArea_MPP
                                                     {
@@ -529,7 +529,7 @@ namespace EvbeLio.Rpt.PP
 
                                                     decimal porcentaje = decimal.Parse(nov.Valor) / sumatoriaConceptoReal;
                                                     valorDistribuido = valorLiquidacion * porcentaje;
-                                                    valorDistribuido = Redondeo(Math.Round(valorDistribuido, 1));
+                                                    valorDistribuido = Redondeo(Math.Round(valorDistribuido, 1), 3, 1);
                                                     lstDistribucion.Add(new DistribucionArea_MPP
                                                     {
                                                         NUMVINCULACION = decimal.Parse(rowLiqem["NUMVINCULACION"].ToString()),
@@ -578,7 +578,7 @@ namespace EvbeLio.Rpt.PP
 
                                                     decimal porcentaje = decimal.Parse(nov.Valor) / vlr_liquidacionHorasEx;
                                                     valorDistribuido = valorLiquidacion * porcentaje;
-                                                    valorDistribuido = Redondeo(Math.Round(valorDistribuido, 1));
+                                                    valorDistribuido = Redondeo(Math.Round(valorDistribuido, 1), 3, 1);
                                                     lstDistribucion.Add(new DistribucionArea_MPP
                                                     {
                                                         NUMVINCULACION = decimal.Parse(rowLiqem["NUMVINCULACION"].ToString()),
@@ -621,7 +621,7 @@ namespace EvbeLio.Rpt.PP
                                                 {
                                                     decimal porcentaje = 100;
                                                     decimal vlr_limpioIndependientemente = ((decimal.Parse(nov.Valor) * porcentaje) / 100);
-                                                    vlr_limpioIndependientemente = Redondeo(Math.Round(vlr_limpioIndependientemente, 1));
+                                                    vlr_limpioIndependientemente = Redondeo(Math.Round(vlr_limpioIndependientemente, 1), 3, 1);
 
                                                     SecuenciaDistribucion = SecuenciaDistribucion + 1;
                                                     lstDistribucion.Add(new DistribucionArea_MPP
@@ -682,7 +682,7 @@ namespace EvbeLio.Rpt.PP
                                                     limpia = ((valorLiquidacion) * valoresDistribucionArea.Porcentaje) / 100;
                                                 }
 
-                                                limpia = Redondeo(Math.Round(limpia, 1));
+                                                limpia = Redondeo(Math.Round(limpia, 1), 3, 1);
                                                 SumValorDistribuido += limpia;
 
 
@@ -1182,7 +1182,7 @@ WHERE LIQ.CODNOMINA = {Motor.Sql.Cadena(CodNomina)} AND LIQ.NUMVINCULACION= {Num
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnLinea, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

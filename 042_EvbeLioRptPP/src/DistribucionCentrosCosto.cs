@@ -146,7 +146,7 @@ namespace EvbeLio.Rpt.PP
                 // returns before anything is deleted or written; the finally block still runs.
                 if (sEstNomina != "P")
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Cancelada, "El proceso de nomina " + sCodNomina + " NO se encuentra en estado P (EN PROCESO)");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Cancelado, "El proceso de nomina " + sCodNomina + " NO se encuentra en estado P (EN PROCESO)");
                     return;
                 }
 
@@ -159,7 +159,7 @@ namespace EvbeLio.Rpt.PP
                     // The payroll's previous distribution is deleted before anything is computed,
                     // so a rerun replaces rows instead of adding duplicates. It comes after the
                     // state check, so a payroll not in state P keeps its stored rows.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Borrando Datos para evitar Duplicidad");//necesario 
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Borrando Datos para evitar Duplicidad");//necesario 
                     Motor.ValorParam(dcDelDistribucionCentrosCostos, "CodNomina", sCodNomina);
                     Motor.EjecutarNoQuery(dcDelDistribucionCentrosCostos);
 
@@ -200,7 +200,7 @@ namespace EvbeLio.Rpt.PP
                             numRegistro++;
                             // Progress is reported on the first row and on every 100th row.
                             if (numRegistro == 1 || (numRegistro % 100) == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso distribución centro costo - Fila: " + numRegistro);
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso distribución centro costo - Fila: " + numRegistro);
 
                             string NumVinculacion = drDatosCentroCosto.GetValue(0).ToString();
                             string VinculacionDet = drDatosCentroCosto.GetValue(1).ToString();
@@ -889,10 +889,10 @@ namespace EvbeLio.Rpt.PP
                     }
                     prcHerramienta.TerminarGeneracionArchivo();
                     prcHerramienta.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizada, "Proceso Terminado con errores");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Proceso Terminado con errores");
                 }
                 else
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizada, "Proceso Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Proceso Terminado");
             }
             catch (Exception e)
             {
@@ -900,7 +900,7 @@ namespace EvbeLio.Rpt.PP
                 // errors, and database errors outside the insert. The request ends as ConError
                 // with the full exception text.
                 UtilHG.EventoCatch(e);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -1332,7 +1332,7 @@ WHERE LIQ.CODNOMINA = {0} AND LIQ.NUMVINCULACION= {1}
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
         private object ResultadoParametro(int iIndex)

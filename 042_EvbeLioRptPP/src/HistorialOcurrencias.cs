@@ -181,13 +181,13 @@ namespace EvbeLio.Rpt.PP
                     // still marked finished below.
                     if (numRegistros > decimal.Zero)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuFinalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -197,7 +197,7 @@ namespace EvbeLio.Rpt.PP
                 // Any failure is logged and recorded as the request status with the full exception
                 // text. It is not rethrown, so the caller sees a normal return.
                 UtilHG.EventoCatch(exp);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuError, exp.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exp.ToString());
 
             }
             finally
@@ -227,7 +227,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

@@ -195,7 +195,7 @@ namespace EvbeLio.Rpt.PP
                                 // (1, 500, 1000, ...), which keeps status writes few on large
                                 // runs.
                                 if (iTotal == 1 || iTotal % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + iTotal.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iTotal.ToString());
                                 //0
                                 if (!dr.IsDBNull(16))
                                     FechaRegistroEPS = DateTime.Parse(dr.GetValue(16).ToString()).ToString("dd/MM/yyyy");
@@ -254,15 +254,15 @@ namespace EvbeLio.Rpt.PP
                     }
 
                     //-----Termina archivo
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // The file is closed and stored even when no row matched, so an empty range
                     // still produces a stored file.
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     //-----Inserta archivo base de datos
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -293,7 +293,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

@@ -116,7 +116,7 @@ namespace EvbeLio.Rpt.PP
                                 // Progress is reported on the first row and then on every 500th
                                 // (1, 500, 1000, ...).
                                 if (iTotal == 1 || iTotal % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + iTotal.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iTotal.ToString());
                                 //0
                                 if (!dr.IsDBNull(16))
                                     FechaRegistroEPS = DateTime.Parse(dr.GetValue(16).ToString()).ToString("dd/MM/yyyy");
@@ -228,15 +228,15 @@ namespace EvbeLio.Rpt.PP
                     if (iTotal > 0)
                     {
                         //-----Termina archivo
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
                         //-----Inserta archivo base de datos
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -267,7 +267,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

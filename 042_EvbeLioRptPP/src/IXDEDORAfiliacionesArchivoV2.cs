@@ -237,7 +237,7 @@ namespace EvbeLio.Rpt.PP
                                 // file of 1,200 rows updates the status three times (rows 1, 500
                                 // and 1000).
                                 if (dRegistros == 1 || dRegistros % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "En Proceso Detalle - Fila: " + dRegistros.ToString()); ;
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dRegistros.ToString()); ;
 
                                 // Appointment date (16) and possession date (17) are optional. A
                                 // null gives an empty field rather than a parse error, and dates
@@ -341,15 +341,15 @@ namespace EvbeLio.Rpt.PP
                     // still closed as finished.
                     if (dRegistros > 0)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
                         //Guardar en Base de Datos
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petCerrada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     #endregion
                 }
             }
@@ -358,7 +358,7 @@ namespace EvbeLio.Rpt.PP
                 // Any failure is logged, and the request is marked excepted with the full
                 // exception text. Nothing is rethrown, so the caller sees no error.
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
-                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petExceptuada, ex.ToString());
+                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -377,7 +377,7 @@ namespace EvbeLio.Rpt.PP
             bdPeticion = new PeticionBD(Motor);
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reads the request parameter at position iIndex under PeticionReporte/Params, parsing the

@@ -155,7 +155,7 @@ namespace EvbeLio.Rpt.PP
 
                                 // The status is updated on row 1 and on every 500th row.
                                 if (dRegistros == 1 || dRegistros % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "En Proceso Detalle - Fila: " + dRegistros.ToString()); ;
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dRegistros.ToString()); ;
 
                                 if (!drEmp.IsDBNull(16))
                                     dFechaNominaA = DateTime.Parse(drEmp.GetValue(16).ToString()).ToString("dd/MM/yyyy");
@@ -212,16 +212,16 @@ namespace EvbeLio.Rpt.PP
                     #region Finalizar Archivo
                     //NOTA: En caso de que no existan datos generar un archivo vacio
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         // This also runs with zero rows, so an empty file is finished, stored and
                         // the request closed.
                         prcHerramientas.TerminarGeneracionArchivo();
 
                         //Guardar en Base de Datos
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petCerrada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     #endregion
                 }
             }
@@ -230,7 +230,7 @@ namespace EvbeLio.Rpt.PP
                 // Failures are logged, and the request is marked excepted with the full exception
                 // text. Nothing is rethrown.
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
-                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petExceptuada, ex.ToString());
+                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -249,7 +249,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.petEnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reads parameter iIndex under PeticionReporte/Params on each call. "F" values must be

@@ -153,7 +153,7 @@ namespace EvbeLio.Rpt.PP
 								// Progress is reported on row 1 and every 500th row (1, 500,
 								// 1000...), avoiding a database write per row.
 								if (NumRegistros == 1 || NumRegistros % 500 == 0)
-									bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + NumRegistros.ToString());
+									bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumRegistros.ToString());
 
 								// Dates go through their string form and are written dd/MM/yyyy. A
 								// NULL date becomes an empty field so the field count stays fixed.
@@ -242,10 +242,10 @@ namespace EvbeLio.Rpt.PP
 					// The file is closed before it is attached to the request. Terminado is set
 					// only after the attach returns; a failure in either step reaches the catch
 					// and leaves the request Abortado.
-					bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+					bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 					prcHerramientas.TerminarGeneracionArchivo();
 
-					bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+					bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase, this.CodPeticion, "TXT", null);
 
 					bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -254,7 +254,7 @@ namespace EvbeLio.Rpt.PP
 			catch (Exception e)
 			{
 				UtilHG.EventoCatch(e);
-				bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Abortado, e.ToString());
+				bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Error, e.ToString());
 			}
 			finally
 			{
@@ -281,7 +281,7 @@ namespace EvbeLio.Rpt.PP
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+			bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 		}
 
 		/// <summary>

@@ -149,7 +149,7 @@ namespace EvbeLio.Rpt.PP
 								NumRegistros++;
 								// Progress is reported on row 1 and every 500th row.
 								if (NumRegistros == 1 || NumRegistros % 500 == 0)
-									bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + NumRegistros.ToString());
+									bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumRegistros.ToString());
 
 								if (!drdResultadoConsulta.IsDBNull(9))
 									Fecha1 = DateTime.Parse(drdResultadoConsulta.GetValue(9).ToString()).ToString("dd/MM/yyyy");
@@ -249,10 +249,10 @@ namespace EvbeLio.Rpt.PP
 					// still ends as Terminado.
 					if (NumRegistros > 0)
 					{
-						bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+						bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 						prcHerramientas.TerminarGeneracionArchivo();
 
-						bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+						bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 						prcHerramientas.InsertarArchivoPlano(bArchivoBase, this.CodPeticion, "TXT", null);
 					}
 
@@ -262,7 +262,7 @@ namespace EvbeLio.Rpt.PP
 			catch (Exception e)
 			{
 				UtilHG.EventoCatch(e);
-				bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Abortado, e.ToString());
+				bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Error, e.ToString());
 			}
 			finally
 			{
@@ -286,7 +286,7 @@ namespace EvbeLio.Rpt.PP
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+			bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 		}
 
 		/// <summary>

@@ -157,7 +157,7 @@ namespace EvbeLio.Rpt.PP
                             iConsecutivo++;
                             // Progress is reported once every 500 rows.
                             if (iConsecutivo == 0 || iConsecutivo % 500 == 0)
-                                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.PROC, "En Proceso Detalle - Fila: " + iConsecutivo.ToString());
+                                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iConsecutivo.ToString());
 
                             // Dates go to text and are parsed back under the current culture
                             // before being written as dd/MM/yyyy. This relies on Parse reading
@@ -283,16 +283,16 @@ namespace EvbeLio.Rpt.PP
                 // still ends as TERM.
                 if (iConsecutivo > 0)
                 {
-                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.PROC, "Termina Generacion de Archivo");
+                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     this.prcHerramientas.TerminarGeneracionArchivo();
 
-                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.PROC, "Inserta Archivo");
+                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     this.prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT", null);
 
                 }
 
-                this.bdPeticion.CambiarEstado(Convert.ToInt64(this.CodPeticion), enumPeticionEstado.TERM, "Archivo Terminado");
+                this.bdPeticion.CambiarEstado(Convert.ToInt64(this.CodPeticion), enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception e)
             {
@@ -300,7 +300,7 @@ namespace EvbeLio.Rpt.PP
                 // status. It is not rethrown, so a thread started through Ejecutar(object) ends
                 // normally.
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(e);
-                this.bdPeticion.CambiarEstado(Convert.ToInt64(this.CodPeticion), enumPeticionEstado.ERROR, e.ToString());
+                this.bdPeticion.CambiarEstado(Convert.ToInt64(this.CodPeticion), enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -336,7 +336,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROC, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

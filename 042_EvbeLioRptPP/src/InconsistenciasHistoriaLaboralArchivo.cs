@@ -58,7 +58,7 @@ namespace EvbeLio.Rpt.PP
 
                 // Sets the same status text as Inicializar, so the request shows as starting again
                 // when execution actually begins.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
                 using (IDbConnection tempCon = cnBD = Motor.CrearConnection())
                 {
@@ -90,7 +90,7 @@ namespace EvbeLio.Rpt.PP
 
                         using (IDataReader dbReader = dbCommand.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "En Proceso...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
 
                             while (dbReader.Read())
                             {
@@ -137,14 +137,14 @@ namespace EvbeLio.Rpt.PP
 
                     // Closing and storing are not conditional on the row count here, unlike the
                     // semicolon reports.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuFinalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
 
@@ -153,7 +153,7 @@ namespace EvbeLio.Rpt.PP
             {
 
                 UtilHG.EventoCatch(exp);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuError, exp.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exp.ToString());
 
             }
             finally
@@ -182,7 +182,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

@@ -129,7 +129,7 @@ namespace EvbeLio.Rpt.PP
                                     // Status is updated on row 1 and then every 500 rows (500,
                                     // 1000, …) to limit writes to the request table.
                                     if (numRegistros == decimal.One || numRegistros % new decimal(500) == decimal.Zero)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "En Proceso Detalle - Fila: " + numRegistros.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + numRegistros.ToString());
                                     sbLinea.Clear();
                                     sbLinea.Append(dtReader2.GetValue(0)?.ToString() + PuntoComa);
                                     sbLinea.Append(dtReader2.GetValue(1).ToString() + PuntoComa);
@@ -157,13 +157,13 @@ namespace EvbeLio.Rpt.PP
                         // is still marked finished below.
                         if (numRegistros > decimal.Zero)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             prcHerramientas.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
                         }
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuFinalizado, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -173,7 +173,7 @@ namespace EvbeLio.Rpt.PP
                 // Any failure is logged and recorded as the request status with the full exception
                 // text. It is not rethrown.
                 UtilHG.EventoCatch(exp);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuError, exp.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exp.ToString());
 
             }
             finally
@@ -203,7 +203,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enuEjecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

@@ -175,14 +175,14 @@ namespace EvbeLio.Rpt.PP {
 						// otherwise. When the collection is empty, Split returns one empty
 						// element, so the header still gets one empty cell while the IN list is
 						// empty.
-						string[] arrayCol = Motor.Certificado.TipoBD.Equals(EnumTipoBD.MYSQL) ? seleccionCol.Split(',') : columnaCol.Split(',');
+						string[] arrayCol = Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? seleccionCol.Split(',') : columnaCol.Split(',');
 						
 						for(int i = 0; i < arrayCol.Length; i++)
 						{
                             // Quote and bracket characters are turned into spaces, not removed, so
                             // a code C01 becomes the header cell " C01 ". An escaped pair becomes
                             // two spaces.
-                            sb.Append((Motor.Certificado.TipoBD.Equals(EnumTipoBD.MYSQL) ? arrayCol[i].Replace('\'', ' ') :  arrayCol[i].Replace('[',' ').Replace(']',' ')) + sSeparador);
+                            sb.Append((Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? arrayCol[i].Replace('\'', ' ') :  arrayCol[i].Replace('[',' ').Replace(']',' ')) + sSeparador);
 						}
                     }
 
@@ -513,7 +513,7 @@ namespace EvbeLio.Rpt.PP {
                                                         E.EMAIL,        
                                                         E.EMAILPERSONAL
 	                                                ) T PIVOT(
-                                                        SUM(VALOR) FOR CODCONCEPTO IN  (" + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.MYSQL) ? seleccionCol : columnaCol) + @")
+                                                        SUM(VALOR) FOR CODCONCEPTO IN  (" + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? seleccionCol : columnaCol) + @")
 	                                                ) PIVOTABLE";
 
 						// Parameters are taken by position from the request XML: 0 Liquidacion, 1
@@ -648,22 +648,22 @@ namespace EvbeLio.Rpt.PP {
 				        }
 						
 						// Generando archivo
-						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINARPROCESO, "Termina Generacion de Archivo");
+						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 					    // OK is set only after TerminarGeneracionArchivo and InsertarArchivoPlano
 					    // both return. An exception in either one goes to the catch, which sets
 					    // CANCELAR instead.
 					    prcHerramientas.TerminarGeneracionArchivo();
 						
 						// Ubicando archivo
-						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINARPROCESO, "Inserta Archivo");
+						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 						prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.OK, "Archivo Terminado");
+						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
 	        } catch (Exception ex) {
 		        UtilHG.EventoCatch(ex);
-		        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.CANCELAR, ex.ToString());
+		        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             } finally {
                 if (cnBD.State == ConnectionState.Open) cnBD.Close();
             }
@@ -682,7 +682,7 @@ namespace EvbeLio.Rpt.PP {
 			// bdPeticion is rebuilt here, and the request is then set to TERMINARPROCESO
 			// "Iniciando..." using the code just stored.
 			bdPeticion		= new EVROLIN.HG.BD.PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINARPROCESO, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 		}
 		#endregion
 

@@ -245,7 +245,7 @@ namespace EvbeLio.Rpt.PP
                                 // example at rows 1, 500 and 1000, to limit writes to the request
                                 // table.
                                 if (iNumeroFila == decimal.One || iNumeroFila % new decimal(500) == 0)
-                                { bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + iNumeroFila.ToString()); }
+                                { bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iNumeroFila.ToString()); }
 
                                 //Generación de la Línea
                                 sLinea.Clear();
@@ -378,12 +378,12 @@ namespace EvbeLio.Rpt.PP
                     }
 
                     //Escritura del Archivo
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // The text file is finished before it is converted or stored, since both steps
                     // read the completed file.
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // Any format other than XLSX, case-insensitive, is stored as plain TXT. A null
                     // format throws and the request ends in Error.
                     if (sFormatoArchivo.ToUpper() == "XLSX")
@@ -417,7 +417,7 @@ namespace EvbeLio.Rpt.PP
 
                     // The request is marked Procesado only after the file has been stored. Any
                     // exception before this point leaves it in Error instead.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -450,7 +450,7 @@ namespace EvbeLio.Rpt.PP
             // parameter.
             this.oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
             // The status is changed to Procesando before Ejecutar runs.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

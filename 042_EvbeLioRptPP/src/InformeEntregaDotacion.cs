@@ -7,6 +7,7 @@ using System.Data;
 
 namespace EvbeLio.Rpt.PP
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Plain-file report of staff clothing and equipment deliveries. There is one row per delivery
     /// period and employee grouping, with one column per element.
@@ -95,7 +96,7 @@ namespace EvbeLio.Rpt.PP
                             // clause, so header order matches the pivot column order in the
                             // result. If the element table is empty, both lists stay "" and this
                             // yields a single empty entry.
-                            string[] ColumnasPivoteL = Motor.Certificado.TipoBD.Equals(EnumTipoBD.msAccess) ? sColumnasPivoteEntrega.Split(',') : sColumnasPivotePrestamo.Split(',');
+                            string[] ColumnasPivoteL = Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? sColumnasPivoteEntrega.Split(',') : sColumnasPivotePrestamo.Split(',');
 
                             // Columnas Encabezado Repote
                             sbLinea.Append("Periodo" + sSepara);
@@ -116,7 +117,7 @@ namespace EvbeLio.Rpt.PP
                                 // The surrounding quote or bracket characters are replaced by
                                 // spaces, not removed, so "[Casco]" becomes the header cell "
                                 // Casco ".
-                                sbLinea.Append((Motor.Certificado.TipoBD.Equals(EnumTipoBD.msAccess) ? ColumnasPivoteL[k].Replace('\'',' ') : ColumnasPivoteL[k].Replace('[',' ').Replace(']',' ')) + sSepara);                            
+                                sbLinea.Append((Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? ColumnasPivoteL[k].Replace('\'',' ') : ColumnasPivoteL[k].Replace('[',' ').Replace(']',' ')) + sSepara);                            
                             }
 
                         
@@ -186,7 +187,7 @@ namespace EvbeLio.Rpt.PP
                                             select  * from TEMPORAL 
                                             pivot 
                                             (
-                                            COUNT(ELEMENTODOTACION) for ELEMENTODOTACION IN  (" + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.msAccess) ? sColumnasPivoteEntrega : sColumnasPivotePrestamo) + 
+                                            COUNT(ELEMENTODOTACION) for ELEMENTODOTACION IN  (" + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? sColumnasPivoteEntrega : sColumnasPivotePrestamo) + 
                                             @")
                                             ) PIVOTABLE
                                             ) GENERAL
@@ -217,7 +218,7 @@ namespace EvbeLio.Rpt.PP
                                 // Progress is written on the first row and then on every 500th.
                                 // For 1200 rows, that is at 1, 500 and 1000.
                                 if (intNumreg == 1 || intNumreg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Procesando registro: " + intNumreg.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Procesando registro: " + intNumreg.ToString());
 
                                 //Limpiamos la linea
                                 sbLinea.Clear();
@@ -256,16 +257,16 @@ namespace EvbeLio.Rpt.PP
                                 prcHerramientas.EscribirLinea(sbLinea, true, false, 0);
                             }
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             // The file is closed before it is inserted, and the request is marked
                             // Termino only after the insert, so a finished request always has its
                             // file stored.
                             prcHerramientas.TerminarGeneracionArchivo();
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion,"csv",null);
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Termino, "Archivo Terminado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
                         catch (ApplicationException exA)
                         {
@@ -301,7 +302,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // The request XML is deserialised here, and its parameter results feed the date,
             // cost-centre and position-type filters.
             oPeticionReporte = (HG.Comun.PeticionReporte)HG.Comun.Xml.Deserializar(typeof(HG.Comun.PeticionReporte), ParamXML);

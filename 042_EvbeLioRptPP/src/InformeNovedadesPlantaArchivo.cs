@@ -490,7 +490,7 @@ namespace EvbeLio.Rpt.PP
                             // rows 1, 500, 1000, so long runs show progress without writing on
                             // each row.
                             if (iContLinea == 1 || iContLinea % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iContLinea.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iContLinea.ToString());
 
                             // One builder is reused for the header and every row, so it is cleared
                             // before each line.
@@ -548,13 +548,13 @@ namespace EvbeLio.Rpt.PP
 
                     // The file is closed before it is inserted, and the request is marked
                     // Finalizado only after the insert succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -590,7 +590,7 @@ namespace EvbeLio.Rpt.PP
             // Creates a new PeticionBD even though the constructor already made one, then records
             // the first status of the request.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

@@ -764,7 +764,7 @@ namespace EvbeLio.Rpt.PP
                                 // 500, 1000, …), so a large result does not write one status
                                 // update per row.
                                 if (iCantRegs == 1 || iCantRegs % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso Detalle - Fila: " + iCantRegs.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCantRegs.ToString());
 
                                 // The builder still holds the header or the previous row, and each
                                 // line must hold exactly one row.
@@ -845,13 +845,13 @@ namespace EvbeLio.Rpt.PP
                     // The file is finished before it is stored with the request, and FINALIZADO is
                     // set only after storage returns. A failure in either step goes to the catch,
                     // and the request ends in ERROR instead.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 } // Cierre del using de la conexion
             }
             catch (Exception ex)
@@ -860,7 +860,7 @@ namespace EvbeLio.Rpt.PP
                 // here. The request gets the ERROR state with the full exception text, and the
                 // exception is not rethrown.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -883,7 +883,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

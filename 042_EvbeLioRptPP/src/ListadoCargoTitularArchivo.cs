@@ -52,7 +52,7 @@ namespace EvbeLio.Rpt.PP
             string TipoEstudioPara = Motor.LeerConfiguracion(1230, "");
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 // The connection opened here replaces the one made in the constructor, so the
                 // finally block closes this one.
                 using (IDbConnection cn = cnBD = Motor.CrearConnection())
@@ -173,7 +173,7 @@ namespace EvbeLio.Rpt.PP
                                 FilaActual += 1;
                                 // Progress is reported on the first row and on every 500th row,
                                 // which keeps status updates to a few per run.
-                                if (FilaActual == 1 || (FilaActual % 500) == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + FilaActual);
+                                if (FilaActual == 1 || (FilaActual % 500) == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + FilaActual);
                                 // A null birth date becomes an empty string, and parsing it
                                 // throws. The exception ends the whole run in the catch block
                                 // below. Parsing uses the current culture.
@@ -238,7 +238,7 @@ namespace EvbeLio.Rpt.PP
                     }
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -246,7 +246,7 @@ namespace EvbeLio.Rpt.PP
                 UtilHG.EventoCatch(e);
                 // The full exception text, stack trace included, is stored as the request status
                 // message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConErrores, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -266,7 +266,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         // solicita el valor del parametro segun el indice ingresado

@@ -98,7 +98,7 @@ namespace EvbeLio.Rpt.PP
                             while (dr.Read())
                             {
                                 FilaActual += 1;
-                                if (FilaActual == 1 || (FilaActual % 500) == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + FilaActual);
+                                if (FilaActual == 1 || (FilaActual % 500) == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + FilaActual);
                                 // The builder is emptied per row instead of reallocated. Each row
                                 // starts with the year and semester.
                                 QRYS.Clear();
@@ -145,14 +145,14 @@ namespace EvbeLio.Rpt.PP
                     }
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
             {
                 UtilHG.EventoCatch(e);
                 // The full exception text is stored as the request status message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConErrores, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -171,7 +171,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

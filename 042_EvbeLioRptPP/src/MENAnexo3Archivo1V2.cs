@@ -186,7 +186,7 @@ namespace EvbeLio.Rpt.PP
                                 // Progress is recorded on the first row and then every 500 rows.
                                 // At 1,250 rows that means updates at rows 1, 500 and 1000.
                                 if (iCont == 1 || iCont % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iCont.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCont.ToString());
 
                                 string sDepartamento, sCiudad, sDocumentoTipo, sDocumentoNumero, sFechaNacimiento,
                                     sApellido1, sApellido2, sNombre1, sNombre2, sFechaIngreso, sNivelEducacion,
@@ -339,10 +339,10 @@ namespace EvbeLio.Rpt.PP
                     // The file is finished before it is stored. The request becomes Terminado only
                     // after the insert, so a failure in either step leaves it marked as an error
                     // instead.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
                     /**
@@ -356,7 +356,7 @@ namespace EvbeLio.Rpt.PP
                 // Any failure, including one partway through the rows, records the full exception
                 // text on the request. The insert is then not reached.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorProceso, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -380,7 +380,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion

@@ -86,7 +86,7 @@ namespace EvbeLio.Rpt.PP
                                 // Progress is written on row 1 and then every 500th row (500,
                                 // 1000, ...), not on every row.
                                 if (numCounter == 1 || (numCounter % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + numCounter.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + numCounter.ToString());
                           
                                 //Arma la linea a escribir segun el formato
                                 linea.Clear();
@@ -135,7 +135,7 @@ namespace EvbeLio.Rpt.PP
                     // finished only after that.
                     prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT");
                     //Cambia el estado de la petición
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -143,7 +143,7 @@ namespace EvbeLio.Rpt.PP
                 UtilHG.EventoCatch(ex);
                 // Any failure stops the request with the full exception text, and the file is not
                 // stored.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.DETENIDO, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -167,7 +167,7 @@ namespace EvbeLio.Rpt.PP
             this.bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

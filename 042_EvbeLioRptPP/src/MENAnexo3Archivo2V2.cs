@@ -93,7 +93,7 @@ namespace EvbeLio.Rpt.PP
                             {
                                 numCounter += 1;
                                 // Progress is written on every row.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + numCounter.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + numCounter.ToString());
                      
                                 string CodDepartamento = Funcion.LPad(reader.GetValue(1).ToString(),2,'0');
                                 // Column 2 is OrdenTerritorial and column 0 the city code; "D"
@@ -204,17 +204,17 @@ namespace EvbeLio.Rpt.PP
                     }
                     // TERMINA LA GENERACIÓN DEL ARCHIVO
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     // Status messages mark each closing step, so a failure can be traced to
                     // finishing or to storing the file.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT");
                     //Cambia el estado de la petición
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -223,7 +223,7 @@ namespace EvbeLio.Rpt.PP
                 UtilHG.EventoCatch(ex);
                 // Any failure stops the request with the full exception text, and the file is not
                 // stored.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.DETENIDO, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -260,7 +260,7 @@ namespace EvbeLio.Rpt.PP
             this.bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

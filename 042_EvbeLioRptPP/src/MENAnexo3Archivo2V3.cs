@@ -204,7 +204,7 @@ namespace EvbeLio.Rpt.PP {
                                 // Progress is reported on the first row and then on every 500th
                                 // row (500, 1000, …), so the database is not updated on every row.
                                 registros++; //se llevan los registros para el encabezado
-                                if (registros == 1 || registros % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + registros.ToString());
+                                if (registros == 1 || registros % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + registros.ToString());
 
                                 // Column 1 is the department code, padded to two digits; for
                                 // example, "5" becomes "05".
@@ -361,7 +361,7 @@ namespace EvbeLio.Rpt.PP {
                         using (IDataReader dr = cmdDet.ExecuteReader()) {
                             while (dr.Read()) {
                                 registros++; //se llevan los registros para el encabezado
-                                if (registros == 1 || registros % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + registros.ToString());
+                                if (registros == 1 || registros % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + registros.ToString());
 
                                 codEmpleadoReemplazo = Funcion.LPad(dr.GetDecimal(33).ToString(), 2, '0');
                                 refNumVinculacion = dr.GetString(34).Equals("D") ? Funcion.Substr(dr.GetDecimal(32).ToString(), -3) : Funcion.Substr(dr.GetDecimal(32).ToString(), -3);
@@ -423,13 +423,13 @@ namespace EvbeLio.Rpt.PP {
                     // The file is finished and stored only when at least one row was written. With
                     // zero rows, the request is still marked Terminada.
                     if (registros > 0) {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             } catch (Exception ex) {
                 UtilHG.EventoCatch(ex);
@@ -457,7 +457,7 @@ namespace EvbeLio.Rpt.PP {
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ namespace EvbeLio.Rpt.PP
                 using (IDbConnection dbConnectionLocal = cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                     // The file is opened before any line is written. TerminarGeneracionArchivo
                     // must run before the file is inserted for the request.
                     prcHerramientas.inicializarGeneracionArchivo(NombreReporte, CodigoReporte, bArchivoBase);
@@ -175,7 +175,7 @@ namespace EvbeLio.Rpt.PP
                         Motor.ValorParam(dbCommand0, "TipoDocente", pTipoDocente);
                         Motor.ValorParam(dbCommand0, "CargoTipo", pCargoTipo);
                         Motor.ValorParam(dbCommand0, "CentroCosto", pCentroCosto);
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                         sbEncabezado.Append("Grado" + sSeparador + "Nro. Funcionarios" + sSeparador);
                         // The concept list starts with one quote and each code adds "','". For
@@ -214,7 +214,7 @@ namespace EvbeLio.Rpt.PP
                     }
                     #endregion
                     #region Cruce
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso de Detalle ");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso de Detalle ");
                     using (IDbCommand dbCommand1 = Motor.CrearCommand())
                     {
                         dbCommand1.CommandText = @"WITH 
@@ -372,14 +372,14 @@ namespace EvbeLio.Rpt.PP
                         prcHerramientas.EscribirLinea(sbEncabezado, true, false, 0);
                     }
                     #endregion
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "csv", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
 
@@ -389,7 +389,7 @@ namespace EvbeLio.Rpt.PP
                 UtilHG.EventoCatch(ex);
                 // The request ends in ErrorTerminado with the full exception text. Nothing written
                 // so far is inserted.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorTerminado, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -409,7 +409,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
         }

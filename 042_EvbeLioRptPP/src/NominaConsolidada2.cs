@@ -88,7 +88,7 @@ namespace EvbeLio.Rpt.PP
                 {
                     cnBD.Open();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
                     prcHerramientas.inicializarGeneracionArchivo(sModuloRpt, sNombreArchivo, bArchivoBase);
 
@@ -154,7 +154,7 @@ namespace EvbeLio.Rpt.PP
                     
 
                     #region concepto cursor
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                         // The header is grouping label, worker count, one column per concept, then
                         // the row total. The detail rows must follow this column order.
                         if (dReportarPor == 1)
@@ -190,7 +190,7 @@ namespace EvbeLio.Rpt.PP
                     #endregion
                     //FIN CONCEPTOS-------------------------------------------------------
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso de Detalle ");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso de Detalle ");
                     // One slot per output column after the label: [0] sums worker counts, [1..n-2]
                     // sum each concept column, and the last slot sums the row totals.
                     object[] sumatoria_columnas;
@@ -365,14 +365,14 @@ namespace EvbeLio.Rpt.PP
                         }
                         prcHerramientas.EscribirLinea(sb, true, false, 0);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     // The file must be finished before it can be stored against the request.
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "csv", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception exception)
@@ -407,7 +407,7 @@ namespace EvbeLio.Rpt.PP
 
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
 

@@ -97,7 +97,7 @@ namespace EvbeLio.Rpt.PP
                                 // Status is written on row 1 and then every 500 rows (500, 1000,
                                 // …) so that progress updates stay few.
                                 if (decRegistro == 1 || decRegistro % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso,
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                                 "En Proceso Detalle - Fila: " + decRegistro);
 
                                 // Nullable dates become empty fields. Non-null ones are
@@ -145,15 +145,15 @@ namespace EvbeLio.Rpt.PP
                             }
                         }
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                         // The file is stored as TXT even though its fields are comma-separated.
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -190,7 +190,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #region ResultadoParametro

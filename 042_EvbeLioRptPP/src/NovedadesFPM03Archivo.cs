@@ -124,7 +124,7 @@ namespace EvbeLio.Rpt.PP
                                 // run posts three updates, not one per row.
                                 if (i == 1 || i % 500 == 0)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "En Proceso Detalle - Fila: " + i.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + i.ToString());
                                 }
 
                                 // The act date may be null, and then its field is left empty.
@@ -173,11 +173,11 @@ namespace EvbeLio.Rpt.PP
                     // The file is closed before it is registered with the request. The request is
                     // marked terminado only after that insert, so a failure in either step ends as
                     // errorAlGenerar.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);//Insertar el nombre y ruta del archivo de salida de texto
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.terminado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }//Fin Using Conexion
             }
             catch (Exception e)
@@ -186,7 +186,7 @@ namespace EvbeLio.Rpt.PP
                 // status with the full exception text. Nothing is rethrown, so callers see it only
                 // through the request state.
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(e);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.errorAlGenerar, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -215,7 +215,7 @@ namespace EvbeLio.Rpt.PP
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -119,7 +119,7 @@ namespace EvbeLio.Rpt.PP
                                 // 2,100-row run posts five updates.
                                 if (i == 1 || i % 500 == 0)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "En Proceso Detalle - Fila: " + i.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + i.ToString());
                                 }
 
                                 // The retirement act date may be null, and then its field is left
@@ -162,11 +162,11 @@ namespace EvbeLio.Rpt.PP
                     }//Fin Using Command
                     // The file is finished before its name and path are inserted. The request
                     // becomes terminado only after both steps succeed.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);//Insertar el nombre y ruta del archivo de salida de texto
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.terminado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }//Fin Using Conexion
             }
             catch (Exception e)
@@ -174,7 +174,7 @@ namespace EvbeLio.Rpt.PP
                 // The error is logged and written into the request status with the full exception
                 // text instead of being rethrown.
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(e);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.errorAlGenerar, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -202,7 +202,7 @@ namespace EvbeLio.Rpt.PP
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

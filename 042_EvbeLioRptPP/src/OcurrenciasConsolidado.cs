@@ -148,7 +148,7 @@ namespace EvbeLio.Rpt.PP
                                 i += 1;
                                 if (i == 1 || i % 500 == 0)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "En Proceso Detalle - Fila: " + i.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + i.ToString());
                                 }
 
                                 sLinea.Clear();//Row
@@ -176,12 +176,12 @@ namespace EvbeLio.Rpt.PP
                     // still ends as terminado.
                     if (i > 0)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);//Insertar el nombre y ruta del archivo de salida de texto
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.terminado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }//Fin Using Conexion
             }
             catch (Exception e)
@@ -189,7 +189,7 @@ namespace EvbeLio.Rpt.PP
                 // Failures, including parameter parsing, are logged and stored in the request
                 // status with the full exception text, and are not rethrown.
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(e);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.errorAlGenerar, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -207,7 +207,7 @@ namespace EvbeLio.Rpt.PP
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.generandoInforme, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Text;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Funcion;
+// using EVROLIN.HG.BD.Funcion; (no part declares this namespace)
 using EVROLIN.HG.Proceso;
 using System.Xml;
 using EVROLIN.HG.Comun;
@@ -63,7 +63,7 @@ namespace EvbeLio.Rpt.PP
             long CantReg = 0;
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
 
@@ -156,7 +156,7 @@ namespace EvbeLio.Rpt.PP
 								// Reports progress on rows 1, 500, 1000 and so on, so the request
 								// is not updated on every row.
 								if (RegistroReporte == 1 || RegistroReporte % 500 == 0)
-								bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + RegistroReporte.ToString());
+								bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + RegistroReporte.ToString());
 
                                 sbDet = new StringBuilder();
                                 sbDet.Append("2" + Sep);
@@ -169,19 +169,19 @@ namespace EvbeLio.Rpt.PP
                             }
                         }
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "SobreEcribirLineas");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                     // Writes the number of detail rows actually read, padded to 8 characters, so
                     // the header count follows the file even if the earlier count query saw a
                     // different number.
                     prcHerramientas.SobreEscribir(1, RegistroReporte.ToString().PadRight(8, ' '));
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -208,7 +208,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

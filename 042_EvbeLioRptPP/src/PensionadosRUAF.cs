@@ -65,7 +65,7 @@ namespace EvbeLio.Rpt.PP
 
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                 cnBD.Open();
@@ -126,7 +126,7 @@ namespace EvbeLio.Rpt.PP
 
                     using (drdTmp = cmdTmp.ExecuteReader())
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Detalle");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                         while (drdTmp.Read())
                         {
@@ -320,7 +320,7 @@ namespace EvbeLio.Rpt.PP
 
                     using (drd2 = cmd2.ExecuteReader())
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Detalle");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                         while (drd2.Read())
                         {
@@ -494,16 +494,16 @@ namespace EvbeLio.Rpt.PP
 
                 // The file has to be closed before it is inserted, so that the insert sees every
                 // written line.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
                 // This is the only place that marks the request Terminada, and it is reached only
                 // when nothing above threw.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -532,7 +532,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// This returns CODSALIDA from the RUAFPORCENTAJE alias list for the given entry code. The

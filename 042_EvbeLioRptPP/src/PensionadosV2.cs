@@ -58,7 +58,7 @@ namespace EvbeLio.Rpt.PP
             #endregion
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -147,7 +147,7 @@ namespace EvbeLio.Rpt.PP
                                 // Status is written on row 1 and every 500th row, which keeps
                                 // progress visible without a database write per row.
                                 if (decCantidad == 1 || decCantidad % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + decCantidad);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + decCantidad);
                                 sb.Clear();
                                 sb.Append("2" + Separador);
                                 sb.Append(ddrEstructura.GetValue(0).ToString() + Separador);
@@ -163,17 +163,17 @@ namespace EvbeLio.Rpt.PP
                     }
                     #endregion
                       
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "SobreEcribirLineas");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                     // The count written back is the number of detail rows emitted, right-padded
                     // with spaces to 8 characters ("37" becomes "37" and six spaces). It can
                     // differ from the header's COUNT query, which counts distinct document
                     // numbers, while the detail selects distinct type and number pairs.
                     prcHerramientas.SobreEscribir(1, decCantidad.ToString().PadRight(8, ' '));
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     bdPeticion.ActualizarPeticion(CodPeticion, strNombreArchivo);
                 }
             }
@@ -201,7 +201,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace EvbeLio.Rpt.PP
                                 // Status is written on row 1 and every 500th row, so progress
                                 // shows without a database write per row.
                                 if (decCantidad == 1 || decCantidad % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + decCantidad);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + decCantidad);
                                 sb.Clear();
                                 sb.Append(drNovedades.GetValue(0)?.ToString() + Separador);
                                 sb.Append(drNovedades.GetValue(1)?.ToString() + Separador);
@@ -266,12 +266,12 @@ namespace EvbeLio.Rpt.PP
                     // request still ends as Completado.
                     if (decCantidad > 0)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -306,7 +306,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace EvbeLio.Rpt.PP
             Int64 x = 0;
             var sb = new StringBuilder();
             decimal count = 0;
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             
 
             try
@@ -127,7 +127,7 @@ namespace EvbeLio.Rpt.PP
                         cm.Connection = cnBD;
                         using (IDataReader dr = cm.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "En Proceso Encabezado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                             //'Escribo las lineas correspondientes a los datos de la BD
                             while (dr.Read())
@@ -164,20 +164,20 @@ namespace EvbeLio.Rpt.PP
                     // is marked Exitoso only after it is stored. A failure in either step leaves
                     // the request in ErrorGenerando. With no rows, a file holding only the header
                     // is still stored.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
                    
 
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception exp)
             {
                 UtilHG.EventoCatch(exp);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorGenerando, exp.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exp.ToString());
             }
             finally
             {
@@ -199,7 +199,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

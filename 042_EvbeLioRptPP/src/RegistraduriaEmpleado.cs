@@ -134,18 +134,18 @@ namespace EvbeLio.Rpt.PP
                     // still marked Exitoso.
                     if (count > 0)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "Generando archivo...");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando archivo...");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "Insertando archivo...");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando archivo...");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Terminado");
                 }
             }
             catch (Exception exp)
             {
                 UtilHG.EventoCatch(exp);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorGenerando, exp.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exp.ToString());
             }
             finally
             {
@@ -171,7 +171,7 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GenerandoReporte, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

@@ -189,7 +189,7 @@ namespace EvbeLio.Rpt.PP
                                 // Progress is written on row 1 and then on every 500th row (500,
                                 // 1000, ...), not on every row.
                                 if (cont==1 || (cont % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: "+cont);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: "+cont);
 
                                 //0
                                 sbLinea.Append(rdrDetalle.GetValue(0).ToString() + Separador);
@@ -236,10 +236,10 @@ namespace EvbeLio.Rpt.PP
 
                     // Order matters: the file is closed before it is inserted, and Terminado is
                     // set only after the insert succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "csv");
                     
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -269,7 +269,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Returns the iIndex-th Param under PeticionReporte/Params. TipoDato "F" gives a DateTime.

@@ -100,7 +100,7 @@ namespace EvbeLio.Rpt.PP
                             {
                                 cont = cont + 1;
                                 if (cont == 1 || (cont % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + cont);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cont);
 
                                 // A missing end date gives an empty field. Otherwise it is printed
                                 // as dd/MM/yyyy with the current culture's separator.
@@ -162,7 +162,7 @@ namespace EvbeLio.Rpt.PP
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Returns the iIndex-th Param under PeticionReporte/Params, reparsing the XML on each

@@ -177,7 +177,7 @@ namespace EvbeLio.Rpt.PP
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
                     #region Actualizar estado de Peticion al Finalizar
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     #endregion
                 }                
             }

@@ -496,7 +496,7 @@ namespace EVROLIN.HG.Proceso
 		/// Posicion for the next line's reservations. Flushing on every call keeps
 		/// fsSalida.Position current.
 		/// </summary>
-		public Int64 EscribirLinea(StringBuilder Linea, Boolean SaltoLineaFinal, Boolean LLenarReserva, long Posicion)
+		public Int64 EscribirLinea(StringBuilder Linea, Boolean SaltoLineaFinal = true, Boolean LLenarReserva = false, long Posicion = 0)
 		{												   
 			Int64 liPosicion = 0;
 

@@ -72,7 +72,7 @@ namespace EvbeLio.Rpt.HG
                             {
                                 iFila++;
                                 if ((iFila == 1) || (iFila % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iFila.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iFila.ToString());
 
                                 lineaSB.Clear();
 
@@ -98,7 +98,7 @@ namespace EvbeLio.Rpt.HG
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -117,7 +117,7 @@ namespace EvbeLio.Rpt.HG
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private object ResultadoParametro(int iIndex)

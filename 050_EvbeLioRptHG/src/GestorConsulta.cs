@@ -50,7 +50,7 @@ namespace EvbeLio.Rpt.HG
                 using (cnBD = Motor.CrearConnection())
                 {
                         cnBD.Open();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Inicializar Generacion de archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inicializar Generacion de archivo");
                         prcHerramientas.inicializarGeneracionArchivo(sCodRequisito, sTipoRequisito, bArchivoBase);
 
                         using (IDbCommand cmd = Motor.CrearCommand())
@@ -84,7 +84,7 @@ namespace EvbeLio.Rpt.HG
                                     prcHerramientas.GenerarNodoGuia(dr);
                                     PosEncabezado = prcHerramientas.EscribirLinea(lineaSB, true, false, PosEncabezado);
                                     lCantRegistros++;
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, " Generando registro " + lCantRegistros.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, " Generando registro " + lCantRegistros.ToString());
 
                                 }
 
@@ -100,7 +100,7 @@ namespace EvbeLio.Rpt.HG
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex + " " + sConsultaSQL);
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex + " " + sConsultaSQL);
             }
         }
         #endregion

@@ -34,7 +34,7 @@ namespace EvbeLio.Rpt.HG
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #region IArchivosPlanos Members
@@ -71,9 +71,9 @@ namespace EvbeLio.Rpt.HG
                         filaReporte = (ReporteDs.ReporteRow)bdReporte.DataSourceReporte.Rows[0];
                         bdReporte.CargarParametros(CodReporte);
                         if (!filaReporte.IsCodFirmaGrupoNull())
-                            bdReporte.CargarFirmas(dtFirma, filaReporte.CodFirmaGrupo);
+                            bdReporte.CargarFirmas(dtFirma, filaReporte.CodFirmaGrupo.ToString());
                         if (!filaReporte.IsCodFirmaTituloNull())
-                            bdReporte.CargarFirmaTitulo(dtFirmaTitulo, filaReporte.CodFirmaTitulo);
+                            bdReporte.CargarFirmaTitulo(dtFirmaTitulo, filaReporte.CodFirmaTitulo.ToString());
 
                         sComandoBD = filaReporte.ComandoBD;
                         sConcat = Motor.Sql.Concat();
@@ -116,7 +116,7 @@ namespace EvbeLio.Rpt.HG
             {
 
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

@@ -370,7 +370,7 @@ namespace EvbeLio.Rpt.CL
             this.ArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(this.Motor);
             // Marks the request as processing before any work starts.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -436,7 +436,7 @@ namespace EvbeLio.Rpt.CL
 
                 // Details are removed before headers, and both go before the inserts, so a rerun
                 // of the same request does not duplicate rows.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Borrando Datos para evitar Duplicidad");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Borrando Datos para evitar Duplicidad");
 
                 //DELETE DEL DETALLE de CESANTÍAS
                 this.Motor.ValorParam(this.dcDelCesantiasDet, "FondoIni", FondoIni);
@@ -454,7 +454,7 @@ namespace EvbeLio.Rpt.CL
 
                 #region Insert CESANTÍAS
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Creando Registro Base");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Creando Registro Base");
 
                 this.Motor.ValorParam(this.dcInsCesantias, "TipoProceso", TipoProceso);
                 this.Motor.ValorParam(this.dcInsCesantias, "Liquidacion", Liquidacion);
@@ -470,7 +470,7 @@ namespace EvbeLio.Rpt.CL
 
                 #region Insert CESANTÍAS Detalle
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Creando detalles del proceso");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Creando detalles del proceso");
 
                 this.Motor.ValorParam(this.dcInsCesantiasDet, "TipoProceso", TipoProceso);
                 this.Motor.ValorParam(this.dcInsCesantiasDet, "Liquidacion", Liquidacion);
@@ -495,7 +495,7 @@ namespace EvbeLio.Rpt.CL
                     this.dcDel = this.Motor.CrearCommand(this.cnBD);
                     using (this.dcDel)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Eliminando retirados por tipo proceso Consolidado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Eliminando retirados por tipo proceso Consolidado");
                         this.dcDel.CommandText = "Delete from CesantiaDet_TCL Where Estado='2'";
                         this.Motor.EjecutarNoQuery(dcDel);
                     }
@@ -508,7 +508,7 @@ namespace EvbeLio.Rpt.CL
                 // at the 0 written by the detail insert.
                 if (TipoProceso == 1)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Actualiza base, solo tipo proceso Mensual");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Actualiza base, solo tipo proceso Mensual");
                     this.Motor.ValorParam(this.dcUpdBase, "Periodo", Periodo);
                     this.Motor.ValorParam(this.dcUpdBase, "Procedencias", Procedencias);
                     this.Motor.ValorParam(this.dcUpdBase, "FondoIni", FondoIni);
@@ -521,7 +521,7 @@ namespace EvbeLio.Rpt.CL
                 #region Actualiza valor de aporte Mensual
 
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Actualiza aporte Mensual, solo tipo proceso Mensual");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Actualiza aporte Mensual, solo tipo proceso Mensual");
                     this.Motor.ValorParam(this.dcUpdAporteM, "Periodo", Periodo);
                     this.Motor.ValorParam(this.dcUpdAporteM, "Procedencias", Procedencias);
                     this.Motor.ValorParam(this.dcUpdAporteM, "FondoIni", FondoIni);
@@ -537,7 +537,7 @@ namespace EvbeLio.Rpt.CL
 
                 // Consolidadas and Aplicadas use the statements built by ConfigurarSentencias for
                 // this ClaseProceso.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Actualiza consolidados");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Actualiza consolidados");
                 this.Motor.ValorParam(this.dcUpdConsolidadas, "Procedencias", Procedencias);
                 this.Motor.ValorParam(this.dcUpdConsolidadas, "FondoIni", FondoIni);
                 this.Motor.ValorParam(this.dcUpdConsolidadas, "FondoFin", FondoFin);
@@ -551,7 +551,7 @@ namespace EvbeLio.Rpt.CL
 
                 #region Actualiza Aplicadas
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Actualiza aplicadas");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Actualiza aplicadas");
                 this.Motor.ValorParam(this.dcUpdAplicadas, "Procedencias", Procedencias);
                 this.Motor.ValorParam(this.dcUpdAplicadas, "FondoIni", FondoIni);
                 this.Motor.ValorParam(this.dcUpdAplicadas, "FondoFin", FondoFin);
@@ -567,7 +567,7 @@ namespace EvbeLio.Rpt.CL
 
                 // Ajuste is derived from the two previous columns, so this step must not move
                 // above them.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Actualiza ajuste");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Actualiza ajuste");
                 this.Motor.ValorParam(this.dcUpdAjuste, "Procedencias", Procedencias);
                 this.Motor.ValorParam(this.dcUpdAjuste, "FondoIni", FondoIni);
                 this.Motor.ValorParam(this.dcUpdAjuste, "FondoFin", FondoFin);
@@ -581,7 +581,7 @@ namespace EvbeLio.Rpt.CL
 
                 #region Actualiza Signo Ajuste
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Actualiza siguente ajuste");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Actualiza siguente ajuste");
                 this.Motor.ValorParam(this.dcUpdSigAjuste, "Procedencias", Procedencias);
                 this.Motor.ValorParam(this.dcUpdSigAjuste, "FondoIni", FondoIni);
                 this.Motor.ValorParam(this.dcUpdSigAjuste, "FondoFin", FondoFin);
@@ -595,7 +595,7 @@ namespace EvbeLio.Rpt.CL
 
                 #region Actualiza Activos
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Contando Activos");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Contando Activos");
                 this.Motor.ValorParam(this.dcUpdActivos, "Procedencias", Procedencias);
                 this.Motor.ValorParam(this.dcUpdActivos, "FondoIni", FondoIni);
                 this.Motor.ValorParam(this.dcUpdActivos, "FondoFin", FondoFin);
@@ -609,7 +609,7 @@ namespace EvbeLio.Rpt.CL
 
                 #region Actualiza Retirados
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Contanto Retirados");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Contanto Retirados");
                 this.Motor.ValorParam(this.dcUpdRetirados, "Procedencias", Procedencias);
                 this.Motor.ValorParam(this.dcUpdRetirados, "FondoIni", FondoIni);
                 this.Motor.ValorParam(this.dcUpdRetirados, "FondoFin", FondoFin);
@@ -628,7 +628,7 @@ namespace EvbeLio.Rpt.CL
                 this.dcDel = this.Motor.CrearCommand(this.cnBD);
                 using (this.dcDel)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Eliminando Datos en Blanco");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Eliminando Datos en Blanco");
                     this.dcDel.CommandText = "delete from Cesantia_TCL " +
                         " Where CodFondo between " + this.Motor.CrearParam(this.dcDel, "FondoIni", FondoIni) + " And " + this.Motor.CrearParam(this.dcDel, "FondoFin", FondoFin) +
                         " And TipoProceso= " + this.Motor.CrearParam(this.dcDel, "TipoProceso", TipoProceso) +

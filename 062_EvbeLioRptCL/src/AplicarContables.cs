@@ -118,7 +118,7 @@ namespace EvbeLio.Rpt.CL
 			CterEspeciales=CterEspeciales;
 			ArchivoBase=ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Ejecutando, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso, "Iniciando...");
 		}
 
 
@@ -142,7 +142,7 @@ namespace EvbeLio.Rpt.CL
 		{
 			try
 			{
-				bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Ejecutando, "Aplicando Cuentas Contables");
+				bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso, "Aplicando Cuentas Contables");
                 // The parameters are read by position: 0 is the scheme group, 1 the origin group
                 // and 2 the payroll run.
                 Motor.ValorParam(dcUpdLiqCuentas, "CodEsquemaGrupo", ResultadoParametro(0));
@@ -151,14 +151,14 @@ namespace EvbeLio.Rpt.CL
                 Motor.EjecutarNoQuery(dcUpdLiqCuentas);
 				
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Cuentas Debito");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Debito");
                 Motor.ValorParam(dcUpdLiqDebito, "CodEsquemaGrupo", ResultadoParametro(0));
                 Motor.ValorParam(dcUpdLiqDebito, "CodGrupoProcedencia", ResultadoParametro(1));
                 Motor.ValorParam(dcUpdLiqDebito, "CodNomina", ResultadoParametro(2));
                 Motor.EjecutarNoQuery(dcUpdLiqDebito);
 
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Cuentas Credito");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Credito");
                 Motor.ValorParam(dcUpdLiqCredito, "CodEsquemaGrupo", ResultadoParametro(0));
                 Motor.ValorParam(dcUpdLiqCredito, "CodGrupoProcedencia", ResultadoParametro(1));
                 Motor.ValorParam(dcUpdLiqCredito, "CodNomina", ResultadoParametro(2));

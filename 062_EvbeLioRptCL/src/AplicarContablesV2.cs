@@ -213,7 +213,7 @@ namespace EvbeLio.Rpt.CL
                         dcUpdLiqCredito.CommandTimeout = 1000;
                         break;
 
-                    case EnumTipoBD.SQLServer:
+                    case EnumTipoBD.SqlServer:
                         // SQL Server form of the clearing update. Scheme group and origin group
                         // are tested together in one EXISTS instead of two.
                         dcUpdLiqCuentas.CommandText = @" Update liquidacion_tcl Set CtaDebito = null, CtaCredito = null where Exists(Select TOP 1 1 From EsquemaGrupoDet_TCL DGE,GrupoProcedenciaDet_TCL DGP where DGE.CodEsquema=liquidacion_tcl.CodEsquema and DGE.CodEsquemaGrupo=" + Motor.CrearParam(dcUpdLiqCuentas, "CodEsquemaGrupo") + " and DGP.CodGrupoProcedencia = " + Motor.CrearParam(dcUpdLiqCuentas, "CodGrupoProcedencia") + " and DGP.CodProcedencia = liquidacion_tcl.CodProcedencia) and Exists (Select TOP 1 1 from ProcesoLiquidacion_TCL Lb  where Lb.CodNomina=liquidacion_tcl.CodNomina and Lb.Estado IN ('P','E') and Lb.CodNomina=" + Motor.CrearParam(dcUpdLiqCuentas, "CodNomina") + ")";
@@ -278,7 +278,7 @@ namespace EvbeLio.Rpt.CL
             CterEspeciales = CterEspeciales;
             ArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando.");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando.");
         }
         #endregion
 
@@ -294,7 +294,7 @@ namespace EvbeLio.Rpt.CL
 
         public void Ejecutar()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             string strTotalCtaD = "";
             string strTotalCtaC = "";
             try
@@ -310,7 +310,7 @@ namespace EvbeLio.Rpt.CL
                     var CodEsquemaGrupo = ResultadoParametro(0);
                     var CodGrupoCla = ResultadoParametro(1);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Aplicando Cuentas Contables 2");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Contables 2");
 
 
                     // When this setting is "S", the acting cost centre (codcentrocostoencargo) is
@@ -330,19 +330,19 @@ namespace EvbeLio.Rpt.CL
                                 SELECT COUNT(1) 
                                 FROM Liquidacion_TCL L
                                 WHERE L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(cmdCargarCalendario, "CodNomina")) + @" AND
-                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                              FROM EsquemaGrupoDet_TCL DGE,
                                                   GrupoProcedenciaDet_TCL  DGP
                                              WHERE  DGE.CodEsquema = L.CodEsquema AND 
                                                     DGE.CodEsquemaGrupo = " + Motor.CrearParam(cmdCargarCalendario, "CodEsquemaGrupo") + @" AND 
                                                     DGP.CodGrupoProcedencia = " + Motor.CrearParam(cmdCargarCalendario, "CodGrupoProcedencia") + @" AND 
                                                     DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                               FROM ProcesoLiquidacion_TCL Lb 
                                               WHERE Lb.CodNomina = l.CodNomina AND 
                                                     Lb.Estado IN ('P','E') AND 
                                                     Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + @") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1
                                               FROM CuentaConcepto_TCL Cta, 
                                                    VinculacionDet_TPP CC
                                               WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -382,19 +382,19 @@ namespace EvbeLio.Rpt.CL
                             SELECT  l.numvinculacion,L.vinculaciondet,l.codconcepto,l.codnomina,l.tipoconcepto 
                             FROM  Liquidacion_TCL L
                             WHERE   L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(cmd, "CodNomina")) + @" AND
-                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                             FROM EsquemaGrupoDet_TCL DGE,
                                                 GrupoProcedenciaDet_TCL  DGP
                                             WHERE DGE.CodEsquema = L.CodEsquema AND 
                                                 DGE.CodEsquemaGrupo = " + Motor.CrearParam(cmd, "CodEsquemaGrupo") + @" AND 
                                                 DGP.CodGrupoProcedencia = " + Motor.CrearParam(cmd, "CodGrupoProcedencia") + @" AND 
                                                 DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @") AND 
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                             FROM ProcesoLiquidacion_TCL Lb 
                                             WHERE Lb.CodNomina = l.CodNomina AND 
                                                 Lb.Estado IN ('P','E') AND 
                                                 Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + @") AND
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                             FROM CuentaConcepto_TCL Cta, 
                                                 VinculacionDet_TPP CC
                                             WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -410,7 +410,7 @@ namespace EvbeLio.Rpt.CL
                                                                                             WHERE t.CodTercero = l.CodTercero)) " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @")
                             ";
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Aplicando Cuentas Contables 2");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Contables 2");
                             Motor.ValorParam(cmd, "CodEsquemaGrupo", ResultadoParametro(0));
                             Motor.ValorParam(cmd, "CodGrupoProcedencia", ResultadoParametro(1));
                             Motor.ValorParam(cmd, "CodNomina", ResultadoParametro(2));
@@ -578,7 +578,7 @@ namespace EvbeLio.Rpt.CL
                                 // selected line, including lines that found no account, so i can
                                 // stop below N.
                                 if (i == 1 || (i % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Aplicando Cuentas Debito " + i + " de " + strTotalCtaD);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Debito " + i + " de " + strTotalCtaD);
                             }
 
                             lDetalle.Clear();
@@ -598,19 +598,19 @@ namespace EvbeLio.Rpt.CL
                                 SELECT COUNT(1) 
                                 FROM Liquidacion_TCL L
                                 WHERE L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(cmdCargarCalendario, "CodNomina")) + @" AND
-                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                              FROM EsquemaGrupoDet_TCL DGE,
                                                   GrupoProcedenciaDet_TCL  DGP
                                              WHERE  DGE.CodEsquema = L.CodEsquema AND 
                                                     DGE.CodEsquemaGrupo = " + Motor.CrearParam(cmdCargarCalendario, "CodEsquemaGrupo") + @" AND 
                                                     DGP.CodGrupoProcedencia = " + Motor.CrearParam(cmdCargarCalendario, "CodGrupoProcedencia") + @" AND 
                                                     DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                               FROM ProcesoLiquidacion_TCL Lb 
                                               WHERE Lb.CodNomina = l.CodNomina AND 
                                                     Lb.Estado IN ('P','E') AND 
                                                     Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + @") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1
                                               FROM CuentaConcepto_TCL Cta, 
                                                    VinculacionDet_TPP CC
                                               WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -642,19 +642,19 @@ namespace EvbeLio.Rpt.CL
                             SELECT  l.numvinculacion,L.vinculaciondet,l.codconcepto,l.codnomina,l.tipoconcepto 
                             FROM  Liquidacion_TCL L
                             WHERE   L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(cmd, "CodNomina")) + @" AND
-                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                             FROM EsquemaGrupoDet_TCL DGE,
                                                 GrupoProcedenciaDet_TCL  DGP
                                             WHERE DGE.CodEsquema = L.CodEsquema AND 
                                                 DGE.CodEsquemaGrupo = " + Motor.CrearParam(cmd, "CodEsquemaGrupo") + @" AND 
                                                 DGP.CodGrupoProcedencia = " + Motor.CrearParam(cmd, "CodGrupoProcedencia") + @" AND 
                                                 DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @") AND 
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                             FROM ProcesoLiquidacion_TCL Lb 
                                             WHERE Lb.CodNomina = l.CodNomina AND 
                                                 Lb.Estado IN ('P','E') AND 
                                                 Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + @") AND
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" 1 
                                             FROM CuentaConcepto_TCL Cta, 
                                                 VinculacionDet_TPP CC
                                             WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -669,7 +669,7 @@ namespace EvbeLio.Rpt.CL
                                                                                             FROM Terceros_TCL t
                                                                                             WHERE t.CodTercero = l.CodTercero)) " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @")
                             ";
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Aplicando Cuentas Contables 2");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Contables 2");
                             Motor.ValorParam(cmd, "CodEsquemaGrupo", ResultadoParametro(0));
                             Motor.ValorParam(cmd, "CodGrupoProcedencia", ResultadoParametro(1));
                             Motor.ValorParam(cmd, "CodNomina", ResultadoParametro(2));
@@ -826,7 +826,7 @@ namespace EvbeLio.Rpt.CL
                                 // Same progress rule as debit: the first line, then every 500th,
                                 // reported against strTotalCtaC.
                                 if (i == 1 || (i % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Aplicando Cuentas Credito " + i + " de " + strTotalCtaC);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Credito " + i + " de " + strTotalCtaC);
                             }
 
                             lDetalle.Clear();
@@ -835,7 +835,7 @@ namespace EvbeLio.Rpt.CL
 
                         // Exitoso is written only after both the debit and the credit phases
                         // finish without an exception.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Proceso Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Proceso Terminado");
 
 
                 }

@@ -39,7 +39,7 @@ namespace EvbeLio.Rpt.CL
         IDbCommand dcUpdLiqCredito2CuentaConcepto2;
 
         IDbCommand dcValoracion;
-        IDataAdapter daValoracion;
+        IDbDataAdapter daValoracion;
         DataSet dsValoracion = new DataSet();
 
         IDbCommand dcUpdLiqDebito2;
@@ -228,7 +228,7 @@ namespace EvbeLio.Rpt.CL
                         dcUpdLiqCredito.CommandTimeout = 1000;
                         #endregion
                         break;
-                    case EnumTipoBD.MSSQL:
+                    case EnumTipoBD.SqlServer:
                         #region MSSQL
                         // SQL Server form of the clearing statement. TOP 1 takes the place of
                         // ROWNUM = 1, and the scheme and origin checks share one EXISTS.
@@ -282,14 +282,14 @@ namespace EvbeLio.Rpt.CL
                         #endregion
                         break;
                     default:
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, "El motor de BD no ha sido implementado. Consulte con su proveedor de aplicativo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, "El motor de BD no ha sido implementado. Consulte con su proveedor de aplicativo");
                         break;
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         } //-----> AplicarContablesV3
 
@@ -326,7 +326,7 @@ namespace EvbeLio.Rpt.CL
             ArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESO, "Iniciando.");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando.");
 
         } //-----> Inicializar
 
@@ -346,7 +346,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void Ejecutar()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // Setting 6052 defaults to "S". With "S", matching uses the line's charge cost center
             // (codcentrocostoencargo) when it is not null, otherwise codcentrocosto. Any other
             // value always uses codcentrocosto. Each helper reads the setting again when it builds
@@ -373,7 +373,7 @@ namespace EvbeLio.Rpt.CL
                     // contract.
                     object numeroesquema = ResultadoParametro(0); //CodEsquemaGrupo
                     object numeroprocedencia = ResultadoParametro(1); //CodGrupoProcedencia
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESO, "Aplicando Cuentas Contables 3");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Contables 3");
 
                     dcUpdLiqDebito2CuentaConcepto2 = Motor.CrearCommand(cnBD);
                     dcUpdLiqCredito2CuentaConcepto2 = Motor.CrearCommand(cnBD);
@@ -387,19 +387,19 @@ namespace EvbeLio.Rpt.CL
                                 SELECT COUNT(1) 
                                 FROM Liquidacion_TCL L
                                 WHERE L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodNomina")) + $@" AND
-                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                              FROM EsquemaGrupoDet_TCL DGE,
                                                   GrupoProcedenciaDet_TCL  DGP
                                              WHERE  DGE.CodEsquema = L.CodEsquema AND 
                                                     DGE.CodEsquemaGrupo = "+ Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodEsquemaGrupo") + $@" AND 
                                                     DGP.CodGrupoProcedencia = " + Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodGrupoProcedencia") + $@" AND 
                                                     DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + $@") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                               FROM ProcesoLiquidacion_TCL Lb 
                                               WHERE Lb.CodNomina = l.CodNomina AND 
                                                     Lb.Estado='P' AND 
                                                     Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + $@") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1
                                               FROM CuentaConcepto_TCL Cta, 
                                                    VinculacionDet_TPP CC
                                               WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -472,7 +472,7 @@ namespace EvbeLio.Rpt.CL
                         }
                         // This writes one request status per payroll line, so a run of N lines
                         // makes N status writes in this pass.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESO, "Aplicando Cuentas Debito " + (i).ToString() + " de " + dato1);
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Debito " + (i).ToString() + " de " + dato1);
                     }
                     #endregion
 
@@ -488,19 +488,19 @@ namespace EvbeLio.Rpt.CL
                                 SELECT COUNT(1) 
                                 FROM Liquidacion_TCL L
                                 WHERE L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(dcUpdLiqCredito2CentroCosto, "CodNomina")) + $@" AND
-                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                      EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                              FROM EsquemaGrupoDet_TCL DGE,
                                                   GrupoProcedenciaDet_TCL  DGP
                                              WHERE  DGE.CodEsquema = L.CodEsquema AND 
                                                     DGE.CodEsquemaGrupo = " + Motor.CrearParam(dcUpdLiqCredito2CentroCosto, "CodEsquemaGrupo") + $@" AND 
                                                     DGP.CodGrupoProcedencia = " + Motor.CrearParam(dcUpdLiqCredito2CentroCosto, "CodGrupoProcedencia") + $@" AND 
                                                     DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + $@") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                               FROM ProcesoLiquidacion_TCL Lb 
                                               WHERE Lb.CodNomina = l.CodNomina AND 
                                                     Lb.Estado='P' AND 
                                                     Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + $@") AND 
-                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1
+                                      EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1
                                               FROM CuentaConcepto_TCL Cta, 
                                                    VinculacionDet_TPP CC
                                               WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -568,17 +568,17 @@ namespace EvbeLio.Rpt.CL
                             if (cnBD2.State == ConnectionState.Closed) cnBD2.Open();
                             ActualizarCredito(sCuentac, codnomina.ToString(), numvinculacion, vinculaciondet, codconcepto, tipoconcepto);
                         }                        
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESO, "Aplicando Cuentas Credito " + (j).ToString() + " de " + dato2);
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Credito " + (j).ToString() + " de " + dato2);
                     }//fin foreach obtengo los datos iniciales
                     #endregion
                     // This is reached only when both passes complete without an exception.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Proceso Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Proceso Terminado");
                 }//fin conexion
             }//fin try
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -631,19 +631,19 @@ namespace EvbeLio.Rpt.CL
                             SELECT  l.numvinculacion,L.vinculaciondet,l.codconcepto,l.codnomina,l.tipoconcepto 
                             FROM  Liquidacion_TCL L
                             WHERE   L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodNomina")) + $@" AND
-                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                             FROM EsquemaGrupoDet_TCL DGE,
                                                 GrupoProcedenciaDet_TCL  DGP
                                             WHERE DGE.CodEsquema = L.CodEsquema AND 
                                                 DGE.CodEsquemaGrupo = " + Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodEsquemaGrupo") + $@" AND 
                                                 DGP.CodGrupoProcedencia = " + Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodGrupoProcedencia") + $@" AND 
                                                 DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + $@") AND 
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                             FROM ProcesoLiquidacion_TCL Lb 
                                             WHERE Lb.CodNomina = l.CodNomina AND 
                                                 Lb.Estado = 'P' AND 
                                                 Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + $@") AND
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                             FROM CuentaConcepto_TCL Cta, 
                                                 VinculacionDet_TPP CC
                                             WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -658,7 +658,7 @@ namespace EvbeLio.Rpt.CL
                                                     (Cta.EsPublica IS NULL OR Cta.EsPublica = (SELECT t.Publica 
                                                                                             FROM Terceros_TCL t
                                                                                             WHERE t.CodTercero = l.CodTercero)) " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + $@")";
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESO, "Aplicando Cuentas Contables 2");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Contables 2");
                     Motor.ValorParam(dcUpdLiqDebito2CentroCosto, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdLiqDebito2CentroCosto, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdLiqDebito2CentroCosto, "CodNomina", ResultadoParametro(2));
@@ -759,19 +759,19 @@ namespace EvbeLio.Rpt.CL
                             SELECT  l.numvinculacion,L.vinculaciondet,l.codconcepto,l.codnomina,l.tipoconcepto 
                             FROM  Liquidacion_TCL L
                             WHERE   L.CODNOMINA = " + Motor.Sql.ConvChar(Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodNomina")) + $@" AND
-                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                    EXISTS(SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                             FROM EsquemaGrupoDet_TCL DGE,
                                                 GrupoProcedenciaDet_TCL  DGP
                                             WHERE DGE.CodEsquema = L.CodEsquema AND 
                                                 DGE.CodEsquemaGrupo = " + Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodEsquemaGrupo") + $@" AND 
                                                 DGP.CodGrupoProcedencia = " + Motor.CrearParam(dcUpdLiqDebito2CentroCosto, "CodGrupoProcedencia") + $@" AND 
                                                 DGP.CodProcedencia = L.CodProcedencia " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + $@") AND 
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                             FROM ProcesoLiquidacion_TCL Lb 
                                             WHERE Lb.CodNomina = l.CodNomina AND 
                                                 Lb.Estado = 'P' AND 
                                                 Lb.CodNomina = " + Motor.Sql.ConvChar(Motor.NombreParam("CodNomina")) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty) + $@") AND
-                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.MSSQL ? "TOP 1" : string.Empty) + $@" 1 
+                                    EXISTS (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + $@" 1 
                                             FROM CuentaConcepto_TCL Cta, 
                                                 VinculacionDet_TPP CC
                                             WHERE (L.CodConcepto = Cta.CodConcepto AND L.TipoConcepto = Cta.TipoConcepto) AND 
@@ -787,7 +787,7 @@ namespace EvbeLio.Rpt.CL
                                                                                          "FROM Terceros_TCL t " +
                                                                                          "WHERE t.CodTercero = l.CodTercero)) " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + $@")
                             ";
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESO, "Aplicando Cuentas Contables 2");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Cuentas Contables 2");
                     Motor.ValorParam(dcUpdLiqDebito2CentroCosto, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdLiqDebito2CentroCosto, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdLiqDebito2CentroCosto, "CodNomina", ResultadoParametro(2));

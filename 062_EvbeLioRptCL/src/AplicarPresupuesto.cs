@@ -379,7 +379,7 @@ namespace EvbeLio.Rpt.CL
             ArchivoBase=ArchivoBase;
             // Replaces the PeticionBD built in the constructor.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// The object argument is ignored. This overload only fits a callback signature that passes
@@ -402,7 +402,7 @@ namespace EvbeLio.Rpt.CL
                 // Parsed before the reset, so a non-numeric type fails before any line is touched.
                 // For example, Valor "2" gives Tipo 2.
                 Tipo = int.Parse(ResultadoParametro(3).ToString());
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Presupuesto de Vigencias");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto de Vigencias");
                 Motor.ValorParam(dcUpdLiqVigencia, "CodEsquemaGrupo", ResultadoParametro(0));
                 Motor.ValorParam(dcUpdLiqVigencia, "CodGrupoProcedencia", ResultadoParametro(1));
                 Motor.ValorParam(dcUpdLiqVigencia, "CodNomina", ResultadoParametro(2));
@@ -414,26 +414,26 @@ namespace EvbeLio.Rpt.CL
                 // wins.
                 if (Tipo == 1)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
 
                     Motor.ValorParam(dcUpdPresupTc1, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc1, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc1, "CodNomina", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdPresupTc1);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc2, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc2, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc2, "CodNomina", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdPresupTc2);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc3, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc3, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc3, "CodNomina", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdPresupTc3);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc4, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc4, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc4, "CodNomina", ResultadoParametro(2));
@@ -443,13 +443,13 @@ namespace EvbeLio.Rpt.CL
                 // is applied per run.
                 if (Tipo == 2)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupEs1, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupEs1, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupEs1, "CodNomina", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdPresupEs1);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupEs2, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupEs2, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupEs2, "CodNomina", ResultadoParametro(2));

@@ -309,7 +309,7 @@ namespace EvbeLio.Rpt.CL
                             " ) And (p.esPublica is NULL Or p.esPublica = ( Select t.Publica From Terceros_TCL t where t.CodTercero = l.CodTercero))) ";
                         dcUpdPresupEs2.CommandTimeout = 3000;
                         break;
-                    case EnumTipoBD.SQL:
+                    case EnumTipoBD.SqlServer:
 
                         dcUpdLiqVigencia.CommandText =
                             " Update Liquidacion_TCL Set Vigencia = cast(substring(CodNomina,1,4) as numeric), CodUnidad= null, CodRecurso=null, CodGasto=null where " +
@@ -475,7 +475,7 @@ namespace EvbeLio.Rpt.CL
                     // Other engines get no command text and the request is marked FinConError
                     // here. Ejecutar does not check the engine again.
                     default:
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FinConError,
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error,
                             "El motor de BD no ha sido implementado. Consulte con su proveedor de aplicativo");
                         break;
                 }
@@ -485,7 +485,7 @@ namespace EvbeLio.Rpt.CL
                 // The constructor does not rethrow. The object exists even if command setup
                 // stopped partway.
                 UtilHG.EventoCatch(exp);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FinConError, exp.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exp.ToString());
             }
         }
 
@@ -528,7 +528,7 @@ namespace EvbeLio.Rpt.CL
             ArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -549,7 +549,7 @@ namespace EvbeLio.Rpt.CL
                 // ends the request FinConError with no rows changed.
                 tipoPresup = int.Parse(ResultadoParametro(3).ToString());
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Aplicando Presupuesto de Vigencias");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto de Vigencias");
                 // Parameter positions are 0 scheme group, 1 origin group, 2 payroll code and 3
                 // mode. The same three values are bound to every command.
                 Motor.ValorParam(dcUpdLiqVigencia, "CodEsquemaGrupo", ResultadoParametro(0));
@@ -561,7 +561,7 @@ namespace EvbeLio.Rpt.CL
 
                 if (tipoPresup == 1)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc1, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc1, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc1, "CodNomina", ResultadoParametro(2));
@@ -573,19 +573,19 @@ namespace EvbeLio.Rpt.CL
                     // line, so the last matching step wins: Tc4 over Tc3 over Tc2 over Tc1. A line
                     // matching both a cost-center rule and a scheme rule keeps the scheme rule's
                     // codes. Reordering these steps changes which codes remain.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc2, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc2, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc2, "CodNomina", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdPresupTc2);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc3, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc3, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc3, "CodNomina", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdPresupTc3);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc4, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc4, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc4, "CodNomina", ResultadoParametro(2));
@@ -595,13 +595,13 @@ namespace EvbeLio.Rpt.CL
                 // The modes are exclusive because both tests read the same single value.
                 if (tipoPresup == 2)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupEs1, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupEs1, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupEs1, "CodNomina", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdPresupEs1);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupEs2, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupEs2, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupEs2, "CodNomina", ResultadoParametro(2));
@@ -609,14 +609,14 @@ namespace EvbeLio.Rpt.CL
                 }
 
                 // Reached only when every step ran without throwing.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FinOK, "Proceso Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Proceso Terminado");
             }
             catch (Exception exp)
             {
                 // The full exception text becomes the request message. Updates already run in this
                 // call are not undone by this method.
                 UtilHG.EventoCatch(exp);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FinConError, exp.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exp.ToString());
             }
         }
 

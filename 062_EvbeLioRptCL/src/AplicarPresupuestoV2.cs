@@ -4,7 +4,7 @@ using System.Data;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
-using EvbeLio.HG.Modelo.Entidad;
+// using EvbeLio.HG.Modelo.Entidad; (no part declares this namespace)
 
 namespace EvbeLio.Rpt.CL
 {
@@ -561,7 +561,7 @@ namespace EvbeLio.Rpt.CL
             ArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         public void Ejecutar(object o)
@@ -579,7 +579,7 @@ namespace EvbeLio.Rpt.CL
                 // throws here, before anything is updated, and the request is cancelled.
                 CodVigencia = int.Parse(ResultadoParametro(3).ToString());
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto de Vigencias");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto de Vigencias");
                                 
                 // Parameters 0, 1 and 2 are the scheme group, the origin group and the payroll
                 // code, in that order. They are bound as text unless their TipoDato is "F". The
@@ -597,7 +597,7 @@ namespace EvbeLio.Rpt.CL
                 // which rule wins when several match the same line.
                 if (CodVigencia == 1)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
 
                     Motor.ValorParam(dcUpdPresupTc1, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc1, "CodGrupoProcedencia", ResultadoParametro(1));
@@ -605,7 +605,7 @@ namespace EvbeLio.Rpt.CL
 
                     Motor.EjecutarNoQuery(dcUpdPresupTc1);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
 
                     Motor.ValorParam(dcUpdPresupTc2, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc2, "CodGrupoProcedencia", ResultadoParametro(1));
@@ -613,14 +613,14 @@ namespace EvbeLio.Rpt.CL
 
                     Motor.EjecutarNoQuery(dcUpdPresupTc2);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc3, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc3, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc3, "CodNomina", ResultadoParametro(2));
 
                     Motor.EjecutarNoQuery(dcUpdPresupTc3);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
                     Motor.ValorParam(dcUpdPresupTc4, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupTc4, "CodGrupoProcedencia", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdPresupTc4, "CodNomina", ResultadoParametro(2));
@@ -630,7 +630,7 @@ namespace EvbeLio.Rpt.CL
 
                 if (CodVigencia == 2)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
 
                     Motor.ValorParam(dcUpdPresupEs1, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupEs1, "CodGrupoProcedencia", ResultadoParametro(1));
@@ -638,7 +638,7 @@ namespace EvbeLio.Rpt.CL
 
                     Motor.EjecutarNoQuery(dcUpdPresupEs1);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto");
 
                     Motor.ValorParam(dcUpdPresupEs2, "CodEsquemaGrupo", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdPresupEs2, "CodGrupoProcedencia", ResultadoParametro(1));

@@ -96,7 +96,7 @@ namespace EvbeLio.Rpt.CL
                 #region Textos dcQuo
                 switch (Motor.Certificado.TipoBD)
                 {
-                    case EVROLIN.HG.BD.EnumTipoBD.MsSQL:
+                    case EVROLIN.HG.BD.EnumTipoBD.SqlServer:
                         // In the T-SQL UPDATE ... FROM, if two active NovPeriodica rows match one
                         // line, one of them is applied without any error. DatosErroneos lists such
                         // lines beforehand as crossed installments.
@@ -142,7 +142,7 @@ namespace EvbeLio.Rpt.CL
                         dcUpdLiqCuotas.CommandTimeout = 3000;
                         break;
 
-                    case EVROLIN.HG.BD.EnumTipoBD.Firebird:
+                    case EVROLIN.HG.BD.EnumTipoBD.Oracle:
                         // Firebird takes the three values from one row subquery, so more than one
                         // active novelty for a line makes the whole statement fail.
                         dcUpdLiqCuotas.CommandText =
@@ -305,7 +305,7 @@ namespace EvbeLio.Rpt.CL
                 // Every engine other than Firebird gets the SQL Server text. An engine other than
                 // these two has already thrown in the cuotas switch, so it never reaches this
                 // branch.
-                if (!Motor.Certificado.TipoBD.Equals(EVROLIN.HG.BD.EnumTipoBD.Firebird))
+                if (!Motor.Certificado.TipoBD.Equals(EVROLIN.HG.BD.EnumTipoBD.Oracle))
                 {
                     // Procedencia 13 lines skip the FechaEfectiva window. The fund must be the one
                     // ranked first by FechaAfiliacion, newest first, among the employee's
@@ -805,14 +805,14 @@ namespace EvbeLio.Rpt.CL
             catch (System.ApplicationException e)
             {
                 UtilHG.EventoCatch(e);                
-                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_ERROR, e.Message);
+                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Error, e.Message);
                 if (cnBD.State == System.Data.ConnectionState.Open)
                     cnBD.Close();
             }
             catch (System.Exception e)
             {
                 UtilHG.EventoCatch(e);                
-                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_ERROR, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Error, e.ToString());
                 if (cnBD.State == System.Data.ConnectionState.Open)
                     cnBD.Close();
             }  
@@ -866,7 +866,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new EVROLIN.HG.BD.PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -893,7 +893,7 @@ namespace EvbeLio.Rpt.CL
                 #region Seccion de Control y errores
                 if (!bErroneos)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Terceros de Liquidacion");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Terceros de Liquidacion");
 
                     //Aplicar terceros
                     Motor.ValorParam(dcUpdLiqTerceros, "Liquidacion", ResultadoParametro(0));
@@ -911,7 +911,7 @@ namespace EvbeLio.Rpt.CL
                     // default. When it is off they stay NULL from the clearing step.
                     if (Motor.LeerConfiguracion(1012, "S") == "S")
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Cuotas de Novedades");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Cuotas de Novedades");
 
                         Motor.ValorParam(dcUpdLiqCuotas, "Liquidacion", ResultadoParametro(0));
                         Motor.ValorParam(dcUpdLiqCuotas, "Esquemas", ResultadoParametro(1));
@@ -921,7 +921,7 @@ namespace EvbeLio.Rpt.CL
 
                     // Hours depend on none of the tercero steps; they only need to run after the
                     // clearing step that nulls ValorNovOcasional.
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Numero Horas Extras");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Numero Horas Extras");
 
                     Motor.ValorParam(dcUpdLiqHoras, "Liquidacion", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdLiqHoras, "Esquemas", ResultadoParametro(1));
@@ -932,42 +932,42 @@ namespace EvbeLio.Rpt.CL
                     // lines it matches, so a line matched by several steps keeps the last value.
                     // An employee fund found next replaces a company fund set here, and the
                     // reintegro and GALBEDEX steps replace anything set before them.
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Terceros de Fondos Empresa");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Terceros de Fondos Empresa");
 
                     Motor.ValorParam(dcUpdTerFondosEmpresa, "Liquidacion", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdTerFondosEmpresa, "Esquemas", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdTerFondosEmpresa, "Procedencias", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdTerFondosEmpresa);
 
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Terceros de Fondos Empleado");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Terceros de Fondos Empleado");
 
                     Motor.ValorParam(dcUpdTerFondos, "Liquidacion", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdTerFondos, "Esquemas", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdTerFondos, "Procedencias", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdTerFondos);
 
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Terceros de Embargos");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Terceros de Embargos");
 
                     Motor.ValorParam(dcUpdTerEmbargos, "Liquidacion", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdTerEmbargos, "Esquemas", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdTerEmbargos, "Procedencias", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdTerEmbargos);
 
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Otros Terceros");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Otros Terceros");
 
                     Motor.ValorParam(dcUpdTerOtros, "Liquidacion", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdTerOtros, "Esquemas", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdTerOtros, "Procedencias", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdTerOtros);
 
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Terceros de Reintegros");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Terceros de Reintegros");
 
                     Motor.ValorParam(dcUpdTerEmpresa, "Liquidacion", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdTerEmpresa, "Esquemas", ResultadoParametro(1));
                     Motor.ValorParam(dcUpdTerEmpresa, "Procedencias", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(dcUpdTerEmpresa);
 
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Tercero Anterior");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Tercero Anterior");
 
                     Motor.ValorParam(dcUpdTerAnterior, "Liquidacion", ResultadoParametro(0));
                     Motor.ValorParam(dcUpdTerAnterior, "Esquemas", ResultadoParametro(1));
@@ -979,7 +979,7 @@ namespace EvbeLio.Rpt.CL
                     // CodTerceroAnt.
                     if (Motor.LeerConfiguracion(6425, "N") == "S")
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Aplicando Terceros de Embargos GALBEDEX");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Aplicando Terceros de Embargos GALBEDEX");
 
                         Motor.ValorParam(dcUpdTerEmbargosGALBEDEX, "Liquidacion", ResultadoParametro(0));
                         Motor.ValorParam(dcUpdTerEmbargosGALBEDEX, "Esquemas", ResultadoParametro(1));
@@ -988,7 +988,7 @@ namespace EvbeLio.Rpt.CL
                         Motor.EjecutarNoQuery(dcUpdTerEmbargosGALBEDEX);
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Verificando que le halla aplicado a todo el personal");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Verificando que le halla aplicado a todo el personal");
                     // Must run after every update, since it reads the final CodTercero.
                     bool bLog = MostrarNoAplicados();
 
@@ -996,11 +996,11 @@ namespace EvbeLio.Rpt.CL
                     if (bLog)
                     {
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_TERMINADO, "Proceso Terminado. (Ver archivo de funcionarios sin aplicar)");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Proceso Terminado. (Ver archivo de funcionarios sin aplicar)");
                     }
                     else
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_TERMINADO, "Proceso Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Proceso Terminado");
 
                     }
                 }
@@ -1009,7 +1009,7 @@ namespace EvbeLio.Rpt.CL
                     // Stores the ErroresControlados file written by DatosErroneos; none of the
                     // updates ran.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_TERMINADO, "Proceso Cancelado. (Ver archivo de errores)");
+                    bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Proceso Cancelado. (Ver archivo de errores)");
                 }
             }
             catch (System.Exception e)
@@ -1017,7 +1017,7 @@ namespace EvbeLio.Rpt.CL
                 // A failure in any step leaves the request in ERROR with the full exception text.
                 // Steps that already ran are not rolled back here.
                 UtilHG.EventoCatch(e);                
-                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_ERROR, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -1042,7 +1042,7 @@ namespace EvbeLio.Rpt.CL
             bool bPrim;
             string s = ",";
             prcHerramientas.inicializarGeneracionArchivo("ErroresControlados", "ErroresControlados", bArchivoBase);
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Validando datos");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Validando datos");
 
             // The readers below need the shared connection open. It is closed again at the end so
             // that MostrarNoAplicados can open it later.
@@ -1350,7 +1350,7 @@ namespace EvbeLio.Rpt.CL
             StringBuilder sb;
             string s = ",";
             prcHerramientas.inicializarGeneracionArchivo("NoAplicados", "NoAplicados", bArchivoBase);
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Peticion_PROCESANDO, "Buscando registros no aplicados");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Buscando registros no aplicados");
 
             // Opened here because DatosErroneos closed it, or never opened it when validation is
             // switched off.

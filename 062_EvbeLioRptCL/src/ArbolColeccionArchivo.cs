@@ -110,7 +110,7 @@ namespace EvbeLio.Rpt.CL
                         // Status is updated at the first row and then every 500 rows (500, 1000,
                         // …), which keeps database writes low on large runs.
                         if (iContador == 1 || (iContador % 500) == 0)
-                            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + iContador.ToString());
+                            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iContador.ToString());
                         sb.Clear();
                         //Obtener la vinculación o vinculación destino
                         if (drVinculacion.IsDBNull(5))
@@ -176,7 +176,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(exError);
                 // Any failure ends the request as TerminadoError with the full exception text. In
                 // that case the file is not registered with InsertarArchivoPlano.
-                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.TerminadoError, exError.ToString());
+                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Error, exError.ToString());
             }
             finally
             {
@@ -255,7 +255,7 @@ namespace EvbeLio.Rpt.CL
 
 
             bdPeticion = new PeticionBD(Motor);
-            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using System.Data;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
 using EvbeLio.CL.Modelo;
-using EVROLIN.HG.Comun.Excepcion;
+// using EVROLIN.HG.Comun.Excepcion; (no part declares this namespace)
 
 namespace EvbeLio.Rpt.CL
 {
@@ -141,7 +141,7 @@ namespace EvbeLio.Rpt.CL
 
                                 //Guad cada 500
                                 if (dFilas == 1 || (dFilas % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Arhivo - Fila: " + dFilas.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Arhivo - Fila: " + dFilas.ToString());
 
                                 sbSQL.Clear();
                                 // All spaces are removed from the name, not just trimmed, before
@@ -266,22 +266,22 @@ namespace EvbeLio.Rpt.CL
                     }
                     // TERMINADO is set only after the file is closed and stored. Any exception
                     // before that is recorded as ERROR by the catch and is not rethrown.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -304,7 +304,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
             bdPeticion.CambiarEstado(CodPeticion,
-                enumPeticionEstado.ENPROCESO, "Iniciando...");
+                enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion

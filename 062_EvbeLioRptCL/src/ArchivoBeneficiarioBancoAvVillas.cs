@@ -8,6 +8,7 @@ using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Builds the AV Villas file: a single header line, one detail line per payroll account, and a
     /// closing line that holds the detail count.
@@ -79,7 +80,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader dr = cmdData.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                             if (dr.Read())
                             {
                                 sb.Clear();
@@ -167,7 +168,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader dr = cmdData.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                             string pagosAIX = Motor.LeerConfiguracion(6107, "") + Motor.LeerConfiguracion(6106, "");
                             // These settings are read once because they are the same on every
@@ -180,7 +181,7 @@ namespace EvbeLio.Rpt.CL
                                 numRegs += 1;
                                 // Progress is reported on row 1 and every 500th row.
                                 if (numRegs == 1 || numRegs % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + numRegs.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + numRegs.ToString());
 
                                 sb.Clear();
                                 // Column 4 (codbanco) must parse as an integer. Otherwise
@@ -231,7 +232,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.EscribirLinea(sb, true, false, 0);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     #endregion
 
                     #region TerminarGeneracionArchivo
@@ -239,13 +240,13 @@ namespace EvbeLio.Rpt.CL
                     #endregion
 
                     #region Insertar Archivo Base
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // Stored before Terminada is set, so a failure here leaves the request in
                     // Error.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", (string)null);
                     #endregion
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
             }
@@ -275,7 +276,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

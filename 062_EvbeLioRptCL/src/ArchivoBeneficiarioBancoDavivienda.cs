@@ -71,7 +71,7 @@ namespace EvbeLio.Rpt.CL
                     cnBD.Open();
 
                     prcHerramientas.inicializarGeneracionArchivo(Reporte, Archivo, this.bArchivoBase);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso");
 
                     using (IDbCommand cmd = this.Motor.CrearCommand(cnBD))
                     {
@@ -190,7 +190,7 @@ namespace EvbeLio.Rpt.CL
                                 // every row.
                                 dFila++;
                                 if (dFila == 1 || dFila % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + dFila.ToString());                                
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());                                
                                     sb.Clear();
                                     sb.Append(Funcion.LPad(codpatronal.ToString(), 10, ' '));
                                     sb.Append(Funcion.LPad(TipoCuentaEmpresa, 2, '0'));
@@ -227,12 +227,12 @@ namespace EvbeLio.Rpt.CL
                     }
                     // Each status is written before its step, so a stalled request shows the step
                     // it reached.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -259,7 +259,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion

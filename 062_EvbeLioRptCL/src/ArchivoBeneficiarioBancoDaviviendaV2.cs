@@ -66,7 +66,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     cnBD.Open();
                     this.prcHerramientas.inicializarGeneracionArchivo(sCodigoGenerador, sNombreGenerador, bArchivoBase);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso");
                     using (var cmdEncabezado = this.Motor.CrearCommand(cnBD))
                     {
                         cmdEncabezado.CommandText =
@@ -170,7 +170,7 @@ namespace EvbeLio.Rpt.CL
                                 sbDetalle.Clear();
                                 this.dFila += 1;
                                 // Status is written once for every row.
-                                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + this.dFila.ToString());
+                                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + this.dFila.ToString());
 
                                 //DETALLE
                                 sbDetalle.Append(Funcion.LPad(NitEmpresa.ToString(), 10, ' '));
@@ -210,9 +210,9 @@ namespace EvbeLio.Rpt.CL
 
                     // The file is finished before it is inserted. Terminado is set only after the
                     // insert succeeds.
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     this.prcHerramientas.TerminarGeneracionArchivo();
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     this.prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT");
                     this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
@@ -244,7 +244,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -150,7 +150,7 @@ namespace EvbeLio.Rpt.CL
                                 // Status is written on row 1 and then on rows 500, 1000 and so on,
                                 // which limits status writes on large files.
                                 if (contador == 1 || contador % 500 == 0)
-                                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + contador.ToString());
+                                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + contador.ToString());
 
                                 //DETALLE
                                 sbDetalle.Clear();
@@ -194,9 +194,9 @@ namespace EvbeLio.Rpt.CL
                     // Only the trailer passes true as the third argument.
                     this.prcHerramientas.EscribirLinea(sbDetalle, true, true, 0);
 
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     this.prcHerramientas.TerminarGeneracionArchivo();
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     this.prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT");
                     this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     // Runs after Terminado is set. If it throws, the status becomes Error.
@@ -252,7 +252,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

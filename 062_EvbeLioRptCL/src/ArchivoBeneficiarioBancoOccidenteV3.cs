@@ -7,6 +7,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// PROPIETARIO: BANCO OCCIDENTE
     /// INFORMACIÓN BÁSICA DEL ARCHIVO:
@@ -221,7 +222,7 @@ namespace EvbeLio.Rpt.CL
                                 iRegistros += 1;
                                 // Progress is saved on every employee row, one status update per
                                 // row.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + iRegistros.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRegistros.ToString());
                                 #region escribir toda la linea
                                 // Reader ordinals follow the SELECT list: 0 record type 3, 1 name,
                                 // 2 document, 3 id type, 4 JUSTIFICACION, 5 account, 6 account
@@ -308,13 +309,13 @@ namespace EvbeLio.Rpt.CL
                     // Order matters. Generation is ended before the file is stored, and Finalizado
                     // is set only after the insert. A failure while storing therefore leaves the
                     // request in Error through the catch below.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     bdPeticion.ActualizarPeticion(CodPeticion, sNombreTabla);   //Pone el nodo del estado del proceso, poniendo el nombre del proceso que la identifica.
                 }
             }
@@ -354,7 +355,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new HG.BD.PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion,
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                       "Iniciando...");
         }
         #region funciones
@@ -579,7 +580,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is saved on row 1 and then on rows 500, 1000, 1500 and
                                 // so on, which keeps status updates few on large files.
                                 if (iRegistros == 1 || iRegistros % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + iRegistros.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRegistros.ToString());
                                 sbRegistro.Clear();
                                 // Header, detail and trailer widths each add up to 215 characters.
                                 // Changing one field's width needs a matching change elsewhere in
@@ -637,13 +638,13 @@ namespace EvbeLio.Rpt.CL
                     #endregion
                     // Same order as V3: end generation, store the file, then mark Finalizado. A
                     // failure in between ends in Error.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     // The request is labelled with this display name, where V3 uses sNombreTabla.
                     bdPeticion.ActualizarPeticion(CodPeticion, "Archivo Prenotificacion Banco Occidente");   //Pone el nodo del estado del proceso, poniendo el nombre del proceso que la identifica.
                 }
@@ -708,7 +709,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new HG.BD.PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion,
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                       "Iniciando...");
         }
         #region funciones

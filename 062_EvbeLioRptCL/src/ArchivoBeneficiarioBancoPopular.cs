@@ -10,6 +10,7 @@ using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Builds the Banco Popular file: one header line per row of the company account query, then
     /// one detail line per payroll account found, then writes the detail count back into the
@@ -191,7 +192,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is reported on row 1 and on every 500th row (500, 1000,
                                 // ...).
                                 if (numDetalles == 1 || numDetalles % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + numDetalles.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + numDetalles.ToString());
 
                                 sb.Clear();
 
@@ -249,7 +250,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", (string)null);
                     #endregion
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
 
@@ -283,7 +284,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

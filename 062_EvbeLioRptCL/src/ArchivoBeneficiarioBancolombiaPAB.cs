@@ -215,7 +215,7 @@ namespace EvbeLio.Rpt.CL
                                 // dCont counts detail lines; status is updated on row 1 and every
                                 // 500th row (500, 1000, ...), not on every row.
                                 dCont++;
-                                if (dCont == 1 || (dCont % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dCont.ToString());
+                                if (dCont == 1 || (dCont % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dCont.ToString());
 
                                 sb.Clear();
                                 // Account number from column 6, with "0" as the fallback given to
@@ -261,10 +261,10 @@ namespace EvbeLio.Rpt.CL
                     // The enrollment file's total is always 17 zeros.
                     prcHerramientas.SobreEscribir(2, "0".PadLeft(17, '0').Substring(0, 17));
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -307,7 +307,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

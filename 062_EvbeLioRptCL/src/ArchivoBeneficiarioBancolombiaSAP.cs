@@ -79,7 +79,7 @@ namespace EvbeLio.Rpt.CL
 
                     sbLinea = new StringBuilder();
                     //AQUI INICIA EL ENCABEZADO 1
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "En proceso Encabezado...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En proceso Encabezado...");
                     using (IDbCommand cmdConsultar = Motor.CrearCommand(cnBD))
                     {
                         // The company code is fixed at 1 here. One header line is written per
@@ -206,13 +206,13 @@ namespace EvbeLio.Rpt.CL
                             // space-filled to 21.
                             string sCodConvenioDetalle = (Motor.LeerConfiguracion(6107, "") + Motor.LeerConfiguracion(6106, ""));
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "En proceso Detalle...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En proceso Detalle...");
                             while (drBase.Read())
                             {
                                 nRegistrosDetalle++;
                                 // Progress is reported on row 1 and then on every 500th row.
                                 if (nRegistrosDetalle == 1 || nRegistrosDetalle % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "En Proceso Detalle - Fila: " + nRegistrosDetalle.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nRegistrosDetalle.ToString());
 
                                 sbLinea.Clear();
                                 // Column 6 is the account number. A NULL gives "0", which is
@@ -248,9 +248,9 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.SobreEscribir(2, nRegistrosEncabezado.ToString().PadLeft(12, '0').Substring(0,12));
         
                     //AQUI TERMINAMOS EL ARCHIVO
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     // This runs only after TerminarGeneracionArchivo has finished the file.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
@@ -290,7 +290,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

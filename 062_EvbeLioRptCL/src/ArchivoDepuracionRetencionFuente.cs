@@ -47,7 +47,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // The request is marked as running before the XML is parsed, so a malformed parameter
             // document fails after this status change.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumEnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             sbFormula = new StringBuilder();
 
@@ -99,9 +99,9 @@ namespace EvbeLio.Rpt.CL
 
 							//Si el año de la fecha de la liquidación es 2020 o >, se usa la base de datos nueva
 							if(anioLiquidacion >= 2020)
-								rutaArchivoSalida = prcHerramientas.inicializarGeneracionArchivo(NombreArchivo, enumTipoArchivo.enumArchivoPlano);
+								rutaArchivoSalida = prcHerramientas.inicializarGeneracionArchivo(NombreArchivo, enumTipoArchivo.Datos);
 							else
-								rutaArchivoSalida = prcHerramientas.inicializarGeneracionArchivo(NombreArchivoAntiguo, enumTipoArchivo.enumArchivoPlano);
+								rutaArchivoSalida = prcHerramientas.inicializarGeneracionArchivo(NombreArchivoAntiguo, enumTipoArchivo.Datos);
                         }
                     }
                 }
@@ -127,9 +127,9 @@ namespace EvbeLio.Rpt.CL
                     {
                         // The status messages add a dot at each step so progress is visible on the
                         // request while the workbook loads.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumEnEjecucion, "En proceso.");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En proceso.");
                         SLDocument slRango = new SLDocument(rutaArchivoSalida, "Rangos");
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumEnEjecucion, "En proceso..");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En proceso..");
                         int iRowRango;
                         while (drRangos.Read())
                         {
@@ -147,7 +147,7 @@ namespace EvbeLio.Rpt.CL
             using (cnBD = Motor.CrearConnection())
             {
                 cnBD.Open();
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumEnEjecucion, "En Proceso Detalle");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                 using (IDbCommand cmd = Motor.CrearCommand(cnBD))
                 {
                     // The two scalar subqueries must each yield at most one value per row. A
@@ -423,7 +423,7 @@ namespace EvbeLio.Rpt.CL
             // request always already has its file.
             prcHerramientas.TerminarGeneracionArchivo();
             prcHerramientas.InsertarArchivo(bArchivoBase, CodPeticion, rutaArchivoSalida);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumFinalizado, "Archivo Terminado");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
         }
 
         /// <summary>

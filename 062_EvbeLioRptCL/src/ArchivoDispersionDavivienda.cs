@@ -6,6 +6,7 @@ using System.Xml;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Writes the bank transfer control file: one title line, then one fixed-width record per row
     /// the query returns. Inicializar must run before Ejecutar.
@@ -78,7 +79,7 @@ namespace EvbeLio.Rpt.CL
             this.cnBD = this.Motor.CrearConnection();
             cnBD.Open();
             this.prcHerramientas.inicializarGeneracionArchivo(sSolucion, sNombreGuia, this.bArchivoBase);
-            this.bdPeticion.CambiarEstado(this.CodPeticion, HG.BD.enumPeticionEstado.EnProceso, "En Proceso");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, HG.BD.enumPeticionEstado.Proceso, "En Proceso");
 
             using (this.cnBD = this.Motor.CrearConnection())
             {
@@ -187,7 +188,7 @@ AND l.codtercero BETWEEN  " + this.Motor.CrearParam(dcDetalle, "TerceroIni") + @
                                 // Progress is saved on row 1 and then on every 500th row (1, 500,
                                 // 1000, ...), which keeps status writes few.
                                 if (dFila == 1 || dFila % 500 == 0)
-                                    this.bdPeticion.CambiarEstado(CodPeticion, HG.BD.enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dFila.ToString());
+                                    this.bdPeticion.CambiarEstado(CodPeticion, HG.BD.enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
 
                                 // Clears whatever builder sLinea holds now, whether left by the
                                 // title or by the previous row.
@@ -263,7 +264,7 @@ AND l.codtercero BETWEEN  " + this.Motor.CrearParam(dcDetalle, "TerceroIni") + @
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, this.CodPeticion, "TXT", null);
                     }
 
-                    this.bdPeticion.CambiarEstado(CodPeticion, HG.BD.enumPeticionEstado.Completo, "Archivo Terminado");
+                    this.bdPeticion.CambiarEstado(CodPeticion, HG.BD.enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception ex)
                 {
@@ -328,7 +329,7 @@ AND l.codtercero BETWEEN  " + this.Motor.CrearParam(dcDetalle, "TerceroIni") + @
             bArchivoBase = ArchivoBase;
 
             this.bdPeticion = new HG.BD.PeticionBD(this.Motor);
-            this.bdPeticion.CambiarEstado(this.CodPeticion, HG.BD.enumPeticionEstado.EnProceso, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reads the Param at zero-based position iIndex under the first PeticionReporte element,

@@ -5,6 +5,7 @@ using System.Data;
 using System.Xml;
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Writes the loan deduction file: one semicolon-separated line per grouped deduction row, with
     /// no title line. Inicializar must run before Ejecutar.
@@ -165,7 +166,7 @@ namespace EvbeLio.Rpt.CL
                                 iFila++;
                                 // Progress is saved on row 1 and then on every 500th row.
                                 if (iFila == 1 || iFila % 500 == 0)
-                                    this.bdPeticion.CambiarEstado(lCodPeticion, HG.BD.enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iFila.ToString());
+                                    this.bdPeticion.CambiarEstado(lCodPeticion, HG.BD.enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iFila.ToString());
 
                                 sbLinea.Clear();
                                 // Every field, the last one included, is followed by the
@@ -198,13 +199,13 @@ namespace EvbeLio.Rpt.CL
                         // The status text changes before each closing step, so an Error state
                         // follows the last step reached. These steps run even when no row was
                         // read.
-                        bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, this.lCodPeticion, "TXT", null);
 
-                        this.bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.Completo, "Archivo Terminado");
+                        this.bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                    
                 }
@@ -235,7 +236,7 @@ namespace EvbeLio.Rpt.CL
             this.bArchivoBase = ArchivoBase;
 
             bdPeticion = new HG.BD.PeticionBD(this.Motor);
-            this.bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.EnProceso, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.lCodPeticion, HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reads the Param at zero-based position iIndex, parsing the XML on each call. Type F

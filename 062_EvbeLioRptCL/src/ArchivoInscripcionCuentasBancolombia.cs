@@ -63,7 +63,7 @@ namespace EvbeLio.Rpt.CL
 
                     sbCadena = new StringBuilder();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En proceso Encabezado...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En proceso Encabezado...");
 
                     using (IDbCommand dbCommand = Motor.CrearCommand(cnBD))
                     {
@@ -138,7 +138,7 @@ namespace EvbeLio.Rpt.CL
                                 iRegist++;
 
                                 if (iRegist == 1 || iRegist % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iRegist.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRegist.ToString());
 
                                 // Each field is cut to its maximum width but never padded, so
                                 // lines vary in length and the comma is the only field boundary.
@@ -218,20 +218,20 @@ namespace EvbeLio.Rpt.CL
                     // These status steps are reached only if every row was written. Any exception
                     // jumps to the catch, which leaves the request in EnError with the full
                     // exception text, without reaching InsertarArchivoPlano.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex) {
 
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -257,7 +257,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion

@@ -160,7 +160,7 @@ namespace EvbeLio.Rpt.CL
                                 // Status is written on row 1 and then on every 500th row (500,
                                 // 1000, ...), which limits status writes on long runs.
                                 if (iNumRegistros == 1 || (iNumRegistros % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PeticionEnProceso, ("En Proceso Detalle - Fila: " + iNumRegistros));
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, ("En Proceso Detalle - Fila: " + iNumRegistros));
                                 sDatos.Clear();
 
                                 // Net pay is the income sum minus the egresos sum. A NULL sum
@@ -207,7 +207,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PeticionTerminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -217,7 +217,7 @@ namespace EvbeLio.Rpt.CL
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(exc);
                 // The full exception text, including the stack trace, becomes the request's status
                 // message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PeticionError, exc.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exc.ToString());
 
             }
 
@@ -249,7 +249,7 @@ namespace EvbeLio.Rpt.CL
             this.bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);            
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PeticionEnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion ---------

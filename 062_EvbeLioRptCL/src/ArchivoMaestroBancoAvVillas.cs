@@ -92,7 +92,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader drReader = cmdComando.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Encabezado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                             // Only the first matching row is used. If the bank has no row, no
                             // header line is written, but detail and control lines still are.
                             if (drReader.Read())
@@ -177,7 +177,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader drReader = cmdComando.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                             // Read once before the loop and placed, right-padded to 16, at the end
                             // of every detail line.
                             string nproveedor = Motor.LeerConfiguracion(6107, "") + Motor.LeerConfiguracion(6106, "");
@@ -233,13 +233,13 @@ namespace EvbeLio.Rpt.CL
                         sbGenerarArchivo = prcHerramientas.ReemplazarCaracteresEspeciales(sbGenerarArchivo);
                     prcHerramientas.EscribirLinea(sbGenerarArchivo, true, false, 0);
                     
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // The file is closed before it is inserted. The request reaches
                     // ARCHIVOTERMINADO only after the insert succeeds.
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ARCHIVOTERMINADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -247,7 +247,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 // Any failure, including a parse error on a row, leaves the request in ERROR with
                 // the full exception text.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -274,7 +274,7 @@ namespace EvbeLio.Rpt.CL
             // Builds a fresh PeticionBD and marks the request as started before any file work
             // begins.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

@@ -184,7 +184,7 @@ namespace EvbeLio.Rpt.CL
 
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exito, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
 
                     if (iTipoArchivo == 2)//Prestaciones
@@ -381,7 +381,7 @@ namespace EvbeLio.Rpt.CL
 
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exito, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }

@@ -382,7 +382,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             this.bdPeticion = new PeticionBD(this.Motor);
-            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -147,7 +147,7 @@ namespace EvbeLio.Rpt.CL
                                iRegistros += 1;
                                // Status is written on every row, so a large payroll means one
                                // request update per payment line.
-                               bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iRegistros.ToString());
+                               bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRegistros.ToString());
                                
                                // Resultado SQL
                                sTipoCuenta  = Funcion.Nvl(drBD, 9, " ").ToString();
@@ -238,11 +238,11 @@ namespace EvbeLio.Rpt.CL
                     #endregion
                     
                     #region Terminar Generacion del Archivo
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");                    
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");                    
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");       
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");       
                     bdPeticion.ActualizarPeticion(CodPeticion, sCodReporte);
                     #endregion
                 }// using
@@ -273,7 +273,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

@@ -281,15 +281,15 @@ namespace EvbeLio.Rpt.CL
                     // The request stays EnProceso while the file is closed and stored. It becomes
                     // Satisfactoria only after InsertarArchivoPlano returns. Any exception instead
                     // leaves it in Error.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Satisfactoria, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     bdPeticion.ActualizarPeticion(CodPeticion, "Archivo Maestro Pago Banco Occidente Multipago");
                 }
             }
@@ -344,7 +344,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace EvbeLio.Rpt.CL
             _cterEspeciales = CterEspeciales;
             _archivoBase = ArchivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -294,15 +294,15 @@ namespace EvbeLio.Rpt.CL
                     strTxt = _herramientasReportes.ReemplazarCaracteresEspeciales(strTxt);
 
                 _herramientasReportes.EscribirLinea(strTxt, true, true, 0);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                 _herramientasReportes.TerminarGeneracionArchivo();
 
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                 _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
 
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Satisfactoria, "Archivo Terminado");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 _peticionBD.ActualizarPeticion(_codPeticion, infoDispersion);
             }
             catch (ApplicationException ex)

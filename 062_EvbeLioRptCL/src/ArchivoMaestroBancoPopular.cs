@@ -304,7 +304,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PeticionTerminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -314,7 +314,7 @@ namespace EvbeLio.Rpt.CL
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(exc);
                 // The full exception text, including the stack trace, becomes the request's status
                 // message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PeticionError, exc.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exc.ToString());
 
             }
             finally
@@ -348,7 +348,7 @@ namespace EvbeLio.Rpt.CL
             this.bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PeticionEnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

@@ -11,7 +11,7 @@ using System.Linq.Expressions;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using EvbeLio;
-using EvbeLio.HG.Modelo.Estructura;
+// using EvbeLio.HG.Modelo.Estructura; (no part declares this namespace)
 using EvbeLio.Rpt;
 
 namespace EvbeLio.Rpt.CL
@@ -215,7 +215,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -242,7 +242,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

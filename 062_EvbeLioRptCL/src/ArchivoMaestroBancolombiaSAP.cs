@@ -245,9 +245,9 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.SobreEscribir(2, decValorTotal.ToString().PadLeft(12, '0').Substring(0,12));
         
                     //AQUI TERMINAMOS EL ARCHIVO
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     // This runs only after TerminarGeneracionArchivo has finished the file.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
@@ -287,7 +287,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

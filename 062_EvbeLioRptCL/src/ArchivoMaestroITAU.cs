@@ -9,6 +9,7 @@ using System.Text;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Builds the detail-only payment file: one semicolon-separated line per group of employee,
     /// account and contact data in the chosen payroll run. There are no header or trailer lines.
@@ -66,7 +67,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }//Fin Inicializar
 
@@ -139,13 +140,13 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }// Fin Try
                 catch (Exception ex)
                 {
                     UtilHG.EventoCatch(ex);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
                 }// Fin Catch
                 finally
                 {
@@ -262,7 +263,7 @@ namespace EvbeLio.Rpt.CL
                         //Mostrar detalle procesado en la Peticion de Reporte
                         if (dFila == 1 || dFila % 500 == 0)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso Detalle - Fila: " + dFila.ToString());
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                         }
 
 

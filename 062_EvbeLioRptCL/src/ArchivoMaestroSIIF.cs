@@ -53,7 +53,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
             oPeticionReporte = (PeticionReporte)EVROLIN.HG.Comun.Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// The argument is ignored; this overload fits delegates that pass one object.
@@ -105,7 +105,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     cnBD.Open();
                     prcHerramientas.inicializarGeneracionArchivo(Nombre, Tipo, bArchivoBase, Encoding.UTF8);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso");
 
                     // se lee la configuracion para obtener las unidades a las cuales affecta en cuenta superior
                     lstCentroCosto = Motor.LeerConfiguracion(9108, "0");
@@ -268,7 +268,7 @@ namespace EvbeLio.Rpt.CL
                                 dFila += decimal.One;
                                 // One status write per data row, so progress is visible while the
                                 // file is built.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dFila.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
 
                                 if (iOpcion == 1)
                                 {
@@ -338,9 +338,9 @@ namespace EvbeLio.Rpt.CL
                         }
                     }
                     // The text file must be finished before it is converted or stored.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     if (Resultado.ToUpper() == "XLSX")
                     {
                         // The separator must be a single character for char.Parse and for the

@@ -189,7 +189,7 @@ namespace EvbeLio.Rpt.CL
                                 cuentaLinea = cuentaLinea + 1;
                                 Consecutivo = Consecutivo + 1;
                                 if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Inicio - Fila: " + cuentaLinea);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Inicio - Fila: " + cuentaLinea);
 
                                 dato.Clear();
                                 // Header layout, 18 characters: the sequence padded to 7, then the
@@ -287,7 +287,7 @@ namespace EvbeLio.Rpt.CL
                                 cuentaLinea = cuentaLinea + 1;
                                 Consecutivo = Consecutivo + 1;
                                 if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Tercero - Fila: " + cuentaLinea);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Tercero - Fila: " + cuentaLinea);
 
                                 dato.Clear();
                                 // Company line layout, in characters: sequence 7, then 4, 2, 2, 3
@@ -524,7 +524,7 @@ namespace EvbeLio.Rpt.CL
                                             cuentaLinea = cuentaLinea + 1;
                                             Consecutivo = Consecutivo + 1;
                                             if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                             dato.Clear();
                                             // Detail line layout, in characters: sequence 7, the
@@ -828,7 +828,7 @@ namespace EvbeLio.Rpt.CL
                                                     cuentaLinea = cuentaLinea + 1;
                                                     Consecutivo = Consecutivo + 1;
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -907,7 +907,7 @@ namespace EvbeLio.Rpt.CL
                                                     cuentaLinea = cuentaLinea + 1;
                                                     Consecutivo = Consecutivo + 1;
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -1154,7 +1154,7 @@ namespace EvbeLio.Rpt.CL
                                                     cuentaLinea = cuentaLinea + 1;
                                                     Consecutivo = Consecutivo + 1;
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -1229,7 +1229,7 @@ namespace EvbeLio.Rpt.CL
                                                     cuentaLinea = cuentaLinea + 1;
                                                     Consecutivo = Consecutivo + 1;
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -1474,7 +1474,7 @@ namespace EvbeLio.Rpt.CL
                                                     cuentaLinea = cuentaLinea + 1;
                                                     Consecutivo = Consecutivo + 1;
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -1548,7 +1548,7 @@ namespace EvbeLio.Rpt.CL
                                                     Consecutivo = Consecutivo + 1;
 
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -1780,7 +1780,7 @@ namespace EvbeLio.Rpt.CL
                                                     cuentaLinea = cuentaLinea + 1;
                                                     Consecutivo = Consecutivo + 1;
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -1852,7 +1852,7 @@ namespace EvbeLio.Rpt.CL
                                                     cuentaLinea = cuentaLinea + 1;
                                                     Consecutivo = Consecutivo + 1;
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -2110,7 +2110,7 @@ namespace EvbeLio.Rpt.CL
                                                     Consecutivo = Consecutivo + 1;
 
                                                     if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Proveedores - Fila: " + cuentaLinea);
+                                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Proveedores - Fila: " + cuentaLinea);
 
                                                     dato.Clear();
                                                     // Receivable line layout, in characters: sequence 7,
@@ -2300,7 +2300,7 @@ namespace EvbeLio.Rpt.CL
                                             Consecutivo = Consecutivo + 1;
 
                                             if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
+                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Cliente - Fila: " + cuentaLinea);
 
                                             dato.Clear();
                                             dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -2427,7 +2427,7 @@ namespace EvbeLio.Rpt.CL
                                 Consecutivo = Consecutivo + 1;
                                 // The trailer's progress message reuses the header's label.
                                 if (cuentaLinea == 1 || cuentaLinea % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Archivo Inicio - Fila: " + cuentaLinea);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Inicio - Fila: " + cuentaLinea);
 
                                 dato.Clear();
                                 dato.Append(Funcion.LPad(Consecutivo.ToString(), 7, '0'));
@@ -2448,15 +2448,15 @@ namespace EvbeLio.Rpt.CL
 
                     // This status is set before the file is finished and stored, and those steps
                     // can still fail into the catch.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     // The file is finished before it is stored with extension txt. The request
                     // reaches Terminada only after InsertarArchivoPlano returns, so a failure in
                     // either step ends in the catch as Error.
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
                 catch (Exception ex)

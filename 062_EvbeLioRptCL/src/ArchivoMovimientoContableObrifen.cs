@@ -8,8 +8,8 @@ using Excel = DocumentFormat.OpenXml.Spreadsheet;
 using System.Data.SqlClient;
 using SpreadsheetLight;
 using DocumentFormat.OpenXml.Spreadsheet;
-using static EVROLIN.HG.BD.Herramientas;
-using Cn.BuenaventuraV1;
+// using static EVROLIN.HG.BD.Herramientas; (no part declares this; nothing in the class uses it)
+// using Cn.BuenaventuraV1; (no part declares this; nothing in the class uses it)
 
 namespace EvbeLio.Rpt.CL
 {
@@ -19,12 +19,7 @@ namespace EvbeLio.Rpt.CL
         private IDbConnection cnBD;
         private IDbConnection cnBD2;
         private IDbConnection cnBD3;
-        private EVROLIN.HG.BD.PeticionBD bdPeticion;
-        private long CodPeticion;
-        private bool bCterEspeciales = false;
-        private bool bArchivoBase = false;
         private EVROLIN.HG.Comun.UtilHG Funcion;
-        private string sParamXML = "";
 
         public string Proceso { get; set; }
 

@@ -135,7 +135,7 @@ namespace EvbeLio.Rpt.CL
                     // **********************************************
                     // Cambia Estado de Peticion a En Proceso
                     // **********************************************
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                     dbCommandLista = Motor.CrearCommand(cnBD);
                     try
@@ -999,7 +999,7 @@ namespace EvbeLio.Rpt.CL
                                         // Progress is reported at row 1 and then every 500 rows
                                         // (500, 1000, ...).
                                         if (dcmRegistros == 1 || dcmRegistros % 500 == 0)
-                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle " + dcmRegistros.ToString());
+                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle " + dcmRegistros.ToString());
 
                                         sbLinea.Clear();
                                         dcmAportePatronalLinea = 0;
@@ -1057,13 +1057,13 @@ namespace EvbeLio.Rpt.CL
                                         // makes the next row open the following part.
                                         if (iMaximoRegistros > 0 && dcmRegistros % iMaximoRegistros == 0)
                                         {
-                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo " + iNumParte.ToString());
+                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo " + iNumParte.ToString());
                                             // **********************************************
                                             // Termina Generacion Archivo
                                             // **********************************************
                                             prcHerramientas.TerminarGeneracionArchivo();
 
-                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertando archivo parte " + iNumParte.ToString());
+                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando archivo parte " + iNumParte.ToString());
                                             // **********************************************
                                             // Inserta tabla de archivo Plano
                                             // **********************************************
@@ -1078,7 +1078,7 @@ namespace EvbeLio.Rpt.CL
                             // last part is not full. It is closed and stored under its number.
                             if (iLinea > 0)
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                                 // **********************************************
                                 // Termina Generacion Archivo
                                 // **********************************************
@@ -1086,7 +1086,7 @@ namespace EvbeLio.Rpt.CL
 
                                 if (iTipoArchivo != 0)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertando archivo");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando archivo");
                                     // **********************************************
                                     // Inserta tabla de archivo Plano
                                     // **********************************************
@@ -1114,7 +1114,7 @@ namespace EvbeLio.Rpt.CL
 
                             // Reached whenever no exception was thrown, even when no file was
                             // produced.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesado, "Archivo Terminado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
                         finally
                         {
@@ -1136,7 +1136,7 @@ namespace EvbeLio.Rpt.CL
             {
                 UtilHG.EventoCatch(ex);
                 // The full exception text, stack included, becomes the request's status message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ProcesadoConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -1157,7 +1157,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
         }

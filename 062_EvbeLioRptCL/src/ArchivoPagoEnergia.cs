@@ -110,13 +110,13 @@ namespace EvbeLio.Rpt.CL
                     this.Detalle(this.Liquidacion, this.Esquemas, this.Procedencias);
                     this.Totales();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Estado3, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     //insertar Archivo
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Estado3, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Estado4, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -124,7 +124,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(e);
                 // On any failure the request ends in Estado5 with the exception text as its
                 // message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Estado5, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -147,7 +147,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Estado3, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         private void Detalle(string Liquidacion, decimal EsquemaGrupo, decimal GrupoProcedencia)
         {
@@ -195,7 +195,7 @@ namespace EvbeLio.Rpt.CL
 
                             // Progress is reported on the first row and on every 500th row.
                             if (Registro == 1 | Registro % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Estado3, "En Proceso Archivo Inicio - Fila: " + Registro.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Archivo Inicio - Fila: " + Registro.ToString());
 
                             sbLinea.Clear();
                             sbLinea.Append("02");

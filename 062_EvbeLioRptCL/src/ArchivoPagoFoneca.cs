@@ -3,7 +3,7 @@ using System.Data;
 using Newtonsoft.Json;
 using System.Xml;
 
-using EVROLIN.HG.Comun.Elementos;
+// using EVROLIN.HG.Comun.Elementos; (no part declares this namespace)
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
@@ -51,7 +51,7 @@ namespace EvbeLio.Rpt.CL
 
             try
             { 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 int pTipAplicacion;
 
                 string sPrimerCampo;
@@ -71,7 +71,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     cnBD.Open();
 
-                    String sArchivo = prcHerramientas.inicializarGeneracionArchivo(sNombreArchivo, enumTipoArchivo.Texto);
+                    String sArchivo = prcHerramientas.inicializarGeneracionArchivo(sNombreArchivo, enumTipoArchivo.Datos);
                     SLDocument archivo = new SLDocument(sArchivo, "Datos");
                     int iRow = 1;
                     // Parameter 4 selects the mode: 1 is net pay, 2 is third parties, 3 is
@@ -98,7 +98,7 @@ namespace EvbeLio.Rpt.CL
                         using (IDbCommand comando = Motor.CrearCommand(cnBD))
                        
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
                             // Net pay query. VALOR and NETO are the same sum of earnings ('I')
                             // minus deductions ('D'), e.g. 1000 in earnings less 150 in deductions
                             // gives 850. When a pensioner representative row exists, the
@@ -173,7 +173,7 @@ namespace EvbeLio.Rpt.CL
                                     // (500, 1000, ...) so the status table is not written once per
                                     // row.
                                     if (iNumeroRegistros == 1 || iNumeroRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Fila: " + iNumeroRegistros);
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + iNumeroRegistros);
 
                                     // The write order follows the SELECT column positions.
                                     // Reordering the query columns without changing these indexes
@@ -225,7 +225,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand comando = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
                             // Third-party deductions query. It takes only 'D' concepts whose
                             // TIPOTERCERO is not 'F' or 'J', for third parties whose TIPO is not
                             // 'F', and skips collection ARPAGFONECATER. Grouping includes
@@ -276,7 +276,7 @@ namespace EvbeLio.Rpt.CL
                                     iNumeroRegistros++;
 
                                     if (iNumeroRegistros == 1 || iNumeroRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Fila: " + iNumeroRegistros);
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + iNumeroRegistros);
 
                                     // The third-party rows are written with the same column map as
                                     // mode 1.
@@ -314,7 +314,7 @@ namespace EvbeLio.Rpt.CL
 
 
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
                             // Garnishment query, one row per claimant account. The names are split
                             // at the last space that INSTR finds searching backwards from the
                             // third-to-last character. For "GOMEZ PEREZ" that space is at position
@@ -369,7 +369,7 @@ namespace EvbeLio.Rpt.CL
                                     iNumeroRegistros++;
 
                                     if (iNumeroRegistros == 1 || iNumeroRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Fila: " + iNumeroRegistros);
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + iNumeroRegistros);
 
                                     // The query indexes here differ from modes 1 and 2 from column
                                     // 9 on, because this query has no address or phone columns.
@@ -451,7 +451,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Parameters are positional. 0 is the payroll run, 1 the scheme group, 2 the origin group,

@@ -64,14 +64,14 @@ namespace EvbeLio.Rpt.CL
                 // and the request then ends in ERROR.
                 System.Configuration.AppSettingsReader appSettingsReader = new System.Configuration.AppSettingsReader();
                 sPath = appSettingsReader.GetValue("PathImg", typeof(string)).ToString();
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EJECUTANDO, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                 cnBD.Open();
                 // The entity name is printed in the sheet header.
                 sNombreEntidad =((object) Motor.LeerEscalar("SELECT EMPRESA FROM EMPRESA_TPP","")).ToString();
                 // The same file name is used to open, save and store the workbook.
-                String sNombreArchivo = prcHerramientas.inicializarGeneracionArchivo(sTAG, enumTipoArchivo.XLSX);
+                String sNombreArchivo = prcHerramientas.inicializarGeneracionArchivo(sTAG, enumTipoArchivo.xlsx);
                
                 // The logo path is the PathImg folder, a backslash, then the entity name plus
                 // ".jpg". For example, folder Img and entity E give Img\E.jpg.
@@ -115,7 +115,7 @@ namespace EvbeLio.Rpt.CL
               
                 using (var cm = Motor.CrearCommand(cnBD))
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EJECUTANDO, "En Proceso...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
                  
                     // Parameter 8 selects the layout. A numeric value equal to 1 lists employee
                     // transfers, and any other number lists third-party transfers. A non-numeric
@@ -434,7 +434,7 @@ namespace EvbeLio.Rpt.CL
                             // Progress is written on the first row and then every 500 rows (1,
                             // 500, 1000, ...), which keeps request-state updates few on large
                             // runs.
-                            if (NumeroFila == 1 || NumeroFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EJECUTANDO, "En Proceso Fila: " + NumeroFila.ToString());
+                            if (NumeroFila == 1 || NumeroFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + NumeroFila.ToString());
 
 
 
@@ -495,7 +495,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 // Reached with or without a stored file, so a run with no rows still ends
                 // TERMINADO.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -503,7 +503,7 @@ namespace EvbeLio.Rpt.CL
                 // The exception is logged and its full text stored on the request. Nothing is
                 // rethrown, so the caller sees no failure.
                 UtilHG.EventoCatch(e);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -530,7 +530,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             // Replaces the PeticionBD built in the constructor, then marks the request as running.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EJECUTANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

@@ -53,7 +53,7 @@ namespace EvbeLio.Rpt.CL
                 
                     using (IDbCommand oComando = Motor.CrearCommand(cnBD))
                     {
-                        if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer)
+                        if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient)
                             oComando.CommandText = @"SELECT
                                                           L.CODEMPLEADO AS CODEMPLEADO,
                                                           cast(sum(
@@ -79,7 +79,7 @@ namespace EvbeLio.Rpt.CL
                                                           and (CASE WHEN VD.GRADOENCARGO IS NULL THEN VD.CODCENTROCOSTO ELSE VD.CODCENTROCOSTOENCARGO  END) LIKE " + Motor.CrearParam(oComando, "CentroCosto") + " + '%'" + @"
                                                           GROUP BY
                                                           L.CODEMPLEADO";
-                        else if (Motor.Certificado.ProveedorBD == EnumProveedorBD.DB2)
+                        else if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
                             oComando.CommandText = @"SELECT
                                                           L.CODEMPLEADO AS CODEMPLEADO,
                                                           cast(sum(
@@ -139,7 +139,7 @@ namespace EvbeLio.Rpt.CL
                                 // 1000, ...), so the request shows activity without a database
                                 // write per row.
                                 if (dcRegistrosProcesados == 1 || dcRegistrosProcesados % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + dcRegistrosProcesados.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dcRegistrosProcesados.ToString());
                                 SB.Clear();
                                 // The agreement value comes from the request, not the query, so it
                                 // is the same on every row.
@@ -156,19 +156,19 @@ namespace EvbeLio.Rpt.CL
                     // The file must be finished before it is inserted. The request is marked
                     // Finalizado only after the insert succeeds. An exception at any step goes to
                     // the catch, which stores the full exception text with ErrorEjecutar.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorEjecutar, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -190,7 +190,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Returns the iIndex-th Param under PeticionReporte/Params. TipoDato "F" is parsed as a

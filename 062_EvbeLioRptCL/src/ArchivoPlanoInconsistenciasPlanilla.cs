@@ -150,20 +150,20 @@ namespace EvbeLio.Rpt.CL
                     // warning alone gives 2. With 0, no file is finished or inserted.
                     if (contador > 0)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
                     }
                 }
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorEjecutar, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         }
         /// <summary>
@@ -180,7 +180,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Same rules as the other report: TipoDato "F" is parsed as a yyyy/MM/dd date and anything

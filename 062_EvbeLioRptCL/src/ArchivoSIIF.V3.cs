@@ -113,7 +113,7 @@ namespace EvbeLio.Rpt.CL
                 //parametros PeticionReporte
                 #region ARMAR ARCHIVO
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                                                 
 
                 // The detail commands below are created after this point, so they are bound to
@@ -229,7 +229,7 @@ namespace EvbeLio.Rpt.CL
                     if (iOrigen == 1)
                     {
                         //Buscamos las liquidaciones que no estan acumuladas y entramos a su detalle.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generando, "En Proceso Detalle (Final)");                        
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");                        
                         // Clears the previous sequence numbers before this run assigns new ones
                         // from 1 upward.
                         Motor.EjecutarNoQuery(dcDelEmpleadoSecuencia);
@@ -307,7 +307,7 @@ namespace EvbeLio.Rpt.CL
                                 sbLinea1.Clear();
                                 dFila = dFila + 1;
                                 // Progress is reported on the first row and every 500th row.
-                                if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generando, "En Proceso Detalle - Fila: " + dFila.ToString());
+                                if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                                 //ESCRIBIR LÍNEA 1
                                 dNeto = decimal.Parse(drDetalle2.GetValue(2).ToString());
                                 // Cents are dropped and ",00" is appended literally, e.g. 1234.56
@@ -345,7 +345,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     else if (iOrigen == 3)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generando, "En Proceso Detalle (Final)");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                         DTING = Motor.CargarDatos(dcDetalle2);
                         DTDED = Motor.CargarDatos(dcDetalle3);
                         
@@ -390,7 +390,7 @@ namespace EvbeLio.Rpt.CL
                     
                     prcHerramientasSAC.EscribirLinea(new StringBuilder(), true, false, 0);
                     prcHerramientasCAC.EscribirLinea(new StringBuilder(), true, false, 0);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Aprobado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     //Cerramos el archivo y actualizamos la base de datos
                     prcHerramientasCAC.TerminarGeneracionArchivo();
                     prcHerramientasCAC.InsertarArchivoPlanoTipoArchivo(bArchivoBase, CodPeticion, "txt", "_CAC", "BASE2");
@@ -639,7 +639,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace EvbeLio.Rpt.CL
                       
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -115,7 +115,7 @@ namespace EvbeLio.Rpt.CL
                         Motor.EjecutarNoQuery(dcDelEmpleadoSecuencia);
                         using (IDbCommand dcPeticion = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             // Returns one row per employee and bank account, with net computed in
                             // SQL as earnings minus deductions. Ordering by employee code fixes
                             // which sequence each employee gets.
@@ -186,7 +186,7 @@ namespace EvbeLio.Rpt.CL
                                     // (rows 1, 500, 1000, ...), which limits updates while still
                                     // showing progress.
                                     if (iRegistros == 1 || iRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando,
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                             "En Proceso Detalle - Fila: " + iRegistros.ToString());
 
                                     sLinea.Clear();
@@ -246,7 +246,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand dcPeticion = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             // Takes only earning concepts ('I') that have a budget account, summed
                             // per employee and account. The join to empleadosecuencia_th drops any
                             // employee that layout 1 did not number.
@@ -309,7 +309,7 @@ namespace EvbeLio.Rpt.CL
                                     iRegistros += 1;
 
                                     if (iRegistros == 1 || iRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando,
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                             "En Proceso Detalle - Fila: " + iRegistros.ToString());
 
                                     sLinea.Clear();
@@ -339,7 +339,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand dcPeticion = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             // Takes only deduction concepts ('D'). The deduction code comes from
                             // the public alias list when the third party has publica = 'S', and
                             // from the private list otherwise. Rows are grouped per employee, code
@@ -405,7 +405,7 @@ namespace EvbeLio.Rpt.CL
                                     iRegistros += 1;
 
                                     if (iRegistros == 1 || iRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando,
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                             "En Proceso Detalle - Fila: " + iRegistros.ToString());
 
                                     // Column 2 is the summed deduction, truncated like the other
@@ -468,7 +468,7 @@ namespace EvbeLio.Rpt.CL
 
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reads the Param element at a zero-based position under PeticionReporte/Params. The

@@ -63,7 +63,7 @@ namespace EvbeLio.Rpt.CL
                       
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -77,7 +77,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand dcPeticion = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             // Columns by position are: 0 connection, 1 payable type (31 when the
                             // configured concept value is positive, else 64), 2 employee, 3
                             // document, 4 document type, 5 budget registration, 6 contract, 7
@@ -153,7 +153,7 @@ namespace EvbeLio.Rpt.CL
                                     iRegistros += 1;
 
                                     if (iRegistros == 1 || iRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando,
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                             "En Proceso Detalle - Fila: " + iRegistros.ToString());
 
                                     sLinea.Clear();
@@ -245,7 +245,7 @@ namespace EvbeLio.Rpt.CL
 
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Selects a Param by zero-based position and parses the XML again on each call. Cod must

@@ -79,11 +79,11 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.inicializarGeneracionArchivo(sNombreArchivo, sLink, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso");
 
                     using (IDbCommand cmd = Motor.CrearCommand(cnBD))
                     {
-                        if (Motor.Certificado.TipoBD.Equals(EnumTipoBD.MSSql))
+                        if (Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer))
                         {
                             // Builds the withholding concept codes of collection SIIFDIPSNOMINARET
                             // as a quoted, comma-separated list, e.g. '101','102', ready to go
@@ -204,7 +204,7 @@ namespace EvbeLio.Rpt.CL
 
                                     // There is one status write per row, so the request shows the
                                     // row currently being written.
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + dFila.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                                     Linea.Append(dFila.ToString() + sSeparadorArchivo);
                                     Linea.Append(dr.GetValue(dr.GetOrdinal("TIPODOCUMENTO")).ToString() + sSeparadorArchivo);
                                     Linea.Append(dr.GetValue(dr.GetOrdinal("NUMDOCUMENTO")).ToString() + sSeparadorArchivo);
@@ -235,7 +235,7 @@ namespace EvbeLio.Rpt.CL
                             //Se lleva un sonsecutivo del detalle
                             dFila++;
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + dFila.ToString());
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                             // With no withholding concepts configured, only this header row is
                             // written, without CONSECUTIVO, in either format. The request still
                             // ends as Terminado.
@@ -254,10 +254,10 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // The text file must be finished before it is converted or stored.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     if (sFormato.ToUpper() == "XLSX")
                     {
@@ -308,7 +308,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #region Funciones privadas.
         /// <summary>

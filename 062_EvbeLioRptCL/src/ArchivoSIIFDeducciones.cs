@@ -68,7 +68,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
         /// <summary>
@@ -100,7 +100,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.inicializarGeneracionArchivo(sNombreArchivo, sLink, bArchivoBase, System.Text.Encoding.UTF8);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso");
 
                     using (IDbCommand cmd = Motor.CrearCommand(cnBD))
                     {
@@ -183,7 +183,7 @@ namespace EvbeLio.Rpt.CL
 
                                 // There is one status write per row, so the request shows the row
                                 // currently being written.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + dFila.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                                 Linea.Append(dFila.ToString() + sSeparadorArchivo);
                                 Linea.Append(drDetalle.GetValue(drDetalle.GetOrdinal("CODIGODEDUC")).ToString() + sSeparadorArchivo);
                                 Linea.Append(drDetalle.GetValue(drDetalle.GetOrdinal("TIPODOCUMENTO")).ToString() + sSeparadorArchivo);
@@ -213,10 +213,10 @@ namespace EvbeLio.Rpt.CL
                    
                     // The text file must be finished before it is converted to a spreadsheet or
                     // stored.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     if (sFormato.ToUpper() == "XLSX")
                     {

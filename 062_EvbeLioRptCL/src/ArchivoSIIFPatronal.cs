@@ -88,7 +88,7 @@ namespace EvbeLio.Rpt.CL
 
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
                 using (cnBD = Motor.CrearConnection())
                 {
@@ -161,7 +161,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDbCommand dcMaestro = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                             // Grouping by c.codcoleccion gives a payee with both collections two
                             // rows. The deduction column is 0 on the PROCESAN row and equals the
@@ -211,7 +211,7 @@ namespace EvbeLio.Rpt.CL
                                     // Progress is written for the first row and then every 500th
                                     // row, to limit status updates on large runs.
                                     if (Progreso == 1 || Progreso % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando,
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                             "En Proceso Detalle - Fila: " + Progreso.ToString());
                                     
                                     sbLinea.Clear();
@@ -274,7 +274,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand dcDetalleTpl = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                             // Grouping by l.codgasto produces one line per payee and expense code.
                             dcDetalleTpl.CommandText =
@@ -317,7 +317,7 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     Progreso += 1;
                                     if (Progreso == 1 || Progreso % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando,
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                             "En Proceso Detalle - Fila: " + Progreso.ToString());
                                     
                                     sbLinea.Clear();
@@ -347,7 +347,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand dcDeduccion = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                             // Only SIIFPATRONAL concepts count here. The deduction code alias
                             // comes from the public list when t.publica = 'S' and from the private
@@ -392,7 +392,7 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     Progreso += 1;
                                     if (Progreso == 1 || Progreso % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando,
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                             "En Proceso Detalle - Fila: " + Progreso.ToString());
 
                                     sbLinea.Clear();
@@ -425,7 +425,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -462,7 +462,7 @@ namespace EvbeLio.Rpt.CL
 
             // The status is reset to Iniciando here and again at the start of Ejecutar.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

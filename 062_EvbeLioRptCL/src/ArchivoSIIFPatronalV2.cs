@@ -11,6 +11,7 @@ using System.Xml.Linq;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Writes the semicolon-separated payroll file for the layout chosen by request parameter 4,
     /// records progress on the request, and stores the finished file.
@@ -83,7 +84,7 @@ namespace EvbeLio.Rpt.CL
             try
             {
                 //Poner estado en proceso
-                bdPeticion.CambiarEstado(CodPeticion, HG.BD.enumPeticionEstado.EnProceso, "Iniciando...");    
+                bdPeticion.CambiarEstado(CodPeticion, HG.BD.enumPeticionEstado.Proceso, "Iniciando...");    
                 
 
                 // This replaces the field connection, so the commands created inside this block
@@ -160,7 +161,7 @@ namespace EvbeLio.Rpt.CL
  
                         using (IDbCommand dcBuscar = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             // DISTINCT applies to the whole row, and the grouping includes
                             // TipoCuentaPorPagar, which is derived per concept. One payee can
                             // therefore yield several lines when its concepts map to different
@@ -241,7 +242,7 @@ namespace EvbeLio.Rpt.CL
 
                                     //En la primera fila y cada 500 filas actualiza el estado de la peticion
                                     if (Total == 1 || Total % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + Total.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Total.ToString());
 
                                     // Truncation drops the fraction toward zero, and the text gets
                                     // a literal ",00". For example, 1234.99 prints as "1234,00"
@@ -293,7 +294,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand dcBuscar = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             // The output has one line per payee and codgasto, and PROCESAN amounts
                             // are summed together with SIIFPATRONAL ones.
                             dcBuscar.CommandText = " SELECT " +
@@ -349,7 +350,7 @@ namespace EvbeLio.Rpt.CL
 
                                     //En la primera fila y cada 500 filas actualiza el estado de la peticion
                                     if (Total == 1 || Total % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + Total.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Total.ToString());
 
                                     vrltotal = decimal.Parse(dr.GetValue(2).ToString());
                                     vrltotal = decimal.Truncate(vrltotal);
@@ -375,7 +376,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         using (IDbCommand dcBuscar = Motor.CrearCommand(cnBD))
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             // Only SIIFPATRONAL concepts count in this mode. A t.publica of 'S'
                             // picks the public alias list; any other value, NULL included, picks
                             // the private one. The output has one line per payee and deduction
@@ -436,7 +437,7 @@ namespace EvbeLio.Rpt.CL
 
                                     //En la primera fila y cada 500 filas actualiza el estado de la peticion
                                     if (Total == 1 || Total % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + Total.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Total.ToString());
 
                                     vrldeduccion = decimal.Parse(dr.GetValue(2).ToString());
                                     vrldeduccion = decimal.Truncate(vrldeduccion);
@@ -466,7 +467,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
             }
@@ -475,7 +476,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 // The full exception text, stack trace included, becomes the request's status
                 // message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Incompleto, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -499,7 +500,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         //RECUPERAR VALOR PARAMETRO

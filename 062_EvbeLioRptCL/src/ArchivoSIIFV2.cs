@@ -499,7 +499,7 @@ namespace EvbeLio.Rpt.CL
                     // is marked finished only after both steps succeed.
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     #endregion Proceso
                 }
@@ -509,7 +509,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 // Any failure, including unreadable parameters, is logged and stored as the
                 // request's failure status with the full exception text. It is not rethrown.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Falla, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

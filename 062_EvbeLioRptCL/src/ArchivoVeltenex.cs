@@ -101,7 +101,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     cnBD.Open();
                     // cambia estado en Proceso
-                    bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                    bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                     IDbCommand dbCommand;
                     using (dbCommand = Motor.CrearCommand(cnBD))   // tomar el Commando y precarga la conexion
                     {
@@ -352,7 +352,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress goes to the request on row 1 and then on every 500th
                                 // row (500, 1000, ...), which keeps status writes sparse on large
                                 // runs.
-                                if (iLineas == 1 || iLineas % 500 == 0) bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle " + iLineas);
+                                if (iLineas == 1 || iLineas % 500 == 0) bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle " + iLineas);
                                 sbLinea.Clear();
 
                                 // Fields are joined with no separator, so position alone defines
@@ -504,7 +504,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // The status is set to "Iniciando..." before the XML is deserialized, so a malformed
             // ParamXML throws here after the request is already marked in process.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (global::EVROLIN.HG.Comun.PeticionReporte)Xml.Deserializar(typeof(global::EVROLIN.HG.Comun.PeticionReporte), ParamXML);
 
         }

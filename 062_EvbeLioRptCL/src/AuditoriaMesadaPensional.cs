@@ -179,7 +179,7 @@ namespace EvbeLio.Rpt.CL
 			bArchivoBase = ArchivoBase;
 
 			bdPeticion = new PeticionBD(this.Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciando, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 			
 		}
 

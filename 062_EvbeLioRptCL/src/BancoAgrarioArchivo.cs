@@ -58,7 +58,7 @@ namespace EvbeLio.Rpt.CL
             FiltroNumCuenta = Motor.LeerConfiguracion(101, "N");
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
                 System.Text.StringBuilder sb;
                 decimal nSumValor2 = 0;
@@ -84,7 +84,7 @@ namespace EvbeLio.Rpt.CL
                     if (TipoArbol == 1 || TipoArbol == 2 || TipoArbol == 3)
                     {
                         //Inicio Encabezado
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                         sb = new StringBuilder();
 
@@ -120,7 +120,7 @@ namespace EvbeLio.Rpt.CL
                         CodArchivo = prcHerramientas.EscribirLinea(sb, true, false, CodArchivo);
 
                         //Formatear el Encabezado
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Totales");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Totales");
 
 
 
@@ -255,7 +255,7 @@ namespace EvbeLio.Rpt.CL
                         dc.Connection = cnBD;
                         using (dr = dc.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                             while (dr.Read())
                             {
@@ -264,7 +264,7 @@ namespace EvbeLio.Rpt.CL
                                 nContTotReg += 1;
                                 // Writes the status once per detail row, so every employee line
                                 // costs one extra database call.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + nContTotReg.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nContTotReg.ToString());
 
                                 // The first six characters of parameter 0 are read as yyyyMM and
                                 // day 01 is added. If parsing fails, fechacontrato stays
@@ -432,7 +432,7 @@ namespace EvbeLio.Rpt.CL
                     // placeholder order on the totals line.
                     if (TipoArbol == 1 || TipoArbol == 3)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "SobreEcribirLineas");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                         prcHerramientas.SobreEscribir(1, nContTotReg.ToString().PadLeft(18, '0'));
                         prcHerramientas.SobreEscribir(2, nSumaTotVrComision.ToString().PadLeft(10, '0'));
                         prcHerramientas.SobreEscribir(3, nSumaTotVrIva.ToString().PadLeft(15, '0'));
@@ -447,7 +447,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     if (TipoArbol == 2)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "SobreEcribirLineas");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                         prcHerramientas.SobreEscribir(1, nContTotReg.ToString().PadLeft(18, '0'));
                         prcHerramientas.SobreEscribir(2, nSumaTotVrComision.ToString().PadLeft(10, '0'));
                         prcHerramientas.SobreEscribir(3, nSumaTotVrIva.ToString().PadLeft(15, '0'));
@@ -457,12 +457,12 @@ namespace EvbeLio.Rpt.CL
                     
 
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     // Generation is closed before the file is stored, and the request is marked
                     // Terminado only after both steps.
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -501,7 +501,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace EvbeLio.Rpt.CL
 
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -99,7 +99,7 @@ namespace EvbeLio.Rpt.CL
 
                         #region encabezados
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                         sLinea = new StringBuilder();
                         // The header names 25 columns, one for each field of a detail line. The
@@ -138,7 +138,7 @@ namespace EvbeLio.Rpt.CL
                         #region totales
 
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Totales");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Totales");
                         // The totals line is written right after the header with '*' placeholders,
                         // because its figures are known only once the reader is done.
                         // SobreEscribir fills them in at the end.
@@ -236,7 +236,7 @@ namespace EvbeLio.Rpt.CL
                             decimal montoAdicional, montoAhorro;
                             using (IDataReader drSelect = cmdSelect.ExecuteReader())
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                                 //Parámetros
                                 dFechaPago = DateTime.Parse(ResultadoParametro(5).ToString());
                                 numSucursalFirmante = ResultadoParametro(6).ToString();
@@ -257,7 +257,7 @@ namespace EvbeLio.Rpt.CL
                                     // Progress is reported on the first row and then only on every
                                     // 500th row.
                                     if (numRegistro == 1 || (numRegistro % 500 == 0))
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + numRegistro.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + numRegistro.ToString());
 
                                     // Both checks always run, so when both fail, Mensaje keeps the
                                     // document-number message. A rejected row writes that message
@@ -417,7 +417,7 @@ namespace EvbeLio.Rpt.CL
 
                         if (iTipoSalida == 1 || iTipoSalida == 3)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "SobreEcribirLineas");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                             // Each value replaces one run of '*' in the totals line, in the order
                             // the runs appear, and must keep that run's width: 18, 10, 15, 20,
                             // then 12 digits plus ",00" for 15. For example, 37 records become
@@ -433,7 +433,7 @@ namespace EvbeLio.Rpt.CL
                         }
                         if (iTipoSalida == 2)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "SobreEcribirLineas");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                             // Layout 2 has only four placeholder runs, with widths 18, 10, 15 and
                             // 15 (12 digits plus ",00").
                             prcHerramientas.SobreEscribir(1, numRegistro.ToString().PadLeft(18, '0'));
@@ -450,12 +450,12 @@ namespace EvbeLio.Rpt.CL
                         ErrorControlado("La estructura generada no se encuentra. Consulte con su proveedor de programa");
                     }
                     #region terminaArchivo
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Listo, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     #endregion
                 }
             }
@@ -464,7 +464,7 @@ namespace EvbeLio.Rpt.CL
                 // Any exception ends the request in ConError, with the full exception text as its
                 // message, and the file is not inserted.
                 UtilHG.EventoCatch(e);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -500,7 +500,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace EvbeLio.Rpt.CL
             NoNegativo = Motor.LeerConfiguracion(101, "N");
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -90,7 +90,7 @@ namespace EvbeLio.Rpt.CL
 
                     if (iCodTipoFormato == 1 || iCodTipoFormato == 2 || iCodTipoFormato == 3 || iCodTipoFormato == 4 || iCodTipoFormato == 5)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Encabezado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                         Linea = new StringBuilder();
                         // The header names 25 columns, each followed by the separator, so the
                         // header ends with "|".
@@ -124,7 +124,7 @@ namespace EvbeLio.Rpt.CL
                             Linea = prcHerramientas.ReemplazarCaracteresEspeciales(Linea);
                         iNroLinea = prcHerramientas.EscribirLinea(Linea, true, false, iNroLinea);
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Totales");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Totales");
 
                         
 
@@ -214,7 +214,7 @@ namespace EvbeLio.Rpt.CL
 
                         if (iCodTipoFormato == 1 || iCodTipoFormato==3)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "SobreEcribirLineas");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                         // Each value is padded to the width of its '*' placeholder in the totals
                         // row: 18, 10, 15 and 20, then 12 digits plus ",00" for 15. For example,
                         // 42 records give "000000000000000042". PadLeft never truncates, so a
@@ -230,7 +230,7 @@ namespace EvbeLio.Rpt.CL
 
                         if (iCodTipoFormato == 2)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "SobreEcribirLineas");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                             prcHerramientas.SobreEscribir(1, NroRegistros.ToString().PadLeft(18, '0'));
                             prcHerramientas.SobreEscribir(2, OficinaDestino.ToString().PadLeft(10, '0'));
                             prcHerramientas.SobreEscribir(3, SumaDocumentos.ToString().PadLeft(15, '0'));
@@ -239,7 +239,7 @@ namespace EvbeLio.Rpt.CL
                         }
                         if (iCodTipoFormato == 4)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "SobreEcribirLineas");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                             prcHerramientas.SobreEscribir(1, NroRegistros.ToString().PadLeft(3, '0'));
                             prcHerramientas.SobreEscribir(2, OficinaDestino.ToString().PadLeft(6, '0'));
                             prcHerramientas.SobreEscribir(3, SumaDocumentos.ToString().PadLeft(10, '0'));
@@ -291,7 +291,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader reader = cmd.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                             // Parameter 5 is a DateTime when its TipoDato is "F". ToString and
                             // Parse round-trip it through the current culture.
                             DateTime dFechaResgistro = DateTime.Parse(ResultadoParametro(5).ToString());
@@ -331,7 +331,7 @@ namespace EvbeLio.Rpt.CL
                                 // non-numeric document still counts as a record but adds nothing
                                 // to the sums.
                                 NroRegistros++;
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + NroRegistros.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NroRegistros.ToString());
 
                                 bool iBndNroCTA = false;
 
@@ -672,7 +672,7 @@ namespace EvbeLio.Rpt.CL
                             // record count and the sums cover every written row.
                             if (iCodTipoFormato == 5)
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "SobreEcribirLineas");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "SobreEcribirLineas");
                                 prcHerramientas.SobreEscribir(1, NroRegistros.ToString().PadLeft(18, '0'));
                                 prcHerramientas.SobreEscribir(2, OficinaDestino.ToString().PadLeft(10, '0'));
                                 prcHerramientas.SobreEscribir(3, SumaDocumentos.ToString().PadLeft(15, '0'));
@@ -685,11 +685,11 @@ namespace EvbeLio.Rpt.CL
                     }
                     // The file is closed before it is stored, and the request is marked finished
                     // only after the insert.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
@@ -731,7 +731,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Returns the Param at position iIndex under PeticionReporte/Params, in document order,

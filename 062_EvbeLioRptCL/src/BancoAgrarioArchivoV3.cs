@@ -65,7 +65,7 @@ namespace EvbeLio.Rpt.CL
 
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -138,7 +138,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader drDatos = oComando.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                             // The note is read once and written, padded to 42, on every detail
                             // line.
@@ -158,7 +158,7 @@ namespace EvbeLio.Rpt.CL
                                 iContador += 1;
                                 // A run of 1200 rows updates the request only at rows 1, 500 and
                                 // 1000.
-                                if (iContador == 1 || iContador % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + iContador.ToString());
+                                if (iContador == 1 || iContador % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iContador.ToString());
 
                                 // Both checks run on every row, and when both fail the
                                 // document-number message is the one kept. A rejected row writes
@@ -224,14 +224,14 @@ namespace EvbeLio.Rpt.CL
                     }
 
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     // The request is marked Ejecutado only after the file is stored. Any exception
                     // on the way leaves it in Error with the full exception text.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                    
                 }
             }
@@ -269,7 +269,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             this.bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         // 2016/01/27 - Leer Resultado de Parametro del XML

@@ -87,7 +87,7 @@ namespace EvbeLio.Rpt.CL
                     // A non-numeric value makes int.Parse throw and the request ends in Error.
                     iTipoProceso = int.Parse(this.ResultadoParametro(8).ToString());
             
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado 1");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado 1");
 
 					if (iTipoProceso == 1)
                     {
@@ -165,7 +165,7 @@ namespace EvbeLio.Rpt.CL
 
                     if (iTipoProceso == 1)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado 2");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado 2");
 
                         sbLinea = new StringBuilder();
 
@@ -187,7 +187,7 @@ namespace EvbeLio.Rpt.CL
                         // Parameter 5 is parsed as an integer here, while types 7 and 10 pass the
                         // same parameter as the BancoDebitar value.
                         iCodContador = int.Parse(this.ResultadoParametro(5).ToString());
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado Empresa");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado Empresa");
 
                         sbLinea = new StringBuilder();
 
@@ -216,7 +216,7 @@ namespace EvbeLio.Rpt.CL
 
                                     using (IDataReader rdEmpleado = cmdCtaEmpresa.ExecuteReader())
                                     {
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                                         if (rdEmpleado.Read())
                                         {
                                             sbLinea = new StringBuilder();
@@ -296,7 +296,7 @@ namespace EvbeLio.Rpt.CL
 
                             using (IDataReader rdEmpleado = cmdCtaEmpresa.ExecuteReader())
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                                 if (rdEmpleado.Read())
                                 {
                                     sbLinea = new StringBuilder();
@@ -425,7 +425,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader rdLiquida = cmdLiquida.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                             while (rdLiquida.Read())
                             {
                                 // Column 8 is lb.CodBanco and column 9 is lb.TipoCuenta, so
@@ -436,7 +436,7 @@ namespace EvbeLio.Rpt.CL
                                 sCodBanco = Funcion.Nvl(rdLiquida, 9, "0").ToString();
                                 sCuentaBanco = Funcion.Nvl(rdLiquida, 10, "0").ToString();
                                 Registros = Registros + 1;
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + Registros.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Registros.ToString());
                                 // Net pay is income minus deductions, e.g. 2000000 - 350000 =
                                 // 1650000. It is also added to SumaNeto for the trailers, so a
                                 // negative net lowers the total.
@@ -701,17 +701,17 @@ namespace EvbeLio.Rpt.CL
 
 
                 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // IA: Se cierran todos los streams de escritura de archivos, zips, xmls
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     // IA: Crear Registro en la tabla de ArchivosPlanos
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // Runs after TerminarGeneracionArchivo has closed the streams. The request is
                     // marked Finalizado only after this insert.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception x)
@@ -745,7 +745,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

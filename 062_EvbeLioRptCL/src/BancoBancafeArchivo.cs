@@ -839,7 +839,7 @@ namespace EvbeLio.Rpt.CL
                 // The full exception text, stack trace included, becomes the request's status
                 // message. An exception thrown by CambiarEstado here is not caught.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.SalioMal, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -868,7 +868,7 @@ namespace EvbeLio.Rpt.CL
 
             // Marks the request Procesando before any file work starts.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         
         /// <summary>

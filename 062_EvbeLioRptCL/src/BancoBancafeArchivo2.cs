@@ -67,7 +67,7 @@ namespace EvbeLio.Rpt.CL
             {
 
                 // Cambia la Petición a [En Proceso]
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GENERANDOREPORTE, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 // cnBD is a field so the finally block can reach it after the using block has
                 // disposed it.
                 using (cnBD = Motor.CrearConnection())
@@ -77,7 +77,7 @@ namespace EvbeLio.Rpt.CL
                     using (IDbCommand cmd = Motor.CrearCommand(cnBD))
                     {
                         // Cambia la Petición a [En Proceso]
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GENERANDOREPORTE, "En Proceso Detalle (Final)");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                         //Insertar Detalle
                         cmd.CommandText = "Select e.CodEmpleado, e.NumDocumento, e.CodTipoDocumento, ev.Empleado, "
                             + "lb.CodBanco, lb.TipoCuenta, lb.NumCuenta, s.SumaIngresos, s.SumaEgresos "
@@ -110,7 +110,7 @@ namespace EvbeLio.Rpt.CL
                                 // message shows the running row count.
                                 iFilas += 1;
                                 // Cambia la Petición a [En Proceso]
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GENERANDOREPORTE, "En Proceso Detalle - Fila: " + iFilas.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iFilas.ToString());
 
                                 // The dates are reformatted only when they validate. Otherwise
                                 // fec_ini and fec_fin keep the previous row's text, or stay empty
@@ -168,13 +168,13 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, pCTD, null);
 
                     // Cambia la Petición a [Listo]
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
             {                
                 // The full exception text, stack trace included, becomes the status message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -195,7 +195,7 @@ namespace EvbeLio.Rpt.CL
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
             // Cambia la Petición a [En Proceso]
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GENERANDOREPORTE, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

@@ -330,7 +330,7 @@ namespace EvbeLio.Rpt.CL
                         // same order is used in mode 2.
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, pCTD, null);
                         // Cambia la Petición a [Listo]
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
 
                     // Mode 2 details: one TR line per third party, ordered by name, excluding
@@ -426,7 +426,7 @@ namespace EvbeLio.Rpt.CL
                         String pCTD = "TXT";
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, pCTD, null);
                         // Cambia la Petición a [Listo]
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -436,7 +436,7 @@ namespace EvbeLio.Rpt.CL
                 // exception text.
                 UtilHG.EventoCatch(e);
                 // Cambia la Petición a [Error]
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -453,7 +453,7 @@ namespace EvbeLio.Rpt.CL
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
             // Cambia la Petición a [En Proceso]
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.GENERANDOREPORTE, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

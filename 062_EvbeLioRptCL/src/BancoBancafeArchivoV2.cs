@@ -1004,7 +1004,7 @@ namespace EvbeLio.Rpt.CL
                 bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Termina, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)

@@ -115,7 +115,7 @@ namespace EvbeLio.Rpt.CL
 
                     //S1.2.3. Ajuste para Novedades de Liquidación
                     //--------------------------------------------
-                    String stSqlAjuste = "SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + " CodProceso FROM procesoliquidaciondet_tcl " +
+                    String stSqlAjuste = "SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + " CodProceso FROM procesoliquidaciondet_tcl " +
                                          "WHERE CodNomina = " + Motor.Sql.Cadena(codNomina) + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? " AND ROWNUM = 1" : string.Empty);
                     // Takes the first CodProceso of the payroll, limited with TOP 1 on SQL Server
                     // and ROWNUM on Oracle. Only type 13 uses it, but the query runs for every
@@ -548,7 +548,7 @@ namespace EvbeLio.Rpt.CL
                                 // 1000, ...), so a large payroll does not write a status for every
                                 // row.
                                 if ( (CntRegistros == 1) || ((CntRegistros % 500) == 0) )
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + CntRegistros.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + CntRegistros.ToString());
 
                                 // Net pay is summed income minus summed deductions. A null sum
                                 // becomes an empty string, decimal.Parse throws, and the whole
@@ -865,10 +865,10 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.SobreEscribir(2, SumVlrDebito.ToString().PadLeft(15, '0').Substring(0, 15));
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // The file is stored only after TerminarGeneracionArchivo. Terminado is set
                     // only once storage has returned.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
@@ -922,7 +922,7 @@ namespace EvbeLio.Rpt.CL
             // Replaces the PeticionBD created in the constructor.
             bdPeticion = new PeticionBD(Motor); 
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");            
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");            
         }
 
         /// <summary>

@@ -342,7 +342,7 @@ namespace EvbeLio.Rpt.CL
                                 cTotalRegistros += decimal.One;
                                 // Progress is reported on the first row and then on every 500th
                                 // row, to limit writes to the request table.
-                                if (cTotalRegistros == 1 || cTotalRegistros % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + cTotalRegistros);
+                                if (cTotalRegistros == 1 || cTotalRegistros % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cTotalRegistros);
                                 // Net pay is income minus deductions. Truncate drops the fraction
                                 // toward zero, so 1300000.75 becomes 1300000 and amounts never
                                 // carry cents.
@@ -553,11 +553,11 @@ namespace EvbeLio.Rpt.CL
                    }
                    // The totals are written before the file is finished, and the file is finished
                    // before it is stored on the request.
-                   bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                   bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                    prcHerramientas.TerminarGeneracionArchivo();
-                   bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                   bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                   bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoExitoso, "Archivo Terminado");
+                   bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -565,7 +565,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 // The request is closed with the full exception text. A failure anywhere above
                 // skips storing the file, so the request never reaches TerminadoExitoso.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -598,7 +598,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -134,7 +134,7 @@ namespace EvbeLio.Rpt.CL
                                 iNumReg += 1;
                                 //Notificacion al servidor
                                 if (iNumReg == 1 || iNumReg % 500 == 0)
-                                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + iNumReg.ToString());
+                                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iNumReg.ToString());
 
 
                                 // Convert.ToInt32 rounds the net amount half to even, so 1234567.5
@@ -177,9 +177,9 @@ namespace EvbeLio.Rpt.CL
                         }
                     } // Using
                     /* Finalizamos el Proceso */
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, CodPeticion, "TXT", null);
                     this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
@@ -208,7 +208,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion

@@ -89,7 +89,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.inicializarGeneracionArchivo(globalArchivo, globalCarpeta, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                     // Parameter 7 is the starting number for the per-line counter. It goes up by
                     // one after each written line, so a start of 100 gives 100, 101, 102 and so
                     // on.
@@ -252,7 +252,7 @@ namespace EvbeLio.Rpt.CL
                             // The status is written on row 1 and then every 500th row (500, 1000,
                             // …), which keeps updates to the request record infrequent.
                             if (iLinea == 1 || (iLinea%500)==0) 
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle: Fila-" + iLinea.ToString() );
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle: Fila-" + iLinea.ToString() );
                             sbLinea = new StringBuilder();
 
                             sbLinea.Append("PAY");
@@ -316,14 +316,14 @@ namespace EvbeLio.Rpt.CL
                             // Called while the reader is still on this row, before the line is
                             // written and before the reader advances.
                             prcHerramientas.GenerarNodoGuia(rdEmpleado);
-                            prcHerramientas.EscribirLinea(sbLinea, CrearNodoGuia: true, RecuperarGuiaActual: false, CodPlantilla: 0);
+                            prcHerramientas.EscribirLinea(sbLinea, true, false, 0);
 
                             // Advanced only after the line is written, so the first employee gets
                             // the starting value from parameter 7.
                             iCuentaSuper++;
                         }
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso,
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                             "En Proceso Registro Final");
 
                         // The trailer is written even when no rows were read. In that case both
@@ -342,18 +342,18 @@ namespace EvbeLio.Rpt.CL
                         if (bCterEspeciales)
                             sbLinea = prcHerramientas.ReemplazarCaracteresEspeciales(sbLinea);
 
-                        prcHerramientas.EscribirLinea(sbLinea, CrearNodoGuia: true, RecuperarGuiaActual: false, CodPlantilla: 0);
+                        prcHerramientas.EscribirLinea(sbLinea, true, false, 0);
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso,
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                         "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
                         // The request is marked Completado only after the file is stored. Any
                         // exception before this point leaves it as Fallido with the full exception
                         // text.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     }
                 }
@@ -361,7 +361,7 @@ namespace EvbeLio.Rpt.CL
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Fallido, ex.ToString()); 
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString()); 
             }
             finally
             {
@@ -383,7 +383,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             this.bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reloads the whole XML on every call. The index is the position among the Param nodes,

@@ -167,7 +167,7 @@ namespace EvbeLio.Rpt.CL
                                     sbLinea = prcHerramientas.ReemplazarCaracteresEspeciales(sbLinea);
 
                                 prcHerramientas.GenerarNodoGuia(rdEmpleado);
-                                prcHerramientas.EscribirLinea(sbLinea, CrearNodoGuia: true, RecuperarGuiaActual: false, CodPlantilla: 0);
+                                prcHerramientas.EscribirLinea(sbLinea, true, false, 0);
 
                             }
                         }
@@ -179,14 +179,14 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Fallido, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -207,7 +207,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             this.bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// The index is the position among the Param nodes. Type "F" values must be "yyyy/MM/dd",

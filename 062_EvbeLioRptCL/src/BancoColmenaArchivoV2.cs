@@ -169,7 +169,7 @@ namespace EvbeLio.Rpt.CL
                                     // Progress is reported on the first row and on every 500th row
                                     // after that. Reporting on every row would mean one status
                                     // write per employee.
-                                    if (dLinea == 1 || dLinea % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "En Proceso Detalle - Fila: " + dLinea.ToString());
+                                    if (dLinea == 1 || dLinea % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dLinea.ToString());
 
                                     // Net pay is column 11 minus column 12. For example, 2,000,000
                                     // in incomes minus 350,000 in deductions gives 1,650,000.
@@ -298,17 +298,17 @@ namespace EvbeLio.Rpt.CL
                 }
                 // The file is finished before it is stored. Correcto is set only after the store
                 // succeeds.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Correcto, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception ex)
             {
                 // Any failure, including bad parameters, is recorded on the request with the full
                 // exception text. No file is stored in that case.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Erroneo, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -335,7 +335,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

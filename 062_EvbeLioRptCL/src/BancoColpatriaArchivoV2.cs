@@ -91,7 +91,7 @@ namespace EvbeLio.Rpt.CL
                     Motor.ValorParam(cmd1, "PersonaJuridica", ResultadoParametro(6));
                     using (System.Data.IDataReader readerEnc = cmd1.ExecuteReader())
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "En Proceso Encabezado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                         while (readerEnc.Read())
                         {
@@ -209,7 +209,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             // _intVal counts detail records only.
                             _intVal += decimal.One;
-                            if (_intVal == decimal.One || _intVal % 500 == decimal.Zero) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "En Proceso Detalle - Fila: " + _intVal.ToString());
+                            if (_intVal == decimal.One || _intVal % 500 == decimal.Zero) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + _intVal.ToString());
 
                             // Column 7 is lb.CodBanco. NumCuenta carries the account only when
                             // that code equals codNomina; otherwise it is zeros.
@@ -362,16 +362,16 @@ namespace EvbeLio.Rpt.CL
 
                 // The file is finished, then stored, then marked Correcto. A failure at any step
                 // leaves the request Erroneo.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Correcto, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Erroneo, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -394,7 +394,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Intermedio, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

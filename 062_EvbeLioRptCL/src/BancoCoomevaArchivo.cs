@@ -81,7 +81,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProC, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         public void Ejecutar()
@@ -118,7 +118,7 @@ namespace EvbeLio.Rpt.CL
                         using (IDataReader DbDataReader1 = DbCommand1.ExecuteReader())
                         {
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProC, "En Proceso Encabezado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                             DateTime dPagoAbono = DateTime.Parse(ResultadoParametro(5).ToString());
                             string sCuentaOrigen = (ResultadoParametro(6)).ToString();
@@ -194,7 +194,7 @@ namespace EvbeLio.Rpt.CL
                         using (IDataReader DbDataReader2 = DbCommand2.ExecuteReader())
                         {
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProC, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                             while (DbDataReader2.Read())
                             {
@@ -206,7 +206,7 @@ namespace EvbeLio.Rpt.CL
                                 // (1, 500, 1000, ...). This keeps progress visible without a
                                 // status update per employee.
                                 if ((decNroReg == 1) || (decNroReg % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProC, "En Proceso Detalle - Fila: " + decNroReg.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + decNroReg.ToString());
 
                                 // Net pay is income minus deductions, truncated toward zero with
                                 // no rounding. For example, 1500000.75 - 300000.40 = 1200000.35,
@@ -249,7 +249,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.SobreEscribir(2, Funcion.LPad(decTotLiq.ToString(), 11, '0'));
 
                     // Terminar de Generar el archivo.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProC, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     // Insertar el archivo plano en la tabla ArchivoPlano_TCL                

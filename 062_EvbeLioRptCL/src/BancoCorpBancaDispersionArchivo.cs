@@ -76,7 +76,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProC, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         public void Ejecutar()
@@ -163,7 +163,7 @@ namespace EvbeLio.Rpt.CL
                                 // Status is written on the first row and on every 500th row (1,
                                 // 500, 1000, ...). This avoids a status update per employee.
                                 if ((iCont == 1) || (iCont % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProC, "En Proceso Detalle - Fila: " + iCont.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCont.ToString());
 
                                 // The net value is truncated toward zero with no rounding. For
                                 // example, 850000.99 becomes 850000, written as "0000000850000"

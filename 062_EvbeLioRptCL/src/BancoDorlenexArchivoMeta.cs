@@ -238,7 +238,7 @@ namespace EvbeLio.Rpt.CL
 
          bdPeticion = new PeticionBD(Motor);
          // The request is marked Procesando as soon as parameters arrive, before any query runs.
-         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
 
       }

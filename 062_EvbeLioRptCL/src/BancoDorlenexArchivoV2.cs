@@ -481,7 +481,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
 
@@ -673,7 +673,7 @@ namespace EvbeLio.Rpt.CL
 
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
                 // Cash layout: no header record, one line per employee and account beginning with
@@ -796,7 +796,7 @@ namespace EvbeLio.Rpt.CL
 
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
 
                 }
@@ -1012,7 +1012,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -1023,7 +1023,7 @@ namespace EvbeLio.Rpt.CL
                 // status. A partly written file is neither closed nor stored, because
                 // TerminarGeneracionArchivo and InsertarArchivoPlano are skipped.
                 UtilHG.EventoCatch(x);
-                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, x.ToString());
+                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, x.ToString());
             }
             finally
             {
@@ -1048,7 +1048,7 @@ namespace EvbeLio.Rpt.CL
             // A fresh PeticionBD is built here as well, so status updates use this instance from
             // now on.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

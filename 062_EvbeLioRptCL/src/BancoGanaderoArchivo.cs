@@ -264,7 +264,7 @@ namespace EvbeLio.Rpt.CL
                 // in either step leaves the request as ConError, never Terminada.
                 prcHerramientas.TerminarGeneracionArchivo();
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -273,7 +273,7 @@ namespace EvbeLio.Rpt.CL
                 // Any exception stops generation and records the full exception text on the
                 // request. Lines written so far are not stored, because InsertarArchivoPlano is
                 // never reached.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -295,7 +295,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
 
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProgreso, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

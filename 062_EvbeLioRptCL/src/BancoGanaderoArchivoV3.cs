@@ -136,7 +136,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             // This is set only after the query has run, so a query failure goes
                             // from "Iniciando..." straight to Error.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                             while (dr.Read())
                             {
@@ -355,7 +355,7 @@ namespace EvbeLio.Rpt.CL
             this.bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

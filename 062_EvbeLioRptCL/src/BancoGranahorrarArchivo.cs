@@ -7,6 +7,7 @@ using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
 	/// <summary>
 	/// Writes one bank payment file for a payroll run in three blocks: header lines, one detail
 	/// line per employee, then one control line with the count and total. Parameters are read by
@@ -221,7 +222,7 @@ namespace EvbeLio.Rpt.CL
 				HG.Comun.UtilHG.EventoCatch(ex); 
 				// The full exception text, including the stack trace, is stored as the request's
 				// status message.
-				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString()); 
+				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString()); 
 			}
 			finally
 			{
@@ -244,7 +245,7 @@ namespace EvbeLio.Rpt.CL
 			bCterEspeciales = CterEspeciales; 
 			bArchivoBase = ArchivoBase; 
 			bdPeticion = new PeticionBD(Motor); 
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando..."); 
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando..."); 
 		}
 
 

@@ -3,9 +3,11 @@ using System.Data;
 using System.Text;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
+using EVROLIN.HG.Comun;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
 	/// <summary>
 	/// Writes one fixed-width line per employee payment, with no header or control line. Parameters
 	/// come from the PeticionReporte object built in Inicializar, so Inicializar must run first.
@@ -117,7 +119,7 @@ namespace EvbeLio.Rpt.CL
 						// Status is written on the first row and on every 500th row, so the
 						// request shows progress without a database write for every line.
 						if (iFila == 1 || iFila % 500 == 0)
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, string.Format("Procesando registro. NumDocumento={0} ", drLector["NumDocumento"]));
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, string.Format("Procesando registro. NumDocumento={0} ", drLector["NumDocumento"]));
 
 						sLinea.Clear();
                         sLinea.Append("1");
@@ -227,19 +229,19 @@ namespace EvbeLio.Rpt.CL
 
 					// Intermediate status messages show which step is running during the final
 					// steps. An exception still replaces them with the error state.
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 					oHR.TerminarGeneracionArchivo();
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 					oHR.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
 					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 				  }
 				  catch (ApplicationException aex)
 				  {
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, HG.Proceso.UtilHGPrc.EventoCatch(Motor, aex, sModulo, sEspacioNombres + "." + sNombreClase));
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, HG.Proceso.UtilHGPrc.EventoCatch(Motor, aex, sModulo, sEspacioNombres + "." + sNombreClase));
 				  }
 				  catch (Exception ex)
 				  {
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
 				  }
 				  finally
 				  {
@@ -262,7 +264,7 @@ namespace EvbeLio.Rpt.CL
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 			// The XML is deserialized once here. Ejecutar reads parameters from this object, not
 			// from sParamXML.
 			oPeticionReporte = (PeticionReporte)HG.Comun.Xml.Deserializar(typeof(PeticionReporte), ParamXML);

@@ -194,7 +194,7 @@ namespace EvbeLio.Rpt.CL
 								// Status is written on the first row and then on every 500th, not
 								// on every row.
 								if ( NumReg == decimal.One || NumReg % 500 == decimal.Zero )
-									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmPeticionEsEjecutando, "En Proceso Detalle - Fila: " + NumReg.ToString() );
+									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumReg.ToString() );
 								// Fin barra de proceso
 								//
 								TipoCuenta = Funcion.Nvl(dr,9,@" ").ToString();
@@ -302,15 +302,15 @@ namespace EvbeLio.Rpt.CL
 					//
 					#region "Finalizar" 
 
-					bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.enmPeticionEsEjecutando, "Termina Generacion de Archivo" );
+					bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo" );
                     //
 					prcHerramientas.TerminarGeneracionArchivo();
 						
-					bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.enmPeticionEsEjecutando, "Inserta Archivo" );
+					bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo" );
                     //
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase,CodPeticion,"TXT",null);
                     //
-					bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.enmPeticionTerminadoOK, "Archivo Terminado" );
+					bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado" );
 
 					#endregion
                 }
@@ -320,7 +320,7 @@ namespace EvbeLio.Rpt.CL
                 // Any failure ends the request in the error state with the full exception text and
                 // is not rethrown.
                 UtilHG.EventoCatch(ex);
-				bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.enmPeticionTerminadoError, ex.ToString() );
+				bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.Error, ex.ToString() );
             }
             finally
             {
@@ -342,7 +342,7 @@ namespace EvbeLio.Rpt.CL
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.enmPeticionEsEjecutando, "Iniciando..." );
+			bdPeticion.CambiarEstado( CodPeticion, enumPeticionEstado.Proceso, "Iniciando..." );
 		}
 
 		/// <summary>

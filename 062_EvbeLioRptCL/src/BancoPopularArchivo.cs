@@ -432,7 +432,7 @@ namespace EvbeLio.Rpt.CL
 					//
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 					//
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmPeticionTerminadoOK, "Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
 					#endregion
 				}
@@ -442,7 +442,7 @@ namespace EvbeLio.Rpt.CL
                 // Any failure ends the request in the error state with the full exception text and
                 // is not rethrown.
                 UtilHG.EventoCatch(ex);
-				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmPeticionTerminadoError, ex.ToString());
+				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
 			}
 			finally
 			{
@@ -464,7 +464,7 @@ namespace EvbeLio.Rpt.CL
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmPeticionEsEjecutando, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 		}
 
 		/// <summary>

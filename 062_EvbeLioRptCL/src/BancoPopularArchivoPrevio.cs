@@ -48,7 +48,7 @@ namespace EvbeLio.Rpt.CL
             var tipo = 0;
             decimal contador = 0;
             // Marks the request as running here as well as in Inicializar.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");            
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");            
 
             try
             {
@@ -95,7 +95,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (var drBD = cmdBD.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Encabezado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                             while (drBD.Read())
                             {
                                 sbLinea.Clear();
@@ -195,7 +195,7 @@ namespace EvbeLio.Rpt.CL
                         cmdBD.Connection = cnBD;
                         using (var drBD = cmdBD.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             while (drBD.Read())
                             {
                                 sbLinea.Clear();
@@ -204,7 +204,7 @@ namespace EvbeLio.Rpt.CL
                                 contador += 1;
                                 // Progress is recorded on the first row and then every 500 rows,
                                 // rather than on every row.
-                                if (contador == 1 || contador % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Detalle - Fila: " + contador.ToString());
+                                if (contador == 1 || contador % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + contador.ToString());
 
                                 if (tipo == 1)
                                 {
@@ -227,11 +227,11 @@ namespace EvbeLio.Rpt.CL
                     }
                     // Status is updated before closing and before storing the file. Finalizada is
                     // set only after the file is stored.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch(Exception ex)
@@ -259,7 +259,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
            
         }
 

@@ -76,7 +76,7 @@ namespace EvbeLio.Rpt.CL
 			decimal decNumeroRegistros = 1;
 			// Progress is reported against request CodPeticion. Any failure below ends in the
 			// Error state with the full exception text.
-			bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"Iniciando...");
 			 
 			try
 			{
@@ -149,7 +149,7 @@ namespace EvbeLio.Rpt.CL
 					cmd.Connection = cnBD;
 					using (dr = cmd.ExecuteReader())
 					{
-						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"En Proceso Encabezado");
+						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"En Proceso Encabezado");
 						while (dr.Read())
 						{
 							sLinea.Clear();
@@ -287,7 +287,7 @@ namespace EvbeLio.Rpt.CL
 					cmd.Connection = cnBD;										
 					using (dr = cmd.ExecuteReader())
 					{
-						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"En Proceso Detalle (Final)");						
+						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"En Proceso Detalle (Final)");						
 						while (dr.Read())
 						{
 							sLinea.Clear();
@@ -297,7 +297,7 @@ namespace EvbeLio.Rpt.CL
 							// Progress is reported on the first row and on every 500th. The
 							// counter covers all detail rows, usually two per employee.
 							if (decTotalDetalle ==1 || decTotalDetalle % 500 == 0)
-								bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"En Proceso Detalle - Fila: "+decTotalDetalle.ToString());
+								bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"En Proceso Detalle - Fila: "+decTotalDetalle.ToString());
 							
 							
 							// Column 1 gives the record type: 1 for identity, 2 for amount.
@@ -502,7 +502,7 @@ namespace EvbeLio.Rpt.CL
 					cmd.Connection = cnBD;
 					using (dr = cmd.ExecuteReader())
 					{
-						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"En Proceso Encabezado");
+						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"En Proceso Encabezado");
 						while (dr.Read())
 						{
 							sLinea.Clear();
@@ -625,7 +625,7 @@ namespace EvbeLio.Rpt.CL
 					cmd.Connection = cnBD;										
 					using (dr = cmd.ExecuteReader())
 					{
-						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"En Proceso Detalle (Final)");						
+						bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"En Proceso Detalle (Final)");						
 						while (dr.Read())
 						{
 							sLinea.Clear();
@@ -633,7 +633,7 @@ namespace EvbeLio.Rpt.CL
 							decTotalDetalle ++;
 							
 							if (decTotalDetalle ==1 || decTotalDetalle % 500 == 0)
-								bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"En Proceso Detalle - Fila: "+decTotalDetalle.ToString());
+								bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"En Proceso Detalle - Fila: "+decTotalDetalle.ToString());
 							
 							
 							iTipoDocB = int.Parse(dr[1].ToString());
@@ -727,11 +727,11 @@ namespace EvbeLio.Rpt.CL
 					#endregion
 					// The file must be finished before it is stored, and the request is marked
 					// Finalizado only after storage succeeds.
-					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"Terminar Generacion de Archivo");
+					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"Terminar Generacion de Archivo");
 					prcHerramientas.TerminarGeneracionArchivo();
-					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"Insertar Archivo");
+					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"Insertar Archivo");
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase,CodPeticion,"TXT",null);
-					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Finalizado,"Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Terminado,"Archivo Terminado");
 				}
 			}
 			catch (Exception ex)
@@ -758,7 +758,7 @@ namespace EvbeLio.Rpt.CL
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Corriendo,"Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion,enumPeticionEstado.Proceso,"Iniciando...");
 		}
 		
 		/// <summary>

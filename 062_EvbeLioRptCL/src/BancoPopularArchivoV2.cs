@@ -137,7 +137,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             // The status is set once before reading, so it shows the header stage
                             // even when the company query returns nothing.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                             while (rdLector.Read())
                             {
                                 // The builder is shared across header and detail lines, so it is
@@ -294,7 +294,7 @@ namespace EvbeLio.Rpt.CL
                                 // (1, 500, 1000, ...), which keeps status writes few on large
                                 // payrolls.
                                 if (iCantidad == 1 || iCantidad % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + iCantidad);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCantidad);
 
                                 // Column 7 is lb.CodBanco. A null becomes "0", but any non-numeric
                                 // value makes decimal.Parse throw and ends the run in the catch.
@@ -741,9 +741,9 @@ namespace EvbeLio.Rpt.CL
                     
                     // The file is closed before it is stored, so InsertarArchivoPlano sees the
                     // finished content including the patched header.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     // The request is marked Terminado only after the insert succeeds. A failure in
                     // any earlier step leaves it in Error through the catch.
@@ -789,7 +789,7 @@ namespace EvbeLio.Rpt.CL
 			bArchivoBase = ArchivoBase;
 
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");		
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");		
 		}
 		
 		

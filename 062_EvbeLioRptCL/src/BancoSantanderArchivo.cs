@@ -123,7 +123,7 @@ namespace EvbeLio.Rpt.CL
 
                                 // Progress is reported on the first row and on every 500th row
                                 // after it (1, 500, 1000, ...).
-                                if (dCantidad == 1 || dCantidad % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dCantidad.ToString());
+                                if (dCantidad == 1 || dCantidad % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dCantidad.ToString());
 
                                 /*****Procesar Informacion Particular*****/
                                 dCodBanco = decimal.Parse(Funcion.Nvl(dr, 7, "0").ToString());
@@ -176,11 +176,11 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.GenerarNodoGuia(dr);
                     // The file must be finished before it is inserted. The request is marked
                     // Terminada only after the insert succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
             }
@@ -219,7 +219,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

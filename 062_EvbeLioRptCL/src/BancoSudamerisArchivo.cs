@@ -60,7 +60,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // The request is set back to "Iniciando..." at the start of each run, not only in
                 // Inicializar.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -79,7 +79,7 @@ namespace EvbeLio.Rpt.CL
 
                                 using (IDbCommand dr = Motor.CrearCommand(cnBD))
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle (Final)");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                                     // This query is repeated unchanged in all three layouts, so
                                     // change them together. Column order used below: 0 company
@@ -135,7 +135,7 @@ namespace EvbeLio.Rpt.CL
                                             // Progress is posted on row 1 and then on rows 500,
                                             // 1000, 1500 and so on.
                                             if (Contador == 1 || Contador % 500 == 0)
-                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
+                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
 
                                             // Layout 1 widths: company account 11, type 2, branch
                                             // 6, employee account 16, type 2, document 12, name
@@ -189,7 +189,7 @@ namespace EvbeLio.Rpt.CL
 
                                 using (IDbCommand dr = Motor.CrearCommand(cnBD))
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle (Final)");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                                     // Same query and column order as layout 1.
                                     dr.CommandText =    @" Select  be.cuenta,
@@ -233,7 +233,7 @@ namespace EvbeLio.Rpt.CL
                                         {
                                             Contador = Contador + 1;
                                             if (Contador == 1 || Contador % 500 == 0)
-                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
+                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
 
                                             // Layout 2 widths: company account 11, type 1, branch
                                             // 6, employee account 16, type 1, document 12, name
@@ -284,7 +284,7 @@ namespace EvbeLio.Rpt.CL
 
                                 using (IDbCommand dr = Motor.CrearCommand(cnBD))
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle (Final)");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                                     dr.CommandText =    @" Select  be.cuenta,
                                                                     be.tipocuenta,"+ Motor.Sql.Owner() + @"aliasnumero_frth('CODSUDAMERIS',lb.codbanco),
@@ -328,7 +328,7 @@ namespace EvbeLio.Rpt.CL
                                         {
                                             Contador = Contador + 1;
                                             if (Contador == 1 || Contador % 500 == 0)
-                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
+                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
 
                                             // Layout 3 widths: 6 blanks, company account 16, type
                                             // 2, branch 6, employee type 2, employee account 16,
@@ -392,7 +392,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminando_Proceso, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -400,7 +400,7 @@ namespace EvbeLio.Rpt.CL
                 // The exception is logged through EventoCatch, recorded on the request and not
                 // rethrown.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Con_Errores, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -421,7 +421,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

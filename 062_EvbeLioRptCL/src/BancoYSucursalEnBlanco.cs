@@ -184,13 +184,13 @@ namespace EvbeLio.Rpt.CL
 
                         // Progress is posted before ending and before storing the file. The
                         // request is marked finished only after the file is stored.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminando_Proceso, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -199,7 +199,7 @@ namespace EvbeLio.Rpt.CL
                 // The exception is logged through EventoCatch, recorded on the request and not
                 // rethrown.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Con_Errores, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -217,7 +217,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // Deserialises the same XML into PeticionReporte, which Ejecutar reads its parameters
             // from.

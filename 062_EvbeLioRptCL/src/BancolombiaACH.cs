@@ -345,7 +345,7 @@ namespace EvbeLio.Rpt.CL
                                 contadorFilasXPago += Decimal.One;
                                 if (contadorFilasXPago == puntoControl)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso,
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                         "En Proceso Detalle - Fila: " + contadorFilasXPago.ToString());
                                     puntoControl += 500;
                                 }
@@ -382,10 +382,10 @@ namespace EvbeLio.Rpt.CL
                     // These steps run in order: close the file, store it, then mark the request
                     // Terminado. Terminado is set only after the file is stored; any exception
                     // before that lands in the catch below.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
@@ -499,7 +499,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

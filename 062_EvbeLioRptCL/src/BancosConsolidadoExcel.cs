@@ -57,14 +57,14 @@ namespace EvbeLio.Rpt.CL
 
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, $"Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, $"Iniciando...");
 
                 using (IDbConnection dbConnection = cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
 
                     /*****Parametrizar Archivo*****/
-                    string sPath = prcHerramientas.inicializarGeneracionArchivo(sTituloInforme, enumTipoArchivo.ArchivoExcel);
+                    string sPath = prcHerramientas.inicializarGeneracionArchivo(sTituloInforme, enumTipoArchivo.xlsx);
                     // Opens the workbook at sPath on sheet "Datos". sl.Save writes back to that
                     // same path.
                     SLDocument sl = new SLDocument(sPath, "Datos");
@@ -96,17 +96,17 @@ namespace EvbeLio.Rpt.CL
                         // the Area parameter.
                         switch (Motor.Certificado.ProveedorBD)
                         {
-                            case EnumProveedorBD.Oracle:
+                            case EnumProveedorBD.OracleClient:
                                 sConv = "TO_CHAR(lb.TipoCuenta)";
                                 sTipoDato = "NUMBER";
                                 break;
-                            case EnumProveedorBD.SQLServer:
+                            case EnumProveedorBD.SqlClient:
                                 sConv = "CAST(lb.TipoCuenta AS CHAR)";
                                 sTipoDato = "NUMERIC";
                                 break;
                         }
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso...");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
 
                         dbCommand.CommandText = @"SELECT 
 	                                                     AREA ,
@@ -280,7 +280,7 @@ namespace EvbeLio.Rpt.CL
                                 int j = 1;
                                 cantidad++;
 
-                                if (cantidad == 1 || cantidad % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Fila: " + cantidad.ToString());
+                                if (cantidad == 1 || cantidad % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + cantidad.ToString());
 
                                 // A non-numeric document number throws here, and the request ends
                                 // in Error.
@@ -321,7 +321,7 @@ namespace EvbeLio.Rpt.CL
                     // With no rows, no file is inserted, but the request is still marked
                     // Terminada.
                     if(cantidad>0) prcHerramientas.InsertarArchivo(bArchivoBase, CodPeticion, sPath);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -350,7 +350,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

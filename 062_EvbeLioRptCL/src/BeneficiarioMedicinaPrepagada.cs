@@ -85,7 +85,7 @@ namespace EvbeLio.Rpt.CL
             this.bdPeticion = new PeticionBD(this.Motor);
 
             // Estado de la Peticion
-            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -343,7 +343,7 @@ namespace EvbeLio.Rpt.CL
                         // progress updates, not one per row. The message carries the running row
                         // count.
                         if (this.dFila == 1 || (this.dFila % 500) == 0)
-                            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + this.dFila);
+                            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + this.dFila);
                     }
                 }
             }

@@ -143,7 +143,7 @@ namespace EvbeLio.Rpt.CL
                                       (CASE WHEN sub.VALOR < (SELECT VALOR*2 FROM VARIABLEESQUEMA_TCL WHERE CODVARIABLE = 'SALMI' AND " + Motor.Sql.DatePart("FECHAINI", "year") + " = " + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 0, 4) + ") then (SELECT VALOR FROM VARIABLEESQUEMA_TCL WHERE CODVARIABLE = 'SUBTA' AND " + Motor.Sql.DatePart("FECHAINI", "year") + " = " + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 0, 4) + @") ELSE 0 END) VALOR,
                                       '8' CODSALIDA,sub.CODAREA 
                                    FROM (SELECT L.CODEMPLEADO,L.NUMVINCULACION,L.CODNOMINA, 
-                                          (SELECT CASE WHEN VD.CODENCARGO IS NULL THEN VD.BASICO ELSE BASICOENCARGO END FROM VINCULACIONDET_TPP VD WHERE VD.NUMVINCULACION = V.NUMVINCULACION AND VD.VINCULACIONDET = (SELECT MAX(VINCULACIONDET ) FROM VINCULACIONDET_TPP WHERE NUMVINCULACION = V.NUMVINCULACION AND CODAREA = " + Motor.CrearParam(cmdReporte, "Area") + @" AND FECHAINI < " + Motor.Sql.FechaAddMonths(Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.CrearParam(cmdReporte, "Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlServerStd) ? 1 : 2) + Motor.Sql.Concat() + "'/01'"), 1) + @"-1 AND (FECHAFIN IS NULL OR FECHAFIN > " + Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlServerStd) ? 1 : 2) + Motor.Sql.Concat() + "'/01'") + @"))) VALOR,
+                                          (SELECT CASE WHEN VD.CODENCARGO IS NULL THEN VD.BASICO ELSE BASICOENCARGO END FROM VINCULACIONDET_TPP VD WHERE VD.NUMVINCULACION = V.NUMVINCULACION AND VD.VINCULACIONDET = (SELECT MAX(VINCULACIONDET ) FROM VINCULACIONDET_TPP WHERE NUMVINCULACION = V.NUMVINCULACION AND CODAREA = " + Motor.CrearParam(cmdReporte, "Area") + @" AND FECHAINI < " + Motor.Sql.FechaAddMonths(Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.CrearParam(cmdReporte, "Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? 1 : 2) + Motor.Sql.Concat() + "'/01'"), 1) + @"-1 AND (FECHAFIN IS NULL OR FECHAFIN > " + Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? 1 : 2) + Motor.Sql.Concat() + "'/01'") + @"))) VALOR,
                                           A.CODAREA
                                           FROM LIQUIDACION_TCL L
                                           INNER JOIN FONDOXEMPLEADO_TPP F ON F.CODEMPLEADO = L.CODEMPLEADO
@@ -178,7 +178,7 @@ namespace EvbeLio.Rpt.CL
                                     '6' CODSALIDA,
                                     sub.CODAREA 
                                 FROM (SELECT L.CODEMPLEADO,L.NUMVINCULACION,L.CODNOMINA, 
-                                        (SELECT CASE WHEN VD.CODENCARGO IS NULL THEN VD.BASICO ELSE BASICOENCARGO END FROM VINCULACIONDET_TPP VD WHERE VD.NUMVINCULACION = V.NUMVINCULACION AND VD.VINCULACIONDET = (SELECT MAX(VINCULACIONDET ) FROM VINCULACIONDET_TPP WHERE NUMVINCULACION = V.NUMVINCULACION AND CODAREA = " + Motor.CrearParam(cmdReporte, "Area") + " AND FECHAINI < " + Motor.Sql.FechaAddMonths(Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.CrearParam(cmdReporte, "Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlServerStd) ? 1 : 2) + Motor.Sql.Concat() + "'/01'"), 1) + "-1 AND (FECHAFIN IS NULL OR FECHAFIN > " + Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlServerStd) ? 1 : 2) + Motor.Sql.Concat() + "'/01'") + @"))) VALOR,
+                                        (SELECT CASE WHEN VD.CODENCARGO IS NULL THEN VD.BASICO ELSE BASICOENCARGO END FROM VINCULACIONDET_TPP VD WHERE VD.NUMVINCULACION = V.NUMVINCULACION AND VD.VINCULACIONDET = (SELECT MAX(VINCULACIONDET ) FROM VINCULACIONDET_TPP WHERE NUMVINCULACION = V.NUMVINCULACION AND CODAREA = " + Motor.CrearParam(cmdReporte, "Area") + " AND FECHAINI < " + Motor.Sql.FechaAddMonths(Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.CrearParam(cmdReporte, "Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? 1 : 2) + Motor.Sql.Concat() + "'/01'"), 1) + "-1 AND (FECHAFIN IS NULL OR FECHAFIN > " + Motor.Sql.Fecha2(Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 0, 4) + Motor.Sql.Concat() + "'/'" + Motor.Sql.Concat() + Motor.Sql.SubStr2(Motor.NombreParam("Periodo"), 5, Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? 1 : 2) + Motor.Sql.Concat() + "'/01'") + @"))) VALOR,
                                         A.CODAREA
                                         FROM 
                                         LIQUIDACION_TCL L
@@ -286,7 +286,7 @@ namespace EvbeLio.Rpt.CL
                                 iTiempoEsperaParcial++;
                                 if (iTiempoEsperaParcial == iMultiploTiempoEspera)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iTiempoEsperaParcial.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iTiempoEsperaParcial.ToString());
                                     iMultiploTiempoEspera = iMultiploTiempoEspera + 500;
                                 }
 
@@ -332,11 +332,11 @@ namespace EvbeLio.Rpt.CL
                     // The file is closed before it is inserted. The request reaches Terminado only
                     // after the insert succeeds. Any exception before then records Error with the
                     // full exception text instead.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -405,7 +405,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             //****** Inicializar Peticiones BD
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace EvbeLio.Rpt.CL
 
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -63,7 +63,7 @@ namespace EvbeLio.Rpt.CL
 
                     using (IDbCommand cmdArchivo = Motor.CrearCommand(cnBD))
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle (Final)");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                         // The query groups on every non-summed column. An employee whose rows
                         // differ in Fecha or Basico therefore gets one line per distinct value,
@@ -106,7 +106,7 @@ namespace EvbeLio.Rpt.CL
                                 dTotalRegsArchivo = dTotalRegsArchivo + 1;
                                 // Progress is written on row 1 and then on every 500th row.
                                 if (dTotalRegsArchivo == 1 || dTotalRegsArchivo % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dTotalRegsArchivo.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dTotalRegsArchivo.ToString());
 
                                 // OrdenTerritorial "D" gives the department code. "M" gives the
                                 // department code followed by the last three characters of the
@@ -170,7 +170,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -193,7 +193,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private object ResultadoParametro(int iIndex)

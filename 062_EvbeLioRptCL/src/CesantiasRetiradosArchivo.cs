@@ -7,7 +7,7 @@ using System.Data;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
 using EvbeLio.CL.Modelo;
-using EVROLIN.HG.Comun.Excepcion;
+// using EVROLIN.HG.Comun.Excepcion; (no part declares this namespace)
 
 namespace EvbeLio.Rpt.CL
 {
@@ -125,7 +125,7 @@ namespace EvbeLio.Rpt.CL
                                 //Guad cada 500 Filas
                                 if (dFilas == 1 || (dFilas % 500 == 0))
                                     bdPeticion.CambiarEstado(CodPeticion,
-                                        enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + dFilas.ToString());
+                                        enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFilas.ToString());
 
                                 sbSQL.Clear();
                                 sbSQL.Append(idrDatos.GetValue(0)?.ToString() + sPuntero); //Cedula empleado
@@ -156,24 +156,24 @@ namespace EvbeLio.Rpt.CL
                     // any step goes to the catch, which records ERROR with the full exception text
                     // and does not rethrow.
                     bdPeticion.CambiarEstado(CodPeticion,
-                            enumPeticionEstado.ENPROCESO, "Termina Generacion de Archivo");
+                            enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     bdPeticion.CambiarEstado(CodPeticion,
-                        enumPeticionEstado.ENPROCESO, "Inserta Archivo");
+                        enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
                     bdPeticion.CambiarEstado(CodPeticion,
-                        enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                        enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally{
                 if (cnBD.State == ConnectionState.Open)
@@ -197,7 +197,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
             bdPeticion.CambiarEstado(CodPeticion,
-                enumPeticionEstado.ENPROCESO, "Iniciando...");
+                enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

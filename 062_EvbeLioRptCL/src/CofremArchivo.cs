@@ -65,7 +65,7 @@ namespace EvbeLio.Rpt.CL
 
 			try
 			{
-				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
 				using (cnBD = Motor.CrearConnection())
 				{
@@ -135,7 +135,7 @@ namespace EvbeLio.Rpt.CL
 								// request updates few on large periods.
 								if (iContReg == 1 || (iContReg % 500) == 0)
 								{
-									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + iContReg.ToString());
+									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iContReg.ToString());
 								}
 
 								// Only one novelty letter is written, by priority: retirement,
@@ -181,7 +181,7 @@ namespace EvbeLio.Rpt.CL
 					prcHerramientas.TerminarGeneracionArchivo();
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutado, "Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 				}
 			}
 			catch (System.Exception e)
@@ -214,7 +214,7 @@ namespace EvbeLio.Rpt.CL
 			this.bArchivoBase = ArchivoBase;
 
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
 		}
 		

@@ -56,7 +56,7 @@ namespace EvbeLio.Rpt.CL
 
       try
       {
-        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         using (cnBD = Motor.CrearConnection())
         {
@@ -87,7 +87,7 @@ namespace EvbeLio.Rpt.CL
           cmd = Motor.CrearCommand(cnBD);
           try
           {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
 
             cmd.CommandText = "SELECT T.TERCERO,  T.NIT,  T.DV,  L.CODCONCEPTO,  C.CONCEPTO,  V.CODEMPLEADO,  EM.Nombre1,  EM.Nombre2,  EM.Apellido1,  EM.Apellido2,  A.AREA AS AREA,  E.ESQUEMA REGIMEN_SALARIAL, SUM(L.VALOR) AS VALOR,  L.CODNOMINA " +
               " FROM LIQUIDACION_TCL L left join TERCEROS_TCL T ON L.CODTERCERO = T.CODTERCERO,  CONCEPTO_TCL C,  VINCULACION_VIPP V,  EMPLEADO_TPP EM,  VINCULACIONDET_TPP D,  AREA_TPP A,   ESQUEMA_TCL E,  ESQUEMAGRUPODET_TCL ESQ,  PROCESOLIQUIDACION_TCL P " +
@@ -129,7 +129,7 @@ namespace EvbeLio.Rpt.CL
                 // Progress is written on the first row and then every 500th row (1, 500, 1000,
                 // ...), which limits status updates on large runs.
                 if (iContadorRegistros == 1 || iContadorRegistros % 500 == 0)
-                  bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Fila: " + iContadorRegistros);
+                  bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + iContadorRegistros);
 
                 #region "Construir Linea"
                 sbLinea.Append(dr["TERCERO"].ToString() + sSeparador);
@@ -210,7 +210,7 @@ namespace EvbeLio.Rpt.CL
 
       oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
 
-      bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+      bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
     }
     private object ResultadoParametro(int iIndex)
     {

@@ -6,7 +6,7 @@ using System.Xml;
 using System.Data;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Excepcion;
+// using EVROLIN.HG.Comun.Excepcion; (no part declares this namespace)
 
 namespace EvbeLio.Rpt.CL
 {
@@ -134,17 +134,17 @@ namespace EvbeLio.Rpt.CL
                         }
 
                         bdPeticion.CambiarEstado(CodPeticion,
-                            enumPeticionEstado.ENPROCESO, "Termina Generacion de Archivo");
+                            enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                         prcHerramientas.TerminarGeneracionArchivo();
 
                         bdPeticion.CambiarEstado(CodPeticion,
-                            enumPeticionEstado.ENPROCESO, "Inserta Archivo");
+                            enumPeticionEstado.Proceso, "Inserta Archivo");
 
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
 
                         bdPeticion.CambiarEstado(CodPeticion,
-                            enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                            enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -152,7 +152,7 @@ namespace EvbeLio.Rpt.CL
             {
                 UtilHG.EventoCatch(ex);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -175,7 +175,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
             bdPeticion.CambiarEstado(CodPeticion,
-                enumPeticionEstado.ENPROCESO, "Iniciando...");
+                enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
         }
     }

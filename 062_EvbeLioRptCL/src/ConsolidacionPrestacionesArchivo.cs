@@ -83,13 +83,13 @@ namespace EvbeLio.Rpt.CL
 						// 2024/06/15 gives 2024/01/01 to 2024/06/16. FechaCorte is created once,
 						// in the first text, and only referenced by name afterwards. Both texts
 						// must exist before CommandText is built.
-						if (Motor.Certificado.TipoBD == EnumTipoBD.BDOracle)
+						if (Motor.Certificado.TipoBD == EnumTipoBD.Oracle)
 						{
 							Between30 = " BETWEEN to_date(" + Motor.Sql.Year(Motor.CrearParam(cm, "FechaCorte")) + Motor.Sql.Concat() + " '/01/01', 'yyyy/mm/dd') AND " + Motor.Sql.ConvDate(Motor.NombreParam("FechaCorte")) + " + 1";
 							BetweenYear = " BETWEEN to_date(" + Motor.Sql.Year(Motor.NombreParam("FechaCorte")) + Motor.Sql.Concat() + " '/01/01', 'yyyy/mm/dd') AND " + Motor.Sql.ConvDate(Motor.NombreParam("FechaCorte")) + " + 1";
 
 						}
-						if (Motor.Certificado.TipoBD == EnumTipoBD.BDSQlServer)
+						if (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer)
 						{
 							Between30 = "BETWEEN CONVERT(DATETIME, '01/01/' " + Motor.Sql.Concat() + " CONVERT(varchar,YEAR(" + Motor.Sql.ConvDate(Motor.CrearParam(cm, "FechaCorte")) + ") ) ) AND DATEADD(day, 1, " + Motor.Sql.ConvDate(Motor.NombreParam("FechaCorte")) + ") ";
 							BetweenYear = "BETWEEN CONVERT(DATETIME, '01/01/' " + Motor.Sql.Concat() + " CONVERT(varchar,YEAR(" + Motor.Sql.ConvDate(Motor.NombreParam("FechaCorte")) + ") ) ) AND DATEADD(day, 1, " + Motor.Sql.ConvDate(Motor.NombreParam("FechaCorte")) + ") ";
@@ -181,7 +181,7 @@ namespace EvbeLio.Rpt.CL
 								iContador++;
 								// Status is written on every row, so there is one request update
 								// per output line.
-								bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + iContador.ToString());
+								bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iContador.ToString());
 
 								sbLinea = new StringBuilder();
 								// 1.	Centro de Costos
@@ -235,14 +235,14 @@ namespace EvbeLio.Rpt.CL
 
 					// Stage messages before finishing and before inserting show where a long run
 					// stopped.
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
 					prcHerramientas.TerminarGeneracionArchivo();
 
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutado, "Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 				}
 
 			}
@@ -273,7 +273,7 @@ namespace EvbeLio.Rpt.CL
 			this.bArchivoBase = ArchivoBase;
 
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
 		}
 

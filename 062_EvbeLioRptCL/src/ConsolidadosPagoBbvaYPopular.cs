@@ -237,7 +237,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception e)
             {
@@ -271,7 +271,7 @@ namespace EvbeLio.Rpt.CL
             // Replaces the PeticionBD created in the constructor.
             bdPeticion = new PeticionBD(Motor);
             // The request is EnProceso from here until Ejecutar sets Terminada or Error.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Obtiene el resultado de un parametro pasandole el XML del parametro y su index

@@ -83,10 +83,10 @@ namespace EvbeLio.Rpt.CL
 						string sConcatOracle;
 						switch (Motor.Certificado.TipoBD)
 						{
-							case EnumTipoBD.BDOracle:
+							case EnumTipoBD.Oracle:
 								sConcatOracle = "||";
 								break;
-							case EnumTipoBD.BDSQlServer:
+							case EnumTipoBD.SqlServer:
 								sConcatOracle = "+";
 								break;
 							default:
@@ -178,7 +178,7 @@ namespace EvbeLio.Rpt.CL
 					prcHerramientas.TerminarGeneracionArchivo();
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutado, "Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 				}
 			}
 			catch (System.Exception e)
@@ -211,7 +211,7 @@ namespace EvbeLio.Rpt.CL
 			this.bArchivoBase = ArchivoBase;
 
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
 		}
 		#endregion

@@ -5,7 +5,7 @@ using System.Data;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
-using EvbeLio.HG.Modelo.Entidad;
+// using EvbeLio.HG.Modelo.Entidad; (no part declares this namespace)
 using System.Data.Common;
 
 namespace EvbeLio.Rpt.CL
@@ -51,7 +51,7 @@ namespace EvbeLio.Rpt.CL
             DateTime dtFechaIni;
             decimal dContador = 0;
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             try
             {
@@ -63,7 +63,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.inicializarGeneracionArchivo(strCategoria, strOrigenDatos, bArchivoBase);
 
                     #region Parametros Reporte
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                     sb.Clear();
 
                     // The first request parameter must have TipoDato "F" so that
@@ -71,12 +71,12 @@ namespace EvbeLio.Rpt.CL
                     // and the catch block then marks the request Cancelado.
                     dtFechaIni = (DateTime)ResultadoParametro(0);
                     
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                     sb.Clear();
 
                     dContador = dContador + 1;
                     if (dContador == 1 || dContador % 500 == 0)
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + dContador.ToString());
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dContador.ToString());
 
                     // The two voucher lines differ only in the second field, 120 here and 121
                     // below. Both carry the chosen date as dd/MM/yyyy, its year and month as
@@ -115,12 +115,12 @@ namespace EvbeLio.Rpt.CL
                     lintlinea = prcHerramientas.EscribirLinea(sb, true, false, lintlinea);
                     #endregion
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     // The file is closed before it is stored on the request as TXT. The request is
                     // marked Terminado only after both steps succeed.
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -153,7 +153,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Re-reads the request XML on every call and returns the iIndex-th Param under

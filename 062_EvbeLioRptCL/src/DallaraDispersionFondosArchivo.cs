@@ -54,7 +54,7 @@ namespace EvbeLio.Rpt.CL
                 int iMes = int.Parse(ResultadoParametro(0).ToString().Substring(4, 2));
                 DateTime dFechaCorte = new DateTime(iAno, iMes, DateTime.DaysInMonth(iAno, iMes));
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
                 using (cnBD = Motor.CrearConnection())
                 {
@@ -67,7 +67,7 @@ namespace EvbeLio.Rpt.CL
 
                     using (IDbCommand cmdConsulta = Motor.CrearCommand(cnBD))
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle (Final)");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                         // SU adds up income and deductions per employee and bank account for the
                         // payroll. It keeps only origins in the Procedencias group and banks in
@@ -102,7 +102,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is reported on the first row and every 500th, so the
                                 // status table is not written for every row.
                                 if (count == 1 || count % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "En Proceso Detalle - Fila: " + count);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + count);
 
                                 // These read by ordinal, and a null becomes an empty string.
                                 // Column 3 is APELLIDO2, 5 is NOMBRE2, 6 is DIRECCION, 7 is
@@ -231,7 +231,7 @@ namespace EvbeLio.Rpt.CL
                     // to Normal only after both steps succeed.
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Normal, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -259,7 +259,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace EvbeLio.Rpt.CL
                 cnBD.Open();
 
                 prcHerramientas.inicializarGeneracionArchivo(sNombreProceso, sNombreReporte, bArchivoBase);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ejecutando, "En Proceso Encabezado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                 // Parameters 3 and 4 must have type "F", or the cast throws and the request ends
                 // in error.
                 dtFechaIni = (DateTime)ResultadoParametro(3);
@@ -201,7 +201,7 @@ namespace EvbeLio.Rpt.CL
                             // Progress is recorded on rows 1, 500, 1000 and so on, which limits
                             // status writes on large files.
                             if (iFila == 1 || iFila % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ejecutando, "En Proceso Fila: " + iFila.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + iFila.ToString());
 
                             // Service days run to today, not to the period end. A hire exactly one
                             // non-leap year before today gives 365. A null hire date makes
@@ -307,12 +307,12 @@ namespace EvbeLio.Rpt.CL
 
                         // The file is finished before it is inserted. The request is marked
                         // terminado only after the insert succeeds.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ejecutando, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ejecutando, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, sTipoArchivo, null);
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.terminado, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
 
@@ -326,7 +326,7 @@ namespace EvbeLio.Rpt.CL
                 // Any failure marks the request as error with the full exception text, and no file
                 // is inserted.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.error, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -522,7 +522,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

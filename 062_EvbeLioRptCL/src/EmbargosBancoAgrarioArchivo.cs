@@ -229,7 +229,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 prcHerramientas.TerminarGeneracionArchivo();
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ok, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -258,7 +258,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnCola,  "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,  "Iniciando...");
         }
         private object ResultadoParametro(int iIndex)
         {

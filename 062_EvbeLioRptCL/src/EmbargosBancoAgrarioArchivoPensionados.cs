@@ -186,7 +186,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is saved on the first row and on every 500th row (1,
                                 // 500, 1000, ...), not on every row.
                                 if (TotalRegistros == 1 || TotalRegistros % 500 == 0)
-                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + TotalRegistros.ToString());
+                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + TotalRegistros.ToString());
 
                                 string secuencia;
                                 // Both forms are six characters. For row 42, "S" gives "500042";
@@ -250,7 +250,7 @@ namespace EvbeLio.Rpt.CL
                     _herramientasReportes.SobreEscribir(1, _utilHG.LPad(TotalRegistros.ToString(), 10, '0'));
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT", null);
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
 
@@ -280,7 +280,7 @@ namespace EvbeLio.Rpt.CL
             _codPeticion = pCodPeticion;
             _cterEspeciales = CterEspeciales;
             _archivoBase = ArchivoBase;
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private object ResultadoParametro(int index)

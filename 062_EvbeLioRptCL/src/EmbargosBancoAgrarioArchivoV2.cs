@@ -270,7 +270,7 @@ namespace EvbeLio.Rpt.CL
                                 iSecuencia = iSecuencia + 1;
                                 // Progress is written on row 1 and then on every 500th row (500,
                                 // 1000, ...), not on every row.
-                                if (iSecuencia == 1 || (iSecuencia % 500) == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iSecuencia.ToString());
+                                if (iSecuencia == 1 || (iSecuencia % 500) == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iSecuencia.ToString());
 
                                 string Secuencia = "";
                                 // Either way the sequence is six characters while the row count
@@ -451,7 +451,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -478,7 +478,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace EvbeLio.Rpt.CL {
 
 								// Progress is recorded on the first row and then every 500 rows.
 								if (NroRegistros == 1 || NroRegistros % 500 == 0)
-									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + NroRegistros.ToString());
+									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NroRegistros.ToString());
 
 								var sTipoDoc = Funcion.Nvl(dr, 0, "0").ToString();
 								var iCedula = Funcion.Nvl(dr, 1, "0").ToString();
@@ -214,17 +214,17 @@ namespace EvbeLio.Rpt.CL {
 
 					// The file must be closed before InsertarArchivoPlano stores it. Finalizado is
 					// set only after it is stored.
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 					prcHerramientas.TerminarGeneracionArchivo();
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 				}
 
 			} catch (Exception ex) {
 				// Any failure, including parameter parsing, is not rethrown. The request is marked
 				// ConError with the full exception text.
-				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
 			} finally {
 				if ( cnBD.State  == ConnectionState.Open ) cnBD.Close();
 			}
@@ -239,7 +239,7 @@ namespace EvbeLio.Rpt.CL {
 			prcHerramientas.EscribirLinea(sbLinea, true, false, 0);
 			prcHerramientas.TerminarGeneracionArchivo();
 			prcHerramientas.InsertarArchivoPlano(false, CodPeticion, "TXT");
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 		}
 
 		/// <summary>
@@ -254,7 +254,7 @@ namespace EvbeLio.Rpt.CL {
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 		}
 
 		/// <summary>

@@ -130,7 +130,7 @@ namespace EvbeLio.Rpt.CL {
 								NroRegistros++;
 
 								if (NroRegistros == 1 || NroRegistros % 500 == 0)
-									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + NroRegistros.ToString());
+									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NroRegistros.ToString());
 
 								sbTexto.Clear();
 								// Output order differs from the SELECT. Dias is column 10, Valor
@@ -161,18 +161,18 @@ namespace EvbeLio.Rpt.CL {
 						}
 					}
 
-					bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+					bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 					prcHerramientas.TerminarGeneracionArchivo ();
-					bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+					bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 					prcHerramientas.InsertarArchivoPlano (bArchivoBase, CodPeticion, "TXT");
-					bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+					bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 				}
 
 			} catch (Exception ex) {
 				// The exception is logged first, then the request is marked ConError with its
 				// text.
 				UtilHG.EventoCatch(ex);
-				bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+				bdPeticion.CambiarEstado (CodPeticion, enumPeticionEstado.Error, ex.ToString());
 			}finally {
 				if ( cnBD.State  == ConnectionState.Open ) cnBD.Close();
 			}
@@ -187,7 +187,7 @@ namespace EvbeLio.Rpt.CL {
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 		}
 		/// <summary>
 		/// Same reader as in the garnishment file: zero-based Param index, "F" parsed as

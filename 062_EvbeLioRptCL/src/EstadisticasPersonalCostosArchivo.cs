@@ -237,7 +237,7 @@ namespace EvbeLio.Rpt.CL
                                 // (500, 1000, ...) to limit status writes.
                                 if (Contador == 1 || Contador % 500 == 0)
                                 {
-                                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.P, "En Proceso Detalle - Fila: " + Contador.ToString());
+                                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
                                 }
 
                                 Linea.Clear();
@@ -303,13 +303,13 @@ namespace EvbeLio.Rpt.CL
                     
                     // The file must be finished before it is inserted. State T is set only after
                     // the insert succeeds, so a failure in either step ends as state E.
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.P, "Termina Generacion de Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     this.prcHerramientas.TerminarGeneracionArchivo();
 
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.P, "Inserta Archivo");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     this.prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, CodPeticion, "TXT", null);
 
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.T, "Archivo Terminado");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -317,7 +317,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(e);
                 // The full exception text, stack included, is stored as the request's status
                 // message.
-                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.E, e.ToString());
+                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -342,7 +342,7 @@ namespace EvbeLio.Rpt.CL
             // This replaces the PeticionBD created in the constructor and immediately marks the
             // request as in process.
             this.bdPeticion = new PeticionBD(this.Motor);
-            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.P, "Iniciando...");
+            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #region Utilidades

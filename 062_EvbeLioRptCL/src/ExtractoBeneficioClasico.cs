@@ -69,7 +69,7 @@ namespace EvbeLio.Rpt.CL
                     // Inicializar.
                     prcHerramientas.inicializarGeneracionArchivo(ReporteCodigo, ReporteNombreArchivoPlano, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado 1");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado 1");
 
                     IDbCommand cmdTablaCampos = Motor.CrearCommand(cnBD);
                     // Fields of benefits of class 1 in ORDEN order. Both the header and every data
@@ -235,7 +235,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is recorded on the first row and on every 500th row
                                 // (500, 1000, ...), which limits writes to the request.
                                 if (index == 1 || index % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + index.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + index.ToString());
                                 // FECHALIQUIDACION is constrained by the date range in the where
                                 // clause, so it is never null here.
                                 var fechaLiquidacion = dr.GetDateTime(8);
@@ -302,11 +302,11 @@ namespace EvbeLio.Rpt.CL
                             }
                             // Order matters. The file is closed before it is inserted, and the
                             // request reaches Terminado only after the insert succeeds.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             //Final del archivo
                             prcHerramientas.TerminarGeneracionArchivo();
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
@@ -363,7 +363,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
 
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         } //fin inicializar
         #endregion
 

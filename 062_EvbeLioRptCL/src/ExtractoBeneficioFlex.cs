@@ -95,7 +95,7 @@ namespace EvbeLio.Rpt.CL
 					// File generation must be initialized before any EscribirLinea call.
 					this.prcHerramientas.inicializarGeneracionArchivo(sNomArchivo, sNomProceso, this.bArchivoBase);
 					#region Consulta
-					this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.En_proceso, "En Proceso ");
+					this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "En Proceso ");
 					using (cm = Motor.CrearCommand(cnBD))
 						{
 						// Two UNION ALL branches. The first returns one row per settlement in the
@@ -154,7 +154,7 @@ namespace EvbeLio.Rpt.CL
 								iContador++;
 								// Updates the status on the first row and then every 500 rows.
 								if ((iContador == 1) || (iContador % 500 == 0))
-									this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.En_proceso, "En Proceso Fila: " + iContador.ToString());
+									this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "En Proceso Fila: " + iContador.ToString());
 								// Output lags one row behind, so the previous row's balance must
 								// be kept before it is overwritten.
 								dcValorSaldo1 = dcValorSaldo;
@@ -321,10 +321,10 @@ namespace EvbeLio.Rpt.CL
 							prcHerramientas.GenerarNodoGuia(dr);
 							prcHerramientas.EscribirLinea(sArchivo, true, false, 0);
 							#endregion
-							this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.En_proceso, "Termina Generacion de Archivo");				
+							this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Termina Generacion de Archivo");				
 							this.prcHerramientas.TerminarGeneracionArchivo();
 							#endregion Valores enviados al archivo
-							this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.En_proceso, "Inserta Archivo");
+							this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Inserta Archivo");
 							// The file is stored before the request is marked Terminado. A failure
 							// here leaves the request as Errado instead.
 							this.prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, this.CodPeticion, "TXT");
@@ -338,7 +338,7 @@ namespace EvbeLio.Rpt.CL
 				// Any failure, including a parse or division error, records the full exception
 				// text as the request status.
 				EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
-				this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Errado, ex.ToString());
+				this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Error, ex.ToString());
 				}
 			}
 		
@@ -351,7 +351,7 @@ namespace EvbeLio.Rpt.CL
 			this.bArchivoBase = ArchivoBase;
 			// Recreates bdPeticion with the current Motor before the first status change.
 			this.bdPeticion = new EVROLIN.HG.BD.PeticionBD(this.Motor);
-			this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.En_proceso, "Iniciando...");
+			this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
 			}
 			/// <summary>
 			/// Parses the whole XML again on every call. The document must have a PeticionReporte

@@ -101,7 +101,7 @@ namespace EvbeLio.Rpt.CL
                             {
                                 if (drBD.Read())
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registro Tipo 1");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registro Tipo 1");
 
                                     string sFIP;
                                     string sFSP;
@@ -237,7 +237,7 @@ namespace EvbeLio.Rpt.CL
                                     // Progress is recorded on the first row and on every 500th
                                     // row, which limits writes to the request while large forms
                                     // are processed.
-                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo 2 - Fila: " + iContReg.ToString());
+                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 2 - Fila: " + iContReg.ToString());
                                     
                                     decimal iSecDet;
                                     if (iTipoPlanilla == 3)
@@ -382,7 +382,7 @@ namespace EvbeLio.Rpt.CL
                                     while (drBD.Read())
                                 {
                                     iContReg++;
-                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo 2 (Beneficiarios UPC) - Fila: " + iContReg.ToString());
+                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 2 (Beneficiarios UPC) - Fila: " + iContReg.ToString());
 
                                     Contenido.Clear();
                                     Contenido.Append("02");
@@ -451,7 +451,7 @@ namespace EvbeLio.Rpt.CL
                                 while (drBD.Read())
                                 {
                                     iContReg++;
-                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo 4 - Fila: " + iContReg.ToString());
+                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 4 - Fila: " + iContReg.ToString());
                                     Contenido.Clear();
                                     Contenido.Append("04");
                                     Contenido.Append(Funcion.LPad(drBD.GetDecimal(0).ToString(), 5, '0'));
@@ -510,7 +510,7 @@ namespace EvbeLio.Rpt.CL
                                 while (drBD.Read())
                                 {
                                     iContReg++;
-                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo 5 - Fila: " + iContReg.ToString());
+                                    if (iContReg == 1 || iContReg % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 5 - Fila: " + iContReg.ToString());
                                     Contenido.Clear();
                                     Contenido.Append("05");
                                     Contenido.Append(Funcion.LPad(drBD.GetDecimal(0).ToString(), 5, '0'));
@@ -544,7 +544,7 @@ namespace EvbeLio.Rpt.CL
                         // Copiar el archivo base al directorio de archivos planos
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitosa, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
                 else
@@ -558,7 +558,7 @@ namespace EvbeLio.Rpt.CL
                 // The exception is not rethrown, so callers learn of the failure only from the
                 // request status. iContReg is reset in each section, so the row it reports belongs
                 // to the stage given by iFlag.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Fallida, exError.ToString() + " Flag: " + iFlag + " Fila: " + iContReg);
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exError.ToString() + " Flag: " + iFlag + " Fila: " + iContReg);
             }
             finally
             {
@@ -579,7 +579,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

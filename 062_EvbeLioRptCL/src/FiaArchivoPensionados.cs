@@ -172,7 +172,7 @@ namespace EvbeLio.Rpt.CL
                             // written and the detail sections still run.
                             if (drPD.Read())
                             {
-                                this.bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "En Proceso Registro Tipo 1");
+                                this.bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "En Proceso Registro Tipo 1");
 
 
                                 // LINEA 1
@@ -322,7 +322,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is stored on the first row and on every 500th row (500,
                                 // 1000, …), not on every row.
                                 if (iFila == 1 || (iFila % 500) == 0)
-                                    this.bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "En Proceso Registros Tipo 2 - Fila: " + iFila.ToString());
+                                    this.bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "En Proceso Registros Tipo 2 - Fila: " + iFila.ToString());
 
 
                                 // LINEA 2 
@@ -532,7 +532,7 @@ namespace EvbeLio.Rpt.CL
 
                                 iFila += 1;
                                 if (iFila == 1 || (iFila % 500) == 0)
-                                    this.bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "En Proceso Registros Tipo 2 (Beneficiarios UPC) - Fila: " + iFila.ToString());
+                                    this.bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "En Proceso Registros Tipo 2 (Beneficiarios UPC) - Fila: " + iFila.ToString());
 
 
                                 sbLinea.Clear();
@@ -642,7 +642,7 @@ namespace EvbeLio.Rpt.CL
 
                 // The error is recorded with the full exception text and not rethrown. Callers see
                 // a normal return and have to read the request state to learn the outcome.
-                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Errado, vError.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Error, vError.ToString());
             }
             finally
             {
@@ -672,7 +672,7 @@ namespace EvbeLio.Rpt.CL
             // through this instance.
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

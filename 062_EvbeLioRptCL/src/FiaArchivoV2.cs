@@ -143,7 +143,7 @@ namespace EvbeLio.Rpt.CL
                             if (drAux.Read())
                             {
                                 // This status is set only when the header row exists.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Registro Tipo 1");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registro Tipo 1");
                                 string sFiligran;
                                 string sFechaFiligran;
                                 // Only form type 3 writes the paper filigree and its date, from
@@ -381,7 +381,7 @@ namespace EvbeLio.Rpt.CL
                                 // The status is written for every row, unlike in the later
                                 // sections. It is written before this row's lines are counted, so
                                 // it shows how many lines have been written so far.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Registros Tipo 2 - Fila: " + iRegistroActual);
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 2 - Fila: " + iRegistroActual);
 
                                 if (iTipoForm == 3)
                                 {
@@ -1194,7 +1194,7 @@ namespace EvbeLio.Rpt.CL
                                     // message names record type 2 because these lines carry the 02
                                     // prefix.
                                     if ((iRegistroActual == 1) || (iRegistroActual % 500 == 0))
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Registros Tipo 2 (Beneficiarios UPC) - Fila: " + iRegistroActual);
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 2 (Beneficiarios UPC) - Fila: " + iRegistroActual);
 
                                     sLinea.Clear();
 
@@ -1314,7 +1314,7 @@ namespace EvbeLio.Rpt.CL
                                 iRegistroActual = iRegistroActual + 1;
 
                                 if ((iRegistroActual == 1) || (iRegistroActual % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Registros Tipo 4 - Fila: " + iRegistroActual);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 4 - Fila: " + iRegistroActual);
 
                                 sLinea.Clear();
 
@@ -1414,7 +1414,7 @@ namespace EvbeLio.Rpt.CL
                                 iRegistroActual = iRegistroActual + 1;
 
                                 if ((iRegistroActual == 1) || (iRegistroActual % 500 == 0))
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Registros Tipo 5 - Fila: " + iRegistroActual);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 5 - Fila: " + iRegistroActual);
 
                                 sLinea.Clear();
 
@@ -1455,7 +1455,7 @@ namespace EvbeLio.Rpt.CL
                     // succeed, so a failure in either leaves the request in Error.
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 else
                     throw new Exception("No es un tipo de planilla conocido. Consulte con su proveedor");
@@ -1504,7 +1504,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // This is the request's first status. Ejecutar later moves it through per-section
             // messages to Terminada or Error.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /*

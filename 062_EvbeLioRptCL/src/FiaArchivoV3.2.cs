@@ -5,8 +5,8 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Proceso;
-using EvbeLio.Rpt.CL.AppReportes;
-using EvbeLio.CL.Modelo.Shared;
+// using EvbeLio.Rpt.CL.AppReportes; (no part declares this namespace)
+// using EvbeLio.CL.Modelo.Shared; (no part declares this namespace)
 
 
 namespace EvbeLio.Rpt.CL

@@ -117,7 +117,7 @@ namespace EvbeLio.Rpt.CL
                     // exception text.
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitosa, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -145,7 +145,7 @@ namespace EvbeLio.Rpt.CL
                 bArchivoBase = ArchivoBase;
 
                 bdPeticion = new PeticionBD(Motor);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             }
             private object ResultadoParametro(int iIndex)
             {

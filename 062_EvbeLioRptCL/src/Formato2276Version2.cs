@@ -73,7 +73,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace EvbeLio.Rpt.CL
                     // Errors from the detail run are recorded on the request with the full
                     // exception text and are not rethrown, so Ejecutar returns normally.
                     UtilHG.EventoCatch(e);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado_por_Error, e.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
                 }
                 finally
                 {
@@ -442,14 +442,14 @@ namespace EvbeLio.Rpt.CL
                     // The file must be closed before it is inserted. State goes to Terminado_Ok
                     // after each chunk, so with several chunks it returns to Procesando for the
                     // next one.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 					prcHerramientas.TerminarGeneracionArchivo();
 
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 					bdPeticion.ActualizarPeticion(CodPeticion, "Dmuisca_" + Funcion.LPad(Concepto, 2, '0') + "0227603" + Periodo + Funcion.LPad(NumeroEnvio.ToString(), 8, '0'));
 					// i is 1-based and numbers the files of this request in chunk order.
 					prcHerramientas.InsertarArchivoPlanoTipoArchivo(bArchivoBase, CodPeticion, "xml", i.ToString(), "BASE1");
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado_Ok, "Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     
                 }
 

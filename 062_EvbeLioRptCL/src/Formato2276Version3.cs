@@ -65,7 +65,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     if (cnBD.State == System.Data.ConnectionState.Open)
                         cnBD.Close();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             finally
@@ -245,7 +245,7 @@ namespace EvbeLio.Rpt.CL
                 // and any other provider leaves the statement incomplete.
                 switch (Motor.Certificado.ProveedorBD)
                 {
-                    case EnumProveedorBD.Oracle:
+                    case EnumProveedorBD.OracleClient:
                         // Picks one tax dependant per employee: DEPTRIBUTARIO = 1 with a start/end
                         // year range covering the period, or no dates at all. The newest start
                         // date wins, and rows with no start date rank by CONSECUTIVO. tdocde and
@@ -275,7 +275,7 @@ namespace EvbeLio.Rpt.CL
                                                         ORDER BY CASE WHEN FA.FECHAINIDEPTRIBUTARIO IS NULL THEN FA.CONSECUTIVO ELSE TO_NUMBER(TO_CHAR(FA.FECHAINIDEPTRIBUTARIO,'YYYYMMDD')) END DESC FETCH FIRST 1 ROWS ONLY) nitde";
                         break;
 
-                    case EnumProveedorBD.SQLServer:
+                    case EnumProveedorBD.SqlClient:
                         // Same dependant rule as the Oracle branch, using YEAR() and style 112 for
                         // ordering, e.g. 2023-03-15 sorts as 20230315. The tdocde query inner
                         // joins TIPODOCUMENTO_TPP, so a dependant whose type code has no row there
@@ -490,14 +490,14 @@ GROUP BY
                 // content is written.
                 sbLinea.Clear();
                 // Each chunk ends with Finalizado, and the next chunk sets Ejecutando again.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 bdPeticion.ActualizarPeticion(CodPeticion, "Dmuisca_" + Funcion.LPad(Concepto, 2, '0') + "0227604" + Periodo + Funcion.LPad(NumeroEnvio.ToString(), 8, '0'));
                 // cuenta as text is the chunk ordinal that separates the XML files stored under
                 // the same request.
                 prcHerramientas.InsertarArchivoPlanoTipoArchivo(false, CodPeticion, "xml", cuenta.ToString(), "BASE1");
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
 
             //Write CSV file
@@ -626,7 +626,7 @@ GROUP BY
             prcHerramientas.TerminarGeneracionArchivo();
             prcHerramientas.InsertarArchivoPlano(false, CodPeticion, "CSV", null);
             // Ejecutar's finally writes Finalizado again after this returns.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");            
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");            
         }
 
         /// <summary>

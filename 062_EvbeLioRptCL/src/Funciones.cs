@@ -148,13 +148,13 @@ namespace EvbeLio.Rpt.CL
 
                 prcHerramientas.InsertarArchivoPlano(false, CodPeticion, "TXT");
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EXITOSO, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
                 // The full exception text, stack trace included, becomes the status message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FALLIDO, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         }
 
@@ -169,7 +169,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace EvbeLio.Rpt.CL
             oPeticionReporte = (PeticionReporte)EVROLIN.HG.Comun.Xml.Deserializar(typeof(PeticionReporte), ParamXML);
             // Ejecutar relies on this having run first, because it needs sParamXML and
             // oPeticionReporte.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         private Object ResultadoParametro(int iIndex)
         {
@@ -144,7 +144,7 @@ namespace EvbeLio.Rpt.CL
                 catch (Exception ex)
                 {
                     UtilHG.EventoCatch(ex);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
                 }
                 finally
                 {
@@ -304,7 +304,7 @@ namespace EvbeLio.Rpt.CL
                         // limits status writes on large results.
                         if (dFila == 1 || dFila % 500 == 0)
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dFila);
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila);
                         }
                         sbLinea.Append(drDetalle.GetValue(0).ToString() + sSeparador);
                         sbLinea.Append(drDetalle.GetValue(1).ToString() + sSeparador);

@@ -66,7 +66,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private object ResultadoParametro(int iIndex)
@@ -140,12 +140,12 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EXITOSO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception ex)
                 {
                     UtilHG.EventoCatch(ex);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FALLIDO, ex.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
                 }
                 finally
                 {
@@ -201,11 +201,11 @@ namespace EvbeLio.Rpt.CL
                 // order keeps header columns in pivot order.
                 dcEncabezado.CommandText = @"SELECT DISTINCT " + Motor.Sql.SubStr(Motor.Sql.ConvCharConFormato
                     ("LB2.FECHAINI"
-                    , Motor.Certificado.TipoBD.Equals(EnumTipoBD.SQL) ? "112" : "YYYYMM")
+                    , Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer) ? "112" : "YYYYMM")
                     , 1, "6") + @" AS MES1 FROM LIQUIDACIONBASE_TCL LB2 WHERE LB2.FECHAINI BETWEEN " + Motor.CrearParam(dcEncabezado, "FECHAINI") + " AND " + Motor.CrearParam(dcEncabezado, "FECHAFIN") + @"
                                               GROUP BY " + Motor.Sql.SubStr(Motor.Sql.ConvCharConFormato
                         ("LB2.FECHAINI"
-                        , Motor.Certificado.TipoBD.Equals(EnumTipoBD.SQL) ? "112" : "YYYYMM")
+                        , Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer) ? "112" : "YYYYMM")
                         , 1, "6") + @"
                                               ORDER BY MES1";
 
@@ -227,7 +227,7 @@ namespace EvbeLio.Rpt.CL
 
                 // An empty list still splits into one empty entry, so the header ends with one
                 // blank month column.
-                string[] sMesesArreglo = Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE) ? sMeses.Split(',') : sMesesSql.Split(',');
+                string[] sMesesArreglo = Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? sMeses.Split(',') : sMesesSql.Split(',');
 
                 sbLinea.Append("NUMDOCUMENTO" + sSeparador);
                 sbLinea.Append("NOMBRE" + sSeparador);
@@ -242,7 +242,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     // Quotes or brackets become spaces rather than being removed, so a month cell
                     // reads " 202403 ".
-                    sbLinea.Append((Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE) ? sMesesArreglo[i].Replace('\'', ' ') : sMesesArreglo[i].Replace('[', ' ').Replace(']', ' ')) + sSeparador);
+                    sbLinea.Append((Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? sMesesArreglo[i].Replace('\'', ' ') : sMesesArreglo[i].Replace('[', ' ').Replace(']', ' ')) + sSeparador);
                 }
 
                 EscribirLinea(sbLinea, Posicion, drEncabezado, true, false);
@@ -270,7 +270,7 @@ namespace EvbeLio.Rpt.CL
                                             AS(
                                                 SELECT E.NUMDOCUMENTO,E.EMPLEADO NOMBRE, " + Motor.Sql.ConvDate("V.FECHAINGRESOEMPRESA") + @" FECHAINGRESO, CC.CENTROCOSTO,CI.CIUDAD, V.CODVINCULACIONESTADO, C.CODCONCEPTO, C.CONCEPTO," + Motor.Sql.SubStr(Motor.Sql.ConvCharConFormato
                     ("LB.FECHAINI"
-                    , Motor.Certificado.TipoBD.Equals(EnumTipoBD.SQL) ? "112" : "YYYYMM")
+                    , Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer) ? "112" : "YYYYMM")
                     , 1, "6") + @" MES,L.VALOR
                                                 FROM LIQUIDACIONBASE_TCL LB  
 	                                            INNER JOIN LIQUIDACION_TCL L ON LB.CODNOMINA = L.CODNOMINA 
@@ -298,7 +298,7 @@ namespace EvbeLio.Rpt.CL
                                             select  * from TEMPORAL 
                                             pivot 
                                             (
-                                                SUM(VALOR) for MES IN  (" + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE) ? sMeses : sMesesSql) + @")
+                                                SUM(VALOR) for MES IN  (" + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? sMeses : sMesesSql) + @")
                                             ) PIVOTABLE
                                             ) GENERAL
 
@@ -325,7 +325,7 @@ namespace EvbeLio.Rpt.CL
                         // Reports progress on the first row and every 500th, limiting status
                         // writes.
                         if (dFila == 1 || dFila % 500 == 0)
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso Detalle - Fila: " + dFila);
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila);
                         
 
                         sbLinea.Append(drDetalle.GetValue(0).ToString() + sSeparador);

@@ -125,7 +125,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // Must run before Ejecutar, which reads the parameters and request code stored here.
             // The request is marked Ejecutando at this point.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -585,7 +585,7 @@ namespace EvbeLio.Rpt.CL
                         // Progress is stored on the first row and then every 500 rows (1, 500,
                         // 1000, …). This keeps database writes few on large runs.
                         if (dFila == 1 || dFila % 500 == 0)
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + dFila.ToString());
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                         #region INFORMACIÓN PARA ESCRIBIR
                         sbLinea.Clear();
                         // DBNull is not null, so ?. does not skip it, and it prints as an empty

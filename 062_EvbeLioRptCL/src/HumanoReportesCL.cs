@@ -126,7 +126,7 @@ namespace EvbeLio.Rpt.CL
                                 // a run of 1,234 rows posts three updates (rows 1, 500 and 1000).
                                 // The message carries the row count.
                                 if (Contador == 1 || Contador % 500 == 00)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + Contador.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
 
                                 Linea.Clear();
                                 // A database null comes back as DBNull, whose text is empty, so
@@ -166,13 +166,13 @@ namespace EvbeLio.Rpt.CL
                     } 
 
                     // Cierre archivo
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // The file is finished before it is stored. When the query returns no rows, an
                     // empty file is still finished and stored, and the request ends as Terminado.
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     // Archivo Plano
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     // The Terminado state is reached only when every step above succeeded.
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -206,7 +206,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace EvbeLio.Rpt.CL
 
                                 // With a single company row, only the first-row update is posted.
                                 if (Contador == 1 || Contador % 500 == 00)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                                 Linea.Clear();
                                 
@@ -329,13 +329,13 @@ namespace EvbeLio.Rpt.CL
                         }      
                         
                         // Cierre archivo
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         // Finishing and storing still run when no company matches, leaving an
                         // empty stored file and a Terminado state.
                         prcHerramientas.TerminarGeneracionArchivo();
 
                         // Archivo Plano
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
@@ -368,7 +368,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         private object ResultadoParametro(int iIndex)
         {
@@ -457,7 +457,7 @@ namespace EvbeLio.Rpt.CL
                                 Contador = Contador + 1;
 
                                 if (Contador == 1 || Contador % 500 == 00)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                                 Linea.Clear();
 
@@ -475,13 +475,13 @@ namespace EvbeLio.Rpt.CL
                         }
 
                         // Cierre archivo
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         // When no company matches, an empty file is still finished and stored, and
                         // the request ends as Terminado.
                         prcHerramientas.TerminarGeneracionArchivo();
 
                         // Archivo Plano
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
@@ -513,7 +513,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private object ResultadoParametro(int iIndex)

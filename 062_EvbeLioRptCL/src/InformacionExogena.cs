@@ -133,7 +133,7 @@ namespace EvbeLio.Rpt.CL
 
                                 // Progress is reported on the first row and every 500th.
                                 if (Fila == 1 || Fila % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, $"En Proceso Detalle - Fila: {Fila}");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, $"En Proceso Detalle - Fila: {Fila}");
 
                                 sbLinea.Clear();
                                 // Layout: 5001, columns 0 and 1, an empty field, columns 2 to 5,
@@ -168,19 +168,19 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // Ya no hay información para buscar, así que se cierra el archivo
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, $"Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, $"Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, $"Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, $"Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EXITOSO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (System.Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FALLIDO, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -207,7 +207,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -140,7 +140,7 @@ namespace EvbeLio.Rpt.CL
 								// Progress is written on the first row and then on every 500th
 								// row.
 								if (iCont == 1 || iCont % 500 == 0)
-									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iCont.ToString());
+									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCont.ToString());
 								
 								// The builder is reused for every row, so it must be emptied
 								// first.
@@ -181,11 +181,11 @@ namespace EvbeLio.Rpt.CL
 					
 					// The file is closed before it is stored, and Terminado is set only after the
 					// insert.
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 					
 					prcHerramientas.TerminarGeneracionArchivo();
 
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 					
 					prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
@@ -196,7 +196,7 @@ namespace EvbeLio.Rpt.CL
 			catch (Exception e)
 			{
 				UtilHG.EventoCatch(e);
-				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, e.ToString());
+				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
 			}
 			finally
 			{
@@ -216,7 +216,7 @@ namespace EvbeLio.Rpt.CL
 			bCterEspeciales = CterEspeciales;
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 		}
 
 		/// <summary>

@@ -411,7 +411,7 @@ namespace EvbeLio.Rpt.CL
                         iIdentificador++;
                         // Progress is recorded on row 1 and then on rows 500, 1000 and so on.
                         if (iIdentificador == 1 || iIdentificador % 500 == 0)
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iIdentificador.ToString());
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iIdentificador.ToString());
 
                         // Running line number for the IT column. It counts output lines, not
                         // employees.
@@ -555,21 +555,21 @@ namespace EvbeLio.Rpt.CL
 
                     // The file is finished before it is stored. Exitoso is set only after storage
                     // returns, and any exception before that marks the request Fallido.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     hrHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     hrHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (ApplicationException exc)
                 {
                     // Both handlers record the failure the same way and do not rethrow. The caller
                     // returns normally and must read the request status.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Fallido, UtilHGPrc.EventoCatch(Motor, exc, sModulo, sEspacioNombres + "." + sNombreClase));
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, exc, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
                 catch (Exception exc)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Fallido, UtilHGPrc.EventoCatch(Motor, exc, sModulo, sEspacioNombres + "." + sNombreClase));
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, exc, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
                 finally
                 {
@@ -595,7 +595,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // Positional parameters: 0 is the start payroll beginning with yyyyMM, 1 is the end, 2
             // is the scheme group, 3 is the origin group and 4 is the cost centre prefix.

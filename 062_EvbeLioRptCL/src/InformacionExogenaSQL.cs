@@ -146,7 +146,7 @@ namespace EvbeLio.Rpt.CL
 
                                 //Actualiza la petición
                                 if (DecContador == 1 || DecContador % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, ("En Proceso Detalle - Fila: " + DecContador.ToString()));
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, ("En Proceso Detalle - Fila: " + DecContador.ToString()));
 
                                 // One builder is reused for all rows, so it is cleared first.
                                 // ReemplazarCaracteresEspeciales may hand back the builder that is
@@ -181,18 +181,18 @@ namespace EvbeLio.Rpt.CL
                     // The order is: close the file, store it on the request, then mark it
                     // Terminado. A failure in any step goes to the catch, which records
                     // TerminoConError with the full exception text.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
-                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, Extension: "TXT");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
+                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminoConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -226,7 +226,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         //----ARMADO DE LOS ARGUMENTOS XML DE CODPETICION---
         /// <summary>

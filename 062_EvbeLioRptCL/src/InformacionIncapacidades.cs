@@ -108,8 +108,8 @@ namespace EvbeLio.Rpt.CL
                                                         VD.GRADOENCARGO,
                                                         VD.BASICOENCARGO,
                                                         CO.CODCONCEPTO,
-                                                        CO.CONCEPTO," + Motor.Sql.ConvCharConFormato("AUSENCIA.FECHAINI", Motor.Certificado.TipoBD.Equals(EnumTipoBD.SQLServer) ? "103" : "dd/MM/YYYY") + @" FECHAINIOCURRENCIA, "
-                                                         + Motor.Sql.ConvCharConFormato("AUSENCIA.FECHAFIN", Motor.Certificado.TipoBD.Equals(EnumTipoBD.SQLServer) ? "103" : "dd/MM/YYYY") + @" FECHAFINOCURRENCIA,      
+                                                        CO.CONCEPTO," + Motor.Sql.ConvCharConFormato("AUSENCIA.FECHAINI", Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer) ? "103" : "dd/MM/YYYY") + @" FECHAINIOCURRENCIA, "
+                                                         + Motor.Sql.ConvCharConFormato("AUSENCIA.FECHAFIN", Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer) ? "103" : "dd/MM/YYYY") + @" FECHAFINOCURRENCIA,      
                                                     DIFERENCIADIAS_FRCL(AUSENCIA.FECHAINI, AUSENCIA.FECHAFIN, 1)+1 as DIASCALENDARIO,	
                                                     LQD.VALOR DIASLIQUIDADOS,
                                                     LQD1.VALOR
@@ -199,7 +199,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             // This status is set once, before the first row is read. Row progress
                             // follows at row 1 and every 500 rows.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             while (rd.Read())
                             {
 
@@ -207,7 +207,7 @@ namespace EvbeLio.Rpt.CL
                                 DecContador = DecContador + 1;
 
                                 if (DecContador == 1 || DecContador % 500 == 0)//Actualiza la petición
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, ("En Proceso Detalle - Fila: " + DecContador.ToString()));
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, ("En Proceso Detalle - Fila: " + DecContador.ToString()));
 
                                 // Every field, the last one included, ends with the separator,
                                 // which matches the header line.
@@ -251,18 +251,18 @@ namespace EvbeLio.Rpt.CL
                     // The file is closed, then stored on the request, and only then marked
                     // Terminado. An exception at any step is recorded as TerminoConError with the
                     // full exception text.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Inserta Archivo");
-                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, Extension: "TXT");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
+                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminoConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -287,7 +287,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         //----ARMADO DE LOS ARGUMENTOS XML DE CODPETICION---
         /// <summary>

@@ -40,7 +40,7 @@ namespace EvbeLio.Rpt.CL
             _cterEspeciales = CterEspeciales;
             _archivoBase = ArchivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace EvbeLio.Rpt.CL
                             valorAReportar = _informeItemsCMLista.Sum(x => x.Valor);
                         }
 
-                        string archivoPath = _herramientasReportes.inicializarGeneracionArchivo(nombreTransaccion, enumTipoArchivo.XLSX);
+                        string archivoPath = _herramientasReportes.inicializarGeneracionArchivo(nombreTransaccion, enumTipoArchivo.xlsx);
                         using (SLDocument eWb = new SLDocument(archivoPath, "Datos"))
                         {
                             foreach (InformeItem_M item in _informeItemsCMLista)
@@ -271,7 +271,7 @@ namespace EvbeLio.Rpt.CL
                                 // multiple without a report.
                                 if (_filaExcel > 0 && _filaExcel % 100 == 0)
                                 {
-                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Ejecutando, "En Proceso - Fila: " + _filaExcel.ToString());
+                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso - Fila: " + _filaExcel.ToString());
                                 }
 
                                 // Only the first item writes the "01" header record. Row 1 is
@@ -442,12 +442,12 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 // An ApplicationException stores only its message on the request. Any other
                 // exception stores its full text, including the stack trace.
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.TerminadoProblemas, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.TerminadoProblemas, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

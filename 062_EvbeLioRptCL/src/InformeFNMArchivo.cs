@@ -175,14 +175,14 @@ SELECT
                         // both steps succeed; any exception sets ERROR instead.
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
             }
          catch (Exception ex)
          {
             UtilHG.EventoCatch(ex);
             // The full exception text is stored as the request's status message.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
          }
          finally { if (cnBD.State == System.Data.ConnectionState.Open) cnBD.Close(); }
         }
@@ -196,7 +196,7 @@ SELECT
          CodPeticion = pCodPeticion; CterEspeciales = CterEspeciales; ArchivoBase = ArchivoBase;
          bCterEspeciales = CterEspeciales; bArchivoBase = ArchivoBase;
          bdPeticion = new PeticionBD(Motor);
-         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
         /// <summary>
@@ -288,7 +288,7 @@ public class InformeFNMArchivoV2 : BaseBD, IArchivosPLanos {
                     // Parameter 2 must parse as an int. Because it is parsed first, only an
                     // integer is spliced into the SQL text.
                     Campo22 = int.Parse(ResultadoParametro(2).ToString());
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso encabezado");
                     using (IDbCommand cmAlerta = Motor.CrearCommand(cnBD))
                     {
                        // Lists payrolls of the period whose state is anything other than 'H'.
@@ -413,7 +413,7 @@ vd.Basico,
 							 // The counter is increased first, so status updates fall on rows 500,
 							 // 1000, 1500 and so on.
 							 if (iRegistros == 0 || iRegistros % 500 == 0)
-								  bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso Detalle - Fila: " + iRegistros.ToString());
+								  bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRegistros.ToString());
 
 							 // Trimming after the join leaves no stray space when the second part
 							 // is empty: "GOMEZ" and "" give "GOMEZ".
@@ -467,18 +467,18 @@ vd.Basico,
             }
                     
                 // These status steps show which final step was running if an exception sets ERROR.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
             
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Inserta Archivo");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
          }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally { if (cnBD.State == System.Data.ConnectionState.Open) cnBD.Close(); }
         }
@@ -499,7 +499,7 @@ vd.Basico,
          CodPeticion = pCodPeticion; CterEspeciales = CterEspeciales; ArchivoBase = ArchivoBase;
          bCterEspeciales = CterEspeciales; bArchivoBase = ArchivoBase;
          bdPeticion = new PeticionBD(Motor);
-         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

@@ -73,7 +73,7 @@ namespace EvbeLio.Rpt.CL
 
                     // Status messages let the requester follow the stage: header, detail, row
                     // count, storage.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso encabezado");
 
                     //Validacion NOMINAS BLOQUEADAS/EN PROCESO
                     using (IDbCommand cmNominas = Motor.CrearCommand(cnBD))
@@ -267,7 +267,7 @@ namespace EvbeLio.Rpt.CL
                         // CommandTimeout is in seconds, so this allows 50 minutes. Each output row
                         // calls the scalar functions nine times.
                         cmd.CommandTimeout = 3000;
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso detalle");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso detalle");
                         using (var dr = cmd.ExecuteReader())
                         {
 
@@ -282,7 +282,7 @@ namespace EvbeLio.Rpt.CL
                                 // i is incremented before this check, so progress is written at
                                 // rows 500, 1000, 1500 and so on.
                                 if (i == 0 || i % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso Detalle - Fila: " + i);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + i);
 
                                 // Columns 8 and 9 are Apellido1 and Apellido2 in the SELECT, so
                                 // sNombres actually holds the two surnames and sApellidos (columns
@@ -349,11 +349,11 @@ namespace EvbeLio.Rpt.CL
 
                     // The file is closed before it is stored, and FINALIZADO is set only after the
                     // insert succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch(System.Exception ex)
@@ -361,7 +361,7 @@ namespace EvbeLio.Rpt.CL
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 // Any failure in header, detail or storage ends here. The request then carries
                 // ERROR with the full exception text.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());                
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());                
             }
             finally
             {
@@ -396,7 +396,7 @@ namespace EvbeLio.Rpt.CL
             // starting.
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #region Metodos Privados

@@ -249,7 +249,7 @@ namespace EvbeLio.Rpt.CL
                             // Progress is reported on the first row and then every 500th row, so a
                             // long run updates the request without a database write per row.
                             if ((nRegistros == 1) || ((nRegistros % 500) == 0))
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Detalle - Fila: " + nRegistros.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nRegistros.ToString());
 
                             // The same builder is reused for every row and cleared first, so no
                             // text from the previous row is carried over.
@@ -311,15 +311,15 @@ namespace EvbeLio.Rpt.CL
             }
                 // The file is closed before it is stored, and the request is marked Terminada only
                 // after the insert succeeds.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                 //Cuarto Parámetro tipo de separador
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -351,7 +351,7 @@ namespace EvbeLio.Rpt.CL
 
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

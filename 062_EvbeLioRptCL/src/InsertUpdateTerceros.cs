@@ -82,7 +82,7 @@ namespace EvbeLio.Rpt.CL
             }
             catch (Exception) { }
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "es forma...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "es forma...");
             var sFormatoFechaFin = UtilHG.LeerAppSettings("FormatoFechaCorto", "dd/MM/yyyy");
 
             if (sFechaIni != "" && sFechaFin != "")
@@ -95,7 +95,7 @@ namespace EvbeLio.Rpt.CL
                 hFechaFin = DateTime.Parse(String.Format(@"{0:dd/MM/yyyy}", sFechaFin));
             }
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Cargando Datos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Cargando Datos...");
 
             try
             {
@@ -185,7 +185,7 @@ namespace EvbeLio.Rpt.CL
 
                         prcHerramientas.EscribirLinea(sSql, true, false);
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Cargando Datos2...");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Cargando Datos2...");
 
                         // The header is written before the connection opens. All readers below
                         // share this single connection.
@@ -271,7 +271,7 @@ namespace EvbeLio.Rpt.CL
                             // only collapses repeated payroll rows.
                             drBD = Motor.EjecutarReader(cmdBD);
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Cargando Datos3...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Cargando Datos3...");
 
                             // Formato "1" writes creation rows, "2" writes update rows and "3"
                             // writes both, creation first.
@@ -444,7 +444,7 @@ namespace EvbeLio.Rpt.CL
                                 }
                             }
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Cargando Datos4...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Cargando Datos4...");
 
                             drBD.Close();
                         }
@@ -505,7 +505,7 @@ namespace EvbeLio.Rpt.CL
                             // distinct beneficiary, bank, account and account type appears once.
                             drBD = Motor.EjecutarReader(cmdBD);
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Cargando Datos5...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Cargando Datos5...");
 
                             if (Formato.Equals("1") || Formato.Equals("3"))
                             {
@@ -636,7 +636,7 @@ namespace EvbeLio.Rpt.CL
                                 }
                             }
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Cargando Datos6...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Cargando Datos6...");
 
                             drBD.Close();
                         }
@@ -1106,10 +1106,10 @@ namespace EvbeLio.Rpt.CL
                     // TerminarGeneracionArchivo runs before InsertarArchivoPlano stores the file.
                     // Terminado is set only after both calls return. A failure in either one falls
                     // into the catch and leaves the request in Error.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, TipoArchivo);
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
@@ -1141,7 +1141,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

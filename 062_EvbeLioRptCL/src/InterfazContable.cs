@@ -85,7 +85,7 @@ namespace EvbeLio.Rpt.CL
             // detail writer continues from the master's final count.
             long lcTotal = 0;
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Archivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Archivos...");
             try
             {
                 using (cnBD = Motor.CrearConnection())
@@ -147,7 +147,7 @@ namespace EvbeLio.Rpt.CL
                         cmd.Connection = cnBD;
                         using (IDataReader reader = cmd.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
                             while (reader.Read())
                             {
                                 lcLinea1 = new StringBuilder();
@@ -218,7 +218,7 @@ namespace EvbeLio.Rpt.CL
                         cmd.Connection = cnBD;
                         using (IDataReader reader = cmd.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Detalle...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                             while (reader.Read())
                             {
                                 lcLinea2 = new StringBuilder();
@@ -270,7 +270,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void BorrarTablas()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Examinando Datos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinando Datos...");
             try
             {
                 using (cnBD = Motor.CrearConnection())
@@ -303,12 +303,12 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void LlenarTablas()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tablas...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tablas...");
             try
             {
                 using (cnBD = Motor.CrearConnection())
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Maestra...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
                     using (IDbCommand cmd = Motor.CrearCommand(cnBD))
                     {
                          // The not-exists check skips employees who already have a row in mnomina
@@ -358,7 +358,7 @@ namespace EvbeLio.Rpt.CL
                          Motor.EjecutarNoQuery(cmd);
                     } 
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Detalle...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Detalle...");
                     using (IDbCommand cmd = Motor.CrearCommand(cnBD))
                     {
                          // Grouping here also includes CLASECONCEPTO, so this insert can produce
@@ -426,7 +426,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             // This replaces the PeticionBD built in the constructor.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// The XML is reloaded on every call. Params are taken by position, not by Cod: 0 schema

@@ -125,7 +125,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader dr = cmD.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo 1");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 1");
                             while (dr.Read())
                             {
                                 #region Ciclo de registros
@@ -146,7 +146,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is written on the first row and then on every 500th row
                                 // (1, 500, 1000, ...), which limits status updates on large runs.
                                 if (Cont == 1 || Cont % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo " + iTR.ToString() + " - Fila: " + Cont.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo " + iTR.ToString() + " - Fila: " + Cont.ToString());
                                 #endregion
 
                                 #region TIPO1
@@ -203,7 +203,7 @@ namespace EvbeLio.Rpt.CL
                     // they then carry a count of 0 and a total of 0. Example: income rows of 100,
                     // 200 and 50 give "3,1" + code + ",3,350".
                     Cont += 1;
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo 3 - Fila: " + Cont.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 3 - Fila: " + Cont.ToString());
                     Detalle.Clear();
                     Detalle.Append("3" + sSepDecimal);
                     Detalle.Append("1" + sCentroCosto + sSepDecimal);
@@ -214,7 +214,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientas.EscribirLinea(Detalle, true);
 
                     Cont += 1;
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Registros Tipo 3 - Fila: " + Cont.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Registros Tipo 3 - Fila: " + Cont.ToString());
                     Detalle.Clear();
                     Detalle.Append("3" + sSepDecimal);
                     Detalle.Append("2" + sCentroCosto + sSepDecimal);
@@ -228,12 +228,12 @@ namespace EvbeLio.Rpt.CL
                     #region Finaliza la Generacion del Archivo
                     // The file is closed before it is stored, and the request is marked Terminado
                     // only after storing succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
                     #endregion
 
                     #region Base de datos Archivo Plano
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     //Llama el proceso en la base de datos para insertar el archivo               
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -281,7 +281,7 @@ namespace EvbeLio.Rpt.CL
 
             //Instancia la clase PeticionBD para actualizar el estado del proceso en la BD
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

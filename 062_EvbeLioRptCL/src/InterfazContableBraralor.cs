@@ -52,7 +52,7 @@ namespace EvbeLio.Rpt.CL {
             long iLinArchivo = 0;
             #endregion
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             try
             {
                 // The connection is kept in the field so the finally block can check its state
@@ -65,7 +65,7 @@ namespace EvbeLio.Rpt.CL {
                     prcHerramientas.inicializarGeneracionArchivo(sIndNomCodMom, sTitArchivo, bArchivoBase);
 
                     #region Encabezado del Plano
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                     StringBuilder sbFilaPlano = new StringBuilder();
                     // The header has 34 column names with separators only between them. Every
@@ -265,7 +265,7 @@ namespace EvbeLio.Rpt.CL {
                         cmdTransaccion.Connection = cnBD;
                         using (IDataReader drConsulta = cmdTransaccion.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             while (drConsulta.Read())
                             {
                                 iFila++;
@@ -273,7 +273,7 @@ namespace EvbeLio.Rpt.CL {
                                 // after it.
                                 if (iFila == 1 || iFila % 500 == 0)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Fila: " + iFila.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + iFila.ToString());
                                 }
 
                                 #region Detalle del Plano
@@ -317,13 +317,13 @@ namespace EvbeLio.Rpt.CL {
                             }/*fin for registros*/
                         }/*fin using result*/
                     }/*fin using command*/
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     // The file is closed before it is stored. The request is marked finished only
                     // after the insert succeeds.
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }/*fin using connection*/
             }
             catch (Exception e)
@@ -331,7 +331,7 @@ namespace EvbeLio.Rpt.CL {
                 UtilHG.EventoCatch(e);
                 // Any failure, including malformed parameter XML, ends here and stores the full
                 // exception text as the request status.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorGrabar, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -349,7 +349,7 @@ namespace EvbeLio.Rpt.CL {
             bArchivoBase = ArchivoBase;
             // Replaces the PeticionBD created in the constructor.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -219,7 +219,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is written on the first row and then on every 500th
                                 // row.
                                 if (Cont == 1 || Cont % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + Cont.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Cont.ToString());
                                 #endregion
 
                                 Detalle.Clear();
@@ -259,12 +259,12 @@ namespace EvbeLio.Rpt.CL
                     #region Finaliza la Generacion del Archivo
                     // The file is closed before it is stored, and the request is marked Terminado
                     // only after storing succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
                     #endregion
 
                     #region Base de datos Archivo Plano
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     //Llama el proceso en la base de datos para insertar el archivo               
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -302,7 +302,7 @@ namespace EvbeLio.Rpt.CL
 
             //Instancia la clase PeticionBD para actualizar el estado del proceso en la BD
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

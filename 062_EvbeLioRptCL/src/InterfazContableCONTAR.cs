@@ -11,6 +11,7 @@ using System.Xml;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Ejecuta la Generacion del Archivo Contar
     /// </summary>
@@ -177,7 +178,7 @@ namespace EvbeLio.Rpt.CL
                             // keep status updates few on large runs. For 1234 rows that means rows
                             // 1, 500 and 1000.
                             if (iCont == 1 || iCont % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.PET_EST_PROCESANDO, "Procesando registro: " + iCont.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Procesando registro: " + iCont.ToString());
 
                             // A blank DEBITO or CREDITO counts as 0, and any other text must parse
                             // as a decimal. Each value is read here for its own column and also
@@ -342,15 +343,15 @@ namespace EvbeLio.Rpt.CL
                         // The order of steps matters. The file is finished, then stored, and only
                         // then marked TERMINADO. A failure in either step skips TERMINADO and
                         // leaves the request marked ERROR by the catch blocks.
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.PET_EST_PROCESANDO, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                         prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.PET_EST_PROCESANDO, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Inserta Archivo");
 
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion,"txt", null);
 
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.PET_EST_TERMINADO, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     }
                     catch (ApplicationException ex)
@@ -358,13 +359,13 @@ namespace EvbeLio.Rpt.CL
                         // Records the failure as ERROR with the message from EventoCatch. The
                         // exception is not rethrown, so callers must check the request status to
                         // learn of a failure.
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.PET_EST_ERROR, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(this.Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Error, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(this.Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     catch (Exception ex)
                     {
                         // Any other exception, including a bad Substring or parse in the row loop,
                         // is recorded the same way.
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.PET_EST_ERROR, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(this.Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Error, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(this.Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     finally
                     {
@@ -397,7 +398,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new HG.BD.PeticionBD(this.Motor);
             // The status moves to PROCESANDO before the parameters are deserialized. This method
             // has no catch, so a deserialization failure propagates to the caller.
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.PET_EST_PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
            
             //Se recuperan los datos de la petición
 
@@ -501,7 +502,7 @@ namespace EvbeLio.Rpt.CL
 
             // Only the OracleOleDB and SqlServer engine types set CommandText. Any other type
             // leaves dcSel without a query.
-            if (Motor.Certificado.TipoBD == HG.BD.EnumTipoBD.OracleOleDB)
+            if (Motor.Certificado.TipoBD == HG.BD.EnumTipoBD.Oracle)
             {
                 // The command text is three SELECTs joined by UNION ALL. The first returns entries
                 // with a debit account, the second returns entries with a credit account, and the

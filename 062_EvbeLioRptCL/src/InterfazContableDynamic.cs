@@ -104,7 +104,7 @@ namespace EvbeLio.Rpt.CL
                             // Net lines also advance indice, so a multiple of 500 can be skipped
                             // and progress reports are approximate.
                             if (indice == 1 || indice % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, String.Format("Procesando registro. NumVinculacion={0} ", drDatos["CodEmpleado"]));
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, String.Format("Procesando registro. NumVinculacion={0} ", drDatos["CodEmpleado"]));
 
                             LineaLarga.Clear();
                             LineaLarga.Append((drDatos["Secuencia"] != DBNull.Value ? (drDatos["Secuencia"].ToString()) : "") + CtCol);
@@ -218,13 +218,13 @@ namespace EvbeLio.Rpt.CL
                     }
                     // The file must be finished before it is stored, and Completada is set only
                     // after the insert returns.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (ApplicationException exc)
@@ -263,7 +263,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // The state is set before ParamXML is deserialized, so if deserialization throws, the
             // request stays as running and the exception goes to the caller.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
             prcHerramientas = new HerramientasReportes(Motor);

@@ -102,7 +102,7 @@ namespace EvbeLio.Rpt.CL
                             // Net lines also advance indice, so progress at multiples of 500 can
                             // be skipped.
                             if (indice == 1 || indice % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, String.Format("Procesando registro. NumVinculacion={0} ", drDatos["CodEmpleado"]));
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, String.Format("Procesando registro. NumVinculacion={0} ", drDatos["CodEmpleado"]));
 
                             LineaLarga.Clear();
                             LineaLarga.Append((drDatos["Secuencia"] != DBNull.Value ? (drDatos["Secuencia"].ToString()) : "") + CtCol);
@@ -206,13 +206,13 @@ namespace EvbeLio.Rpt.CL
                     }
                     // The file must be finished before it is stored, and Completada is set only
                     // after the insert.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (ApplicationException exc)
@@ -251,7 +251,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // The state is set before deserializing ParamXML, so a deserialization error leaves
             // the request as running and reaches the caller.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
             prcHerramientas = new HerramientasReportes(Motor);

@@ -110,7 +110,7 @@ namespace EvbeLio.Rpt.CL
                             // Status is updated on the first line and every 500th. Net lines also
                             // advance the counter.
                             if( NumViculacion == 1 || NumViculacion % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, string.Format("Procesando registro. NumVinculacion={0} ", drSel["CodEmpleado"]));
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, string.Format("Procesando registro. NumVinculacion={0} ", drSel["CodEmpleado"]));
 
                             // One builder is reused for every line. It is reassigned because the
                             // special-character replacement returns a builder.
@@ -249,12 +249,12 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // Al termino de los datos
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // The file must be finished before it is inserted with the request.
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     //-- Inserta Archivo --//
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
 
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -263,11 +263,11 @@ namespace EvbeLio.Rpt.CL
                 {
                     // Errors are recorded on the request and not rethrown, so the caller never
                     // sees the exception.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorProceso, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
                 catch (Exception ex)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorProceso, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, ex, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
                 finally
                 {
@@ -294,7 +294,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, ("Iniciando..."));
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, ("Iniciando..."));
 
             // Ejecutar depends on everything set here. Inicializar must run first, or the catch
             // blocks fail on a null bdPeticion.

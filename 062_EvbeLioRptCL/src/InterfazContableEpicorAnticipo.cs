@@ -95,7 +95,7 @@ namespace EvbeLio.Rpt.CL
                                 // (500, 1000, ...), which keeps status writes low on large
                                 // payrolls.
                                 if (i == 1 || (i % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, string.Format("Procesando registro. NumVinculacion={0} ", drDatos["NumVinculacion"]));
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, string.Format("Procesando registro. NumVinculacion={0} ", drDatos["NumVinculacion"]));
 
                                 sbLinea.Clear();
                                 PrepararLinea(sbLinea, drDatos, Company, GLJGroupID, cSeparador);
@@ -133,19 +133,19 @@ namespace EvbeLio.Rpt.CL
 
                         // The file is finished before it is inserted, and the request is marked
                         // Terminada only after the insert succeeds.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Inserta Archivo");
-                        prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion);
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
+                        prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                     catch (ApplicationException e)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorEnEjecucion, UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     catch (Exception e)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorEnEjecucion, UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     finally
                     {
@@ -174,7 +174,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // Inicializar must run before Ejecutar, because these fields and bdPeticion are only
             // set here. An exception here is not caught by this class.
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);

@@ -75,7 +75,7 @@ namespace EvbeLio.Rpt.CL {
                                     // Reports progress every 1000 rows so long runs show movement
                                     // on the request.
                                     if (ret == 0 || ret % 1000 == 0) {
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, string.Format("Procesando registro. NumVinculacion={0} ", drDatos["NumVinculacion"]));
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, string.Format("Procesando registro. NumVinculacion={0} ", drDatos["NumVinculacion"]));
                                     }
                                     // Per-row buffers. The neto and Retencion totals persist until
                                     // the employee changes.
@@ -130,9 +130,9 @@ namespace EvbeLio.Rpt.CL {
                                     }
                                 }
                             }
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             prcHerramientas.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano((bool)bArchivoBase, CodPeticion, "txt", null);
                             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
@@ -160,7 +160,7 @@ namespace EvbeLio.Rpt.CL {
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (PeticionReporte)EVROLIN.HG.Comun.Xml.Deserializar(typeof(PeticionReporte), ParamXML);
             prcHerramientas = new HerramientasReportes(Motor);
         }

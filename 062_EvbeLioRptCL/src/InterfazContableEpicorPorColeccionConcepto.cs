@@ -76,7 +76,7 @@ namespace EvbeLio.Rpt.CL {
                             // Status is updated on the first record and then every 500th, to limit
                             // writes to the request table.
                             if (nLeidos == 1 || nLeidos % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, string.Format("Procesando registro. NumVinculacion={0} ", drDatos["NumVinculacion"]));
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, string.Format("Procesando registro. NumVinculacion={0} ", drDatos["NumVinculacion"]));
 
                             sbLinea.Clear();
 
@@ -84,21 +84,21 @@ namespace EvbeLio.Rpt.CL {
                         }
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // The file is inserted only after TerminarGeneracionArchivo has closed the
                     // generation.
-                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (ApplicationException e) {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado_Con_Error,
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error,
                         UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
                 catch (Exception e) {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado_Con_Error,
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error,
                         UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
                 finally {
@@ -113,7 +113,7 @@ namespace EvbeLio.Rpt.CL {
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
             prcHerramientas = new HerramientasReportes(Motor);

@@ -114,7 +114,7 @@ namespace EvbeLio.Rpt.CL
                 StringBuilder sb;
 
                 //crear los parámetros
-                if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SQLServer)
+                if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient)
                     cmBD.CommandText = @"SELECT DISTINCT
                                                       format(cast(SYSDATETIME() as date),'yyyyMMdd') FECHA,
                                                      CASE WHEN L.CODCONCEPTO IN (SELECT C2.CODCONCEPTO FROM COLECCIONCONCEPTO_TCL C2 WHERE C2.CODCOLECCION = 'PAGANTICONFNC') AND L5.FECHA in (SELECT L5.FECHA FROM LIQUIDACION_TCL L5 WHERE L5.CODCONCEPTO IN (SELECT C2.CODCONCEPTO FROM COLECCIONCONCEPTO_TCL C2 WHERE C2.CODCOLECCION = 'PAGANTICONFNC') AND L5.CODNOMINA = " + Motor.CrearParam(cmBD, "Liquidacion") + @" AND L5.CODEMPLEADO = L.CODEMPLEADO AND L5.FECHA > L.FECHANOMINA GROUP BY L5.FECHA) THEN (SELECT CONFIGURACION FROM CONFIGURACION_TH WHERE CODCONFIGURACION = 6501) 
@@ -370,7 +370,7 @@ namespace EvbeLio.Rpt.CL
                                                      AND TIPOCONCEPTO IN ('I','D')
                                                      GROUP BY L.CODEMPLEADO";
 
-                else if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+                else if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
                     cmBD.CommandText = @"
                                                       SELECT DISTINCT
                                                       TO_CHAR(SYSDATE, 'yyyymmdd') FECHA,
@@ -677,7 +677,7 @@ namespace EvbeLio.Rpt.CL
                     // Updates the state on the first row and then on every 500th row. For example,
                     // 1234 rows give messages at rows 1, 500 and 1000, keeping state writes to
                     // about one per 500 lines.
-                    if (iContador == 1 || iContador % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso,  "En Proceso Detalle - Fila: " + iContador.ToString());
+                    if (iContador == 1 || iContador % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,  "En Proceso Detalle - Fila: " + iContador.ToString());
 
                     // The builder is reused. Clearing it must come before the first Append, or the
                     // previous row's text would be repeated.
@@ -707,17 +707,17 @@ namespace EvbeLio.Rpt.CL
                 }
 
                 //Cerrar archivo
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 // The file is finished before it is stored on the request in the next step.
                 prcHerramientas.TerminarGeneracionArchivo();
 
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 // Stored as "CSV" with the same bArchivoBase used when the file was started.
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
                 // Finalizado is set only after the file has been stored. A failure while storing
                 // ends in Error instead.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -760,7 +760,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // From here the request shows EnProceso even before Ejecutar runs. It stays in that
             // state if Ejecutar is never called.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

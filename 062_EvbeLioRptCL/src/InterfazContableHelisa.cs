@@ -292,7 +292,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is written on the first row and on every 500th row,
                                 // which keeps updates to the request record infrequent.
                                 if (nFila == 1 || nFila % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "En Proceso Detalle - Fila: " + nFila.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nFila.ToString());
 
                                 sbLinea.Clear();
                                 sbLinea.Append((dr.GetValue(0) == null ? "" : dr.GetValue(0).ToString()) + psSeparadorCampos);
@@ -342,13 +342,13 @@ namespace EvbeLio.Rpt.CL
                     // Order matters: the file is finished before it is inserted. COMPLETADO is set
                     // only after the insert succeeds, so a failure in either step leaves the
                     // request in ERROR.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     this.prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     this.prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.COMPLETADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -356,7 +356,7 @@ namespace EvbeLio.Rpt.CL
                 // The exception is not rethrown. The caller sees a normal return, and the request
                 // record holding the full exception text is the only sign that the run failed.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -379,7 +379,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Parses the parameter XML again on every call and picks the Param node by position. In

@@ -249,7 +249,7 @@ namespace EvbeLio.Rpt.CL
                                 // For example, rows 1, 500, 1000 and so on update the request,
                                 // which keeps status writes rare.
                                 if (d == 1 || d % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso,
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                         "En Proceso Detalle - Fila: " + d.ToString());
 
                                 // This accumulates the untruncated value for the balancing entry
@@ -404,7 +404,7 @@ namespace EvbeLio.Rpt.CL
                                 d++;
                                 
                                 if (d == 1 || d % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso,
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                         "En Proceso Detalle - Fila: " + d.ToString());
                                                                                                 
                                 
@@ -542,7 +542,7 @@ namespace EvbeLio.Rpt.CL
                                 dpn += decimal.Parse(rdrDeducciones.GetValue(2).ToString());
 
                                 if (d == 1 || d % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso,
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                         "En Proceso Detalle - Fila: " + d.ToString());
 
 
@@ -727,7 +727,7 @@ namespace EvbeLio.Rpt.CL
                                 d++;
                                 
                                 if (d == 1 || d % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso, "En Proceso Detalle - Fila: " + d.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + d.ToString());
 
                                 // A null center means a credit row, so the account is printed
                                 // without a center prefix.
@@ -851,7 +851,7 @@ namespace EvbeLio.Rpt.CL
                                 d++;
 
                                 if (d == 1 || d % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso,
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                                 "En Proceso Detalle - Fila: " + d.ToString());
 
                                 // As with contributions, a null center marks a credit row without
@@ -911,14 +911,14 @@ namespace EvbeLio.Rpt.CL
 
                     // Every section has been read by this point. The file is finished before it is
                     // stored, and the request is marked done only after the store.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // The base-file flag set in Inicializar is passed here and to the
                     // initialization of file generation.
-                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion);
+                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
                     // Terminado is set only on this path. Any exception leaves the request in
                     // Error instead.
@@ -971,7 +971,7 @@ namespace EvbeLio.Rpt.CL
             // The request tracker is recreated here, and the request moves to "Iniciando..."
             // before any query runs.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecucionProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion

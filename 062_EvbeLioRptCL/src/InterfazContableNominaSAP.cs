@@ -221,7 +221,7 @@ namespace EvbeLio.Rpt.CL
                                     // 1 and then on every 500th, so a run of 1250 rows makes three
                                     // updates (1, 500, 1000).
                                     if (iCantidadRegistros == 1 || iCantidadRegistros % 500 == 0)
-                                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso Detalle - Fila: " + iCantidadRegistros.ToString());
+                                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCantidadRegistros.ToString());
                                     sbLinea.Clear();
                                     if (!string.IsNullOrWhiteSpace(drBD.GetValue(0).ToString()) && drBD.GetValue(0).Equals("I"))
                                         sTotalDevengados += decimal.Parse(drBD.GetValue(6).ToString());
@@ -305,11 +305,11 @@ namespace EvbeLio.Rpt.CL
                         // The file is closed before it is stored, and TERMINADO is set only after
                         // storage succeeds. A failure in either step reaches the catch and leaves
                         // the request in ERROR.
-                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.PROCESANDO, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.PROCESANDO, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, lCodPeticion, "TXT", null);
-                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -317,7 +317,7 @@ namespace EvbeLio.Rpt.CL
             {
                 UtilHG.EventoCatch(ex);
                 // The request status receives the full exception text, stack trace included.
-                bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -335,7 +335,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Returns the value of the iIndex-th Param under PeticionReporte/Params: a DateTime when

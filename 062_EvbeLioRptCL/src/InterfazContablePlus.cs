@@ -315,7 +315,7 @@ namespace EvbeLio.Rpt.CL
                                 // rather than on every row.
                                 if (NumRegs == iProceso)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + NumRegs.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumRegs.ToString());
                                     iProceso = iProceso + 500;
                                 }
 
@@ -462,14 +462,14 @@ namespace EvbeLio.Rpt.CL
                     // Order matters: the file is finished before it is inserted against the
                     // request, and the request is marked Terminada only after the insert. A
                     // failure in between leaves the request in Excepcion through the catch.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -477,7 +477,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 // Stores the full exception text on the request. TerminarGeneracionArchivo and
                 // InsertarArchivoPlano are skipped, so no file is attached.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Excepcion, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -511,7 +511,7 @@ namespace EvbeLio.Rpt.CL
             // Replaces the PeticionBD created in the constructor with a new one on the same Motor.
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

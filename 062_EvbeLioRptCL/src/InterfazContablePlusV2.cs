@@ -70,7 +70,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // The request is marked complete whether or not a file was produced.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception ex)
                 {
@@ -283,7 +283,7 @@ namespace EvbeLio.Rpt.CL
                         // Progress is written on the first row and every 500th row, which limits
                         // status updates.
                         if (dFila == 1 || dFila % 500 == 0)
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + dFila.ToString());
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
 
                         sbLinea.Append(drDetalle.GetValue(drDetalle.GetOrdinal("CODCONCEPTO")).ToString() + sSeparador);
                         sbLinea.Append(drDetalle.GetValue(drDetalle.GetOrdinal("TIPOCONCEPTOSIGNO")).ToString() + sSeparador);

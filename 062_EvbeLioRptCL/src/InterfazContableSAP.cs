@@ -273,7 +273,7 @@ namespace EvbeLio.Rpt.CL
                             dFila++;
                             // Progress is written on the first row and then every 500th row, which
                             // keeps status updates few on large runs.
-                            if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dFila.ToString());
+                            if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
 
                             // Every line has 29 fields, each followed by the separator, including
                             // the last one. Text fields are padded on the right and amounts on the
@@ -334,7 +334,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     UtilHG.EventoCatch(e);
                     // The full exception text becomes the request's status message.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoConError, e.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
                 }
                 finally
                 {
@@ -494,7 +494,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

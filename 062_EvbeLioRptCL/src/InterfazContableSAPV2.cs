@@ -141,7 +141,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);            
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     
                     //Se cambia el estado de la petición.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Archivo, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception e)
                 {
@@ -333,7 +333,7 @@ namespace EvbeLio.Rpt.CL
                                     SELECT
                                         CT.CODCUENTA,
                                        CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
                                                     CT.CODCUENTA
                                     END SHORTNAME,
                                     " +Motor.Sql.TruncNumeric2("CASE 	WHEN L.TIPOCONCEPTO = 'I'  THEN " + Motor.Sql.ConvChar("L.VALOR") + " ELSE '0' END")+  @" AS VALORDEBITO,	                                
@@ -360,13 +360,13 @@ namespace EvbeLio.Rpt.CL
                                             'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" 
                                     END U_HBT_TERCERO,
                                     CASE
-                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"THEN
+                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"THEN
                                               " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)
                                         ELSE
                                             ''
                                     END U_HBT_IMPUESTO,
                                      " +Motor.Sql.TruncNumeric2(@"CASE
-                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"THEN
+                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"THEN
                                                 (
                                                     (SELECT   " + Motor.Sql.ConvChar("SUM(L1.VALOR)")+ @" 
                                                            FROM  LIQUIDACION_TCL L1 
@@ -381,7 +381,7 @@ namespace EvbeLio.Rpt.CL
                                         END")+  @" U_HBT_BASE,
 
                                     "+Motor.Sql.TruncNumeric2(@"CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO)" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO)" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                             " +Motor.Sql.ConvChar("L.VALOR")+ @"
                                         ELSE
                                             '0'
@@ -414,7 +414,7 @@ namespace EvbeLio.Rpt.CL
                                 AND (L.CTACREDITO IS NOT NULL OR L.CTADEBITO IS NOT NULL)
                                 AND L.CODNOMINA BETWEEN  " + Motor.Sql.ConvChar(Motor.CrearParam(dcDetalle, "CODNOMINAINICIAL", DbType.String)) + @" AND " + Motor.Sql.ConvChar(Motor.CrearParam(dcDetalle, "CODNOMINAFINAL", DbType.String)) + @"
                                 AND GG.CODESQUEMAGRUPO = " + Motor.CrearParam(dcDetalle, "ESQUEMA") + @"
-                                AND GPD.CODGRUPOPROCEDENCIA = " + Motor.CrearParam(dcDetalle, "PROCEDENCIA") + @" AND L.TIPOCONCEPTO IN( 'I', 'D') " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
+                                AND GPD.CODGRUPOPROCEDENCIA = " + Motor.CrearParam(dcDetalle, "PROCEDENCIA") + @" AND L.TIPOCONCEPTO IN( 'I', 'D') " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
                              )H
                             GROUP BY 
                             CODCUENTA, SHORTNAME,  LINEMEMO, PROFITCODE, OCRCODE2, OCRCODE3, PROJECT, U_HBT_TERCERO, U_HBT_IMPUESTO, U_HBT_BASE, U_HBT_TARRET, NUMDOCUMENTO
@@ -442,7 +442,7 @@ namespace EvbeLio.Rpt.CL
                                     SELECT
                                         CT.CODCUENTA,
                                        CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
                                                     CT.CODCUENTA
                                     END SHORTNAME,
                                    " +Motor.Sql.TruncNumeric2("CASE 	WHEN   L.CTADEBITO IS NOT NULL  THEN " + Motor.Sql.ConvChar("L.VALOR") + " ELSE '0' END")+  @" AS VALORDEBITO,	                                
@@ -469,13 +469,13 @@ namespace EvbeLio.Rpt.CL
                                             'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" 
                                     END U_HBT_TERCERO,
                                     CASE
-                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @" THEN
+                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @" THEN
                                               " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)
                                         ELSE
                                             ''
                                     END U_HBT_IMPUESTO,
                                      " +Motor.Sql.TruncNumeric2(@"CASE
-                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                                 (
                                                     (SELECT   " + Motor.Sql.ConvChar("SUM(L1.VALOR)")+ @" 
                                                            FROM  LIQUIDACION_TCL L1 
@@ -490,7 +490,7 @@ namespace EvbeLio.Rpt.CL
                                         END")+  @" U_HBT_BASE,
 
                                     "+Motor.Sql.TruncNumeric2(@"CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                             " +Motor.Sql.ConvChar("L.VALOR")+ @"
                                         ELSE
                                             '0'
@@ -524,7 +524,7 @@ namespace EvbeLio.Rpt.CL
                                 AND GG.CODESQUEMAGRUPO = " + Motor.CrearParam(dcDetalle, "ESQUEMA") + @"
                                 AND GPR.CODGRUPOPROCEDENCIA = " + Motor.CrearParam(dcDetalle, "PROCEDENCIA") + @"
                                 AND L.TIPOCONCEPTO IN('P') 
-                               	AND L.CTADEBITO=CT.CODCUENTA" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
+                               	AND L.CTADEBITO=CT.CODCUENTA" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
                              )D
                             GROUP BY 
                             CODCUENTA, SHORTNAME,  LINEMEMO, PROFITCODE, OCRCODE2, OCRCODE3, PROJECT, U_HBT_TERCERO, U_HBT_IMPUESTO, U_HBT_BASE, U_HBT_TARRET, NUMDOCUMENTO
@@ -538,7 +538,7 @@ namespace EvbeLio.Rpt.CL
                                     SELECT
                                         CT.CODCUENTA,
                                        CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
                                                     CT.CODCUENTA
                                     END SHORTNAME,
                                    " +Motor.Sql.TruncNumeric2("CASE 	WHEN   L.CTADEBITO IS NOT NULL  THEN  '0' ELSE '0' END")+  @" AS VALORDEBITO,	                                
@@ -565,13 +565,13 @@ namespace EvbeLio.Rpt.CL
                                             'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" 
                                     END U_HBT_TERCERO,
                                     CASE
-                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @" THEN
+                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @" THEN
                                               " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)
                                         ELSE
                                             ''
                                     END U_HBT_IMPUESTO,
                                      " +Motor.Sql.TruncNumeric2(@"CASE
-                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                                 (
                                                     (SELECT   " + Motor.Sql.ConvChar("SUM(L1.VALOR)")+ @" 
                                                            FROM  LIQUIDACION_TCL L1 
@@ -586,7 +586,7 @@ namespace EvbeLio.Rpt.CL
                                         END")+  @" U_HBT_BASE,
 
                                     "+Motor.Sql.TruncNumeric2(@"CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                             " +Motor.Sql.ConvChar("L.VALOR")+ @"
                                         ELSE
                                             '0'
@@ -620,7 +620,7 @@ namespace EvbeLio.Rpt.CL
                                 AND GG.CODESQUEMAGRUPO = " + Motor.NombreParam("ESQUEMA") + @"
                                 AND GPR.CODGRUPOPROCEDENCIA = " + Motor.NombreParam("PROCEDENCIA") + @"
                                 AND L.TIPOCONCEPTO IN('P') 
-                               	and L.CTACREDITO = CT.CODCUENTA" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
+                               	and L.CTACREDITO = CT.CODCUENTA" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
                              )C
                             GROUP BY 
                             CODCUENTA, SHORTNAME,  LINEMEMO, PROFITCODE, OCRCODE2, OCRCODE3, PROJECT, U_HBT_TERCERO, U_HBT_IMPUESTO, U_HBT_BASE, U_HBT_TARRET, NUMDOCUMENTO
@@ -647,7 +647,7 @@ namespace EvbeLio.Rpt.CL
                                     SELECT
                                         CT.CODCUENTA,
                                        CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
                                                     CT.CODCUENTA
                                     END SHORTNAME,
                                     " +Motor.Sql.TruncNumeric2("CASE 	WHEN  L.CTADEBITO IS NOT NULL   THEN " + Motor.Sql.ConvChar("L.VALOR") + " ELSE '0' END")+  @" AS VALORDEBITO,	                                
@@ -674,13 +674,13 @@ namespace EvbeLio.Rpt.CL
                                             'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" 
                                     END U_HBT_TERCERO,
                                     CASE
-                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                               " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)
                                         ELSE
                                             ''
                                     END U_HBT_IMPUESTO,
                                     " +Motor.Sql.TruncNumeric2(@"CASE
-                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                                 (
                                                     (SELECT   " + Motor.Sql.ConvChar("SUM(L1.VALOR)")+ @" 
                                                            FROM  LIQUIDACION_TCL L1 
@@ -694,7 +694,7 @@ namespace EvbeLio.Rpt.CL
                                                 ''
                                         END ")+  @" U_HBT_BASE,
                                     "+Motor.Sql.TruncNumeric2(@"CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                             " +Motor.Sql.ConvChar("L.VALOR")+ @"
                                         ELSE
                                             '0'
@@ -726,7 +726,7 @@ namespace EvbeLio.Rpt.CL
                                 AND L.CODNOMINA BETWEEN  " + Motor.Sql.ConvChar(Motor.CrearParam(dcDetalle, "CODNOMINAINICIAL", DbType.String)) + @" AND " + Motor.Sql.ConvChar(Motor.CrearParam(dcDetalle, "CODNOMINAFINAL", DbType.String)) + @"
                                 AND GG.CODESQUEMAGRUPO = " + Motor.CrearParam(dcDetalle, "ESQUEMA") + @"
                                 AND GPR.CODGRUPOPROCEDENCIA = " + Motor.CrearParam(dcDetalle, "PROCEDENCIA") + @" AND L.TIPOCONCEPTO IN('A')
-                                AND L.CTADEBITO=CT.CODCUENTA " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
+                                AND L.CTADEBITO=CT.CODCUENTA " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
                              )D
                             GROUP BY 
                             CODCUENTA, SHORTNAME,  LINEMEMO, PROFITCODE, OCRCODE2, OCRCODE3, PROJECT, U_HBT_TERCERO, U_HBT_IMPUESTO, U_HBT_BASE, U_HBT_TARRET, NUMDOCUMENTO
@@ -739,7 +739,7 @@ namespace EvbeLio.Rpt.CL
                                     SELECT
                                         CT.CODCUENTA,
                                        CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',CT.CODCUENTA) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPCUENTAASOCIADAS2',L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN  'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" ELSE
                                                     CT.CODCUENTA
                                     END SHORTNAME,
                                     " +Motor.Sql.TruncNumeric2("CASE 	WHEN  L.CTADEBITO IS NOT NULL   THEN '0' ELSE '0' END")+  @" AS VALORDEBITO,	                                
@@ -766,13 +766,13 @@ namespace EvbeLio.Rpt.CL
                                             'E'" +Motor.Sql.Concat()+ Motor.Sql.ConvChar("E.NUMDOCUMENTO") +@" 
                                     END U_HBT_TERCERO,
                                     CASE
-                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                        WHEN  " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                               " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO)
                                         ELSE
                                             ''
                                     END U_HBT_IMPUESTO,
                                     " +Motor.Sql.TruncNumeric2(@"CASE
-                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                            WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTIMPUESTO', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                                 (
                                                     (SELECT   " + Motor.Sql.ConvChar("SUM(L1.VALOR)")+ @" 
                                                            FROM  LIQUIDACION_TCL L1 
@@ -786,7 +786,7 @@ namespace EvbeLio.Rpt.CL
                                                 ''
                                         END ")+  @" U_HBT_BASE,
                                     "+Motor.Sql.TruncNumeric2(@"CASE
-                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? " IS NOT NULL " : " != '' ") + @"  THEN
+                                        WHEN " +Motor.Sql.Owner()+ @"ALIASNUMERO_FRH('SAPHBTTARRET', L.CODCONCEPTO) " + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? " IS NOT NULL " : " != '' ") + @"  THEN
                                             " +Motor.Sql.ConvChar("L.VALOR")+ @"
                                         ELSE
                                             '0'
@@ -818,7 +818,7 @@ namespace EvbeLio.Rpt.CL
                                 AND L.CODNOMINA BETWEEN  " +Motor.Sql.ConvChar(Motor.NombreParam("CODNOMINAINICIAL")) + @" AND " + Motor.Sql.ConvChar(Motor.NombreParam("CODNOMINAFINAL")) + @"
                                 AND GG.CODESQUEMAGRUPO = " + Motor.NombreParam("ESQUEMA") + @"
                                 AND GPR.CODGRUPOPROCEDENCIA = " + Motor.NombreParam("PROCEDENCIA") + @" AND L.TIPOCONCEPTO IN('A')
-                                AND L.CTACREDITO = CT.CODCUENTA" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.HBT) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
+                                AND L.CTACREDITO = CT.CODCUENTA" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE CC.CODCENTROCOSTO END = CASE WHEN CC.CODCENTROCOSTO IS NULL THEN '1' ELSE L.CODCENTROCOSTO END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE CC.CODESQUEMA END = CASE WHEN CC.CODESQUEMA IS NULL THEN 1 ELSE L.CODESQUEMA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? "AND CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE CC.CODAREA END = CASE WHEN CC.CODAREA IS NULL THEN 1 ELSE V.CODAREA END " : " ") + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient) ? @"ORDER BY L.CODEMPLEADO, L.CODCONCEPTO, L.TIPOCONCEPTO" : " ") + @"
                              )C
                             GROUP BY 
                             CODCUENTA, SHORTNAME,  LINEMEMO, PROFITCODE, OCRCODE2, OCRCODE3, PROJECT, U_HBT_TERCERO, U_HBT_IMPUESTO, U_HBT_BASE, U_HBT_TARRET, NUMDOCUMENTO
@@ -881,7 +881,7 @@ namespace EvbeLio.Rpt.CL
                         // Progress goes to the request on the first row and then every 500 rows,
                         // for example rows 1, 500 and 1000.
                         if (dFila == 1 || dFila % 500 == 0)
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Detalle - Fila: " + dFila.ToString());
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                         // Column widths are 4, 6, 15, 15, 40, 40, 50, 8, 8, 8, 8, 100, 15, 40, 40,
                         // 40 and 20. Every field is followed by the separator, including the last
                         // one. EscribirNeto builds its NETO lines with the same columns, so a

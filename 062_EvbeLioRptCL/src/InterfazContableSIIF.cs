@@ -43,7 +43,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // Ejecutar reads Formato from this object, so Inicializar must run before Ejecutar.
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private long CodPeticion;
@@ -96,7 +96,7 @@ namespace EvbeLio.Rpt.CL
                     cnBD.Open();
                     prcHerramientas.inicializarGeneracionArchivo(CabeceraPlana, NombrePlano, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                     cadena = new StringBuilder();
 
@@ -153,14 +153,14 @@ namespace EvbeLio.Rpt.CL
 
                         using (System.Data.IDataReader dr = cm.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                             while (dr.Read())
                             {
                                 cadena = new StringBuilder();
                                 int_Fila = int_Fila + 1;
                                 if (int_Fila == 1 || int_Fila % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + int_Fila.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + int_Fila.ToString());
 
                                 // A database null arrives as DBNull rather than null, so ?. does
                                 // not trigger; DBNull.ToString gives an empty field.
@@ -187,9 +187,9 @@ namespace EvbeLio.Rpt.CL
                         }
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
 
                     // Runs after the text file is finished. The text is split on the same
                     // delimiter into sheet "Datos", every used column is auto-fitted, and the file
@@ -209,7 +209,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception Ex)

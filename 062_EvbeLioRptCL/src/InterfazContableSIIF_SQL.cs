@@ -63,7 +63,7 @@ namespace EvbeLio.Rpt.CL
 
                     #region Detalle
                     prcHerramientas.inicializarGeneracionArchivo(tipoReporte, tipoArchivo, bArchivoBase);
-                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado");
+                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                     using (IDbCommand cmd = Motor.CrearCommand())
                     {
@@ -95,7 +95,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader rdrReader = cmd.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
 
                             while (rdrReader.Read())
                             {
@@ -104,7 +104,7 @@ namespace EvbeLio.Rpt.CL
                                 row++;
                                 // Progress is reported on the first row and then every 500 rows,
                                 // to limit status writes.
-                                if (row == 1 || row % 500 == 0) this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + row.ToString());
+                                if (row == 1 || row % 500 == 0) this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + row.ToString());
 
                                 // Each line has eleven fields and ten separators. The three null
                                 // columns come back as DBNull, whose string form is empty, so they
@@ -136,12 +136,12 @@ namespace EvbeLio.Rpt.CL
 
                     #endregion
 
-                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "Terminar Generacion de Archivo");
+                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
 
                     // The text file must be closed before it is converted or stored.
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "Insertar Archivo");
+                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
 
                     if (formatoReporte == "XLSX")
                     {
@@ -174,7 +174,7 @@ namespace EvbeLio.Rpt.CL
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnError, ex.ToString());
+                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Error, ex.ToString());
 
             }
             finally
@@ -196,7 +196,7 @@ namespace EvbeLio.Rpt.CL
             this.bArchivoBase = ArchivoBase;
             this.bdPeticion = new PeticionBD(Motor);
             this.oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -111,11 +111,11 @@ namespace EvbeLio.Rpt.CL
                             // closes the part at 95. A part with no rows is never closed here, so
                             // a single employee with more rows than the maximum still goes into
                             // one part.
-                            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo " + _cantidadArchivosGenerados.ToString());
+                            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo " + _cantidadArchivosGenerados.ToString());
 
                             this.prcHerramientas.TerminarGeneracionArchivo();
 
-                            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecutando, "Insertando archivo parte " + _cantidadArchivosGenerados.ToString());
+                            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Insertando archivo parte " + _cantidadArchivosGenerados.ToString());
 
                             // This uses the current part number, which was incremented when the
                             // part was opened, so parts are numbered from 1.
@@ -150,7 +150,7 @@ namespace EvbeLio.Rpt.CL
                             // Progress is written on the first row and on every 500th row to limit
                             // status updates.
                             if (_cuenta == 1 || _cuenta % 500 == 0)
-                                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecutando, "Procesando registro: " + _cuenta.ToString() + ", Parte archivo: " + _cantidadArchivosGenerados.ToString());
+                                this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Procesando registro: " + _cuenta.ToString() + ", Parte archivo: " + _cantidadArchivosGenerados.ToString());
 
                             if (string.IsNullOrWhiteSpace(entidad))
                             {
@@ -300,15 +300,15 @@ namespace EvbeLio.Rpt.CL
                     // the only paths that mark the request Finalizado.
                     if (_cuentaPorEntidad > 0)
                     {
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                         this.prcHerramientas.TerminarGeneracionArchivo();
 
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecutando, "Insertando archivo");
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Insertando archivo");
 
                         this.prcHerramientas.InsertarArchivoPlanoTipoArchivo(bArchivoBase, this.CodPeticion, "txt", _cantidadArchivosGenerados.ToString(), "BASE" + _cantidadArchivosGenerados.ToString());
 
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                         this.bdPeticion.ActualizarPeticion(this.CodPeticion, "Siigo_" + _cantidadArchivosGenerados.ToString());
                     }
@@ -319,11 +319,11 @@ namespace EvbeLio.Rpt.CL
                         // updated.
                         this.prcHerramientas.inicializarGeneracionArchivo(this.sNombreClase, this.sNombreClase + "XML", bArchivoBase);
 
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                         this.prcHerramientas.TerminarGeneracionArchivo();
 
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                     #endregion
                 }
@@ -356,7 +356,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             this.bdPeticion = new PeticionBD(this.Motor);
-            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // The parameter positions used are: 0 CodNomina, 1 Esquemas, 2 Procedencias, 3
             // EmpleadoIni, 4 EmpleadoFin, 5 Agrupamiento (voucher code), 6 maximum rows per part.
@@ -532,7 +532,7 @@ namespace EvbeLio.Rpt.CL
                     L.CodNomina,
                     L.CodEmpleado NitCuenta,
                     '000' Sucursal, 
-                    (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" CC2.CODCUENTA 
+                    (SELECT " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" CC2.CODCUENTA 
                      FROM CUENTACONCEPTO_TCL CC2
                      INNER JOIN COLECCIONCONCEPTO_TCL CP2 ON CP2.CODCONCEPTO = CC2.CODCONCEPTO
                      WHERE CP2.CODCOLECCION = 'ICONTAB_NETOCODCOMPR' " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @") NumCuenta, 

@@ -147,11 +147,11 @@ namespace EvbeLio.Rpt.CL
                                         this.prcHerramientas.EscribirLinea(this.sbLinea, false, false, 0);
                                         sbLinea.Clear();
                                         dtInterfaz.Clear();
-                                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Termina Generacion de Archivo " + cantRegistrosProc.ToString());
+                                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo " + cantRegistrosProc.ToString());
 
                                         this.prcHerramientas.TerminarGeneracionArchivo();
 
-                                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Insertando archivo parte " + cantRegistrosProc.ToString());
+                                        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando archivo parte " + cantRegistrosProc.ToString());
                                         this.prcHerramientas.InsertarArchivoPlanoTipoArchivo(bArchivoBase, this.CodPeticion, "txt", cantRegistrosProc.ToString(), "BASE" + cantRegistrosProc.ToString());
                                         this.bdPeticion.ActualizarPeticion(this.CodPeticion, "Siigo_" + cantRegistrosProc.ToString() + "");
                                         // Record numbering in field 4 restarts at 1 in each file.
@@ -397,7 +397,7 @@ namespace EvbeLio.Rpt.CL
             this.bdPeticion = new PeticionBD(this.Motor);
             // The request is marked EnEjecucion before the XML is deserialized. A deserialization
             // failure therefore leaves it in that state, and the exception goes to the caller.
-            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // ResultadoParametro positions are: 0 payroll code, 1 Esquemas, 2 Procedencias, 3 and
             // 4 the employee range, 5 the voucher code ('000' for all), and 6 the line limit per
             // file.
@@ -455,7 +455,7 @@ namespace EvbeLio.Rpt.CL
 	                THEN T.Nit ELSE (CASE WHEN CO.CODCONCEPTO IN (SELECT CodConcepto 
 				                  FROM ColeccionConcepto_TCL 
 				                  WHERE CodColeccion = 'ICONTAB_ENTXCONCEPTO' AND 
-					                   CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
+					                   CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
                     '000' Sucursal, 
                     L.CtaDebito NumCuenta, 
                     '0' CodProducto,
@@ -512,7 +512,7 @@ namespace EvbeLio.Rpt.CL
 	                 THEN T.Nit ELSE (CASE WHEN CO.CODCONCEPTO IN (SELECT CodConcepto 
 				                  FROM ColeccionConcepto_TCL 
 				                  WHERE CodColeccion = 'ICONTAB_ENTXCONCEPTO' AND 
-					                   CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
+					                   CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
                     '000' Sucursal, 
                     L.CtaCredito NumCuenta, 
                     '0' CodProducto,
@@ -560,7 +560,7 @@ namespace EvbeLio.Rpt.CL
                         L.CodNomina,
                         (SELECT convert(numeric, NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) NitCuenta,
                         '000' Sucursal, 
-                        (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" CC2.CODCUENTA 
+                        (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" CC2.CODCUENTA 
                         FROM CUENTACONCEPTO_TCL CC2
                         INNER JOIN COLECCIONCONCEPTO_TCL CP2 ON CP2.CODCONCEPTO = CC2.CODCONCEPTO
                         WHERE CP2.CODCOLECCION = 'ICONTAB_NETOCODCOMPR' " + (this.Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @") NumCuenta, 
@@ -782,7 +782,7 @@ namespace EvbeLio.Rpt.CL
 	                    THEN T.Nit ELSE (CASE WHEN CO.CODCONCEPTO IN (SELECT CodConcepto 
 				                      FROM ColeccionConcepto_TCL 
 				                      WHERE CodColeccion = 'ICONTAB_ENTXCONCEPTO' AND 
-					                       CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
+					                       CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
                         '000' Sucursal, 
                         L.CtaDebito NumCuenta, 
                         '0' CodProducto,
@@ -839,7 +839,7 @@ namespace EvbeLio.Rpt.CL
 	                     THEN T.Nit ELSE (CASE WHEN CO.CODCONCEPTO IN (SELECT CodConcepto 
 				                      FROM ColeccionConcepto_TCL 
 				                      WHERE CodColeccion = 'ICONTAB_ENTXCONCEPTO' AND 
-					                       CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
+					                       CodConcepto = Co.CodConcepto) THEN (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "convert(numeric," : "to_number(") + @" NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) ELSE L.CodEmpleado END ) END) NitCuenta,
                         '000' Sucursal, 
                         L.CtaCredito NumCuenta, 
                         '0' CodProducto,
@@ -887,7 +887,7 @@ namespace EvbeLio.Rpt.CL
                             L.CodNomina,
                             (SELECT convert(numeric, NITPERSONAJURIDICA) FROM PERSONAJURIDICA_TPP WHERE CODPERSONAJURIDICA=1) NitCuenta,
                             '000' Sucursal, 
-                            (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "TOP 1" : string.Empty) + @" CC2.CODCUENTA 
+                            (SELECT " + (this.Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "TOP 1" : string.Empty) + @" CC2.CODCUENTA 
                             FROM CUENTACONCEPTO_TCL CC2
                             INNER JOIN COLECCIONCONCEPTO_TCL CP2 ON CP2.CODCONCEPTO = CC2.CODCONCEPTO
                             WHERE CP2.CODCOLECCION = 'ICONTAB_NETOCODCOMPR' " + (this.Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "AND ROWNUM = 1" : string.Empty) + @") NumCuenta, 

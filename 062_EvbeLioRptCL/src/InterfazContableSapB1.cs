@@ -122,7 +122,7 @@ namespace EvbeLio.Rpt.CL
             // have a query in Ejecutar.
             ESTRUCTURA = (Estructura)Convert.ToInt32(ResultadoParametro(2).ToString());
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumEnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
         }
 
@@ -246,7 +246,7 @@ namespace EvbeLio.Rpt.CL
                         }
 
                         Motor.ValorParam(cmdConsulta, "Liquidacion", COD_NOMINA);
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumEnProceso, "En Proceso. Se inicia validación de la consulta...");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso. Se inicia validación de la consulta...");
                         using (IDataReader rdrLector = cmdConsulta.ExecuteReader())
                         {
                             // Starts a fresh line list for each run, so lines from an earlier
@@ -341,7 +341,7 @@ namespace EvbeLio.Rpt.CL
                     }
 
                         //Terminar la petición
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumTerminadoOK, "Consulta Terminada. No hay inconvenientes con la consulta, puede continuar con el envío");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Consulta Terminada. No hay inconvenientes con la consulta, puede continuar con el envío");
                 }
                 finally
                 {
@@ -355,7 +355,7 @@ namespace EvbeLio.Rpt.CL
                 // Any failure, including the date cast or a failed conversion, ends the request in
                 // error with the full exception text.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enumTerminadoError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

@@ -92,12 +92,12 @@ namespace EvbeLio.Rpt.CL
                                         "case when( l.tipoconcepto = 'I' ) then l.codempleado else (ter.nit) end as Proveedor, \r\n" +
                                         "SUM( l.valor) as valor, \t \t \r\n" +
                                         "null as valor2,  \r\n" +
-                                        "case when(l.tipoconcepto = 'I') then " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "CONVERT(VARCHAR, C.CODALTERNO)" : "TO_CHAR( C.CODALTERNO)") + " else  '02216' end as CodCentroCosto,\r\n" +
+                                        "case when(l.tipoconcepto = 'I') then " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "CONVERT(VARCHAR, C.CODALTERNO)" : "TO_CHAR( C.CODALTERNO)") + " else  '02216' end as CodCentroCosto,\r\n" +
                                         "j.CodJerarquia,  \r\n" +
                                         "jf.longitud,  \r\n" +
                                         "l.numvinculacion, \r\n" +
                                         "cc.cuentatipo, \r\n" +
-                                        "case when(l.tipoconcepto IN ('I','A') OR (l.codconcepto IN (SELECT CODCONCEPTO FROM COLECCIONCONCEPTO_TCL WHERE  CODCOLECCION='SEVENCONCEPSUCURSAL')) ) then " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "CONVERT(VARCHAR, vd.codsucursal)" : "TO_CHAR( vd.codsucursal)") + " else '01' end as CodSucursal         \r\n" +
+                                        "case when(l.tipoconcepto IN ('I','A') OR (l.codconcepto IN (SELECT CODCONCEPTO FROM COLECCIONCONCEPTO_TCL WHERE  CODCOLECCION='SEVENCONCEPSUCURSAL')) ) then " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "CONVERT(VARCHAR, vd.codsucursal)" : "TO_CHAR( vd.codsucursal)") + " else '01' end as CodSucursal         \r\n" +
                                         "FROM  liquidacion_tcl l\r\n" +
                                         "INNER JOIN  cuentaconcepto_tcl cc ON   l.codconcepto = cc.codconcepto  and l.ctadebito = cc.codcuenta \r\n" +
                                         "INNER JOIN esquemagrupodet_tcl es ON  l.codesquema = es.codesquema\r\n" +
@@ -143,12 +143,12 @@ namespace EvbeLio.Rpt.CL
                                         "case when( l.tipoconcepto = 'I' ) then l.codempleado else (ter.nit) end as Proveedor, \r\n" +
                                         "null as valor, \r\n" +
                                         "SUM(l.valor) as valor2,  \r\n" +
-                                        "case when(l.tipoconcepto = 'I') then " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "CONVERT(VARCHAR, C.CODALTERNO)" : "TO_CHAR( C.CODALTERNO)") + "  else  '02216' end as CodCentroCosto,\r\n" +
+                                        "case when(l.tipoconcepto = 'I') then " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "CONVERT(VARCHAR, C.CODALTERNO)" : "TO_CHAR( C.CODALTERNO)") + "  else  '02216' end as CodCentroCosto,\r\n" +
                                         "null,  \r\n" +
                                         "null,  \r\n" +
                                         "l.numvinculacion, \r\n" +
                                         "cc.cuentatipo, \r\n" +
-                                        "case when(l.tipoconcepto IN ('I','A') OR (l.codconcepto IN (SELECT CODCONCEPTO FROM COLECCIONCONCEPTO_TCL WHERE  CODCOLECCION='SEVENCONCEPSUCURSAL')) ) then " + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "CONVERT(VARCHAR, vd.codsucursal)" : "TO_CHAR( vd.codsucursal)") + " else '01' end as CodSucursal \r\n" +
+                                        "case when(l.tipoconcepto IN ('I','A') OR (l.codconcepto IN (SELECT CODCONCEPTO FROM COLECCIONCONCEPTO_TCL WHERE  CODCOLECCION='SEVENCONCEPSUCURSAL')) ) then " + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "CONVERT(VARCHAR, vd.codsucursal)" : "TO_CHAR( vd.codsucursal)") + " else '01' end as CodSucursal \r\n" +
                                         "FROM  liquidacion_tcl l\r\n" +
                                         "INNER JOIN cuentaconcepto_tcl cc ON  l.codconcepto = cc.codconcepto and l.ctacredito= cc.codcuenta  \r\n" +
                                         "INNER JOIN  esquemagrupodet_tcl es  ON  l.codesquema = es.codesquema  \r\n" +
@@ -177,7 +177,7 @@ namespace EvbeLio.Rpt.CL
                                         "l.numvinculacion,  \r\n" +
                                         "cc.cuentatipo, \r\n" +
                                         "l.codconcepto,\r\n" +
-                                        "vd.codsucursal)" + (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? " F" : string.Empty) + "\r\n" +
+                                        "vd.codsucursal)" + (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? " F" : string.Empty) + "\r\n" +
                                         "Group By\r\n" +
                                         "esquemagrupo, \r\n" +
                                         "grupoprocedencia,   \r\n" +
@@ -228,7 +228,7 @@ namespace EvbeLio.Rpt.CL
                                 int_Fila = int_Fila + 1;
                                 // Reports progress on the first row and every 500th row after it.
                                 if (int_Fila == 1 || int_Fila % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + int_Fila.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + int_Fila.ToString());
                                 // Credit rows carry a null hierarchy and length, so they are
                                 // tested first and get "0" before int.Parse is reached. For debit
                                 // rows the third party is the hierarchy code after its first
@@ -280,11 +280,11 @@ namespace EvbeLio.Rpt.CL
 
                     // The request is marked Terminada only after the file is closed and stored.
                     // Any exception before that sets Error with the full exception text instead.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, this.CodPeticion, "txt");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception Ex)
@@ -309,7 +309,7 @@ namespace EvbeLio.Rpt.CL
         {
             this.sParamXML = ParamXML; this.CodPeticion = pCodPeticion; bCterEspeciales = CterEspeciales; this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private long CodPeticion;

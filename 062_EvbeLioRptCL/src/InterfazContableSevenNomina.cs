@@ -9,7 +9,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using System.Xml;
 using SpreadsheetLight;
-using EVROLIN.HG.Modelo;
+// using EVROLIN.HG.Modelo; (no part declares this namespace)
 using System.Security.Cryptography.X509Certificates;
 
 namespace EvbeLio.Rpt.CL
@@ -411,7 +411,7 @@ Motor.NombreParam("FechaMovimiento"), Motor.NombreParam("FechaMovimiento"), Moto
                                 // (1, 500, 1000, ...), which keeps status updates from running
                                 // once per row.
                                 if (iRegistros == 1 || iRegistros % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iRegistros.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRegistros.ToString());
 
                                 // The builder is emptied at the start of every row.
                                 // ReemplazarCaracteresEspeciales may hand back a different
@@ -470,18 +470,18 @@ Motor.NombreParam("FechaMovimiento"), Motor.NombreParam("FechaMovimiento"), Moto
                     }
 
                     /* Terminar el archivo */
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // The file has to be finished before it can be inserted. The request is marked
                     // Terminada only after the insert succeeds. A failure in either step goes to
                     // the catch and marks the request as ended with an error.
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // bArchivoBase comes from Inicializar and must agree with the value given to
                     // inicializarGeneracionArchivo at the start.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
                 finally
@@ -498,7 +498,7 @@ Motor.NombreParam("FechaMovimiento"), Motor.NombreParam("FechaMovimiento"), Moto
                 // text.
                 UtilHG.EventoCatch(ex);
                 /* hubo algun error en el procesamiento del reporte se indica que ocurrido */
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadaError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -527,7 +527,7 @@ Motor.NombreParam("FechaMovimiento"), Motor.NombreParam("FechaMovimiento"), Moto
             // The request tracker is created again here so the "Iniciando..." status can be
             // written before Ejecutar runs.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Comun;
     using EVROLIN.HG.Proceso;
@@ -69,7 +70,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnColaEnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         //--------------------------------------------------------------------
         private object ResultadoParametro(int iIndex)
@@ -161,7 +162,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.TerminarGeneracionArchivo();
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
                 catch (Exception ex)
@@ -169,7 +170,7 @@ namespace EvbeLio.Rpt.CL
                     // The exception text becomes the request status message, and the exception is
                     // not rethrown, so callers see a normal return.
                     UtilHG.EventoCatch(ex);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ErrorProceso, ex.ToString());
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
                 }
                 finally
                 {
@@ -343,7 +344,7 @@ namespace EvbeLio.Rpt.CL
                         // The status is refreshed on the first row and on every 500th row. dFila
                         // continues across Detalle and DetalleSSFDO, so fund rows keep counting
                         // from where the detail rows stopped.
-                        if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnColaEnEjecucion, "En Proceso Detalle - Fila: " + dFila.ToString());
+                        if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
                         sbLinea.Append(drDetalle.GetValue(0).ToString() + sSeparador);
                         sbLinea.Append(drDetalle.GetValue(1).ToString() + sSeparador);
                         sbLinea.Append(drDetalle.GetValue(2).ToString() + sSeparador);
@@ -458,7 +459,7 @@ namespace EvbeLio.Rpt.CL
                     {
                         sbLinea.Clear();
                         dFila = dFila + 1;
-                        if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnColaEnEjecucion, "En Proceso Detalle - Fila: " + dFila.ToString());
+                        if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
 
                         // The value is truncated once and reused for the printed amount, the zero
                         // check and the running fund total, so all three agree.

@@ -101,7 +101,7 @@ namespace EvbeLio.Rpt.CL
 
             // Status updates go to the request through bdPeticion. Progress is reported on the
             // first row and on every 500th row of each query.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Archivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Archivos...");
 
             try
             {
@@ -311,7 +311,7 @@ namespace EvbeLio.Rpt.CL
                                 cantReg += 1;
                                 //Cada 500 Registros o si es el primero, muestra mensaje de progreso
                                 if (cantReg == 1 || cantReg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Comprobante - Fila: " + cantReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Comprobante - Fila: " + cantReg);
 
                                 // The header has ten fields to match the data line:
                                 // CODNOMINA;TIPOCONCEPTO;TIPO;CODCUENTA;CODTERCERO;TERCERO;CODFUENTEREC;VALOR;TIPOCUENTA;OBSERVACION.
@@ -525,7 +525,7 @@ namespace EvbeLio.Rpt.CL
                                 cantReg += 1;
                                 //Cada 500 Registros o si es el primero, muestra mensaje de progreso
                                 if (cantReg == 1 || cantReg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Comprobante - Fila: " + cantReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Comprobante - Fila: " + cantReg);
 
                                 // This holds only when the payroll voucher query returned no rows,
                                 // since cantReg carries over from it.
@@ -654,7 +654,7 @@ namespace EvbeLio.Rpt.CL
                                 cantReg += 1;
                                 //Cada 500 Registros o si es el primero, muestra mensaje de progreso
                                 if (cantReg == 1 || cantReg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Presupuesto - Fila: " + cantReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Presupuesto - Fila: " + cantReg);
 
                                 if (cantReg == 1)
                                 {
@@ -787,7 +787,7 @@ namespace EvbeLio.Rpt.CL
                             {
                                 cantReg += 1;
                                 if (cantReg == 1 || cantReg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Egresos - Fila: " + cantReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Egresos - Fila: " + cantReg);
 
                                 if (cantReg == 1)
                                 {
@@ -930,7 +930,7 @@ namespace EvbeLio.Rpt.CL
                                 cantReg += 1;
                                 //Cada 500 Registros o si es el primero, muestra mensaje de progreso
                                 if (cantReg == 1 || cantReg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Egresos - Fila: " + cantReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Egresos - Fila: " + cantReg);
 
                                 if (cantReg == 1)
                                 {
@@ -997,7 +997,7 @@ namespace EvbeLio.Rpt.CL
                 // with the full exception text. Writers already started are neither finished nor
                 // registered on this path.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado_Con_Error, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         }
 
@@ -1020,7 +1020,7 @@ namespace EvbeLio.Rpt.CL
 
             //BD
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

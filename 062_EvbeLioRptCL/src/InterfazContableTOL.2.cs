@@ -4,7 +4,7 @@ using EVROLIN.HG.BD;
 using EvbeLio.Rpt.HG;
 using System.Linq;
 using System.Collections.Generic;
-using EvbeLio.HG.Comun;
+// using EvbeLio.HG.Comun; (no part declares this namespace)
 using System.Xml.Linq;
 using System.Xml.XPath;
 using EVROLIN.HG.Comun;
@@ -21,14 +21,6 @@ namespace EvbeLio.Rpt.CL
     public partial class InterfazContableTOL : BaseBD, IArchivosPLanos
     {
         #region Propiedades y Variables
-
-        HerramientasReportes prcHerramientas1;
-
-        HerramientasReportes prcHerramientas2;
-
-        PeticionBD bdPeticion;
-        UtilHG Funcion;
-        UtilRptBD Util;
 
         /// <summary>
         /// Returns the SQL text that gathers the paid run's detail lines for the accounting

@@ -41,7 +41,7 @@ namespace EvbeLio.Rpt.CL
             ObtenerFondosAlias("FONADMINTCONP", aliasNumerosFondosPatrono);
             ObtenerConceptosReajustesExcluir("CONDESRIRJEXC", conceptosReajustesExcluir);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "Generando Arcdc hivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Arcdc hivos...");
 
             try
             {
@@ -74,7 +74,7 @@ namespace EvbeLio.Rpt.CL
                             using (dr = cmd.ExecuteReader())
                             {
 
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "Generando Maestra...");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
 
                                 var Datatable = new List<MNomina>();
 
@@ -282,7 +282,7 @@ namespace EvbeLio.Rpt.CL
                                     // Progress is reported on the first written line and on every
                                     // 500th: 1, 500, 1000, 1500. The count is per master line,
                                     // that is per contract, not per row read.
-                                    if (FILA == 1 || FILA % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "En Proceso Maestra - Fila: " + FILA.ToString());
+                                    if (FILA == 1 || FILA % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Maestra - Fila: " + FILA.ToString());
 
                                     StringBuilder auxConcepto = new StringBuilder();
 
@@ -377,7 +377,7 @@ namespace EvbeLio.Rpt.CL
 
                             using (dr = cmd.ExecuteReader())
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "Generando Detalle...");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
 
                                 var Datatable = new List<DNomina>();
 
@@ -746,7 +746,7 @@ namespace EvbeLio.Rpt.CL
                                         #region Detalle
 
                                         FILA++;
-                                        if (FILA == 1 || FILA % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "En Proceso Detalle - Fila: " + FILA.ToString());
+                                        if (FILA == 1 || FILA % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + FILA.ToString());
 
                                         // The plan and third-party fields stay empty when the cost
                                         // center matches neither configured prefix; the line is
@@ -868,7 +868,7 @@ namespace EvbeLio.Rpt.CL
                             using (dr = cmd.ExecuteReader())
                             {
 
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "Generando Maestra...");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
 
                                 var Datatable = new List<MNomina>();
 
@@ -1035,7 +1035,7 @@ namespace EvbeLio.Rpt.CL
                                     }
 
                                     FILA++;
-                                    if (FILA == 1 || FILA % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "En Proceso Maestra - Fila: " + FILA.ToString());
+                                    if (FILA == 1 || FILA % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Maestra - Fila: " + FILA.ToString());
 
                                     StringBuilder auxConcepto = new StringBuilder();
 
@@ -1111,7 +1111,7 @@ namespace EvbeLio.Rpt.CL
                             FILA = 0;
                             using (dr = cmd.ExecuteReader())
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "Generando Detalle...");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
 
                                 var Datatable = new List<DNomina>();
 
@@ -1224,7 +1224,7 @@ namespace EvbeLio.Rpt.CL
                                         FILA++;
                                         if (FILA == 1 || FILA % 500 == 0)
                                         {
-                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enEjecucion, "En Proceso Detalle - Fila: " + FILA.ToString());
+                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + FILA.ToString());
                                         }
 
                                         string Codplan = string.Empty;
@@ -1336,7 +1336,7 @@ namespace EvbeLio.Rpt.CL
 
                     // Reached only when everything above succeeds. Any exception goes to the catch
                     // block and leaves the request in the error state.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enTerminado, "Generacion de Archivos Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Generacion de Archivos Terminado");
                 }
             }
             catch (Exception ex)
@@ -1344,7 +1344,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 // The exception is logged through UtilHG.EventoCatch first. Its full text, stack
                 // trace included, then becomes the status message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         }
         

@@ -14,7 +14,7 @@ namespace EvbeLio.Rpt.CL
 		/// </summary>
 		public void BorrarTablas()
 		{
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Examinando Datos...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinando Datos...");
 			try
 			{
 				cnBD = Motor.CrearConnection();
@@ -38,7 +38,7 @@ namespace EvbeLio.Rpt.CL
 
 					// Ok is set only after both deletes complete; any exception records Error with
 					// the full exception text instead.
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ok, "Examinacion Terminada");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Examinacion Terminada");
 				}
 			}
 			catch (Exception ex)
@@ -58,7 +58,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void BorrarTablasTol(string Nomina)
         {
-			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Examinando Datos...");
+			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinando Datos...");
 			try
 			{
 				cnBD = Motor.CrearConnection();
@@ -78,7 +78,7 @@ namespace EvbeLio.Rpt.CL
 						Motor.EjecutarNoQuery(cmd);
 					}
 
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ok, "Examinacion Terminada");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Examinacion Terminada");
 				}
 			}
 			catch (Exception ex)

@@ -9,7 +9,7 @@ using EVROLIN.HG.Proceso;
 using System.Data.Common;
 using EvbeLio.Rpt.CL;
 using SpreadsheetLight;
-using EVROLIN.HG.Modelo;
+// using EVROLIN.HG.Modelo; (no part declares this namespace)
 
 
 
@@ -40,7 +40,7 @@ namespace EvbeLio.Rpt.CL
             long CuentaRegistrosD = 0;
 
             //EJECUTAR EL PROCESO
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Generando Archivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Archivos...");
             // The first status change sits outside this try, so an error there is not caught here.
             try
             {
@@ -50,7 +50,7 @@ namespace EvbeLio.Rpt.CL
                 using (cnBD2 = Motor.CrearConnection())
                 {
                     cnBD.Open();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando en Tabla Maestra...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
 
                     // Both file helpers are initialized with the same name before the schema is
                     // checked.
@@ -67,14 +67,14 @@ namespace EvbeLio.Rpt.CL
                         cmdComando.Connection = cnBD;
                         using (drRegistro = cmdComando.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Generando Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
                             while (drRegistro.Read())
                             {
                                 contador++;
                                 // Progress is posted on the first row and then every 500 rows: 1,
                                 // 500, 1000 and so on.
                                 if (contador==1 || contador%500==0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En obteniendo Maestra - Fila: " + contador.ToString() );
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En obteniendo Maestra - Fila: " + contador.ToString() );
 
                                 StringBuilder SqlValuesL = new StringBuilder();
                                 // Positions 17, 18 and 20, and those read for the insert below,
@@ -160,12 +160,12 @@ namespace EvbeLio.Rpt.CL
                             // After the master loop the request is set to Terminado and then back
                             // to Ejecutando for the detail. Anyone reading the request can see
                             // Terminado before the detail table is filled.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando en Tabla Maesta...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maesta...");
 
                             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Insercion de Tablas Terminado");
                         }//using cmd
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando en Tabla Detalle...");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Detalle...");
                         using (cmdd = Motor.CrearCommand(cnBD2)){
                         using (cmddr = Motor.CrearCommand()) {
                         // The Esquemas, Procedencias and Liquidacion parameters are created by the
@@ -295,14 +295,14 @@ namespace EvbeLio.Rpt.CL
                         CuentaRegistrosD = 0;
                         using (drResultado = cmddr.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Generando Detalle...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                             while (drResultado.Read())
                             {
                                 CuentaRegistrosD++;
                                 // Detail progress follows the same rule as the master, counted
                                 // with its own counter starting at 1.
                                 if (CuentaRegistrosD==1 || CuentaRegistrosD%500==0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + CuentaRegistrosD.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + CuentaRegistrosD.ToString());
 
                                 string CtaDebito = string.Empty;
                                 string CtaCredito = string.Empty;
@@ -408,7 +408,7 @@ namespace EvbeLio.Rpt.CL
                             }
                         }
                         }//using cmddr
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando en Tabla Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
 
                             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Insercion de Tablas Terminado");
                         }//using cmdd
@@ -511,12 +511,12 @@ namespace EvbeLio.Rpt.CL
                         cmdComando.Connection = cnBD;
                         using (drRegistro = cmdComando.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Generando Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
                             while (drRegistro.Read())
                             {
                                 contador++;
                                 if (contador==1 || contador%500==0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Maestra - Fila: " + contador.ToString() );
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Maestra - Fila: " + contador.ToString() );
 
                                 
                                 StringBuilder SqlValuesL = new StringBuilder();
@@ -600,12 +600,12 @@ namespace EvbeLio.Rpt.CL
                         }//using cmdComando
                             // This is the same status sequence as in schema 1, so Terminado shows
                             // here before the schema 5 detail starts.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando en Tabla Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
 
                             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Insercion de Tablas Terminado");
                         }// using cmd
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando en Tabla Detalle...");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Detalle...");
                         using (cmdd = Motor.CrearCommand(cnBD2)){
                         using (cmddr = Motor.CrearCommand()) {
                         // This query has the same shape as the schema 1 detail query, with these
@@ -739,13 +739,13 @@ namespace EvbeLio.Rpt.CL
                         CuentaRegistrosD = 0;
                         using (drResultado = cmddr.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Generando Detalle...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                             while (drResultado.Read())
                             {
                                 CuentaRegistrosD++;
                                 if (CuentaRegistrosD == 1 || (CuentaRegistrosD % 500) == 0)
                                 {
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "En Proceso Detalle - Fila: " + CuentaRegistrosD.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + CuentaRegistrosD.ToString());
                                 }
                                 string CtaDebito = string.Empty;
                                 string CtaCredito = string.Empty;
@@ -845,7 +845,7 @@ namespace EvbeLio.Rpt.CL
                         }
                         }//using cmddr
                             // The final Terminado here comes only after both tables are written.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando en Tabla Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
 
                             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Insercion de Tablas Terminado");
                         }//using cmdd
@@ -859,7 +859,7 @@ namespace EvbeLio.Rpt.CL
                 // full exception text, and rows inserted before the failure are not removed by
                 // this method.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         }
     }

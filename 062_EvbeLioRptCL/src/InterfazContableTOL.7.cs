@@ -183,7 +183,7 @@ namespace EvbeLio.Rpt.CL
 
             // Motor must already be set. Each call marks the request as started again.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

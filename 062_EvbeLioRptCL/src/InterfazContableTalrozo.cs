@@ -114,7 +114,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.inicializarGeneracionArchivo(sNomArchivoDet, sNomArchivo, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                     
                     sLinea = new StringBuilder();
                     // The header fixes 17 columns in this order. Every detail line appends its 17
@@ -164,7 +164,7 @@ namespace EvbeLio.Rpt.CL
                                 // row is read.
                                 sCodConcepto = Motor.LeerConfiguracion(701, "");
 
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - (Final) " );
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - (Final) " );
                                 while (dr.Read())
                                 {
                                     CuentaAnt = CuentaAct;
@@ -322,7 +322,7 @@ namespace EvbeLio.Rpt.CL
 
                                     // Progress is recorded after each source row, not after each
                                     // output line.
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iReg);
 
 
                                 }
@@ -369,7 +369,7 @@ namespace EvbeLio.Rpt.CL
 
                         }
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Terminar Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
 
                         prcHerramientas.TerminarGeneracionArchivo();
                     }
@@ -417,7 +417,7 @@ namespace EvbeLio.Rpt.CL
 
                             using (dr = cm.ExecuteReader())
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - (Final) ");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - (Final) ");
                                 while (dr.Read())
                                 {
 
@@ -452,7 +452,7 @@ namespace EvbeLio.Rpt.CL
                                     lTotalReg = prcHerramientas.EscribirLinea(sLinea, true, false, lTotalReg);
 
                                     iReg = iReg + 1;
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iReg);
 
                                 }
                             }
@@ -476,7 +476,7 @@ namespace EvbeLio.Rpt.CL
                           
                             using (dr = cm.ExecuteReader())
                             {
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - (Final) ");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - (Final) ");
                                 while (dr.Read())
                                 {
                                     sCtaCre = Funcion.Nvl(dr, 2, "").ToString();
@@ -548,12 +548,12 @@ namespace EvbeLio.Rpt.CL
 
                                     }
                                     iReg = iReg + 1;
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iReg);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iReg);
 
                                 }
                             }
                         }
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Terminar Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
 
                         prcHerramientas.TerminarGeneracionArchivo();
                     }
@@ -561,14 +561,14 @@ namespace EvbeLio.Rpt.CL
                   
 
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
 
                     // The file is stored against the request only after every detail path has
                     // finished. Finalizado is set last, so a failure while inserting leaves the
                     // request in Error rather than finished.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
                 finally
@@ -609,7 +609,7 @@ namespace EvbeLio.Rpt.CL
             
             bdPeticion = new EVROLIN.HG.BD.PeticionBD(Motor);
             
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -123,7 +123,7 @@ namespace EvbeLio.Rpt.CL
 
             StringBuilder sbMaestra = new StringBuilder();
             StringBuilder sbDetalle = new StringBuilder();
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Generando Archivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Archivos...");
             try
             {
 
@@ -210,14 +210,14 @@ namespace EvbeLio.Rpt.CL
                         string idaux;
                         using (IDataReader dr = cmd.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Generando Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
                             while (dr.Read())
                             {
                                 reg++;
                                 // Progress is reported on the first row and then every 500 rows:
                                 // 1, 500, 1000, and so on.
                                 if (reg == 1 || reg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Maestra - Fila: " + reg.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Maestra - Fila: " + reg.ToString());
                                 // Ordinals follow the master select list: 0 CodNomina, 1
                                 // CodEmpleado, 2 FechaNomina, 3 empleado, 4 NumCuenta, 5
                                 // CodSuperBancaria, 6 ingresos, 7 egresos, 8 NumVinculacion, 9
@@ -332,12 +332,12 @@ namespace EvbeLio.Rpt.CL
                         string idaux;
                         using (IDataReader dr = cmd.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Generando Detalle...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                             while (dr.Read())
                             {
                                 reg++;
                                 if (reg == 1 || reg % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + reg.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + reg.ToString());
 
                                 // Ordinals follow the detail select list: 0 CodNomina, 1
                                 // CodEmpleado, 2 TipoConcepto, 3 summed Valor, 4 FechaNomina, 5
@@ -395,20 +395,20 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas2.TerminarGeneracionArchivo();
                         prcHerramientas1.InsertarArchivoPlanoTipoArchivo(bArchivoBase, CodPeticion, "TXT", "DATO1", "BASE1");
                         prcHerramientas2.InsertarArchivoPlanoTipoArchivo(bArchivoBase, CodPeticion, "TXT", "DATO2", "BASE2");
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoSatisfactoriamente, "Generacion de Archivos Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Generacion de Archivos Terminado");
                     }
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoConProblemas, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         }
 
         public void BorrarTablas()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Examinando Datos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinando Datos...");
             try
             {
                 using (cnBD = Motor.CrearConnection())
@@ -427,13 +427,13 @@ namespace EvbeLio.Rpt.CL
                         Motor.ValorParam(cmd, "Liquidacion", ResultadoParametro(2)?.ToString()+"%");
                         Motor.EjecutarNoQuery(cmd);
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoSatisfactoriamente, "Examinacion Terminada");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Examinacion Terminada");
                 }
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoConProblemas, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -454,7 +454,7 @@ namespace EvbeLio.Rpt.CL
 
             decimal dbReg = 0;
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertando en Tablas...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tablas...");
             try
             {
                 using (cnBD = Motor.CrearConnection())
@@ -462,7 +462,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     cnBD.Open();
                     #region insertando Maestras
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertando en Tabla Maestra...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
 
                     using (cmd = Motor.CrearCommand(cnBD2))
                     {
@@ -550,7 +550,7 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     dbReg++;
                                     if (dbReg == 1 || dbReg % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Maestra - Fila: " + dbReg.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Maestra - Fila: " + dbReg.ToString());
                                     idaux = buscarInicialesConAlias(dr.GetValue(11).ToString(), dr.GetValue(12).ToString(), dr.GetValue(1).ToString());
 
                                     // These values mirror the file output. The same suffixed
@@ -583,7 +583,7 @@ namespace EvbeLio.Rpt.CL
                     #endregion
                     #region insertando Detalles
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertando en Tabla Detalle...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Detalle...");
                     using (cmd2 = Motor.CrearCommand(cnBD2))
                     {
                         using (IDbCommand cmdDet = Motor.CrearCommand())
@@ -679,7 +679,7 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     dbReg++;
                                     if (dbReg == 1 || dbReg % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dbReg.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dbReg.ToString());
 
                                     idaux = buscarInicialesConAlias(dr.GetValue(17).ToString(), dr.GetValue(7).ToString(), dr.GetValue(1).ToString());
 
@@ -714,7 +714,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     // The request is marked finished only after both master and detail inserts
                     // complete.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoSatisfactoriamente, "Insercion de Tablas Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Insercion de Tablas Terminado");
 
                     #endregion
                 }
@@ -722,7 +722,7 @@ namespace EvbeLio.Rpt.CL
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoConProblemas, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -744,7 +744,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace EvbeLio.Rpt.CL
             StringBuilder sbLinea = new StringBuilder();
             StringBuilder sbLinea2 = new StringBuilder();
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Archivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Archivos...");
 
             // cn and cnBD are the same connection. The finally disposes it through cn, so cnBD
             // points at a disposed connection until the next method replaces it.
@@ -171,7 +171,7 @@ namespace EvbeLio.Rpt.CL
 
                     using (IDataReader dr = cmd.ExecuteReader())
                     {
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Generando Maestra...");
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
                         while (dr.Read())
                         {
                             sbLinea.Clear();
@@ -263,7 +263,7 @@ namespace EvbeLio.Rpt.CL
 
                     using (IDataReader dr = cmd.ExecuteReader())
                     {
-                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando, "Generando Detalle...");
+                        this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                         while (dr.Read())
                         {
                             sbLinea2.Clear();
@@ -322,7 +322,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void BorrarTablas()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Examinando Datos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinando Datos...");
             IDbConnection cn = cnBD = this.Motor.CrearConnection();
             try
             {
@@ -339,7 +339,7 @@ namespace EvbeLio.Rpt.CL
                     Motor.EjecutarNoQuery(cmd);
                 }
                 // The state stays Procesando; only LlenarTablas marks the request Terminado.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Examinacion Terminada");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinacion Terminada");
             }
             finally
             {
@@ -349,11 +349,11 @@ namespace EvbeLio.Rpt.CL
         }
         public void LlenarTablas()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tablas...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tablas...");
             IDbConnection cn = cnBD = this.Motor.CrearConnection();
             try
             {
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Maestra...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
                 #region Tabla Maestra
                 using (IDbCommand cmd = this.Motor.CrearCommand(cnBD))
                 {
@@ -421,7 +421,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 #endregion
                 #region Tabla Detalle
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Detalle...");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Detalle...");
                 using (IDbCommand cmd = this.Motor.CrearCommand(cnBD))
                 {
                     // Columns map by position. The literal 0 goes to base_grv and '1' goes to
@@ -488,7 +488,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void AplicarCodPresupuestoTipo()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Aplicando Presupuesto Tipo x Configuracion...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Aplicando Presupuesto Tipo x Configuracion...");
             IDbConnection cn = cnBD = this.Motor.CrearConnection();
             try
             {
@@ -523,7 +523,7 @@ namespace EvbeLio.Rpt.CL
                     Motor.ValorParam(cmd, "Liquidacion", ResultadoParametro(2));
                     Motor.EjecutarNoQuery(cmd);
                 }
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, " Finalizando Presupuesto Tipo x Configuracion");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, " Finalizando Presupuesto Tipo x Configuracion");
             }
             finally
             {
@@ -544,7 +544,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Params are picked by position among the Param elements under the first PeticionReporte,

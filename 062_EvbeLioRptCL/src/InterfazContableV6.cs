@@ -107,7 +107,7 @@ namespace EvbeLio.Rpt.CL
             string sNitEntidad = null;
             string sNomEntidad = null;
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Archivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Archivos...");
 
             try
             {
@@ -242,7 +242,7 @@ namespace EvbeLio.Rpt.CL
                         //Inicio Datos
                         using (dr1 = cmd1.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Maestra...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
                             while (dr1.Read())
                             {
                                 nFilasMaestro++;
@@ -251,7 +251,7 @@ namespace EvbeLio.Rpt.CL
                                 // 500, 1000, ...), so the request record is not written once per
                                 // row.
                                 if (nFilasMaestro == 1 || nFilasMaestro % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Maestra - Fila: " + nFilasMaestro.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Maestra - Fila: " + nFilasMaestro.ToString());
 
                                 Inicial = dr1["INICIAL"].ToString();
 
@@ -484,12 +484,12 @@ namespace EvbeLio.Rpt.CL
                         //Inicio Datos
                         using (dr2 = cmd2.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Detalle...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                             while (dr2.Read())
                             {
                                 nFilasMaestro++;
                                 if (nFilasMaestro == 1 || nFilasMaestro % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + nFilasMaestro.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nFilasMaestro.ToString());
 
                                 var Inicial = dr2["INICIAL"].ToString();
                                 sbInsert2.Clear();
@@ -671,7 +671,7 @@ namespace EvbeLio.Rpt.CL
                                 cmd3.CommandText = "SELECT " + Motor.CrearParam(cmd3, "Presupuesto", CodPresupestos.Pop()) + " CODPRESUPUESTO, " +
                                 "CASE WHEN ALIASNUMERO_FRH('INTCONV6NOMBRE'," + Motor.NombreParam("Presupuesto") + ") IS NOT NULL THEN ALIASNUMERO_FRH('INTCONV6NOMBRE'," + Motor.NombreParam("Presupuesto") + ") ELSE ' ' END NOMBRE, " +
                                 "CASE WHEN ALIASNUMERO_FRH('INTCONV6SITUACION'," + Motor.NombreParam("Presupuesto") + ") IS NOT NULL THEN ALIASNUMERO_FRH('INTCONV6SITUACION'," + Motor.NombreParam("Presupuesto") + ") ELSE ' ' END SITUACION " +
-                                (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleNativo ? " FROM DUAL " : string.Empty);
+                                (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " FROM DUAL " : string.Empty);
                                 using (dr3 = cmd3.ExecuteReader())
                                 {
                                     while (dr3.Read())
@@ -782,7 +782,7 @@ namespace EvbeLio.Rpt.CL
                     prcHerramientasArchivo.InsertarArchivoPlanoTipoArchivo(false, CodPeticion, "CSV", "INFO", "BASE1");
                     prcHerramientasXml.InsertarArchivoPlanoTipoArchivo(false, CodPeticion, "XML", "XML", "BASE1");
                     // Reached only when every query and write above succeeded.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Generacion de Archivos Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Generacion de Archivos Terminado");
                 }
 
             }
@@ -798,7 +798,7 @@ namespace EvbeLio.Rpt.CL
 
         public void BorrarTablas()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Examinando Datos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinando Datos...");
 
             try
             {
@@ -824,7 +824,7 @@ namespace EvbeLio.Rpt.CL
                     }
                         // Marks the request Finalizado. When called from Ejecutar, LlenarTablas
                         // immediately sets it back to Processing.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Examinacion Terminada");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Examinacion Terminada");
                 }
             }
             catch(Exception ex)
@@ -853,7 +853,7 @@ namespace EvbeLio.Rpt.CL
             IDataReader drr1;
             decimal TotalesTipoNom = 0;
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tablas...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tablas...");
 
             try
             {
@@ -865,7 +865,7 @@ namespace EvbeLio.Rpt.CL
                 {
                     cnBD.Open();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Maestra...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
                     using (IDbCommand cmdInsertDirect = cmdMaster = Motor.CrearCommand(cnBD2))
                     {
                         using (IDbCommand itmCmd = cmd1 = Motor.CrearCommand())
@@ -929,7 +929,7 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     TotalesTipoNom++;
                                     if (TotalesTipoNom == 1 || TotalesTipoNom % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Maestra - Fila: " + TotalesTipoNom.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Maestra - Fila: " + TotalesTipoNom.ToString());
 
                                     var Inicial = dr1["INICIAL"].ToString();
                                     sbInsert1.Clear();
@@ -963,7 +963,7 @@ namespace EvbeLio.Rpt.CL
                         }
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Detalle...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Detalle...");
                     using (IDbCommand cmdInsertDirect = cmmndDetail = Motor.CrearCommand(cnBD2))
                     {
                         using (IDbCommand itmCmd = cmd1 = Motor.CrearCommand())
@@ -1042,7 +1042,7 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     TotalesTipoNom++;
                                     if (TotalesTipoNom == 1 || TotalesTipoNom % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + TotalesTipoNom.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + TotalesTipoNom.ToString());
 
                                     var Inicial = drr1["INICIAL"].ToString();
                                     sbInsert2.Clear();
@@ -1079,7 +1079,7 @@ namespace EvbeLio.Rpt.CL
                         }
                     }
                      
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Insercion de Tablas Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Insercion de Tablas Terminado");
                 }
             }
             catch (Exception ex)
@@ -1122,7 +1122,7 @@ namespace EvbeLio.Rpt.CL
 
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

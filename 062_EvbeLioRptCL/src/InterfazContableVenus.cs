@@ -10,6 +10,7 @@ using System.Text;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Builds the payroll accounting export as comma-separated rows. Inicializar must run first,
     /// because it supplies the parameter XML and the request code that Ejecutar reads and reports
@@ -277,7 +278,7 @@ ORDER BY orden";
                             {
                                 // Actualiza La Cantidad De Registros Del Archivo Y
                                 // Refresca la pantalla para ver que el sistema esta trabajando
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "En Proceso Detalle - Fila: " + c.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + c.ToString());
                             }
                             Error.Clear();
                             Error.Append(nSigno.ToString() + sSeparador);
@@ -311,26 +312,26 @@ ORDER BY orden";
                     }
 
                     // Actualiza El Archivo Plano
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     // termina el proceso carga a un mueble donde queda el archivo identificado con el codigo
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     // Inserta Archivo Plano
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // Generation is finished before the file is registered against the request.
                     // FINALIZADO is set only after this call returns.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
 
                     // Actualiza El Archivo Plano
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
             catch (Exception ex)
             {
                 HG.Comun.UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.CANCELADO, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -356,7 +357,7 @@ ORDER BY orden";
 
             // Actualiza La Cantidad De Registros Del Archivo Y
             // Refresca la pantalla para ver que el sistema esta trabajando
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.PROCESANDO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace EvbeLio.Rpt.CL
                                 // counter carries over into the net-pay loop, so numbering
                                 // continues across both parts of the file.
                                 if (iRegistro == 1 || iRegistro % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.EnProceso), "En Proceso Detalle - Fila: " + iRegistro.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.Proceso), "En Proceso Detalle - Fila: " + iRegistro.ToString());
 
                                 // Column 0 holds the parameter date, not a per-row date; it is
                                 // rewritten as dd/MM/yyyy.
@@ -216,7 +216,7 @@ namespace EvbeLio.Rpt.CL
                                     // Same counter as the detail loop, so the first net-pay row
                                     // reports only if it happens to land on a multiple of 500.
                                     if (iRegistro == 1 || iRegistro % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.EnProceso), "En Proceso Detalle - Fila: " + iRegistro.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.Proceso), "En Proceso Detalle - Fila: " + iRegistro.ToString());
 
                                     // Same 17-field layout as the detail lines, so both parts
                                     // import with one column map.
@@ -251,10 +251,10 @@ namespace EvbeLio.Rpt.CL
 
                     // The file must be closed before it is stored. The request is marked Terminado
                     // only after the insert succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.EnProceso), "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.Proceso), "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.EnProceso), "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.Proceso), "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, Extension);
 
                     bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.Terminado), "Archivo Terminado");
@@ -285,7 +285,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.EnProceso), "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, (enumPeticionEstado.Proceso), "Iniciando...");
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using System.Text;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     /*<Doc>
     <Descripcion>Generacion archivo plano prog para Ixmetix</Descripcion>
     <Historial>Marzo/2016</Historial>
@@ -135,7 +136,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is stored on the first row and every 500th, which keeps
                                 // status writes to the database low on large runs.
                                 if (cont == 1 || (cont) % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + cont.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cont.ToString());
 
                                 // The date goes through its string form and is rewritten as
                                 // dd/MM/yyyy. A null date fails to parse, and the whole run ends
@@ -223,7 +224,7 @@ namespace EvbeLio.Rpt.CL
                                 linea.Clear();
                                 cont++;
                                 if (cont == 1 || (cont) % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + cont.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cont.ToString());
 
                                 // Only columns 0 to 15 are written. CODBANCOGRUPO, the 17th
                                 // column, keeps the groups on separate lines but never appears in
@@ -260,10 +261,10 @@ namespace EvbeLio.Rpt.CL
 
                     // Order matters here. The file is closed before it is inserted, and the
                     // request reaches Terminado only after the insert succeeds.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
-                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion);
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
+                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
@@ -272,7 +273,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(e);
                 // Any failure, including a parse error in a single row, marks the request ConError
                 // with the full exception text. Lines already written are not inserted.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -294,7 +295,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
             // Status starts as "Iniciando..." when the job is set up, before any database work.
             this.bdPeticion = new PeticionBD(this.Motor);
-            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

@@ -178,7 +178,7 @@ namespace EvbeLio.Rpt.CL
                                 // 500, 1000, ...) to limit status writes. iCont is not reset
                                 // between the detail and summary readers, so the row numbers
                                 // continue across both.
-                                if (iCont == 1 || iCont % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmGeneracionArchivo, "En Proceso Detalle - Fila: " + iCont.ToString());
+                                if (iCont == 1 || iCont % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCont.ToString());
                                 // Column 0 is the cut date from parameter 6, returned by the
                                 // database. It is reparsed with the current culture and written as
                                 // dd/MM/yyyy.
@@ -278,7 +278,7 @@ namespace EvbeLio.Rpt.CL
                             {
                                 sb.Clear();
                                 iCont += 1;
-                                if (iCont == 1 || iCont % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmGeneracionArchivo, "En Proceso Detalle - Fila: " + iCont.ToString());
+                                if (iCont == 1 || iCont % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iCont.ToString());
                                 sb.Append(DateTime.Parse(dr.GetValue(0).ToString()).ToString("dd/MM/yyyy") + cSep);
                                 sb.Append(dr.GetValue(1).ToString() + cSep);
                                 sb.Append(dr.GetValue(2).ToString() + cSep);
@@ -311,11 +311,11 @@ namespace EvbeLio.Rpt.CL
                     // Status is updated before each closing step, so a failure leaves the last
                     // step reached visible on the request. The request is marked finished only
                     // after the file has been inserted.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmGeneracionArchivo, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmGeneracionArchivo, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmGeneracionTerminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception e)
@@ -323,7 +323,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(e);
                 // The exception is not rethrown. The request's failed state, carrying the full
                 // exception text, is the only failure signal callers get.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmGeneracionFallida, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -355,7 +355,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // ResultadoParametro reads sParamXML and the status calls use CodPeticion, so this
             // method must run before Ejecutar.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.enmGeneracionArchivo, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             
         }
 

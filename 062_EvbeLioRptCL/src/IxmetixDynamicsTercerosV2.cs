@@ -192,7 +192,7 @@ namespace EvbeLio.Rpt.CL
                             // ...). NumReg is not reset between the two queries, so the count
                             // carries on through the payable lines.
                             if (NumReg == 1 || NumReg % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "En Proceso Detalle - Fila: " + NumReg.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumReg.ToString());
 
                             //Datos del Empleado
                             sbLinea.Append(DateTime.Parse(drEmpleado.GetValue(0).ToString()).ToString("dd/MM/yyyy") + strSep);
@@ -283,7 +283,7 @@ namespace EvbeLio.Rpt.CL
 
                             NumReg++;
                             if (NumReg == 1 || NumReg % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "En Proceso Detalle - Fila: " + NumReg.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumReg.ToString());
 
                             //Datos del Empleado
                             sbLinea.Append(DateTime.Parse(drEmpleado.GetValue(0).ToString()).ToString("dd/MM/yyyy") + strSep);
@@ -316,11 +316,11 @@ namespace EvbeLio.Rpt.CL
                 // These steps must run in order: close the file, store it against the request, and
                 // only then mark the request TERMINADO. Any exception on the way skips to the
                 // catch block, so the request never reaches TERMINADO.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }//Fin del try
@@ -329,7 +329,7 @@ namespace EvbeLio.Rpt.CL
                 // The exception is not rethrown. The caller learns the outcome only from the
                 // request state, which holds the full exception text.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -353,7 +353,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }//Fin del metodo Inicializar
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace EvbeLio.Rpt.CL
                             NumReg++;
                             // Progress is reported on row 1 and then every 500th row.
                             if (NumReg == 1 || NumReg % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "En Proceso Detalle - Fila: " + NumReg.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumReg.ToString());
 
                             //Datos del Empleado
                             sbLinea.Append(drEmpleado.GetValue(0).ToString() + strSep);
@@ -134,18 +134,18 @@ namespace EvbeLio.Rpt.CL
 
                 // The file is closed and stored before the request is marked TERMINADO. Any
                 // failure goes to the catch block, which sets ERROR instead.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }//Fin del try
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -164,7 +164,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }//Fin del metodo Inicializar
 
         /// <summary>

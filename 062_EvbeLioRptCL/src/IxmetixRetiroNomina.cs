@@ -134,7 +134,7 @@ namespace EvbeLio.Rpt.CL
                                 // Progress is written on the first row and then every 500th row,
                                 // so a long run costs few status updates.
                                 if ( NumFila == 1 || ( NumFila % 500 == 0 ))
-                                  bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + NumFila);
+                                  bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + NumFila);
 
 			
                                 // Fields are joined with ";" and are not quoted, so a value that
@@ -167,12 +167,12 @@ namespace EvbeLio.Rpt.CL
               
                     // The file must be finished before it is stored, and stored before the request
                     // is marked Finalizado.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                
                     //terminar el proceso de generar archivo
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 
                
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase,
@@ -180,7 +180,7 @@ namespace EvbeLio.Rpt.CL
                                                          "TXT",
                                                          null);
               
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
               
 
                     bdPeticion.ActualizarPeticion(CodPeticion, NombreArchivo);
@@ -226,7 +226,7 @@ namespace EvbeLio.Rpt.CL
             // A new PeticionBD replaces the one made in the constructor before the first status is
             // reported.
             bdPeticion      = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
           
          

@@ -475,7 +475,7 @@ namespace EvbeLio.Rpt.CL
                             // example rows 1, 500 and 1000, which keeps status updates few on
                             // large results.
                             if (contaRegistro == 1 || contaRegistro % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + contaRegistro.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + contaRegistro.ToString());
 
                             // The first row sets the month, so the comparison below does not close
                             // an empty month before anything is added.
@@ -553,7 +553,7 @@ namespace EvbeLio.Rpt.CL
                             // the other engines. A direct cast of the wrong type throws, so each
                             // read chooses its cast per engine. Convert.ToDecimal(double) keeps at
                             // most 15 significant digits.
-                            bool DBIsMySql = Motor.Certificado.TipoBD.Equals(EVROLIN.HG.BD.EnumTipoBD.MySql);
+                            bool DBIsMySql = Motor.Certificado.TipoBD.Equals(EVROLIN.HG.BD.EnumTipoBD.Oracle);
                             decimal diasIncapacidad = drDatos["DiasIncapacidad"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["DiasIncapacidad"] : Convert.ToDecimal((double)drDatos["DiasIncapacidad"]) : decimal.Zero;
                             decimal diasLicencia = drDatos["DiasLicencia"] != DBNull.Value ? DBIsMySql ? (decimal)(drDatos["DiasLicencia"]) : Convert.ToDecimal((double)drDatos["DiasLicencia"]) : decimal.Zero;
                             decimal salarioBasico = drDatos["SalarioBasico"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["SalarioBasico"] : Convert.ToDecimal((double)drDatos["SalarioBasico"]) : decimal.Zero;
@@ -664,24 +664,24 @@ namespace EvbeLio.Rpt.CL
                         // The file is finished before it is inserted. FINALIZADO is set only after
                         // the insert returns, and any exception on the way marks the request
                         // CANCELADO instead.
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.ENPROCESO, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         herr.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.ENPROCESO, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Inserta Archivo");
                         herr.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
 
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                     catch (System.ApplicationException ae)
                     {
                         // ApplicationException has to be caught before Exception, because the more
                         // general clause must come last. Both clauses record the failure the same
                         // way.
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.CANCELADO, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ae, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Cancelado, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ae, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     catch (Exception e)
                     {
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.CANCELADO, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Cancelado, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, e, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     finally
                     {
@@ -708,7 +708,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new EVROLIN.HG.BD.PeticionBD(Motor);
             // The status is written before the parameters are parsed, so a parse failure reaches
             // the caller with the request already marked as in process.
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.ENPROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
 
             //DeserializaciOn de parametros
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);

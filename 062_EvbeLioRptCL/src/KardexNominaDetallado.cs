@@ -523,11 +523,11 @@ namespace EvbeLio.Rpt.CL
                         // Progress is written at rows 1, 500, 1000 and so on, which keeps updates
                         // to the request record to a few per run.
                         if (i == 1 || i % 500 == 0)
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecutandoProceso, "En Proceso Detalle - Fila: " + i.ToString());
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + i.ToString());
 
                         // Decides, per row, which unboxing path the amount columns use. The value
                         // depends only on the connection's database type.
-                        Boolean certifica = Motor.Certificado.TipoBD.Equals(EnumTipoBD.SQLServer);
+                        Boolean certifica = Motor.Certificado.TipoBD.Equals(EnumTipoBD.SqlServer);
 
                         sb.Append(drDatos["Periodo"]?.ToString() + delimitador);
                         sb.Append(drDatos["Numdocumento"]?.ToString() + delimitador);
@@ -676,13 +676,13 @@ namespace EvbeLio.Rpt.CL
                     }                    
                     // These status messages track the last stage reached, so an error message can
                     // be placed after closing or after storing the file.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecutandoProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     Herramienta.TerminarGeneracionArchivo();                    
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecutandoProceso, "Inserta Archivo");
-                    Herramienta.InsertarArchivoPlano(bArchivoBase, CodPeticion);
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
+                    Herramienta.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     // Finished is set only after the file has been stored. A failure during
                     // storage leaves the request in Error instead.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
                 catch (System.ApplicationException exc)
@@ -721,7 +721,7 @@ namespace EvbeLio.Rpt.CL
             // this method has not run.
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EjecutandoProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // The status is already "Iniciando..." when deserialization runs. A malformed ParamXML
             // throws out of this method with that status left in place.

@@ -266,8 +266,8 @@ namespace EvbeLio.Rpt.CL
                             string decType = "DECIMAL(18,6)";
                             switch (Motor.Certificado.ProveedorBD)
                             {
-                                case EVROLIN.HG.BD.EnumProveedorBD.OracleManaged: decType = "NUMBER(18,6)"; break;
-                                case EVROLIN.HG.BD.EnumProveedorBD.SQLClient: decType = "DECIMAL(18,6)"; break;
+                                case EVROLIN.HG.BD.EnumProveedorBD.OracleClient: decType = "NUMBER(18,6)"; break;
+                                case EVROLIN.HG.BD.EnumProveedorBD.SqlClient: decType = "DECIMAL(18,6)"; break;
                             }
                             // Every operand is cast to the same fixed-scale type, so the division
                             // keeps decimals on every provider.
@@ -443,7 +443,7 @@ namespace EvbeLio.Rpt.CL
                                 // The status is updated on the first row and then every 500 rows,
                                 // so progress stays visible without a write per row.
                                 if (iCont == 1 || (iCont % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciada,
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso,
                                         "En Proceso Detalle - Fila: " + iCont.ToString());
 
                                 sbDatos.Clear();
@@ -503,11 +503,11 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // Generation is ended before the file is converted or attached.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciada, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     #region Insertando archivo en la base de datos
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciada, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // The format check ignores case. Any value other than XLSX is attached as
                     // plain text.
                     if (sFormato.ToUpper() == "XLSX")
@@ -544,14 +544,14 @@ namespace EvbeLio.Rpt.CL
                     // Terminada is set only after the file has been attached. Any exception before
                     // this point leaves the request as TerminadaConErrores, with the full
                     // exception text.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadaConErrores, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -580,7 +580,7 @@ namespace EvbeLio.Rpt.CL
 
             oPeticionReporte = (PeticionReporte)EVROLIN.HG.Comun.Xml.Deserializar(typeof(PeticionReporte), ParamXML);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciada, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace EvbeLio.Rpt.CL
                                     // (1, 500, 1000, ...) to keep status writes few on large
                                     // payrolls.
                                     if (iRow == 1 || iRow % 500 == 0)
-                                        bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.GenerandoArchivos, "En Proceso Detalle - Fila: " + iRow.ToString());
+                                        bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRow.ToString());
 
                                     // Basico is read by position 5, so the select list order must
                                     // not change. A value that does not convert to decimal lands
@@ -225,7 +225,7 @@ namespace EvbeLio.Rpt.CL
 
             // Actualizando el cambio de estado en la peticion
             bdPeticion = new BD.PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.GenerandoArchivos, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

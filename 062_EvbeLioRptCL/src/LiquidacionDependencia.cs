@@ -194,7 +194,7 @@ namespace EvbeLio.Rpt.CL
 
             // Actualizando el cambio de estado en la peticion
             bdPeticion = new BD.PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.GenerandoArchivos, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

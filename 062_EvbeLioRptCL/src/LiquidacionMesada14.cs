@@ -286,7 +286,7 @@ namespace EvbeLio.Rpt.CL
                 // storing it. Any exception earlier skips all three steps.
                 prcHerramientas.TerminarGeneracionArchivo();
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadaExito, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
             }
 
@@ -295,7 +295,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(e);
                 // The full exception text becomes the request's message. The exception is not
                 // rethrown, so callers see the outcome only through the request state.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadaError, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -320,7 +320,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciada, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -210,7 +210,7 @@ namespace EvbeLio.Rpt.CL
                                 iRow=iRow + 1;
                                 // Status is written on rows 1, 500, 1000, ... to limit writes.
                                 if (iRow == 1 || iRow % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.GenerandoArchivos, "En Proceso Detalle - Fila: " + iRow.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRow.ToString());
 
                                 
                                 // codProc keeps each procedencia code followed by a comma.
@@ -252,11 +252,11 @@ namespace EvbeLio.Rpt.CL
                     // Procedencia names are known only after the loop, so they are written back
                     // into the title, padded to the 70-character placeholder width.
                     prcHerramientas.SobreEscribir(1, Funcion.RPad(descProc, 70, ' '));
-                    bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.GenerandoArchivos, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     // Close the file before storing it, and store it before marking Terminado. The
                     // status messages in between show which step was reached if one fails.
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.GenerandoArchivos, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Terminado, "Archivo Terminado");
                 } // usings 
@@ -293,7 +293,7 @@ namespace EvbeLio.Rpt.CL
 
             // Actualizando el cambio de estado en la peticion
             bdPeticion = new BD.PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.GenerandoArchivos, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

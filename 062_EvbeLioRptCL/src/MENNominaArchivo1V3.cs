@@ -253,7 +253,7 @@ namespace EvbeLio.Rpt.CL
                                 // iIdReg is shared with the overtime loop. Progress is reported on
                                 // the first row and on every 500th row across both sections, and
                                 // the final value is the record count.
-                                if ((iIdReg == 1) || (iIdReg % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iIdReg.ToString());
+                                if ((iIdReg == 1) || (iIdReg % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iIdReg.ToString());
 
                                 // The first matching rule wins. A situation alias of "1" gives 3,
                                 // a non-zero CodAlterno gives 1, and bit 2 set in Opciones or
@@ -346,7 +346,7 @@ namespace EvbeLio.Rpt.CL
                             while (lector.Read())
                             {
                                 iIdReg = iIdReg + 1;
-                                if ((iIdReg == 1) || (iIdReg % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + iIdReg.ToString());
+                                if ((iIdReg == 1) || (iIdReg % 500 == 0)) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iIdReg.ToString());
 
                                 // Columns 15, 16 and 17 are codciudad, coddepartamento and
                                 // ordenterritorial from the overtime select list.
@@ -396,7 +396,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                     }
                     // Marcar como terminado
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception x)
@@ -425,7 +425,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -229,7 +229,7 @@ namespace EvbeLio.Rpt.CL
             // Replaces the PeticionBD created in the constructor before the request is marked as
             // running.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

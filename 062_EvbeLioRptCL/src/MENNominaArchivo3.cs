@@ -221,7 +221,7 @@ namespace EvbeLio.Rpt.CL
             // Replaces the PeticionBD from the constructor before the request is marked as
             // running.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -312,7 +312,7 @@ namespace EvbeLio.Rpt.CL
                                     Linea++;
                                     // Linea runs on into the stored rows, so progress is reported
                                     // on the first row and every 500th row of the whole file.
-                                    if (Linea == 1 || Linea % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + Linea.ToString());
+                                    if (Linea == 1 || Linea % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Linea.ToString());
                                     StringBuilder sbDatos = new StringBuilder();
                                     // The precedence order is fixed. A situation that
                                     // R166ENCOMISION maps to "1" gives "3". Otherwise a non-zero
@@ -375,7 +375,7 @@ namespace EvbeLio.Rpt.CL
                             while (rdDatos.Read())
                             {
                                     Linea++;
-                                    if (Linea == 1 || Linea % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + Linea.ToString());
+                                    if (Linea == 1 || Linea % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Linea.ToString());
                                     string sOrdenTerritorial = Motor.LeerConfiguracion(5009, "0");
                                     // The department code padded to two digits, e.g. 5 becomes
                                     // "05", matching the lpad in the detail query.
@@ -434,7 +434,7 @@ namespace EvbeLio.Rpt.CL
                 // Any failure, including SQL, parsing or null columns, stores the full exception
                 // text on the request.
                 UtilHG.EventoCatch(exc);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConErrores, exc.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, exc.ToString());
             }
             finally
             {
@@ -453,7 +453,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

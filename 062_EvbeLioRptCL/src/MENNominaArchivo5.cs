@@ -132,7 +132,7 @@ namespace EvbeLio.Rpt.CL
           // an exception at any of these steps leaves the request in ERROR instead.
           this.prcHerramientas.TerminarGeneracionArchivo();
           this.prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, CodPeticion, "TXT", null); // Insertar el Archivo plano generado en BD
-          this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+          this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
         }
         finally
         {
@@ -143,7 +143,7 @@ namespace EvbeLio.Rpt.CL
       {
         EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
         // The full exception text, stack trace included, becomes the status message.
-        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
       }
       finally
       {
@@ -164,7 +164,7 @@ namespace EvbeLio.Rpt.CL
       // Bitacora de Peticion
       this.bdPeticion = new PeticionBD(this.Motor);
       // The request shows EN_PROCESO from here until Ejecutar sets TERMINADO or ERROR.
-      this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Iniciando...");
+      this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
     }
 
     /// <summary> Metodo Privado para obtener parámetros obtenidos de Xml<para>Thread: Si aplica</para></summary>

@@ -98,7 +98,7 @@ namespace EvbeLio.Rpt.CL
                   // Progress is written to the request on rows 1, 500, 1000 and so on, keeping the
                   // EN_PROCESO state.
                   if (decRegistros == 1 || decRegistros % 500 == 0)
-                      bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "En Proceso Detalle - Fila: " + decRegistros.ToString());
+                      bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + decRegistros.ToString());
                   
                   sbLinea = new StringBuilder();
                   sbLinea.Append(iAnno.ToString() + sCaracterFinCampo); // Año liquidacion
@@ -142,7 +142,7 @@ namespace EvbeLio.Rpt.CL
 					}
           this.prcHerramientas.TerminarGeneracionArchivo();
           this.prcHerramientas.InsertarArchivoPlano(this.bArchivoBase, CodPeticion, "TXT", null); // Insertar el Archivo plano generado en BD
-          this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+          this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
         }
         finally
         {
@@ -154,12 +154,12 @@ namespace EvbeLio.Rpt.CL
         EVROLIN.HG.Comun.UtilHG.EventoCatch(aex);
         // An ApplicationException stores only its message as the status text; any other exception
         // stores the full text with stack trace.
-        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, aex.Message);
+        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, aex.Message);
       }
       catch (Exception ex)
       {
         EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
-        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ERROR, ex.ToString());
+        this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
       }
       finally
       {
@@ -177,7 +177,7 @@ namespace EvbeLio.Rpt.CL
       this.bArchivoBase = ArchivoBase;
       this.bdPeticion = new PeticionBD(this.Motor);
       // The request shows EN_PROCESO from here until Ejecutar sets TERMINADO or ERROR.
-      this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EN_PROCESO, "Iniciando...");
+      this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
     }
 
     /// <summary> Metodo Privado para obtener parámetros obtenidos de Xml<para>Thread: Si aplica</para></summary>

@@ -267,7 +267,7 @@ namespace EvbeLio.Rpt.CL
                                 // Writes progress on row 1 and on every 500th row (1, 500, 1000,
                                 // ...), so large files do not update the request on every line.
                                 if (nCont == 1 || nCont % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + nCont.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nCont.ToString());
 
                                 // A fresh builder per row, so one row's text never carries into
                                 // the next.
@@ -323,7 +323,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Listo, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
                 finally
@@ -363,7 +363,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

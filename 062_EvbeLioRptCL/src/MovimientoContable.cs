@@ -56,7 +56,7 @@ namespace EvbeLio.Rpt.CL
 
             // Inicializar has already set this status. It is set again here when generation
             // starts.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             try {
                 IDbConnection dbConnection = cnBD = Motor.CrearConnection();
                 try {
@@ -64,7 +64,7 @@ namespace EvbeLio.Rpt.CL
 
                     prcHerramientas.inicializarGeneracionArchivo(Programa, Modelo, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
                     //Encabezado
                     sb = new StringBuilder();
 
@@ -90,7 +90,7 @@ namespace EvbeLio.Rpt.CL
                         cmd.Connection = cnBD;
 
                         using (IDataReader rd = cmd.ExecuteReader()) {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             while (rd.Read()) {
                                 // Income is written as a debit with a positive value. Deductions
                                 // are written as credits with a leading minus, so a deduction sum
@@ -110,7 +110,7 @@ namespace EvbeLio.Rpt.CL
                                 sb = new StringBuilder();
                                 nCont += 1;
                                 // Progress is written on every row here.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + nCont.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nCont.ToString());
 
                                 sb.Append(rd.GetValue(0)?.ToString() + sSeparador);
                                 sb.Append(rd.GetValue(1)?.ToString() + sSeparador);
@@ -137,12 +137,12 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // The file is finished and stored even when the query returned no rows.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Listo, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     
                 }
                 finally {
@@ -167,7 +167,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         private object ResultadoParametro(int iIndex) {

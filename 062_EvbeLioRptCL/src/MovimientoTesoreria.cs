@@ -58,7 +58,7 @@ namespace EvbeLio.Rpt.CL
 
             decimal Registro = 0;
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             try
             {
@@ -69,7 +69,7 @@ namespace EvbeLio.Rpt.CL
                     //Inicializar la Generacion de Archivo Plano
                     prcHerramientas.inicializarGeneracionArchivo(ModuloCodigo, ModuloClase, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                     linea.Clear();
 
@@ -99,7 +99,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader drDatos = cmdTransacion.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle (Final)");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                             while (drDatos.Read())
                             {
                                 numFilas++;
@@ -108,7 +108,7 @@ namespace EvbeLio.Rpt.CL
                                 // Status is written for the first row and then every 500th row, so
                                 // a large file does not update the request once per line.
                                 if (Registro == 1 || Registro % 500 == 0)                                   
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + Registro.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Registro.ToString());
 
                                 linea.Append("1"+ sSeparador);
                                 linea.Append("121" + sSeparador);
@@ -143,13 +143,13 @@ namespace EvbeLio.Rpt.CL
                     {
                         if (cmdTransacion != null) cmdTransacion.Dispose();
                     }
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
 
                 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -157,7 +157,7 @@ namespace EvbeLio.Rpt.CL
                 // Errors are not rethrown. The request ends in ConError with the full exception
                 // text, and that is the only failure signal a caller gets.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally 
             {
@@ -180,7 +180,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.Rpt.CL
 {
+    using HG = EVROLIN.HG;
     //Generacion de Archivo Plano Nomina
 
     public class NominaArchivo : BaseBD, EVROLIN.HG.Proceso.IArchivosPLanos
@@ -92,7 +93,7 @@ namespace EvbeLio.Rpt.CL
                     //Inicializar la Generacion de Archivo Plano
                     prcHerramientas.inicializarGeneracionArchivo(ModuloCodigo, ModuloClase, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
                     IDbCommand cmdTransacion = Motor.CrearCommand(cnBD);
                     // Both commands get the identical query and parameters, so both readers return
@@ -152,7 +153,7 @@ namespace EvbeLio.Rpt.CL
                             NumeroIngreso++;
                             Nomina++;
                             if (NumeroIngreso == 1 || NumeroIngreso % 500 == 0)                                   
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila No: " + NumeroIngreso.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila No: " + NumeroIngreso.ToString());
 
                             // Column 8 is 1 for ingreso and 2 for egreso, as the query maps 'I'
                             // and 'D' and filters to those two types. Only the matching column
@@ -241,9 +242,9 @@ namespace EvbeLio.Rpt.CL
 
                         }
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                         
                         // For XLSX the tab separator is passed as a char, so the written text is
@@ -260,7 +261,7 @@ namespace EvbeLio.Rpt.CL
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
                         }
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -269,7 +270,7 @@ namespace EvbeLio.Rpt.CL
                 // Errors are not rethrown. The request ends in ConError with the full exception
                 // text.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.ConError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -298,7 +299,7 @@ namespace EvbeLio.Rpt.CL
             // The request XML is also deserialized into PeticionReporte, which supplies the output
             // format.
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
         /// <summary>

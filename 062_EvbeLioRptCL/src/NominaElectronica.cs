@@ -392,7 +392,7 @@ namespace EvbeLio.Rpt.CL
                                 fila++;
                                 // Progress is reported on the first row and on every 500th row
                                 // (500, 1000, ...), not on every row.
-                                if (fila == 1 || fila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + fila.ToString());
+                                if (fila == 1 || fila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila.ToString());
 
                                 sb.Clear();
 
@@ -1816,15 +1816,15 @@ namespace EvbeLio.Rpt.CL
                     // over the query finished without an exception.
                     ActualizarConfiguracion(consecutivo);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     // The finished file is stored as CSV against the request. The request is set
                     // to Terminada only after this call returns.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     #endregion Cerrar archivo y subir
                 }
@@ -1852,7 +1852,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion Public Methods
@@ -1920,7 +1920,7 @@ namespace EvbeLio.Rpt.CL
             // On Oracle the setting text arrives as one value, so the IN list matches only when
             // the setting holds a single scheme code. On SQL Server, string_split turns a
             // comma-separated setting into one value per code.
-            var eVIGENCIASDOCENTE = Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.ORACLE)
+            var eVIGENCIASDOCENTE = Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.OracleClient)
                 ? @" ( SELECT Configuracion FROM CONFIGURACION_TH WHERE CODCONFIGURACION=6540 ) "
                 : @" ( SELECT Value FROM CONFIGURACION_TH CROSS APPLY string_split(CONFIGURACION, ',') WHERE CODCONFIGURACION=6540 ) ";
             // Each result row is one group of the GROUP BY at the end. Besides employee and

@@ -79,7 +79,7 @@ namespace EvbeLio.Rpt.CL
             oPeticionReporte = (PeticionReporte) Xml.Deserializar(typeof(PeticionReporte), ParamXML);
             // Ejecutar relies on the XML and flags stored here, so call this first. The request is
             // marked Procesando before any work starts.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion
@@ -180,7 +180,7 @@ namespace EvbeLio.Rpt.CL
                                     bArchivoBase, CodPeticion, "CSV", null);
                             }
                         }
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizada, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                     catch (Exception e)
                     {
@@ -293,7 +293,7 @@ namespace EvbeLio.Rpt.CL
                         // The request status is written on row 1 and then every 500 rows (1, 500,
                         // 1000, ...), not on every row.
                         if (this.dFila == 1 || this.dFila % 500 == 0)
-                            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Procesando,
+                            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso,
                                 "En Proceso Detalle - Fila: " + this.dFila.ToString());
                         // RESPONSE (column 7) is stored as Base64-encoded UTF-8 JSON. Text that is
                         // not valid Base64 or JSON throws here, which stops the whole export and

@@ -11,8 +11,8 @@ using EVROLIN.HG.Proceso;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
 using SpreadsheetLight;
-using EvbeLio.CL.Modelo.Reportes;
-using EvbeLio.CL.Modelo.Reportes.Liquidacion;
+// using EvbeLio.CL.Modelo.Reportes; (no part declares this namespace)
+// using EvbeLio.CL.Modelo.Reportes.Liquidacion; (no part declares this namespace)
 using System.Xml;
 using System.Globalization;
 using EvbeLio.Rpt.CL;
@@ -158,7 +158,7 @@ namespace EvbeLio.Rpt.CL
 
                     // Sets the same state and message Inicializar already wrote, before the
                     // connection is opened.
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "Iniciando...");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                     string queryEmpresa = "SELECT EMPRESA FROM EMPRESA_TPP";
                     string Empresa = string.Empty;
                     using (cnBD = this.Motor.CrearConnection())
@@ -168,7 +168,7 @@ namespace EvbeLio.Rpt.CL
 
                     // The entity name for cell D3 is read from EMPRESA_TPP as a scalar.
                     Empresa = Motor.LeerEscalar($"{queryEmpresa}", "").ToString();
-                    string sArchivo = this.prcHerramientas.inicializarGeneracionArchivo(Cod, enumTipoArchivo.Excel);
+                    string sArchivo = this.prcHerramientas.inicializarGeneracionArchivo(Cod, enumTipoArchivo.xlsx);
 
 
                     // Logo path is the PathImg setting, a backslash, the entity name and ".jpg".
@@ -335,7 +335,7 @@ namespace EvbeLio.Rpt.CL
                     using (IDbCommand cmdTransaccionFACTURA = Motor.CrearCommand(cnBD))
                     {
                     // Status changes to "En Proceso..." before the long query runs.
-                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "En Proceso...");
+                    this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
 
                     #region TIPO BASE
                     // Only SQL Server and Oracle get a command text here. Both texts must return
@@ -343,7 +343,7 @@ namespace EvbeLio.Rpt.CL
                     // name.
                     switch (Motor.Certificado.TipoBD)
                     {
-                        case EnumTipoBD.SQLServer:
+                        case EnumTipoBD.SqlServer:
                             // One row per distinct group of the GROUP BY columns, ordered by
                             // employee name, so ITEM numbers follow name order. The cost centre
                             // filter is a prefix match: "10" selects "10", "101" and "1020". The
@@ -661,7 +661,7 @@ namespace EvbeLio.Rpt.CL
                             // Progress goes out for the first row and then every 500th. With 1200
                             // rows, updates are sent at rows 1, 500 and 1000.
                             if (j == 1 || j % 500 == 0)
-                                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Iniciado, "En Proceso Fila: " + j.ToString());
+                                this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + j.ToString());
 
                             // ITEM starts at 1 in the first data row and goes up by one per row.
                             sl.SetCellValue(filaInicial, iColeccion++, Math.Truncate(decimal.Parse(j.ToString())));
@@ -1111,7 +1111,7 @@ namespace EvbeLio.Rpt.CL
                     #endregion
 
                     // Reached only when nothing above threw.
-                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     }
                 }
@@ -1148,7 +1148,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             this.bdPeticion = new PeticionBD(Motor);
-            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Iniciado, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         String sParamXML = ""; // cadena XML del String que viene con todos los parametros

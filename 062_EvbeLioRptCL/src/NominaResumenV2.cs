@@ -68,7 +68,7 @@ namespace EvbeLio.Rpt.CL
                             // employee count, 7 Valor, 9 ClaseConcepto, 10 type label, 11
                             // CodConcepto, 12 Concepto, 15 EsquemaGrupo, 22 ValorSgp, 27 ValorRp.
                             // Adding or moving a selected column shifts these indexes.
-                            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+                            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
 							{
 								// The query uses Oracle syntax (DECODE, ROWNUM, || concatenation),
 								// and it is set only for the Oracle provider. Each parameter name
@@ -183,7 +183,7 @@ namespace EvbeLio.Rpt.CL
                                             // every 500th row (500, 1000, ...). This limits status
                                             // writes on large runs.
                                             if (dContador == 1 || dContador % 500 == 0)
-                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + dContador.ToString());
+                                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dContador.ToString());
 
                                             // A group ends when the type label in column 10
                                             // changes. This relies on the ORDER BY keeping each
@@ -333,13 +333,13 @@ namespace EvbeLio.Rpt.CL
 
                         // The request is marked Satisfactorio only after the file is closed and
                         // stored. An exception in either step leaves it in Error instead.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Satisfactorio, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     }
                     
@@ -400,7 +400,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         private object ResultadoParametro(int iIndex)
         {

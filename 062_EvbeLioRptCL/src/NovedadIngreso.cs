@@ -91,7 +91,7 @@ namespace EvbeLio.Rpt.CL
 
                     // bdPeticion and sParamXML are set only in Inicializar, so Inicializar must
                     // run before Ejecutar.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Creando detalles del proceso");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Creando detalles del proceso");
 
                     using (IDbCommand cmdConsulta = Motor.CrearCommand())
                     {
@@ -149,7 +149,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader reader = cmdConsulta.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                             // This buffer is reused for every date field and cleared after each
                             // use. An empty date therefore yields an empty field rather than the
                             // previous row's date.
@@ -209,7 +209,7 @@ namespace EvbeLio.Rpt.CL
                     // Terminada means the file was saved.
                     prcHerramientas.TerminarGeneracionArchivo();
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -217,7 +217,7 @@ namespace EvbeLio.Rpt.CL
                 // Any failure, including a missing or malformed parameter, is logged and recorded
                 // as Abortada with the full exception text. Nothing is rethrown to the caller.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Abortada, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -237,7 +237,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
         }
 

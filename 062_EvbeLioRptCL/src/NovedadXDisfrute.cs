@@ -70,7 +70,7 @@ namespace EvbeLio.Rpt.CL
                     //Inicializar Procesamiento
                     prcHerramientas.inicializarGeneracionArchivo(sNombreArchivo, sIdentificador, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Encabezado 1");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado 1");
 
                     using (IDbCommand cmdConsulta = Motor.CrearCommand(cnBD))
                     {
@@ -146,7 +146,7 @@ namespace EvbeLio.Rpt.CL
 
                         using (IDataReader reader = cmdConsulta.ExecuteReader())
                         {
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
                             sLinea.Clear();
                             // The header is written once before any data row, so a run with no
                             // matching rows still produces a file holding only this line. It goes
@@ -243,11 +243,11 @@ namespace EvbeLio.Rpt.CL
                             // The file is closed and stored before Terminada is set, so Terminada
                             // means the file was saved. A failure in either step leaves the
                             // request Abortada.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             prcHerramientas.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                         }
                     }
                 }
@@ -258,7 +258,7 @@ namespace EvbeLio.Rpt.CL
                 // error is logged and stored as Abortada with the full exception text, and it is
                 // not rethrown.
                 UtilHG.EventoCatch(ex);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Abortada, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
         }
 
@@ -274,7 +274,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

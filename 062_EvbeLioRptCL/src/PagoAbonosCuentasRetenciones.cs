@@ -99,7 +99,7 @@ namespace EvbeLio.Rpt.CL
 
                     List<PagoEmpleado> colParam = new List<PagoEmpleado>();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso");
 
                     // The reported period is always the whole calendar year. For year Y,
                     // FecInicial is "Y-01-01" and FecFinal is "Y-12-31".
@@ -128,7 +128,7 @@ namespace EvbeLio.Rpt.CL
 	                        NULL RAZ,
 	                        E.DIRECCION DIR,
 	                        C.CODDEPARTAMENTO DPTO,
-	                        " + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORCL) ? "RIGHT(E.CODCIUDADRESIDENCIA, 3)" : "SUBSTR(E.CODCIUDADRESIDENCIA, -3)") + @" MUN,
+	                        " + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? "RIGHT(E.CODCIUDADRESIDENCIA, 3)" : "SUBSTR(E.CODCIUDADRESIDENCIA, -3)") + @" MUN,
                             " + Motor.Sql.Owner() + @"ALIASNUMERO_FRTH('PAISFRTO1001', D.CODPAIS ) PAIS,
                             SUM(CASE WHEN CL.CODCOLECCION = 'EXOGENPAGONAT' THEN L.VALOR ELSE 0 END) PAGO,
 	                        0 PNDED,
@@ -174,7 +174,7 @@ namespace EvbeLio.Rpt.CL
 	                        T.TERCERO RAZ,
 	                        T.DIRECCION DIR,
 	                        C.CODDEPARTAMENTO DPTO,
-	                        " + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORCL) ? "RIGHT(T.CODCIUDAD, 3)" : "SUBSTR(T.CODCIUDAD, -3)") + @" MUN,
+	                        " + (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? "RIGHT(T.CODCIUDAD, 3)" : "SUBSTR(T.CODCIUDAD, -3)") + @" MUN,
 	                        " + Motor.Sql.Owner() + @"ALIASNUMERO_FRTH('PAISFRTO1001', D.CODPAIS ) PAIS,
 	                        SUM(CASE WHEN CL.CODCOLECCION = 'EXOGENPAGOJUR' THEN L.VALOR ELSE 0 END) PAGO,
 	                        SUM(CASE WHEN CL.CODCOLECCION = 'EXOGENPNDEDJUR' THEN L.VALOR ELSE 0 END) PNDED,
@@ -396,7 +396,7 @@ namespace EvbeLio.Rpt.CL
                         // "00000037". Every file of one run gets the same name. The same
                         // expression is repeated in ActualizarPeticion and both must change
                         // together.
-                        _ = prcHerramientas.inicializarGeneracionArchivo("Dmuisca_" + CodInstitucion + "0100110" + mivigencia + Funcion.LPad(NumEnvio, 8, '0'), CodFormato, bArchivoBase, Encoding.UTF8);
+                        prcHerramientas.inicializarGeneracionArchivo("Dmuisca_" + CodInstitucion + "0100110" + mivigencia + Funcion.LPad(NumEnvio, 8, '0'), CodFormato, bArchivoBase, Encoding.UTF8);
 
                         // The whole document goes out as a single line without indentation.
                         sbLinea.Append(doc.InnerXml);
@@ -405,11 +405,11 @@ namespace EvbeLio.Rpt.CL
                         // Cleared so the next file does not repeat this document.
                         sbLinea.Clear();
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
-                        _ = prcHerramientas.TerminarGeneracionArchivo();
+                        prcHerramientas.TerminarGeneracionArchivo();
 
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                         // The request is updated with the file name before the file itself is
                         // stored under the current file number.
@@ -417,7 +417,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.InsertarArchivoPlanoTipoArchivo(bArchivoBase, CodPeticion, "xml", contaLista.ToString(), "BASE1");
 
                         //Finaliza la peticion
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                 }
             }
@@ -470,7 +470,7 @@ namespace EvbeLio.Rpt.CL
             //Asigna el motor
             bdPeticion = new PeticionBD(Motor);
             //Se cambia a estado
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

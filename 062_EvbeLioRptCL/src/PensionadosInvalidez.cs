@@ -490,7 +490,7 @@ namespace EvbeLio.Rpt.CL
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
 
                 //Cambiar el estado de la petición
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesado, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception ex)
             {
@@ -529,7 +529,7 @@ namespace EvbeLio.Rpt.CL
             // Marks the request as Processing before any work starts. Ejecutar later moves it to
             // Processed or Error.
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }//Fin del procedimiento Inicializar
 
         /// <summary>

@@ -435,7 +435,7 @@ namespace EvbeLio.Rpt.CL {
                 // marked Generated.
                 prcHerramientas.TerminarGeneracionArchivo();
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generada, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception ex)
             {
@@ -464,7 +464,7 @@ namespace EvbeLio.Rpt.CL {
             bArchivoBase = ArchivoBase;
             // A fresh PeticionBD is created here, replacing the one built in the constructor.
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

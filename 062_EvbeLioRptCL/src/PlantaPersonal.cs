@@ -248,7 +248,7 @@ namespace EvbeLio.Rpt.CL
                         nCont = nCont + 1;
                         // Status is written on the first row and then every 500 rows (1, 500,
                         // 1000...), which keeps progress updates infrequent on large results.
-                        if (nCont == 1 || nCont % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + nCont);
+                        if (nCont == 1 || nCont % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + nCont);
 
                         sLinea.Clear();
                         // These indexes follow the SELECT list: 10 is the cost center name (9 is
@@ -284,14 +284,14 @@ namespace EvbeLio.Rpt.CL
                     }
                 }
                 //Terminar de Escribir Archivo plano
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 // The text file must be finished before it is converted or stored.
                 prcHerramientas.TerminarGeneracionArchivo();
 
 
 
                 //Insertar Archivo Base
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 
                 // The comparison ignores case. Any value other than XLSX is stored as TXT. A null
                 // format throws here and ends as an error state.
@@ -362,7 +362,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // Ejecutar reads the output format from this object.
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
         #region Metodos Privados

@@ -60,7 +60,7 @@ namespace EvbeLio.Rpt.CL
                     // Prepares the output file; it must run before any EscribirLinea call.
                     prcHerramientas.inicializarGeneracionArchivo(sCodAplicacion, sCodFuncionalidad, bArchivoBase);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Encabezado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Encabezado");
 
                     sbContenidoArchivo = new StringBuilder();
 
@@ -327,7 +327,7 @@ namespace EvbeLio.Rpt.CL
                                     noinfo.NumberDecimalSeparator = ",";
                                     // This status is set once, right after the header line is
                                     // written.
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle (Final)");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle (Final)");
                                     Encabezado = false;
                                 }
 
@@ -338,7 +338,7 @@ namespace EvbeLio.Rpt.CL
                                 // status writes to about one per 500 rows.
                                 dFecha = dFecha + 1;
                                 if(dFecha == 1 || dFecha % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + dFecha);
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFecha);
 
                                 if (CodProyeccionTipo.Equals("1"))
                                 {
@@ -436,11 +436,11 @@ namespace EvbeLio.Rpt.CL
                     // The file is finished before it is stored, and Terminado is set only after
                     // the insert. A failure in either step leaves the request in error rather than
                     // finished.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Terminar Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Terminar Generacion de Archivo");
 
                     prcHerramientas.TerminarGeneracionArchivo();
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertar Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertar Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
 
@@ -452,7 +452,7 @@ namespace EvbeLio.Rpt.CL
             {
                 UtilHG.EventoCatch(ex);
                 // The full exception text, stack trace included, goes into the status message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoError, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
 
             finally
@@ -473,7 +473,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         

@@ -1,6 +1,6 @@
-using EvbeLio.CL.LN.BLL;
-using EvbeLio.CL.LN.Ent;
-using EvbeLio.HG.LN.DevArchivo;
+// using EvbeLio.CL.LN.BLL; (no part declares this namespace)
+// using EvbeLio.CL.LN.Ent; (no part declares this namespace)
+// using EvbeLio.HG.LN.DevArchivo; (no part declares this namespace)
 using DocumentFormat.OpenXml.Spreadsheet;
 using System;
 using System.Linq;
@@ -234,7 +234,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new EVROLIN.HG.BD.PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reloads the whole parameter XML on every call and returns the Valor of the Param at the

@@ -90,7 +90,7 @@ namespace EvbeLio.Rpt.CL
                                                         "L.CODNOMINA,\r\n" +
                                                         "C.CODCONCEPTO,\r\n" +
                                                         "C.CONCEPTO,\r\n" +
-                                                        (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "CONVERT(VARCHAR, NP.FECHAINI, 105) " : "TO_CHAR(NP.FECHAINI,'dd-MM-yyyy')") + " FECHAINI,\r\n" +
+                                                        (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "CONVERT(VARCHAR, NP.FECHAINI, 105) " : "TO_CHAR(NP.FECHAINI,'dd-MM-yyyy')") + " FECHAINI,\r\n" +
                                                         "(CASE WHEN L.VALORTOTAL IS NOT NULL THEN L.VALORTOTAL ELSE L.VALOR END ) VALORTOTAL,"
                                                         ;
 
@@ -98,7 +98,7 @@ namespace EvbeLio.Rpt.CL
                 // installments paid, the text after it gives the total, and pending is total minus
                 // paid. For example, "3 de 12" yields 3 paid, 12 total and 9 pending. An empty
                 // CUOTAS yields 0 in all three columns.
-                if (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer)
+                if (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer)
                     cm.CommandText += " (CASE WHEN LV.CUOTAS != '' THEN LTRIM(RTRIM(SUBSTRING(LV.CUOTAS,0,(SELECT CHARINDEX('de', LV.CUOTAS))))) ELSE 0 END) C_CANCELADAS,\r\n" +
                                            "(CASE WHEN LV.CUOTAS != '' THEN CONVERT(NUMERIC, LTRIM(RTRIM(SUBSTRING(LV.CUOTAS, (SELECT CHARINDEX('de', LV.CUOTAS) + 2), LEN(LV.CUOTAS))))) - CONVERT(NUMERIC, LTRIM(RTRIM(SUBSTRING(LV.CUOTAS, 0, (SELECT CHARINDEX('de', LV.CUOTAS)))))) ELSE 0 END) C_PENDIENTES,\r\n" +
                                            "(CASE WHEN LV.CUOTAS != '' THEN LTRIM(RTRIM(SUBSTRING(LV.CUOTAS, (SELECT CHARINDEX('de', LV.CUOTAS)+2),LEN(LV.CUOTAS)))) ELSE 0 END) C_TOTALES,";
@@ -138,14 +138,14 @@ namespace EvbeLio.Rpt.CL
                                                         "L.CODNOMINA,\r\n" +
                                                         "C.CODCONCEPTO,\r\n" +
                                                         "C.CONCEPTO,\r\n" +
-                                                        (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer ? "CONVERT(VARCHAR, NOC.FECHAOCURRENCIA, 105) " : "TO_CHAR(NOC.FECHAOCURRENCIA,'dd-MM-yyyy')") + " FECHAINI,\r\n" +
+                                                        (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer ? "CONVERT(VARCHAR, NOC.FECHAOCURRENCIA, 105) " : "TO_CHAR(NOC.FECHAOCURRENCIA,'dd-MM-yyyy')") + " FECHAINI,\r\n" +
                                                         "(CASE WHEN L.VALORTOTAL IS NOT NULL THEN L.VALORTOTAL ELSE L.VALOR END ) VALORTOTAL,"
                                                         ;
 
                 // This second SELECT must return the same columns in the same order as the first,
                 // because the reader accesses them by position. UNION ALL keeps duplicate rows.
                 // Occasional items report their occurrence date in the FECHAINI column.
-                if (Motor.Certificado.TipoBD == EnumTipoBD.SQLServer)
+                if (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer)
                     cm.CommandText += " (CASE WHEN LV.CUOTAS != '' THEN LTRIM(RTRIM(SUBSTRING(LV.CUOTAS,0,(SELECT CHARINDEX('de', LV.CUOTAS))))) ELSE 0 END) C_CANCELADAS,\r\n" +
                                            "(CASE WHEN LV.CUOTAS != '' THEN CONVERT(NUMERIC, LTRIM(RTRIM(SUBSTRING(LV.CUOTAS, (SELECT CHARINDEX('de', LV.CUOTAS) + 2), LEN(LV.CUOTAS))))) - CONVERT(NUMERIC, LTRIM(RTRIM(SUBSTRING(LV.CUOTAS, 0, (SELECT CHARINDEX('de', LV.CUOTAS)))))) ELSE 0 END) C_PENDIENTES,\r\n" +
                                            "(CASE WHEN LV.CUOTAS != '' THEN LTRIM(RTRIM(SUBSTRING(LV.CUOTAS, (SELECT CHARINDEX('de', LV.CUOTAS)+2),LEN(LV.CUOTAS)))) ELSE 0 END) C_TOTALES,";
@@ -252,7 +252,7 @@ namespace EvbeLio.Rpt.CL
                 // without its file.
                 prcHerramientas.TerminarGeneracionArchivo();
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
-                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Finalizada, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             }
             catch (Exception ex)
@@ -280,7 +280,7 @@ namespace EvbeLio.Rpt.CL
             this.bCterEspeciales = CterEspeciales;
             this.bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(pCodPeticion, EVROLIN.HG.BD.enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(pCodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         

@@ -109,7 +109,7 @@ namespace EvbeLio.Rpt.CL
             // declaración de linea archivo detalle
             System.Text.StringBuilder sbLinea1 = new System.Text.StringBuilder();
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Archivos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Archivos...");
             try
             {
                 // The using block assigns the cnBD field and disposes the connection at the end of
@@ -192,7 +192,7 @@ namespace EvbeLio.Rpt.CL
                                 // Status is written on the first row and every 500th. For example,
                                 // 1,200 rows give updates at rows 1, 500 and 1000.
                                 if (iRegistro == 1 || iRegistro % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Maestra...");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Maestra...");
                                 sbLinea.Clear();
                                 // Every value is followed by the separator, so each line ends with
                                 // a trailing comma. A DBNull from the reader concatenates as an
@@ -301,7 +301,7 @@ namespace EvbeLio.Rpt.CL
                             // This unconditional update marks the start of the detail phase,
                             // because the shared counter is already past 1 when the detail loop
                             // begins.
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Detalle...");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                             while (rdDetalle.Read())
                             {
                                 iRegistro++;
@@ -310,7 +310,7 @@ namespace EvbeLio.Rpt.CL
                                 // detail row is 1201, so the "== 1" test never fires here and
                                 // updates come at rows 1500, 2000 and so on.
                                 if (iRegistro == 1 || iRegistro % 500 == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Generando Detalle...");
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Generando Detalle...");
                                 sbLinea1.Clear();
                                 sbLinea1.Append(rdDetalle.GetValue(0) + sSeparadorColumnas);
                                 sbLinea1.Append(rdDetalle.GetValue(1) + sSeparadorColumnas);
@@ -365,7 +365,7 @@ namespace EvbeLio.Rpt.CL
         {
             // Both deletes run on one connection, and the request is marked Terminado when they
             // finish. In the process path, LlenarTablas then sets it back to Procesando.
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Examinando Datos...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Examinando Datos...");
             try
             {
                 using (cnBD = Motor.CrearConnection())
@@ -416,14 +416,14 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void LlenarTablas()
         {
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tablas...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tablas...");
 
             try
             {
                 using (cnBD = Motor.CrearConnection())
                 {
                     // Inserción Maestra
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Maestra...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Maestra...");
                     using (IDbCommand oCmdMNomina = Motor.CrearCommand(cnBD))
                     {
                         // This uses the same selection and columns as the master query in
@@ -490,7 +490,7 @@ namespace EvbeLio.Rpt.CL
 
                     }
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Insertando en Tabla Detalle...");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando en Tabla Detalle...");
 
                     //Nomina Detallada
                     using (IDbCommand oCmdDNomina = Motor.CrearCommand(cnBD))
@@ -600,7 +600,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
 
             //Iniciando
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

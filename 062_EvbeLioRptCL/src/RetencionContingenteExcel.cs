@@ -48,7 +48,7 @@ namespace EvbeLio.Rpt.CL {
 			decimal dContador = 0;
 			try {
 
-				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 				
 				using (cnBD = Motor.CrearConnection()) {
 					sFormato = oPeticionReporte.Formato;
@@ -85,7 +85,7 @@ namespace EvbeLio.Rpt.CL {
 
 					using (IDbCommand cmdTransaccionFuente = Motor.CrearCommand(cnBD)) {
 
-						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso...");
+						bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso...");
 
 						// The inner SELECT DISTINCT collapses identical detail rows before the
 						// outer SUM. Two rows that are equal in every column are therefore added
@@ -205,7 +205,7 @@ namespace EvbeLio.Rpt.CL {
 
 								//Validacion para mostrar el conteo de los registros al usuario final
 								if (dContador == 1 || dContador % 500 == 0)
-									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Fila: " + dContador.ToString());
+									bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + dContador.ToString());
 
 								
 								sbLinea.Append(dr.GetValue(dr.GetOrdinal("NUMVINCULACION")).ToString() + sSeparador);
@@ -256,13 +256,13 @@ namespace EvbeLio.Rpt.CL {
 							prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
 						}
 					}
-					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoConExitoso, "Archivo Terminado");
+					bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 				}//USING CONNECTION
 
 
 			} catch (Exception ex) {
 				UtilHG.EventoCatch(ex);
-				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.TerminadoFallido, ex.ToString());
+				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
 			}//CATCH
 			finally {
 				if (this.cnBD.State == ConnectionState.Open)
@@ -283,7 +283,7 @@ namespace EvbeLio.Rpt.CL {
 
 			bdPeticion = new PeticionBD(this.Motor);
 			oPeticionReporte = (PeticionReporte)EVROLIN.HG.Comun.Xml.Deserializar(typeof(PeticionReporte), ParamXML);
-			this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+			this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
 		}
 

@@ -255,7 +255,7 @@ namespace EvbeLio.Rpt.CL
             _cteresEspeciales = cteresEspeciales;
             _archivoBase = archivoBase;
             _bdPeticion = new PeticionBD(Motor);
-            _bdPeticion.CambiarEstado(codPeticion, enumPeticionEstado.Trabajando, "Iniciando...");
+            _bdPeticion.CambiarEstado(codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Returns zero-based parameter index of PeticionReporte/Params. The XML is reparsed on

@@ -542,7 +542,7 @@ namespace EvbeLio.Rpt.CL
                                     // Progress is written on the first row and then on every 500th
                                     // (1, 500, 1000, ...), which limits status writes on large
                                     // files.
-                                    if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
+                                    if (dFila == 1 || dFila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + dFila.ToString());
 
                                     if (iTipo == 1)
                                     {
@@ -590,7 +590,7 @@ namespace EvbeLio.Rpt.CL
                                     prcHerramientas.TerminarGeneracionArchivo();
                                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT", null);
                                 }
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                             }                          
                         }
                     }
@@ -679,7 +679,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.En_Proceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

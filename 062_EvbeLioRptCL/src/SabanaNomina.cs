@@ -607,10 +607,10 @@ namespace EvbeLio.Rpt.CL
 
                                 // Status messages follow the steps: the file is finished, then
                                 // inserted, then marked finished.
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Termina Generacion de Archivo");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                                 oHRpt.TerminarGeneracionArchivo();
 
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Insertando Archivo");
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Insertando Archivo");
                                 // XLSX converts the tab-separated text to a sheet named "Datos".
                                 // Any other format attaches the text as "txt".
                                 if (sFormato.ToUpper() == "XLSX")
@@ -657,7 +657,7 @@ namespace EvbeLio.Rpt.CL
 
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // The request parameters are read from this deserialized request by index in every
             // other method.

@@ -688,14 +688,14 @@ namespace EvbeLio.Rpt.CL
 
                                 oHR.EscribirLinea(cad, true, false, 0);
 
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Gestionando Usuarios" + j.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Gestionando Usuarios" + j.ToString());
                             }
 
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                             oHR.TerminarGeneracionArchivo();
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                             oHR.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
-                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completado, "Archivo Terminado");
+                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                         }
 
@@ -705,11 +705,11 @@ namespace EvbeLio.Rpt.CL
                 }         
                 catch (ApplicationException Ex)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Errado, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, Ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, Ex, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
                 catch (Exception Ex)
                 {
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Errado, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, Ex, sModulo, sEspacioNombres + "." + sNombreClase));
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, Ex, sModulo, sEspacioNombres + "." + sNombreClase));
                 }
 
                 finally
@@ -733,7 +733,7 @@ namespace EvbeLio.Rpt.CL
 
             bdPeticion = new PeticionBD(Motor);
 
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
 

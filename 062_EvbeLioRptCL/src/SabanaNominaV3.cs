@@ -668,25 +668,25 @@ namespace EvbeLio.Rpt.CL
                                     hr.EscribirLinea(sb, true, false, 0);
                                     // Status is updated after every line written, with the running
                                     // count.
-                                    bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.WARNING, "Gestionando Usuarios" + ContadorRegistros.ToString());
+                                    bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Gestionando Usuarios" + ContadorRegistros.ToString());
                                 }
                                 // The file is closed before it is stored; FIN is set only after
                                 // storing.
-                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.WARNING, "Termina Generacion de Archivo");
+                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                                 hr.TerminarGeneracionArchivo();
-                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.WARNING, "Inserta Archivo");
+                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                                 hr.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
-                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.FIN, "Archivo Terminado");
+                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                             }
                         }
                     }
                     catch (ApplicationException x)
                     {
-                        bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.ERROR, UtilHGPrc.EventoCatch(Motor, x, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, x, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     catch (Exception x)
                     {
-                        bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.ERROR, UtilHGPrc.EventoCatch(Motor, x, sModulo, sEspacioNombres + "." + sNombreClase));
+                        bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Error, UtilHGPrc.EventoCatch(Motor, x, sModulo, sEspacioNombres + "." + sNombreClase));
                     }
                     finally
                     {
@@ -707,7 +707,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.WARNING, "Iniciando...");
+            bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
         }
 

@@ -461,12 +461,12 @@ namespace EvbeLio.Rpt.CL
                         // with the request. The request becomes AConsultar only after the insert
                         // returns, so a failure in either step leaves it marked with errors
                         // instead of ready to query.
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         prcHerramientas.TerminarGeneracionArchivo();
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
-                        prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion);
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
+                        prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT");
                         //-------
-                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.AConsultar, "Archivo Terminado");
+                        bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                     }
                 }
@@ -477,7 +477,7 @@ namespace EvbeLio.Rpt.CL
                 // request is marked Errores with the full exception text and is not rethrown, so
                 // the caller sees a normal return.
                 UtilHG.EventoCatch(e);
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Errores, e.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, e.ToString());
             }
             finally
             {
@@ -499,7 +499,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             //Capturamos el objeto de comunicacion por medio del XML de Parametros
             oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
 

@@ -390,12 +390,12 @@ namespace EvbeLio.Rpt.CL
                         // Order matters: the file is closed before it is stored, and the request
                         // is marked Terminado only after InsertarArchivoPlano returns. Any
                         // exception before that point leaves the request in Error instead.
-                        bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Ejecucion, "Termina Generacion de Archivo");                            
+                        bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Termina Generacion de Archivo");                            
                         prcHerramientas.TerminarGeneracionArchivo();                            
                         #endregion
                             
                         #region Inserar Archivo
-                        bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Ejecucion, "Inserta Archivo");                            
+                        bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Inserta Archivo");                            
                         this.prcHerramientas.InsertarArchivoPlano(bArchivoBase, this.CodPeticion, "txt", null);                            
                         bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Terminado");                            
                         #endregion
@@ -445,7 +445,7 @@ namespace EvbeLio.Rpt.CL
             this.bdPeticion = new EVROLIN.HG.BD.PeticionBD(this.Motor);
             // The state change happens before deserialization, so a request shows as started even
             // when its XML cannot be read.
-            this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Ejecucion, "Iniciando...");
+            this.bdPeticion.CambiarEstado(this.CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
             this.oPeticionReporte = (EVROLIN.HG.Comun.PeticionReporte)EVROLIN.HG.Comun.Xml.Deserializar(typeof(EVROLIN.HG.Comun.PeticionReporte), ParamXML);
         }
     }

@@ -6,13 +6,13 @@ using System.Xml;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Linq;
-using EvbeLio.CL.Properties;
-using EvbeLio.CL.Rpt_Sabanas;
+// using EvbeLio.CL.Properties; (no part declares this namespace)
+// using EvbeLio.CL.Rpt_Sabanas; (no part declares this namespace)
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.ExportarExcel;
+// using EVROLIN.HG.Proceso.ExportarExcel; (no part declares this namespace)
 
 namespace EvbeLio.Rpt.CL
 {
@@ -572,13 +572,13 @@ namespace EvbeLio.Rpt.CL
                         }
 
                         //termina la Escritura
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                         // The order is: close the file, store it, then mark the request Terminado.
                         // Terminado is set only after InsertarArchivoPlano returns, so a failure
                         // in either step leaves the request in Error.
                         prcHerramientas.TerminarGeneracionArchivo();
                         //Inserta el Archivo
-                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "Inserta Archivo");
+                        bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Inserta Archivo");
                         prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt");
 
 
@@ -625,7 +625,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         /// <summary>

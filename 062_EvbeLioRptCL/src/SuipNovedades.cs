@@ -6,9 +6,9 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Modelo;
-using EvbeLio.CL.Modelo.Models.SuipNovedades;
-using EvbeLio.CL.Modelo.Modelo;
-using EvbeLio.HG.Modelo.Modelo;
+// using EvbeLio.CL.Modelo.Models.SuipNovedades; (no part declares this namespace)
+// using EvbeLio.CL.Modelo.Modelo; (no part declares this namespace)
+// using EvbeLio.HG.Modelo.Modelo; (no part declares this namespace)
 using static EVROLIN.HG.BD.UtilRptBD;
 
 namespace EvbeLio.Rpt.CL
@@ -155,7 +155,7 @@ namespace EvbeLio.Rpt.CL
                                 // (1, 500, 1000...), which limits database writes on large
                                 // results.
                                 if ((iRegistro == 1) || (iRegistro % 500) == 0)
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "En Proceso Detalle - Fila: " + iRegistro.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iRegistro.ToString());
 
                                 // Column 15 is null when there is no PRICO novelty, and the field
                                 // is then written empty. Otherwise the value is round-tripped
@@ -235,7 +235,7 @@ namespace EvbeLio.Rpt.CL
                     // this succeeds; any exception leads to the Error status instead.
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "TXT",null);
 
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -268,7 +268,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Returns the Param at position iIndex under PeticionReporte/Params. Positions used are 0

@@ -244,7 +244,7 @@ namespace EvbeLio.Rpt.CL
                                 decinum++;
                                 // Progress is written for every row, so the request state shows
                                 // how many rows have been processed.
-                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + decinum.ToString());                                
+                                bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + decinum.ToString());                                
 
                                 // These casts unbox the reader values as decimal. A provider that
                                 // returns another numeric type for these columns throws
@@ -344,7 +344,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
         #endregion

@@ -281,7 +281,7 @@ namespace EvbeLio.Rpt.CL
                                     Contador += 1;
 
                                     // Cambiamos el estado de la Petición
-                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + Contador.ToString());
+                                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + Contador.ToString());
 
                                     // The period comes back as year then month. For example,
                                     // "202403" splits into "2024" and "03". Whatever follows the
@@ -403,19 +403,19 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // Cambiamos el estado de la Petición
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                     // Generation is ended before the file is inserted and before the request is
                     // marked Generado.
                     prcHerramientas.TerminarGeneracionArchivo();
 
                     // Cambiamos el estado de la Petición
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
 
                     // Cambiamos el estado de la Petición
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Generado, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (Exception ex)
@@ -540,7 +540,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
 
             // Cambiamos el estado de la Petición
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

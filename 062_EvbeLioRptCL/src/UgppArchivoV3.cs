@@ -357,7 +357,7 @@ namespace EvbeLio.Rpt.CL
                                         // The first detail row is read before the loop, so it is
                                         // not counted.
                                         if (RecNum == 1 || (RecNum % 500 == 0))
-                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + RecNum.ToString());
+                                            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + RecNum.ToString());
 
                                         liquidacionC = drDatos.GetValue(0).ToString() + "-" + drDatos.GetValue(2).ToString() + "-" + drDatos.GetValue(20).ToString() + "-" + drDatos.GetValue(21).ToString();
 
@@ -553,17 +553,17 @@ namespace EvbeLio.Rpt.CL
 
 
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
 
                 // Order kept: terminate, insert, then mark the request Finalizado. It reaches
                 // Finalizado only if InsertarArchivoPlano returns without throwing.
                 prcHerramientas.TerminarGeneracionArchivo();
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
 
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }
             }
@@ -831,7 +831,7 @@ namespace EvbeLio.Rpt.CL
             bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

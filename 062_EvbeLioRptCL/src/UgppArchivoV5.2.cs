@@ -61,7 +61,7 @@ namespace EvbeLio.Rpt.CL
 
                 // Returns the path of the file being generated. The same path is opened as a
                 // workbook below and later stored with the request.
-                string cArchivo = prcHerramientas.inicializarGeneracionArchivo("UgppArchivoV5", enumTipoArchivo.TiposUGPP);
+                string cArchivo = prcHerramientas.inicializarGeneracionArchivo("UgppArchivoV5", enumTipoArchivo.xlsx);
                 #region Carga datos
 
                 #region Carga Datos Empresa
@@ -692,7 +692,7 @@ namespace EvbeLio.Rpt.CL
 
                 // The request moves to EnProceso only after all four lists are loaded, so a query
                 // failure goes straight from the previous state to Error.
-                bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "En Proceso archivo: UgppArchivo");
+                bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso archivo: UgppArchivo");
 
                 // Opens the file prepared at cArchivo and selects its "Datos" sheet, so that file
                 // must already contain a sheet with that name.
@@ -733,11 +733,11 @@ namespace EvbeLio.Rpt.CL
                 // The order of these steps matters. Generation is closed, the file is stored, and
                 // only then is the request marked Exitoso, so a failure while storing leaves it in
                 // Error instead.
-                bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 prcHerramientas.TerminarGeneracionArchivo();
                 prcHerramientas.InsertarArchivo(_archivoBase, _codPeticion, cArchivo);
 
-                bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.Exitoso, "Archivo Terminado");
+                bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (ApplicationException ex)
             {

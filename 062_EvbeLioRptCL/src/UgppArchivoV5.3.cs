@@ -6,6 +6,7 @@ using System.Linq;
 
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Drawing;
+using Color = System.Drawing.Color;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
@@ -21,11 +22,8 @@ namespace EvbeLio.Rpt.CL
     /// detail starts at row 11. SLDocument writes to its currently selected worksheet, so the
     /// caller must select the target sheet before each call.
     /// </summary>
-    public class UgppArchivoV5 : BaseBD, IArchivosPLanos
+    public partial class UgppArchivoV5 : BaseBD, IArchivosPLanos
     {
-
-        List<InfoDatosAportante_M> _InfoDatosAportanteLista;
-        List<InfoDatosEmpresa_M> _InfoDatosEmpresa_M;
 
         #region REPORTE UGPP_ARCHIVO V5 APORTE
         /// <summary>

@@ -46,7 +46,7 @@ namespace EvbeLio.Rpt.CL
             bdPeticion = new PeticionBD(Motor);
             // The request is marked in progress before any parameter is read or any file is
             // generated.
-            bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.EN_PROCESO, "Iniciando...");
+            bdPeticion.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         #endregion
 

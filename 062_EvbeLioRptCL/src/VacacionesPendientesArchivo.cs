@@ -159,7 +159,7 @@ namespace EvbeLio.Rpt.CL
                             iFila++;
                             // With 1200 rows, the status is updated at rows 1, 500 and 1000.
                             if (iFila == 1 || iFila % 500 == 0)
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Activa, "En Proceso Detalle - Fila: " + iFila.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iFila.ToString());
                             linea.Clear();
                             // Reader indexes follow the SELECT column order. Indexes 3, 6 and 9
                             // (employee, contracting level and calendar codes) are skipped, so
@@ -187,15 +187,15 @@ namespace EvbeLio.Rpt.CL
                     }
                 }
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Activa, "Termina Generacion de Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                 // The file is finished before InsertarArchivoPlano stores it as CSV. A status
                 // message is set before each step.
                 prcHerramientas.TerminarGeneracionArchivo();
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Activa, "Inserta Archivo");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                 prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV", null);
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Completada, "Archivo Terminado");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (Exception ex)
             {
@@ -220,7 +220,7 @@ namespace EvbeLio.Rpt.CL
             bCterEspeciales = CterEspeciales;
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Activa, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
         /// <summary>
         /// Reads the Param at position iIndex under PeticionReporte/Params, parsing the XML again

@@ -74,7 +74,7 @@ namespace EvbeLio.Rpt.CL
                         // uses ||. Keep the selected column order identical, because rows are read
                         // by index. Rows are grouped by cost center, then employee, with the
                         // newest period first.
-                        if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer)
+                        if (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlClient)
                             cmBD.CommandText =
                                 @"SELECT
                                                         EV.EMPLEADO,
@@ -119,7 +119,7 @@ namespace EvbeLio.Rpt.CL
                                                             )
                                                             AND VID.CODCENTROCOSTO LIKE  " + Motor.CrearParam(cmBD, "CentroCosto") + " " + Motor.Sql.Concat() + @" '%'
                                                             ORDER BY CC.CODCENTROCOSTO, EV.EMPLEADO, VD.FECHAINI DESC";
-                        else if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle)
+                        else if (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient)
                             cmBD.CommandText = @"SELECT
                                                         EV.EMPLEADO,
                                                         E.NUMDOCUMENTO,
@@ -207,7 +207,7 @@ namespace EvbeLio.Rpt.CL
                                 fila = fila + 1;
                                 // Progress is recorded at row 1 and then every 500th row (500,
                                 // 1000, ...), which limits status writes on large reports.
-                                if (fila == 1 || fila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + fila.ToString());
+                                if (fila == 1 || fila % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila.ToString());
 
                                 // One builder is reused for every row, and clearing it keeps the
                                 // previous row's fields out of the next line.
@@ -238,11 +238,11 @@ namespace EvbeLio.Rpt.CL
                     // The file must be finished before it is inserted. The request is marked
                     // Terminada only after the insert succeeds, so a failed insert ends in the
                     // Error state.
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Termina Generacion de Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Inserta Archivo");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Inserta Archivo");
                     prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "CSV");
-                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
 
@@ -277,7 +277,7 @@ namespace EvbeLio.Rpt.CL
             // Inicializar must run before Ejecutar, because it supplies the parameter XML and the
             // request code that every status change uses.
             bdPeticion = new PeticionBD(Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
         }
 

@@ -105,7 +105,7 @@ namespace EvbeLio.Rpt.CL.TestPlanosHumano
                     CodGrupoProcedencia = long.Parse(sCodGrupoProcedencia);
                 string paramNro = this.ResultadoParametro(7).ToString();
 
-                string paramCC_Neto = Motor.LeerConfiguracion(6108);
+                string paramCC_Neto = Motor.LeerConfiguracion(6108, "");
 
 
                 // The connection is held in a field so that the finally block can still reach it.
@@ -113,7 +113,7 @@ namespace EvbeLio.Rpt.CL.TestPlanosHumano
                 {
                 cnBD.Open();
 
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle");
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle");
 
 
                 using (IDbCommand cmd = this.Motor.CrearCommand(cnBD))
@@ -827,7 +827,7 @@ namespace EvbeLio.Rpt.CL.TestPlanosHumano
                             // Progress is written on the first row and then on every 500th (1,
                             // 500, 1000, ...), which keeps status writes few on large files.
                             if (iContador == 1 || iContador % 500 == 0) //Nro de Registros
-                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "En Proceso Detalle " + iContador.ToString());
+                                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle " + iContador.ToString());
                             
                             
                             CadenaArchivo.Clear();
@@ -865,7 +865,7 @@ namespace EvbeLio.Rpt.CL.TestPlanosHumano
             {
                 UtilHG.EventoCatch(ex);
                 // The full exception text, stack trace included, is stored as the status message.
-                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Con_Error, ex.ToString());
+                bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {
@@ -889,7 +889,7 @@ namespace EvbeLio.Rpt.CL.TestPlanosHumano
             this.bArchivoBase = ArchivoBase;
 
             bdPeticion = new PeticionBD(this.Motor);
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.En_Proceso, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
 
             this.oPeticionReporte = (PeticionReporte)Xml.Deserializar(typeof(PeticionReporte), ParamXML);
