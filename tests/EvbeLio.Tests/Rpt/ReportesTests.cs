@@ -1,0 +1,86 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using EVROLIN.HG.BD;
+using EVROLIN.HG.Proceso;
+using Xunit;
+
+namespace EvbeLio.Tests.Rpt
+{
+    // Parts 050 (EvbeLio.Rpt.HG), 042 (EvbeLio.Rpt.PP) and 062 (EvbeLio.Rpt.CL): the report classes that the EP
+    // creates by name for AP5/PR5/AP3 and GC requests, and rules their flat files rest on.
+    public class ReportesTests
+    {
+        // The EP's CrearObjetoReporte takes "EvbeLio.Rpt." + Modulo + "." + Tipo from the loaded library and creates it with
+        // (Motor), public or not. Creating one here would reach PeticionBD's EF6 context, which needs .NET Framework, so the
+        // tests check what that lookup rests on: the name, the contract and the constructor.
+        private static readonly BindingFlags Constructores = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        private static IEnumerable<Type> TiposLibreria()
+        {
+            try { return typeof(Motor).Assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { return ex.Types.Where(t => t != null); }
+        }
+
+        private static bool EsReporte(Type t)
+        {
+            try
+            {
+                return !t.IsNested && t.Namespace != null && t.Namespace.StartsWith("EvbeLio.Rpt.") && !t.IsAbstract
+                       && (typeof(IArchivosPLanos).IsAssignableFrom(t) || typeof(IArchivosPLanosGestorConsulta).IsAssignableFrom(t));
+            }
+            catch (TypeLoadException) { return false; } // web types of the library that .NET 10 cannot load
+        }
+
+        [Theory]
+        [InlineData("HG", "ExportarFiltro", typeof(IArchivosPLanos))]                   // what 058's ExportarFiltroPrc queues (AP5)
+        [InlineData("HG", "SQLDinamico", typeof(IArchivosPLanos))]
+        [InlineData("HG", "GestorConsulta", typeof(IArchivosPLanosGestorConsulta))]     // GC requests
+        [InlineData("PP", "DistribucionAreas", typeof(IArchivosPLanos))]
+        [InlineData("CL", "UgppArchivoV5", typeof(IArchivosPLanos))]                    // five pieces in one class
+        [InlineData("CL", "ArchivoMovimientoContableObrifen", typeof(IArchivosPLanos))] // three pieces in one class
+        [InlineData("CL.TestPlanosHumano", "ArchivoVeltenexV2", typeof(IArchivosPLanos))] // internal class
+        public void La_peticion_nombra_un_reporte_que_el_EP_puede_crear(string modulo, string tipo, Type contrato)
+        {
+            Type reporte = typeof(Motor).Assembly.GetType("EvbeLio.Rpt." + modulo + "." + tipo);
+
+            Assert.NotNull(reporte);
+            Assert.True(contrato.IsAssignableFrom(reporte));
+            Assert.NotNull(reporte.GetConstructor(Constructores, null, new[] { typeof(Motor) }, null));
+        }
+
+        [Fact]
+        public void Cada_reporte_Rpt_de_la_libreria_tiene_su_constructor_Motor()
+        {
+            var reportes = TiposLibreria().Where(EsReporte).ToList();
+            Assert.True(reportes.Count > 300, reportes.Count.ToString());
+
+            Assert.Empty(reportes.Where(t => t.GetConstructor(Constructores, null, new[] { typeof(Motor) }, null) == null).Select(t => t.FullName));
+        }
+
+        [Theory]
+        [InlineData("Peña, José", "Pena  Jos ")] // ñ to n, comma and any character above 127 to a space
+        [InlineData("MUÑOZ", "MUNOZ")]
+        [InlineData("CALLE 10 # 5-20", "CALLE 10 # 5-20")]
+        public void El_archivo_de_inscripcion_Bancolombia_limpia_los_caracteres_especiales(string texto, string esperado)
+        {
+            // Built without its constructor (see above); the rule uses no field.
+            var reporte = (EvbeLio.Rpt.CL.ArchivoInscripcionCuentasBancolombia)RuntimeHelpers.GetUninitializedObject(typeof(EvbeLio.Rpt.CL.ArchivoInscripcionCuentasBancolombia));
+
+            Assert.Equal(esperado, reporte.ReemplazarCaracteresEspeciales(new StringBuilder(texto)).ToString());
+        }
+
+        [Theory]
+        [InlineData("ABCDEFGHIJ", 8, "ABCDEFGH", "CDEFGHIJ")]
+        [InlineData("510505", 4, "5105", "0505")]
+        [InlineData("05", 4, "05", "05")]        // shorter than the length: left whole
+        [InlineData(null, 4, null, null)]
+        public void La_interfaz_Epicor_corta_campos_al_largo_y_toma_los_ultimos(string valor, int largo, string primeros, string ultimos)
+        {
+            var reporte = (EvbeLio.Rpt.CL.InterfazContableEpicorAnticipo)RuntimeHelpers.GetUninitializedObject(typeof(EvbeLio.Rpt.CL.InterfazContableEpicorAnticipo));
+
+            Assert.Equal(primeros, reporte.LimitarCaracteres(valor, largo));
+            Assert.Equal(ultimos, reporte.SubstraerUltimosCaracteres(valor, largo));
+        }
+    }
+}
