@@ -82,5 +82,28 @@ namespace EvbeLio.Tests.Rpt
             Assert.Equal(primeros, reporte.LimitarCaracteres(valor, largo));
             Assert.Equal(ultimos, reporte.SubstraerUltimosCaracteres(valor, largo));
         }
+
+        [Theory]
+        [InlineData(0, "SELECT CODEMPLEADO FROM EMPLEADO_TH")]
+        [InlineData(1, "2024-03-31")] // type F is read as a yyyy/MM/dd date
+        public void ExportarFiltro_lee_los_parametros_de_la_peticion_que_deja_el_filtro_web(int posicion, string esperado)
+        {
+            // The XML as 058's ExportarFiltroPrc writes it for the AP5 request.
+            var peticion = new EVROLIN.HG.Comun.PeticionReporte
+            {
+                Params = new List<EVROLIN.HG.Comun.PeticionReporte.Param>
+                {
+                    new EVROLIN.HG.Comun.PeticionReporte.Param { Cod = 1, TipoDato = "T", Valor = "SELECT CODEMPLEADO FROM EMPLEADO_TH" },
+                    new EVROLIN.HG.Comun.PeticionReporte.Param { Cod = 2, TipoDato = "F", Valor = "2024/03/31" }
+                }
+            };
+            Type tipo = typeof(EvbeLio.Rpt.HG.ExportarFiltro);
+            object reporte = RuntimeHelpers.GetUninitializedObject(tipo);
+            tipo.GetField("sParamXML", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reporte, EVROLIN.HG.Comun.Xml.Serializar(peticion));
+
+            object valor = tipo.GetMethod("ResultadoParametro", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(reporte, new object[] { posicion });
+
+            Assert.Equal(esperado, valor is DateTime fecha ? fecha.ToString("yyyy-MM-dd") : valor);
+        }
     }
 }
