@@ -8,12 +8,8 @@ namespace EvbeLio.Tests.EOWeb
     /// The EO screens (015) through the site, with the HG fixture's host and probe page (the screens need the host page
     /// and a signed-in session, which need the database).
     /// </summary>
-    /// <summary>Runs alone, after the parallel classes, so that its host does not meet the HG tests' host on the same port.</summary>
-    [CollectionDefinition("SitioEO", DisableParallelization = true)]
-    public class SitioEOColeccion { }
-
-    [Collection("SitioEO")]
-    public class ControlesEOTests : IClassFixture<SitioHG>
+    [Collection("SitioHG")]
+    public class ControlesEOTests
     {
         readonly SitioHG sitio;
         public ControlesEOTests(SitioHG sitio) { this.sitio = sitio; }

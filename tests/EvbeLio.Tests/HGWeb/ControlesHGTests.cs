@@ -82,7 +82,12 @@ protected void Page_Load(object s, EventArgs e) {
 </script>";
     }
 
-    public class ControlesHGTests : IClassFixture<SitioHG>
+    /// <summary>One host for every class that tests screens through the site (its port is fixed).</summary>
+    [CollectionDefinition("SitioHG")]
+    public class SitioHGColeccion : ICollectionFixture<SitioHG> { }
+
+    [Collection("SitioHG")]
+    public class ControlesHGTests
     {
         readonly SitioHG sitio;
         public ControlesHGTests(SitioHG sitio) { this.sitio = sitio; }
