@@ -146,7 +146,7 @@ namespace EvbeLio.BS.Web
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 this.lblMensajes.Text = ex.Message;
             }
         }
@@ -175,7 +175,7 @@ namespace EvbeLio.BS.Web
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 this.lblMensajes.Text = ex.Message;
             }
         }

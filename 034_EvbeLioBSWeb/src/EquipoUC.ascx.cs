@@ -120,7 +120,7 @@ namespace EvbeLio.BS.Web
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 this.lblMensajes.Text = ex.Message;
             }
         }
@@ -183,7 +183,7 @@ namespace EvbeLio.BS.Web
                 }
                 catch (Exception ex)
                 {
-                    HG.Comun.UtilHG.EventoCatch(ex);
+                    EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                     this.lblMensajes.Text = ex.Message;
                 }
             }

@@ -71,7 +71,7 @@ namespace EvbeLio.BS.Web
                 }
                 catch (Exception ex)
                 {
-                    HG.Comun.UtilHG.EventoCatch(ex);
+                    EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                     this.lblMensajes.Text = ex.Message;
                 }
             }
@@ -176,7 +176,7 @@ namespace EvbeLio.BS.Web
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 lblMensajes.Text = ex.Message;
             }
         }
@@ -207,7 +207,7 @@ namespace EvbeLio.BS.Web
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 this.lblMensajes.Text = ex.Message;
             }
 
@@ -233,7 +233,7 @@ namespace EvbeLio.BS.Web
                 }
                 catch (Exception ex)
                 {
-                    HG.Comun.UtilHG.EventoCatch(ex);
+                    EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                     lblMensajes.Text = ex.Message;
                 }
             }

@@ -29,6 +29,15 @@ namespace EVROLIN.HG.Comun
         Error = ERROR,
         Interrogacion = 5,
         Cuerpo = 6,
-        Aplicacion = 7
+        Aplicacion = 7,
+        // names under which the module screens (034, 060, 054, 015, 028) report these same kinds
+        Informativo = INFORMACION,
+        INFO = INFORMACION,
+        Mensaje = INFORMACION,
+        Alerta = ADVERTENCIA,
+        Atencion = ADVERTENCIA,
+        Validacion = ADVERTENCIA,
+        Valida = ADVERTENCIA,
+        BASEDATOS = ERROR
     }
 }

@@ -16,6 +16,15 @@ namespace EVROLIN.HG.Web
         modo_Nuevo,
         Gestion,
         Insercion,
-        Registro
+        Registro,
+        // modes that 034's screens store in Session["Navegar"]
+        HijoTransaccionNuevo,
+        OpenResize100x100,
+        Flujo,
+        ModoInsercionFiltro,
+        Mantenimiento,
+        NavegarOrigen,
+        Session,
+        Limpiar
     }
 }
