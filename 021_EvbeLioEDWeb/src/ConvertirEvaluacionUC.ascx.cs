@@ -22,11 +22,11 @@ namespace EvbeLio.ED.Web
     {
         #region Atributos
 
-        HG.Motor Motor;
+        EVROLIN.HG.BD.Motor Motor;
         private EvaluacionDesempeno EvalucionDs;
         private EvaluacionBD EvaClase;
         private String sModo;
-        private HG.BuscarDescripcionEmpleado bsBuscarDescripcionEmpleado;
+        private EVROLIN.HG.BD.BuscarDescripcionEmpleado bsBuscarDescripcionEmpleado;
         private Decimal dCodEvaluacion, dCodEmpleado, dCodigo;
         private decimal ClaseEv;
         #endregion
@@ -223,8 +223,8 @@ namespace EvbeLio.ED.Web
         {
             // Motor is built from the session certificate on every request. Everything else in
             // Page_Load depends on it.
-            Motor = new HG.Motor((HG.Certificado)this.Page.Session["Certificado"]);
-            bsBuscarDescripcionEmpleado = new HG.BuscarDescripcionEmpleado(Motor);
+            Motor = new EVROLIN.HG.BD.Motor((EVROLIN.HG.BD.Certificado)this.Page.Session["Certificado"]);
+            bsBuscarDescripcionEmpleado = new EVROLIN.HG.BD.BuscarDescripcionEmpleado(Motor);
         }
 
         private void txtFechaCorte_TextChanged(object sender, System.EventArgs e)

@@ -151,7 +151,7 @@ namespace EvbeLio.ED.Web
 
 					var paramActualizacion = new ParamActualizacion(codEvaluacion, codEmpleados);
 				
-					var param = HG.Comun.Xml.Serializar(paramActualizacion);
+					var param = EVROLIN.HG.Comun.Xml.Serializar(paramActualizacion);
 
 					using (var procesoEstado = new ProcesoEstadoBD(_motor))
 					{

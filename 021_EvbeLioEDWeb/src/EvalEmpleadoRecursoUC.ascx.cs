@@ -83,7 +83,7 @@ namespace EvbeLio.ED.Web
             // the query string.
             if (!Page.IsPostBack)
             {
-                ActoAdministrativoLsSel LsCodActoAdministrativo = new ActoAdministrativoLsSel(Motor);
+                ActoAdministrativoLsSel LsCodActoAdministrativo = new ActoAdministrativoLsSel(Motor, false);
                 // The save step treats an item with an empty value as no administrative act and
                 // stores DBNull.
                 LsCodActoAdministrativo.AgregarItemNinguno = true;
@@ -197,7 +197,7 @@ namespace EvbeLio.ED.Web
                         if (!Fila.IsFechaActoAdministrativoNull())
                             txtFechaActoAdministrativo.Text = Fila.FechaActoAdministrativo.ToShortDateString();
                         if (!Fila.IsNumeroActoAdministrativoNull())
-                            txtNumeroActoAdministrativo.Text = Fila.NumeroActoAdministrativo;
+                            txtNumeroActoAdministrativo.Text = Fila.NumeroActoAdministrativo.ToString();
                         // Decision is read without a null test, so a null value ends in the catch
                         // below.
                         txtDecision.Text = Fila.Decision.ToString();
@@ -307,7 +307,7 @@ namespace EvbeLio.ED.Web
         /// </summary>
         private void CargaEvaluacionesEmpleado()
         {
-            EvaluacionLsSel oEvaluacionLsSel = new EvaluacionLsSel(Motor);
+            EvaluacionLsSel oEvaluacionLsSel = new EvaluacionLsSel(Motor, false);
             decimal dCodEmpleado;
             decimal.TryParse(txtCodEmpleado.Text, out dCodEmpleado);
             oEvaluacionLsSel.Condicion = "CodEmpleado=" + dCodEmpleado.ToString(CultureInfo.InvariantCulture);

@@ -254,7 +254,7 @@ namespace EvbeLio.ED.Web
         /// </summary>
         private void CargaEvaluacionesEmpleado()
         {
-            EvaluacionLsSel oEvaluacionLsSel = new EvaluacionLsSel(Motor);
+            EvaluacionLsSel oEvaluacionLsSel = new EvaluacionLsSel(Motor, false);
             decimal dCodEmpleado;
             decimal.TryParse(txtCodEmpleado.Text, out dCodEmpleado);
             oEvaluacionLsSel.Condicion = "CodEmpleado=" + dCodEmpleado.ToString(CultureInfo.InvariantCulture);

@@ -155,7 +155,7 @@ namespace EvbeLio.ED.Web
                         txtCodEvaluacion.Text = dConsecutivo.ToString() ?? "";
                         txtEvaluacion.Text = ldrFila.Evaluacion ?? "";
 
-                        if (ldrFila.EsVersionAnterior == 'S')
+                        if (ldrFila.EsVersionAnterior == "S")
                         {
                             chkVersionAnterior.Checked = true;
                         }

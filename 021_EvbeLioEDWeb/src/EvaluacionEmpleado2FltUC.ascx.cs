@@ -150,8 +150,8 @@ namespace EvbeLio.ED.Web
             // Evaluations of class 1 are excluded from the search. The same condition is used in
             // txtCodEvaluacion_TextChanged, so the two must stay in step.
             btnCodEvaluacion.Attributes.Add("onclick", BuscarEDJs.BuscarEvaluacionIl(" codevaluacionclase not in(1)", txtCodEvaluacion.ClientID, txtEvaluacion.ClientID));
-            this.Page.RegisterStartupScript("ConfirmarEliminar", HG.Web.Scripts.ConfirmarEliminar());
-            this.Page.RegisterStartupScript("ConfimarMensaje", HG.Web.Scripts.ConfirmarMensaje());
+            this.Page.RegisterStartupScript("ConfirmarEliminar", EVROLIN.HG.Web.Scripts.ConfirmarEliminar());
+            this.Page.RegisterStartupScript("ConfimarMensaje", EVROLIN.HG.Web.Scripts.ConfirmarMensaje());
             FiltroEstandarUC1.FiltroVistaManual = "EVALUACIONEMPLEADO_VUED";
 
             // The list is bound only on the first load. View state keeps its items across
@@ -297,7 +297,7 @@ namespace EvbeLio.ED.Web
 
                 if ((e.Item.Cells[13].Text == "A" && e.Item.Cells[14].Text == "V") || (e.Item.Cells[13].Text == "R" && e.Item.Cells[14].Text == "V"))
                 {
-                    btnEliminar.Attributes.Add("onclick", HG.Web.Scripts.ConfimarEliminarIl());
+                    btnEliminar.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarEliminarIl());
                     btnEliminar.Enabled = true;
                 }
             }
@@ -328,7 +328,7 @@ namespace EvbeLio.ED.Web
 
                     if (valCompetencias == 0 && valCalificados > 0 && validaEvaluaciones == 1)
                     {                        
-                        btnConvertirEvaluacion.Attributes.Add("onclick",HG.Web.Scripts.ConfimarMensajeIl("Desea Convertir en Semestral la Evaluación seleccionada?"));
+                        btnConvertirEvaluacion.Attributes.Add("onclick",EVROLIN.HG.Web.Scripts.ConfimarMensajeIl("Desea Convertir en Semestral la Evaluación seleccionada?"));
                         btnConvertirEvaluacion.Enabled = true;
                     }
                 }
@@ -346,11 +346,11 @@ namespace EvbeLio.ED.Web
                     if (valoralCodEvaluacionClase == 2 && valoralCodEvaluacionTipo == 5)
                     {
                         LinkButton btnAnularEvaluacionPorHorasEvDesempeno = (LinkButton)e.Item.Cells[5].FindControl("cmdAnular");
-                        btnAnularEvaluacionPorHorasEvDesempeno.Attributes.Add("onclick", HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la anulación? esta acción no es reversible"));
+                        btnAnularEvaluacionPorHorasEvDesempeno.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la anulación? esta acción no es reversible"));
 
                         // The variable is reused to wire the Actualizar button.
                         btnAnularEvaluacionPorHorasEvDesempeno = (LinkButton)e.Item.Cells[5].FindControl("cmdActualizar");
-                        btnAnularEvaluacionPorHorasEvDesempeno.Attributes.Add("onclick", HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la actualización? el proceso no es reversible"));
+                        btnAnularEvaluacionPorHorasEvDesempeno.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la actualización? el proceso no es reversible"));
 
                         e.Item.Cells[3].Enabled = true;
                         e.Item.Cells[4].Enabled = true;
@@ -412,7 +412,7 @@ namespace EvbeLio.ED.Web
                     || (e.Row.Cells[FiltroEstandarUC1.ObtenerPosicionCamposReservados("ESTADO")].Text == "R"
                         && e.Row.Cells[FiltroEstandarUC1.ObtenerPosicionCamposReservados("ESTADOEE")].Text == "V"))
                 {
-                    btnEliminar.Attributes.Add("onclick", HG.Web.Scripts.ConfimarEliminarIl());
+                    btnEliminar.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarEliminarIl());
                     btnEliminar.Enabled = true;
                 }
 
@@ -452,10 +452,10 @@ namespace EvbeLio.ED.Web
                     if (valoralCodEvaluacionClase == 2 && valoralCodEvaluacionTipo == 5)
                     {
                         btnConsultarPersonalizado.Enabled = true;
-                        btnConsultarPersonalizado.Attributes.Add("onclick", HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la anulación? esta acción no es reversible"));
+                        btnConsultarPersonalizado.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la anulación? esta acción no es reversible"));
 
                         btnOpcional2.Enabled = true;
-                        btnOpcional2.Attributes.Add("onclick", HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la actualización? el proceso no es reversible"));
+                        btnOpcional2.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarMensajeIl("¿Desea continuar con la actualización? el proceso no es reversible"));
 
                     }
                     else

@@ -75,8 +75,8 @@ namespace EvbeLio.ED.Web
                 btnAceptar.Enabled = false;
             }
 
-            Page.RegisterStartupScript("Buscar", HG.Web.BuscarJs.Buscar());
-            Page.RegisterStartupScript("ConfirmarEliminar", HG.Web.Scripts.ConfirmarEliminar());
+            Page.RegisterStartupScript("Buscar", EVROLIN.HG.Web.BuscarJs.Buscar());
+            Page.RegisterStartupScript("ConfirmarEliminar", EVROLIN.HG.Web.Scripts.ConfirmarEliminar());
             btnCodEmpleado.Attributes.Add("onclick", BuscarEDJs.BuscarEmpleado_VIPPIl("", txtCodEmpleado.ClientID, txtEmpleado.ClientID));
 
             using (EvaluacionEmpleado2BD evem2DB = new EvaluacionEmpleado2BD(Motor))
@@ -184,11 +184,11 @@ namespace EvbeLio.ED.Web
                     int ej = evid.Borrar(decimal.Parse(sCodEvaluacion), decimal.Parse(sCodEmpleado), decimal.Parse(sSecuencia), decimal.Parse(sCodCompromiso), decimal.Parse(sCodEvidencia));
                     if (ej == 1)
                     {
-                        MostrarMensajes("Se ha borrado con éxito la evidencia" + sCodEvidencia, HG.Comun.ExcepcionTipo.Informativa);
+                        MostrarMensajes("Se ha borrado con éxito la evidencia" + sCodEvidencia, EVROLIN.HG.Comun.ExcepcionTipo.Informativa);
                     }
                     else
                     {
-                        MostrarMensajes("NO se ha borrado la evidencia" + sCodEvidencia, HG.Comun.ExcepcionTipo.Informativa);
+                        MostrarMensajes("NO se ha borrado la evidencia" + sCodEvidencia, EVROLIN.HG.Comun.ExcepcionTipo.Informativa);
                     }
                     CargarDataGridEvidencia(decimal.Parse(sCodEvaluacion), decimal.Parse(sCodEmpleado), decimal.Parse(sSecuencia), decimal.Parse(sCodCompromiso));
                     return;
@@ -197,12 +197,12 @@ namespace EvbeLio.ED.Web
 
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
                 lblMensajes.Text = eApp.Message;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
                 lblMensajes.Text = ey.ToString();
             }
 
@@ -217,7 +217,7 @@ namespace EvbeLio.ED.Web
             string sCodCompromiso = e.Item.Cells[5].Text;
             string sCodEvidencia = e.Item.Cells[6].Text;
 
-            Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.entrar, Request.Url.PathAndQuery);
+            Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.entrar, Request.Url.PathAndQuery);
             Response.Redirect("Default.aspx?IdMenu=EDV1&IdControl=ED/EvaluacionEmpleadoEvidenciaUC&sCodEvaluacion=" + sCodEvaluacion + "&sCodEmpleado=" + sCodEmpleado + "&sSecuencia=" + sSecuencia + "&sCodigoCompromiso=" + sCodCompromiso + "&sModo=U&sCodigoEvidencia=" + sCodEvidencia + "&EVALUACIONMOTIVO=" + sTipoE);
         }
 
@@ -226,7 +226,7 @@ namespace EvbeLio.ED.Web
             if ((e.Item.ItemType == ListItemType.Item | e.Item.ItemType == ListItemType.AlternatingItem))
             {
                 LinkButton cmdEliminar = (LinkButton)e.Item.Cells[2].FindControl("cmdEliminar");
-                cmdEliminar.Attributes.Add("onclick", HG.Web.Scripts.ConfimarEliminarIl());
+                cmdEliminar.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarEliminarIl());
                 cmdEliminar.Enabled = true;
             }
 
@@ -278,12 +278,12 @@ namespace EvbeLio.ED.Web
             }
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
                 lblMensajes.Text = eApp.Message;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
                 lblMensajes.Text = ey.ToString();
             }
 
@@ -291,7 +291,7 @@ namespace EvbeLio.ED.Web
 
         private void EvaluacionEmpleadoAtributoUC_Init(object sender, System.EventArgs e)
         {
-            Motor = new Motor((HG.BD.Certificado)Page.Session["Certificado"]);
+            Motor = new Motor((EVROLIN.HG.BD.Certificado)Page.Session["Certificado"]);
 
             bsBuscarDescripcionEmpleado = new BuscarDescripcionEmpleado(Motor);
         }
@@ -582,13 +582,13 @@ namespace EvbeLio.ED.Web
             }
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
 
                 lblMensajes.Text = eApp.Message;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
 
                 lblMensajes.Text = ey.ToString();
             }
@@ -664,14 +664,14 @@ namespace EvbeLio.ED.Web
         {
             string sDescripcion = "";
 
-            if (txtCodEmpleado.Text != "" && HG.Comun.Validar.EsNumero(txtCodEmpleado.Text))
+            if (txtCodEmpleado.Text != "" && EVROLIN.HG.Comun.Validar.EsNumero(txtCodEmpleado.Text))
                 sDescripcion = bsBuscarDescripcionEmpleado.Valor(txtCodEmpleado.Text);
 
             lblMensajes.Text = "";
             txtEmpleado.Text = "";
             string sEvaluacion = "";
 
-            if (txtCodEmpleado.Text == "" || !HG.Comun.Validar.EsNumero(txtCodEmpleado.Text))
+            if (txtCodEmpleado.Text == "" || !EVROLIN.HG.Comun.Validar.EsNumero(txtCodEmpleado.Text))
                 sEvaluacion = "El Código del Empleado no es válido";
 
             if (sEvaluacion == "" && txtCodEmpleado.Text != "")
@@ -743,13 +743,13 @@ namespace EvbeLio.ED.Web
             }
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
 
                 lblMensajes.Text = eApp.Message;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
 
                 lblMensajes.Text = ey.ToString();
             }
@@ -888,14 +888,14 @@ namespace EvbeLio.ED.Web
 
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
 
                 lblMensajes.Text = eApp.Message;
                 return false;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
 
                 lblMensajes.Text = ey.ToString();
                 return false;
@@ -932,13 +932,13 @@ namespace EvbeLio.ED.Web
             }
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
 
                 lblMensajes.Text = eApp.Message;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
 
                 lblMensajes.Text = ey.ToString();
             }
@@ -971,7 +971,7 @@ namespace EvbeLio.ED.Web
 
         private void btnNuevo_Click(object sender, System.EventArgs e)
         {
-            Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.nuevo);
+            Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.nuevo);
             Response.Redirect("Default.aspx?IdMenu=EDV1&IdControl=ED/EvaluacionEmpleadoAtributoUC&Modo=I&CodEmpleado=" + txtCodEmpleado.Text + "&Secuencia=" + txtSecuencia.Text + "&CodEvaluacion=" + ddlCodEvaluacion.SelectedItem.Value.ToString() + "&Estado=" + sEstado);
 
         }
@@ -993,17 +993,17 @@ namespace EvbeLio.ED.Web
                                 {
                                     if (txtMeta.Text.Length <= 500)
                                     {
-                                        if (HG.Comun.Validar.EsFecha(txtFechaMeta.Text))
+                                        if (EVROLIN.HG.Comun.Validar.EsFecha(txtFechaMeta.Text))
                                         {
                                             if (txtCriterio.Text != "")
                                             {
                                                 if (txtCriterio.Text.Length <= 500)
                                                 {
                                                     //valida calificación número
-                                                    if (HG.Comun.Validar.EsNumero(txtCalificacion.Text))
+                                                    if (EVROLIN.HG.Comun.Validar.EsNumero(txtCalificacion.Text))
                                                     {
                                                         //valida puntaje número
-                                                        if (HG.Comun.Validar.EsNumero(txtPuntaje.Text))
+                                                        if (EVROLIN.HG.Comun.Validar.EsNumero(txtPuntaje.Text))
                                                         {
                                                             return true;
                                                         }
@@ -1081,14 +1081,14 @@ namespace EvbeLio.ED.Web
             }
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
 
                 lblMensajes.Text = eApp.Message;
                 return false;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
 
                 lblMensajes.Text = ey.ToString();
                 return false;
@@ -1111,14 +1111,14 @@ namespace EvbeLio.ED.Web
             }
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
 
                 lblMensajes.Text = eApp.Message;
 
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
 
                 lblMensajes.Text = ey.ToString();
             }
@@ -1141,13 +1141,13 @@ namespace EvbeLio.ED.Web
 
             catch (ApplicationException eApp)
             {
-                HG.Comun.UtilHG.EventoCatch(eApp);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(eApp);
 
                 lblMensajes.Text = eApp.Message;
             }
             catch (Exception ey)
             {
-                HG.Comun.UtilHG.EventoCatch(ey);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ey);
 
                 lblMensajes.Text = ey.ToString();
             }
@@ -1156,7 +1156,7 @@ namespace EvbeLio.ED.Web
 
         private void btnEvidencia_Click(object sender, System.EventArgs e)
         {
-            Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.nuevo);
+            Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.nuevo);
             Response.Redirect("Default.aspx?IdMenu=EDV1&IdControl=ED/EvaluacionEmpleadoEvidenciaUC&sCodEvaluacion=" + Page.Request.Params["CodEvaluacion"].ToString() + "&sCodEmpleado=" + Page.Request.Params["CodEmpleado"].ToString() + "&sSecuencia=" + Page.Request.Params["Secuencia"].ToString() + "&sCodigoCompromiso=" + Page.Request.Params["dCodCompromiso"].ToString() + "&sModo=I&EVALUACIONMOTIVO=" + sTipoE);
 
         }

@@ -34,16 +34,16 @@ namespace EvbeLio.ED.Web
 		private string mensaje;
 		private string sTipoE;
 
-		HG.BD.Motor Motor;
-		HG.BD.BuscarDescripcion bsBuscarDescripcion;
-		HG.BD.BuscarDescripcionEmpleado bsBuscarDescripcionEmpleado;
-		HG.BD.BuscarDescripcionEvaluacion bsBuscarDescripcionEvaluacion;
-		HG.BD.BuscarDescripcionEvaluacionEviAporta bsDescripcionEvaluacionEviAporta;
+		EVROLIN.HG.BD.Motor Motor;
+		EVROLIN.HG.BD.BuscarDescripcion bsBuscarDescripcion;
+		EVROLIN.HG.BD.BuscarDescripcionEmpleado bsBuscarDescripcionEmpleado;
+		EVROLIN.HG.BD.BuscarDescripcionEvaluacion bsBuscarDescripcionEvaluacion;
+		EVROLIN.HG.BD.BuscarDescripcionEvaluacionEviAporta bsDescripcionEvaluacionEviAporta;
 		protected System.Web.UI.WebControls.TextBox txtFechaInclusion;
 		protected System.Web.UI.WebControls.Button btnAceptar;
 		protected System.Web.UI.WebControls.TextBox txtEvidencia;
 		protected System.Web.UI.WebControls.DataGrid dgEvaluacionEmpleadoCompromisoEvidencia;
-		HG.BD.BuscarDescripcionEvaluacionEviTipo bsDescripcionEvaluacionEviTipo;
+		EVROLIN.HG.BD.BuscarDescripcionEvaluacionEviTipo bsDescripcionEvaluacionEviTipo;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -58,17 +58,17 @@ namespace EvbeLio.ED.Web
 				throw;
 			}
 
-			Motor = new HG.BD.Motor((HG.BD.Certificado)Page.Session["Certificado"]);
-			bsBuscarDescripcionEmpleado = new HG.BD.BuscarDescripcionEmpleado(Motor);
-			bsBuscarDescripcion = new HG.BD.BuscarDescripcion(Motor);
-			bsDescripcionEvaluacionEviAporta = new HG.BD.BuscarDescripcionEvaluacionEviAporta(Motor);
-			bsDescripcionEvaluacionEviTipo = new HG.BD.BuscarDescripcionEvaluacionEviTipo(Motor);
-			bsBuscarDescripcionEvaluacion = new HG.BD.BuscarDescripcionEvaluacion(Motor);
-			Page.RegisterStartupScript("Buscar", HG.Web.BuscarJs.Buscar());
+			Motor = new EVROLIN.HG.BD.Motor((EVROLIN.HG.BD.Certificado)Page.Session["Certificado"]);
+			bsBuscarDescripcionEmpleado = new EVROLIN.HG.BD.BuscarDescripcionEmpleado(Motor);
+			bsBuscarDescripcion = new EVROLIN.HG.BD.BuscarDescripcion(Motor);
+			bsDescripcionEvaluacionEviAporta = new EVROLIN.HG.BD.BuscarDescripcionEvaluacionEviAporta(Motor);
+			bsDescripcionEvaluacionEviTipo = new EVROLIN.HG.BD.BuscarDescripcionEvaluacionEviTipo(Motor);
+			bsBuscarDescripcionEvaluacion = new EVROLIN.HG.BD.BuscarDescripcionEvaluacion(Motor);
+			Page.RegisterStartupScript("Buscar", EVROLIN.HG.Web.BuscarJs.Buscar());
 			btnCodEmpleado.Attributes.Add("onclick", BuscarEDJs.BuscarEmpleado_VIPPIl("", txtCodEmpleado.ClientID, txtEmpleado.ClientID));
 			btnCodEvaluacion.Attributes.Add("onclick", BuscarEDJs.BuscarEvaluacionIl("", txtCodEvaluacion.ClientID, txtEvaluacion.ClientID));
-			btnAporta.Attributes.Add("onclick", Humano.ED.Web.BuscarEDJs.BuscarEvaluacionEvidenciaAporta("", txtCodAporta.ClientID, txtAporta.ClientID));
-			btnCodTipo.Attributes.Add("onclick", Humano.ED.Web.BuscarEDJs.BuscarEvaluacionEvidenciaTipo("", txtCodTpo.ClientID, txtTipo.ClientID));
+			btnAporta.Attributes.Add("onclick", EvbeLio.ED.Web.BuscarEDJs.BuscarEvaluacionEvidenciaAporta("", txtCodAporta.ClientID, txtAporta.ClientID));
+			btnCodTipo.Attributes.Add("onclick", EvbeLio.ED.Web.BuscarEDJs.BuscarEvaluacionEvidenciaTipo("", txtCodTpo.ClientID, txtTipo.ClientID));
 			Page.RegisterStartupScript("ConfirmarEliminar", EVROLIN.HG.Web.Scripts.ConfirmarEliminar());
 			Page.RegisterStartupScript("ConfimarMensaje", EVROLIN.HG.Web.Scripts.ConfirmarMensaje());
 			sTipoE = Page.Request.Params["EVALUACIONMOTIVO"];
@@ -98,7 +98,7 @@ namespace EvbeLio.ED.Web
 				catch (Exception ex)
 				{
 					System.Diagnostics.Debug.WriteLine(ex.ToString());
-					HG.Comun.UtilHG.EventoCatch(ex);
+					EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
 					this.lblMensajes.Text = "Error con los parámetros de Entrada";
 				}
 			}
@@ -146,7 +146,7 @@ namespace EvbeLio.ED.Web
 			try
 			{
 				//borrar registro
-				using (Humano.ED.BD.EvalEmpleadoEvidencia objenu = new Humano.ED.BD.EvalEmpleadoEvidencia(Motor))
+				using (EvbeLio.ED.BD.EvalEmpleadoEvidencia objenu = new EvbeLio.ED.BD.EvalEmpleadoEvidencia(Motor))
 				{
 					int executeDelete = objenu.Borrar(decimal.Parse(sCodEvaluacion1), decimal.Parse(sCodEmpleado1), decimal.Parse(sSecuencia1), decimal.Parse(sCodigoCompromiso1), decimal.Parse(sCodigoEvidencia1));
 					if (executeDelete == 1)
@@ -161,11 +161,11 @@ namespace EvbeLio.ED.Web
 				}
 			}
 			catch (ApplicationException appex){
-                HG.Comun.UtilHG.EventoCatch(appex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(appex);
                 this.lblMensajes.Text = appex.Message;
 			}
 			catch (Exception ex){
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 this.lblMensajes.Text = ex.ToString();
 			}
 		}
@@ -199,7 +199,7 @@ namespace EvbeLio.ED.Web
 			string mensaje = "";
 			lblMensajes.Text = "";
 			txtAporta.Text = "";
-			if ((txtCodAporta.Text != "") && (HG.Comun.Validar.EsNumero(txtCodAporta.Text)))
+			if ((txtCodAporta.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(txtCodAporta.Text)))
 			{
 				sAporta = bsDescripcionEvaluacionEviAporta.Valor(txtCodAporta.Text);
 			}
@@ -225,7 +225,7 @@ namespace EvbeLio.ED.Web
 			string mensaje = "";
 			lblMensajes.Text = "";
 			txtEvaluacion.Text = "";
-			if ((txtCodEvaluacion.Text != "") && (HG.Comun.Validar.EsNumero(txtCodEvaluacion.Text)))
+			if ((txtCodEvaluacion.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(txtCodEvaluacion.Text)))
 			{
 				sEvaluacion = bsBuscarDescripcionEvaluacion.Valor(txtCodEvaluacion.Text);
 			}
@@ -248,12 +248,12 @@ namespace EvbeLio.ED.Web
 		{
 			string sEmpleado = "";
 			string mensaje = "";
-			if ((txtCodEmpleado.Text != "") && (HG.Comun.Validar.EsNumero(txtCodEmpleado.Text)))
+			if ((txtCodEmpleado.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(txtCodEmpleado.Text)))
 				sEmpleado = bsBuscarDescripcionEmpleado.Valor(txtCodEmpleado.Text);
 			lblMensajes.Text = "";
 			txtEmpleado.Text = "";
 
-			if ((txtCodEmpleado.Text == "") || (!HG.Comun.Validar.EsNumero(txtCodEmpleado.Text)))
+			if ((txtCodEmpleado.Text == "") || (!EVROLIN.HG.Comun.Validar.EsNumero(txtCodEmpleado.Text)))
 				mensaje = "El Código del Empleado no es válido";
 
 			if ((mensaje == "") && (txtCodEmpleado.Text != ""))
@@ -272,7 +272,7 @@ namespace EvbeLio.ED.Web
 			string mensaje = "";
 			lblMensajes.Text = "";
 			txtTipo.Text = "";
-			if ((txtCodTpo.Text != "") && (HG.Comun.Validar.EsNumero(txtCodTpo.Text)))
+			if ((txtCodTpo.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(txtCodTpo.Text)))
 			{
 				sTipo = bsDescripcionEvaluacionEviTipo.Valor(txtCodTpo.Text);
 			}
@@ -307,7 +307,7 @@ namespace EvbeLio.ED.Web
 		public bool ValidaFechaInclusion()
 		{
 
-			if ((txtFechaInclusion.Text != "") & (HG.Comun.Validar.EsFecha(txtFechaInclusion.Text)))
+			if ((txtFechaInclusion.Text != "") & (EVROLIN.HG.Comun.Validar.EsFecha(txtFechaInclusion.Text)))
 			{
 				return true;
 			}
@@ -331,12 +331,12 @@ namespace EvbeLio.ED.Web
 						dSecuencia = decimal.Parse(Page.Request.QueryString["sSecuencia"].ToString());
 						dCodigoCompromiso = decimal.Parse(Page.Request.QueryString["sCodigoCompromiso"].ToString());
 						decimal countTodos;
-						using (Humano.ED.BD.EvalEmpleadoEvidencia objenu = new Humano.ED.BD.EvalEmpleadoEvidencia(Motor))
+						using (EvbeLio.ED.BD.EvalEmpleadoEvidencia objenu = new EvbeLio.ED.BD.EvalEmpleadoEvidencia(Motor))
 						{
 							countTodos = decimal.Parse((objenu.Get_CodigoEvidencia(dCodEvaluacion, dCodEmpleado, dSecuencia, dCodigoCompromiso)).ToString());
 						}
 						int ins;
-						using (Humano.ED.BD.EvalEmpleadoEvidencia objenu = new Humano.ED.BD.EvalEmpleadoEvidencia(Motor))
+						using (EvbeLio.ED.BD.EvalEmpleadoEvidencia objenu = new EvbeLio.ED.BD.EvalEmpleadoEvidencia(Motor))
 						{
 							ins = objenu.Insertar(decimal.Parse(this.txtCodEvaluacion.Text), decimal.Parse(this.txtCodEmpleado.Text), decimal.Parse(Page.Request.QueryString["sSecuencia"].ToString()), decimal.Parse(Page.Request.QueryString["sCodigoCompromiso"].ToString()),
 							countTodos, "", this.txtEvidencia.Text, "",
@@ -363,7 +363,7 @@ namespace EvbeLio.ED.Web
 						decimal CodigoEviden;
 						CodigoEviden = decimal.Parse(Page.Request.QueryString["sCodigoEvidencia"].ToString());
 						int ins;
-						using (Humano.ED.BD.EvalEmpleadoEvidencia objenu = new Humano.ED.BD.EvalEmpleadoEvidencia(Motor))
+						using (EvbeLio.ED.BD.EvalEmpleadoEvidencia objenu = new EvbeLio.ED.BD.EvalEmpleadoEvidencia(Motor))
 						{
 							ins = objenu.Actualizar(decimal.Parse(this.txtCodEvaluacion.Text), decimal.Parse(this.txtCodEmpleado.Text), decimal.Parse(Page.Request.QueryString["sSecuencia"].ToString()), decimal.Parse(Page.Request.QueryString["sCodigoCompromiso"].ToString()),
 							CodigoEviden, "", this.txtEvidencia.Text, "",
@@ -383,11 +383,11 @@ namespace EvbeLio.ED.Web
 				}
 
 				catch (ApplicationException appex){
-                    HG.Comun.UtilHG.EventoCatch(appex);
+                    EVROLIN.HG.Comun.UtilHG.EventoCatch(appex);
                     this.lblMensajes.Text = appex.Message;
 				}
 				catch (Exception ex){
-                    HG.Comun.UtilHG.EventoCatch(ex);
+                    EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                     this.lblMensajes.Text = ex.ToString();
 				}
 			}
@@ -397,7 +397,7 @@ namespace EvbeLio.ED.Web
 		{
 			try
 			{
-				using (Humano.ED.BD.EvalEmpleadoEvidencia tabla = new Humano.ED.BD.EvalEmpleadoEvidencia(this.Motor))
+				using (EvbeLio.ED.BD.EvalEmpleadoEvidencia tabla = new EvbeLio.ED.BD.EvalEmpleadoEvidencia(this.Motor))
 				{
 					tabla.Seleccionar(dCodEvaluacion, dCodEmpleado, dSecuencia, dCodigoCompromiso);
 					
@@ -406,11 +406,11 @@ namespace EvbeLio.ED.Web
 				}
 			}
 			catch (ApplicationException appex){
-                HG.Comun.UtilHG.EventoCatch(appex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(appex);
                 this.lblMensajes.Text = appex.Message;
 			}
 			catch (Exception ex){
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 this.lblMensajes.Text = ex.ToString();
 			}
 		}
@@ -420,18 +420,18 @@ namespace EvbeLio.ED.Web
 			System.Data.DataTable DT = new DataTable();
 			try
 			{
-				Humano.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaDataTable DTEnc;
-				Humano.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaRow DTRow;
+				EvbeLio.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaDataTable DTEnc;
+				EvbeLio.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaRow DTRow;
 
-				using (Humano.ED.BD.EvalEmpleadoEvidencia objenu = new Humano.ED.BD.EvalEmpleadoEvidencia(Motor))
+				using (EvbeLio.ED.BD.EvalEmpleadoEvidencia objenu = new EvbeLio.ED.BD.EvalEmpleadoEvidencia(Motor))
 				{
 					objenu.SeleccionarFiltro(dCodEvaluacion, dCodEmpleado, dSecuencia, dCodigoCompromiso, dCodigoEvidencia);
-					DTEnc = (Humano.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaDataTable)objenu.GetDataSource;
+					DTEnc = (EvbeLio.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaDataTable)objenu.GetDataSource;
 				}
 				if (DTEnc.Rows.Count == 1)
 				{
 
-					DTRow = (Humano.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaRow)DTEnc.Rows[0];
+					DTRow = (EvbeLio.ED.BD.EvalEmpleadoEvidencia2Ds.EvalEmpleadoEvidenciaRow)DTEnc.Rows[0];
 					this.txtCodEvaluacion.Text = DTRow.CODEVALUACION.ToString();
 					this.txtCodEmpleado.Text = DTRow.CODEMPLEADO.ToString();
 					this.txtEvidencia.Text = DTRow.EVIDENCIA.ToString();
@@ -449,20 +449,20 @@ namespace EvbeLio.ED.Web
 				}
 			}
 			catch (ApplicationException appex){
-                HG.Comun.UtilHG.EventoCatch(appex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(appex);
                 this.lblMensajes.Text = appex.Message;
 			}
 			catch (Exception ex){
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 this.lblMensajes.Text = ex.ToString();
 			}
 		}
 
 		public bool ValidaDatos()
 		{
-			if ((this.txtCodEmpleado.Text != "") && (HG.Comun.Validar.EsNumero(this.txtCodEmpleado.Text)))
+			if ((this.txtCodEmpleado.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(this.txtCodEmpleado.Text)))
 			{
-				if ((this.txtCodEvaluacion.Text != "") && (HG.Comun.Validar.EsNumero(this.txtCodEvaluacion.Text)))
+				if ((this.txtCodEvaluacion.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(this.txtCodEvaluacion.Text)))
 				{
 					if (this.txtEvidencia.Text != "")
 					{
@@ -470,12 +470,12 @@ namespace EvbeLio.ED.Web
 						{
 							if (ValidaFechaInclusion())
 							{
-								if (((this.txtCodAporta.Text != "") && (HG.Comun.Validar.EsNumero(this.txtCodAporta.Text))) && (this.txtAporta.Text != ""))
+								if (((this.txtCodAporta.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(this.txtCodAporta.Text))) && (this.txtAporta.Text != ""))
 								{
-									if (((this.txtCodTpo.Text != "") && (HG.Comun.Validar.EsNumero(this.txtCodTpo.Text))) && (this.txtCodTpo.Text != ""))
+									if (((this.txtCodTpo.Text != "") && (EVROLIN.HG.Comun.Validar.EsNumero(this.txtCodTpo.Text))) && (this.txtCodTpo.Text != ""))
                                     {
                                         bool bte = false;
-                                        using (Humano.ED.BD.EvaluacionBD objenu = new Humano.ED.BD.EvaluacionBD(Motor))
+                                        using (EvbeLio.ED.BD.EvaluacionBD objenu = new EvbeLio.ED.BD.EvaluacionBD(Motor))
                                         {
                                             bte = objenu.ValidaFechaBetweenEvaluacion(decimal.Parse(this.txtCodEvaluacion.Text), this.txtFechaInclusion.Text);
                                         }

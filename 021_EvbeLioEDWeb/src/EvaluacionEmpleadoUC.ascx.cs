@@ -252,7 +252,7 @@ namespace EvbeLio.ED.Web
 					else chkRecursoReposicion.Checked=false;
 					if (dr.RecursoApelacion=="S") chkRecursoApelacion.Checked=true;
 					else chkRecursoApelacion.Checked=false;
-					if (!dr.IsResultadoFinalNull()) txtResultadoFinal.Text=bdEvaluacion.ObtenerResultadoFinal(dCodEvaluacion,dr.ResultadoFinal);
+					if (!dr.IsResultadoFinalNull()) txtResultadoFinal.Text=bdEvaluacion.ObtenerResultadoFinal(dCodEvaluacion,decimal.Parse(dr.ResultadoFinal));
 
 					// Employee and period identify the record, so they are locked while editing.
 					txtCodEmpleado.ReadOnly=true;

@@ -6,8 +6,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using EvbeLio.ED.BD;
-using EvbeLio.ED.BD.CalificacionEvidenciasFltDs;
-using EvbeLio.ED.BD.EvidenciaEvaluacionDs;
+using static EvbeLio.ED.BD.CalificacionEvidenciasFltDs;
+using static EvbeLio.ED.BD.EvidenciaEvaluacionDs;
 
 namespace EvbeLio.ED.Web
 {

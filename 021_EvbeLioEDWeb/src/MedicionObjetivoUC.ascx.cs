@@ -39,7 +39,7 @@ namespace EvbeLio.ED.Web
             this.Page.RegisterStartupScript("Buscar", EVROLIN.HG.Web.BuscarJs.Buscar());
             // The search popup writes the chosen code and name into these two boxes by client ID
             // and then posts back.
-            btnCodEmpleado.Attributes.Add("onclick", HG.Web.BuscarJs.BuscarEmpleadoConPostBackIl("", this.txtCodEmpleado.ClientID, this.txtEmpleado.ClientID));
+            btnCodEmpleado.Attributes.Add("onclick", EVROLIN.HG.Web.BuscarJs.BuscarEmpleadoConPostBackIl("", this.txtCodEmpleado.ClientID, this.txtEmpleado.ClientID));
 
             if (!Page.IsPostBack)
             {
@@ -116,11 +116,11 @@ namespace EvbeLio.ED.Web
                     // Any Modo other than "I" or "U" shows a message and does not navigate.
                     if (sModo == "I")
                     {
-                        this.Page.Response.Redirect(HG.Web.NavegarControl.Ejecutar(this, "Medición Objetivos", sModo));
+                        this.Page.Response.Redirect(EVROLIN.HG.Web.NavegarControl.Ejecutar(this, "Medición Objetivos", sModo));
                     }
                     else if (sModo == "U")
                     {
-                        this.Page.Response.Redirect(HG.Web.NavegarControl.Ejecutar(this, "Medición Objetivos", sModo));
+                        this.Page.Response.Redirect(EVROLIN.HG.Web.NavegarControl.Ejecutar(this, "Medición Objetivos", sModo));
                     }
                     else
                         lblMensajes.Text = "Falta parametro Modo. Consulte con su proveedor del programa";
@@ -194,7 +194,7 @@ namespace EvbeLio.ED.Web
 
         private void MedicionObjetivoUC_Init(object sender, EventArgs e)
         {
-            Motor = new Motor((HG.BD.Certificado)this.Page.Session["Certificado"]);
+            Motor = new Motor((EVROLIN.HG.BD.Certificado)this.Page.Session["Certificado"]);
             bsBuscarDescripcionEmpleado = new BuscarDescripcionEmpleado(Motor);
         }
 

@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using EVROLIN.HG.Web;
+using EVROLIN.HG.BD;
 using EvbeLio.ED.BD;
 using EvbeLio.ED.Proceso;
 
@@ -62,7 +63,7 @@ namespace EvbeLio.ED.Web
             lnkDetalle.Visible = false;
             sModo = this.Page.Request.Params["Modo"];
             this.Page.RegisterStartupScript("Buscar", EVROLIN.HG.Web.BuscarJs.Buscar());
-            btnCodigoCargo.Attributes.Add("onclick", HG.Web.BuscarJs.BuscarCargoEmpresaConPostBackIl("", txtCodigoCargo.ClientID, txtCargoempresaDescripcion.ClientID));
+            btnCodigoCargo.Attributes.Add("onclick", EVROLIN.HG.Web.BuscarJs.BuscarCargoEmpresaConPostBackIl("", txtCodigoCargo.ClientID, txtCargoempresaDescripcion.ClientID));
 
             if (!Page.IsPostBack)
             {
@@ -97,7 +98,7 @@ namespace EvbeLio.ED.Web
         {
             // Everything else uses these objects, so they are built from the session certificate
             // before Load and the control events.
-            Motor = new Motor((HG.BD.Certificado)this.Page.Session["Certificado"]);
+            Motor = new Motor((EVROLIN.HG.BD.Certificado)this.Page.Session["Certificado"]);
             bsBuscarDescripcionCargoEmpresa = new BuscarDescripcionCargoEmpresa(Motor);
             _clasesGeneralesPrc = new ClasesGeneralesPrc(Motor);
         }

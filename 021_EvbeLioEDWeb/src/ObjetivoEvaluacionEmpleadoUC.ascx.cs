@@ -224,7 +224,7 @@ namespace EvbeLio.ED.Web
                                                                     dCodEvaluacion,
                                                                     dCodObjetivo,
                                                                     DateTime.Parse(txtFechaConcertacion.Text), 
-                                                                    row.Meta, 
+                                                                    decimal.Parse(row.Meta), 
                                                                     row.FechaMeta,  
                                                                     row.PesoPorcentual); 
             }

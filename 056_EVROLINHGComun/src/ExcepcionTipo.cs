@@ -32,6 +32,7 @@ namespace EVROLIN.HG.Comun
         Aplicacion = 7,
         // names under which the module screens (034, 060, 054, 015, 028) report these same kinds
         Informativo = INFORMACION,
+        Informativa = INFORMACION,
         INFO = INFORMACION,
         Mensaje = INFORMACION,
         Alerta = ADVERTENCIA,

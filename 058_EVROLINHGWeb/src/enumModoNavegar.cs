@@ -25,6 +25,19 @@ namespace EVROLIN.HG.Web
         Mantenimiento,
         NavegarOrigen,
         Session,
-        Limpiar
+        Limpiar,
+        // and 021's
+        Nuevo,
+        nuevo,
+        entrar,
+        Insertar,
+        Editar,
+        Agregar,
+        Crear,
+        Regresar,
+        Evento_Insertar,
+        Evento_Modificar,
+        FrameImagenes,
+        Retornar_Control
     }
 }

@@ -59,7 +59,12 @@ protected void Page_Load(object s, EventArgs e) {
 </script>";
     }
 
-    public class ControlesBSTests : IClassFixture<SitioModulos>
+    /// <summary>One host for the module screen tests (BS, ED): the classes of this collection share it and run one after another.</summary>
+    [CollectionDefinition("SitioModulos")]
+    public class ColeccionSitioModulos : ICollectionFixture<SitioModulos> { }
+
+    [Collection("SitioModulos")]
+    public class ControlesBSTests
     {
         readonly SitioModulos sitio;
         public ControlesBSTests(SitioModulos sitio) { this.sitio = sitio; }

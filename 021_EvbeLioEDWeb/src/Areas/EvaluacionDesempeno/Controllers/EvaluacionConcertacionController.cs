@@ -1,6 +1,4 @@
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Clases;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
 using EvbeLio.ED.Modelo;
 using EvbeLio.ED.Proceso;

@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.ED.Web.CalificacionEvaluacionDetFltUC" %>
+<asp:Label ID="lblMensajes" runat="server" />
+<asp:DropDownList ID="ddlCodIndicador" runat="server" />
+<asp:TextBox ID="txtEmpleado" runat="server" />
+<asp:Button ID="btnCodEmpleado" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" />
+<asp:LinkButton ID="lkbNuevo" runat="server" />
+<asp:DataGrid ID="dgCalificacionEvaluacionDetFlt" runat="server">
+    <Columns>
+        <asp:BoundColumn />
+        <asp:BoundColumn />
+        <asp:TemplateColumn><ItemTemplate><asp:LinkButton ID="cmdEliminar" runat="server" /></ItemTemplate></asp:TemplateColumn>
+    </Columns>
+</asp:DataGrid>
+<asp:DropDownList ID="ddlCodEvaluacion" runat="server" />
+<asp:DropDownList ID="ddlCodCalificacion" runat="server" />

@@ -1,0 +1,30 @@
+using EvbeLio.Tests.BSWeb;
+using Xunit;
+
+namespace EvbeLio.Tests.EDWeb
+{
+    [Collection("SitioModulos")]
+    public class ControlesEDTests
+    {
+        readonly SitioModulos sitio;
+        public ControlesEDTests(SitioModulos sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // employee evaluations: filter, entry, elements, attributes, commitments, evidence, resources, follow-up (menu ED/…FltUC)
+        [InlineData("EvaluacionEmpleadoFltUC")] [InlineData("EvaluacionEmpleadoUC")] [InlineData("EvaluacionEmpleadoElementoUC")]
+        [InlineData("EvaluacionEmpleadoElementoCargueMasivoUC")] [InlineData("EvaluacionEmpleadoAtributoUC")]
+        [InlineData("EvaluacionEmpleadoCompromisoAdministrativoUC")] [InlineData("EvaluacionEmpleadoEvidenciaUC")] [InlineData("EvidenciaEvaluacionUC")]
+        [InlineData("EvalEmpleadoRecursoUC")] [InlineData("EvalEmpleadoSeguimientoUC")]
+        // grading, conversion, interpretation, objectives, administrative staff evaluations
+        [InlineData("CalificacionEvaluacionFltUC")] [InlineData("CalificacionEvaluacionUC")] [InlineData("CalificacionEvaluacionDetFltUC")]
+        [InlineData("CalificacionEvaluacion2UC")] [InlineData("ConvertirEvaluacionUC")] [InlineData("ConvertirEvaluacion2UC")]
+        [InlineData("EvaluacionInterpretacionUC")] [InlineData("EvaluacionInterpretacionDet")]
+        [InlineData("ObjetivoEvaluacionEmpleadoFltUC")] [InlineData("ObjetivoEvaluacionEmpleadoUC")]
+        [InlineData("EvaluacionAdministrativos")] [InlineData("EvaluacionAdministrativosUC")]
+        public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaModulos.aspx?uc=" + Uri.EscapeDataString("~/ED/" + control + ".ascx"));
+            Assert.Equal("EvbeLio.ED.Web." + control + ":", texto);
+        }
+    }
+}
