@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 
 using EvbeLio.ED;
 using EvbeLio.ED.BD;
-using EvbeLio.ED.BD.IndicadorDs;
+using static EvbeLio.ED.BD.IndicadorDs;
 using EvbeLio.ED.Modelo;
 
 namespace EvbeLio.ED.Web

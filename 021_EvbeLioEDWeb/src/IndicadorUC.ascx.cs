@@ -8,7 +8,8 @@ using System.Web.UI.HtmlControls;
 
 using EvbeLio.ED;
 using EvbeLio.ED.BD;
-using EvbeLio.ED.BD.IndicadorDs;
+using static EvbeLio.ED.BD.IndicadorDs;
+using ArbolFormatoLsSel = EvbeLio.SO.BD.ArbolFormatoLsSel;
 
 namespace EvbeLio.ED.Web
 {

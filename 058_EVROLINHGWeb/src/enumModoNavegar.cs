@@ -38,6 +38,7 @@ namespace EVROLIN.HG.Web
         Evento_Insertar,
         Evento_Modificar,
         FrameImagenes,
-        Retornar_Control
+        Retornar_Control,
+        TRANSFERENCIA_CONTENIDO
     }
 }
