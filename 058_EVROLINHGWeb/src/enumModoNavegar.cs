@@ -39,6 +39,8 @@ namespace EVROLIN.HG.Web
         Evento_Modificar,
         FrameImagenes,
         Retornar_Control,
-        TRANSFERENCIA_CONTENIDO
+        TRANSFERENCIA_CONTENIDO,
+        I,
+        U
     }
 }
