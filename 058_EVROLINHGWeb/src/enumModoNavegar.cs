@@ -41,6 +41,7 @@ namespace EVROLIN.HG.Web
         Retornar_Control,
         TRANSFERENCIA_CONTENIDO,
         I,
-        U
+        U,
+        ControlRegistroNavegacion
     }
 }

@@ -19,7 +19,7 @@ namespace EvbeLio.Tests.EDWeb
         [InlineData("CalificacionEvaluacionFltUC")] [InlineData("CalificacionEvaluacionUC")] [InlineData("CalificacionEvaluacionDetFltUC")]
         [InlineData("CalificacionEvaluacion2UC")] [InlineData("ConvertirEvaluacionUC")] [InlineData("ConvertirEvaluacion2UC")]
         [InlineData("EvaluacionInterpretacionUC")] [InlineData("EvaluacionInterpretacionDet")]
-        [InlineData("EvaluacionMetaFltUC")] [InlineData("EvaluacionMetaUC")] [InlineData("CalificacionEvaluacion2FltUC")] [InlineData("ContribucionExtraordinariaUC")] [InlineData("IndicadorFltUC")] [InlineData("IndicadorUC")] [InlineData("ObjetivoEvaluacionEmpleadoFltUC")] [InlineData("ObjetivoEvaluacionEmpleadoUC")]
+        [InlineData("EvaluacionMetaFltUC")] [InlineData("EvaluacionMetaUC")] [InlineData("CalificacionEvaluacion2FltUC")] [InlineData("ContribucionExtraordinariaUC")] [InlineData("MedicionObjetivoFltUC")] [InlineData("MedicionObjetivoUC")] [InlineData("IndicadorFltUC")] [InlineData("IndicadorUC")] [InlineData("ObjetivoEvaluacionEmpleadoFltUC")] [InlineData("ObjetivoEvaluacionEmpleadoUC")]
         [InlineData("EvaluacionAdministrativos")] [InlineData("EvaluacionAdministrativosUC")]
         public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control)
         {

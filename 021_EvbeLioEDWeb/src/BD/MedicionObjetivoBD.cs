@@ -1,0 +1,82 @@
+using System;
+using System.Data;
+
+using EVROLIN.HG.BD;
+
+namespace EvbeLio.ED.BD
+{
+    /// <summary>
+    /// Lee las mediciones de los objetivos de un empleado en MedicionObjetivo_TED, por empleado, evaluacion, objetivo y
+    /// calificacion (MedicionObjetivoFltUC, MedicionObjetivoUC).
+    /// </summary>
+    public class MedicionObjetivoBD : BaseBD
+    {
+        MedicionObjetivoDs dsMedicionObjetivo;
+        DataSet dsFiltro;
+        IDbConnection cnBD;
+        IDbCommand dcSel;
+
+        public MedicionObjetivoBD(Motor MotorBD) : base(MotorBD)
+        {
+            dsMedicionObjetivo = new MedicionObjetivoDs();
+            cnBD = Motor.CrearConnection();
+            dcSel = Motor.CrearCommand(cnBD);
+            dcSel.CommandText = "Select CodEmpleado,CodEvaluacion,CodObjetivo,CodCalificacion,MedicionObjetivo,Obs from MedicionObjetivo_TED" +
+                " where CodEmpleado=" + Motor.CrearParam(dcSel, "CodEmpleado") +
+                " And CodEvaluacion=" + Motor.CrearParam(dcSel, "CodEvaluacion") +
+                " And CodObjetivo=" + Motor.CrearParam(dcSel, "CodObjetivo") +
+                " And CodCalificacion=" + Motor.CrearParam(dcSel, "CodCalificacion");
+        }
+
+        public void Seleccionar(decimal CodEmpleado, decimal CodEvaluacion, decimal CodObjetivo, decimal CodCalificacion)
+        {
+            Motor.Seguridad.Permiso("MedicionObjetivo", "S");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
+            Motor.ValorParam(dcSel, "CodEmpleado", CodEmpleado);
+            Motor.ValorParam(dcSel, "CodEvaluacion", CodEvaluacion);
+            Motor.ValorParam(dcSel, "CodObjetivo", CodObjetivo);
+            Motor.ValorParam(dcSel, "CodCalificacion", CodCalificacion);
+            Motor.CargarDatos(dsMedicionObjetivo, Motor.CrearDataAdapter(dcSel), "MedicionObjetivo_TED");
+        }
+
+        /// <summary>
+        /// Mediciones del empleado; una evaluacion, objetivo o calificacion en 0 ("(todo)") no filtra.
+        /// </summary>
+        public void CargarFiltro(decimal CodEmpleado, decimal CodEvaluacion, decimal CodObjetivo, decimal CodCalificacion)
+        {
+            IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
+            string Condicion = " where CodEmpleado=" + Motor.CrearParam(dcSelFiltro, "CodEmpleado");
+            Motor.ValorParam(dcSelFiltro, "CodEmpleado", CodEmpleado);
+            if (CodEvaluacion != 0)
+            {
+                Condicion += " And CodEvaluacion=" + Motor.CrearParam(dcSelFiltro, "CodEvaluacion");
+                Motor.ValorParam(dcSelFiltro, "CodEvaluacion", CodEvaluacion);
+            }
+            if (CodObjetivo != 0)
+            {
+                Condicion += " And CodObjetivo=" + Motor.CrearParam(dcSelFiltro, "CodObjetivo");
+                Motor.ValorParam(dcSelFiltro, "CodObjetivo", CodObjetivo);
+            }
+            if (CodCalificacion != 0)
+            {
+                Condicion += " And CodCalificacion=" + Motor.CrearParam(dcSelFiltro, "CodCalificacion");
+                Motor.ValorParam(dcSelFiltro, "CodCalificacion", CodCalificacion);
+            }
+            dcSelFiltro.CommandText = "Select CodEmpleado,CodEvaluacion,CodObjetivo,CodCalificacion,MedicionObjetivo,Obs from MedicionObjetivo_TED" + Condicion;
+            Motor.Seguridad.Permiso("MedicionObjetivo", "S");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
+            dsFiltro = new DataSet();
+            Motor.CargarDatos(dsFiltro, Motor.CrearDataAdapter(dcSelFiltro), "Filtro");
+        }
+
+        public DataTable DataSource
+        {
+            get { return dsMedicionObjetivo.Tables["MedicionObjetivo_TED"]; }
+        }
+
+        public DataTable DataSourceFiltro
+        {
+            get { return dsFiltro.Tables["Filtro"]; }
+        }
+    }
+}
