@@ -24,6 +24,29 @@ namespace EVROLIN.HG.Web
         InicioTamanoSesion,
         Insertar,
         Nuevo,
-        ebNuevoAgregar
+        ebNuevoAgregar,
+        // modes that 034's screens store in Session["Navegar"]
+        HijoTransaccionNuevo,
+        OpenResize100x100,
+        Flujo,
+        ModoInsercionFiltro,
+        Mantenimiento,
+        NavegarOrigen,
+        Session,
+        Limpiar,
+        // and 021's
+        nuevo,
+        entrar,
+        Agregar,
+        Crear,
+        Regresar,
+        Evento_Insertar,
+        Evento_Modificar,
+        FrameImagenes,
+        Retornar_Control,
+        TRANSFERENCIA_CONTENIDO,
+        I,
+        U,
+        ControlRegistroNavegacion
     }
 }
