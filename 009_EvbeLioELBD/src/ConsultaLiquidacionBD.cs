@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using EVROLIN.HG.BD;
+using EvbeLio.CL.BD;
 
 namespace EvbeLio.EL.BD
 {

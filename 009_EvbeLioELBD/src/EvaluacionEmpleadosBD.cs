@@ -1,4 +1,5 @@
 using EVROLIN.HG.BD;
+using EvbeLio.ED.BD;
 using System;
 using System.Data;
 

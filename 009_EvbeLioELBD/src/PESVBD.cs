@@ -503,7 +503,7 @@ namespace EvbeLio.EL.BD
                     // is compared with a four-digit year-month-day literal. The '/' in "dd/MM/yy"
                     // is the current culture's date separator, so the thread culture also shapes
                     // the Oracle literal.
-                    sSql = "Select 1 From PESVINSPECCION_TSS Where Placa=" + Motor.CrearParam(dcComando, "Placa", Convert.ToString(Placa)) + " AND " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.ORACLE ? "TO_CHAR(CAST(FECHA AS DATE))" : "CAST(FECHA AS DATE)") + " = '" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.ORACLE ? Convert.ToDateTime(Fecha).ToString("dd/MM/yy") : Convert.ToDateTime(Fecha).ToString("yyyy-MM-dd")) + "' AND CodEmpleado = " + Motor.CrearParam(dcComando, "CodEmpleado", CodEmpleado.ToString()) + " AND ACTIVO = 1";
+                    sSql = "Select 1 From PESVINSPECCION_TSS Where Placa=" + Motor.CrearParam(dcComando, "Placa", Convert.ToString(Placa)) + " AND " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? "TO_CHAR(CAST(FECHA AS DATE))" : "CAST(FECHA AS DATE)") + " = '" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? Convert.ToDateTime(Fecha).ToString("dd/MM/yy") : Convert.ToDateTime(Fecha).ToString("yyyy-MM-dd")) + "' AND CodEmpleado = " + Motor.CrearParam(dcComando, "CodEmpleado", CodEmpleado.ToString()) + " AND ACTIVO = 1";
                     dcComando.CommandText = sSql;
                     Respuesta = Convert.ToInt32(Motor.LeerEscalar(dcComando, 0));
                 }
@@ -523,7 +523,7 @@ namespace EvbeLio.EL.BD
             {
                 using(IDbCommand dcComando = Motor.CrearCommand(cnConexion))
                 {
-                    sSql = "Select 1 From PESVENCUESTA_TSS Where " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.ORACLE ? "TO_CHAR(CAST(FECHA AS DATE))" : "CAST(FECHA AS DATE)") + " = '" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.ORACLE ? Convert.ToDateTime(Fecha).ToString("dd/MM/yy") : Convert.ToDateTime(Fecha).ToString("yyyy-MM-dd")) + "' AND CodEmpleado = " + Motor.CrearParam(dcComando, "CodEmpleado", CodEmpleado.ToString()) + " AND ACTIVO = 1";
+                    sSql = "Select 1 From PESVENCUESTA_TSS Where " + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? "TO_CHAR(CAST(FECHA AS DATE))" : "CAST(FECHA AS DATE)") + " = '" + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? Convert.ToDateTime(Fecha).ToString("dd/MM/yy") : Convert.ToDateTime(Fecha).ToString("yyyy-MM-dd")) + "' AND CodEmpleado = " + Motor.CrearParam(dcComando, "CodEmpleado", CodEmpleado.ToString()) + " AND ACTIVO = 1";
                     dcComando.CommandText = sSql;
                     Respuesta = Convert.ToInt32(Motor.LeerEscalar(dcComando, 0));
                 }

@@ -30,7 +30,7 @@ namespace EvbeLio.EL.Proceso
             using (var newDatosLibranzaBD = new DatosLibranzaBD(Motor))
             {
                 newDatosLibranzaBD.Seleccionar(CodEmpleado);
-                return newDatosLibranzaBD.dtDatosLibranza;
+                return (DatosLibranzaDs.DatosLibranzaDataTable)newDatosLibranzaBD.dtDatosLibranza;
             }
         }
     }

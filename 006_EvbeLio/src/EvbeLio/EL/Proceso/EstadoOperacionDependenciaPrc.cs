@@ -41,7 +41,7 @@ namespace EvbeLio.EL.Proceso
                     if (Conteo == 0)
                     {
                         newEstadoOperacionDependenciaBD.CargarDependencias();
-                        DependenciaDataTable dt = newEstadoOperacionDependenciaBD.Dependencia;
+                        DependenciaDataTable dt = (DependenciaDataTable)newEstadoOperacionDependenciaBD.Dependencia;
                         Decimal CodEmpleadoResponsable;
                         String NombreEmpleadoResponsable;
                         foreach (DependenciaRow DependenciaRow in dt.Rows)
