@@ -123,10 +123,29 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/SS/EjecucionProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludFltUC")]
         [InlineData("~/SS/EjecucionProgramaSaludUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludUC")]
         [InlineData("~/SS/ParticipanteProgramaSaludUC.ascx", "EvbeLio.SS.Web.ParticipanteProgramaSaludUC")]
+        // 060 (CL, payroll): IdControl=CL/<class>; formulas, variables, accounts, budget, compensatory time, liquidation runs
+        [InlineData("~/CL/BorrarSeleccionUC.ascx", "EvbeLio.CL.Web.BorrarSeleccionUC")]
+        [InlineData("~/CL/CompensatorioEmpleadoHorasFltUC.ascx", "EvbeLio.CL.Web.CompensatorioEmpleadoHorasFltUC")]
+        [InlineData("~/CL/CompensatorioPrioridadFltUC.ascx", "EvbeLio.CL.Web.CompensatorioPrioridadFltUC")]
+        [InlineData("~/CL/CompensatorioPrioridadUC.ascx", "EvbeLio.CL.Web.CompensatorioPrioridadUC")]
+        [InlineData("~/CL/ConceptoGrupoDetUC.ascx", "EvbeLio.CL.Web.ConceptoGrupoDetUC")]
+        [InlineData("~/CL/CuentaConceptoUC.ascx", "EvbeLio.CL.Web.CuentaConceptoUC")]
+        [InlineData("~/CL/FormulaFltUC.ascx", "EvbeLio.CL.Web.FormulaFltUC")]
+        [InlineData("~/CL/FormulaGrupoFltUC.ascx", "EvbeLio.CL.Web.FormulaGrupoFltUC")]
+        [InlineData("~/CL/FormulaGrupoUC.ascx", "EvbeLio.CL.Web.FormulaGrupoUC")]
+        [InlineData("~/CL/MovimientoPresupuestoUC.ascx", "EvbeLio.CL.Web.MovimientoPresupuestoUC")]
+        [InlineData("~/CL/MovimientoPresupuestoDetUC.ascx", "EvbeLio.CL.Web.MovimientoPresupuestoDetUC")]
+        [InlineData("~/CL/PresupuestoUC.ascx", "EvbeLio.CL.Web.PresupuestoUC")]
+        [InlineData("~/CL/ProcesoLiquidacionDetUC.ascx", "EvbeLio.CL.Web.ProcesoLiquidacionDetUC")]
+        [InlineData("~/CL/SentenciaFltUC.ascx", "EvbeLio.CL.Web.SentenciaFltUC")]
+        [InlineData("~/CL/VariableUC.ascx", "EvbeLio.CL.Web.VariableUC")]
+        // these two find their FiltroEstandarUC1 by FindControl in Page_Load, after LoadControl
+        [InlineData("~/CL/CuentasContableFltUC.ascx", "EvbeLio.CL.Web.CuentasContableFltUC:_filtroEstandarUC")]
+        [InlineData("~/CL/TercerosFltUC.ascx", "EvbeLio.CL.Web.TercerosFltUC:_filtroEstandarUC")]
         public async Task El_marcado_de_cada_control_HG_compila_y_trae_los_controles_de_su_codigo(string uc, string clase)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
-            Assert.Equal(clase + ":", texto);
+            Assert.Equal(clase.Contains(':') ? clase : clase + ":", texto);
         }
 
         [Theory]
@@ -151,6 +170,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/Views/Procesos/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/ProcesoContinuo/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
+        // 060's CargoMatrizController.Crear (CL/CargoMatriz/Crear)
+        [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_HG_compilan_como_vistas_MVC(string vista, string basePagina)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
@@ -172,6 +193,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("HG/ProcesoContinuo/Filtro", true)]
         [InlineData("HG/Procesos/Index", true)]
         [InlineData("HG/NoExiste/Index", false)]
+        [InlineData("CL/CargoMatriz/Crear", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
         [InlineData("SS/VinculacionSS/BuscarVinculacionPorCodEmpleado", true)]
         public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)
