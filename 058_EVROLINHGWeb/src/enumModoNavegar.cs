@@ -24,6 +24,11 @@ namespace EVROLIN.HG.Web
         InicioTamanoSesion,
         Insertar,
         Nuevo,
-        ebNuevoAgregar
+        ebNuevoAgregar,
+        // modes that 060's (CL) screens store in Session["Navegar"]
+        ConsultarUpdate,
+        ControlCRUD,
+        CONFIGURADO,
+        Navegacion
     }
 }

@@ -7,6 +7,7 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Proceso;
 using EvbeLio.CL.BD;
 using EVROLIN.HG.Comun;
+using VinculacionesLsSel2 = EvbeLio.CL.BD.VinculacionesLsSel2; // CL and PP (043) both have one
 
 namespace EvbeLio.CL.Web
 {

@@ -10,6 +10,7 @@ using EvbeLio.CL.Proceso;
 
 namespace EvbeLio.CL.Web
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
     /// <summary>
     /// User control for creating and editing one pay concept. The request parameter Modo picks the
     /// action: "I" inserts and "U" loads and updates. Every yes/no flag is stored as "S" or "N".

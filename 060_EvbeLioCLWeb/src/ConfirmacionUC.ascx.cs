@@ -13,6 +13,7 @@ using EvbeLio.CL.Proceso;
 using EvbeLio.CL.Web.CL.Utilitario;
 
 namespace EvbeLio.CL.Web {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
 	// User Control
 	public class ConfirmacionUC : IUserControl {
 		private void Page_Load(object sender, EventArgs e) {

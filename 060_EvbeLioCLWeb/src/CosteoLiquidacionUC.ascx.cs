@@ -11,6 +11,7 @@ using EvbeLio.CL.Proceso;
 
 namespace EvbeLio.CL.Web
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
     public class CosteoLiquidacionUC : IUserControl
     {
         HG.BD.Motor Motor;

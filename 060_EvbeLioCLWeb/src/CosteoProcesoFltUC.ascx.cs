@@ -7,6 +7,7 @@ using System.Collections.Generic;
 
 namespace EvbeLio.CL.Web
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
     public class CosteoProcesoFltUC : IUserControlFiltro
     {
         HG.BD.Motor Motor;

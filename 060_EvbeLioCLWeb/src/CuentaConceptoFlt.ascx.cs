@@ -14,6 +14,7 @@ using EVROLIN.HG.Comun;
 
 namespace EvbeLio.CL.Web
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
     public partial class CuentaConceptoFltUC : EVROLIN.HG.Web.IUserControlFiltro
     {
 

@@ -160,7 +160,7 @@ namespace EvbeLio.CL.Web
 
         public override void Configuracion()
         {
-            ConfigurarBotones(optEliminar: true, optAceptar: true, optVolver: true, optListado: true);
+            ConfigurarBotones(bImplementaEliminar: true, bImplementaGuardar: true);
         }
         public override void Eliminar(Dictionary<string, string> ParametrosReservados)
         {

@@ -158,7 +158,7 @@ namespace EvbeLio.CL.Web
 
         public override void Configuracion()
         {
-            ConfigurarBotones(optNuevo: false, optLimpiar: true, optExportar: true);
+            ConfigurarBotones(bImplementaNuevo: false, bImplementaExportar: true);
         }
 
         public override void Eliminar(Dictionary<string, string> ParametrosReservados)

@@ -111,7 +111,7 @@ namespace EvbeLio.CL.Web
 
                     // Null columns are skipped, leaving the box at its markup default.
                     if (!myRow.IsCodCuentaPresupuestalNull())
-                        txtCodCuentaPresupuestal.Text = myRow.CodCuentaPresupuestal;
+                        txtCodCuentaPresupuestal.Text = myRow.CodCuentaPresupuestal.ToString();
 
                     if (!myRow.IsCuentaPresupuestalNull())
                         txtCuentaPresupuestal.Text = myRow.CuentaPresupuestal;
@@ -274,7 +274,7 @@ namespace EvbeLio.CL.Web
 
         public override void Configuracion()
         {
-            ConfigurarBotones(optEliminar: true, optAceptar: true, optVolver: true, optListado: true);
+            ConfigurarBotones(bImplementaEliminar: true, bImplementaGuardar: true);
         }
 
         public override void Eliminar(Dictionary<string, string> ParametrosReservados)

@@ -9,6 +9,7 @@ using EvbeLio.CL.Proceso.Externos;
 
 namespace EvbeLio.CL.Web
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
     /// <summary>
     ///		User Control of URL: Presupuesto/PresupuestoDetFlt.ascx
     /// </summary>

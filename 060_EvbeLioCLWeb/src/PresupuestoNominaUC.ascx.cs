@@ -112,7 +112,7 @@ namespace EvbeLio.CL.Web
                         EvbeLio.CL.Proceso.PresupuestoNominaPrc hilo = new EvbeLio.CL.Proceso.PresupuestoNominaPrc (this.Motor);
                         iCodTransaccion = hilo.InicializarConfirmacionNomina(txtCodNomina.Text, decimal.Parse(this.Page.Request.Params["CodPresupuesto"]), decimal.Parse(this.Page.Request.Params["CodMovimientoPresupuesto"].ToString()));
 
-                        System.Threading.Thread oThread = new System.Threading.Thread(hilo.EjecutarProceso);
+                        System.Threading.Thread oThread = new System.Threading.Thread(new System.Threading.ThreadStart(hilo.EjecutarProceso));
                         oThread.Start();
                         this.RedireccionDesdeCRUD("Default.aspx?IdMenu=" + this.Page.Request.Params["IdMenu"] + "&IDMM=PR&IdControl=HG/ProcesoEstadoUC",
                         null, "S", "E", null);

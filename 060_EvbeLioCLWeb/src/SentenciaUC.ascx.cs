@@ -325,7 +325,7 @@ namespace EvbeLio.CL.Web
                     {
                        SentenciaDs.SentenciaRow dr = (SentenciaDs.SentenciaRow)dt.Rows[0];
                         
-                        txtCodSentencia.Text = dr.CodSentencia;
+                        txtCodSentencia.Text = dr.CodSentencia.ToString();
                         // FindByValue returns null when the value is absent, so IndexOf gives -1
                         // and the selection is cleared instead of throwing.
                         ddlTipoSentencia.SelectedIndex = ddlTipoSentencia.Items.IndexOf(ddlTipoSentencia.Items.FindByValue(dr.CodSentenciaTipo.ToString()));

@@ -11,6 +11,7 @@ using EvbeLio.CL.Modelo;
 
 namespace EvbeLio.CL.Web
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
   public class VacacionesTomadas2FltUC : IUserControlFiltro
   {
     protected DropDownList ddlEstado;

@@ -20,6 +20,7 @@ using EvbeLio.PP.BD;
 
 namespace EvbeLio.CL.Web.Controllers
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
     public class VacacionesInterrumpidasController : HGBaseController
     {
 

@@ -139,6 +139,18 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/ProcesoLiquidacionDetUC.ascx", "EvbeLio.CL.Web.ProcesoLiquidacionDetUC")]
         [InlineData("~/CL/SentenciaFltUC.ascx", "EvbeLio.CL.Web.SentenciaFltUC")]
         [InlineData("~/CL/VariableUC.ascx", "EvbeLio.CL.Web.VariableUC")]
+        [InlineData("~/CL/CompensatorioHorasFltUC.ascx", "EvbeLio.CL.Web.CompensatorioHorasFltUC")]
+        [InlineData("~/CL/CompensatorioHorasUC.ascx", "EvbeLio.CL.Web.CompensatorioHorasUC")]
+        [InlineData("~/CL/CuentaContableUC.ascx", "EvbeLio.CL.Web.CuentaContableUC")]
+        [InlineData("~/CL/CuentaPresupuestalFltUC.ascx", "EvbeLio.CL.Web.CuentaPresupuestalFltUC")]
+        [InlineData("~/CL/CuentaPresupuestalUC.ascx", "EvbeLio.CL.Web.CuentaPresupuestalUC")]
+        [InlineData("~/CL/FrecuenciaFltUC.ascx", "EvbeLio.CL.Web.FrecuenciaFltUC")]
+        [InlineData("~/CL/FuncionFltUC.ascx", "EvbeLio.CL.Web.FuncionFltUC")]
+        [InlineData("~/CL/PresupuestoNominaUC.ascx", "EvbeLio.CL.Web.PresupuestoNominaUC")]
+        [InlineData("~/CL/ProcesoLiquidacionFltUC.ascx", "EvbeLio.CL.Web.ProcesoLiquidacionFltUC")]
+        [InlineData("~/CL/SentenciaUC.ascx", "EvbeLio.CL.Web.SentenciaUC")]
+        // its private OpcionesFiltroUC field is set by no line of its code
+        [InlineData("~/CL/MovimientoPresupuestoFltUC.ascx", "EvbeLio.CL.Web.MovimientoPresupuestoFltUC:ucOpcionesFiltro")]
         // these two find their FiltroEstandarUC1 by FindControl in Page_Load, after LoadControl
         [InlineData("~/CL/CuentasContableFltUC.ascx", "EvbeLio.CL.Web.CuentasContableFltUC:_filtroEstandarUC")]
         [InlineData("~/CL/TercerosFltUC.ascx", "EvbeLio.CL.Web.TercerosFltUC:_filtroEstandarUC")]
