@@ -14,6 +14,7 @@ using System.Text.RegularExpressions;
 using EVROLIN.HG.Proceso;
 using System.Web.Mvc;
 using System.Web.Helpers;
+using DireccionBD = EvbeLio.CL.BD.DireccionBD; // CL (035) and EVROLIN.HG.BD (045) both have one
 
 namespace EvbeLio.CL.Web
 {

@@ -149,6 +149,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/PresupuestoNominaUC.ascx", "EvbeLio.CL.Web.PresupuestoNominaUC")]
         [InlineData("~/CL/ProcesoLiquidacionFltUC.ascx", "EvbeLio.CL.Web.ProcesoLiquidacionFltUC")]
         [InlineData("~/CL/SentenciaUC.ascx", "EvbeLio.CL.Web.SentenciaUC")]
+        [InlineData("~/CL/TercerosUC.ascx", "EvbeLio.CL.Web.TercerosUC")]
         // its private OpcionesFiltroUC field is set by no line of its code
         [InlineData("~/CL/MovimientoPresupuestoFltUC.ascx", "EvbeLio.CL.Web.MovimientoPresupuestoFltUC:ucOpcionesFiltro")]
         // these two find their FiltroEstandarUC1 by FindControl in Page_Load, after LoadControl
