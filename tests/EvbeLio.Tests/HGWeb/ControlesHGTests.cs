@@ -150,6 +150,10 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/ProcesoLiquidacionFltUC.ascx", "EvbeLio.CL.Web.ProcesoLiquidacionFltUC")]
         [InlineData("~/CL/SentenciaUC.ascx", "EvbeLio.CL.Web.SentenciaUC")]
         [InlineData("~/CL/TercerosUC.ascx", "EvbeLio.CL.Web.TercerosUC")]
+        [InlineData("~/CL/CuentaConceptoFltUC.ascx", "EvbeLio.CL.Web.CuentaConceptoFltUC")]
+        [InlineData("~/CL/EsquemaFltUC.ascx", "EvbeLio.CL.Web.EsquemaFltUC")]
+        [InlineData("~/CL/EsquemaUC.ascx", "EvbeLio.CL.Web.EsquemaUC")]
+        [InlineData("~/CL/PresupuestoDetUC.ascx", "EvbeLio.CL.Web.PresupuestoDetUC")]
         // its private OpcionesFiltroUC field is set by no line of its code
         [InlineData("~/CL/MovimientoPresupuestoFltUC.ascx", "EvbeLio.CL.Web.MovimientoPresupuestoFltUC:ucOpcionesFiltro")]
         // these two find their FiltroEstandarUC1 by FindControl in Page_Load, after LoadControl
