@@ -1,7 +1,7 @@
 using System;
 using System.Web.UI.WebControls;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Comun.Extension;
+//using EVROLIN.HG.Comun.Extension; // held by no part, and nothing of it is used here
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Proceso;
 using EvbeLio.CL.BD;
@@ -10,6 +10,7 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Web;
 using EVROLIN.HG.Comun;
+using EsquemaGrupoLsSel = EvbeLio.CL.BD.EsquemaGrupoLsSel; // CL and PP (043) both have one
 
 namespace EvbeLio.CL.Web
 {

@@ -5,7 +5,7 @@ using System.Web.UI.WebControls;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.Proceso.Externos;
+//using EvbeLio.CL.Proceso.Externos; // held by no part, and nothing of it is used here
 
 namespace EvbeLio.CL.Web
 {

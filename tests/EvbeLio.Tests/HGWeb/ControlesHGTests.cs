@@ -154,6 +154,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/EsquemaFltUC.ascx", "EvbeLio.CL.Web.EsquemaFltUC")]
         [InlineData("~/CL/EsquemaUC.ascx", "EvbeLio.CL.Web.EsquemaUC")]
         [InlineData("~/CL/PresupuestoDetUC.ascx", "EvbeLio.CL.Web.PresupuestoDetUC")]
+        [InlineData("~/CL/FiaFltUC.ascx", "EvbeLio.CL.Web.FiaFltUC")]
+        [InlineData("~/CL/PresupuestoFltUC.ascx", "EvbeLio.CL.Web.PresupuestoFltUC")]
+        [InlineData("~/CL/PresupuestoDetFltUC.ascx", "EvbeLio.CL.Web.PresupuestoDetFltUC")]
         // its private OpcionesFiltroUC field is set by no line of its code
         [InlineData("~/CL/MovimientoPresupuestoFltUC.ascx", "EvbeLio.CL.Web.MovimientoPresupuestoFltUC:ucOpcionesFiltro")]
         // these two find their FiltroEstandarUC1 by FindControl in Page_Load, after LoadControl
