@@ -47,6 +47,11 @@ namespace EVROLIN.HG.Web
         TRANSFERENCIA_CONTENIDO,
         I,
         U,
-        ControlRegistroNavegacion
+        ControlRegistroNavegacion,
+        // modes that 060's (CL) screens store in Session["Navegar"]
+        ConsultarUpdate,
+        ControlCRUD,
+        CONFIGURADO,
+        Navegacion
     }
 }

@@ -5,10 +5,11 @@ using System.Web.UI.WebControls;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.CL.BD;
-using EvbeLio.CL.Proceso.Externos;
+//using EvbeLio.CL.Proceso.Externos; // held by no part, and nothing of it is used here
 
 namespace EvbeLio.CL.Web
 {
+    using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here
     /// <summary>
     ///		User Control of URL: Presupuesto/PresupuestoFlt.ascx
     /// </summary>
