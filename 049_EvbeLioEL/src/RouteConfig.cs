@@ -24,7 +24,9 @@ namespace EvbeLio.EL
             routes.MapRoute(
                 name: "Default",
                 url: "{controller}/{action}/{id}",
-                defaults: new { controller = "Dotacion", action = "Index", id = UrlParameter.Optional }
+                defaults: new { controller = "Dotacion", action = "Index", id = UrlParameter.Optional },
+                // EL's own controllers first: the referenced EvbeLio.Web.dll also holds a HomeController (Humano.Controllers)
+                namespaces: new[] { "EvbeLio.EL.Controllers" }
             );
 
         }

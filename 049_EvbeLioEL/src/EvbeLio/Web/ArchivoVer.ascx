@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.ArchivoVer" %>
+<asp:Label ID="lblMensajes" runat="server" />

@@ -1,0 +1,1 @@
+<%@ Application Inherits="EvbeLio.EL.Global" Language="C#" %>
