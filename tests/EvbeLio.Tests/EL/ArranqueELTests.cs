@@ -1,0 +1,76 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+namespace EvbeLio.Tests.EL
+{
+    /// <summary>
+    /// Serves the assembled EvbeLio.EL site folder (build/EvbeLio.EL/bin/sitio) with the stand-in host under Mono,
+    /// as the README's start command does, and stops it at the end.
+    /// </summary>
+    public sealed class SitioEL : IDisposable
+    {
+        public const int Puerto = 18049;
+        readonly Process proceso;
+        public readonly HttpClient Cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false })
+        {
+            BaseAddress = new Uri("http://127.0.0.1:" + Puerto + "/"),
+            Timeout = TimeSpan.FromSeconds(180)
+        };
+
+        public SitioEL()
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            var inicio = new ProcessStartInfo("mono")
+            {
+                WorkingDirectory = raiz,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            inicio.ArgumentList.Add("stubs/HostWeb/bin/Debug/net48/HostWeb.exe");
+            inicio.ArgumentList.Add("build/EvbeLio.EL/bin/sitio");
+            inicio.ArgumentList.Add(Puerto.ToString());
+            proceso = Process.Start(inicio)!;
+            proceso.BeginOutputReadLine();
+            proceso.BeginErrorReadLine();
+            var limite = DateTime.Now.AddSeconds(60);
+            while (true)
+            {
+                try { using (new TcpClient("127.0.0.1", Puerto)) break; }
+                catch (SocketException) when (DateTime.Now < limite && !proceso.HasExited) { Thread.Sleep(250); }
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!proceso.HasExited) proceso.Kill();
+            proceso.Dispose();
+        }
+    }
+
+    public class ArranqueELTests : IClassFixture<SitioEL>
+    {
+        readonly SitioEL sitio;
+        public ArranqueELTests(SitioEL sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // RouteConfig "Default" {controller}/{action}/{id}: HomeController.Index sends to the WebForms shell.
+        [InlineData("Home/Index", HttpStatusCode.Found, "/Default.aspx")]
+        // ErrorController.General renders the "Error" view.
+        [InlineData("Error/General", HttpStatusCode.OK, "Error procesando la solicitud.")]
+        // WebApiConfig's api/{controller}/{id} comes before the MVC routes: Web API answers, not MVC.
+        [InlineData("api/NoExiste", HttpStatusCode.NotFound, "No HTTP resource was found")]
+        public async Task Las_rutas_del_arranque_llevan_a_su_controlador(string url, HttpStatusCode estado, string texto)
+        {
+            var respuesta = await sitio.Cliente.GetAsync(url);
+            Assert.Equal(estado, respuesta.StatusCode);
+            if (estado == HttpStatusCode.Found)
+                Assert.EndsWith(texto, respuesta.Headers.Location!.ToString());
+            else
+                Assert.Contains(texto, await respuesta.Content.ReadAsStringAsync());
+        }
+    }
+}
