@@ -123,10 +123,10 @@ namespace EvbeLio.PP.Web
                 IDbCommand dt = DatoDigital.CargarFiltro(txtCodEmpleado.Text);
                 FiltroEstandarUC1.CargarDatosCommand(dt);
             }
-            FiltroEstandarUC1.FiltroRegilla.Columns[0].Visible = false;
-            FiltroEstandarUC1.FiltroRegilla.Columns[2].Visible = false;
-            FiltroEstandarUC1.FiltroRegilla.Columns[3].Visible = true;
-            FiltroEstandarUC1.FiltroRegilla.DataBind();
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).Columns[0].Visible = false;
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).Columns[2].Visible = false;
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).Columns[3].Visible = true;
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).DataBind();
 
         }
 

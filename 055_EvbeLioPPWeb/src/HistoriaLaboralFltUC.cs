@@ -109,7 +109,7 @@ namespace EvbeLio.PP.Web
             string sEmpleado = "";
             string sMensaje;
 
-            using (Humano.PP.BD.ClasesGeneralesBD oVista = new Humano.PP.BD.ClasesGeneralesBD(Motor))
+            using (EvbeLio.PP.BD.ClasesGeneralesBD oVista = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
             {
                 if (txtCodEmpleado.Text != "" && Validar.EsNumero(txtCodEmpleado.Text))
                     sEmpleado = oVista.ValidaEmpleado(decimal.Parse(txtCodEmpleado.Text));
@@ -134,7 +134,7 @@ namespace EvbeLio.PP.Web
             string sCiudad = "";
             string sMensaje;
 
-            using (Humano.PP.BD.ClasesGeneralesBD oVisa = new Humano.PP.BD.ClasesGeneralesBD(Motor))
+            using (EvbeLio.PP.BD.ClasesGeneralesBD oVisa = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
             {
                 if (txtCodCiudad.Text != "" && Validar.EsNumero(txtCodCiudad.Text))
                     sCiudad = oVisa.ValidaCiudad(decimal.Parse(txtCodCiudad.Text));
@@ -163,7 +163,7 @@ namespace EvbeLio.PP.Web
             //Valida que los campos queden bien escritos
             string sMensaje = "";
 
-            using (Humano.PP.BD.ClasesGeneralesBD oVista = new Humano.PP.BD.ClasesGeneralesBD(Motor))
+            using (EvbeLio.PP.BD.ClasesGeneralesBD oVista = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
             {
                 if (txtCodEmpleado.Text != "" && !Validar.EsNumero(txtCodEmpleado.Text))
                     sMensaje = "El Código del Empleado no es válido";

@@ -6,7 +6,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 
-using EvbeLio.GE.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
 
@@ -45,7 +44,7 @@ namespace EvbeLio.PP.Web
         protected System.Web.UI.WebControls.HiddenField hdCodInfoAdicionalTipo;
 
         private string sIdMenu;
-        private HG.BD.Motor Motor;
+        private EVROLIN.HG.BD.Motor Motor;
 
 
         private void Page_Load(object sender, System.EventArgs e)

@@ -7,7 +7,6 @@ using EVROLIN.HG.BD;
 using System.Web;
 using EvbeLio.PP.Modelo;
 using System.Data;
-using EvbeLio.GE.BD;
 using EVROLIN.HG.Comun;
 using System.Configuration;
 using EvbeLio.PP.Proceso;
@@ -2207,7 +2206,7 @@ namespace EvbeLio.PP.Web
         #endregion
 
         public const int C_ACTIVACION_LDAP = 27; //Activación o no de la logica para el LDAP
-        HG.BD.SeguridadBD oSeguridad;
+        EVROLIN.HG.BD.SeguridadBD oSeguridad;
 
     }
 }

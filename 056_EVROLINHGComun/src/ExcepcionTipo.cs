@@ -29,6 +29,7 @@ namespace EVROLIN.HG.Comun
         Error = ERROR,
         Interrogacion = 5,
         Cuerpo = 6,
-        Aplicacion = 7
+        Aplicacion = 7,
+        Restriccion = 8
     }
 }

@@ -1,9 +1,6 @@
-using EVROLIN.HG.Comun.Nomina.Miselanea;
-using EVROLIN.HG.Modelo.Mensajes;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Proceso.Nomina;
 using System;
 using System.Web;
 using System.Web.Mvc;
