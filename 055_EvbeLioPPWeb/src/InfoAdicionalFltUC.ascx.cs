@@ -4,12 +4,12 @@ using System.Data;
 
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
-using EvbeLio.GE.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
 
 namespace EvbeLio.PP.Web
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Filter control for additional employee data. It filters by employee code and data type,
     /// loads the grid through FiltroEstandarUC1, and supports export and deletion of the selected

@@ -11,6 +11,7 @@ using EvbeLio.PP.Proceso;
 
 namespace EvbeLio.PP.Web
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Edit control for one additional-data record of an employee. Mode "I" inserts a record. Mode
     /// "U" edits the record named by the CodEmpleado and CodInfoAdicionalTipo request parameters.
@@ -44,7 +45,7 @@ namespace EvbeLio.PP.Web
         protected System.Web.UI.WebControls.HiddenField hdCodInfoAdicionalTipo;
 
         private string sIdMenu;
-        private EVROLIN.HG.BD.Motor Motor;
+        private HG.BD.Motor Motor;
 
 
         private void Page_Load(object sender, System.EventArgs e)

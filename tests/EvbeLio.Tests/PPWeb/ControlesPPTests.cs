@@ -5,15 +5,16 @@ using Xunit;
 namespace EvbeLio.Tests.PPWeb
 {
     /// <summary>
-    /// The site as HGWeb's SitioHG serves it (stand-in host under Mono, a probe page written for the run), on a port of its own:
-    /// SitioHG's port is fixed and its host still holds it for a moment after the class ends. The probe keeps SitioHG's ?uc=
-    /// (LoadControl, then the control fields its code-behind declares that the markup leaves null).
+    /// The site as HGWeb's SitioHG serves it (stand-in host under Mono, a probe page written for the run), from a copy of
+    /// build/EvbeLio.Web/bin/sitio and on a port of its own: a page written into the site folder restarts the application of
+    /// the other hosts serving it (Web012, HGWeb) in the middle of their requests. The probe keeps SitioHG's ?uc= (LoadControl,
+    /// then the control fields its code-behind declares that the markup leaves null).
     /// </summary>
     public sealed class SitioPP : IDisposable
     {
         public const int Puerto = 18055;
         readonly Process proceso;
-        readonly string sonda;
+        readonly string copia;
         public readonly HttpClient Cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false })
         {
             BaseAddress = new Uri("http://127.0.0.1:" + Puerto + "/"),
@@ -25,11 +26,18 @@ namespace EvbeLio.Tests.PPWeb
             string raiz = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
                 raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaPP055.aspx");
-            File.WriteAllText(sonda, Sonda);
+            string sitioOrigen = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio");
+            copia = Path.Combine(Path.GetTempPath(), "sitio-pp055-" + Guid.NewGuid().ToString("N"));
+            foreach (var archivo in Directory.GetFiles(sitioOrigen, "*", SearchOption.AllDirectories))
+            {
+                string destino = Path.Combine(copia, Path.GetRelativePath(sitioOrigen, archivo));
+                Directory.CreateDirectory(Path.GetDirectoryName(destino)!);
+                File.Copy(archivo, destino);
+            }
+            File.WriteAllText(Path.Combine(copia, "SondaPP055.aspx"), Sonda);
             var inicio = new ProcessStartInfo("mono") { WorkingDirectory = raiz, RedirectStandardOutput = true, RedirectStandardError = true };
             inicio.ArgumentList.Add("stubs/HostWeb/bin/Debug/net48/HostWeb.exe");
-            inicio.ArgumentList.Add("build/EvbeLio.Web/bin/sitio");
+            inicio.ArgumentList.Add(copia);
             inicio.ArgumentList.Add(Puerto.ToString());
             proceso = Process.Start(inicio)!;
             proceso.BeginOutputReadLine();
@@ -45,8 +53,9 @@ namespace EvbeLio.Tests.PPWeb
         public void Dispose()
         {
             if (!proceso.HasExited) proceso.Kill();
+            proceso.WaitForExit();
             proceso.Dispose();
-            File.Delete(sonda);
+            Directory.Delete(copia, true);
         }
 
         const string Sonda = @"<%@ Page Language=""C#"" %>
@@ -63,7 +72,7 @@ protected void Page_Load(object s, EventArgs e) {
 </script>";
     }
 
-    // in ControlesHGTests' collection: a page written into the site folder restarts the other host's application
+    // in ControlesHGTests' collection, so that the two Mono hosts do not compile at the same time
     [Collection("Test collection for EvbeLio.Tests.HGWeb.ControlesHGTests")]
     public class ControlesPPTests : IClassFixture<SitioPP>
     {
@@ -71,12 +80,14 @@ protected void Page_Load(object s, EventArgs e) {
         public ControlesPPTests(SitioPP sitio) { this.sitio = sitio; }
 
         [Theory]
-        // employee file: family, work history, languages, remarks, profile, checks, points, digital documents (IdControl=PP/…)
+        // employee file: family, work history, languages, remarks, profile, additional data, checks, points, digital documents (IdControl=PP/…)
         [InlineData("~/PP/FamiliarFltUC.ascx", "EvbeLio.PP.Web.FamiliarFltUC:")]
         [InlineData("~/PP/HistoriaLaboralFltUC.ascx", "EvbeLio.PP.Web.HistoriaLaboralFltUC:")]
         [InlineData("~/PP/IdiomaEmpleadoFltUC.ascx", "EvbeLio.PP.Web.IdiomaEmpleadoFltUC:")]
         [InlineData("~/PP/ObsEmpleadoFltUC.ascx", "EvbeLio.PP.Web.ObsEmpleadoFltUC:")]
         [InlineData("~/PP/PerfilUC.ascx", "EvbeLio.PP.Web.PerfilUC:")]
+        [InlineData("~/PP/InfoAdicionalFltUC.ascx", "EvbeLio.PP.Web.InfoAdicionalFltUC:")]
+        [InlineData("~/PP/InfoAdicionalUC.ascx", "EvbeLio.PP.Web.InfoAdicionalUC:")]
         [InlineData("~/PP/VerificacionEmpleadoFltUC.ascx", "EvbeLio.PP.Web.VerificacionEmpleadoFltUC:")]
         [InlineData("~/PP/PuntoEmpleadoFltUC.ascx", "EvbeLio.PP.Web.PuntoEmpleadoFltUC:")]
         [InlineData("~/PP/ArchivoUC.ascx", "EvbeLio.PP.Web.ArchivoUC:")]

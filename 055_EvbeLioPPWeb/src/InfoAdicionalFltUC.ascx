@@ -1,0 +1,9 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.PP.Web.InfoAdicionalFltUC" %>
+<%@ Register TagPrefix="hg" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
+<asp:Button ID="btnCodEmpleado" runat="server" />
+<asp:TextBox ID="txtEmpleado" runat="server" />
+<asp:DropDownList ID="ddlCodInfoAdicionalTipo" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" />
+<asp:Label ID="lblMensajes" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<hg:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
