@@ -6,12 +6,12 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 
-using EvbeLio.GE.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
 
 namespace EvbeLio.PP.Web
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Edit control for one additional-data record of an employee. Mode "I" inserts a record. Mode
     /// "U" edits the record named by the CodEmpleado and CodInfoAdicionalTipo request parameters.

@@ -39,6 +39,7 @@ namespace EVROLIN.HG.Comun
         Atencion = ADVERTENCIA,
         Validacion = ADVERTENCIA,
         Valida = ADVERTENCIA,
-        BASEDATOS = ERROR
+        BASEDATOS = ERROR,
+        Restriccion = 8
     }
 }
