@@ -12,10 +12,12 @@ using EvbeLio.PP.Modelo;
 
 using Newtonsoft.Json;
 
-using Entidad_MH = EvbeLio.HG.Modelo.Entidad_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
 using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
 using Escalamiento_MTH = FendaNo.Modelo.PE.Escalamiento_MTH;
+using EnumConfEscalamientoDorlenex = EVROLIN.HG.Proceso.ClienteHttp.EnumConfEscalamientoDorlenex;
+using ClienteHttpEscalamiento = EVROLIN.HG.Proceso.ClienteHttp.ClienteHttpEscalamiento;
 
 namespace EVROLIN.HG.BD
 {

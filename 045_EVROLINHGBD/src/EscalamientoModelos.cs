@@ -60,4 +60,23 @@ namespace EvbeLio.HG.Modelo
     {
         public decimal NUMVINCULACION { get; set; }
     }
+
+    /// <summary>
+    /// Pedido del usuario a asignar a un escalamiento (servicio ESC_API_ASIGUSUARIO / ESCAPICREAR).
+    /// </summary>
+    public class EscalamientoAsignacion_M
+    {
+        public decimal? CodEscalamiento { get; set; }
+        public decimal CodAreaEscalamiento { get; set; }
+        public decimal CodSubAreaEscalamiento { get; set; }
+        public decimal? CodEntidad { get; set; }
+    }
+
+    /// <summary>
+    /// Respuesta del servicio de asignacion: el usuario asignado.
+    /// </summary>
+    public class EscalamientoAsigRespuesta_M
+    {
+        public string Usuario { get; set; }
+    }
 }

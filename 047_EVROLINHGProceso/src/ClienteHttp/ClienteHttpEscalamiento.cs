@@ -33,6 +33,21 @@ namespace EVROLIN.HG.Proceso.ClienteHttp
 
         }
 
+        /// <summary>
+        /// Same call with the connection, the ESCBOGCONF switch and the endpoint already read by the caller (EscalamientoBD).
+        /// </summary>
+        public static TSalida ConexionApi<TSalida, TEntrada>(Motor motor, TEntrada modelo, Conexion_MH conexion, string esDorlenex, string url)
+        {
+            TSalida response = default(TSalida);
+            if (esDorlenex != "S")
+                return response;
+            var urlBase = ConfigurationManager.AppSettings["ApiFMUrl"];
+            Task.Run(async () => {
+                response = await ClienteApiGALBEDEX.ConsumirApiFM<TSalida, TEntrada>(motor, conexion, MetodosHttpEnum.Post, modelo, urlBase, url);
+            }).GetAwaiter().GetResult();
+            return response;
+        }
+
 
         private class ConversorDecimalEntero : JsonConverter
         {
