@@ -3,6 +3,9 @@ using System.Net;
 using System.Net.Sockets;
 using Xunit;
 
+// The site tests start Mono hosts on fixed ports over the same site folders: the classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EvbeLio.Tests.Web012
 {
     /// <summary>
