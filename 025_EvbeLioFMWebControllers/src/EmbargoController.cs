@@ -12,6 +12,8 @@ using EvbeLio.PE.Web;
 using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
+using EmbargoEditar = FendaNo.Modelo.FM.EmbargoEditar;
+using EmbargoFiltro = FendaNo.Modelo.FM.EmbargoFiltro;
 
 /// <summary>
 /// Controller de la pantalla <see cref="EvbeLio.FM.Web.Views.Embargo.Filtro"/> y Editar

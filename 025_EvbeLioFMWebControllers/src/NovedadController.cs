@@ -10,6 +10,9 @@ using EVROLIN.HG.BD;
 using EvbeLio.PE.Proceso;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PE.Web;
+using NovedadCrear = FendaNo.Modelo.FM.NovedadCrear;
+using NovedadEditar = FendaNo.Modelo.FM.NovedadEditar;
+using NovedadFiltro = FendaNo.Modelo.FM.NovedadFiltro;
 
 namespace EvbeLio.FM.Web.Controllers
 {

@@ -15,7 +15,7 @@ namespace EvbeLio.PE.Web
         /// </summary>
         private EVROLIN.HG.BD.Motor motor;
 
-        private Humano.PE.Proceso.ClasesGeneralesPrc prcClasesGenerales;
+        private EvbeLio.PE.Proceso.ClasesGeneralesPrc prcClasesGenerales;
 
         #endregion
 

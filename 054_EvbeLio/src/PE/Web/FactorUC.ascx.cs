@@ -12,7 +12,7 @@ namespace EvbeLio.PE.Web
 
         private EVROLIN.HG.BD.Motor motor;
 
-        private Humano.PE.Proceso.ClasesGeneralesPrc prcClasesGenerales;
+        private EvbeLio.PE.Proceso.ClasesGeneralesPrc prcClasesGenerales;
 
         private string modo;
 

@@ -13,6 +13,7 @@ using EvbeLio.PE.Modelo;
 
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
+using Panel = System.Web.UI.WebControls.Panel;
 
 namespace EvbeLio.PE.Web
 {

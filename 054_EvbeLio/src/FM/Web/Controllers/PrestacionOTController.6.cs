@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
 
 namespace EvbeLio.FM.Web.Controllers
 {

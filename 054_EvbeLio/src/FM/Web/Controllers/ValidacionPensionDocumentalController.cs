@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Web.Mvc;
+using FiltroPensionViewModel = FendaNo.Modelo.PE.FiltroPensionViewModel;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
 
 namespace EvbeLio.FM.Web.Controllers
 {

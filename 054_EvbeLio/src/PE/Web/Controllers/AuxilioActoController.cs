@@ -8,6 +8,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
+using AuxilioActoDet_M = FendaNo.Modelo.PE.AuxilioActoDet_M;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
+using BonoActoDet_M = FendaNo.Modelo.PE.BonoActoDet_M;
 
 namespace EvbeLio.PE.Web.Controllers
 {

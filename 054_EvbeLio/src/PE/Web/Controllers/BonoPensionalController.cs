@@ -15,6 +15,11 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using ActualizarPrestacionBono_M = FendaNo.Modelo.PE.ActualizarPrestacionBono_M;
+using BonoDocumentoObservacion = FendaNo.Modelo.PE.BonoDocumentoObservacion;
+using BonoPensionalFiltroViewModel = FendaNo.Modelo.PE.BonoPensionalFiltroViewModel;
+using CalculoPrestacionBono_MPE = FendaNo.Modelo.PE.CalculoPrestacionBono_MPE;
+using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
 
 namespace EvbeLio.PE.Web.Controllers
 {

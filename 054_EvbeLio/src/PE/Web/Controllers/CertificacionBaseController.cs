@@ -7,7 +7,7 @@ using EvbeLio.PP.Proceso;
 using System.Data;
 using System.IO;
 using EvbeLio.PP.Modelo;
-using EVROLIN.HG.Web.Models;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.PE.Web.Controllers

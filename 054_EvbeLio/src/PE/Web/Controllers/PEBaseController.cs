@@ -1,4 +1,4 @@
-using EVROLIN.HG.BD.Motor;
+using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.FM.Proceso;

@@ -11,6 +11,7 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PE.BD;
+using PensionActoDet_M = FendaNo.Modelo.PE.PensionActoDet_M;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -5,6 +5,8 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web.Controllers;
+using PrestacionFactorFiltro_M = FendaNo.Modelo.PE.PrestacionFactorFiltro_M;
+using PrestacionFactor_M = FendaNo.Modelo.PE.PrestacionFactor_M;
 
 namespace EvbeLio.PE.Web.Controllers
 {

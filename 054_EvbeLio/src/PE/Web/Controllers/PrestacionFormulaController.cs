@@ -4,6 +4,8 @@ using System.Linq;
 
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using PrestacionFormulaFiltro_M = FendaNo.Modelo.PE.PrestacionFormulaFiltro_M;
+using PrestacionFormula_M = FendaNo.Modelo.PE.PrestacionFormula_M;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -15,6 +15,8 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.PP.Web;
 using EVROLIN.HG.Web;
+using FiltroPensionViewModel = FendaNo.Modelo.PE.FiltroPensionViewModel;
+using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
 
 namespace EvbeLio.PE.Web.Controllers
 {

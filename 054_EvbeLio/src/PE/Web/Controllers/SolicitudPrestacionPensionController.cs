@@ -8,6 +8,7 @@ using System.Linq;
 using System.Web.Mvc;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Modelo;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -6,7 +6,8 @@ namespace EvbeLio.PE.Web.Controllers
     using System.Collections.Generic;
     using EVROLIN.HG.Comun;
 
-    using EvbeLio.PE.Modelo;    
+    using EvbeLio.PE.Modelo;
+    using TrasladoActoDet_M = FendaNo.Modelo.PE.TrasladoActoDet_M;    
     using EvbeLio.PE.Proceso;
     
     public class TrasladoActoController : PEBaseController
