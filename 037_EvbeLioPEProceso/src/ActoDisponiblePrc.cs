@@ -4,6 +4,8 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EVROLIN.HG.Proceso;
+using FendaNo.Modelo.PE.PEParticular;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -1,9 +1,9 @@
+using FendaNo.Modelo.PE;
 namespace EvbeLio.PE.Proceso
 {
     #region ** Using **
 
     using ClosedXML.Excel;
-    using Microsoft.SharePoint.Client;
     using Newtonsoft.Json;
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Comun;
@@ -16,7 +16,6 @@ namespace EvbeLio.PE.Proceso
     using EvbeLio.PE.Modelo;
     using EvbeLio.PP.BD;
     using EvbeLio.PP.Modelo;
-    using EvbeLio.TL.Modelo;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -14,6 +14,13 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using FendaNo.Modelo.PE;
+using AuxilioDocumento = EvbeLio.PE.Modelo.AuxilioDocumento;
+using AuxilioDocumentoObservacion = EvbeLio.PE.Modelo.AuxilioDocumentoObservacion;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
+using FasesEnum = EvbeLio.PE.Modelo.FasesEnum;
 
 namespace EvbeLio.PE.Proceso
 {

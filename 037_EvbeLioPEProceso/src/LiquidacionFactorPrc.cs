@@ -1,13 +1,13 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.PE.BD;
-using EvbeLio.PE.BD.LiquidacionFactorDsTableAdapters;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using static EvbeLio.PE.BD.LiquidacionFactorDs;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -4,13 +4,13 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.PP.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml.XPath;
 using ClosedXML.Excel;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

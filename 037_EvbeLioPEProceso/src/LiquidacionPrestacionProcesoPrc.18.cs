@@ -5,12 +5,9 @@ using EvbeLio.FM.BD;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.DTO;
-using EvbeLio.PE.Proceso.Notifications;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
@@ -21,6 +18,10 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Security.Policy;
+using FendaNo.Modelo.PE;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;
 
 
 namespace EvbeLio.PE.Proceso

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using ClosedXML.Excel;
 using ClosedXML.Excel.Drawings;
-using Microsoft.SharePoint.Client;
 using Newtonsoft.Json.Linq;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Modelo;
@@ -19,12 +18,17 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Cifrado;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.PE;
+using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using PrestacionFactorManualItem_M = EvbeLio.PE.Modelo.PrestacionFactorManualItem_M;
+using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -13,7 +13,10 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
+using FendaNo.Modelo.PE;
+using PrestacionPrevias_VPE = EvbeLio.PE.Modelo.PrestacionPrevias_VPE;
+using CrearOTViewModel = FendaNo.Modelo.PE.TO.CrearOTViewModel_TO;
+using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
 {

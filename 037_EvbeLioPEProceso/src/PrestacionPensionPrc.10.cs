@@ -7,21 +7,22 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.FM.BD;
-using EVROLIN.HG.Comun.Enumeracion;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PE.Modelo.Flujos;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.BD.EnumText;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Modelo.Cetil.Entity;
 using System.Data;
 using EvbeLio.FM.Proceso;
 using System.IO;
-using EvbeLio.PE.Modelo.Helpers;
 using Newtonsoft.Json;
 using EvbeLio.HG.BD;
 using System.Dynamic;
+using FendaNo.Modelo.PE;
+using ObservacionReversarNomina = EvbeLio.PE.Modelo.ObservacionReversarNomina;
+using ReversoProcesoPensionViewModel = EvbeLio.PE.Modelo.ReversoProcesoPensionViewModel;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
 
 namespace EvbeLio.PE.Proceso {
     public partial class PrestacionPensionPrc : BasePrc {

@@ -1,6 +1,5 @@
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EVROLIN.HG.Comun.Enumeradores;
 using EVROLIN.HG.Proceso;
 using System;
 using System.Collections.Generic;
@@ -9,6 +8,10 @@ using System.Data;
 using System.Dynamic;
 using System.Linq;
 using System.Xml.XPath;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using UltimaAfiliacionRequest = FendaNo.Modelo.PE.TO.UltimaAfiliacionRequest_TO;
+using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
 
 namespace EvbeLio.PE.Proceso
 {

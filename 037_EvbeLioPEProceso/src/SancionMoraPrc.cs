@@ -21,8 +21,22 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Configuration;
 using System.Web.Mvc;
-using EvbeLio.PE.Modelo.ViewModel.SolicitudSXM;
 using System.Globalization;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using Fallo_MPE = EvbeLio.PE.Modelo.Fallo_MPE;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using PEFiltroReparto = EvbeLio.PE.Modelo.PEFiltroReparto;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoCasoXModelo_MPE = EvbeLio.PE.Modelo.TipoCasoXModelo_MPE;
+using CrearOTViewModel = FendaNo.Modelo.PE.TO.CrearOTViewModel_TO;
+using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
+using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
+using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
 
 #endregion
 
@@ -1503,7 +1517,7 @@ namespace EvbeLio.PE.Proceso
             }
         }
 
-        public EvbeLio.PE.Modelo.Usuario_MH UsuariosSED(string usuario)
+        public FendaNo.Modelo.PE.TO.Usuario_MH_TO UsuariosSED(string usuario)
         {
             using (AuxiliosPrc auxiliosPrc = new AuxiliosPrc(Motor))
             {

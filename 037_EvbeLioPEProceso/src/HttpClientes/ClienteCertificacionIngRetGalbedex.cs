@@ -2,9 +2,9 @@ using Newtonsoft.Json;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
-using EvbeLio.TL.Modelo;
 using System;
 using System.Linq;
+using FendaNo.Modelo.PE;
 
 namespace EvbeLio.PE.Proceso.HttpClientes
 {
