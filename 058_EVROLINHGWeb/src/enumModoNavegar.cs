@@ -24,6 +24,12 @@ namespace EVROLIN.HG.Web
         InicioTamanoSesion,
         Insertar,
         Nuevo,
-        ebNuevoAgregar
+        ebNuevoAgregar,
+        // modes that 054's (PE) screens store in Session["Navegar"]
+        NAV,
+        Norestriccion,
+        Listar,
+        Administrativo,
+        Volver
     }
 }

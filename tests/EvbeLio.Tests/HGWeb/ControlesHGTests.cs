@@ -128,6 +128,13 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/SS/EjecucionProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludFltUC")]
         [InlineData("~/SS/EjecucionProgramaSaludUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludUC")]
         [InlineData("~/SS/ParticipanteProgramaSaludUC.ascx", "EvbeLio.SS.Web.ParticipanteProgramaSaludUC")]
+        // 054 (PE, benefits): IdControl=PE/<class>; factors, novelties and service-time history, filters and entry screens
+        [InlineData("~/PE/FactorFltUC.ascx", "EvbeLio.PE.Web.FactorFltUC")]
+        [InlineData("~/PE/FactorUC.ascx", "EvbeLio.PE.Web.FactorUC")]
+        [InlineData("~/PE/NovedadFltUC.ascx", "EvbeLio.PE.Web.NovedadFltUC")]
+        [InlineData("~/PE/NovedadUC.ascx", "EvbeLio.PE.Web.NovedadUC")]
+        [InlineData("~/PE/HistoricoPrestacionFltUC.ascx", "EvbeLio.PE.Web.HistoricoPrestacionFltUC")]
+        [InlineData("~/PE/HistoricoPrestacionUC.ascx", "EvbeLio.PE.Web.HistoricoPrestacionUC")]
         public async Task El_marcado_de_cada_control_HG_compila_y_trae_los_controles_de_su_codigo(string uc, string clase)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -156,6 +163,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/Views/Procesos/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/ProcesoContinuo/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
+        // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
+        [InlineData("~/PE/Views/PrestacionFactor/Filtro.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_HG_compilan_como_vistas_MVC(string vista, string basePagina)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
@@ -179,6 +188,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("HG/NoExiste/Index", false)]
         // 028's contracts lookup (JSON, on HGBaseController)
         [InlineData("SS/VinculacionSS/BuscarVinculacionPorCodEmpleado", true)]
+        // 054: benefit factors (on HGBaseController)
+        [InlineData("PE/PrestacionFactor/Filtro", true)]
         public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

@@ -191,7 +191,7 @@ namespace EvbeLio.PE.Web
                     // applies to a typed code; the description is only trimmed.
                     System.Data.IDbCommand cmd = prcFactor.CargarFiltro(
                         codFactor: this.txtCodFactor.Text.Trim().ToUpperInvariant(),
-                        descFactor: this.txtFactor.Text.Trim()
+                        factor: this.txtFactor.Text.Trim()
                         );
 
                     // cargando el command al grid

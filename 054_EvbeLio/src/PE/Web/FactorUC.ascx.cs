@@ -216,7 +216,7 @@ namespace EvbeLio.PE.Web
                             factor: this.txtFactor.Text.Trim(),
                             codFactorTipo: Convert.ToDecimal(this.ddlFactorTipo.SelectedValue),
                             orden: Convert.ToDecimal(this.ddlOrden.SelectedValue),
-                            metodosCalculo: lstCod
+                            codMetodosCalculo: lstCod
                         );
 
                         // redireccionando al listado
@@ -233,7 +233,7 @@ namespace EvbeLio.PE.Web
                             factor: this.txtFactor.Text.Trim(),
                             codFactorTipo: Convert.ToDecimal(this.ddlFactorTipo.SelectedValue),
                             orden: Convert.ToDecimal(this.ddlOrden.SelectedValue),
-                            metodosCalculo: lstCod
+                            codMetodosCalculo: lstCod
                         );
 
                         // redireccionando al listado

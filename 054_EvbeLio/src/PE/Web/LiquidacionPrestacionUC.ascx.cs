@@ -2,7 +2,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Web;
 using System;
 using System.Web.Mvc;
-using UISL;
 using Comun = EVROLIN.HG.Comun;
 
 namespace EvbeLio.PE.Web

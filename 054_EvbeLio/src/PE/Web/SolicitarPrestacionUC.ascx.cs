@@ -11,6 +11,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
 using System.IO;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 
 
 namespace EvbeLio.PE.Web

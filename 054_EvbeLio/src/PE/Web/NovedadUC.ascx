@@ -1,0 +1,12 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.PE.Web.NovedadUC" %>
+<asp:TextBox ID="txtCodFactor" runat="server" />
+<asp:Button ID="btnFactor" runat="server" />
+<asp:TextBox ID="txtFactor" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:Button ID="btnEmpleado" runat="server" />
+<asp:TextBox ID="txtEmpleado" runat="server" />
+<asp:TextBox ID="txtFecha" runat="server" />
+<asp:TextBox ID="txtValor" runat="server" />
+<asp:TextBox ID="txtConsecutivo" runat="server" />
+<asp:Button ID="btnAceptar" runat="server" />
+<asp:Label ID="lblMensajes" runat="server" />
