@@ -17,7 +17,7 @@ using EVROLIN.HG.Web;
 namespace EvbeLio.FM.Web.Controllers
 {
      //Codigo extraido del web: EvbeLio.PE.Web, se adapta para utilizar en el proyecto de fondo mutuo
-    public class PrestacionOTController : PEBaseController
+    public partial class PrestacionOTController : PEBaseController
     {
         #region GRUPO FAMILIAR
 
