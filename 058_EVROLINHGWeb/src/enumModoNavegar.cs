@@ -52,6 +52,12 @@ namespace EVROLIN.HG.Web
         ConsultarUpdate,
         ControlCRUD,
         CONFIGURADO,
-        Navegacion
+        Navegacion,
+        // modes that 054's (PE) screens store in Session["Navegar"]
+        NAV,
+        Norestriccion,
+        Listar,
+        Administrativo,
+        Volver
     }
 }
