@@ -1,13 +1,13 @@
-using EvbeLio.Tests.BSWeb;
+using EvbeLio.Tests.HGWeb;
 using Xunit;
 
 namespace EvbeLio.Tests.EDWeb
 {
-    [Collection("SitioModulos")]
+    [Collection("SitioHG")]
     public class ControlesEDTests
     {
-        readonly SitioModulos sitio;
-        public ControlesEDTests(SitioModulos sitio) { this.sitio = sitio; }
+        readonly SitioHG sitio;
+        public ControlesEDTests(SitioHG sitio) { this.sitio = sitio; }
 
         [Theory]
         // employee evaluations: filter, entry, elements, attributes, commitments, evidence, resources, follow-up (menu ED/…FltUC)
@@ -23,7 +23,7 @@ namespace EvbeLio.Tests.EDWeb
         [InlineData("EvaluacionAdministrativos")] [InlineData("EvaluacionAdministrativosUC")]
         public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control)
         {
-            var texto = await sitio.Cliente.GetStringAsync("SondaModulos.aspx?uc=" + Uri.EscapeDataString("~/ED/" + control + ".ascx"));
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString("~/ED/" + control + ".ascx"));
             Assert.Equal("EvbeLio.ED.Web." + control + ":", texto);
         }
     }
