@@ -1,6 +1,5 @@
-using System.Diagnostics;
 using System.Net;
-using System.Net.Sockets;
+using EvbeLio.Tests.HGWeb;
 using Xunit;
 
 // The site tests start Mono hosts on fixed ports over the same site folders: the classes run one after another.
@@ -8,56 +7,12 @@ using Xunit;
 
 namespace EvbeLio.Tests.Web012
 {
-    /// <summary>
-    /// Serves the assembled EvbeLio.Web site folder (build/EvbeLio.Web/bin/sitio) with the stand-in host under Mono,
-    /// as the README's start command does, and stops it at the end.
-    /// </summary>
-    public sealed class SitioWeb : IDisposable
+    // the site served as the README's start command does (build/EvbeLio.Web/bin/sitio on the stand-in host)
+    [Collection("SitioHG")]
+    public class ArranqueWebTests
     {
-        public const int Puerto = 18012;
-        readonly Process proceso;
-        public readonly HttpClient Cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false })
-        {
-            BaseAddress = new Uri("http://127.0.0.1:" + Puerto + "/"),
-            Timeout = TimeSpan.FromSeconds(180)
-        };
-
-        public SitioWeb()
-        {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
-                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            var inicio = new ProcessStartInfo("mono")
-            {
-                WorkingDirectory = raiz,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            inicio.ArgumentList.Add("stubs/HostWeb/bin/Debug/net48/HostWeb.exe");
-            inicio.ArgumentList.Add("build/EvbeLio.Web/bin/sitio");
-            inicio.ArgumentList.Add(Puerto.ToString());
-            proceso = Process.Start(inicio)!;
-            proceso.BeginOutputReadLine();
-            proceso.BeginErrorReadLine();
-            var limite = DateTime.Now.AddSeconds(60);
-            while (true)
-            {
-                try { using (new TcpClient("127.0.0.1", Puerto)) break; }
-                catch (SocketException) when (DateTime.Now < limite && !proceso.HasExited) { Thread.Sleep(250); }
-            }
-        }
-
-        public void Dispose()
-        {
-            if (!proceso.HasExited) proceso.Kill();
-            proceso.Dispose();
-        }
-    }
-
-    public class ArranqueWebTests : IClassFixture<SitioWeb>
-    {
-        readonly SitioWeb sitio;
-        public ArranqueWebTests(SitioWeb sitio) { this.sitio = sitio; }
+        readonly SitioHG sitio;
+        public ArranqueWebTests(SitioHG sitio) { this.sitio = sitio; }
 
         [Theory]
         // Global.Application_Start -> RouteConfig: "{codmoduloUI}/{controller}/{action}/{id}"; Home/Index sends to the host page.
