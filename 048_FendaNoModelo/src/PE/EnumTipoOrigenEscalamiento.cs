@@ -14,6 +14,11 @@ namespace FendaNo.Modelo.PE
         Ausencia = 7,
         OrigenVinculacion = 8,
         Fallo = 9,
-        Conciliacion = 10
+        Conciliacion = 10,
+        HistoriaAcademica = 11,
+        NovedadRetiro = 12,
+        NuevaVinculacion = 13,
+        NuevoNombramiento = 14,
+        NuevaLiquidacion = 15
     }
 }

@@ -1,7 +1,7 @@
 namespace FendaNo.Modelo.HG.TO
 {
     /// <summary>
-    /// Same codes 1 to 10 as PE.EnumTipoOrigenEscalamiento.
+    /// Same codes 1 to 15 as PE.EnumTipoOrigenEscalamiento.
     /// </summary>
     public enum EnumTipoOrigenEscalamiento_TO
     {
@@ -14,6 +14,11 @@ namespace FendaNo.Modelo.HG.TO
         Ausencia = 7,
         OrigenVinculacion = 8,
         Fallo = 9,
-        Conciliacion = 10
+        Conciliacion = 10,
+        HistoriaAcademica = 11,
+        NovedadRetiro = 12,
+        NuevaVinculacion = 13,
+        NuevoNombramiento = 14,
+        NuevaLiquidacion = 15
     }
 }
