@@ -16,6 +16,9 @@ using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
 using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
 using Escalamiento_MTH = FendaNo.Modelo.PE.Escalamiento_MTH;
+using FiltroEscalamientoViewModel = FendaNo.Modelo.PE.FiltroEscalamientoViewModel;
+using FiltroItemEsc = FendaNo.Modelo.PE.FiltroItemEsc;
+using EditarEscalamientoViewModel = FendaNo.Modelo.PE.EditarEscalamientoViewModel;
 using EnumConfEscalamientoDorlenex = EVROLIN.HG.Proceso.ClienteHttp.EnumConfEscalamientoDorlenex;
 using ClienteHttpEscalamiento = EVROLIN.HG.Proceso.ClienteHttp.ClienteHttpEscalamiento;
 
@@ -483,6 +486,113 @@ namespace EVROLIN.HG.BD
         {
             // Entities with no IGNORARALCONSOLIDAR value are treated the same as "N".
             return await _contexto.Entidad_MH.Where(x => x.IGNORARALCONSOLIDAR == null || x.IGNORARALCONSOLIDAR == "N").ToListAsync();
+        }
+
+        /// <summary>
+        /// Cases in the given states (any state when the list is empty), narrowed by each filter
+        /// criterion that is set, with codes resolved to their names.
+        /// </summary>
+        public List<FiltroItemEsc> CargarFiltroEscalamiento(FiltroEscalamientoViewModel filtro, List<decimal> estadosValidos)
+        {
+            bool todosLosEstados = estadosValidos.Count == 0;
+            decimal? codEntidad = filtro.CodEntidadActual, codEstado = filtro.CodEstado, codEscalamiento = filtro.CodEscalamiento,
+                codAreaSolicitud = filtro.CodAreaSolicitud, codSubArea = filtro.CodSubAreaSolicitud, codMotivo = filtro.CodMotivo;
+
+            var query = from x in ConsultaEscalamientos()
+                        where (todosLosEstados || estadosValidos.Contains(x.es.CODESTADOESC))
+                            && (codEntidad == null || x.es.CODENTIDAD == codEntidad)
+                            && (codEstado == null || x.es.CODESTADOESC == codEstado)
+                            && (codEscalamiento == null || x.es.CODESCALAMIENTO == codEscalamiento)
+                            && (codAreaSolicitud == null || x.es.CODAREASOLICITUD == codAreaSolicitud)
+                            && (codSubArea == null || x.es.CODSUBAREAESC == codSubArea)
+                            && (codMotivo == null || x.es.CODMOTIVOESC == codMotivo)
+                        orderby x.es.CODESCALAMIENTO descending
+                        select new FiltroItemEsc
+                        {
+                            CodEscalamiento = x.es.CODESCALAMIENTO,
+                            Entidad = x.en.ENTIDAD,
+                            AreaSolicitud = x.asol.AREA,
+                            AreaEscalado = x.aesc.AREA,
+                            SubAreaEscalado = x.sa.SUBAREA,
+                            TipoTramite = x.tt.TIPOTRAMITE,
+                            MotivoEsc = x.me.MOTIVOESCALAMIENTO,
+                            Estado = x.ee.ESTADOESCALAMIENTO,
+                            TipoOrigen = x.toe.TIPOORIGEN,
+                            Observaciones = x.es.OBSERVACIONES,
+                            UsuarioCreacion = x.es.USUARIOCREACION,
+                            UsuarioRespuesta = x.es.USUARIORESPUESTA,
+                            FechaCreacion = x.es.FECHACREACION,
+                            FechaRespuesta = x.es.FECHARESPUESTA,
+                            Referencia = x.oe.REFERENCIA,
+                            EntidadCreacion = x.es.ENTIDADCREACION
+                        };
+            return query.ToList();
+        }
+
+        /// <summary>
+        /// The case with its names and codes for the edit screen; null when no case has that code.
+        /// </summary>
+        public EditarEscalamientoViewModel CargarModeloEditarEscalamiento(decimal codEscalamiento)
+        {
+            var query = from x in ConsultaEscalamientos()
+                        join te in _contexto.TipoEscalamiento_MTH on x.es.CODTIPOESC equals te.CODTIPOESC
+                        where x.es.CODESCALAMIENTO == codEscalamiento
+                        select new EditarEscalamientoViewModel
+                        {
+                            CodEscalamiento = x.es.CODESCALAMIENTO,
+                            Entidad = x.en.ENTIDAD,
+                            AreaSolicitud = x.asol.AREA,
+                            AreaEscalado = x.aesc.AREA,
+                            SubAreaEscalado = x.sa.SUBAREA,
+                            MotivoEsc = x.me.MOTIVOESCALAMIENTO,
+                            TipoTramite = x.tt.TIPOTRAMITE,
+                            TipoEscalamiento = te.TIPOESCALAMIENTO,
+                            EstadoEsc = x.ee.ESTADOESCALAMIENTO,
+                            CodAreaEscalado = x.es.CODAREAESCALADO,
+                            CodAreaSolicitud = x.es.CODAREASOLICITUD,
+                            CodSubAreaEscalado = x.es.CODSUBAREAESC,
+                            CodTipoOrigen = x.oe.CODTIPOORIGEN,
+                            CodTipoEscalamiento = x.es.CODTIPOESC,
+                            CodEstadoEscalamiento = x.es.CODESTADOESC,
+                            CodTipoTramite = x.es.CODTIPOTRAMITEESC,
+                            CodMotivo = x.es.CODMOTIVOESC,
+                            UsuarioRespuesta = x.es.USUARIORESPUESTA,
+                            UsuarioCreacion = x.es.USUARIOCREACION,
+                            Observaciones = x.es.OBSERVACIONES,
+                            FechaCreacion = x.es.FECHACREACION,
+                            FechaRespuesta = x.es.FECHARESPUESTA,
+                            Referencias = x.oe.REFERENCIA,
+                            ModeloAjuste = x.es.LOGAJUSTES,
+                            CodEntidad = x.es.CODENTIDAD,
+                            EntidadCreacion = x.es.ENTIDADCREACION
+                        };
+            return query.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Each case joined to its origin and to the names of its entity, areas, sub-area, procedure,
+        /// reason and state.
+        /// </summary>
+        private IQueryable<EscalamientoConNombres> ConsultaEscalamientos()
+        {
+            return from es in _contexto.Escalamiento_MTH
+                   join oe in _contexto.OrigenEscalamiento_MTH on es.CODESCALAMIENTO equals oe.CODESCALAMIENTO
+                   join toe in _contexto.TipoOrigenEscalamiento_MTH on oe.CODTIPOORIGEN equals toe.CODTIPOORIGENESC
+                   join en in _contexto.Entidad_MH on es.CODENTIDAD equals en.CODENTIDAD
+                   join asol in _contexto.AreaEsclamiento_MTH on es.CODAREASOLICITUD equals asol.CODAREAESC
+                   join aesc in _contexto.AreaEsclamiento_MTH on es.CODAREAESCALADO equals aesc.CODAREAESC
+                   join sa in _contexto.SubAreaEscalamiento_MTH on es.CODSUBAREAESC equals sa.CODSUBAREA
+                   join tt in _contexto.TipoTramiteEscalamiento_MTH on es.CODTIPOTRAMITEESC equals tt.CODTIPOTRAMITEESC
+                   join me in _contexto.MotivoEscalamiento_MTH on es.CODMOTIVOESC equals me.CODMOTIVOESC
+                   join ee in _contexto.EstadoEscalamiento_MTH on es.CODESTADOESC equals ee.CODESTADOESC
+                   select new EscalamientoConNombres { es = es, oe = oe, toe = toe, en = en, asol = asol, aesc = aesc, sa = sa, tt = tt, me = me, ee = ee };
+        }
+
+        private class EscalamientoConNombres
+        {
+            public Escalamiento_MTH es; public OrigenEscalamiento_MTH oe; public TipoOrigenEscalamiento_MTH toe; public Entidad_MH en;
+            public AreaEscalamiento_MTH asol, aesc; public SubAreaEscalamiento_MTH sa; public TipoTramiteEscalamiento_MTH tt;
+            public MotivoEscalamiento_MTH me; public EstadoEscalamiento_MTH ee;
         }
 
         public List<EstadoEscalamiento_MTH> CargarListaEstados()

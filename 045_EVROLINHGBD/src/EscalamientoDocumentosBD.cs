@@ -106,6 +106,24 @@ namespace EVROLIN.HG.BD
             return resultado;
         }
         /// <summary>
+        /// The answer document of a case: the one of document type 7, which the edit screen uploads
+        /// as the answer. Null when none was uploaded.
+        /// </summary>
+        public EscalamientonDocumento CargarDocumentoRespuesta(decimal codEscalamiento)
+        {
+            var documento = Seleccionar(codEscalamiento, 7);
+            if (documento == null) return null;
+            return new EscalamientonDocumento
+            {
+                CodEscalamiento = documento.CODESCALAMIENTO,
+                CodTipoDocumento = documento.CODTIPODOCUMENTO,
+                NombreOriginal = documento.NOMBREORIGINAL,
+                Ruta = documento.RUTA,
+                EsValido = documento.ESVALIDO,
+                Existe = 1
+            };
+        }
+        /// <summary>
         /// Insertar un EscalamientoDocumento_MTH
         /// </summary>
         /// <param name="modelo"></param>

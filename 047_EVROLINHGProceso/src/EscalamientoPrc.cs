@@ -4,6 +4,24 @@ using Polly.Timeout;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso.ClienteHttp;
 using EvbeLio.HG.Modelo;
+using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using Escalamiento_MTH = FendaNo.Modelo.PE.Escalamiento_MTH;
+using NuevoEscalamientoViewModel = FendaNo.Modelo.PE.NuevoEscalamientoViewModel;
+using EditarEscalamientoViewModel = FendaNo.Modelo.PE.EditarEscalamientoViewModel;
+using FiltroEscalamientoViewModel = FendaNo.Modelo.PE.FiltroEscalamientoViewModel;
+using FiltroItemEsc = FendaNo.Modelo.PE.FiltroItemEsc;
+using EscalamientonDocumento = FendaNo.Modelo.PE.EscalamientonDocumento;
+using IEscalamientoReferenciable = FendaNo.Modelo.PE.IEscalamientoReferenciable;
+using ReferenciaCertificacion = FendaNo.Modelo.PE.ReferenciaCertificacion;
+using ReferenciaVinculacion = FendaNo.Modelo.PE.ReferenciaVinculacion;
+using ReferenciaVinculacionDet = FendaNo.Modelo.PE.ReferenciaVinculacionDet;
+using ReferenciaPrestacion = FendaNo.Modelo.PE.ReferenciaPrestacion;
+using ReferenciaDatosBasicos = FendaNo.Modelo.PE.ReferenciaDatosBasicos;
+using ReferenciaAusencia = FendaNo.Modelo.PE.ReferenciaAusencia;
+using ReferenciaFallos = FendaNo.Modelo.PE.ReferenciaFallos;
+using ReferenciaConciliacion = FendaNo.Modelo.PE.ReferenciaConciliacion;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -232,8 +250,8 @@ namespace EVROLIN.HG.Proceso
             };
 
             // Blank observations leave OBSERVACIONES unset on the model.
-            if (!String.IsNullOrWhiteSpace(modelo.NuevasObservaciones))
-                escalamientoModel.OBSERVACIONES = modelo.NuevasObservaciones;
+            if (!String.IsNullOrWhiteSpace(modelo.NuevasObervaciones))
+                escalamientoModel.OBSERVACIONES = modelo.NuevasObervaciones;
 
             if (esRespuesta)
             {
@@ -384,7 +402,7 @@ namespace EVROLIN.HG.Proceso
                 modelo.ReferenciaObjeto = this.CargarModeloReferencias(modelo);
             // EsGestion comes from the database check of whether this user is the assignee.
             modelo.EsGestion = this.ValidarUsuarioAsignacion(modelo.CodEscalamiento, usuario);
-            modelo.ArchivoRespuesta = CargarArchivoRespuestaGalbedex(codEscalamiento, modelo.CodEstadoEsc);
+            modelo.ArchivoRespuesta = CargarArchivoRespuestaGalbedex(codEscalamiento, modelo.CodEstadoEscalamiento);
             modelo.TieneDocumentos = this.ValidarConfiguracion("HABDOCESC");
             return modelo;
         }
@@ -543,7 +561,7 @@ namespace EVROLIN.HG.Proceso
                 // A non-blank value must parse as a decimal or decimal.Parse throws. A blank value
                 // falls back to the database lookup, and an exception follows if that finds no
                 // entity either.
-                var valorConfig = Motor.LeerConfiguracion2("CIR_CODENTTEMP");
+                var valorConfig = Motor.LeerConfiguracion2("CIR_CODENTTEMP", "");
                 decimal entidadTempActiva;
                 if (!string.IsNullOrWhiteSpace(valorConfig))
                     entidadTempActiva = decimal.Parse(valorConfig);

@@ -19,6 +19,23 @@ namespace FendaNo.Modelo.PE
         NovedadRetiro = 12,
         NuevaVinculacion = 13,
         NuevoNombramiento = 14,
-        NuevaLiquidacion = 15
+        NuevaLiquidacion = 15,
+        Certificacion_Laboral_DatosDocentes = 16,
+        DeclaracionesG = 17,
+
+        // The same origins under the names that other modules use; ReferenciaX's TipoOrigen tells which.
+        Certificacion_Ordenes_Pago = Certificacion,
+        Certificados = Certificacion,
+        Prestaciones = Prestacion,
+        Certificacion_Laboral_Vinculacion = Vinculacion,
+        Vinculaciones = Vinculacion,
+        Certificacion_Laboral_Empleado = Empleado,
+        DatosBasicos = Empleado,
+        Certificacion_Laboral_VinculacionDetalle = VinculacionDet,
+        DeclaracionesGDet = VinculacionDet,
+        Certificacion_Laboral_Ausencia = Ausencia,
+        Ausencias = Ausencia,
+        Fallos = Fallo,
+        Conciliaciones = Conciliacion
     }
 }

@@ -89,6 +89,10 @@ namespace FendaNo.Modelo.PE
         /// </summary>
         public List<EscalamientonDocumento> Documentos { get; set; }
         public bool EsEntidadApi { get; set; }
+        public decimal CodEntidad { get; set; }
+        public string EntidadCreacion { get; set; }
+        public bool EsGestion { get; set; }
+        public bool TieneDocumentos { get; set; }
     }
 
     /// <summary>
@@ -121,6 +125,8 @@ namespace FendaNo.Modelo.PE
         public decimal? CodSubAreaSolicitud { get; set; }
         public decimal? CodMotivo { get; set; }
         public string Usuario { get; set; }
+        public decimal? CodEntidadActual { get; set; }
+        public string EntidadConsulta { get; set; }
         public List<FiltroItemEsc> Lista { get; set; } = new List<FiltroItemEsc>();
     }
 
