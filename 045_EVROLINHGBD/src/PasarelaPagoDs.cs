@@ -94,7 +94,7 @@ namespace EVROLIN.HG.BD
                 this.Columns.Add(this.columnaCLIENTEINFO2);
                 this.columnaCLIENTEINFO3 = new DataColumn("CLIENTEINFO3", typeof(string));
                 this.Columns.Add(this.columnaCLIENTEINFO3);
-                this.columnaCODIGOSERVICIO = new DataColumn("CODIGOSERVICIO", typeof(string));
+                this.columnaCODIGOSERVICIO = new DataColumn("CODIGOSERVICIO", typeof(decimal));
                 this.Columns.Add(this.columnaCODIGOSERVICIO);
                 this.columnaMULTICREDITOLISTA = new DataColumn("MULTICREDITOLISTA", typeof(string));
                 this.Columns.Add(this.columnaMULTICREDITOLISTA);
@@ -288,6 +288,22 @@ namespace EVROLIN.HG.BD
                 this.Rows.Add(row);
             }
 
+            public PETICIONPAGO_THRow AddPETICIONPAGO_THRow(decimal CODPETICIONPAGO, decimal CODPETICION, decimal TOTALCONIVA, decimal VALORIVA,
+                decimal IDPAGO, string DESCRIPCIONPAGO, string EMAIL, decimal CLIENTETIPODOC, decimal CLIENTENUMERODOC, string CLIENTENOMBRE,
+                string CLIENTEAPELLIDO, string CLIENTEINFO1, string CLIENTEINFO2, string CLIENTEINFO3, decimal CODIGOSERVICIO,
+                string MULTICREDITOLISTA, string MULTICREDITONITS, string VALORESCONIVALISTA, string VALORESIVALISTA, decimal TOTALCODIGOSSERV,
+                string ESTADO, string TRANSACCION, decimal ESTADOERROR, string ESTADODETALLE, string ESTADORESPUESTA, decimal CONTADORDESCARGAS,
+                DateTime FECHACREACION, DateTime FECHAMODIFICACION)
+            {
+                PETICIONPAGO_THRow row = this.NewPETICIONPAGO_THRow();
+                row.ItemArray = new object[] { CODPETICIONPAGO, CODPETICION, TOTALCONIVA, VALORIVA, IDPAGO, DESCRIPCIONPAGO, EMAIL,
+                    CLIENTETIPODOC, CLIENTENUMERODOC, CLIENTENOMBRE, CLIENTEAPELLIDO, CLIENTEINFO1, CLIENTEINFO2, CLIENTEINFO3, CODIGOSERVICIO,
+                    MULTICREDITOLISTA, MULTICREDITONITS, VALORESCONIVALISTA, VALORESIVALISTA, TOTALCODIGOSSERV, ESTADO, TRANSACCION,
+                    ESTADOERROR, ESTADODETALLE, ESTADORESPUESTA, CONTADORDESCARGAS, FECHACREACION, FECHAMODIFICACION };
+                this.Rows.Add(row);
+                return row;
+            }
+
             protected override DataTable CreateInstance()
             {
                 return new PETICIONPAGO_THDataTable();
@@ -477,9 +493,9 @@ namespace EVROLIN.HG.BD
                 this[this.tabla.CLIENTEINFO3Column] = Convert.DBNull;
             }
 
-            public string CODIGOSERVICIO
+            public decimal CODIGOSERVICIO
             {
-                get { return (string)this[this.tabla.CODIGOSERVICIOColumn]; }
+                get { return (decimal)this[this.tabla.CODIGOSERVICIOColumn]; }
                 set { this[this.tabla.CODIGOSERVICIOColumn] = value; }
             }
 
@@ -689,7 +705,7 @@ namespace EVROLIN.HG.BD
                 this.Columns.Add(this.columnaIVA);
                 this.columnaCLAVE = new DataColumn("CLAVE", typeof(string));
                 this.Columns.Add(this.columnaCLAVE);
-                this.columnaCODIGOSERVICIO = new DataColumn("CODIGOSERVICIO", typeof(string));
+                this.columnaCODIGOSERVICIO = new DataColumn("CODIGOSERVICIO", typeof(decimal));
                 this.Columns.Add(this.columnaCODIGOSERVICIO);
                 this.columnaRUTAPASARELA = new DataColumn("RUTAPASARELA", typeof(string));
                 this.Columns.Add(this.columnaRUTAPASARELA);
@@ -775,6 +791,16 @@ namespace EVROLIN.HG.BD
                 this.Rows.Add(row);
             }
 
+            public PASARELAPAGO_THRow AddPASARELAPAGO_THRow(decimal CODPASARELAPAGO, string CODCONEXION, decimal IDTIENDA, decimal IVA,
+                string CLAVE, decimal CODIGOSERVICIO, string RUTAPASARELA, string USUARIOPASARELA, string CODIGOPASARELA, decimal LIMITEDESCARGAS)
+            {
+                PASARELAPAGO_THRow row = this.NewPASARELAPAGO_THRow();
+                row.ItemArray = new object[] { CODPASARELAPAGO, CODCONEXION, IDTIENDA, IVA, CLAVE, CODIGOSERVICIO, RUTAPASARELA,
+                    USUARIOPASARELA, CODIGOPASARELA, LIMITEDESCARGAS };
+                this.Rows.Add(row);
+                return row;
+            }
+
             protected override DataTable CreateInstance()
             {
                 return new PASARELAPAGO_THDataTable();
@@ -830,9 +856,9 @@ namespace EVROLIN.HG.BD
                 set { this[this.tabla.CLAVEColumn] = value; }
             }
 
-            public string CODIGOSERVICIO
+            public decimal CODIGOSERVICIO
             {
-                get { return (string)this[this.tabla.CODIGOSERVICIOColumn]; }
+                get { return (decimal)this[this.tabla.CODIGOSERVICIOColumn]; }
                 set { this[this.tabla.CODIGOSERVICIOColumn] = value; }
             }
 

@@ -202,6 +202,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/Views/Procesos/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/ProcesoContinuo/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Notificacion/_Notificaciones.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Notificacion/_NotificacionesEL.cshtml", "WebViewPage`1")]
         // 060's CargoMatrizController.Crear (CL/CargoMatriz/Crear)
         [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
@@ -226,6 +228,7 @@ protected void Page_Load(object s, EventArgs e) {
         // HGBaseController ([Authorize]) sends its screens to the sign-in page before anything else; an unknown controller does not
         [InlineData("HG/ProcesoContinuo/Filtro", true)]
         [InlineData("HG/Procesos/Index", true)]
+        [InlineData("HG/Notificacion/ListaNotificaciones", true)]
         [InlineData("HG/NoExiste/Index", false)]
         [InlineData("CL/CargoMatriz/Crear", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
