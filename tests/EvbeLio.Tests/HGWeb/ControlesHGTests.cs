@@ -114,6 +114,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/FormularioFltUC.ascx", "EVROLIN.HG.Web.FormularioFltUC")]
         // dynamic forms (IdControl=HG/FormularioUC)
         [InlineData("~/HG/FormularioUC.ascx", "EVROLIN.HG.Web.FormularioUC")]
+        // requests assigned to the user, moved along their state flow (IdControl=HG/GestionarSolicitudUC)
+        [InlineData("~/HG/GestionarSolicitudUC.ascx", "EVROLIN.HG.Web.GestionarSolicitudUC")]
         // 028 (SS, occupational health): IdControl=SS/<class>; filters and their entry screens
         [InlineData("~/SS/AnamnesisFltUC.ascx", "EvbeLio.SS.Web.AnamnesisFltUC")]
         [InlineData("~/SS/AnamnesisUC.ascx", "EvbeLio.SS.Web.AnamnesisUC")]
