@@ -10,6 +10,9 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.FM.Recursos;
 using EvbeLio.FM.Negocio;
 using EvbeLio.FM.Interfaces.ServiciosEntidad;
+using FiltroEscalamientoViewModel = FendaNo.Modelo.PE.FiltroEscalamientoViewModel;
+using EscalamientoDocConsulta_M = FendaNo.Modelo.PE.EscalamientoDocConsulta_M;
+using EscalamientoDocEliminar_M = FendaNo.Modelo.PE.EscalamientoDocEliminar_M;
 
 namespace EvbeLio.FM.API.Controllers
 { 

@@ -8,7 +8,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
 using EvbeLio.FM.Interfaces;
+using EvbeLio.FM.Interfaces.ServiciosEntidad;
 using EvbeLio.FM.Negocio;
+using EvbeLio.FM.Negocio.ServiciosEntidad;
 using EvbeLio.FM.Recursos;
 
 namespace EvbeLio.FM.API
@@ -69,7 +71,8 @@ namespace EvbeLio.FM.API
 
             services.AddScoped<IResponseService, ResponseService>();
             services.AddScoped<IExceptionHandler, ExceptionHandler>();
-            // BeneficiarioAfiliacion, Cesantias, Escalamiento, ProcesoNovedad, Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
+            services.AddScoped<IEscalamientoService, EscalamientoService>();
+            // BeneficiarioAfiliacion, Cesantias, ProcesoNovedad, Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
 
             services.AddControllers();
         }

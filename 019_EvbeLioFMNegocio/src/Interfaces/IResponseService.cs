@@ -9,7 +9,7 @@ namespace EvbeLio.FM.Interfaces
     public interface IResponseService
     {
         List<string> Errores { get; set; }
-        object Resultado { get; set; }
+        dynamic Resultado { get; set; }
         bool Estado { get; set; }
         int TotalItems { get; set; }
         void EstablecerRespuesta(bool estado, object respuesta = null, int totalElementosFiltrados = 0);

@@ -5,6 +5,9 @@ using EvbeLio.FM.Interfaces.ServiciosEntidad;
 using EvbeLio.HG.Modelo;
 using System;
 using System.Threading.Tasks;
+using FiltroEscalamientoViewModel = FendaNo.Modelo.PE.FiltroEscalamientoViewModel;
+using EscalamientoDocConsulta_M = FendaNo.Modelo.PE.EscalamientoDocConsulta_M;
+using EscalamientoDocEliminar_M = FendaNo.Modelo.PE.EscalamientoDocEliminar_M;
 
 namespace EvbeLio.FM.Negocio.ServiciosEntidad
 {

@@ -6,7 +6,7 @@ namespace EvbeLio.FM.Recursos
     public class ResponseService : IResponseService
     {
         public List<string> Errores { get; set; }
-        public object Resultado { get; set; }
+        public dynamic Resultado { get; set; }
         public bool Estado { get; set; }
         public int TotalItems { get; set; }
 

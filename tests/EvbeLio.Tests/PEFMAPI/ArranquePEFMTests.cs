@@ -80,5 +80,18 @@ namespace EvbeLio.Tests.PEFMAPI
             Exception ex = Assert.ThrowsAny<Exception>(() => contexto.Motor.LeerConfiguracion2("ABC123", ""));
             Assert.True(ConexionRechazada(ex), ex.ToString());
         }
+
+        [Fact]
+        public async Task FM_Escalamiento_CargarFiltro_llega_a_la_BD_y_devuelve_el_error()
+        {
+            using IServiceScope peticion = Peticion(s => new EvbeLio.FM.API.Startup(Configuracion()).ConfigureServices(s));
+
+            var escalamiento = peticion.ServiceProvider.GetRequiredService<EvbeLio.FM.Interfaces.ServiciosEntidad.IEscalamientoService>();
+            EvbeLio.FM.Interfaces.IResponseService respuesta = await escalamiento.CargarFiltro(new FendaNo.Modelo.PE.FiltroEscalamientoViewModel { TipoConsulta = "G" });
+
+            Assert.False(respuesta.Estado);
+            // EF6 opens the connection for the filter query: the program's own message for the missing server.
+            Assert.StartsWith("The underlying provider failed on Open", Assert.Single(respuesta.Errores));
+        }
     }
 }
