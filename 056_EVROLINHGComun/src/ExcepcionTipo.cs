@@ -40,6 +40,9 @@ namespace EVROLIN.HG.Comun
         Validacion = ADVERTENCIA,
         Valida = ADVERTENCIA,
         BASEDATOS = ERROR,
-        Restriccion = 8
+        Restriccion = 8,
+        // names under which 012's EditorConsultasController reports them
+        Info = INFORMACION,
+        Sistema = ERROR
     }
 }

@@ -206,6 +206,14 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notificacion/_Notificaciones.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notificacion/_NotificacionesEL.cshtml", "WebViewPage`1")]
+        // 012's query editor (HG area)
+        [InlineData("~/Areas/HG/Views/EditorConsultas/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/Consulta.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/DropDownList.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/TablaCampos.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/TablaRegistro.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/TablaRelacion.cshtml", "WebViewPage`1")]
         // 060's CargoMatrizController.Crear (CL/CargoMatriz/Crear)
         [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
@@ -231,6 +239,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("HG/ProcesoContinuo/Filtro", true)]
         [InlineData("HG/Procesos/Index", true)]
         [InlineData("HG/Notificacion/ListaNotificaciones", true)]
+        [InlineData("HG/EditorConsultas/Filtro", true)]
         [InlineData("HG/NoExiste/Index", false)]
         [InlineData("CL/CargoMatriz/Crear", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
