@@ -49,6 +49,14 @@ namespace EvbeLio.HG.Modelo
         SEDPlantaPersonal = 13,
         [Description("Platan Personal (Origen Vinculacion)")]
         PPOrigenVinculacion = 14,
+        Personal = 15,
+        Pensionados = 16,
+        PlantaPersonal = 17,
+        PlantaPersonaldireccionpp = 18,
+        PantallaNomina = 19,
+        PantallaPensiones = 20,
+        Reclutamiento = 21,
+        Compensacion = 22,
     }   
 
 }

@@ -15,6 +15,9 @@ namespace EvbeLio.PP.BD
     using Newtonsoft.Json;
 using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 using ValidacionEmpleado_MPP = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
+using static FendaNo.Comun.NumeroExtension;
 
     #endregion
 

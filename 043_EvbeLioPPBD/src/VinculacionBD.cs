@@ -19,6 +19,8 @@ using System.Web;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
 using Docente_MPP = FendaNo.Modelo.PP.TO.Docente_MPP_TO;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
 
 namespace EvbeLio.PP.BD
 {

@@ -6,6 +6,8 @@ using EVROLIN.HG.Comun;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PE.Modelo;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
 
 
 namespace EvbeLio.PP.BD
@@ -305,7 +307,7 @@ namespace EvbeLio.PP.BD
             // "FechaMonitoreo=FechaMonitoreo" placeholder in the SQL becomes the current database
             // time. This must run after every parameter is set and before EjecutarNoQuery, or the
             // stamp is neither computed correctly nor written.
-            if (Validar.EsCambioMonitoreo((System.Data.Common.DbCommand)dcUpd, ds, Motor.LeerConfiguracion(5107)))
+            if (Validar.EsCambioMonitoreo((System.Data.Common.DbCommand)dcUpd, ds, Motor.LeerConfiguracion(5107, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" +  Motor.Sql.Now() + " ");
 
             // The update runs only after the monitoring stamp may have been written into the

@@ -15,6 +15,8 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
 using EvbeLio.GE.Modelo;
 using EvbeLio.HG.Modelo;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
 
 namespace EvbeLio.PP.BD
 {

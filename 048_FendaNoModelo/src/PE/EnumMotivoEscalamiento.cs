@@ -9,6 +9,10 @@ namespace FendaNo.Modelo.PE
         /// Valor para cambios en la temporalidad del area #0004
         /// </remarks>
 
-        ActualizacionDatosBasicos = 39
+        ActualizacionDatosBasicos = 39,
+        ActualizacionDatos = 40,
+        CambioenelcampoFError = 41,
+        xCambioValorNomina = 42,
+        ActualizacionInformacionEmpleado = 43
     }
 }

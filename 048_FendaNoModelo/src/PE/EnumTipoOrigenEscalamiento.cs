@@ -19,6 +19,9 @@ namespace FendaNo.Modelo.PE
         NovedadRetiro = 12,
         NuevaVinculacion = 13,
         NuevoNombramiento = 14,
-        NuevaLiquidacion = 15
+        NuevaLiquidacion = 15,
+        AutoPensionados = 16,
+        Vinculaciondelaplanta = 17,
+        Pensiones = 18
     }
 }

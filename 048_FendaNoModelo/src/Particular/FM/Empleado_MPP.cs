@@ -26,6 +26,7 @@ namespace FendaNo.Modelo.Particular.FM
         public decimal CODCIUDADRESIDENCIA { get; set; }
         public string DIRECCION { get; set; }
         public DateTime FECHANACIMIENTO { get; set; }
+        public decimal CODESTADOEMPLEADO { get; set; }
 
     }
 }
