@@ -4,13 +4,13 @@ using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Contexto.ExtensionMethods;
 using EvbeLio.EO.Modelo;
 using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
 
 
 namespace EvbeLio.PP.BD

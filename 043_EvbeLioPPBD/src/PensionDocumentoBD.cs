@@ -14,13 +14,15 @@ using System.Dynamic;
 using EvbeLio.HG.Modelo;
 using EvbeLio.FM.Modelo;
 using System.Linq.Expressions;
-using EvbeLio.PP.Modelo.Busqueda;
 using System.Data.OracleClient;
 using System.Security.Cryptography.X509Certificates;
 using System.Web.Configuration;
 using System.Data.Common;
 using System.Web.UI.WebControls;
 using EvbeLio.CL.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
 
 namespace EvbeLio.PP.BD
 {
@@ -846,7 +848,7 @@ namespace EvbeLio.PP.BD
                     // The maximum is read once, and each item then takes the next number. Example:
                     // a maximum of 100 with three items gives 101, 102 and 103. An empty list
                     // inserts nothing.
-                    if (contexto.NovPeriodica_MCL.Any()) numDoc = contexto.NovPeriodica_MCL.Max(x => x.SECUENCIANOVPERIODICA);
+                    if (contexto.NovPeriodica_MCL.Any()) numDoc = contexto.NovPeriodica_MCL.Max(x => x.SECUENCIANOVPERIODICA).Value;
 
                     foreach (var item in novedadesPeriodicas)
                     {

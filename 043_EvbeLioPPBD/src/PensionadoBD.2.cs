@@ -7,6 +7,7 @@ using EvbeLio.PP.BD.Contexto;
 using System.Data.Entity;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 namespace EvbeLio.PP.BD
 {
     public partial class PensionadoBD : BaseBD

@@ -8,6 +8,7 @@ using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PE.Modelo;
 using Newtonsoft.Json;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 #endregion
 
 namespace EvbeLio.PP.BD

@@ -13,6 +13,7 @@ using EVROLIN.HG.Comun;
 using BDEsq = EvbeLio.PE.BD;
 using EOMod = EvbeLio.EO.Modelo;
 using HG = EVROLIN.HG.BD;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
 
 namespace EvbeLio.PP.BD
 {
@@ -225,7 +226,7 @@ namespace EvbeLio.PP.BD
         /// </summary>
         /// <param name="numVinculacion"></param>
         /// <returns></returns>
-        public PE.Modelo.Vinculacion_MPP SeleccionarVinculacion(decimal numVinculacion)
+        public Vinculacion_MPP SeleccionarVinculacion(decimal numVinculacion)
         {
             using (BDContextoPension contexto = new BDContextoPension(Motor))
             {

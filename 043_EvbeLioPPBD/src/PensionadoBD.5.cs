@@ -10,6 +10,8 @@ using System.Linq;
 using EvbeLio.EO.Modelo;
 using System.Data;
 using System.Data.Entity;
+using PensionAsignacionDet_MPE = FendaNo.Modelo.PE.PensionAsignacionDet_MPE;
+using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
 
 
 namespace EvbeLio.PP.BD

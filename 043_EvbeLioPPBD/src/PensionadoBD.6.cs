@@ -7,14 +7,7 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.EO.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
-using EvbeLio.CL.Modelo.Nomina;
-using EvbeLio.EO.Modelo.Nomina;
-using EvbeLio.FM.Modelo.Nomina;
-using EvbeLio.HG.Modelo.Nomina;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.BO;
-using EvbeLio.PE.Modelo.Nomina;
-using EvbeLio.PE.Modelo.NominaPensionado;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
 using EvbeLio.GE.Modelo;
@@ -23,6 +16,8 @@ using Newtonsoft.Json;
 using System.Web;
 using System.Data.Entity;
 using EvbeLio.PE.BD;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
+using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
 
 namespace EvbeLio.PP.BD
 {

@@ -1,7 +1,6 @@
 using EVROLIN.HG.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.EO.Modelo;
-using EvbeLio.EO.Modelo.Enumerables;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;

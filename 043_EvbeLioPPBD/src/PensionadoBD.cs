@@ -2,10 +2,8 @@ using System;
 using EVROLIN.HG.BD;
 using System.Data;
 using EvbeLio.HG.BD;
-using EVROLIN.HG.Comun.Datos;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
-using EvbeLio.PP.Modelo.ManejoPreformateado;
 using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PP.BD.Contexto;
 

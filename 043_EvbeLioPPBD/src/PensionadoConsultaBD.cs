@@ -12,6 +12,13 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
 using EvbeLio.CL.Modelo;
+using PensionadoRepresentante_MPP = FendaNo.Modelo.Pensionado.PensionadoRepresentante_MPP;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
+using TipoPrestacion_MPE = FendaNo.Modelo.PE.TipoPrestacion_MPE;
+using PensionActo_MPE = FendaNo.Modelo.PE.PensionActo_MPE;
+using PrestacionDocPension_MPE = FendaNo.Modelo.PE.PrestacionDocPension_MPE;
+using TipoDocumentoPre_MPE = FendaNo.Modelo.PE.TipoDocumentoPre_MPE;
 
 namespace EvbeLio.PP.BD
 {

@@ -8,6 +8,8 @@ using EvbeLio.PP.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using Registraduria_MH = EvbeLio.HG.Modelo.Registraduria_MH;
 #endregion
 
 namespace EvbeLio.PP.BD

@@ -2,8 +2,28 @@ using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration;
 
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Attributes;
 using EVROLIN.HG.BD.Contexto;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using PensionadoRepresentante_MPP = FendaNo.Modelo.Pensionado.PensionadoRepresentante_MPP;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
+using TipoPrestacion_MPE = FendaNo.Modelo.PE.TipoPrestacion_MPE;
+using TipoPrestacion_MPP = FendaNo.Modelo.PP.TO.TipoPrestacion_MPP_TO;
+using VariableEsquema_MCL = EvbeLio.CL.Modelo.VariableEsquema_MCL;
+using InformacionBancaria_MPP = FendaNo.Modelo.Pensionado.InformacionBancaria_MPP;
+using SitLaboral_MPP = FendaNo.Modelo.PE.PEParticular.SituacionLaboral_MPP;
+using PensionadoTipo_MH = FendaNo.Modelo.PP.TO.PensionadoTipo_MH_TO;
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
+using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
+using Departamento_MH = FendaNo.Modelo.PE.Departamento_MH;
+using Dependencia_MPE = FendaNo.Modelo.PE.Dependencia_MPE;
+using CausaRetiro_MPP = EvbeLio.PE.Modelo.CausaRetiro_MPP;
+using Parentesco_MPP = FendaNo.Modelo.PP.TO.Parentesco_MPP_TO;
+using Ciudad_MH = EvbeLio.FM.Modelo.Ciudad_MH;
+using UltimaVinDet_MVPP = EvbeLio.PP.Modelo.UltimaVinDet_MVPP;
+using UltimaVinDetEmpleado_MVPP = EvbeLio.PP.Modelo.UltimaVinDetEmpleado_MVPP;
+using PensionadoLog_MPP = EvbeLio.PP.Modelo.PensionadoLog_MPP;
+using PensionadoRepresentante_H_MPP = EvbeLio.PP.Modelo.PensionadoRepresentante_H_MPP;
 
 namespace EvbeLio.PP.BD.Contexto
 {
@@ -28,7 +48,7 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla PENSIONADO
         /// </summary>
-        public DbSet<Modelo.Pensionado_MPP> Pensionado_MPP { get; set; }
+        public DbSet<Pensionado_MPP> Pensionado_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla PENSION
@@ -38,17 +58,17 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla PENSIONADOREPRESENTANTE
         /// </summary>
-        public DbSet<Modelo.PensionadoRepresentante_MPP> PensionadoRepresentante_MPP { get; set; }
+        public DbSet<PensionadoRepresentante_MPP> PensionadoRepresentante_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla PENSIONADOREPRESENTANTE_H
         /// </summary>
-        public DbSet<Modelo.PensionadoRepresentante_H_MPP> PensionadoRepresentante_H_MPP { get; set; }
+        public DbSet<PensionadoRepresentante_H_MPP> PensionadoRepresentante_H_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla EMPLEADO
         /// </summary>
-        public DbSet<Modelo.Empleado_MPP> Empleado_MPP { get; set; }
+        public DbSet<Empleado_MPP> Empleado_MPP { get; set; }
 
         /// <summary>
         /// Employee records read through EMPLEADO_VIPP, keyed by CODEMPLEADO.
@@ -58,7 +78,7 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla VINCULACION
         /// </summary>
-        public DbSet<PE.Modelo.Vinculacion_MPP> Vinculacion_MPP { get; set; }
+        public DbSet<Vinculacion_MPP> Vinculacion_MPP { get; set; }
 
         /// <summary>
         /// Links read through VINCULACION_VIPP, keyed by NUMVINCULACION.
@@ -78,17 +98,17 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla TIPOPRESTACION
         /// </summary>
-        public DbSet<PE.Modelo.TipoPrestacion_MPE> TipoPrestacion_MPE { get; set; }
+        public DbSet<TipoPrestacion_MPE> TipoPrestacion_MPE { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla TIPOPRESTACION
         /// </summary>
-        public DbSet<Modelo.TipoPrestacion_MPP> TipoPrestacion_MPP { get; set; }
+        public DbSet<TipoPrestacion_MPP> TipoPrestacion_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla VARIABLEESQUEMA
         /// </summary>
-        public DbSet<Modelo.VariableEsquema_MCL> VariableEsquema_MCL { get; set; }
+        public DbSet<VariableEsquema_MCL> VariableEsquema_MCL { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla VINDETLOG
@@ -98,17 +118,17 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla INFORMACIONBANCARIA
         /// </summary>
-        public DbSet<PE.Modelo.InformacionBancaria_MPP> InformacionBancaria_MPP { get; set; }
+        public DbSet<InformacionBancaria_MPP> InformacionBancaria_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla SITUACIONLABORAL
         /// </summary>
-        public DbSet<Modelo.SitLaboral_MPP> SitLaboral_MPP { get; set; }
+        public DbSet<SitLaboral_MPP> SitLaboral_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla PENSIONADOTIPO
         /// </summary>
-        public DbSet<Modelo.PensionadoTipo_MH> PensionadoTipo_MH { get; set; }
+        public DbSet<PensionadoTipo_MH> PensionadoTipo_MH { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla BANCO
@@ -118,17 +138,17 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla CUENTATIPO
         /// </summary>
-        public DbSet<PE.Modelo.CuentaTipo_MPE> CuentaTipo_MPP { get; set; }
+        public DbSet<CuentaTipo_MPE> CuentaTipo_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla TIPODOCUMENTO
         /// </summary>
-        public DbSet<PE.Modelo.TipoDocumento_MPP> TipoDocumento_MPP { get; set; }
+        public DbSet<TipoDocumento_MPP> TipoDocumento_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla DEPARTAMENTO
         /// </summary>
-        public DbSet<Modelo.Departamento_MH> Departamento_MH { get; set; }
+        public DbSet<Departamento_MH> Departamento_MH { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla BANCOSUCURSAL
@@ -138,12 +158,12 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla DEPENDENCIA
         /// </summary>
-        public DbSet<PE.Modelo.Dependencia_MPE> Dependencia_MPE { get; set; }
+        public DbSet<Dependencia_MPE> Dependencia_MPE { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla CAUSARETIRO
         /// </summary>
-        public DbSet<Modelo.CausaRetiro_MPP> CausaRetiro_MPP { get; set; }
+        public DbSet<CausaRetiro_MPP> CausaRetiro_MPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla CENTROCOSTO
@@ -153,12 +173,12 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla ULTIMAVINDET
         /// </summary>
-        public DbSet<Modelo.UltimaVinDet_MVPP> UltimaVinDet_MVPP { get; set; }
+        public DbSet<UltimaVinDet_MVPP> UltimaVinDet_MVPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla ULTIMAVINDETEMPLEADO
         /// </summary>
-        public DbSet<Modelo.UltimaVinDetEmpleado_MVPP> UltimaVinDetEmpleado_MVPP { get; set; }
+        public DbSet<UltimaVinDetEmpleado_MVPP> UltimaVinDetEmpleado_MVPP { get; set; }
 
         /// <summary>
         /// Lista de registros de la tabla VINCULACIONNOVEDAD
@@ -225,7 +245,7 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Lista de registros de la tabla PARENTESCO
         /// </summary>
-        public DbSet<Modelo.Parentesco_MPP> Parentesco_MPP { get; set; }
+        public DbSet<Parentesco_MPP> Parentesco_MPP { get; set; }
         /// <summary>
         /// Lista de registros de la tabla ESTADOCIVIL
         /// </summary>
@@ -254,12 +274,12 @@ namespace EvbeLio.PP.BD.Contexto
         /// <summary>
         /// Pensioner log rows mapped to PENSIONADOLOG_TPP.
         /// </summary>
-        public DbSet<Modelo.PensionadoLog_MPP> PensionadoLog_MPP { get; set; }
+        public DbSet<PensionadoLog_MPP> PensionadoLog_MPP { get; set; }
 
         /// <summary>
         /// Cities mapped to CIUDAD_TH, keyed by CODCIUDAD.
         /// </summary>
-        public DbSet<Modelo.Ciudad_MH> Ciudad_MH { get; set; }
+        public DbSet<Ciudad_MH> Ciudad_MH { get; set; }
 
         /// <summary>
         /// Configura los tipos de entidades detectadas
@@ -269,7 +289,7 @@ namespace EvbeLio.PP.BD.Contexto
         {
             // Keyed by NUMVINCULACION, the same key as VINCULACION_TPP, so there is at most one
             // pensioner row per link.
-            modelBuilder.Entity<Modelo.Pensionado_MPP>().ToTable("PENSIONADO_TPP")
+            modelBuilder.Entity<Pensionado_MPP>().ToTable("PENSIONADO_TPP")
                                                         .HasKey(m => m.NUMVINCULACION);
 
             // Key column names here do not follow the Id convention of Entity Framework, so every
@@ -286,15 +306,15 @@ namespace EvbeLio.PP.BD.Contexto
 
             // Keyed by NUMVINCULACION alone, which allows a single representative row per link.
             // Several rows for one link belong in the history table below.
-            modelBuilder.Entity<Modelo.PensionadoRepresentante_MPP>().ToTable("PENSIONADOREPRESENTANTE_TPP")
+            modelBuilder.Entity<PensionadoRepresentante_MPP>().ToTable("PENSIONADOREPRESENTANTE_TPP")
                                                                      .HasKey(m => new { m.NUMVINCULACION });
 
             // History rows are told apart by CONSECUTIVO, so one link can have many representative
             // entries.
-            modelBuilder.Entity<Modelo.PensionadoRepresentante_H_MPP>().ToTable("PENSIONADOREPRESENTANTE_H_TPP")
+            modelBuilder.Entity<PensionadoRepresentante_H_MPP>().ToTable("PENSIONADOREPRESENTANTE_H_TPP")
                                                                        .HasKey(m => new { m.NUMVINCULACION, m.CONSECUTIVO });
 
-            modelBuilder.Entity<Modelo.Empleado_MPP>().ToTable("EMPLEADO_TPP")
+            modelBuilder.Entity<Empleado_MPP>().ToTable("EMPLEADO_TPP")
                                                       .HasKey(m => m.CODEMPLEADO);
 
             // This type and Empleado_MPP share CODEMPLEADO but are separate entity types. Each has
@@ -303,7 +323,7 @@ namespace EvbeLio.PP.BD.Contexto
             modelBuilder.Entity<Modelo.Empleado_MVPP>().ToTable("EMPLEADO_VIPP")
                                                       .HasKey(m => m.CODEMPLEADO);
 
-            modelBuilder.Entity<PE.Modelo.Vinculacion_MPP>().ToTable("VINCULACION_TPP")
+            modelBuilder.Entity<Vinculacion_MPP>().ToTable("VINCULACION_TPP")
                                                         .HasKey(m => m.NUMVINCULACION);
 
             // Separate entity type over VINCULACION_VIPP with the same key as VINCULACION_TPP.
@@ -320,14 +340,14 @@ namespace EvbeLio.PP.BD.Contexto
 
             // TIPOPRESTACION_TPE and TIPOPRESTACION_TPP are mapped to separate types with the same
             // key column name. Rows in one table are not visible through the other DbSet.
-            modelBuilder.Entity<PE.Modelo.TipoPrestacion_MPE>().ToTable("TIPOPRESTACION_TPE")
+            modelBuilder.Entity<TipoPrestacion_MPE>().ToTable("TIPOPRESTACION_TPE")
                                                             .HasKey(m => new { m.CODTIPOPRESTACION });
 
-            modelBuilder.Entity<Modelo.TipoPrestacion_MPP>().ToTable("TIPOPRESTACION_TPP")
+            modelBuilder.Entity<TipoPrestacion_MPP>().ToTable("TIPOPRESTACION_TPP")
                                                             .HasKey(m => new { m.CODTIPOPRESTACION });
 
             // A variable can have several rows, told apart by SECUENCIA.
-            modelBuilder.Entity<Modelo.VariableEsquema_MCL>().ToTable("VARIABLEESQUEMA_TCL")
+            modelBuilder.Entity<VariableEsquema_MCL>().ToTable("VARIABLEESQUEMA_TCL")
                                                              .HasKey(m => new { m.CODVARIABLE, m.SECUENCIA });
 
             modelBuilder.Entity<Modelo.VinDetLog_MPP>().ToTable("VINDETLOG_TPP")
@@ -335,25 +355,25 @@ namespace EvbeLio.PP.BD.Contexto
 
             // A bank account row is unique by employee and account number together, so one
             // employee can hold several accounts.
-            modelBuilder.Entity<PE.Modelo.InformacionBancaria_MPP>().ToTable("INFORMACIONBANCARIA_TPP")
+            modelBuilder.Entity<InformacionBancaria_MPP>().ToTable("INFORMACIONBANCARIA_TPP")
                                                          .HasKey(m => new { m.CODEMPLEADO, m.NUMCUENTA });
 
-            modelBuilder.Entity<Modelo.SitLaboral_MPP>().ToTable("SITUACIONLABORAL_TPP")
+            modelBuilder.Entity<SitLaboral_MPP>().ToTable("SITUACIONLABORAL_TPP")
                                                         .HasKey(m => new { m.CODSITUACIONLABORAL});
 
-            modelBuilder.Entity<Modelo.PensionadoTipo_MH>().ToTable("PENSIONADOTIPO_TH")
+            modelBuilder.Entity<PensionadoTipo_MH>().ToTable("PENSIONADOTIPO_TH")
                                                            .HasKey(m => new { m.CODPENSIONADOTIPO });
 
             modelBuilder.Entity<PE.Modelo.Banco_MPE>().ToTable("BANCO_TH")
                                                    .HasKey(m => new { m.CODBANCO});
 
-            modelBuilder.Entity<PE.Modelo.CuentaTipo_MPE>().ToTable("CUENTATIPO_TPP")
+            modelBuilder.Entity<CuentaTipo_MPE>().ToTable("CUENTATIPO_TPP")
                                                         .HasKey(m => new { m.CODCUENTATIPO});
 
-            modelBuilder.Entity<PE.Modelo.TipoDocumento_MPP>().ToTable("TIPODOCUMENTO_TPP")
+            modelBuilder.Entity<TipoDocumento_MPP>().ToTable("TIPODOCUMENTO_TPP")
                                                         .HasKey(m => new { m.CODTIPODOCUMENTO});
 
-            modelBuilder.Entity<Modelo.Departamento_MH>().ToTable("DEPARTAMENTO_TH")
+            modelBuilder.Entity<Departamento_MH>().ToTable("DEPARTAMENTO_TH")
                                                         .HasKey(m => new { m.CODDEPARTAMENTO });
 
             // The key order is branch first, then bank, so Find must be called as
@@ -362,10 +382,10 @@ namespace EvbeLio.PP.BD.Contexto
             modelBuilder.Entity<Modelo.BancoSucursal_MH>().ToTable("BANCOSUCURSAL_TH")
                                                         .HasKey(m => new { m.CODBANCOSUCURSAL, m.CODBANCO }); ;
 
-            modelBuilder.Entity<PE.Modelo.Dependencia_MPE>().ToTable("DEPENDENCIA_TEO")
+            modelBuilder.Entity<Dependencia_MPE>().ToTable("DEPENDENCIA_TEO")
                                                         .HasKey(m => m.CODDEPENDENCIA);
 
-            modelBuilder.Entity<PP.Modelo.CausaRetiro_MPP>().ToTable("CAUSARETIRO_TPP")
+            modelBuilder.Entity<CausaRetiro_MPP>().ToTable("CAUSARETIRO_TPP")
                                                         .HasKey(m => m.CODCAUSARETIRO);
 
             modelBuilder.Entity<PP.Modelo.CentroCosto_MPP>().ToTable("CENTROCOSTO_TPP")
@@ -374,12 +394,12 @@ namespace EvbeLio.PP.BD.Contexto
             // Declares NUMVINCULACION as the key of this view, so Entity Framework expects at most
             // one row per link. If the view ever returned two rows with the same key, both would
             // come back as the first materialized instance within a context.
-            modelBuilder.Entity<PP.Modelo.UltimaVinDet_MVPP>().ToTable("ULTIMAVINDET_VPP")
+            modelBuilder.Entity<UltimaVinDet_MVPP>().ToTable("ULTIMAVINDET_VPP")
                                                              .HasKey(m => m.NUMVINCULACION);
 
             // Same rule for this view: one row per CODEMPLEADO, or duplicates collapse into one
             // entity instance.
-            modelBuilder.Entity<PP.Modelo.UltimaVinDetEmpleado_MVPP>().ToTable("ULTIMAVINDETEMPLEADO_VPP")
+            modelBuilder.Entity<UltimaVinDetEmpleado_MVPP>().ToTable("ULTIMAVINDETEMPLEADO_VPP")
                                                              .HasKey(m => m.CODEMPLEADO);
 
             modelBuilder.Entity<PP.Modelo.VinculacionNovedad_MPP>().ToTable("VINCULACIONNOVEDAD_TPP")
@@ -429,7 +449,7 @@ namespace EvbeLio.PP.BD.Contexto
                                                               .HasKey(m => new { m.CODMOTIVOACRECIMIENTO });
             modelBuilder.Entity<PP.Modelo.NovedadAcrecimiento_MPP>().ToTable("NOVEDADACRECIMIENTO_TPP")
                                                               .HasKey(m => new { m.CODNOVEDAD });
-            modelBuilder.Entity<PP.Modelo.Parentesco_MPP>().ToTable("PARENTESCO_TPP")
+            modelBuilder.Entity<Parentesco_MPP>().ToTable("PARENTESCO_TPP")
                                                              .HasKey(m => new { m.CODPARENTESCO });
 
             modelBuilder.Entity<PP.Modelo.EstadoCivil_MPP>().ToTable("ESTADOCIVIL_TPP")
@@ -451,10 +471,10 @@ namespace EvbeLio.PP.BD.Contexto
                                                         .HasKey(m => new { m.ROL, m.CODACCION });
 
             // Log rows for one link are told apart by CONSECUTIVO.
-            modelBuilder.Entity<Modelo.PensionadoLog_MPP>().ToTable("PENSIONADOLOG_TPP")
+            modelBuilder.Entity<PensionadoLog_MPP>().ToTable("PENSIONADOLOG_TPP")
                                                         .HasKey(m => new { m.NUMVINCULACION, m.CONSECUTIVO });
 
-            modelBuilder.Entity<Modelo.Ciudad_MH>().ToTable("CIUDAD_TH")
+            modelBuilder.Entity<Ciudad_MH>().ToTable("CIUDAD_TH")
                                                    .HasKey(m => new { m.CODCIUDAD });
 
             base.OnModelCreating(modelBuilder);

@@ -10,6 +10,20 @@ using System.Data.Common;
 using System.Data.Entity;
 using EvbeLio.GE.Modelo;
 using EvbeLio.PE.Modelo;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
+using PensionadoRepresentante_MPP = FendaNo.Modelo.Pensionado.PensionadoRepresentante_MPP;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using TipoPrestacion_MPE = FendaNo.Modelo.PE.TipoPrestacion_MPE;
+using TipoPrestacion_MPP = FendaNo.Modelo.PP.TO.TipoPrestacion_MPP_TO;
+using PensionadoTipo_MH = FendaNo.Modelo.PP.TO.PensionadoTipo_MH_TO;
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
+using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
+using TablaAjusteDet_MCL = FendaNo.Modelo.PE.TablaAjusteDet_MCL;
+using Novedad_MFM_PP = FendaNo.Modelo.FM.Novedad_MFM;
+using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using Ciudad_MH = FendaNo.Modelo.PE.Ciudad_MH;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
 
 namespace EvbeLio.PP.BD.Contexto
 {

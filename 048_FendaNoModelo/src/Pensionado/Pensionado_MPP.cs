@@ -45,5 +45,21 @@ namespace FendaNo.Modelo.Pensionado
         /// </summary>
         public decimal? VALORMESADAFECHAEFECTIVIDAD { get; set; }
         public DateTime? FECHACONSULTARNEC { get; set; }
+        public decimal? PORCENTAJEINVALIDEZ { get; set; }
+        public string POSIBLESUSPENSION { get; set; }
+        public string POSIBLEACTIVACION { get; set; }
+        public string POSIBLERETIRO { get; set; }
+        public decimal? ULTIMANOVEDADAPLICADA { get; set; }
+        public string SUSPENDIDO { get; set; }
+        public string OBSRETIRO { get; set; }
+        public DateTime? SUSPENSIONFECHA { get; set; }
+        public decimal? SUSPENSIONCODSITUACION { get; set; }
+        public decimal? SUSPENSIONCODNOVEDAD { get; set; }
+        public DateTime? ACTIVACIONFECHA { get; set; }
+        public decimal? ACTIVACIONCODSITUACION { get; set; }
+        public decimal? ACTIVACIONCODNOVEDAD { get; set; }
+        public DateTime? RETIROFECHA { get; set; }
+        public decimal? RETIROCODCAUSA { get; set; }
+        public string ERRORSUSACTRET { get; set; }
     }
 }

@@ -27,6 +27,9 @@ namespace FendaNo.Modelo.Particular.FM
         public string DIRECCION { get; set; }
         public DateTime FECHANACIMIENTO { get; set; }
         public decimal CODESTADOEMPLEADO { get; set; }
+        public decimal? CODDIRECCION { get; set; }
+        public DateTime? FECHACAMBIO { get; set; }
+        public string ACTUALIZARDATOS { get; set; }
 
     }
 }
