@@ -8,6 +8,7 @@ using System.Data.Entity;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;
 using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 namespace EvbeLio.PP.BD
 {
     public partial class PensionadoBD : BaseBD

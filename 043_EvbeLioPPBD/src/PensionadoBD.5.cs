@@ -12,6 +12,10 @@ using System.Data;
 using System.Data.Entity;
 using PensionAsignacionDet_MPE = FendaNo.Modelo.PE.PensionAsignacionDet_MPE;
 using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
+using ProcesoPrestacionPension_MPE = FendaNo.Modelo.PE.ProcesoPrestacionPension_MPE;
+using ProcesoPrestacionOT_MPE = FendaNo.Modelo.PE.ProcesoPrestacionOT_MPE;
+using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
 
 
 namespace EvbeLio.PP.BD

@@ -18,6 +18,8 @@ using System.Data.Entity;
 using EvbeLio.PE.BD;
 using NovedadVinculacionPension_MFM = FendaNo.Modelo.FM.NovedadVinculacionPension_MFM;
 using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
+using PensionAsignacionDet_MPE = FendaNo.Modelo.PE.PensionAsignacionDet_MPE;
 
 namespace EvbeLio.PP.BD
 {
@@ -162,6 +164,67 @@ namespace EvbeLio.PP.BD
                 return lstPensionadoInfoBeneficiarios;
             }
 
+        }
+
+        /// <summary>
+        /// Datos de la vinculación del pensionado con su empleado, prestación y estado; null si
+        /// la vinculación no tiene registro de pensionado con pensión.
+        /// </summary>
+        public PensionadoInfo_M CargarPensionadoInfo(decimal numVinculacion)
+        {
+            using (var db = new BDContextoPension(Motor))
+            {
+                return ConsultarPensionadoInfo(db).FirstOrDefault(x => x.NumVinculacion == numVinculacion);
+            }
+        }
+
+        /// <summary>
+        /// Beneficiarios de la pensión de la vinculación: las pensiones cuyo ENLACEPRINCIPAL es el
+        /// IDENTIFICADOR de su pensión. Lista vacía si la pensión no tiene identificador.
+        /// </summary>
+        public List<PensionadoInfo_M> CargarPensionadoInfoBeneficiarios(decimal numVinculacion)
+        {
+            using (var db = new BDContextoPension(Motor))
+            {
+                var identificador = (from p in db.Pensionado_MPP
+                                     join pe in db.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
+                                     where p.NUMVINCULACION == numVinculacion
+                                     select pe.IDENTIFICADOR).FirstOrDefault();
+                if (!identificador.HasValue)
+                    return new List<PensionadoInfo_M>();
+
+                var vinculaciones = (from p in db.Pensionado_MPP
+                                     join pe in db.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
+                                     where pe.ENLACEPRINCIPAL == identificador && p.NUMVINCULACION != numVinculacion
+                                     select p.NUMVINCULACION).ToList();
+
+                return ConsultarPensionadoInfo(db).Where(x => vinculaciones.Contains(x.NumVinculacion)).ToList();
+            }
+        }
+
+        private IQueryable<PensionadoInfo_M> ConsultarPensionadoInfo(BDContextoPension db)
+        {
+            return from v in db.Vinculacion_MPP
+                   join e in db.Empleado_MPP on v.CODEMPLEADO equals e.CODEMPLEADO
+                   join td in db.TipoDocumento_MPP on e.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO
+                   join p in db.Pensionado_MPP on v.NUMVINCULACION equals p.NUMVINCULACION
+                   join pe in db.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
+                   join tp in db.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                   join ve in db.VinculacionEstado_MPP on v.CODVINCULACIONESTADO equals ve.CODVINCULACIONESTADO
+                   select new PensionadoInfo_M
+                   {
+                       TipoDocumento = td.TIPODOCUMENTO,
+                       NumDocumento = e.NUMDOCUMENTO,
+                       NumVinculacion = v.NUMVINCULACION,
+                       CodEmpleado = e.CODEMPLEADO,
+                       CodTipoPrestacion = pe.CODTIPOPRESTACION,
+                       TipoPrestacion = tp.TIPOPRESTACION,
+                       FechaIngresoEmpresa = v.FECHAINGRESOEMPRESA,
+                       CodVinculacionEstado = v.CODVINCULACIONESTADO,
+                       VinculacionEstado = ve.VINCULACIONESTADO,
+                       CodPrestacion = pe.CODPRESTACION ?? 0,
+                       NombreCompleto = e.NOMBRE1 + " " + e.NOMBRE2 + " " + e.APELLIDO1 + " " + e.APELLIDO2
+                   };
         }
 
         public string ConsultarListaObservacionPrestacion(decimal codPrestacion, Motor motorEntidad)

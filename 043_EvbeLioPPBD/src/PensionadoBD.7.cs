@@ -1,6 +1,7 @@
 using EVROLIN.HG.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.EO.Modelo;
+using EvbeLio.EO.Modelo.Enumerables;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
@@ -13,6 +14,8 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection.Emit;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
 
 namespace EvbeLio.PP.BD
 {

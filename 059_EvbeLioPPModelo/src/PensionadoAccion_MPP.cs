@@ -3,5 +3,8 @@ namespace EvbeLio.PP.Modelo
     public class PensionadoAccion_MPP
     {
         public decimal CODPENSIONADOACCION { get; set; }
+        public decimal CODPENSIONADOACCIONTIPO { get; set; }
+        public decimal? CODCAUSARETIRO { get; set; }
+        public string REFERENCIA1 { get; set; }
     }
 }

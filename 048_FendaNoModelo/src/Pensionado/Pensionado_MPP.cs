@@ -61,5 +61,7 @@ namespace FendaNo.Modelo.Pensionado
         public DateTime? RETIROFECHA { get; set; }
         public decimal? RETIROCODCAUSA { get; set; }
         public string ERRORSUSACTRET { get; set; }
+        public string ULTIMOERROR { get; set; }
+        public decimal? CODPENSIONADOACCION { get; set; }
     }
 }

@@ -51,5 +51,6 @@ namespace FendaNo.Modelo.PE.PEParticular
         public string RETIRODESLIGAR { get; set; }
         public DateTime? FECHAMODIFICACION { get; set; }
         public DateTime? FECHAMONITOREO { get; set; }
+        public DateTime? FECHAFALLECIMIENTO { get; set; }
     }
 }

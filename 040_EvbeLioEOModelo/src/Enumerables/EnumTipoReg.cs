@@ -1,0 +1,7 @@
+namespace EvbeLio.EO.Modelo.Enumerables
+{
+    public enum EnumTipoReg
+    {
+        ACTUAL = 2
+    }
+}

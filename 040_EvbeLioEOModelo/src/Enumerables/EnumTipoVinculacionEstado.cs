@@ -1,0 +1,7 @@
+namespace EvbeLio.EO.Modelo.Enumerables
+{
+    public enum EnumTipoVinculacionEstado
+    {
+        ACTIVO = 1
+    }
+}
