@@ -142,6 +142,7 @@ namespace EvbeLio.PE.Modelo
         public DateTime FechaEfectosFiscales { get; set; }  
         public string NumeroActoAdministrativo { get; set; }   
         public DateTime? FechaActoAdministrativo { get; set; }
+        public decimal Basico { get; set; }
         #endregion
     }
 

@@ -111,6 +111,82 @@ namespace EvbeLio.PP.BD
         }
 
         /// <summary>
+        /// Pensionados activos (vinculación en estado 1) con documento de tipo válido cuyo estado
+        /// de cédula en la Registraduría es de fallecido. codPensionadoTipo null trae todos los
+        /// tipos; numDocumento null trae todos los documentos.
+        /// </summary>
+        private List<RegistraduriaFallecidosItem> ObtenerPensionadosRegistraduriaFallecidos(decimal? numDocumento, decimal? codPensionadoTipo)
+        {
+            string documento = numDocumento?.ToString();
+            return (from p in _pensionadoContexto.Pensionado_MPP
+                    join v in _pensionadoContexto.Vinculacion_MPP on p.NUMVINCULACION equals v.NUMVINCULACION
+                    join e in _pensionadoContexto.Empleado_MPP on v.CODEMPLEADO equals e.CODEMPLEADO
+                    join td in _pensionadoContexto.TipoDocumento_MPP on e.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO
+                    join r in _pensionadoContexto.Registraduria_MH on e.NUMDOCUMENTO equals r.NUMDOCUMENTO
+                    join pt in _pensionadoContexto.PensionadoTipo_MH on p.CODPENSIONADOTIPO equals pt.CODPENSIONADOTIPO
+                    join pe in _pensionadoContexto.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
+                    join tp in _pensionadoContexto.TipoPrestacion_MPP on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                    where e.CODTIPODOCUMENTO == tipoDocumentoValido
+                          && v.CODVINCULACIONESTADO == 1
+                          && _estadosFallecido.Contains(r.ESTADOCEDULA)
+                          && (documento == null || e.NUMDOCUMENTO == documento)
+                          && (!codPensionadoTipo.HasValue || p.CODPENSIONADOTIPO == codPensionadoTipo.Value)
+                    select new RegistraduriaFallecidosItem
+                    {
+                        NumVinculacion = p.NUMVINCULACION,
+                        CodTipoPersona = p.CODPENSIONADOTIPO,
+                        TipoPersona = pt.PENSIONADOTIPO,
+                        CodPrestacion = pe.CODTIPOPRESTACION,
+                        TipoPrestacion = tp.TIPOPRESTACION,
+                        NumeroDocumento = e.NUMDOCUMENTO,
+                        TipoDocumento = td.TIPODOCUMENTO,
+                        PrimerNombre = r.PRIMERNOMBRE,
+                        SegundoNombre = r.SEGUNDONOMBRE,
+                        PrimerApellido = r.PRIMERAPELLIDO,
+                        Particula = r.PARTICULA,
+                        SegundoApellido = r.SEGUNDOAPELLIDO,
+                        FechaDefuncion = r.FECHADEFUNCION,
+                        FechaConsulta = r.FECHACONSULTA
+                    }).ToList();
+        }
+
+        /// <summary>
+        /// Representantes activos (CODESTADO 1) con documento de tipo válido cuyo estado de cédula
+        /// en la Registraduría es de fallecido; tipo de persona 3 ("R").
+        /// </summary>
+        private List<RegistraduriaFallecidosItem> ObtenerRepresentantesRegistraduriaFallecidos(decimal? numDocumento)
+        {
+            string documento = numDocumento?.ToString();
+            return (from pr in _pensionadoContexto.PensionadoRepresentante_MPP
+                    join td in _pensionadoContexto.TipoDocumento_MPP on pr.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO
+                    join r in _pensionadoContexto.Registraduria_MH on pr.NUMERODOCUMENTO equals r.NUMDOCUMENTO
+                    join p in _pensionadoContexto.Pensionado_MPP on pr.NUMVINCULACION equals p.NUMVINCULACION
+                    join pe in _pensionadoContexto.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
+                    join tp in _pensionadoContexto.TipoPrestacion_MPP on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                    where pr.CODTIPODOCUMENTO == tipoDocumentoValido
+                          && pr.CODESTADO == 1
+                          && _estadosFallecido.Contains(r.ESTADOCEDULA)
+                          && (documento == null || pr.NUMERODOCUMENTO == documento)
+                    select new RegistraduriaFallecidosItem
+                    {
+                        NumVinculacion = pr.NUMVINCULACION,
+                        CodTipoPersona = 3,
+                        TipoPersona = "REPRESENTANTE",
+                        CodPrestacion = pe.CODTIPOPRESTACION,
+                        TipoPrestacion = tp.TIPOPRESTACION,
+                        NumeroDocumento = pr.NUMERODOCUMENTO,
+                        TipoDocumento = td.TIPODOCUMENTO,
+                        PrimerNombre = r.PRIMERNOMBRE,
+                        SegundoNombre = r.SEGUNDONOMBRE,
+                        PrimerApellido = r.PRIMERAPELLIDO,
+                        Particula = r.PARTICULA,
+                        SegundoApellido = r.SEGUNDOAPELLIDO,
+                        FechaDefuncion = r.FECHADEFUNCION,
+                        FechaConsulta = r.FECHACONSULTA
+                    }).ToList();
+        }
+
+        /// <summary>
         /// Returns the first row for the document, or null when none exists.
         /// </summary>
         public Registraduria_MH ObtenerDatosRegistraduriaTabla(string numDocumento) =>

@@ -12,6 +12,7 @@ using EvbeLio.CL.Modelo;
 using SituacionLaboral_MPP = FendaNo.Modelo.PP.TO.SituacionLaboral_MPP_TO;
 using ValidacionEmpleado_MPP = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
 using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
 
 namespace EvbeLio.PP.BD
 {
@@ -141,7 +142,7 @@ namespace EvbeLio.PP.BD
                 .Select(x => new InformacionEscalafon()
                 {
                     Grado = x.VD.GRADOENCARGO ?? x.VD.GRADO,
-                    FechaEfectosFiscales = x.VD.FECHAINI,
+                    FechaEfectosFiscales = x.VD.FECHAINI.Value,
                     NumeroActoAdministrativo = x.VD.NUMEROACTOADMINISTRATIVO,
                     FechaActoAdministrativo = x.VD.FECHAACTOADMINISTRATIVO,
                     Basico = x.VD.BASICO

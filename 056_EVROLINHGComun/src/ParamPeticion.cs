@@ -9,6 +9,20 @@ namespace EVROLIN.HG.Comun
     [Serializable]
     public class ParamPeticion
     {
+        public ParamPeticion()
+        {
+        }
+
+        public ParamPeticion(string paramXML, long codPeticion, bool cterEspeciales, bool archivoBase, string modulo, string tipo)
+        {
+            ParamXML = paramXML;
+            CodPeticion = codPeticion;
+            CterEspeciales = cterEspeciales;
+            ArchivoBase = archivoBase;
+            Modulo = modulo;
+            Tipo = tipo;
+        }
+
         public long CodPeticion { get; set; }
 
         public bool CterEspeciales { get; set; }

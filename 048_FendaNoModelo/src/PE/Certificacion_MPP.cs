@@ -29,5 +29,6 @@ namespace FendaNo.Modelo.PE
         public decimal? CODPETICION { get; set; }
         public string RADICADOPOROFICIONIT { get; set; }
         public string RADICADOPOROFICIO { get; set; }
+        public decimal? CANTIDADPERIODOSVALIDAR { get; set; }
     }
 }
