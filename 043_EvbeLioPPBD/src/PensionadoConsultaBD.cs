@@ -19,6 +19,9 @@ using TipoPrestacion_MPE = FendaNo.Modelo.PE.TipoPrestacion_MPE;
 using PensionActo_MPE = FendaNo.Modelo.PE.PensionActo_MPE;
 using PrestacionDocPension_MPE = FendaNo.Modelo.PE.PrestacionDocPension_MPE;
 using TipoDocumentoPre_MPE = FendaNo.Modelo.PE.TipoDocumentoPre_MPE;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
+using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
+using PrestacionOTPen_MPE = FendaNo.Modelo.PE.PrestacionOTPen_MPE;
 
 namespace EvbeLio.PP.BD
 {
@@ -108,6 +111,68 @@ namespace EvbeLio.PP.BD
         public List<PensionadoPersona_M> CargarPensionPersonaListaXEnlacePrincipal(decimal enlacePrincipal)
         {
             return this.CargarPensionPersonaLista(enlacePrincipal: enlacePrincipal);
+        }
+
+        /// <summary>
+        /// Personas de pensión (pensionado, pensión, vinculación y empleado) filtradas por número
+        /// de vinculación, por IDENTIFICADOR o por ENLACEPRINCIPAL de la pensión (los filtros nulos
+        /// no se aplican), con su último detalle de vinculación confirmado y su cuenta bancaria
+        /// activa.
+        /// </summary>
+        private List<PensionadoPersona_M> CargarPensionPersonaLista(decimal? numVinculacion = null, decimal? identificador = null, decimal? enlacePrincipal = null)
+        {
+            var lista = (from p in _contexto.Pensionado_MPP
+                         join pe in _contexto.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
+                         join v in _contexto.Vinculacion_MPP on p.NUMVINCULACION equals v.NUMVINCULACION
+                         join e in _contexto.Empleado_MPP on v.CODEMPLEADO equals e.CODEMPLEADO
+                         join ev in _contexto.Empleado_MVPP on e.CODEMPLEADO equals ev.CODEMPLEADO
+                         join td in _contexto.TipoDocumento_MPP on e.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO
+                         join pt in _contexto.PensionadoTipo_MH on p.CODPENSIONADOTIPO equals pt.CODPENSIONADOTIPO
+                         join tp in _contexto.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                         join ve in _contexto.VinculacionEstado_MPP on v.CODVINCULACIONESTADO equals ve.CODVINCULACIONESTADO
+                         join cr in _contexto.CausaRetiro_MPP on v.CODCAUSARETIRO equals (decimal?)cr.CODCAUSARETIRO into causas
+                         from cr in causas.DefaultIfEmpty()
+                         where (!numVinculacion.HasValue || p.NUMVINCULACION == numVinculacion.Value)
+                               && (!identificador.HasValue || pe.IDENTIFICADOR == identificador)
+                               && (!enlacePrincipal.HasValue || pe.ENLACEPRINCIPAL == enlacePrincipal)
+                         select new PensionadoPersona_M
+                         {
+                             Pensionado = p,
+                             Pension = pe,
+                             Vinculacion = v,
+                             Empleado = e,
+                             EmpleadoVista = ev,
+                             TipoDocumento = td.TIPODOCUMENTO,
+                             PensionadoTipo = pt.PENSIONADOTIPO,
+                             TipoPrestacion = tp.TIPOPRESTACION,
+                             VinculacionEstado = ve.VINCULACIONESTADO,
+                             CausaRetiro = cr.CAUSARETIRO,
+                             TieneDiscapacidad = p.TIENEDISCAPACIDAD
+                         }).ToList();
+
+            foreach (var persona in lista)
+            {
+                persona.VinculacionDet = SeleccionarUltimaVinculacionDet(persona.Vinculacion.NUMVINCULACION);
+                if (persona.VinculacionDet != null)
+                {
+                    var vinculacionDet = persona.VinculacionDet;
+                    persona.SituacionLaboral = _contexto.SitLaboral_MPP.Where(x => x.CODSITUACIONLABORAL == vinculacionDet.CODSITUACIONLABORAL).Select(x => x.SITUACIONLABORAL).FirstOrDefault();
+                    persona.CentroCosto = _contexto.CentroCosto_MPP.Where(x => x.CODCENTROCOSTO == vinculacionDet.CODCENTROCOSTO).Select(x => x.CENTROCOSTO).FirstOrDefault();
+                    persona.Dependencia = _contexto.Dependencia_MPE.Where(x => x.CODDEPENDENCIA == vinculacionDet.CODDEPENDENCIA).Select(x => x.DEPENDENCIA).FirstOrDefault();
+                }
+
+                decimal numVinculacionPersona = persona.Vinculacion.NUMVINCULACION;
+                persona.CuentaBancaria = _contexto.CuentaBancaria_MPP.FirstOrDefault(x => x.NUMVINCULACION == numVinculacionPersona && x.CODESTADOCUENTABANCARIA == 1);
+                if (persona.CuentaBancaria != null)
+                {
+                    var cuenta = persona.CuentaBancaria;
+                    persona.Banco = _contexto.Banco_MH.Where(x => x.CODBANCO == cuenta.CODBANCO).Select(x => x.BANCO).FirstOrDefault();
+                    persona.Sucursal = _contexto.BancoSucursal_MH.Where(x => x.CODBANCO == cuenta.CODBANCO && x.CODBANCOSUCURSAL == cuenta.CODBANCOSUCURSAL).Select(x => x.BANCOSUCURSAL).FirstOrDefault();
+                    persona.CuentaTipo = _contexto.CuentaTipo_MPP.Where(x => x.CODCUENTATIPO == cuenta.CODCUENTATIPO).Select(x => x.CUENTATIPO).FirstOrDefault();
+                }
+            }
+
+            return lista;
         }
 
         /// <summary>

@@ -62,6 +62,8 @@ namespace FendaNo.Modelo.Pensionado
         public decimal? RETIROCODCAUSA { get; set; }
         public string ERRORSUSACTRET { get; set; }
         public string ULTIMOERROR { get; set; }
+        public string TIENEDISCAPACIDAD { get; set; }
+        public decimal? CODPROCESOPENSIONADOESTADO { get; set; }
         public decimal? CODPENSIONADOACCION { get; set; }
     }
 }
