@@ -4,13 +4,22 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using EvbeLio.CL.Modelo;
-using EvbeLio.HG.Comun;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.BD.Contexto;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Modelo.Cetil.Entity;
 using EVROLIN.HG.BD;
 using System;
+using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
+using CertificacionTiempo_MVPP = FendaNo.Modelo.PE.CertificacionTiempo_MVPP;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
+using MotivoCertificacion_MPP = FendaNo.Modelo.PP.TO.MotivoCertificacion_MPP_TO;
+using ProcesoCertificacion_MPP = FendaNo.Modelo.PE.ProcesoCertificacion_MPP;
+using InformacionGeneral = FendaNo.Modelo.PP.TO.InformacionGeneral_TO;
+using FiltroRepartoItem = FendaNo.Modelo.PP.TO.FiltroRepartoItem_TO;
+using FiltroRepartoViewModel = FendaNo.Modelo.PP.TO.FiltroRepartoViewModel_TO;
+using FiltroItem = FendaNo.Modelo.PP.TO.FiltroItem_TO;
+using FiltroViewModel = FendaNo.Modelo.PP.TO.FiltroViewModel_TO;
 
 namespace EvbeLio.PP.BD
 {

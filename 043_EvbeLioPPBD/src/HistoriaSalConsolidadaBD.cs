@@ -10,6 +10,7 @@ using System.Data;
 using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Linq;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
 
 namespace EvbeLio.PP.BD
 {

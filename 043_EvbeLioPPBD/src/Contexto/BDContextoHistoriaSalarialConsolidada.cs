@@ -2,6 +2,7 @@ using EVROLIN.HG.BD.Contexto;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration;
 using EvbeLio.PP.Modelo;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
 
 
 namespace EvbeLio.PP.BD.Contexto
@@ -17,7 +18,7 @@ namespace EvbeLio.PP.BD.Contexto
         /// creates or migrates the schema. The tables mapped below must already exist and match
         /// these entities.
         /// </summary>
-        public BDContextoHistoriaSalarialConsolidada(HG.BD.Motor motor) : base(motor) => Database.SetInitializer<BDContextoHistoriaSalarialConsolidada>(null);
+        public BDContextoHistoriaSalarialConsolidada(EVROLIN.HG.BD.Motor motor) : base(motor) => Database.SetInitializer<BDContextoHistoriaSalarialConsolidada>(null);
 
         public DbSet<HistoriaSalConsolidada_MPP> HistoriaSalConsolidada_MPP { get; set; }
         public DbSet<EstadoHistoriaSal_MPP> EstadoHistoriaSal_MPP { get; set; }

@@ -30,5 +30,7 @@ namespace FendaNo.Modelo.PE
         public string RADICADOPOROFICIONIT { get; set; }
         public string RADICADOPOROFICIO { get; set; }
         public decimal? CANTIDADPERIODOSVALIDAR { get; set; }
+        public string MUESTRAPOSECIONAFILIACION { get; set; }
+        public string ULTIMOERRORCETIL { get; set; }
     }
 }

@@ -24,6 +24,7 @@ namespace FendaNo.Modelo.PE
         public string NUMERONURF { get; set; }
         public DateTime? FECHANURF { get; set; }
         public string TERMINOS { get; set; }
+        public string RADICADOPOROFICIO { get; set; }
 
     }
 }

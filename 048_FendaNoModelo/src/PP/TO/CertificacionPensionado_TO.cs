@@ -329,6 +329,7 @@ namespace FendaNo.Modelo.PP.TO
         public DateTime? FechaRespuesta { get; set; }
         public string Estado { get; set; }
         public string EstadoInterno { get; set; }
+        public string RadicadoPor { get; set; }
         public string Terminos { get; set; }
         public decimal CodEstadoCertificacion { get; set; }
         public decimal? OrdenEstado { get; set; }
