@@ -2,6 +2,7 @@ using System.Data.Entity;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD.Contexto;
 using EVROLIN.HG.BD;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.PP.BD.Contexto
 {

@@ -1,12 +1,17 @@
+using System;
+
 namespace EvbeLio.PP.Modelo
 {
-    /// <summary>
-    /// Fila de DOTACIONENTREGADET_TPP (PPContexto): la llave de tres partes que PPContexto configura.
-    /// </summary>
     public class DotacionEntregaDet_MPP
     {
-        public decimal CODDOTACIONENTREGA { get; set; }
+        public string CODDOTACIONENTREGA { get; set; }
         public decimal CODELEMENTODOTACION { get; set; }
         public decimal NUMVINCULACION { get; set; }
+        public decimal VINCULACIONDET { get; set; }
+        public string USUARIO { get; set; }
+        public string TALLA { get; set; }
+        public decimal? CANTIDAD { get; set; }
+        public DateTime? FECHAENTREGA { get; set; }
+        public string ESTADO { get; set; }
     }
 }

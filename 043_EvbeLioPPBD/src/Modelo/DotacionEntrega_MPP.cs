@@ -1,10 +1,14 @@
+using System;
+
 namespace EvbeLio.PP.Modelo
 {
-    /// <summary>
-    /// Fila de DOTACIONENTREGA_TPP (PPContexto): la llave que PPContexto configura.
-    /// </summary>
     public class DotacionEntrega_MPP
     {
-        public decimal CODDOTACIONENTREGA { get; set; }
+        public string CODDOTACIONENTREGA { get; set; }
+        public DateTime FECHAINI { get; set; }
+        public DateTime FECHAFIN { get; set; }
+        public string ESTADO { get; set; }
+        public decimal? CODEMPLEADORESPONSABLE { get; set; }
+        public string EMPLEADORESPONSABLE { get; set; }
     }
 }

@@ -1,11 +1,10 @@
 namespace EvbeLio.PP.Modelo
 {
-    /// <summary>
-    /// Fila de DOTACION_TPP (PPContexto): la llave que PPContexto configura.
-    /// </summary>
     public class Dotacion_MPP
     {
         public decimal CODEMPLEADO { get; set; }
         public decimal CODELEMENTODOTACION { get; set; }
+        public string TALLA { get; set; }
+        public decimal? CANTIDAD { get; set; }
     }
 }

@@ -1,0 +1,8 @@
+namespace EvbeLio.PP.Modelo
+{
+    public class ElementoDotacionE
+    {
+        public bool EsSeleccionado { get; set; }
+        public decimal CODELEMENTODOTACION { get; set; }
+    }
+}
