@@ -4,6 +4,7 @@ using EVROLIN.HG.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.PP.BD
 {

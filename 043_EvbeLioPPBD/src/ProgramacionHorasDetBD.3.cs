@@ -28,7 +28,7 @@ namespace EvbeLio.PP.BD {
                             where 
                                 phd.CODPROGRAMACION == modelo.CODPROGRAMACION &&
                                 pe.ESFINALIZADO == "S"
-                            select pe.HORASEJECUTADAS ?? 0
+                            select pe.HORASEJECUTADAS
                        ).Sum();
             }
         }
@@ -50,7 +50,7 @@ namespace EvbeLio.PP.BD {
                             where 
                                 phd.CODPROGRAMACION == modelo.CODPROGRAMACION &&
                                 phd.CODESTADOEJECUCIONHORA == 4 
-                            select pe.HORASEJECUTADAS ?? 0
+                            select pe.HORASEJECUTADAS
                        ).Sum();
 
             }

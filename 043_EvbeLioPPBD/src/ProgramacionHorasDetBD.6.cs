@@ -86,11 +86,11 @@ namespace EvbeLio.PP.BD
                 // month counts there. One link, year and month give at most one group, and the sum
                 // is cast to a whole number of hours.
                 var query = db.ProgramacionHorasDet_MPP
-                    .Where(x => x.NUMVINCULACION == Numvinculacion && x.FECHAHORAFIN.Value.Year == Anio && x.FECHAHORAFIN.Value.Month == Mes)
+                    .Where(x => x.NUMVINCULACION == Numvinculacion && x.FECHAHORAFIN.Year == Anio && x.FECHAHORAFIN.Month == Mes)
                     .GroupBy(grp => new
                     {
                         grp.NUMVINCULACION,
-                        Mes = grp.FECHAHORAFIN.Value.Month,
+                        Mes = grp.FECHAHORAFIN.Month,
                     })
                     .Select(sel => new
                     {
