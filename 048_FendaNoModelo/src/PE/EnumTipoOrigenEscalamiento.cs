@@ -20,8 +20,11 @@ namespace FendaNo.Modelo.PE
         NuevaVinculacion = 13,
         NuevoNombramiento = 14,
         NuevaLiquidacion = 15,
-        Certificacion_Laboral_DatosDocentes = 16,
-        DeclaracionesG = 17,
+        AutoPensionados = 16,
+        Vinculaciondelaplanta = 17,
+        Pensiones = 18,
+        Certificacion_Laboral_DatosDocentes = 19,
+        DeclaracionesG = 20,
 
         // The same origins under the names that other modules use; ReferenciaX's TipoOrigen tells which.
         Certificacion_Ordenes_Pago = Certificacion,

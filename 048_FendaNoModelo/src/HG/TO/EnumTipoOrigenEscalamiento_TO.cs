@@ -1,7 +1,7 @@
 namespace FendaNo.Modelo.HG.TO
 {
     /// <summary>
-    /// Same codes 1 to 17 as PE.EnumTipoOrigenEscalamiento.
+    /// Same codes 1 to 20 as PE.EnumTipoOrigenEscalamiento.
     /// </summary>
     public enum EnumTipoOrigenEscalamiento_TO
     {
@@ -20,8 +20,11 @@ namespace FendaNo.Modelo.HG.TO
         NuevaVinculacion = 13,
         NuevoNombramiento = 14,
         NuevaLiquidacion = 15,
-        Certificacion_Laboral_DatosDocentes = 16,
-        DeclaracionesG = 17,
+        AutoPensionados = 16,
+        Vinculaciondelaplanta = 17,
+        Pensiones = 18,
+        Certificacion_Laboral_DatosDocentes = 19,
+        DeclaracionesG = 20,
 
         // The same origins under the names that other modules use; ReferenciaX's TipoOrigen tells which.
         Certificacion_Ordenes_Pago = Certificacion,
