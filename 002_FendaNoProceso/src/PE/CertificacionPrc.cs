@@ -42,7 +42,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApiFiltro();
             if (usarApi)
             {
-                CertificacionApiResponse response = await CertificacionApi(EnumCertificacionApiMetodo.MFiltro, new CertificacionApiRequest
+                CertificacionApiResponse response = await CertificacionApi(EnumCertificacionApiMetodo.Filtro, new CertificacionApiRequest
                 {
                     FiltroRequest = new FiltroRequest() { Modelo = model }
                 });
@@ -137,7 +137,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApi(codCertificacion, codEntidad);
             if (usarApi)
             {
-                CertificacionApiResponse response = await CertificacionApi(EnumCertificacionApiMetodo.MDetalle, new CertificacionApiRequest
+                CertificacionApiResponse response = await CertificacionApi(EnumCertificacionApiMetodo.Detalle, new CertificacionApiRequest
                 {
                     DetalleRequest = new DetalleRequest() { CodCertificacion = codCertificacion }
                 });
@@ -233,7 +233,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApi(codCertificacion, codEntidad);
             if (usarApi)
             {
-                CertificacionApiResponse response = await CertificacionApi(EnumCertificacionApiMetodo.MSDocumentoCertificacion, new CertificacionApiRequest
+                CertificacionApiResponse response = await CertificacionApi(EnumCertificacionApiMetodo.SeleccionarDocumentoCertificacion, new CertificacionApiRequest
                 {
                     SeleccionarDocumentoCertificacionRequest = new SeleccionarDocumentoCertificacionRequest() { CodCertificacion = codCertificacion, CodTipoDocumento = codTipodocumento }
                 });

@@ -59,6 +59,13 @@ namespace FendaNo.BD.Contexto
         public DbSet<GestionHistoriaSalarial_MPP> GestionHistoriaSalarial_MPP { get; set; }
 
         public DbSet<CertificacionAsignacion_MPP> CertificacionAsignacion_MPP { get; set; }
+
+        public DbSet<CertificacionFiltroItem> CertificacionFiltroItem { get; set; }
+        public DbSet<Certificacion_M> Certificacion_M { get; set; }
+        public DbSet<HistoriaLabConsolidada_M> HistoriaLabConsolidada_M { get; set; }
+        public DbSet<HistoriaSalConsolidada_M> HistoriaSalConsolidada_M { get; set; }
+        public DbSet<CertificacionDocumento_M> CertificacionDocumento_M { get; set; }
+        public DbSet<LogProcesoCertificacion_M> LogProcesoCertificacion_M { get; set; }
         #endregion
 
 
@@ -193,6 +200,14 @@ namespace FendaNo.BD.Contexto
             {
                 m.CODCERTIFICACION
             });
+
+            // Query results read by CertificacionBD (no key; read by the set's name)
+            modelBuilder.Entity<CertificacionFiltroItem>().HasNoKey();
+            modelBuilder.Entity<Certificacion_M>().HasNoKey();
+            modelBuilder.Entity<HistoriaLabConsolidada_M>().HasNoKey();
+            modelBuilder.Entity<HistoriaSalConsolidada_M>().HasNoKey();
+            modelBuilder.Entity<CertificacionDocumento_M>().HasNoKey();
+            modelBuilder.Entity<LogProcesoCertificacion_M>().HasNoKey();
             #endregion
 
 

@@ -35,7 +35,7 @@ namespace FendaNo.BD.PE
             return await _contexto.Entidad_MH.ToListAsync();
         }
 
-        public async Task<List<CertificacionFiltroItem>> FiltroAsync(CertificacionFiltroViewModel model)
+        public async Task<List<CertificacionFiltroItem>> FiltroAsync(CertificacionFiltroViewModel model, decimal codUsuario = 0)
         {
             // Compares calendar dates only, so both the start day and the whole end day are
             // included.
@@ -78,7 +78,7 @@ namespace FendaNo.BD.PE
         public async Task<Certificacion_M> SeleccionarCertificacion(decimal codCertificacion)
         {
             return await _contexto.Certificacion_M.AsNoTracking()
-                .FirstOrDefaultAsync(x => x.CODCERTIFICACION == codCertificacion);
+                .FirstOrDefaultAsync(x => x.CodCertificacion == codCertificacion);
         }
 
         public async Task<CertificacionEmpleado_MPP> SeleccionarEmpleado(decimal codCertificacion)
@@ -164,7 +164,7 @@ namespace FendaNo.BD.PE
         public async Task<List<CertificacionDocumento_M>> SeleccionarDocumentosCertificacion(decimal codCertificacion)
         {
             return await _contexto.CertificacionDocumento_M
-                .Where(x => x.CODCERTIFICACION == codCertificacion)
+                .Where(x => x.CodCertificacion == codCertificacion)
                 .ToListAsync();
         }
 
@@ -174,13 +174,13 @@ namespace FendaNo.BD.PE
         public async Task<CertificacionDocumento_M> SeleccionarDocumentoCertificacion(decimal codCertificacion, decimal codTipodocumento)
         {
             return await _contexto.CertificacionDocumento_M
-                .FirstOrDefaultAsync(x => x.CODCERTIFICACION == codCertificacion && x.CODTIPODOCUMENTO == codTipodocumento);
+                .FirstOrDefaultAsync(x => x.CodCertificacion == codCertificacion && x.CodTipodocumento == codTipodocumento);
         }
 
         public async Task<List<LogProcesoCertificacion_M>> SeleccionarProcesoCertificacion(decimal codCertificacion)
         {
             return await _contexto.LogProcesoCertificacion_M
-                .Where(x => x.CODCERTIFICACION == codCertificacion)
+                .Where(x => x.CodCertificado == codCertificacion)
                 .ToListAsync();
         }
         #endregion

@@ -18,6 +18,12 @@ namespace FendaNo.Modelo.PE
         /// Starts empty, so results can be listed before any search runs.
         /// </summary>
         public List<CertificacionFiltroItem> FiltroLista { get; set; } = new List<CertificacionFiltroItem>();
+        public DateTime FilStartDate { get; set; }
+        public DateTime FilEndDate { get; set; }
+        public decimal? FilTipoDocumento { get; set; }
+        public decimal? FilTipoEntidad { get; set; }
+        public string FilIdEntidad { get; set; }
+        public string FilEstadoSelect { get; set; }
     }
 
     /// <summary>
@@ -48,6 +54,12 @@ namespace FendaNo.Modelo.PE
         public string NumRadicado { get; set; }
         public DateTime? FechaVencimiento { get; set; }
         public decimal CodEntidad { get; set; }
+        public DateTime? FECCREACIO { get; set; }
+        public decimal? CODTIPOLABORAL { get; set; }
+        public decimal? CODEUSUARIO { get; set; }
+        public decimal? CODTIPOENTIDAD { get; set; }
+        public string CODENTIDAD { get; set; }
+        public decimal? CODESTADOCERTIFICACION { get; set; }
 
     }
 

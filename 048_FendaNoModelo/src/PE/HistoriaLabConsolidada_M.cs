@@ -27,5 +27,6 @@ namespace FendaNo.Modelo.PE
         public string EsNovedadVinculacion { get; set; }
         public string EstadoTiempo  { get; set; }
 
+        public decimal CODEMPLEADO { get; set; }
     }
 }

@@ -36,5 +36,6 @@ namespace FendaNo.Modelo.PE
         public string Estado { get; set; }
 
         public string EstadoTiempo { get; set; }
+        public decimal CODEMPLEADO { get; set; }
     }
 }
