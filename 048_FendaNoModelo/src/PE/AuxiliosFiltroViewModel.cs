@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace FendaNo.Modelo.PE
@@ -26,5 +27,8 @@ namespace FendaNo.Modelo.PE
         /// Starts empty rather than null.
         /// </summary>
         public List<AuxiliosFiltroItem> FiltroLista { get; set; } = new();
+        public DateTime? FechaIniProcesoSolicitud { get; set; }
+        public DateTime? FechaFinProcesoSolicitud { get; set; }
+        public decimal? CodTipoPrestacion { get; set; }
     }
 }

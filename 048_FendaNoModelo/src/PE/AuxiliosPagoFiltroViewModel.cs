@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace FendaNo.Modelo.PE
@@ -39,6 +40,10 @@ namespace FendaNo.Modelo.PE
         /// Created empty, so the result list is never null unless it is reassigned.
         /// </summary>
         public List<AuxiliosPagoFiltroItem> FiltroLista { get; set; } = new List<AuxiliosPagoFiltroItem>();
+        public string Radicado { get; set; }
+        public decimal? CodPrestacion { get; set; }
+        public string TodosUsuarios { get; set; }
+        public string SinAsignar { get; set; }
     }
 
 
@@ -85,5 +90,11 @@ namespace FendaNo.Modelo.PE
         public string Cronograma { get; set; }
 
         public string MensajePago { get; set; }
+        public string NumeroRadicado { get; set; }
+        public DateTime? FechaRadicado { get; set; }
+        public string TipoDocumentoHumano { get; set; }
+        public string NumeroDocumentoHumano { get; set; }
+        public string NombreHumano { get; set; }
+        public decimal? CodAuxilioAsignacion { get; set; }
     }
 }

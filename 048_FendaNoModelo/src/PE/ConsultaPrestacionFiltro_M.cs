@@ -14,5 +14,8 @@ namespace FendaNo.Modelo.PE
         #region Detalle
         public List<ConsultaPrestacionFiltroItem> FiltroLista { get; set; }
         #endregion
+        public decimal? codEstadoPrestacion { get; set; }
+        public decimal? CodTipoPrestacion { get; set; }
+        public string NumeroIdentificacionEmpleado { get; set; }
     }
 }

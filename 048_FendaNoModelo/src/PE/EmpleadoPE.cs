@@ -1,3 +1,4 @@
+using System;
 namespace FendaNo.Modelo.PE
 {
     /// <summary>
@@ -29,5 +30,6 @@ namespace FendaNo.Modelo.PE
         public string EMAIL { get; set; }
         public string MOVIL { get; set; }
         public decimal CODTIPODOCUMENTO { get; set; }
+        public DateTime? FECHA_INGRESO_EMPRESA { get; set; }
     }
 }

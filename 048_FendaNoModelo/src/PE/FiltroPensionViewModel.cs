@@ -33,6 +33,17 @@ namespace FendaNo.Modelo.PE
         {
             FiltroLista = new List<FiltroPensionItem>();
         }
+        public string EntidadAdministradoraAFP { get; set; }
+        public string CuentaContrato { get; set; }
+        public string GrupoPoblacional { get; set; }
+        public string FormaPago { get; set; }
+        public string Dependencia { get; set; }
+        public string EntidadAdministradoraEPS { get; set; }
+        public decimal? codPrestacionEconomica { get; set; }
+        public string StipoTramite { get; set; }
+        public List<decimal> estadopensionado { get; set; }
+        public string TipoPrestacion { get; set; }
+        public string CasoEspecialPension { get; set; }
     }
 
     /// <summary>

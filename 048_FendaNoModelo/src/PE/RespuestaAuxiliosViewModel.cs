@@ -51,6 +51,13 @@ namespace FendaNo.Modelo.PE
         public decimal CodGalbedexResultado { get; set; }
         public string ObservacionesGalbedex { get; set; }
         public decimal CodEntidad { get; set; }
+        public DateTime? FECHAENVIOFONDOS { get; set; }
+        public decimal? VALORTOTAL { get; set; }
+        public decimal? NUMRESOLUCION { get; set; }
+        public DateTime? FECHARESOLUCION { get; set; }
+        public string OBSERVACION { get; set; }
+        public DateTime? FECHARESPUESTA { get; set; }
+        public string USUARIORESPUESTA { get; set; }
     }
 
     /// <summary>
@@ -101,6 +108,8 @@ namespace FendaNo.Modelo.PE
         public string APLICAAFOMAG { get; set; }
         public string ESACEPTACION { get; set; }
         public string ESNEGACION { get; set; }
+        public decimal? COD_SUBTIPOPRESTACION { get; set; }
+        public decimal? COD_PRESTACIONRESULTADO { get; set; }
     }
 
     public class AuxilioSolicitanteExterno_MPE

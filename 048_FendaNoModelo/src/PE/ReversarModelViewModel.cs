@@ -13,6 +13,14 @@ namespace FendaNo.Modelo.PE
         public PrestacionPensionGalbedex_VPE PrestacionPension { get; set; }
         public decimal? CodPrestacionReversar { get; set; }
         public Prestacion_MPE Prestacion { get; set; }
+        public decimal? codEmpleado { get; set; }
+        public string primerNombre { get; set; }
+        public string segundoNombre { get; set; }
+        public string primerApellido { get; set; }
+        public string segundoApellido { get; set; }
+        public string estadoPension { get; set; }
+        public string desTipoTramite { get; set; }
+        public string nroIdentificacion { get; set; }
     }
 
     /// <summary>

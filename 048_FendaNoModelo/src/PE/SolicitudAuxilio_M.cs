@@ -1,3 +1,4 @@
+using System;
 namespace FendaNo.Modelo.PE
 {
     /// <summary>
@@ -34,6 +35,42 @@ namespace FendaNo.Modelo.PE
         public PreOtroDocumento_M PreOtroDocumento { get; set; }
         public string UsuarioAsignado { get; set; }
         public List<PrestacionFactorManualItem_M> FactorManualLista { get; set; }
+        public decimal? CODARCHIVO { get; set; }
+        public string FORMULARIO { get; set; }
+        public string OPCIONTRAMite { get; set; }
+        public string RAD2 { get; set; }
+        public decimal? SOLICITUD { get; set; }
+        public string TIPOTramitE { get; set; }
+        public string RAD { get; set; }
+        public string CLASETramitE { get; set; }
+        public string GENEROTRAMITE { get; set; }
+        public string ORIGENTRAMITE { get; set; }
+        public string DESCRIPCIONTRAMITE { get; set; }
+        public string OBSTramitE { get; set; }
+        public string DIRECCIONNOTIficacion { get; set; }
+        public decimal? TIPODOCUMENTO { get; set; }
+        public string NroDOCUMENTO { get; set; }
+        public string ENVIOALEJADO { get; set; }
+        public string DETALLEENVIOALEJADO { get; set; }
+        public string PRESTACION { get; set; }
+        public string ESTADOCIVIL { get; set; }
+        public string NACIONALIDAD { get; set; }
+        public string DEPARTAMENTONOTIFICACION { get; set; }
+        public string MUNICIPIONOTIFICACION { get; set; }
+        public string DEPARTAMENTOEXPEDICIONHUMANO { get; set; }
+        public string CIUDADDISTRITOEXPEDICIONHUMANO { get; set; }
+        public DateTime? FECHANACIMIENTO { get; set; }
+        public DateTime? FECHAEXPEDICION { get; set; }
+        public string DEPARTAMENTOSIGLA { get; set; }
+        public string MUNICIPIODISTRITONOTIFICA { get; set; }
+        public string DOMICILIO { get; set; }
+        public string FACTORRH { get; set; }
+        public string DEPARTAMENTO { get; set; }
+        public string MUNICIPIO { get; set; }
+        public string NOMBRE_DEPARTAMENTO { get; set; }
+        public string NOMBRE_MUNICIPIO { get; set; }
+        public string SEGUNDO_NOMBREASE { get; set; }
+        public string SEGUNDO_APELLIDOASE { get; set; }
     }
 
     /// <summary>
@@ -304,6 +341,7 @@ namespace FendaNo.Modelo.PE
         public DateTime Fecha { get; set; }
 
         public decimal CodEntidad { get; set; }
+        public decimal? CodPrestacionOb { get; set; }
     }
 
     /// <summary>
