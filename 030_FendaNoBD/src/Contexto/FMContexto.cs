@@ -98,6 +98,10 @@ namespace FendaNo.BD.Contexto
         /// </summary>
         public DbSet<FendaNo.Modelo.Particular.FM.Ciudad_MH> Ciudad_MH { get; set; }
         public DbSet<ZonaCiudad_MH> ZonaCiudad_MH { get; set; }
+        /// <summary>
+        /// Rows of the OT schedule view that CronogramaBD.CargarFiltroOTAsync reads (no key).
+        /// </summary>
+        public DbSet<AplicarCronogramaOTItem> AplicarCronogramaOT_MFM { get; set; }
         public DbSet<MotivoDevolucionNovedad_MFM> MotivoDevolucionNovedad_MFM { get; set; }
         public DbSet<TDocumentoXTNovedad_MFM> TDocumentoXTNovedad_MFM { get; set; }
         public DbSet<Firma_MFM> Firma_MFM { get; set; }
@@ -356,6 +360,7 @@ namespace FendaNo.BD.Contexto
             // leave it alone.
             modelBuilder.Entity<FiltroItemOT>().ToView("CRONOGRAMAFILTROOT_VFM").HasKey(m => new { m.CODCRONOGRAMA });
             modelBuilder.Entity<FactorTipo_MFM>().ToTable("FACTORTIPO_TFM").HasKey(m => new { m.CODFACTORTIPO });
+            modelBuilder.Entity<AplicarCronogramaOTItem>().HasNoKey();
             // Whatever the base class configures is applied after these mappings, so on a
             // conflicting setting the base's call wins.
             base.OnModelCreating(modelBuilder);

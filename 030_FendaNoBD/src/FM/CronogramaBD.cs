@@ -389,6 +389,62 @@ namespace FendaNo.BD.FM
         }
 
         /// <summary>
+        /// Consulta de las prestaciones para aplicar cronograma, sobre la vista de prestaciones
+        /// (PRESTACIONECONOMICA_VFM), con los mismos filtros que el expediente.
+        /// </summary>
+        /// <param name="filtro"></param>
+        /// <returns></returns>
+        private IQueryable<AplicarCronogramaItem> CargarFiltroQuery(AplicarCronogramaFiltro filtro)
+        {
+            IQueryable<PrestacionEconomica_MFM> query = _PEContexto.PrestacionEconomica_MFM.AsNoTracking();
+            if (filtro.CodEntidad.HasValue)
+                query = query.Where(x => x.CODENTIDAD == filtro.CodEntidad.Value);
+            if (filtro.FechaIniSolicitud.HasValue)
+                query = query.Where(x => x.FECHASOLICITUD >= filtro.FechaIniSolicitud.Value);
+            if (filtro.FechaFinSolicitud.HasValue)
+                query = query.Where(x => x.FECHASOLICITUD <= filtro.FechaFinSolicitud.Value);
+            if (filtro.FechaNURF.HasValue)
+                query = query.Where(x => x.FECHANURF == filtro.FechaNURF.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.NumeroNURF))
+                query = query.Where(x => x.NUMERONURF == filtro.NumeroNURF);
+            if (filtro.CodTipoPrestacionPadre.HasValue)
+                query = query.Where(x => x.CODTIPOPRESTACIONPADRE == filtro.CodTipoPrestacionPadre.Value);
+            if (filtro.CodTipoPrestacion.HasValue)
+                query = query.Where(x => x.CODTIPOPRESTACION == filtro.CodTipoPrestacion.Value);
+            if (filtro.CodEstadoPrestacion.HasValue)
+                query = query.Where(x => x.CODESTADOPRESTACION == filtro.CodEstadoPrestacion.Value);
+            if (filtro.CodEmpleado.HasValue)
+                query = query.Where(x => x.CODEMPLEADO == filtro.CodEmpleado.Value);
+            if (filtro.CodTipoTramite.HasValue)
+                query = query.Where(x => x.CODTIPOTRAMITE == filtro.CodTipoTramite.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.CodCronogramaFiltro))
+                query = query.Where(x => x.CODCRONOGRAMA == filtro.CodCronogramaFiltro);
+
+            return from x in query
+                   orderby x.ORDENFOMAG, x.FECHAORDEN
+                   select new AplicarCronogramaItem
+                   {
+                       CodPrestacionEconomica = x.CODPRESTACIONECONOMICA,
+                       NumeroRadicado = x.NUMERONURF,
+                       FechaRadicado = x.FECHANURF,
+                       Identificacion = x.CODEMPLEADO,
+                       Docente = x.EMPLEADO,
+                       TipoTramite = x.TIPOTRAMITE,
+                       CodTipoPrestacion = x.CODTIPOPRESTACION,
+                       GenericoPrestacion = x.TIPOPRESTACIONPADRE,
+                       PrestacionPrincipal = x.TIPOPRESTACION,
+                       CodEstadoPrestacion = x.CODESTADOPRESTACION,
+                       EstadoTramite = x.ESTADOPRESTACION,
+                       AplicoCronograma = x.APLICOCRONOGRAMA,
+                       CodCronograma = x.CODCRONOGRAMA,
+                       RespuestaPago = x.RESPUESTAPAGO,
+                       CodEntidad = x.CODENTIDAD,
+                       CodTipoDocumento = x.CODTIPODOCUMENTO,
+                       Valor = x.VALOR
+                   };
+        }
+
+        /// <summary>
         /// Carga la la cantidad de registros a procesar junto con los filtros dados.
         /// </summary>
         /// <param name="filtro"></param>

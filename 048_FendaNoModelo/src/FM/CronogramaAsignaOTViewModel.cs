@@ -170,6 +170,12 @@ namespace FendaNo.Modelo.FM
         /// together.
         /// </summary>
         public decimal? TipoPago { get; set; }
+        public decimal CODESTADOVALIDADOPAGO { get; set; }
+        public decimal? CODSOLICITUDTRAMITEOT { get; set; }
+        public string ESTADOPAGOPRESTACION { get; set; }
+        public decimal CODPRESTACIONPADRE { get; set; }
+        public decimal CODBENEFICIARIOOT { get; set; }
+        public decimal CODCRONOGRAMA { get; set; }
     }
 
     /// <summary>
