@@ -21,12 +21,5 @@ namespace FendaNo.Modelo.PE
         public string EDICTOORIGINAL { get; set; }
         public string EDICTOARCHIVO { get; set; }
         public string EDICTORUTA { get; set; }
-        public decimal? CODPENSIONACTOORIGEN { get; set; }
-        public DateTime? FECHA { get; set; }
-        public decimal? CODESTADO { get; set; }
-        public string CODUSUARIO { get; set; }
-        public decimal? CODPENSIONFECHAREG { get; set; }
-        public string INICIOFASE1 { get; set; }
-        public DateTime? FECHAINACTIVACION { get; set; }
     }
 }

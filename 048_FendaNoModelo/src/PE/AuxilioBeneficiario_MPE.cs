@@ -66,6 +66,5 @@ namespace FendaNo.Modelo.PE
         public Nullable<decimal> CODESTADODOC_RNEC { get; set; }
         public Nullable<DateTime> FECHA_RNEC { get; set; }
         public string SUSPENDIDO { get; set; }   
-        public decimal? CODPRESTAAUXILIARBENEF { get; set; }
     }
 }

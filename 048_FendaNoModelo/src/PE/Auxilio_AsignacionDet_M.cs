@@ -31,13 +31,6 @@ namespace FendaNo.Modelo.PE
         /// El Usuario Admin o Proceso
         /// </summary>
         public string QUIEN { get; set; }
-        public decimal? CODPRESASIGNACION { get; set; }
-        public decimal? CODESTADO { get; set; }
-        public string ESTADO { get; set; }
-        public decimal? FASE { get; set; }
-        public string USUARIOASIGNA { get; set; }
-        public DateTime? VIGENCIA { get; set; }
-        public string OBSERVACION { get; set; }
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using System;
 namespace FendaNo.Modelo.PE
 {
     /// <summary>
@@ -30,6 +29,5 @@ namespace FendaNo.Modelo.PE
         public string EMAIL { get; set; }
         public string MOVIL { get; set; }
         public decimal CODTIPODOCUMENTO { get; set; }
-        public DateTime? FECHA_INGRESO_EMPRESA { get; set; }
     }
 }

@@ -17,6 +17,5 @@ namespace FendaNo.Modelo.PE
         public decimal PERIODO { get; set; }
         public decimal? CODPRESTACIONECONOMICA { get; set; }
         public decimal VALORINTERES { get; set; }
-        public decimal? NUMDOCUMENTO { get; set; }
     }
 }

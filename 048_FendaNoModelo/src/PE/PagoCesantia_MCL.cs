@@ -6,10 +6,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class PagoCesantia_MCL : TO.PagoCesantia_MCL_TO
     {
-        public decimal? MES { get; set; }
-        public string IND_PAGOCESANTIASxANNO { get; set; }
-        public string IND_PAGOCESANTIASxANTICIPADO { get; set; }
-        public decimal ENTIDAD { get; set; }
     }
 
     /// <summary>

@@ -12,14 +12,5 @@ namespace FendaNo.Modelo.PE
         public string USUARIO { get; set; }
         public DateTime FECHA { get; set; }
         public string USUARIOASIGNA { get; set; }
-        public decimal? CODPRESTAOTASIGNA { get; set; }
-        public decimal? CODESTADO { get; set; }
-        public string ESTADO { get; set; }
-        public DateTime? VIGENCIA { get; set; }
-        public string QUIEN { get; set; }
-        public string OBSERVACION { get; set; }
-        public decimal? CODOTASIGNACION { get; set; }
-        public decimal? CODREGISTROUSUARIO { get; set; }
-        public string USUARIOREPARTO { get; set; }
     }
 }

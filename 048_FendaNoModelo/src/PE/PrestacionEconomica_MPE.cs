@@ -314,11 +314,5 @@ namespace FendaNo.Modelo.PE
         /// Campo VALORREPORTADO
         /// </summary>
         public decimal? VALORREPORTADO { get; set; }
-        public decimal CODTIPOPENSION { get; set; }
-        public decimal? CODCONCEPTOPRESTACION { get; set; }
-        public decimal? CODCONEXION { get; set; }
-        public decimal? CODUSUARIO { get; set; }
-        public string USUARIOGESTION { get; set; }
-        public string USUARIORIESGO { get; set; }
     }
 }

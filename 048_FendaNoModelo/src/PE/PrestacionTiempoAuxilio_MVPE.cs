@@ -1,4 +1,3 @@
-using System;
 namespace FendaNo.Modelo.PE;
 
 public class PrestacionTiempoAuxilio_MVPE
@@ -22,11 +21,4 @@ public class PrestacionTiempoAuxilio_MVPE
     public decimal? CODESTADOTIEMPO { get; set; }
     public DateTime? FECHATIEMPOXESTADO { get; set; }
     public string ESTADOTIEMPO { get; set; }
-    public DateTime? FECHA { get; set; }
-    public DateTime? CORTEVENCIATENCION { get; set; }
-    public DateTime? CORTEVENCIRESOLUCION { get; set; }
-    public decimal? TIEMPOATENCIO { get; set; }
-    public decimal? TIEMPORESOLUCION { get; set; }
-    public string ESTADO { get; set; }
-    public decimal? TOTAL_SIN_SUSPENSION { get; set; }
 }

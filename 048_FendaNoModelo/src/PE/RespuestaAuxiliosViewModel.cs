@@ -108,8 +108,6 @@ namespace FendaNo.Modelo.PE
         public string APLICAAFOMAG { get; set; }
         public string ESACEPTACION { get; set; }
         public string ESNEGACION { get; set; }
-        public decimal? COD_SUBTIPOPRESTACION { get; set; }
-        public decimal? COD_PRESTACIONRESULTADO { get; set; }
     }
 
     public class AuxilioSolicitanteExterno_MPE

@@ -16,15 +16,5 @@ namespace FendaNo.Modelo.PE.PEParticular
         public System.DateTime FECHAPRESCRIPCION { get; set; }
 
 
-        public decimal? CodEmpleado { get; set; }
-        public decimal? CodEntidadPrescribe { get; set; }
-        public decimal? ValorActualizacion { get; set; }
-        public decimal? ValorAhorroFomentoEmpresarial { get; set; }
-        public decimal? ValorInteresesAhorroFomentoEmpresarial { get; set; }
-        public DateTime? FechaEstado { get; set; }
-        public DateTime? FechaSolicitud { get; set; }
-        public string Entidad { get; set; }
-        public DateTime? FechaRetiro { get; set; }
-        public decimal? CodTipoPremisa { get; set; }
     }
 }
