@@ -116,6 +116,12 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<PagoCesantia_MCL>().ToTable("PAGOCESANTIA_TCL")
                 .HasKey(m => new { m.CODPAGOCESANTIA });
 
+            modelBuilder.Entity<TipoGenericaDato_MPE>().ToTable("TIPO_GENERICA_DATO")
+                .HasKey(m => new { m.Id });
+
+            modelBuilder.Entity<Persona_MPE>().ToTable("PERSONA")
+                .HasKey(m => new { m.COD_EMPLEADO });
+
             modelBuilder.Entity<EstadoPagoCesantia_MCL>().ToTable("ESTADOPAGOCESANTIA_TCL")
                 .HasKey(m => new { m.CODESTADOPAGOCESANTIA });
 

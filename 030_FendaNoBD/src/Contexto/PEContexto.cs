@@ -68,6 +68,8 @@ namespace FendaNo.BD.Contexto
         public DbSet<TipoDiscapacidad_MPP> TipoDiscapacidad_MPP { get; set; }
         public DbSet<GradoDiscapacidad_MPP> GradoDiscapacidad_MPP { get; set; }
         public DbSet<PagoCesantia_MCL> PagoCesantia_MCL { get; set; }
+        public DbSet<TipoGenericaDato_MPE> TIPO_GENERICA_DATO { get; set; }
+        public DbSet<Persona_MPE> PERSONA { get; set; }
         public DbSet<EstadoPagoCesantia_MCL> EstadoPagoCesantia_MCL { get; set; }
         public DbSet<TipoValorCesantia_MCL> TipoValorCesantia_MCL { get; set; }
         public DbSet<TipoFuncionario_MPE> TipoFuncionario_MPE { get; set; }

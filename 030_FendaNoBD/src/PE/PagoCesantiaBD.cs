@@ -37,7 +37,7 @@ namespace FendaNo.BD.PE
             // no matching row. TIPO_GENERICA_DATO is joined twice: once for the schedule, once for
             // the value type.
             IQueryable<PagoCesantiaFiltroItem> consulta = (from _MCL in _contexto.PagoCesantia_MCL
-                                                           join _TGD in _contexto.TIPO_GENERICA_DATO on _MCL.CODCRONOGRAMA equals _TGD.Id
+                                                           join _TGD in _contexto.TIPO_GENERICA_DATO on _MCL.CODCRONOGRAMA equals _TGD.Id.ToString()
                                                            join _PER in _contexto.PERSONA on _MCL.CODEMPLEADO equals _PER.COD_EMPLEADO
                                                            join _TGD1 in _contexto.TIPO_GENERICA_DATO on _MCL.CODTIPOVALORCESANTIA equals _TGD1.Id
                                                            select new PagoCesantiaFiltroItem

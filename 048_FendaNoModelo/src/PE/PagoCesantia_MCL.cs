@@ -6,6 +6,11 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class PagoCesantia_MCL : TO.PagoCesantia_MCL_TO
     {
+        public string OBSERVACIONES { get; set; }
+        public string USUARIOCREACION { get; set; }
+        public System.DateTime? FECHACREACION { get; set; }
+        public string USUARIOMODIFICACION { get; set; }
+        public System.DateTime? FECHAMODIFICACION { get; set; }
     }
 
     /// <summary>
