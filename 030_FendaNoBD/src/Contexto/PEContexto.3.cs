@@ -122,6 +122,12 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<Persona_MPE>().ToTable("PERSONA")
                 .HasKey(m => new { m.COD_EMPLEADO });
 
+            // Read only by ConciliacionBD (tables named as its sets; no key read)
+            modelBuilder.Entity<CuentasxPagarDependencias_MPE>().ToTable("CUENTASXPAGARDEPENDENCIAS").HasNoKey();
+            modelBuilder.Entity<EntidadDetalle_MPE>().ToTable("ENTIDADDETALLE").HasNoKey();
+            modelBuilder.Entity<CausalEvento_MPE>().ToTable("AS_CAUSAL_EVENTO").HasNoKey();
+            modelBuilder.Entity<EntidadDetalle_VPE>().ToView("ENTIDADDETALLE_VEWI").HasNoKey();
+
             modelBuilder.Entity<EstadoPagoCesantia_MCL>().ToTable("ESTADOPAGOCESANTIA_TCL")
                 .HasKey(m => new { m.CODESTADOPAGOCESANTIA });
 

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
@@ -22,5 +23,9 @@ namespace FendaNo.Modelo.PE
         /// Campo tipoprestacion
         /// </summary>
         public string TIPOPRESTACION { get; set; }
+        public decimal IdPrestacionEconomica { get; set; }
+        public decimal? TipoPrestacionEconomica { get; set; }
+        public DateTime? FechaRetiro { get; set; }
+        public bool PuedeCrear { get; set; }
     }
 }
