@@ -127,6 +127,8 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<EntidadDetalle_MPE>().ToTable("ENTIDADDETALLE").HasNoKey();
             modelBuilder.Entity<CausalEvento_MPE>().ToTable("AS_CAUSAL_EVENTO").HasNoKey();
             modelBuilder.Entity<EntidadDetalle_VPE>().ToView("ENTIDADDETALLE_VEWI").HasNoKey();
+            // Transfer schedule view read by CronogramaTrasladoBD.CargarFiltro (no key read)
+            modelBuilder.Entity<CronogramaItemTraslado_M>().ToView("VW_CRONOGRAMATRASLADO").HasNoKey();
 
             modelBuilder.Entity<EstadoPagoCesantia_MCL>().ToTable("ESTADOPAGOCESANTIA_TCL")
                 .HasKey(m => new { m.CODESTADOPAGOCESANTIA });

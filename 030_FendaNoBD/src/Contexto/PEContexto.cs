@@ -70,6 +70,7 @@ namespace FendaNo.BD.Contexto
         public DbSet<PagoCesantia_MCL> PagoCesantia_MCL { get; set; }
         public DbSet<TipoGenericaDato_MPE> TIPO_GENERICA_DATO { get; set; }
         public DbSet<Persona_MPE> PERSONA { get; set; }
+        public DbSet<CronogramaItemTraslado_M> Vw_CronogramaTraslado_M { get; set; }
         public DbSet<CuentasxPagarDependencias_MPE> CuentasxPagarDependencias { get; set; }
         public DbSet<EntidadDetalle_MPE> EntidadDetalle { get; set; }
         public DbSet<CausalEvento_MPE> AS_CAUSAL_EVENTO { get; set; }

@@ -14,6 +14,16 @@ namespace FendaNo.Modelo.FM
         public string CodCronogramaAsignar { get; set; }
         public string CodNominaAsignar { get; set; }
         public List<CronogramaItemTraslado_M> FiltroLista { get; set; }
+        public string Cedula { get; set; }
+        public string NroFud { get; set; }
+        public string NombreCompleto { get; set; }
+        public string NumeroPrestacion { get; set; }
+        public decimal CodTipoPrestacion { get; set; }
+        public decimal CodOficina { get; set; }
+        public int Mes { get; set; }
+        public int Año { get; set; }
+        public bool Pagado { get; set; }
+        public bool Devuelto { get; set; }
     }
 
     public class CronogramaItemTraslado_M
@@ -25,6 +35,15 @@ namespace FendaNo.Modelo.FM
         public string Estado { get; set; }
         public string SubTipoPrestacion { get; set; }
         public string Entidad { get; set; }
+        public string Cedula { get; set; }
+        public string NroFud { get; set; }
+        public string NombreCompleto { get; set; }
+        public string NumeroPrestacion { get; set; }
+        public decimal CodTipoPrestacion { get; set; }
+        public decimal CodOficina { get; set; }
+        public int Mes { get; set; }
+        public int Año { get; set; }
+        public int CODESTADOPAGO { get; set; }
     }
 
     /// <summary>

@@ -71,7 +71,16 @@ public enum EnumEstadoEnCronogramaTraslado
 {
     SinAsignar = 0,
     Asignado = 1,
-    Reportado = 2
+    Reportado = 2,
+    /// <summary>
+    /// Stored by its name (CronogramaTrasladoBD); the number is the next free one.
+    /// </summary>
+    EnCronograma = 3,
+    /// <summary>
+    /// Compared by name in CronogramaTrasladoPrc; the numbers are the next free ones.
+    /// </summary>
+    Contratado = 4,
+    Contratado_unidad = 5
 }
 
 public enum EnumEstadoNovedad
@@ -104,7 +113,13 @@ public enum EnumEstadoPaso
     EnProceso = 1,
     Resuelto,
     Devuelto,
-    Rechazado
+    Rechazado,
+    /// <summary>
+    /// Activo and Cerrado (read by CronogramaTrasladoBD): guessed codes, past the 5 and 6 that the
+    /// PE version of this enum uses.
+    /// </summary>
+    Activo = 7,
+    Cerrado = 8
 }
 
 public enum EnumEstadoTRamite
