@@ -76,6 +76,15 @@ namespace FendaNo.BD
                 return (!string.IsNullOrWhiteSpace(config) ? config : valorDefecto);
             }
         }
+
+        /// <summary>
+        /// Same reading on the mail database (CadenaConexionCorreoContextoTO), for the mail sender,
+        /// which names no connection.
+        /// </summary>
+        public static string LeerConfiguracion_TO(this Motor motor, int codConfiguracion, string valorDefecto)
+        {
+            return LeerConfiguracion_TO(motor, codConfiguracion, valorDefecto, motor.CadenaConexionCorreoContextoTO);
+        }
         #endregion "Leer configuración"
 
         public static string LeerConfiguracion2_TO(this Motor motor, string codConfiguracion, string valorDefecto)
