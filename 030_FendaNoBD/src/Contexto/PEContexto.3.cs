@@ -116,6 +116,20 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<PagoCesantia_MCL>().ToTable("PAGOCESANTIA_TCL")
                 .HasKey(m => new { m.CODPAGOCESANTIA });
 
+            modelBuilder.Entity<TipoGenericaDato_MPE>().ToTable("TIPO_GENERICA_DATO")
+                .HasKey(m => new { m.Id });
+
+            modelBuilder.Entity<Persona_MPE>().ToTable("PERSONA")
+                .HasKey(m => new { m.COD_EMPLEADO });
+
+            // Read only by ConciliacionBD (tables named as its sets; no key read)
+            modelBuilder.Entity<CuentasxPagarDependencias_MPE>().ToTable("CUENTASXPAGARDEPENDENCIAS").HasNoKey();
+            modelBuilder.Entity<EntidadDetalle_MPE>().ToTable("ENTIDADDETALLE").HasNoKey();
+            modelBuilder.Entity<CausalEvento_MPE>().ToTable("AS_CAUSAL_EVENTO").HasNoKey();
+            modelBuilder.Entity<EntidadDetalle_VPE>().ToView("ENTIDADDETALLE_VEWI").HasNoKey();
+            // Transfer schedule view read by CronogramaTrasladoBD.CargarFiltro (no key read)
+            modelBuilder.Entity<CronogramaItemTraslado_M>().ToView("VW_CRONOGRAMATRASLADO").HasNoKey();
+
             modelBuilder.Entity<EstadoPagoCesantia_MCL>().ToTable("ESTADOPAGOCESANTIA_TCL")
                 .HasKey(m => new { m.CODESTADOPAGOCESANTIA });
 
