@@ -108,6 +108,7 @@ namespace EvbeLio.PE.Modelo
         public string EstadoDescripcion { get; set; }
         public string Archivo { get; set; }
         public bool Descargar { get; set; }
+        public Dictionary<string, object> Parameters { get; set; }
     }
     
 }

@@ -127,7 +127,9 @@ namespace EvbeLio.PE.Modelo
     {
         SinAsignar = 0,
         Asignado = 1,
-        Reportado = 2, 
+        Reportado = 2,
+        Pagado = 3,
+        Pendiente = 4,
     }
 
     public enum EnumEstadoEnCronogramaFallo
@@ -135,13 +137,17 @@ namespace EvbeLio.PE.Modelo
         SinAsignar = 0,
         Asignado = 1,
         Reportado = 2,
+        PENDIENTE = 3,
+        REALIZADO = 4,
     }
 
     public enum EnumEstadoEnCronogramaTraslado
     {
         SinAsignar = 0,
         Asignado = 1,
-        Reportado = 2, 
+        Reportado = 2,
+        Pagada = 3,
+        Pendiente = 4,
     }
 
     public enum EnumEstadoFNA
@@ -170,6 +176,11 @@ namespace EvbeLio.PE.Modelo
         LiquidacionConfirmada = 12,
         AsignadaCronograma = 13,
         ReportadaPagador = 14,
+        RADICADO = 15,
+        LIQUIDANDO = 16,
+        PENDIENTEMIGRACION = 17,
+        REALIZADO = 18,
+        APRUEBAPAGO = 19,
     }
 
     public enum EnumEstadoHistoriaLab
@@ -200,6 +211,8 @@ namespace EvbeLio.PE.Modelo
         Rechazado = 4,
         Finalizado = 5,
         Revocado = 6,
+        Retroceso = 7,
+        RADICADO = 8,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -218,6 +231,8 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 3,
         Rechazado = 4,
         Finalizado = 5,
+        APROBADO = 6,
+        PENDIENTE = 7,
     }
 
     public enum EnumEstadoPasoTutela
@@ -434,6 +449,9 @@ namespace EvbeLio.PE.Modelo
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
+        Pagado = 28,
+        EnEjecucionPago = 29,
+        Desistido = 30,
     }
 
     /// <summary>
@@ -596,7 +614,10 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumFuenteConsolidacion
     {
-        MIN = 0, PEN=1
+        MIN = 0, PEN=1,
+        None = 2,
+        Pagos_de_cesantias = 3,
+        FondoNacionalAhorro = 4,
     }
 
     /// <summary>
@@ -755,6 +776,7 @@ namespace EvbeLio.PE.Modelo
         ApropacionPago = 3,
         GestionPago = 4,
         Finalizada = 5,
+        PAGO = 6,
     }
 
     public enum EnumProcesoPasoOT
@@ -854,6 +876,7 @@ namespace EvbeLio.PE.Modelo
         Radiado = EnCurso,
         Historico = Finalizadas,
         Todos = Todas,
+        CerradoPorInactividad = 110,
     }
 
     public enum EnumTipoFallo
@@ -1084,6 +1107,8 @@ namespace EvbeLio.PE.Modelo
         ValidacionDocumentos = 1, // validador
         Sustanciacion = 2, // sustanciador
         Galbedex = 3, // galbedex
+        Tutela = 4,
+        Primo = 5,
     }
 
     /// <summary>
@@ -1199,6 +1224,8 @@ namespace EvbeLio.PE.Modelo
         CambiarEstado = 1,
         CrearPaso = 2,
         ModificarPaso=3,
+        Crear = 4,
+        Editar = 5,
     }
 
     /// <summary>

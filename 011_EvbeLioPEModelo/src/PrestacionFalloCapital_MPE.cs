@@ -28,5 +28,6 @@ namespace EvbeLio.PE.Modelo
         /// Texto: Código del concepto
         /// </summary>
         public string CODCONCEPTO { get; set; }
+        public string TIPO { get; set; }
     }
 }

@@ -31,7 +31,7 @@ namespace EvbeLio.PE.BD
             // Only retirements with a date and confirmed as "S" count, newest retirement date
             // first, so the latest confirmed exit is returned. The result is null when the
             // employee has none.
-            List<Vinculacion_MPP> lstVinculacion = _contexto.Vinculacion_MPP.Where(x => x.CODEMPLEADO == codEmpleado && x.RETIROFECHA != default(DateTime?) && x.RETIROCONFIRMADO == "S").OrderByDescending(x => x.RETIROFECHA).ToList();
+            List<Vinculacion_MPP> lstVinculacion = _contexto.Vinculacion_MPP.Where(x => x.CODEMPLEADO == codEmpleado && x.RETIROFECHA != default(DateTime?) && x.RETIROCONFIRMADO == 'S').OrderByDescending(x => x.RETIROFECHA).ToList();
             return lstVinculacion.FirstOrDefault();
         }
 

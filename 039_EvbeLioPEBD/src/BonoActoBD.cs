@@ -343,7 +343,7 @@ namespace EvbeLio.PE.BD
             datos.ArchivoEdicto.CodPrestacion = datos.CodPrestacion;
             datos.ArchivoEdicto.CodActo = datos.CodActo;
             // The edict folder name comes from the Bono member of PrestacionCarpetaEnum.
-            datos.ArchivoEdicto.PrestacionCarpeta = ((EnumHelper)PrestacionCarpetaEnum.Bono).Nombre;
+            datos.ArchivoEdicto.PrestacionCarpeta = PrestacionCarpetaEnum.Bono.Nombre;
 
             // The edict file fields, including Existe = "S", are filled only when a route is
             // stored; otherwise ArchivoEdicto carries just the keys and folder.

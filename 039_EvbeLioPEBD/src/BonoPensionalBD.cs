@@ -16,6 +16,7 @@ using BonoAsignacionDet_MPE = EvbeLio.PE.Modelo.BonoAsignacionDet_MPE;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
 using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
+using BonoDocumentoObservacion = EvbeLio.PE.Modelo.BonoDocumentoObservacion;
 
 namespace EvbeLio.PE.BD
 {
@@ -1053,7 +1054,7 @@ namespace EvbeLio.PE.BD
                     FechaFin = x.pf.FECHAFIN,
                     Dias = x.pf.DIAS,
                     FondoPrivado = x.f.FONDOPRIVADO,
-                    Semanas = x.pf.SEMANAS,
+                    // Semanas: HistoriaFondoPrivado_M la deriva de Dias
                     Salario = x.pf.SALARIO,
                     DiasDivididos = x.pf.DIASDIVIDIDOS
                 });

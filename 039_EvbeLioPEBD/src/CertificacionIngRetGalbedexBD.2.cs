@@ -59,5 +59,21 @@ namespace EvbeLio.PE.BD
             return new List<CertificadoIRGalbedex_MFM>();
         }
 
+        /// <summary>
+        /// Una línea de consolidado como certificado: cada campo pasa al campo del mismo nombre.
+        /// </summary>
+        private CertificadoIRGalbedex_MFM ConvertirACertificado<T>(T linea)
+        {
+            var certificado = new CertificadoIRGalbedex_MFM();
+            foreach (var origen in typeof(T).GetProperties())
+            {
+                var destino = typeof(CertificadoIRGalbedex_MFM).GetProperty(origen.Name);
+                var valor = origen.GetValue(linea);
+                if (destino != null && valor != null)
+                    destino.SetValue(certificado, Convert.ChangeType(valor, Nullable.GetUnderlyingType(destino.PropertyType) ?? destino.PropertyType));
+            }
+            return certificado;
+        }
+
     }
 }

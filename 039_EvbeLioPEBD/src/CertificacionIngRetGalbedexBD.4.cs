@@ -46,6 +46,14 @@ namespace EvbeLio.PE.BD
         
         #region Auxiliares
         
+        /// <summary>
+        /// Nombre y valor de cada variable del reporte, en el orden en que se declaran.
+        /// </summary>
+        private Dictionary<string, object> ConstruirParametrizadosFromVariableRETFO(VariablesRETFO variables)
+        {
+            return variables.GetType().GetProperties().ToDictionary(p => p.Name, p => p.GetValue(variables));
+        }
+        
         private void EliminarConsolidado(Decimal codEmpleado, String vigencia)
         {
             // The existence check skips RemoveRange and SaveChanges when the employee has no rows

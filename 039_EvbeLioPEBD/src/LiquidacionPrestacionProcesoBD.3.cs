@@ -38,7 +38,7 @@ namespace EvbeLio.PE.BD
                          where e.CODTIPODOCUMENTO == codTipoDocumento &&
                                e.NUMDOCUMENTO == numDocumento &&
                                vd.RETIROFECHA.HasValue &&
-                               vd.RETIROCONFIRMADO == "S" &&
+                               vd.RETIROCONFIRMADO == 'S' &&
                                vd.CODCAUSARETIRO == 5
                          select vd).OrderByDescending(x => x.RETIROFECHA).ToList();
 

@@ -10,6 +10,7 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using TasaBancaria_MPE = EvbeLio.PE.Modelo.TasaBancaria_MPE;
 using TasaDTF_MPE = EvbeLio.PE.Modelo.TasaDTF_MPE;
+using Fallo_M = EvbeLio.PE.Modelo.Fallo_M;
 
 namespace EvbeLio.PE.BD
 {

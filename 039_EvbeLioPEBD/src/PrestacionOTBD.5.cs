@@ -140,7 +140,7 @@ namespace EvbeLio.PE.BD {
             item.FECHAMODIFICACION = DateTime.Now;
             // A null usuarioPagoGALBEDEX falls back to the certificate's user, so callers pass it
             // only when someone other than the current user made the payment.
-            item.USUARIOMODIFICACION = usuarioPagoGALBEDEX ?? Certificado.Usuario; //Agregar el usuario que pagó
+            item.USUARIOMODIFICACION = usuarioPagoGALBEDEX ?? Motor.Certificado.Usuario; //Agregar el usuario que pagó
             _contexto.SaveChanges();
         }
 
@@ -178,7 +178,7 @@ namespace EvbeLio.PE.BD {
                 CODPRESTACIONOBS = ++codPrestacionObs,
                 CODPRESTACION = codPrestacion,
                 OBSERVACION = observacion,
-                USUARIO = Certificado.Usuario,
+                USUARIO = Motor.Certificado.Usuario,
                 FECHA = DateTime.Now,
                 MOSTRARAEMPLEADO = mostrarAEmpleado
             };

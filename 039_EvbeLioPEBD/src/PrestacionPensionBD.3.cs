@@ -35,7 +35,7 @@ namespace EvbeLio.PE.BD
                              FechaFin = pf.FECHAFIN,
                              Dias = pf.DIAS,
                              FondoPrivado = f.FONDOPRIVADO,
-                             Semanas = pf.SEMANAS,
+                             // Semanas: HistoriaFondoPrivado_M la deriva de Dias
                              Salario = pf.SALARIO,
                              DiasDivididos = pf.DIASDIVIDIDOS
                          }).ToList();

@@ -119,7 +119,7 @@ namespace EvbeLio.PE.BD
             proceso.FECHAMODIFICACION = DateTime.Now;
             // A blank or whitespace user falls back to the user of the current certificate, as in
             // the insert and ActualizarPrestacionDesiste.
-            proceso.USUARIOMODIFICACION = (String.IsNullOrWhiteSpace(usuarioActualiza)) ? Certificado.Usuario : usuarioActualiza;
+            proceso.USUARIOMODIFICACION = (String.IsNullOrWhiteSpace(usuarioActualiza)) ? Motor.Certificado.Usuario : usuarioActualiza;
             _contexto.SaveChanges();
         }
         private void InsertarProcesoPrestacionDesistido(decimal codPrestacion, string usuarioActualiza = "")
@@ -132,7 +132,7 @@ namespace EvbeLio.PE.BD
                 CODESTADOPASO = (decimal)Enumerados.TipoEstadoPaso.Desistido,
                 CODESTADOPRESTACIONPENSION = (decimal)Enumerados.TipoEstadoPension.Desistida,
                 FECHA = DateTime.Now,
-                USUARIO = (String.IsNullOrWhiteSpace(usuarioActualiza)) ? Certificado.Usuario : usuarioActualiza
+                USUARIO = (String.IsNullOrWhiteSpace(usuarioActualiza)) ? Motor.Certificado.Usuario : usuarioActualiza
             };
             _contexto.ProcesoPrestacionPension_MPE.Add(proceso);
             _contexto.SaveChanges();
@@ -140,7 +140,7 @@ namespace EvbeLio.PE.BD
         public void ActualizarPrestacionDesiste(decimal codPrestacion, string usuarioDesiste="")
         {
             var prestacion = _contexto.Prestacion_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
-            prestacion.USUARIODESISTE = (String.IsNullOrWhiteSpace(usuarioDesiste)) ? Certificado.Usuario : usuarioDesiste;
+            prestacion.USUARIODESISTE = (String.IsNullOrWhiteSpace(usuarioDesiste)) ? Motor.Certificado.Usuario : usuarioDesiste;
             prestacion.FECHADESISTE = DateTime.Now;
             _contexto.SaveChanges();
         }
@@ -166,7 +166,7 @@ namespace EvbeLio.PE.BD
                         INNER JOIN ROLACCION_TH RA ON AO.CODACCION = RA.CODACCION
                         INNER JOIN ROLUSUARIO_TH RU ON RU.ROL = RA.ROL
                         INNER JOIN USUARIO_TH U ON U.USUARIO = RU.USUARIO
-                        WHERE " + Sql.Upper("AO.OBJETO") + " = " + Sql.Upper(Motor.CrearParamEF(values, objeto)) + @"
+                        WHERE " + Motor.Sql.Upper("AO.OBJETO") + " = " + Motor.Sql.Upper(Motor.CrearParamEF(values, objeto)) + @"
                         AND AO.PERMISO = " + Motor.CrearParamEF(values, permiso) + @"
                         AND U.INACTIVO = 'N'
                     ) RU
@@ -193,8 +193,8 @@ namespace EvbeLio.PE.BD
         {
             // Dates are compared as text in this format. The default yyyyMMdd compares whole days,
             // so the time of the assignment is ignored.
-            string formatoFecha = LeerConfiguracion2EF("PENREP_FREFOR", "yyyyMMdd").ToUpperInvariant();
-            decimal cargaMax = Convert.ToDecimal(LeerConfiguracion2EF("PENREP_FRETOP", "10"));
+            string formatoFecha = Motor.LeerConfiguracion2EF("PENREP_FREFOR", "yyyyMMdd").ToUpperInvariant();
+            decimal cargaMax = Convert.ToDecimal(Motor.LeerConfiguracion2EF("PENREP_FRETOP", "10"));
 
             var values = new List<object>();
 
@@ -209,19 +209,19 @@ namespace EvbeLio.PE.BD
                         SELECT DISTINCT RU.USUARIO 
                         FROM ROLUSUARIO_TFM RU
                         INNER JOIN USUARIO_TFM U ON U.USUARIO = RU.USUARIO
-                        WHERE " + Sql.Upper("RU.ROL") + " = " + Motor.CrearParamEF(values, rol.ToUpperInvariant()) + @"
+                        WHERE " + Motor.Sql.Upper("RU.ROL") + " = " + Motor.CrearParamEF(values, rol.ToUpperInvariant()) + @"
                         AND U.INACTIVO = 'N'
                     ) RU
                     LEFT JOIN PENSIONASIGNACIONDET_TPE PD
                         ON RU.USUARIO = PD.USUARIO
 						AND PD.CODPENSIONASIGNACION = " + Motor.CrearParamEF(values, codPensionAsignacion) + @"
-						AND " + Sql.ConvCharConFormato1("PD.FECHA", formatoFecha) + " = " + Sql.ConvCharConFormato1(Sql.Fecha(System.DateTime.Now), formatoFecha) + @"
+						AND " + Motor.Sql.ConvCharConFormato1("PD.FECHA", formatoFecha) + " = " + Motor.Sql.ConvCharConFormato1(Motor.Sql.Fecha(System.DateTime.Now), formatoFecha) + @"
                     LEFT JOIN PRESTACIONPENSION_TPE PP
                         ON PD.CODPRESTACION = PP.CODPRESTACION
                     GROUP BY RU.USUARIO
                 ) T
                 ORDER BY
-				CASE WHEN T.CANTIDADTOTAL < " + Sql.Numero(cargaMax) + @" THEN 1 ELSE 2 END,
+				CASE WHEN T.CANTIDADTOTAL < " + Motor.Sql.Numero(cargaMax) + @" THEN 1 ELSE 2 END,
 				T.CANTIDADOCUPADAS";
 
             return _contexto.Database.SqlQuery<string>(consulta, values.ToArray()).FirstOrDefault();
@@ -274,6 +274,15 @@ namespace EvbeLio.PE.BD
             _contexto.SaveChanges();
         }
         #endregion
+
+        /// <summary>
+        /// La asignación de trabajo de la prestación para el tipo de asignación dado, o null si no existe.
+        /// </summary>
+        public PensionAsignacionDet_MPE SeleccionarAsignacionDetalle(decimal codPrestacion, decimal codPensionAsignacion)
+        {
+            return _contexto.PensionAsignacionDet_MPE
+                .FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODPENSIONASIGNACION == codPensionAsignacion);
+        }
 
         #region Actualizar asignación de trabajo de la prestación
         /// <summary>

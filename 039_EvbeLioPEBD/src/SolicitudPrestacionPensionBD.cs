@@ -10,7 +10,7 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using FendaNo.Modelo.PE;
-using PensionBeneficiario_M = FendaNo.Modelo.PE.TO.PensionBeneficiario_M_TO;
+using PensionBeneficiario_M = EvbeLio.PE.Modelo.PensionBeneficiario_M;
 using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 
@@ -188,7 +188,7 @@ namespace EvbeLio.PE.BD
 
             // A retirement date counts only when RETIROCONFIRMADO is "S". Otherwise the result is
             // null, even if RETIROFECHA is set.
-            if (vinculacion == null || vinculacion.RETIROCONFIRMADO != "S") return null;
+            if (vinculacion == null || vinculacion.RETIROCONFIRMADO != 'S') return null;
 
             return vinculacion.RETIROFECHA;
         }

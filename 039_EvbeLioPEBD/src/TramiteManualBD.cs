@@ -268,7 +268,7 @@ namespace EvbeLio.PE.BD
                         _PEPrestacionContexto.SaveChanges();
                         break;
                     }
-                case TramiteManualTipoOT.Cesantia:
+                case TramiteManualTipoOT.Cesantias:
                     {
                         PrestacionOTCes_MPE cesantia = _PEPrestacionContexto.PrestacionOTCes_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
                         cesantia.CODESTADOPRESTACION = codEstado;

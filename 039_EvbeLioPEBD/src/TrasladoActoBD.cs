@@ -389,7 +389,7 @@ namespace EvbeLio.PE.BD
                 // Asigna los datos del archivo de edicto
                 notificacion.ArchivoEdicto.CodPrestacion = notificacion.CodPrestacion;
                 notificacion.ArchivoEdicto.CodActo = notificacion.CodActo;
-                notificacion.ArchivoEdicto.PrestacionCarpeta = ((EnumHelper)PrestacionCarpetaEnum.Traslado).Nombre;
+                notificacion.ArchivoEdicto.PrestacionCarpeta = PrestacionCarpetaEnum.Traslado.Nombre;
                 // The edict file fields and Existe = "S" are set only when a non-blank route is
                 // stored. Otherwise they keep the model's defaults.
                 if (!string.IsNullOrWhiteSpace(notificacion.EdictoRuta))

@@ -10,6 +10,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using EVROLIN.HG.BD;
 using FendaNo.Modelo.PE;
+using TrasladoDocumentoObservacion = EvbeLio.PE.Modelo.TrasladoDocumentoObservacion;
 
 namespace EvbeLio.PE.BD
 {

@@ -130,6 +130,29 @@ namespace EvbeLio.PE.BD
             }
         }
 
+        /// <summary>
+        /// Guarda el estado de la solicitud de traslado del modelo, con la fecha del cambio.
+        /// </summary>
+        public void ActualizarEstadoPrestacionTraslado(PrestacionTraslado_MPE modelo)
+        {
+            var prestacion = _contexto.PrestacionTraslado_MPE.FirstOrDefault(x => x.CODPRESTACION == modelo.CODPRESTACION);
+            prestacion.CODESTADOPRESTACIONTRASLADO = modelo.CODESTADOPRESTACIONTRASLADO;
+            prestacion.FECHAESTADO = DateTime.Now;
+            _contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Guarda el estado del paso del proceso de traslado, con el usuario y la fecha de la modificación.
+        /// </summary>
+        public void ActualizarEstadoProcesoPrestacionTraslado(decimal codProcesoPrestacion, decimal codEstadoPaso)
+        {
+            var proceso = _contexto.ProcesoPrestacionTraslado_MPE.FirstOrDefault(x => x.CODPROCESOPRESTACIONTRASLADO == codProcesoPrestacion);
+            proceso.CODESTADOPASO = codEstadoPaso;
+            proceso.FECHAMODIFICACION = DateTime.Now;
+            proceso.USUARIOMODIFICACION = Motor.Certificado.Usuario;
+            _contexto.SaveChanges();
+        }
+
         public DateTime? FechaAfiliacionFondo(decimal codEntidad, decimal codEmpleado, decimal numVinculacion)
         {
             // If several rows match, only the first is used. If none match, the method returns

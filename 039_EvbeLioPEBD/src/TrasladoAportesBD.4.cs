@@ -46,7 +46,7 @@ namespace EvbeLio.PE.BD
                 FechaFin = h.pf.FECHAFIN,
                 Dias = h.pf.DIAS,
                 FondoPrivado = h.f.FONDOPRIVADO,
-                Semanas = h.pf.SEMANAS,
+                // Semanas: HistoriaFondoPrivado_M la deriva de Dias
                 Salario = h.pf.SALARIO,
                 DiasDivididos = h.pf.DIASDIVIDIDOS,
             });

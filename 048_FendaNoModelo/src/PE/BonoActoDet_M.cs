@@ -12,5 +12,8 @@ namespace FendaNo.Modelo.PE
         public string Estado { get; set; }
         public DateTime? FechaIni { get; set; }
         public DateTime? FechaFin { get; set; }
+        public BonoActoDet_MPE BonoActoDetActual { get; set; }
+        public bool Firmar { get; set; }
+        public string UsuarioAsignado { get; set; }
     }
 }

@@ -24,5 +24,7 @@ namespace FendaNo.Modelo.PE
         public static PrestacionCarpetaEnum Pension = new PrestacionCarpetaEnum(3, "Pension");
         public static PrestacionCarpetaEnum PensionCuotaParte = new PrestacionCarpetaEnum(4, "PensionCuotaParte");
         public static PrestacionCarpetaEnum PensionOTCuotaParte = new PrestacionCarpetaEnum(5, "PensionOTCuotaParte");
+        public static PrestacionCarpetaEnum Bono = new PrestacionCarpetaEnum(6, "Bono");
+        public static PrestacionCarpetaEnum Traslado = new PrestacionCarpetaEnum(7, "Traslado");
     }
 }

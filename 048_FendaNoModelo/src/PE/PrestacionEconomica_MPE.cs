@@ -314,5 +314,10 @@ namespace FendaNo.Modelo.PE
         /// Campo VALORREPORTADO
         /// </summary>
         public decimal? VALORREPORTADO { get; set; }
+        public string ESHISLABCONSOLIDADA { get; set; }
+        public string USUARIODESISTE { get; set; }
+        public DateTime? FECHADESISTE { get; set; }
+        public string CODIGOSAPLICADOS { get; set; }
+        public decimal? VALORINTERESES { get; set; }
     }
 }

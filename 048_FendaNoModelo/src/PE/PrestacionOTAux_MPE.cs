@@ -51,6 +51,20 @@ namespace FendaNo.Modelo.PE
         public decimal? CODCERTIFICACION { get; set; }
         public decimal? CODMOTIVODESISTIMIENTO { get; set; }
         public string OBSDESISTIMIENTO { get; set; }
+        public string LIQUIDAR { get; set; }
+        public string MENSAJEPAGO { get; set; }
+        public string CRONOGRAMA { get; set; }
+        public decimal? VALORFOMAG { get; set; }
+        public DateTime? FECHADICTAMEN { get; set; }
+        public DateTime? FECHADICTAMENREF { get; set; }
+        public decimal? DISMINCAPLAB { get; set; }
+        public decimal? DISMINCAPLABREF { get; set; }
+        public DateTime? FECHAOCEVENTO { get; set; }
+        public DateTime? FECHAOCEVENTOREF { get; set; }
+        public decimal? VALORGASTOS { get; set; }
+        public decimal? VALORGASTOSREF { get; set; }
+        public decimal? CODCAUSAFALL { get; set; }
+        public decimal? CODCAUSAFALLREF { get; set; }
     }
 
     /// <summary>
@@ -95,6 +109,28 @@ namespace FendaNo.Modelo.PE
         public string OBSDESISTIMIENTO { get; set; }
         public decimal? CODPROCESOLIQFOMAG { get; set; }
         public string OBSERVACIONEMBARGO { get; set; }
+        public decimal? CODMOTIVOCAMREG { get; set; }
+        public decimal? CODREGIMENPARCIAL { get; set; }
+        public DateTime? FECHAINICIAL { get; set; }
+        public DateTime? FECHAFINAL { get; set; }
+        public DateTime? FECHAINICIALREF { get; set; }
+        public DateTime? FECHAFINALREF { get; set; }
+        public DateTime? RPFECHADESDE { get; set; }
+        public DateTime? RPFECHAHASTA { get; set; }
+        public decimal? DIASCOTIZADOS { get; set; }
+        public decimal? DIASAUS { get; set; }
+        public string LIQUIDAR { get; set; }
+        public string MENSAJEPAGO { get; set; }
+        public string CRONOGRAMA { get; set; }
+        public decimal? VALORFOMAG { get; set; }
+        public DateTime? FECHAMAXIMOPAGOSED { get; set; }
+        public DateTime? FECHAMAXIMOPAGOFOMAG { get; set; }
+        public decimal? CODMOTIVOCES { get; set; }
+        public decimal? CODTIPOCES { get; set; }
+        public string NUMRADICADOSXM { get; set; }
+        public DateTime? FECHARADICADOSXM { get; set; }
+        public decimal? CODPRESTACIONSXM { get; set; }
+        public string RECLAMACIONANTERIOR { get; set; }
     }
 
     public class PrestacionOTConfigDoc_MPE

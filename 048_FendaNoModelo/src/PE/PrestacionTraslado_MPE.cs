@@ -41,4 +41,6 @@ public class PrestacionTraslado_MPE
     public string? CODCRONOGRAMAPAGO { get; set; }
     public string? RESPUESTAPAGO { get; set; }
 
+    public decimal? CODMOTIVODESISTIMIENTO { get; set; }
+    public string OBSDESISTIMIENTO { get; set; }
 }

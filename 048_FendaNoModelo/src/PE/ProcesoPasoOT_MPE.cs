@@ -10,4 +10,5 @@ public class ProcesoPasoOT_MPE
     public string DESCRIPCION { get; set; }
     public decimal CODRESPONSABLE { get; set; }
     public decimal ORDEN { get; set; }
+    public string ESSXM { get; set; }
 }

@@ -25,5 +25,8 @@ namespace FendaNo.Modelo.PE
         /// </summary>
         public System.DateTime? FechaIni { get; set; }
         public System.DateTime? FechaFin { get; set; }
+        public TrasladoActoDet_MPE TrasladoActoDetActual { get; set; }
+        public bool Firmar { get; set; }
+        public string UsuarioAsignado { get; set; }
     }
 }

@@ -39,5 +39,6 @@ namespace FendaNo.Modelo.Pensionado
         /// The account type is a string, like CODCUENTATIPO in the bank account models.
         /// </summary>
         public string CODCUENTATIPO { get; set; }
+        public decimal? CODESTADO { get; set; }
     }
 }
