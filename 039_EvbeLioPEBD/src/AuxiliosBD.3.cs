@@ -7,6 +7,7 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 
 namespace EvbeLio.PE.BD
 {

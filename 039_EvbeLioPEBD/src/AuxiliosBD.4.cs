@@ -10,6 +10,7 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using System.Data.Entity;
 using FendaNo.Modelo.PE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 
 namespace EvbeLio.PE.BD
 {
@@ -38,7 +39,7 @@ namespace EvbeLio.PE.BD
                         && aad.FECHA.Year == fechaDia.Year && aad.FECHA.Month == fechaDia.Month && aad.FECHA.Day == fechaDia.Day
                         select aad;
             // The query has not run yet. It is handed unexecuted to UsuarioAsignado once per user.
-            var usuariosAsignados = usuarios.Select(ter => new AuxiliosBD().UsuarioAsignado(query, ter)).ToList();
+            var usuariosAsignados = usuarios.Select(ter => UsuarioAsignado(query, ter, codEstadoPrestacion)).ToList();
             var fil_usuariosAsignados = usuariosAsignados.Where(usuarioAsi => usuarioAsi.CantidadDia < limite).ToList();
             if (fil_usuariosAsignados.Count() > 0)
             {
@@ -52,6 +53,36 @@ namespace EvbeLio.PE.BD
                 // the lowest day count.
                 return usuariosAsignados.OrderBy(x => x.CantidadDia).ThenBy(x => x.CantidadEstado).FirstOrDefault().Usuario;
             }
+        }
+
+        /// <summary>
+        /// Asignaciones del día de un usuario: todas, y las hechas en el estado dado.
+        /// </summary>
+        private AuxilioUsuarioAsignado UsuarioAsignado(IQueryable<AuxilioAsignacionDet_MPE> query, string usuario, decimal codEstadoPrestacion)
+        {
+            return new AuxilioUsuarioAsignado
+            {
+                Usuario = usuario,
+                CantidadDia = query.Count(x => x.USUARIO == usuario),
+                CantidadEstado = query.Count(x => x.USUARIO == usuario && x.CODESTADOPRESTACION == codEstadoPrestacion)
+            };
+        }
+
+        /// <summary>
+        /// Usuarios activos con permiso de actualizar sobre el objeto (usuarios de la secretaría).
+        /// </summary>
+        public List<string> ObtenerUsuariosSED(string objeto)
+        {
+            var parametros = new List<object>();
+            var sql = $@"SELECT DISTINCT RU.USUARIO 
+                        FROM ACCIONOBJETO_TH AO
+                        INNER JOIN ROLACCION_TH RA ON AO.CODACCION = RA.CODACCION
+                        INNER JOIN ROLUSUARIO_TH RU ON RU.ROL = RA.ROL
+                        INNER JOIN USUARIO_TH U ON U.USUARIO = RU.USUARIO
+                        WHERE {Motor.Sql.Upper("AO.OBJETO")} = {Motor.CrearParamEF(parametros, (objeto ?? string.Empty).ToUpperInvariant())}
+                        AND AO.PERMISO = 'U'
+                        AND U.INACTIVO = 'N'";
+            return _contexto.Database.SqlQuery<string>(sql, parametros.ToArray()).ToList();
         }
 
         public List<string> ObtenerUsuariosGalbedex(string accion)
@@ -92,5 +123,99 @@ namespace EvbeLio.PE.BD
             // Returns null when the benefit has no process rows.
             return _contexto.ProcesoPrestacionAuxilio_MPE.Where(x => x.CODPRESTACION.Equals(arg.codPrestacion)).OrderByDescending(x => x.CODPROCESOPRESTACION).FirstOrDefault();
         }
+
+        #region Consecutivos y consultas del auxilio
+        private decimal ObtenerConsecutivoPrestacion()
+        {
+            // El mismo consecutivo de prestaciones que usan los otros trámites.
+            using (PrestacionOTBD prestacionOTBD = new PrestacionOTBD(Motor))
+            {
+                return prestacionOTBD.ObtenerConsecutivoPrestacion();
+            }
+        }
+
+        private decimal ObtenerConsecutivoProcesoPrestacion()
+        {
+            decimal maxValue = 0;
+            if (_contexto.ProcesoPrestacionAuxilio_MPE.Any())
+                maxValue = _contexto.ProcesoPrestacionAuxilio_MPE.Max(x => x.CODPROCESOPRESTACION);
+            return maxValue + 1;
+        }
+
+        private decimal ObtenerConsecutivoBeneficiario()
+        {
+            decimal maxValue = 0;
+            if (_contexto.AuxilioBeneficiario_MPE.Any())
+                maxValue = _contexto.AuxilioBeneficiario_MPE.Max(x => x.CODAUXILIOBENEFICIARIO);
+            return maxValue + 1;
+        }
+
+        private decimal ObtenerConsecutivoHistoriaSalarial()
+        {
+            decimal maxValue = 0;
+            if (_contexto.HistoriaSalarialAuxilio_MPE.Any())
+                maxValue = _contexto.HistoriaSalarialAuxilio_MPE.Max(x => x.CODHISTORIASALARIAL);
+            return maxValue + 1;
+        }
+
+        public Auxilio_MPE SeleccionarAuxilio(decimal codPrestacion)
+        {
+            return _contexto.Auxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        public bool ExisteAuxilioAsignacion(decimal codPrestacion, decimal codAuxilioAsignacion)
+        {
+            return _contexto.AuxilioAsignacionDet_MPE.Any(x => x.CODPRESTACION == codPrestacion && x.CODAUXILIOASIGNACION == codAuxilioAsignacion);
+        }
+
+        /// <summary>
+        /// La asignación vigente del tipo dado: la más reciente.
+        /// </summary>
+        public AuxilioAsignacionDet_MPE ObtenerActualAsignacion(decimal codPrestacion, decimal codAuxilioAsignacion)
+        {
+            return _contexto.AuxilioAsignacionDet_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODAUXILIOASIGNACION == codAuxilioAsignacion)
+                .OrderByDescending(x => x.FECHA).FirstOrDefault();
+        }
+
+        public PresDocAuxCriterio_MPE SeleccionarDocAuxCriterio(decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase)
+        {
+            return _contexto.PresDocAuxCriterio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion
+                && x.CODTIPODOCUMENTOPRE == codTipoDocumento && x.CODCRITERIODOCUMENTO == codCriterio && x.FASE == fase);
+        }
+
+        private PresDocAuxCriterio_MPE SeleccionarDocumentoCriterio(decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase)
+        {
+            return SeleccionarDocAuxCriterio(codPrestacion, codTipoDocumento, codCriterio, fase);
+        }
+
+        /// <summary>
+        /// Registra la notificación pendiente del acto de la prestación.
+        /// </summary>
+        public void InsertarNotificacionActo(decimal codPrestacion, decimal codActo)
+        {
+            _contexto.ActoNotifAuxilio_MPE.Add(new ActoNotifAuxilio_MPE
+            {
+                CODPRESTACION = codPrestacion,
+                CODAUXILIOACTO = codActo,
+                CODACTONOTIFESTADO = 1,
+                FECHACREACION = DateTime.Now,
+                FECHANOTIFICACION = DateTime.Now
+            });
+            _contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Deja el acto asociado al paso del proceso en que se generó.
+        /// </summary>
+        public void AsociarActoYProceso(decimal codPrestacion, decimal codActo, decimal codProcesoPrestacion)
+        {
+            var acto = _contexto.AuxilioActo_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODAUXILIOACTO == codActo);
+            if (acto != null)
+            {
+                acto.CODPROCESOPRESTACION = codProcesoPrestacion;
+                _contexto.SaveChanges();
+            }
+        }
+        #endregion
     }
 }

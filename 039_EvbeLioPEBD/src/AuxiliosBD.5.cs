@@ -14,6 +14,7 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
 using FendaNo.Modelo.PE;
 using SolicitudAuxilio_M = EvbeLio.PE.Modelo.SolicitudAuxilio_M;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 
 namespace EvbeLio.PE.BD
 {

@@ -552,6 +552,22 @@ namespace EvbeLio.PE.BD
             _contexto.SaveChanges();
         }
 
+        /// <summary>
+        /// Cuando la prestación pasa de validación de documentos (estados 1, 2 y 4, fase 1) a sustanciación
+        /// (estado 3), se borran las evaluaciones de criterios de la fase de sustanciación (2), que se evalúa de nuevo.
+        /// Se llama antes de guardar el nuevo estado, mientras la prestación guarda aún el anterior; una prestación
+        /// que vuelve de una devolución de sustanciación conserva sus evaluaciones.
+        /// </summary>
+        public void ActualizarCriterioXCodPrestacion(decimal codPrestacion, decimal codEstadoPrestacion)
+        {
+            var prestacion = _contexto.PrestacionBono_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (prestacion == null || codEstadoPrestacion != 3m) return;
+            decimal anterior = prestacion.CODESTADOPRESTACIONBONO;
+            if (anterior != 1m && anterior != 2m && anterior != 4m) return;
+            _contexto.BonoDocCriterio_MPE.RemoveRange(_contexto.BonoDocCriterio_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.FASE == 2m));
+            _contexto.SaveChanges();
+        }
+
         private BonoDocCriterio_MPE SeleccionarDocumentoCriterio( decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase)
         {
             return _contexto.BonoDocCriterio_MPE

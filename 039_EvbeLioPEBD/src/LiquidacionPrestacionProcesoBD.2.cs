@@ -88,6 +88,17 @@ namespace EvbeLio.PE.BD
             }                     
         }
 
+        /// <summary>
+        /// Los detalles de liquidación guardados de la prestación, con el nombre de su factor (PrestacionPensionadoBD).
+        /// </summary>
+        private List<PrestacionLiquidacionDet_M> SeleccionarLiquidacionDet(decimal codPrestacion)
+        {
+            using (PrestacionPensionadoBD prestacionPensionadoBD = new PrestacionPensionadoBD(Motor))
+            {
+                return prestacionPensionadoBD.SeleccionarLiquidacionDet(codPrestacion);
+            }
+        }
+
         public List<HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(Decimal codEmpleado, DateTime? fechaDesde = null, Boolean soloVinculacionDetalle = false)
         {
             List<HistoriaLabConsolidada_MPP> result =

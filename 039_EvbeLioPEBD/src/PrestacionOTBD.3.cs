@@ -79,6 +79,19 @@ namespace EvbeLio.PE.BD
         }
 
         /// <summary>
+        /// Guarda la sustitución pensional de la prestación: una fila por prestación, que se actualiza si ya existe.
+        /// </summary>
+        public void GuardarSustitucion(PensionSustitucion_MPE sustitucion)
+        {
+            var actual = _contexto.PensionSustitucion_MPE.FirstOrDefault(x => x.CODPRESTACION == sustitucion.CODPRESTACION);
+            if (actual != null)
+                _contexto.Entry(actual).CurrentValues.SetValues(sustitucion);
+            else
+                _contexto.PensionSustitucion_MPE.Add(sustitucion);
+            _contexto.SaveChanges();
+        }
+
+        /// <summary>
         /// Advances a claim one workflow step in a single transaction. Only the branch for the
         /// first non-null claim type runs. A ruling is saved only when esFallo is also true. A
         /// notification is inserted only when insertarNotificacion is set and codActo has a value.

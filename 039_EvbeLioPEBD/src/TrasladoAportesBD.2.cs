@@ -119,6 +119,12 @@ namespace EvbeLio.PE.BD
       _contexto.SaveChanges();
     }
 
+    private TrasladoDocCriterio_MPE SeleccionarDocumentoCriterio(decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase)
+    {
+      return _contexto.TrasladoDocCriterio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion &&
+        x.CODTIPODOCUMENTOPRE == codTipoDocumento && x.CODCRITERIODOCUMENTO == codCriterio && x.FASE == fase);
+    }
+
     public void InsertarDocumentoCriterio(TrasladoDocCriterio_MPE modelo)
     {
       _contexto.TrasladoDocCriterio_MPE.Add(modelo);
