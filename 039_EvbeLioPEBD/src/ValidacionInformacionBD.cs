@@ -466,7 +466,7 @@ namespace EvbeLio.PE.BD
         {
             List<Vinculacion_MPP> listaVinculaciones = _contexto.Vinculacion_MPP.Where(x => x.CODEMPLEADO == codEmpleado
                                                                                     && x.RETIROFECHA.HasValue == true
-                                                                                    && x.RETIROCONFIRMADO == "S").ToList();
+                                                                                    && x.RETIROCONFIRMADO == 'S').ToList();
             // Only confirmed retirements (RETIROCONFIRMADO "S") with a date count. Sorting
             // ascending and taking the last gives the latest date. For example, retirements dated
             // in two different years return the later one. The result is null when no row

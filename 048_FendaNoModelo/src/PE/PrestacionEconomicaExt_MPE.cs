@@ -72,6 +72,7 @@ namespace FendaNo.Modelo.PE
         public DateTime? FECHAFIN { get; set; }
         public decimal? VALORREPORTADO { get; set; }
         public decimal? CODPRESTACIONESTADOTRAMITE { get; set; }
+        public decimal CONSECUTIVO { get; set; }
     }
 
 }

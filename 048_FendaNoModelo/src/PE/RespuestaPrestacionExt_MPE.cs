@@ -36,5 +36,7 @@ namespace FendaNo.Modelo.PE
         public string NUMEROACTOREVOCATORIA { get; set; }
         public string OBSERVACIONFOMAG { get; set; }
 
+        public decimal CODEMPLEADO { get; set; }
+        public decimal CONSECUTIVO { get; set; }
     }
 }

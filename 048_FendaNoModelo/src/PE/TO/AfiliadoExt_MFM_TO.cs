@@ -35,5 +35,6 @@ namespace FendaNo.Modelo.PE.TO
         public DateTime? FECHADESAFILIACION { get; set; }
         public string ESMIGRACION { get; set; }
         public decimal CODENTIDAD { get; set; }
+        public decimal CONSECUTIVO { get; set; }
     }
 }

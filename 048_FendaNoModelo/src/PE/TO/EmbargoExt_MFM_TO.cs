@@ -51,5 +51,6 @@ namespace FendaNo.Modelo.PE.TO
         public string NUMERODESEMBARGO { get; set; }
         public Nullable<System.DateTime> FECHADESEMBARGO { get; set; }
         public Nullable<System.DateTime> FECHAOFICIODESEMBARGO { get; set; }
+        public decimal CONSECUTIVO { get; set; }
     }
 }

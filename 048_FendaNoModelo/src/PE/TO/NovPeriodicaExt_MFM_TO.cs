@@ -28,5 +28,6 @@ namespace FendaNo.Modelo.PE.TO
         public DateTime FECHAMODIFICACION { get; set; }
         public string CODCONEXION { get; set; }
         public string ESTADO { get; set; }
+        public decimal CONSECUTIVO { get; set; }
     }
 }

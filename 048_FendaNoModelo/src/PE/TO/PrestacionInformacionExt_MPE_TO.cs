@@ -34,5 +34,6 @@ namespace FendaNo.Modelo.PE.TO
         public decimal? CODCIUDAD { get; set; }
         public decimal? CODREGIMENCESANTIASFG { get; set; }
         public string REGIMENCESANTIASFG { get; set; }
+        public decimal CONSECUTIVO { get; set; }
     }
 }
