@@ -7,7 +7,7 @@ namespace EvbeLio.PE.Modelo
     {
         public enum TipoEstadoPaso
         {
-            Desistido = 9,
+            Desistido = 12,
         }
 
         public enum TipoEstadoPension

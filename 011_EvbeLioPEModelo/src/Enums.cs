@@ -35,7 +35,7 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumAccionPrestacionPensionado
     {
-        Devolver, Rechazar, Aceptar,Calcular,GuardarDatos, CargarCapital
+        Devolver, Rechazar, Aceptar,Calcular,GuardarDatos, CargarCapital, Guardado = 6
     }
 
     public enum EnumActoNotifEstado
@@ -213,6 +213,9 @@ namespace EvbeLio.PE.Modelo
         Revocado = 6,
         Retroceso = 7,
         RADICADO = 8,
+        Aprobado = 9,
+        FinalizoCorrecto = 10,
+        Pendiente = 11,
     }
 
     public enum EnumEstadoPasoConciliacion

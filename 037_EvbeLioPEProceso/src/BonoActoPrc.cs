@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using EvbeLio.HG.Modelo;
 using FendaNo.Modelo.PE;
+using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
 
 namespace EvbeLio.PE.Proceso
 {

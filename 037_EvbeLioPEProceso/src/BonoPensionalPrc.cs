@@ -15,6 +15,7 @@ using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
+using BonoDocumentoObservacion = EvbeLio.PE.Modelo.BonoDocumentoObservacion;
 
 namespace EvbeLio.PE.Proceso
 {

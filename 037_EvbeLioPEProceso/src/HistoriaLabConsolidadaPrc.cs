@@ -16,6 +16,7 @@ using EnumEstadoHistoriaLab = EvbeLio.PE.Modelo.EnumEstadoHistoriaLab;
 using EstadoHistoriaLab_MPP = EvbeLio.PP.Modelo.EstadoHistoriaLab_MPP;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using HistoriaLabConsolidadaBD = EvbeLio.PE.BD.HistoriaLabConsolidadaBD;
 
 namespace EvbeLio.PE.Proceso
 {

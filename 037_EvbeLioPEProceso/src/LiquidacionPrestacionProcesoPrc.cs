@@ -29,6 +29,7 @@ using PrestacionFactorManualItem_M = EvbeLio.PE.Modelo.PrestacionFactorManualIte
 using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
+using Fallo_M = EvbeLio.PE.Modelo.Fallo_M;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -19,6 +19,7 @@ using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
 using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
 using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
+using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
 
 namespace EvbeLio.PE.Proceso
 {

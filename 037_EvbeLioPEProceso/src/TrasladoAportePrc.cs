@@ -26,6 +26,7 @@ using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using TrasladoDocumentoObservacion = EvbeLio.PE.Modelo.TrasladoDocumentoObservacion;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -1054,7 +1055,7 @@ namespace EvbeLio.PE.Proceso
             return vm;
         }
 
-        public List<PE.Modelo.HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(decimal codEmpleado)
+        public List<PP.Modelo.HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(decimal codEmpleado)
         {
             return _trasladoAportesBD.SeleccionarHistoriaLaboral(codEmpleado);
         }
