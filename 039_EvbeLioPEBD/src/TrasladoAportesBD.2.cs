@@ -10,6 +10,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD.Contexto;
 using EVROLIN.HG.BD;
 using FendaNo.Modelo.PE;
+using TrasladoDocumentoObservacion = EvbeLio.PE.Modelo.TrasladoDocumentoObservacion;
 
 namespace EvbeLio.PE.BD
 {
@@ -116,6 +117,12 @@ namespace EvbeLio.PE.BD
       // Only CUMPLE changes; the keys stay as found.
       modelo.CUMPLE = cumple;
       _contexto.SaveChanges();
+    }
+
+    private TrasladoDocCriterio_MPE SeleccionarDocumentoCriterio(decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase)
+    {
+      return _contexto.TrasladoDocCriterio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion &&
+        x.CODTIPODOCUMENTOPRE == codTipoDocumento && x.CODCRITERIODOCUMENTO == codCriterio && x.FASE == fase);
     }
 
     public void InsertarDocumentoCriterio(TrasladoDocCriterio_MPE modelo)
