@@ -7,6 +7,11 @@ namespace EvbeLio.FM.Modelo
         /// </summary>
         SinAsignar = 0, 
         Asignado = 1, 
-        Reportado = 2
+        Reportado = 2,
+        /// <summary>
+        /// Letters stored by name (ToString) in ESTADOENCRONOGRAMA; their own numbers keep the names apart.
+        /// </summary>
+        A = 3,
+        R = 4
     }
 }

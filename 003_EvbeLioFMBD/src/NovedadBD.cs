@@ -10,6 +10,7 @@ using System.Data;
 using System.Data.Entity;
 using System.Linq;
 using EvbeLio.PE.Modelo;
+using NovedadError_MFM = FendaNo.Modelo.FM.NovedadError_MFM;
 using NovedadObservacion_MFM = FendaNo.Modelo.FM.NovedadObservacion_MFM;
 using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
 using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
@@ -1355,7 +1356,7 @@ namespace EvbeLio.FM.BD
             decimal consecutivo = 0;
             if (_contexto.NovedadError_MFM.Any())
                 consecutivo = _contexto.NovedadError_MFM.Max(x => x.CODNOVEDADERROR);
-            var erro = new Modelo.NovedadError_MFM
+            var erro = new NovedadError_MFM
             {
                 CODNOVEDADERROR = consecutivo + 1,
                 CODNOVEDAD = codNovedad,
@@ -1440,7 +1441,7 @@ namespace EvbeLio.FM.BD
             // A contributor copy does not inherit CODAFILIADOREF, so it stands on its own;
             // beneficiaries keep the contributor they point to. CODAFILIADO and the protection
             // dates are not copied, only the protection flag.
-            if (afiliadoBen.CODTIPOAFILIADO != (decimal)Modelo.TipoAfiliado.Cotizante)
+            if (afiliadoBen.CODTIPOAFILIADO != (decimal)Modelo.EnumFMTipoAfiliado.Cotizante)
                 afiliadoCot.CODAFILIADOREF = afiliadoBen.CODAFILIADOREF;
             afiliadoCot.FECHAAFILIACION = DateTime.Now;
             afiliadoCot.CODENTIDAD = afiliadoBen.CODENTIDAD;

@@ -1,6 +1,5 @@
 using EvbeLio.FM.BD.Contexto;
 using EvbeLio.FM.Modelo;
-using EvbeLio.PE.BD.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

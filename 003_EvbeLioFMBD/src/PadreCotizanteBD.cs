@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using EVROLIN.HG.BD;
 using EvbeLio.FM.BD.Contexto;
 using EvbeLio.FM.Modelo;
-using EvbeLio.FM.Modelo.Enumerados;
 using EvbeLio.PE.BD;
 using System;
 using System.Collections.Generic;
@@ -787,7 +786,7 @@ namespace EvbeLio.FM.BD
             var consecutivo = _contexto.NovPeriodica_MCL.Where(x => x.NUMVINCULACION == novedad.NUMVINCULACION);
             decimal consConsecutivo = 1;
             if (consecutivo.Any())
-                consConsecutivo = consecutivo.Max(x => x.SECUENCIANOVPERIODICA);
+                consConsecutivo = consecutivo.Max(x => x.SECUENCIANOVPERIODICA) ?? 0;
 
             // The sequence is the highest over every entry of the link, not only PADRESUPC ones,
             // plus one. It is 2 for a link with no entries, because consConsecutivo starts at 1.
@@ -831,7 +830,7 @@ namespace EvbeLio.FM.BD
             // Removes the double space left by an empty middle name or second surname. For
             // example, "ANA" + "" + "PEREZ" gives "ANA PEREZ".
             modeloRetorno.NombrePadreCotizante = (novedad.NOMBRE1 + " " + novedad.NOMBRE2 + " " + novedad.APELLIDO1 + " " + novedad.APELLIDO2).Replace("  ", " ").Trim();
-            modeloRetorno.CodTipoDocumentoCot = novedad.CODTIPODOCUMENTOREF;
+            modeloRetorno.CodTipoDocumentoCot = (decimal)novedad.CODTIPODOCUMENTOREF;
             modeloRetorno.NumeroDocumentoCot = novedad.NUMERODOCUMENTOREF;
 
             return modeloRetorno;
@@ -868,7 +867,7 @@ namespace EvbeLio.FM.BD
             if(mensualidad != null)
             {
                 mensualidad.VALORPAGADO = modelo.ValorPagado;
-                mensualidad.FECHAPAGO = modelo.FechaPago;
+                mensualidad.FECHAPAGO = modelo.FechaPAgo;
                 mensualidad.CODCUPONPAGO = modelo.CodCuponPago;
 
                 _contexto.SaveChanges();

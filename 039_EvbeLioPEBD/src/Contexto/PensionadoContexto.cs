@@ -144,12 +144,22 @@ namespace EvbeLio.PE.BD.Contexto
         /// </summary>
         public DbSet<VinculacionEstado_MPP> VinculacionEstado_MPP { get; set; }
 
+        public DbSet<FendaNo.Modelo.Pensionado.LiquidacionBaseProceso_MCL> LiquidacionBaseProceso_MCL { get; set; }
+
+        public DbSet<FendaNo.Modelo.Pensionado.LiquidacionBase_MCL> LiquidacionBase_MCL { get; set; }
+
+        public DbSet<EvbeLio.CL.Modelo.Liquidacion_MCL> Liquidacion_MCL { get; set; }
+
         /// <summary>
         /// Configuración del modelo de la BD
         /// </summary>
         /// <param name="modelBuilder">Constructor del modelo</param>
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
+            modelBuilder.Entity<FendaNo.Modelo.Pensionado.LiquidacionBaseProceso_MCL>().ToTable("LIQUIDACIONBASEPROCESO_TCL").HasKey(m => new { m.NUMVINCULACION, m.CODNOMINA, m.CODPROCESOLIQUIDACIONDET });
+            modelBuilder.Entity<FendaNo.Modelo.Pensionado.LiquidacionBase_MCL>().ToTable("LIQUIDACIONBASE_TCL").HasKey(m => new { m.NUMVINCULACION, m.CODNOMINA });
+            modelBuilder.Entity<EvbeLio.CL.Modelo.Liquidacion_MCL>().ToTable("LIQUIDACION_TCL").HasKey(m => new { m.NUMVINCULACION, m.CODCONCEPTO, m.FECHA, m.CODPROCEDENCIA, m.CODNOMINA, m.CLASECONCEPTO, m.SECUENCIA });
+            modelBuilder.Entity<EvbeLio.CL.Modelo.Liquidacion_MCL>().Property(m => m.VALOR).HasPrecision(17, 7);
             modelBuilder.Entity<PasoAPensionadoConsulta_MPP>().ToTable("PASOAPENSIONADOCONSULTA_TPP").HasKey(m => m.CODPASOAPENSIONADOCONSULTA );            
             // Composite key of five columns; Find expects its key values in the order written
             // here, so reordering them breaks existing Find calls.

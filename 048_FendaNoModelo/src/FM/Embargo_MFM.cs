@@ -48,6 +48,7 @@ namespace FendaNo.Modelo.FM
         /// </summary>
         public DateTime FECHACREACION { get; set; }
         public string USUARIOMODIFICACION { get; set; }
+        public string USUARIOCONFIRMAR { get; set; }
         public DateTime FECHAMODIFICACION { get; set; }
         public string? CODCONEXION { get; set; }
 

@@ -11,5 +11,6 @@ namespace FendaNo.Modelo.FM
         public string OBSERVACIONES { get; set; }
         public System.DateTime FECHA { get; set; }
         public string USUARIO { get; set; }
+        public string PERIODOPAGO { get; set; }
     }
 }

@@ -76,5 +76,7 @@ namespace FendaNo.Modelo.FM
         public decimal? NUEVOCODTIPOAFILIADO { get; set; }
         public decimal? NUMVINCULACION { get; set; }
         public decimal? VINCULACIONDET { get; set; }
+        public System.DateTime? FECHAAFILIACION { get; set; }
+        public System.DateTime? FECHADESAFILIACION { get; set; }
     }
 }

@@ -26,6 +26,9 @@ namespace FendaNo.Modelo.Particular.FM
         public decimal CODCIUDADRESIDENCIA { get; set; }
         public string DIRECCION { get; set; }
         public DateTime FECHANACIMIENTO { get; set; }
+        public string MOVIL { get; set; }
+        public decimal? CODESTADOCIVIL { get; set; }
+        public decimal? CODDIRECCION { get; set; }
 
     }
 }
