@@ -67,6 +67,29 @@ namespace EvbeLio.FM.BD
         }
 
         /// <summary>
+        /// Lists the rows of the given bank not yet in a schedule (no state), the ones that
+        /// AsignarCronogramaAPensionado can take.
+        /// </summary>
+        public List<FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M> CargarParaAsignarCronogramaAPensionado(string codNomina, decimal codProceso, decimal codBanco)
+        {
+            var result = from lbp in _pensionadoContexto.LiquidacionBaseProceso_MCL
+                         join lb in _pensionadoContexto.LiquidacionBase_MCL
+                         on new { lbp.NUMVINCULACION, lbp.CODNOMINA } equals new { lb.NUMVINCULACION, lb.CODNOMINA }
+                         where lbp.CODNOMINA == codNomina
+                         && lbp.CODPROCESO == codProceso
+                         && lb.CODBANCO == codBanco
+                         && lbp.ESTADOENCRONOGRAMA == null
+                         select new FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M()
+                         {
+                             NumVinculacion = lbp.NUMVINCULACION,
+                             CodNomina = lbp.CODNOMINA,
+                             CodProceso = lbp.CODPROCESO
+                         };
+
+            return result.ToList();
+        }
+
+        /// <summary>
         /// Lists only rows in state A for the given bank, so reported (R) payments are never
         /// offered for removal.
         /// </summary>

@@ -1,6 +1,5 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
@@ -13,6 +12,8 @@ using EvbeLio.PP.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using NovedadBD = EvbeLio.FM.BD.NovedadBD;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -59,7 +60,7 @@ namespace EvbeLio.FM.Proceso
                                     using (ValidarMultientidadPrc validarMultientidadPrc = new ValidarMultientidadPrc(_motor))
                                     {
                                         PP.Modelo.Entidad_MH entidad = validarMultientidadPrc.SeleccionarEntidad(novedad.CODENTIDAD);
-                                        PP.Modelo.Conexion_MH conexion = validarMultientidadPrc.SeleccionarConexion(entidad.CODCONEXION);
+                                        HG.Modelo.Conexion_MH conexion = validarMultientidadPrc.SeleccionarConexion(entidad.CODCONEXION);
                                         string usuario = conexion.USUARIOBD;
                                         string clave = conexion.CLAVEBD;
                                         clave = SeguridadBD.Desencriptar(clave, "<clave-desencriptado-bd>");

@@ -1,15 +1,7 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Enumeraciones;
-using EVROLIN.HG.Comun.Excepciones;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.Bases;
 using EVROLIN.HG.Proceso.ClienteHttp;
-using EVROLIN.HG.Proceso.Excepciones;
-using EVROLIN.HG.Proceso.Extensiones;
-using EVROLIN.HG.Proceso.Motor;
-using EVROLIN.HG.Proceso.Parametros;
-using EVROLIN.HG.Proceso.Utilidades;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;

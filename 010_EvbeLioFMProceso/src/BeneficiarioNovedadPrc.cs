@@ -13,7 +13,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using static EVROLIN.HG.Proceso.ClienteHttp.ClienteApiGALBEDEX;
 using EvbeLio.SS.Modelo;
-using static EVROLIN.HG.Proceso.ClienteHttp.ClienteMultiplataforma;
 using Newtonsoft.Json;
 
 namespace EvbeLio.FM.Proceso

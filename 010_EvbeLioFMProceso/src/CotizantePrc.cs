@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using EVROLIN.HG.Comun.Excepciones;
 using EVROLIN.HG.Proceso.ClienteHttp;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
@@ -18,12 +17,12 @@ namespace EvbeLio.FM.Proceso
     /// Handles contributor change requests: creation, step loading, validation, workflow advance
     /// and the optional HOSVITAL exchange.
     /// </summary>
-    public class CotizantePrc : HG.Proceso.BasePrc
+    public class CotizantePrc : EVROLIN.HG.Proceso.BasePrc
     {
         private CotizanteBD _cotizanteBD;
         private LogHosvitalDB _logHosvitalDB;
 
-        public CotizantePrc(HG.BD.Motor MotorBD):base(MotorBD)
+        public CotizantePrc(EVROLIN.HG.BD.Motor MotorBD):base(MotorBD)
         {
             _cotizanteBD = new CotizanteBD(base.Motor);
             _logHosvitalDB = new LogHosvitalDB(MotorBD);

@@ -48,7 +48,7 @@ namespace EvbeLio.FM.Proceso
                 // The local method is passed as the delegate, together with the HTTP verb,
                 // operation name and query string used when the action is routed to a remote
                 // environment.
-                return FMUtilPrc.EjecutarAccionMultiAmbiente<decimal, Modelo.Embargo_MFM>(
+                return FMUtilPrc.EjecutarAccionMultiAmbiente<decimal, FendaNo.Modelo.FM.Embargo_MFM>(
                     Motor, Seleccionar, codEmbargo, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Get, "FMEMB_Seleccionar",
                     $"codEmbargo={codEmbargo}");
                
@@ -83,7 +83,7 @@ namespace EvbeLio.FM.Proceso
         /// Selecciona el listado para el filtro de embargos
         /// </summary>
         /// <param name="filtro">Objeto con el filtro</param>
-        public System.Collections.Generic.List<Modelo.EmbargoFiltroItem> CargarFiltro(FendaNo.Modelo.FM.EmbargoFiltro filtro, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public System.Collections.Generic.List<Modelo.EmbargoFiltroItem> CargarFiltro(Modelo.EmbargoFiltro filtro, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (var embargoBD = new EvbeLio.FM.BD.EmbargoBD(motorGALBEDEX ?? Motor))
             {
@@ -95,7 +95,7 @@ namespace EvbeLio.FM.Proceso
 
         #region Crear
 
-        public decimal CrearEmbargoAPI(Modelo.Embargo_MFM embargo, Modelo.EmbargoEditar embargoEditar)
+        public decimal CrearEmbargoAPI(FendaNo.Modelo.FM.Embargo_MFM embargo, FendaNo.Modelo.FM.EmbargoEditar embargoEditar)
         {
             // Validation runs before the audit fields are stamped, so a rejected embargo leaves
             // the caller's object untouched.
@@ -105,12 +105,12 @@ namespace EvbeLio.FM.Proceso
             embargo.CODCONEXION = Motor.Certificado.Entidad;
             embargo.USUARIOCREACION = Motor.Certificado.Usuario;
             embargo.USUARIOMODIFICACION = Motor.Certificado.Usuario;
-            var modeloIn = new Modelo.EditarEmbargoIn_M() { Embargo = embargo, EmbargoEditar = embargoEditar };
-            return FMUtilPrc.EjecutarAccionMultiAmbiente<Modelo.EditarEmbargoIn_M, decimal>(
+            var modeloIn = new FendaNo.Modelo.FM.EditarEmbargoIn_M() { Embargo = embargo, EmbargoEditar = embargoEditar };
+            return FMUtilPrc.EjecutarAccionMultiAmbiente<FendaNo.Modelo.FM.EditarEmbargoIn_M, decimal>(
                 Motor, CrearEmbargo, modeloIn, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Post, "FMEMB_EditarEmbargo", $"");
         }
 
-        public decimal CrearEmbargo(Modelo.EditarEmbargoIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public decimal CrearEmbargo(FendaNo.Modelo.FM.EditarEmbargoIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (var embargobd = new EvbeLio.FM.BD.EmbargoBD(motorGALBEDEX ?? Motor))
             {
@@ -122,9 +122,9 @@ namespace EvbeLio.FM.Proceso
 
         #region Editar
 
-        public Modelo.EmbargoEditar CargarEmbargoAPI(decimal codEmbargo)
+        public FendaNo.Modelo.FM.EmbargoEditar CargarEmbargoAPI(decimal codEmbargo)
         {
-            var res = FMUtilPrc.EjecutarAccionMultiAmbiente<decimal, Modelo.EmbargoEditar>(
+            var res = FMUtilPrc.EjecutarAccionMultiAmbiente<decimal, FendaNo.Modelo.FM.EmbargoEditar>(
                 Motor, CargarEmbargo, codEmbargo, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Get, "FMEMB_CargarEmbargo",
                 $"codEmbargo={codEmbargo}");
             
@@ -158,12 +158,12 @@ namespace EvbeLio.FM.Proceso
             return res;
         }
 
-        public Modelo.EmbargoEditar CargarEmbargo(decimal codEmbargo, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public FendaNo.Modelo.FM.EmbargoEditar CargarEmbargo(decimal codEmbargo, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (var novbd = new NovPeriodicaPrc(motorGALBEDEX ?? Motor))
             using (var embargoBD = new EvbeLio.FM.BD.EmbargoBD(motorGALBEDEX ?? Motor))
             {
-                var res = new Modelo.EmbargoEditar();
+                var res = new FendaNo.Modelo.FM.EmbargoEditar();
                 res.Embargo = embargoBD.Seleccionar(codEmbargo);
                 res.NovedadLista = novbd.SeleccionarNovedadLista(codEmbargo, 2m);
                 res.Modo = "U";
@@ -187,18 +187,18 @@ namespace EvbeLio.FM.Proceso
 
         #region Editar 
 
-        public void EditarEmbargoAPI(Modelo.Embargo_MFM embargo, Modelo.EmbargoEditar embargoEditar)
+        public void EditarEmbargoAPI(FendaNo.Modelo.FM.Embargo_MFM embargo, FendaNo.Modelo.FM.EmbargoEditar embargoEditar)
         {
             ValidarEdicionEmbargo(embargo, embargoEditar);
             // USUARIOCREACION is not touched on edit, so the original creator is preserved.
             embargo.CODCONEXION = Motor.Certificado.Entidad;
             embargo.USUARIOMODIFICACION = Motor.Certificado.Usuario;
-            var modeloIn = new Modelo.EditarEmbargoIn_M() { Embargo = embargo, EmbargoEditar = embargoEditar };
-            FMUtilPrc.EjecutarAccionMultiAmbiente<Modelo.EditarEmbargoIn_M>(
+            var modeloIn = new FendaNo.Modelo.FM.EditarEmbargoIn_M() { Embargo = embargo, EmbargoEditar = embargoEditar };
+            FMUtilPrc.EjecutarAccionMultiAmbiente<FendaNo.Modelo.FM.EditarEmbargoIn_M>(
                 Motor, EditarEmbargo, modeloIn, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Post, "FMEMB_EditarEmbargo", $"");
         }
 
-        public void EditarEmbargo(Modelo.EditarEmbargoIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public void EditarEmbargo(FendaNo.Modelo.FM.EditarEmbargoIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         { 
             using (var embargobd = new EvbeLio.FM.BD.EmbargoBD(motorGALBEDEX ?? Motor))
             {
@@ -211,7 +211,7 @@ namespace EvbeLio.FM.Proceso
         /// The checks apply to the values received. A null FECHAEMBARGO or FECHAOFICIO passes, and
         /// only ESTADO "H" blocks the edit.
         /// </summary>
-        private void ValidarEdicionEmbargo(Modelo.Embargo_MFM embargo, Modelo.EmbargoEditar embargoEditar)
+        private void ValidarEdicionEmbargo(FendaNo.Modelo.FM.Embargo_MFM embargo, FendaNo.Modelo.FM.EmbargoEditar embargoEditar)
         {
             if (embargo.FECHAEMBARGO.HasValue && embargo.FECHAEMBARGO.Value > System.DateTime.Now)
                 throw new System.ApplicationException("La fecha del embargo no puede ser posterior a la fecha actual");
@@ -387,13 +387,13 @@ namespace EvbeLio.FM.Proceso
                 CodEmbargo = codEmbargo,
                 Consecutivo = consecutivo
             };
-            return FMUtilPrc.EjecutarAccionMultiAmbiente<Modelo.CargarDocumentoEmbargoObsIn_M, System.Collections.Generic.List<Modelo.DocumentoEmbargoObs_MFM>>(
+            return FMUtilPrc.EjecutarAccionMultiAmbiente<FendaNo.Modelo.FM.CargarDocumentoEmbargoObsIn_M, System.Collections.Generic.List<Modelo.DocumentoEmbargoObs_MFM>>(
                 Motor, SeleccionarDocumentoEmbargoObsLista, modeloIn, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Get,
                 "FMEMB_CargarDocObs",
                 $"codEmbargo={codEmbargo:#0}&consecutivo={consecutivo:#0}");
         }
 
-        public System.Collections.Generic.List<Modelo.DocumentoEmbargoObs_MFM> SeleccionarDocumentoEmbargoObsLista(Modelo.CargarDocumentoEmbargoObsIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public System.Collections.Generic.List<Modelo.DocumentoEmbargoObs_MFM> SeleccionarDocumentoEmbargoObsLista(FendaNo.Modelo.FM.CargarDocumentoEmbargoObsIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (var embargoBD = new BD.EmbargoBD(motorGALBEDEX ?? Motor))
             {
@@ -409,12 +409,12 @@ namespace EvbeLio.FM.Proceso
                 Consecutivo = consecutivo,
                 Observacion = observacion
             };
-            FMUtilPrc.EjecutarAccionMultiAmbiente<Modelo.InsertarDocumentoEmbargoObsIn_M>(
+            FMUtilPrc.EjecutarAccionMultiAmbiente<FendaNo.Modelo.FM.InsertarDocumentoEmbargoObsIn_M>(
                 Motor, InsertarDocumentoEmbargoObs, modeloIn, EVROLIN.HG.Proceso.ClienteHttp.MetodosHttpEnum.Post, "FMEMB_InsertarDocObs",
                 $"");
         }
 
-        public void InsertarDocumentoEmbargoObs(Modelo.InsertarDocumentoEmbargoObsIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
+        public void InsertarDocumentoEmbargoObs(FendaNo.Modelo.FM.InsertarDocumentoEmbargoObsIn_M modeloIn, EVROLIN.HG.BD.Motor motorGALBEDEX = null)
         {
             using (var embargoBD = new BD.EmbargoBD(motorGALBEDEX ?? Motor))
             {

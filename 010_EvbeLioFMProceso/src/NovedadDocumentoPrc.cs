@@ -11,6 +11,7 @@ using NovedadDocumento = FendaNo.Modelo.FM.NovedadDocumento;
 using NovedadDocumentoObs_MFM = FendaNo.Modelo.FM.NovedadDocumentoObs_MFM;
 using NovedadDocumentoObservaciones = FendaNo.Modelo.FM.NovedadDocumentoObservaciones;
 using NovedadDocumento_MFM = FendaNo.Modelo.FM.NovedadDocumento_MFM;
+using NovedadDocumentoObservacion = FendaNo.Modelo.FM.NovedadDocumentoObservacion;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -8,6 +8,8 @@ using System.Configuration;
 using System.Threading.Tasks;
 using NovedadObservacion_MFM = FendaNo.Modelo.FM.NovedadObservacion_MFM;
 using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
 using ClienteHttp = EVROLIN.HG.Proceso.ClienteHttp;
 
 namespace EvbeLio.FM.Proceso

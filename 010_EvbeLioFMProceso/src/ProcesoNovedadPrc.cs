@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.FM.Modelo;
@@ -13,6 +12,8 @@ using EvbeLio.PE.BD;
 using EvbeLio.HG.Modelo;
 using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
 using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -348,7 +349,7 @@ namespace EvbeLio.FM.Proceso
 
                 using (ConexionBD _consultasBD = new ConexionBD(motor))
                 {
-                    FM.Modelo.Conexion_MH _conexionGalbedex = _consultasBD.Seleccionar(codConexionGALBEDEX);
+                    HG.Modelo.Conexion_MH _conexionGalbedex = _consultasBD.Seleccionar(codConexionGALBEDEX);
                     if (_conexionGalbedex == null) throw new ApplicationException("No fue posible cargar la conexión del esquema de GALBEDEX");
 
                     string usuario = _conexionGalbedex.USUARIOBD;

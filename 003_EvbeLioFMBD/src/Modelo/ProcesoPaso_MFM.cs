@@ -8,5 +8,19 @@ namespace EvbeLio.FM.Modelo
         public decimal CODPROCESOPASO { get; set; }
 
         public string PROCESOPASO { get; set; }
+
+        public string DESCRIPCION { get; set; }
+
+        public decimal CODRESPONSABLE { get; set; }
+
+        public string ROL { get; set; }
+
+        public string USUARIO { get; set; }
+
+        public decimal CODTIPOPASO { get; set; }
+
+        public string URLPASO { get; set; }
+
+        public decimal ORDEN { get; set; }
     }
 }

@@ -12,6 +12,7 @@ namespace FendaNo.Modelo.FM
         public decimal CodTipoDocumento { get; set; }
         public string Observaciones { get; set; }
         public decimal? CodEntidad { get; set; }
+        public string PeriodoPago { get; set; }
     }
 
     public class NovedadDocumentoObservaciones
@@ -41,6 +42,7 @@ namespace FendaNo.Modelo.FM
         /// the two in sync.
         /// </summary>
         public string Observaciones { get; set; }
+        public string PeriodoPago { get; set; }
     }
 
     public class NovedadDocumentoObservacion
@@ -50,5 +52,6 @@ namespace FendaNo.Modelo.FM
         public string Observaciones { get; set; }
         public System.DateTime Fecha { get; set; }
         public string Usuario { get; set; }
+        public string PeriodoPago { get; set; }
     }
 }

@@ -1,0 +1,6 @@
+namespace EvbeLio.FM.Modelo
+{
+    public class NovedadViewModel
+    {
+    }
+}
