@@ -209,7 +209,7 @@ namespace EvbeLio.FM.Proceso
             }
             catch (Exception ex)
             {
-                ex.EventoCatch();
+                UtilHG.EventoCatch(ex);
                 _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EjecucionTerminadaConErrores, ex.ToString());
             }
             finally

@@ -52,6 +52,14 @@ namespace EVROLIN.HG.BD
         }
 
         /// <summary>
+        /// Constructor para crear un Certificado con los datos de conexión y la entidad, sin máquina ni IPs.
+        /// </summary>
+        public Certificado(string UsuarioBD, string ClaveBD, string ConexionBD, EnumProveedorBD ProveedorBD, EnumTipoBD TipoBD, string Entidad)
+            : this(UsuarioBD, ClaveBD, ConexionBD, ProveedorBD, TipoBD, Entidad, string.Empty, string.Empty, string.Empty)
+        {
+        }
+
+        /// <summary>
         /// Constructor para crear un Certificado con todos los datos
         /// </summary>
         public Certificado(string UsuarioBD, string ClaveBD, string ConexionBD, EnumProveedorBD ProveedorBD,
