@@ -1,0 +1,10 @@
+namespace EvbeLio.FM.Proceso
+{
+    /// <summary>
+    /// Process state codes that ProcesoEstadoPrc.EstadoSet writes ("E" is the error state its other callers pass).
+    /// </summary>
+    public static class EstadosProceso
+    {
+        public const string ConError = "E";
+    }
+}
