@@ -7,5 +7,9 @@ namespace EvbeLio.FM.Modelo
         /// </summary>
         EnProceso = 50, 
         Resuelto = 51,
+        /// <summary>
+        /// Code in no file; the next free number.
+        /// </summary>
+        Realizado = 52,
     }
 }

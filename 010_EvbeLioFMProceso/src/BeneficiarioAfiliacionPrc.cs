@@ -17,6 +17,8 @@ using System.Data;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using NovedadDocumento = FendaNo.Modelo.FM.NovedadDocumento;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -14,6 +14,10 @@ using System.Threading.Tasks;
 using static EVROLIN.HG.Proceso.ClienteHttp.ClienteApiGALBEDEX;
 using EvbeLio.SS.Modelo;
 using Newtonsoft.Json;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using NovedadDocumento = FendaNo.Modelo.FM.NovedadDocumento;
+using EnumEstadoPaso = EvbeLio.FM.Modelo.EnumEstadoPaso;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -275,6 +275,20 @@ namespace EvbeLio.FM.Proceso
         }
 
         /// <summary>
+        /// Name of the Colombian city with this code (CIUDADEXT of CIUDADCOLOMBIA_VPP); empty when no
+        /// such city exists.
+        /// </summary>
+        public string ValidarCiudadExt(string codCiudad)
+        {
+            System.Data.IDbConnection cn = Motor.CrearConnection();
+            using (System.Data.IDbCommand cm = Motor.CrearCommand(cn))
+            {
+                cm.CommandText = "SELECT CIUDADEXT FROM CIUDADCOLOMBIA_VPP WHERE CODCIUDAD = " + Motor.CrearParam(cm, "CodCiudad", Convert.ToDecimal(codCiudad));
+                return Convert.ToString(Motor.LeerEscalar(cm, string.Empty));
+            }
+        }
+
+        /// <summary>
         /// Returns dependants (types 2 and 3) that reference the affiliate, plus the affiliate's
         /// own row (types 1 and 4). Every row must have ESPROTECCIONLABORAL = 'S'. The code is
         /// compared as a quoted value.

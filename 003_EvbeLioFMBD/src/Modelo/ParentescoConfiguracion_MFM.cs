@@ -8,5 +8,11 @@ namespace EvbeLio.FM.Modelo
         public decimal CODPARENTESCOCONFIGURACION { get; set; }
 
         public decimal CODPARENTESCO { get; set; }
+
+        public string SEPUEDEREPETIR { get; set; }
+
+        public string VALIDAEDAD { get; set; }
+
+        public decimal? EDADMAXIMAENMESES { get; set; }
     }
 }

@@ -10,5 +10,15 @@ namespace EvbeLio.PP.Modelo
         public string NUMDOC { get; set; }
         public decimal CODPARENTESCO { get; set; }
         public string BENEFICIOSPREPAGADA { get; set; }
+        public decimal CODTIPODOCUMENTO { get; set; }
+        public string NOMBRE1 { get; set; }
+        public string NOMBRE2 { get; set; }
+        public string APELLIDO1 { get; set; }
+        public string APELLIDO2 { get; set; }
+        public System.DateTime FECHANACIMIENTO { get; set; }
+        public string GRUPOSANGUINEO { get; set; }
+        public string EMAIL { get; set; }
+        public string TELEFONO { get; set; }
+        public decimal CODCIUDADRESIDENCIA { get; set; }
     }
 }
