@@ -15,6 +15,7 @@ using MensualidadPago_MFM = FendaNo.Modelo.FM.MensualidadPago_MFM;
 using NovPeriodica_MCL = EvbeLio.CL.Modelo.NovPeriodica_MCL;
 using NovedadPadreCotizante_MFM = FendaNo.Modelo.FM.NovedadPadreCotizante_MFM;
 using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ZonaCiudad_MH = FendaNo.Modelo.FM.ZonaCiudad_MH;
 using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
 using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 using UsuarioAsignado = FendaNo.Modelo.FM.UsuarioAsignado;
@@ -874,6 +875,86 @@ namespace EvbeLio.FM.BD
             }
 
         }
+        /// <summary>
+        /// Monthly payments registered for a parent cotizante's document, newest first, with the
+        /// payment means, entity, state and the cotizante's name.
+        /// </summary>
+        public List<FiltroHistorialItem> ConsultaHistorialPadreCotizante(string numDoc)
+        {
+            var lista = from m in _contexto.MensualidadPago_MFM
+                        join n in _contexto.Novedad_MFM on m.CODNOVEDAD equals n.CODNOVEDAD
+                        join mp in _contexto.MedioPago_MFM on m.CODMEDIOPAGO equals mp.CODMEDIOPAGO
+                        join e in _contexto.Entidad_MH on m.CODENTIDAD equals e.CODENTIDAD
+                        join td in _contexto.TipoDocumento_MPP on m.CODTIPODOCUMENTOPADRECOT equals td.CODTIPODOCUMENTO
+                        join ep in _contexto.EstadoPago_MFM on m.CODESTADOPAGO equals ep.CODESTADOPAGO into estados
+                        from ep in estados.DefaultIfEmpty()
+                        where m.NUMERODOCUMENTOPADRECOT == numDoc
+                        orderby m.CONSECUTIVO descending
+                        select new FiltroHistorialItem
+                        {
+                            Consecutivo = m.CONSECUTIVO,
+                            MedioPago = mp.MEDIOPAGO,
+                            CodTipoDocCot = m.CODTIPODOCUMENTOCOT,
+                            NumeroDocCot = m.NUMERODOCUMENTOCOT,
+                            CodTipoDocPadreCot = m.CODTIPODOCUMENTOPADRECOT,
+                            NumeroDocPadreCot = m.NUMERODOCUMENTOPADRECOT,
+                            Nombre1PadreCot = n.NOMBRE1,
+                            Nombre2PadreCot = n.NOMBRE2,
+                            Apellido1PadreCot = n.APELLIDO1,
+                            Apellido2PadreCot = n.APELLIDO2,
+                            NombreCompletoPC = m.NOMBREPADRECOTIZANTE,
+                            CodCuponPago = m.CODCUPONPAGO,
+                            FechaPago = m.FECHAPAGO,
+                            Valor = m.VALORPAGADO,
+                            CodEntidad = m.CODENTIDAD,
+                            Entidad = e.ENTIDAD,
+                            PeriodoPago = m.PERIODOPAGO,
+                            TipoDocPC = td.TIPODOCUMENTO,
+                            TipoPago = mp.MEDIOPAGO,
+                            CodNovedad = m.CODNOVEDAD,
+                            CodEstado = m.CODESTADOPAGO,
+                            Estado = ep.ESTADOPAGO
+                        };
+
+            return lista.ToList();
+        }
+
+        /// <summary>
+        /// One registered monthly payment (document, request and period, with the payment means
+        /// named tipoPago as the history shows it), or null when there is none.
+        /// </summary>
+        public MensualidadPago_M CargarInformacionPago(string numDoc, decimal codNovedad, string tipoPago, string periodoPago)
+        {
+            var pago = (from m in _contexto.MensualidadPago_MFM
+                        join mp in _contexto.MedioPago_MFM on m.CODMEDIOPAGO equals mp.CODMEDIOPAGO
+                        join e in _contexto.Entidad_MH on m.CODENTIDAD equals e.CODENTIDAD
+                        where m.NUMERODOCUMENTOPADRECOT == numDoc && m.CODNOVEDAD == codNovedad
+                        && m.PERIODOPAGO == periodoPago && mp.MEDIOPAGO == tipoPago
+                        select new { m, e.ENTIDAD }).FirstOrDefault();
+
+            if (pago == null) return null;
+
+            return new MensualidadPago_M
+            {
+                CodNovedad = pago.m.CODNOVEDAD,
+                CodEmpleado = pago.m.CODEMPLEADO,
+                CodEntidad = pago.m.CODENTIDAD,
+                Entidad = pago.ENTIDAD,
+                Consecutivo = pago.m.CONSECUTIVO,
+                PeriodoPago = pago.m.PERIODOPAGO,
+                CodMedioPago = pago.m.CODMEDIOPAGO,
+                CodTipoDocumentoCot = pago.m.CODTIPODOCUMENTOCOT,
+                NumeroDocumentoCot = pago.m.NUMERODOCUMENTOCOT,
+                CodTipoDocumentoPadreCot = pago.m.CODTIPODOCUMENTOPADRECOT,
+                NumeroDocumentoPadreCot = pago.m.NUMERODOCUMENTOPADRECOT,
+                CodCuponPago = pago.m.CODCUPONPAGO,
+                FechaPAgo = pago.m.FECHAPAGO,
+                ValorPagado = pago.m.VALORPAGADO,
+                NombrePadreCotizante = pago.m.NOMBREPADRECOTIZANTE,
+                CodEstadoPago = pago.m.CODESTADOPAGO
+            };
+        }
+
         public decimal ConsultarMensualidadPago(decimal codNovedad, string periodoPago)
         {
             var consulta = _contexto.MensualidadPago_MFM.Where(x=> x.CODNOVEDAD == codNovedad && x.PERIODOPAGO == periodoPago).ToList();

@@ -22,6 +22,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using static System.Net.Mime.MediaTypeNames;
 using MensualidadPago_M = FendaNo.Modelo.FM.MensualidadPago_M;
+using MensualidadPago_MFM = FendaNo.Modelo.FM.MensualidadPago_MFM;
 using NovedadPadreCotizante_MFM = FendaNo.Modelo.FM.NovedadPadreCotizante_MFM;
 using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
 using PadreCotizanteViewModel = FendaNo.Modelo.FM.PadreCotizanteViewModel;
@@ -917,7 +918,7 @@ namespace EvbeLio.FM.Proceso
                     }
                 }
                 //Because: El Módulo de Cambio de Tipo Afiliado de Cotizante PC a Beneficiario se puede realizar solo si el padre cotizante no tiene Tipo de Novedad >2- Reintegro por Pago UPC, Traslado PC aceptado o Cambio Tipo Afiliado Beneficiario a PC. Para un cotizante PC tener mas de uno de estos Tipos de Novedad, se debe enviar un mensaje de error diciendo que el Señor Docente si desea cambiar de Tipo Afiliado de Padre Cotizante a Padre Beneficiario, debe considerare que no debe tener ningún tipo de afiliado diferentes de Padres en Estado Activo y tener en cuenta estas dos opciones: Realizar una Novedad de Reintegro del Padre Cotizante, pagando una cuota de UPC. Realizar el Retiro de los Beneficiarios en Estado Activo y así poder Cambiar de Tipo Afiliado de padre Cotizante a Padre Beneficiario para no pagar una cuota de UPC.
-                if (codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.ReintegroPC && nuevoCodTipoAfiliado !=null && nuevoCodTipoAfiliado != (decimal)Modelo.EnumTipoAfiliado.PadreCotizante)
+                if (codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.ReintegroPC && nuevoCodTipoAfiliado !=null && nuevoCodTipoAfiliado != (decimal)Modelo.EnumFMTipoAfiliado.PadreCotizante)
                 {
                     var afiliadosPadre = afiliadoPrc.CargarAfiliadosActivos(codEmpleado);
                     // Switching a reintegro to a type other than PadreCotizante is allowed only
@@ -955,7 +956,7 @@ namespace EvbeLio.FM.Proceso
                 // the rest, lack of capacity is waived only when direct payment is authorised.
                 if (padreCotizante.CODTIPONOVEDAD != (decimal)Modelo.EnumTipoNovedad.ReactivacionPC
                     && padreCotizante.CODTIPONOVEDAD != (decimal)Modelo.EnumTipoNovedad.ReintegroPC
-                    && padreCotizante.NUEVOCODTIPOAFILIADO != (decimal)Modelo.EnumTipoAfiliado.Beneficiario)
+                    && padreCotizante.NUEVOCODTIPOAFILIADO != (decimal)Modelo.EnumFMTipoAfiliado.Beneficiario)
                 {
                     if (!valoresXCiudad.TieneCapacidadEndeudamiento.TieneCapacidad && !padreCotizante.AUTORIZAPAGODIRECTO)
                         return new RespuestaPadreCotizante_M { EsValido = 0, Mensaje = "No cuenta con capacidad de endeudamiento, debe realizar pago directamente." };
@@ -1460,14 +1461,14 @@ namespace EvbeLio.FM.Proceso
             var mensualidad = new MensualidadPago_MFM
             {
                 CODCUPONPAGO = modelo.CodCuponPago,
-                CODEMPLEADO = modelo.CodEmpleado.Value,
+                CODEMPLEADO = modelo.CodEmpleado,
                 CODENTIDAD = modelo.CodEntidad,
                 CODMEDIOPAGO = modelo.CodMedioPago,
                 CODNOVEDAD = modelo.CodNovedad,
                 CODTIPODOCUMENTOCOT = modelo.CodTipoDocumentoCot,
                 CODTIPODOCUMENTOPADRECOT = modelo.CodTipoDocumentoPadreCot,
                 CONSECUTIVO = _padreCotizanteBD.ObtenerConsecutivoMensualidad(modelo.NumeroDocumentoPadreCot),
-                FECHAPAGO = modelo.FechaPago,
+                FECHAPAGO = modelo.FechaPAgo,
                 NOMBREPADRECOTIZANTE = modelo.NombrePadreCotizante,
                 NUMERODOCUMENTOCOT = modelo.CodEmpleado.ToString(),
                 NUMERODOCUMENTOPADRECOT = modelo.NumeroDocumentoPadreCot,

@@ -16,6 +16,7 @@ using MotivoRetiroPC_MFM = FendaNo.Modelo.FM.MotivoRetiroPC_MFM;
 using NovPeriodica_MCL = EvbeLio.CL.Modelo.NovPeriodica_MCL;
 using NovedadPadreCotizante_MFM = FendaNo.Modelo.FM.NovedadPadreCotizante_MFM;
 using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ZonaCiudad_MH = FendaNo.Modelo.FM.ZonaCiudad_MH;
 using ProcesoAccion_MFM = FendaNo.Modelo.Particular.FM.ProcesoAccion_MFM;
 using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;

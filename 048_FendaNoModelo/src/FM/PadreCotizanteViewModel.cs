@@ -30,5 +30,73 @@ namespace FendaNo.Modelo.FM
         public string NOMBRECOMPLETO { get { return Novedad.NOMBRE1 + " " + Novedad.NOMBRE2 + " " + Novedad.APELLIDO1 + " " + Novedad.APELLIDO2; } }
         public string NOMBRENUEVOCOTIZANTE { get; set; }
         public DocumentoViewModel DOCUMENTO { get; set; } = new DocumentoViewModel();
+        /// <summary>
+        /// The request's own fields, flat, as the EvbeLio parent-cotizante process (010) reads and fills them.
+        /// </summary>
+        public string APELLIDO1 { get; set; }
+        public string APELLIDO2 { get; set; }
+        public bool AUTORIZADESCUENTONOMINA { get; set; }
+        public string AUTORIZADESCUENTONOMINATEXTO { get; set; }
+        public bool AUTORIZANOTIFICACION { get; set; }
+        public string AUTORIZANOTIFICACIONTEXTO { get; set; }
+        public bool AUTORIZAPAGODIRECTO { get; set; }
+        public string AUTORIZAPAGODIRECTOTEXTO { get; set; }
+        public bool AUTORIZAVALORUPC { get; set; }
+        public string AUTORIZAVALORUPCTEXTO { get; set; }
+        public bool CAMBIODOCUMENTO { get; set; }
+        public decimal CODCIUDADNACIMIENTO { get; set; }
+        public decimal CODCIUDADRESIDENCIA { get; set; }
+        public decimal CODEMPLEADO { get; set; }
+        public decimal CODESTADONOVEDAD { get; set; }
+        public decimal CODGRADODISCAPACIDAD { get; set; }
+        public decimal? CODMOTIVODEVOLUCION { get; set; }
+        public decimal? CODMOTIVORECHAZO { get; set; }
+        public decimal? CODMOTIVORETIRO { get; set; }
+        public decimal CODNOVEDAD { get; set; }
+        public decimal CODPARENTESCO { get; set; }
+        public decimal CODPROCESONOVEDAD { get; set; }
+        public string CODSEXO { get; set; }
+        public decimal? CODTERCERO { get; set; }
+        public decimal? CODTIPOAFILIADO { get; set; }
+        public decimal CODTIPODISCAPACIDAD { get; set; }
+        public decimal? CODTIPOFALLO { get; set; }
+        public decimal CODTIPONOVEDAD { get; set; }
+        public string CODZONA { get; set; }
+        public bool DECLAROINFORMACION { get; set; }
+        public string DECLAROINFORMACIONTEXTO { get; set; }
+        public string DIRECCIONCOMPLETA { get; set; }
+        public string EMAIL { get; set; }
+        public string ESCERTIFICADODISCAPACIDADTEXTO { get; set; }
+        public bool ESEDITAR { get; set; }
+        public decimal ESTADOCIVIL { get; set; }
+        public string FALLOJUDICIAL { get; set; }
+        public System.DateTime? FECHAEFECTIVARETIRO { get; set; }
+        public System.DateTime? FECHAFALLO { get; set; }
+        public System.DateTime? FECHAFINAL { get; set; }
+        public System.DateTime? FECHAINICIAL { get; set; }
+        public System.DateTime FECHANACIMIENTO { get; set; }
+        public string GRUPOSANGUINEO { get; set; }
+        public bool HABILITARRESPUESTA { get; set; }
+        public string INFORMACIONCAPACIDADTEXTO { get; set; }
+        public string INFORMACIONUPCTEXTO { get; set; }
+        public string MENSAJERETIROANTICIPADO { get; set; }
+        public bool MOSTRARDATOS { get; set; }
+        public string MOTIVODEVOLUCION { get; set; }
+        public string MOTIVORECHAZO { get; set; }
+        public string NOMBRE1 { get; set; }
+        public string NOMBRE2 { get; set; }
+        public decimal? NUEVOCODTIPOAFILIADO { get; set; }
+        public string NUEVONUMERODOCUMENTO { get; set; }
+        public decimal? NUEVOTIPODOCUMENTO { get; set; }
+        public string NUMERODOCUMENTO { get; set; }
+        public string NUMEROFALLO { get; set; }
+        public string TELEFONO { get; set; }
+        public string TELEFONOCELULAR { get; set; }
+        public decimal TIPODOCUMENTO { get; set; }
+        public string TXTMOTIVODEVOLUCION { get; set; }
+        public string TXTMOTIVORECHAZO { get; set; }
+        public decimal VALORUPC { get; set; }
+        public string VERIFICAEMAIL { get; set; }
+        public string VERIFICATELEFONOCELULAR { get; set; }
     }
 }
