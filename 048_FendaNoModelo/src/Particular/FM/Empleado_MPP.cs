@@ -30,6 +30,8 @@ namespace FendaNo.Modelo.Particular.FM
         public decimal? CODDIRECCION { get; set; }
         public DateTime? FECHACAMBIO { get; set; }
         public string ACTUALIZARDATOS { get; set; }
+        public string MOVIL { get; set; }
+        public decimal? CODESTADOCIVIL { get; set; }
 
     }
 }
