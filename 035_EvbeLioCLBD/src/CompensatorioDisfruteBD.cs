@@ -96,7 +96,7 @@ namespace EvbeLio.CL.BD
 			// On MySQL inside an active transaction the read is skipped, so
 			// TablaCompensatorioDisfrute keeps whatever it held before, and the audit snapshot
 			// taken from it reflects those earlier contents.
-			if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.MySQL || (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.MySQL && !Motor.TransaccionActiva))			{
+			if (Motor.Certificado.ProveedorBD != EVROLIN.HG.BD.EnumProveedorBD.MySql || (Motor.Certificado.ProveedorBD == EVROLIN.HG.BD.EnumProveedorBD.MySql && !Motor.TransaccionActiva))			{
 				Motor.ValorParam(dcSel, "NumVinculacion", NumVinculacion);
 				Motor.ValorParam(dcSel, "Secuencia", Secuencia);
 				Motor.CargarDatos(TablaCompensatorioDisfrute, dcSel);

@@ -142,7 +142,7 @@ namespace EvbeLio.CL.BD
         /// </summary>
         public void Seleccionar(string CodCosteoProceso, bool auditoriaConsulta)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.MYSQL || (Motor.Certificado.ProveedorBD == EnumProveedorBD.MYSQL && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.MySql || (Motor.Certificado.ProveedorBD == EnumProveedorBD.MySql && !Motor.TransaccionActiva))
             {
                 Motor.ValorParam(dcSel, "CodCosteoProceso", CodCosteoProceso);
                 Motor.CargarDatos(dsCosteoProceso, daDatos, "CosteoProceso_TCL");

@@ -9,6 +9,8 @@ namespace EVROLIN.HG.BD
         Oledb = 2,
         OracleClient = 3,
         Firebird = 4,
-        Postgres = 5
+        Postgres = 5,
+        MySql = 6,
+        SQLite = 7
     }
 } 
