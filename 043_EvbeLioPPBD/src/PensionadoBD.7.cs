@@ -14,6 +14,8 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection.Emit;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Vinculacion_MPP = FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP;
 
 namespace EvbeLio.PP.BD
 {
