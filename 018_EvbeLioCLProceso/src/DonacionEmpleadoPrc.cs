@@ -142,7 +142,7 @@ namespace EvbeLio.CL.Proceso
                 dtLiquidacion = ObtenerFechaLiquidacionNovOcasional(prcNovOcasional, dNumVinculacion, dVinculacionDet, sCodConcepto, dtOcurrencia);
 
                 // A hand-typed value stores 0 days, otherwise dDiasSalario is stored.
-                prcNovOcasional.Insertar(dNumVinculacion, sCodConcepto, "VN", dtLiquidacion, dtOcurrencia, "R", dValor, 13, bEsValorIngresadoManualmente ? 0 : dDiasSalario, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, "ND", sObs, DBNull.Value, enumNovedadTipo.HumanoEL_Donación, "", "", "");
+                prcNovOcasional.Insertar(dNumVinculacion, sCodConcepto, "VN", dtLiquidacion, dtOcurrencia, "R", dValor, 13, bEsValorIngresadoManualmente ? 0 : dDiasSalario, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, "ND", sObs, DBNull.Value, enumNovedadTipo.Donacion, "", "", "");
             }
 
             // The second action, with ACCION "N", switches off the donation message for this
@@ -197,7 +197,7 @@ namespace EvbeLio.CL.Proceso
                     DateTime dtFechaLiqFinalDisponible;
 
                     // The out parameter receives the date that the free-date search starts from.
-                    prcNovOcasional.ValidarCronograma("R", dNumVinculacion, dtFechaLiq, out dtFechaLiqFinalDisponible, enumNovedadTipo.HumanoEL_Donación);
+                    prcNovOcasional.ValidarCronograma("R", dNumVinculacion, dtFechaLiq, out dtFechaLiqFinalDisponible, enumNovedadTipo.Donacion);
                     dtFechaLiqFinalDisponible = ObtenerSiguienteFechaLiqDisponible(bdNovOcasional, dNumVinculacion, sCodConcepto, dtFechaLiqFinalDisponible);
 
                     // A date still inside the current period is kept only if a type 10 schedule

@@ -7,6 +7,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EvbeLio.PP.BD;
 using EvbeLio.CL.BD;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 
 namespace EvbeLio.CL.Proceso
 {

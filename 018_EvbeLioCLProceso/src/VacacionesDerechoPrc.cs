@@ -7,6 +7,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.CL.BD;
 using EvbeLio.PP.BD;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 
 #endregion
 

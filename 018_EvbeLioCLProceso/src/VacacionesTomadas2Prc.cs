@@ -7,6 +7,7 @@ using EvbeLio.PP.BD;
 using EvbeLio.CL.Modelo;
 using EvbeLio.EO.Proceso;
 using EVROLIN.HG.Comun;
+using EnumSigno = EvbeLio.CL.BD.EnumSigno;
 
 namespace EvbeLio.CL.Proceso
 {

@@ -7,6 +7,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 
 namespace EvbeLio.CL.Proceso

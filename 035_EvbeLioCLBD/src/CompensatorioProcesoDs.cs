@@ -50,7 +50,7 @@ namespace EvbeLio.CL.BD
                 this.TableName = "CompensatorioDerecho";
                 this.columnaNumVinculacion = new DataColumn("NumVinculacion", typeof(decimal));
                 this.Columns.Add(this.columnaNumVinculacion);
-                this.columnaLimiteHoras = new DataColumn("LimiteHoras", typeof(string));
+                this.columnaLimiteHoras = new DataColumn("LimiteHoras", typeof(decimal));
                 this.Columns.Add(this.columnaLimiteHoras);
             }
 
@@ -119,9 +119,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.NumVinculacionColumn] = value; }
             }
 
-            public string LimiteHoras
+            public decimal LimiteHoras
             {
-                get { return (string)this[this.tabla.LimiteHorasColumn]; }
+                get { return (decimal)this[this.tabla.LimiteHorasColumn]; }
                 set { this[this.tabla.LimiteHorasColumn] = value; }
             }
 

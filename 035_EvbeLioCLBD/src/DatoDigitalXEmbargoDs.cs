@@ -33,6 +33,7 @@ namespace EvbeLio.CL.BD
             private DataColumn columnaARCHIVO;
             private DataColumn columnaKBYTES;
             private DataColumn columnaFORMATO;
+            private DataColumn columnaFECHACREACION;
 
             public DATODIGITALXEMBARGO_TCLDataTable()
             {
@@ -45,12 +46,14 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaNUMEMBARGO);
                 this.columnaNOMBRE = new DataColumn("NOMBRE", typeof(string));
                 this.Columns.Add(this.columnaNOMBRE);
-                this.columnaARCHIVO = new DataColumn("ARCHIVO", typeof(string));
+                this.columnaARCHIVO = new DataColumn("ARCHIVO", typeof(byte[]));
                 this.Columns.Add(this.columnaARCHIVO);
                 this.columnaKBYTES = new DataColumn("KBYTES", typeof(decimal));
                 this.Columns.Add(this.columnaKBYTES);
                 this.columnaFORMATO = new DataColumn("FORMATO", typeof(string));
                 this.Columns.Add(this.columnaFORMATO);
+                this.columnaFECHACREACION = new DataColumn("FECHACREACION", typeof(DateTime));
+                this.Columns.Add(this.columnaFECHACREACION);
             }
 
             protected DATODIGITALXEMBARGO_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -92,6 +95,11 @@ namespace EvbeLio.CL.BD
                 get { return this.columnaFORMATO; }
             }
 
+            public DataColumn FECHACREACIONColumn
+            {
+                get { return this.columnaFECHACREACION; }
+            }
+
             public int Count
             {
                 get { return this.Rows.Count; }
@@ -110,6 +118,14 @@ namespace EvbeLio.CL.BD
             public void AddDATODIGITALXEMBARGO_TCLRow(DATODIGITALXEMBARGO_TCLRow row)
             {
                 this.Rows.Add(row);
+            }
+
+            public DATODIGITALXEMBARGO_TCLRow AddDATODIGITALXEMBARGO_TCLRow(decimal CODDATODIGITALXEMBARGO, decimal NUMVINCULACION, decimal NUMEMBARGO, string NOMBRE, byte[] ARCHIVO, decimal KBYTES, string FORMATO, DateTime FECHACREACION)
+            {
+                DATODIGITALXEMBARGO_TCLRow row = (DATODIGITALXEMBARGO_TCLRow)this.NewRow();
+                row.ItemArray = new object[] { CODDATODIGITALXEMBARGO, NUMVINCULACION, NUMEMBARGO, NOMBRE, ARCHIVO, KBYTES, FORMATO, FECHACREACION };
+                this.Rows.Add(row);
+                return row;
             }
 
             protected override DataTable CreateInstance()
@@ -161,9 +177,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.NOMBREColumn] = value; }
             }
 
-            public string ARCHIVO
+            public byte[] ARCHIVO
             {
-                get { return (string)this[this.tabla.ARCHIVOColumn]; }
+                get { return (byte[])this[this.tabla.ARCHIVOColumn]; }
                 set { this[this.tabla.ARCHIVOColumn] = value; }
             }
 

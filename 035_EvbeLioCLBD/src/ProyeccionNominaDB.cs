@@ -791,6 +791,138 @@ namespace EvbeLio.CL.BD
                     SUCURSAL = x.SUCURSAL
                 }).ToList();
         }
+            /// <summary>
+        /// Cargos (cargo empresa y grado) de la planta actual: detalles vigentes (TIPOREG 2) de vinculaciones activas sin retiro
+        /// o con retiro futuro, con el cargo del encargo cuando lo hay (como SeleccionarConteoPlantaActual).
+        /// </summary>
+        private IQueryable<FendaNo.Modelo.Pensionado.VinculacionDet_MPP> PlantaActual()
+        {
+            return from vd in BDContexto.VinculacionDet_MPP
+                   join v in BDContexto.vinculacion_MPP on new { vd.NUMVINCULACION, vd.CODEMPLEADO } equals new { v.NUMVINCULACION, v.CODEMPLEADO }
+                   where (v.RETIROFECHA == null || v.RETIROFECHA > DateTime.Now) &&
+                         vd.TIPOREG == 2 &&
+                         v.CODVINCULACIONESTADO == 1
+                   select vd;
+        }
+
+        /// <summary>
+        /// Valores vigentes a FechaIni de cada par cargo empresa y grado de la planta dada, sin repetidos.
+        /// </summary>
+        private List<CargoE> CargosPlanta(IQueryable<FendaNo.Modelo.Pensionado.VinculacionDet_MPP> Planta, DateTime FechaIni)
+        {
+            var Pares = Planta.Select(vd => new
+            {
+                CODCARGOEMPRESA = vd.CODENCARGO != null ? vd.CODENCARGO : vd.CODCARGOEMPRESA,
+                GRADO = vd.CODENCARGO != null ? vd.GRADOENCARGO : vd.GRADO
+            }).Distinct().ToList();
+            List<CargoE> Cargos = new List<CargoE>();
+            foreach (var Par in Pares)
+                Cargos.AddRange(SeleccionarCargosProyeccion(Par.CODCARGOEMPRESA, Par.GRADO, FechaIni));
+            return Cargos;
+        }
+
+        /// <summary>
+        /// Cargos de la planta actual con sus valores vigentes a la fecha de corte.
+        /// </summary>
+        public List<CargoE> SeleccionarCargosActivos(DateTime FechaIni)
+        {
+            return CargosPlanta(PlantaActual(), FechaIni);
+        }
+
+        /// <summary>
+        /// Todos los cargos empresa, con o sin planta, con los valores de cada grado vigentes a la fecha de corte.
+        /// </summary>
+        public List<CargoE> SeleccionarCargosActivosAll(DateTime FechaIni)
+        {
+            return (from ce in BDContexto.CargoEmpresaProyeccion_MPP.AsNoTracking()
+                    join cv in BDContexto.CargoValor_MPP.AsNoTracking() on ce.CODCARGO equals cv.CODCARGO
+                    where cv.FECHAINI <= FechaIni && (cv.FECHAFIN == null || cv.FECHAFIN >= FechaIni)
+                    select new { ce.CODCARGOEMPRESA, cv })
+                    .ToList()
+                    .Select(x => NuevoCargo(x.CODCARGOEMPRESA, x.cv))
+                    .ToList();
+        }
+
+        /// <summary>
+        /// Cargos de la planta actual de un esquema.
+        /// </summary>
+        public List<CargoE> SeleccionarCargosActivosEsquema(DateTime FechaIni, decimal CodEsquema)
+        {
+            return CargosPlanta(PlantaActual().Where(vd => vd.CODESQUEMA == CodEsquema), FechaIni);
+        }
+
+        /// <summary>
+        /// Cargos de la planta actual del centro de costo del proceso (CodCentroCosto).
+        /// </summary>
+        public List<CargoE> SeleccionarCargosActivosCentroCosto(DateTime FechaIni, ProyeccionNominaProceso Modelo)
+        {
+            string CodCentroCosto = Modelo.CodCentroCosto;
+            return CargosPlanta(PlantaActual().Where(vd => vd.CODCENTROCOSTO == CodCentroCosto), FechaIni);
+        }
+
+        /// <summary>
+        /// Cargos de la planta actual de una sucursal.
+        /// </summary>
+        public List<CargoE> SeleccionarCargosActivoSucursal(DateTime FechaIni, decimal? CodSucursal)
+        {
+            return CargosPlanta(PlantaActual().Where(vd => vd.CODSUCURSAL == CodSucursal), FechaIni);
+        }
+
+        /// <summary>
+        /// Valores vigentes a FechaIni de un cargo empresa; con Grado vacio, los de todos sus grados.
+        /// </summary>
+        public List<CargoE> SeleccionarCargosProyeccion(string CodCargoEmpresa, string Grado, DateTime FechaIni)
+        {
+            bool TodosGrados = string.IsNullOrEmpty(Grado);
+            return (from ce in BDContexto.CargoEmpresaProyeccion_MPP.AsNoTracking()
+                    join cv in BDContexto.CargoValor_MPP.AsNoTracking() on ce.CODCARGO equals cv.CODCARGO
+                    where ce.CODCARGOEMPRESA == CodCargoEmpresa &&
+                          (TodosGrados || cv.GRADO == Grado) &&
+                          cv.FECHAINI <= FechaIni && (cv.FECHAFIN == null || cv.FECHAFIN >= FechaIni)
+                    select new { ce.CODCARGOEMPRESA, cv })
+                    .ToList()
+                    .Select(x => NuevoCargo(x.CODCARGOEMPRESA, x.cv))
+                    .ToList();
+        }
+
+        private static CargoE NuevoCargo(string CodCargoEmpresa, CargoValor_MPP Valor)
+        {
+            return new CargoE
+            {
+                CODCARGO = Valor.CODCARGO,
+                CODCARGOEMPRESA = CodCargoEmpresa,
+                FECHAINI = Valor.FECHAINI,
+                FECHAFIN = Valor.FECHAFIN,
+                BASICO = Valor.BASICO,
+                BASICOANT = Valor.BASICOANT,
+                GRADO = Valor.GRADO,
+                CODESQUEMA = Valor.CODESQUEMA,
+                PORCENTAJESGP = Valor.PORCENTAJESGP,
+                PORCENTAJERP = Valor.PORCENTAJERP
+            };
+        }
+
+        /// <summary>
+        /// Arbol de seleccion: cada cargo empresa con los grados que tienen valor vigente a la fecha (hoy si no se da),
+        /// con el nombre del cargo y la descripcion del grado.
+        /// </summary>
+        public async System.Threading.Tasks.Task<List<TreeNode>> SeleccionarCargosProyeccionArbol(DateTime Fechaini = default)
+        {
+            DateTime Fecha = Fechaini == default(DateTime) ? DateTime.Today : Fechaini;
+            var Nodos = await (from ce in BDContexto.CargoEmpresaProyeccion_MPP.AsNoTracking()
+                               join cv in BDContexto.CargoValor_MPP.AsNoTracking() on ce.CODCARGO equals cv.CODCARGO
+                               join g in BDContexto.Grado_MPP.AsNoTracking() on cv.GRADO equals g.CODGRADO into grados
+                               from g in grados.DefaultIfEmpty()
+                               where cv.FECHAINI <= Fecha && (cv.FECHAFIN == null || cv.FECHAFIN >= Fecha)
+                               select new TreeNode
+                               {
+                                   CODCARGOEMPRESA = ce.CODCARGOEMPRESA,
+                                   CARGOEMPRESA = ce.CARGOEMPRESA,
+                                   GRADO = cv.GRADO,
+                                   GRADODESCRIPCION = g == null ? cv.GRADO : g.GRADO
+                               }).Distinct().OrderBy(n => n.CARGOEMPRESA).ThenBy(n => n.GRADO).ToListAsync();
+            return Nodos;
+        }
     }
 
 }

@@ -28,7 +28,8 @@ namespace EvbeLio.CL.BD
         LiqDef = 4,
         VacacionesIndependientes = 29,
         NominaAdicional = 30,
-        ReliquidacionLiqDef = 31
+        ReliquidacionLiqDef = 31,
+        RegresoNomina = 32
     }
 
     /// <summary>

@@ -18,6 +18,8 @@ namespace EVROLIN.HG.BD
         Fondos = 12,
         ValidacionPlanta = 13,
         PlantaPensionados= 14,
-        ActivacionSuspensionPensionados=15
+        ActivacionSuspensionPensionados=15,
+        N = 16,
+        Otra = 17
     }
 }
