@@ -8,6 +8,8 @@ namespace EvbeLio.ED.Proceso
     {
         CodAtributoGrupoLaboral = 6191,
         CodAtributoGrupoComportamental = 6192,
+        CodTipoEvaluacionLaboral = 6191,
+        CodTipoEvaluacionComportamental = 6192,
         EvidenciasExtensionesPermitidas = 6194,
         CodClaseEvaluacionProvisionales = 6196,
         CodTipoEvaluacionProvisionales = 6197,

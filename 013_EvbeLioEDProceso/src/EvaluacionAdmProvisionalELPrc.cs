@@ -21,7 +21,7 @@ namespace EvbeLio.ED.Proceso
 
         #region Constructores
 
-        public EvaluacionAdmProvisionalELPrc(HG.BD.Motor MotorPrc)
+        public EvaluacionAdmProvisionalELPrc(EVROLIN.HG.BD.Motor MotorPrc)
             : base(MotorPrc)
         {
             decimal codTipoCalifCualitativa = Convert.ToDecimal(Motor.LeerConfiguracion(6196, "1"));

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Text;
+using ConfiguracionLocal = EvbeLio.ED.Proceso.EvaluacionAdmProvisionalConfig;
+using EnumEvaluacionEstado = EvbeLio.ED.Proceso.EvaluacionEstado;
 
 namespace EvbeLio.ED.Proceso
 {

@@ -556,7 +556,7 @@ namespace EvbeLio.ED.Proceso
                         if (!String.IsNullOrEmpty(valorCodigo))
                         {
                             valorSufijo = String.Empty;
-                            Int32 parametros = (Int32)parametroRow.Parametros;
+                            Int32 parametros = Convert.ToInt32(parametroRow.Parametros);
                             if ((parametros & 16) == 16) valorSufijo = "%";
 
                             xmlParametros += String.Format("<Param><Cod>{0}</Cod><Valor>{1}</Valor><TipoDato>{2}</TipoDato></Param>", parametroRow.CodParametro, valorCodigo + valorSufijo, parametroRow.TipoDato);

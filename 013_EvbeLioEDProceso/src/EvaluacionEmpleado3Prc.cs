@@ -201,7 +201,7 @@ namespace EvbeLio.ED.Proceso
 
                     EvaluacionEmpleadoRol_MED evaluacionEmpleadoRolPar = SeleccionarEmpleadoRol(codEvaluacion, codEmpleado, secuencia, activo: true).FirstOrDefault(x => x.CODEVALUACIONROL == 3);
                     if (evaluacionEmpleadoRolPar != null)
-                        vm.Par = validacion.ValidarEmpleado(evaluacionEmpleadoRolPar.CODEMPLEADOROL.ToString(), showThousandMark: true);
+                        vm.Par = validacion.ValidarEmpleado(evaluacionEmpleadoRolPar.CODEMPLEADOROL.ToString());
 
                     decimal calificacionGerenciales = cPrc.ObtenerCalificacionGerenteComGerenciales(codEvaluacion, codEmpleado, secuencia);
                     decimal calificacionValorAgregado = cPrc.ObtenerCalificacionGerenteValAdicional(codEvaluacion, codEmpleado, secuencia);
@@ -782,7 +782,7 @@ namespace EvbeLio.ED.Proceso
         {
             long codProceso = _procesoEstadoPrc.Nuevo("Iniciar la actualizacion masiva de los evaluadores de la evaluación = " + codEvaluacion.ToString(), "AMEG");
 
-            _procesoEstadoPrc.EstadoSet(codProceso, "P", "Proceso configurado");
+            _procesoEstadoPrc.EstadoSet(codProceso, "P", "Proceso configurado", 0);
             InicializarActualizacionGerentes(codProceso, codEvaluacion, codEvaluadorActual, codEvaluadorNuevo);
             return codProceso;
         }
@@ -827,7 +827,7 @@ namespace EvbeLio.ED.Proceso
 
                 // The permission on the roles table is checked once before the loop. Each row then
                 // inserts with validarSeguridad: false.
-                Motor.Seguridad.Permiso(new string[] { "EvaluacionEmpleadoRol_TED", "I" });
+                Motor.Seguridad.Permiso("EvaluacionEmpleadoRol_TED", "I");
 
                 foreach (EvaluacionEmpleado3_MED evaluacionEmpleado3 in listaEmpleados)
                 {

@@ -89,7 +89,7 @@ namespace EvbeLio.ED.Proceso
                 _evaluacionPlanMejoraBD.ActualizarEvaluacionPlanMejora(evaluacionPlanMejora_MED);
             }
 
-            using (HG.Proceso.NotificacionPrc prcNotificacion = new HG.Proceso.NotificacionPrc(Motor))
+            using (EVROLIN.HG.Proceso.NotificacionPrc prcNotificacion = new EVROLIN.HG.Proceso.NotificacionPrc(Motor))
             {
                 var descripcion = "le creó un plan de mejora para el proceso de evaluación actual";
                 var url = "/ED/EvaluacionDesempenoEL/GerentesPlanMejoraEL/Editar";

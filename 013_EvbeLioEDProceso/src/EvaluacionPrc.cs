@@ -222,7 +222,7 @@ namespace EvbeLio.ED.Proceso
 
                 // The criteria for this class/type both filter the candidate query and supply the
                 // motive code and service time stored on each row.
-                bdEvaluacion.ObtenerCriterios(CodEvaluacionClase, CodEvaluacionTipo, out sCampoFiltroCEM, out sNegarCargoTipoLista, out dTiempoServicio, out sCargoNivelLista, out iCodEvaluacionMotivo, out sEsquemaDeTrabajoLista);
+                bdEvaluacion.ObtenerCriterios(CodEvaluacionClase, CodEvaluacionTipo, ref sCampoFiltroCEM, ref sNegarCargoTipoLista, ref dTiempoServicio, ref sCargoNivelLista, ref iCodEvaluacionMotivo, ref sEsquemaDeTrabajoLista);
 
                 // Only class 1 types 3 and 5 and class 2 type 3 load candidates. Any other
                 // combination leaves the table empty and ends with the "no employees" message
@@ -376,7 +376,7 @@ namespace EvbeLio.ED.Proceso
                                 bdEvaluacionEmpleado2.Insertar(CodEvaluacion, decimal.Parse(sCodEmpleado), 1, "N", decimal.Parse(sVinculacionDet), decimal.Parse(sNumVinculacion),
                                     dFechaO, decimal.Parse(dtEmpleadosEva.Rows[iFilaActual]["codciudadubicacionlaboral"].ToString()), iCodEvaluacionMotivo,
                                     decimal.Parse(sCodJefe), sCargoJefe, sDepJefe,
-                                    DBNull.Value, DBNull.Value, DBNull.Value, FechaIniVD, FechaFinVD, dTiempoServicio, DBNull.Value, 0, " ", 0, 0, "", "V", sCodCargoEmpresa, DBNull.Value, 1, DBNull.Value, iNivel);
+                                    DBNull.Value, DBNull.Value, DBNull.Value, FechaIniVD.Value, FechaFinVD.Value, dTiempoServicio, DBNull.Value, 0, " ", 0, 0, "", "V", sCodCargoEmpresa, DBNull.Value, 1, DBNull.Value, iNivel);
                             }
                             else
                             {
@@ -1110,20 +1110,20 @@ namespace EvbeLio.ED.Proceso
         /// <summary>
         /// The seven-output overload of ObtenerCriterios also returns the position-level list.
         /// </summary>
-        public void ObtenerCriteriosEvaluacion(decimal codEvaluacionClase,decimal codEvaluacionTipo,out string nivelContratacionLista,
-            out string cargoTipoLista,
-            out decimal tiempoServicio,
-            out string gradoLista,
-           out int codEvaluacionMotivo,
-            out string esquemaLista, out string codCargoNivelLista
+        public void ObtenerCriteriosEvaluacion(decimal codEvaluacionClase,decimal codEvaluacionTipo,ref string nivelContratacionLista,
+            ref string cargoTipoLista,
+            ref decimal tiempoServicio,
+            ref string gradoLista,
+           ref int codEvaluacionMotivo,
+            ref string esquemaLista, ref string codCargoNivelLista
            )
         {
-            bdEvaluacion.ObtenerCriterios(codEvaluacionClase, codEvaluacionTipo, out nivelContratacionLista,
-                    out cargoTipoLista,
-                    out tiempoServicio,
-                    out gradoLista,
-                    out codEvaluacionMotivo,
-                    out esquemaLista,out codCargoNivelLista);
+            bdEvaluacion.ObtenerCriterios(codEvaluacionClase, codEvaluacionTipo, ref nivelContratacionLista,
+                    ref cargoTipoLista,
+                    ref tiempoServicio,
+                    ref gradoLista,
+                    ref codEvaluacionMotivo,
+                    ref esquemaLista,ref codCargoNivelLista);
         }
 
         /// <summary>

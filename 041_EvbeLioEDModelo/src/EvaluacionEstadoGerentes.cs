@@ -18,6 +18,7 @@ namespace EvbeLio.ED.Modelo
         CUMPLIDA = 7,
         COMPLETA_GERENCIALES_INCOMPLETO = 8,
         AnuladaSeguimiento = 9,
-        CorreccionCalificacion = 10
+        CorreccionCalificacion = 10,
+        CUMPLIDA_COMPLETA = 11
     }
 }
