@@ -142,7 +142,7 @@ namespace EvbeLio.ED.Web
 				var evaluacionEmpleadoPrc = new EvaluacionEmpleado2Prc(_motor);
 				evaluacionEmpleadoPrc.InicializarActualizacion(codEvaluacion, codEmpleados);
 
-				var threadEvaluacionEmpleadoPrc = new System.Threading.Thread(evaluacionEmpleadoPrc.ActualizarDocentesAnual);
+				var threadEvaluacionEmpleadoPrc = new System.Threading.Thread((System.Threading.ThreadStart)evaluacionEmpleadoPrc.ActualizarDocentesAnual);
 				threadEvaluacionEmpleadoPrc.Start(); 
 				}
 				else{

@@ -365,7 +365,7 @@ namespace EvbeLio.ED.Web
 
                             string sMensajeProceso = string.Format("Procesando asignacion a Evaluación {0}", codigo.ToString());
                             ParamAsignacion oParamAsignacion = new ParamAsignacion(codigo);
-                            string sParametros = Xml.Serializar(oParamAsignacion);
+                            string sParametros = EVROLIN.HG.Comun.Xml.Serializar(oParamAsignacion);
 
                             using (ProcesoEstadoBD procesoEtadoBD = new ProcesoEstadoBD (Motor))
                             {
@@ -392,11 +392,11 @@ namespace EvbeLio.ED.Web
 			}  
 			catch (System.Threading.ThreadAbortException ex)
 			{
-				lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, ex, Motor.AplicacionHG, "EvaluacionFltUC");
+				lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, ex, "ED", "EvaluacionFltUC");
 			}		
 			catch (Exception ex)
 			{
-				lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, ex, Motor.AplicacionHG, "EvaluacionFltUC");
+				lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, ex, "ED", "EvaluacionFltUC");
 			}
 		}
 

@@ -165,7 +165,7 @@ namespace EvbeLio.ED.Web
                         Fecha.ParseFecha(txtFechaCambio.Text));
                     // The request does not wait for this thread; it redirects at once, and
                     // progress is followed on the process status page.
-                    var tarea = new Thread(evaluacionEmpleado2Prc.EjecutarActualizacionEvaluador);
+                    var tarea = new Thread((ThreadStart)evaluacionEmpleado2Prc.EjecutarActualizacionEvaluador);
                     tarea.Start();
                 }
                 else

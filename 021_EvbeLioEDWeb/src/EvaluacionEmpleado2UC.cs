@@ -853,7 +853,7 @@ namespace EvbeLio.ED.Web {
                             // position and dependency is resolved as of the end date.
                             evalPrc.ObtenerDatosResponsables(txtCodCargoEmpresa.Text, codDependencia,
                                                              DateTime.Parse(txtFechaFin.Text),
-                                                             ref codJefeInmediato, ref empleoJefeInmediato, ref areaJefeInmediato);
+                                                             out codJefeInmediato, out empleoJefeInmediato, out areaJefeInmediato);
                         }
                         // "Sin Cargo" is handled the same as no supervisor: the supervisor fields
                         // are left blank instead of looked up.

@@ -631,7 +631,7 @@ namespace EvbeLio.ED.Web
                 ParamAsignacion _Parametro = new ParamAsignacion(Convert.ToDecimal(sEvaluacion));
 
                 //Serializamos la evaluación
-                string sParametros = Xml.Serializar(_Parametro);
+                string sParametros = EVROLIN.HG.Comun.Xml.Serializar(_Parametro);
 
                 using (ProcesoEstadoBD _proceso = new ProcesoEstadoBD(Motor))
                 {
@@ -679,7 +679,7 @@ namespace EvbeLio.ED.Web
                             ParamAsignacion _Parametro = new ParamAsignacion(iEvaluacion);
 
                             //Serializamos la evaluación
-                            string sParametros = Xml.Serializar(_Parametro);
+                            string sParametros = EVROLIN.HG.Comun.Xml.Serializar(_Parametro);
 
                             using (ProcesoEstadoBD _proceso = new ProcesoEstadoBD(Motor))
                             {

@@ -503,7 +503,7 @@ namespace EvbeLio.ED.Web
                         txtEvaluacion.Text = LdrEvaluacion.Evaluacion != "" ? LdrEvaluacion.Evaluacion : "";
 
                         // EsVersionAnterior is a char column. Only 'S' checks the box.
-                        if (LdrEvaluacion.EsVersionAnterior == "S"[0])
+                        if (LdrEvaluacion.EsVersionAnterior == "S")
                         {
                             chkVersionAnterior.Checked = true;
                         }

@@ -40,6 +40,12 @@ namespace EVROLIN.HG.Comun
         Validacion = ADVERTENCIA,
         Valida = ADVERTENCIA,
         BASEDATOS = ERROR,
+        // names under which 021's (ED) screens report them: business (ApplicationException) and system errors
+        Informar = INFORMACION,
+        Negocio = ADVERTENCIA,
+        Sistema = ERROR,
+        Excepcion = ERROR,
+        Ninguna = EXITOSO,
         Restriccion = 8
     }
 }

@@ -390,7 +390,7 @@ namespace EvbeLio.ED.Web.Controllers
             {
                 evaluacionEmpleado3Prc.InicializarActualizacionGerentes(codEvaluacion, codEvaluadorActual, codEvaluadorNuevo);
 
-                System.Threading.Thread MyThread = new System.Threading.Thread(evaluacionEmpleado3Prc.EjecutarActualizacionGerentes);
+                System.Threading.Thread MyThread = new System.Threading.Thread((System.Threading.ThreadStart)evaluacionEmpleado3Prc.EjecutarActualizacionGerentes);
                 MyThread.Start();
             }
             else

@@ -27,7 +27,7 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
             // The base setup runs first. The buttons set here apply to every action, and an action
             // can override them by calling ConfigurarBotones again.
             base.OnActionExecuting(filterContext);
-            ConfigurarBotones(Consultar: true, Eliminar: false, Nuevo: false, Exportar: true, Editar: false);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnEliminar: false, bImplementaBtnNuevo: false, bImplementaBtnExportar: true, bImplementaBtnGuardar: false);
         }
 
         #endregion
@@ -41,7 +41,7 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
         [HttpGet]
         public ActionResult Filtro()
         {
-            ConfigurarBotones(Consultar: true, Eliminar: false, Nuevo: false, Exportar: true, Editar: false);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnEliminar: false, bImplementaBtnNuevo: false, bImplementaBtnExportar: true, bImplementaBtnGuardar: false);
             var m = new ConcertacionFiltroVM();
 
             try
@@ -49,7 +49,7 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
             }
             catch (ApplicationException AppEx)
             {
-                Mensajes.Agregar(AppEx.Message, ExcepcionTipo: ExcepcionTipo.Aplicacion);
+                Mensajes.Agregar(AppEx.Message, Tipo: ExcepcionTipo.Aplicacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception Ex)
@@ -107,7 +107,7 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
             }
             catch (ApplicationException AppEx)
             {
-                Mensajes.Agregar(AppEx.Message, ExcepcionTipo: ExcepcionTipo.Aplicacion);
+                Mensajes.Agregar(AppEx.Message, Tipo: ExcepcionTipo.Aplicacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception Ex)
@@ -130,7 +130,7 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
         {
             // This runs after OnActionExecuting, so it replaces those settings and turns off
             // export for the detail view.
-            ConfigurarBotones(Consultar: true, Exportar: false, Nuevo: false, Editar: false, Eliminar: false);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnExportar: false, bImplementaBtnNuevo: false, bImplementaBtnGuardar: false, bImplementaBtnEliminar: false);
             EvbeLio.ED.Modelo.ConcertacionVM m = null;
 
             try
@@ -147,7 +147,7 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
             }
             catch (ApplicationException AppEx)
             {
-                Mensajes.Agregar(AppEx.Message, ExcepcionTipo: ExcepcionTipo.Aplicacion);
+                Mensajes.Agregar(AppEx.Message, Tipo: ExcepcionTipo.Aplicacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception Ex)
@@ -211,12 +211,12 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
                     CT.DevolverAdministrativo(codConcertacion, motivoDevolucion);
                 }
 
-                Mensajes.Agregar("Concertación devuelta correctamente.", ExcepcionTipo: ExcepcionTipo.Informar);
+                Mensajes.Agregar("Concertación devuelta correctamente.", Tipo: ExcepcionTipo.Informar);
                 MostrarMensajes(Mensajes);
             }
             catch (ApplicationException AppEx)
             {
-                Mensajes.Agregar(AppEx.Message, ExcepcionTipo: ExcepcionTipo.Aplicacion);
+                Mensajes.Agregar(AppEx.Message, Tipo: ExcepcionTipo.Aplicacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception Ex)
