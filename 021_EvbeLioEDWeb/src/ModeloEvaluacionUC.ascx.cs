@@ -8,6 +8,7 @@ using EVROLIN.HG.Web;
 using EVROLIN.HG.BD;
 using EvbeLio.ED.BD;
 using EvbeLio.ED.Proceso;
+using EvbeLio.EO.BD;
 
 namespace EvbeLio.ED.Web
 {

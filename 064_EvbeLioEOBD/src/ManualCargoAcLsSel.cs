@@ -39,5 +39,18 @@ namespace EvbeLio.EO.BD
             base.AgregarItemNinguno = AgregarItemNinguno;
             base.ColsOrden = "1";
         }
+
+        /// <summary>
+        /// El nombre del cargo de CargoEmpresa_TEO (EvaluacionModeloAtributoUC); vacio si no existe.
+        /// </summary>
+        public string ValidaCargoEmpresa(string CodCargoEmpresa)
+        {
+            using (System.Data.IDbConnection cn = Motor.CrearConnection())
+            using (System.Data.IDbCommand dc = Motor.CrearCommand(cn))
+            {
+                dc.CommandText = "Select CargoEmpresa from CargoEmpresa_TEO where CodCargoEmpresa=" + Motor.CrearParam(dc, "CodCargoEmpresa", CodCargoEmpresa);
+                return Motor.LeerEscalar(dc, "").ToString();
+            }
+        }
     }
 }

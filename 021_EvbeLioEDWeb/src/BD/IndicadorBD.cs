@@ -117,6 +117,24 @@ namespace EvbeLio.ED.BD
             Motor.CargarDatos(dsFiltro, Motor.CrearDataAdapter(dcSelFiltro), "Filtro");
         }
 
+        /// <summary>
+        /// Los indicadores calificables (no grupos) del arbol que cuelga de CodIndicador, en DataSourceFiltro (la grilla
+        /// de CalificacionEvaluacionDetUC lee el codigo en la celda 0 y el metodo de calificacion en la 8).
+        /// </summary>
+        public void CalificarIndicadores(string CodIndicador)
+        {
+            Motor.Seguridad.Permiso("Indicador", "S");
+            using (IDbCommand dc = Motor.CrearCommand(cnBD))
+            {
+                dc.CommandText = "Select CodIndicador,Indicador,Porcentaje,CodMetodoCalificacion from Indicador_TED" +
+                    " where CodIndicador like " + Motor.CrearParam(dc, "CodIndicador", (CodIndicador ?? string.Empty) + "%") +
+                    " and EsGrupo='N' order by CodIndicador";
+                if (dsFiltro.Tables.Contains("Filtro"))
+                    dsFiltro.Tables["Filtro"].Clear();
+                Motor.CargarDatos(dsFiltro, Motor.CrearDataAdapter(dc), "Filtro");
+            }
+        }
+
         public int NumeroHijos(string CodIndicador)
         {
             Motor.ValorParam(dcHijos, "CodIndicador", CodIndicador);
