@@ -21,10 +21,17 @@ namespace EvbeLio.Tests.EDWeb
         [InlineData("EvaluacionInterpretacionUC")] [InlineData("EvaluacionInterpretacionDet")]
         [InlineData("EvaluacionMetaFltUC")] [InlineData("EvaluacionMetaUC")] [InlineData("CalificacionEvaluacion2FltUC")] [InlineData("ContribucionExtraordinariaUC")] [InlineData("MedicionObjetivoFltUC")] [InlineData("MedicionObjetivoUC")] [InlineData("IndicadorFltUC")] [InlineData("IndicadorUC")] [InlineData("ObjetivoEvaluacionEmpleadoFltUC")] [InlineData("ObjetivoEvaluacionEmpleadoUC")]
         [InlineData("EvaluacionAdministrativos")] [InlineData("EvaluacionAdministrativosUC")]
-        public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control)
+        // evaluation periods and scales, evaluation models (ModeloEvaluacionUC is linked as ED/EvaluacionModeloUC), v2 and
+        // administrative staff evaluations, value-added indicators, indicator grading, bulk evaluator change and yearly update
+        [InlineData("EvaluacionFltUC")] [InlineData("EvaluacionUC")] [InlineData("EvaluacionAdministrativosFltUC")]
+        [InlineData("EvaluacionModeloFltUC")] [InlineData("EvaluacionModeloUC", "ModeloEvaluacionUC")] [InlineData("EvaluacionModeloAtributoUC")]
+        [InlineData("EvaluacionEmpleado2FltUC")] [InlineData("EvaluacionEmpleado2UC")]
+        [InlineData("EvaluacionEmpleadoAdministrativoFltUC")] [InlineData("EvaluacionEmpleadoAdministrativoUC")] [InlineData("IndicadorValorAgregadoUC")]
+        [InlineData("CalificacionEvaluacionDetUC")] [InlineData("EvaluacionCambioMasivoEvaluadorUC")] [InlineData("EvaluacionEmpleadoActualizacionUC")]
+        public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control, string? clase = null)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString("~/ED/" + control + ".ascx"));
-            Assert.Equal("EvbeLio.ED.Web." + control + ":", texto);
+            Assert.Equal("EvbeLio.ED.Web." + (clase ?? control) + ":", texto);
         }
     }
 }

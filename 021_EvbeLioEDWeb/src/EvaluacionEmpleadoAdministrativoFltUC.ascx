@@ -1,0 +1,14 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.ED.Web.EvaluacionEmpleadoAdministrativoFltUC" %>
+<%@ Register TagPrefix="hg" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
+<asp:TextBox ID="txtCodEvaluacion" runat="server" />
+<asp:Button ID="btnCodEvaluacion" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:Button ID="btnCodEmpleado" runat="server" />
+<asp:TextBox ID="txtEmpleado" runat="server" />
+<asp:DropDownList ID="ddlCodEvaluacionMotivo" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" />
+<asp:LinkButton ID="lkbNuevo" runat="server" />
+<asp:Label ID="lblMensajes" runat="server" />
+<asp:DataGrid ID="dgEvaluacionEmpleado2Flt" runat="server" />
+<asp:TextBox ID="txtEvaluacion" runat="server" />
+<hg:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
