@@ -33,5 +33,35 @@ namespace EvbeLio.Tests.EDWeb
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString("~/ED/" + control + ".ascx"));
             Assert.Equal("EvbeLio.ED.Web." + (clase ?? control) + ":", texto);
         }
+
+        [Theory]
+        // menu entries ED/<controller>/Filtro: the entry view compiles where MotorVistasPersonalizado looks (~/ED/Views/{controller}/,
+        // ~/ED/Areas/EvaluacionDesempeno/Views/{controller}/), and 012's Default route reaches the controller, which as an
+        // HGBaseController asks for the sign-in first
+        [InlineData("~/ED/Views/", "GerentesEmpleado")]
+        [InlineData("~/ED/Views/", "RamaJudicial")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/", "EvaluacionAdmProvisional")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/", "EvaluacionConcertacion")]
+        public async Task Cada_pantalla_MVC_de_ED_tiene_su_vista_y_su_ruta(string carpeta, string controlador)
+        {
+            var vista = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(carpeta + controlador + "/Filtro.cshtml"));
+            Assert.Equal("WebViewPage`1", vista);
+            var respuesta = await sitio.Cliente.GetAsync("ED/" + controlador + "/Filtro");
+            Assert.Equal(System.Net.HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2fED%2f" + controlador + "%2fFiltro", respuesta.Headers.Location!.ToString());
+        }
+
+        [Theory]
+        // the screens the filters open: edit/create, cancel, bulk evaluator change, agreement view and its partial
+        [InlineData("~/ED/Views/GerentesEmpleado/Editar.cshtml")] [InlineData("~/ED/Views/GerentesEmpleado/Anular.cshtml")]
+        [InlineData("~/ED/Views/GerentesEmpleado/ActualizacionMasivaEvaluadores.cshtml")]
+        [InlineData("~/ED/Views/RamaJudicial/Editar.cshtml")] [InlineData("~/ED/Views/RamaJudicial/Anular.cshtml")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/EvaluacionAdmProvisional/Editar.cshtml")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/EvaluacionConcertacion/VerConcertacion.cshtml")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/EvaluacionConcertacion/_InfoGeneralEvaluado.cshtml")]
+        public async Task Cada_vista_MVC_de_ED_compila(string vista)
+        {
+            Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));
+        }
     }
 }
