@@ -114,6 +114,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/FormularioFltUC.ascx", "EVROLIN.HG.Web.FormularioFltUC")]
         // dynamic forms (IdControl=HG/FormularioUC)
         [InlineData("~/HG/FormularioUC.ascx", "EVROLIN.HG.Web.FormularioUC")]
+        // requests assigned to the user, moved along their state flow (IdControl=HG/GestionarSolicitudUC)
+        [InlineData("~/HG/GestionarSolicitudUC.ascx", "EVROLIN.HG.Web.GestionarSolicitudUC")]
         // 028 (SS, occupational health): IdControl=SS/<class>; filters and their entry screens
         [InlineData("~/SS/AnamnesisFltUC.ascx", "EvbeLio.SS.Web.AnamnesisFltUC")]
         [InlineData("~/SS/AnamnesisUC.ascx", "EvbeLio.SS.Web.AnamnesisUC")]
@@ -202,6 +204,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/Views/Procesos/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/ProcesoContinuo/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Notificacion/_Notificaciones.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Notificacion/_NotificacionesEL.cshtml", "WebViewPage`1")]
         // 060's CargoMatrizController.Crear (CL/CargoMatriz/Crear)
         [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
@@ -226,6 +230,7 @@ protected void Page_Load(object s, EventArgs e) {
         // HGBaseController ([Authorize]) sends its screens to the sign-in page before anything else; an unknown controller does not
         [InlineData("HG/ProcesoContinuo/Filtro", true)]
         [InlineData("HG/Procesos/Index", true)]
+        [InlineData("HG/Notificacion/ListaNotificaciones", true)]
         [InlineData("HG/NoExiste/Index", false)]
         [InlineData("CL/CargoMatriz/Crear", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
