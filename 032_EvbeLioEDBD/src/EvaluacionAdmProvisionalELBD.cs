@@ -91,8 +91,8 @@ namespace EvbeLio.ED.BD
             StringBuilder sqlQuery = new StringBuilder();
 
             sqlQuery.Append("SELECT ee.codevaluacion, ee.evaluacion, ee.codempleado, ee.empleado, ee.evaluacionestado, ee.secuencia,");
-            sqlQuery.Append(" CASE WHEN EXISTS (SELECT 1 FROM EvaluacionMotivoCambio_TED mc WHERE mc.codevaluacion = ee.codevaluacion");
-            sqlQuery.Append(" AND mc.codempleado = ee.codempleado AND mc.secuencia = ee.secuencia) THEN 1 ELSE 0 END tieneeventualidadvalor");
+            sqlQuery.Append(" CAST(CASE WHEN EXISTS (SELECT 1 FROM EvaluacionMotivoCambio_TED mc WHERE mc.codevaluacion = ee.codevaluacion");
+            sqlQuery.Append(" AND mc.codempleado = ee.codempleado AND mc.secuencia = ee.secuencia) THEN 1 ELSE 0 END AS DECIMAL(1)) tieneeventualidadvalor");
             sqlQuery.Append(" FROM EvaluacionEmpleado3_VED ee");
             sqlQuery.Append(" WHERE ee.codevaluacionclase = " + Motor.CrearParamEF(parametros, _codEvaluacionClaseTyP));
             sqlQuery.Append(" AND ee.codevaluaciontipo = " + Motor.CrearParamEF(parametros, _codEvaluacionTipoTyP));
@@ -123,7 +123,7 @@ namespace EvbeLio.ED.BD
             List<object> parametros = new List<object>();
             StringBuilder sqlQuery = new StringBuilder();
 
-            sqlQuery.Append("SELECT COUNT(1) FROM EvaluacionEmpleado3_TED ee");
+            sqlQuery.Append("SELECT 1 FROM EvaluacionEmpleado3_TED ee");
             sqlQuery.Append(" INNER JOIN Evaluacion_TED e ON e.codevaluacion = ee.codevaluacion");
             sqlQuery.Append(" WHERE e.codevaluacionclase = " + Motor.CrearParamEF(parametros, codEvaluacionClase));
             sqlQuery.Append(" AND e.codevaluaciontipo = " + Motor.CrearParamEF(parametros, codEvaluacionTipo));
@@ -131,7 +131,9 @@ namespace EvbeLio.ED.BD
             sqlQuery.Append(" AND ee.codevaluacionestado <> 9");
             sqlQuery.Append(" AND ee." + columna + " = " + Motor.CrearParamEF(parametros, codEmpleado));
 
-            return _contexto.Database.SqlQuery<int>(sqlQuery.ToString(), parametros.ToArray()).FirstOrDefault() > 0;
+            int? existe = _contexto.Database.SqlQuery<int?>(sqlQuery.ToString(), parametros.ToArray()).FirstOrDefault();
+
+            return existe.HasValue;
         }
 
         public bool EsJefeAdmProvisional(decimal codEvaluador)
