@@ -40,9 +40,14 @@ namespace EVROLIN.HG.Comun
         Validacion = ADVERTENCIA,
         Valida = ADVERTENCIA,
         BASEDATOS = ERROR,
-        Restriccion = 8,
-        // names under which 012's EditorConsultasController reports them
+        // names under which 021's (ED) screens report them: business (ApplicationException) and system errors;
+        // 012's EditorConsultasController reports with Info and Sistema
+        Informar = INFORMACION,
         Info = INFORMACION,
-        Sistema = ERROR
+        Negocio = ADVERTENCIA,
+        Sistema = ERROR,
+        Excepcion = ERROR,
+        Ninguna = EXITOSO,
+        Restriccion = 8
     }
 }
