@@ -6,6 +6,7 @@ using EvbeLio.EO.BD.Contexto;
 using EvbeLio.EO.Modelo;
 using EvbeLio.CL.Modelo;
 using EvbeLio.PP.Modelo;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.EO.BD
 {

@@ -4,6 +4,10 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.EO.Modelo;
 using EvbeLio.CL.Modelo;
 using System.Data.Entity;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Ciudad_MH = EvbeLio.FM.Modelo.Ciudad_MH;
+using TipoDocumentoNom_MPP = FendaNo.Modelo.FM.TipoDocumento_MFM;
+using Parentesco_MPP = FendaNo.Modelo.FM.Parentesco_MFM;
 
 namespace EvbeLio.EO.BD.Contexto {
     /// <summary>

@@ -17,6 +17,7 @@ namespace FendaNo.Modelo.Particular.FM
         public string APELLIDO2 { get; set; } = null;
         public string NUMDOCUMENTO { get; set; }
         public decimal CODTIPODOCUMENTO { get; set; }
+        public string ACTIVO { get; set; }
         public string EMAIL { get; set; }
         public string EMAILPERSONAL { get; set; }
         public string TELEFONO { get; set; }
