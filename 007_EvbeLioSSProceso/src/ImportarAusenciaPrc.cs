@@ -899,7 +899,7 @@ namespace EvbeLio.SS.Proceso
             {
                 if (Validar.EsNumero(xSplit[18].ToString()))
                 {
-                    using (ClasesGeneralesBD odatosGenerales = new ClasesGeneralesBD(Motor))
+                    using (EvbeLio.PP.BD.ClasesGeneralesBD odatosGenerales = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
                     {
                         if (!string.IsNullOrWhiteSpace(Convert.ToString(odatosGenerales.ValidarCiudad(Convert.ToDecimal(xSplit[18].ToString())))))
                         {

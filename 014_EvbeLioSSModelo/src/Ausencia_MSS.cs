@@ -54,6 +54,11 @@ namespace EvbeLio.SS.Modelo
         public decimal? CODENTIDAD { get; set; }
         public string OTRAENTIDAD { get; set; }
         public decimal? CODTIPOENTIDADEXPIDE { get; set; }
+        public decimal? CODENTIDADPAGADORA { get; set; }
+        [NotMapped]
+        public EntidadSalud_MSS EntidadSalud { get; set; }
+        [NotMapped]
+        public string CajaExpide { get; set; }
         /// <summary>
         /// CIUDAD and ENTIDAD are public fields, not properties, so MVC model binding and
         /// GetProperties() skip them.

@@ -7,6 +7,7 @@ namespace EvbeLio.SS.Modelo
     {
         public decimal CODCIUDAD { get; set; }
         public decimal CODDEPARTAMENTO { get; set; }
+        public decimal CODPAIS { get; set; }
         public string CIUDAD { get; set; }
         public decimal CODALTERNO { get; set; }
     }

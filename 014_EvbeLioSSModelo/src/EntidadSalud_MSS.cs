@@ -8,5 +8,8 @@ namespace EvbeLio.SS.Modelo
         public decimal? CODENTIDADSALUD { get; set; }
         public string NIT { get; set; }
         public string ENTIDADSALUD { get; set; }
+        public decimal? CODTIPOENTIDADEXPIDE { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public TipoEntidadExpide_MSS TIPOENTIDADEXPIDE1 { get; set; }
     }
 }

@@ -79,6 +79,25 @@ namespace EvbeLio.SS.Modelo
         [Display(Name = "Observaciones")]
         public string Obs { get; set; }
         public string Usuario { get; set; }
+        public DateTime? FechaDiagnostico { get; set; }
+        public DateTime? FechaInicio { get; set; }
+        public DateTime? FechaFin { get; set; }
+        public string ObservacionDiagnostico { get; set; }
+        public decimal? CodEntidadSalud { get; set; }
+        public decimal? CodTipoRecomendacionMedica { get; set; }
+        public decimal? Diferencia { get; set; }
+        public decimal? DiasIncapacidadNomina { get; set; }
+        public decimal? DiasReprogramadosIncapacidad { get; set; }
+        public decimal? DiasReprogramadosPago { get; set; }
+        public DateTime? FechaPagoDiferencia { get; set; }
+        public DateTime? FechaPagoIncapacidadCubierta { get; set; }
+        public string NoDocuemntoDiferencia { get; set; }
+        public string NoOficioDescuento { get; set; }
+        public string ObservacionDescuento { get; set; }
+        public string ObservacionEvolucion { get; set; }
+        public decimal? ValorIncapacidadCubiertaNomina { get; set; }
+        public decimal? ValorIncapacidadDiferenciaPagada { get; set; }
+        public decimal? ValorIncapacidadReconocidaNomina { get; set; }
         public List<RecobroDocumentoModelView> Documentos { get; set; }
         public List<RecobroPagoModelView> RecobroPagos { get; set; }
     }

@@ -27,5 +27,24 @@ namespace EvbeLio.SS.Modelo
         /// Mapped: each [NotMapped] attribute applies only to the member right after it.
         /// </summary>
         public decimal VALORLIQUIDADOEPSARL { get; set; }
+        public DateTime? FECHADIAGNOSTICO { get; set; }
+        public DateTime? FECHAINICIO { get; set; }
+        public DateTime? FECHAFIN { get; set; }
+        public string OBSERVACIONDIAGNOSTICO { get; set; }
+        public decimal? CODENTIDADSALUD { get; set; }
+        public decimal? CODTIPORECOMENDACIONMEDICA { get; set; }
+        public decimal? DIFERENCIA { get; set; }
+        public decimal? DIASINCAPACIDADNOMINA { get; set; }
+        public decimal? DIASREPROGRAMADOSINCAPACIDAD { get; set; }
+        public decimal? DIASREPROGRAMADOSPAGO { get; set; }
+        public DateTime? FECHAPAGODIFERENCIA { get; set; }
+        public DateTime? FECHAPAGOINCAPACIDADCUBIERTA { get; set; }
+        public string NODOCUMENTODIFERENCIA { get; set; }
+        public string NOOFICIODESCUENTO { get; set; }
+        public string OBSERVACIONDESCUENTO { get; set; }
+        public string OBSERVACIONEVOLUCION { get; set; }
+        public decimal? VALORINCAPACIDADCUBIERTANOMINA { get; set; }
+        public decimal? VALORINCAPACIDADDIFERENCIAPAGADA { get; set; }
+        public decimal? VALORINCAPACIDADRECONOCIDANOMINA { get; set; }
     }
 }

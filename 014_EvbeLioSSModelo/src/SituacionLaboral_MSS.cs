@@ -14,6 +14,8 @@ namespace EvbeLio.SS.Modelo
         public string SITUACIONLABORAL { get; set; }
         public decimal? TIPOSITUACIONLABORAL { get; set; }
         public string SIGLA { get; set; }
+        public decimal CODAREA { get; set; }
+        public decimal CODSUCURSAL { get; set; }
      
     }
 }

@@ -17,6 +17,8 @@ namespace EvbeLio.SS.Modelo
         /// This is not nullable, so it reads 0 when unset.
         /// </summary>
         public decimal CODCIUDAD { get; set; }
+        public decimal CODPAIS { get; set; }
+        public decimal CODDEPARTAMENTO { get; set; }
         public string DIRECCION { get; set; }
         public string TELEFONO { get; set; }
         public string FAX { get; set; }

@@ -10,6 +10,7 @@ namespace EvbeLio.SS.Modelo
     {
         public decimal CODEMPLEADO { get; set; }
         public decimal VINCULACIONDET { get; set; }
+        public decimal SECUENCIA { get; set; }
         public decimal NUMVINCULACION { get; set; }
         /// <summary>
         /// Both bounds are nullable, so a period can lack a start or an end. Date comparisons must

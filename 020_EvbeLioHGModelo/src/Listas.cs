@@ -21,6 +21,8 @@ namespace EvbeLio.HG.Modelo
     /// </summary>
     public enum EnumAreaEscalamiento
     {
+        SubsidioFamiliar = 23,
+        Vinculacion = 24,
         [Description("Prestaciones Economicas")]
         PrestacionesEconomicas = 1,
         [Description("Planta Personal (Detalle Vinculacion)")]

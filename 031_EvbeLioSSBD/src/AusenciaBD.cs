@@ -7,6 +7,8 @@ using EVROLIN.HG.Proceso;
 using System.Text;
 using System.Data.SqlClient;
 using EvbeLio.HG.Modelo;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using EnumTipoOrigenEscalamiento = FendaNo.Modelo.PE.EnumTipoOrigenEscalamiento;
 
 namespace EvbeLio.SS.BD
 {

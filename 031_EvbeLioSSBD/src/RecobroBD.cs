@@ -238,7 +238,7 @@ namespace EvbeLio.SS.BD
             // matches, and GetValueOrDefault later turns that into 0.
             var ausenciaValorDias = await _contexto.Database.SqlQuery<AusenciaValor>(query).ToListAsync();
             query = "";
-            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.PostgreSQL) { query += ";"; }
+            if (Motor.Certificado.ProveedorBD == EnumProveedorBD.Postgres) { query += ";"; }
             // t1 sums the settlement lines booked under the absence's own concept. t2 sums the
             // lines whose base concept is that concept. The full outer join keeps a payroll that
             // has lines on only one side. Grouping is by t1.CODNOMINA, so rows found only in t2
@@ -643,10 +643,10 @@ namespace EvbeLio.SS.BD
                     // The format is embedded as an SQL string literal, so single quotes are
                     // doubled to keep the literal closed.
                     string formatoSql = (formatoFecha ?? string.Empty).Replace("'", "''");
-                    if (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE))
+                    if (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle))
                     {
                         command.CommandText = "SELECT TO_CHAR(FECHAMASDIASHABILES(" + Motor.CrearParam(command, "FechaIni", DbType.Date, 0) + "," + Motor.CrearParam(command, "DiasHabiles", DbType.Int32) + "),'" + formatoSql + "')" +
-                            (Motor.Certificado.TipoBD.Equals(EnumTipoBD.ORACLE) ? " FROM dual" : "");
+                            (Motor.Certificado.TipoBD.Equals(EnumTipoBD.Oracle) ? " FROM dual" : "");
 
                     }
                     else

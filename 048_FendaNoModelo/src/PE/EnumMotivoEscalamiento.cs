@@ -6,6 +6,10 @@ namespace FendaNo.Modelo.PE
     public enum EnumMotivoEscalamiento
     {
         /// <remarks>
+        /// Same code as HG.TO's ActualizacionAusencia (guessed)
+        /// </remarks>
+        Ausencias = 97,
+        /// <remarks>
         /// Valor para cambios en la temporalidad del area #0004
         /// </remarks>
 

@@ -128,6 +128,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/SS/EjecucionProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludFltUC")]
         [InlineData("~/SS/EjecucionProgramaSaludUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludUC")]
         [InlineData("~/SS/ParticipanteProgramaSaludUC.ascx", "EvbeLio.SS.Web.ParticipanteProgramaSaludUC")]
+        [InlineData("~/SS/EntidadProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.EntidadProgramaSaludFltUC")]
+        [InlineData("~/SS/EntidadProgramaSaludUC.ascx", "EvbeLio.SS.Web.EntidadProgramaSaludUC")]
         // 060 (CL, payroll): IdControl=CL/<class>; formulas, variables, accounts, budget, compensatory time, liquidation runs
         [InlineData("~/CL/BorrarSeleccionUC.ascx", "EvbeLio.CL.Web.BorrarSeleccionUC")]
         [InlineData("~/CL/CompensatorioEmpleadoHorasFltUC.ascx", "EvbeLio.CL.Web.CompensatorioEmpleadoHorasFltUC")]
@@ -206,6 +208,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
         [InlineData("~/PE/Views/PrestacionFactor/Filtro.cshtml", "WebViewPage`1")]
+        // 028: sick-leave reimbursement claims (SS/Recobro/Filtro)
+        [InlineData("~/SS/Views/Recobro/Filtro.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_HG_compilan_como_vistas_MVC(string vista, string basePagina)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
@@ -230,6 +234,10 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("CL/CargoMatriz/Crear", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
         [InlineData("SS/VinculacionSS/BuscarVinculacionPorCodEmpleado", true)]
+        // 028: sick-leave reimbursement claims and their JSON lookups (status types, employees)
+        [InlineData("SS/Recobro/Filtro", true)]
+        [InlineData("SS/EstadoRecobroTipo/ObtenerComboBoxPorEstadoRecobro", true)]
+        [InlineData("SS/Empleado/ObtenerComboBoxPorCodigoNombre", true)]
         // 054: benefit factors (on HGBaseController)
         [InlineData("PE/PrestacionFactor/Filtro", true)]
         public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)
