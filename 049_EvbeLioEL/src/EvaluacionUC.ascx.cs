@@ -151,7 +151,7 @@ namespace EvbeLio.EL
                         txtCodEvaluacion.Text = dConsecutivo.ToString();
                         txtEvaluacion.Text = Dr.Evaluacion == null ? "" : Dr.Evaluacion;
 
-                        if (Dr.EsVersionAnterior == 'S' )
+                        if (Dr.EsVersionAnterior == "S" )
                         {                            
                             chkVersionAnterior.Checked = true;
                         }

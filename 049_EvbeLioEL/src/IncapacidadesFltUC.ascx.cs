@@ -5,7 +5,6 @@ using System.Web.UI.HtmlControls;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Web;
 using EvbeLio.EL.BD;
-using ELProceso = EvbeLio.EL.Proceso;
 using PERProceso = EvbeLio.PE.Proceso;
 
 namespace EvbeLio.EL

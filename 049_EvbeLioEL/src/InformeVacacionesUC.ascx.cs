@@ -7,7 +7,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.EL.BD;
 using EvbeLio.PP.BD;
-using ELProceso = EvbeLio.EL.Proceso;
 
 namespace EvbeLio.EL
 {

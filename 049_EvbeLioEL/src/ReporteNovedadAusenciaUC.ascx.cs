@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
-using ELProceso = EvbeLio.EL.Proceso;
 using EvbeLio.EL.BD;
 
 namespace EvbeLio.EL

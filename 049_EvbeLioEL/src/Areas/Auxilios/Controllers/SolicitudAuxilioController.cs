@@ -1,4 +1,3 @@
-using EvbeLio.EL.Web;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;

@@ -1,6 +1,5 @@
 using System;
 using System.Web.Mvc;
-using EvbeLio.EL.Filters;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 

@@ -12,7 +12,6 @@ using EvbeLio.ED.Modelo;
 using EvbeLio.ED.Proceso;
 using EvbeLio.ED.Web;
 
-using EvbeLio.EL.Web;
 using System.ComponentModel.Design;
 
 namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
