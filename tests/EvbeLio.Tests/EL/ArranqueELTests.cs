@@ -63,6 +63,8 @@ namespace EvbeLio.Tests.EL
         [InlineData("Error/General", HttpStatusCode.OK, "Error procesando la solicitud.")]
         // WebApiConfig's api/{controller}/{id} comes before the MVC routes: Web API answers, not MVC.
         [InlineData("api/NoExiste", HttpStatusCode.NotFound, "No HTTP resource was found")]
+        // PeticionController (HGBaseController, [Authorize]) is routed; with no sign-in, forms authentication sends to Ingresar.aspx.
+        [InlineData("Peticion/Index", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fPeticion%2fIndex")]
         public async Task Las_rutas_del_arranque_llevan_a_su_controlador(string url, HttpStatusCode estado, string texto)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

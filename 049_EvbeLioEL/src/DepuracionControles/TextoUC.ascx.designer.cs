@@ -1,0 +1,17 @@
+// The controls of TextoUC.ascx that its code-behind uses (the designer file is not in the first commit;
+// types as in the same control's markup in 055's EvbeLio/PP/DepuracionControles).
+namespace EvbeLio.EL.DepuracionControles
+{
+    public partial class TextoUC
+    {
+        protected global::System.Web.UI.WebControls.Label lblActual;
+        protected global::System.Web.UI.WebControls.CheckBox chkMostrarActual;
+        protected global::System.Web.UI.WebControls.Label lblReportadoAR;
+        protected global::System.Web.UI.WebControls.Label lblReportadoR;
+        protected global::System.Web.UI.WebControls.TextBox txtReportadoAR;
+        protected global::System.Web.UI.WebControls.TextBox txtReportadoR;
+        protected global::System.Web.UI.WebControls.TextBox txtActual;
+        protected global::System.Web.UI.WebControls.Panel pnlActualReportado;
+        protected global::System.Web.UI.WebControls.Panel pnlReportado;
+    }
+}
