@@ -103,7 +103,7 @@ namespace EvbeLio.EL
                 PdfReader reader = new PdfReader(ArchivoFuente);
                 int n = reader.NumberOfPages;
 
-                Document.Compress = true;
+                // Document.Compress is read-only in the served iTextSharp (iTextSharp.LGPLv2.Core), where it is already true
                 Document documento = new Document();
                 PdfWriter writer = PdfWriter.GetInstance(documento, Destino);
                 documento.Open();
