@@ -178,6 +178,11 @@ namespace EVROLIN.HG.BD
                 get { return (string)this[this.tabla.TIPOPROCESOColumn]; }
                 set { this[this.tabla.TIPOPROCESOColumn] = value; }
             }
+
+            public bool IsTIPOPROCESONull()
+            {
+                return this.IsNull(this.tabla.TIPOPROCESOColumn);
+            }
         }
     }
 }

@@ -320,14 +320,14 @@ namespace EvbeLio.EL
 
                             if (dr != null && bCambio==false)
                             {
-                                if (dr.Activo != 'N' && dr.IsTipoProcesoNull() == false)
+                                if (dr.ACTIVO != "N" && dr.IsTIPOPROCESONull() == false)
                                 {
-                                    sMensajeClave = dr.TipoProceso;
-                                    iCodEmpleado = dr.CodEmpleado;
-                                    iSecuencia = dr.Secuencia;
-                                    dFechaFin = dr.FechaFin;
+                                    sMensajeClave = dr.TIPOPROCESO;
+                                    iCodEmpleado = dr.CODEMPLEADO;
+                                    iSecuencia = dr.SECUENCIA;
+                                    dFechaFin = dr.FECHAFIN;
 
-                                    if ((dr.TipoProceso.Equals("R")))
+                                    if ((dr.TIPOPROCESO.Equals("R")))
                                         if (DateTime.Now > dFechaFin)
                                             throw new ApplicationException("El tiempo de vigencia de este proceso ha vencido. Vuelva a generar la solicitud de cambio.");
 
@@ -404,11 +404,11 @@ namespace EvbeLio.EL
 
                 if (dr != null)
                 {
-                    if (!dr.IsTipoProcesoNull())
+                    if (!dr.IsTIPOPROCESONull())
                     {
                         //Restablecer & ASSIGN calves no diligenciadas a lado cliente
-                        if (dr.TipoProceso.Equals("R")) lblTitulo.Text = "Restablecer contraseña";
-                        if (dr.TipoProceso.Equals("A")) lblTitulo.Text = "Asignación de Clave";
+                        if (dr.TIPOPROCESO.Equals("R")) lblTitulo.Text = "Restablecer contraseña";
+                        if (dr.TIPOPROCESO.Equals("A")) lblTitulo.Text = "Asignación de Clave";
                     }
                 }
                 else
