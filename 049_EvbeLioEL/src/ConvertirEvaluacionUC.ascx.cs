@@ -326,9 +326,9 @@ namespace EvbeLio.EL
                                             if (ResponsableAdministrativo.Rows.Count == 0 | ResponsableAdministrativo.Rows.Count > 2)
                                             {
 
-                                                Prc.ConvertirEvaluacionSinJefeInmediato(this.ddlCodEvaluacion.SelectedItem.Value, this.txtCodEmpleado.Text, this.txtSecuencia.Text,
-                                              Fecha.ParseFecha(this.txtFechaCorte.Text), this.ddlCodEvaluacionMotivo.SelectedItem.Value,
-                                              Fecha.ParseFecha(this.txtFechaFin.Text), this.txtDias.Text, Fecha.ParseFecha(this.txtFechaIni.Text));
+                                                Prc.ConvertirEvaluacionSinJefeInmediato(Decimal.Parse(this.ddlCodEvaluacion.SelectedItem.Value), Decimal.Parse(this.txtCodEmpleado.Text), Decimal.Parse(this.txtSecuencia.Text),
+                                              Fecha.ParseFecha(this.txtFechaCorte.Text), Decimal.Parse(this.ddlCodEvaluacionMotivo.SelectedItem.Value),
+                                              Fecha.ParseFecha(this.txtFechaFin.Text), Decimal.Parse(this.txtDias.Text), Fecha.ParseFecha(this.txtFechaIni.Text));
                                             }
                                             else
                                             {
@@ -336,16 +336,16 @@ namespace EvbeLio.EL
                                                 CargoAdmin = ResponsableAdministrativo.Rows[0]["CargoEmpresa"].ToString();
                                                 DependenciaAdmin = ResponsableAdministrativo.Rows[0]["Dependencia"].ToString();
 
-                                                Prc.ConvertirEvaluacionConJefeInmediato(this.ddlCodEvaluacion.SelectedItem.Value, this.txtCodEmpleado.Text, this.txtSecuencia.Text,
-                                               Fecha.ParseFecha(this.txtFechaCorte.Text), this.ddlCodEvaluacionMotivo.SelectedItem.Value,
-                                               Fecha.ParseFecha(this.txtFechaFin.Text), this.txtDias.Text, Decimal.Parse(ResponsableAdmin), CargoAdmin, DependenciaAdmin, Fecha.ParseFecha(this.txtFechaIni.Text));
+                                                Prc.ConvertirEvaluacionConJefeInmediato(Decimal.Parse(this.ddlCodEvaluacion.SelectedItem.Value), Decimal.Parse(this.txtCodEmpleado.Text), Decimal.Parse(this.txtSecuencia.Text),
+                                               Fecha.ParseFecha(this.txtFechaCorte.Text), Decimal.Parse(this.ddlCodEvaluacionMotivo.SelectedItem.Value),
+                                               Fecha.ParseFecha(this.txtFechaFin.Text), Decimal.Parse(this.txtDias.Text), Decimal.Parse(ResponsableAdmin), CargoAdmin, DependenciaAdmin, Fecha.ParseFecha(this.txtFechaIni.Text));
                                             }
                                         }
                                         else
                                         {
-                                            Prc.ConvertirEvaluacionSinJefeInmediato(this.ddlCodEvaluacion.SelectedItem.Value, this.txtCodEmpleado.Text, this.txtSecuencia.Text,
-                                                Fecha.ParseFecha(this.txtFechaCorte.Text), this.ddlCodEvaluacionMotivo.SelectedItem.Value,
-                                                Fecha.ParseFecha(this.txtFechaFin.Text), this.txtDias.Text, Fecha.ParseFecha(this.txtFechaIni.Text));
+                                            Prc.ConvertirEvaluacionSinJefeInmediato(Decimal.Parse(this.ddlCodEvaluacion.SelectedItem.Value), Decimal.Parse(this.txtCodEmpleado.Text), Decimal.Parse(this.txtSecuencia.Text),
+                                                Fecha.ParseFecha(this.txtFechaCorte.Text), Decimal.Parse(this.ddlCodEvaluacionMotivo.SelectedItem.Value),
+                                                Fecha.ParseFecha(this.txtFechaFin.Text), Decimal.Parse(this.txtDias.Text), Fecha.ParseFecha(this.txtFechaIni.Text));
                                         }
 
                                         // Response.Redirect ends the request with a
@@ -357,9 +357,9 @@ namespace EvbeLio.EL
                             }
                             else
                             {
-                                Prc.ConvertirEvaluacion(this.ddlCodEvaluacion.SelectedItem.Value, this.txtCodEmpleado.Text, this.txtSecuencia.Text,
-                                    Fecha.ParseFecha(this.txtFechaCorte.Text), this.ddlCodEvaluacionMotivo.SelectedItem.Value,
-                                    Fecha.ParseFecha(this.txtFechaFin.Text), this.txtDias.Text);
+                                Prc.ConvertirEvaluacion(Decimal.Parse(this.ddlCodEvaluacion.SelectedItem.Value), Decimal.Parse(this.txtCodEmpleado.Text), Decimal.Parse(this.txtSecuencia.Text),
+                                    Fecha.ParseFecha(this.txtFechaCorte.Text), Decimal.Parse(this.ddlCodEvaluacionMotivo.SelectedItem.Value),
+                                    Fecha.ParseFecha(this.txtFechaFin.Text), Decimal.Parse(this.txtDias.Text));
 
                                 Response.Redirect(NavegarControl.Ejecutar(this, "EvaluacionEmpleado", sModo));
                             }

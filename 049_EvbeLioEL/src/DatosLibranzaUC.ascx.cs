@@ -49,7 +49,7 @@ namespace EvbeLio.EL
                 {
                     o.Seleccionar(CodEmpleado);
 
-                    var dt = o.dtDatosLibranza;
+                    var dt = (DatosLibranzaDs.DatosLibranzaDataTable)o.dtDatosLibranza;
 
                     if (dt.Rows.Count == 1)
                     {
