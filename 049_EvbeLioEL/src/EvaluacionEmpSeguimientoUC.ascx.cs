@@ -9,6 +9,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 
 using EvbeLio.ED.Proceso;
+using EvbeLio.ED.BD;
 using EvbeLio.EL.BD;
 using EVROLIN.HG.Proceso;
 

@@ -48,11 +48,11 @@ namespace EvbeLio.EL
                 }
             }
 
-            Page.RegisterStartupScript("Buscar", HG.Web.BuscarJs.Buscar());
+            Page.RegisterStartupScript("Buscar", EVROLIN.HG.Web.BuscarJs.Buscar());
 
-            btnCodEmpleado.Attributes.Add("onclick", Humano.ED.Web.BuscarEDJs.BuscarEmpleado_VIPPIl("", txtCodEmpleado.ClientID, txtEmpleado.ClientID));
-            btnCodCiudadRadicacion.Attributes.Add("onclick", HG.Web.BuscarJs.BuscarCiudadIl("", txtCodCiudadRadicacion.ClientID, txtCiudadRadicacion.ClientID));
-            btnCodCiudadResultado.Attributes.Add("onclick", HG.Web.BuscarJs.BuscarCiudadIl("", txtCodCiudadResultado.ClientID, txtCiudadResultado.ClientID));
+            btnCodEmpleado.Attributes.Add("onclick", EvbeLio.ED.Web.BuscarEDJs.BuscarEmpleado_VIPPIl("", txtCodEmpleado.ClientID, txtEmpleado.ClientID));
+            btnCodCiudadRadicacion.Attributes.Add("onclick", EVROLIN.HG.Web.BuscarJs.BuscarCiudadIl("", txtCodCiudadRadicacion.ClientID, txtCiudadRadicacion.ClientID));
+            btnCodCiudadResultado.Attributes.Add("onclick", EVROLIN.HG.Web.BuscarJs.BuscarCiudadIl("", txtCodCiudadResultado.ClientID, txtCiudadResultado.ClientID));
 
             if (!Page.IsPostBack)
             {
@@ -134,7 +134,7 @@ namespace EvbeLio.EL
                         if (!dr.IsFechaActoAdministrativoNull())
                             txtFechaActoAdministrativo.Text = dr.FechaActoAdministrativo.ToShortDateString();
                         if (!dr.IsNumeroActoAdministrativoNull())
-                            txtNumeroActoAdministrativo.Text = dr.NumeroActoAdministrativo;
+                            txtNumeroActoAdministrativo.Text = dr.NumeroActoAdministrativo.ToString();
 
                         txtDecision.Text = dr.Decision.ToString();
 
