@@ -72,7 +72,6 @@ namespace EVROLIN.HG.Web
         Volver,
         // modes that 049's (EL) screens store in Session["Navegar"]
         Actual,
-        Actualizar,
         Buscar,
         Buscar_a_Ingreso,
         Cancelar,
