@@ -16,6 +16,7 @@ using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
 using BonoDocumentoObservacion = EvbeLio.PE.Modelo.BonoDocumentoObservacion;
+using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 namespace EvbeLio.PE.Proceso
 {

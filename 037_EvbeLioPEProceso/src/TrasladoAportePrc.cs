@@ -27,6 +27,7 @@ using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 using TrasladoDocumentoObservacion = EvbeLio.PE.Modelo.TrasladoDocumentoObservacion;
+using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 namespace EvbeLio.PE.Proceso
 {
