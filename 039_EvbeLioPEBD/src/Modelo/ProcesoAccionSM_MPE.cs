@@ -5,5 +5,8 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public class ProcesoAccionSM_MPE
     {
+        public decimal CODPROCESOPASOSTE { get; set; }
+        public decimal CODESTADOPASOSTE { get; set; }
+        public decimal CODESTADOPRESTACIONSTE { get; set; }
     }
 }

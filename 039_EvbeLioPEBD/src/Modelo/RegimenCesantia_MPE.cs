@@ -5,5 +5,6 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public class RegimenCesantia_MPE
     {
+        public decimal CODREGIMENCESANTIA { get; set; }
     }
 }
