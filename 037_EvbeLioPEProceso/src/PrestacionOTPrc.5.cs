@@ -5,15 +5,10 @@ using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 namespace EvbeLio.PE.Proceso
 {    
     #region Call Namespaces
-    using HG.Proceso;
-    using Humano.PE.BD;
-    using Humano.PE.Modelo;
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Comun;
     using EVROLIN.HG.Proceso;
     using ClosedXML.Excel;
-    using Comun.Cadenas;
-    using Comun.Enumeradores;
     using HG.BD;
     using HG.Modelo;
     using System;
@@ -27,10 +22,7 @@ namespace EvbeLio.PE.Proceso
     /// </summary>
     public partial class PrestacionOTPrc : BasePrc
     {
-        /// <summary>
-        /// EvbeLio.PE.BD.PrestacionOTBD
-        /// </summary>
-        private PrestacionOTBD _prestacionOTBD;
+        // _prestacionOTBD está en PrestacionOTPrc.cs.
 
         /// <summary>
         /// Obtiene el tipo de prestación para el pensionado

@@ -1,9 +1,7 @@
 namespace EvbeLio.PE.Proceso
 {
     using System;
-    using Modelo.Enumerado;
-    using Modelo.Excepciones;
-    using Humano.PP.Proceso;
+    using EvbeLio.PP.Proceso;
     using EvbeLio.CL.Proceso;
     using EVROLIN.HG.Comun;
     using EVROLIN.HG.Proceso;
@@ -11,8 +9,6 @@ namespace EvbeLio.PE.Proceso
     using EvbeLio.PE.Modelo;
     using ClosedXML.Excel;
     using EvbeLio.PP.BD;
-    using static Modelo.Constantes.PrestacionEstados;
-    using static PrestacionXls;
 
     public partial class PrestacionOTPrc : BasePrc
     {
