@@ -15,5 +15,8 @@ namespace EvbeLio.PE.Modelo
         public string EstadoGestion { get; set; }
         public string EstadoRespuesta { get; set; }
         public string ColorSemaforo { get; set; }
+        public decimal Dias { get; set; }
+        public decimal Valor { get; set; }
+        public decimal Porcentaje { get; set; }
     }
 }

@@ -216,6 +216,8 @@ namespace EvbeLio.PE.Modelo
         Aprobado = 9,
         FinalizoCorrecto = 10,
         Pendiente = 11,
+        Siguiente = 12,
+        Anterior = 13,
     }
 
     public enum EnumEstadoPasoConciliacion

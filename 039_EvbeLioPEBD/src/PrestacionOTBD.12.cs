@@ -112,6 +112,21 @@ namespace EvbeLio.PE.BD
             }
         }
 
+        /// <summary>
+        /// La prestación de otros trámites con su información y sus beneficiarios con derecho, para pagarla; los bancos
+        /// solo si se piden.
+        /// </summary>
+        public PagoPrestacionOTItem SeleccionarPagoOT(decimal codPrestacion, bool cargarBancoLista)
+        {
+            return new PagoPrestacionOTItem
+            {
+                PrestacionOT_VPE = _contexto.PrestacionOT_VPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion),
+                PrestacionInfo_MPE = _contexto.PrestacionInfo_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion),
+                BeneficiarioLista = SeleccionarBeneficiarioLista(codPrestacion, true),
+                BancoLista = cargarBancoLista ? _contexto.Banco_MPE.ToList() : null
+            };
+        }
+
         public List<PrestacionOTBeneficiario> SeleccionarListaBeneficiario(decimal codPrestacion)
         {
             return _contexto.PrestacionOTBeneficiario.Where(x => x.CODPRESTACION == codPrestacion).ToList();
