@@ -89,6 +89,94 @@ namespace EvbeLio.PE.BD
         }
 
         #endregion
+
+        #region Considerativas, resolutivas y errores de la prestación
+        public System.Collections.Generic.List<PresEconomicaConside_MPE> SeleccionarConsiderativaLista(decimal codPrestacion, decimal codResultado)
+        {
+            return _contexto.PresEconomicaConside_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODRESULTADO == codResultado).ToList();
+        }
+
+        /// <summary>
+        /// Consecutivo por prestación y resultado, el mayor más uno.
+        /// </summary>
+        public void InsertarConsiderativa(decimal codPrestacion, decimal codResultado, string considerativa)
+        {
+            var consecutivo = _contexto.PresEconomicaConside_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODRESULTADO == codResultado)
+                .Select(x => (decimal?)x.CONSECUTIVO).Max() ?? 0;
+            _contexto.PresEconomicaConside_MPE.Add(new PresEconomicaConside_MPE
+            {
+                CODPRESTACION = codPrestacion,
+                CODRESULTADO = codResultado,
+                CONSECUTIVO = consecutivo + 1,
+                CONSIDERATIVA = considerativa,
+                USUARIO = Motor.Certificado.Usuario,
+                FECHA = DateTime.Now
+            });
+            _contexto.SaveChanges();
+        }
+
+        public void EliminarConsiderativa(decimal codPrestacion, decimal codResultado, decimal consecutivo)
+        {
+            var eliminar = _contexto.PresEconomicaConside_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODRESULTADO == codResultado && x.CONSECUTIVO == consecutivo);
+            if (eliminar != null)
+            {
+                _contexto.PresEconomicaConside_MPE.Remove(eliminar);
+                _contexto.SaveChanges();
+            }
+        }
+
+        public System.Collections.Generic.List<PresEconomicaResolutiva_MPE> SeleccionarResolutiva(decimal codPrestacion, decimal codResultado)
+        {
+            return _contexto.PresEconomicaResolutiva_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODRESULTADO == codResultado).ToList();
+        }
+
+        /// <summary>
+        /// Consecutivo por prestación y resultado, el mayor más uno.
+        /// </summary>
+        public void InsertarResolutiva(decimal codPrestacion, decimal codResultado, string resolutiva)
+        {
+            var consecutivo = _contexto.PresEconomicaResolutiva_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODRESULTADO == codResultado)
+                .Select(x => (decimal?)x.CONSECUTIVO).Max() ?? 0;
+            _contexto.PresEconomicaResolutiva_MPE.Add(new PresEconomicaResolutiva_MPE
+            {
+                CODPRESTACION = codPrestacion,
+                CODRESULTADO = codResultado,
+                CONSECUTIVO = consecutivo + 1,
+                RESOLUTIVA = resolutiva,
+                USUARIO = Motor.Certificado.Usuario,
+                FECHA = DateTime.Now
+            });
+            _contexto.SaveChanges();
+        }
+
+        public void EliminarResolutiva(decimal codPrestacion, decimal codResultado, decimal consecutivo)
+        {
+            var eliminar = _contexto.PresEconomicaResolutiva_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODRESULTADO == codResultado && x.CONSECUTIVO == consecutivo);
+            if (eliminar != null)
+            {
+                _contexto.PresEconomicaResolutiva_MPE.Remove(eliminar);
+                _contexto.SaveChanges();
+            }
+        }
+
+        /// <summary>
+        /// Guarda el error de un proceso automático de la prestación, con consecutivo por prestación.
+        /// </summary>
+        public void InsertarPrestacionEconomicaError(decimal codPrestacionEconomica, string error)
+        {
+            var consecutivo = _contexto.PrestacionEconomicaError_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica)
+                .Select(x => (decimal?)x.CONSECUTIVO).Max() ?? 0;
+            _contexto.PrestacionEconomicaError_MPE.Add(new PrestacionEconomicaError_MPE
+            {
+                CODPRESTACIONECONOMICA = codPrestacionEconomica,
+                CONSECUTIVO = consecutivo + 1,
+                ERROR = error,
+                FECHA = DateTime.Now,
+                USUARIO = Motor.Certificado.Usuario
+            });
+            _contexto.SaveChanges();
+        }
+        #endregion
     }
 
 }
