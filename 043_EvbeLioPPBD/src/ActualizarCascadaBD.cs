@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.Common;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Adaptadores;
 using EVROLIN.HG.Comun;
 
 namespace EvbeLio.PP.BD
