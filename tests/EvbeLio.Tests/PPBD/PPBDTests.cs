@@ -1,0 +1,66 @@
+using System.Net.Sockets;
+using EvbeLio.PP.BD;
+using EVROLIN.HG.BD;
+using Xunit;
+
+namespace EvbeLio.Tests.PPBD
+{
+    /// <summary>
+    /// EvbeLio.PP.BD (043): the employee record read behind the EL sign-in and the PP screens, the
+    /// employment link, the labour-history inconsistencies and the staff-plant purge (ADO.NET jobs;
+    /// the EF6 contexts cannot be built on .NET 10, whose Oracle provider lacks the EF6 connection
+    /// factory). No SQL Server listens on 127.0.0.1: every job stops at its first database call.
+    /// </summary>
+    public class PPBDTests
+    {
+        private static Motor NuevoMotor() =>
+            new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
+                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
+
+        private static bool ConexionRechazada(Exception ex)
+        {
+            for (Exception e = ex; e != null; e = e.InnerException)
+            {
+                if (e is SocketException s && s.SocketErrorCode == SocketError.ConnectionRefused) return true;
+                if (e is System.Data.SqlClient.SqlException) return true;
+                // The permission check wraps the failed connection in its own message.
+                if (e.Message.Contains("connection to SQL Server")) return true;
+            }
+            return false;
+        }
+
+        private static void LlegaALaBD(Action trabajo)
+        {
+            Exception ex = Assert.ThrowsAny<Exception>(trabajo);
+            Assert.True(ConexionRechazada(ex), ex.ToString());
+        }
+
+        [Fact]
+        public void Lectura_del_empleado_llega_a_la_BD()
+        {
+            using (var bd = new EmpleadoBD(NuevoMotor()))
+                LlegaALaBD(() => bd.Seleccionar(10412m));
+        }
+
+        [Fact]
+        public void Lectura_de_la_vinculacion_llega_a_la_BD()
+        {
+            using (var bd = new VinculacionBD(NuevoMotor()))
+                LlegaALaBD(() => bd.Seleccionar(7m));
+        }
+
+        [Fact]
+        public void Filtro_de_inconsistencias_de_historia_laboral_llega_a_la_BD()
+        {
+            using (var bd = new InconsistenciaHistLabBD(NuevoMotor()))
+                LlegaALaBD(() => bd.CargarFiltro("P1", "10412", "", "%", "(todo)", ""));
+        }
+
+        [Fact]
+        public void Proceso_de_depuracion_de_planta_llega_a_la_BD()
+        {
+            using (var bd = new DepuracionPlantaProcesoBD(NuevoMotor()))
+                LlegaALaBD(() => bd.Seleccionar("P1"));
+        }
+    }
+}
