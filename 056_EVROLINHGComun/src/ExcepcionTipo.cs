@@ -40,6 +40,14 @@ namespace EVROLIN.HG.Comun
         Validacion = ADVERTENCIA,
         Valida = ADVERTENCIA,
         BASEDATOS = ERROR,
+        // names under which 021's (ED) screens report them: business (ApplicationException) and system errors;
+        // 012's EditorConsultasController reports with Info and Sistema
+        Informar = INFORMACION,
+        Info = INFORMACION,
+        Negocio = ADVERTENCIA,
+        Sistema = ERROR,
+        Excepcion = ERROR,
+        Ninguna = EXITOSO,
         Restriccion = 8
     }
 }

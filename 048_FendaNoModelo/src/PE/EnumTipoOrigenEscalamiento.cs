@@ -22,6 +22,23 @@ namespace FendaNo.Modelo.PE
         NuevaLiquidacion = 15,
         AutoPensionados = 16,
         Vinculaciondelaplanta = 17,
-        Pensiones = 18
+        Pensiones = 18,
+        Certificacion_Laboral_DatosDocentes = 19,
+        DeclaracionesG = 20,
+
+        // The same origins under the names that other modules use; ReferenciaX's TipoOrigen tells which.
+        Certificacion_Ordenes_Pago = Certificacion,
+        Certificados = Certificacion,
+        Prestaciones = Prestacion,
+        Certificacion_Laboral_Vinculacion = Vinculacion,
+        Vinculaciones = Vinculacion,
+        Certificacion_Laboral_Empleado = Empleado,
+        DatosBasicos = Empleado,
+        Certificacion_Laboral_VinculacionDetalle = VinculacionDet,
+        DeclaracionesGDet = VinculacionDet,
+        Certificacion_Laboral_Ausencia = Ausencia,
+        Ausencias = Ausencia,
+        Fallos = Fallo,
+        Conciliaciones = Conciliacion
     }
 }
