@@ -33,7 +33,7 @@ namespace FendaNo.Proceso.FM
             var documentoLista = await _tercerosBD.SeleccionarDocumentoLista(modelo.CodTercero);
             var repositorioNASPrc = new RepositorioNAS(Motor);
 
-            modelo.PeticionArchivoCertificacionBancaria = ObtenerPeticionArchivo(TercerosDocumentoEnum.CertificadoBancario, documentoLista, repositorioNASPrc);
+            modelo.PeticionArchivoCertificacionBancaria = ObtenerPeticionArchivo(TercerosDocumentoEnum.CertificacionBancaria, documentoLista, repositorioNASPrc);
             modelo.PeticionArchivoOrdenJudicial = ObtenerPeticionArchivo(TercerosDocumentoEnum.OrdenJudicial, documentoLista, repositorioNASPrc);
         }
 

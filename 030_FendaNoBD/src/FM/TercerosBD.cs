@@ -29,6 +29,31 @@ namespace FendaNo.BD.FM
                 .FirstOrDefaultAsync(x => x.CODTERCERO == codTercero);
         }
 
+        /// <summary>
+        /// Terceros que cumplen los filtros dados (los vacíos no filtran), con el nombre de su tipo de
+        /// documento.
+        /// </summary>
+        public async Task<List<TercerosFiltroItem_M>> CargarFiltro(TercerosFiltro_M filtro)
+        {
+            IQueryable<Terceros_MFM> consulta = _contexto.Terceros_MFM.AsNoTracking();
+            if (filtro.CodTercero.HasValue)
+                consulta = consulta.Where(x => x.CODTERCERO == filtro.CodTercero.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.TipoTercero))
+                consulta = consulta.Where(x => x.TIPO == filtro.TipoTercero);
+            if (filtro.TipoPersona.HasValue)
+                consulta = consulta.Where(x => x.TIPOPERSONA == filtro.TipoPersona);
+
+            return await (from t in consulta
+                          join d in _contexto.TipoDocumento_MFM on t.TIPODOCUMENTO equals d.CODTIPODOCUMENTO into documentos
+                          from d in documentos.DefaultIfEmpty()
+                          orderby t.CODTERCERO
+                          select new TercerosFiltroItem_M
+                          {
+                              Terceros = t,
+                              TipoDocumento = d.TIPODOCUMENTO
+                          }).ToListAsync();
+        }
+
         public async Task<Banco_MFM> SeleccionarBanco(decimal codBanco)
         {
             return await _contexto.Banco_MFM
