@@ -244,7 +244,7 @@ namespace FendaNo.BD.PE
         public async Task<List<AnticipoFiltroItem>> CargarFiltro(AnticipoFiltro filtro)
         {
             var query = from listadoPrestaciones in _contexto.PrestacionEconomica_MPE
-                            join listadoEmpleados in _contexto.Empleado_DTH_MH on listadoPrestaciones.CODEMPLEADO equals listadoEmpleados.CODEMPLEADO
+                            join listadoEmpleados in _contexto.Empleado_MPE on listadoPrestaciones.CODEMPLEADO equals listadoEmpleados.CODEMPLEADO
                          where (listadoPrestaciones.CODTIPOPRESTACION == filtro.CODTIPOPRESTACION)
                                && (listadoPrestaciones.CODESTADOPRESTACION == (filtro.CODESTADOPRESTACION == 0 ? listadoPrestaciones.CODESTADOPRESTACION : filtro.CODESTADOPRESTACION))
                                && (listadoPrestaciones.CODENTIDAD == (filtro.CODENTIDAD == 0 ? listadoPrestaciones.CODENTIDAD : filtro.CODENTIDAD))
@@ -255,8 +255,8 @@ namespace FendaNo.BD.PE
                              NUMERONURF = listadoPrestaciones.NUMERONURF,
                              CODESTADOPRESTACION = listadoPrestaciones.CODESTADOPRESTACION,
                              CODEMPLEADO = listadoEmpleados.CODEMPLEADO,
-                             NOMBRECOMPLETOEMPLEADO =  listadoEmpleados.NOMBRES + " " + listadoEmpleados.PRIMERAPELLIDO + " " + listadoEmpleados.SEGUNDOAPELLIDO,
-                             DOCUMENTOEMPLEADO = listadoEmpleados.DOCUMENTO.NUMERODOCUMENTO,
+                             NOMBRECOMPLETOEMPLEADO =  listadoEmpleados.NOMBRES + " " + listadoEmpleados.APELLIDOS,
+                             DOCUMENTOEMPLEADO = listadoEmpleados.NUMDOCUMENTO,
                              FECHAESTADO = listadoPrestaciones.FECHAESTADO
                          };
             // All matching rows are loaded at once, with no paging.

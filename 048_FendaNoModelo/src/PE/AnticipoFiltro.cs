@@ -12,6 +12,9 @@ namespace FendaNo.Modelo.PE
         public decimal? CodEntidad { get; set; }
         public decimal? CodEmpleado { get; set; }
         public List<AnticipoFiltroItem> ResultadoFiltro { get; set; }
+        public decimal CODTIPOPRESTACION { get; set; }
+        public decimal CODESTADOPRESTACION { get; set; }
+        public decimal CODENTIDAD { get; set; }
     }
 
     /// <summary>
@@ -52,5 +55,13 @@ namespace FendaNo.Modelo.PE
         /// </summary>
         public string NumeroRadicacion { get; set; }
         public DateTime? FechaRadicacion { get; set; }
+        public decimal CODPRESTACIONECONOMICA { get; set; }
+        public DateTime? FECHASOLICITUD { get; set; }
+        public string NUMERONURF { get; set; }
+        public decimal CODESTADOPRESTACION { get; set; }
+        public decimal CODEMPLEADO { get; set; }
+        public string NOMBRECOMPLETOEMPLEADO { get; set; }
+        public string DOCUMENTOEMPLEADO { get; set; }
+        public DateTime FECHAESTADO { get; set; }
     }
 }
