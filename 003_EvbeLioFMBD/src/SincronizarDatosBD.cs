@@ -223,6 +223,53 @@ namespace EvbeLio.FM.BD
         }
 
         /// <summary>
+        /// Garnishments (of one member, or all when codAfiliado is null) with their deductions
+        /// (NOVPERIODICA of origin 2), pension links, EmbargoAplica and documents: the bundle that
+        /// AgregarEmbargoNovedad inserts on the other side. Unless sincronizarTodo, only those whose
+        /// garnishment or deductions changed after fechaSincronizacion. A short-lived context is opened
+        /// on the given Motor, or on this instance's Motor when null.
+        /// </summary>
+        public List<EmbargoNovedad_M> CargarEmbargoNovedadLista(decimal? codAfiliado, bool sincronizarTodo, DateTime fechaSincronizacion, Motor motor = null)
+        {
+            using (var contexto = new FMContexto(motor ?? Motor))
+            {
+                var fechas = (from e in contexto.Embargo_MFM
+                              where !codAfiliado.HasValue || e.CODAFILIADO == codAfiliado.Value
+                              select new EmbargoNovedadFecha_M
+                              {
+                                  CodEmbargo = e.CODEMBARGO,
+                                  FechaModificacionEmbargo = e.FECHAMODIFICACION,
+                                  FechaModificacionNovedad = contexto.NovPeriodica_MFM
+                                      .Where(n => n.CODORIGEN == 2 && n.DETORIGEN == e.CODEMBARGO)
+                                      .Max(n => (DateTime?)n.FECHAMODIFICACION)
+                              }).ToList();
+
+                if (!sincronizarTodo)
+                    fechas = fechas.Where(x => x.FechaModificacionEmbargo > fechaSincronizacion
+                                            || x.FechaModificacionNovedad > fechaSincronizacion).ToList();
+
+                List<EmbargoNovedad_M> lista = new List<EmbargoNovedad_M>();
+                foreach (var item in fechas)
+                {
+                    var novPeriodicaLista = contexto.NovPeriodica_MFM.Where(x => x.CODORIGEN == 2 && x.DETORIGEN == item.CodEmbargo).ToList();
+                    lista.Add(new EmbargoNovedad_M
+                    {
+                        Embargo = contexto.Embargo_MFM.First(x => x.CODEMBARGO == item.CodEmbargo),
+                        NovPeriodicaLista = novPeriodicaLista.Select(x => new NovedadVinculacion_M
+                        {
+                            NovPeriodica = x,
+                            NovedadVinculacionPensionLista = contexto.NovedadVinculacionPension_MFM.Where(y => y.CODNOVPERIODICA == x.CODNOVPERIODICA).ToList()
+                        }).ToList(),
+                        EmbargoAplica = contexto.EmbargoAplica_MFM.FirstOrDefault(x => x.CODEMBARGO == item.CodEmbargo),
+                        DocumentoEmbargoLista = contexto.DocumentoEmbargo_MFM.Where(x => x.CODEMBARGO == item.CodEmbargo).ToList()
+                    });
+                }
+
+                return lista;
+            }
+        }
+
+        /// <summary>
         /// Inserts parents before the rows that refer to them: the garnishment, then its
         /// deductions, their pension links, the optional EmbargoAplica and the documents. All
         /// inserts commit together or not at all. NovPeriodicaLista must not be null; the other
