@@ -16,6 +16,7 @@ using BonoAsignacionDet_MPE = EvbeLio.PE.Modelo.BonoAsignacionDet_MPE;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
 using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
+using BonoDocumentoObservacion = EvbeLio.PE.Modelo.BonoDocumentoObservacion;
 
 namespace EvbeLio.PE.BD
 {
@@ -551,6 +552,22 @@ namespace EvbeLio.PE.BD
             _contexto.SaveChanges();
         }
 
+        /// <summary>
+        /// Cuando la prestación pasa de validación de documentos (estados 1, 2 y 4, fase 1) a sustanciación
+        /// (estado 3), se borran las evaluaciones de criterios de la fase de sustanciación (2), que se evalúa de nuevo.
+        /// Se llama antes de guardar el nuevo estado, mientras la prestación guarda aún el anterior; una prestación
+        /// que vuelve de una devolución de sustanciación conserva sus evaluaciones.
+        /// </summary>
+        public void ActualizarCriterioXCodPrestacion(decimal codPrestacion, decimal codEstadoPrestacion)
+        {
+            var prestacion = _contexto.PrestacionBono_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (prestacion == null || codEstadoPrestacion != 3m) return;
+            decimal anterior = prestacion.CODESTADOPRESTACIONBONO;
+            if (anterior != 1m && anterior != 2m && anterior != 4m) return;
+            _contexto.BonoDocCriterio_MPE.RemoveRange(_contexto.BonoDocCriterio_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.FASE == 2m));
+            _contexto.SaveChanges();
+        }
+
         private BonoDocCriterio_MPE SeleccionarDocumentoCriterio( decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase)
         {
             return _contexto.BonoDocCriterio_MPE
@@ -1053,7 +1070,7 @@ namespace EvbeLio.PE.BD
                     FechaFin = x.pf.FECHAFIN,
                     Dias = x.pf.DIAS,
                     FondoPrivado = x.f.FONDOPRIVADO,
-                    Semanas = x.pf.SEMANAS,
+                    // Semanas: HistoriaFondoPrivado_M la deriva de Dias
                     Salario = x.pf.SALARIO,
                     DiasDivididos = x.pf.DIASDIVIDIDOS
                 });

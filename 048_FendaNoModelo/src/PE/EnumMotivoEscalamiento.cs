@@ -6,9 +6,17 @@ namespace FendaNo.Modelo.PE
     public enum EnumMotivoEscalamiento
     {
         /// <remarks>
+        /// Same code as HG.TO's ActualizacionAusencia (guessed)
+        /// </remarks>
+        Ausencias = 97,
+        /// <remarks>
         /// Valor para cambios en la temporalidad del area #0004
         /// </remarks>
 
-        ActualizacionDatosBasicos = 39
+        ActualizacionDatosBasicos = 39,
+        ActualizacionDatos = 40,
+        CambioenelcampoFError = 41,
+        xCambioValorNomina = 42,
+        ActualizacionInformacionEmpleado = 43
     }
 }

@@ -21,10 +21,47 @@ namespace EvbeLio.Tests.EDWeb
         [InlineData("EvaluacionInterpretacionUC")] [InlineData("EvaluacionInterpretacionDet")]
         [InlineData("EvaluacionMetaFltUC")] [InlineData("EvaluacionMetaUC")] [InlineData("CalificacionEvaluacion2FltUC")] [InlineData("ContribucionExtraordinariaUC")] [InlineData("MedicionObjetivoFltUC")] [InlineData("MedicionObjetivoUC")] [InlineData("IndicadorFltUC")] [InlineData("IndicadorUC")] [InlineData("ObjetivoEvaluacionEmpleadoFltUC")] [InlineData("ObjetivoEvaluacionEmpleadoUC")]
         [InlineData("EvaluacionAdministrativos")] [InlineData("EvaluacionAdministrativosUC")]
-        public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control)
+        // evaluation periods and scales, evaluation models (ModeloEvaluacionUC is linked as ED/EvaluacionModeloUC), v2 and
+        // administrative staff evaluations, value-added indicators, indicator grading, bulk evaluator change and yearly update
+        [InlineData("EvaluacionFltUC")] [InlineData("EvaluacionUC")] [InlineData("EvaluacionAdministrativosFltUC")]
+        [InlineData("EvaluacionModeloFltUC")] [InlineData("EvaluacionModeloUC", "ModeloEvaluacionUC")] [InlineData("EvaluacionModeloAtributoUC")]
+        [InlineData("EvaluacionEmpleado2FltUC")] [InlineData("EvaluacionEmpleado2UC")]
+        [InlineData("EvaluacionEmpleadoAdministrativoFltUC")] [InlineData("EvaluacionEmpleadoAdministrativoUC")] [InlineData("IndicadorValorAgregadoUC")]
+        [InlineData("CalificacionEvaluacionDetUC")] [InlineData("EvaluacionCambioMasivoEvaluadorUC")] [InlineData("EvaluacionEmpleadoActualizacionUC")]
+        public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control, string? clase = null)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString("~/ED/" + control + ".ascx"));
-            Assert.Equal("EvbeLio.ED.Web." + control + ":", texto);
+            Assert.Equal("EvbeLio.ED.Web." + (clase ?? control) + ":", texto);
+        }
+
+        [Theory]
+        // menu entries ED/<controller>/Filtro: the entry view compiles where MotorVistasPersonalizado looks (~/ED/Views/{controller}/,
+        // ~/ED/Areas/EvaluacionDesempeno/Views/{controller}/), and 012's Default route reaches the controller, which as an
+        // HGBaseController asks for the sign-in first
+        [InlineData("~/ED/Views/", "GerentesEmpleado")]
+        [InlineData("~/ED/Views/", "RamaJudicial")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/", "EvaluacionAdmProvisional")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/", "EvaluacionConcertacion")]
+        public async Task Cada_pantalla_MVC_de_ED_tiene_su_vista_y_su_ruta(string carpeta, string controlador)
+        {
+            var vista = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(carpeta + controlador + "/Filtro.cshtml"));
+            Assert.Equal("WebViewPage`1", vista);
+            var respuesta = await sitio.Cliente.GetAsync("ED/" + controlador + "/Filtro");
+            Assert.Equal(System.Net.HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2fED%2f" + controlador + "%2fFiltro", respuesta.Headers.Location!.ToString());
+        }
+
+        [Theory]
+        // the screens the filters open: edit/create, cancel, bulk evaluator change, agreement view and its partial
+        [InlineData("~/ED/Views/GerentesEmpleado/Editar.cshtml")] [InlineData("~/ED/Views/GerentesEmpleado/Anular.cshtml")]
+        [InlineData("~/ED/Views/GerentesEmpleado/ActualizacionMasivaEvaluadores.cshtml")]
+        [InlineData("~/ED/Views/RamaJudicial/Editar.cshtml")] [InlineData("~/ED/Views/RamaJudicial/Anular.cshtml")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/EvaluacionAdmProvisional/Editar.cshtml")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/EvaluacionConcertacion/VerConcertacion.cshtml")]
+        [InlineData("~/ED/Areas/EvaluacionDesempeno/Views/EvaluacionConcertacion/_InfoGeneralEvaluado.cshtml")]
+        public async Task Cada_vista_MVC_de_ED_compila(string vista)
+        {
+            Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));
         }
     }
 }

@@ -114,6 +114,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/FormularioFltUC.ascx", "EVROLIN.HG.Web.FormularioFltUC")]
         // dynamic forms (IdControl=HG/FormularioUC)
         [InlineData("~/HG/FormularioUC.ascx", "EVROLIN.HG.Web.FormularioUC")]
+        // requests assigned to the user, moved along their state flow (IdControl=HG/GestionarSolicitudUC)
+        [InlineData("~/HG/GestionarSolicitudUC.ascx", "EVROLIN.HG.Web.GestionarSolicitudUC")]
         // 028 (SS, occupational health): IdControl=SS/<class>; filters and their entry screens
         [InlineData("~/SS/AnamnesisFltUC.ascx", "EvbeLio.SS.Web.AnamnesisFltUC")]
         [InlineData("~/SS/AnamnesisUC.ascx", "EvbeLio.SS.Web.AnamnesisUC")]
@@ -128,6 +130,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/SS/EjecucionProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludFltUC")]
         [InlineData("~/SS/EjecucionProgramaSaludUC.ascx", "EvbeLio.SS.Web.EjecucionProgramaSaludUC")]
         [InlineData("~/SS/ParticipanteProgramaSaludUC.ascx", "EvbeLio.SS.Web.ParticipanteProgramaSaludUC")]
+        [InlineData("~/SS/EntidadProgramaSaludFltUC.ascx", "EvbeLio.SS.Web.EntidadProgramaSaludFltUC")]
+        [InlineData("~/SS/EntidadProgramaSaludUC.ascx", "EvbeLio.SS.Web.EntidadProgramaSaludUC")]
         // 060 (CL, payroll): IdControl=CL/<class>; formulas, variables, accounts, budget, compensatory time, liquidation runs
         [InlineData("~/CL/BorrarSeleccionUC.ascx", "EvbeLio.CL.Web.BorrarSeleccionUC")]
         [InlineData("~/CL/CompensatorioEmpleadoHorasFltUC.ascx", "EvbeLio.CL.Web.CompensatorioEmpleadoHorasFltUC")]
@@ -202,10 +206,22 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/Views/Procesos/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/ProcesoContinuo/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Notificacion/_Notificaciones.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/Notificacion/_NotificacionesEL.cshtml", "WebViewPage`1")]
+        // 012's query editor (HG area)
+        [InlineData("~/Areas/HG/Views/EditorConsultas/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/Consulta.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/DropDownList.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/TablaCampos.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/TablaRegistro.cshtml", "WebViewPage`1")]
+        [InlineData("~/Areas/HG/Views/EditorConsultas/TablaRelacion.cshtml", "WebViewPage`1")]
         // 060's CargoMatrizController.Crear (CL/CargoMatriz/Crear)
         [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
         [InlineData("~/PE/Views/PrestacionFactor/Filtro.cshtml", "WebViewPage`1")]
+        // 028: sick-leave reimbursement claims (SS/Recobro/Filtro)
+        [InlineData("~/SS/Views/Recobro/Filtro.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_HG_compilan_como_vistas_MVC(string vista, string basePagina)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
@@ -226,10 +242,16 @@ protected void Page_Load(object s, EventArgs e) {
         // HGBaseController ([Authorize]) sends its screens to the sign-in page before anything else; an unknown controller does not
         [InlineData("HG/ProcesoContinuo/Filtro", true)]
         [InlineData("HG/Procesos/Index", true)]
+        [InlineData("HG/Notificacion/ListaNotificaciones", true)]
+        [InlineData("HG/EditorConsultas/Filtro", true)]
         [InlineData("HG/NoExiste/Index", false)]
         [InlineData("CL/CargoMatriz/Crear", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
         [InlineData("SS/VinculacionSS/BuscarVinculacionPorCodEmpleado", true)]
+        // 028: sick-leave reimbursement claims and their JSON lookups (status types, employees)
+        [InlineData("SS/Recobro/Filtro", true)]
+        [InlineData("SS/EstadoRecobroTipo/ObtenerComboBoxPorEstadoRecobro", true)]
+        [InlineData("SS/Empleado/ObtenerComboBoxPorCodigoNombre", true)]
         // 054: benefit factors (on HGBaseController)
         [InlineData("PE/PrestacionFactor/Filtro", true)]
         public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)

@@ -17,6 +17,7 @@ namespace FendaNo.Modelo.Particular.FM
         public string APELLIDO2 { get; set; } = null;
         public string NUMDOCUMENTO { get; set; }
         public decimal CODTIPODOCUMENTO { get; set; }
+        public string ACTIVO { get; set; }
         public string EMAIL { get; set; }
         public string EMAILPERSONAL { get; set; }
         public string TELEFONO { get; set; }
@@ -26,9 +27,12 @@ namespace FendaNo.Modelo.Particular.FM
         public decimal CODCIUDADRESIDENCIA { get; set; }
         public string DIRECCION { get; set; }
         public DateTime FECHANACIMIENTO { get; set; }
+        public decimal CODESTADOEMPLEADO { get; set; }
+        public decimal? CODDIRECCION { get; set; }
+        public DateTime? FECHACAMBIO { get; set; }
+        public string ACTUALIZARDATOS { get; set; }
         public string MOVIL { get; set; }
         public decimal? CODESTADOCIVIL { get; set; }
-        public decimal? CODDIRECCION { get; set; }
 
     }
 }
