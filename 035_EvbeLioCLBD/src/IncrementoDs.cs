@@ -152,6 +152,21 @@ namespace EvbeLio.CL.BD
                 this.Rows.Add(row);
             }
 
+            public EMBARGOINCREMENTO_TCLRow AddEMBARGOINCREMENTO_TCLRow(decimal NUMVINCULACION, decimal NUMEMBARGO, INCREMENTOTIPO_TCLRow parentINCREMENTOTIPO_TCLRowByFK, DateTime FECHA, decimal VALOR, DateTime FECHACREACION, DateTime FECHAMODIFICACION)
+            {
+                EMBARGOINCREMENTO_TCLRow row = (EMBARGOINCREMENTO_TCLRow)this.NewRow();
+                row["NUMVINCULACION"] = NUMVINCULACION;
+                row["NUMEMBARGO"] = NUMEMBARGO;
+                if (parentINCREMENTOTIPO_TCLRowByFK != null)
+                    row["CODINCREMENTOTIPO"] = parentINCREMENTOTIPO_TCLRowByFK["CODINCREMENTOTIPO"];
+                row["FECHA"] = FECHA;
+                row["VALOR"] = VALOR;
+                row["FECHACREACION"] = FECHACREACION;
+                row["FECHAMODIFICACION"] = FECHAMODIFICACION;
+                this.Rows.Add(row);
+                return row;
+            }
+
             protected override DataTable CreateInstance()
             {
                 return new EMBARGOINCREMENTO_TCLDataTable();
@@ -387,6 +402,17 @@ namespace EvbeLio.CL.BD
                 this.Rows.Add(row);
             }
 
+            public INCREMENTOTIPO_TCLRow AddINCREMENTOTIPO_TCLRow(decimal CODINCREMENTOTIPO, string INCREMENTOTIPO, string DESCRIPCION, string VALORTIPO)
+            {
+                INCREMENTOTIPO_TCLRow row = (INCREMENTOTIPO_TCLRow)this.NewRow();
+                row["CODINCREMENTOTIPO"] = CODINCREMENTOTIPO;
+                row["INCREMENTOTIPO"] = INCREMENTOTIPO;
+                row["DESCRIPCION"] = DESCRIPCION;
+                row["VALORTIPO"] = VALORTIPO;
+                this.Rows.Add(row);
+                return row;
+            }
+
             protected override DataTable CreateInstance()
             {
                 return new INCREMENTOTIPO_TCLDataTable();
@@ -584,6 +610,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaOBSERVACIONES);
                 this.columnaFECHACREACION = new DataColumn("FECHACREACION", typeof(DateTime));
                 this.Columns.Add(this.columnaFECHACREACION);
+                this.Columns.Add("FECHAMODIFICACION", typeof(DateTime));
             }
 
             protected INCREMENTOAPLICADO_TCLDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -668,6 +695,27 @@ namespace EvbeLio.CL.BD
             public void AddINCREMENTOAPLICADO_TCLRow(INCREMENTOAPLICADO_TCLRow row)
             {
                 this.Rows.Add(row);
+            }
+
+            public INCREMENTOAPLICADO_TCLRow AddINCREMENTOAPLICADO_TCLRow(decimal CODINCREMENTOAPLICADO, decimal CODINCREMENTO, INCREMENTOTIPO_TCLRow parentINCREMENTOTIPO_TCLRowByFK, string INCREMENTO, decimal VALOR, decimal VALORBASE, string ESTADO, string TIPOVALOR, DateTime FECHAINICIAL, DateTime FECHAFINAL, string OBSERVACIONES, DateTime FECHACREACION, DateTime FECHAMODIFICACION)
+            {
+                INCREMENTOAPLICADO_TCLRow row = (INCREMENTOAPLICADO_TCLRow)this.NewRow();
+                row["CODINCREMENTOAPLICADO"] = CODINCREMENTOAPLICADO;
+                row["CODINCREMENTO"] = CODINCREMENTO;
+                if (parentINCREMENTOTIPO_TCLRowByFK != null)
+                    row["CODINCREMENTOTIPO"] = parentINCREMENTOTIPO_TCLRowByFK["CODINCREMENTOTIPO"];
+                row["INCREMENTO"] = INCREMENTO;
+                row["VALOR"] = VALOR;
+                row["VALORBASE"] = VALORBASE;
+                row["ESTADO"] = ESTADO;
+                row["TIPOVALOR"] = TIPOVALOR;
+                row["FECHAINICIAL"] = FECHAINICIAL;
+                row["FECHAFINAL"] = FECHAFINAL;
+                row["OBSERVACIONES"] = OBSERVACIONES;
+                row["FECHACREACION"] = FECHACREACION;
+                row["FECHAMODIFICACION"] = FECHAMODIFICACION;
+                this.Rows.Add(row);
+                return row;
             }
 
             protected override DataTable CreateInstance()
@@ -1023,6 +1071,16 @@ namespace EvbeLio.CL.BD
             public void AddINCREMENTOAPLICADODET_TCLRow(INCREMENTOAPLICADODET_TCLRow row)
             {
                 this.Rows.Add(row);
+            }
+
+            public INCREMENTOAPLICADODET_TCLRow AddINCREMENTOAPLICADODET_TCLRow(INCREMENTOAPLICADO_TCLRow parentINCREMENTOAPLICADO_TCLRowByFK, decimal NUMVINCULACION, decimal DETORIGEN, string CODCONCEPTO, decimal SECUENCIANOVPERIODICAANT, decimal VALORANT, decimal VALORTOTALANT, decimal VALORACUMULADOANT, decimal SECUENCIANOVPERIODICAACT, decimal VALORACT, DateTime FECHAINIINCREMENTO, DateTime FECHAFININCREMENTO, DateTime FECHACREACION)
+            {
+                INCREMENTOAPLICADODET_TCLRow row = (INCREMENTOAPLICADODET_TCLRow)this.NewRow();
+                if (parentINCREMENTOAPLICADO_TCLRowByFK != null)
+                    row["CODINCREMENTOAPLICADO"] = parentINCREMENTOAPLICADO_TCLRowByFK["CODINCREMENTOAPLICADO"];
+                row.ItemArray = new object[] { row["CODINCREMENTOAPLICADO"], NUMVINCULACION, DETORIGEN, CODCONCEPTO, SECUENCIANOVPERIODICAANT, VALORANT, VALORTOTALANT, VALORACUMULADOANT, SECUENCIANOVPERIODICAACT, VALORACT, FECHAINIINCREMENTO, FECHAFININCREMENTO, FECHACREACION };
+                this.Rows.Add(row);
+                return row;
             }
 
             protected override DataTable CreateInstance()

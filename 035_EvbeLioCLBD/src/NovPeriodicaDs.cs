@@ -625,7 +625,7 @@ namespace EvbeLio.CL.BD
             public EmbargoNovPeriodicaDataTable()
             {
                 this.TableName = "EmbargoNovPeriodica";
-                this.columnaValorTipoIncremento = new DataColumn("ValorTipoIncremento", typeof(decimal));
+                this.columnaValorTipoIncremento = new DataColumn("ValorTipoIncremento", typeof(string));
                 this.Columns.Add(this.columnaValorTipoIncremento);
                 this.columnaValorNovedadIncremento = new DataColumn("ValorNovedadIncremento", typeof(decimal));
                 this.Columns.Add(this.columnaValorNovedadIncremento);
@@ -639,7 +639,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodIncremento);
                 this.columnaCodIncrementoTipo = new DataColumn("CodIncrementoTipo", typeof(decimal));
                 this.Columns.Add(this.columnaCodIncrementoTipo);
-                this.columnaIncremento = new DataColumn("Incremento", typeof(decimal));
+                this.columnaIncremento = new DataColumn("Incremento", typeof(string));
                 this.Columns.Add(this.columnaIncremento);
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
@@ -844,9 +844,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (EmbargoNovPeriodicaDataTable)this.Table;
             }
 
-            public decimal ValorTipoIncremento
+            public string ValorTipoIncremento
             {
-                get { return (decimal)this[this.tabla.ValorTipoIncrementoColumn]; }
+                get { return (string)this[this.tabla.ValorTipoIncrementoColumn]; }
                 set { this[this.tabla.ValorTipoIncrementoColumn] = value; }
             }
 
@@ -886,9 +886,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.CodIncrementoTipoColumn] = value; }
             }
 
-            public decimal Incremento
+            public string Incremento
             {
-                get { return (decimal)this[this.tabla.IncrementoColumn]; }
+                get { return (string)this[this.tabla.IncrementoColumn]; }
                 set { this[this.tabla.IncrementoColumn] = value; }
             }
 
