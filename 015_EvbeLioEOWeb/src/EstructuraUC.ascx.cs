@@ -14,6 +14,7 @@ using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using System.Web.Helpers;
 using System.Web.Mvc;
+using EstructuraArbolLsSel = EvbeLio.CL.BD.EstructuraArbolLsSel;
 
 namespace EvbeLio.EO.Web
 {

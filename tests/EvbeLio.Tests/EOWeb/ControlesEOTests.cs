@@ -34,6 +34,9 @@ namespace EvbeLio.Tests.EOWeb
         // its private ucOpcionesFiltro is not markup: the code fills it by FindControl("opcionesFiltroUC") at Init
         [InlineData("~/EO/OcurrenciaHistoriaFltUC.ascx", "EvbeLio.EO.Web.OcurrenciaHistoriaFltUC", "ucOpcionesFiltro")]
         [InlineData("~/EO/OcurrenciaHistoriaDetalleFltUC.ascx", "EvbeLio.EO.Web.OcurrenciaHistoriaDetalleFltUC")]
+        // org structures (menu EO/EstructuraFltUC, Flt->UC)
+        [InlineData("~/EO/EstructuraFltUC.ascx", "EvbeLio.EO.Web.EstructuraFltUC")]
+        [InlineData("~/EO/EstructuraUC.ascx", "EvbeLio.EO.Web.EstructuraUC")]
         public async Task El_marcado_de_cada_control_EO_compila_y_trae_los_controles_de_su_codigo(string uc, string clase, string faltan = "")
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
