@@ -71,7 +71,7 @@ namespace EvbeLio.EO.Web {
             sCodEstructura = Page.Request.Params["EsTotal"];
             // Configuration "S" sends every return navigation to the tree view Estructura2UC; any
             // other value uses EstructurasUC.
-            bActivarArbol = Motor.LeerConfiguracion((decimal)CEO.Configuracion.ModoDependencia, "N") == "S";
+            bActivarArbol = Motor.LeerConfiguracion((int)CEO.Configuracion.ModoDependencia, "N") == "S";
             this.Page.RegisterStartupScript("Buscar", EVROLIN.HG.Web.BuscarJs.Buscar());
 
             if (!Page.IsPostBack)
@@ -91,7 +91,7 @@ namespace EvbeLio.EO.Web {
                             // With integration active, not in state "S", in insert mode and
                             // configuration DUEDependenciaFuente at "N", the type list leaves out
                             // the options 1 and 4.
-                            if (Motor.LeerConfiguracion((decimal)CEO.Configuracion.DUEDependenciaFuente, "N") == "N")
+                            if (Motor.LeerConfiguracion((int)CEO.Configuracion.DUEDependenciaFuente, "N") == "N")
                                 oDependencia.Condicion = "Opciones Not In (1,4)";
 
                         }
@@ -125,7 +125,7 @@ namespace EvbeLio.EO.Web {
 
                     // DUE - Init
 
-                    if (Motor.LeerConfiguracion((decimal)CEO.Configuracion.DUEMostrarInfo, "N") == "S") {
+                    if (Motor.LeerConfiguracion((int)CEO.Configuracion.DUEMostrarInfo, "N") == "S") {
 
                         if (Session["IntegracionDUE"] != null) {
 
@@ -478,7 +478,7 @@ namespace EvbeLio.EO.Web {
 
                             // DUE - Init
 
-                            if (Motor.LeerConfiguracion((decimal)CEO.Configuracion.DUEMostrarInfo, "N") == "S" && Session["IntegracionDUE"] != null) {
+                            if (Motor.LeerConfiguracion((int)CEO.Configuracion.DUEMostrarInfo, "N") == "S" && Session["IntegracionDUE"] != null) {
 
                                 // In integration update mode a save resets the flag and returns to
                                 // the integration list instead of the structure view.

@@ -196,7 +196,61 @@ namespace EvbeLio.EO.BD
 
     public class DependenciaDS : DataSet
     {
-        public DependenciaDS() { DataSetName = "DependenciaDS"; Tables.Add("Dependencia_TEO"); }
+        public DependenciaDS() { DataSetName = "DependenciaDS"; Tables.Add(new Dependencia_TEODataTable()); }
+
+        // the columns of DependenciaBD's select, which DependenciaUC reads through the typed row
+        public class Dependencia_TEODataTable : DataTable
+        {
+            public Dependencia_TEODataTable() : base("Dependencia_TEO")
+            {
+                Columns.Add("CodDependencia", typeof(string));
+                Columns.Add("Dependencia", typeof(string));
+                Columns.Add("CodPadre", typeof(string));
+                Columns.Add("Nivel", typeof(decimal));
+                Columns.Add("EsGrupo", typeof(string));
+                Columns.Add("CodEstructura", typeof(string));
+                Columns.Add("CodDependenciaTipo", typeof(decimal));
+                Columns.Add("Activa", typeof(string));
+                Columns.Add("FechaIni", typeof(System.DateTime));
+                Columns.Add("FechaFin", typeof(System.DateTime));
+                Columns.Add("Obs", typeof(string));
+                Columns.Add("CodActoAdministrativo", typeof(decimal));
+                Columns.Add("ActoAdministrativoFecha", typeof(System.DateTime));
+                Columns.Add("ActoAdministrativoNumero", typeof(string));
+                Columns.Add("CodAlterno", typeof(string));
+            }
+
+            protected override DataTable CreateInstance() { return new Dependencia_TEODataTable(); }
+            protected override System.Type GetRowType() { return typeof(Dependencia_TEORow); }
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return new Dependencia_TEORow(builder); }
+        }
+
+        public class Dependencia_TEORow : DataRow
+        {
+            internal Dependencia_TEORow(DataRowBuilder rb) : base(rb) { }
+
+            public string CodDependencia { get { return (string)this["CodDependencia"]; } set { this["CodDependencia"] = value; } }
+            public string Dependencia { get { return (string)this["Dependencia"]; } set { this["Dependencia"] = value; } }
+            public string CodPadre { get { return (string)this["CodPadre"]; } set { this["CodPadre"] = value; } }
+            public decimal Nivel { get { return (decimal)this["Nivel"]; } set { this["Nivel"] = value; } }
+            public string EsGrupo { get { return (string)this["EsGrupo"]; } set { this["EsGrupo"] = value; } }
+            public string CodEstructura { get { return (string)this["CodEstructura"]; } set { this["CodEstructura"] = value; } }
+            public decimal CodDependenciaTipo { get { return (decimal)this["CodDependenciaTipo"]; } set { this["CodDependenciaTipo"] = value; } }
+            public string Activa { get { return (string)this["Activa"]; } set { this["Activa"] = value; } }
+            public System.DateTime FechaIni { get { return (System.DateTime)this["FechaIni"]; } set { this["FechaIni"] = value; } }
+            public System.DateTime FechaFin { get { return (System.DateTime)this["FechaFin"]; } set { this["FechaFin"] = value; } }
+            public string Obs { get { return (string)this["Obs"]; } set { this["Obs"] = value; } }
+            public decimal CodActoAdministrativo { get { return (decimal)this["CodActoAdministrativo"]; } set { this["CodActoAdministrativo"] = value; } }
+            public System.DateTime ActoAdministrativoFecha { get { return (System.DateTime)this["ActoAdministrativoFecha"]; } set { this["ActoAdministrativoFecha"] = value; } }
+            public string ActoAdministrativoNumero { get { return (string)this["ActoAdministrativoNumero"]; } set { this["ActoAdministrativoNumero"] = value; } }
+            public string CodAlterno { get { return (string)this["CodAlterno"]; } set { this["CodAlterno"] = value; } }
+            public bool IsFechaFinNull() { return IsNull("FechaFin"); }
+            public bool IsObsNull() { return IsNull("Obs"); }
+            public bool IsCodActoAdministrativoNull() { return IsNull("CodActoAdministrativo"); }
+            public bool IsActoAdministrativoFechaNull() { return IsNull("ActoAdministrativoFecha"); }
+            public bool IsActoAdministrativoNumeroNull() { return IsNull("ActoAdministrativoNumero"); }
+            public bool IsCodAlternoNull() { return IsNull("CodAlterno"); }
+        }
     }
 
     public class EnfasisDs : DataSet

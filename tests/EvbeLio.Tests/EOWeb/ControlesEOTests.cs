@@ -37,6 +37,8 @@ namespace EvbeLio.Tests.EOWeb
         // org structures (menu EO/EstructuraFltUC, Flt->UC)
         [InlineData("~/EO/EstructuraFltUC.ascx", "EvbeLio.EO.Web.EstructuraFltUC")]
         [InlineData("~/EO/EstructuraUC.ascx", "EvbeLio.EO.Web.EstructuraUC")]
+        // units of a structure (IdControl=EO/DependenciaUC, from the structure screens)
+        [InlineData("~/EO/DependenciaUC.ascx", "EvbeLio.EO.Web.DependenciaUC")]
         public async Task El_marcado_de_cada_control_EO_compila_y_trae_los_controles_de_su_codigo(string uc, string clase, string faltan = "")
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
