@@ -65,6 +65,10 @@ namespace EvbeLio.Tests.EL
         [InlineData("api/NoExiste", HttpStatusCode.NotFound, "No HTTP resource was found")]
         // PeticionController (HGBaseController, [Authorize]) is routed; with no sign-in, forms authentication sends to Ingresar.aspx.
         [InlineData("Peticion/Index", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fPeticion%2fIndex")]
+        // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
+        // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
+        [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
+        [InlineData("ReporteVer.aspx?CodPeticion=1", HttpStatusCode.Found, "/Ingresar.aspx")]
         public async Task Las_rutas_del_arranque_llevan_a_su_controlador(string url, HttpStatusCode estado, string texto)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);
