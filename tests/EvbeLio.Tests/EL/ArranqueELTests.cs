@@ -59,6 +59,8 @@ namespace EvbeLio.Tests.EL
         [Theory]
         // RouteConfig "Default" {controller}/{action}/{id}: HomeController.Index sends to the WebForms shell.
         [InlineData("Home/Index", HttpStatusCode.Found, "/Default.aspx")]
+        // HomeController.About renders its view with the ViewBag message.
+        [InlineData("Home/About", HttpStatusCode.OK, "Your application description page.")]
         // ErrorController.General renders the "Error" view.
         [InlineData("Error/General", HttpStatusCode.OK, "Error procesando la solicitud.")]
         // WebApiConfig's api/{controller}/{id} comes before the MVC routes: Web API answers, not MVC.
