@@ -59,12 +59,18 @@ namespace EvbeLio.Tests.EL
         [Theory]
         // RouteConfig "Default" {controller}/{action}/{id}: HomeController.Index sends to the WebForms shell.
         [InlineData("Home/Index", HttpStatusCode.Found, "/Default.aspx")]
+        // HomeController.About renders its view with the ViewBag message.
+        [InlineData("Home/About", HttpStatusCode.OK, "Your application description page.")]
         // ErrorController.General renders the "Error" view.
         [InlineData("Error/General", HttpStatusCode.OK, "Error procesando la solicitud.")]
         // WebApiConfig's api/{controller}/{id} comes before the MVC routes: Web API answers, not MVC.
         [InlineData("api/NoExiste", HttpStatusCode.NotFound, "No HTTP resource was found")]
         // PeticionController (HGBaseController, [Authorize]) is routed; with no sign-in, forms authentication sends to Ingresar.aspx.
         [InlineData("Peticion/Index", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fPeticion%2fIndex")]
+        // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
+        // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
+        [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
+        [InlineData("ReporteVer.aspx?CodPeticion=1", HttpStatusCode.Found, "/Ingresar.aspx")]
         public async Task Las_rutas_del_arranque_llevan_a_su_controlador(string url, HttpStatusCode estado, string texto)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);
