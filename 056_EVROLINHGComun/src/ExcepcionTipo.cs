@@ -40,6 +40,20 @@ namespace EVROLIN.HG.Comun
         Validacion = ADVERTENCIA,
         Valida = ADVERTENCIA,
         BASEDATOS = ERROR,
-        Restriccion = 8
+        Restriccion = 8,
+        // names under which 049's (EL) screens report these same kinds; Ninguna (no kind) is 0
+        Información = INFORMACION,
+        Info = INFORMACION,
+        Message = INFORMACION,
+        Exito = EXITOSO,
+        Exitoso = EXITOSO,
+        Precaucion = ADVERTENCIA,
+        Valid = ADVERTENCIA,
+        Logica = ERROR,
+        Bloqueante = ERROR,
+        Excepcion = ERROR,
+        Excepcion_No_Controlada = ERROR,
+        AppException = ERROR,
+        Ninguna = 0
     }
 }
