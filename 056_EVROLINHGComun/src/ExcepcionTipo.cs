@@ -41,13 +41,24 @@ namespace EVROLIN.HG.Comun
         Valida = ADVERTENCIA,
         BASEDATOS = ERROR,
         // names under which 021's (ED) screens report them: business (ApplicationException) and system errors;
-        // 012's EditorConsultasController reports with Info and Sistema
+        // 012's EditorConsultasController reports with Info and Sistema; Ninguna comes with success messages
         Informar = INFORMACION,
         Info = INFORMACION,
         Negocio = ADVERTENCIA,
         Sistema = ERROR,
         Excepcion = ERROR,
         Ninguna = EXITOSO,
-        Restriccion = 8
+        Restriccion = 8,
+        // names under which 049's (EL) screens report these same kinds
+        Información = INFORMACION,
+        Message = INFORMACION,
+        Exito = EXITOSO,
+        Exitoso = EXITOSO,
+        Precaucion = ADVERTENCIA,
+        Valid = ADVERTENCIA,
+        Logica = ERROR,
+        Bloqueante = ERROR,
+        Excepcion_No_Controlada = ERROR,
+        AppException = ERROR
     }
 }
