@@ -39,6 +39,8 @@ namespace EvbeLio.Tests.EOWeb
         [InlineData("~/EO/EstructuraUC.ascx", "EvbeLio.EO.Web.EstructuraUC")]
         // units of a structure (IdControl=EO/DependenciaUC, from the structure screens)
         [InlineData("~/EO/DependenciaUC.ascx", "EvbeLio.EO.Web.DependenciaUC")]
+        // DUE registry sync (IdControl=EO/IntegracionDUEUC, the name DependenciaUC redirects to; class IntegracionDUEFltUC)
+        [InlineData("~/EO/IntegracionDUEUC.ascx", "EvbeLio.EO.Web.IntegracionDUEFltUC")]
         public async Task El_marcado_de_cada_control_EO_compila_y_trae_los_controles_de_su_codigo(string uc, string clase, string faltan = "")
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
