@@ -40,6 +40,25 @@ namespace EVROLIN.HG.Comun
         Validacion = ADVERTENCIA,
         Valida = ADVERTENCIA,
         BASEDATOS = ERROR,
-        Restriccion = 8
+        // names under which 021's (ED) screens report them: business (ApplicationException) and system errors;
+        // 012's EditorConsultasController reports with Info and Sistema; Ninguna comes with success messages
+        Informar = INFORMACION,
+        Info = INFORMACION,
+        Negocio = ADVERTENCIA,
+        Sistema = ERROR,
+        Excepcion = ERROR,
+        Ninguna = EXITOSO,
+        Restriccion = 8,
+        // names under which 049's (EL) screens report these same kinds
+        Información = INFORMACION,
+        Message = INFORMACION,
+        Exito = EXITOSO,
+        Exitoso = EXITOSO,
+        Precaucion = ADVERTENCIA,
+        Valid = ADVERTENCIA,
+        Logica = ERROR,
+        Bloqueante = ERROR,
+        Excepcion_No_Controlada = ERROR,
+        AppException = ERROR
     }
 }

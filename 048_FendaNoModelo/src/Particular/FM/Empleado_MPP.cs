@@ -27,6 +27,12 @@ namespace FendaNo.Modelo.Particular.FM
         public decimal CODCIUDADRESIDENCIA { get; set; }
         public string DIRECCION { get; set; }
         public DateTime FECHANACIMIENTO { get; set; }
+        public decimal CODESTADOEMPLEADO { get; set; }
+        public decimal? CODDIRECCION { get; set; }
+        public DateTime? FECHACAMBIO { get; set; }
+        public string ACTUALIZARDATOS { get; set; }
+        public string MOVIL { get; set; }
+        public decimal? CODESTADOCIVIL { get; set; }
 
     }
 }
