@@ -717,5 +717,21 @@ namespace FendaNo.BD.PE.TO
             return entidad;
         }
         #endregion
+
+        /// <summary>
+        /// Cuando la prestación pasa de validación de documentos (estados 1, 2 y 4, fase 1) a sustanciación
+        /// (estado 3), se borran las evaluaciones de criterios de la fase de sustanciación (2), que se evalúa de nuevo.
+        /// Se llama antes de guardar el nuevo estado, mientras la prestación guarda aún el anterior (la misma regla que
+        /// EvbeLio.PE.BD.PrestacionBD/PrestacionOTBD aplican del lado EvbeLio).
+        /// </summary>
+        public void ActualizarCriterioXCodPrestacion(decimal codPrestacion, decimal codEstadoPrestacion)
+        {
+            var prestacion = _contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (prestacion == null || codEstadoPrestacion != 3m) return;
+            decimal anterior = prestacion.CODESTADOPRESTACIONPENSION;
+            if (anterior != 1m && anterior != 2m && anterior != 4m) return;
+            _contexto.PresDocPenCriterio_MPE.RemoveRange(_contexto.PresDocPenCriterio_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.FASE == 2m));
+            _contexto.SaveChanges();
+        }
     }
 }
