@@ -46,7 +46,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             //PARAMETROS
             _codEntidad = (decimal)parametros.ValorParametro(0);
@@ -156,7 +156,7 @@ namespace EvbeLio.FM.Proceso
                             {
                                 total++;
                                 // The status is updated every 100 rows with the count read so far.
-                                if (total % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + total.ToString());
+                                if (total % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + total.ToString());
                                 linea.Clear();
 
                                 List<string> campos = new List<string>();

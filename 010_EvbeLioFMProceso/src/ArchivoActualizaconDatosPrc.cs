@@ -51,7 +51,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             _codEntidad = (decimal)parametros.ValorParametro(0);
             _fechaIni = (DateTime)parametros.ValorParametro(1);
             _fechaFin = (DateTime)parametros.ValorParametro(2);
@@ -115,7 +115,7 @@ namespace EvbeLio.FM.Proceso
                                             // reported at rows 100, 200 and so on of the whole
                                             // export.
                                             fila++;
-                                            if (fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + fila.ToString());
+                                            if (fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila.ToString());
                                             linea.Clear();
                                             //Inserta encabezados de columnas
                                             string dato;
@@ -170,7 +170,7 @@ namespace EvbeLio.FM.Proceso
                     // request ends EXITO even when some entities were skipped.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT", null);
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EXITO, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception ex)
                 {
@@ -182,12 +182,12 @@ namespace EvbeLio.FM.Proceso
             catch (ApplicationException ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

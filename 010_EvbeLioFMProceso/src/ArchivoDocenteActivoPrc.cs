@@ -97,7 +97,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // Parameters are positional: 0 is the entity code, 1 the start date and 2 the end
             // date. The unboxing casts need exactly a boxed decimal and a boxed DateTime, so a
             // boxed int at position 0 throws InvalidCastException.
@@ -194,7 +194,7 @@ namespace EvbeLio.FM.Proceso
                                                 // fewer than 100 rows shows no row count before it
                                                 // finishes.
                                                 fila++;
-                                                if (fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + fila);
+                                                if (fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila);
                                                 linea.Clear();
 
                                                 string valor;
@@ -271,7 +271,7 @@ namespace EvbeLio.FM.Proceso
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
 
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception ex)
                 {
@@ -283,12 +283,12 @@ namespace EvbeLio.FM.Proceso
             catch (ApplicationException ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Interrumpida, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Cancelado, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Interrumpida, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Cancelado, ex.ToString());
             }
             finally
             {

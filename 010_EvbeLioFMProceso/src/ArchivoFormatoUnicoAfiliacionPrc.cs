@@ -101,7 +101,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             _codEntidad = (decimal)parametros.ValorParametro(0);
             _fechaIni = (DateTime)parametros.ValorParametro(1);
             _fechaFin = (DateTime)parametros.ValorParametro(2);
@@ -245,7 +245,7 @@ namespace EvbeLio.FM.Proceso
                                 {
                                     fila++;
                                     // Progress is posted at rows 100, 200 and so on.
-                                    if (fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + fila);
+                                    if (fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila);
                                     linea.Clear();
 
                                     List<string> valores = new List<string>();
@@ -302,7 +302,7 @@ namespace EvbeLio.FM.Proceso
                         _herramientasReportes.TerminarGeneracionArchivo();
                         _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
 
-                        _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                        _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                     }
                     finally
                     {
@@ -312,14 +312,14 @@ namespace EvbeLio.FM.Proceso
                 catch (ApplicationException ex)
                 {
                     UtilHG.EventoCatch(ex);
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Interrumpida, ex.Message);
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Cancelado, ex.Message);
                 }
                 catch (Exception ex)
                 {
                     UtilHG.EventoCatch(ex);
                     // Other exceptions store their full ToString, with type and stack trace, as
                     // the request status. An ApplicationException stores only its message.
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Interrumpida, ex.ToString());
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Cancelado, ex.ToString());
                 }
             }
             finally

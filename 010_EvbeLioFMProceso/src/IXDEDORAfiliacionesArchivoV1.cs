@@ -49,7 +49,7 @@ namespace EvbeLio.FM.Proceso
             _peticionBD = new PeticionBD(Motor);
             // The status is set here, so the request already shows Procesando before Ejecutar
             // starts.
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             //PARAMETROS
             _codEntidad = (decimal)parametros.ValorParametro(0);
@@ -249,7 +249,7 @@ namespace EvbeLio.FM.Proceso
                                 total++;
                                 // The status is updated every 100 rows (at 100, 200, …) with the
                                 // count read so far.
-                                if (total % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + total.ToString());
+                                if (total % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + total.ToString());
                                 linea.Clear();
 
                                 List<string> campos = new List<string>();

@@ -45,7 +45,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // The entity code only chooses the source connection. The query itself always filters
             // company 1.
@@ -196,7 +196,7 @@ namespace EvbeLio.FM.Proceso
                             while (reader.Read() && reader != null)
                             {
                                 contador++;
-                                if (contador % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + contador.ToString());
+                                if (contador % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + contador.ToString());
                                 generarLinea.Clear();
                                 List<string> resultado = new List<string>();
 
@@ -242,7 +242,7 @@ namespace EvbeLio.FM.Proceso
                     // skips storing it and sets ERROR.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT", null);
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (ApplicationException ex)
@@ -250,12 +250,12 @@ namespace EvbeLio.FM.Proceso
                 UtilHG.EventoCatch(ex);
                 // Known errors store their message. Unexpected ones (below) store the full
                 // exception text.
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

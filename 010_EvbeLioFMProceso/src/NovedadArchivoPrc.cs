@@ -45,7 +45,7 @@ namespace EvbeLio.FM.Proceso
             _peticionBD = new PeticionBD(Motor);
             // The request is marked as started before the parameters are read. A bad parameter
             // cast throws out of Inicializar, and nothing here changes that status.
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EjecucionIniciada, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             _codEntidad = (decimal)parametros.ValorParametro(0);
             _codNovedad = (decimal)parametros.ValorParametro(1);
@@ -161,7 +161,7 @@ namespace EvbeLio.FM.Proceso
                                 // Progress is written every 100 rows only. With 250 rows, updates
                                 // happen at 100 and 200, and the final status follows later.
                                 if (cont % 100 == 0)
-                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EjecucionIniciada, "En Proceso Detalle - Fila: " + cont.ToString());
+                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cont.ToString());
                                 // The builder is cleared for each row, so EscribirLinea receives
                                 // exactly one record.
                                 sb.Clear();
@@ -196,7 +196,7 @@ namespace EvbeLio.FM.Proceso
                     // mid-read stores no file and ends the request with errors.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EjecucionTerminada, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (ApplicationException ex)
@@ -205,12 +205,12 @@ namespace EvbeLio.FM.Proceso
 
                 // Expected errors keep only their message. Others below store the full
                 // ex.ToString().
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EjecucionTerminadaConErrores, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EjecucionTerminadaConErrores, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

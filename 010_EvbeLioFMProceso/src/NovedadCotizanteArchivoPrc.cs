@@ -65,7 +65,7 @@ namespace EvbeLio.FM.Proceso
             _archivoBase = archivoBase;
 
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando,"Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso,"Iniciando...");
 
             // Positional parameters: entity, event, employee, start date, end date, creation
             // cut-off date. An event or employee value of 0 disables that filter in the query.
@@ -221,7 +221,7 @@ namespace EvbeLio.FM.Proceso
                                 cont++;
                                 // Progress is saved only every 100 rows to limit writes, for
                                 // example at 100, 200 and 300. A 250-row run last reports row 200.
-                                if (cont % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + cont.ToString());
+                                if (cont % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cont.ToString());
 
                                 _registro.Clear();
                                 List<string> _columnas = new List<string>();
@@ -276,7 +276,7 @@ namespace EvbeLio.FM.Proceso
                     // only after the insert succeeds.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Finalizado, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
 
                 }//using
             }//try

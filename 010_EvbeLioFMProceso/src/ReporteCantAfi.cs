@@ -47,7 +47,7 @@ namespace EvbeLio.FM.Proceso
             _peticionBD = new PeticionBD(Motor);
             // The request is marked as processing before any parameter is read, so it already
             // shows as in progress while the entity and dates are cast.
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // Parameters are read by position: 0 is the entity code, 1 the start date and 2 the
             // end date. Each cast throws InvalidCastException if the stored value has another
             // type.
@@ -167,7 +167,7 @@ namespace EvbeLio.FM.Proceso
                                 // Progress is saved on rows 100, 200, 300 and so on. A result
                                 // under 100 rows records no row progress.
                                 if (fila % 100 == 0)
-                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + fila);
+                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila);
                                 line.Clear();
                                 //Obtiene los headers
                                 List<string> lineValues = new List<string>();
@@ -217,7 +217,7 @@ namespace EvbeLio.FM.Proceso
                     // request in error.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesada, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
             }
             catch (ApplicationException ex)

@@ -54,7 +54,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // Parameters are read by position: 0 is the entity code, 1 the start date and 2 the
             // end date.
             _codEntidad = (decimal)parametros.ValorParametro(0);
@@ -148,7 +148,7 @@ namespace EvbeLio.FM.Proceso
                                                 // the second trigger the progress update at row 100.
                                                 fila += 1;
                                                 if (fila % 100 == 0)
-                                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + fila);
+                                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila);
                                                 line.Clear();
                                                 //Obtiene los headers
                                                 List<string> lineValues = new List<string>();
@@ -202,7 +202,7 @@ namespace EvbeLio.FM.Proceso
                     // processed.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesada, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception ex)
                 {

@@ -47,7 +47,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             _codEntidad = (decimal)parametros.ValorParametro(0);
             _fechaIni = (DateTime)parametros.ValorParametro(1);
@@ -146,7 +146,7 @@ namespace EvbeLio.FM.Proceso
                                 cont++;
                                 // Status is written every 100 rows, e.g. at rows 100, 200 and 300
                                 // of a 350-row report.
-                                if ((cont % 100) == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + cont.ToString());
+                                if ((cont % 100) == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cont.ToString());
                                 linea.Clear();
                                 List<String> valores = new List<String>();
                                 // An empty result writes no header, since the header is produced
@@ -190,7 +190,7 @@ namespace EvbeLio.FM.Proceso
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");  // si es archivo base se sobre escribe si existe al terminar de generarse
 
                     // Finished is set only after the file is stored.
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
@@ -199,12 +199,12 @@ namespace EvbeLio.FM.Proceso
                 // An ApplicationException stores only its Message. Other exceptions keep the full
                 // ToString.
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.FINALIZADOERROR, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.FINALIZADOERROR, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

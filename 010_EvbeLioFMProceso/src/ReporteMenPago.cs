@@ -51,7 +51,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             _codEntidad = (decimal)parametros.ValorParametro(0);
             _codEmpleado = (decimal)parametros.ValorParametro(1);
@@ -170,7 +170,7 @@ namespace EvbeLio.FM.Proceso
                                 cont++;
                                 // Progress is written every 100 rows. For example, a 250-row
                                 // report updates the status at rows 100 and 200 only.
-                                if ((cont % 100) == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + cont.ToString());
+                                if ((cont % 100) == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + cont.ToString());
                                 linea.Clear();
                                 List<String> valores = new List<String>();
                                 // The header is written while handling the first row, so a query
@@ -216,19 +216,19 @@ namespace EvbeLio.FM.Proceso
 
                     // Marked finished only after the file has been stored. Any earlier exception
                     // leaves FINALIZADOERROR instead.
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.FINALIZADO, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
 
             }
             catch (ApplicationException ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.FINALIZADOERROR, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.FINALIZADOERROR, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

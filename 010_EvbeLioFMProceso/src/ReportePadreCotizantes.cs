@@ -54,7 +54,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // Five parameters are read by position: entity code, novelty type, withdrawal reason
             // code, start date and end date. Each cast throws InvalidCastException on another
             // type.
@@ -173,7 +173,7 @@ namespace EvbeLio.FM.Proceso
                                                 // trigger the update at row 100.
                                                 fila += 1;
                                                 if (fila % 100 == 0)
-                                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "En Proceso Detalle - Fila: " + fila);
+                                                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + fila);
                                                 line.Clear();
                                                 //Obtiene los headers
                                                 List<string> lineValues = new List<string>();
@@ -228,7 +228,7 @@ namespace EvbeLio.FM.Proceso
                     // processed only after both steps succeed.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT");
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesada, "Archivo Terminado");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                 }
                 catch (Exception ex)
                 {

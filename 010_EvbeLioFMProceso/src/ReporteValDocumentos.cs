@@ -45,7 +45,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // Direct unboxing casts need the stored values to be exactly decimal and DateTime. An
             // int or string here throws.
@@ -146,7 +146,7 @@ namespace EvbeLio.FM.Proceso
                                                     contador++;
                                                     // The status is refreshed every 100 rows, at 100,
                                                     // 200 and so on, not on every row.
-                                                    if (contador % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "En Proceso Detalle - Fila: " + contador.ToString());
+                                                    if (contador % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + contador.ToString());
                                                     generarLinea.Clear();
                                                     List<string> resultado = new List<string>();
 
@@ -197,7 +197,7 @@ namespace EvbeLio.FM.Proceso
                                 // failure midway leaves the request in ERROR with no stored file.
                                 _herramientasReportes.TerminarGeneracionArchivo();
                                         _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT", null);
-                                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.TERMINADO, "Archivo Terminado");
+                                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
                                 }
             }
             catch (ApplicationException ex)
@@ -205,12 +205,12 @@ namespace EvbeLio.FM.Proceso
                 UtilHG.EventoCatch(ex);
                 // Known errors store only their message. Unexpected ones (below) store the full
                 // exception text with its stack.
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.ToString());
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.ToString());
             }
             finally
             {

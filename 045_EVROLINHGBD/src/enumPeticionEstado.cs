@@ -13,35 +13,6 @@ namespace EVROLIN.HG.BD
         Cancelado = 6,
         APago = 7,
         FEnviado = 8,
-        XmlDian = 9,
-        /// <summary>
-        /// Names used by the FM file processes (010); their codes are in no file and follow on from 10.
-        /// </summary>
-        CanceladaConError = 10,
-        ConError = 11,
-        ENPROCESO = 12,
-        ERROR = 13,
-        EXITO = 14,
-        Ejecucion = 15,
-        EjecucionIniciada = 16,
-        EjecucionTerminada = 17,
-        EjecucionTerminadaConErrores = 18,
-        Ejecutado = 19,
-        EnEjecucion = 20,
-        EnProceso = 21,
-        Errada = 22,
-        FINALIZADO = 23,
-        FINALIZADOERROR = 24,
-        Finalizada = 25,
-        Finalizado = 26,
-        Generado = 27,
-        Inicializada = 28,
-        Interrumpida = 29,
-        Ok = 30,
-        PENDIENTE = 31,
-        Procesada = 32,
-        Procesando = 33,
-        TERMINADO = 34,
-        Terminada = 35
+        XmlDian = 9
     }
 }
