@@ -19,5 +19,7 @@ namespace EvbeLio.FM.Modelo
 		public string CODSUCURSAL{ get; set; }
 		public Nullable<DateTime> FECHACREACION{ get; set; }
 		public Nullable<DateTime> FECHAMODIFICACION{ get; set; }
+		public Nullable<decimal> ERACUENTANOMINA{ get; set; }
+		public Nullable<decimal> CODBANCOSUCURSAL{ get; set; }
 	}
 }

@@ -106,10 +106,16 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaRadicacion);
                 this.columnaDescuentoLibranzaTipo = new DataColumn("DescuentoLibranzaTipo", typeof(string));
                 this.Columns.Add(this.columnaDescuentoLibranzaTipo);
-                this.columnaEmbargoPrioridad = new DataColumn("EmbargoPrioridad", typeof(string));
+                this.columnaEmbargoPrioridad = new DataColumn("EmbargoPrioridad", typeof(decimal));
                 this.Columns.Add(this.columnaEmbargoPrioridad);
                 this.columnaEmbargoFecha = new DataColumn("EmbargoFecha", typeof(DateTime));
                 this.Columns.Add(this.columnaEmbargoFecha);
+                this.PrimaryKey = new DataColumn[] { this.Columns["CodConcepto"] };
+            }
+
+            public FormulacionRow FindByCodConcepto(string CodConcepto)
+            {
+                return (FormulacionRow)this.Rows.Find(new object[] { CodConcepto });
             }
 
             protected FormulacionDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
@@ -413,9 +419,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DescuentoLibranzaTipoColumn] = value; }
             }
 
-            public string EmbargoPrioridad
+            public decimal EmbargoPrioridad
             {
-                get { return (string)this[this.tabla.EmbargoPrioridadColumn]; }
+                get { return (decimal)this[this.tabla.EmbargoPrioridadColumn]; }
                 set { this[this.tabla.EmbargoPrioridadColumn] = value; }
             }
 
@@ -676,6 +682,21 @@ namespace EvbeLio.CL.BD
                 this.TableName = "LiqParcial";
                 this.columnaValor = new DataColumn("Valor", typeof(decimal));
                 this.Columns.Add(this.columnaValor);
+                this.Columns.Add("CodConcepto", typeof(string)); this.PrimaryKey = new DataColumn[] { this.Columns["CodConcepto"] };
+            }
+
+            public LiqParcialRow FindByCodConcepto(string CodConcepto)
+            {
+                return (LiqParcialRow)this.Rows.Find(new object[] { CodConcepto });
+            }
+
+            public LiqParcialRow AddLiqParcialRow(string CodConcepto, decimal Valor)
+            {
+                LiqParcialRow row = (LiqParcialRow)this.NewRow();
+                row["CodConcepto"] = CodConcepto;
+                row["Valor"] = Valor;
+                this.Rows.Add(row);
+                return row;
             }
 
             protected LiqParcialDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)

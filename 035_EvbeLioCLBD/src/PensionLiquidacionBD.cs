@@ -47,6 +47,74 @@ namespace EvbeLio.CL.BD
          base.Dispose(disposing);
       }
 
+      /// <summary>
+      /// Pension, pensionado, empleado, vinculacion y su detalle vigente (TIPOREG 2) de la vinculacion del pensionado; null si no es pensionado.
+      /// </summary>
+      public EvbeLio.CL.Modelo.PensionLiquidacion_M SeleccionarPensionLiquidacion(decimal numVinculacion)
+      {
+         using (EvbeLio.PP.BD.Contexto.BDContextoPension contexto = new EvbeLio.PP.BD.Contexto.BDContextoPension(Motor))
+         {
+            var pensionado = contexto.Pensionado_MPP.FirstOrDefault(x => x.NUMVINCULACION == numVinculacion);
+            return pensionado == null ? null : PensionLiquidacion(contexto, pensionado);
+         }
+      }
+
+      /// <summary>
+      /// La pension principal a la que apunta un ENLACEPRINCIPAL (su IDENTIFICADOR), con su primer pensionado; null si no existe.
+      /// </summary>
+      public EvbeLio.CL.Modelo.PensionLiquidacion_M SeleccionarPensionLiquidacionXIdentificador(decimal identificador)
+      {
+         using (EvbeLio.PP.BD.Contexto.BDContextoPension contexto = new EvbeLio.PP.BD.Contexto.BDContextoPension(Motor))
+         {
+            var pensionado = (from pe in contexto.Pension_MPP
+                              join p in contexto.Pensionado_MPP on pe.CODPENSION equals p.CODPENSION
+                              where pe.IDENTIFICADOR == identificador
+                              orderby p.NUMVINCULACION
+                              select p).FirstOrDefault();
+            return pensionado == null ? null : PensionLiquidacion(contexto, pensionado);
+         }
+      }
+
+      private static EvbeLio.CL.Modelo.PensionLiquidacion_M PensionLiquidacion(EvbeLio.PP.BD.Contexto.BDContextoPension contexto, FendaNo.Modelo.Pensionado.Pensionado_MPP pensionado)
+      {
+         return new EvbeLio.CL.Modelo.PensionLiquidacion_M
+         {
+            Pensionado = pensionado,
+            Pension = contexto.Pension_MPP.FirstOrDefault(x => x.CODPENSION == pensionado.CODPENSION),
+            Empleado = contexto.Empleado_MPP.FirstOrDefault(x => x.CODEMPLEADO == pensionado.CODEMPLEADO),
+            Vinculacion = contexto.Vinculacion_MPP.FirstOrDefault(x => x.NUMVINCULACION == pensionado.NUMVINCULACION),
+            VinculacionDet = contexto.VinculacionDet_MPP.FirstOrDefault(x => x.NUMVINCULACION == pensionado.NUMVINCULACION && x.TIPOREG == 2)
+         };
+      }
+
+      /// <summary>
+      /// Novedades del fondo (GALBEDEX) ligadas a la vinculacion de pension, con el embargo que las origina (DETORIGEN = CODEMBARGO),
+      /// el subtipo de su tipo de embargo y los acumulados: el de la novedad y el de todas las novedades del afiliado con ese factor.
+      /// Con soloActivas, solo las novedades en estado A.
+      /// </summary>
+      public List<EvbeLio.CL.Modelo.NovedadGALBEDEX_M> CargarNovedadesGALBEDEX(decimal numVinculacion, bool soloActivas)
+      {
+         var novedades = (from nvp in _CLPensionadoContexto.NovedadVinculacionPension_MFM
+                          join n in _CLPensionadoContexto.NovPeriodica_MFM on nvp.CODNOVPERIODICA equals n.CODNOVPERIODICA
+                          where nvp.NUMVINCULACIONPENSION == numVinculacion && (!soloActivas || n.ESTADO == "A")
+                          select n).ToList();
+         var lista = new List<EvbeLio.CL.Modelo.NovedadGALBEDEX_M>();
+         foreach (var novedad in novedades)
+         {
+            var embargo = novedad.DETORIGEN.HasValue ? _CLPensionadoContexto.Embargo_MFM.FirstOrDefault(x => x.CODEMBARGO == novedad.DETORIGEN.Value) : null;
+            var subTipo = embargo != null && embargo.CODEMBARGOTIPO.HasValue ? _CLPensionadoContexto.EmbargoSubTipo_MFM.FirstOrDefault(x => x.CODEMBARGOTIPO == embargo.CODEMBARGOTIPO.Value) : null;
+            lista.Add(new EvbeLio.CL.Modelo.NovedadGALBEDEX_M
+            {
+               Novedad = novedad,
+               Embargo = embargo,
+               EmbargoSubTipo = subTipo,
+               ValorAcumuladoVinculacion = novedad.VALORACUMULADO,
+               ValorAcumuladoTotal = _CLPensionadoContexto.NovPeriodica_MFM.Where(x => x.CODAFILIADO == novedad.CODAFILIADO && x.CODFACTOR == novedad.CODFACTOR).Sum(x => x.VALORACUMULADO)
+            });
+         }
+         return lista;
+      }
+
       public static bool EsEsquemaPensionado(EVROLIN.HG.BD.Motor motor)
       {
          // Only "S" turns the scheme on. A missing setting falls back to "N".

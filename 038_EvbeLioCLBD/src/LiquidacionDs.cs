@@ -909,7 +909,7 @@ namespace EvbeLio.CL.BD
             public CalendarioDataTable()
             {
                 this.TableName = "Calendario";
-                this.columnaFechaNoHabil = new DataColumn("FechaNoHabil", typeof(string));
+                this.columnaFechaNoHabil = new DataColumn("FechaNoHabil", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaNoHabil);
             }
 
@@ -977,9 +977,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (CalendarioDataTable)this.Table;
             }
 
-            public string FechaNoHabil
+            public DateTime FechaNoHabil
             {
-                get { return (string)this[this.tabla.FechaNoHabilColumn]; }
+                get { return (DateTime)this[this.tabla.FechaNoHabilColumn]; }
                 set { this[this.tabla.FechaNoHabilColumn] = value; }
             }
 
@@ -1517,10 +1517,16 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaRadicacion);
                 this.columnaDescuentoLibranzaTipo = new DataColumn("DescuentoLibranzaTipo", typeof(string));
                 this.Columns.Add(this.columnaDescuentoLibranzaTipo);
-                this.columnaBasicoXNovedad = new DataColumn("BasicoXNovedad", typeof(string));
+                this.columnaBasicoXNovedad = new DataColumn("BasicoXNovedad", typeof(decimal));
                 this.Columns.Add(this.columnaBasicoXNovedad);
-                this.columnaGradoHoraXNovedad = new DataColumn("GradoHoraXNovedad", typeof(string));
+                this.columnaGradoHoraXNovedad = new DataColumn("GradoHoraXNovedad", typeof(decimal));
                 this.Columns.Add(this.columnaGradoHoraXNovedad);
+                this.PrimaryKey = new DataColumn[] { this.Columns["CodConcepto"] };
+            }
+
+            public NovOcasionalRow FindByCodConcepto(string CodConcepto)
+            {
+                return (NovOcasionalRow)this.Rows.Find(new object[] { CodConcepto });
             }
 
             internal NovOcasionalDataTable(DataTable table)
@@ -1677,15 +1683,15 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.DescuentoLibranzaTipoColumn] = value; }
             }
 
-            public string BasicoXNovedad
+            public decimal BasicoXNovedad
             {
-                get { return (string)this[this.tabla.BasicoXNovedadColumn]; }
+                get { return (decimal)this[this.tabla.BasicoXNovedadColumn]; }
                 set { this[this.tabla.BasicoXNovedadColumn] = value; }
             }
 
-            public string GradoHoraXNovedad
+            public decimal GradoHoraXNovedad
             {
-                get { return (string)this[this.tabla.GradoHoraXNovedadColumn]; }
+                get { return (decimal)this[this.tabla.GradoHoraXNovedadColumn]; }
                 set { this[this.tabla.GradoHoraXNovedadColumn] = value; }
             }
 
@@ -2198,6 +2204,10 @@ namespace EvbeLio.CL.BD
             public ReliquidacionListaDataTable()
             {
                 this.TableName = "ReliquidacionLista";
+                this.Columns.Add("NumVinculacion", typeof(decimal));
+                this.Columns.Add("FechaIni", typeof(DateTime));
+                this.Columns.Add("FechaFin", typeof(DateTime));
+                this.Columns.Add("CodEmpleado", typeof(decimal));
             }
 
             internal ReliquidacionListaDataTable(DataTable table)
@@ -2251,6 +2261,50 @@ namespace EvbeLio.CL.BD
 
         public partial class ReliquidacionListaRow : DataRow
         {
+            public decimal NumVinculacion
+            {
+                get { return (decimal)this["NumVinculacion"]; }
+                set { this["NumVinculacion"] = value; }
+            }
+
+            public bool IsNumVinculacionNull()
+            {
+                return this.IsNull("NumVinculacion");
+            }
+
+            public DateTime FechaIni
+            {
+                get { return (DateTime)this["FechaIni"]; }
+                set { this["FechaIni"] = value; }
+            }
+
+            public bool IsFechaIniNull()
+            {
+                return this.IsNull("FechaIni");
+            }
+
+            public DateTime FechaFin
+            {
+                get { return (DateTime)this["FechaFin"]; }
+                set { this["FechaFin"] = value; }
+            }
+
+            public bool IsFechaFinNull()
+            {
+                return this.IsNull("FechaFin");
+            }
+
+            public decimal CodEmpleado
+            {
+                get { return (decimal)this["CodEmpleado"]; }
+                set { this["CodEmpleado"] = value; }
+            }
+
+            public bool IsCodEmpleadoNull()
+            {
+                return this.IsNull("CodEmpleado");
+            }
+
             private ReliquidacionListaDataTable tabla;
 
             internal ReliquidacionListaRow(DataRowBuilder rb) : base(rb)
@@ -2272,6 +2326,15 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaIni);
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
+            }
+
+            public LiqFraccionRow AddLiqFraccionRow(DateTime FechaIni, DateTime FechaFin)
+            {
+                LiqFraccionRow row = (LiqFraccionRow)this.NewRow();
+                row["FechaIni"] = FechaIni;
+                row["FechaFin"] = FechaFin;
+                this.Rows.Add(row);
+                return row;
             }
 
             internal LiqFraccionDataTable(DataTable table)
@@ -2535,6 +2598,11 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaRetiroFecha);
                 this.columnaRetiroConfirmado = new DataColumn("RetiroConfirmado", typeof(string));
                 this.Columns.Add(this.columnaRetiroConfirmado);
+                this.Columns.Add("CodEmpleado", typeof(decimal));
+                this.Columns.Add("FechaIngresoNomina", typeof(DateTime));
+                this.Columns.Add("RetiroFechaLiq", typeof(DateTime));
+                this.Columns.Add("CodVinculacionEstado", typeof(decimal));
+                this.Columns.Add("RetiroDesligar", typeof(string));
             }
 
             internal VinculacionDataTable(DataTable table)
@@ -2618,6 +2686,61 @@ namespace EvbeLio.CL.BD
 
         public partial class VinculacionRow : DataRow
         {
+            public decimal CodEmpleado
+            {
+                get { return (decimal)this["CodEmpleado"]; }
+                set { this["CodEmpleado"] = value; }
+            }
+
+            public bool IsCodEmpleadoNull()
+            {
+                return this.IsNull("CodEmpleado");
+            }
+
+            public DateTime FechaIngresoNomina
+            {
+                get { return (DateTime)this["FechaIngresoNomina"]; }
+                set { this["FechaIngresoNomina"] = value; }
+            }
+
+            public bool IsFechaIngresoNominaNull()
+            {
+                return this.IsNull("FechaIngresoNomina");
+            }
+
+            public DateTime RetiroFechaLiq
+            {
+                get { return (DateTime)this["RetiroFechaLiq"]; }
+                set { this["RetiroFechaLiq"] = value; }
+            }
+
+            public bool IsRetiroFechaLiqNull()
+            {
+                return this.IsNull("RetiroFechaLiq");
+            }
+
+            public decimal CodVinculacionEstado
+            {
+                get { return (decimal)this["CodVinculacionEstado"]; }
+                set { this["CodVinculacionEstado"] = value; }
+            }
+
+            public bool IsCodVinculacionEstadoNull()
+            {
+                return this.IsNull("CodVinculacionEstado");
+            }
+
+            public string RetiroDesligar
+            {
+                get { return (string)this["RetiroDesligar"]; }
+                set { this["RetiroDesligar"] = value; }
+            }
+
+            public bool IsRetiroDesligarNull()
+            {
+                return this.IsNull("RetiroDesligar");
+            }
+
             private VinculacionDataTable tabla;
 
             internal VinculacionRow(DataRowBuilder rb) : base(rb)
@@ -3013,6 +3136,20 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFrecuenciaFechaIni);
                 this.columnaFrecuenciaFechaFin = new DataColumn("FrecuenciaFechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFrecuenciaFechaFin);
+                this.Columns.Add("CodCentroCosto", typeof(string));
+                this.Columns.Add("CodEsquema", typeof(decimal));
+                this.Columns.Add("CodCargo", typeof(string));
+                this.Columns.Add("Basico", typeof(decimal));
+                this.Columns.Add("Grado", typeof(string));
+                this.Columns.Add("CodCargoEmpresa", typeof(string));
+                this.Columns.Add("RefNumVinculacion", typeof(decimal));
+                this.Columns.Add("CodEncargo", typeof(string));
+                this.Columns.Add("BasicoEncargo", typeof(decimal));
+                this.Columns.Add("GradoEncargo", typeof(string));
+                this.Columns.Add("HorasTrab", typeof(decimal));
+                this.Columns.Add("CodNivelContratacion", typeof(decimal));
+                this.Columns.Add("CodFrecuencia", typeof(decimal));
+                this.Columns.Add("CodCargoTipo", typeof(string));
             }
 
             internal VinculacionDetDataTable(DataTable table)
@@ -3108,6 +3245,160 @@ namespace EvbeLio.CL.BD
 
         public partial class VinculacionDetRow : DataRow
         {
+            public string CodCentroCosto
+            {
+                get { return (string)this["CodCentroCosto"]; }
+                set { this["CodCentroCosto"] = value; }
+            }
+
+            public bool IsCodCentroCostoNull()
+            {
+                return this.IsNull("CodCentroCosto");
+            }
+
+            public decimal CodEsquema
+            {
+                get { return (decimal)this["CodEsquema"]; }
+                set { this["CodEsquema"] = value; }
+            }
+
+            public bool IsCodEsquemaNull()
+            {
+                return this.IsNull("CodEsquema");
+            }
+
+            public string CodCargo
+            {
+                get { return (string)this["CodCargo"]; }
+                set { this["CodCargo"] = value; }
+            }
+
+            public bool IsCodCargoNull()
+            {
+                return this.IsNull("CodCargo");
+            }
+
+            public decimal Basico
+            {
+                get { return (decimal)this["Basico"]; }
+                set { this["Basico"] = value; }
+            }
+
+            public bool IsBasicoNull()
+            {
+                return this.IsNull("Basico");
+            }
+
+            public string Grado
+            {
+                get { return (string)this["Grado"]; }
+                set { this["Grado"] = value; }
+            }
+
+            public bool IsGradoNull()
+            {
+                return this.IsNull("Grado");
+            }
+
+            public string CodCargoEmpresa
+            {
+                get { return (string)this["CodCargoEmpresa"]; }
+                set { this["CodCargoEmpresa"] = value; }
+            }
+
+            public bool IsCodCargoEmpresaNull()
+            {
+                return this.IsNull("CodCargoEmpresa");
+            }
+
+            public decimal RefNumVinculacion
+            {
+                get { return (decimal)this["RefNumVinculacion"]; }
+                set { this["RefNumVinculacion"] = value; }
+            }
+
+            public bool IsRefNumVinculacionNull()
+            {
+                return this.IsNull("RefNumVinculacion");
+            }
+
+            public string CodEncargo
+            {
+                get { return (string)this["CodEncargo"]; }
+                set { this["CodEncargo"] = value; }
+            }
+
+            public bool IsCodEncargoNull()
+            {
+                return this.IsNull("CodEncargo");
+            }
+
+            public decimal BasicoEncargo
+            {
+                get { return (decimal)this["BasicoEncargo"]; }
+                set { this["BasicoEncargo"] = value; }
+            }
+
+            public bool IsBasicoEncargoNull()
+            {
+                return this.IsNull("BasicoEncargo");
+            }
+
+            public string GradoEncargo
+            {
+                get { return (string)this["GradoEncargo"]; }
+                set { this["GradoEncargo"] = value; }
+            }
+
+            public bool IsGradoEncargoNull()
+            {
+                return this.IsNull("GradoEncargo");
+            }
+
+            public decimal HorasTrab
+            {
+                get { return (decimal)this["HorasTrab"]; }
+                set { this["HorasTrab"] = value; }
+            }
+
+            public bool IsHorasTrabNull()
+            {
+                return this.IsNull("HorasTrab");
+            }
+
+            public decimal CodNivelContratacion
+            {
+                get { return (decimal)this["CodNivelContratacion"]; }
+                set { this["CodNivelContratacion"] = value; }
+            }
+
+            public bool IsCodNivelContratacionNull()
+            {
+                return this.IsNull("CodNivelContratacion");
+            }
+
+            public decimal CodFrecuencia
+            {
+                get { return (decimal)this["CodFrecuencia"]; }
+                set { this["CodFrecuencia"] = value; }
+            }
+
+            public bool IsCodFrecuenciaNull()
+            {
+                return this.IsNull("CodFrecuencia");
+            }
+
+            public string CodCargoTipo
+            {
+                get { return (string)this["CodCargoTipo"]; }
+                set { this["CodCargoTipo"] = value; }
+            }
+
+            public bool IsCodCargoTipoNull()
+            {
+                return this.IsNull("CodCargoTipo");
+            }
+
             private VinculacionDetDataTable tabla;
 
             internal VinculacionDetRow(DataRowBuilder rb) : base(rb)
@@ -3885,7 +4176,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaIni);
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
-                this.columnaCodSentencia = new DataColumn("CodSentencia", typeof(decimal));
+                this.columnaCodSentencia = new DataColumn("CodSentencia", typeof(string));
                 this.Columns.Add(this.columnaCodSentencia);
             }
 
@@ -3989,9 +4280,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.FechaFinColumn] = value; }
             }
 
-            public decimal CodSentencia
+            public string CodSentencia
             {
-                get { return (decimal)this[this.tabla.CodSentenciaColumn]; }
+                get { return (string)this[this.tabla.CodSentenciaColumn]; }
                 set { this[this.tabla.CodSentenciaColumn] = value; }
             }
 
@@ -4058,6 +4349,14 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaCodConceptoGrupo);
                 this.columnaCodProceso = new DataColumn("CodProceso", typeof(decimal));
                 this.Columns.Add(this.columnaCodProceso);
+            }
+
+            public PeriodosRow AddPeriodosRow(DateTime FechaIni, DateTime FechaFin, DateTime FechaNomina, string CodConceptoGrupo, decimal CodProceso)
+            {
+                PeriodosRow row = (PeriodosRow)this.NewRow();
+                row.ItemArray = new object[] { FechaIni, FechaFin, FechaNomina, CodConceptoGrupo, CodProceso };
+                this.Rows.Add(row);
+                return row;
             }
 
             internal PeriodosDataTable(DataTable table)
@@ -5472,6 +5771,12 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaBasicoXNovedad);
                 this.columnaGradoHoraXNovedad = new DataColumn("GradoHoraXNovedad", typeof(string));
                 this.Columns.Add(this.columnaGradoHoraXNovedad);
+                this.PrimaryKey = new DataColumn[] { this.Columns["CodConcepto"] };
+            }
+
+            public NovPeriodicaRow FindByCodConcepto(string CodConcepto)
+            {
+                return (NovPeriodicaRow)this.Rows.Find(new object[] { CodConcepto });
             }
 
             internal NovPeriodicaDataTable(DataTable table)

@@ -453,7 +453,7 @@ namespace EvbeLio.CL.Proceso
         private void CargarSimbolosCargo(string CodCargo, string Grado, DateTime Fecha)
         {
             decimal Basico = 0;
-            decimal PorBasico = bdLiq.InfoCargoValor(CodCargo, Grado, Fecha, out Basico);
+            decimal PorBasico = bdLiq.InfoCargoValor(CodCargo, Grado, Fecha, ref Basico);
 
             TablaAgregar(Simbolos, "CARGO", CodCargo);
             TablaAgregar(Simbolos, "GRADO", Grado);

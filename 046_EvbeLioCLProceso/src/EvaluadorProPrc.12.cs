@@ -196,7 +196,7 @@ namespace EvbeLio.CL.Proceso {
 					if (iCodProceso == enumProcesoL.Normal)
 						iCodProcedencia = enumProcedenciaL.Nomina;
 					else
-						iCodProcedencia = iCodProceso;
+						iCodProcedencia = (enumProcedenciaL)iCodProceso;
                 }
 
 					if (iCodProceso == enumProcesoL.Indemnizacion)

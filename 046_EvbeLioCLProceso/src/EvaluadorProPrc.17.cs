@@ -155,7 +155,9 @@ namespace EvbeLio.CL.Proceso
 
 			foreach (var liquidacionCondicion in _liquidacionCondicion)
 			{
-				AsignarValoresParametros(liquidacionCondicion.Value.Item2);
+				var contexto = new ContextoClonacion { liquidacionBaseParaClonar = liquidacionBaseParaClonar };
+				AsignarParametrosClonacion(liquidacionCondicion.Value.Item2, ref contexto);
+				var parametrosAsignados = contexto.parametrosAsignados;
 
 				// Any condition parameter without a value cancels cloning for this person.
 				if (parametrosAsignados.ContainsValue(DBNull.Value))

@@ -53,10 +53,10 @@ namespace EvbeLio.CL.Proceso
             decimal resultado = 0;
             if (_infoGeneralPensionados.EsEsquemaPensionados)
             {
-                int edad;
-                int meses;
-                int dias;
-                Fecha.DiferenciaAMD(_pensionLiquidacion.Empleado.FECHANACIMIENTO, dtFechaIniLiq, out edad, out meses, out dias);
+                int edad = 0;
+                int meses = 0;
+                int dias = 0;
+                Fecha.DiferenciaAMD(_pensionLiquidacion.Empleado.FECHANACIMIENTO, dtFechaIniLiq, ref edad, ref meses, ref dias);
                 if (_pensionLiquidacion.Pensionado.CODPENSIONADOTIPO == 2
                     && edad >= 18
                     && ((decimal)this._pensionLiquidacion.Pensionado.CODPARENTESCO.GetValueOrDefault()).ToString("#0").In(this._infoGeneralPensionados.ParentescosRequiereEscolaridad.Split(',')))
@@ -106,7 +106,7 @@ namespace EvbeLio.CL.Proceso
                     if (!modosValidos.Contains(modo)) throw new ApplicationException(string.Format("El modo {0} no es válido para la función PensionValorRecuperacion. Modos válidos (1: Incluir conceptos. 2: Excluir conceptos. 3: Incluir descuentos.", modo));
                 }
 
-                Vinculacion_MPP data = _pensionLiquidacion.Vinculacion;
+                var data = _pensionLiquidacion.Vinculacion;
                 bool aplicaRecuperacion = false;
                 List<decimal> causasRetiroRecuperacion = Motor.LeerConfiguracion2EF("LIQPEN_CAURETREC", "0").Split(',').Select(x => decimal.Parse(x)).ToList();
                 if (data.RETIROFECHA.HasValue && data.RETIROFECHALIQ.HasValue &&

@@ -62,7 +62,7 @@ namespace EvbeLio.CL.Proceso
                     configuracionProceso.LimiteDiferencia = Convert.ToDecimal(Motor.LeerConfiguracion(106, "1"));
                     // FechaCorte must have a value here. It is only read once there are records to
                     // settle.
-                    configuracionProceso.CargoMatriz = this._liquidacionBD.ObtenerCargoMatriz(configuracionProceso.FechaCorte.Value);
+                    configuracionProceso.CargoMatriz = this._liquidacionBD.ObtenerCargoMatriz((DateTime)configuracionProceso.FechaCorte);
                     int numeroProcesos = 1;
                     // A missing or non-numeric setting makes TryParse write 0 over the initial 1.
                     // Any value of 1 or less runs sequentially.

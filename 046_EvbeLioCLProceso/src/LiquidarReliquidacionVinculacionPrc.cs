@@ -265,7 +265,7 @@ namespace EvbeLio.CL.Proceso
 
 
             _evaluadorProPrc.bdLiq.NumVinculacion = _evaluadorProPrc.dNumVinculacion;
-            _evaluadorProPrc.iCodProcedencia = configuracionProceso.Proceso;
+            _evaluadorProPrc.iCodProcedencia = (enumProcedenciaL)configuracionProceso.Proceso;
             _evaluadorProPrc.dCodEmpleado = _evaluadorProPrc.bdLiq.ObtenerCodEmpleado(_evaluadorProPrc.dNumVinculacion);
             // The employment list is reloaded only when the employee differs from the previous
             // call.
@@ -284,7 +284,7 @@ namespace EvbeLio.CL.Proceso
             _evaluadorProPrc.bdLiq.FechaIngreso = _evaluadorProPrc.drVinculacion.FechaIngresoEmpresa;
             _evaluadorProPrc.bdLiq.CodEmpleado = _evaluadorProPrc.drVinculacion.CodEmpleado;
 
-            Motor.Auditoria.Pista(_evaluadorProPrc.drVinculacion.CodEmpleado, "CL", Modulo.Liquidacion, Operacion.Ejecucion, string.Format("Inicio CodProceso={0}, CodNomina ={1}", _evaluadorProPrc.iCodProceso, _evaluadorProPrc.sCodNomina));
+            Motor.Auditoria.Pista(_evaluadorProPrc.drVinculacion.CodEmpleado, "CL", "Liquidacion", "E", string.Format("Inicio CodProceso={0}, CodNomina ={1}", _evaluadorProPrc.iCodProceso, _evaluadorProPrc.sCodNomina));
 
             _evaluadorProPrc.dtFechaIngreso = _evaluadorProPrc.drVinculacion.FechaIngresoEmpresa;
             _evaluadorProPrc.dtFechaIngresoNomina = _evaluadorProPrc.drVinculacion.FechaIngresoNomina;

@@ -65,5 +65,6 @@ namespace FendaNo.Modelo.Pensionado
         public string TIENEDISCAPACIDAD { get; set; }
         public decimal? CODPROCESOPENSIONADOESTADO { get; set; }
         public decimal? CODPENSIONADOACCION { get; set; }
+        public decimal? CODPARENTESCO { get; set; }
     }
 }
