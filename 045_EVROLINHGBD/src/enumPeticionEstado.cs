@@ -42,6 +42,12 @@ namespace EVROLIN.HG.BD
         Procesada = 32,
         Procesando = 33,
         TERMINADO = 34,
-        Terminada = 35
+        Terminada = 35,
+        /// <summary>
+        /// Names used by 006's ReportePagoPrc (report payments) and 007's ImportarAusenciaPrc; their codes are in no file and follow on from 36.
+        /// </summary>
+        Auxiliar = 36,
+        Iniciada = 37,
+        FINALIZADOOK = 38
     }
 }
