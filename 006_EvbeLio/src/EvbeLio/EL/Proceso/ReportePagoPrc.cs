@@ -157,7 +157,7 @@ namespace EvbeLio.EL.Proceso
                         datPeticionPago.TRANSACCION = resultadoInicio;
                         datPeticionPago = prcPasarela.InsertarPago(datPeticionPago);
                         using (PeticionBD bd = new PeticionBD(Motor))
-                        { bd.CambiarEstado(Convert.ToInt64(codPeticion), enumPeticionEstado.Auxiliar, "Procesando pago"); }
+                        { bd.CambiarEstado(Convert.ToInt64(codPeticion), enumPeticionEstado.Terminado, "Procesando pago"); }
                         return datPasarela.RUTAPASARELA + "|" + datPeticionPago.TRANSACCION;
                     }
                 }
@@ -231,7 +231,7 @@ namespace EvbeLio.EL.Proceso
                             // Values below -1 change only the payment row.
                             if (iResultado == -1)
                             {
-                                bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Auxiliar, lstDatPeticionpago[i].ESTADODETALLE);
+                                bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Terminado, lstDatPeticionpago[i].ESTADODETALLE);
                             }
                             else if (iResultado >= 0)
                             {
@@ -292,13 +292,13 @@ namespace EvbeLio.EL.Proceso
                                 // Auxiliar with the detail text, or with "JR" and no description
                                 // when the last entry matched no known code.
                                 if (lstDatPeticionpago[i].ESTADO.Equals("H"))
-                                    bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Iniciada, "Iniciado");
+                                    bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Proceso, "Iniciado");
                                 else
                                 {
                                     if (String.IsNullOrWhiteSpace(strEstadoDetalle))
-                                        bdPeticion.CambiarEstadoSinDesc(Convert.ToInt64(dCodPeticion), "JR", enumPeticionEstado.Auxiliar);
+                                        bdPeticion.CambiarEstadoSinDesc(Convert.ToInt64(dCodPeticion), "JR", enumPeticionEstado.Terminado);
                                     else
-                                        bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Auxiliar, strEstadoDetalle);
+                                        bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Terminado, strEstadoDetalle);
                                 }
                             }
                             prcPasarela.ActualizarEstadoPago(lstDatPeticionpago[i]);
