@@ -157,7 +157,7 @@ namespace EvbeLio.EL.Proceso
                         datPeticionPago.TRANSACCION = resultadoInicio;
                         datPeticionPago = prcPasarela.InsertarPago(datPeticionPago);
                         using (PeticionBD bd = new PeticionBD(Motor))
-                        { bd.CambiarEstado(Convert.ToInt64(codPeticion), enumPeticionEstado.Terminado, "Procesando pago"); }
+                        { bd.CambiarEstado(Convert.ToInt64(codPeticion), enumPeticionEstado.APago, "Procesando pago"); }
                         return datPasarela.RUTAPASARELA + "|" + datPeticionPago.TRANSACCION;
                     }
                 }
@@ -231,7 +231,7 @@ namespace EvbeLio.EL.Proceso
                             // Values below -1 change only the payment row.
                             if (iResultado == -1)
                             {
-                                bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Terminado, lstDatPeticionpago[i].ESTADODETALLE);
+                                bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.APago, lstDatPeticionpago[i].ESTADODETALLE);
                             }
                             else if (iResultado >= 0)
                             {
@@ -296,9 +296,9 @@ namespace EvbeLio.EL.Proceso
                                 else
                                 {
                                     if (String.IsNullOrWhiteSpace(strEstadoDetalle))
-                                        bdPeticion.CambiarEstadoSinDesc(Convert.ToInt64(dCodPeticion), "JR", enumPeticionEstado.Terminado);
+                                        bdPeticion.CambiarEstadoSinDesc(Convert.ToInt64(dCodPeticion), "JR", enumPeticionEstado.APago);
                                     else
-                                        bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.Terminado, strEstadoDetalle);
+                                        bdPeticion.CambiarEstado(Convert.ToInt64(dCodPeticion), enumPeticionEstado.APago, strEstadoDetalle);
                                 }
                             }
                             prcPasarela.ActualizarEstadoPago(lstDatPeticionpago[i]);
