@@ -14,6 +14,7 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.BD;
 using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 
 namespace EvbeLio.PP.Proceso
 {
@@ -1002,7 +1003,7 @@ namespace EvbeLio.PP.Proceso
         public void ProcesarEnvioCorreo(Decimal CodEmpleado, String Email, Boolean esMasivo = false, string Nombre = "")
         {
             using (var oSolicitudClave = new SolicitudClavePrc(Motor))
-            using (var CorreoPrc = new CorreoPrc(Motor))
+            using (var CorreoPrc = new EVROLIN.HG.Proceso.CorreoPrc(Motor))
             {
                     string NombreEmpleado = string.Empty; 
 
@@ -1095,7 +1096,7 @@ namespace EvbeLio.PP.Proceso
                     new PensionadoNomina
                     {
                         CODNOMINA = item.CODNOMINA, 
-                        DESCRIPCION = PensionadoNominaNombre(item.CODNOMINA)
+                        DESCRIPCION = PensionadoNominaNombre(item.CODNOMINA.ToString())
                     }
                 );
             }
@@ -1118,7 +1119,7 @@ namespace EvbeLio.PP.Proceso
                 numvinculacion.Add(new PensionadoNumVinculacion()
                 {
                     NUMVINCULACION = vinculacion.NUMVINCULACION,
-                    PENSIONTIPO = vinculacion.PENSIONTIPO + " ( " + vinculacion.NUMERORESOLUCION + " - " + vinculacion.FECHARESOLUCION_FORMATO + " - " + vinculacion.Estado + " )"
+                    PENSIONTIPO = vinculacion.PENSIONTIPO + " ( " + vinculacion.NUMERORESOLUCION + " - " + vinculacion.FECHARESOLUCION_FORMATO + " - " + vinculacion.ESTADO + " )"
                 });
             }
 

@@ -41,7 +41,7 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public string sFlagCodEmpleado = "Initial";
 
-        public VinculacionDetPrc(BD.Motor MotorBD)
+        public VinculacionDetPrc(EVROLIN.HG.BD.Motor MotorBD)
             : base(MotorBD)
         {
             this.bdVinculacionDet = new VinculacionDetBD(MotorBD);

@@ -161,7 +161,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaUsuario);
                 this.columnaHorasTrab = new DataColumn("HorasTrab", typeof(decimal));
                 this.Columns.Add(this.columnaHorasTrab);
-                this.columnaGrado = new DataColumn("Grado", typeof(decimal));
+                this.columnaGrado = new DataColumn("Grado", typeof(string));
                 this.Columns.Add(this.columnaGrado);
                 this.columnaGradoEncargo = new DataColumn("GradoEncargo", typeof(decimal));
                 this.Columns.Add(this.columnaGradoEncargo);
@@ -739,9 +739,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.HorasTrabColumn] = value; }
             }
 
-            public decimal Grado
+            public string Grado
             {
-                get { return (decimal)this[this.tabla.GradoColumn]; }
+                get { return (string)this[this.tabla.GradoColumn]; }
                 set { this[this.tabla.GradoColumn] = value; }
             }
 
@@ -821,6 +821,271 @@ namespace EvbeLio.PP.BD
             {
                 get { return (decimal)this[this.tabla.CodPosicionColumn]; }
                 set { this[this.tabla.CodPosicionColumn] = value; }
+            }
+
+            public bool IsCodEmpleadoNull()
+            {
+                return this.IsNull(this.tabla.CodEmpleadoColumn);
+            }
+
+            public bool IsVinculacionDetNull()
+            {
+                return this.IsNull(this.tabla.VinculacionDetColumn);
+            }
+
+            public bool IsNumVinculacionNull()
+            {
+                return this.IsNull(this.tabla.NumVinculacionColumn);
+            }
+
+            public bool IsFechaIniNull()
+            {
+                return this.IsNull(this.tabla.FechaIniColumn);
+            }
+
+            public bool IsFechaFinNull()
+            {
+                return this.IsNull(this.tabla.FechaFinColumn);
+            }
+
+            public bool IsCodEsquemaNull()
+            {
+                return this.IsNull(this.tabla.CodEsquemaColumn);
+            }
+
+            public bool IsCodCargoEmpresaNull()
+            {
+                return this.IsNull(this.tabla.CodCargoEmpresaColumn);
+            }
+
+            public bool IsCodNivelContratacionNull()
+            {
+                return this.IsNull(this.tabla.CodNivelContratacionColumn);
+            }
+
+            public bool IsCodFrecuenciaNull()
+            {
+                return this.IsNull(this.tabla.CodFrecuenciaColumn);
+            }
+
+            public bool IsCodDedicacionLaboralNull()
+            {
+                return this.IsNull(this.tabla.CodDedicacionLaboralColumn);
+            }
+
+            public bool IsCodCentroCostoNull()
+            {
+                return this.IsNull(this.tabla.CodCentroCostoColumn);
+            }
+
+            public bool IsBasicoNull()
+            {
+                return this.IsNull(this.tabla.BasicoColumn);
+            }
+
+            public bool IsCodTurnoNull()
+            {
+                return this.IsNull(this.tabla.CodTurnoColumn);
+            }
+
+            public bool IsCodSituacionLaboralNull()
+            {
+                return this.IsNull(this.tabla.CodSituacionLaboralColumn);
+            }
+
+            public bool IsCodEncargoNull()
+            {
+                return this.IsNull(this.tabla.CodEncargoColumn);
+            }
+
+            public bool IsBasicoEncargoNull()
+            {
+                return this.IsNull(this.tabla.BasicoEncargoColumn);
+            }
+
+            public bool IsCodGrupoRiesgoNull()
+            {
+                return this.IsNull(this.tabla.CodGrupoRiesgoColumn);
+            }
+
+            public bool IsCodSucursalNull()
+            {
+                return this.IsNull(this.tabla.CodSucursalColumn);
+            }
+
+            public bool IsCodDependenciaNull()
+            {
+                return this.IsNull(this.tabla.CodDependenciaColumn);
+            }
+
+            public bool IsManejaPuntosNull()
+            {
+                return this.IsNull(this.tabla.ManejaPuntosColumn);
+            }
+
+            public bool IsCodVinculacionNovedadNull()
+            {
+                return this.IsNull(this.tabla.CodVinculacionNovedadColumn);
+            }
+
+            public bool IsCodAreaNull()
+            {
+                return this.IsNull(this.tabla.CodAreaColumn);
+            }
+
+            public bool IsCodCiudadUbicacionLaboralNull()
+            {
+                return this.IsNull(this.tabla.CodCiudadUbicacionLaboralColumn);
+            }
+
+            public bool IsTipoRegNull()
+            {
+                return this.IsNull(this.tabla.TipoRegColumn);
+            }
+
+            public bool IsRefNumVinculacionNull()
+            {
+                return this.IsNull(this.tabla.RefNumVinculacionColumn);
+            }
+
+            public bool IsRealVinculacionDetNull()
+            {
+                return this.IsNull(this.tabla.RealVinculacionDetColumn);
+            }
+
+            public bool IsRefVinculacionDetNull()
+            {
+                return this.IsNull(this.tabla.RefVinculacionDetColumn);
+            }
+
+            public bool IsCodAreaEducativaNull()
+            {
+                return this.IsNull(this.tabla.CodAreaEducativaColumn);
+            }
+
+            public bool IsCodAreaEducativaTecnicaNull()
+            {
+                return this.IsNull(this.tabla.CodAreaEducativaTecnicaColumn);
+            }
+
+            public bool IsCodNivelEducacionNull()
+            {
+                return this.IsNull(this.tabla.CodNivelEducacionColumn);
+            }
+
+            public bool IsCodNivelDictaNull()
+            {
+                return this.IsNull(this.tabla.CodNivelDictaColumn);
+            }
+
+            public bool IsCodVinculacionTipoNull()
+            {
+                return this.IsNull(this.tabla.CodVinculacionTipoColumn);
+            }
+
+            public bool IsObsNull()
+            {
+                return this.IsNull(this.tabla.ObsColumn);
+            }
+
+            public bool IsCodActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.CodActoAdministrativoColumn);
+            }
+
+            public bool IsFechaActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.FechaActoAdministrativoColumn);
+            }
+
+            public bool IsNumeroActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.NumeroActoAdministrativoColumn);
+            }
+
+            public bool IsFechaCreacionNull()
+            {
+                return this.IsNull(this.tabla.FechaCreacionColumn);
+            }
+
+            public bool IsUsuarioNull()
+            {
+                return this.IsNull(this.tabla.UsuarioColumn);
+            }
+
+            public bool IsHorasTrabNull()
+            {
+                return this.IsNull(this.tabla.HorasTrabColumn);
+            }
+
+            public bool IsGradoNull()
+            {
+                return this.IsNull(this.tabla.GradoColumn);
+            }
+
+            public bool IsGradoEncargoNull()
+            {
+                return this.IsNull(this.tabla.GradoEncargoColumn);
+            }
+
+            public bool IsFechaIniLiqNull()
+            {
+                return this.IsNull(this.tabla.FechaIniLiqColumn);
+            }
+
+            public bool IsFechaFinLiqNull()
+            {
+                return this.IsNull(this.tabla.FechaFinLiqColumn);
+            }
+
+            public bool IsOrigenNull()
+            {
+                return this.IsNull(this.tabla.OrigenColumn);
+            }
+
+            public bool IsDetOrigenNull()
+            {
+                return this.IsNull(this.tabla.DetOrigenColumn);
+            }
+
+            public bool IsDetOrigen2Null()
+            {
+                return this.IsNull(this.tabla.DetOrigen2Column);
+            }
+
+            public bool IsFechaLiqRetroActivoNull()
+            {
+                return this.IsNull(this.tabla.FechaLiqRetroActivoColumn);
+            }
+
+            public bool IsOtraAreaEducativaTecnicaNull()
+            {
+                return this.IsNull(this.tabla.OtraAreaEducativaTecnicaColumn);
+            }
+
+            public bool IsCodDependenciaEncargoNull()
+            {
+                return this.IsNull(this.tabla.CodDependenciaEncargoColumn);
+            }
+
+            public bool IsCodCentroCostoEncargoNull()
+            {
+                return this.IsNull(this.tabla.CodCentroCostoEncargoColumn);
+            }
+
+            public bool IscodocurrenciaNull()
+            {
+                return this.IsNull(this.tabla.codocurrenciaColumn);
+            }
+
+            public bool IscodocurrenciarefNull()
+            {
+                return this.IsNull(this.tabla.codocurrenciarefColumn);
+            }
+
+            public bool IsCodPosicionNull()
+            {
+                return this.IsNull(this.tabla.CodPosicionColumn);
             }
         }
     }

@@ -20,6 +20,7 @@ namespace EVROLIN.HG.BD
         PlantaPensionados= 14,
         ActivacionSuspensionPensionados=15,
         N = 16,
-        Otra = 17
+        Otra = 17,
+        Depuracion = 18
     }
 }

@@ -25,7 +25,7 @@ namespace EVROLIN.HG.Proceso
         /// or EstadoNuevo true, goes through CambiarEstado. For example, ("T", EstadoNuevo: true)
         /// is written as an ordinary change.
         /// </summary>
-        public void EstadoSet(long CodProceso, string Estado, string EstadoDescripcion, decimal Porc, bool EstadoNuevo = false)
+        public void EstadoSet(long CodProceso, string Estado, string EstadoDescripcion, decimal Porc = 0, bool EstadoNuevo = false)
         {
             //Se agrega estado nuevo, por la recepción de estados distintos a T y E por todo el proceso, y no se puede 
             //cambiar el estado a los que no se les envien ese estado.
