@@ -79,7 +79,7 @@ namespace EvbeLio.PP.Proceso
             using (CentroCostoBD _CENTCOSBD = new CentroCostoBD(this.Motor))
             {
                 _CENTCOSBD.SeleccionarCentroCosto(CodCentroCosto);
-                d = _CENTCOSBD.DatosCentroCosto;
+                d = (CENTROCOSTO_TPPDataTable)_CENTCOSBD.DatosCentroCosto;
                 return d;
             }
         }

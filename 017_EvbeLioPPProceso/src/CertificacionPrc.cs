@@ -17,6 +17,12 @@ using System.Threading.Tasks;
 using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
 using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
 using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using MotivoCertificacion_MPP = FendaNo.Modelo.PP.TO.MotivoCertificacion_MPP_TO;
+using InformacionGeneral = FendaNo.Modelo.PP.TO.InformacionGeneral_TO;
+using FiltroRepartoItem = FendaNo.Modelo.PP.TO.FiltroRepartoItem_TO;
+using FiltroRepartoViewModel = FendaNo.Modelo.PP.TO.FiltroRepartoViewModel_TO;
+using FiltroItem = FendaNo.Modelo.PP.TO.FiltroItem_TO;
+using FiltroViewModel = FendaNo.Modelo.PP.TO.FiltroViewModel_TO;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -11,6 +11,7 @@ using EvbeLio.PE.BD;
 using EvbeLio.PP.Modelo;
 using System.Data.SqlTypes;
 using EvbeLio.FM.BD;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -247,7 +247,7 @@ namespace EvbeLio.PP.Proceso
                 //la fecha de ingreso corresponde con la frecuencia actual del empleado
                 if (vinculacion.FECHAINGRESONOMINA >= fechaini)
                 {
-                    var estado = utilBD.CronogramaNovedad(EVROLIN.HG.BD.enumNovedadTipo.Fondos, codfrecuencia: VinculacionDET.CODFRECUENCIA);
+                    var estado = utilBD.CronogramaNovedad(EVROLIN.HG.BD.enumNovedadTipo.Fondos, CodFrecuencia: VinculacionDET.CODFRECUENCIA);
                     var configuracion = Motor.LeerConfiguracion(6452, "");
                     // For someone who joined payroll in the current period, the date must equal
                     // the company hiring date. This holds unless setting 6452 is other than "N";
@@ -258,7 +258,7 @@ namespace EvbeLio.PP.Proceso
                 }
                 else
                 {
-                    var estado = utilBD.CronogramaNovedad(EVROLIN.HG.BD.enumNovedadTipo.Fondos, codfrecuencia: VinculacionDET.CODFRECUENCIA);
+                    var estado = utilBD.CronogramaNovedad(EVROLIN.HG.BD.enumNovedadTipo.Fondos, CodFrecuencia: VinculacionDET.CODFRECUENCIA);
                     // With the schedule open, any date from the period start on is allowed.
                     if (estado.ObtenerEstado())
                     {

@@ -159,7 +159,7 @@ namespace EvbeLio.PP.Proceso
                                 throw new ApplicationException(string.Format(" No existen datos de cargo para NumVinculacion={0} y Fecha {1}", row.NumVinculacion,
                                             dtFechaNovedad.ToShortDateString()));
 
-                            using (NovPeriodicaPrc NovPeriodicaPrc = new NovPeriodicaPrc(Motor))
+                            using (var NovPeriodicaPrc = new EvbeLio.CL.Proceso.NovPeriodicaPrc(Motor))
                             {
                                 /*Se actualiza la fecha fin de la novedad anterior y se crea la nueva novedad cn el nuevo valor*/
                                 NovPeriodicaPrc.Actualizar(row.NumVinculacion, sCodConcepto, row.FechaIni, dtFecha.AddDays(-1),

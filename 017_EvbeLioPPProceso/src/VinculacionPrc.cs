@@ -17,6 +17,7 @@ using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.CL.Proceso;
 using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 
 namespace EvbeLio.PP.Proceso
 {

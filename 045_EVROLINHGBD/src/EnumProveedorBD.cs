@@ -11,6 +11,12 @@ namespace EVROLIN.HG.BD
         Firebird = 4,
         Postgres = 5,
         MySql = 6,
-        SQLite = 7
+        SQLite = 7,
+        Odbc = 8,
+        BDInformix = 9,
+        Web = 10,
+        EntityFramework = 11,
+        SqlServer = SqlClient,
+        PostgreSQL = Postgres
     }
 } 

@@ -21,6 +21,7 @@ namespace EVROLIN.HG.BD
         ActivacionSuspensionPensionados=15,
         N = 16,
         Otra = 17,
-        Depuracion = 18
+        Depuracion = 18,
+        PENSIONADOS = 19
     }
 }

@@ -8,6 +8,7 @@ namespace EVROLIN.HG.BD
         Inicial = 1,
         Reservado = 2,
         Proceso = 3,
+        EnCurso = Proceso,
         Terminado = 4,
         Error = 5,
         Cancelado = 6,

@@ -48,6 +48,7 @@ namespace EVROLIN.HG.Comun
         Sistema = ERROR,
         Excepcion = ERROR,
         Ninguna = EXITOSO,
-        Restriccion = 8
+        Restriccion = 8,
+        Datos = BASEDATOS
     }
 }

@@ -51,11 +51,35 @@ namespace EvbeLio.PP.Proceso.CetilService
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://webservices.cetil.minhacienda.gov.co/DatosBasicosCertificacion")]
-    public class ValorMonetario { }
+    public class ValorMonetario
+    {
+        public decimal valorMonetario { get; set; }
+    }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://webservices.cetil.minhacienda.gov.co/DatosBasicosCertificacion")]
-    public class InformacionFactoresSalariales { }
+    public class InformacionFactoresSalariales
+    {
+        public PeriodoFactorSalarial periodo { get; set; }
+        public FactorSalarial factorSalarial { get; set; }
+        public ValorMonetario valorDevengado { get; set; }
+    }
+
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://webservices.cetil.minhacienda.gov.co/DatosBasicosCertificacion")]
+    public class PeriodoFactorSalarial
+    {
+        public int anio { get; set; }
+        public int mes { get; set; }
+    }
+
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://webservices.cetil.minhacienda.gov.co/DatosBasicosCertificacion")]
+    public class FactorSalarial
+    {
+        public string codFactorSalarial { get; set; }
+        public string nomFactorSalarial { get; set; }
+    }
 
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://webservices.cetil.minhacienda.gov.co/DatosBasicosCertificacion")]
