@@ -126,6 +126,66 @@ namespace EvbeLio.PP.BD
             return valor.Value + 1;
         }
 
+        /// <summary>
+        /// Distribuciones que cumplen el filtro (un criterio sin valor no filtra), con el nombre del tipo y subtipo de hora.
+        /// </summary>
+        public List<FiltroItemDistribucionBolsaHoraExtra> CargarFiltroDistribucionBolsaHoraExtra(FiltroDistribucionBolsaHoraExtraViewModel filtro)
+        {
+            var consulta = _contexto.DistribucionBolsaHoraExtra_MPP.AsQueryable();
+            if (filtro.CodDistribucioBolsaHora.HasValue) consulta = consulta.Where(x => x.CODDISTRIBUCIOBOLSAHORA == filtro.CodDistribucioBolsaHora.Value);
+            if (filtro.Codtipohora.HasValue) consulta = consulta.Where(x => x.CODTIPOHORA == filtro.Codtipohora.Value);
+            if (filtro.Codsubtipohora.HasValue) consulta = consulta.Where(x => x.CODSUBTIPOHORA == filtro.Codsubtipohora.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.CodDependencia)) consulta = consulta.Where(x => x.CODDEPENDENCIA == filtro.CodDependencia);
+            if (filtro.fechaini.HasValue) consulta = consulta.Where(x => x.FECHAINI >= filtro.fechaini.Value);
+            if (filtro.fechafin.HasValue) consulta = consulta.Where(x => x.FECHAFIN <= filtro.fechafin.Value);
+
+            return (from d in consulta
+                    join t in _contexto.TipoBolsaHoraExtra_MPP on d.CODTIPOHORA equals t.CODTIPOHORA into tipos
+                    from t in tipos.DefaultIfEmpty()
+                    join s in _contexto.SubTipoBolsaHoraExtra_TPP on new { d.CODTIPOHORA, d.CODSUBTIPOHORA } equals new { s.CODTIPOHORA, s.CODSUBTIPOHORA } into subtipos
+                    from s in subtipos.DefaultIfEmpty()
+                    orderby d.CODDISTRIBUCIOBOLSAHORA
+                    select new FiltroItemDistribucionBolsaHoraExtra
+                    {
+                        codDistribucioBolsaHora = d.CODDISTRIBUCIOBOLSAHORA,
+                        distribucionBolsaHoraExtra = d.DISTRIBUCIONBOLSAHORAEXTRA,
+                        codtipohora = d.CODTIPOHORA,
+                        tipoHora = t.TIPOHORA,
+                        codsubtipohora = d.CODSUBTIPOHORA,
+                        subTipoHora = s.SUBTIPOHORA,
+                        codDependencia = d.CODDEPENDENCIA,
+                        fechaini = d.FECHAINI,
+                        fechafin = d.FECHAFIN,
+                        CantidadHoras = d.CANTIDAD,
+                        Saldo = d.SALDO
+                    }).ToList();
+        }
+
+        /// <summary>
+        /// La distribución como la edita la pantalla; null si no existe.
+        /// </summary>
+        public EditarDistribucionBolsaHoraExtraViewModel CargarModeloEditarDistribucionBolsaHoraExtra(decimal codDistribucioBolsaHora)
+        {
+            return _contexto.DistribucionBolsaHoraExtra_MPP.Where(d => d.CODDISTRIBUCIOBOLSAHORA == codDistribucioBolsaHora)
+                .Select(d => new EditarDistribucionBolsaHoraExtraViewModel
+                {
+                    codDistribucioBolsaHora = d.CODDISTRIBUCIOBOLSAHORA,
+                    distribucionbolsahoraextra = d.DISTRIBUCIONBOLSAHORAEXTRA,
+                    codtipohora = d.CODTIPOHORA,
+                    codsubtipohora = d.CODSUBTIPOHORA,
+                    CodDependencia = d.CODDEPENDENCIA,
+                    fechaini = d.FECHAINI,
+                    fechafin = d.FECHAFIN,
+                    cantidad = d.CANTIDAD,
+                    Saldo = d.SALDO,
+                    codactoadministrativo = d.CODACTOADMINISTRATIVO,
+                    fechaactoadministrativo = d.FECHAACTOADMINISTRATIVO,
+                    numeroactoadministrativo = d.NUMEROACTOADMINISTRATIVO,
+                    numvinculacion = d.NUMVINCULACION,
+                    vinculcionDet = d.VINCULACIONDET
+                }).FirstOrDefault();
+        }
+
         public EditarDistribucionBolsaHoraExtraViewModel Actualizar(EditarDistribucionBolsaHoraExtraViewModel modelo)
         {
             using (var contexto = new Contexto.BDContextDistribucionBolsaHoraExtra(this.Motor))

@@ -69,6 +69,23 @@ namespace EvbeLio.PP.BD
             }
             return Modelo;
         }
+        /// <summary>
+        /// Jornadas que cumplen los criterios dados; un criterio sin valor no filtra y el nombre se busca por contenido.
+        /// </summary>
+        public List<JornadaLaboral_MPP> Filtro(JornadaLaboralFiltro Modelo)
+        {
+            var consulta = _contexto.JornadaLaboral_MPP.AsQueryable();
+            if (Modelo.CODJORNADALABORAL.HasValue) consulta = consulta.Where(x => x.CODJORNADALABORAL == Modelo.CODJORNADALABORAL.Value);
+            if (!string.IsNullOrWhiteSpace(Modelo.JORNADALABORAL)) consulta = consulta.Where(x => x.JORNADALABORAL.Contains(Modelo.JORNADALABORAL));
+            if (!string.IsNullOrWhiteSpace(Modelo.CODCARGOTIPO)) consulta = consulta.Where(x => x.CODCARGOTIPO == Modelo.CODCARGOTIPO);
+            if (!string.IsNullOrWhiteSpace(Modelo.ESTADO)) consulta = consulta.Where(x => x.ESTADO == Modelo.ESTADO);
+            if (Modelo.FECHAINI.HasValue) consulta = consulta.Where(x => x.FECHAINI >= Modelo.FECHAINI.Value);
+            if (Modelo.FECHAFIN.HasValue) consulta = consulta.Where(x => x.FECHAFIN <= Modelo.FECHAFIN.Value);
+            if (Modelo.CODMEDIDATIEMPOPH.HasValue) consulta = consulta.Where(x => x.CODMEDIDATIEMPOPH == Modelo.CODMEDIDATIEMPOPH.Value);
+            if (Modelo.CODTIPOJORNADA.HasValue) consulta = consulta.Where(x => x.CODTIPOJORNADA == Modelo.CODTIPOJORNADA.Value);
+            return consulta.OrderBy(x => x.CODJORNADALABORAL).ToList();
+        }
+
         public JornadaLaboralFiltro Seleccionar(JornadaLaboralFiltro Modelo)
         {
             using (BDContextDistribucionBolsaHoraExtra db = new BDContextDistribucionBolsaHoraExtra(Motor))

@@ -6,6 +6,7 @@ namespace EvbeLio.PP.Modelo
     public class TipoBolsaHoraExtra_MPP
     {
         public decimal CODTIPOHORA { get; set; }
+        public string TIPOHORA { get; set; }
         public decimal OPCIONES { get; set; }
     }
 
