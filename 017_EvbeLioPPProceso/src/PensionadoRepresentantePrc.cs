@@ -3,6 +3,7 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.BD;
 using System;
+using PensionadoRepresentante_MPP = FendaNo.Modelo.Pensionado.PensionadoRepresentante_MPP;
 
 namespace EvbeLio.PP.Proceso
 {
