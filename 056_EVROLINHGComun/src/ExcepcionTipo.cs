@@ -59,6 +59,8 @@ namespace EVROLIN.HG.Comun
         Logica = ERROR,
         Bloqueante = ERROR,
         Excepcion_No_Controlada = ERROR,
-        AppException = ERROR
+        AppException = ERROR,
+        // 017's processes
+        Datos = BASEDATOS
     }
 }
