@@ -218,6 +218,14 @@ namespace EvbeLio.PE.Modelo
         Pendiente = 11,
         Siguiente = 12,
         Anterior = 13,
+        /// <summary>
+        /// Pasos de la certificación de cesantías. EJECUCION = 1 as the data layer's default new step;
+        /// DEVOLUCION and FINALIZADO take the codes of Devuelto and Finalizado; INACTIVO, in no file, the next free number.
+        /// </summary>
+        EJECUCION = 1,
+        DEVOLUCION = 3,
+        FINALIZADO = 5,
+        INACTIVO = 14,
     }
 
     public enum EnumEstadoPasoConciliacion

@@ -24,6 +24,7 @@ using HistoriaSalarialListas = EvbeLio.PE.Modelo.HistoriaSalarialListas;
 using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
 using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using ValidacionInformacionBD = EvbeLio.PE.BD.ValidacionInformacionBD;
 
 namespace EvbeLio.PE.Proceso
 {
