@@ -40,7 +40,7 @@ namespace EvbeLio.PE.Proceso
 
         public PrestacionFormula_M SeleccionarParaEditar(decimal codTipoPrestacionLiq, decimal codTipoPrestacion, decimal codTipoTramite, string codFactor)
         {
-            PrestacionFormula_MPE prestacionFormula = _prestacionFormulaBD.Seleccionar(codTipoPrestacionLiq, codTipoPrestacion, codTipoTramite, codFactor);
+            PrestacionFormula_MFM prestacionFormula = _prestacionFormulaBD.Seleccionar(codTipoPrestacionLiq, codTipoPrestacion, codTipoTramite, codFactor);
             // Mode "U" marks the loaded record for update rather than insert.
             PrestacionFormula_M modelo = new PrestacionFormula_M() { Modo = "U", PrestacionFormula = prestacionFormula };
 
