@@ -33,5 +33,9 @@ namespace FendaNo.Modelo.Pensionado
         /// Email del empleado/pensionado
         /// </summary>
         public string EMAIL { get; set; }
+
+        public System.DateTime FECHANACIMIENTO { get; set; }
+
+        public string SEXO { get; set; }
     }
 }
