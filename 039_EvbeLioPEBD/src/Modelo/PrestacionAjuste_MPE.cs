@@ -6,5 +6,10 @@ namespace EvbeLio.PE.Modelo
     public class PrestacionAjuste_MPE
     {
         public decimal CODPRESTACIONECONOMICA { get; set; }
+        public decimal? CODPRESTACIONECONOMICAREF { get; set; }
+        public string NUMERORADICADO { get; set; }
+        public System.DateTime? FECHARADICADO { get; set; }
+        public decimal CODMOTIVOAJUSTE { get; set; }
+        public string MOTIVOAJUSTE { get; set; }
     }
 }
