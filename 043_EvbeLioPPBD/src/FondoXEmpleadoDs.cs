@@ -178,6 +178,11 @@ namespace EvbeLio.PP.BD
                 get { return (decimal)this[this.tabla.NovedadTipoColumn]; }
                 set { this[this.tabla.NovedadTipoColumn] = value; }
             }
+
+            public bool IsFechaDesafiliacionNull()
+            {
+                return this.IsNull(this.tabla.FechaDesafiliacionColumn);
+            }
         }
     }
 }

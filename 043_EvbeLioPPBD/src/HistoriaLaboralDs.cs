@@ -343,13 +343,13 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.TelefonoColumn] = value; }
             }
 
-            public string Nombrecontacto
+            public string NOMBRECONTACTO
             {
                 get { return (string)this[this.tabla.NombrecontactoColumn]; }
                 set { this[this.tabla.NombrecontactoColumn] = value; }
             }
 
-            public string Telefonocontacto
+            public string TELEFONOCONTACTO
             {
                 get { return (string)this[this.tabla.TelefonocontactoColumn]; }
                 set { this[this.tabla.TelefonocontactoColumn] = value; }
@@ -359,6 +359,51 @@ namespace EvbeLio.PP.BD
             {
                 get { return (string)this[this.tabla.OBSColumn]; }
                 set { this[this.tabla.OBSColumn] = value; }
+            }
+
+            public bool IsDependenciaNull()
+            {
+                return this.IsNull(this.tabla.DependenciaColumn);
+            }
+
+            public bool IsDireccionNull()
+            {
+                return this.IsNull(this.tabla.DireccionColumn);
+            }
+
+            public bool IsEMailNull()
+            {
+                return this.IsNull(this.tabla.EMailColumn);
+            }
+
+            public bool IsFechaFinNull()
+            {
+                return this.IsNull(this.tabla.FechaFinColumn);
+            }
+
+            public bool IsNOMBRECONTACTONull()
+            {
+                return this.IsNull(this.tabla.NombrecontactoColumn);
+            }
+
+            public bool IsOBSNull()
+            {
+                return this.IsNull(this.tabla.OBSColumn);
+            }
+
+            public bool IsTELEFONOCONTACTONull()
+            {
+                return this.IsNull(this.tabla.TelefonocontactoColumn);
+            }
+
+            public bool IsTelefonoNull()
+            {
+                return this.IsNull(this.tabla.TelefonoColumn);
+            }
+
+            public bool IsTiempoEfectivoNull()
+            {
+                return this.IsNull(this.tabla.TiempoEfectivoColumn);
             }
         }
     }

@@ -332,6 +332,16 @@ namespace EvbeLio.PP.BD
                 get { return (DateTime)this[this.tabla.FechaCreacionColumn]; }
                 set { this[this.tabla.FechaCreacionColumn] = value; }
             }
+
+            public bool IsFechaFinNull()
+            {
+                return this.IsNull(this.tabla.FechaFinColumn);
+            }
+
+            public bool IsNombre2Null()
+            {
+                return this.IsNull(this.tabla.Nombre2Column);
+            }
         }
     }
 }

@@ -248,6 +248,41 @@ namespace EvbeLio.PP.BD
                 get { return (string)this[this.tabla.NumResolucionColumn]; }
                 set { this[this.tabla.NumResolucionColumn] = value; }
             }
+
+            public bool IsCodAccionTipoNull()
+            {
+                return this.IsNull(this.tabla.CodAccionTipoColumn);
+            }
+
+            public bool IsFechaFinNull()
+            {
+                return this.IsNull(this.tabla.FechaFinColumn);
+            }
+
+            public bool IsFechaIniNull()
+            {
+                return this.IsNull(this.tabla.FechaIniColumn);
+            }
+
+            public bool IsFechaResolucionNull()
+            {
+                return this.IsNull(this.tabla.FechaResolucionColumn);
+            }
+
+            public bool IsNumResolucionNull()
+            {
+                return this.IsNull(this.tabla.NumResolucionColumn);
+            }
+
+            public bool IsObsNull()
+            {
+                return this.IsNull(this.tabla.ObsColumn);
+            }
+
+            public bool IsValorNull()
+            {
+                return this.IsNull(this.tabla.ValorColumn);
+            }
         }
     }
 }

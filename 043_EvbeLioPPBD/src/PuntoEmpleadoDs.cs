@@ -61,13 +61,13 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaFechaActoAdministrativo);
                 this.columnaNumActoAdministrativo = new DataColumn("NumActoAdministrativo", typeof(string));
                 this.Columns.Add(this.columnaNumActoAdministrativo);
-                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(decimal));
+                this.columnaCodConcepto = new DataColumn("CodConcepto", typeof(string));
                 this.Columns.Add(this.columnaCodConcepto);
                 this.columnaTipoPunto = new DataColumn("TipoPunto", typeof(string));
                 this.Columns.Add(this.columnaTipoPunto);
                 this.columnaPuntosTotales = new DataColumn("PuntosTotales", typeof(decimal));
                 this.Columns.Add(this.columnaPuntosTotales);
-                this.columnaCodActoAdministrativo = new DataColumn("CodActoAdministrativo", typeof(decimal));
+                this.columnaCodActoAdministrativo = new DataColumn("CodActoAdministrativo", typeof(string));
                 this.Columns.Add(this.columnaCodActoAdministrativo);
             }
 
@@ -239,9 +239,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.NumActoAdministrativoColumn] = value; }
             }
 
-            public decimal CodConcepto
+            public string CodConcepto
             {
-                get { return (decimal)this[this.tabla.CodConceptoColumn]; }
+                get { return (string)this[this.tabla.CodConceptoColumn]; }
                 set { this[this.tabla.CodConceptoColumn] = value; }
             }
 
@@ -257,10 +257,55 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.PuntosTotalesColumn] = value; }
             }
 
-            public decimal CodActoAdministrativo
+            public string CodActoAdministrativo
             {
-                get { return (decimal)this[this.tabla.CodActoAdministrativoColumn]; }
+                get { return (string)this[this.tabla.CodActoAdministrativoColumn]; }
                 set { this[this.tabla.CodActoAdministrativoColumn] = value; }
+            }
+
+            public bool IsCodActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.CodActoAdministrativoColumn);
+            }
+
+            public bool IsCodConceptoNull()
+            {
+                return this.IsNull(this.tabla.CodConceptoColumn);
+            }
+
+            public bool IsDescripcionNull()
+            {
+                return this.IsNull(this.tabla.DescripcionColumn);
+            }
+
+            public bool IsFechaActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.FechaActoAdministrativoColumn);
+            }
+
+            public bool IsFechaAplicacionNull()
+            {
+                return this.IsNull(this.tabla.FechaAplicacionColumn);
+            }
+
+            public bool IsNumActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.NumActoAdministrativoColumn);
+            }
+
+            public bool IsPuntosNull()
+            {
+                return this.IsNull(this.tabla.PuntosColumn);
+            }
+
+            public bool IsPuntosTotalesNull()
+            {
+                return this.IsNull(this.tabla.PuntosTotalesColumn);
+            }
+
+            public bool IsTipoPuntoNull()
+            {
+                return this.IsNull(this.tabla.TipoPuntoColumn);
             }
         }
     }

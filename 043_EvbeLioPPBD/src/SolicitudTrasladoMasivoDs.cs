@@ -192,6 +192,21 @@ namespace EvbeLio.PP.BD
                 get { return (string)this[this.tabla.ValorCriterioColumn]; }
                 set { this[this.tabla.ValorCriterioColumn] = value; }
             }
+
+            public bool IsCalificacionNull()
+            {
+                return this.IsNull(this.tabla.CalificacionColumn);
+            }
+
+            public bool IsObsNull()
+            {
+                return this.IsNull(this.tabla.ObsColumn);
+            }
+
+            public bool IsValorCriterioNull()
+            {
+                return this.IsNull(this.tabla.ValorCriterioColumn);
+            }
         }
     }
 }

@@ -192,6 +192,21 @@ namespace EvbeLio.PP.BD
                 get { return (string)this[this.tabla.NumeroActoAdministrativoColumn]; }
                 set { this[this.tabla.NumeroActoAdministrativoColumn] = value; }
             }
+
+            public bool IsCodActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.CodActoAdministrativoColumn);
+            }
+
+            public bool IsFechaActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.FechaActoAdministrativoColumn);
+            }
+
+            public bool IsNumeroActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.NumeroActoAdministrativoColumn);
+            }
         }
     }
 }

@@ -16,6 +16,7 @@ using System.IO;
 using EVROLIN.HG.Comun;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
+using DatoDigitalLsSel = EvbeLio.PP.BD.DatoDigitalLsSel;
 
 
 namespace EvbeLio.PP.Web

@@ -280,7 +280,7 @@ namespace EvbeLio.PP.Web
                 sFechaAfiliacion = ParametrosReservados["FECHAAFILIACION"];
 
                 //Se llama al proceso correspondiente.
-                using (Humano.PP.Proceso.FondoXEmpleadoPrc Proc = new Humano.PP.Proceso.FondoXEmpleadoPrc(Motor))
+                using (EvbeLio.PP.Proceso.FondoXEmpleadoPrc Proc = new EvbeLio.PP.Proceso.FondoXEmpleadoPrc(Motor))
                 {
                     // The arguments go in the order employee, fund, fund type, date, which differs
                     // from the order the keys are read above.

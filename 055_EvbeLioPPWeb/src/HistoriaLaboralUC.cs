@@ -201,7 +201,7 @@ namespace EvbeLio.PP.Web
             decimal iConsecutivo;
             using (EvbeLio.PP.Proceso.HistoriaLaboralPrc oGrabar = new HistoriaLaboralPrc(Motor))
             {
-                using (EvbeLio.PP.BD.ClasesGeneralesBD oVlor = new Humano.PP.BD.ClasesGeneralesBD(Motor))
+                using (EvbeLio.PP.BD.ClasesGeneralesBD oVlor = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
                 {
                     if (txtCodEmpleado.Text == "" || !Validar.EsNumero(txtCodEmpleado.Text))
                         sMensaje = "El Código del Empleado no es válido";
@@ -332,7 +332,7 @@ namespace EvbeLio.PP.Web
             string sEmpleado = "";
             string sMensaje;
 
-            using (Humano.PP.BD.ClasesGeneralesBD oVista = new Humano.PP.BD.ClasesGeneralesBD(Motor))
+            using (EvbeLio.PP.BD.ClasesGeneralesBD oVista = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
             {
                 if (txtCodEmpleado.Text != "" && Validar.EsNumero(txtCodEmpleado.Text))
                     sEmpleado = oVista.ValidaEmpleado(decimal.Parse(txtCodEmpleado.Text));
@@ -361,7 +361,7 @@ namespace EvbeLio.PP.Web
             string sCiudad = "";
             string sMensaje;
 
-            using (Humano.PP.BD.ClasesGeneralesBD oVisa = new Humano.PP.BD.ClasesGeneralesBD(Motor))
+            using (EvbeLio.PP.BD.ClasesGeneralesBD oVisa = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
             {
                 if (txtCodCiudad.Text != "" && Validar.EsNumero(txtCodCiudad.Text))
                     sCiudad = oVisa.ValidaCiudad(decimal.Parse(txtCodCiudad.Text));
@@ -406,7 +406,7 @@ namespace EvbeLio.PP.Web
             {
                 using (HistoriaLaboralPrc oRapc = new HistoriaLaboralPrc(Motor))
                 {
-                    using (ClasesGeneralesBD oVlor = new Humano.PP.BD.ClasesGeneralesBD(Motor))
+                    using (ClasesGeneralesBD oVlor = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
                     {
                         using (HistoriaLaboralBD oBd = new HistoriaLaboralBD(Motor))
                         {

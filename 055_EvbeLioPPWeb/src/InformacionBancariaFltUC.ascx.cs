@@ -1,5 +1,4 @@
 using ClosedXML.Excel;
-using RazorGenerator.Mvc;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PP.BD;

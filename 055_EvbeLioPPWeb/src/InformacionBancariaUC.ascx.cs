@@ -3,7 +3,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Proceso;
-using EVROLIN.HG.BD.Util;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;

@@ -4,7 +4,6 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;
-using EVROLIN.HG.BD.Util;
 using EVROLIN.HG.Proceso;
 
 namespace EvbeLio.PP.Web

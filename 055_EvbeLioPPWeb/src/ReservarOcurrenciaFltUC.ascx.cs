@@ -11,7 +11,7 @@ namespace EvbeLio.PP.Web
     using EvbeLio.EO.Proceso;
     using EvbeLio.EO.Web;
     using EvbeLio.PP.Proceso;
-    using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
+    using ClasesGeneralesPrc = EvbeLio.EO.Proceso.ClasesGeneralesPrc;
 
     /// <summary>
     /// Clase ReservarOcurrenciaFltUC

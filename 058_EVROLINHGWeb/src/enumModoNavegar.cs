@@ -100,6 +100,11 @@ namespace EVROLIN.HG.Web
         SoloMenuOpcion,
         Standalone,
         Visualizar,
-        abrir
+        abrir,
+        // and 055's (PP)
+        Lista,
+        Contenedor,
+        Pop,
+        NuevoRegistro
     }
 }

@@ -10,6 +10,8 @@ namespace EvbeLio.EO.Proceso
         Reserva = 4,
         Eliminacion = 8,
         Quitar_Reserva = 16,
+        ReservaOcurrencia = 32,
+        FinalizarReservaOcurrencia = 64,
     }
 
     public enum EnumOrigenOcurrencia
