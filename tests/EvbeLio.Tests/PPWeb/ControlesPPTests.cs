@@ -31,6 +31,28 @@ namespace EvbeLio.Tests.PPWeb
         // these two take their filter grid by FindControl("FiltroEstandarUC1") when they start, not at load
         [InlineData("~/PP/PerfilFltUC.ascx", "EvbeLio.PP.Web.PerfilFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/TrasladoMasivoFltUC.ascx", "EvbeLio.PP.Web.TrasladoMasivoFltUC:_filtroEstandarUC")]
+        // entry screens of the employee file and digital documents (Flt→UC, Modo=I|U), personal data filter
+        [InlineData("~/PP/HistoriaLaboralUC.ascx", "EvbeLio.PP.Web.HistoriaLaboralUC:")]
+        [InlineData("~/PP/IdiomaEmpleadoUC.ascx", "EvbeLio.PP.Web.IdiomaEmpleadoUC:")]
+        [InlineData("~/PP/ObsEmpleadoUC.ascx", "EvbeLio.PP.Web.ObsEmpleadoUC:")]
+        [InlineData("~/PP/VerificacionEmpleadoUC.ascx", "EvbeLio.PP.Web.VerificacionEmpleadoUC:")]
+        [InlineData("~/PP/PuntoEmpleadoUC.ascx", "EvbeLio.PP.Web.PuntoEmpleadoUC:")]
+        [InlineData("~/PP/DatosPersonalesFltUC.ascx", "EvbeLio.PP.Web.DatosPersonalesFltUC:")]
+        [InlineData("~/PP/DatosDigitalesUC.ascx", "EvbeLio.PP.Web.DatosDigitalesUC:")]
+        [InlineData("~/PP/DatoDigitalEmpleadoUC.ascx", "EvbeLio.PP.Web.DatoDigitalEmpleadoUC:")]
+        [InlineData("~/PP/CambiarCodigoUC.ascx", "EvbeLio.PP.Web.CambiarCodigoUC:")]
+        // staff-plant purge: new process, schedule filter and entry
+        [InlineData("~/PP/DepuracionPlantaCrearProcesoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaCrearProcesoUC:")]
+        [InlineData("~/PP/DepuracionPlantaGestionarCronogramaFlUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaGestionarCronogramaFlUC:ucOpcionesFiltro")]
+        [InlineData("~/PP/DepuracionPlantaGestionarCronogramaUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaGestionarCronogramaUC:")]
+        // (the filter screens below take their filter grid/options by FindControl when they start, not at load)
+        // uniforms filter; post reservation; mass-transfer requests and their form
+        [InlineData("~/PP/DotacionFltUC.ascx", "EvbeLio.PP.Web.DotacionFltUC:_filtroEstandarUC")]
+        [InlineData("~/PP/ReservarOcurrenciaFltUC.ascx", "EvbeLio.PP.Web.ReservarOcurrenciaFltUC:_filtroEstandarUC")]
+        [InlineData("~/PP/ReservarOcurrenciaUC.ascx", "EvbeLio.PP.Web.ReservarOcurrenciaUC:")]
+        [InlineData("~/PP/SolicitudTrasladoMasivoFltUC.ascx", "EvbeLio.PP.Web.SolicitudTrasladoMasivoFltUC:_filtroEstandarUC")]
+        [InlineData("~/PP/SolicitudTrasladoMasivoUC.ascx", "EvbeLio.PP.Web.SolicitudTrasladoMasivoUC:")]
+        [InlineData("~/PP/SolicitudFormularioUC.ascx", "EvbeLio.PP.Web.SolicitudFormularioUC:")]
         // field widgets of the staff-plant purge, loaded from ~/PP/DepuracionControles/
         [InlineData("~/PP/DepuracionControles/BotonUC.ascx", "EvbeLio.PP.DepuracionControles.BotonUC:")]
         [InlineData("~/PP/DepuracionControles/CheckUC.ascx", "EvbeLio.PP.DepuracionControles.CheckUC:")]
