@@ -239,112 +239,167 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.NUMVINCULACIONColumn] = value; }
             }
 
-            public decimal CODCONTRATOTIPO
+            public decimal CodContratoTipo
             {
                 get { return (decimal)this[this.tabla.CODCONTRATOTIPOColumn]; }
                 set { this[this.tabla.CODCONTRATOTIPOColumn] = value; }
             }
 
-            public string NUMCONTRATO
+            public string NumContrato
             {
                 get { return (string)this[this.tabla.NUMCONTRATOColumn]; }
                 set { this[this.tabla.NUMCONTRATOColumn] = value; }
             }
 
-            public decimal NUMCDP
+            public decimal NumCDP
             {
                 get { return (decimal)this[this.tabla.NUMCDPColumn]; }
                 set { this[this.tabla.NUMCDPColumn] = value; }
             }
 
-            public DateTime FECHACDP
+            public DateTime FechaCDP
             {
                 get { return (DateTime)this[this.tabla.FECHACDPColumn]; }
                 set { this[this.tabla.FECHACDPColumn] = value; }
             }
 
-            public decimal VALORTOTAL
+            public decimal ValorTotal
             {
                 get { return (decimal)this[this.tabla.VALORTOTALColumn]; }
                 set { this[this.tabla.VALORTOTALColumn] = value; }
             }
 
-            public string CODUNIDADPRESUPUESTAL
+            public string CodUnidadPresupuestal
             {
                 get { return (string)this[this.tabla.CODUNIDADPRESUPUESTALColumn]; }
                 set { this[this.tabla.CODUNIDADPRESUPUESTALColumn] = value; }
             }
 
-            public string CODFUENTEPRESUPUESTAL
+            public string CodFuentePresupuestal
             {
                 get { return (string)this[this.tabla.CODFUENTEPRESUPUESTALColumn]; }
                 set { this[this.tabla.CODFUENTEPRESUPUESTALColumn] = value; }
             }
 
-            public string CODCUENTAPRESUPUESTAL
+            public string CodCuentaPresupuestal
             {
                 get { return (string)this[this.tabla.CODCUENTAPRESUPUESTALColumn]; }
                 set { this[this.tabla.CODCUENTAPRESUPUESTALColumn] = value; }
             }
 
-            public string OBS
+            public string Obs
             {
                 get { return (string)this[this.tabla.OBSColumn]; }
                 set { this[this.tabla.OBSColumn] = value; }
             }
 
-            public string OBJETOCONTRATO
+            public string ObjetoContrato
             {
                 get { return (string)this[this.tabla.OBJETOCONTRATOColumn]; }
                 set { this[this.tabla.OBJETOCONTRATOColumn] = value; }
             }
 
-            public string OBLIGACIONESCONTRATO
+            public string ObligacionesContrato
             {
                 get { return (string)this[this.tabla.OBLIGACIONESCONTRATOColumn]; }
                 set { this[this.tabla.OBLIGACIONESCONTRATOColumn] = value; }
             }
 
-            public string REGIMENEMPLEADO
+            public string RegimenEmpleado
             {
                 get { return (string)this[this.tabla.REGIMENEMPLEADOColumn]; }
                 set { this[this.tabla.REGIMENEMPLEADOColumn] = value; }
             }
 
-            public string NUMREGISTROPRESUPUESTAL
+            public string NumRegistroPresupuestal
             {
                 get { return (string)this[this.tabla.NUMREGISTROPRESUPUESTALColumn]; }
                 set { this[this.tabla.NUMREGISTROPRESUPUESTALColumn] = value; }
             }
 
-            public DateTime FECHAREGISTROPRESUPUESTAL
+            public DateTime FechaRegistroPresupuestal
             {
                 get { return (DateTime)this[this.tabla.FECHAREGISTROPRESUPUESTALColumn]; }
                 set { this[this.tabla.FECHAREGISTROPRESUPUESTALColumn] = value; }
             }
 
-            public DateTime FECHAAPROBACIONPOLIZA
+            public DateTime FechaAprobacionPoliza
             {
                 get { return (DateTime)this[this.tabla.FECHAAPROBACIONPOLIZAColumn]; }
                 set { this[this.tabla.FECHAAPROBACIONPOLIZAColumn] = value; }
             }
 
-            public string NUMPOLIZA
+            public string NumPoliza
             {
                 get { return (string)this[this.tabla.NUMPOLIZAColumn]; }
                 set { this[this.tabla.NUMPOLIZAColumn] = value; }
             }
 
-            public string CODENTIDADASEGURADORA
+            public string CodEntidadAseguradora
             {
                 get { return (string)this[this.tabla.CODENTIDADASEGURADORAColumn]; }
                 set { this[this.tabla.CODENTIDADASEGURADORAColumn] = value; }
             }
 
-            public decimal VALORCUOTA
+            public decimal ValorCuota
             {
                 get { return (decimal)this[this.tabla.VALORCUOTAColumn]; }
                 set { this[this.tabla.VALORCUOTAColumn] = value; }
+            }
+
+            public bool IsCodEntidadAseguradoraNull()
+            {
+                return this.IsNull(this.tabla.CODENTIDADASEGURADORAColumn);
+            }
+
+            public bool IsFechaAprobacionPolizaNull()
+            {
+                return this.IsNull(this.tabla.FECHAAPROBACIONPOLIZAColumn);
+            }
+
+            public bool IsFechaCDPNull()
+            {
+                return this.IsNull(this.tabla.FECHACDPColumn);
+            }
+
+            public bool IsFechaRegistroPresupuestalNull()
+            {
+                return this.IsNull(this.tabla.FECHAREGISTROPRESUPUESTALColumn);
+            }
+
+            public bool IsNumCDPNull()
+            {
+                return this.IsNull(this.tabla.NUMCDPColumn);
+            }
+
+            public bool IsNumPolizaNull()
+            {
+                return this.IsNull(this.tabla.NUMPOLIZAColumn);
+            }
+
+            public bool IsNumRegistroPresupuestalNull()
+            {
+                return this.IsNull(this.tabla.NUMREGISTROPRESUPUESTALColumn);
+            }
+
+            public bool IsObjetoContratoNull()
+            {
+                return this.IsNull(this.tabla.OBJETOCONTRATOColumn);
+            }
+
+            public bool IsObligacionesContratoNull()
+            {
+                return this.IsNull(this.tabla.OBLIGACIONESCONTRATOColumn);
+            }
+
+            public bool IsObsNull()
+            {
+                return this.IsNull(this.tabla.OBSColumn);
+            }
+
+            public bool IsValorCuotaNull()
+            {
+                return this.IsNull(this.tabla.VALORCUOTAColumn);
             }
         }
     }

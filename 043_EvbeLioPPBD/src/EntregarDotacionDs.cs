@@ -16,6 +16,71 @@ namespace EvbeLio.PP.BD
             this.DataSetName = "EntregarDotacionDs";
             this.tablaDotacionEntregaDet_TPP = new DotacionEntregaDet_TPPDataTable();
             this.Tables.Add(this.tablaDotacionEntregaDet_TPP);
+            this.tablaDotacionEntrega_TPP = new DotacionEntrega_TPPDataTable();
+            this.Tables.Add(this.tablaDotacionEntrega_TPP);
+        }
+
+        private DotacionEntrega_TPPDataTable tablaDotacionEntrega_TPP;
+
+        public DotacionEntrega_TPPDataTable DotacionEntrega_TPP
+        {
+            get { return this.tablaDotacionEntrega_TPP; }
+        }
+
+        /// <summary>
+        /// Entrega de dotacion que leen EntregarDotacionFltUC y EntregarDotacionUC al editar (solo la columna que leen).
+        /// </summary>
+        [Serializable]
+        public partial class DotacionEntrega_TPPDataTable : TypedTableBase<DotacionEntrega_TPPRow>
+        {
+            private DataColumn columnaCodDotacionEntrega;
+
+            public DotacionEntrega_TPPDataTable()
+            {
+                this.TableName = "DotacionEntrega_TPP";
+                this.columnaCodDotacionEntrega = new DataColumn("CodDotacionEntrega", typeof(decimal));
+                this.Columns.Add(this.columnaCodDotacionEntrega);
+            }
+
+            protected DotacionEntrega_TPPDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+            {
+            }
+
+            public DataColumn CodDotacionEntregaColumn
+            {
+                get { return this.columnaCodDotacionEntrega; }
+            }
+
+            protected override DataTable CreateInstance()
+            {
+                return new DotacionEntrega_TPPDataTable();
+            }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return new DotacionEntrega_TPPRow(builder);
+            }
+
+            protected override Type GetRowType()
+            {
+                return typeof(DotacionEntrega_TPPRow);
+            }
+        }
+
+        public partial class DotacionEntrega_TPPRow : DataRow
+        {
+            private DotacionEntrega_TPPDataTable tabla;
+
+            internal DotacionEntrega_TPPRow(DataRowBuilder rb) : base(rb)
+            {
+                this.tabla = (DotacionEntrega_TPPDataTable)this.Table;
+            }
+
+            public decimal CodDotacionEntrega
+            {
+                get { return (decimal)this[this.tabla.CodDotacionEntregaColumn]; }
+                set { this[this.tabla.CodDotacionEntregaColumn] = value; }
+            }
         }
 
         public DotacionEntregaDet_TPPDataTable DotacionEntregaDet_TPP

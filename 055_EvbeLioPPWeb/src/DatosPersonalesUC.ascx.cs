@@ -13,7 +13,6 @@ using System.Data;
 using System.Linq;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.BD;
-using EvbeLio.GE.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using ClosedXML.Excel;

@@ -59,6 +59,18 @@ namespace EVROLIN.HG.Comun
         Logica = ERROR,
         Bloqueante = ERROR,
         Excepcion_No_Controlada = ERROR,
-        AppException = ERROR
+        AppException = ERROR,
+        // names under which 055's (PP) screens report these same kinds: success, a created process,
+        // information, invalid data, and internal, data-access, critical, fatal or delivery errors
+        Correcto = EXITOSO,
+        Ninguno = EXITOSO,
+        GENERADA = EXITOSO,
+        MESNAJEINFORMACION = INFORMACION,
+        Invalido = ADVERTENCIA,
+        Interno = ERROR,
+        AccesoDatos = ERROR,
+        Critico = ERROR,
+        Fatal = ERROR,
+        Delivery = ERROR
     }
 }
