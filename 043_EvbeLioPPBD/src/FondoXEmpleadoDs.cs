@@ -186,6 +186,11 @@ namespace EvbeLio.PP.BD
                 get { return (decimal)this[this.tabla.NovedadTipoColumn]; }
                 set { this[this.tabla.NovedadTipoColumn] = value; }
             }
+
+            public bool IsFechaDesafiliacionNull()
+            {
+                return this.IsNull(this.tabla.FechaDesafiliacionColumn);
+            }
         }
 
         [Serializable]

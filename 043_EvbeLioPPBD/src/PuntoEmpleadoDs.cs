@@ -71,7 +71,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaTipoPunto);
                 this.columnaPuntosTotales = new DataColumn("PuntosTotales", typeof(decimal));
                 this.Columns.Add(this.columnaPuntosTotales);
-                this.columnaCodActoAdministrativo = new DataColumn("CodActoAdministrativo", typeof(decimal));
+                this.columnaCodActoAdministrativo = new DataColumn("CodActoAdministrativo", typeof(string));
                 this.Columns.Add(this.columnaCodActoAdministrativo);
             }
 
@@ -261,9 +261,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.PuntosTotalesColumn] = value; }
             }
 
-            public decimal CodActoAdministrativo
+            public string CodActoAdministrativo
             {
-                get { return (decimal)this[this.tabla.CodActoAdministrativoColumn]; }
+                get { return (string)this[this.tabla.CodActoAdministrativoColumn]; }
                 set { this[this.tabla.CodActoAdministrativoColumn] = value; }
             }
 
