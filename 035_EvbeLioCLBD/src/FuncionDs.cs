@@ -36,7 +36,7 @@ namespace EvbeLio.CL.BD
             public Funcion_TCLDataTable()
             {
                 this.TableName = "Funcion_TCL";
-                this.columnaCodFuncion = new DataColumn("CodFuncion", typeof(decimal));
+                this.columnaCodFuncion = new DataColumn("CodFuncion", typeof(string));
                 this.Columns.Add(this.columnaCodFuncion);
                 this.columnaFuncion = new DataColumn("Funcion", typeof(string));
                 this.Columns.Add(this.columnaFuncion);
@@ -129,9 +129,9 @@ namespace EvbeLio.CL.BD
                 this.tabla = (Funcion_TCLDataTable)this.Table;
             }
 
-            public decimal CodFuncion
+            public string CodFuncion
             {
-                get { return (decimal)this[this.tabla.CodFuncionColumn]; }
+                get { return (string)this[this.tabla.CodFuncionColumn]; }
                 set { this[this.tabla.CodFuncionColumn] = value; }
             }
 

@@ -59,6 +59,12 @@ namespace EVROLIN.HG.Comun
         Logica = ERROR,
         Bloqueante = ERROR,
         Excepcion_No_Controlada = ERROR,
-        AppException = ERROR
+        AppException = ERROR,
+        // names under which 060's (CL) screens report these same kinds
+        Correcto = EXITOSO,
+        Modificado = EXITOSO,
+        Information = INFORMACION,
+        Note = INFORMACION,
+        Critico = ERROR
     }
 }

@@ -100,6 +100,16 @@ namespace EVROLIN.HG.Web
         SoloMenuOpcion,
         Standalone,
         Visualizar,
-        abrir
+        abrir,
+        // and more of 060's (CL)
+        ActFiltro,
+        Inicio,
+        MaestroAModo,
+        Ingreso,
+        Buscar_Nuevo,
+        ComenzarANavegarModoActualizar,
+        ComenzarANavegarModoPrimero,
+        AbrirControl,
+        Eliminar
     }
 }

@@ -181,7 +181,7 @@ namespace EvbeLio.CL.Web
             try
             {
                 //Si el registro esta seleccionado intenta convertir los valores
-                foreach (GridViewRow grow in this.FiltroEstandarUC1.FiltroRegilla.Rows)
+                foreach (GridViewRow grow in ((GridView)this.FiltroEstandarUC1.FiltroRegilla).Rows)
                 {
                     CheckBox chk = (CheckBox)grow.FindControl(this.FiltroEstandarUC1.FiltroChk);
                     if (chk != null && chk.Checked)
@@ -452,7 +452,7 @@ namespace EvbeLio.CL.Web
             try
             {
                 System.Web.UI.WebControls.CheckBox chksel = (System.Web.UI.WebControls.CheckBox)sender;
-                foreach (GridViewRow grow in FiltroEstandarUC1.FiltroRegilla.Rows)
+                foreach (GridViewRow grow in ((GridView)FiltroEstandarUC1.FiltroRegilla).Rows)
                 {
                     CheckBox chk = (CheckBox)grow.FindControl(this.FiltroEstandarUC1.FiltroChk);
                     if (chk.Enabled) chk.Checked = chksel.Checked;

@@ -13,6 +13,7 @@ using EVROLIN.HG.Web;
 
 using System.Web.Helpers;
 using System.Web.Mvc;
+using Xml = EVROLIN.HG.Comun.Xml; // not System.Web.UI.WebControls.Xml
 
 namespace EvbeLio.CL.Web
 {

@@ -7,6 +7,9 @@ using EVROLIN.HG.Comun;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;
 using EvbeLio.PP.BD;
+using ActoAdministrativoLsSel = EvbeLio.CL.BD.ActoAdministrativoLsSel; // CL and PP (043) both have one
+using ClasesGeneralesBD = EvbeLio.CL.BD.ClasesGeneralesBD; // CL and PP (043) both have one
+using VinculacionesLsSel2 = EvbeLio.CL.BD.VinculacionesLsSel2; // CL and PP (043) both have one
 
 namespace EvbeLio.CL.Web
 {

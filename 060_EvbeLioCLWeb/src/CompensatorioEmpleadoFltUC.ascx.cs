@@ -8,6 +8,7 @@ using EVROLIN.HG.Web;
 using EVROLIN.HG.BD;
 using EvbeLio.PP.BD;
 using EvbeLio.CL.BD;
+using ClasesGeneralesBD = EvbeLio.CL.BD.ClasesGeneralesBD; // CL and PP (043) both have one
 
 namespace EvbeLio.CL.Web
 {

@@ -292,6 +292,10 @@ namespace EvbeLio.CL.Web
 
         #endregion
 
+        public override void Configuracion()
+        {
+        }
+
         /// <summary>
         /// The key is read from hdNumVinculacion, which only an update-mode first load fills. When
         /// it is empty, decimal.Parse throws and the message is shown instead.
@@ -308,7 +312,7 @@ namespace EvbeLio.CL.Web
                     Debug.WriteLine("Ha borrar el " + LdNumVin);
                     CompEmpHoras.Borrar(decimal.Parse(LdNumVin));
                 }
-                RedireccionDesdeCRUD(eCRUD: "D");
+                RedireccionDesdeCRUD(Modo: "D");
             }
             catch (Exception Ex)
             {

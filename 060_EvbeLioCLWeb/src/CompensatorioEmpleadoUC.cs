@@ -9,6 +9,8 @@ using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
+using ClasesGeneralesBD = EvbeLio.CL.BD.ClasesGeneralesBD; // CL and PP (043) both have one
+using VinculacionesLsSel2 = EvbeLio.CL.BD.VinculacionesLsSel2; // CL and PP (043) both have one
 
 namespace EvbeLio.CL.Web
 {
@@ -328,7 +330,7 @@ namespace EvbeLio.CL.Web
 
         public override void Configuracion()
         {
-            ConfigurarBotones(VerBorrar: true, VerSoloLectura: true, VerReporte: true, VerCopiar: true);
+            ConfigurarBotones(bImplementaEliminar: true);
         }
 
         /// <summary>
@@ -349,7 +351,7 @@ namespace EvbeLio.CL.Web
                     using (CompensatorioEmpleadoPrc LcCompensatorio = new CompensatorioEmpleadoPrc(Motor))
                     {
                         LcCompensatorio.Eliminar(LdNumVinculacion, LdCodCompensatorioProceso);
-                        RedireccionDesdeCRUD(eCRUD: "D");
+                        RedireccionDesdeCRUD(Modo: "D");
                     }
                 }
             }

@@ -1075,7 +1075,7 @@ namespace EvbeLio.CL.Web
                     {
                         ps.Borrar(hdCodConcepto.Value);
                         // Redirects with the deleted flag "S" and message code "D".
-                        RedireccionDesdeCRUD(pBorrado: "S", pMsg: "D"); 
+                        RedireccionDesdeCRUD(MensajeTipo: "S", Modo: "D"); 
                     }
                 }
             }

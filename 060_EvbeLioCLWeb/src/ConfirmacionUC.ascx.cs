@@ -10,7 +10,7 @@ using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;
-using EvbeLio.CL.Web.CL.Utilitario;
+using Xml = EVROLIN.HG.Comun.Xml; // not System.Web.UI.WebControls.Xml
 
 namespace EvbeLio.CL.Web {
     using HG = EVROLIN.HG; // HG.BD/HG.Web mean EVROLIN.HG: EvbeLio.HG (020, 045) would hide it here

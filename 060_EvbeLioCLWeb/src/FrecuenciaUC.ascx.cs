@@ -214,7 +214,7 @@ namespace EvbeLio.CL.Web
                                 // The check runs before Actualizar, so throwing here leaves the
                                 // stored frequency unchanged and shows the message through the
                                 // ApplicationException catch.
-                                if (oSeguridad.LeerConfiguracionSeguridad(C_ACTUALIZAR_FRECUENCIA) == "S")
+                                if (oSeguridad.LeerConfiguracionSeguridad(C_ACTUALIZAR_FRECUENCIA, "N") == "S")
                                 {
                                     string sCodModalidadContrato = Motor.LeerConfiguracion(1055, "1"); // Saca la primera modalidad de contrato
                                     // Year and month of the start date, written as a four-digit
@@ -336,7 +336,7 @@ namespace EvbeLio.CL.Web
                     using (FrecuenciaBD oFrecuenciaBD = new FrecuenciaBD(Motor))
                     {
                         oFrecuenciaBD.Borrar(decimal.Parse(hdCodFrecuencia.Value));
-                        RedireccionDesdeCRUD(transaccion: "D");
+                        RedireccionDesdeCRUD(Modo: "D");
                     }
                 }
             }

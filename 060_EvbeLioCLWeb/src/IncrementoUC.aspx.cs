@@ -389,7 +389,7 @@ namespace EvbeLio.CL.Web
                 // form stays open.
                 if (insIncrementoPrc.Eliminar(modelo))
                 {
-                    base.RedireccionDesdeCRUD(Operacion: "D");
+                    base.RedireccionDesdeCRUD(Modo: "D");
                 }
             }
         }

@@ -12,6 +12,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using System.Web.Helpers;
 using EvbeLio.CL.Modelo;
+using Xml = EVROLIN.HG.Comun.Xml; // not System.Web.UI.WebControls.Xml
 
 namespace EvbeLio.CL.Web
 {

@@ -85,7 +85,7 @@ namespace EvbeLio.CL.Web
                             // The schedule is checked before activation. If it is closed, its
                             // message is thrown as an ApplicationException, shown by the catch,
                             // and nothing is activated.
-                            EstadoCronograma Estado = oUtilHGBD.CronogramaNovedad(enumNovedadTipo.Ocasional);
+                            EstadoCronograma Estado = oUtilHGBD.CronogramaNovedad(enumNovedadTipo.Ocasionales);
                             if (!Estado.ObtenerEstado() ) throw new ApplicationException(Estado.ObtenerMensaje().ToString());
                             oNovOcasionalBD.ActivarNovedadesImportadas();
 

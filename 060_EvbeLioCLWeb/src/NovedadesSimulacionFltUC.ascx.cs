@@ -191,7 +191,7 @@ namespace EvbeLio.CL.Web
                     // below, which rolls back the rows already inserted for the earlier employees.
                     oVacacionesSimuladasBD.EmpleadosFiltradosNovedadesSimulacion(ucRetiroVinculacionSimulacionSeleccionUC.Opcion, ucRetiroVinculacionSimulacionSeleccionUC.Lista, Convert.ToDateTime(txtFechaIni.Text),
                       string.IsNullOrEmpty(txtFechaLiq.Text) ? default(DateTime) : Convert.ToDateTime(txtFechaLiq.Text), txtConcepto.Text, ddlClaseConcepto.SelectedValue, scaso);
-                    var tablaEmpleados = oVacacionesSimuladasBD.TablaEmpleadosFiltrados;
+                    var tablaEmpleados = (VacacionesSimuladasDs.EmpleadosFiltradosDataTable)oVacacionesSimuladasBD.TablaEmpleadosFiltrados;
 
                     for (var i = 0; i < tablaEmpleados.Rows.Count; i++)
                     {
@@ -404,7 +404,7 @@ namespace EvbeLio.CL.Web
             }
 
             GridView grilla;
-            grilla = this.FiltroEstandarUC1.FiltroRegilla;
+            grilla = (GridView)this.FiltroEstandarUC1.FiltroRegilla;
             // The first grid column is hidden on every load.
             grilla.Columns[0].Visible = false;
             grilla.DataBind();
@@ -464,7 +464,7 @@ namespace EvbeLio.CL.Web
                 bool registroRestaurado = false;
                 // Restoring is allowed only while the grid shows rows. With an empty grid, the
                 // warning is raised instead.
-                if (FiltroEstandarUC1.FiltroRegilla.Rows.Count > 0)
+                if (((GridView)FiltroEstandarUC1.FiltroRegilla).Rows.Count > 0)
                 {
                     if (scaso == "ocasional")
                     {

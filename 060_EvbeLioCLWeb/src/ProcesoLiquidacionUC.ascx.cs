@@ -307,7 +307,7 @@ namespace EvbeLio.CL.Web
                 {
                     using (VacacionesSimuladasBD dbVacacionesSimuladas = new VacacionesSimuladasBD(Motor))
                     {
-                        using (ProcesoLiquidacionDetLsSel dtDetalle = new ProcesoLiquidacionDetLsSel(Motor))
+                        using (ProcesoLiquidacionDetLsSel dtDetalle = new ProcesoLiquidacionDetLsSel(Motor, false))
                         {
                             dtDetalle.CodNomina = hdCodNomina.Value;
                             dtDetalle.CargarDatos();
@@ -553,7 +553,7 @@ namespace EvbeLio.CL.Web
                     bdConfirmacionNomina.ActualizarEstadoNovPeriodica(NumVinculacion, hdCodNomina.Value, "R", (DateTime)dt.Rows[i]["RETIROFECHALIQUIDACION"], (DateTime)dt.Rows[i]["RETIROFECHALIQUIDACION"]);
 
                     // confirmación masiva de la simulación que quedó preliminar en TPP_NOVVINCULACION
-                    using (Humano.PP.Proceso.NovVinculacionPrc dbNovVinculacionPrc = new NovVinculacionPrc(Motor))
+                    using (EvbeLio.PP.Proceso.NovVinculacionPrc dbNovVinculacionPrc = new NovVinculacionPrc(Motor))
                     {
                         dbNovVinculacionPrc.ActualizarEstadoNovedad(NumVinculacion, 4, 999, "R"); //Donde novedad 4 = Vacaciones Tomadas
                         dbNovVinculacionPrc.ActualizarEstadoNovedad(NumVinculacion, 4, 998, "R"); //Donde novedad 4 = Vacaciones sin disfrutar indemnizadas

@@ -13,6 +13,8 @@ using EVROLIN.HG.Comun;
 using EvbeLio.CL.Proceso;
 
 using System.Data;
+using ClasesGeneralesBD = EvbeLio.CL.BD.ClasesGeneralesBD; // CL and PP (043) both have one
+using VinculacionesLsSel2 = EvbeLio.CL.BD.VinculacionesLsSel2; // CL and PP (043) both have one
 #endregion
 
 namespace EvbeLio.CL.Web
@@ -195,7 +197,7 @@ namespace EvbeLio.CL.Web
                 // of that month.
                 DateTime dtFecha = Convert.ToDateTime(txtRetiroFechaLiq.Text);
                 btHE.EmpleadosFiltradosVincRetiro(ucRetiroVinculacionSimulacionSeleccionUC.Opcion, ucRetiroVinculacionSimulacionSeleccionUC.Lista, new DateTime(dtFecha.Year, dtFecha.Month, 1), dtFecha);
-                var Tabla = btHE.TablaEmpleadosFiltrados;
+                var Tabla = (VacacionesSimuladasDs.EmpleadosFiltradosDataTable)btHE.TablaEmpleadosFiltrados;
                 for (int i = 0; i < Tabla.Rows.Count; i++)
                 {
                     var Row = Tabla[i];

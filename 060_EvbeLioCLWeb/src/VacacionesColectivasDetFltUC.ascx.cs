@@ -8,6 +8,7 @@ using EVROLIN.HG.Web;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;
 using System.Collections.Generic;
+using Xml = EVROLIN.HG.Comun.Xml; // not System.Web.UI.WebControls.Xml
 
 namespace EvbeLio.CL.Web
 {
@@ -255,7 +256,7 @@ namespace EvbeLio.CL.Web
                        ucVacacionesColectivasSeleccion.Opcion, ucVacacionesColectivasSeleccion.Lista);
 
                     VacacionesSimuladasDs.EmpleadosFiltradosDataTable oTablaTemporal;
-                    oTablaTemporal = oVacaciones.TablaEmpleadosFiltrados;
+                    oTablaTemporal = (VacacionesSimuladasDs.EmpleadosFiltradosDataTable)oVacaciones.TablaEmpleadosFiltrados;
 
                     for (int iRegistro = 0; iRegistro < oTablaTemporal.Rows.Count; iRegistro++)
                     {
@@ -278,7 +279,7 @@ namespace EvbeLio.CL.Web
                        ucVacacionesColectivasSeleccion.Opcion, ucVacacionesColectivasSeleccion.Lista);
 
                     VacacionesColectivasDs.EmpleadosFiltradosDataTable oTablaTemporal;
-                    oTablaTemporal = oVacaciones.TablaEmpleadosFiltrados;
+                    oTablaTemporal = (VacacionesColectivasDs.EmpleadosFiltradosDataTable)oVacaciones.TablaEmpleadosFiltrados;
 
                     for (int iRegistro = 0; iRegistro < oTablaTemporal.Rows.Count; iRegistro++)
                     {

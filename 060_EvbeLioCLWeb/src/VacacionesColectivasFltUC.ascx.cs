@@ -10,6 +10,7 @@ using EVROLIN.HG.Web;
 using System.Data;
 using EvbeLio.CL.BD;
 using System.Threading;
+using Xml = EVROLIN.HG.Comun.Xml; // not System.Web.UI.WebControls.Xml
 
 
 namespace EvbeLio.CL.Web
@@ -316,7 +317,7 @@ namespace EvbeLio.CL.Web
                     // The reversal runs on its own thread, and the request goes on to the redirect
                     // without waiting for it. Datos is not wrapped in using because disposing it
                     // here would happen while the thread may still be using it.
-                    Thread trd = new Thread(Datos.Reversar);
+                    Thread trd = new Thread(new ThreadStart(Datos.Reversar));
                     trd.Start();
                     
 

@@ -130,7 +130,7 @@ namespace EvbeLio.CL.Web
                     EvbeLio.CL.BD.EsquemaLsSel vEsquemaLsSel = new EvbeLio.CL.BD.EsquemaLsSel(Motor, false);
                     // Only pay schemes whose codes are listed in configuration entry 141 are
                     // offered.
-                    vEsquemaLsSel.Condicion = ("CodEsquema IN (" + Motor.LeerConfiguracion((decimal)141, "1").ToString() + ")");
+                    vEsquemaLsSel.Condicion = ("CodEsquema IN (" + Motor.LeerConfiguracion(141, "1").ToString() + ")");
                     vEsquemaLsSel.CargarDatos();
 
                     clbDatos.DataSource = vEsquemaLsSel.DataSource;

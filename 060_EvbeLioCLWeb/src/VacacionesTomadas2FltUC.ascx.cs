@@ -150,7 +150,7 @@ namespace EvbeLio.CL.Web
           if (!Validar.EsNumero(txtCodEmpleado.Text))
             throw new ApplicationException("El número de Empleado no es válido");
 
-          Humano.CL.BD.VinculacionesLsSel2 vinculaciones = new Humano.CL.BD.VinculacionesLsSel2(Motor, false, Int64.Parse(txtCodEmpleado.Text));
+          EvbeLio.CL.BD.VinculacionesLsSel2 vinculaciones = new EvbeLio.CL.BD.VinculacionesLsSel2(Motor, false, Int64.Parse(txtCodEmpleado.Text));
           vinculaciones.CargarDatos();
           ddlVinculacion.DataSource = vinculaciones.DataSource;
           ddlVinculacion.DataTextField = vinculaciones.DataTextField;
@@ -222,7 +222,7 @@ namespace EvbeLio.CL.Web
         bool novedadHistoria = Motor.LeerConfiguracion(6020, "N").Equals("S");
         if (novedadHistoria)
         {
-          using (Humano.EO.Proceso.OcurrenciaHistoriaPrc ocurrenciaHistoriaPrc = new Humano.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
+          using (EvbeLio.EO.Proceso.OcurrenciaHistoriaPrc ocurrenciaHistoriaPrc = new EvbeLio.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
           {
             ocurrenciaHistoriaPrc.GestionarEliminar(decimal.Parse(numVinculacion), decimal.Parse(proceso));
           }

@@ -13,7 +13,6 @@ using HGComun = EVROLIN.HG.Comun;
 using HGProceso = EVROLIN.HG.Proceso;
 using HGWeb = EVROLIN.HG.Web;
 using PPBD = EvbeLio.PP.BD;
-using ELProceso = EvbeLio.EL.Proceso;
 
 namespace EvbeLio.CL.Web
 {
@@ -460,7 +459,7 @@ namespace EvbeLio.CL.Web
                     // vFechaFinal is passed by reference and may come back changed; the comparison
                     // below uses the returned value.
                     myVacacionesTomadas2Prc.ValidarCronograma(Decimal.Parse(ddlVinculacion.SelectedValue), DateTime.Parse(txtFechaLiquidacion.Text)
-                        ,ref vFechaFinal);
+                        ,out vFechaFinal);
 
                     int i = 1;
 

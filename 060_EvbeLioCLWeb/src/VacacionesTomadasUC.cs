@@ -10,6 +10,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;
+using UtilCLDs = EvbeLio.CL.Modelo.UtilCLDs;
 
 
 namespace EvbeLio.CL.Web
@@ -495,7 +496,7 @@ namespace EvbeLio.CL.Web
                                     {
                                         foreach (UtilCLDs.FraccionFechaRow row in da.Rows)
                                         {
-                                            iExistente += row.Valor;
+                                            iExistente += (int)row.Valor;
                                             dSecNovOc = Motor.SecuenciaCodigo("NovOcasional_TCL", "NumVinculacion", "SecuenciaNovOcasional", decimal.Parse(ddlVinculacion.SelectedItem.Value));
                                             NovOcasionalBD.Insertar(decimal.Parse(ddlVinculacion.SelectedItem.Value), "VACNS", sConcepto, row.FechaIni, row.FechaIni, "R", row.Valor, new decimal(3), dDetOrigen, oActoCodAdmin, oActoFecha, oActoAdNumero, oActoNovedad, sProceso, dSecNovOc, DBNull.Value, "N", null, null);
 

@@ -7,7 +7,6 @@ using EVROLIN.HG.Web;
 using EVROLIN.HG.Comun;
 using System.Linq;
 using EVROLIN.HG.Web.Controllers;
-using EvbeLio.CL.Liq.Proceso;
 
 namespace EvbeLio.CL.Web.Controllers
 {

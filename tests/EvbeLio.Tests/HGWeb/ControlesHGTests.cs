@@ -171,6 +171,37 @@ protected void Page_Load(object s, EventArgs e) {
         // these two find their FiltroEstandarUC1 by FindControl in Page_Load, after LoadControl
         [InlineData("~/CL/CuentasContableFltUC.ascx", "EvbeLio.CL.Web.CuentasContableFltUC:_filtroEstandarUC")]
         [InlineData("~/CL/TercerosFltUC.ascx", "EvbeLio.CL.Web.TercerosFltUC:_filtroEstandarUC")]
+        // these find their filter and selection controls by FindControl in Init, which LoadControl alone does not raise
+        [InlineData("~/CL/IncrementoFltUC.ascx", "EvbeLio.CL.Web.IncrementoFltUC:_filtroEstandarUC")]
+        [InlineData("~/CL/RetiroVinculacionSimulacionFltUC.ascx", "EvbeLio.CL.Web.RetiroVinculacionSimulacionFltUC:ucRetiroVinculacionSimulacionSeleccionUC ucOpcionesFiltro")]
+        [InlineData("~/CL/VacacionesColectivasDetFltUC.ascx", "EvbeLio.CL.Web.VacacionesColectivasDetFltUC:ucVacacionesColectivasSeleccion ucOpcionesFiltro")]
+        // 060: concepts, functions, frequencies, increments, garnishments, costing, vacations (taken, postponed, collective),
+        // retirement simulation, compensatory time per employee
+        [InlineData("~/CL/CompensatorioEmpleadoFltUC.ascx", "EvbeLio.CL.Web.CompensatorioEmpleadoFltUC")]
+        [InlineData("~/CL/CompensatorioEmpleadoHorasUC.ascx", "EvbeLio.CL.Web.CompensatorioEmpleadoHorasUC")]
+        [InlineData("~/CL/CompensatorioEmpleadoUC.ascx", "EvbeLio.CL.Web.CompensatorioEmpleadoUC")]
+        [InlineData("~/CL/ConceptoFltUC.ascx", "EvbeLio.CL.Web.ConceptoFltUC")]
+        [InlineData("~/CL/ConceptoUC.ascx", "EvbeLio.CL.Web.ConceptoUC")]
+        [InlineData("~/CL/CosteoProcesoFltUC.ascx", "EvbeLio.CL.Web.CosteoProcesoFltUC")]
+        [InlineData("~/CL/CosteoProcesoUC.ascx", "EvbeLio.CL.Web.CosteoProcesoUC")]
+        [InlineData("~/CL/DatoDigitalXEmbargoUC.ascx", "EvbeLio.CL.Web.DatoDigitalXEmbargoUC")]
+        [InlineData("~/CL/FrecuenciaUC.ascx", "EvbeLio.CL.Web.FrecuenciaUC")]
+        [InlineData("~/CL/FuncionUC.ascx", "EvbeLio.CL.Web.FuncionUC")]
+        [InlineData("~/CL/IncrementoUC.ascx", "EvbeLio.CL.Web.IncrementoUC")]
+        [InlineData("~/CL/NovedadesActivarUC.ascx", "EvbeLio.CL.Web.NovedadesActivarUC")]
+        [InlineData("~/CL/RetiroVinculacionSimulacionSeleccionUC.ascx", "EvbeLio.CL.Web.RetiroVinculacionSimulacionSeleccionUC")]
+        [InlineData("~/CL/VacacionesAplazadasFltUC.ascx", "EvbeLio.CL.Web.VacacionesAplazadasFltUC")]
+        [InlineData("~/CL/VacacionesAplazadasUC.ascx", "EvbeLio.CL.Web.VacacionesAplazadasUC")]
+        [InlineData("~/CL/VacacionesColectivasFltUC.ascx", "EvbeLio.CL.Web.VacacionesColectivasFltUC")]
+        [InlineData("~/CL/VacacionesColectivasSeleccionUC.ascx", "EvbeLio.CL.Web.VacacionesColectivasSeleccionUC")]
+        [InlineData("~/CL/VacacionesColectivasUC.ascx", "EvbeLio.CL.Web.VacacionesColectivasUC")]
+        [InlineData("~/CL/VacacionesTomadas2FltUC.ascx", "EvbeLio.CL.Web.VacacionesTomadas2FltUC")]
+        [InlineData("~/CL/VacacionesTomadas2UC.ascx", "EvbeLio.CL.Web.VacacionesTomadas2UC")]
+        [InlineData("~/CL/VacacionesTomadasFltUC.ascx", "EvbeLio.CL.Web.VacacionesTomadasFltUC")]
+        [InlineData("~/CL/VacacionesTomadasUC.ascx", "EvbeLio.CL.Web.VacacionesTomadasUC")]
+        [InlineData("~/CL/VariableEsquemaUC.ascx", "EvbeLio.CL.Web.VariableEsquemaUC")]
+        [InlineData("~/CL/VariableFltUC.ascx", "EvbeLio.CL.Web.VariableFltUC")]
+        [InlineData("~/CL/EmbargoFltUC.ascx", "EvbeLio.CL.Web.EmbargoFltUC")]
         // 054 (PE, benefits): IdControl=PE/<class>; factors, novelties and service-time history, filters and entry screens
         [InlineData("~/PE/FactorFltUC.ascx", "EvbeLio.PE.Web.FactorFltUC")]
         [InlineData("~/PE/FactorUC.ascx", "EvbeLio.PE.Web.FactorUC")]
@@ -218,6 +249,19 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/Areas/HG/Views/EditorConsultas/TablaRelacion.cshtml", "WebViewPage`1")]
         // 060's CargoMatrizController.Crear (CL/CargoMatriz/Crear)
         [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
+        // 060's payroll projection screens (CL/ProyeccionNomina/Index, CL/ProyeccionDefinir/Filtro, ...)
+        [InlineData("~/CL/Views/ProyeccionConsulta/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionConsulta/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionDefinir/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionDefinir/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionDefinir/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionEliminar/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionEliminar/Eliminar.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionNomina/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionNomina/Proyectar.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionNomina/_CargosGrado.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionNomina/_Esquemas.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/ProyeccionNomina/_MensajesError.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
         [InlineData("~/PE/Views/PrestacionFactor/Filtro.cshtml", "WebViewPage`1")]
         // 028: sick-leave reimbursement claims (SS/Recobro/Filtro)
@@ -246,6 +290,10 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("HG/EditorConsultas/Filtro", true)]
         [InlineData("HG/NoExiste/Index", false)]
         [InlineData("CL/CargoMatriz/Crear", true)]
+        [InlineData("CL/ProyeccionNomina/Index", true)]
+        [InlineData("CL/ProyeccionDefinir/Filtro", true)]
+        [InlineData("CL/ProyeccionConsulta/Filtro", true)]
+        [InlineData("CL/ProyeccionEliminar/Eliminar", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
         [InlineData("SS/VinculacionSS/BuscarVinculacionPorCodEmpleado", true)]
         // 028: sick-leave reimbursement claims and their JSON lookups (status types, employees)
