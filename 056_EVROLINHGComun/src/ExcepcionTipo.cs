@@ -73,6 +73,10 @@ namespace EVROLIN.HG.Comun
         AccesoDatos = ERROR,
         Critico = ERROR,
         Fatal = ERROR,
-        Delivery = ERROR
+        Delivery = ERROR,
+        // names under which 060's (CL) screens report these same kinds
+        Modificado = EXITOSO,
+        Information = INFORMACION,
+        Note = INFORMACION
     }
 }

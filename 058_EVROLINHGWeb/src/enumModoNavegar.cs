@@ -105,6 +105,16 @@ namespace EVROLIN.HG.Web
         Lista,
         Contenedor,
         Pop,
-        NuevoRegistro
+        NuevoRegistro,
+        // and more of 060's (CL)
+        ActFiltro,
+        Inicio,
+        MaestroAModo,
+        Ingreso,
+        Buscar_Nuevo,
+        ComenzarANavegarModoActualizar,
+        ComenzarANavegarModoPrimero,
+        AbrirControl,
+        Eliminar
     }
 }
