@@ -60,6 +60,11 @@ namespace EvbeLio.PP.Datos
         public DbSet<CargoEmpresa_TPP> CargoEmpresa_TPP { get; set; }
 
         /// <summary>
+        /// Tabla de CargoEmpresaValor.
+        /// </summary>
+        public DbSet<CargoEmpresaValor_TPA> CargoEmpresaValor_TPA { get; set; }
+
+        /// <summary>
         /// Tabla de Frecuencia TCL
         /// </summary>
         public DbSet<Frecuencia_TCL> Frecuencia_TCL { get; set; }
@@ -393,6 +398,26 @@ namespace EvbeLio.PP.Datos
             modelBuilder.Entity<Cargo_TPP>().Property(e => e.CodCargoTipo).HasColumnName("CODCARGOTIPO");
             modelBuilder.Entity<Cargo_TPP>().Property(e => e.CodCargoOficial).HasColumnName("CODCARGOOFICIAL");
             modelBuilder.Entity<Cargo_TPP>().Property(e => e.CodCargoEstandar).HasColumnName("CODCARGOESTANDAR");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.TipoRendicionCuentas).HasColumnName("TIPORENDICIONCUENTAS");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.ResumenCargoLaboral).HasColumnName("RESUMENCARGOLABORAL");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.TituloObtener).HasColumnName("TITULOOBTENER");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.OrganismosGestionMunicipal).HasColumnName("ORGANISMOSGESTIONMUNICIPAL");
+
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().ToTable("CARGOEMPRESAVALOR_TPA").HasKey(e => new { e.CodCargo });
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CodCargo).HasColumnName("CODCARGO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.Cargo).HasColumnName("CARGO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.FechaCreacion).HasColumnName("FECHACREACION");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoNivel).HasColumnName("CARGONIVEL");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.NCargoNivel).HasColumnName("NCARGONIVEL");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.Grado).HasColumnName("GRADO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.Activo).HasColumnName("ACTIVO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoClase).HasColumnName("CARGOCLASE");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.NCargoClase).HasColumnName("NCARGOCLASE");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoTipo).HasColumnName("CARGOTIPO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.NCargoTipo).HasColumnName("NCARGOTIPO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CodigoOficial).HasColumnName("CODIGOOFICIAL");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoEstandar).HasColumnName("CARGOESTANDAR");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoEmpresa).HasColumnName("CARGOEMPRESA");
 
             modelBuilder.Entity<CargoClase_TPP>().ToTable("CARGOCLASE_TPP").HasKey(e => new { e.CodCargoClase });
             modelBuilder.Entity<CargoClase_TPP>().Property(e => e.CodCargoClase).HasColumnName("CODCARGOCLASE");

@@ -51,5 +51,13 @@ namespace EvbeLio.PP.Entidades
         /// </summary>
         [MaxLength(3)]
         public String CodCargoEstandar { get; set; } = "0";
+
+        public string TipoRendicionCuentas { get; set; }
+
+        public string ResumenCargoLaboral { get; set; }
+
+        public string TituloObtener { get; set; }
+
+        public string OrganismosGestionMunicipal { get; set; }
     }
 }
