@@ -3,6 +3,8 @@ using EvbeLio.PP.Datos;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PE.Entidades;
 using EvbeLio.PP.Interfaces;
+using EvbeLio.TL.Modelo;
+using EvbeLio.TL.Proceso;
 using System;
 using System.Data.Entity;
 using System.Linq;
