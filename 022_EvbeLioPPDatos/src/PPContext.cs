@@ -254,6 +254,26 @@ namespace EvbeLio.PP.Datos
         /// Tabla de VinculacionEstado
         /// </summary>
         public DbSet<VinculacionEstado_TPP> VinculacionEstado_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_DatosBasicosEmpleado_TPP.
+        /// </summary>
+        public DbSet<Vw_DatosBasicosEmpleado_TPP> Vw_DatosBasicosEmpleado_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_HistoriaLaboralEmpleado_TPP.
+        /// </summary>
+        public DbSet<Vw_HistoriaLaboralEmpleado_TPP> Vw_HistoriaLaboralEmpleado_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_InformacionFamiliar_TPP.
+        /// </summary>
+        public DbSet<Vw_InformacionFamiliar_TPP> Vw_InformacionFamiliar_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_UltimaVinculacion_TPP.
+        /// </summary>
+        public DbSet<Vw_UltimaVinculacion_TPP> Vw_UltimaVinculacion_TPP { get; set; }
         #endregion
 
         #region Constructor
@@ -525,6 +545,12 @@ namespace EvbeLio.PP.Datos
             modelBuilder.Entity<Genero_TPP>().Property(e => e.GENEROEMPLEADO).HasColumnName("GENEROEMPLEADO");
 
             modelBuilder.Entity<VinculacionEstado_TPP>().ToTable("VINCULACIONESTADO_TPP").HasKey(x => x.CODVINCULACIONESTADO);
+
+            // Vistas por empleado: solo se leen proyectadas, así que la clave no agrupa sus filas.
+            modelBuilder.Entity<Vw_DatosBasicosEmpleado_TPP>().ToTable("VW_DATOSBASICOSEMPLEADO_TPP").HasKey(x => x.CODEMPLEADO);
+            modelBuilder.Entity<Vw_HistoriaLaboralEmpleado_TPP>().ToTable("VW_HISTORIALABORALEMPLEADO_TPP").HasKey(x => x.CODEMPLEADO);
+            modelBuilder.Entity<Vw_InformacionFamiliar_TPP>().ToTable("VW_INFORMACIONFAMILIAR_TPP").HasKey(x => x.CODEMPLEADO);
+            modelBuilder.Entity<Vw_UltimaVinculacion_TPP>().ToTable("VW_ULTIMAVINCULACION_TPP").HasKey(x => x.CODEMPLEADO);
 
             #endregion
             // The base configuration runs after the mappings above.

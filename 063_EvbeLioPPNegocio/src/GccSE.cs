@@ -48,7 +48,7 @@ namespace EvbeLio.PP.Negocio
 
                 // The projection limits what leaves the view to these columns; any other column of
                 // the view is not returned.
-                var DatosBasicos = from a in context.HGContext.Vw_DatosBasicosEmpleado_TPP
+                var DatosBasicos = from a in context.Vw_DatosBasicosEmpleado_TPP
                                    where a.CODEMPLEADO == CODEMPLEADO                                
                                    select new ModeloDatosBasicos
                                    {                                       
@@ -98,7 +98,7 @@ namespace EvbeLio.PP.Negocio
             {
                 var context = new PPContext(_contexto.Motor);
 
-                var HistoriLaboral = from a in context.HGContext.Vw_HistoriaLaboralEmpleado_TPP
+                var HistoriLaboral = from a in context.Vw_HistoriaLaboralEmpleado_TPP
                                      where a.CODEMPLEADO == CODEMPLEADO                                     
                                      select new ModeloHistoriLaboral
                                      {
@@ -139,7 +139,7 @@ namespace EvbeLio.PP.Negocio
             {
                 var context = new PPContext(_contexto.Motor);
 
-                var InformacionFamiliar = from a in context.HGContext.Vw_InformacionFamiliar_TPP
+                var InformacionFamiliar = from a in context.Vw_InformacionFamiliar_TPP
                                           where a.CODEMPLEADO == CODEMPLEADO                                         
                                           select new ModeloInformacionF
                                           {
@@ -180,7 +180,7 @@ namespace EvbeLio.PP.Negocio
             {
                 var context = new PPContext(_contexto.Motor);
 
-                var UltimaVinculacion = from a in context.HGContext.Vw_UltimaVinculacion_TPP
+                var UltimaVinculacion = from a in context.Vw_UltimaVinculacion_TPP
                                         where a.CODEMPLEADO == CODEMPLEADO
                                         select new ModeloVinculacion
                                         {
