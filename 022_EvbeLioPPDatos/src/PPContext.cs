@@ -292,6 +292,55 @@ namespace EvbeLio.PP.Datos
 
         #endregion
 
+        #region Funciones
+
+        /// <summary>
+        /// Empleados activos a la fecha de corte (texto dd/MM/yyyy), por dependencia y centro de costo.
+        /// </summary>
+        public DbRawSqlQuery<SP_TNV_RETORNAEMPLEADOSACTIVOS_Result> SP_TNV_RETORNAEMPLEADOSACTIVOS(string fechaCorte, string dependencia, string centroCosto)
+        {
+            return FuncionTabla<SP_TNV_RETORNAEMPLEADOSACTIVOS_Result>("SP_TNV_RETORNAEMPLEADOSACTIVOS", fechaCorte, dependencia, centroCosto);
+        }
+
+        /// <summary>
+        /// Ingresos de personal entre dos fechas (texto MM/dd/yyyy).
+        /// </summary>
+        public DbRawSqlQuery<SP_CURSOR_IDVINCULACION_NOV_Result> SP_CURSOR_IDVINCULACION_NOV(string fechaInicial, string fechaFinal)
+        {
+            return FuncionTabla<SP_CURSOR_IDVINCULACION_NOV_Result>("SP_CURSOR_IDVINCULACION_NOV", fechaInicial, fechaFinal);
+        }
+
+        /// <summary>
+        /// Ausencias entre dos fechas (texto MM/dd/yyyy).
+        /// </summary>
+        public DbRawSqlQuery<SP_IDAUSENC_F1_Result> SP_IDAUSENC_F1(string fechaInicial, string fechaFinal)
+        {
+            return FuncionTabla<SP_IDAUSENC_F1_Result>("SP_IDAUSENC_F1", fechaInicial, fechaFinal);
+        }
+
+        /// <summary>
+        /// Vacaciones tomadas entre dos fechas (texto MM/dd/yyyy).
+        /// </summary>
+        public DbRawSqlQuery<SP_IDVACACTOM_Result> SP_IDVACACTOM(string fechaInicial, string fechaFinal)
+        {
+            return FuncionTabla<SP_IDVACACTOM_Result>("SP_IDVACACTOM", fechaInicial, fechaFinal);
+        }
+
+        /// <summary>
+        /// Filas de una función de tabla de la base de datos, con sus argumentos como parámetros.
+        /// </summary>
+        private DbRawSqlQuery<T> FuncionTabla<T>(string funcion, params object[] valores)
+        {
+            List<object> parametros = new List<object>();
+            string argumentos = string.Join(",", valores.Select(x => motor.CrearParamEF(parametros, x ?? DBNull.Value)));
+            string sql = motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient
+                ? "select * from table(" + funcion + "(" + argumentos + "))"
+                : "select * from " + funcion + "(" + argumentos + ")";
+            return Database.SqlQuery<T>(sql, parametros.ToArray());
+        }
+
+        #endregion
+
         /// <summary>
         /// Every audit record is written before the changes reach the database. Inserts are
         /// recorded first, then updates, then deletes, and only after that does the base save run.

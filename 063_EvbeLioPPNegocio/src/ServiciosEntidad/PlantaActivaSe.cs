@@ -42,13 +42,13 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
         {
             try
             {
-                var functions = new PPContext();
+                var functions = _contexto.PPContext;
                 // This procedure takes the cut-off date as day/month/year text, while the range
                 // procedures below take month/day/year; each format must match its own procedure.
                 var actives = functions.SP_TNV_RETORNAEMPLEADOSACTIVOS(FechaCorte.ToString("dd/MM/yyyy"), Dependencia, CentroCosto);
                 // A row with a null contract start makes .Value throw; the catch passes that to
                 // the handler and Respuesta keeps whatever value it had before.
-                var list = await actives.Select(x => new ModeloPersonalActivo()
+                var list = (await actives.ToListAsync()).Select(x => new ModeloPersonalActivo()
                 {
                     Cedula = x.NUMDOCUMENTO,
                     Apellido = x.APELLIDO,
@@ -68,7 +68,7 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     CodArea = x.CODAREA,
                     NumeroContrato = x.NUMEROCONTRATO,
                     FechaInicioContrato = x.FECHAINICIOCONTRATO.Value
-                }).ToListAsync();
+                }).ToList();
                 _responseService.Resultado = list;
             }
             catch (Exception ex)
@@ -84,12 +84,12 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
         {
             try
             {
-                var functions = new PPContext();
+                var functions = _contexto.PPContext;
                 // Both range bounds are sent as month/day/year text.
                 var ingresos = functions.SP_CURSOR_IDVINCULACION_NOV(FecInic.ToString("MM/dd/yyyy"), FecFina.ToString("MM/dd/yyyy"));
                 // A null birth date or contract start throws through .Value, and then the whole
                 // list is lost to the handler.
-                var list = await ingresos.Select(x => new ModeloIngresoPersonal()
+                var list = (await ingresos.ToListAsync()).Select(x => new ModeloIngresoPersonal()
                 {
                     Cedula = x.CEDULA,
                     Nombre1 = x.NOMBRE1,
@@ -119,7 +119,7 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                     NumeroContrato = x.NUMEROCONTRATO,
                     FechaInicioContrato = x.FECHAINICIOCONTRATO.Value,
                     FechaRetiro = x.FECHARETIRO
-                }).ToListAsync();
+                }).ToList();
                 _responseService.Resultado = list;
             }
             catch (Exception ex)
@@ -139,7 +139,7 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
         {
             try
             {
-                var functions = new PPContext();
+                var functions = _contexto.PPContext;
                 // AsEnumerable moves the mapping into memory, so the formatted ToString and
                 // AddDays calls run on materialised rows. A missing date becomes an empty string.
                 // The occurrence end is the start plus calendar days minus one: an occurrence on
