@@ -60,6 +60,11 @@ namespace EvbeLio.PP.Datos
         public DbSet<CargoEmpresa_TPP> CargoEmpresa_TPP { get; set; }
 
         /// <summary>
+        /// Tabla de CargoEmpresaValor.
+        /// </summary>
+        public DbSet<CargoEmpresaValor_TPA> CargoEmpresaValor_TPA { get; set; }
+
+        /// <summary>
         /// Tabla de Frecuencia TCL
         /// </summary>
         public DbSet<Frecuencia_TCL> Frecuencia_TCL { get; set; }
@@ -249,6 +254,26 @@ namespace EvbeLio.PP.Datos
         /// Tabla de VinculacionEstado
         /// </summary>
         public DbSet<VinculacionEstado_TPP> VinculacionEstado_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_DatosBasicosEmpleado_TPP.
+        /// </summary>
+        public DbSet<Vw_DatosBasicosEmpleado_TPP> Vw_DatosBasicosEmpleado_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_HistoriaLaboralEmpleado_TPP.
+        /// </summary>
+        public DbSet<Vw_HistoriaLaboralEmpleado_TPP> Vw_HistoriaLaboralEmpleado_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_InformacionFamiliar_TPP.
+        /// </summary>
+        public DbSet<Vw_InformacionFamiliar_TPP> Vw_InformacionFamiliar_TPP { get; set; }
+
+        /// <summary>
+        /// Vista Vw_UltimaVinculacion_TPP.
+        /// </summary>
+        public DbSet<Vw_UltimaVinculacion_TPP> Vw_UltimaVinculacion_TPP { get; set; }
         #endregion
 
         #region Constructor
@@ -263,6 +288,55 @@ namespace EvbeLio.PP.Datos
             // schema for this context, so the mapping below must match tables that already exist.
             Database.SetInitializer<PPContext>(null);
             this.motor = motor;
+        }
+
+        #endregion
+
+        #region Funciones
+
+        /// <summary>
+        /// Empleados activos a la fecha de corte (texto dd/MM/yyyy), por dependencia y centro de costo.
+        /// </summary>
+        public DbRawSqlQuery<SP_TNV_RETORNAEMPLEADOSACTIVOS_Result> SP_TNV_RETORNAEMPLEADOSACTIVOS(string fechaCorte, string dependencia, string centroCosto)
+        {
+            return FuncionTabla<SP_TNV_RETORNAEMPLEADOSACTIVOS_Result>("SP_TNV_RETORNAEMPLEADOSACTIVOS", fechaCorte, dependencia, centroCosto);
+        }
+
+        /// <summary>
+        /// Ingresos de personal entre dos fechas (texto MM/dd/yyyy).
+        /// </summary>
+        public DbRawSqlQuery<SP_CURSOR_IDVINCULACION_NOV_Result> SP_CURSOR_IDVINCULACION_NOV(string fechaInicial, string fechaFinal)
+        {
+            return FuncionTabla<SP_CURSOR_IDVINCULACION_NOV_Result>("SP_CURSOR_IDVINCULACION_NOV", fechaInicial, fechaFinal);
+        }
+
+        /// <summary>
+        /// Ausencias entre dos fechas (texto MM/dd/yyyy).
+        /// </summary>
+        public DbRawSqlQuery<SP_IDAUSENC_F1_Result> SP_IDAUSENC_F1(string fechaInicial, string fechaFinal)
+        {
+            return FuncionTabla<SP_IDAUSENC_F1_Result>("SP_IDAUSENC_F1", fechaInicial, fechaFinal);
+        }
+
+        /// <summary>
+        /// Vacaciones tomadas entre dos fechas (texto MM/dd/yyyy).
+        /// </summary>
+        public DbRawSqlQuery<SP_IDVACACTOM_Result> SP_IDVACACTOM(string fechaInicial, string fechaFinal)
+        {
+            return FuncionTabla<SP_IDVACACTOM_Result>("SP_IDVACACTOM", fechaInicial, fechaFinal);
+        }
+
+        /// <summary>
+        /// Filas de una función de tabla de la base de datos, con sus argumentos como parámetros.
+        /// </summary>
+        private DbRawSqlQuery<T> FuncionTabla<T>(string funcion, params object[] valores)
+        {
+            List<object> parametros = new List<object>();
+            string argumentos = string.Join(",", valores.Select(x => motor.CrearParamEF(parametros, x ?? DBNull.Value)));
+            string sql = motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient
+                ? "select * from table(" + funcion + "(" + argumentos + "))"
+                : "select * from " + funcion + "(" + argumentos + ")";
+            return Database.SqlQuery<T>(sql, parametros.ToArray());
         }
 
         #endregion
@@ -393,6 +467,26 @@ namespace EvbeLio.PP.Datos
             modelBuilder.Entity<Cargo_TPP>().Property(e => e.CodCargoTipo).HasColumnName("CODCARGOTIPO");
             modelBuilder.Entity<Cargo_TPP>().Property(e => e.CodCargoOficial).HasColumnName("CODCARGOOFICIAL");
             modelBuilder.Entity<Cargo_TPP>().Property(e => e.CodCargoEstandar).HasColumnName("CODCARGOESTANDAR");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.TipoRendicionCuentas).HasColumnName("TIPORENDICIONCUENTAS");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.ResumenCargoLaboral).HasColumnName("RESUMENCARGOLABORAL");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.TituloObtener).HasColumnName("TITULOOBTENER");
+            modelBuilder.Entity<Cargo_TPP>().Property(e => e.OrganismosGestionMunicipal).HasColumnName("ORGANISMOSGESTIONMUNICIPAL");
+
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().ToTable("CARGOEMPRESAVALOR_TPA").HasKey(e => new { e.CodCargo });
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CodCargo).HasColumnName("CODCARGO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.Cargo).HasColumnName("CARGO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.FechaCreacion).HasColumnName("FECHACREACION");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoNivel).HasColumnName("CARGONIVEL");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.NCargoNivel).HasColumnName("NCARGONIVEL");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.Grado).HasColumnName("GRADO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.Activo).HasColumnName("ACTIVO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoClase).HasColumnName("CARGOCLASE");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.NCargoClase).HasColumnName("NCARGOCLASE");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoTipo).HasColumnName("CARGOTIPO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.NCargoTipo).HasColumnName("NCARGOTIPO");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CodigoOficial).HasColumnName("CODIGOOFICIAL");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoEstandar).HasColumnName("CARGOESTANDAR");
+            modelBuilder.Entity<CargoEmpresaValor_TPA>().Property(e => e.CargoEmpresa).HasColumnName("CARGOEMPRESA");
 
             modelBuilder.Entity<CargoClase_TPP>().ToTable("CARGOCLASE_TPP").HasKey(e => new { e.CodCargoClase });
             modelBuilder.Entity<CargoClase_TPP>().Property(e => e.CodCargoClase).HasColumnName("CODCARGOCLASE");
@@ -500,6 +594,12 @@ namespace EvbeLio.PP.Datos
             modelBuilder.Entity<Genero_TPP>().Property(e => e.GENEROEMPLEADO).HasColumnName("GENEROEMPLEADO");
 
             modelBuilder.Entity<VinculacionEstado_TPP>().ToTable("VINCULACIONESTADO_TPP").HasKey(x => x.CODVINCULACIONESTADO);
+
+            // Vistas por empleado: solo se leen proyectadas, así que la clave no agrupa sus filas.
+            modelBuilder.Entity<Vw_DatosBasicosEmpleado_TPP>().ToTable("VW_DATOSBASICOSEMPLEADO_TPP").HasKey(x => x.CODEMPLEADO);
+            modelBuilder.Entity<Vw_HistoriaLaboralEmpleado_TPP>().ToTable("VW_HISTORIALABORALEMPLEADO_TPP").HasKey(x => x.CODEMPLEADO);
+            modelBuilder.Entity<Vw_InformacionFamiliar_TPP>().ToTable("VW_INFORMACIONFAMILIAR_TPP").HasKey(x => x.CODEMPLEADO);
+            modelBuilder.Entity<Vw_UltimaVinculacion_TPP>().ToTable("VW_ULTIMAVINCULACION_TPP").HasKey(x => x.CODEMPLEADO);
 
             #endregion
             // The base configuration runs after the mappings above.
