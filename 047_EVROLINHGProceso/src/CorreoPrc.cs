@@ -6,7 +6,6 @@ using System.Text;
 
 using System.IO;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Modelo;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Security;
