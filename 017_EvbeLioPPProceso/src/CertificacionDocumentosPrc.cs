@@ -5,6 +5,7 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
 using CertificacionDocumento_MPP = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
+using CertificacionDocumento = FendaNo.Modelo.PP.TO.CertificacionDocumento_TO;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -72,6 +72,22 @@ namespace EvbeLio.PP.BD
         }
 
         /// <summary>
+        /// Guarda la observación del documento cargado de la certificación.
+        /// </summary>
+        public void ActualizarObservacion(CertificacionDocumento_MPP certificacionDocumento, string observacion)
+        {
+            using (System.Data.IDbConnection cnComando = Motor.CrearConnection())
+            using (System.Data.IDbCommand dcComando = Motor.CrearCommand(cnComando))
+            {
+                dcComando.CommandText = "UPDATE CERTIFICACIONDOCUMENTO_TPP SET OBSERVACION = " + Motor.CrearParam(dcComando, "OBSERVACION", observacion)
+                    + " WHERE CODCERTIFICACION = " + Motor.CrearParam(dcComando, "CODCERTIFICACION", certificacionDocumento.CODCERTIFICACION)
+                    + " AND CODTIPODOCUMENTOPRE = " + Motor.CrearParam(dcComando, "CODTIPODOCUMENTOPRE", certificacionDocumento.CODTIPODOCUMENTOPRE);
+                Motor.EjecutarNoQuery(dcComando);
+            }
+            Motor.Auditoria.Pista("PP", "CertificacionDocumento", "U", Motor.Auditoria.SerializarObjetoJson(new { certificacionDocumento.CODCERTIFICACION, certificacionDocumento.CODTIPODOCUMENTOPRE, observacion }));
+        }
+
+        /// <summary>
         /// The document must already exist; only ESVALIDO is changed.
         /// </summary>
         public void ActualizarEsValido(decimal codCertificacion, decimal codTipoDocumento, string esValido)
