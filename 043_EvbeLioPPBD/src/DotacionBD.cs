@@ -711,6 +711,16 @@ namespace EvbeLio.PP.BD
             return Modelo;
         }
 
+        /// <summary>
+        /// Los presupuestos del filtro de presupuestos (mismos criterios), como PresupuestoDotacionE.
+        /// </summary>
+        public List<PresupuestoDotacionE> Filtrar(PresupuestoDotacionE Modelo)
+        {
+            return Filtrar(new PresupuestoDotacion_MPP { CODPRESUPUESTO = Modelo.CODPRESUPUESTO, PRESUPUESTO = Modelo.PRESUPUESTO, FECHAINI = Modelo.FECHAINI, FECHAFIN = Modelo.FECHAFIN })
+                .Select(m => new PresupuestoDotacionE { CODPRESUPUESTO = m.CODPRESUPUESTO, PRESUPUESTO = m.PRESUPUESTO, FECHAINI = m.FECHAINI, FECHAFIN = m.FECHAFIN })
+                .ToList();
+        }
+
         public List<PresupuestoDotacion_MPP> Filtrar(PresupuestoDotacion_MPP Modelo)
         {
             var consulta = BDContexto.PresupuestoDotacion_MPP.Select(m => m); 
