@@ -54,5 +54,19 @@ namespace EvbeLio.Tests.HGProceso
             Assert.Equal("Fallo. Interno", UtilHGPrc.ObtenerCadenaMensajeException(ex));
             Assert.Equal("", UtilHGPrc.ObtenerCadenaMensajeException(null));
         }
+
+        // The mail job (EvbeLio.EP's mail loop, EL's notices): Enviar reads its SMTP settings first, through the
+        // configuration codes of EVROLIN.HG.Comun.Configuracion; no SQL Server listens on 127.0.0.1.
+        [Fact]
+        public void CorreoPrc_Enviar_lee_su_configuracion_en_la_BD()
+        {
+            var motor = new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
+                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
+            using (var prc = new CorreoPrc(motor))
+            {
+                Exception ex = Assert.ThrowsAny<Exception>(() => prc.Enviar());
+                Assert.Contains("SQL Server", ex.ToString());
+            }
+        }
     }
 }
