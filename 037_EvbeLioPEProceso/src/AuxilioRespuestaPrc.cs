@@ -10,6 +10,7 @@ using System.Xml.Linq;
 using FendaNo.Modelo.PE;
 using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad_MPE_TO;
 using FendaNo.Modelo.PE.PEParticular;
+using Humano = EvbeLio;
 
 namespace EvbeLio.PE.Proceso
 {

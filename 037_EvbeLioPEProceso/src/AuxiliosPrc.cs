@@ -12,7 +12,8 @@ using EvbeLio.CL.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.FM.Modelo;
 using System.Data;
-using HG.Servicios;
+using Humano = EvbeLio;
+// using HG.Servicios; (no part holds this namespace and nothing here uses a type from it)
 
 namespace EvbeLio.PE.Proceso
 {

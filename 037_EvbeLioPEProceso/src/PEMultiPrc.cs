@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Proceso.ClienteHttp;
+using ClienteHttp = EVROLIN.HG.Proceso.ClienteHttp;
 using EvbeLio.CL.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;

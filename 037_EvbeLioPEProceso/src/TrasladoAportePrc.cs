@@ -21,7 +21,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ProcesoPrc = EvbeLio.CL.Proceso.ProcesoPrc;
-using ProcesoDetPrc = EvbeLio.CL.Proceso.ProcesoDetPrc;
+using ProcesoDetPrc = EvbeLio.CL.Proceso.ProcesoLiquidacionDetPrc;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
