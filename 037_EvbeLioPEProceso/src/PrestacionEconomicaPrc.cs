@@ -37,6 +37,16 @@ using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
 using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
 using InformacionGeneral = FendaNo.Modelo.PE.TO.InformacionGeneral_TO;
 using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
+using EnumTipoTramite = EvbeLio.PE.Modelo.EnumTipoTramite;
+using EnumEstadoPrestacion = EvbeLio.PE.Modelo.EnumEstadoPrestacion;
+using EnumTipoPrestacion = EvbeLio.PE.Modelo.EnumTipoPrestacion;
+using PagoCesantiaItem_M = EvbeLio.PE.Modelo.PagoCesantiaItem_M;
+using EnumTipoSolicitante = EvbeLio.FM.Modelo.EnumTipoSolicitante;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
+using GenerarTokenEntrada = EVROLIN.HG.Proceso.ClienteHttp.GenerarTokenEntradaFM;
+using PrestacionLoginRespuesta_M = EVROLIN.HG.Proceso.ClienteHttp.LoginRespuestaFM;
 
 namespace EvbeLio.PE.Proceso
 {
