@@ -24,6 +24,11 @@ using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 using PreOtroDocumentoItem_M = EvbeLio.PE.Modelo.PreOtroDocumentoItem_M;
 using InformacionGeneralPension = FendaNo.Modelo.PE.TO.InformacionGeneralPension_TO;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using PrestacionError_MPE = FendaNo.Modelo.PE.TO.PrestacionError_MPE_TO;
+using ProcesoAccionPension_M = FendaNo.Modelo.PE.TO.ProcesoAccionPension_M_TO;
+using PreOtroDocumento_MPE = EvbeLio.PE.Modelo.PreOtroDocumento_MPE;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
 
 
 namespace EvbeLio.PE.Proceso
@@ -323,7 +328,7 @@ namespace EvbeLio.PE.Proceso
                 // Debemos hacer esta trampita por que no estamos en disposición de crear el motor que nos interesa
                 using (ConexionBD conexionBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexion);
+                    EvbeLio.HG.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexion);
 
                     if (con == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de pensionados");
@@ -366,7 +371,7 @@ namespace EvbeLio.PE.Proceso
                 // Debemos hacer esta trampita por que no estamos en disposición de crear el motor que nos interesa
                 using (ConexionBD conexionBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexionGEN);
+                    EvbeLio.HG.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexionGEN);
 
                     if (con == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema general");
@@ -409,7 +414,7 @@ namespace EvbeLio.PE.Proceso
                 // Debemos hacer esta trampita por que no estamos en disposición de crear el motor que nos interesa
                 using (ConexionBD conexionBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexionFM);
+                    EvbeLio.HG.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexionFM);
 
                     if (con == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de GALBEDEX");
@@ -452,7 +457,7 @@ namespace EvbeLio.PE.Proceso
                 // Debemos hacer esta trampita por que no estamos en disposición de crear el motor que nos interesa
                 using (ConexionBD conexionBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexionFM);
+                    EvbeLio.HG.Modelo.Conexion_MH con = conexionBD.Seleccionar(codConexionFM);
 
                     if (con == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de GALBEDEX Externo");
@@ -704,7 +709,7 @@ namespace EvbeLio.PE.Proceso
                     if (entidadFM != null)
                     {
                         // Seleccionamos la conexion relacionada a la entidad
-                        EvbeLio.PE.Modelo.Conexion_MH conexionFM = prc.SeleccionarConexion(entidadFM.CODCONEXION);
+                        EvbeLio.HG.Modelo.Conexion_MH conexionFM = prc.SeleccionarConexion(entidadFM.CODCONEXION);
                         if (conexionFM != null)
                         {
                             string urlService = ConfigurationManager.AppSettings["UriNovedadGalbedex"];
