@@ -16,6 +16,20 @@ namespace EvbeLio.PE.Modelo
         CertificacionAprobada = 4,
         CertificacionDevuelta = 5,
         CerradaPorInactividad=90,
-        ProcesoCancelado = 91
+        ProcesoCancelado = 91,
+        /// <summary>
+        /// Names used by the certification process classes. SOLICITADO, APROBADO/Aprobado, DEVUELTA/Devuelto, INACTIVIDAD
+        /// and CANCELADO take the codes of the states of the same meaning above; ACEPTADO and PENDIENTE, in no file, the
+        /// next free numbers.
+        /// </summary>
+        SOLICITADO = 1,
+        APROBADO = 4,
+        Aprobado = 4,
+        DEVUELTA = 5,
+        Devuelto = 5,
+        ACEPTADO = 6,
+        PENDIENTE = 7,
+        INACTIVIDAD = 90,
+        CANCELADO = 91
     }
 }

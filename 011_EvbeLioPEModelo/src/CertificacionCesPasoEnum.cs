@@ -11,6 +11,12 @@ namespace EvbeLio.PE.Modelo
         /// </summary>
         ProcesoIniciado = 1,
         EnValidacion = 2,
-        ProcesoFinalizado=90
+        ProcesoFinalizado=90,
+        /// <summary>
+        /// Names used by the certification process classes, with the codes of the steps of the same meaning above.
+        /// </summary>
+        SOLIICTUD = 1,
+        Validar = 2,
+        FINALIZADO = 90
     }
 }

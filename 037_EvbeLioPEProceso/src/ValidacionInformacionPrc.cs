@@ -25,6 +25,7 @@ using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
 using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
 using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
 using ValidacionInformacionBD = EvbeLio.PE.BD.ValidacionInformacionBD;
+using ConfiguracionEntrada = FendaNo.Modelo.PE.TO.ConfiguracionEntrada_TO;
 
 namespace EvbeLio.PE.Proceso
 {
