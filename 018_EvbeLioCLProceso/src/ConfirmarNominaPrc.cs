@@ -3,6 +3,7 @@ namespace EvbeLio.CL.Proceso
     using EVROLIN.HG.BD;
     using EVROLIN.HG.Proceso;
     using EvbeLio.CL.BD;
+    using EvbeLio.BE.BD;
     using System;
     using System.Linq;
 

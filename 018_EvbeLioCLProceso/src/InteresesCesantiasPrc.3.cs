@@ -27,7 +27,7 @@ namespace EvbeLio.CL.Proceso
 
             ValidarMultientidadPrc multientidadPrc = new ValidarMultientidadPrc(Motor);
             List<Entidad_MH> entidades = multientidadPrc.CargarEntidades();
-            List<EvbeLio.PP.Modelo.Conexion_MH> conexiones = multientidadPrc.CargarConexiones();
+            List<EvbeLio.HG.Modelo.Conexion_MH> conexiones = multientidadPrc.CargarConexiones();
 
             //Buscar info en API
             Entidad_MH entidadEsAPI = entidades.Where(x => x.USARAPI == "S").FirstOrDefault();
@@ -38,7 +38,7 @@ namespace EvbeLio.CL.Proceso
             {
                 var _interesesCesantiasBD = new InteresesCesantiasBD(Motor);
 
-                EvbeLio.PE.Modelo.Conexion_MH conexion = SeleccionarConexion(entidadEsAPI.CODCONEXION);
+                EvbeLio.HG.Modelo.Conexion_MH conexion = SeleccionarConexion(entidadEsAPI.CODCONEXION);
                 if (conexion != null)
                 {
 
@@ -132,7 +132,7 @@ namespace EvbeLio.CL.Proceso
                 if (entidadEsAPI != null)
                 {
                     var _interesesCesantiasBD = new InteresesCesantiasBD(Motor);
-                    EvbeLio.PE.Modelo.Conexion_MH conexion = SeleccionarConexion(entidadEsAPI.CODCONEXION);
+                    EvbeLio.HG.Modelo.Conexion_MH conexion = SeleccionarConexion(entidadEsAPI.CODCONEXION);
                     if (conexion != null)
                     {
 
@@ -217,7 +217,7 @@ namespace EvbeLio.CL.Proceso
         public async Task<List<AsignadoIntCesantias_MFM>> ObtenerCandidatosAsync(decimal codEntidad, decimal? codEmpleado, DateTime periodo, bool validar = true, bool liquidarSaldo = false)
         {
             List<Entidad_MH> entidades;
-            List<EvbeLio.PP.Modelo.Conexion_MH> conexiones;
+            List<EvbeLio.HG.Modelo.Conexion_MH> conexiones;
             var candidatos = new List<AsignadoIntCesantias_MFM>();
 
             // Ejecutar consulta de empleados

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
-using Conexion_MH = EvbeLio.PP.Modelo.Conexion_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 
 namespace EvbeLio.CL.Proceso

@@ -32,7 +32,7 @@ namespace EvbeLio.CL.Proceso
             // buscar resultados en la entidad api
             if (entidadApi != null)
             {
-                EvbeLio.PE.Modelo.Conexion_MH conexion = SeleccionarConexion(entidadApi.CODCONEXION);
+                EvbeLio.HG.Modelo.Conexion_MH conexion = SeleccionarConexion(entidadApi.CODCONEXION);
                 if (conexion != null)
                 {
                     // The HW key takes precedence; the plain key is read only when it is empty.
@@ -85,7 +85,7 @@ namespace EvbeLio.CL.Proceso
         {
             List<EmpleadoEntidadActiva> lista = new List<EmpleadoEntidadActiva>();
             List<EvbeLio.PP.Modelo.Entidad_MH> listaEntidad;
-            List<EvbeLio.PP.Modelo.Conexion_MH> listaConexiones;
+            List<EvbeLio.HG.Modelo.Conexion_MH> listaConexiones;
             using (ValidarMultientidadPrc validarMultientidadPrc = new ValidarMultientidadPrc(Motor))
             {
                 listaEntidad = validarMultientidadPrc.CargarEntidades();
@@ -154,7 +154,7 @@ namespace EvbeLio.CL.Proceso
             return lista;
         }
 
-        private Motor ObtenerMotorEntidad(EvbeLio.PP.Modelo.Conexion_MH conexion)
+        private Motor ObtenerMotorEntidad(EvbeLio.HG.Modelo.Conexion_MH conexion)
         {
             string cadenaPassword = "<CLAVE_DESENCRIPTACION>";
             string usuario = conexion.USUARIOBD;

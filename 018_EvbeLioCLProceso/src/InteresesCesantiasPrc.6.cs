@@ -27,6 +27,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
+using PrestacionOTCes_MPE = FendaNo.Modelo.PE.PrestacionOTCes_MPE;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 
 namespace EvbeLio.CL.Proceso
 {

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
 
 namespace EvbeLio.CL.Proceso
 {

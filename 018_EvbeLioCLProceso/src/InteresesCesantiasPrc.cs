@@ -19,6 +19,7 @@ using EvbeLio.AH.BD;
 using System.Security.Cryptography;
 using System.Data;
 using Certificado = EVROLIN.HG.BD.Certificado;
+using Anticipo = FendaNo.Modelo.PE.Anticipo;
 
 namespace EvbeLio.CL.Proceso
 {

@@ -1239,7 +1239,7 @@ namespace EvbeLio.EP
             {
                 try
                 {
-                    oAlertaPrc.ProcesarAlertas();
+                    oAlertaPrc.ProcesarAlerta();
                 }
                 catch (Exception ex)
                 {

@@ -10,6 +10,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PP.Modelo;
 using static EvbeLio.CL.Modelo.Candidato_M;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.CL.BD
 {

@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.Linq.Expressions;
 using System.Data.SqlClient;
+using System.IO;
+using System.Xml;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 namespace EVROLIN.HG.Proceso
@@ -12,6 +14,8 @@ namespace EVROLIN.HG.Proceso
         private decimal dFrecuenciaPeriodicidadResponsable, dUnidadTipoPeriodicidadResponsable;
         private decimal dFrecuenciaPeriodicidadSupervisor, dUnidadTipoPeriodicidadSupervisor;
         private string sCorreoUsuarioResponsable, sCorreoUsuarioSupervisor;
+        private long lCodPeticion;
+        private string sCodAlerta;
         public AlertaPrc(Motor MotorBD)
             : base(MotorBD)
         {
@@ -359,6 +363,47 @@ namespace EVROLIN.HG.Proceso
         {
             AlertaBD bdAlertaTemp = new AlertaBD(Motor);
             return bdAlertaTemp.CargarFiltro(Motor.Certificado.Entidad, CodAlerta, Prioridad);
+        }
+
+        /// <summary>
+        /// Parámetros de la petición de alerta a archivo (PeticionTipo 'ALE'): el código de la alerta va en el elemento CodAlerta del ParamXML
+        /// </summary>
+        public void EjecutarAlertaArchivoParametros(long CodPeticion, string ParamXML)
+        {
+            lCodPeticion = CodPeticion;
+            XmlDocument xmlParam = new XmlDocument();
+            xmlParam.LoadXml(ParamXML);
+            XmlNode nodoAlerta = xmlParam.SelectSingleNode("//CodAlerta");
+            sCodAlerta = nodoAlerta == null ? string.Empty : nodoAlerta.InnerText;
+        }
+
+        /// <summary>
+        /// Ejecuta la alerta de la petición (como ProcesarAlertaManual) y guarda sus detalles como archivo de la petición
+        /// </summary>
+        public void EjecutarAlertaArchivo(object Estado)
+        {
+            using (PeticionBD bdPeticion = new PeticionBD(Motor))
+            {
+                try
+                {
+                    bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Proceso, "Procesando alerta " + sCodAlerta);
+                    ProcesarAlertaManual(sCodAlerta);
+                    DataTable dtDetalles = CargarDetalles(sCodAlerta);
+                    MemoryStream stArchivo = new MemoryStream();
+                    StreamWriter swArchivo = new StreamWriter(stArchivo);
+                    foreach (DataRow drDetalle in dtDetalles.Rows)
+                        swArchivo.WriteLine(string.Join(";", drDetalle.ItemArray));
+                    swArchivo.Flush();
+                    stArchivo.Position = 0;
+                    bdPeticion.InsertarArchivo(lCodPeticion, stArchivo, "TXT");
+                    bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Terminado, "Proceso terminado");
+                }
+                catch (Exception ex)
+                {
+                    UtilHG.EventoCatch(ex);
+                    bdPeticion.CambiarEstado(lCodPeticion, enumPeticionEstado.Error, ex.Message);
+                }
+            }
         }
         #endregion
     }
