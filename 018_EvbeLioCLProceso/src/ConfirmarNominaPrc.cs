@@ -239,7 +239,7 @@ namespace EvbeLio.CL.Proceso
             {
                 dtFechaPagoNomina = DateTime.MinValue;
                 DateTime dtFechaCalculoActualCaja = DateTime.MinValue;
-                bdConfirmacionNomina.InfoLiqBaseFechas(NumVinculacion, sCodNomina, out dtFechaPagoNomina, out dtFechaCalculoActualCaja);
+                bdConfirmacionNomina.InfoLiqBaseFechas(NumVinculacion, sCodNomina, ref dtFechaPagoNomina, ref dtFechaCalculoActualCaja);
             }
 
             dtFechaIniVigenciaAnterior = bdCerrarVigenciaBeneficio.FechaInicialVigenciaActiva(dtFechaPagoNomina);
@@ -285,7 +285,7 @@ namespace EvbeLio.CL.Proceso
 
                 dtFechaPagoNomina = DateTime.MinValue;
                 dtFechaCalculoActualCaja = DateTime.MinValue;
-                bdConfirmacionNomina.InfoLiqBaseFechas(NumVinculacion, sCodNomina, out dtFechaPagoNomina, out dtFechaCalculoActualCaja);
+                bdConfirmacionNomina.InfoLiqBaseFechas(NumVinculacion, sCodNomina, ref dtFechaPagoNomina, ref dtFechaCalculoActualCaja);
 
                 prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", " " + sCodNomina + "-Cambiar estado liquidacion base  Vinculacion: " + NumVinculacion.ToString(), (decimal)Porcen);
                 // A result of zero rows is treated as another run in progress, and the exception
@@ -377,7 +377,7 @@ namespace EvbeLio.CL.Proceso
                     if (bdConfirmacionNomina.ExisteProceso(sCodNomina, (int)EnumProceso.Retefuente))
                     {
                         bdConfirmacionNomina.CargarInformacionRetefuente(sCodNomina, NumVinculacion);
-                        ConfirmacionNominaDs.InformacionReteFuenteDataTable InformacionReteFuenteTable = bdConfirmacionNomina.DataSourceReteFuente;
+                        ConfirmacionNominaDs.InformacionReteFuenteDataTable InformacionReteFuenteTable = (ConfirmacionNominaDs.InformacionReteFuenteDataTable)bdConfirmacionNomina.DataSourceReteFuente;
                         DateTime dtFechaInicio, dtFechaFin, dtFecha;
                         dtFecha = bdConfirmacionNomina.ObtenerFechaCorte(sCodNomina, (int)EnumProceso.Retefuente);
                         // Nothing is stored and no error is raised unless exactly one
@@ -424,7 +424,7 @@ namespace EvbeLio.CL.Proceso
                     {
                         using (InteresesCesantiasPrc intCesPrc = new InteresesCesantiasPrc(Motor))
                         {
-                            intCesPrc.ConfirmarCesantia(NumVinculacion, sCodNomina, dtFechaPagoNomina, dtFechaCalculoActualCaja);
+                            intCesPrc.ConfirmarCesantia(NumVinculacion, sCodNomina, dCodPersona, dtFechaPagoNomina);
                         }
                     }
 
