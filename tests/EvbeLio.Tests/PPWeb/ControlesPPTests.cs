@@ -41,6 +41,12 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/DatosDigitalesUC.ascx", "EvbeLio.PP.Web.DatosDigitalesUC:")]
         [InlineData("~/PP/DatoDigitalEmpleadoUC.ascx", "EvbeLio.PP.Web.DatoDigitalEmpleadoUC:")]
         [InlineData("~/PP/CambiarCodigoUC.ascx", "EvbeLio.PP.Web.CambiarCodigoUC:")]
+        [InlineData("~/PP/ContratoUC.ascx", "EvbeLio.PP.Web.ContratoUC:")]
+        // personal data: the grids the code refreshes through updVinculacion sit in its template, filled when the panel starts
+        [InlineData("~/PP/DatosPersonalesUC.ascx", "EvbeLio.PP.Web.DatosPersonalesUC:litMensajes gvNovedades gvUbicaciones")]
+        // uniforms to deliver: filter and entry
+        [InlineData("~/PP/EntregarDotacionFltUC.ascx", "EvbeLio.PP.Web.EntregarDotacionFltUC:")]
+        [InlineData("~/PP/EntregarDotacionUC.ascx", "EvbeLio.PP.Web.EntregarDotacionUC:")]
         // staff-plant purge: new process, schedule filter and entry
         [InlineData("~/PP/DepuracionPlantaCrearProcesoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaCrearProcesoUC:")]
         [InlineData("~/PP/DepuracionPlantaGestionarCronogramaFlUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaGestionarCronogramaFlUC:ucOpcionesFiltro")]
