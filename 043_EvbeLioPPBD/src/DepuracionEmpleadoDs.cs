@@ -16,6 +16,11 @@ namespace EvbeLio.PP.BD
             Tables.Add(new DEPURACIONEMPLEADO_TPPDataTable());
         }
 
+        public DEPURACIONEMPLEADO_TPPDataTable DEPURACIONEMPLEADO_TPP
+        {
+            get { return (DEPURACIONEMPLEADO_TPPDataTable)this.Tables["DEPURACIONEMPLEADO_TPP"]; }
+        }
+
         public delegate void DEPURACIONEMPLEADO_TPPRowChangeEventHandler(object sender, DEPURACIONEMPLEADO_TPPRowChangeEvent e);
 
         public partial class DEPURACIONEMPLEADO_TPPDataTable
@@ -111,12 +116,208 @@ namespace EvbeLio.PP.BD
             public event DEPURACIONEMPLEADO_TPPRowChangeEventHandler DEPURACIONEMPLEADO_TPPRowChanged;
 
             public event DEPURACIONEMPLEADO_TPPRowChangeEventHandler DEPURACIONEMPLEADO_TPPRowChanging;
+
+            // fila por posicion y columnas que lee DepuracionPlantaInconsistenciasPorEmpleadoUC (055)
+            public DEPURACIONEMPLEADO_TPPRow this[int index]
+            {
+                get { return (DEPURACIONEMPLEADO_TPPRow)this.Rows[index]; }
+            }
+
+            public DataColumn INCONSISTENCIAREGISTROColumn
+            {
+                get { return this.columnINCONSISTENCIAREGISTRO; }
+            }
+
+            public DataColumn CODAREAEDUCATIVATECNICA_MColumn
+            {
+                get { return this.columnCODAREAEDUCATIVATECNICA_M; }
+            }
+
+            public DataColumn CODAREAEDUCATIVATECNICA_OColumn
+            {
+                get { return this.columnCODAREAEDUCATIVATECNICA_O; }
+            }
+
+            public DataColumn CODAREAEDUCATIVA_MColumn
+            {
+                get { return this.columnCODAREAEDUCATIVA_M; }
+            }
+
+            public DataColumn CODAREAEDUCATIVA_OColumn
+            {
+                get { return this.columnCODAREAEDUCATIVA_O; }
+            }
+
+            public DataColumn CODESTADOCIVIL_MColumn
+            {
+                get { return this.columnCODESTADOCIVIL_M; }
+            }
+
+            public DataColumn CODESTADOCIVIL_OColumn
+            {
+                get { return this.columnCODESTADOCIVIL_O; }
+            }
+
+            public DataColumn CODNIVELCONTRATACION_MColumn
+            {
+                get { return this.columnCODNIVELCONTRATACION_M; }
+            }
+
+            public DataColumn CODNIVELCONTRATACION_OColumn
+            {
+                get { return this.columnCODNIVELCONTRATACION_O; }
+            }
+
+            public DataColumn CODNIVELDICTA_MColumn
+            {
+                get { return this.columnCODNIVELDICTA_M; }
+            }
+
+            public DataColumn CODNIVELDICTA_OColumn
+            {
+                get { return this.columnCODNIVELDICTA_O; }
+            }
+
+            public DataColumn CODNIVELEDUCACION_MColumn
+            {
+                get { return this.columnCODNIVELEDUCACION_M; }
+            }
+
+            public DataColumn CODNIVELEDUCACION_OColumn
+            {
+                get { return this.columnCODNIVELEDUCACION_O; }
+            }
+
+            public DataColumn CODSITUACIONLABORAL_MColumn
+            {
+                get { return this.columnCODSITUACIONLABORAL_M; }
+            }
+
+            public DataColumn CODSITUACIONLABORAL_OColumn
+            {
+                get { return this.columnCODSITUACIONLABORAL_O; }
+            }
+
+            public DataColumn GRADO_MColumn
+            {
+                get { return this.columnGRADO_M; }
+            }
+
+            public DataColumn GRADO_OColumn
+            {
+                get { return this.columnGRADO_O; }
+            }
         }
 
         public class DEPURACIONEMPLEADO_TPPRow : DataRow
         {
+            private DEPURACIONEMPLEADO_TPPDataTable tabla;
+
             internal DEPURACIONEMPLEADO_TPPRow(DataRowBuilder builder) : base(builder)
             {
+                this.tabla = (DEPURACIONEMPLEADO_TPPDataTable)this.Table;
+            }
+
+            public decimal INCONSISTENCIAREGISTRO
+            {
+                get { return (decimal)this[this.tabla.INCONSISTENCIAREGISTROColumn]; }
+                set { this[this.tabla.INCONSISTENCIAREGISTROColumn] = value; }
+            }
+
+            public decimal CODAREAEDUCATIVATECNICA_M
+            {
+                get { return (decimal)this[this.tabla.CODAREAEDUCATIVATECNICA_MColumn]; }
+                set { this[this.tabla.CODAREAEDUCATIVATECNICA_MColumn] = value; }
+            }
+
+            public decimal CODAREAEDUCATIVATECNICA_O
+            {
+                get { return (decimal)this[this.tabla.CODAREAEDUCATIVATECNICA_OColumn]; }
+                set { this[this.tabla.CODAREAEDUCATIVATECNICA_OColumn] = value; }
+            }
+
+            public decimal CODAREAEDUCATIVA_M
+            {
+                get { return (decimal)this[this.tabla.CODAREAEDUCATIVA_MColumn]; }
+                set { this[this.tabla.CODAREAEDUCATIVA_MColumn] = value; }
+            }
+
+            public decimal CODAREAEDUCATIVA_O
+            {
+                get { return (decimal)this[this.tabla.CODAREAEDUCATIVA_OColumn]; }
+                set { this[this.tabla.CODAREAEDUCATIVA_OColumn] = value; }
+            }
+
+            public decimal CODESTADOCIVIL_M
+            {
+                get { return (decimal)this[this.tabla.CODESTADOCIVIL_MColumn]; }
+                set { this[this.tabla.CODESTADOCIVIL_MColumn] = value; }
+            }
+
+            public decimal CODESTADOCIVIL_O
+            {
+                get { return (decimal)this[this.tabla.CODESTADOCIVIL_OColumn]; }
+                set { this[this.tabla.CODESTADOCIVIL_OColumn] = value; }
+            }
+
+            public decimal CODNIVELCONTRATACION_M
+            {
+                get { return (decimal)this[this.tabla.CODNIVELCONTRATACION_MColumn]; }
+                set { this[this.tabla.CODNIVELCONTRATACION_MColumn] = value; }
+            }
+
+            public decimal CODNIVELCONTRATACION_O
+            {
+                get { return (decimal)this[this.tabla.CODNIVELCONTRATACION_OColumn]; }
+                set { this[this.tabla.CODNIVELCONTRATACION_OColumn] = value; }
+            }
+
+            public decimal CODNIVELDICTA_M
+            {
+                get { return (decimal)this[this.tabla.CODNIVELDICTA_MColumn]; }
+                set { this[this.tabla.CODNIVELDICTA_MColumn] = value; }
+            }
+
+            public decimal CODNIVELDICTA_O
+            {
+                get { return (decimal)this[this.tabla.CODNIVELDICTA_OColumn]; }
+                set { this[this.tabla.CODNIVELDICTA_OColumn] = value; }
+            }
+
+            public decimal CODNIVELEDUCACION_M
+            {
+                get { return (decimal)this[this.tabla.CODNIVELEDUCACION_MColumn]; }
+                set { this[this.tabla.CODNIVELEDUCACION_MColumn] = value; }
+            }
+
+            public decimal CODNIVELEDUCACION_O
+            {
+                get { return (decimal)this[this.tabla.CODNIVELEDUCACION_OColumn]; }
+                set { this[this.tabla.CODNIVELEDUCACION_OColumn] = value; }
+            }
+
+            public decimal CODSITUACIONLABORAL_M
+            {
+                get { return (decimal)this[this.tabla.CODSITUACIONLABORAL_MColumn]; }
+                set { this[this.tabla.CODSITUACIONLABORAL_MColumn] = value; }
+            }
+
+            public decimal CODSITUACIONLABORAL_O
+            {
+                get { return (decimal)this[this.tabla.CODSITUACIONLABORAL_OColumn]; }
+                set { this[this.tabla.CODSITUACIONLABORAL_OColumn] = value; }
+            }
+
+            public string GRADO_M
+            {
+                get { return (string)this[this.tabla.GRADO_MColumn]; }
+                set { this[this.tabla.GRADO_MColumn] = value; }
+            }
+
+            public string GRADO_O
+            {
+                get { return (string)this[this.tabla.GRADO_OColumn]; }
+                set { this[this.tabla.GRADO_OColumn] = value; }
             }
         }
 

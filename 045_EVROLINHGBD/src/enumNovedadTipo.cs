@@ -20,6 +20,8 @@ namespace EVROLIN.HG.BD
         PlantaPensionados= 14,
         ActivacionSuspensionPensionados=15,
         N = 16,
-        Otra = 17
+        Otra = 17,
+        // 055 (PP, VinculacionDetFltUC): the pay-system cut-off schedule; code not shown by any file
+        HumanoPagos = 18
     }
 }

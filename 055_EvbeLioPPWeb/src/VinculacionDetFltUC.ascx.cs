@@ -13,6 +13,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using EOModelo = EvbeLio.EO.Modelo;
+using TurnoLsSel = EvbeLio.PP.BD.TurnoLsSel;
 
 namespace EvbeLio.PP.Web
 {

@@ -1,5 +1,4 @@
 using EvbeLio.EO.Proceso;
-using EvbeLio.GE.BD;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;

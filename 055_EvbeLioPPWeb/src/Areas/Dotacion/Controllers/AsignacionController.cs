@@ -4,13 +4,11 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 
-using EvbeLio.EO.Web.Util;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;
-using EVROLIN.HG.Web.Models;
 
 namespace EvbeLio.PP.Web.Areas.Dotacion.Controllers
 {
