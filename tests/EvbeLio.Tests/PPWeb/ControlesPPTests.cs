@@ -50,9 +50,11 @@ namespace EvbeLio.Tests.PPWeb
         // staff-plant purge: new process, schedule filter and entry
         [InlineData("~/PP/DepuracionPlantaCrearProcesoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaCrearProcesoUC:")]
         [InlineData("~/PP/DepuracionPlantaGestionarCronogramaFlUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaGestionarCronogramaFlUC:ucOpcionesFiltro")]
+        [InlineData("~/PP/DepuracionPlantaInconsistenciasPorEmpleadoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaInconsistenciasPorEmpleadoUC:")]
         [InlineData("~/PP/DepuracionPlantaGestionarCronogramaUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaGestionarCronogramaUC:")]
         // (the filter screens below take their filter grid/options by FindControl when they start, not at load)
         // uniforms filter; post reservation; mass-transfer requests and their form
+        [InlineData("~/PP/VinculacionDetFltUC.ascx", "EvbeLio.PP.Web.VinculacionDetFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/DotacionFltUC.ascx", "EvbeLio.PP.Web.DotacionFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/ReservarOcurrenciaFltUC.ascx", "EvbeLio.PP.Web.ReservarOcurrenciaFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/ReservarOcurrenciaUC.ascx", "EvbeLio.PP.Web.ReservarOcurrenciaUC:")]
