@@ -514,6 +514,86 @@ namespace EvbeLio.PP.BD
                 get { return (DateTime)this[this.tabla.FECHAFINDEPTRIBUTARIOColumn]; }
                 set { this[this.tabla.FECHAFINDEPTRIBUTARIOColumn] = value; }
             }
+
+            public bool IsApellido2Null()
+            {
+                return this.IsNull(this.tabla.Apellido2Column);
+            }
+
+            public bool IsBeneficiosPrepagadaNull()
+            {
+                return this.IsNull(this.tabla.BENEFICIOSPREPAGADAColumn);
+            }
+
+            public bool IsCodConceptoUPCNull()
+            {
+                return this.IsNull(this.tabla.CodConceptoUPCColumn);
+            }
+
+            public bool IsCodGradoDiscapacidadNull()
+            {
+                return this.IsNull(this.tabla.CodgradodiscapacidadColumn);
+            }
+
+            public bool IsCodTipoDIscapacidadNull()
+            {
+                return this.IsNull(this.tabla.CodtipodiscapacidadColumn);
+            }
+
+            public bool IsCodmedicinaPrepagadaNull()
+            {
+                return this.IsNull(this.tabla.CODMEDICINAPREPAGADAColumn);
+            }
+
+            public bool IsCondicionEspecialNull()
+            {
+                return this.IsNull(this.tabla.CondicionespecialColumn);
+            }
+
+            public bool IsDepTributarioNull()
+            {
+                return this.IsNull(this.tabla.DEPTRIBUTARIOColumn);
+            }
+
+            public bool IsDireccionNull()
+            {
+                return this.IsNull(this.tabla.DireccionColumn);
+            }
+
+            public bool IsEMailNull()
+            {
+                return this.IsNull(this.tabla.EMailColumn);
+            }
+
+            public bool IsFechaFinBeneficiosPrepagadaNull()
+            {
+                return this.IsNull(this.tabla.FECHAFINBENEFICIOSPREPAGADAColumn);
+            }
+
+            public bool IsFechaFinDepTributarioNull()
+            {
+                return this.IsNull(this.tabla.FECHAFINDEPTRIBUTARIOColumn);
+            }
+
+            public bool IsFechaIniBeneficiosPrepagadaNull()
+            {
+                return this.IsNull(this.tabla.FECHAINIBENEFICIOSPREPAGADAColumn);
+            }
+
+            public bool IsFechaIniDepTributarioNull()
+            {
+                return this.IsNull(this.tabla.FECHAINIDEPTRIBUTARIOColumn);
+            }
+
+            public bool IsNombre2Null()
+            {
+                return this.IsNull(this.tabla.Nombre2Column);
+            }
+
+            public bool IsTelefonoNull()
+            {
+                return this.IsNull(this.tabla.TelefonoColumn);
+            }
         }
     }
 }

@@ -206,6 +206,16 @@ namespace EvbeLio.PP.BD
                 get { return (decimal)this[this.tabla.CodBancoSucursalColumn]; }
                 set { this[this.tabla.CodBancoSucursalColumn] = value; }
             }
+
+            public bool IsCodBancoSucursalNull()
+            {
+                return this.IsNull(this.tabla.CodBancoSucursalColumn);
+            }
+
+            public bool IsFechaFinNull()
+            {
+                return this.IsNull(this.tabla.FechaFinColumn);
+            }
         }
     }
 }
