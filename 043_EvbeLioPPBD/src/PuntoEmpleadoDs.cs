@@ -16,6 +16,10 @@ namespace EvbeLio.PP.BD
             this.DataSetName = "PuntoEmpleadoDs";
             this.tablaPuntoEmpleado_TPP = new PuntoEmpleado_TPPDataTable();
             this.Tables.Add(this.tablaPuntoEmpleado_TPP);
+            this.Tables.Add(new EmpleadoTipoPuntoDataTable());
+            this.Tables.Add(new PuntosPendientesSalarioDataTable());
+            this.Tables.Add(new DatosEmpleadoVinculacionDataTable());
+            this.Tables.Add(new DatosEmpleadoDataTable());
         }
 
         public PuntoEmpleado_TPPDataTable PuntoEmpleado_TPP
@@ -263,24 +267,19 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.CodActoAdministrativoColumn] = value; }
             }
 
-            public bool IsCodActoAdministrativoNull()
+            public bool IsCodEmpleadoNull()
             {
-                return this.IsNull(this.tabla.CodActoAdministrativoColumn);
+                return this.IsNull(this.tabla.CodEmpleadoColumn);
             }
 
-            public bool IsCodConceptoNull()
+            public bool IsCodSubCategoriaPuntoNull()
             {
-                return this.IsNull(this.tabla.CodConceptoColumn);
+                return this.IsNull(this.tabla.CodSubCategoriaPuntoColumn);
             }
 
-            public bool IsDescripcionNull()
+            public bool IsFechaAsignacionNull()
             {
-                return this.IsNull(this.tabla.DescripcionColumn);
-            }
-
-            public bool IsFechaActoAdministrativoNull()
-            {
-                return this.IsNull(this.tabla.FechaActoAdministrativoColumn);
+                return this.IsNull(this.tabla.FechaAsignacionColumn);
             }
 
             public bool IsFechaAplicacionNull()
@@ -288,14 +287,39 @@ namespace EvbeLio.PP.BD
                 return this.IsNull(this.tabla.FechaAplicacionColumn);
             }
 
+            public bool IsPuntosNull()
+            {
+                return this.IsNull(this.tabla.PuntosColumn);
+            }
+
+            public bool IsDescripcionNull()
+            {
+                return this.IsNull(this.tabla.DescripcionColumn);
+            }
+
+            public bool IsPendienteNull()
+            {
+                return this.IsNull(this.tabla.PendienteColumn);
+            }
+
+            public bool IsFechaActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.FechaActoAdministrativoColumn);
+            }
+
             public bool IsNumActoAdministrativoNull()
             {
                 return this.IsNull(this.tabla.NumActoAdministrativoColumn);
             }
 
-            public bool IsPuntosNull()
+            public bool IsCodConceptoNull()
             {
-                return this.IsNull(this.tabla.PuntosColumn);
+                return this.IsNull(this.tabla.CodConceptoColumn);
+            }
+
+            public bool IsTipoPuntoNull()
+            {
+                return this.IsNull(this.tabla.TipoPuntoColumn);
             }
 
             public bool IsPuntosTotalesNull()
@@ -303,9 +327,333 @@ namespace EvbeLio.PP.BD
                 return this.IsNull(this.tabla.PuntosTotalesColumn);
             }
 
-            public bool IsTipoPuntoNull()
+            public bool IsCodActoAdministrativoNull()
             {
-                return this.IsNull(this.tabla.TipoPuntoColumn);
+                return this.IsNull(this.tabla.CodActoAdministrativoColumn);
+            }
+        }
+
+        [Serializable]
+        public partial class EmpleadoTipoPuntoDataTable : TypedTableBase<EmpleadoTipoPuntoRow>
+        {
+            private DataColumn columnaCodEmpleado;
+            private DataColumn columnaTipoPunto;
+
+            public EmpleadoTipoPuntoDataTable()
+            {
+                this.TableName = "EmpleadoTipoPunto";
+                this.columnaCodEmpleado = new DataColumn("CodEmpleado", typeof(decimal));
+                this.Columns.Add(this.columnaCodEmpleado);
+                this.columnaTipoPunto = new DataColumn("TipoPunto", typeof(string));
+                this.Columns.Add(this.columnaTipoPunto);
+            }
+
+            protected EmpleadoTipoPuntoDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+            {
+            }
+
+            public DataColumn CodEmpleadoColumn
+            {
+                get { return this.columnaCodEmpleado; }
+            }
+
+            public DataColumn TipoPuntoColumn
+            {
+                get { return this.columnaTipoPunto; }
+            }
+
+            protected override DataTable CreateInstance()
+            {
+                return new EmpleadoTipoPuntoDataTable();
+            }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return new EmpleadoTipoPuntoRow(builder);
+            }
+
+            protected override Type GetRowType()
+            {
+                return typeof(EmpleadoTipoPuntoRow);
+            }
+        }
+
+        public partial class EmpleadoTipoPuntoRow : DataRow
+        {
+            private EmpleadoTipoPuntoDataTable tabla;
+
+            internal EmpleadoTipoPuntoRow(DataRowBuilder rb) : base(rb)
+            {
+                this.tabla = (EmpleadoTipoPuntoDataTable)this.Table;
+            }
+
+            public decimal CodEmpleado
+            {
+                get { return (decimal)this[this.tabla.CodEmpleadoColumn]; }
+                set { this[this.tabla.CodEmpleadoColumn] = value; }
+            }
+
+            public string TipoPunto
+            {
+                get { return (string)this[this.tabla.TipoPuntoColumn]; }
+                set { this[this.tabla.TipoPuntoColumn] = value; }
+            }
+        }
+
+        [Serializable]
+        public partial class PuntosPendientesSalarioDataTable : TypedTableBase<PuntosPendientesSalarioRow>
+        {
+            private DataColumn columnaFechaAplicacion;
+            private DataColumn columnaSumPuntos;
+
+            public PuntosPendientesSalarioDataTable()
+            {
+                this.TableName = "PuntosPendientesSalario";
+                this.columnaFechaAplicacion = new DataColumn("FechaAplicacion", typeof(DateTime));
+                this.Columns.Add(this.columnaFechaAplicacion);
+                this.columnaSumPuntos = new DataColumn("SumPuntos", typeof(decimal));
+                this.Columns.Add(this.columnaSumPuntos);
+            }
+
+            protected PuntosPendientesSalarioDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+            {
+            }
+
+            public DataColumn FechaAplicacionColumn
+            {
+                get { return this.columnaFechaAplicacion; }
+            }
+
+            public DataColumn SumPuntosColumn
+            {
+                get { return this.columnaSumPuntos; }
+            }
+
+            protected override DataTable CreateInstance()
+            {
+                return new PuntosPendientesSalarioDataTable();
+            }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return new PuntosPendientesSalarioRow(builder);
+            }
+
+            protected override Type GetRowType()
+            {
+                return typeof(PuntosPendientesSalarioRow);
+            }
+        }
+
+        public partial class PuntosPendientesSalarioRow : DataRow
+        {
+            private PuntosPendientesSalarioDataTable tabla;
+
+            internal PuntosPendientesSalarioRow(DataRowBuilder rb) : base(rb)
+            {
+                this.tabla = (PuntosPendientesSalarioDataTable)this.Table;
+            }
+
+            public DateTime FechaAplicacion
+            {
+                get { return (DateTime)this[this.tabla.FechaAplicacionColumn]; }
+                set { this[this.tabla.FechaAplicacionColumn] = value; }
+            }
+
+            public decimal SumPuntos
+            {
+                get { return (decimal)this[this.tabla.SumPuntosColumn]; }
+                set { this[this.tabla.SumPuntosColumn] = value; }
+            }
+        }
+
+        [Serializable]
+        public partial class DatosEmpleadoVinculacionDataTable : TypedTableBase<DatosEmpleadoVinculacionRow>
+        {
+            private DataColumn columnaNumVinculacion;
+            private DataColumn columnaVinculacionDet;
+            private DataColumn columnaFechaIni;
+            private DataColumn columnaBasico;
+
+            public DatosEmpleadoVinculacionDataTable()
+            {
+                this.TableName = "DatosEmpleadoVinculacion";
+                this.columnaNumVinculacion = new DataColumn("NumVinculacion", typeof(decimal));
+                this.Columns.Add(this.columnaNumVinculacion);
+                this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(decimal));
+                this.Columns.Add(this.columnaVinculacionDet);
+                this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
+                this.Columns.Add(this.columnaFechaIni);
+                this.columnaBasico = new DataColumn("Basico", typeof(decimal));
+                this.Columns.Add(this.columnaBasico);
+            }
+
+            protected DatosEmpleadoVinculacionDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+            {
+            }
+
+            public DataColumn NumVinculacionColumn
+            {
+                get { return this.columnaNumVinculacion; }
+            }
+
+            public DataColumn VinculacionDetColumn
+            {
+                get { return this.columnaVinculacionDet; }
+            }
+
+            public DataColumn FechaIniColumn
+            {
+                get { return this.columnaFechaIni; }
+            }
+
+            public DataColumn BasicoColumn
+            {
+                get { return this.columnaBasico; }
+            }
+
+            protected override DataTable CreateInstance()
+            {
+                return new DatosEmpleadoVinculacionDataTable();
+            }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return new DatosEmpleadoVinculacionRow(builder);
+            }
+
+            protected override Type GetRowType()
+            {
+                return typeof(DatosEmpleadoVinculacionRow);
+            }
+        }
+
+        public partial class DatosEmpleadoVinculacionRow : DataRow
+        {
+            private DatosEmpleadoVinculacionDataTable tabla;
+
+            internal DatosEmpleadoVinculacionRow(DataRowBuilder rb) : base(rb)
+            {
+                this.tabla = (DatosEmpleadoVinculacionDataTable)this.Table;
+            }
+
+            public decimal NumVinculacion
+            {
+                get { return (decimal)this[this.tabla.NumVinculacionColumn]; }
+                set { this[this.tabla.NumVinculacionColumn] = value; }
+            }
+
+            public decimal VinculacionDet
+            {
+                get { return (decimal)this[this.tabla.VinculacionDetColumn]; }
+                set { this[this.tabla.VinculacionDetColumn] = value; }
+            }
+
+            public DateTime FechaIni
+            {
+                get { return (DateTime)this[this.tabla.FechaIniColumn]; }
+                set { this[this.tabla.FechaIniColumn] = value; }
+            }
+
+            public decimal Basico
+            {
+                get { return (decimal)this[this.tabla.BasicoColumn]; }
+                set { this[this.tabla.BasicoColumn] = value; }
+            }
+        }
+
+        [Serializable]
+        public partial class DatosEmpleadoDataTable : TypedTableBase<DatosEmpleadoRow>
+        {
+            private DataColumn columnaCodEmpleado;
+            private DataColumn columnaNumVinculacion;
+            private DataColumn columnaVinculacionDet;
+            private DataColumn columnaFechaIni;
+
+            public DatosEmpleadoDataTable()
+            {
+                this.TableName = "DatosEmpleado";
+                this.columnaCodEmpleado = new DataColumn("CodEmpleado", typeof(decimal));
+                this.Columns.Add(this.columnaCodEmpleado);
+                this.columnaNumVinculacion = new DataColumn("NumVinculacion", typeof(decimal));
+                this.Columns.Add(this.columnaNumVinculacion);
+                this.columnaVinculacionDet = new DataColumn("VinculacionDet", typeof(decimal));
+                this.Columns.Add(this.columnaVinculacionDet);
+                this.columnaFechaIni = new DataColumn("FechaIni", typeof(DateTime));
+                this.Columns.Add(this.columnaFechaIni);
+            }
+
+            protected DatosEmpleadoDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+            {
+            }
+
+            public DataColumn CodEmpleadoColumn
+            {
+                get { return this.columnaCodEmpleado; }
+            }
+
+            public DataColumn NumVinculacionColumn
+            {
+                get { return this.columnaNumVinculacion; }
+            }
+
+            public DataColumn VinculacionDetColumn
+            {
+                get { return this.columnaVinculacionDet; }
+            }
+
+            public DataColumn FechaIniColumn
+            {
+                get { return this.columnaFechaIni; }
+            }
+
+            protected override DataTable CreateInstance()
+            {
+                return new DatosEmpleadoDataTable();
+            }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return new DatosEmpleadoRow(builder);
+            }
+
+            protected override Type GetRowType()
+            {
+                return typeof(DatosEmpleadoRow);
+            }
+        }
+
+        public partial class DatosEmpleadoRow : DataRow
+        {
+            private DatosEmpleadoDataTable tabla;
+
+            internal DatosEmpleadoRow(DataRowBuilder rb) : base(rb)
+            {
+                this.tabla = (DatosEmpleadoDataTable)this.Table;
+            }
+
+            public decimal CodEmpleado
+            {
+                get { return (decimal)this[this.tabla.CodEmpleadoColumn]; }
+                set { this[this.tabla.CodEmpleadoColumn] = value; }
+            }
+
+            public decimal NumVinculacion
+            {
+                get { return (decimal)this[this.tabla.NumVinculacionColumn]; }
+                set { this[this.tabla.NumVinculacionColumn] = value; }
+            }
+
+            public decimal VinculacionDet
+            {
+                get { return (decimal)this[this.tabla.VinculacionDetColumn]; }
+                set { this[this.tabla.VinculacionDetColumn] = value; }
+            }
+
+            public DateTime FechaIni
+            {
+                get { return (DateTime)this[this.tabla.FechaIniColumn]; }
+                set { this[this.tabla.FechaIniColumn] = value; }
             }
         }
     }

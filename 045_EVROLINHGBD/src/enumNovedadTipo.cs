@@ -21,7 +21,7 @@ namespace EVROLIN.HG.BD
         ActivacionSuspensionPensionados=15,
         N = 16,
         Otra = 17,
-        // 055 (PP, VinculacionDetFltUC): the pay-system cut-off schedule; code not shown by any file
-        HumanoPagos = 18
+        // 055 (PP, VinculacionDetFltUC): the pay-system cut-off schedule; code not shown by any file (017 gives 18 and 19 to Depuracion and PENSIONADOS)
+        HumanoPagos = 20
     }
 }
