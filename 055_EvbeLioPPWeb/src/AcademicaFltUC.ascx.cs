@@ -6,6 +6,9 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
 using EvbeLio.GE.BD;
+using NivelEducacionLsSelGE = EvbeLio.PP.BD.NivelEducacionLsSel;
+using ModalidadAcademicaLsSel = EvbeLio.PP.BD.ModalidadAcademicaLsSel;
+using AreaConocimientoLsSel = EvbeLio.BS.BD.AreaConocimientoLsSel;
 
 namespace EvbeLio.PP.Web
 {

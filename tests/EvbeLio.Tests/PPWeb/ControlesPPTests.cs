@@ -32,6 +32,8 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/PerfilFltUC.ascx", "EvbeLio.PP.Web.PerfilFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/TrasladoMasivoFltUC.ascx", "EvbeLio.PP.Web.TrasladoMasivoFltUC:_filtroEstandarUC")]
         // entry screens of the employee file and digital documents (Flt→UC, Modo=I|U), personal data filter
+        // studies filter, linked as GE/AcademicaUC (its pair loads from ~/GE/)
+        [InlineData("~/GE/AcademicaFltUC.ascx", "EvbeLio.PP.Web.AcademicaFltUC:")]
         [InlineData("~/PP/HistoriaLaboralUC.ascx", "EvbeLio.PP.Web.HistoriaLaboralUC:")]
         [InlineData("~/PP/IdiomaEmpleadoUC.ascx", "EvbeLio.PP.Web.IdiomaEmpleadoUC:")]
         [InlineData("~/PP/ObsEmpleadoUC.ascx", "EvbeLio.PP.Web.ObsEmpleadoUC:")]

@@ -1,0 +1,43 @@
+using System;
+using System.Data;
+using EVROLIN.HG.BD;
+
+namespace EvbeLio.GE.BD
+{
+    /// <summary>
+    /// Consultas comunes de las pantallas GE: el nombre de un empleado por su codigo.
+    /// </summary>
+    public class UtilGEBD : BaseBD
+    {
+        private IDbConnection cnBD;
+
+        // Constructor
+        public UtilGEBD(Motor MotorBD)
+            : base(MotorBD)
+        {
+            cnBD = Motor.CrearConnection();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                cnBD.Dispose();
+            cnBD = null;
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Nombre del empleado en Empleado_VIPP, o "" si el codigo no existe.
+        /// </summary>
+        public string ValidaEmpleado(decimal CodEmpleado)
+        {
+            string strValidar;
+            using (IDbCommand dcS = Motor.CrearCommand(cnBD))
+            {
+                dcS.CommandText = "Select Empleado from Empleado_VIPP where CodEmpleado=" + Motor.CrearParam(dcS, "CodEmpleado", CodEmpleado);
+                strValidar = Motor.LeerEscalar(dcS, "").ToString();
+            }
+            return strValidar;
+        }
+    }
+}
