@@ -32,6 +32,8 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/PerfilFltUC.ascx", "EvbeLio.PP.Web.PerfilFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/TrasladoMasivoFltUC.ascx", "EvbeLio.PP.Web.TrasladoMasivoFltUC:_filtroEstandarUC")]
         // entry screens of the employee file and digital documents (Flt→UC, Modo=I|U), personal data filter
+        // studies filter, linked as GE/AcademicaUC (its pair loads from ~/GE/)
+        [InlineData("~/GE/AcademicaFltUC.ascx", "EvbeLio.PP.Web.AcademicaFltUC:")]
         [InlineData("~/PP/HistoriaLaboralUC.ascx", "EvbeLio.PP.Web.HistoriaLaboralUC:")]
         [InlineData("~/PP/IdiomaEmpleadoUC.ascx", "EvbeLio.PP.Web.IdiomaEmpleadoUC:")]
         [InlineData("~/PP/ObsEmpleadoUC.ascx", "EvbeLio.PP.Web.ObsEmpleadoUC:")]
@@ -41,12 +43,20 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/DatosDigitalesUC.ascx", "EvbeLio.PP.Web.DatosDigitalesUC:")]
         [InlineData("~/PP/DatoDigitalEmpleadoUC.ascx", "EvbeLio.PP.Web.DatoDigitalEmpleadoUC:")]
         [InlineData("~/PP/CambiarCodigoUC.ascx", "EvbeLio.PP.Web.CambiarCodigoUC:")]
+        [InlineData("~/PP/ContratoUC.ascx", "EvbeLio.PP.Web.ContratoUC:")]
+        // personal data: the grids the code refreshes through updVinculacion sit in its template, filled when the panel starts
+        [InlineData("~/PP/DatosPersonalesUC.ascx", "EvbeLio.PP.Web.DatosPersonalesUC:litMensajes gvNovedades gvUbicaciones")]
+        // uniforms to deliver: filter and entry
+        [InlineData("~/PP/EntregarDotacionFltUC.ascx", "EvbeLio.PP.Web.EntregarDotacionFltUC:")]
+        [InlineData("~/PP/EntregarDotacionUC.ascx", "EvbeLio.PP.Web.EntregarDotacionUC:")]
         // staff-plant purge: new process, schedule filter and entry
         [InlineData("~/PP/DepuracionPlantaCrearProcesoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaCrearProcesoUC:")]
         [InlineData("~/PP/DepuracionPlantaGestionarCronogramaFlUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaGestionarCronogramaFlUC:ucOpcionesFiltro")]
+        [InlineData("~/PP/DepuracionPlantaInconsistenciasPorEmpleadoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaInconsistenciasPorEmpleadoUC:")]
         [InlineData("~/PP/DepuracionPlantaGestionarCronogramaUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaGestionarCronogramaUC:")]
         // (the filter screens below take their filter grid/options by FindControl when they start, not at load)
         // uniforms filter; post reservation; mass-transfer requests and their form
+        [InlineData("~/PP/VinculacionDetFltUC.ascx", "EvbeLio.PP.Web.VinculacionDetFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/DotacionFltUC.ascx", "EvbeLio.PP.Web.DotacionFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/ReservarOcurrenciaFltUC.ascx", "EvbeLio.PP.Web.ReservarOcurrenciaFltUC:_filtroEstandarUC")]
         [InlineData("~/PP/ReservarOcurrenciaUC.ascx", "EvbeLio.PP.Web.ReservarOcurrenciaUC:")]
