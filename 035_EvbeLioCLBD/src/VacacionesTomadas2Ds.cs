@@ -64,6 +64,10 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaFechaIni);
                 this.columnaFechaFin = new DataColumn("FechaFin", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFin);
+                // the three that VacacionesTomadas2BD.CargarVacacionesDerecho fills by name (DIASTIEMPO/DIASDINERO start as "")
+                this.Columns.Add(new DataColumn("NumVinculacion", typeof(decimal)));
+                this.Columns.Add(new DataColumn("DiasTiempo", typeof(string)));
+                this.Columns.Add(new DataColumn("DiasDinero", typeof(string)));
             }
 
             protected VacacionesDerechoDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)

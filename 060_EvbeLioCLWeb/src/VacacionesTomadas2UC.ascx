@@ -2,11 +2,21 @@
 <asp:TextBox ID="txtCodEmpleado" runat="server" />
 <asp:Button ID="btnCodEmpleado" runat="server" />
 <asp:DropDownList ID="ddlVinculacion" runat="server" />
-<asp:DataGrid ID="dgVacaciones" runat="server" AutoGenerateColumns="true">
+<asp:DataGrid ID="dgVacaciones" runat="server" AutoGenerateColumns="false">
   <Columns>
     <asp:TemplateColumn><ItemTemplate><asp:CheckBox ID="chkTomar" runat="server" /></ItemTemplate></asp:TemplateColumn>
+    <asp:BoundColumn DataField="Periodo" />
+    <asp:BoundColumn DataField="Dias" />
+    <asp:BoundColumn DataField="TipoDisfrute" />
     <asp:TemplateColumn><ItemTemplate><asp:TextBox ID="txtTiempo" runat="server" /></ItemTemplate></asp:TemplateColumn>
     <asp:TemplateColumn><ItemTemplate><asp:TextBox ID="txtDinero" runat="server" /></ItemTemplate></asp:TemplateColumn>
+    <asp:BoundColumn DataField="FechaIni" DataFormatString="{0:d}" />
+    <asp:BoundColumn DataField="FechaFin" DataFormatString="{0:d}" />
+    <asp:BoundColumn DataField="FechaIni" DataFormatString="{0:d}" />
+    <asp:BoundColumn DataField="FechaFin" DataFormatString="{0:d}" />
+    <asp:BoundColumn DataField="DiasTipo" />
+    <asp:BoundColumn DataField="DiasTiempo" />
+    <asp:BoundColumn DataField="DiasDinero" />
   </Columns>
 </asp:DataGrid>
 <asp:TextBox ID="txtFechaIni" runat="server" />
@@ -23,12 +33,29 @@
 <asp:Label ID="lblTituloGrid" runat="server" />
 <asp:Label ID="lblMensajeGrid" runat="server" />
 <asp:TextBox ID="txtEmpleado" runat="server" />
-<asp:DataGrid ID="dgVacacionesDisfrutadas" runat="server" />
+<asp:DataGrid ID="dgVacacionesDisfrutadas" runat="server" AllowPaging="true" />
 <asp:Panel ID="pnlDisfrutadas" runat="server" />
 <asp:Panel ID="pnlNovPeriodicas" runat="server" />
-<asp:DataGrid ID="dgNovPeriodicas" runat="server" />
+<asp:DataGrid ID="dgNovPeriodicas" runat="server">
+  <Columns>
+    <asp:ButtonColumn CommandName="Edit" Text="Editar" />
+  </Columns>
+</asp:DataGrid>
 <asp:Panel ID="pnlNovOcasional" runat="server" />
-<asp:DataGrid ID="dgNovOcasional" runat="server" />
+<asp:DataGrid ID="dgNovOcasional" runat="server" AutoGenerateColumns="false">
+  <Columns>
+    <asp:ButtonColumn CommandName="Edit" Text="Editar" />
+    <asp:BoundColumn DataField="NumVinculacion" />
+    <asp:BoundColumn DataField="Vinculacion" />
+    <asp:BoundColumn DataField="CodConcepto" />
+    <asp:BoundColumn DataField="Concepto" />
+    <asp:BoundColumn DataField="ClaseConcepto" />
+    <asp:BoundColumn DataField="FechaLiquidacion" DataFormatString="{0:d}" />
+    <asp:BoundColumn DataField="FechaOcurrencia" DataFormatString="{0:d}" />
+    <asp:BoundColumn DataField="Valor" />
+    <asp:BoundColumn DataField="SecuenciaNovOcasional" />
+  </Columns>
+</asp:DataGrid>
 <asp:CheckBox ID="chkDesligar" runat="server" />
 <asp:CheckBox ID="chkEsReliq" runat="server" />
 <asp:HiddenField ID="hdNumvinculacion" runat="server" />
