@@ -208,7 +208,7 @@ namespace EvbeLio.CL.Web
 
                 lqs.Seleccionar(false);
 
-                Session["Mensaje"] = new Mensaje("Liquidacion", accion : "E");
+                Session["Mensaje"] = new Mensaje("Liquidacion", Accion : "E");
                 MostrarMensajes(((Mensaje)Session["Mensaje"]).InfoMensaje, EVROLIN.HG.Comun.ExcepcionTipo.INFORMACION);
             }
             catch (ApplicationException ex) { UtilHG.EventoCatch(ex); lblMensaje.Text = ex.Message; }
