@@ -55,7 +55,7 @@ namespace EvbeLio.PP.Proceso
             {
                 // The request is set to EnCurso before the file is downloaded, so the request
                 // shows as started while the download runs.
-                oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.EnCurso, "Iniciando...");
+                oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.Proceso, "Iniciando...");
             }
 
             // The file is saved under an "Archivos" folder in the application base directory. The
@@ -135,7 +135,7 @@ namespace EvbeLio.PP.Proceso
                         {
                             // The request status is updated for each line so progress can be
                             // followed while the file loads.
-                            poPeticionBD.CambiarEstado(peticion, enumPeticionEstado.EnCurso, "Procesando Linea:" + _numLineas.ToString());
+                            poPeticionBD.CambiarEstado(peticion, enumPeticionEstado.Proceso, "Procesando Linea:" + _numLineas.ToString());
                         }
 
                         //procesar la linea
@@ -188,7 +188,7 @@ namespace EvbeLio.PP.Proceso
             {
                 if (mStream.Length != 0)
                 {
-                   oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.EnCurso, "Insertando Archivo");
+                   oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.Proceso, "Insertando Archivo");
 
                     using (HerramientasReportes oHerramientasReportes = new HerramientasReportes(motor))
                     {

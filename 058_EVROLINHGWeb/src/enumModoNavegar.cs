@@ -101,6 +101,11 @@ namespace EVROLIN.HG.Web
         Standalone,
         Visualizar,
         abrir,
+        // and 055's (PP)
+        Lista,
+        Contenedor,
+        Pop,
+        NuevoRegistro,
         // and more of 060's (CL)
         ActFiltro,
         Inicio,
