@@ -118,7 +118,7 @@ namespace EvbeLio.CL.Web
                     NumLiquidacion = oProceso.Inicializar(TipoDisfrute, Fecha, Porcentaje, CodActoAdm, ActoAdmFecha, ActoAdmNumero);
                     // Ejecutar runs on a separate thread, and the request goes on to redirect
                     // without waiting for it.
-                    Thread Prueba = new System.Threading.Thread(oProceso.Ejecutar);
+                    Thread Prueba = new System.Threading.Thread(new System.Threading.ThreadStart(oProceso.Ejecutar));
                     Prueba.Start();
                 }
                 else

@@ -78,7 +78,7 @@ namespace EvbeLio.CL.Web
                     // thread, so the request returns without waiting, and this mode stays on the
                     // page without redirecting.
                     long lResultado = compensatorioPrc.Inicializar(sPeriodo);
-                    Thread t1 = new Thread(compensatorioPrc.Ejecutar);
+                    Thread t1 = new Thread(new ThreadStart(compensatorioPrc.Ejecutar));
                     t1.Start();
                 }
                 else

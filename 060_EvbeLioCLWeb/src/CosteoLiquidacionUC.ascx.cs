@@ -179,7 +179,7 @@ namespace EvbeLio.CL.Web
                 {
                     EvaluadorProPrc Proceso = new EvaluadorProPrc(Motor, null, null);
                     iEjecucion = Proceso.IniciarCosteoProceso(ddlCodCosteoProceso.SelectedValue, ddlOpcion.SelectedValue, sDetalle);
-                    System.Threading.Thread Subproceso = new System.Threading.Thread(Proceso.LiquidarCosteo);
+                    System.Threading.Thread Subproceso = new System.Threading.Thread(new System.Threading.ThreadStart(Proceso.LiquidarCosteo));
                     Subproceso.Start();
                 }
                 else

@@ -617,7 +617,7 @@ namespace EvbeLio.CL.Web
             {
                 // A positive return is the position of the syntax error. Zero or less counts as
                 // valid and sets sPosFijo.
-                nErrorPosition = funcEval.InfixToPostfix(sFuente, out sPosFijo);
+                nErrorPosition = funcEval.InfixToPostfix(sFuente, ref sPosFijo);
 
                 if (nErrorPosition > 0)
                 {

@@ -188,7 +188,7 @@ namespace EvbeLio.CL.Web
                         // Liquidar runs on its own thread after the request returns. Exceptions
                         // thrown there surface on that thread, not in the catch blocks of this
                         // method.
-                        Thread hilo = new Thread(liq.Liquidar);
+                        Thread hilo = new Thread(new ThreadStart(liq.Liquidar));
                         hilo.Start();
                     }
                     else
@@ -346,7 +346,7 @@ namespace EvbeLio.CL.Web
                 // versus exclude.
                 if (iCodProceso == 24)
                 {
-                    using (EvaluadorProPrc bdEvaluadorMultiPeriodo = new EvaluadorProPrc(Motor))
+                    using (EvaluadorProPrc bdEvaluadorMultiPeriodo = new EvaluadorProPrc(Motor, null, null))
                     {
                         lblMensaje.Text =
                             bdEvaluadorMultiPeriodo.ProgramarMultiPeriodo(ddlProcesoLiquidacion.SelectedValue,
@@ -377,7 +377,7 @@ namespace EvbeLio.CL.Web
                 iCodProceso = int.Parse(dCodProceso.ToString());
                 if (iCodProceso == 24)
                 {
-                    using (EvaluadorProPrc bdEvaluadorMultiPeriodo = new EvaluadorProPrc(Motor))
+                    using (EvaluadorProPrc bdEvaluadorMultiPeriodo = new EvaluadorProPrc(Motor, null, null))
                     {
                         lblMensaje.Text =
                             bdEvaluadorMultiPeriodo.ProgramarMultiPeriodo(ddlProcesoLiquidacion.SelectedValue,

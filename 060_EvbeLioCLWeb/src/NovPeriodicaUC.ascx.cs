@@ -630,7 +630,7 @@ namespace EvbeLio.CL.Web
 
                         //validación de cronogramas de novedades por fecha
                         DateTime fechaIni = DateTime.MinValue;
-                        vNpPrc.ValidarCronograma(cEstado, decimal.Parse(ddlVinculacion.SelectedValue), Fecha.ParseFecha(txtFechaIni.Text), ref fechaIni);
+                        vNpPrc.ValidarCronograma(cEstado, decimal.Parse(ddlVinculacion.SelectedValue), Fecha.ParseFecha(txtFechaIni.Text), out fechaIni);
                         if (fechaIni != DateTime.Parse(txtFechaIni.Text))
                         {
                             string cScript;
