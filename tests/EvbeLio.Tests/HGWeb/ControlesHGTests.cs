@@ -175,6 +175,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/IncrementoFltUC.ascx", "EvbeLio.CL.Web.IncrementoFltUC:_filtroEstandarUC")]
         [InlineData("~/CL/RetiroVinculacionSimulacionFltUC.ascx", "EvbeLio.CL.Web.RetiroVinculacionSimulacionFltUC:ucRetiroVinculacionSimulacionSeleccionUC ucOpcionesFiltro")]
         [InlineData("~/CL/VacacionesColectivasDetFltUC.ascx", "EvbeLio.CL.Web.VacacionesColectivasDetFltUC:ucVacacionesColectivasSeleccion ucOpcionesFiltro")]
+        [InlineData("~/CL/NovedadesSimulacionFltUC.ascx", "EvbeLio.CL.Web.NovedadesSimulacionFltUC:ucRetiroVinculacionSimulacionSeleccionUC ucOpcionesFiltro")]
+        // its selection control is found by FindControl in the delete click
+        [InlineData("~/CL/BorrarLiquidacionUC.ascx", "EvbeLio.CL.Web.BorrarLiquidacionUC:ucBorrarSeleccion")]
         // 060: concepts, functions, frequencies, increments, garnishments, costing, vacations (taken, postponed, collective),
         // retirement simulation, compensatory time per employee
         [InlineData("~/CL/CompensatorioEmpleadoFltUC.ascx", "EvbeLio.CL.Web.CompensatorioEmpleadoFltUC")]
@@ -202,6 +205,26 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/VariableEsquemaUC.ascx", "EvbeLio.CL.Web.VariableEsquemaUC")]
         [InlineData("~/CL/VariableFltUC.ascx", "EvbeLio.CL.Web.VariableFltUC")]
         [InlineData("~/CL/EmbargoFltUC.ascx", "EvbeLio.CL.Web.EmbargoFltUC")]
+        // 060: novelties (one-off, recurring, sick leave, import, delete, simulate, reactivate, move), validation rules, payroll deletion,
+        // garnishment increments, compensatory time taken, formulas, costing
+        [InlineData("~/CL/AplicarEmbargoFltUC.ascx", "EvbeLio.CL.Web.AplicarEmbargoFltUC")]
+        [InlineData("~/CL/CompensatorioDisfruteFltUC.ascx", "EvbeLio.CL.Web.CompensatorioDisfruteFltUC")]
+        [InlineData("~/CL/CompensatorioDisfruteMasivoUC.ascx", "EvbeLio.CL.Web.CompensatorioDisfruteMasivoUC")]
+        [InlineData("~/CL/CompensatorioDisfruteUC.ascx", "EvbeLio.CL.Web.CompensatorioDisfruteUC")]
+        [InlineData("~/CL/CosteoLiquidacionUC.ascx", "EvbeLio.CL.Web.CosteoLiquidacionUC")]
+        [InlineData("~/CL/FormulaUC.ascx", "EvbeLio.CL.Web.FormulaUC")]
+        [InlineData("~/CL/ImportarNovedadesUC.ascx", "EvbeLio.CL.Web.ImportarNovedadesUC")]
+        [InlineData("~/CL/NovIncapacidadFltUC.ascx", "EvbeLio.CL.Web.NovIncapacidadFltUC")]
+        [InlineData("~/CL/NovIncapacidadUC.ascx", "EvbeLio.CL.Web.NovIncapacidadUC")]
+        [InlineData("~/CL/NovOcasionalFltUC.ascx", "EvbeLio.CL.Web.NovOcasionalFltUC")]
+        [InlineData("~/CL/NovOcasionalUC.ascx", "EvbeLio.CL.Web.NovOcasionalUC")]
+        [InlineData("~/CL/NovPeriodicaFltUC.ascx", "EvbeLio.CL.Web.NovPeriodicaFltUC")]
+        [InlineData("~/CL/NovPeriodicaUC.ascx", "EvbeLio.CL.Web.NovPeriodicaUC")]
+        [InlineData("~/CL/NovedadesEliminarUC.ascx", "EvbeLio.CL.Web.NovedadesEliminarUC")]
+        [InlineData("~/CL/ReactivacionNovFltUC.ascx", "EvbeLio.CL.Web.ReactivacionNovFltUC")]
+        [InlineData("~/CL/ReglaValidacionFltUC.ascx", "EvbeLio.CL.Web.ReglaValidacionFltUC")]
+        [InlineData("~/CL/ReglaValidacionUC.ascx", "EvbeLio.CL.Web.ReglaValidacionUC")]
+        [InlineData("~/CL/TrasladoNovUC.ascx", "EvbeLio.CL.Web.TrasladoNovUC")]
         // 054 (PE, benefits): IdControl=PE/<class>; factors, novelties and service-time history, filters and entry screens
         [InlineData("~/PE/FactorFltUC.ascx", "EvbeLio.PE.Web.FactorFltUC")]
         [InlineData("~/PE/FactorUC.ascx", "EvbeLio.PE.Web.FactorUC")]

@@ -1,0 +1,15 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.CL.Web.NovPeriodicaFltUC" %>
+<%@ Register TagPrefix="hg" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
+<asp:TextBox ID="txtCodConcepto" runat="server" />
+<asp:Button ID="btnCodConcepto" runat="server" />
+<asp:TextBox ID="txtConcepto" runat="server" />
+<asp:TextBox ID="txtFechaIni" runat="server" />
+<asp:TextBox ID="txtFechaFin" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" />
+<asp:LinkButton ID="lkbNuevo" runat="server" />
+<asp:Label ID="lblMensajes" runat="server" />
+<asp:DropDownList ID="ddlVinculacion" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:Button ID="btnCodEmpleado" runat="server" />
+<asp:DropDownList ID="ddlEstado" runat="server" />
+<hg:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
