@@ -7,6 +7,7 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Datos;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Proceso;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
