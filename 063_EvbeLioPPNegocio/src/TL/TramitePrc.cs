@@ -22,7 +22,8 @@ namespace EvbeLio.TL.Proceso
         /// </summary>
         public Tramite_MTL Seleccionar(decimal codTramite)
         {
-            using (IDbCommand dc = Motor.CrearCommand())
+            using (IDbConnection cnBD = Motor.CrearConnection())
+            using (IDbCommand dc = Motor.CrearCommand(cnBD))
             {
                 dc.CommandText = "Select CodEmpleado, Datos from Tramite_TTL where CodTramite=" + Motor.CrearParam(dc, "CodTramite", codTramite);
                 DataTable dt = Motor.CargarDatos(dc);
