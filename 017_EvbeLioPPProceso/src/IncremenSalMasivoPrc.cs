@@ -56,7 +56,7 @@ namespace EvbeLio.PP.Proceso
 
             using (PeticionBD oPeticionBD = new PeticionBD(motor))
             {
-                oPeticionBD.CambiarEstado(peticion, EVROLIN.HG.BD.enumPeticionEstado.EnCurso, "Iniciando...");
+                oPeticionBD.CambiarEstado(peticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
             }
 
             // The file is saved under "Archivos" in the application base directory, in the same

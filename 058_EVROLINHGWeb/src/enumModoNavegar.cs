@@ -100,6 +100,21 @@ namespace EVROLIN.HG.Web
         SoloMenuOpcion,
         Standalone,
         Visualizar,
-        abrir
+        abrir,
+        // and 055's (PP)
+        Lista,
+        Contenedor,
+        Pop,
+        NuevoRegistro,
+        // and more of 060's (CL)
+        ActFiltro,
+        Inicio,
+        MaestroAModo,
+        Ingreso,
+        Buscar_Nuevo,
+        ComenzarANavegarModoActualizar,
+        ComenzarANavegarModoPrimero,
+        AbrirControl,
+        Eliminar
     }
 }
