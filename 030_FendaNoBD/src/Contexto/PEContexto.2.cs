@@ -22,6 +22,18 @@ namespace FendaNo.BD.Contexto
         /// </summary>
         public DbSet<FalloAsig_MPE> FalloAsig_MPE { get; set; }
 
+        /// <summary>
+        /// The affiliate of the other system (LQS) that NovedadBD and AfiliadoBD keep in step, and its view read by
+        /// document (NovedadBD.TraerfiliadoXDocumento, TraerCotizanteProtXDocumento).
+        /// </summary>
+        public DbSet<Afiliado_MP> Afiliado_MP { get; set; }
+
+        public DbSet<FendaNo.Modelo.FM.Afiliado_M> Afiliado_M { get; set; }
+
+        public DbSet<AfiliadoPlanta_MP> AfiliadoPlanta_MP { get; set; }
+
+        public DbSet<DetalleDiscapacidad_MP> DetalleDiscapacidad_MP { get; set; }
+
         public DbSet<FalloAsigDet_MPE> FalloAsigDet_MPE { get; set; }
 
         public DbSet<CriterioDocFallo_MPE> CriterioDocFallo_MPE { get; set; }

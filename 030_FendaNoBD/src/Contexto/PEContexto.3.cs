@@ -1068,6 +1068,12 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<ObservacionEmbargoSXM_MPE>().ToTable("OBSERVACIONEMBARGOSXM_TPE")
                .HasKey(m => new { m.CODPRESTACIONECONOMICA, m.CODOBSERVACION });
 
+            // LQS affiliate, its employer and disability details (NovedadBD); table names guessed from the class names
+            modelBuilder.Entity<Afiliado_MP>().ToTable("AFILIADO_TP").HasKey(m => new { m.CODAFILIADO });
+            modelBuilder.Entity<FendaNo.Modelo.FM.Afiliado_M>().ToView("AFILIADO_VP").HasKey(m => new { m.CODAFILIADO });
+            modelBuilder.Entity<AfiliadoPlanta_MP>().ToTable("AFILIADOPLANTA_TP").HasKey(m => new { m.COD_EMPRESA, m.NUM_NIT_EMPRESA });
+            modelBuilder.Entity<DetalleDiscapacidad_MP>().ToTable("DETALLEDISCAPACIDAD_TP").HasKey(m => new { m.CODDETALLEDISCAPACIDAD });
+
             // This runs after every mapping above, so any setting the base class makes for one of
             // these same types replaces the one made here.
             base.OnModelCreating(modelBuilder);

@@ -7,6 +7,91 @@ namespace FendaNo.Modelo.FM
     /// </summary>
     public class Novedad_MFM
     {
+        public decimal? CODAFILIADO_BENEFICIARIO { get; set; }
+        public System.DateTime? FECHARETIRO { get; set; }
+        public decimal? ESTADO { get; set; }
+        public System.DateTime? FECHAINGRESO { get; set; }
+        public decimal? CODMOTRETIROESTADO { get; set; }
+        public string DESMOTRETIROESTADO { get; set; }
+        public string CODEMPLEADOSUSTANCIADOR { get; set; }
+        public string TIPODOC { get; set; }
+        public string NUMEROID { get; set; }
+        public string PRIMERNOMBRE { get; set; }
+        public string SEGUNDONOMBRE { get; set; }
+        public string PRIMERAPELLIDO { get; set; }
+        public string SEGUNDOAPELLIDO { get; set; }
+        public char? SEXO { get; set; }
+        public decimal? CODPLANTAPJ { get; set; }
+        public decimal? CODENTIDADPLANTA { get; set; }
+        public string TIPO_COTIZANTE { get; set; }
+        public string CLASEAPORTANTE { get; set; }
+        public decimal? COD_PAIS { get; set; }
+        public decimal? COD_DEPA { get; set; }
+        public decimal? COD_CIUDAD { get; set; }
+        public decimal? COD_ZONA { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(DetalleNovedad_MFM.CODNOVEDAD))]
+        public ICollection<DetalleNovedad_MFM> DETALLENOVEDAD_MFM { get; set; }
+        public decimal? COD_BARRIO { get; set; }
+        public string CADENAUBICACIONES { get; set; }
+        public string ZONA { get; set; }
+        public string BARRIO { get; set; }
+        public string TELEFONO1 { get; set; }
+        public string TELEFONO2 { get; set; }
+        public decimal? CODETNIA { get; set; }
+        public decimal? CODSUBTIPONOVEDAD { get; set; }
+        public string DESTIPONOVEDAD { get; set; }
+        public string DESESTADONOVEDAD { get; set; }
+        public System.DateTime? FECHANOVEDAD { get; set; }
+        public string USUARIO { get; set; }
+        public string WEBSERVICE { get; set; }
+        public decimal? WSCONFIRMACION { get; set; }
+        public decimal? CODREGIONAL { get; set; }
+        public string EXPEDIENTE { get; set; }
+        public string OBSERVACIONES { get; set; }
+        public decimal? VIGENCIA { get; set; }
+        public string OBSERVACION_FECHA_OBLIGATORIA { get; set; }
+        public string RESPUESTAPROCESO { get; set; }
+        public string ORIGENMARCAOAFILIACION { get; set; }
+        public string VEROPROVENIENTE { get; set; }
+        public string VERROESPEJO { get; set; }
+        public string TIPOMODALIDAD { get; set; }
+        public decimal? CODINSTITUCION { get; set; }
+        public decimal? CODNIT { get; set; }
+        public decimal? CODOCUPACION { get; set; }
+        public decimal? CODPAISNACIMIENTO { get; set; }
+        public decimal? CODPAISUBICACION { get; set; }
+        public decimal? CODDEPARTAMENTOUBICACION { get; set; }
+        public decimal? CODMUNICIPIOUBICACION { get; set; }
+        public decimal? CODMUNICIPIONACIMIENTO { get; set; }
+        public decimal? CODPAISCORRESPONDENCIA { get; set; }
+        public decimal? CODDEPCORRESPONDENCIA { get; set; }
+        public decimal? CODMUNICIPIOCORRESPONDENCIA { get; set; }
+        public decimal? CODNIVELEDUCATIVO { get; set; }
+        public string ESVIVIENTE { get; set; }
+        public System.DateTime? FECHABASEARCHIVO { get; set; }
+        public decimal? CODLOGRO { get; set; }
+        public decimal? CODTIPOIRREGULARIDAD { get; set; }
+        public decimal? CODEPS { get; set; }
+        public decimal? CODACTIVIDADECONOMICA { get; set; }
+        public decimal? CONSECUTIVOCARGUE { get; set; }
+        public string ORIGEN { get; set; }
+        public string IDENTIFICACIONCOTIZANTE { get; set; }
+        public decimal? CODENTIDADPLANTAOLD { get; set; }
+        public decimal? CODTIPODOCREFERENCIA { get; set; }
+        public string NUMERODOCREFERENCIA { get; set; }
+        public decimal? CODPERFILCAJA { get; set; }
+        public string PERFILCAJA { get; set; }
+        public decimal? CODNIVELEDUCCAJA { get; set; }
+        public string NIVELEDUCCAJA { get; set; }
+        public decimal? CODTIPOCREDIVIVIENDA { get; set; }
+        public string TIPOCREDIVIVIENDA { get; set; }
+        public decimal? CODESTRATO { get; set; }
+        public string ROLVIVIENDA { get; set; }
+        public decimal? CODTIPOVIVIENDA { get; set; }
+        public string TIPOVIVIENDA { get; set; }
+        public decimal? MOSTRARNOTIFICACION { get; set; }
+        public decimal? CODNIVELDOCUMENTO { get; set; }
+
         public decimal CODNOVEDAD { get; set; }
         public decimal CODTIPONOVEDAD { get; set; }
         public string CAMBIODOCUMENTO { get; set; }
