@@ -387,6 +387,8 @@ namespace FendaNo.Modelo.PE
 
     public class PrestacionReconocidaXAuxilio
     {
+        public decimal CODPRESTACION { get; set; }
+
         public string TipoPrestacion { get; set; }
         public string NumRadicado { get; set; }
         public DateTime? FechaRadicado { get; set; }
