@@ -1,6 +1,7 @@
 using FendaNo.BD;
 using FendaNo.BD.Contexto;
 using FendaNo.BD.FM;
+using FendaNo.BD.PE;
 using FendaNo.Comun;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.FM;
@@ -26,17 +27,21 @@ namespace EvbeLio.Tests.FendaNoBD
             };
         }
 
-        // Both jobs build their context's model (the novelty with its detail rows; the LQS affiliate) and stop at the
-        // missing server.
+        // Each job builds its context's model (the novelty with its detail rows; the LQS affiliate; the benefit claim that
+        // Particular/Conexion reads) and stops at the missing server.
         [Theory]
         [InlineData("novedad")]
         [InlineData("estado")]
+        [InlineData("prestacion")]
         public async Task Sin_base_de_datos_llega_hasta_el_servidor(string trabajo)
         {
             Motor motor = MotorSinBD();
-            Func<Task> accion = trabajo == "novedad"
-                ? () => new NovedadBD(motor).SeleccionarAsync(1)
-                : () => new AfiliadoBD(motor).CambiasEstadoByAfiliado(new Afiliado_MFM { CODAFILIADO = 1 }, 1);
+            Func<Task> accion = trabajo switch
+            {
+                "novedad" => () => new NovedadBD(motor).SeleccionarAsync(1),
+                "estado" => () => new AfiliadoBD(motor).CambiasEstadoByAfiliado(new Afiliado_MFM { CODAFILIADO = 1 }, 1),
+                _ => () => new PrestacionEconomicaBD(motor).SeleccionarAsync(1)
+            };
             var error = await Assert.ThrowsAsync<Microsoft.Data.SqlClient.SqlException>(accion);
             Assert.Contains("SQL Server", error.Message);
         }
