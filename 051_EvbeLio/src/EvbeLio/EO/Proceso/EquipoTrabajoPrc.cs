@@ -4,7 +4,7 @@ using EVROLIN.HG.BD.Metadato;
 using EVROLIN.HG.BD.Metadato.Extendidos;
 using EVROLIN.HG.BD;
 using MEO = EvbeLio.EO.Modelo;
-using MPP = EvbeLio.PP.Modelo;
+using MPP = FendaNo.Modelo.Particular.FM;
 using BD = EvbeLio.EO.BD;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
