@@ -132,6 +132,23 @@ namespace EVROLIN.HG.Comun
             return Resultado;
         }
 
+        /// <summary>
+        /// Messages of every type, in insertion order, as ObtenerMensajesTexto(Tipo) writes them.
+        /// </summary>
+        public string ObtenerMensajesTexto()
+        {
+            string Resultado = string.Empty;
+
+            foreach (ExcepcionEntidad Mensaje in Mensajes)
+            {
+                if (!string.IsNullOrWhiteSpace(Mensaje.Codigo))
+                    Resultado += "Campo '" + Mensaje.Codigo + "': ";
+
+                Resultado += Mensaje.Mensaje + "  ";
+            }
+            return Resultado;
+        }
+
         public string ObtenerMensajesFormato(ExcepcionTipo Tipo, string sSeparador)
         {
             string Resultado = string.Empty;

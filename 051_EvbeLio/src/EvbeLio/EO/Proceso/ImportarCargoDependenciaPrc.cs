@@ -60,7 +60,7 @@ namespace EvbeLio.EO.Proceso
 
 			using(EVROLIN.HG.BD.PeticionBD oDatos = new EVROLIN.HG.BD.PeticionBD(Motor))
 			{
-				oDatos.CambiarEstado(this.Peticion,EVROLIN.HG.BD.enumPeticionEstado.Ejecutando,"Iniciando...");
+				oDatos.CambiarEstado(this.Peticion,EVROLIN.HG.BD.enumPeticionEstado.Proceso,"Iniciando...");
 			}
 
 						
@@ -148,7 +148,7 @@ namespace EvbeLio.EO.Proceso
 					
 					using(EVROLIN.HG.BD.PeticionBD oDatos = new EVROLIN.HG.BD.PeticionBD(Motor))
 					{
-						oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Ejecutando,"Procesando línea:"+iContador.ToString());
+						oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Proceso,"Procesando línea:"+iContador.ToString());
 					}
 					
 					
@@ -184,7 +184,7 @@ namespace EvbeLio.EO.Proceso
 			
 				if (oMemoryStream.Length != 0)
 				{
-					oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Ejecutando,"Insertando Archivo");
+					oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Proceso,"Insertando Archivo");
 
 					using(EVROLIN.HG.Proceso.HerramientasReportes oHerramientasReportes = new EVROLIN.HG.Proceso.HerramientasReportes(Motor) )
 					{
@@ -192,11 +192,11 @@ namespace EvbeLio.EO.Proceso
 						oHerramientasReportes.InsertarArchivo(Peticion, oMemoryStream, "TXT");		
 					}
 
-					oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Exitosa,"Archivo Procesado");
+					oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Terminado,"Archivo Procesado");
 				}
 				else
 				{
-					oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Exitosa,"Archivo Procesado(Sin Datos)");
+					oDatos.CambiarEstado(Peticion,EVROLIN.HG.BD.enumPeticionEstado.Terminado,"Archivo Procesado(Sin Datos)");
 				}
 			}
 			// Closing the writer also closes the MemoryStream, so this must stay after
@@ -261,7 +261,7 @@ namespace EvbeLio.EO.Proceso
 				}
 				else if(!ExisteDependencia(sCampo))
 				{
-					using(EvbeLio.EO.Proceso.EstructuraPrc oEstructuraPrc = new EvbeLio.EO.Proceso.EstructuraPrc(Motor))
+					using(EOProceso.EstructuraPrc oEstructuraPrc = new EOProceso.EstructuraPrc(Motor))
 					{
 						if(oEstructuraPrc.EstaActivo(sCampo))
 						{

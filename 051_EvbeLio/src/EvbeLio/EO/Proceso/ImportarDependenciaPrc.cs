@@ -95,7 +95,7 @@ namespace EvbeLio.EO.Proceso
 
             using (PeticionBD DB = new PeticionBD(Motor))
             {
-                DB.CambiarEstado(Peticion, enumPeticionEstado.Ejecutando, "Iniciando...");
+                DB.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Iniciando...");
             }
 
             using (ArchivoBD DBArchivo = new ArchivoBD(Motor))
@@ -223,7 +223,7 @@ namespace EvbeLio.EO.Proceso
 
                     using (PeticionBD DB = new PeticionBD(Motor))
                     {
-                        DB.CambiarEstado(Peticion, enumPeticionEstado.Ejecutando, "Procesando línea:" + lineaRegistro.ToString());
+                        DB.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Procesando línea:" + lineaRegistro.ToString());
                     }
 
                     // True means the row was written. Either way sRespuesta holds the text to log.
@@ -264,7 +264,7 @@ namespace EvbeLio.EO.Proceso
             {
                 if (memStream.Length > 0)
                 {
-                    DB.CambiarEstado(Peticion, enumPeticionEstado.Ejecutando, "Insertando Archivo");
+                    DB.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Insertando Archivo");
                     using (HerramientasReportes Herr = new HerramientasReportes(Motor))
                     {
                         // The log is attached to the request as a TXT file before the request is
@@ -272,11 +272,11 @@ namespace EvbeLio.EO.Proceso
                         Herr.InsertarArchivo(Peticion, memStream, "TXT");
                     }
 
-                    DB.CambiarEstado(Peticion, enumPeticionEstado.Fin, "Archivo Procesado");
+                    DB.CambiarEstado(Peticion, enumPeticionEstado.Terminado, "Archivo Procesado");
                 }
                 else
                 {
-                    DB.CambiarEstado(Peticion, enumPeticionEstado.Fin, "Archivo Procesado(Sin Datos)");
+                    DB.CambiarEstado(Peticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");
                 }
             }
 
@@ -398,7 +398,7 @@ namespace EvbeLio.EO.Proceso
                 sCampo = Campos[4].ToString();
                 // For 'U' any text is accepted here. dNivel changes only when the text parses,
                 // while oNivel always gets the raw text.
-                if ((sCampo == "" || !HG.Comun.Validar.EsNumero(sCampo)) && sInsertarOActualizar.Equals("I"))
+                if ((sCampo == "" || !EVROLIN.HG.Comun.Validar.EsNumero(sCampo)) && sInsertarOActualizar.Equals("I"))
                 {
                     sRespuesta = "Nivel NO válido";
                     return false;
@@ -451,7 +451,7 @@ namespace EvbeLio.EO.Proceso
 
                 #region DependenciaTipo
                 sCampo = Campos[7].ToString();
-                if ((sCampo == "" || !HG.Comun.Validar.EsNumero(sCampo)) && sInsertarOActualizar.Equals("I"))
+                if ((sCampo == "" || !EVROLIN.HG.Comun.Validar.EsNumero(sCampo)) && sInsertarOActualizar.Equals("I"))
                 {
                     sRespuesta = "Código Dependencia Tipo NO válido";
                     return false;
@@ -834,7 +834,7 @@ namespace EvbeLio.EO.Proceso
 
                     using (PeticionBD DB = new PeticionBD(Motor))
                     {
-                        DB.CambiarEstado(Peticion, enumPeticionEstado.Ejecutando, "Procesando línea:" + lineaRegistro.ToString());
+                        DB.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Procesando línea:" + lineaRegistro.ToString());
                     }
 
                     if (bProcesarLineaSPImportarInsertarDependencia(sLinea, sSeparador, sCaso, Convert.ToDecimal(lineaRegistro.ToString())))
@@ -870,17 +870,17 @@ namespace EvbeLio.EO.Proceso
             {
                 if (memStream.Length > 0)
                 {
-                    DB.CambiarEstado(Peticion, enumPeticionEstado.Ejecutando, "Insertando Archivo");
+                    DB.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Insertando Archivo");
                     using (HerramientasReportes Herr = new HerramientasReportes(Motor))
                     {
                         Herr.InsertarArchivo(Peticion, memStream, "TXT");
                     }
 
-                    DB.CambiarEstado(Peticion, enumPeticionEstado.Fin, "Archivo Procesado");
+                    DB.CambiarEstado(Peticion, enumPeticionEstado.Terminado, "Archivo Procesado");
                 }
                 else
                 {
-                    DB.CambiarEstado(Peticion, enumPeticionEstado.Fin, "Archivo Procesado(Sin Datos)");
+                    DB.CambiarEstado(Peticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");
                 }
             }
 
@@ -966,7 +966,7 @@ namespace EvbeLio.EO.Proceso
 
                 #region Nivel
                 sCampo = Campos[3].ToString();
-                if (sCampo == "" || !HG.Comun.Validar.EsNumero(sCampo))
+                if (sCampo == "" || !EVROLIN.HG.Comun.Validar.EsNumero(sCampo))
                 {
                     sRespuesta = "Nivel NO válido";
                     return false;
@@ -1020,7 +1020,7 @@ namespace EvbeLio.EO.Proceso
 
                 #region DependenciaTipo
                 sCampo = Campos[6].ToString();
-                if (sCampo == "" || !HG.Comun.Validar.EsNumero(sCampo))
+                if (sCampo == "" || !EVROLIN.HG.Comun.Validar.EsNumero(sCampo))
                 {
                     sRespuesta = "Código Dependencia Tipo NO válido";
                     return false;
@@ -1102,7 +1102,7 @@ namespace EvbeLio.EO.Proceso
                     {
                         // The exception is caught below and its message becomes the response for
                         // the line.
-                        if (!HG.Comun.Validar.EsNumero(sCampo) || !DB.ExisteActoAdministrativo(Convert.ToDecimal(sCampo)))
+                        if (!EVROLIN.HG.Comun.Validar.EsNumero(sCampo) || !DB.ExisteActoAdministrativo(Convert.ToDecimal(sCampo)))
                             throw new ApplicationException("El código de acto administrativo no es válido");
                     }
                     oCodActoAdministrativo = sCampo;
@@ -1319,11 +1319,11 @@ namespace EvbeLio.EO.Proceso
             Int32 iAño = 0;
             try
             {
-                if (HG.Comun.Validar.EsNumero(Dato.Substring(0, 2)))
+                if (EVROLIN.HG.Comun.Validar.EsNumero(Dato.Substring(0, 2)))
                     iDia = Int32.Parse(Dato.Substring(0, 2));
-                if (HG.Comun.Validar.EsNumero(Dato.Substring(3, 2)))
+                if (EVROLIN.HG.Comun.Validar.EsNumero(Dato.Substring(3, 2)))
                     iMes = Int32.Parse(Dato.Substring(3, 2));
-                if (HG.Comun.Validar.EsNumero(Dato.Substring(6, 4)))
+                if (EVROLIN.HG.Comun.Validar.EsNumero(Dato.Substring(6, 4)))
                     iAño = Int32.Parse(Dato.Substring(6, 4));
                 DateTime dt = new DateTime(iAño, iMes, iDia);
                 return dt;

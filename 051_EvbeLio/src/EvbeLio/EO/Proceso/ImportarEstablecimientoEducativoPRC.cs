@@ -39,7 +39,7 @@ namespace EvbeLio.EO.Proceso
             this.accion = accion;
 
             using (PeticionBD peticionBD = new PeticionBD(motor))
-                peticionBD.CambiarEstado(peticion, enumPeticionEstado.EnCola, "Iniciando...");
+                peticionBD.CambiarEstado(peticion, enumPeticionEstado.Inicial, "Iniciando...");
 
             string Directorio = AppDomain.CurrentDomain.BaseDirectory + System.IO.Path.DirectorySeparatorChar.ToString() + "Archivos" + System.IO.Path.DirectorySeparatorChar.ToString();
 
@@ -101,7 +101,7 @@ namespace EvbeLio.EO.Proceso
                         // The request status is updated once per processed line, which costs one
                         // database call each.
                         using (var peticionBD = new PeticionBD(motor))
-                            peticionBD.CambiarEstado(peticion, enumPeticionEstado.EnCola, "Procesando Línea:" + i.ToString());
+                            peticionBD.CambiarEstado(peticion, enumPeticionEstado.Inicial, "Procesando Línea:" + i.ToString());
 
                         if (ProcesarLinea(linea, Decimal.Parse(i.ToString())) == true)
                         {
@@ -139,15 +139,15 @@ namespace EvbeLio.EO.Proceso
             {
                 if (sArchivoProc.Length != 0)
                 {
-                    peticionBD.CambiarEstado(peticion, enumPeticionEstado.EnCola, "Insertando Archivo");
+                    peticionBD.CambiarEstado(peticion, enumPeticionEstado.Inicial, "Insertando Archivo");
                     using (var prcHerramientasReportes = new EVROLIN.HG.Proceso.HerramientasReportes(motor))
                     {
-                        prcHerramientasReportes.InsertarArchivo(peticion, sArchivoProc, Extension: "TXT");
+                        prcHerramientasReportes.InsertarArchivo(peticion, sArchivoProc, "TXT");
                     }
-                    peticionBD.CambiarEstado(peticion, enumPeticionEstado.Generado, "Archivo Procesado");
+                    peticionBD.CambiarEstado(peticion, enumPeticionEstado.Terminado, "Archivo Procesado");
                 }
                 else
-                    peticionBD.CambiarEstado(peticion, enumPeticionEstado.Generado, "Archivo Procesado(Sin Datos)");
+                    peticionBD.CambiarEstado(peticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");
             }
             // Closing the writer also closes the memory stream, so this must stay after
             // InsertarArchivo.
