@@ -36,6 +36,54 @@ namespace EvbeLio.EO.BD
 
 
         /// <summary>
+        /// Posts of the department with each of their occurrences (a post with no occurrence comes once, with
+        /// CODOCURRENCIA null), with the post and plant-type names; NivelHabilitado starts true.
+        /// </summary>
+        public List<Cargo_VEO> Cargos(string CodDependencia)
+        {
+            using (EvbeLio.EO.BD.Contexto.BDContextoTrasladoOcurrencia BDContexto = new EvbeLio.EO.BD.Contexto.BDContextoTrasladoOcurrencia(this.Motor))
+            {
+                return (from CD in BDContexto.CargoDependencia_MEO
+                        join CE in BDContexto.CargoEmpresa_MPP on CD.CODCARGOEMPRESA equals CE.CODCARGOEMPRESA
+                        join O in BDContexto.CargoDepOcurrencia_MEO on new { CD.CODDEPENDENCIA, CD.CODCARGOEMPRESA, CD.CONSECUTIVO } equals new { O.CODDEPENDENCIA, O.CODCARGOEMPRESA, O.CONSECUTIVO } into Ocurrencias
+                        from O in Ocurrencias.DefaultIfEmpty()
+                        join PV in BDContexto.PlantaViabilizadaTipo_MH on O.CODPLANTAVIABILIZADATIPO equals PV.CODPLANTAVIABILIZADATIPO into Plantas
+                        from PV in Plantas.DefaultIfEmpty()
+                        where CD.CODDEPENDENCIA == CodDependencia
+                        orderby CD.CODCARGOEMPRESA, CD.CONSECUTIVO, O.CODOCURRENCIA
+                        select new Cargo_VEO
+                        {
+                            CODDEPENDENCIA = CD.CODDEPENDENCIA,
+                            CODCARGOEMPRESA = CD.CODCARGOEMPRESA,
+                            CONSECUTIVO = CD.CONSECUTIVO,
+                            OCURRENCIACARGO = CD.OCURRENCIACARGO,
+                            CODDEDICACIONLABORAL = CD.CODDEDICACIONLABORAL,
+                            FECHAINI = CD.FECHAINI,
+                            FECHAFIN = CD.FECHAFIN,
+                            OBS = CD.OBS,
+                            CODACTOADMINISTRATIVO = CD.CODACTOADMINISTRATIVO,
+                            ACTOADMINISTRATIVOFECHA = CD.ACTOADMINISTRATIVOFECHA,
+                            ACTOADMINISTRATIVONUMERO = CD.ACTOADMINISTRATIVONUMERO,
+                            CODOCURRENCIA = (decimal?)O.CODOCURRENCIA,
+                            CODPLANTAVIABILIZADATIPO = O.CODPLANTAVIABILIZADATIPO,
+                            CODTURNO = O.CODTURNO,
+                            CODNIVELDICTA = O.CODNIVELDICTA,
+                            CODPROYECTO = O.CODPROYECTO,
+                            GRADO = O.GRADO,
+                            CODFUNCION = O.CODFUNCION,
+                            PERFIL = O.PERFIL,
+                            ESRESERVA = O.ESRESERVA,
+                            CODEMPLEADORESERVA = O.CODEMPLEADORESERVA,
+                            FECHARESERVA = O.FECHARESERVA,
+                            ESELIMINADA = O.ESELIMINADA,
+                            CARGOEMPRESA = CE.CARGOEMPRESA,
+                            PLANTAVIABILIZADATIPO = PV.PLANTAVIABILIZADATIPO,
+                            NivelHabilitado = true
+                        }).ToList();
+            }
+        }
+
+        /// <summary>
         /// Returns how many posts match all three keys; zero means the post does not exist in that
         /// department.
         /// </summary>

@@ -400,7 +400,7 @@ namespace EOProceso
                 if (dtFechaIniLiquidacion >= FechaFinPeriodoInactivo)
                     return;
 
-                EstadoCronograma estadoCronograma = BDUtilHG.CronogramaNovedad(enumNovedadTipo.Novedad, null, dCodFrecuencia);
+                EstadoCronograma estadoCronograma = BDUtilHG.CronogramaNovedad(enumNovedadTipo.N, null, dCodFrecuencia);
 
                 if (!estadoCronograma.ObtenerEstado())
                     throw new ApplicationException(estadoCronograma.ObtenerMensaje().ToString());
