@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using EVROLIN.HG.BD.Metadato;
-using EVROLIN.HG.BD.Metadato.Extendidos;
 using EVROLIN.HG.BD;
 using MEO = EvbeLio.EO.Modelo;
 using MPP = FendaNo.Modelo.Particular.FM;
