@@ -8,6 +8,7 @@ using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EvbeLio.EO.BD;
 using EvbeLio.EO.Proceso;
+using EOProceso;
 using EvbeLio.PP.BD;
 using EvbeLio.AH.BD;
 using EvbeLio.EO.Modelo;

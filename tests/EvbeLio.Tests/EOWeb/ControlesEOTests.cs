@@ -41,6 +41,12 @@ namespace EvbeLio.Tests.EOWeb
         [InlineData("~/EO/DependenciaUC.ascx", "EvbeLio.EO.Web.DependenciaUC")]
         // DUE registry sync (IdControl=EO/IntegracionDUEUC, the name DependenciaUC redirects to; class IntegracionDUEFltUC)
         [InlineData("~/EO/IntegracionDUEUC.ascx", "EvbeLio.EO.Web.IntegracionDUEFltUC")]
+        // the structure as a tree with its units and their posts (IdControl=EO/Estructura2UC, EO/EstructurasUC, from DependenciaUC and the structure screens)
+        [InlineData("~/EO/Estructura2UC.ascx", "EvbeLio.EO.Web.Estructura2UC")]
+        [InlineData("~/EO/EstructurasUC.ascx", "EvbeLio.EO.Web.EstructurasUC")]
+        // posts of the company (class CargoFltUC in EO_CargoFltUC.ascx.cs) and the three-step search of occurrences for their attributes
+        [InlineData("~/EO/CargoFltUC.ascx", "EvbeLio.EO.Web.CargoFltUC")]
+        [InlineData("~/EO/AtributoOcurrenciaFltUC.ascx", "EvbeLio.EO.Web.AtributoOcurrenciaFltUC")]
         public async Task El_marcado_de_cada_control_EO_compila_y_trae_los_controles_de_su_codigo(string uc, string clase, string faltan = "")
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
