@@ -1,0 +1,40 @@
+using Xunit;
+
+namespace EvbeLio.Tests.EOProceso
+{
+    public class EstructuraPrcTests
+    {
+        [Theory]
+        [InlineData("")]
+        [InlineData("   ")]
+        // the posts of a unit (AtributoOcurrenciaFltUC's second step) are asked for only with a unit code
+        public void El_filtro_de_cargos_de_una_dependencia_rechaza_un_codigo_vacio(string codigo)
+        {
+            var prc = new global::EOProceso.EstructuraPrc(null);
+            var error = Assert.Throws<ApplicationException>(() => prc.CargarFiltroCargo(codigo));
+            Assert.Equal("Debe ingresar un dato válido", error.Message);
+        }
+
+        [Fact]
+        // a tree level with no width gives no next unit code, before any query
+        public void Un_nivel_sin_ancho_no_da_codigo_de_dependencia()
+        {
+            var prc = new global::EOProceso.EstructuraPrc(null);
+            Assert.Equal("", prc.BuscarUltimaDependencia("01", 0));
+        }
+    }
+
+    public class ImportarDependenciaPrcTests
+    {
+        [Theory]
+        [InlineData("15/03/2021", 2021, 3, 15)]
+        [InlineData("15-03-2021 08:00", 2021, 3, 15)]
+        // a part that is not a number makes the date invalid: the import takes 1 January 1900 and notes the field
+        [InlineData("1x/03/2021", 1900, 1, 1)]
+        public void La_importacion_de_dependencias_lee_las_fechas_dia_mes_anio(string dato, int anio, int mes, int dia)
+        {
+            var prc = new global::EvbeLio.EO.Proceso.ImportarDependenciaPrc(null);
+            Assert.Equal(new DateTime(anio, mes, dia), prc.ConvertirFecha(dato, "FechaIni"));
+        }
+    }
+}
