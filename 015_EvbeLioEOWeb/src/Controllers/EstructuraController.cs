@@ -31,7 +31,7 @@ namespace EvbeLio.EO.Web.Controllers
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             base.OnActionExecuting(filterContext);
-            ConfigurarBotones(consultar: true, guardar: false, eliminar: false, editar: false, inicio: true);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnNuevo: true, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
         }
         #endregion
 
@@ -40,7 +40,7 @@ namespace EvbeLio.EO.Web.Controllers
         {
             GestionOcurrencia_MEO model = TempData["GesOc"] as GestionOcurrencia_MEO;
 
-            ConfigurarBotones(consultar: true, guardar: false, eliminar: true, editar: false, inicio: true);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnNuevo: true, bImplementaBtnEliminar: true, bImplementaBtnGuardar: false);
 
             ListaEstructura();
             ViewBag.ScriptConfirmacion = Scripts.ConfirmarEliminar();
@@ -94,7 +94,7 @@ namespace EvbeLio.EO.Web.Controllers
         }
         public ActionResult Editar(string codigo)
         {
-            ConfigurarBotones(consultar: true, guardar: false, eliminar: true, editar: true, inicio: true);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnNuevo: true, bImplementaBtnEliminar: true, bImplementaBtnGuardar: false);
 
             Estructura_MEO model = new Estructura_MEO();
             ViewBag.Title = "Editar Estructura";
@@ -138,7 +138,7 @@ namespace EvbeLio.EO.Web.Controllers
         #region "DEPENDENCIAS"
         public ActionResult Dependencia(string sCodEstructura, string sCodDependencia)
         {
-            ConfigurarBotones(consultar: true, guardar: true, eliminar: false, editar: false, inicio: true);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnNuevo: true, bImplementaBtnEliminar: false, bImplementaBtnGuardar: true);
 
             Estructura_MEO modelEs = new Estructura_MEO();
             CargarDataEstructura(modelEs, sCodEstructura);
@@ -237,7 +237,7 @@ namespace EvbeLio.EO.Web.Controllers
         }
         public ActionResult EditarDependencia(string sCodDependencia)
         {
-            ConfigurarBotones(consultar: true, guardar: false, eliminar: false, editar: false, inicio: true);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnNuevo: true, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
 
             EOModelo.Dependencia model = new EOModelo.Dependencia();
@@ -356,7 +356,7 @@ namespace EvbeLio.EO.Web.Controllers
         #region "CARGOS"
         public ActionResult Cargo(string sCodEstructura, string sCodDependencia)
         {
-            ConfigurarBotones(consultar: true, guardar: true, eliminar: false, editar: false, inicio: true);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnNuevo: true, bImplementaBtnEliminar: false, bImplementaBtnGuardar: true);
 
             EOModelo.Cargo model = new EOModelo.Cargo();
             EOModelo.Dependencia modelSup = new EOModelo.Dependencia();
@@ -418,7 +418,7 @@ namespace EvbeLio.EO.Web.Controllers
 
         public ActionResult EditarCargo(string sCodDependencia, string sCodCargo, string sConsecutivo)
         {
-            ConfigurarBotones(consultar: true, guardar: false, eliminar: false, editar: false, inicio: true);
+            ConfigurarBotones(bImplementaBtnFiltro: true, bImplementaBtnNuevo: true, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
             EOModelo.Cargo model = new EOModelo.Cargo();
             EOModelo.Dependencia modelSup = new EOModelo.Dependencia();
@@ -966,7 +966,7 @@ namespace EvbeLio.EO.Web.Controllers
             tipoEstructuraLsSel.CargarDatos();
             ViewBag.TipoList = DataSourceASelectList(tipoEstructuraLsSel.DataSource);
 
-            EvbeLio.EO.BD.EstructuraArbolLsSel estructuraArbolLsSel = new EvbeLio.EO.BD.EstructuraArbolLsSel(Motor, false);
+            EvbeLio.CL.BD.EstructuraArbolLsSel estructuraArbolLsSel = new EvbeLio.CL.BD.EstructuraArbolLsSel(Motor, false);
             estructuraArbolLsSel.CargarDatos();
             ViewBag.ArbolList = DataSourceASelectList(estructuraArbolLsSel.DataSource);
 
@@ -1037,8 +1037,8 @@ namespace EvbeLio.EO.Web.Controllers
                 model.FECHARes = cargoPrc.FechaReserva;
                 model.EsEliminada = cargoPrc.EsEliminada;
 
-                Humano.EO.Proceso.EnumEstadoOcurrencia estado;
-                using (var ocuHistoria = new Humano.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
+                EvbeLio.EO.Proceso.EnumEstadoOcurrencia estado;
+                using (var ocuHistoria = new EvbeLio.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
                 {
                     estado = ocuHistoria.ObtenerEstadoOcurrencia(codOcurrencia, DateTime.Now);
                 }
@@ -1079,7 +1079,7 @@ namespace EvbeLio.EO.Web.Controllers
             FuncioneslLsSel.CargarDatos();
             ViewBag.FuncionList = DataSourceASelectList(FuncioneslLsSel.DataSource, true);
 
-            EvbeLio.EO.Proceso.MotivoCambioOcurrenciaLsSel motivosOcurrencia = new EvbeLio.EO.Proceso.MotivoCambioOcurrenciaLsSel(Motor, modo.Equals("I") ? EvbeLio.EO.Proceso.EnumMotivoCambio.AgregarOcurrencia : modo.Equals("U") ? EvbeLio.EO.Proceso.EnumMotivoCambio.ModificarOcurrencia : EvbeLio.EO.Proceso.EnumMotivoCambio.EliminarOcurrencia, false, true);
+            EvbeLio.EO.Proceso.MotivoCambioOcurrenciaLsSel motivosOcurrencia = new EvbeLio.EO.Proceso.MotivoCambioOcurrenciaLsSel(Motor, modo.Equals("I") ? EvbeLio.EO.Proceso.EnumMotivoCambio.Ingreso : modo.Equals("U") ? EvbeLio.EO.Proceso.EnumMotivoCambio.Modificacion : EvbeLio.EO.Proceso.EnumMotivoCambio.Eliminacion, false, true);
             motivosOcurrencia.CargarDatos();
             ViewBag.MotivoList = DataSourceASelectList(motivosOcurrencia.DataSource, true);
 
