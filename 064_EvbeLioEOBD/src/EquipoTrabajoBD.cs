@@ -147,6 +147,250 @@ namespace EvbeLio.EO.BD
             
 
         }
+        #region Equipo de trabajo del empleado
+        /// <summary>
+        /// Une el vinculo con el registro de empleado que se muestra: el empleado (Empleado = CODEMPLEADO) o su jefe
+        /// (Empleado = CODEMPLEADOPADRE). Sin vinculo da null.
+        /// </summary>
+        private EquipoTrabajo_MEOE Envolver(EquipoTrabajo_MEO Vinculo, bool MostrarJefe)
+        {
+            if (Vinculo == null)
+                return null;
+            var Envuelto = new EquipoTrabajo_MEOE();
+            Envuelto.EquipoTrabajo = Vinculo;
+            Envuelto.Empleado = SeleccionarEmpleado(MostrarJefe ? Vinculo.CODEMPLEADOPADRE : Vinculo.CODEMPLEADO) ?? new Empleado_MPP();
+            return Envuelto;
+        }
+
+        /// <summary>
+        /// El vinculo abierto y activo del empleado con su jefe, y su reemplazo cuando lo tiene.
+        /// </summary>
+        public EquipoTrabajo_MEOE CargarEquipoTrabajoEmpleado(decimal CodEmpleado)
+        {
+            var Envuelto = Envolver(Seleccionar(CodEmpleado), false);
+            if (Envuelto != null)
+                Envuelto.EquipoReemplazo = SeleccionarEmpleadoReemplazo(CodEmpleado) ?? new EquipoTrabajo_MEO();
+            return Envuelto;
+        }
+
+        /// <summary>
+        /// El vinculo activo en que el empleado es reemplazante.
+        /// </summary>
+        public EquipoTrabajo_MEOE CargarEquipoReemplazoEmpleado(decimal CodEmpleado)
+        {
+            var Vinculo = SeleccionarEmpleadoReemplazo(CodEmpleado);
+            var Envuelto = Envolver(Vinculo, false);
+            if (Envuelto != null)
+                Envuelto.EquipoReemplazo = Vinculo;
+            return Envuelto;
+        }
+
+        /// <summary>
+        /// Las personas a cargo del jefe (vinculos abiertos con ese ESTADO), cada una con su registro de empleado.
+        /// </summary>
+        public List<EquipoTrabajo_MEOE> CargarEquipoTrabajoPadre(decimal CodEmpleadoJ, string Estado = "A")
+        {
+            return BDContexto.EquipoTrabajo_MEO.Where(eq => eq.CODEMPLEADOPADRE == CodEmpleadoJ && eq.ESTADO == Estado && eq.FECHAFIN == null)
+                .OrderBy(eq => eq.CODEMPLEADO).ToList()
+                .Select(eq => Envolver(eq, false)).ToList();
+        }
+
+        /// <summary>
+        /// El vinculo del empleado con ese jefe (el mas reciente, o el de CodEquipoTrabajo), con el registro del jefe.
+        /// </summary>
+        public EquipoTrabajo_MEOE SeleccionarJefe(decimal CodEmpleado, decimal CodEmpleadoJ, decimal? CodEquipoTrabajo = null)
+        {
+            var Dato = BDContexto.EquipoTrabajo_MEO.Where(eq => eq.CODEMPLEADO == CodEmpleado && eq.CODEMPLEADOPADRE == CodEmpleadoJ);
+            if (CodEquipoTrabajo != null)
+                Dato = Dato.Where(eq => eq.CODEQUIPOTRABAJO == CodEquipoTrabajo.Value);
+            return Envolver(Dato.OrderByDescending(eq => eq.CODEQUIPOTRABAJO).FirstOrDefault(), true);
+        }
+
+        /// <summary>
+        /// El jefe al que el empleado reemplaza (su vinculo activo de reemplazante), con el registro del jefe.
+        /// </summary>
+        public EquipoTrabajo_MEOE SeleccionarjefeReemplazo(decimal CodEmpleado)
+        {
+            return Envolver(SeleccionarEmpleadoReemplazo(CodEmpleado), true);
+        }
+
+        /// <summary>
+        /// Quien reemplaza al jefe CodEmpleado (vinculo activo de reemplazante a su cargo), con su registro de empleado.
+        /// </summary>
+        public EquipoTrabajo_MEOE SeleccionarReemplazo(decimal CodEmpleado)
+        {
+            return Envolver(BDContexto.EquipoTrabajo_MEO.Where(eq => eq.CODEMPLEADOPADRE == CodEmpleado && eq.ESTADO == "A" && eq.ESREEMPLAZANTE == "S").FirstOrDefault(), false);
+        }
+
+        /// <summary>
+        /// Los vinculos del empleado con ese ESTADO, del mas reciente al mas antiguo.
+        /// </summary>
+        public List<EquipoTrabajo_MEOE> BuscarLista(decimal CodEmpleado, string Estado)
+        {
+            return BDContexto.EquipoTrabajo_MEO.Where(eq => eq.CODEMPLEADO == CodEmpleado && eq.ESTADO == Estado)
+                .OrderByDescending(eq => eq.CODEQUIPOTRABAJO).ToList()
+                .Select(eq => Envolver(eq, false)).ToList();
+        }
+
+        public EquipoTrabajo_MEOE Buscar(decimal CodEmpleado, string Estado)
+        {
+            return Envolver(BDContexto.EquipoTrabajo_MEO.Where(eq => eq.CODEMPLEADO == CodEmpleado && eq.ESTADO == Estado).OrderByDescending(eq => eq.CODEQUIPOTRABAJO).FirstOrDefault(), false);
+        }
+
+        public EquipoTrabajo_MEOE Buscar(decimal CodEmpleado, decimal CodEmpleadoJ, string Estado)
+        {
+            return Envolver(EstadoEmpleado(CodEmpleado, CodEmpleadoJ, Estado), false);
+        }
+
+        public EquipoTrabajo_MEO EstadoEmpleado(decimal CodEmpleado, String Estado)
+        {
+            return BDContexto.EquipoTrabajo_MEO.Where(A => A.CODEMPLEADO == CodEmpleado && A.ESTADO == Estado).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Un vinculo con ese ESTADO en que CodEmpleadoJ es el jefe.
+        /// </summary>
+        public EquipoTrabajo_MEOE EstadoEmpleadoJefe(decimal CodEmpleadoJ, String Estado)
+        {
+            return Envolver(BDContexto.EquipoTrabajo_MEO.Where(A => A.CODEMPLEADOPADRE == CodEmpleadoJ && A.ESTADO == Estado).FirstOrDefault(), true);
+        }
+        #endregion
+
+        #region Informacion del empleado
+        /// <summary>
+        /// Datos basicos del empleado y de su vinculacion sin retiro mas reciente (cargo y basico de su detalle vigente,
+        /// TIPOREG 2). Empleado inexistente da null.
+        /// </summary>
+        public InformacionBasicaVM ObtenerInformacionBasica(decimal CodEmpleado)
+        {
+            var Empleado = SeleccionarEmpleado(CodEmpleado);
+            if (Empleado == null)
+                return null;
+            var Informacion = new InformacionBasicaVM
+            {
+                CodEmpleado = Empleado.CODEMPLEADO,
+                Nombres = string.Join(" ", new[] { Empleado.NOMBRE1, Empleado.NOMBRE2, Empleado.APELLIDO1, Empleado.APELLIDO2 }.Where(n => !string.IsNullOrWhiteSpace(n))),
+                Documento = Empleado.NUMDOCUMENTO,
+                TipoDocumento = BDContexto.TipoDocumentoNom_MPP.Where(td => td.CODTIPODOCUMENTO == Empleado.CODTIPODOCUMENTO).Select(td => td.TIPODOCUMENTO).FirstOrDefault(),
+                FechaNacimiento = Empleado.FECHANACIMIENTO,
+                Telefono = Empleado.TELEFONO,
+                Movil = Empleado.MOVIL,
+                Direccion = Empleado.DIRECCION,
+                CiudadResidencia = BDContexto.Ciudad_MTH.Where(c => c.CODCIUDAD == Empleado.CODCIUDADRESIDENCIA).Select(c => c.CIUDAD).FirstOrDefault()
+            };
+            var Vinculacion = BDContexto.Vinculacion_MPP.Where(v => v.CODEMPLEADO == CodEmpleado && v.RETIROFECHA == null).OrderByDescending(v => v.NUMVINCULACION).FirstOrDefault();
+            if (Vinculacion != null)
+            {
+                Informacion.NumVinculacion = Vinculacion.NUMVINCULACION;
+                Informacion.FechaIngresoEmpresa = Vinculacion.FECHAINGRESOEMPRESA;
+                var Detalle = BDContexto.VinculacionDet_MPP.Where(vd => vd.NUMVINCULACION == Vinculacion.NUMVINCULACION && vd.TIPOREG == 2).OrderByDescending(vd => vd.VINCULACIONDET).FirstOrDefault();
+                if (Detalle != null)
+                {
+                    Informacion.Basico = Detalle.BASICO;
+                    Informacion.Cargo = BDContexto.CargoEmpresa_MPP.Where(ce => ce.CODCARGOEMPRESA == Detalle.CODCARGOEMPRESA).Select(ce => ce.CARGOEMPRESA).FirstOrDefault();
+                }
+            }
+            return Informacion;
+        }
+
+        /// <summary>
+        /// Estudios del empleado con su modalidad, nivel e institucion (la del maestro, o la escrita en el estudio).
+        /// </summary>
+        public List<InformacionAcademicaVM> ObtenerInformacionAcademica(decimal CodEmpleado)
+        {
+            return (from A in BDContexto.Academica_MPP
+                    join M in BDContexto.ModalidadAcademica_MPP on A.CODMODALIDADACADEMICA equals M.CODMODALIDADACADEMICA into Modalidades
+                    from M in Modalidades.DefaultIfEmpty()
+                    join N in BDContexto.NivelEducacion_MPP on A.CODNIVELEDUCACION equals (decimal?)N.CODNIVELEDUCACION into Niveles
+                    from N in Niveles.DefaultIfEmpty()
+                    join I in BDContexto.Institucion_MH on A.CODINSTITUCION equals I.CODINSTITUCION into Instituciones
+                    from I in Instituciones.DefaultIfEmpty()
+                    where A.CODEMPLEADO == CodEmpleado
+                    select new InformacionAcademicaVM
+                    {
+                        Modalidad = M.MODALIDADACADEMICA,
+                        NivelEducacion = N.NIVELEDUCACION,
+                        Programa = A.PROGRAMA,
+                        Institucion = I.INSTITUCION ?? A.INSTITUCION
+                    }).ToList();
+        }
+
+        /// <summary>
+        /// Idiomas del empleado por destreza; el nivel es el de IdiomaNivel cuyo rango de porcentaje contiene el del empleado.
+        /// </summary>
+        public List<InformacionIdiomasVM> ObtenerInformacionIdiomas(decimal CodEmpleado)
+        {
+            return (from IE in BDContexto.IdiomaEmpleado_MPP
+                    join I in BDContexto.Idioma_MPP on IE.CODIDIOMA equals I.CODIDIOMA
+                    join D in BDContexto.IdiomaDestreza_MPP on IE.CODIDIOMADESTREZA equals D.CODIDIOMADESTREZA
+                    where IE.CODEMPLEADO == CodEmpleado
+                    select new InformacionIdiomasVM
+                    {
+                        Idioma = I.IDIOMA,
+                        Destreza = D.IDIOMADESTREZA,
+                        Porcentaje = IE.PORCENTAJE,
+                        Nivel = BDContexto.IdiomaNivel_MPP.Where(N => IE.PORCENTAJE >= N.PORCINFERIOR && IE.PORCENTAJE <= N.PORCSUPERIOR).Select(N => N.IDIOMANIVEL).FirstOrDefault()
+                    }).ToList();
+        }
+
+        public List<InformacionFamiliarVM> ObtenerInformacionFamiliar(decimal CodEmpleado)
+        {
+            return (from F in BDContexto.Familiar_MPP
+                    join P in BDContexto.Parentesco_MPP on F.CODPARENTESCO equals P.CODPARENTESCO into Parentescos
+                    from P in Parentescos.DefaultIfEmpty()
+                    join TD in BDContexto.TipoDocumentoNom_MPP on F.CODTIPODOCUMENTO equals TD.CODTIPODOCUMENTO into Tipos
+                    from TD in Tipos.DefaultIfEmpty()
+                    join C in BDContexto.Ciudad_MTH on F.CODCIUDADRESIDENCIA equals C.CODCIUDAD into Ciudades
+                    from C in Ciudades.DefaultIfEmpty()
+                    where F.CODEMPLEADO == CodEmpleado
+                    select new { F, P.PARENTESCO, TD.TIPODOCUMENTO, C.CIUDAD }).ToList()
+                    .Select(R => new InformacionFamiliarVM
+                    {
+                        Nombre = string.Join(" ", new[] { R.F.NOMBRE1, R.F.NOMBRE2, R.F.APELLIDO1, R.F.APELLIDO2 }.Where(n => !string.IsNullOrWhiteSpace(n))),
+                        Parentesco = R.PARENTESCO,
+                        TipoDocumento = R.TIPODOCUMENTO,
+                        NumDoc = R.F.NUMDOC,
+                        CiudadResidencia = R.CIUDAD,
+                        Email = R.F.EMAIL
+                    }).ToList();
+        }
+
+        /// <summary>
+        /// Por cada vinculacion del empleado: periodos disfrutados (VacacionesTomadasDet), pendientes (derechos sin
+        /// disfrute) y aplazados (VacacionesAplazadasDet).
+        /// </summary>
+        public List<InformacionVacacionesVM> ObtenerInformacionVacaciones(decimal CodEmpleado)
+        {
+            var Lista = new List<InformacionVacacionesVM>();
+            foreach (decimal NumVinculacion in BDContexto.Vinculacion_MPP.Where(v => v.CODEMPLEADO == CodEmpleado).OrderByDescending(v => v.NUMVINCULACION).Select(v => v.NUMVINCULACION).ToList())
+            {
+                var Informacion = new InformacionVacacionesVM { NumVinculacion = NumVinculacion };
+                var Derechos = BDContexto.VacacionesDerecho_MCL.Where(d => d.NUMVINCULACION == NumVinculacion).OrderBy(d => d.PERIODO).ToList();
+                var Tomadas = BDContexto.VacacionesTomadasDet_MCL.Where(t => t.NUMVINCULACION == NumVinculacion).OrderBy(t => t.PERIODO).ToList();
+                foreach (var Tomada in Tomadas)
+                {
+                    var Derecho = Derechos.FirstOrDefault(d => d.PERIODO == Tomada.PERIODO);
+                    Informacion.Disfrutadas.Add(new VacacionesDetalleVM
+                    {
+                        Periodo = Tomada.PERIODO.ToString(),
+                        FechaIni = Derecho?.FECHAINI,
+                        FechaFin = Derecho?.FECHAFIN,
+                        DiasDerecho = Derecho != null ? (int)Derecho.DIAS : 0,
+                        Dias = (int)Tomada.DIAS,
+                        FechaIniDisfrute = Tomada.FECHAINI,
+                        FechaFinDisfrute = Tomada.FECHAFIN
+                    });
+                }
+                foreach (var Derecho in Derechos.Where(d => !Tomadas.Any(t => t.PERIODO == d.PERIODO)))
+                    Informacion.Pendientes.Add(new VacacionesDetalleVM { Periodo = Derecho.PERIODO.ToString(), FechaIni = Derecho.FECHAINI, FechaFin = Derecho.FECHAFIN, DiasDerecho = (int)Derecho.DIAS });
+                foreach (var Aplazada in BDContexto.VacacionesAplazadasDet_MCL.Where(a => a.NUMVINCULACION == NumVinculacion).OrderBy(a => a.PERIODO).ToList())
+                    Informacion.Aplazadas.Add(new VacacionesDetalleVM { Periodo = Aplazada.PERIODO.ToString(), FechaIni = Aplazada.FECHAINI, FechaFin = Aplazada.FECHAFIN, Dias = (int)Aplazada.DIAS });
+                Lista.Add(Informacion);
+            }
+            return Lista;
+        }
+        #endregion
+
         #region Validacion de Retiro
         public EquipoTrabajo_MEO ValidarIngresar(decimal CodEmpleado)
         {

@@ -83,36 +83,36 @@ namespace EvbeLio.EO.Proceso
                     // A true result means the boss has no active record, so the error is added on
                     // true.
                     if (EmpleadoAcivo(Modelo.CODEMPLEADOPADRE))
-                        Validacion.Agregar("El jefe directo " + Modelo.CODEMPLEADOPADRE + " no esta activo ", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El jefe directo " + Modelo.CODEMPLEADOPADRE + " no esta activo ", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                     if (EmpleadoAcivo(Modelo.CODEMPLEADO))
-                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " no esta activo ", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " no esta activo ", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                     if (EmpleadoTieneRegistros(Modelo.CODEMPLEADO) && Modelo.ESREEMPLAZANTE != "S")
-                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " tiene registros relacionados", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " tiene registros relacionados", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                     // Rejects the pair when SoyJefe finds an existing link for the given Estado.
                     // In this mode only a link in state "A" counts.
                     bool SoyJefe = this.SoyJefe(Modelo.CODEMPLEADO, Modelo.CODEMPLEADOPADRE, Modelo.ESTADO);
                     if (SoyJefe)
-                        Validacion.Agregar("Existe una relación con este empleado " + Modelo.CODEMPLEADOPADRE, ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("Existe una relación con este empleado " + Modelo.CODEMPLEADOPADRE, Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                 }
                 else
                 {
                     var EmpleadoJefe = DBEquipoTrabajo.ValidarIngresar(Modelo.CODEMPLEADO);
                     if (EmpleadoAcivo(Modelo.CODEMPLEADOPADRE))
-                        Validacion.Agregar("El jefe directo " + Modelo.CODEMPLEADOPADRE + " no esta activo ", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El jefe directo " + Modelo.CODEMPLEADOPADRE + " no esta activo ", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                     if (EmpleadoAcivo(Modelo.CODEMPLEADO))
-                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " no esta activo ", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " no esta activo ", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                     if (EmpleadoTieneRegistros(Modelo.CODEMPLEADO))
-                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " tiene registros relacionados", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " tiene registros relacionados", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                     bool SoyJefe = this.SoyJefe(Modelo.CODEMPLEADO, Modelo.CODEMPLEADOPADRE, Modelo.ESTADO);
                     if (SoyJefe)
-                        Validacion.Agregar("Existe una relación con este empleado " + Modelo.CODEMPLEADO, ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("Existe una relación con este empleado " + Modelo.CODEMPLEADO, Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
                 }
             }
@@ -129,24 +129,24 @@ namespace EvbeLio.EO.Proceso
             {
                 /*Valida campos requeridos*/
                 if (Modelo == null)
-                    Validacion.Agregar("No se ha recibido información", ExcepcionTipo.Requerido);
+                    Validacion.Agregar("No se ha recibido información", Tipo: ExcepcionTipo.Validacion);
                 Validacion.Validar();
 
                 /*Valida campos requeridos*/
                 if (Modelo.CODEMPLEADO <= 0)
-                    Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Requerido);
+                    Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Validacion);
                 Validacion.Validar();
 
                 /*Valida campos requeridos*/
                 if (Modelo.CODEMPLEADOPADRE <= 0)
-                    Validacion.AgregarRequerido("CODEMPLEADOPADRE", ExcepcionTipo.Requerido);
+                    Validacion.AgregarRequerido("CODEMPLEADOPADRE", ExcepcionTipo.Validacion);
                 Validacion.Validar();
 
        
                 // Self-reporting rule: the employee and the boss must be different codes.
                 if (Modelo.CODEMPLEADO == Modelo.CODEMPLEADOPADRE)
                 {
-                    Validacion.Agregar("El empleado no puede ser jefe ", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El empleado no puede ser jefe ", Tipo: ExcepcionTipo.Validacion);
                 }
                 Validacion.Validar();
 
@@ -156,14 +156,14 @@ namespace EvbeLio.EO.Proceso
                 if (Empleado != null)
                 {
                     if(Empleado.ACTIVO != "S")
-                    Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " no se encuentra activo.", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El empleado " + Modelo.CODEMPLEADO + " no se encuentra activo.", Tipo: ExcepcionTipo.Validacion);
                 }
                 Validacion.Validar();
                 var EmpleadoJefe = SeleccionarEmpleado(Modelo.CODEMPLEADOPADRE);
                 if(EmpleadoJefe != null)
                 {
                     if (EmpleadoJefe.ACTIVO != "S")
-                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADOPADRE + " no se encuentra activo.", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El empleado " + Modelo.CODEMPLEADOPADRE + " no se encuentra activo.", Tipo: ExcepcionTipo.Validacion);
                 }
                 Validacion.Validar();
             }
@@ -171,17 +171,17 @@ namespace EvbeLio.EO.Proceso
             {
                 /*Valida campos requeridos*/
                 if (Modelo.CODEMPLEADO <= 0)
-                    Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Requerido);
+                    Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Validacion);
                 Validacion.Validar();
 
                 /*Valida campos requeridos*/
                 if (Modelo.CODEMPLEADOPADRE <= 0)
-                    Validacion.AgregarRequerido("CODEMPLEADOPADRE", ExcepcionTipo.Requerido);
+                    Validacion.AgregarRequerido("CODEMPLEADOPADRE", ExcepcionTipo.Validacion);
                 Validacion.Validar();
 
          
                 if (Modelo.CODEMPLEADO == Modelo.CODEMPLEADOPADRE)
-                    Validacion.Agregar("Existe una relación con este empleado", "CODEMPLEADOPADRE", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("Existe una relación con este empleado", "CODEMPLEADOPADRE", Tipo: ExcepcionTipo.Validacion);
                 Validacion.Validar();
             }
            
@@ -266,12 +266,12 @@ namespace EvbeLio.EO.Proceso
                 if (!esHumanoEL)
                 {
                     if (Modelo == null)
-                        Validacion.Agregar("No se ha recibido información", ExcepcionTipo.Requerido);
+                        Validacion.Agregar("No se ha recibido información", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
 
                     /*VALIDACION DE CAMPOS REQUERIDOS*/
                     if (Modelo.CODEMPLEADO <= 0)
-                        Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Requerido);
+                        Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Validacion);
                     Validacion.Validar();
                 }
                 else
@@ -281,12 +281,12 @@ namespace EvbeLio.EO.Proceso
                     // link, the update proceeds as long as ESTADO is not blank.
                     var EquipoTrabajo = DBEquipoTrabajo.Seleccionar(Modelo.CODEMPLEADO);
                     if (EquipoTrabajo != null && EquipoTrabajo.CONFIRMADO != "I")
-                        Validacion.Agregar("El empleado ya se encuentra asignado a un organigrama", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El empleado ya se encuentra asignado a un organigrama", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
 
                     // ESTADO is required whether or not an existing link was found.
                     if (string.IsNullOrWhiteSpace(Modelo.ESTADO))
-                        Validacion.AgregarRequerido("ESTADO", ExcepcionTipo.Requerido);
+                        Validacion.AgregarRequerido("ESTADO", ExcepcionTipo.Validacion);
                     Validacion.Validar();
                 }
             }
@@ -300,23 +300,23 @@ namespace EvbeLio.EO.Proceso
                 if (!esHumanoEL)
                 {
                     if (Modelo == null)
-                        Validacion.Agregar("No se ha recibido información", ExcepcionTipo.Requerido);
+                        Validacion.Agregar("No se ha recibido información", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
 
                     /*VALIDACION DE CAMPOS REQUERIDOS*/
                     if (Modelo.CODEMPLEADO <= 0)
-                        Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Requerido);
+                        Validacion.AgregarRequerido("CODEMPLEADO", ExcepcionTipo.Validacion);
                     Validacion.Validar();
                 }
                 else
                 {
                     var EquipoTrabajo = DBEquipoTrabajo.SeleccionarEmpleadoReemplazo(Modelo.CODEMPLEADO);
                     if (EquipoTrabajo != null && EquipoTrabajo.CONFIRMADO != "I")
-                        Validacion.Agregar("El empleado ya se encuentra asignado a un organigrama", ExcepcionTipo.ValidacionUsuario);
+                        Validacion.Agregar("El empleado ya se encuentra asignado a un organigrama", Tipo: ExcepcionTipo.Validacion);
                     Validacion.Validar();
 
                     if (string.IsNullOrWhiteSpace(Modelo.ESTADO))
-                        Validacion.AgregarRequerido("ESTADO", ExcepcionTipo.Requerido);
+                        Validacion.AgregarRequerido("ESTADO", ExcepcionTipo.Validacion);
                     Validacion.Validar();
                 }
             }
@@ -638,54 +638,54 @@ namespace EvbeLio.EO.Proceso
             // The all-empty check runs before the self check. Once the equality test is reached,
             // at least one code is nonzero, so equal codes mean the same person in both fields.
             if (Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO == 0 && Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE == 0)
-                Validacion.Agregar("El campo de  jefe directo o empleado no puede estar vacio ", ExcepcionTipo.ValidacionUsuario);
+                Validacion.Agregar("El campo de  jefe directo o empleado no puede estar vacio ", Tipo: ExcepcionTipo.Validacion);
             Validacion.Validar();
             if(Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO == Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE)
-                Validacion.Agregar("El Empleado no puede ser su jefe ", ExcepcionTipo.ValidacionUsuario);
+                Validacion.Agregar("El Empleado no puede ser su jefe ", Tipo: ExcepcionTipo.Validacion);
             Validacion.Validar();
             // Only a null ESTADO is refused here. An empty string passes.
             if ((Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.ESTADO == null))
-                Validacion.Agregar("El Estado es Obligatorio", ExcepcionTipo.ValidacionUsuario);
+                Validacion.Agregar("El Estado es Obligatorio", Tipo: ExcepcionTipo.Validacion);
             Validacion.Validar();
             if ((Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO == 0 || string.IsNullOrWhiteSpace((Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO).ToString())) && (Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE == 0 || string.IsNullOrWhiteSpace((Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE).ToString())))
-                Validacion.Agregar("No se Puede Filtrar si el campo de Jefe Directo y Empleado estan vacio", ExcepcionTipo.ValidacionUsuario);
+                Validacion.Agregar("No se Puede Filtrar si el campo de Jefe Directo y Empleado estan vacio", Tipo: ExcepcionTipo.Validacion);
             Validacion.Validar();
             // The three blocks below cover employee and boss both set, employee only, and boss
             // only. Their zero conditions do not overlap, so at most one block runs.
             if (Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO != 0 && Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE != 0)
             {
                 if (EmpleadoAcivo(Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO))
-                    Validacion.Agregar("El Empleado no esta activo", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El Empleado no esta activo", Tipo: ExcepcionTipo.Validacion);
                 Validacion.Validar();
                 if (EmpleadoAcivo(Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE))
-                    Validacion.Agregar("El jefe directo no esta activo", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El jefe directo no esta activo", Tipo: ExcepcionTipo.Validacion);
                 Validacion.Validar();
                 // This message has no Validar call of its own. It is handled by the Validar at the
                 // end of the method, together with the last message of the other blocks.
                 if (EstadoEmpleado(Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO, Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.ESTADO))
-                    Validacion.Agregar("El empleado no tiene registros con ese estado", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El empleado no tiene registros con ese estado", Tipo: ExcepcionTipo.Validacion);
             }
             if (Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO != 0 && Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE == 0)
             {
                 if (EmpleadoAcivo(Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO))
-                    Validacion.Agregar("El Empleado no esta activo", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El Empleado no esta activo", Tipo: ExcepcionTipo.Validacion);
                 Validacion.Validar();
                 if (EstadoEmpleado(Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO, Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.ESTADO))
-                    Validacion.Agregar("El Empleado no tiene registros con ese estado", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El Empleado no tiene registros con ese estado", Tipo: ExcepcionTipo.Validacion);
             }
 
             if (Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.CODEMPLEADO == 0 && Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE != 0)
             {
                 if (EmpleadoAcivo(Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE))
-                    Validacion.Agregar("El Empleado no esta activo", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El Empleado no esta activo", Tipo: ExcepcionTipo.Validacion);
                 Validacion.Validar();
                 if (JefeTieneSubdAternos(Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE, Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.ESTADO))
-                    Validacion.Agregar("El Empleado no tiene personal a cargo", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El Empleado no tiene personal a cargo", Tipo: ExcepcionTipo.Validacion);
                 Validacion.Validar();
                 // The boss-only block also checks that the boss has at least one link in the
                 // requested state. That check comes after the check for having any subordinates.
                 if (EstadoEmpleadoJefe(Modelo.Jefe.EquipoTrabajo.CODEMPLEADOPADRE, Modelo.EquipoTrabajoEmpleado.EquipoTrabajo.ESTADO))
-                    Validacion.Agregar("El Jefe Directo no tiene registros con ese estado", ExcepcionTipo.ValidacionUsuario);
+                    Validacion.Agregar("El Jefe Directo no tiene registros con ese estado", Tipo: ExcepcionTipo.Validacion);
             }
             Validacion.Validar();
         }
