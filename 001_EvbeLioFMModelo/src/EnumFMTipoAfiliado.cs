@@ -7,5 +7,6 @@ namespace EvbeLio.FM.Modelo
         /// </summary>
         Cotizante = 1, Beneficiario = 2, PadreCotizante = 3,       Pensionado = 4, SustitutoPensional=5,
        CotizanteFallecido = 6,
+        EstudianteDependienteSup = 7, BeneficiarioPensionado = 8,
     }
 }

@@ -27,6 +27,7 @@ namespace EvbeLio.FM.Modelo
         , Cambio_Beneficiarios_Entre_Cotizantes = 21    // Afiliado que se encontraba como Beneficiario y aún no se le ha cambiado de cotizante
         , Cambio_Tipo_Afiliacion = 22    // Cambio de Tipo de afiliación y aún no se realiza cambio en GALBEDEX
         , Proteccion_laboral = 23    // Estando en estado cargo es reubicado o ascendido para lo cual se requiere cambio en la afiliación
+        , Vinculacion = 25, VinculacionRegistraduria = 26, ReintegroRegistraduria = 27, CambioTipoDoc = 28, ActualizaFallo = 29
         , Terminaicion_Proteccion_Laboral = 24    // Estando en término de protección laboral y aún estando dentro del término se da otro cambio
 
         , Afiliacion_PadreCotizante = 101,

@@ -23,6 +23,12 @@ using FiltroRepartoItem = FendaNo.Modelo.PP.TO.FiltroRepartoItem_TO;
 using FiltroRepartoViewModel = FendaNo.Modelo.PP.TO.FiltroRepartoViewModel_TO;
 using FiltroItem = FendaNo.Modelo.PP.TO.FiltroItem_TO;
 using FiltroViewModel = FendaNo.Modelo.PP.TO.FiltroViewModel_TO;
+using ProcesoCertificacion_MPP = FendaNo.Modelo.PE.ProcesoCertificacion_MPP;
+using ProcesoAccionCert_MPP = FendaNo.Modelo.PE.ProcesoAccionCert_MPP;
+using CorreoPlantilla_MH = FendaNo.Modelo.PE.CorreoPlantilla_MH;
+using ValidacionEmpleado_MPP = FendaNo.Modelo.PE.ValidacionEmpleado_MVPP;
+using GenerarTokenEntrada = EVROLIN.HG.Proceso.ClienteHttp.GenerarTokenEntradaFM;
+using PrestacionLoginRespuesta_M = EVROLIN.HG.Proceso.ClienteHttp.LoginRespuestaFM;
 
 namespace EvbeLio.PP.Proceso
 {
@@ -612,7 +618,7 @@ public class CertificacionPrc : BasePrc
                     // The mail row is inserted under a new "Correo" global sequence value, and
                     // then the highest sequence for this address is sent. Send failures are read
                     // from MensajeError and rethrown.
-                    correoBD.InsertarCorreo((decimal)Motor.ValorSecuenciaGlobal("Correo"), email, correoTemp.ASUNTO, cuerpo, correoTemp.FORMATO);
+                    correoBD.InsertarCorreo((decimal)Motor.ValorSecuenciaGlobal("Correo"), email, correoTemp.ASUNTO, cuerpo, correoTemp.FORMATO.ToString());
                     correoPrc.Enviar(correoPrc.ObtenerMaximaSecuenciaCorreo(email));
                     if (!string.IsNullOrWhiteSpace(correoPrc.MensajeError))
                         throw new ApplicationException(correoPrc.MensajeError);

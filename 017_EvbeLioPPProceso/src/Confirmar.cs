@@ -13,6 +13,9 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.EO.Modelo;
 using EvbeLio.FM.Modelo;
 
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Docente_MPP = FendaNo.Modelo.PP.TO.Docente_MPP_TO;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 namespace EvbeLio.PP.Proceso
 {
     /// <summary>
@@ -533,7 +536,7 @@ namespace EvbeLio.PP.Proceso
 
                     using (EvbeLio.PP.Proceso.PensionadoPrc pensionadoPrc = new PensionadoPrc(Motor))
                     {
-                        EvbeLio.PP.Modelo.Empleado_MPP empDatos = pensionadoPrc.SeleccionarEmpleadoXVinculacion(numVinculacion);
+                        Empleado_MPP empDatos = pensionadoPrc.SeleccionarEmpleadoXVinculacion(numVinculacion);
 
                         // Missing name parts leave double spaces, which are collapsed once and
                         // then trimmed. For example, "A", "", "B", "" gives "A  B " and then "A

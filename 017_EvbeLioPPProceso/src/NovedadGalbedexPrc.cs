@@ -19,6 +19,9 @@ using static EvbeLio.FM.Modelo.EnumFMTipoAfiliado;
 using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
 
+using Docente_MPP = FendaNo.Modelo.PP.TO.Docente_MPP_TO;
+using ClienteHttp = EVROLIN.HG.Proceso.ClienteHttp;
+using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 namespace EvbeLio.PP.Proceso
 {
     /// <summary>
@@ -677,7 +680,7 @@ namespace EvbeLio.PP.Proceso
             // The login sits outside the try that queues pending rows. A login exception
             // propagates to ProcesarNovedadPlanta, which rolls back and records nothing as
             // pending. A new session is opened on every call.
-            RespuestaCliente<string> iniciarSesion = await clienteAutenticacion.IniciarSesion(credencialesHosvital, hosvitalUriLogin);
+            ClienteHttp.RespuestaCliente<string> iniciarSesion = await clienteAutenticacion.IniciarSesion(credencialesHosvital, hosvitalUriLogin);
 
             Dictionary<string, string> parametros = new Dictionary<string, string>
             {
@@ -715,7 +718,7 @@ namespace EvbeLio.PP.Proceso
                         _logHosvitalDB.GuardarLog(logServiceAfiliacion);
 
                         break;
-                    case EnumFMTipoNovedad.ActualizaDatos:
+                    case EnumFMTipoNovedad.Actualizacion:
                         ClienteHosvitalActualizarDatos clienteBeneficiarioNovedad = new ClienteHosvitalActualizarDatos(hosvitalUrl, pollyConfig);
                         var beneficiarioNovedad = ActualizarDatosBasicos.AgregarBeneficiarioNovedad(novedadCotizante, afiliado.CODTIPOAFILIADO, empleado.LIBRETACLASE, _aliasNumeroDetPrc, datosHosvital);
 
@@ -761,7 +764,7 @@ namespace EvbeLio.PP.Proceso
                         _logHosvitalDB.GuardarLog(logServicetrasladoIPSBeneficiario);
 
                         break;
-                    case EnumFMTipoNovedad.CambioTipoAfiliacion:
+                    case EnumFMTipoNovedad.Cambio_Tipo_Afiliacion:
                         ClienteHosvitalCambioTipoAfiliacion clienteCambioTipoAfiliacion = new ClienteHosvitalCambioTipoAfiliacion(hosvitalUrl, pollyConfig);
                         var cambioTipoAfiliacion = CambioTipoAfiliacion.AgregarCambioTipoAfiliacion(novedadCotizante, (decimal)novedad.CODTIPOAFILIADO, _aliasNumeroDetPrc, novedad.NUEVOCODTIPOAFILIADO ?? 0);
 
@@ -942,7 +945,7 @@ namespace EvbeLio.PP.Proceso
             RespuestaCliente<object> respuestaSolicitud = new RespuestaCliente<object>();
 
             var clienteAutenticacion = new ClienteHttpAutenticacion(hosvitalUrlLogin, pollyConfig);
-            RespuestaCliente<string> iniciarSesion = await clienteAutenticacion.IniciarSesion(credencialesHosvital, hosvitalUriLogin);
+            ClienteHttp.RespuestaCliente<string> iniciarSesion = await clienteAutenticacion.IniciarSesion(credencialesHosvital, hosvitalUriLogin);
 
             Dictionary<string, string> parametros = new Dictionary<string, string>
             {
@@ -1166,7 +1169,7 @@ namespace EvbeLio.PP.Proceso
                 CODTIPONOVEDAD = novedad.CODTIPONOVEDAD,
                 CODTIPODOCUMENTO = novedad.CODTIPODOCUMENTO,
                 NUMERODOCUMENTO = novedad.NUMERODOCUMENTO,
-                CODTIPODOCUMENTOREF = novedad.CODTIPODOCUMENTOREF,
+                CODTIPODOCUMENTOREF = novedad.CODTIPODOCUMENTOREF ?? 0,
                 NUMERODOCUMENTOREF = novedad.NUMERODOCUMENTOREF,
                 FECHANACIMIENTO = novedad.FECHANACIMIENTO,
                 CODCIUDADNACIMIENTO = novedad.CODCIUDADNACIMIENTO,

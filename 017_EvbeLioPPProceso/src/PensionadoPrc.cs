@@ -19,6 +19,7 @@ using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
 using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
 
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 namespace EvbeLio.PP.Proceso
 {
 	public class PensionadoPrc : BasePrc
@@ -567,7 +568,7 @@ namespace EvbeLio.PP.Proceso
             {
                 #region Consulta de detalles
 
-                EvbeLio.PE.Modelo.Vinculacion_MPP vinculacionModelo;
+                FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP vinculacionModelo;
                 VinculacionDet_MPP ultimaVinculacionDet;
                 using (UtilHGBD objUtilBD = new UtilHGBD(Motor))
                 {
@@ -1672,7 +1673,7 @@ namespace EvbeLio.PP.Proceso
                     EvbeLio.PE.Modelo.Entidad_MH entidad = objPrestacionBD.SeleccionarEntidadLista().FirstOrDefault(x => x.USARAPI == "S");
                     if (esGalbedex != "S" && entidad != null)
                     {
-                        EvbeLio.PE.Modelo.Conexion_MH conexion = objPrestacionBD.SeleccionarConexion(entidad.CODCONEXION);
+                        EvbeLio.HG.Modelo.Conexion_MH conexion = objPrestacionBD.SeleccionarConexion(entidad.CODCONEXION);
 
                         if (conexion != null)
                         {
@@ -1710,105 +1711,105 @@ namespace EvbeLio.PP.Proceso
             // default and throws.
             switch ((EnumAccionEsquemaPensionados)accionEsquemaPensionados)
             {
-                case EnumAccionEsquemaPensionados.ObtenerBasicoUltimaVinculacionDet:
+                case EnumAccionEsquemaPensionados.UltimaVinculacionDetXCodEmpleado:
                     using (LiquidacionPrestacionProcesoBD objLiqPresPro = new LiquidacionPrestacionProcesoBD(motor))
                     {
                         var modeloDet = objLiqPresPro.SeleccionarUltimaVinculacionDet(parametros.CodEmpleado);
                         return new AccionEsquemaPensionadosResult() { Basico = modeloDet?.BASICO };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerBasicoUltimaVinculacionDetPorDocumento:
+                case EnumAccionEsquemaPensionados.UltimaVinculacionDet:
                     using (LiquidacionPrestacionProcesoBD objLiqPresPro = new LiquidacionPrestacionProcesoBD(motor))
                     {
                         var modeloDet = objLiqPresPro.SeleccionarUltimaVinculacionDet(parametros.CodTipoDocumento, parametros.NumeroDocumento);
                         return new AccionEsquemaPensionadosResult() { Basico = modeloDet?.BASICO };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerBasico:
+                case EnumAccionEsquemaPensionados.BasicoFecha:
                     using (PrestacionOTBD objPresOtBD = new PrestacionOTBD(motor))
                     {
                         decimal basico = objPresOtBD.ObtenerBasico(parametros.NumeroDocumento, parametros.CodTipoDocumento, parametros.Fecha);
                         return new AccionEsquemaPensionadosResult() { Basico = basico };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerPensionTipoReliquidacion:
+                case EnumAccionEsquemaPensionados.Pensionado:
                     using (PrestacionBD objPrestacionBD = new PrestacionBD(motor))
                     {
                         var modeloPension = objPrestacionBD.ObtenerPensionPensionado(parametros.CodTipoDocumento, parametros.NumeroDocumento);
                         return new AccionEsquemaPensionadosResult() { CodPensionTipo = modeloPension?.CODPENSIONTIPO };
                     }
                     
-                case EnumAccionEsquemaPensionados.ObtenerPensionSustitucionPrevia:
+                case EnumAccionEsquemaPensionados.SustitucionPrevia:
                     using (PrestacionPensionBD objPresPendBD = new PrestacionPensionBD(motor))
                     {
                         var listaSustitucion = objPresPendBD.ObtenerPensionSustitucionPrevia(parametros.NumeroDocumento, parametros.CodTipoDocumento, parametros.TipoPrestacionLista);
                         return new AccionEsquemaPensionadosResult() { PensionSustitucionLista = listaSustitucion };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerPensionadoOTDatos:
+                case EnumAccionEsquemaPensionados.PensionadoOTDatos:
                     using (PrestacionOTBD objPrestacionOTBD = new PrestacionOTBD(motor))
                     {
                         var modeloPensionOT = objPrestacionOTBD.ObtenerPensionadoOTDatos(parametros.NumvinculacionRef);
                         return new AccionEsquemaPensionadosResult() { PensionadoOTDatos = modeloPensionOT };
                     }
                     
-                case EnumAccionEsquemaPensionados.ObtenerListaPensionadoOTDatos:
+                case EnumAccionEsquemaPensionados.PensionadoReconocidas:
                     using (PrestacionOTBD objPrestacionOTBD = new PrestacionOTBD(motor))
                     {
                         var listaPensionadoOTDatos = objPrestacionOTBD.ObtenerListaPensionadoOTDatos(parametros.NumeroDocumento, parametros.CodTipoDocumento, parametros.CodTipoPrestacion);
                         return new AccionEsquemaPensionadosResult() { ListaPensionadoOTDatos = listaPensionadoOTDatos };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerPensionadoOTDatosPorRadicado:
+                case EnumAccionEsquemaPensionados.PensionadoOTDatosXRadicado:
                     using (PrestacionOTBD objPrestacionOTBD = new PrestacionOTBD(motor))
                     {
                         var modeloPensionOT = objPrestacionOTBD.ObtenerPensionadoOTDatos(parametros.NumeroRadicado);
                         return new AccionEsquemaPensionadosResult() { PensionadoOTDatos = modeloPensionOT };
                     }
                     
-                case EnumAccionEsquemaPensionados.ObtenerPensionMesadaHerederosPrevia:
+                case EnumAccionEsquemaPensionados.MesadaHerederosPrevia:
                     using (PrestacionPensionBD objPresPendBD = new PrestacionPensionBD(motor))
                     {
                         var listaPensionMesadaHerederos = objPresPendBD.ObtenerPensionMesadaHerederosPrevia(parametros.NumeroDocumento, parametros.CodTipoDocumento, parametros.TipoPrestacionLista);
                         return new AccionEsquemaPensionadosResult() { PensionesMesadaHerederos = listaPensionMesadaHerederos };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerPensionReconocida:
+                case EnumAccionEsquemaPensionados.PensionReconocidaDatos:
                     using (PrestacionPensionBD objPresPendBD = new PrestacionPensionBD(motor))
                     {
                         var modeloPensionReconocida = objPresPendBD.ObtenerPensionReconocida(parametros.NumvinculacionRef);
                         return new AccionEsquemaPensionadosResult() { PensionReconocidaDatos = modeloPensionReconocida };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerPensionadoInfoLista:
+                case EnumAccionEsquemaPensionados.PensionadoInfoLista:
                     using (PensionadoBD objPenBD = new PensionadoBD(motor))
                     {
                         var lista = objPenBD.CargarPensionadoInfoLista(parametros.CodTipoDocumento, parametros.NumeroDocumento);
                         return new AccionEsquemaPensionadosResult() { PensionadoInfoLista = lista };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerPensionadoInfo:
+                case EnumAccionEsquemaPensionados.PensionadoInfo:
                     using (PensionadoBD objPenBD = new PensionadoBD(motor))
                     {
                         var pensionado = objPenBD.CargarPensionadoInfo(parametros.NumvinculacionRef);
                         return new AccionEsquemaPensionadosResult() { PensionadoInfo = pensionado };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerHistoriaSalarial:
+                case EnumAccionEsquemaPensionados.PensionadoHistoriaSalarial:
                     using (PrestacionEconomicaBD objPresBD = new PrestacionEconomicaBD(motor))
                     {
                         var listaHistoriaSalarial = objPresBD.CargarHistoriaSalarial(motor, parametros.CodPrestacion, parametros.CodEmpleado, parametros.CodEntidad, parametros.FechaDesde, parametros.FechaHasta);
                         return new AccionEsquemaPensionadosResult() { HistoriaSalarial = listaHistoriaSalarial };
                     }
 
-                case EnumAccionEsquemaPensionados.ObtenerDatosPensionadoPlanta:
+                case EnumAccionEsquemaPensionados.DatosPensionadoPlanta:
                     using (PensionadoBD objPenBD = new PensionadoBD(motor))
                     {
                         var datosPlanta = objPenBD.CargarDatosPensionadoPlanta(parametros.CodTipoDocumento, parametros.NumeroDocumento);
                         return new AccionEsquemaPensionadosResult() { DatosPensionadoPlanta = datosPlanta };
                     }
 
-                case EnumAccionEsquemaPensionados.EstaEnEsquemaPensionadosConPension:
+                case EnumAccionEsquemaPensionados.ExistePensionadoConPension:
                     using (PensionadoBD objPenBD = new PensionadoBD(motor))
                     {
                         bool esta = objPenBD.EstaEnEsquemaPensionadosConPension(motor, parametros.CodTipoDocumento, parametros.NumeroDocumento);
@@ -1823,10 +1824,10 @@ namespace EvbeLio.PP.Proceso
                         return new AccionEsquemaPensionadosResult() { EstaActivoEnSecretaria = esta };
                     }
 
-                    case EnumAccionEsquemaPensionados.ObtVinculacionPorFallecidoRetirado:
+                    case EnumAccionEsquemaPensionados.PensionadoRetiradoXFallecimiento:
                     using (LiquidacionPrestacionProcesoBD objPensionado = new LiquidacionPrestacionProcesoBD(motor))
                     {
-                        EvbeLio.PE.Modelo.Vinculacion_MPP vinculacionPensionado = objPensionado.EsPensionadoRetiradoXFallecimiento(parametros.CodTipoDocumento, parametros.NumeroDocumento);
+                        FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP vinculacionPensionado = objPensionado.EsPensionadoRetiradoXFallecimiento(parametros.CodTipoDocumento, parametros.NumeroDocumento);
                         return new AccionEsquemaPensionadosResult() { Vinculacion = vinculacionPensionado };
                     }
 
@@ -1854,7 +1855,7 @@ namespace EvbeLio.PP.Proceso
 
                 using (ConexionBD objConBD = new ConexionBD(Motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
+                    EvbeLio.HG.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
                     if (conexionModelo == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de pensionados");
                 }
@@ -2073,7 +2074,7 @@ namespace EvbeLio.PP.Proceso
 
                 using (ConexionBD objConBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
+                    EvbeLio.HG.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
                     if (conexionModelo == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de pensionados");
 
@@ -2127,7 +2128,7 @@ namespace EvbeLio.PP.Proceso
 
                 using (ConexionBD objConBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
+                    EvbeLio.HG.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
                     if (conexionModelo == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema general");
 
@@ -2165,7 +2166,7 @@ namespace EvbeLio.PP.Proceso
 
                 using (ConexionBD objConBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
+                    EvbeLio.HG.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
                     if (conexionModelo == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema general externo");
 
@@ -2203,7 +2204,7 @@ namespace EvbeLio.PP.Proceso
                 if (entidad == null)
                     throw new ApplicationException(string.Format("No fue posible cargar la entidad con código {0}", codEntidad));
 
-                EvbeLio.FM.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(entidad.CODCONEXION);
+                EvbeLio.HG.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(entidad.CODCONEXION);
                 if (conexionModelo == null)
                     throw new ApplicationException("No fue posible cargar la conexión de la entidad " + entidad.ENTIDAD);
 
@@ -2236,7 +2237,7 @@ namespace EvbeLio.PP.Proceso
 
                 using (ConexionBD objConBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
+                    EvbeLio.HG.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
                     if (conexionModelo == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de GALBEDEX");
 
@@ -2275,7 +2276,7 @@ namespace EvbeLio.PP.Proceso
 
                 using (ConexionBD objConBD = new ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
+                    EvbeLio.HG.Modelo.Conexion_MH conexionModelo = objConBD.Seleccionar(conexion2);
                     if (conexionModelo == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de GALBEDEX Externo");
 
@@ -2429,7 +2430,7 @@ namespace EvbeLio.PP.Proceso
             using (PensionadoBD objPensionado = new PensionadoBD(Motor))
             {
                 // se obtiene el pensionado de pensión
-                EvbeLio.PE.Modelo.Vinculacion_MPP modeloVinculacion = objPensionado.SeleccionarVinculacion(numVinculacion);
+                FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP modeloVinculacion = objPensionado.SeleccionarVinculacion(numVinculacion);
                 if (modeloVinculacion == null)
                     throw new ApplicationException(string.Format("No se encontró una vinculación con número {0}", numVinculacion));
 

@@ -13,6 +13,11 @@ using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 using ProcesoAccionCert_MPP = FendaNo.Modelo.PE.ProcesoAccionCert_MPP;
 using ProcesoCertificacion_MPP = FendaNo.Modelo.PE.ProcesoCertificacion_MPP;
 using ProcesoPasoCert_MPP = FendaNo.Modelo.PE.ProcesoPasoCert_MPP;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
+using ProcesoPasoMD = FendaNo.Modelo.PP.TO.ProcesoPasoMD_TO;
+using CrearViewModel = FendaNo.Modelo.PP.TO.CrearViewModel_TO;
+using ProcesoCertificacionFiltroViewModel = FendaNo.Modelo.PP.TO.ProcesoCertificacionFiltroViewModel_TO;
+using ProcesoCertificacionViewModel = FendaNo.Modelo.PP.TO.ProcesoCertificacionViewModel_TO;
 
 namespace EvbeLio.PP.Proceso
 {
@@ -347,7 +352,7 @@ namespace EvbeLio.PP.Proceso
         {
             // Types other than the three listed give an empty key, so they read the setting
             // "CERTUR_HAB" itself.
-            string key = tipo == EnumCertificacionControlTipo.Laboral ? "LAB" : (tipo == EnumCertificacionControlTipo.Salario ? "SAL" : (tipo == EnumCertificacionControlTipo.HistoricoSalarial ? "CARHISCON" : ""));
+            string key = tipo == EnumCertificacionControlTipo.Laboral ? "LAB" : (tipo == EnumCertificacionControlTipo.Salarial ? "SAL" : (tipo == EnumCertificacionControlTipo.CargarHistoriaConsolidada ? "CARHISCON" : ""));
             // With the setting missing or "N", there is no queueing and the method returns at
             // once.
             if (Motor.LeerConfiguracion2("CERTUR_HAB" + key, "N") == "N") return;

@@ -16,6 +16,7 @@ using EvbeLio.FM.Modelo;
 using System.Configuration;
 using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
 
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 namespace EvbeLio.PP.Proceso
 {
     /// <summary>

@@ -14,6 +14,7 @@ using System.Linq;
 using EOProceso;
 using EvbeLio.EO.Modelo;
 
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 namespace EvbeLio.PP.Proceso
 {
     /// <summary>
@@ -679,9 +680,9 @@ namespace EvbeLio.PP.Proceso
         public bool ValidarPlantaAutorizada(string Origen)
         {
             bool vinculacionVacanteValido = false;
-            if (this.Motor.LeerConfiguracion((decimal)811, "N") == "S")
+            if (this.Motor.LeerConfiguracion((int)811, "N") == "S")
                 vinculacionVacanteValido = true;
-            if (this.Motor.LeerConfiguracion((decimal)804, "N") == "S" && ((Origen != "6" && Origen != "8") || (vinculacionVacanteValido && (Origen == "6" || Origen == "8"))))
+            if (this.Motor.LeerConfiguracion((int)804, "N") == "S" && ((Origen != "6" && Origen != "8") || (vinculacionVacanteValido && (Origen == "6" || Origen == "8"))))
                 return true;
             else
                 return false;
@@ -883,8 +884,8 @@ namespace EvbeLio.PP.Proceso
         public decimal BasicoMesCalculado(decimal HorasMes, decimal BasicoMes)
         {
             decimal BasicoMesCalculado;
-            decimal HorasLaboralesXMes = decimal.Parse(Motor.LeerConfiguracion((decimal)1084, "N"));
-            if (Motor.LeerConfiguracion((decimal)1100, "N") == "S") //Indica el calculo del basico
+            decimal HorasLaboralesXMes = decimal.Parse(Motor.LeerConfiguracion((int)1084, "N"));
+            if (Motor.LeerConfiguracion((int)1100, "N") == "S") //Indica el calculo del basico
                 BasicoMesCalculado = (BasicoMes / HorasLaboralesXMes) * HorasMes;
             else
                 BasicoMesCalculado = BasicoMes;

@@ -10,15 +10,16 @@ using AppSettingsReader = System.Configuration.AppSettingsReader;
 using System.Linq;
 using EvbeLio.CL.BD;
 using EvbeLio.EO.Proceso;
-using EOProceso = EvbeLio.EO.Proceso;
 using EOBD = EvbeLio.EO.BD;
 using EvbeLio.EO.Modelo;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
+using UtilGEBD = EvbeLio.GE.BD.UtilGEBD;
 using EvbeLio.CL.Proceso;
-using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
+using Docente_MPP = FendaNo.Modelo.PP.TO.Docente_MPP_TO;
 using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 namespace EvbeLio.PP.Proceso
 {
     /// <summary>
@@ -728,7 +729,7 @@ namespace EvbeLio.PP.Proceso
                         // confirmed retirement yet and its schema matched the alias above.
                         if ((vinc.RETIROFECHA == null || vinc.RETIROCONFIRMADO != 'S') && EsGalbedex == "1")
                         {
-                            Modelo.Empleado_MPP empleado = new Modelo.Empleado_MPP();
+                            Empleado_MPP empleado = new Empleado_MPP();
                             using (EmpleadoPrc empleadoPrc = new EmpleadoPrc(Motor))
                             {
                                 empleado = empleadoPrc.SeleccionarModelo(CodEmpleado);
@@ -1073,7 +1074,7 @@ namespace EvbeLio.PP.Proceso
                     {
                         if (!(RetiroFecha == DBNull.Value && bCausaRetiro) && EsGalbedex == "1")
                         {
-                            Modelo.Empleado_MPP empleado = new Modelo.Empleado_MPP();
+                            Empleado_MPP empleado = new Empleado_MPP();
                             using (EmpleadoPrc empleadoPrc = new EmpleadoPrc(Motor))
                             {
                                 empleado = empleadoPrc.SeleccionarModelo(CodEmpleado);
@@ -1414,7 +1415,7 @@ namespace EvbeLio.PP.Proceso
                 decimal? dNumero;
                 dNumero = null;
 
-                if (!EVROLIN.HG.Comun.Validar.Numero(oCodEmpleado, ref dNumero))
+                if (!EVROLIN.HG.Comun.Validar.Numero(oCodEmpleado, out dNumero))
                     throw new System.ApplicationException(@" El Código del Empleado no es válido");
 
                 decimal? CodCausaRetiro;
@@ -1423,7 +1424,7 @@ namespace EvbeLio.PP.Proceso
                 dFecha = null;
                 DateTime? dtFechaLiq;
                 dtFechaLiq = null;
-                if (EVROLIN.HG.Comun.Validar.Numero(oCodCausaRetiro, ref CodCausaRetiro))
+                if (EVROLIN.HG.Comun.Validar.Numero(oCodCausaRetiro, out CodCausaRetiro))
                 {
 
 
@@ -1434,13 +1435,13 @@ namespace EvbeLio.PP.Proceso
                         if (!bdVinculacion.ValidaCausaRetiro(CodCausaRetiro.ToString()))
                             throw new System.ApplicationException(dNumero.ToString() + " - La Causa Retiro no es válida");
 
-                        if (!EVROLIN.HG.Comun.Validar.Fecha(oRetiroFecha, ref dFecha))
+                        if (!EVROLIN.HG.Comun.Validar.Fecha(oRetiroFecha, out dFecha))
                             throw new System.ApplicationException(dNumero.ToString() + " - La Fecha Retiro no es válida");
 
                         // A missing liquidation date is rejected only when configuration 6095
                         // equals C_NO, ignoring case. Otherwise it may stay empty and is computed
                         // later.
-                        if (!EVROLIN.HG.Comun.Validar.Fecha(oRetiroFechaLiq, ref dtFechaLiq))
+                        if (!EVROLIN.HG.Comun.Validar.Fecha(oRetiroFechaLiq, out dtFechaLiq))
                             if (string.Compare(Motor.LeerConfiguracion(6095, Constantes.C_NO), Constantes.C_NO, true) == 0)
                                 throw new System.ApplicationException(dNumero.ToString() + " - La Fecha Retiro Liquidación no es válida");
 
@@ -1451,17 +1452,17 @@ namespace EvbeLio.PP.Proceso
                             bEsObligatorioRetiro = odbUtil.EsObligatorio(sCodObligatorioActoAdmRetiro);
                         }
                         decimal? CodRetiroCodActoAdmin = null;
-                        EVROLIN.HG.Comun.Validar.Numero(oRetiroCodActoAdmin, ref CodRetiroCodActoAdmin);
+                        EVROLIN.HG.Comun.Validar.Numero(oRetiroCodActoAdmin, out CodRetiroCodActoAdmin);
                         if (bEsObligatorioRetiro)
                         {
                             if (CodRetiroCodActoAdmin == null)
                                 throw new System.ApplicationException(dNumero.ToString() + " - El Código de Acto Administrativo de retiro no es válido");
                             string sRetiroNumActoAdmin = null;
-                            if (EVROLIN.HG.Comun.Validar.Texto(oRetiroNumActoAdmin, ref sRetiroNumActoAdmin) && sRetiroNumActoAdmin == null)
+                            if (EVROLIN.HG.Comun.Validar.Texto(oRetiroNumActoAdmin, out sRetiroNumActoAdmin) && sRetiroNumActoAdmin == null)
                                 throw new System.ApplicationException(dNumero.ToString() + " - El Número Acto Administrativo de Retiro no es válido");
 
                             DateTime? dRetiroFechaActoAdmin = null;
-                            if (!EVROLIN.HG.Comun.Validar.Fecha(oRetiroFechaActoAdmin, ref dRetiroFechaActoAdmin))
+                            if (!EVROLIN.HG.Comun.Validar.Fecha(oRetiroFechaActoAdmin, out dRetiroFechaActoAdmin))
                                 throw new System.ApplicationException(dNumero.ToString() + " - La Fecha Acto Administrativo de retiro no es válida");                                                        
                         }
 
@@ -1475,7 +1476,7 @@ namespace EvbeLio.PP.Proceso
 
                     // Valida Confirmado
                     string sCodCausaRetiro = null;
-                    EVROLIN.HG.Comun.Validar.Texto(oRetiroConfirmado, ref sCodCausaRetiro);
+                    EVROLIN.HG.Comun.Validar.Texto(oRetiroConfirmado, out sCodCausaRetiro);
                     // The confirmation must equal C_SI or C_NO, ignoring case. A null value fails
                     // both comparisons and is rejected.
                     if (string.Compare(sCodCausaRetiro, Constantes.C_SI, true) != 0 &&
@@ -1483,7 +1484,7 @@ namespace EvbeLio.PP.Proceso
                         throw new System.ApplicationException(dNumero.ToString() + " - Valor de Retiro confirmado no válido");
 
                     string sRetiroDesligar = null;
-                    EVROLIN.HG.Comun.Validar.Texto(oRetiroDesligar, ref sRetiroDesligar);
+                    EVROLIN.HG.Comun.Validar.Texto(oRetiroDesligar, out sRetiroDesligar);
                     if (string.Compare(sRetiroDesligar, Constantes.C_SI, true) != 0 &&
                         string.Compare(sRetiroDesligar, Constantes.C_NO, true) != 0)
                         throw new System.ApplicationException(dNumero.ToString() + " - Valor de Retiro Desligar no válido");
@@ -1700,7 +1701,7 @@ namespace EvbeLio.PP.Proceso
                         {
                             // Any failure in PatronValidar is replaced with this fixed message.
                             // The original exception is discarded.
-                            try { utilHGPrc.PatronValidar(UtilHGPrc.CrearCodClavePatron("PP", "VIN", "NUMACTOADMVO"), sNombramientoNumero); }
+                            try { utilHGPrc.PatronValidar(UtilHGPrc.CrearCodClavePatron("PP", "VIN", "NUMACTOADMVO", ""), sNombramientoNumero); }
                             catch { throw new System.ApplicationException(sCodEmpleado + " - Numero de Nombramiento NO valido, caracteres permitidos alfanumericos y los siguientes simbolos( - _ )"); }
                         }
                     }
@@ -1714,7 +1715,7 @@ namespace EvbeLio.PP.Proceso
                 {
                     using (UtilHGPrc utilHGPrc = new UtilHGPrc(Motor))
                     {
-                        try { utilHGPrc.PatronValidar(UtilHGPrc.CrearCodClavePatron("PP", "VIN", "NUMACTOADMVO"), sPosesionNumero); }
+                        try { utilHGPrc.PatronValidar(UtilHGPrc.CrearCodClavePatron("PP", "VIN", "NUMACTOADMVO", ""), sPosesionNumero); }
                         catch { throw new System.ApplicationException(sCodEmpleado + " - Numero de Posesion NO valido, caracteres permitidos alfanumericos y los siguientes simbolos(- _ )"); }
                     }
                 }
@@ -1726,7 +1727,7 @@ namespace EvbeLio.PP.Proceso
                 {
                     using (UtilHGPrc utilHGPrc = new UtilHGPrc(Motor))
                     {
-                        try { utilHGPrc.PatronValidar(UtilHGPrc.CrearCodClavePatron("PP", "VIN", "NUMACTOADMVO"), sRetiroNumeroActoAdministrativo); }
+                        try { utilHGPrc.PatronValidar(UtilHGPrc.CrearCodClavePatron("PP", "VIN", "NUMACTOADMVO", ""), sRetiroNumeroActoAdministrativo); }
                         catch { throw new System.ApplicationException(sCodEmpleado + " - Numero de Acto Administrativo NO valido, caracteres permitidos alfanumericos y los siguientes simbolos( -  _ )"); }
                     }
                 }
@@ -2267,9 +2268,9 @@ namespace EvbeLio.PP.Proceso
             DateTime? dtRetiroFecha;
             dtRetiroFecha = null;
 
-            EVROLIN.HG.Comun.Validar.Numero(oCodEmpleado, ref dCodEmpleado);
-            EVROLIN.HG.Comun.Validar.Fecha(oRetiroFecha, ref dtRetiroFecha);
-            EVROLIN.HG.Comun.Validar.Fecha(oRetiroFechaLiq, ref dtRetiroFechaLiq);
+            EVROLIN.HG.Comun.Validar.Numero(oCodEmpleado, out dCodEmpleado);
+            EVROLIN.HG.Comun.Validar.Fecha(oRetiroFecha, out dtRetiroFecha);
+            EVROLIN.HG.Comun.Validar.Fecha(oRetiroFechaLiq, out dtRetiroFechaLiq);
             using (VinculacionBD bdVinculacion = new VinculacionBD(Motor))
             {
 
@@ -2313,7 +2314,7 @@ namespace EvbeLio.PP.Proceso
                                 DBNull.Value, dtRetiroFecha, Fila1.CodVinculacionEstado, 
                                 ref sFechaCalculada, dNumVinculacion);
                         // The computed text replaces the liquidation date from the file.
-                        EVROLIN.HG.Comun.Validar.Fecha(sFechaCalculada, ref dtRetiroFechaLiq);
+                        EVROLIN.HG.Comun.Validar.Fecha(sFechaCalculada, out dtRetiroFechaLiq);
                     }
 
                      ValidarCronograma(!Fila1.IsOrigenNull() ? Fila1.Origen : (decimal)OpcionesOrigen.OLimpieza, 

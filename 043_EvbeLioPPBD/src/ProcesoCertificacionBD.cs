@@ -70,6 +70,43 @@ namespace EvbeLio.PP.BD
             return _contexto.ProcesoCertificacion_MPP.Where(x => x.CODCERTIFICACION == codCertificacion).OrderBy(x => x.FECHA).ToList();
         }
 
+        /// <summary>
+        /// Certificaciones del documento (y del motivo, si se da) con su motivo, su estado y el último paso de su proceso, las más recientes primero
+        /// </summary>
+        public List<FendaNo.Modelo.PP.TO.ProcesoCertificacion_TO> CargarProcesoCertificacionFiltro(decimal? codMotivoCertificacion, string numeroDocumento)
+        {
+            var consulta = from c in _contexto.Certificacion_MPP
+                           join ce in _contexto.CertificacionEmpleado_MPP on c.CODCERTIFICACION equals ce.CODCERTIFICACION
+                           join m in _contexto.MotivoCertificacion_MPP on c.CODMOTIVOCERTIFICACION equals m.CODMOTIVOCERTIFICACION
+                           join e in _contexto.EstadoCertificacion_MPP on c.CODESTADOCERTIFICACION equals e.CODESTADOCERTIFICACION
+                           where ce.NUMERODOCUMENTO == numeroDocumento && (codMotivoCertificacion == null || c.CODMOTIVOCERTIFICACION == codMotivoCertificacion)
+                           let ultimo = _contexto.ProcesoCertificacion_MPP.Where(p => p.CODCERTIFICACION == c.CODCERTIFICACION).OrderByDescending(p => p.CODPROCESOCERTIFICACION).FirstOrDefault()
+                           let paso = _contexto.ProcesoPasoCert_MPP.FirstOrDefault(pp => pp.CODPROCESOPASOCERT == ultimo.CODPROCESOPASOCERT)
+                           orderby c.FECHACREACION descending
+                           select new { c, ce, m, e, ultimo, paso };
+
+            return consulta.ToList().Select(x => new FendaNo.Modelo.PP.TO.ProcesoCertificacion_TO
+            {
+                CodCertificacion = x.c.CODCERTIFICACION,
+                MotivoCertificacion = x.m.MOTIVOCERTIFICACION,
+                EstadoCertificacion = x.e.ESTADOCERTIFICACION,
+                CodEstadoCertificacion = x.c.CODESTADOCERTIFICACION,
+                Fecha = x.c.FECHACREACION,
+                NumeroDocumento = x.ce.NUMERODOCUMENTO,
+                CodProcesoCertificacion = x.ultimo != null ? x.ultimo.CODPROCESOCERTIFICACION : 0,
+                CargarHistoria = x.c.CARGARHISTORIA,
+                RadicadoPorOficio = x.c.RADICADOPOROFICIO,
+                RadicadoPorOficioNit = x.c.RADICADOPOROFICIONIT,
+                ProcesoPasoCert = x.paso == null ? null : new FendaNo.Modelo.PP.TO.ProcesoPasoCert_TO
+                {
+                    CodProcesoPasoCert = x.paso.CODPROCESOPASOCERT,
+                    Descripcion = x.paso.DESCRIPCION,
+                    CodResponsableCert = x.paso.CODRESPONSABLECERT,
+                    Orden = x.paso.ORDEN
+                }
+            }).ToList();
+        }
+
         public ProcesoCertificacion_MPP Seleccionar(decimal codProcesoCertificacion)
         {
             return _contexto.ProcesoCertificacion_MPP.FirstOrDefault(x => x.CODPROCESOCERTIFICACION == codProcesoCertificacion);

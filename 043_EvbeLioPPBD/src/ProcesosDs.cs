@@ -32,6 +32,11 @@ namespace EvbeLio.PP.BD
             get { return (DatosGridDataTable)Tables["DatosGrid"]; }
         }
 
+        public IncrementoRetroActivoDataTable IncrementoRetroActivo
+        {
+            get { return (IncrementoRetroActivoDataTable)Tables["IncrementoRetroActivo"]; }
+        }
+
         public class VincDetIncDataTable : TypedTableBase<VincDetIncRow>
         {
             public VincDetIncDataTable() : base()

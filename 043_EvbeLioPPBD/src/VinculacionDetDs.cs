@@ -169,7 +169,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaFechaIniLiq);
                 this.columnaFechaFinLiq = new DataColumn("FechaFinLiq", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaFinLiq);
-                this.columnaOrigen = new DataColumn("Origen", typeof(string));
+                this.columnaOrigen = new DataColumn("Origen", typeof(decimal));
                 this.Columns.Add(this.columnaOrigen);
                 this.columnaDetOrigen = new DataColumn("DetOrigen", typeof(string));
                 this.Columns.Add(this.columnaDetOrigen);
@@ -763,9 +763,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.FechaFinLiqColumn] = value; }
             }
 
-            public string Origen
+            public decimal Origen
             {
-                get { return (string)this[this.tabla.OrigenColumn]; }
+                get { return (decimal)this[this.tabla.OrigenColumn]; }
                 set { this[this.tabla.OrigenColumn] = value; }
             }
 
@@ -805,13 +805,13 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.CodCentroCostoEncargoColumn] = value; }
             }
 
-            public decimal codocurrencia
+            public decimal CodOcurrencia
             {
                 get { return (decimal)this[this.tabla.codocurrenciaColumn]; }
                 set { this[this.tabla.codocurrenciaColumn] = value; }
             }
 
-            public decimal codocurrenciaref
+            public decimal CodOcurrenciaRef
             {
                 get { return (decimal)this[this.tabla.codocurrenciarefColumn]; }
                 set { this[this.tabla.codocurrenciarefColumn] = value; }
@@ -1073,12 +1073,12 @@ namespace EvbeLio.PP.BD
                 return this.IsNull(this.tabla.CodCentroCostoEncargoColumn);
             }
 
-            public bool IscodocurrenciaNull()
+            public bool IsCodOcurrenciaNull()
             {
                 return this.IsNull(this.tabla.codocurrenciaColumn);
             }
 
-            public bool IscodocurrenciarefNull()
+            public bool IsCodOcurrenciaRefNull()
             {
                 return this.IsNull(this.tabla.codocurrenciarefColumn);
             }

@@ -120,7 +120,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaUsuario);
                 this.columnaRetiroConfirmado = new DataColumn("RetiroConfirmado", typeof(string));
                 this.Columns.Add(this.columnaRetiroConfirmado);
-                this.columnaOrigen = new DataColumn("Origen", typeof(string));
+                this.columnaOrigen = new DataColumn("Origen", typeof(decimal));
                 this.Columns.Add(this.columnaOrigen);
                 this.columnaCodContinuidadMotivo = new DataColumn("CodContinuidadMotivo", typeof(string));
                 this.Columns.Add(this.columnaCodContinuidadMotivo);
@@ -541,9 +541,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.RetiroConfirmadoColumn] = value; }
             }
 
-            public string Origen
+            public decimal Origen
             {
-                get { return (string)this[this.tabla.OrigenColumn]; }
+                get { return (decimal)this[this.tabla.OrigenColumn]; }
                 set { this[this.tabla.OrigenColumn] = value; }
             }
 
@@ -611,6 +611,86 @@ namespace EvbeLio.PP.BD
             {
                 get { return (string)this[this.tabla.ActoAdminNumeroRevoColumn]; }
                 set { this[this.tabla.ActoAdminNumeroRevoColumn] = value; }
+            }
+
+            public bool IsOrigenNull()
+            {
+                return this.IsNull(this.tabla.OrigenColumn);
+            }
+
+            public bool IsNombramientoCodActoAdminNull()
+            {
+                return this.IsNull(this.tabla.NombramientoCodActoAdminColumn);
+            }
+
+            public bool IsNombramientoFechaNull()
+            {
+                return this.IsNull(this.tabla.NombramientoFechaColumn);
+            }
+
+            public bool IsNombramientoNumeroNull()
+            {
+                return this.IsNull(this.tabla.NombramientoNumeroColumn);
+            }
+
+            public bool IsPosesionCodActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.PosesionCodActoAdministrativoColumn);
+            }
+
+            public bool IsPosesionFechaNull()
+            {
+                return this.IsNull(this.tabla.PosesionFechaColumn);
+            }
+
+            public bool IsPosesionNumeroNull()
+            {
+                return this.IsNull(this.tabla.PosesionNumeroColumn);
+            }
+
+            public bool IsContinuidadEmpresaNull()
+            {
+                return this.IsNull(this.tabla.ContinuidadEmpresaColumn);
+            }
+
+            public bool IsContinuidadFechaNull()
+            {
+                return this.IsNull(this.tabla.ContinuidadFechaColumn);
+            }
+
+            public bool IsCodContinuidadMotivoNull()
+            {
+                return this.IsNull(this.tabla.CodContinuidadMotivoColumn);
+            }
+
+            public bool IsCodEmpresaContinuidadNull()
+            {
+                return this.IsNull(this.tabla.CodEmpresaContinuidadColumn);
+            }
+
+            public bool IsCodEmpresaTrasladoNull()
+            {
+                return this.IsNull(this.tabla.CodEmpresaTrasladoColumn);
+            }
+
+            public bool IsCodActoAdmTipoRevocNull()
+            {
+                return this.IsNull(this.tabla.CodActoAdmTipoRevocColumn);
+            }
+
+            public bool IsFechactoAdminRevoNull()
+            {
+                return this.IsNull(this.tabla.FechactoAdminRevoColumn);
+            }
+
+            public bool IsActoAdminNumeroRevoNull()
+            {
+                return this.IsNull(this.tabla.ActoAdminNumeroRevoColumn);
+            }
+
+            public bool IsRetiroConfirmadoNull()
+            {
+                return this.IsNull(this.tabla.RetiroConfirmadoColumn);
             }
         }
     }

@@ -22,6 +22,9 @@ namespace EVROLIN.HG.BD
         N = 16,
         Otra = 17,
         Depuracion = 18,
-        PENSIONADOS = 19
+        PENSIONADOS = 19,
+        FechasNovedades = 20,
+        ingresos = 21,
+        IngresoNominaPlanta = 22
     }
 }

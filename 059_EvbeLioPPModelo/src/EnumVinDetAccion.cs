@@ -6,6 +6,7 @@ namespace EvbeLio.PP.Modelo
         /// Numbered from 1; 0 names no action.
         /// </summary>
         MesadaSuperaMonto = 1,
-        CambioMesada = 2
+        CambioMesada = 2,
+        ActualizacionMesada = 3
     }
 }

@@ -29,6 +29,7 @@ namespace FendaNo.Modelo.PE
         public decimal? CODPETICION { get; set; }
         public string RADICADOPOROFICIONIT { get; set; }
         public string RADICADOPOROFICIO { get; set; }
+        public string APLICACETIL { get; set; }
         public decimal? CANTIDADPERIODOSVALIDAR { get; set; }
         public string MUESTRAPOSECIONAFILIACION { get; set; }
         public string ULTIMOERRORCETIL { get; set; }

@@ -9,6 +9,7 @@ namespace FendaNo.Modelo.Pensionado
     public class Pensionado_MPP
     {
         public decimal CODEMPLEADO { get; set; }
+        public decimal? CODESTADOPENSIONADO { get; set; }
         public decimal NUMVINCULACION { get; set; }
         public decimal CODPENSIONTIPO { get; set; }
         public decimal CODPENSIONADOTIPO { get; set; }

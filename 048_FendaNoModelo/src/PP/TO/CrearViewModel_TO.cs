@@ -16,5 +16,6 @@ namespace FendaNo.Modelo.PP.TO
         public decimal? CodEmpleado { get; set; }
         public string NombreEmpleado { get; set; }
         public string AplicaCetil { get; set; }
+        public string RadicadoPorOficio { get; set; }
     }
 }

@@ -8,6 +8,11 @@ namespace FendaNo.Modelo.Particular.FM
     public class Empleado_MPP
     {
         public decimal CODEMPLEADO { get; set; }
+        public string SEXO { get; set; }
+        public string GRUPOSANGUINEO { get; set; }
+        public decimal? CODTIPODISCAPACIDAD { get; set; }
+        public decimal? CODCIUDADNACIMIENTO { get; set; }
+        public string LIBRETACLASE { get; set; }
         public string NOMBRE1 { get; set; }
         /// <summary>
         /// Second given name and second surname may be absent, so both start null.
