@@ -18,7 +18,6 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using static EvbeLio.PP.BD.DocenteDs;
 using System.Web;
-using EVROLIN.NTF.MD;
 using Docente_MPP = FendaNo.Modelo.PE.PEParticular.Docente_MPP;
 using OrigenVincDocumento_MPP = FendaNo.Modelo.PE.PEParticular.OrigenVincDocumento_MPP;
 

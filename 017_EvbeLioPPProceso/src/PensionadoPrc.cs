@@ -18,6 +18,7 @@ using PensionAsignacionDet_MPE = FendaNo.Modelo.PE.PensionAsignacionDet_MPE;
 using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
 using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
+using PrestacionInfo_MPE = FendaNo.Modelo.PE.PrestacionInfo_MPE;
 
 using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 namespace EvbeLio.PP.Proceso
@@ -1670,7 +1671,7 @@ namespace EvbeLio.PP.Proceso
                     // takes the direct database path at the end. An exception from the HTTP call
                     // reaches the caller.
                     string esGalbedex = System.Configuration.ConfigurationManager.AppSettings["UsaBDFOMAG"];
-                    EvbeLio.PE.Modelo.Entidad_MH entidad = objPrestacionBD.SeleccionarEntidadLista().FirstOrDefault(x => x.USARAPI == "S");
+                    EvbeLio.PP.Modelo.Entidad_MH entidad = objPrestacionBD.SeleccionarEntidadLista().FirstOrDefault(x => x.USARAPI == "S");
                     if (esGalbedex != "S" && entidad != null)
                     {
                         EvbeLio.HG.Modelo.Conexion_MH conexion = objPrestacionBD.SeleccionarConexion(entidad.CODCONEXION);
@@ -1827,7 +1828,7 @@ namespace EvbeLio.PP.Proceso
                     case EnumAccionEsquemaPensionados.PensionadoRetiradoXFallecimiento:
                     using (LiquidacionPrestacionProcesoBD objPensionado = new LiquidacionPrestacionProcesoBD(motor))
                     {
-                        FendaNo.Modelo.PE.PEParticular.Vinculacion_MPP vinculacionPensionado = objPensionado.EsPensionadoRetiradoXFallecimiento(parametros.CodTipoDocumento, parametros.NumeroDocumento);
+                        EvbeLio.PP.Modelo.Vinculacion_MPP vinculacionPensionado = objPensionado.EsPensionadoRetiradoXFallecimiento(parametros.CodTipoDocumento, parametros.NumeroDocumento);
                         return new AccionEsquemaPensionadosResult() { Vinculacion = vinculacionPensionado };
                     }
 

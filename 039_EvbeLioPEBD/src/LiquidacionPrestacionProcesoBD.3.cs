@@ -15,6 +15,13 @@ namespace EvbeLio.PE.BD
     /// </summary>
     public partial class LiquidacionPrestacionProcesoBD : EVROLIN.HG.BD.BaseBD
     {
+        /// <summary>Último detalle confirmado (TipoReg 1 o 2, con fecha de inicio) del empleado; null si no tiene</summary>
+        public VinculacionDet_MPP SeleccionarUltimaVinculacionDet(decimal codEmpleado)
+        {
+            return _PEPrestacionContexto.VinculacionDet_MPP.Where(vd => vd.CODEMPLEADO == codEmpleado && vd.FECHAINI.HasValue && (vd.TIPOREG == 1 || vd.TIPOREG == 2))
+                .OrderByDescending(vd => vd.FECHAINI).FirstOrDefault();
+        }
+
         public VinculacionDet_MPP SeleccionarUltimaVinculacionDet(decimal codTipoDocumento, string numDocumento)
         {
 

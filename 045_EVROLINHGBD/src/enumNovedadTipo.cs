@@ -25,6 +25,7 @@ namespace EVROLIN.HG.BD
         PENSIONADOS = 19,
         FechasNovedades = 20,
         ingresos = 21,
-        IngresoNominaPlanta = 22
+        IngresoNominaPlanta = 22,
+        NovedadPension3Suspension = 23
     }
 }

@@ -6,5 +6,6 @@ namespace EvbeLio.PP.Modelo
         public decimal CODPENSIONADOACCIONTIPO { get; set; }
         public decimal? CODCAUSARETIRO { get; set; }
         public string REFERENCIA1 { get; set; }
+        public decimal? CODSITUACIONLABORAL { get; set; }
     }
 }
