@@ -24,6 +24,11 @@ namespace EVROLIN.HG.BD
         Depuracion = 18,
         PENSIONADOS = 19,
         // 055 (PP, VinculacionDetFltUC): the pay-system cut-off schedule; code not shown by any file (017 gives 18 and 19 to Depuracion and PENSIONADOS)
-        HumanoPagos = 20
+        HumanoPagos = 20,
+        // 017's EmpleadoPrc group
+        FechasNovedades = 21,
+        ingresos = 22,
+        IngresoNominaPlanta = 23,
+        NovedadPension3Suspension = 24
     }
 }
