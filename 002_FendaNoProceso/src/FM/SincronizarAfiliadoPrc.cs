@@ -43,7 +43,7 @@ namespace FendaNo.Proceso.FM
 
             var response = await EjecutarAccion(
                                 motor: Motor,
-                                modeloIn: modeloIn,
+                                solicitud: modeloIn,
                                 accion: SeleccionarUltimosAfiliados,
                                 metodoHttp: MetodosHttpEnum.Post,
                                 configuracionUri: "API_SINCRAFICONS"
@@ -280,7 +280,7 @@ namespace FendaNo.Proceso.FM
             {
                 response = await ClienteApiDorlenex.ConsumirApiConfigurada<ValidarAfiliacionResponse_M, ValidarAfiliacionRequest_M>(
                             metodoHttp,
-                            modeloIn: modeloIn,
+                            solicitud: modeloIn,
                             motor,
                             apiDorlenexUrl,
                             configuracionUri
@@ -302,7 +302,7 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<string, T2>(
                         metodoHttp,
-                        modeloIn: modeloIn,
+                        solicitud: modeloIn,
                         motor,
                         apiDorlenexUrl,
                         configuracionUri

@@ -103,10 +103,6 @@ namespace FendaNo.BD.Contexto
         /// </summary>
         public DbSet<AplicarCronogramaOTItem> AplicarCronogramaOT_MFM { get; set; }
         public DbSet<MotivoDevolucionNovedad_MFM> MotivoDevolucionNovedad_MFM { get; set; }
-        public DbSet<MotivoRechazo_MFM> MotivoRechazo_MFM { get; set; }
-        public DbSet<MotivoDevolucion_MFM> MotivoDevolucion_MFM { get; set; }
-        public DbSet<TipoDocumento_MN> TipoDocumento_MN { get; set; }
-        public DbSet<DetalleNovedad_MFM> DetalleNovedad_MFM { get; set; }
         public DbSet<TDocumentoXTNovedad_MFM> TDocumentoXTNovedad_MFM { get; set; }
         public DbSet<Firma_MFM> Firma_MFM { get; set; }
         public DbSet<MensualidadPago_MFM> MensualidadPago_MFM { get; set; }
@@ -202,8 +198,6 @@ namespace FendaNo.BD.Contexto
             // Two affiliates with the same NUMERODOCUMENTO but different CODTIPODOCUMENTO are
             // distinct rows.
             modelBuilder.Entity<Afiliado_M>().ToTable("AFILIADO_VFM").HasKey(m => new { m.NUMERODOCUMENTO, m.CODTIPODOCUMENTO });
-            modelBuilder.Entity<Afiliado_M>().Ignore(m => m.NUMEROIDENTIFICACION).Ignore(m => m.SEXO).Ignore(m => m.TELEFONO1).Ignore(m => m.TELEFONO2)
-                .Ignore(m => m.CODENTIDADPLANTA).Ignore(m => m.TIPOIDENTENTIDADPLANTA).Ignore(m => m.CODESTADO);
             modelBuilder.Entity<Afiliado_MFM>().ToTable("AFILIADO_TFM").HasKey(m => new { m.CODAFILIADO });
             modelBuilder.Entity<TipoAfiliado_MFM>().ToTable("TIPOAFILIADO_TFM").HasKey(m => new { m.CODTIPOAFILIADO });
             modelBuilder.Entity<TablaMaestra_MFM>().ToTable("TABLAMAESTRA_TFM").HasKey(m => new { m.CODTABLA });
@@ -261,11 +255,6 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<FendaNo.Modelo.Particular.FM.Ciudad_MH>().ToTable("CIUDAD_TH").HasKey(m => new { m.CODCIUDAD });
             modelBuilder.Entity<ZonaCiudad_MH>().ToTable("ZONACIUDAD_TH").HasKey(m => new { m.CODZONACIUDAD });
             modelBuilder.Entity<MotivoDevolucionNovedad_MFM>().ToTable("MOTIVODEVOLUCIONNOVEDAD_TFM").HasKey(m => new { m.CODMOTIVO });
-            // the reasons recorded per novedad and the novedad detail (NovedadBD); table names guessed from the class names
-            modelBuilder.Entity<MotivoRechazo_MFM>().ToTable("MOTIVORECHAZO_TFM").HasKey(m => new { m.CODMOTIVORECHAZO });
-            modelBuilder.Entity<MotivoDevolucion_MFM>().ToTable("MOTIVODEVOLUCION_TFM").HasKey(m => new { m.CODMOTIVODEVOLUCION });
-            modelBuilder.Entity<TipoDocumento_MN>().ToTable("TIPODOCUMENTO_TN").HasKey(m => new { m.CODTIPODOCUMENTO });
-            modelBuilder.Entity<DetalleNovedad_MFM>().ToTable("DETALLENOVEDAD_TFM").HasKey(m => new { m.CODDETALLENOVEDAD });
             modelBuilder.Entity<TDocumentoXTNovedad_MFM>().ToTable("TDOCUMENTOXTNOVEDAD_TFM").HasKey(m => new { m.CODTDOCUMENTOXTNOVEDAD });
             modelBuilder.Entity<Firma_MFM>().ToTable("FIRMA_TFM").HasKey(m => new { m.CODFIRMA });
 

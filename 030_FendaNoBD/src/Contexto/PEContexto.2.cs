@@ -22,37 +22,6 @@ namespace FendaNo.BD.Contexto
         /// </summary>
         public DbSet<FalloAsig_MPE> FalloAsig_MPE { get; set; }
 
-        // Sets that PrestacionEconomicaBD reads (tables, views, and rows of its own SQL)
-        public DbSet<ComplementoDetalle_MPE> ComplementoDetalle_MPE { get; set; }
-        public DbSet<ComplementariedadPrestacion_M> ComplementariedadPrestacion_M { get; set; }
-        public DbSet<IncapacidadSeguimiento_MPE> IncapacidadSeguimiento_MPE { get; set; }
-        public DbSet<UsuarioRiesgo_M> UsuarioRiesgo_M { get; set; }
-        public DbSet<Usuarios_MH> Usuarios_MH { get; set; }
-        public DbSet<TipoEntidad_M> TipoEntidad_M { get; set; }
-        public DbSet<PenDetalleAsignacion_M> PenDetalleAsignacion_M { get; set; }
-        public DbSet<PeticionArchivo_M> PeticionArchivo_M { get; set; }
-        public DbSet<RespuestaAuxiliosFiltroItem> RespuestaAuxiliosFiltro { get; set; }
-        public DbSet<RespuestaAuxilioEncabezado> RespuestaAuxilioEncabezado { get; set; }
-        public DbSet<RespuestaAuxilio> RespuestaAuxilio { get; set; }
-        public DbSet<PrestacionReconocidaXAuxilio> PrestacionReconocidaXAuxilio { get; set; }
-        public DbSet<FiltroPensionReverso> FiltroPensionReverso { get; set; }
-        public DbSet<FendaNo.Modelo.FM.PrestacionEncabezado_MPE> PrestacionEncabezado_MPE { get; set; }
-        public DbSet<PrestacionEconomica_M> PrestacionEconomica_M { get; set; }
-        public DbSet<ConsultaPrestacionFiltroItem> ConsultaPrestacionFiltroItem { get; set; }
-        public DbSet<Anticipo> Anticipo { get; set; }
-
-        /// <summary>
-        /// The affiliate of the other system (LQS) that NovedadBD and AfiliadoBD keep in step, and its view read by
-        /// document (NovedadBD.TraerfiliadoXDocumento, TraerCotizanteProtXDocumento).
-        /// </summary>
-        public DbSet<Afiliado_MP> Afiliado_MP { get; set; }
-
-        public DbSet<FendaNo.Modelo.FM.Afiliado_M> Afiliado_M { get; set; }
-
-        public DbSet<AfiliadoPlanta_MP> AfiliadoPlanta_MP { get; set; }
-
-        public DbSet<DetalleDiscapacidad_MP> DetalleDiscapacidad_MP { get; set; }
-
         public DbSet<FalloAsigDet_MPE> FalloAsigDet_MPE { get; set; }
 
         public DbSet<CriterioDocFallo_MPE> CriterioDocFallo_MPE { get; set; }

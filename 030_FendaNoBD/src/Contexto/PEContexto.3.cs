@@ -1068,34 +1068,6 @@ namespace FendaNo.BD.Contexto
             modelBuilder.Entity<ObservacionEmbargoSXM_MPE>().ToTable("OBSERVACIONEMBARGOSXM_TPE")
                .HasKey(m => new { m.CODPRESTACIONECONOMICA, m.CODOBSERVACION });
 
-            // LQS affiliate, its employer and disability details (NovedadBD); table names guessed from the class names
-            modelBuilder.Entity<Afiliado_MP>().ToTable("AFILIADO_TP").HasKey(m => new { m.CODAFILIADO });
-            modelBuilder.Entity<FendaNo.Modelo.FM.Afiliado_M>().ToView("AFILIADO_VP").HasKey(m => new { m.CODAFILIADO });
-            modelBuilder.Entity<AfiliadoPlanta_MP>().ToTable("AFILIADOPLANTA_TP").HasKey(m => new { m.COD_EMPRESA, m.NUM_NIT_EMPRESA });
-            modelBuilder.Entity<DetalleDiscapacidad_MP>().ToTable("DETALLEDISCAPACIDAD_TP").HasKey(m => new { m.CODDETALLEDISCAPACIDAD });
-
-            // PrestacionEconomicaBD: tables and views (names guessed from the class names) and the rows of its own SQL
-            // (FromSql only: no table)
-            modelBuilder.Entity<ComplementoDetalle_MPE>().ToTable("COMPLEMENTODETALLE_TPE").HasKey(m => new { m.CODCOMPLEMENTODETALLE });
-            modelBuilder.Entity<ComplementariedadPrestacion_M>().ToTable("COMPLEMENTARIEDADPRESTACION_TPE").HasKey(m => new { m.CodComplenetariedad });
-            modelBuilder.Entity<IncapacidadSeguimiento_MPE>().ToTable("INCAPACIDADSEGUIMIENTO_TPE").HasKey(m => new { m.CODINCAPACIDADSEGUIMIENTO });
-            modelBuilder.Entity<UsuarioRiesgo_M>().ToView("USUARIORIESGO_VPE").HasKey(m => new { m.USUARIO });
-            modelBuilder.Entity<Usuarios_MH>().ToView("USUARIOS_VH").HasKey(m => new { m.CODUSUARIO });
-            modelBuilder.Entity<TipoEntidad_M>().ToTable("TIPOENTIDAD_TH").HasKey(m => new { m.CODTIPOENTIDAD });
-            modelBuilder.Entity<PenDetalleAsignacion_M>().ToTable("PENDETALLEASIGNACION_TPE").HasKey(m => new { m.CODDETALLEASIGNACION, m.CODREGISTROUSUARIO });
-            modelBuilder.Entity<PeticionArchivo_M>().ToView("PETICIONARCHIVO_VH").HasKey(m => new { m.CODPETICION });
-            modelBuilder.Entity<RespuestaAuxiliosFiltroItem>().ToView("RESPUESTAAUXILIOSFILTRO_VPE").HasNoKey();
-            modelBuilder.Entity<RespuestaAuxilioEncabezado>().ToView("RESPUESTAAUXILIOENCABEZADO_VPE").HasNoKey();
-            modelBuilder.Entity<RespuestaAuxilio>().ToView("RESPUESTAAUXILIO_VPE").HasNoKey();
-            modelBuilder.Entity<PrestacionReconocidaXAuxilio>().ToView("PRESTACIONRECONOCIDAXAUXILIO_VPE").HasNoKey();
-            modelBuilder.Entity<FiltroPensionReverso>().HasNoKey().ToView(null).Ignore(m => m.PrestacionPension).Ignore(m => m.Prestacion);
-            modelBuilder.Entity<FendaNo.Modelo.FM.PrestacionEncabezado_MPE>().HasNoKey().ToView(null);
-            modelBuilder.Entity<PrestacionEconomica_M>().HasNoKey().ToView(null).Ignore(m => m.PrestacionEconomica).Ignore(m => m.TipoPrestacion)
-                .Ignore(m => m.EstadoPrestacion).Ignore(m => m.RespuestaPrestacion).Ignore(m => m.Entidad);
-            modelBuilder.Entity<ConsultaPrestacionFiltroItem>().HasNoKey().ToView(null);
-            modelBuilder.Entity<Anticipo>().HasNoKey().ToView(null).Ignore(m => m.PrestacionEconomica_MPE).Ignore(m => m.RespuestaPrestacion_MPE)
-                .Ignore(m => m.TIPOPRESTACION).Ignore(m => m.Entidad);
-
             // This runs after every mapping above, so any setting the base class makes for one of
             // these same types replaces the one made here.
             base.OnModelCreating(modelBuilder);

@@ -6,7 +6,6 @@ namespace FendaNo.BD.FM
     using System.Threading.Tasks;
     using Contexto;
     using FendaNo.Modelo.FM;
-    using FendaNo.Modelo.PE;
     using Microsoft.EntityFrameworkCore;
 
     public class AfiliadoBD : BaseBD
@@ -134,65 +133,6 @@ namespace FendaNo.BD.FM
         {
             _FMContexto.Add(modelo);
             await _FMContexto.SaveChangesAsync();
-        }
-
-        /// <summary>
-        /// Changes the state of the affiliate in the other system (LQS: the PE context's affiliate record) and saves.
-        /// Nothing is changed when LQS has no record for the affiliate.
-        /// </summary>
-        public async Task CambiasEstadoByAfiliado(Afiliado_MFM afiliado, decimal? estado)
-        {
-            Afiliado_MP afiliadoLQS = await Motor.PEContexto.Afiliado_MP.FirstOrDefaultAsync(x => x.CODAFILIADO == afiliado.CODAFILIADO);
-            if (afiliadoLQS != null)
-                await CambiasEstadoByAfiliado(afiliadoLQS, estado);
-        }
-
-        public async Task CambiasEstadoByAfiliado(Afiliado_MP afiliado, decimal? estado)
-        {
-            afiliado.CODESTADO = estado ?? 0;
-            afiliado.FECHAREGISTROOPERACION = DateTime.Now;
-            afiliado.USUARIOREGISTROOPERACION = Motor.Usuario;
-            await Motor.PEContexto.SaveChangesAsync();
-        }
-
-        /// <summary>
-        /// Informs LQS of the affiliate: its record there takes the fund's data (inserted when LQS has none) and the
-        /// state that ACTIVO gives (1 active, 0 inactive); novelty type 6 (death) leaves it inactive.
-        /// </summary>
-        public async Task<bool> EfectuarToAfiliado(Afiliado_MFM afiliado, decimal codigoNovedad)
-        {
-            Afiliado_MP afiliadoLQS = await Motor.PEContexto.Afiliado_MP.FirstOrDefaultAsync(x => x.CODAFILIADO == afiliado.CODAFILIADO);
-            if (afiliadoLQS == null)
-            {
-                afiliadoLQS = new Afiliado_MP { CODAFILIADO = afiliado.CODAFILIADO };
-                Motor.PEContexto.Afiliado_MP.Add(afiliadoLQS);
-            }
-            afiliadoLQS.CODAFILIADOCOTIZANTE = afiliado.CODAFILIADOREF;
-            afiliadoLQS.CODTIPODOCUMENTO = afiliado.CODTIPODOCUMENTO;
-            afiliadoLQS.NUMEROIDENTIFICACION = afiliado.NUMERODOCUMENTO;
-            afiliadoLQS.CODTIPOAFILIADO = afiliado.CODTIPOAFILIADO;
-            afiliadoLQS.NOMBRE1 = afiliado.NOMBRE1;
-            afiliadoLQS.NOMBRE2 = afiliado.NOMBRE2;
-            afiliadoLQS.APELLIDO1 = afiliado.APELLIDO1;
-            afiliadoLQS.APELLIDO2 = afiliado.APELLIDO2;
-            afiliadoLQS.TELEFONO1 = afiliado.TELEFONO;
-            afiliadoLQS.TELEFONO2 = afiliado.CELULAR;
-            afiliadoLQS.EMAIL = afiliado.EMAIL;
-            afiliadoLQS.CODESTADO = codigoNovedad != 6 && "S".Equals(afiliado.ACTIVO) ? 1 : 0;
-            afiliadoLQS.FECHAREGISTROOPERACION = DateTime.Now;
-            afiliadoLQS.USUARIOREGISTROOPERACION = Motor.Usuario;
-            return await Motor.PEContexto.SaveChangesAsync() > 0;
-        }
-
-        /// <summary>
-        /// Applies a novelty (type codigoNovedad, subtype subTipoNovedad) of the affiliate codAfiliado to LQS.
-        /// </summary>
-        public async Task<bool> EfectuarToAfiliadoNovedad(decimal codAfiliado, decimal subTipoNovedad, decimal codigoNovedad)
-        {
-            Afiliado_MFM afiliado = await SeleccionarAfiliadoSincAsync(codAfiliado);
-            if (afiliado == null)
-                return false;
-            return await EfectuarToAfiliado(afiliado, codigoNovedad);
         }
     }
 }

@@ -39,22 +39,6 @@ namespace FendaNo.BD.FM
 
             this._disposed = true;
         }
-        public async Task<T> SeleccionarRegistro<T>(string query, Dictionary<string, object> parametros)
-        {
-            var queryResult = await this._dbConnection.QueryAsync<T>(query, new DynamicParameters(parametros));
-            return queryResult.FirstOrDefault();
-        }
-
-        public async Task<IEnumerable<T>> SeleccionarListaAsyncQuery<T>(string query)
-        {
-            return await this._dbConnection.QueryAsync<T>(query);
-        }
-
-        public async Task<int> Ejecutar(string query, Dictionary<string, object> parametros)
-        {
-            return await this._dbConnection.ExecuteAsync(query, new DynamicParameters(parametros));
-        }
-
         public async Task<List<T>> SeleccionarLista<T>(string query)
         {
             var queryResult = await this._dbConnection.QueryAsync<T>(query);

@@ -92,7 +92,7 @@ namespace FendaNo.BD.FM
             string usuarioAsignado)
         {
             var arrayCodTipoAfiliado = new decimal[] { 2, 6, 7 };
-            var resultado = _FMContexto.NovedadFiltro_MFM.Where(x => arrayCodTipoAfiliado.Contains((decimal)x.CODTIPOAFILIADO)); 
+            var resultado = _FMContexto.NovedadFiltro_MFM.Where(x => arrayCodTipoAfiliado.Contains(x.CODTIPOAFILIADO)); 
 
             resultado = resultado.Where(x => x.CODENTIDAD == filtro.Entidad);
             // Both ends of the date range are inclusive.

@@ -525,10 +525,10 @@ namespace FendaNo.BD.FM
                 TELEFONO2 = novedadBeneficiario.Telefono2,
                 EMAIL = novedadBeneficiario.Email,
                 CODETNIA = novedadBeneficiario.CodEtnia,
-                CODTIPONOVEDAD = novedadBeneficiario.CodTipoNovedad ?? 0,
+                CODTIPONOVEDAD = novedadBeneficiario.CodTipoNovedad,
                 CODSUBTIPONOVEDAD = novedadBeneficiario.CodSubTipoNovedad,
                 DESTIPONOVEDAD = novedadBeneficiario.DesTipoNovedad,
-                CODESTADONOVEDAD = novedadBeneficiario.CodEstadoNovedad ?? 0,
+                CODESTADONOVEDAD = novedadBeneficiario.CodEstadoNovedad,
                 DESESTADONOVEDAD = novedadBeneficiario.DesEstadoNovedad,
                 FECHANOVEDAD = novedadBeneficiario.FechaNovedad,
                 USUARIO = novedadBeneficiario.Usuario,
@@ -763,7 +763,7 @@ namespace FendaNo.BD.FM
         public bool configuracionON_OFF()
         {
             //obtener la configuracion
-            var Configuracion2_MH = _PEParticularContexto.Configuracion2_MH
+            Configuracion2_MH Configuracion2_MH = _PEParticularContexto.Configuracion2_MH
             .Where(x => x.CODCONFIGURACION.Equals("CONFIG6424")).First();
             return Configuracion2_MH.CONFIGURACION.Equals("S");
         }

@@ -26,7 +26,7 @@ namespace FendaNo.BD.PE
         /// <returns></returns
         public async Task<List<AuxiliosPagoFiltroItem>> CargarFiltroAuxiliosPagoAsync(AuxiliosPagoFiltroViewModel filtro)
         {
-            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionAplicacion))
             {
                 List<AuxiliosPagoFiltroItem> lista = new List<AuxiliosPagoFiltroItem>();
 
@@ -129,7 +129,7 @@ namespace FendaNo.BD.PE
         /// <returns></returns
         public async Task<List<PEFiltroRepartoItem>> CargarFiltroRepartoAuxiliosAsync(PEFiltroReparto filtro)
         {
-            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionAplicacion))
             {
                 List<PEFiltroRepartoItem> lista = new List<PEFiltroRepartoItem>();
 
@@ -239,7 +239,7 @@ namespace FendaNo.BD.PE
         /// <returns></returns
         public async Task<List<PEFiltroRepartoItem>> CargarFiltroRepartoPensionAsync(PEFiltroReparto filtro)
         {
-            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionAplicacion))
             {
                 List<PEFiltroRepartoItem> lista = new List<PEFiltroRepartoItem>();
 
@@ -339,7 +339,7 @@ namespace FendaNo.BD.PE
         /// <returns></returns
         public async Task<List<AuxilioAsignacionDet_MPE>> ObtenerasignacionAuxLista(decimal codPrestacion)
         {
-            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionAplicacion))
             {
                 List<AuxilioAsignacionDet_MPE> lista = new List<AuxilioAsignacionDet_MPE>();
 
@@ -389,7 +389,7 @@ namespace FendaNo.BD.PE
         /// <returns></returns
         public async Task<List<PresOTAsignacionDet_MPE>> ObtenerasignacionOTLista(decimal codPrestacion)
         {
-            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionAplicacion))
             {
                 List<PresOTAsignacionDet_MPE> lista = new List<PresOTAsignacionDet_MPE>();
 
@@ -439,7 +439,7 @@ namespace FendaNo.BD.PE
         /// <returns></returns
         public async Task<List<PensionAsignacionDet_MPE>> ObtenerasignacionPenLista(decimal codPrestacion)
         {
-            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionAplicacion))
             {
                 List<PensionAsignacionDet_MPE> lista = new List<PensionAsignacionDet_MPE>();
 
@@ -495,8 +495,7 @@ namespace FendaNo.BD.PE
             {
                 CodPrestacion = codPrestacion,
                 CodTipoDocumento = codTipoDocumento,
-                Observaciones = await _contexto.PrestacionDocObs_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODTIPODOCUMENTOPRE == codTipoDocumento)
-                    .Select(x => new ObservacionDocumento { CodPrestacionDocObs = x.CODPRESTACIONDOCOBS, CodPrestacion = x.CODPRESTACION, CodTipoDocumento = x.CODTIPODOCUMENTOPRE, Observacion = x.OBSERVACIONES, Fecha = x.FECHA, Usuario = x.USUARIO }).ToListAsync()
+                Observaciones = await _contexto.PrestacionDocObs_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODTIPODOCUMENTOPRE == codTipoDocumento).ToListAsync()
             };
 
             return modelo;
@@ -614,7 +613,7 @@ namespace FendaNo.BD.PE
         {
             // Every column read below must be non-null for each row, because none of the Convert
             // calls checks for DBNull.
-            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionAplicacion))
             {
                 List<PrestacionTiempoAuxilio_MVPE> lista = new List<PrestacionTiempoAuxilio_MVPE>();
 

@@ -149,8 +149,8 @@ namespace FendaNo.BD.PE
 
             // The document type, request type and subtype must match exactly, while the
             // identification number and the names match any substring.
-            if (filtro.TipoDocumento != null && !string.IsNullOrEmpty(filtro.TipoDocumento))
-                query = query.Where(x => x.TipoDocumentoBeneficiario == filtro.TipoDocumento);
+            if (filtro.TipoDocumento != null && !string.IsNullOrEmpty(filtro.TipoDocumento.DES_VALOR))
+                query = query.Where(x => x.TipoDocumentoBeneficiario == filtro.TipoDocumento.DES_VALOR);
 
             if (!string.IsNullOrEmpty(filtro.NroIdentificacion))
                 query = query.Where(x => x.NroIdentificacion.Contains(filtro.NroIdentificacion));
@@ -164,11 +164,11 @@ namespace FendaNo.BD.PE
             if (!string.IsNullOrEmpty(filtro.Nombre))
                 query = query.Where(x => x.NombreCompleto.Contains(filtro.Nombre));
 
-            if (filtro.TipoSolicitud != null && !string.IsNullOrEmpty(filtro.TipoSolicitud))
-                query = query.Where(x => x.TipoSolicitud == filtro.TipoSolicitud);
+            if (filtro.TipoSolicitud != null && !string.IsNullOrEmpty(filtro.TipoSolicitud.DES_VALOR))
+                query = query.Where(x => x.TipoSolicitud == filtro.TipoSolicitud.DES_VALOR);
 
-            if (filtro.Subtipo != null && !string.IsNullOrEmpty(filtro.Subtipo))
-                query = query.Where(x => x.NomSubtipoPrestacion == filtro.Subtipo);
+            if (filtro.Subtipo != null && !string.IsNullOrEmpty(filtro.Subtipo.DES_VALOR))
+                query = query.Where(x => x.NomSubtipoPrestacion == filtro.Subtipo.DES_VALOR);
 
             // An empty list is treated like a null one and does not filter. A list with values
             // keeps only rows whose value is in the list.

@@ -15,8 +15,6 @@ using System.Reflection.Emit;
 using Dapper;
 using FendaNo.Comun;
 
-using HumanoParticularContexto = FendaNo.BD.Contexto.PEParticularContexto;
-
 namespace FendaNo.BD.PE
 {
     public partial class PrestacionEconomicaBD : BaseBD
@@ -88,7 +86,7 @@ namespace FendaNo.BD.PE
             using var transaccion = await _contexto.Database.BeginTransactionAsync();
             try
             {
-                var prestacionEconomica = await _contexto.PrestacionEconomica_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).FirstOrDefaultAsync();
+                var prestacionEconomica = await _contexto.PrestacionEconomica_MP.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).FirstOrDefaultAsync();
                 prestacionEconomica.VALORCONFIRMADO = valorConfirmado;
                 await _contexto.SaveChangesAsync();
                 await transaccion.CommitAsync();
@@ -117,7 +115,7 @@ namespace FendaNo.BD.PE
                 // One timestamp is shared, so the inactivation date and the new row's FECHA are
                 // equal.
                 var now = DateTime.Now;
-                var prestacionEconomica = await _contexto.PrestacionEconomica_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).FirstOrDefaultAsync();
+                var prestacionEconomica = await _contexto.PrestacionEconomica_MP.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).FirstOrDefaultAsync();
 
                 //Regresar al estado actaadministrativoaprobado
                 var notifInactivar = await _contexto.ActoNotifPension_MPE.Where(x => x.CODPRESTACION == codPrestacionEconomica &&
@@ -168,7 +166,7 @@ namespace FendaNo.BD.PE
             using var transaccion = await _contexto.Database.BeginTransactionAsync();
             try
             {
-                var prestacionEconomica = await _contexto.PrestacionEconomica_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).FirstOrDefaultAsync();
+                var prestacionEconomica = await _contexto.PrestacionEconomica_MP.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).FirstOrDefaultAsync();
                 prestacionEconomica.CODPETICIONCERTIFICACION = codPeticion;
                 await _contexto.SaveChangesAsync();
                 await transaccion.CommitAsync();

@@ -69,7 +69,7 @@ namespace FendaNo.BD.PE
                        .Select(result => new
                        {
                            Vinculacion = result.Vinculacion,
-                           Pe = result.IsValidPe && result.Pe != null ? result.Pe : new { CODENTIDAD = decimal.Zero, CODEMPLEADO = decimal.Zero, FECHASOLICITUD = (DateTime?)DateTime.Now }
+                           Pe = result.IsValidPe && result.Pe != null ? result.Pe : new { CODENTIDAD = decimal.Zero, CODEMPLEADO = decimal.Zero, FECHASOLICITUD = DateTime.Now }
                        })
                        .ToList();
 

@@ -38,7 +38,7 @@ namespace FendaNo.BD.PE
         }
         public async Task<AfiliacionFondo_MFM> ObtenerAfiliacionFondo(decimal codEmpleado)
         {
-            using (var conn = ObtenerConexion("GestionHumana_Pro"))
+            using (var conn = BD.ObtenerConexion("GestionHumana_Pro"))
             {
                 conn.Open();
                 // Null when the query returns no row; any further rows are ignored.
@@ -46,14 +46,6 @@ namespace FendaNo.BD.PE
                 conn.Close();
                 return respuesta;
             }
-        }
-
-        /// <summary>
-        /// Connection to the database named (the only name the code gives, GestionHumana_Pro, is the fund's: FM).
-        /// </summary>
-        private IDbConnection ObtenerConexion(string nombre)
-        {
-            return new System.Data.SqlClient.SqlConnection(Motor.CadenaConexionFM);
         }
     }
 }

@@ -10,15 +10,6 @@ namespace FendaNo.Modelo.FM
     /// </summary>
     public class Afiliado_M
     {
-        // Read by NovedadBD through the PE context (the LQS affiliate); the FM view does not map them (FMContexto ignores them)
-        public string NUMEROIDENTIFICACION { get; set; }
-        public char? SEXO { get; set; }
-        public string TELEFONO1 { get; set; }
-        public string TELEFONO2 { get; set; }
-        public decimal CODENTIDADPLANTA { get; set; }
-        public string TIPOIDENTENTIDADPLANTA { get; set; }
-        public decimal CODESTADO { get; set; }
-
 
         public decimal CODAFILIADO { get; set; }
         public decimal CODTIPODOCUMENTO { get; set; }

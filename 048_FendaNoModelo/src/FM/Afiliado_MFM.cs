@@ -4,8 +4,6 @@ namespace FendaNo.Modelo.FM
 {
     public partial class Afiliado_MFM
     {
-        public System.DateTime? FECHAMUERTE { get; set; }
-
         /// <summary>
         /// Required codes are non-nullable decimals and read zero when unset. Optional codes are
         /// Nullable&lt;decimal&gt;, so a missing value stays null rather than becoming zero.

@@ -11,100 +11,6 @@ namespace FendaNo.Modelo.FM
     /// </summary>
     public class NovedadBeneficiarioViewModel
     {
-        public decimal? Entidad { get; set; }
-        public decimal? CodTipoNovedad { get; set; }
-        public decimal? CodEstadoNovedad { get; set; }
-
-        public System.DateTime? FechaNovedadHasta { get; set; }
-        public decimal? Estado { get; set; }
-        public decimal? TipoIdentificacionCotizante { get; set; }
-        public string NumIdentificacionCotizante { get; set; }
-        public decimal? TipoIdentificacionAfiliado { get; set; }
-        public string NumIdentificacionAfiliado { get; set; }
-        public System.DateTime? FechaNovedadDesde { get; set; }
-        public string TipoDoc { get; set; }
-        public string NumeDoc { get; set; }
-        public System.DateTime? FechaInicio { get; set; }
-        public System.DateTime? FechaFin { get; set; }
-        public decimal CodTipoDoc { get; set; }
-        public char? Sexo { get; set; }
-        public string PrimerNombreBene { get; set; }
-        public string SegundoNombreBene { get; set; }
-        public string PrimerApellidoBene { get; set; }
-        public string SegundoApellidoBene { get; set; }
-        public string Telefono1 { get; set; }
-        public string Telefono2 { get; set; }
-        public string Email { get; set; }
-        public decimal? EntidadInformante { get; set; }
-        public string DescripcionEntidadInformante { get; set; }
-        public decimal? CodPais { get; set; }
-        public decimal? CodDepa { get; set; }
-        public decimal? CodCity { get; set; }
-        public decimal? CodZona { get; set; }
-        public decimal? CodBarrio { get; set; }
-        public System.DateTime? FechaNaci { get; set; }
-        public decimal? CodPlantaP { get; set; }
-        public decimal? CodEntidadPlanta { get; set; }
-        public string TipoCotizante { get; set; }
-        public string ClaseAportante { get; set; }
-        public string Direccion { get; set; }
-        public string CadenaUbicaciones { get; set; }
-        public string ZonaUbicacion { get; set; }
-        public string Barrio { get; set; }
-        public decimal? CodEtnia { get; set; }
-        public decimal? CodSubTipoNovedad { get; set; }
-        public string DesTipoNovedad { get; set; }
-        public string DesEstadoNovedad { get; set; }
-        public System.DateTime? FechaNovedad { get; set; }
-        public string Usuario { get; set; }
-        public bool EnviarWebService { get; set; }
-        public decimal? CodRegional { get; set; }
-        public string Expediente { get; set; }
-        public string Observaciones { get; set; }
-        public decimal? Vigencia { get; set; }
-        public bool ObservacionFechaObligatoria { get; set; }
-        public string RespuestaProceso { get; set; }
-        public string OrigenMarcOAfiliacion { get; set; }
-        public string VerOProveniente { get; set; }
-        public string VerROEspejo { get; set; }
-        public string TipoModalidad { get; set; }
-        public decimal? CodInstitucion { get; set; }
-        public decimal? Nit { get; set; }
-        public decimal? Ocupacion { get; set; }
-        public decimal? PaisNacimiento { get; set; }
-        public decimal? PaisUbicacion { get; set; }
-        public decimal? DepartamentoUbicacion { get; set; }
-        public decimal? MunicipioUbicacion { get; set; }
-        public decimal? MunicipioNacimiento { get; set; }
-        public decimal? PaisCorrespondencia { get; set; }
-        public decimal? DepartamentoCorrespondencia { get; set; }
-        public decimal? MunicipioCorrespondencia { get; set; }
-        public decimal? NivelEducativo { get; set; }
-        public string Vivienta { get; set; }
-        public System.DateTime? FechaBaseParaArchivo { get; set; }
-        public decimal? Logro { get; set; }
-        public decimal? TipoIrregularidad { get; set; }
-        public decimal? Eps { get; set; }
-        public decimal? ActividadEconomica { get; set; }
-        public decimal? EstadoCivil { get; set; }
-        public decimal? ConsecutivoCargue { get; set; }
-        public string Origen { get; set; }
-        public string IdentificacionCotizante { get; set; }
-        public decimal? CodEntidadPlantaOld { get; set; }
-        public decimal? CodTipoDocReferencia { get; set; }
-        public string NumeroDocReferencia { get; set; }
-        public decimal? CodPerfilCaja { get; set; }
-        public string PerfilCaja { get; set; }
-        public decimal? CodNivelEducCaja { get; set; }
-        public string NivelEducCaja { get; set; }
-        public decimal? CodTipoCrediVivienda { get; set; }
-        public string TipoCrediVivienda { get; set; }
-        public decimal? CodEstrato { get; set; }
-        public string RolVivienda { get; set; }
-        public decimal? CodTipoVivienda { get; set; }
-        public string TipoVivienda { get; set; }
-        public decimal? CodNivelDoc { get; set; }
-
         public decimal ACCION { get; set; }
         public decimal CODNOVEDAD { get; set; }
         public decimal TIPODOCEMPLEADO { get; set; }
@@ -207,18 +113,6 @@ namespace FendaNo.Modelo.FM
 
     public class NovedadBeneficiarioFiltroItem
     {
-        public string Estado { get; set; }
-
-        public decimal? Id { get; set; }
-        public string TipoRadicado { get; set; }
-        public decimal? NumeroSolicitud { get; set; }
-        public string TipoIdCotizante { get; set; }
-        public string NumIdCotizante { get; set; }
-        public string TipoIdAfiliado { get; set; }
-        public string NumIdAfiliado { get; set; }
-        public string Revisor { get; set; }
-        public decimal? Prioridad { get; set; }
-
         public decimal CodSolicitante { get; set; }
         public string Solicitante { get; set; }
         public decimal CodTipoNovedad { get; set; }

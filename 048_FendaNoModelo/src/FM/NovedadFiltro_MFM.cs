@@ -7,15 +7,6 @@ namespace FendaNo.Modelo.FM
     /// </summary>
     public class NovedadFiltro_MFM
     {
-        public System.DateTime? FECHANOVEDAD { get; set; }
-        public decimal? CODTIPODOCAFILIADOCOTIZANTE { get; set; }
-        public string NUMERODOCUMENTOCOTIZANTE { get; set; }
-        public string TIPORADICADO { get; set; }
-        public decimal? NUMERORADICADO { get; set; }
-        public string TIPODOCCOTIZANTE { get; set; }
-        public decimal? PRIORIDAD { get; set; }
-        public decimal? CODSOLICITUDREGULARIZACIONAFP { get; set; }
-
         public decimal CODNOVEDAD { get; set; }
         public decimal CODTIPONOVEDAD { get; set; }
         public decimal? CODTIPODOCUMENTO { get; set; }

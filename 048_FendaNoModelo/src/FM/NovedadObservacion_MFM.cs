@@ -6,9 +6,6 @@ namespace FendaNo.Modelo.FM
     /// </summary>
     public class NovedadObservacion_MFM
     {
-        public decimal? CONSECUTIVO { get; set; }
-        public decimal CODNOVEDADOBSERVACION { get; set; }
-
         public decimal CODNOVEDAD { get; set; }
         public decimal CODOBSERVACION { get; set; }
         public string OBSERVACION { get; set; }

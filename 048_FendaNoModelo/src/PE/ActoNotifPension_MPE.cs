@@ -8,15 +8,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class ActoNotifPension_MPE
     {
-        public DateTime? FECHAINACTIVACION { get; set; }
-
-        public decimal? CODPENSIONACTOORIGEN { get; set; }
-        public System.DateTime? FECHA { get; set; }
-        public decimal? CODESTADO { get; set; }
-        public string CODUSUARIO { get; set; }
-        public decimal? CODPENSIONFECHAREG { get; set; }
-        public string INICIOFASE1 { get; set; }
-
         public decimal CODPRESTACION { get; set; }
         public decimal CODPENSIONACTO { get; set; }
         public decimal CODACTONOTIFESTADO { get; set; }

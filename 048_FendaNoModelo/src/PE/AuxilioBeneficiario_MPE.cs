@@ -7,8 +7,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class AuxilioBeneficiario_MPE
     {
-        public decimal? CODPRESTAAUXILIARBENEF { get; set; }
-
         /// <summary>
         /// One beneficiary of an aid, tied to CODPRESTACION. The fields prefixed RPTE form a second
         /// person block with its own document, name, contact and payment data, and their codes are

@@ -7,14 +7,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class AuxilioAsignacionDet_MPE
     {
-        public decimal? CODPRESASIGNACION { get; set; }
-        public decimal? CODESTADO { get; set; }
-        public string ESTADO { get; set; }
-        public decimal? FASE { get; set; }
-        public string USUARIOASIGNA { get; set; }
-        public DateTime? VIGENCIA { get; set; }
-        public string OBSERVACION { get; set; }
-
         /// <summary>
         /// Código Prestación
         /// </summary>

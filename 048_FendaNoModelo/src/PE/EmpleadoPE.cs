@@ -21,8 +21,6 @@ namespace FendaNo.Modelo.PE
 
     public class Empleado_MPE
     {
-        public System.DateTime? FECHA_INGRESO_EMPRESA { get; set; }
-
         public decimal CODEMPLEADO { get; set; }
         public string NOMBRES { get; set; }
         public string APELLIDOS { get; set; }

@@ -2,10 +2,6 @@ namespace FendaNo.Modelo.PE
 {
     public class Entidad_MH
     {
-        public decimal CODTIPOENTIDAD { get; set; }
-        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
-        public TipoEntidad_M TipoEntidad_M { get; set; }
-
         public decimal CODENTIDAD { get; set; }
         public string ENTIDAD { get; set; }
         public string CODCONEXION { get; set; }

@@ -10,8 +10,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class FNADet_MCL
     {
-        public decimal? NUMDOCUMENTO { get; set; }
-
         public decimal CODFNADET { get; set; }
         public decimal NUMERODOCUMENTO { get; set; }
         public decimal VALOR { get; set; }

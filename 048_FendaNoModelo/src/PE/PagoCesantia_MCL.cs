@@ -6,11 +6,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class PagoCesantia_MCL : TO.PagoCesantia_MCL_TO
     {
-        public decimal? MES { get; set; }
-        public string IND_PAGOCESANTIASxANNO { get; set; }
-        public string IND_PAGOCESANTIASxANTICIPADO { get; set; }
-        public decimal ENTIDAD { get; set; }
-
         public string OBSERVACIONES { get; set; }
         public string USUARIOCREACION { get; set; }
         public System.DateTime? FECHACREACION { get; set; }

@@ -8,8 +8,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class PrestacionEconomica_M
     {
-        public DateTime? FECHAREGISTRO { get; set; }
-
         /// <summary>
         /// Información de la prestación económica
         /// </summary>

@@ -8,26 +8,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class PrestacionEconomica_MPE
     {
-        public decimal CODTIPOPENSION { get; set; }
-        public decimal? CODCONCEPTOPRESTACION { get; set; }
-        public decimal CODCONEXION { get; set; }
-        public decimal CODUSUARIO { get; set; }
-        public string USUARIOGESTION { get; set; }
-        public string USUARIORIESGO { get; set; }
-        public decimal? CODPETICIONCERTIFICACION { get; set; }
-        public decimal? VALORPAGARPEN { get; set; }
-        public decimal VALORAPROPIARSERVIDORP { get; set; }
-        // References that PrestacionEconomicaBD.SeleccionarAsync loads (EntityHelper, by key); not columns
-        [NotMapped] public TipoPrestacion_MPE TipoPrestacion_MPE { get; set; }
-        [NotMapped] public EstadoPrestacion_MPE EstadoPrestacion_MPE { get; set; }
-        [NotMapped] public Conexion_MH Conexion_MH { get; set; }
-        [NotMapped] public Entidad_MH Entidad_MH { get; set; }
-        [NotMapped] public List<Usuarios_MH> Usuarios_MH { get; set; }
-        [NotMapped] public UsuarioRiesgo_M UsuarioRiesgo_M { get; set; }
-        [NotMapped] public List<IncapacidadSeguimiento_MPE> ListaIncapacidadSeguimiento_MPE { get; set; }
-        [NotMapped] public decimal SumatoriaIncapacidadSeguimiento_MPE { get; set; }
-        [NotMapped] public List<ComplementoDetalle_MPE> ListaComplementoDetalle_MPE { get; set; }
-
 
         /// <summary>
         /// Campo CODPRESTACIONECONOMICA

@@ -2,14 +2,6 @@ namespace FendaNo.Modelo.PE;
 
 public class PrestacionTiempoAuxilio_MVPE
 {
-        public System.DateTime? FECHA { get; set; }
-        public DateTime? CORTEVENCIATENCION { get; set; }
-        public DateTime? CORTEVENCIRESOLUCION { get; set; }
-        public decimal? TIEMPOATENCIO { get; set; }
-        public decimal? TIEMPORESOLUCION { get; set; }
-        public string ESTADO { get; set; }
-        public decimal? TOTAL_SIN_SUSPENSION { get; set; }
-
     public decimal CODPRESTACION { get; set; }
     public DateTime FECHAESTADO { get; set; }
 

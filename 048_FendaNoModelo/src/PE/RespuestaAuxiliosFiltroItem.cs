@@ -8,20 +8,6 @@ namespace FendaNo.Modelo.PE
     /// </summary>
     public class RespuestaAuxiliosFiltroItem
     {
-        public DateTime? FechaSolicitud { get; set; }
-        public string TipoDocumentoBeneficiario { get; set; }
-        public string NroIdentificacion { get; set; }
-        public string PrimerApellido { get; set; }
-        public string SegundoApellido { get; set; }
-        public string NombreCompleto { get; set; }
-        public string TipoSolicitud { get; set; }
-        public string NomSubtipoPrestacion { get; set; }
-        public string NomPrestacionResultado { get; set; }
-        public string Estado { get; set; }
-        public string NomAmbito { get; set; }
-        public decimal? CODCatEmpresa { get; set; }
-        public DateTime? FechaPagoFondo { get; set; }
-
         public decimal CodEntidad { get; set; }
         public decimal CodPrestacion { get; set; }
         public string NumRadicado { get; set; }

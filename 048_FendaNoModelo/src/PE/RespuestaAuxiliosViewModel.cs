@@ -13,8 +13,6 @@ namespace FendaNo.Modelo.PE
 
     public class RespuestaAuxilioEncabezado
     {
-        public decimal CODPRESTACION { get; set; }
-
         public decimal CodEntidad { get; set; }
         public decimal CodPrestacion { get; set; }
         public string Nombres { get; set; }
@@ -45,8 +43,6 @@ namespace FendaNo.Modelo.PE
 
     public class RespuestaAuxilio
     {
-        public decimal CODPRESTACION { get; set; }
-
         public decimal CodPrestacion { get; set; }
         public decimal CodSubTipoPrestacion { get; set; }
         /// <summary>
@@ -97,9 +93,6 @@ namespace FendaNo.Modelo.PE
 
     public class AuxilioResultado_MPE
     {
-        public decimal? COD_SUBTIPOPRESTACION { get; set; }
-        public decimal? COD_PRESTACIONRESULTADO { get; set; }
-
         public decimal CODSUBTIPOPRESTACION { get; set; }
         public decimal CODPRESTACIONRESULTADO { get; set; }
         public decimal? CODREPORTE { get; set; }

@@ -387,8 +387,6 @@ namespace FendaNo.Modelo.PE
 
     public class PrestacionReconocidaXAuxilio
     {
-        public decimal CODPRESTACION { get; set; }
-
         public string TipoPrestacion { get; set; }
         public string NumRadicado { get; set; }
         public DateTime? FechaRadicado { get; set; }

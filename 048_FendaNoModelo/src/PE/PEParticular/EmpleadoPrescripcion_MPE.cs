@@ -9,17 +9,6 @@ namespace FendaNo.Modelo.PE.PEParticular
     /// </summary>
     public class EmpleadoPrescripcion_MPE
     {
-        public decimal? CodEmpleado { get; set; }
-        public decimal? CodEntidadPrescribe { get; set; }
-        public decimal? ValorActualizacion { get; set; }
-        public decimal? ValorAhorroFomentoEmpresarial { get; set; }
-        public decimal? ValorInteresesAhorroFomentoEmpresarial { get; set; }
-        public System.DateTime? FechaEstado { get; set; }
-        public System.DateTime? FechaSolicitud { get; set; }
-        public string Entidad { get; set; }
-        public System.DateTime? FechaRetiro { get; set; }
-        public decimal? CodTipoPremisa { get; set; }
-
         public decimal CODEMPLEADO { get; set; }
         public decimal NUMVINCULACION { get; set; }
         public decimal CODENTIDAD { get; set; }
