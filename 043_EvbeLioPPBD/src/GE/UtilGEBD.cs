@@ -5,7 +5,7 @@ using EVROLIN.HG.BD;
 namespace EvbeLio.GE.BD
 {
     /// <summary>
-    /// Consultas comunes de las pantallas GE: el nombre de un empleado por su codigo.
+    /// Consultas comunes de las pantallas GE: el nombre y el estado de un empleado por su codigo.
     /// </summary>
     public class UtilGEBD : BaseBD
     {
@@ -38,6 +38,16 @@ namespace EvbeLio.GE.BD
                 strValidar = Motor.LeerEscalar(dcS, "").ToString();
             }
             return strValidar;
+        }
+
+        /// <summary>Estado del empleado (CodEstadoEmpleado de Empleado_TPP); 0 si no existe</summary>
+        public decimal ObtenerEstadoEmpleado(decimal CodEmpleado)
+        {
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            {
+                dcSel.CommandText = "Select CodEstadoEmpleado from Empleado_TPP where CodEmpleado=" + Motor.CrearParam(dcSel, "CodEmpleado", CodEmpleado);
+                return Convert.ToDecimal(Motor.LeerEscalar(dcSel, 0));
+            }
         }
     }
 }
