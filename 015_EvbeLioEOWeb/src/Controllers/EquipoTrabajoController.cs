@@ -8,6 +8,7 @@ using EvbeLio.PP.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.EO.Web.Controllers
 {

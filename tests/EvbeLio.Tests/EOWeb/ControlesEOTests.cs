@@ -62,6 +62,8 @@ namespace EvbeLio.Tests.EOWeb
         [InlineData("OcurrenciaCaracteristica")]
         // org structures as a unit tree with their posts and occurrences (menu EO/Estructura/Filtro, Tab EOESMVC)
         [InlineData("Estructura")]
+        // work teams: employee-to-boss links (menu EO/EquipoTrabajo/Filtro)
+        [InlineData("EquipoTrabajo")]
         public async Task Cada_pantalla_MVC_de_EO_tiene_su_vista_y_su_ruta(string controlador)
         {
             var vista = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/EO/Views/" + controlador + "/Filtro.cshtml"));
