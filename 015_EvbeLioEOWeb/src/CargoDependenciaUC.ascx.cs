@@ -157,7 +157,7 @@ namespace EvbeLio.EO.Web
                 ddlDedicacionLaboral.DataValueField = ls.DataValueField;
                 ddlDedicacionLaboral.DataBind();
 
-                ActoAdministrativoLsSel lsactoAdm = new ActoAdministrativoLsSel(Motor, esLookup: true);
+                ActoAdministrativoLsSel lsactoAdm = new ActoAdministrativoLsSel(Motor, true);
                 lsactoAdm.CargarDatos();
                 ddlCodActoAdministrativo.DataSource = lsactoAdm.DataSource;
                 ddlCodActoAdministrativo.DataTextField = lsactoAdm.DataTextField;
@@ -285,7 +285,7 @@ namespace EvbeLio.EO.Web
                 this.pnlAdministrativos.Visible = true;
 
                 GradoLsSel lsGrado = new GradoLsSel(txtCargoEmpresa.Text, Fecha.ParseFecha(txtFechaInicial.Text), txtFechaFinal.Text, Motor,
-                    esLookup: false, permitirSeleccionarDefinitivo: true);
+                    false, true);
                 UtilUC.CargarLista(ddlGrado, lsGrado);
 
                 txtNivelJerarquico.Text = prcClasesGenerales.ObtenerCargoNivel(sCodCargoEmpresa);
@@ -540,7 +540,7 @@ namespace EvbeLio.EO.Web
                 txtModoOcurrencia.Text = "U";
                 txtCodOcurrencia.Text = e.Item.Cells[3].Text;
                 HabilitarAgregarOcurrencia();
-                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Modificado, esLookup: false, permitirSeleccionarDefinitivo: true);
+                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Modificacion, false, true);
                 UtilUC.CargarLista(ddlMotivoCambio, lsMotivoCambioOcurrencia);
                 CargarOcurrencia(Convert.ToDecimal(txtCodOcurrencia.Text));
                 btnAgregar.Text = "Guardar";
@@ -609,7 +609,7 @@ namespace EvbeLio.EO.Web
                 HabilitarAgregarOcurrencia();
                 ddlGrado.Enabled = true;
                 ddlPlantaViabilizadaTipo.Enabled = true;
-                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Adicion, esLookup: false, permitirSeleccionarDefinitivo: true);
+                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Ingreso, false, true);
                 UtilUC.CargarLista(ddlMotivoCambio, lsMotivoCambioOcurrencia);
                 btnAgregar.Text = "Agregar";
                 hdBloquearBarra.Value = "1";
@@ -904,7 +904,7 @@ namespace EvbeLio.EO.Web
                 txtModoOcurrencia.Text = "D";
                 txtCodOcurrencia.Text = e.Item.Cells[3].Text;
                 HabilitarAgregarOcurrencia();
-                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Eliminar, esLookup: false, permitirSeleccionarDefinitivo: true);
+                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Eliminacion, false, true);
                 UtilUC.CargarLista(ddlMotivoCambio, lsMotivoCambioOcurrencia);
                 CargarOcurrencia(Convert.ToDecimal(txtCodOcurrencia.Text));
                 btnAgregar.Text = "Eliminar";
@@ -969,12 +969,12 @@ namespace EvbeLio.EO.Web
             pnlReserva.Visible = chkEsReserva.Checked;
             if (chkEsReserva.Checked)
             {
-                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.AdicionEnReserva, esLookup: false, permitirSeleccionarDefinitivo: true);
+                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Reserva, false, true);
                 UtilUC.CargarLista(ddlMotivoCambio, lsMotivoCambioOcurrencia);
             }
             else
             {
-                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Modificado, esLookup: false, permitirSeleccionarDefinitivo: true);
+                MotivoCambioOcurrenciaLsSel lsMotivoCambioOcurrencia = new MotivoCambioOcurrenciaLsSel(Motor, EnumMotivoCambio.Modificacion, false, true);
                 UtilUC.CargarLista(ddlMotivoCambio, lsMotivoCambioOcurrencia);
             }
         }
@@ -1073,7 +1073,7 @@ namespace EvbeLio.EO.Web
                         estado = ocurrenciaHistoriaPrc.ObtenerEstadoOcurrencia(codOcurrencia, DateTime.Now);
                     }
 
-                    if (estado.Equals(EnumEstadoOcurrencia.Suprimida))
+                    if (estado.Equals(EnumEstadoOcurrencia.Eliminada))
                     {
                         UtilUC.HabilitarDeshabilitarControles(pnlControlOcurrenciaEnfasis.Controls, false);
                         btnCancelarOcurrencia.Enabled = true;

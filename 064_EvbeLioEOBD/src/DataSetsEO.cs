@@ -165,6 +165,20 @@ namespace EvbeLio.EO.BD
 
             public string CodDependencia { get { return (string)this["CodDependencia"]; } set { this["CodDependencia"] = value; } }
             public string CodCargoEmpresa { get { return (string)this["CodCargoEmpresa"]; } set { this["CodCargoEmpresa"] = value; } }
+            public decimal Consecutivo { get { return (decimal)this["Consecutivo"]; } set { this["Consecutivo"] = value; } }
+            public decimal OcurrenciaCargo { get { return (decimal)this["OcurrenciaCargo"]; } set { this["OcurrenciaCargo"] = value; } }
+            public decimal CodDedicacionLaboral { get { return (decimal)this["CodDedicacionLaboral"]; } set { this["CodDedicacionLaboral"] = value; } }
+            public System.DateTime FechaIni { get { return (System.DateTime)this["FechaIni"]; } set { this["FechaIni"] = value; } }
+            public System.DateTime FechaFin { get { return (System.DateTime)this["FechaFin"]; } set { this["FechaFin"] = value; } }
+            public string Obs { get { return (string)this["Obs"]; } set { this["Obs"] = value; } }
+            public decimal CodActoAdministrativo { get { return (decimal)this["CodActoAdministrativo"]; } set { this["CodActoAdministrativo"] = value; } }
+            public System.DateTime ActoAdministrativoFecha { get { return (System.DateTime)this["ActoAdministrativoFecha"]; } set { this["ActoAdministrativoFecha"] = value; } }
+            public string ActoAdministrativoNumero { get { return (string)this["ActoAdministrativoNumero"]; } set { this["ActoAdministrativoNumero"] = value; } }
+            public bool IsFechaFinNull() { return IsNull("FechaFin"); }
+            public bool IsObsNull() { return IsNull("Obs"); }
+            public bool IsCodActoAdministrativoNull() { return IsNull("CodActoAdministrativo"); }
+            public bool IsActoAdministrativoFechaNull() { return IsNull("ActoAdministrativoFecha"); }
+            public bool IsActoAdministrativoNumeroNull() { return IsNull("ActoAdministrativoNumero"); }
         }
     }
 

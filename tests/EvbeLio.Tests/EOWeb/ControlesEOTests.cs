@@ -47,6 +47,8 @@ namespace EvbeLio.Tests.EOWeb
         // posts of the company (class CargoFltUC in EO_CargoFltUC.ascx.cs) and the three-step search of occurrences for their attributes
         [InlineData("~/EO/CargoFltUC.ascx", "EvbeLio.EO.Web.CargoFltUC")]
         [InlineData("~/EO/AtributoOcurrenciaFltUC.ascx", "EvbeLio.EO.Web.AtributoOcurrenciaFltUC")]
+        // posts of a unit with their occurrences (IdControl=EO/CargoDependenciaUC, from the structure screens)
+        [InlineData("~/EO/CargoDependenciaUC.ascx", "EvbeLio.EO.Web.CargoDependenciaUC")]
         public async Task El_marcado_de_cada_control_EO_compila_y_trae_los_controles_de_su_codigo(string uc, string clase, string faltan = "")
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
