@@ -80,5 +80,32 @@ namespace EvbeLio.Tests.EL
             else
                 Assert.Contains(texto, await respuesta.Content.ReadAsStringAsync());
         }
+
+        [Fact]
+        // Sign-in (Ingresar.aspx with its IngresarUC control): the page renders the form; posting it runs btnAceptar_Click
+        // (Captcha "N") -> ProcesarIngreso -> CrearConexion, whose first database call (the central connection lookup)
+        // fails here and is reported in the control's own red message label.
+        public async Task El_ingreso_llega_al_mensaje_propio_de_la_base_ausente()
+        {
+            var pagina = await sitio.Cliente.GetAsync("Ingresar.aspx");
+            Assert.Equal(HttpStatusCode.OK, pagina.StatusCode);
+            string html = await pagina.Content.ReadAsStringAsync();
+            Assert.Contains("IngresarUC1$btnAceptar", html);
+            string Campo(string nombre) => System.Text.RegularExpressions.Regex.Match(html, "name=\"" + nombre + "\" id=\"" + nombre + "\" value=\"([^\"]*)\"").Groups[1].Value;
+
+            var respuesta = await sitio.Cliente.PostAsync("Ingresar.aspx", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["__VIEWSTATE"] = System.Net.WebUtility.HtmlDecode(Campo("__VIEWSTATE")),
+                ["__EVENTVALIDATION"] = System.Net.WebUtility.HtmlDecode(Campo("__EVENTVALIDATION")),
+                ["IngresarUC1$txtUsuario"] = "123",
+                ["IngresarUC1$txtClave"] = "clave",
+                ["IngresarUC1$btnAceptar"] = "Ingresar"
+            }));
+
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            var mensaje = System.Text.RegularExpressions.Regex.Match(await respuesta.Content.ReadAsStringAsync(), "<span id=\"IngresarUC1_lblMensaje\" style=\"color:Red;\">([^<]+)</span>");
+            Assert.True(mensaje.Success);
+            Assert.Contains("SNI", mensaje.Groups[1].Value);
+        }
     }
 }
