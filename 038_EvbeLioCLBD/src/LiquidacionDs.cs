@@ -1042,7 +1042,7 @@ namespace EvbeLio.CL.BD
                 this.Columns.Add(this.columnaProcedimientoRetencion);
                 this.columnaPorcentajeRetencion = new DataColumn("PorcentajeRetencion", typeof(decimal));
                 this.Columns.Add(this.columnaPorcentajeRetencion);
-                this.columnaCupoDisponible = new DataColumn("CupoDisponible", typeof(string));
+                this.columnaCupoDisponible = new DataColumn("CupoDisponible", typeof(decimal));
                 this.Columns.Add(this.columnaCupoDisponible);
                 this.columnaNombreCapacidad = new DataColumn("NombreCapacidad", typeof(string));
                 this.Columns.Add(this.columnaNombreCapacidad);
@@ -1286,9 +1286,9 @@ namespace EvbeLio.CL.BD
                 set { this[this.tabla.PorcentajeRetencionColumn] = value; }
             }
 
-            public string CupoDisponible
+            public decimal CupoDisponible
             {
-                get { return (string)this[this.tabla.CupoDisponibleColumn]; }
+                get { return (decimal)this[this.tabla.CupoDisponibleColumn]; }
                 set { this[this.tabla.CupoDisponibleColumn] = value; }
             }
 

@@ -618,6 +618,26 @@ namespace EvbeLio.PP.BD
                 return this.IsNull(this.tabla.OrigenColumn);
             }
 
+            public bool IsFechaPreescripcionNull()
+            {
+                return this.IsNull(this.tabla.FechaPreescripcionColumn);
+            }
+
+            public bool IsFechaEjecutoriaNull()
+            {
+                return this.IsNull(this.tabla.FechaEjecutoriaColumn);
+            }
+
+            public bool IsProcesoIncrementoNull()
+            {
+                return this.IsNull(this.tabla.ProcesoIncrementoColumn);
+            }
+
+            public bool IsFechaFallecimientoNull()
+            {
+                return this.IsNull(this.tabla.FechaFallecimientoColumn);
+            }
+
             public bool IsNombramientoCodActoAdminNull()
             {
                 return this.IsNull(this.tabla.NombramientoCodActoAdminColumn);

@@ -205,6 +205,11 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/VariableEsquemaUC.ascx", "EvbeLio.CL.Web.VariableEsquemaUC")]
         [InlineData("~/CL/VariableFltUC.ascx", "EvbeLio.CL.Web.VariableFltUC")]
         [InlineData("~/CL/EmbargoFltUC.ascx", "EvbeLio.CL.Web.EmbargoFltUC")]
+        // 060: payroll process definition, payroll query, payroll run and its employee selection
+        [InlineData("~/CL/ProcesoLiquidacionUC.ascx", "EvbeLio.CL.Web.ProcesoLiquidacionUC")]
+        [InlineData("~/CL/ConsultaNominaUC.ascx", "EvbeLio.CL.Web.ConsultaNominaUC")]
+        [InlineData("~/CL/LiquidarProcesoUC.ascx", "EvbeLio.CL.Web.LiquidarProcesoUC")]
+        [InlineData("~/CL/LiquidarSeleccionUC.ascx", "EvbeLio.CL.Web.LiquidarSeleccionUC")]
         // 060: novelties (one-off, recurring, sick leave, import, delete, simulate, reactivate, move), validation rules, payroll deletion,
         // garnishment increments, compensatory time taken, formulas, costing
         [InlineData("~/CL/AplicarEmbargoFltUC.ascx", "EvbeLio.CL.Web.AplicarEmbargoFltUC")]
