@@ -10,5 +10,6 @@ namespace EvbeLio.FM.Modelo
         public string NumeroDocumento { get; set; }
         public decimal CodEntidad { get; set; }
         public decimal? CodEmpleado { get; set; }
+        public decimal CodProcesoPaso { get; set; }
     }
 }

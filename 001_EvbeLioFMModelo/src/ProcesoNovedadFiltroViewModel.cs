@@ -10,6 +10,8 @@ namespace EvbeLio.FM.Modelo
         public decimal CodTipoDocumento { get; set; }
         public string NumeroDocumento { get; set; }
         public decimal? CodTipoNovedad { get; set; }
+        public decimal CodEmpleado { get; set; }
+        public decimal CodEntidad { get; set; }
         public List<ProcesoNovedad> Procesos { get; set; }
     }
 }

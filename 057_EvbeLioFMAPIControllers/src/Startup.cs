@@ -72,7 +72,8 @@ namespace EvbeLio.FM.API
             services.AddScoped<IResponseService, ResponseService>();
             services.AddScoped<IExceptionHandler, ExceptionHandler>();
             services.AddScoped<IEscalamientoService, EscalamientoService>();
-            // BeneficiarioAfiliacion, Cesantias, ProcesoNovedad, Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
+            services.AddScoped<IProcesoNovedadService, ProcesoNovedadService>();
+            // BeneficiarioAfiliacion, Cesantias, Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
 
             services.AddControllers();
         }

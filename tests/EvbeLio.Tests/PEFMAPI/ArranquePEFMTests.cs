@@ -93,5 +93,17 @@ namespace EvbeLio.Tests.PEFMAPI
             // EF6 opens the connection for the filter query: the program's own message for the missing server.
             Assert.StartsWith("The underlying provider failed on Open", Assert.Single(respuesta.Errores));
         }
+
+        [Fact]
+        public async Task FM_ProcesoNovedad_filtro_llega_a_la_BD_y_devuelve_el_error()
+        {
+            using IServiceScope peticion = Peticion(s => new EvbeLio.FM.API.Startup(Configuracion()).ConfigureServices(s));
+
+            var procesos = peticion.ServiceProvider.GetRequiredService<EvbeLio.FM.Interfaces.ServiciosEntidad.IProcesoNovedadService>();
+            EvbeLio.FM.Interfaces.IResponseService respuesta = await procesos.CargarProcesoNovedadFiltro(new EvbeLio.FM.Modelo.ProcesoNovedadFiltroViewModel { CodTipoDocumento = 1, NumeroDocumento = "10412" });
+
+            Assert.False(respuesta.Estado);
+            Assert.StartsWith("The underlying provider failed on Open", Assert.Single(respuesta.Errores));
+        }
     }
 }
