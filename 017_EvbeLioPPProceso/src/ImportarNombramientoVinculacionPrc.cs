@@ -196,10 +196,10 @@ namespace EvbeLio.PP.Proceso
                     }
 
                     //Actualizar información de la peticion
-                    oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.Finalizada, "Archivo Procesado");
+                    oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.Terminado, "Archivo Procesado");
                 }
                 else
-                    oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.Finalizada, "Archivo Procesado(Sin Datos)");
+                    oPeticionBD.CambiarEstado(peticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");
             }
             // Closing the StreamWriter also closes mStream, so this must stay after
             // InsertarArchivo.

@@ -4,6 +4,9 @@ using EvbeLio.FM.BD;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Collections.Generic;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using Afiliado_MFM = FendaNo.Modelo.FM.Afiliado_MFM;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -949,7 +949,7 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public void ValidarTransaccion(String CodEmpleado, bool FlagTransaccion)
         {
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SQLServer)
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.SqlClient)
                 Motor.BeginTransaction();
 
             // A line for the same employee as the previous line is rejected when the caller passes

@@ -629,7 +629,7 @@ namespace EvbeLio.PP.Proceso
                     if (!bld.ValidaSituacionLaboralConConfig(CodSituacionLaboral.ToString()) && RefNumVinculacion == DBNull.Value) throw new ApplicationException(CodEmpleado.ToString() + " - El campo RefNumVinculacion es obligatorio para este caso de situacion laboral");
                 }
                 // Rejects a second detail with the same employment, start date and novelty code.
-                if (bdGen.ExisteRegistroVinculacionDet(NumVinculacion, FechaIni, CodVinculacionNovedad) == true)
+                if (bdGen.ExisteRegistroVinculacionDet(NumVinculacion, FechaIni, CodVinculacionNovedad, Origen) == true)
                     throw new ApplicationException(CodEmpleado.ToString() + " - Este registro ya existe.");
             }
         }

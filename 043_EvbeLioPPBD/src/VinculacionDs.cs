@@ -90,7 +90,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaNombramientoFecha);
                 this.columnaNombramientoNumero = new DataColumn("NombramientoNumero", typeof(string));
                 this.Columns.Add(this.columnaNombramientoNumero);
-                this.columnaPosesionCodActoAdministrativo = new DataColumn("PosesionCodActoAdministrativo", typeof(string));
+                this.columnaPosesionCodActoAdministrativo = new DataColumn("PosesionCodActoAdministrativo", typeof(decimal));
                 this.Columns.Add(this.columnaPosesionCodActoAdministrativo);
                 this.columnaPosesionFecha = new DataColumn("PosesionFecha", typeof(DateTime));
                 this.Columns.Add(this.columnaPosesionFecha);
@@ -108,7 +108,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaRetiroFechaLiq);
                 this.columnaRetiroCodActoAdministrativo = new DataColumn("RetiroCodActoAdministrativo", typeof(decimal));
                 this.Columns.Add(this.columnaRetiroCodActoAdministrativo);
-                this.columnaRetiroFechaActoAdministrativo = new DataColumn("RetiroFechaActoAdministrativo", typeof(string));
+                this.columnaRetiroFechaActoAdministrativo = new DataColumn("RetiroFechaActoAdministrativo", typeof(DateTime));
                 this.Columns.Add(this.columnaRetiroFechaActoAdministrativo);
                 this.columnaRetiroNumeroActoAdministrativo = new DataColumn("RetiroNumeroActoAdministrativo", typeof(string));
                 this.Columns.Add(this.columnaRetiroNumeroActoAdministrativo);
@@ -451,9 +451,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.NombramientoNumeroColumn] = value; }
             }
 
-            public string PosesionCodActoAdministrativo
+            public decimal PosesionCodActoAdministrativo
             {
-                get { return (string)this[this.tabla.PosesionCodActoAdministrativoColumn]; }
+                get { return (decimal)this[this.tabla.PosesionCodActoAdministrativoColumn]; }
                 set { this[this.tabla.PosesionCodActoAdministrativoColumn] = value; }
             }
 
@@ -505,9 +505,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.RetiroCodActoAdministrativoColumn] = value; }
             }
 
-            public string RetiroFechaActoAdministrativo
+            public DateTime RetiroFechaActoAdministrativo
             {
-                get { return (string)this[this.tabla.RetiroFechaActoAdministrativoColumn]; }
+                get { return (DateTime)this[this.tabla.RetiroFechaActoAdministrativoColumn]; }
                 set { this[this.tabla.RetiroFechaActoAdministrativoColumn] = value; }
             }
 
@@ -691,6 +691,31 @@ namespace EvbeLio.PP.BD
             public bool IsRetiroConfirmadoNull()
             {
                 return this.IsNull(this.tabla.RetiroConfirmadoColumn);
+            }
+
+            public bool IsRetiroCodActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.RetiroCodActoAdministrativoColumn);
+            }
+
+            public bool IsRetiroFechaActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.RetiroFechaActoAdministrativoColumn);
+            }
+
+            public bool IsRetiroFechaLiqNull()
+            {
+                return this.IsNull(this.tabla.RetiroFechaLiqColumn);
+            }
+
+            public bool IsRetiroFechaNull()
+            {
+                return this.IsNull(this.tabla.RetiroFechaColumn);
+            }
+
+            public bool IsRetiroNumeroActoAdministrativoNull()
+            {
+                return this.IsNull(this.tabla.RetiroNumeroActoAdministrativoColumn);
             }
         }
     }

@@ -7,5 +7,7 @@ namespace EvbeLio.PP.Modelo
         public decimal? CODCAUSARETIRO { get; set; }
         public string REFERENCIA1 { get; set; }
         public decimal? CODSITUACIONLABORAL { get; set; }
+        public decimal? CODVINCULACIONNOVEDAD { get; set; }
+        public string SOLOMARCAR { get; set; }
     }
 }
