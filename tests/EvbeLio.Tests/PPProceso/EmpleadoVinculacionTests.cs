@@ -1,0 +1,68 @@
+using System.Net.Sockets;
+using EvbeLio.PP.Proceso;
+using EVROLIN.HG.BD;
+using Xunit;
+
+namespace EvbeLio.Tests.PPProceso
+{
+    /// <summary>
+    /// The employee, pensioner, teacher and certification processes of 017 that the EL sign-in, the PP screens and the
+    /// PP API use. No SQL Server listens on 127.0.0.1, so each job runs up to its first database call and stops there.
+    /// </summary>
+    public class EmpleadoVinculacionTests
+    {
+        private static Motor NuevoMotor() =>
+            new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
+                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
+
+        private static void LlegaALaBD(Action trabajo)
+        {
+            Exception ex = Assert.ThrowsAny<Exception>(trabajo);
+            for (Exception e = ex; e != null; e = e.InnerException)
+            {
+                if (e is SocketException s && s.SocketErrorCode == SocketError.ConnectionRefused) return;
+                if (e is System.Data.SqlClient.SqlException) return;
+                if (e.Message.Contains("connection to SQL Server")) return;
+            }
+            Assert.Fail(ex.ToString());
+        }
+
+        [Fact]
+        public void Ingreso_por_SSO_valida_al_empleado_contra_la_BD()
+        {
+            using (var prc = new EmpleadoPrc(NuevoMotor()))
+                LlegaALaBD(() => prc.ValidarEmpleadoSSO(10412m));
+        }
+
+        [Fact]
+        public void Pensionado_se_lee_del_esquema_de_pensionados()
+        {
+            using (var prc = new PensionadoPrc(NuevoMotor()))
+                LlegaALaBD(() => prc.SeleccionarPensionado(5m));
+        }
+
+        [Fact]
+        public void Docente_de_la_vinculacion_se_lee_de_la_BD()
+        {
+            using (var prc = new DocentePrc(NuevoMotor()))
+                LlegaALaBD(() => prc.SeleccionarDocente(5m));
+        }
+
+        [Fact]
+        public void Certificaciones_del_documento_se_filtran_en_la_BD()
+        {
+            using (var prc = new ProcesoCertificacionPrc(NuevoMotor()))
+                LlegaALaBD(() => prc.CargarProcesoCertificacionFiltro(new FendaNo.Modelo.PP.TO.ProcesoCertificacionFiltroViewModel_TO { NumeroDocumento = "123" }));
+        }
+
+        [Theory]
+        // The uploaded name keeps only the text after its last dot as extension.
+        [InlineData("acta.final.pdf", "NUM-CN120-TD4.pdf")]
+        [InlineData("acta", "NUM-CN120-TD4.acta")]
+        public void El_documento_del_origen_de_vinculacion_se_renombra(string nombre, string esperado)
+        {
+            using (var prc = new DocentePrc(NuevoMotor()))
+                Assert.Equal(esperado, prc.ObtenerNuevoNombreArchivo(nombre, 120m, 4m));
+        }
+    }
+}
