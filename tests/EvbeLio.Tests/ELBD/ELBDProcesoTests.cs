@@ -3,6 +3,7 @@ using EvbeLio.EL.BD;
 using EvbeLio.EL.Proceso;
 using EVROLIN.HG.BD;
 using Xunit;
+using static EvbeLio.Tests.SinServidor;
 
 namespace EvbeLio.Tests.ELBD
 {
@@ -12,10 +13,6 @@ namespace EvbeLio.Tests.ELBD
     /// </summary>
     public class ELBDProcesoTests
     {
-        private static Motor NuevoMotor() =>
-            new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
-                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
-
         private static bool ConexionRechazada(Exception ex)
         {
             for (Exception e = ex; e != null; e = e.InnerException)

@@ -11,9 +11,7 @@ namespace EvbeLio.Tests.EP
         [Fact]
         public void Alerta_archivo_marca_la_peticion_en_la_BD()
         {
-            var motor = new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
-                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
-            using (var prc = new AlertaPrc(motor))
+            using (var prc = new AlertaPrc(SinServidor.NuevoMotor()))
             {
                 prc.EjecutarAlertaArchivoParametros(7, "<ParamAlerta><CodAlerta>ALVENCE</CodAlerta></ParamAlerta>");
                 Exception ex = Assert.ThrowsAny<Exception>(() => prc.EjecutarAlertaArchivo(null));

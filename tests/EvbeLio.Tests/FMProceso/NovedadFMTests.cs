@@ -7,6 +7,7 @@ using EvbeLio.FM.Proceso;
 using EVROLIN.HG.BD;
 using Xunit;
 using PadreCotizanteViewModel = FendaNo.Modelo.FM.PadreCotizanteViewModel;
+using static EvbeLio.Tests.SinServidor;
 
 namespace EvbeLio.Tests.FMProceso
 {
@@ -17,10 +18,6 @@ namespace EvbeLio.Tests.FMProceso
     /// </summary>
     public class NovedadFMTests
     {
-        private static Motor NuevoMotor() =>
-            new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
-                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
-
         private static bool ConexionRechazada(Exception ex)
         {
             for (Exception e = ex; e != null; e = e.InnerException)

@@ -60,9 +60,7 @@ namespace EvbeLio.Tests.HGProceso
         [Fact]
         public void CorreoPrc_Enviar_lee_su_configuracion_en_la_BD()
         {
-            var motor = new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
-                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
-            using (var prc = new CorreoPrc(motor))
+            using (var prc = new CorreoPrc(SinServidor.NuevoMotor()))
             {
                 Exception ex = Assert.ThrowsAny<Exception>(() => prc.Enviar());
                 Assert.Contains("SQL Server", ex.ToString());

@@ -2,6 +2,7 @@ using System.Net.Sockets;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.BD;
 using Xunit;
+using static EvbeLio.Tests.SinServidor;
 
 namespace EvbeLio.Tests.PPBD
 {
@@ -13,10 +14,6 @@ namespace EvbeLio.Tests.PPBD
     /// </summary>
     public class PPBDTests
     {
-        private static Motor NuevoMotor() =>
-            new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
-                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
-
         private static bool ConexionRechazada(Exception ex)
         {
             for (Exception e = ex; e != null; e = e.InnerException)

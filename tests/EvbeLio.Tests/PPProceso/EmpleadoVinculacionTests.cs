@@ -2,6 +2,7 @@ using System.Net.Sockets;
 using EvbeLio.PP.Proceso;
 using EVROLIN.HG.BD;
 using Xunit;
+using static EvbeLio.Tests.SinServidor;
 
 namespace EvbeLio.Tests.PPProceso
 {
@@ -11,10 +12,6 @@ namespace EvbeLio.Tests.PPProceso
     /// </summary>
     public class EmpleadoVinculacionTests
     {
-        private static Motor NuevoMotor() =>
-            new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
-                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
-
         private static void LlegaALaBD(Action trabajo)
         {
             Exception ex = Assert.ThrowsAny<Exception>(trabajo);

@@ -2,6 +2,7 @@ using System.Net.Sockets;
 using EvbeLio.GE.BD;
 using EVROLIN.HG.BD;
 using Xunit;
+using static EvbeLio.Tests.SinServidor;
 
 namespace EvbeLio.Tests.PPWeb
 {
@@ -12,10 +13,6 @@ namespace EvbeLio.Tests.PPWeb
     /// </summary>
     public class AcademicaGETests
     {
-        private static Motor NuevoMotor() =>
-            new Motor(new Certificado("humano", "", "Data Source=127.0.0.1,1433;Connect Timeout=3", EnumProveedorBD.SqlClient,
-                EnumTipoBD.SqlServer, "humano", "localhost", "N", "127.0.0.1", "127.0.0.1"));
-
         [Theory]
         // an empty value does not filter; the programme matches any part of its name, in capitals
         [InlineData("", "", "", "", "", "", "", "")]
