@@ -230,6 +230,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/ReglaValidacionFltUC.ascx", "EvbeLio.CL.Web.ReglaValidacionFltUC")]
         [InlineData("~/CL/ReglaValidacionUC.ascx", "EvbeLio.CL.Web.ReglaValidacionUC")]
         [InlineData("~/CL/TrasladoNovUC.ascx", "EvbeLio.CL.Web.TrasladoNovUC")]
+        // 060: manual historical settlements (CL/HistoricoLiquidacionFltUC, its entry screen)
+        [InlineData("~/CL/HistoricoLiquidacionFltUC.ascx", "EvbeLio.CL.Web.HistoricoLiquidacionFltUC")]
+        [InlineData("~/CL/HistoricoLiquidacionUC.ascx", "EvbeLio.CL.Web.HistoricoLiquidacionUC")]
         // 054 (PE, benefits): IdControl=PE/<class>; factors, novelties and service-time history, filters and entry screens
         [InlineData("~/PE/FactorFltUC.ascx", "EvbeLio.PE.Web.FactorFltUC")]
         [InlineData("~/PE/FactorUC.ascx", "EvbeLio.PE.Web.FactorUC")]
