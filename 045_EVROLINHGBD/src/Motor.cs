@@ -28,6 +28,10 @@ namespace EVROLIN.HG.BD
         public AuditoriaBD Auditoria;
         public SeguridadBD Seguridad;
         public bool EsEsquemaGALBEDEX { get; set; }
+        /// <summary>
+        /// Codigo del modulo (proyecto) que las pantallas pasan a UtilHGPrc.EventoCatch; nada lo asigna aqui.
+        /// </summary>
+        public string sProyecto;
 
         private const string MaxRegsFiltro = "200";
         /// <summary>

@@ -233,6 +233,8 @@ protected void Page_Load(object s, EventArgs e) {
         // 060: manual historical settlements (CL/HistoricoLiquidacionFltUC, its entry screen)
         [InlineData("~/CL/HistoricoLiquidacionFltUC.ascx", "EvbeLio.CL.Web.HistoricoLiquidacionFltUC")]
         [InlineData("~/CL/HistoricoLiquidacionUC.ascx", "EvbeLio.CL.Web.HistoricoLiquidacionUC")]
+        // 060: the monthly compensatory-time run (CL/CompensatorioProcesoUC, direct or queued as GCO)
+        [InlineData("~/CL/CompensatorioProcesoUC.ascx", "EvbeLio.CL.Web.CompensatorioProcesoUC")]
         // 054 (PE, benefits): IdControl=PE/<class>; factors, novelties and service-time history, filters and entry screens
         [InlineData("~/PE/FactorFltUC.ascx", "EvbeLio.PE.Web.FactorFltUC")]
         [InlineData("~/PE/FactorUC.ascx", "EvbeLio.PE.Web.FactorUC")]
