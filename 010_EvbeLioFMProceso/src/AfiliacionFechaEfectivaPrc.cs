@@ -80,7 +80,7 @@ namespace EvbeLio.FM.Proceso
                                     // Runs after the external sync and the status update. If this
                                     // part fails, the error is logged, but those earlier writes
                                     // stay in place.
-                                    Afiliado_MFM afiliado = padreCotizanteBD.TraerAfiliado(novedad.CODTIPODOCUMENTOREF, novedad.NUMERODOCUMENTOREF);
+                                    Afiliado_MFM afiliado = padreCotizanteBD.TraerAfiliado(novedad.CODTIPODOCUMENTOREF.Value, novedad.NUMERODOCUMENTOREF);
                                     // The existing affiliate's code is carried into the affiliate
                                     // built from the novelty.
                                     Afiliado_MFM afiliadoNuevo = padreCotizantePrc.ObtenerAfiliadoXNovedad(novedad, afiliado.CODAFILIADO);

@@ -297,7 +297,7 @@ namespace EvbeLio.FM.Proceso
                 {
                     using (RegistraduriaElraLiarc registraduriaServicePrc = new RegistraduriaElraLiarc(this.Motor))
                     {
-                        registraduriaServicePrc.ConsultaRegistraduriaIndividual(novedadViewModel.NUEVONUMERODOCUMENTO, consultaTodoNombres: false, consultarTodoDatos: true);
+                        registraduriaServicePrc.ConsultaRegistraduriaIndividual(novedadViewModel.NUEVONUMERODOCUMENTO, false, true);
                     }
 
                 }

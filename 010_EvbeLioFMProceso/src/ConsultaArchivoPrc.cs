@@ -79,7 +79,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD.BorrarArchivoPeticion(_codPeticion);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             _parametros = parametros;
             _codConsulta = (decimal)parametros.ValorParametro(0);
@@ -158,7 +158,7 @@ namespace EvbeLio.FM.Proceso
                 }
                 _herramientasReportes.TerminarGeneracionArchivo();
                 _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, consulta.FORMATO);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Ok, terminoArc + (!string.IsNullOrWhiteSpace(_mensajeEntidadAPI) ? ". " + _mensajeEntidadAPI : ""));
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, terminoArc + (!string.IsNullOrWhiteSpace(_mensajeEntidadAPI) ? ". " + _mensajeEntidadAPI : ""));
 
             }
             catch (ApplicationException ex)
@@ -182,8 +182,8 @@ namespace EvbeLio.FM.Proceso
         {
             if (consulta == null) throw new ApplicationException(string.Format("No se encontro una consulta con el identificador {0}", _codConsulta));
             if (!string.IsNullOrWhiteSpace(consulta.CONSULTAENCABEZADO) && !consulta.CODCONSULTAORIGENENC.HasValue) throw new ApplicationException("Debe seleccionar un origen para la consulta del encabezado");
-            if (consulta.CODCONSULTAORIGENENC.HasValue && consulta.CODCONSULTAORIGENENC.Value != (decimal)EnumConsultaOrigen.GALBEDEX && consulta.CODCONSULTAORIGENENC.Value != (decimal)EnumConsultaOrigen.GENERAL) throw new ApplicationException("Para el encabezado solo son permitidos los origenes GENERAL y GALBEDEX");
-            if (consulta.CODCONSULTAORIGEN == (decimal)EnumConsultaOrigen.SECRETARIAS && string.IsNullOrWhiteSpace(_entidadListaJson)) throw new ApplicationException("Debe seleccionar por lo menos una entidad para este tipo de consulta");
+            if (consulta.CODCONSULTAORIGENENC.HasValue && consulta.CODCONSULTAORIGENENC.Value != (decimal)EnumConsultaOrigen.Galbedex && consulta.CODCONSULTAORIGENENC.Value != (decimal)EnumConsultaOrigen.General) throw new ApplicationException("Para el encabezado solo son permitidos los origenes GENERAL y GALBEDEX");
+            if (consulta.CODCONSULTAORIGEN == (decimal)EnumConsultaOrigen.Secretarias && string.IsNullOrWhiteSpace(_entidadListaJson)) throw new ApplicationException("Debe seleccionar por lo menos una entidad para este tipo de consulta");
         }
         private void ProcesarConsulta(decimal origen, string campoSelect, string campoFrom, string campoWhere, string campoOrderBy)
         {
@@ -198,16 +198,16 @@ namespace EvbeLio.FM.Proceso
             }
             switch ((EnumConsultaOrigen)origen)
             {
-                case EnumConsultaOrigen.GALBEDEX:
+                case EnumConsultaOrigen.Galbedex:
                     EjecutarGalbedex();
                     break;
-                case EnumConsultaOrigen.SECRETARIAS:
+                case EnumConsultaOrigen.Secretarias:
                     EjecutarSecretarias();
                     break;
-                case EnumConsultaOrigen.GENERAL:
+                case EnumConsultaOrigen.General:
                     EjecutarGeneral();
                     break;
-                case EnumConsultaOrigen.PENSIONADOS:
+                case EnumConsultaOrigen.Pensionados:
                     EjecutarPensionados();
                     break;
                 default:
@@ -361,7 +361,7 @@ namespace EvbeLio.FM.Proceso
                                 EscribirTitulos(_linea, reader, _separador);
                                 _reservar = _consultaReservaLista != null && _consultaReservaLista.Exists(x => _titulosLista.Contains(x.ConsultaReserva.CAMPO));
                             }
-                            if (_fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + _fila.ToString());
+                            if (_fila % 100 == 0) _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + _fila.ToString());
 
                             _linea.Clear();
                             bool esComandoCopiado;

@@ -380,7 +380,7 @@ namespace EvbeLio.FM.Proceso
             {
                 { "AuthToken", respuestaComunicacion.Result }
             };
-            AliasNumeroDetPrc aliasNumeroDetPrc = new AliasNumeroDetPrc(Motor);
+            EvbeLio.PP.Proceso.AliasNumeroDetPrc aliasNumeroDetPrc = new EvbeLio.PP.Proceso.AliasNumeroDetPrc(Motor);
             switch (codTipoNovedad)
             {
                 case 201m:

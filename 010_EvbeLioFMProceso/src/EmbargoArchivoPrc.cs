@@ -49,7 +49,7 @@ namespace EvbeLio.FM.Proceso
 
             _peticionBD = new PeticionBD(this.Motor);
 
-            _peticionBD.CambiarEstado(this._codPeticion, enumPeticionEstado.EnProceso, "Iniciando...");
+            _peticionBD.CambiarEstado(this._codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             this._codCronogramaTexto = (string)parametros.ValorParametro(0);
         }
@@ -160,7 +160,7 @@ namespace EvbeLio.FM.Proceso
                         // and 200.
                         i++;
                         if (i % 100 == 0)
-                            _peticionBD.CambiarEstado(this._codPeticion, enumPeticionEstado.EnProceso, "En Proceso Detalle - Fila: " + i.ToString());
+                            _peticionBD.CambiarEstado(this._codPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + i.ToString());
 
                         texto.Clear();
                         listItemsTitulo = new List<string>();
@@ -214,7 +214,7 @@ namespace EvbeLio.FM.Proceso
                 _herramientasReportes.TerminarGeneracionArchivo();
                 _herramientasReportes.InsertarArchivoPlano(this._archivoBase, this._codPeticion, "TXT");
 
-                _peticionBD.CambiarEstado(this._codPeticion, enumPeticionEstado.Ejecutado, "Archivo Terminado");
+                _peticionBD.CambiarEstado(this._codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (ApplicationException ex)
             {

@@ -350,12 +350,12 @@ namespace EvbeLio.FM.Proceso
                     // layout in NovedadAnexo2. The reverse passes "1", which selects E05.
                     if (modeloAnexo.EstadoAfiliacion == "1" && itemDB.ACTIVO == "0")
                     {
-                        string registro = CrearCadenaENCE(modeloAnexo, itemDB, NovedadesAnexo2.INGRESO, "0");
+                        string registro = CrearCadenaENCE(modeloAnexo, itemDB, NovedadesAnexo2.E04, "0");
                         dataENCE.Add(registro);
                     }
                     else if (modeloAnexo.EstadoAfiliacion == "0" && itemDB.ACTIVO == "1")
                     {
-                        string registro = CrearCadenaENCE(modeloAnexo, itemDB, NovedadesAnexo2.RETIRO, "1");
+                        string registro = CrearCadenaENCE(modeloAnexo, itemDB, NovedadesAnexo2.E05, "1");
                         dataENCE.Add(registro);
                     }
 

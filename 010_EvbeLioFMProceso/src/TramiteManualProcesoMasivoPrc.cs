@@ -87,7 +87,7 @@ namespace EvbeLio.FM.Proceso
             _peticionBD.BorrarArchivoPeticion(_codPeticion);
 
             // --> Cambiar de estado - Iniciando...
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // --> Parámetros
             _archivo = (String)parametros.ValorParametro(0);
@@ -230,12 +230,12 @@ namespace EvbeLio.FM.Proceso
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "txt");
 
                     //--> Finalizar proceso - Terminado
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Generado, $"Proceso Terminado. Total: {cantidadTotal}. Aplicados: {cantidadExitosos}. Fallidos: {cantidadErrores}");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, $"Proceso Terminado. Total: {cantidadTotal}. Aplicados: {cantidadExitosos}. Fallidos: {cantidadErrores}");
                 }
                 else
                 {
                     // -- > No hubo nada que se pudiera procesar
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Generado, $"Proceso Terminado. (No se proceso ningún registro)");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, $"Proceso Terminado. (No se proceso ningún registro)");
                 }
             }
             catch (ApplicationException ae)
@@ -243,7 +243,7 @@ namespace EvbeLio.FM.Proceso
                 // ApplicationException messages are meant for the user, so they are stored as they
                 // are and not logged. Other exceptions are logged and stored with their inner
                 // messages.
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ConError, ae.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ae.Message);
             }
             catch (Exception ex)
             {
@@ -251,7 +251,7 @@ namespace EvbeLio.FM.Proceso
 
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
 
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ConError, mensaje);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, mensaje);
             }
         }
 
@@ -303,7 +303,7 @@ namespace EvbeLio.FM.Proceso
                     x.CODTRAMITEMANUALESTADO == codTramiteManualEstado)
                 .OrderBy(x => x.ORDEN);
 
-            return ProcesarAcciones(tipoFiltrado, TramiteManualTipo.Pension, TramiteManualTipoOT.Otro, codPrestacion, codTramiteManualEstado, fecha, usuario);
+            return ProcesarAcciones(tipoFiltrado, TramiteManualTipo.Pension, TramiteManualTipoOT.NoAplica, codPrestacion, codTramiteManualEstado, fecha, usuario);
         }
 
         private string ProcesarLineaAuxilio(List<TramiteManualConfig_MPE> configLista, Auxilio_MPE auxilio, decimal codPrestacion, decimal codTramiteManualEstado, DateTime fecha, string usuario)
@@ -323,7 +323,7 @@ namespace EvbeLio.FM.Proceso
                     x.CODTRAMITEMANUALESTADO == codTramiteManualEstado)
                 .OrderBy(x => x.ORDEN);
 
-            return ProcesarAcciones(tipoFiltrado, TramiteManualTipo.Auxilio, TramiteManualTipoOT.Otro, codPrestacion, codTramiteManualEstado, fecha, usuario);
+            return ProcesarAcciones(tipoFiltrado, TramiteManualTipo.Auxilio, TramiteManualTipoOT.NoAplica, codPrestacion, codTramiteManualEstado, fecha, usuario);
         }
 
         private string ProcesarLineaOT(List<TramiteManualConfig_MPE> configLista, PrestacionOT_VPE prestacionOT, decimal codPrestacion, decimal codTramiteManualEstado, DateTime fecha, string usuario)
@@ -358,10 +358,10 @@ namespace EvbeLio.FM.Proceso
                     "PEN" => TramiteManualTipoOT.Pension,
                     "AUX" => TramiteManualTipoOT.Auxilio,
                     "CES" => TramiteManualTipoOT.Cesantias,
-                    _ => TramiteManualTipoOT.Otro,
+                    _ => TramiteManualTipoOT.NoAplica,
                 };
 
-                if (tramiteManualTipoOT == TramiteManualTipoOT.Otro)
+                if (tramiteManualTipoOT == TramiteManualTipoOT.NoAplica)
                     throw new ApplicationException("El tipo de OT no es válido o no está soportado.");
             }
 

@@ -16,5 +16,13 @@ namespace EvbeLio.PE.Modelo
         public decimal CODTRAMITEMANUALACCION { get; set; }
 
         public decimal ORDEN { get; set; }
+
+        public decimal? CODPRESTACIONESTADO { get; set; }
+
+        public decimal? CODPROCESOPASO { get; set; }
+
+        public decimal? CODESTADOPASO { get; set; }
+
+        public string USUARIO { get; set; }
     }
 }
