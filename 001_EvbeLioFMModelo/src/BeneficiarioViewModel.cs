@@ -45,5 +45,8 @@ namespace EvbeLio.FM.Modelo
         public string TELEFONOCELULAR { get; set; }
         public decimal TIPODOCUMENTO { get; set; }
         public string VERIFICAEMAIL { get; set; }
+        public decimal CODFAMILIAR { get; set; }
+        public decimal EDAD { get; set; }
+        public decimal TIPODOCEMPLEADO { get; set; }
     }
 }

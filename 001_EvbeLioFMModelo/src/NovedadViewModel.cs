@@ -56,5 +56,14 @@ namespace EvbeLio.FM.Modelo
         public string TELEFONO { get; set; }
         public decimal TIPODOCUMENTO { get; set; }
         public string VERIFICAEMAIL { get; set; }
+        public decimal CODFAMILIAR { get; set; }
+        public decimal TIPODOCEMPLEADO { get; set; }
+        public decimal CODCONCEPTOUPCM { get; set; }
+        public decimal CODDEPARTAMENTONACIMIENTO { get; set; }
+        public decimal CODDEPARTAMENTORESIDENCIA { get; set; }
+        public decimal CODDEPARTAMENTOCORRESPONDENCIA { get; set; }
+        public decimal CODCIUDADCORRESPONDENCIA { get; set; }
+        public decimal TELEFONOCORRESPONDENCIA { get; set; }
+        public decimal CODESTADOPROCESOPOSIBLE { get; set; }
     }
 }

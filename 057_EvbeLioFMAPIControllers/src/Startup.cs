@@ -73,6 +73,7 @@ namespace EvbeLio.FM.API
             services.AddScoped<IExceptionHandler, ExceptionHandler>();
             services.AddScoped<IEscalamientoService, EscalamientoService>();
             services.AddScoped<IProcesoNovedadService, ProcesoNovedadService>();
+            services.AddScoped<IBeneficiarioAfiliacionService, BeneficiarioAfiliacionService>();
             // BeneficiarioAfiliacion, Cesantias, Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
 
             services.AddControllers();

@@ -191,7 +191,7 @@ namespace EvbeLio.FM.Negocio.ServiciosEntidad
         {
             try
             {
-                using (ClasesGeneralesPrc clasesGeneralesPrc = new ClasesGeneralesPrc(_contexto.Motor))
+                using (EvbeLio.FM.Proceso.ClasesGeneralesPrc clasesGeneralesPrc = new EvbeLio.FM.Proceso.ClasesGeneralesPrc(_contexto.Motor))
                 {
 
                     var codAfiliado = Convert.ToDecimal(Convert.ToInt64(request.CodAfiliado));
