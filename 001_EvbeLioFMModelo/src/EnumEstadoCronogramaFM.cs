@@ -5,6 +5,8 @@ namespace EvbeLio.FM.Modelo
         /// <summary>
         /// Values 1 to 4; a default 0 is not a valid state.
         /// </summary>
-        Proceso = 1, Proyectado = 2, Bloqueado = 3, Aprobado = 4
+        Proceso = 1, Proyectado = 2, Bloqueado = 3, Aprobado = 4,
+        // codes guessed (no file shows them): the next free numbers
+        Abierto = 5, Activo = 6, Reporte = 7, Finalizado = 8, Pendiente = 9
     }
 }

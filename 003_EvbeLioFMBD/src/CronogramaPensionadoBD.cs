@@ -83,7 +83,8 @@ namespace EvbeLio.FM.BD
                          {
                              NumVinculacion = lbp.NUMVINCULACION,
                              CodNomina = lbp.CODNOMINA,
-                             CodProceso = lbp.CODPROCESO
+                             CodProceso = lbp.CODPROCESO,
+                             CodTipoCuenta = lb.TIPOCUENTA
                          };
 
             return result.ToList();

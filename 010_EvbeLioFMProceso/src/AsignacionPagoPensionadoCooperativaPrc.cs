@@ -7,6 +7,7 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoPensionadoCooperativa_MFM = FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -119,7 +120,7 @@ namespace EvbeLio.FM.Proceso
                     throw new ApplicationException("El cronograma no tiene asociada una categoria de pago");
 
                 // Value cannot fail here because a null category was rejected above.
-                if (requestCrono.CODCATEGORIAPAGO.Value != (int)EnumCategoriaPagoFM.Cooperativa)
+                if (requestCrono.CODCATEGORIAPAGO.Value != (int)EnumCategoriaPago.Cooperativas)
                     throw new ApplicationException("Solo aplica para cronogramas de pensionados cooperativas");
 
                 if (requestCrono.CODESTADOCRONOGRAMA == (int)EnumEstadoCronogramaFM.Bloqueado)

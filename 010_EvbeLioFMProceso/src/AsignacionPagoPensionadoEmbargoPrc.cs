@@ -7,6 +7,7 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoPensionadoEmbargo_MFM = FendaNo.Modelo.FM.PagoPensionadoEmbargo_MFM;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -118,7 +119,7 @@ namespace EvbeLio.FM.Proceso
                 if (requestCrono.CODCATEGORIAPAGO == null)
                     throw new ApplicationException("El cronograma no tiene asociada una categoria de pago");
 
-                if (requestCrono.CODCATEGORIAPAGO.Value != (int)EnumCategoriaPagoFM.Embargo)
+                if (requestCrono.CODCATEGORIAPAGO.Value != (int)EnumCategoriaPago.Embargos)
                     throw new ApplicationException("Solo aplica para cronogramas de pensionados embargos");
 
                 if (requestCrono.CODESTADOCRONOGRAMA == (int)EnumEstadoCronogramaFM.Bloqueado)

@@ -6,6 +6,8 @@ using EvbeLio.FM.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using CronogramaItemSeleccionado_M = FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -98,7 +98,7 @@ namespace EvbeLio.FM.Proceso
                 // including one already in state 3, is never touched by the finally block.
                 var cronograma = ValidacionesCronograma();
 
-                _cronogramaBD.ActualizarEstadoCronograma(_codCronogramaTexto, EnumEstadoCronogramaFM.Procesando);
+                _cronogramaBD.ActualizarEstadoCronograma(_codCronogramaTexto, EnumEstadoCronogramaFM.Proceso);
                 // This is set only after the status update succeeds. The finally block then resets
                 // to Pendiente only a schedule this run itself marked.
                 desbloquear = true;

@@ -6,6 +6,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
+using CronogramaItemSeleccionado_M = FendaNo.Modelo.Pensionado.CronogramaItemSeleccionado_M;
 
 namespace EvbeLio.FM.Proceso
 {

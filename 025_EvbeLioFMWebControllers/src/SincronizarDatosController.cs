@@ -134,7 +134,7 @@ namespace EvbeLio.FM.Web.Controllers
         public ContentResult BuscarAfiliadoDescripcion(string Codigo)
         {
             string descripcion = string.Empty;
-            using (ClasesGeneralesPrc clasesPrc = new ClasesGeneralesPrc(Motor))
+            using (EvbeLio.PP.Proceso.ClasesGeneralesPrc clasesPrc = new EvbeLio.PP.Proceso.ClasesGeneralesPrc(Motor))
             {
                 // A blank code returns empty content without running the member validation.
                 if (!string.IsNullOrWhiteSpace(Codigo))

@@ -52,6 +52,7 @@ namespace FendaNo.Modelo.Pensionado
         public decimal NumVinculacion { get; set; }
         public string CodNomina { get; set; }
         public decimal CodProceso { get; set; }
+        public string CodTipoCuenta { get; set; }
     }
     /// <summary>
     /// Consultar, Asignar and Reversar are separate strings. The class does not stop more than one

@@ -297,6 +297,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/Views/ProyeccionNomina/_MensajesError.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
         [InlineData("~/PE/Views/PrestacionFactor/Filtro.cshtml", "WebViewPage`1")]
+        // 025: FM data synchronization (FM/SincronizarDatos/Ejecutar)
+        [InlineData("~/FM/Views/SincronizarDatos/Ejecutar.cshtml", "WebViewPage`1")]
         // 028: sick-leave reimbursement claims (SS/Recobro/Filtro)
         [InlineData("~/SS/Views/Recobro/Filtro.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_HG_compilan_como_vistas_MVC(string vista, string basePagina)
@@ -335,6 +337,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("SS/Empleado/ObtenerComboBoxPorCodigoNombre", true)]
         // 054: benefit factors (on HGBaseController)
         [InlineData("PE/PrestacionFactor/Filtro", true)]
+        // 025: FM data synchronization (on HGBaseController)
+        [InlineData("FM/SincronizarDatos/Ejecutar", true)]
         public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);
