@@ -14,6 +14,8 @@ using EvbeLio.CL.BD.Contexto;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using static EvbeLio.CL.BD.LiquidacionDs;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD; // its VinculacionDetActual, ObtenerCodFrecuencia, Fecha*Frecuencia_TCL
+using NovVinculacion_MPP = FendaNo.Modelo.PE.PEParticular.NovVinculacion_MPP; // as BDContextoVacaciones maps it
 
 namespace EvbeLio.CL.Proceso
 {

@@ -342,7 +342,7 @@ namespace EvbeLio.CL.Web.Controllers
                     }
                     else
                     {
-                        Mensajes.Agregar("No fue posible eliminar la Novedad Periodica.", HG.Comun.ExcepcionTipo.Error);
+                        Mensajes.Agregar("No fue posible eliminar la Novedad Periodica.", Tipo: HG.Comun.ExcepcionTipo.Error);
                         MostrarMensajes(Mensajes);
                         RedirectToAction("Crear", new { IDMM = base.Request.Params["IDMM"], IDAlert = "I" });
                         return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar").Replace("&HGA=C", ""));
@@ -351,7 +351,7 @@ namespace EvbeLio.CL.Web.Controllers
             }
             catch (Exception ex)
             {
-                Mensajes.Agregar(EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "VacacionesInterrumpidas/Eliminar"), HG.Comun.ExcepcionTipo.Error);
+                Mensajes.Agregar(EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "VacacionesInterrumpidas/Eliminar"), Tipo: HG.Comun.ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
                 return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar"));
             }
@@ -372,7 +372,7 @@ namespace EvbeLio.CL.Web.Controllers
                     }
                     else
                     {
-                        Mensajes.Agregar("No fue posible eliminar la Novedad Ocasional.", HG.Comun.ExcepcionTipo.Error);
+                        Mensajes.Agregar("No fue posible eliminar la Novedad Ocasional.", Tipo: HG.Comun.ExcepcionTipo.Error);
                         MostrarMensajes(Mensajes);
                         RedirectToAction("Crear", new { IDMM = base.Request.Params["IDMM"], IDAlert = "I" });
                         return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar").Replace("&HGA=C", ""));
@@ -381,7 +381,7 @@ namespace EvbeLio.CL.Web.Controllers
             }
             catch (Exception ex)
             {
-                Mensajes.Agregar(EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "VacacionesInterrumpidas/Eliminar"), HG.Comun.ExcepcionTipo.Error);
+                Mensajes.Agregar(EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "VacacionesInterrumpidas/Eliminar"), Tipo: HG.Comun.ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
                 return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar"));
             }
@@ -402,7 +402,7 @@ namespace EvbeLio.CL.Web.Controllers
                     }
                     else
                     {
-                        Mensajes.Agregar("No fue posible eliminar el Historico de liquidacion.", HG.Comun.ExcepcionTipo.Error);
+                        Mensajes.Agregar("No fue posible eliminar el Historico de liquidacion.", Tipo: HG.Comun.ExcepcionTipo.Error);
                         MostrarMensajes(Mensajes);
                         RedirectToAction("Crear", new { IDMM = base.Request.Params["IDMM"], IDAlert = "I" });
                         return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar").Replace("&HGA=C", ""));
@@ -411,7 +411,7 @@ namespace EvbeLio.CL.Web.Controllers
             }
             catch (Exception ex)
             {
-                Mensajes.Agregar(EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "VacacionesInterrumpidas/Eliminar"), HG.Comun.ExcepcionTipo.Error);
+                Mensajes.Agregar(EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "VacacionesInterrumpidas/Eliminar"), Tipo: HG.Comun.ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
                 return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar"));
             }
