@@ -33,7 +33,12 @@ namespace EvbeLio.CL.BD
         [ThreadStatic]
         private static BDContextoVacaciones UltimoContexto;
 
-        public VacacionesInterrumpidasBD(Motor MotorBD) : base(MotorBD) { }
+        private IDbConnection cnBD;
+
+        public VacacionesInterrumpidasBD(Motor MotorBD) : base(MotorBD)
+        {
+            cnBD = Motor.CrearConnection();
+        }
 
         private BDContextoVacaciones _BDContexto { get; set; }
 
@@ -49,8 +54,13 @@ namespace EvbeLio.CL.BD
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && _BDContexto != null)
-                _BDContexto.Dispose();
+            if (disposing)
+            {
+                cnBD.Dispose();
+                if (_BDContexto != null)
+                    _BDContexto.Dispose();
+            }
+            cnBD = null;
             _BDContexto = null;
             base.Dispose(disposing);
         }
@@ -62,7 +72,7 @@ namespace EvbeLio.CL.BD
         /// </summary>
         public List<VacacionesInterrumpidasE> Filtro(VacacionesInterrumpidas_MCL Modelo)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand())
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
             {
                 dcSel.CommandText = "SELECT * FROM VACACIONESINTERRUMPIDAS_VUCL WHERE 1=1";
                 if (Modelo.NUMVINCULACION > 0)
@@ -84,7 +94,7 @@ namespace EvbeLio.CL.BD
         /// </summary>
         public List<VacacionesTomadasE> CargarVacacionesTomadas(decimal NumVinculacion, decimal Proceso, decimal DetOrigen, decimal Dias)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand())
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
             {
                 dcSel.CommandText = SelectVacacionesTomadas(dcSel, DetOrigen)
                                   + " AND vtd.Proceso = " + Motor.CrearParam(dcSel, "Proceso", Proceso)
@@ -99,7 +109,7 @@ namespace EvbeLio.CL.BD
         /// </summary>
         public List<VacacionesTomadasE> CargarVacacionesTomadasPeriodo(decimal NumVinculacion, decimal Periodo, decimal DetOrigen, decimal Dias)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand())
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
             {
                 dcSel.CommandText = SelectVacacionesTomadas(dcSel, DetOrigen)
                                   + " AND vtd.Periodo = " + Motor.CrearParam(dcSel, "Periodo", Periodo)
@@ -150,7 +160,7 @@ namespace EvbeLio.CL.BD
         /// </summary>
         public DateTime ObtenerFechaFinVacTomadas(decimal NumVinculacion, decimal? Proceso)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand())
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
             {
                 dcSel.CommandText = "SELECT FechaFin FROM VacacionesTomadas_TCL WHERE NumVinculacion = " + Motor.CrearParam(dcSel, "NumVinculacion", NumVinculacion)
                                   + " AND Proceso = " + Motor.CrearParam(dcSel, "Proceso", Proceso ?? 0);
@@ -342,7 +352,7 @@ namespace EvbeLio.CL.BD
 
         public decimal Codempleado(decimal NumVinculacion)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand())
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
             {
                 dcSel.CommandText = "SELECT CodEmpleado FROM Vinculacion_TPP WHERE NumVinculacion = " + Motor.CrearParam(dcSel, "NumVinculacion", NumVinculacion);
                 return Convert.ToDecimal(Motor.LeerEscalar(dcSel, 0m));

@@ -66,6 +66,8 @@ namespace EvbeLio.Tests.EOWeb
         [InlineData("Estructura")]
         // work teams: employee-to-boss links (menu EO/EquipoTrabajo/Filtro)
         [InlineData("EquipoTrabajo")]
+        // occurrences moved between units (menu EO/TrasladoOcurrencia/Filtro) -> HG/ProcesoEstadoUC
+        [InlineData("TrasladoOcurrencia")]
         public async Task Cada_pantalla_MVC_de_EO_tiene_su_vista_y_su_ruta(string controlador)
         {
             var vista = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/EO/Views/" + controlador + "/Filtro.cshtml"));
@@ -73,6 +75,14 @@ namespace EvbeLio.Tests.EOWeb
             var respuesta = await sitio.Cliente.GetAsync("EO/" + controlador + "/Filtro");
             Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
             Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2fEO%2f" + controlador + "%2fFiltro", respuesta.Headers.Location!.ToString());
+        }
+
+        [Theory]
+        // the partial TrasladoOcurrencia/CargoOcurrencia gives: the posts and occurrences of a unit
+        [InlineData("~/EO/Views/TrasladoOcurrencia/_CargoOcurrencia.cshtml")]
+        public async Task Las_vistas_parciales_de_EO_compilan(string vista)
+        {
+            Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));
         }
     }
 }
