@@ -10,6 +10,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Proceso;
+using DatoDigitalPrc = EvbeLio.PP.Proceso.DatoDigitalPrc;
 using EvbeLio.PP.Modelo;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;

@@ -16,6 +16,7 @@ using System.IO;
 using EVROLIN.HG.Comun;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
+using DatoDigitalPrc = EvbeLio.PP.Proceso.DatoDigitalPrc;
 using DatoDigitalLsSel = EvbeLio.PP.BD.DatoDigitalLsSel;
 
 

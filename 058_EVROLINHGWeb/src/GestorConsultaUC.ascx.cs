@@ -392,7 +392,7 @@ namespace EVROLIN.HG.Web
                 }
 
                 NumeroPeticionPadre = bdPeticion.Insertar(sUsuarioCreo, "GC", sTextoGestorConsulta, "ND", sEstadoInicial, 1);
-                Humano.Rpt.Proceso.ReportePrc bdReporte = new Humano.Rpt.Proceso.ReportePrc(Motor);
+                EvbeLio.Rpt.Proceso.ReportePrc bdReporte = new EvbeLio.Rpt.Proceso.ReportePrc(Motor);
 
                 bdReporte.EjecutarConsultaPRC(NumeroPeticionPadre, this.chkReemplazar.Checked, this.chkArchivoBase.Checked, this.TxtSQL.Text, bActivoColaGestorConsultas, this.sCodConsulta, this.ddlSeparador.SelectedValue);
 

@@ -109,6 +109,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/PeriodicidadFlt.ascx", "EVROLIN.HG.Web.PeriodicidadFltUC")]
         [InlineData("~/HG/PeriodicidadUC.ascx", "EVROLIN.HG.Web.PeriodicidadUC")]
         [InlineData("~/HG/GestorConsultaFltUC.ascx", "EvbeLio.GE.Web.GestorConsultaFltUC")]
+        // saved query, opened from its filter (IdControl=HG/GestorConsultaUC); its run hands the query to Rpt.Proceso.ReportePrc
+        [InlineData("~/HG/GestorConsultaUC.ascx", "EVROLIN.HG.Web.GestorConsultaUC")]
         [InlineData("~/HG/ConsultaAuditoria.ascx", "EVROLIN.HG.Web.ConsultaAuditoria")]
         [InlineData("~/HG/EntradaDatosUC.ascx", "EVROLIN.HG.Web.EntradaDatosUC")]
         [InlineData("~/HG/FormularioFltUC.ascx", "EVROLIN.HG.Web.FormularioFltUC")]
@@ -267,6 +269,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notificacion/_Notificaciones.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notificacion/_NotificacionesEL.cshtml", "WebViewPage`1")]
+        // the digital-documents widget of the MVC screens (HG/DatoDigital/Lista, Lista3, Editar, EditarReferencia)
+        [InlineData("~/HG/Views/DatoDigital/DocumentoLista.cshtml", "WebViewPage`1")]
+        [InlineData("~/HG/Views/DatoDigital/Editar.cshtml", "WebViewPage`1")]
         // 012's query editor (HG area)
         [InlineData("~/Areas/HG/Views/EditorConsultas/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/Areas/HG/Views/EditorConsultas/Crear.cshtml", "WebViewPage`1")]
@@ -315,6 +320,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("HG/ProcesoContinuo/Filtro", true)]
         [InlineData("HG/Procesos/Index", true)]
         [InlineData("HG/Notificacion/ListaNotificaciones", true)]
+        [InlineData("HG/DatoDigital/Lista", true)]
         [InlineData("HG/EditorConsultas/Filtro", true)]
         [InlineData("HG/NoExiste/Index", false)]
         [InlineData("CL/CargoMatriz/Crear", true)]
