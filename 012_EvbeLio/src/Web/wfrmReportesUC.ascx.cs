@@ -143,7 +143,7 @@ namespace EvbeLio.Web
             BuscarDescripcion buscarDesc = new BuscarDescripcion(Motor);
 
             bdReporte.CargarParametrosEntrada(CodReporte);
-            bd = bdReporte.DataSourceParametroEntrada;
+            bd = (ReporteDs.ParametroEntradaDataTable)bdReporte.DataSourceParametroEntrada;
 
             for (int i = 0; i < bd.Rows.Count; i++)
             {
@@ -370,7 +370,7 @@ namespace EvbeLio.Web
 
             CodReporte = Convert.ToInt32(lstReportes.SelectedValue);
             bdReporte.CargarParametros(CodReporte);
-            ReporteDs.ParametroDataTable bdParametro = bdReporte.DataSourceParametro;
+            ReporteDs.ParametroDataTable bdParametro = (ReporteDs.ParametroDataTable)bdReporte.DataSourceParametro;
 
             lblMensaje.Text = "";
             foreach (Control control in pnlParametros.Controls)
@@ -460,7 +460,7 @@ namespace EvbeLio.Web
 
             CodReporte = Convert.ToInt32(lstReportes.SelectedValue);
             bdReporte.CargarParametros(CodReporte);
-            ReporteDs.ParametroDataTable bdParametro = bdReporte.DataSourceParametro;
+            ReporteDs.ParametroDataTable bdParametro = (ReporteDs.ParametroDataTable)bdReporte.DataSourceParametro;
 
             lblMensaje.Text = "";
 
@@ -541,7 +541,7 @@ namespace EvbeLio.Web
                         if (sParam != "")
                         {
                             iJiji = "";
-                            var iop = (int)bdParametro.FindByCodParametro(decimal.Parse(sCod)).Parametros;
+                            var iop = Convert.ToInt32(bdParametro.FindByCodParametro(decimal.Parse(sCod)).Parametros);
                             if ((iop & 16) == 16)
                                 iJiji = "%";
 
