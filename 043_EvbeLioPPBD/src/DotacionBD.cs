@@ -677,6 +677,86 @@ namespace EvbeLio.PP.BD
             return consulta.OrderBy(x => x.CODDOTACIONENTREGA).Take(HG_LIMITEREGISTROSFILTRO).ToList();
         }
 
+        /// <summary>
+        /// Empleados incluidos en un periodo de entrega (DotacionEntregaEmpleado_TPP), con la
+        /// dependencia y el cargo de su detalle de vinculación. Un filtro en blanco (o null) no
+        /// impone condición; Estado "0" o en blanco trae todos los estados. CODEMPLEADORESPONSABLE
+        /// es el empleado de la vinculación. TALLA y CANTIDAD vienen del primer elemento ya
+        /// asignado al empleado en el periodo, si lo hay.
+        /// </summary>
+        public List<DotacionEntregaDetE> Filtrar(string CodDotacionEntrega, string CodDependencia, string CodCargoEmpresa, decimal? CodEmpleadoResponsable, string Estado)
+        {
+            Motor.Seguridad.Permiso("DotacionEntregaEmpleado", "S");
+            var consulta = BDContexto.DotacionEntregaEmpleado_MPP
+                .Join(BDContexto.VinculacionDet_MPP, e => new { e.NUMVINCULACION, e.VINCULACIONDET }, v => new { v.NUMVINCULACION, v.VINCULACIONDET }, (e, v) => new { e, v });
+            if (!String.IsNullOrWhiteSpace(CodDotacionEntrega)) consulta = consulta.Where(x => x.e.CODDOTACIONENTREGA == CodDotacionEntrega);
+            if (!String.IsNullOrWhiteSpace(CodDependencia)) consulta = consulta.Where(x => x.v.CODDEPENDENCIA == CodDependencia);
+            if (!String.IsNullOrWhiteSpace(CodCargoEmpresa)) consulta = consulta.Where(x => x.v.CODCARGOEMPRESA == CodCargoEmpresa);
+            if (CodEmpleadoResponsable.HasValue && CodEmpleadoResponsable.Value > 0) consulta = consulta.Where(x => x.v.CODEMPLEADO == CodEmpleadoResponsable.Value);
+            if (!String.IsNullOrWhiteSpace(Estado) && !Estado.Equals("0")) consulta = consulta.Where(x => x.e.ESTADO == Estado);
+            var empleados = consulta.OrderBy(x => x.e.NUMVINCULACION).Take(HG_LIMITEREGISTROSFILTRO).Select(x => x.e).ToList();
+
+            List<DotacionEntregaDetE> lstModelo = new List<DotacionEntregaDetE>();
+            foreach (DotacionEntregaEmpleado_MPP empleado in empleados)
+            {
+                DotacionEntregaDet_MPP detalle = BDContexto.DotacionEntregaDet_MPP.FirstOrDefault(d => d.CODDOTACIONENTREGA == empleado.CODDOTACIONENTREGA && d.NUMVINCULACION == empleado.NUMVINCULACION && d.VINCULACIONDET == empleado.VINCULACIONDET);
+                lstModelo.Add(new DotacionEntregaDetE
+                {
+                    CODDOTACIONENTREGA = empleado.CODDOTACIONENTREGA,
+                    NUMVINCULACION = empleado.NUMVINCULACION,
+                    VINCULACIONDET = empleado.VINCULACIONDET,
+                    ESTADO = empleado.ESTADO,
+                    TALLA = detalle != null ? detalle.TALLA : null,
+                    CANTIDAD = detalle != null ? detalle.CANTIDAD : null,
+                    EsSeleccionado = false
+                });
+            }
+            Motor.Auditoria.Pista(CodDotacionEntrega, "PP", "DotacionEntregaEmpleado", "S", Motor.Auditoria.SerializarObjetoJson(lstModelo));
+            return lstModelo;
+        }
+
+        /// <summary>
+        /// Elementos entregados al empleado (en estado "E") que esperan su confirmación de recibido
+        /// desde Humano EL, en todas sus vinculaciones.
+        /// </summary>
+        public List<DotacionEntregaDetE> FiltrarEntregaPorEmpleado(decimal CodEmpleado)
+        {
+            if (!EsHumanoEL) Motor.Seguridad.Permiso("DotacionEntregaDet", "S");
+            var lstModelo = BDContexto.DotacionEntregaDet_MPP
+                .Join(BDContexto.VinculacionDet_MPP, d => new { d.NUMVINCULACION, d.VINCULACIONDET }, v => new { v.NUMVINCULACION, v.VINCULACIONDET }, (d, v) => new { d, v })
+                .Where(x => x.v.CODEMPLEADO == CodEmpleado && x.d.ESTADO == "E")
+                .OrderBy(x => x.d.CODDOTACIONENTREGA).ThenBy(x => x.d.CODELEMENTODOTACION)
+                .Select(x => new DotacionEntregaDetE
+                {
+                    CODDOTACIONENTREGA = x.d.CODDOTACIONENTREGA,
+                    CODELEMENTODOTACION = x.d.CODELEMENTODOTACION,
+                    NUMVINCULACION = x.d.NUMVINCULACION,
+                    VINCULACIONDET = x.d.VINCULACIONDET,
+                    TALLA = x.d.TALLA,
+                    CANTIDAD = x.d.CANTIDAD,
+                    ESTADO = x.d.ESTADO,
+                    EsSeleccionado = false
+                }).ToList();
+            Motor.Auditoria.Pista(CodEmpleado, "PP", "DotacionEntregaDet", "S", Motor.Auditoria.SerializarObjetoJson(lstModelo));
+            return lstModelo;
+        }
+
+        /// <summary>
+        /// Código del primer periodo de entrega con elementos entregados al empleado (estado "E")
+        /// sin confirmar; cadena vacía cuando no hay ninguno.
+        /// </summary>
+        public string ExisteEntregaDetPendiente(decimal CodEmpleado)
+        {
+            if (!EsHumanoEL) Motor.Seguridad.Permiso("DotacionEntregaDet", "S");
+            string sCodDotacionEntrega = BDContexto.DotacionEntregaDet_MPP
+                .Join(BDContexto.VinculacionDet_MPP, d => new { d.NUMVINCULACION, d.VINCULACIONDET }, v => new { v.NUMVINCULACION, v.VINCULACIONDET }, (d, v) => new { d, v })
+                .Where(x => x.v.CODEMPLEADO == CodEmpleado && x.d.ESTADO == "E")
+                .OrderBy(x => x.d.CODDOTACIONENTREGA)
+                .Select(x => x.d.CODDOTACIONENTREGA)
+                .FirstOrDefault();
+            return sCodDotacionEntrega ?? string.Empty;
+        }
+
         public bool Eliminar(string CodDotacionEntrega)
         {
             Motor.Seguridad.Permiso("DotacionEntrega", "D");
