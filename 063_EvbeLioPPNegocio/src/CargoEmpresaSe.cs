@@ -57,14 +57,14 @@ namespace EvbeLio.PP.Negocio
                 // Each filter below is applied only when its argument is not null. An empty string
                 // still filters and matches only empty values.
                 var query =
-                    from card in _contexto.HGContext.Cargo_TPP
-                    from crgc in _contexto.HGContext.CargoClase_TPP.LeftJoin(crgc => crgc.CODCARGOCLASE == card.CODCARGOCLASE)
-                    from crgest in _contexto.HGContext.Cargo_TPP_Estandar.LeftJoin(crgest => crgest.CODCARGOESTANDARD == card.CODCARGO)
-                    from crgst in _contexto.HGContext.CargoTipo_TPP.LeftJoin(crgst => crgst.CODCARGOTIPO == card.CODCARGOTIPO)
-                    from ccst in _contexto.HGContext.CentroCosto_TCL.LeftJoin(ccst => ccst.CODCENTROCOSTO == card.CODCENTROCOSTO)
-                    from ced in _contexto.HGContext.Educacion_TCL.LeftJoin(ced => ced.CODEDUCACION == card.CODEDUCACION)
-                    from cgf in _contexto.HGContext.ArbolCategoriaFormato_TCL.LeftJoin(cgf => cgf.CODARBOLCATEGORIAFORMATO == card.CODARBOLCATEGORIAFORMATO)
-                    from cgfc in _contexto.HGContext.ArbolCategoria_TCL.LeftJoin(cgfc => cgfc.CODARBOLCATEGORIA == cgf.CODARBOLCATEGORIA)
+                    from card in _contexto.CargoEmpresaContexto.Cargo_TPP
+                    from crgc in _contexto.CargoEmpresaContexto.CargoClase_TPP.Where(crgc => crgc.CODCARGOCLASE == card.CODCARGOCLASE).DefaultIfEmpty()
+                    from crgest in _contexto.CargoEmpresaContexto.Cargo_TPP_Estandar.Where(crgest => crgest.CODCARGOESTANDARD == card.CODCARGO).DefaultIfEmpty()
+                    from crgst in _contexto.CargoEmpresaContexto.CargoTipo_TPP.Where(crgst => crgst.CODCARGOTIPO == card.CODCARGOTIPO).DefaultIfEmpty()
+                    from ccst in _contexto.CargoEmpresaContexto.CentroCosto_TCL.Where(ccst => ccst.CODCENTROCOSTO == card.CODCENTROCOSTO).DefaultIfEmpty()
+                    from ced in _contexto.CargoEmpresaContexto.Educacion_TCL.Where(ced => ced.CODEDUCACION == card.CODEDUCACION).DefaultIfEmpty()
+                    from cgf in _contexto.CargoEmpresaContexto.ArbolCategoriaFormato_TCL.Where(cgf => cgf.CODARBOLCATEGORIAFORMATO == card.CODARBOLCATEGORIAFORMATO).DefaultIfEmpty()
+                    from cgfc in _contexto.CargoEmpresaContexto.ArbolCategoria_TCL.Where(cgfc => cgfc.CODARBOLCATEGORIA == cgf.CODARBOLCATEGORIA).DefaultIfEmpty()
                     select new
                     {
                         card.ACTIVO,
@@ -142,14 +142,14 @@ namespace EvbeLio.PP.Negocio
                 // Same joins and fields as ListarRegistros. Keep the two in step so a single
                 // position and the list have the same shape.
                 var query =
-                    from card in _contexto.HGContext.Cargo_TPP
-                    from crgc in _contexto.HGContext.CargoClase_TPP.LeftJoin(crgc => crgc.CODCARGOCLASE == card.CODCARGOCLASE)
-                    from crgest in _contexto.HGContext.Cargo_TPP_Estandar.LeftJoin(crgest => crgest.CODCARGOESTANDARD == card.CODCARGO)
-                    from crgst in _contexto.HGContext.CargoTipo_TPP.LeftJoin(crgst => crgst.CODCARGOTIPO == card.CODCARGOTIPO)
-                    from ccst in _contexto.HGContext.CentroCosto_TCL.LeftJoin(ccst => ccst.CODCENTROCOSTO == card.CODCENTROCOSTO)
-                    from ced in _contexto.HGContext.Educacion_TCL.LeftJoin(ced => ced.CODEDUCACION == card.CODEDUCACION)
-                    from cgf in _contexto.HGContext.ArbolCategoriaFormato_TCL.LeftJoin(cgf => cgf.CODARBOLCATEGORIAFORMATO == card.CODARBOLCATEGORIAFORMATO)
-                    from cgfc in _contexto.HGContext.ArbolCategoria_TCL.LeftJoin(cgfc => cgfc.CODARBOLCATEGORIA == cgf.CODARBOLCATEGORIA)
+                    from card in _contexto.CargoEmpresaContexto.Cargo_TPP
+                    from crgc in _contexto.CargoEmpresaContexto.CargoClase_TPP.Where(crgc => crgc.CODCARGOCLASE == card.CODCARGOCLASE).DefaultIfEmpty()
+                    from crgest in _contexto.CargoEmpresaContexto.Cargo_TPP_Estandar.Where(crgest => crgest.CODCARGOESTANDARD == card.CODCARGO).DefaultIfEmpty()
+                    from crgst in _contexto.CargoEmpresaContexto.CargoTipo_TPP.Where(crgst => crgst.CODCARGOTIPO == card.CODCARGOTIPO).DefaultIfEmpty()
+                    from ccst in _contexto.CargoEmpresaContexto.CentroCosto_TCL.Where(ccst => ccst.CODCENTROCOSTO == card.CODCENTROCOSTO).DefaultIfEmpty()
+                    from ced in _contexto.CargoEmpresaContexto.Educacion_TCL.Where(ced => ced.CODEDUCACION == card.CODEDUCACION).DefaultIfEmpty()
+                    from cgf in _contexto.CargoEmpresaContexto.ArbolCategoriaFormato_TCL.Where(cgf => cgf.CODARBOLCATEGORIAFORMATO == card.CODARBOLCATEGORIAFORMATO).DefaultIfEmpty()
+                    from cgfc in _contexto.CargoEmpresaContexto.ArbolCategoria_TCL.Where(cgfc => cgfc.CODARBOLCATEGORIA == cgf.CODARBOLCATEGORIA).DefaultIfEmpty()
                     where card.CODCARGO == codigo
                     select new
                     {

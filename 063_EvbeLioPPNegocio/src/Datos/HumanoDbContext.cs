@@ -33,9 +33,18 @@ namespace EvbeLio.PP.Datos
         /// </summary>
         public PPContext HGContext => hgContext ??= new PPContext(Motor);
 
+        private Cargos.CargoEmpresaContexto cargoEmpresaContexto;
+
+        /// <summary>
+        /// El contexto de esta petición para los cargos que lee CargoEmpresaSe (CARGO_TPP con sus
+        /// columnas en mayúscula y sus tablas de nombres).
+        /// </summary>
+        public Cargos.CargoEmpresaContexto CargoEmpresaContexto => cargoEmpresaContexto ??= new Cargos.CargoEmpresaContexto(Motor);
+
         public override void Dispose()
         {
             hgContext?.Dispose();
+            cargoEmpresaContexto?.Dispose();
             base.Dispose();
         }
     }
