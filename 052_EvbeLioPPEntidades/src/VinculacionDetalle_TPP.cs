@@ -87,6 +87,21 @@ namespace EvbeLio.PP.Entidades
         public decimal? CODOCURRENCIAREF { get; set; }
         public string CODPOSICION { get; set; }
 
+        /// <summary>
+        /// Columns of the Sicof model of another version, read only by SicofSe through its own
+        /// context (SicofContexto maps them); PPContext leaves them out, so its SQL is unchanged.
+        /// </summary>
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal FKVINCULACION { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal IDTIPOEMPLEO { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal CODCCOS { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public bool Estado { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DESMOTIVOFINALVINCULACION { get; set; }
+
     }
 
 }

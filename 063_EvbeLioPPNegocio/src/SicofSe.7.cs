@@ -136,6 +136,17 @@ namespace EvbeLio.PP.Negocio
         public Ausencia_TSS ausencia { get; set; }
 
         public VinculacionDetalle_TPP vinculaciondetalle { get; set; }
+
+        // Columns of the Sicof model (modelopersonal) that SicofSe.cs filters and orders on, and
+        // the link code that SicofSe.2 compares.
+        public decimal CodSitu { get; set; }
+        public bool Estado { get; set; }
+        public bool EsCargoLibreNombramiento { get; set; }
+        public decimal IdVinculacion { get; set; }
+        public string UsuarioModificacion { get; set; }
+        public DateTime? FechaModificacion { get; set; }
+        public DateTime FechaFinalContratoAux { get; set; }
+        public decimal CodVinculacion { get; set; }
     }
     #endregion
 }

@@ -1,5 +1,8 @@
 using Microsoft.EntityFrameworkCore;
 using EvbeLio.PP.Datos;
+using EvbeLio.PP.Datos.Sicof;
+// The Sicof model of this file is read through its own context (SicofContexto), not the kept PPContext.
+using PPContext = EvbeLio.PP.Datos.Sicof.SicofContexto;
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
 using System;
@@ -42,7 +45,7 @@ namespace EvbeLio.PP.Negocio
             {
                 // The using disposes the PPContext obtained from the property when this block
                 // ends.
-                using (PPContext ppContext = _contexto.PPContext)
+                using (PPContext ppContext = new PPContext(_contexto.Motor))
                 {
                     // This filter runs in the database on the record's default detail link, before
                     // that link is swapped for the branch-specific row.
@@ -100,7 +103,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                using (PPContext ppContext = _contexto.PPContext)
+                using (PPContext ppContext = new PPContext(_contexto.Motor))
                 {
                     DateTime fechaInicio;
                     DateTime fechaFinal;
@@ -196,7 +199,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                using (PPContext ppContext = _contexto.PPContext)
+                using (PPContext ppContext = new PPContext(_contexto.Motor))
                 {
                     DateTime fechaInicio;
                     DateTime fechaFinal;
@@ -270,7 +273,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                using (PPContext ppContext = _contexto.PPContext)
+                using (PPContext ppContext = new PPContext(_contexto.Motor))
                 {
                     DateTime fechaInicio;
                     DateTime fechaFinal;
@@ -358,7 +361,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                using (PPContext ppContext = _contexto.PPContext)
+                using (PPContext ppContext = new PPContext(_contexto.Motor))
                 {
                     Task<List<cargoc>> queryAsync;
 
@@ -396,7 +399,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                using (PPContext ppContext = _contexto.PPContext)
+                using (PPContext ppContext = new PPContext(_contexto.Motor))
                 {
 
                     Task<List<conceptoausentismo>> queryAsync;
@@ -435,7 +438,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                using (PPContext ppContext = _contexto.PPContext)
+                using (PPContext ppContext = new PPContext(_contexto.Motor))
                 {
                     Task<List<dependencia>> queryAsync;
 

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace EvbeLio.PP.Datos.Sicof
+{
+    /// <summary>
+    /// Fila que devuelve el procedimiento spsConsultarPPCCostos (SicofSe.Seccionales); SicofSe la devuelve tal cual, sin leer ninguna columna.
+    /// </summary>
+    public class ccosto
+    {
+
+    }
+}
