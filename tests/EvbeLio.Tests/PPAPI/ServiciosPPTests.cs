@@ -31,6 +31,8 @@ namespace EvbeLio.Tests.PPAPI
                 (c, r) => new GccSe(c, r, Manejador).DatosBasicoServidor(10412m),
                 (c, r) => new CargoEmpresaValorSe(c, r, Manejador).Obtener("01"),
                 (c, r) => new CargoSe(c, r, Manejador).Obtener("01"),
+                (c, r) => new PresupuestoSe(c, r, Manejador).Obtener(1m),
+                (c, r) => new VinculacionTramiteSe(c, r, Manejador).InsertarTramite(1m),
             };
 
         [Theory]
@@ -43,6 +45,17 @@ namespace EvbeLio.Tests.PPAPI
 
                 Assert.False(respuesta.Estado);
                 Assert.Contains(respuesta.Errores, e => e.Contains("network-related") || e.Contains("failed on Open"));
+            }
+        }
+
+        [Fact]
+        public async Task CargoEmpresa_Obtener_llega_a_la_BD_por_su_contexto_y_lanza_el_error()
+        {
+            using (HumanoDbContext contexto = NuevoContexto())
+            {
+                Exception ex = await Assert.ThrowsAnyAsync<Exception>(() => new CargoEmpresaSe(contexto, new ResponseService(), Manejador).Obtener("01"));
+
+                Assert.StartsWith("The underlying provider failed on Open", ex.Message);
             }
         }
     }

@@ -1,0 +1,117 @@
+using System.Net;
+using System.Text;
+using EvbeLio.PP.API;
+using EvbeLio.PP.API.Controllers;
+using EvbeLio.PP.API.Models;
+using EvbeLio.PP.Interfaces;
+using EvbeLio.PP.Recursos;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Configuration;
+using Xunit;
+
+namespace EvbeLio.Tests.PPAPI
+{
+    /// <summary>
+    /// EvbeLio.PP.API as its Program starts it (WebHost + Startup, MVC without endpoint routing), on a free port of
+    /// 127.0.0.1; and the controllers that came in with its Startup, on a service the test answers for.
+    /// </summary>
+    public class ArranquePPTests
+    {
+        private static IResponseService Respuesta(bool estado, object resultado, int total, params string[] errores)
+        {
+            var r = new ResponseService();
+            r.EstablecerRespuesta(estado, resultado, total);
+            r.Errores.AddRange(errores);
+            return r;
+        }
+
+        [Fact]
+        public async Task El_programa_arranca_lista_sus_rutas_en_Swagger_y_entrega_token()
+        {
+            // appsettings.json is watched by polling: the shared machine may have no inotify instance left.
+            Environment.SetEnvironmentVariable("DOTNET_USE_POLLING_FILE_WATCHER", "true");
+            IWebHost host = Program.CreateWebHostBuilder(new string[0])
+                .UseUrls("http://127.0.0.1:0")
+                .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+                {
+                    ["Jwt:Key"] = "clave-de-prueba-del-api-pp-de-al-menos-32-caracteres",
+                    ["Jwt:SecretPassword"] = "clave-de-prueba-del-api-pp-de-al-menos-32-caracteres",
+                    ["Jwt:Subject"] = "HumanoPP", ["Jwt:Issuer"] = "http://127.0.0.1", ["Jwt:Audience"] = "http://127.0.0.1", ["Jwt:Expired"] = "60",
+                    ["Test:CadenaConexion"] = "Data Source=127.0.0.1,1433;Connect Timeout=3", ["Test:UsuarioBD"] = "humano", ["Test:ClaveBD"] = "",
+                    ["Test:ProveedorBD"] = "1", ["Test:TipoBD"] = "1", ["Test:Entidad"] = "1", ["Test:CodEmpresa"] = "1",
+                    ["Swagger:Carpeta"] = "", ["Swagger:Title"] = "Humano PP", ["Swagger:Version"] = "v1",
+                }))
+                .Build();
+            await host.StartAsync();
+            try
+            {
+                string direccion = host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First();
+                using var cliente = new HttpClient { BaseAddress = new Uri(direccion) };
+
+                string swagger = await cliente.GetStringAsync("/swagger/v1/swagger.json");
+                Assert.Contains("/api/Sicof/V1/Cargos/{CodCarg}", swagger);
+                Assert.Contains("/api/VinculacionTramite/V1/InsertarTramite", swagger);
+                Assert.Contains("/api/Presupuesto/V1/Obtener/{id}", swagger);
+
+                HttpResponseMessage token = await cliente.PostAsync("/api/Autenticacion/V1/GenerarToken", new StringContent("{}", Encoding.UTF8, "application/json"));
+                Assert.Equal(HttpStatusCode.OK, token.StatusCode);
+                Assert.Contains("\"token\":\"ey", await token.Content.ReadAsStringAsync());
+            }
+            finally
+            {
+                await host.StopAsync();
+            }
+        }
+
+        // Presupuesto/Obtener: success with rows is 200, success with none is "not found", a failure is a 400 with the errors.
+        [Theory]
+        [InlineData(true, 1, 200)]
+        [InlineData(true, 0, 404)]
+        [InlineData(false, 0, 400)]
+        public async Task Presupuesto_Obtener_responde_segun_el_estado_y_las_filas(bool estado, int total, int codigo)
+        {
+            var (servicio, control) = ServicioDePrueba<IPresupuestoSe>.Crear();
+            control.Respuestas["Obtener"] = Respuesta(estado, total > 0 ? "presupuesto" : null, total, "sin conexión");
+
+            var salida = (ObjectResult)await new PresupuestoController(servicio).Obtener(1m);
+
+            Assert.Equal(codigo, salida.StatusCode);
+        }
+
+        [Fact]
+        public async Task VinculacionTramite_InsertarTramite_devuelve_los_errores_del_servicio_en_un_400()
+        {
+            var (servicio, control) = ServicioDePrueba<IVinculacionTramiteSe>.Crear();
+            control.Respuestas["InsertarTramite"] = Respuesta(false, null, 0, "Trámite con código \"7\" no existe.", "otro");
+            var controlador = new VinculacionTramiteController(servicio);
+
+            var salida = await controlador.InsertarTramite(new TramiteRequest { CodTramite = 7m });
+
+            Assert.IsType<BadRequestObjectResult>(salida);
+            Assert.Equal("Trámite con código \"7\" no existe.,otro", controlador.ModelState["Error"].Errors[0].ErrorMessage);
+        }
+
+        [Fact]
+        public async Task CargoEmpresa_Obtener_sin_resultado_es_404()
+        {
+            var (servicio, control) = ServicioDePrueba<ICargoEmpresaSe>.Crear();
+            control.Respuestas["Obtener"] = Respuesta(false, null, 0);
+
+            Assert.IsType<NotFoundObjectResult>(await new CargoEmpresaController(servicio).Obtener("01"));
+        }
+
+        [Fact]
+        public async Task Sicof_Cargos_da_los_datos_del_servicio()
+        {
+            var (servicio, control) = ServicioDePrueba<ISicofSe>.Crear();
+            control.Respuestas["Cargos"] = Respuesta(true, "cargos", 2);
+
+            var salida = Assert.IsType<OkObjectResult>(await new SicofController(servicio).Cargos("PAR036"));
+
+            Assert.Equal("cargos", salida.Value.GetType().GetProperty("data").GetValue(salida.Value));
+            Assert.Equal(new[] { "Cargos" }, control.Llamados);
+        }
+    }
+}
