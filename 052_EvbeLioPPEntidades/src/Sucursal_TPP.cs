@@ -22,6 +22,12 @@ namespace EvbeLio.PP.Entidades
         public string FAX { get; set; }
         public string ZONAPOSTAL { get; set; }
         public string AA { get; set; }
+        /// <summary>
+        /// Responsible of the branch in the Sicof model of another version, read only by SicofSe through its own
+        /// context (SicofContexto maps it); PPContext leaves it out, so its SQL is unchanged.
+        /// </summary>
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DIRECTOR { get; set; }
 
     }
 

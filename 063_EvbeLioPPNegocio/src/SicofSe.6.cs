@@ -1,6 +1,7 @@
 using EvbeLio.PP.Entidades;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Datos;
+using EvbeLio.PP.Datos.Sicof;
 using EVROLIN.HG.BD;
 using EvbeLio.PP.Negocio;
 using System;
@@ -88,7 +89,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                using (var contexto = new PPContext(_contexto.Motor))
+                using (var contexto = new SicofContexto(_contexto.Motor))
                 {
                     var sucursalSe = contexto.Sucursal_TPP.FirstOrDefault(x => x.CODSUCURSAL == CodNive);
                     // Falls back to ADMINSICOF when the branch is missing or has no director.

@@ -8,7 +8,8 @@ namespace EvbeLio.PP.Datos.Sicof
 {
     /// <summary>
     /// Contexto propio de SicofSe.cs (EF Core, como lo usa: ToListAsync, Include): el modelo Sicof
-    /// (modelopersonal, vinculaciondetalle, ausentismo, cargoc, conceptoausentismo, dependencia)
+    /// (modelopersonal, vinculaciondetalle, ausentismo, cargoc, conceptoausentismo, dependencia, y la
+    /// seccional con su director)
     /// sobre la base de datos de la conexión del Motor. Solo mapea las columnas que SicofSe lee.
     /// </summary>
     internal class SicofContexto : DbContext
@@ -26,6 +27,7 @@ namespace EvbeLio.PP.Datos.Sicof
         public DbSet<cargoc> cargoc { get; set; }
         public DbSet<conceptoausentismo> conceptoausentismo { get; set; }
         public DbSet<dependencia> dependencia { get; set; }
+        public DbSet<Sucursal_TPP> Sucursal_TPP { get; set; }
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
@@ -69,6 +71,9 @@ namespace EvbeLio.PP.Datos.Sicof
             modelBuilder.Entity<conceptoausentismo>().HasMany(x => x.afecta).WithOne();
             modelBuilder.Entity<dependencia>().ToTable("dependencia").HasKey(x => x.CODDEPE);
             modelBuilder.Entity<dependencia>().HasOne(x => x.dependenciasuperior).WithMany();
+            // La seccional con su director (SicofSe.6); PPContext no mapea DIRECTOR.
+            modelBuilder.Entity<Sucursal_TPP>().ToTable("SUCURSAL_TPP").HasKey(x => x.CODSUCURSAL);
+            modelBuilder.Entity<Sucursal_TPP>().Property(x => x.DIRECTOR);
         }
     }
 }
