@@ -3,11 +3,14 @@ using System.Text;
 using EvbeLio.PP.API;
 using EvbeLio.PP.API.Controllers;
 using EvbeLio.PP.API.Models;
+using EvbeLio.PP.Datos;
+using EvbeLio.PP.Negocio;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Recursos;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Xunit;
 
@@ -91,6 +94,29 @@ namespace EvbeLio.Tests.PPAPI
 
             Assert.IsType<BadRequestObjectResult>(salida);
             Assert.Equal("Trámite con código \"7\" no existe.,otro", controlador.ModelState["Error"].Errors[0].ErrorMessage);
+        }
+
+        // The one Empleado job that needs no database: the fixed document date is read with the culture's short date
+        // pattern (Validar.EsFecha), so it passes where days come first and is reported where months come first.
+        [Theory]
+        [InlineData("en-GB", "31/12/2023")]
+        [InlineData("en-US", "La Fecha de Expedicion del documento no es válida 31/12/2023")]
+        public void Empleado_PruebaFecha_valida_la_fecha_con_la_cultura_sin_base_de_datos(string cultura, string esperado)
+        {
+            var anterior = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(cultura);
+            try
+            {
+                using var contexto = new HumanoDbContext(new DbContextOptionsBuilder<HumanoDbContext>().Options);
+                var controlador = new EmpleadoController(new ConfigurationBuilder().Build(),
+                    new EmpleadoSe(contexto, new ResponseService(), new ExceptionHandler(new LogService())));
+
+                Assert.Equal(esperado, controlador.PruebaFecha());
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = anterior;
+            }
         }
 
         [Fact]
