@@ -5,6 +5,7 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
 using System.Data;
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -71,6 +72,62 @@ namespace EvbeLio.FM.BD
                 anexoDoc.FECHACREACION = DateTime.Now;
             }
             _contextoFM.SaveChangesGALBEDEX();
+        }
+
+        /// <summary>
+        /// Payroll side of the RUAF annexes, compared by ReporteRuafPrc with the extract: for annexes 1 and 2 the
+        /// contributors (CODTIPOAFILIADO 1) of AFILIADO_TFM, for annex 4 the pensions of PENSIONADORUAF_VTPP under the
+        /// causante's document. ACTIVO is "1" or "0"; the department is the first two digits of the five-digit city
+        /// code; the contributor (APORTANTE) is company 1.
+        /// </summary>
+        /// <param name="anexo">1, 2 or 4</param>
+        public List<ReporteRuaf_M> CargarDetalleAfiliados(decimal anexo)
+        {
+            var tiposDocumento = _contextoPePrestacion.TipoDocumento_MPP.ToList();
+            var empresa = _contextoPePrestacion.Empresa_MPP.FirstOrDefault(x => x.CODEMPRESA == 1);
+            var aportante = empresa == null ? null : new EvbeLio.SS.Modelo.Empresa_MPP() { CODEMPRESA = empresa.CODEMPRESA, EMPRESA = empresa.EMPRESA, NITEMPRESA = empresa.NITEMPRESA };
+
+            if (anexo == 4)
+            {
+                return _contextoPePrestacion.PensionadoRUAF_MPE.ToList().Select(p => new ReporteRuaf_M()
+                {
+                    TIPODOCUMENTO = p.TIPODOCUMENTO_CAUSANTE,
+                    NUMERODOCUMENTO = p.DOCUMENTO_CAUSANTE,
+                    APELLIDO1 = p.APELLIDO1_CAUSANTE,
+                    APELLIDO2 = p.APELLIDO2_CAUSANTE,
+                    NOMBRE1 = p.NOMBRE1_CAUSANTE,
+                    NOMBRE2 = p.NOMBRE2_CAUSANTE,
+                    FECHANACIMIENTO = p.FECHANACIMIENTO_CAUSANTE,
+                    CODSEXO = p.SEXO_CAUSANTE,
+                    ACTIVO = p.RETIROFECHA == null ? "1" : "0",
+                    RETIROFECHA = p.RETIROFECHA,
+                    POSESIONFECHA = p.POSESIONFECHA,
+                    APORTANTE = aportante,
+                    PENSIONADO = p
+                }).ToList();
+            }
+
+            return _contextoFM.Afiliado_MFM.Where(x => x.CODTIPOAFILIADO == 1).ToList().Select(a => new ReporteRuaf_M()
+            {
+                CODAFILIADO = a.CODAFILIADO,
+                CODTIPODOCUMENTO = a.CODTIPODOCUMENTO,
+                TIPODOCUMENTO = tiposDocumento.FirstOrDefault(x => x.CODTIPODOCUMENTO == a.CODTIPODOCUMENTO)?.TIPODOCUMENTO ?? string.Empty,
+                NUMERODOCUMENTO = a.NUMERODOCUMENTO,
+                APELLIDO1 = a.APELLIDO1,
+                APELLIDO2 = a.APELLIDO2,
+                NOMBRE1 = a.NOMBRE1,
+                NOMBRE2 = a.NOMBRE2,
+                CODSEXO = a.CODSEXO,
+                FECHANACIMIENTO = a.FECHANACIMIENTO,
+                CODCIUDADNACIMIENTO = a.CODCIUDADNACIMIENTO,
+                CODDEPARTAMENTONACIMIENTO = Math.Truncate(a.CODCIUDADNACIMIENTO.GetValueOrDefault() / 1000),
+                CODCIUDADRESIDENCIA = a.CODCIUDADRESIDENCIA,
+                CODDEPARTAMENTORESIDENCIA = Math.Truncate(a.CODCIUDADRESIDENCIA.GetValueOrDefault() / 1000),
+                FECHAAFILIACION = a.FECHAAFILIACION,
+                ACTIVO = a.ACTIVO,
+                RETIROFECHA = a.FECHADESAFILIACION,
+                APORTANTE = aportante
+            }).ToList();
         }
 
         /// <summary>
