@@ -78,6 +78,91 @@ namespace EvbeLio.FM.BD
         }
 
         /// <summary>
+        /// Filtro de novedades, as FendaNo.BD.FM.NovPeriodicaBD.CargarFiltro does it: state E is never listed, each
+        /// identity or name filter joins the affiliate, and one row per affiliate is kept (the latest authorization).
+        /// </summary>
+        public List<FendaNo.Modelo.FM.NovedadFiltroItem> CargarFiltro(FendaNo.Modelo.FM.NovedadFiltro filtro)
+        {
+            IQueryable<NovPeriodica_MFM> consultaQuery = _contexto.NovPeriodica_MFM.Where(x => x.ESTADO != "E");
+
+            if (filtro != null)
+            {
+                if (!string.IsNullOrEmpty(filtro.Estado))
+                    consultaQuery = consultaQuery.Where(x => x.ESTADO == filtro.Estado);
+
+                if (filtro.FechaInicialRegistro.HasValue)
+                    consultaQuery = consultaQuery.Where(x => x.FECHACREACION >= filtro.FechaInicialRegistro.Value);
+
+                if (filtro.FechaFinalRegistro.HasValue)
+                    consultaQuery = consultaQuery.Where(x => x.FECHACREACION <= filtro.FechaFinalRegistro.Value);
+
+                if (filtro.NumIdentificacion != null)
+                {
+                    string numIdentificacion = filtro.NumIdentificacion.Trim();
+                    consultaQuery = from novedad in consultaQuery
+                                    join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
+                                    where afiliado.NUMERODOCUMENTO.Contains(numIdentificacion)
+                                    select novedad;
+                }
+
+                if (!string.IsNullOrEmpty(filtro.PrimerApellido))
+                {
+                    string primerApellido = filtro.PrimerApellido.Trim();
+                    consultaQuery = from novedad in consultaQuery
+                                    join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
+                                    where afiliado.APELLIDO1.Contains(primerApellido)
+                                    select novedad;
+                }
+
+                if (!string.IsNullOrEmpty(filtro.SegundoApellido))
+                {
+                    string segundoApellido = filtro.SegundoApellido.Trim();
+                    consultaQuery = from novedad in consultaQuery
+                                    join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
+                                    where afiliado.APELLIDO2.Contains(segundoApellido)
+                                    select novedad;
+                }
+
+                if (!string.IsNullOrEmpty(filtro.PrimerNombre))
+                {
+                    string primerNombre = filtro.PrimerNombre.Trim();
+                    consultaQuery = from novedad in consultaQuery
+                                    join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
+                                    where afiliado.NOMBRE1.Contains(primerNombre)
+                                    select novedad;
+                }
+
+                if (!string.IsNullOrEmpty(filtro.SegundoNombre))
+                {
+                    string segundoNombre = filtro.SegundoNombre.Trim();
+                    consultaQuery = from novedad in consultaQuery
+                                    join afiliado in _contexto.Afiliado_MFM on novedad.CODAFILIADO equals afiliado.CODAFILIADO
+                                    where afiliado.NOMBRE2.Contains(segundoNombre)
+                                    select novedad;
+                }
+            }
+
+            var consulta = from novedad in consultaQuery
+                           join usuario in _contexto.Usuario_MFM on novedad.IDUSUARIOINGRESO equals usuario.IDUSUARIO
+                                           into usuarioJoin
+                           from usuario in usuarioJoin.DefaultIfEmpty()
+                           join novedadMotivo in _contexto.NovedadMotivo_MFM on novedad.CODNOVEDADMOTIVO equals novedadMotivo.CODNOVEDADMOTIVO
+                                           into novedadMotivoJoin
+                           from novedadMotivo in novedadMotivoJoin.DefaultIfEmpty()
+                           select new FendaNo.Modelo.FM.NovedadFiltroItem
+                           {
+                               AfiliadoCodigo = novedad.CODAFILIADO,
+                               UsuarioCodigo = novedad.IDUSUARIOINGRESO,
+                               NovedadMotivoCodigo = novedad.CODNOVEDADMOTIVO,
+                               FechaAutoriazacion = usuario.FECHAAUTORIZACION
+                           };
+
+            var lista = consulta.GroupBy(x => x.AfiliadoCodigo).Select(g => g.OrderByDescending(n => n.FechaAutoriazacion).FirstOrDefault());
+
+            return lista.OrderByDescending(x => x.FechaAutoriazacion).ToList();
+        }
+
+        /// <summary>
         /// Seleccion simple de un novedad
         /// </summary>
         /// <param name="codNovPeriodica"></param>

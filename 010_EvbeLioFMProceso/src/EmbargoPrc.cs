@@ -131,7 +131,7 @@ namespace EvbeLio.FM.Proceso
             // A null result from either environment is turned into an explicit error before
             // res.Embargo is used.
             if (res == null) throw new System.ApplicationException(string.Format("No se encontro el embargo con identificador {0}", codEmbargo));
-            Humano.FM.Modelo.Afiliado_M afiliado;
+            EvbeLio.FM.Modelo.Afiliado_M afiliado;
             using (var novprc = new NovPeriodicaPrc(Motor))
             {
                 afiliado = novprc.SeleccionarAfiliado(res.Embargo.CODAFILIADO, null);
@@ -362,7 +362,7 @@ namespace EvbeLio.FM.Proceso
                 // PETICION takes the text before the first dot and FORMATO the text after the last
                 // one, so "acta.final.pdf" gives "acta" and "pdf". A name with no dot yields the
                 // whole name for both, and a null NOMBREORIGINAL throws here.
-                documento.PeticionArchivo = new PE.Modelo.PeticionArchivo_M() { CODPETICION =0, PETICION = documento.DocumentoEmbargo.NOMBREORIGINAL.Split('.')[0], FORMATO = documento.DocumentoEmbargo.NOMBREORIGINAL.Split('.')[documento.DocumentoEmbargo.NOMBREORIGINAL.Split('.').Length-1], ESTADO="T"};
+                documento.PeticionArchivo = new FendaNo.Modelo.PE.PeticionArchivo_M() { CODPETICION =0, PETICION = documento.DocumentoEmbargo.NOMBREORIGINAL.Split('.')[0], FORMATO = documento.DocumentoEmbargo.NOMBREORIGINAL.Split('.')[documento.DocumentoEmbargo.NOMBREORIGINAL.Split('.').Length-1], ESTADO="T"};
                 using (var memoryStream= new System.IO.MemoryStream())
                 {
                     archivo.CopyTo(memoryStream);
@@ -382,7 +382,7 @@ namespace EvbeLio.FM.Proceso
 
         public System.Collections.Generic.List<Modelo.DocumentoEmbargoObs_MFM> SeleccionarDocumentoEmbargoObsListaApi(decimal codEmbargo, decimal consecutivo)
         {
-            var modeloIn = new Humano.FM.Modelo.CargarDocumentoEmbargoObsIn_M()
+            var modeloIn = new FendaNo.Modelo.FM.CargarDocumentoEmbargoObsIn_M()
             {
                 CodEmbargo = codEmbargo,
                 Consecutivo = consecutivo
@@ -403,7 +403,7 @@ namespace EvbeLio.FM.Proceso
 
         public void InsertarDocumentoEmbargoObsApi(decimal codEmbargo, decimal consecutivo, string observacion)
         {
-            var modeloIn = new Humano.FM.Modelo.InsertarDocumentoEmbargoObsIn_M()
+            var modeloIn = new FendaNo.Modelo.FM.InsertarDocumentoEmbargoObsIn_M()
             {
                 CodEmbargo = codEmbargo,
                 Consecutivo = consecutivo,

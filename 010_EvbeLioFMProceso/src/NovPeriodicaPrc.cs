@@ -433,12 +433,16 @@ namespace EvbeLio.FM.Proceso
                     });
                     // A null list from the pension service is treated as having no entitlements.
                     var pensionadoInfoLista = accion.PensionadoInfoLista ?? new List<EvbeLio.PE.Modelo.PensionadoInfo_M>();
-                    var vinculacionPensionLista = new List<EvbeLio.FM.Modelo.VinculacionPensionItem_M>();
+                    var vinculacionPensionLista = new List<FendaNo.Modelo.FM.VinculacionPensionItem_M>();
                     foreach (var item in pensionadoInfoLista)
                     {
-                        var vinculacionPensionItem = new EvbeLio.FM.Modelo.VinculacionPensionItem_M()
+                        var vinculacionPensionItem = new FendaNo.Modelo.FM.VinculacionPensionItem_M()
                         {
-                            PensionadoInfo = item,
+                            PensionadoInfo = new FendaNo.Modelo.FM.PensionadoInfo_M()
+                            {
+                                NumVinculacion = item.NumVinculacion, CodEmpleado = item.CodEmpleado, CodTipoPrestacion = item.CodTipoPrestacion, TipoPrestacion = item.TipoPrestacion,
+                                FechaIngresoEmpresa = item.FechaIngresoEmpresa, CodVinculacionEstado = item.CodVinculacionEstado, VinculacionEstado = item.VinculacionEstado
+                            },
                             Asociada = novVinculacionPensionLista.Exists(x => x.NUMVINCULACIONPENSION == item.NumVinculacion)
                         };
                         // Entitlements not linked to the novedad get state 0 and an empty state

@@ -69,6 +69,8 @@ namespace EvbeLio.FM.BD.Contexto
         public DbSet<EmbargoAplica_MFM> EmbargoAplica_MFM { get; set; }
         public DbSet<EmbargoSuspension_MFM> EmbargoSuspension_MFM { get; set; }
         public DbSet<NovPeriodica_MFM> NovPeriodica_MFM { get; set; }
+        public DbSet<FendaNo.Modelo.FM.Usuario_MFM> Usuario_MFM { get; set; }
+        public DbSet<FendaNo.Modelo.FM.NovedadMotivo_MFM> NovedadMotivo_MFM { get; set; }
         public DbSet<Factor_MFM> Factor_MFM { get; set; }
         public DbSet<NovedadObservacion_MFM> NovedadObservacion_MFM { get; set; }
         public DbSet<ConfiguracionGalbedex_MPP> ConfiguracionGalbedex_MPP { get; set; }
@@ -160,6 +162,8 @@ namespace EvbeLio.FM.BD.Contexto
             // Suspensions are numbered per garnishment by CONSECUTIVO.
             modelBuilder.Entity<EmbargoSuspension_MFM>().ToTable("EMBARGOSUSPENSION_TFM").HasKey(m => new { m.CODEMBARGO, m.CONSECUTIVO });
             modelBuilder.Entity<NovPeriodica_MFM>().ToTable("NOVPERIODICA_TFM").HasKey(m => new { m.CODNOVPERIODICA });
+            modelBuilder.Entity<FendaNo.Modelo.FM.Usuario_MFM>().ToTable("USUARIO_TFM").HasKey(m => new { m.IDUSUARIO });
+            modelBuilder.Entity<FendaNo.Modelo.FM.NovedadMotivo_MFM>().ToTable("NOVEDADMOTIVO_TFM").HasKey(m => new { m.CODNOVEDADMOTIVO });
             // Without this, EF6 maps decimals as (18,2) and rounds parameters to two places, so
             // 0.123456 would be stored as 0.12. With (18,6) the value keeps six decimals and up to
             // twelve integer digits, at most 999999999999.999999.

@@ -13,5 +13,9 @@ namespace FendaNo.Modelo.FM
         public bool CesantiasAplica { get; set; }
         public bool PensionesAplica { get; set; }
         public bool IntCesantiasAplica { get; set; }
+        public string AfiliadoFiltro { get; set; }
+        public string EsBDFOMAG { get; set; }
+        public bool EsPensionados { get; set; }
+        public bool EsCoordinadorUsuarioConfirmar { get; set; }
     }
 }

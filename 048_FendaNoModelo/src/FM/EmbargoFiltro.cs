@@ -10,5 +10,7 @@ namespace FendaNo.Modelo.FM
         /// Result list is not initialised, so it stays null until assigned.
         /// </summary>
         public List<EmbargoFiltroItem> ResultadoFiltro { get; set; }
+        public string EsBDFOMAG { get; set; }
+        public bool EsEsquemaPensionados { get; set; }
     }
 }

@@ -10,5 +10,9 @@ namespace FendaNo.Modelo.FM
         public string Modo { get; set; }
         public string VieneDeFiltro { get; set; }
         public string Valor { get; set; }
+        public string AfiliadoFiltro { get; set; }
+        public string EsBDFOMAG { get; set; }
+        public bool EsPensionados { get; set; }
+        public string UsuarioConfirmar { get; set; }
     }
 }

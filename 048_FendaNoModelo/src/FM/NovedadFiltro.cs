@@ -22,6 +22,7 @@ namespace FendaNo.Modelo.FM
         /// Not initialised, so it stays null until assigned. Check it before enumerating.
         /// </summary>
         public List<NovedadFiltroItem> ResultadoFiltro { get; set; }
+        public string EsBDFOMAG { get; set; }
     }
 
     public class NovedadFiltroItem

@@ -26,6 +26,8 @@ namespace FendaNo.Modelo.FM
         public decimal CodNovedad { get; set; }
         public decimal NumVinculacion { get; set; }
         public List<VinculacionPensionItem_M> VinculacionPensionLista { get; set; }
+        public bool EsPensionados { get; set; }
+        public bool EsUsuarioConfirmar { get; set; }
     }
 
     public class VinculacionPensionItem_M
