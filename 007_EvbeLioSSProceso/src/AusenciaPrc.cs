@@ -19,6 +19,7 @@ using EvbeLio.CL.Modelo;
 using Ausencia_MSS = EvbeLio.SS.Modelo.Ausencia_MSS;
 namespace EvbeLio.SS.Proceso
 {
+    using HG = EVROLIN.HG;
     /// <summary>
     /// Process layer for absences. It owns the three BD helpers created in the constructor and
     /// releases them in Dispose.
@@ -222,14 +223,14 @@ namespace EvbeLio.SS.Proceso
                     codfrecuencia = utilidad.CodFrecuencia(NumVinculacion, dVincDet);
                     using (UtilHGPrc utilidaddprc = new UtilHGPrc(Motor))
                     {
-                        fechatempIniLiq = utilidaddprc.FechaLiqNovedad(NumVinculacion, DateTime.Parse(FechaOcurrencia.ToString()), codfrecuencia, Convert.ToDecimal(HG.BD.enumNovedadTipo.Ausencia));
+                        fechatempIniLiq = utilidaddprc.FechaLiqNovedad(NumVinculacion, DateTime.Parse(FechaOcurrencia.ToString()), codfrecuencia, Convert.ToDecimal(HG.BD.enumNovedadTipo.Ausencias));
                     }
                     if (fechatempIniLiq != DateTime.MinValue)
                     {
                         //calcular fecha mayor de la ausencia en la fecha de liquidacion.
                         fechamaxausencia = bdAusencia.UltimaFechaAusencia(NumVinculacion, fechatempIniLiq);
                         bool fechaesqfinanio = (Motor.LeerConfiguracion(9100, "N") == "S") ? true : false;
-                        bool fechaentreCrono = utilidad.CronogramaEntre(Convert.ToDecimal(HG.BD.enumNovedadTipo.Ausencia), decimal.One, DateTime.Now, codfrecuencia, fechaesqfinanio);
+                        bool fechaentreCrono = utilidad.CronogramaEntre(Convert.ToDecimal(HG.BD.enumNovedadTipo.Ausencias), decimal.One, DateTime.Now, codfrecuencia, fechaesqfinanio);
                         if (fechamaxausencia != DateTime.MinValue)
                         {
                             if (!fechaentreCrono)
@@ -960,7 +961,7 @@ namespace EvbeLio.SS.Proceso
             if (FechaIni >= dtFechaFin) return;
             EstadoCronograma sEstado;
             using (UtilHGBD utilidad = new UtilHGBD(Motor))
-                sEstado = utilidad.CronogramaNovedad(enumNovedadTipo.Ausencia, frecuencia: dFrecuencia);
+                sEstado = utilidad.CronogramaNovedad(enumNovedadTipo.Ausencias, CodFrecuencia: dFrecuencia);
             if (!sEstado.ObtenerEstado())
                 throw new ApplicationException(sEstado.ObtenerMensaje().ToString());
 
@@ -991,11 +992,11 @@ namespace EvbeLio.SS.Proceso
         {
             using (UtilHGBD utilidad = new UtilHGBD(Motor))
             {
-                EstadoCronograma sEstado = utilidad.FechaOcurrenciaDentroDeCronogramaNovedad(enumNovedadTipo.Ausencia, FechaIni, numvinculacion: NumVinculacion);
+                EstadoCronograma sEstado = utilidad.FechaOcurrenciaDentroDeCronogramaNovedad(enumNovedadTipo.Ausencias, FechaIni, NumVinculacion: NumVinculacion);
                 if (!sEstado.ObtenerEstado())
                 {
                     object fecha = DateTime.Now;
-                    sEstado = utilidad.FechaOcurrenciaAntesDeCronogramaNovedad(enumNovedadTipo.Ausencia, FechaIni, ref fecha, numvinculacion: NumVinculacion);
+                    sEstado = utilidad.FechaOcurrenciaAntesDeCronogramaNovedad(enumNovedadTipo.Ausencias, FechaIni, ref fecha, NumVinculacion: NumVinculacion);
                     if (!(fecha == DBNull.Value))
                         _fecha = DateTime.Parse(fecha.ToString());
                     if (!sEstado.ObtenerEstado())
@@ -1382,7 +1383,7 @@ namespace EvbeLio.SS.Proceso
 
         public bool EsFechaEnVacaciones(decimal NumVinculacion, DateTime FechaIni, DateTime FechaFin)
         {
-            using (ClasesGeneralesBD cGenBD = new ClasesGeneralesBD(Motor))
+            using (PP.BD.ClasesGeneralesBD cGenBD = new PP.BD.ClasesGeneralesBD(Motor))
             {
                 if (cGenBD.EsFechaEnVacacionesOcurrencia(NumVinculacion, FechaIni, FechaFin))
                     return true;
@@ -1421,7 +1422,7 @@ namespace EvbeLio.SS.Proceso
             sSecuenciaNovedadReliq = Motor.SecuenciaCodigo("NOVRELIQUIDACION_TCL", "NUMVINCULACION", "SECUENCIANOVRELIQUIDACION", Modelo.NUMVINCULACION);
             Modelo.SECUENCIANOVRELIQUIDACION = Convert.ToDecimal(sSecuenciaNovedadReliq);
             Modelo.ESTADO = "P";
-            Modelo.ORIGEN = (decimal)EVROLIN.HG.BD.enumNovedadTipo.Ausencia;
+            Modelo.ORIGEN = (decimal)EVROLIN.HG.BD.enumNovedadTipo.Ausencias;
             bdNovOcasional.InsertarNovedadReliq(Modelo);
 
         }
@@ -1435,7 +1436,7 @@ namespace EvbeLio.SS.Proceso
         {
             using (NovOcasionalBD NovOcasionalDB = new NovOcasionalBD(Motor))
             {
-                if(NovOcasionalDB.Seleccionar(NumVinculacion, FechaIni, FechaFin, (decimal)EVROLIN.HG.BD.enumNovedadTipo.Ausencia) > decimal.Zero)
+                if(NovOcasionalDB.Seleccionar(NumVinculacion, FechaIni, FechaFin, (decimal)EVROLIN.HG.BD.enumNovedadTipo.Ausencias) > decimal.Zero)
                     return true;
                 return false;
             }
@@ -1576,7 +1577,7 @@ namespace EvbeLio.SS.Proceso
                 codFrecuencia = utilidad.CodFrecuencia(Numvinculacion, dVincDet);
                 using (UtilHGPrc utilidaddprc = new UtilHGPrc(Motor))
                 {
-                    fechaIniLiq = utilidaddprc.FechaLiqNovedad(Numvinculacion, FechaOcurrencia, codFrecuencia, Convert.ToDecimal(HG.BD.enumNovedadTipo.Ausencia));
+                    fechaIniLiq = utilidaddprc.FechaLiqNovedad(Numvinculacion, FechaOcurrencia, codFrecuencia, Convert.ToDecimal(HG.BD.enumNovedadTipo.Ausencias));
                 }
             }
             return fechaIniLiq;

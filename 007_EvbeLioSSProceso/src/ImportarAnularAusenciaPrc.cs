@@ -94,7 +94,7 @@ namespace EvbeLio.SS.Proceso
 
             using (PeticionBD oPeticionBD = new PeticionBD(Motor))
             {
-                oPeticionBD.CambiarEstado(Peticion, enumPeticionEstado.Procesando, "Iniciando...");
+                oPeticionBD.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Iniciando...");
             }
 
             using (ArchivoBD oArchivoBD = new ArchivoBD(Motor))
@@ -186,7 +186,7 @@ namespace EvbeLio.SS.Proceso
 
                     using (PeticionBD oPeticionBD = new PeticionBD(Motor))
                     {
-                        oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Procesando, "Procesando Linea:" + iLineasProcesadas.ToString());
+                        oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Proceso, "Procesando Linea:" + iLineasProcesadas.ToString());
                     }
 
                     // Reset so that a line whose employee field fails shows 0 in the report
@@ -250,17 +250,17 @@ namespace EvbeLio.SS.Proceso
                 if (MSSalida.Length != 0)
                 {
                     // The result file is stored before the request is marked processed.
-                    oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Procesando, "Insertando Archivo");
+                    oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Proceso, "Insertando Archivo");
                     using (HerramientasReportes oHerramientasReportes = new HerramientasReportes(Motor))
                     {
                         oHerramientasReportes.InsertarArchivo(lPeticion, MSSalida, "TXT");
                     }
-                    oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Procesada, "Archivo Procesado");//proceso finalizado
+                    oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Terminado, "Archivo Procesado");//proceso finalizado
 
                 }
 
                 else
-                    oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Procesada, "Archivo Procesado(Sin Datos)");//proceso finalizado
+                    oPeticionBD.CambiarEstado(lPeticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");//proceso finalizado
 
             }
 

@@ -169,7 +169,7 @@ namespace EvbeLio.SS.Proceso
                         using (EVROLIN.HG.BD.PeticionBD LocalPeticion = new PeticionBD(Motor))
                         {
                             // One status update per line, e.g. "Procesando Linea:12".
-                            LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.ENPROCESO, "Procesando Linea:" + iCantLineas);
+                            LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.Proceso, "Procesando Linea:" + iCantLineas);
                         }
                         // Reset so that a line rejected before the employee code parses is
                         // reported with 0.
@@ -208,7 +208,7 @@ namespace EvbeLio.SS.Proceso
             {
                 if (memoriaW.Length != 0)
                 {
-                    LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.ENPROCESO, "Insertando Archivo");
+                    LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.Proceso, "Insertando Archivo");
 
 
                     using (HerramientasReportes oArchivos = new HerramientasReportes(Motor))
@@ -217,11 +217,11 @@ namespace EvbeLio.SS.Proceso
                     }
 
 
-                    LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.FINALIZADOOK, "Archivo Procesado");
+                    LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.Terminado, "Archivo Procesado");
                 }
                 else
                 {
-                    LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.FINALIZADOOK, "Archivo Procesado(Sin Datos)");
+                    LocalPeticion.CambiarEstado(lPeticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");
                 }
             }
             swEscritor.Close();
@@ -333,7 +333,7 @@ namespace EvbeLio.SS.Proceso
 
             using (EVROLIN.HG.BD.PeticionBD LocalPeticion = new PeticionBD(Motor))
             {
-                LocalPeticion.CambiarEstado(Peticion, enumPeticionEstado.ENPROCESO, "Iniciando...");
+                LocalPeticion.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Iniciando...");
             }
 
             using (EVROLIN.HG.BD.ArchivoBD LocalArchivo = new ArchivoBD(Motor))
