@@ -16,6 +16,8 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using ActoAdministrativoLsSel = EvbeLio.SS.BD.ActoAdministrativoLsSel;
+using VinculacionesLsSel2 = EvbeLio.SS.BD.VinculacionesLsSel2;
 
 namespace EvbeLio.SS.Web
 {
@@ -741,7 +743,7 @@ namespace EvbeLio.SS.Web
                     {
                         DateTime fechaCronograma = DateTime.MinValue;
                         if (!chkHistorico.Checked)
-                            prcAusencia.ValidarCronograma(decimal.Parse(ddlVinculacion.SelectedItem.Value), DateTime.Parse(txtFechaInicio.Text), ref fechaCronograma);
+                            prcAusencia.ValidarCronograma(decimal.Parse(ddlVinculacion.SelectedItem.Value), DateTime.Parse(txtFechaInicio.Text), out fechaCronograma);
                         if (sModo == "I")
                         {
                             if (!chkHistorico.Checked && fechaCronograma != DateTime.Parse(txtFechaInicio.Text))
@@ -1933,7 +1935,7 @@ namespace EvbeLio.SS.Web
                             using (VinculacionDetBD vinculacionDetBD = new VinculacionDetBD(Motor))
                             {
                                 vinculacionDet = vinculacionDetBD.ObtenerVinculacionDetalle(decimal.Parse(ddlVinculacion.SelectedItem.Value));
-                                cod_Dependencia = vinculacionDetBD.CodDependencia(decimal.Parse(ddlVinculacion.SelectedItem.Value), vinculacionDet);
+                                cod_Dependencia = vinculacionDetBD.CodDependencia(decimal.Parse(ddlVinculacion.SelectedItem.Value), vinculacionDet, DateTime.MinValue);
                                 codEsquema = vinculacionDetBD.ObtenerCodEsquema(decimal.Parse(ddlVinculacion.SelectedItem.Value), vinculacionDet);
                             }
 
