@@ -11,7 +11,7 @@ namespace EvbeLio.Tests.SS
 
         [Theory]
         // absences (IdControl=SS/AusenciaFltUC, Flt -> UC)
-        [InlineData("AusenciaFltUC")]
+        [InlineData("AusenciaFltUC")] [InlineData("AusenciaUC")]
         public async Task Cada_pantalla_de_ausencias_carga_con_los_controles_de_su_codigo(string control)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString("~/SS/" + control + ".ascx"));
