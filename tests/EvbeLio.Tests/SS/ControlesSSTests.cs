@@ -18,14 +18,17 @@ namespace EvbeLio.Tests.SS
             Assert.Equal("EvbeLio.SS.Web." + control + ":", texto);
         }
 
-        // the states of a reimbursement claim (SS/RecobroEvolucion/Editar, from the claim): its view, and HGBaseController asks for the sign-in first
-        [Fact]
-        public async Task RecobroEvolucion_tiene_su_vista_y_su_ruta()
+        // the reimbursement claim opened from SS/Recobro/Filtro, and its states (RecobroEvolucion/Editar, from the claim):
+        // each view compiles, and HGBaseController asks for the sign-in first
+        [Theory]
+        [InlineData("Recobro")]
+        [InlineData("RecobroEvolucion")]
+        public async Task Cada_pantalla_de_recobro_tiene_su_vista_y_su_ruta(string controlador)
         {
-            Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/SS/Views/RecobroEvolucion/Editar.cshtml")));
-            var respuesta = await sitio.Cliente.GetAsync("SS/RecobroEvolucion/Editar?secuenciaAusencia=1&numVinculacion=2");
+            Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/SS/Views/" + controlador + "/Editar.cshtml")));
+            var respuesta = await sitio.Cliente.GetAsync("SS/" + controlador + "/Editar?secuenciaAusencia=1&numVinculacion=2");
             Assert.Equal(System.Net.HttpStatusCode.Found, respuesta.StatusCode);
-            Assert.Contains("/Ingresar.aspx?ReturnUrl=%2fSS%2fRecobroEvolucion%2fEditar", respuesta.Headers.Location!.ToString());
+            Assert.Contains("/Ingresar.aspx?ReturnUrl=%2fSS%2f" + controlador + "%2fEditar", respuesta.Headers.Location!.ToString());
         }
     }
 }
