@@ -30,5 +30,6 @@ namespace EvbeLio.FM.Modelo
 		public Docente_MPP InformacionDocente { get; set; }
         public string RETIROCONFIRMADO { get; set; }
         public Nullable<decimal> CODCALENDARIO { get; set; }
+        public Nullable<decimal> CODEMPRESA { get; set; }
 	}
 }

@@ -38,10 +38,11 @@ namespace EvbeLio.CL.BD
                            from pcMax in a.g
                            select pcMax;
 
+            var tiposPago = TiposPagoCesantia(codEmpleado);
             var listado = empleados.Join(pagosMax,
                                 e => e.CODEMPLEADO,
                                 pc => pc.CODEMPLEADO,
-                                (e, pc) => new { e, pc }).Where(cc => cc.pc.TIPO == "P" || cc.pc.TIPO == "Y")
+                                (e, pc) => new { e, pc }).Where(cc => tiposPago[cc.pc.CODPAGOCESANTIA] == "P" || tiposPago[cc.pc.CODPAGOCESANTIA] == "Y")
                                 .Select(ee => new
                                 {
                                     Empleado = ee.e,
@@ -90,7 +91,7 @@ namespace EvbeLio.CL.BD
                     ENTIDAD = entidad,
                     CODENTIDAD = codEntidad,
                     CODEMPLEADO = h.vinculacion.CODEMPLEADO,
-                    RETIROCONFIRMADO = h.vinculacion.RETIROCONFIRMADO,
+                    RETIROCONFIRMADO = h.vinculacion.RETIROCONFIRMADO.ToString(),
                     CODCALENDARIO = h.vinculacion.CODCALENDARIO
                 });
 

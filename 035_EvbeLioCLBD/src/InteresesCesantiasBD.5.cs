@@ -74,11 +74,11 @@ namespace EvbeLio.CL.BD
                 .Select(v =>
                 {
                     // el empleado no se ha acogido a alguna prestacion del retiro menor
-                    if (!lookupPrestacionPorEmpleado.ContainsKey(v.CODEMPLEADO))
+                    if (!lookupPrestacionPorEmpleado.ContainsKey(v.CODEMPLEADO.GetValueOrDefault()))
                         return null;
 
                     // Any count above zero drops the link, whatever its retirement date.
-                    int prestacionCount = int.Parse(Motor.ValorConfiguracion("PRESTACIONECONOMICA", "AdelantoIntereses", "COUNT(1)", $"CODEMPLEADO = {CodEmpleado} and ESTADO = 'S'"));
+                    int prestacionCount = Convert.ToInt32(Motor.LeerEscalar("COUNT(1)", "PRESTACIONECONOMICA", $"CODEMPLEADO = {CodEmpleado} and ESTADO = 'S'", 0));
                     if (prestacionCount > 0)
                         return null; // si se ha acogido a algún retiro menor verifica si hay algún pago de intereses de cesantias y de ser así el tiemop corre desde la fecha, si no corre desde el 2000
 
@@ -95,7 +95,7 @@ namespace EvbeLio.CL.BD
                     // after expiry gives retirement + 24.
                     DateTime? fechaTolerancia = fechaVence > fechaRetiro ? fechaVence : fechaRetiro.Value.AddDays(24);
                     bool requiereDocumentos = fechaRetiro <= fechaTolerancia.Value.AddDays(24);
-                    decimal? diasHabiles = DiasHabiles(v.CODCALENDARIO, fechaMaxPago, fechaRetiro.Value);
+                    decimal? diasHabiles = DiasHabiles(v.CODCALENDARIO.GetValueOrDefault(), fechaMaxPago, fechaRetiro.Value);
 
                     // Exactly DIASCONT working days is not enough; only counts above it produce a
                     // result.
@@ -106,8 +106,8 @@ namespace EvbeLio.CL.BD
                         return new EmpleadoPrescripcion_MPE
                         {
                             CODEMPRESA = v.CODEMPRESA,
-                            CODEMPLEADO = v.CODEMPLEADO,
-                            CODENTIDAD = v.CODENTIDAD,
+                            CODEMPLEADO = v.CODEMPLEADO.GetValueOrDefault(),
+                            CODENTIDAD = v.CODENTIDAD.GetValueOrDefault(),
                             ENTIDAD = v.ENTIDAD,
                             RETIRO_FECHA = fechaRetiro.Value,
                             RETIRO_CONFIRMADO = v.RETIROCONFIRMADO,

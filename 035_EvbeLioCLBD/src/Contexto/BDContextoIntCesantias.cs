@@ -231,6 +231,11 @@ namespace EvbeLio.CL.BD.Contexto
             modelBuilder.Entity<EmpleadoPrescripcion_MPE>()
                 .ToTable("EMPLEADOPRESCRIPCION_VPE")
                 .HasKey(m => new { m.CODEMPLEADO, m.NUMVINCULACION });
+            // the prescription fields that ObtenerPrescripcionesXEntidad works out are not columns of the view
+            modelBuilder.Entity<EmpleadoPrescripcion_MPE>()
+                .Ignore(m => m.CODEMPRESA).Ignore(m => m.ENTIDAD).Ignore(m => m.RETIRO_FECHA).Ignore(m => m.RETIRO_CONFIRMADO)
+                .Ignore(m => m.DIAS_HABILES).Ignore(m => m.DIAS_HABILES_PARAMETRO).Ignore(m => m.REQUIERE_DOCUMENTOS)
+                .Ignore(m => m.FECHA_VENCE).Ignore(m => m.FECHA_TOLERANCIA).Ignore(m => m.ULTIMO_CORTE).Ignore(m => m.ULTIMO_PAGO);
 
             // This has the same three-part key as AfiliadoFondo_MVFM below, but is mapped to a
             // different database object.
