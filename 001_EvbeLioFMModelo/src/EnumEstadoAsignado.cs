@@ -9,6 +9,6 @@ namespace EvbeLio.FM.Modelo
         /// <summary>
         /// Codes guessed (next free numbers): no file shows them.
         /// </summary>
-        DAFirmada = 11, Listo = 12
+        DAFirmada = 11, Listo = 12, seleccionado = 13, documento = 14, archivado = 15, procesado = 16
     }
 }

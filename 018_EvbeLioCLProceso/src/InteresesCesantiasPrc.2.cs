@@ -265,7 +265,7 @@ namespace EvbeLio.CL.Proceso
             }
 
             // Querying needs the "S" permission, while starting a process needs "U".
-            this.ValidarPermiso(this.Motor, "SustaciarIntCesan", "S");
+            ValidarPermiso(this.Motor, "SustaciarIntCesan", "S");
             var entidadLista = this._interesesCesantiasBD.SeleccionarEntidadLista();
 
             // The entity comes from matching the connection's entity code. Without a match,
@@ -281,7 +281,7 @@ namespace EvbeLio.CL.Proceso
 
         public long IniciarAsignacion(AsignarViewModel modelo, string accion, long codProceso = 0)
         {
-            this.ValidarPermiso(this.Motor, "SustaciarIntCesan", "U");
+            ValidarPermiso(this.Motor, "SustaciarIntCesan", "U");
             var entidadLista = this._interesesCesantiasBD.SeleccionarEntidadLista();
 
             if(entidadLista == null || !entidadLista.Any(x => x.CODCONEXION == this.Motor.Certificado.Entidad))
@@ -318,7 +318,7 @@ namespace EvbeLio.CL.Proceso
 
         public long IniciarAsignacionExterna(AsignarViewModel modelo, string accion)
         {
-            this.ValidarPermiso(this.Motor, "SustaciarIntCesan", "U");
+            ValidarPermiso(this.Motor, "SustaciarIntCesan", "U");
             var entidadLista = this._interesesCesantiasBD.SeleccionarEntidadLista();
 
             if (entidadLista == null || !entidadLista.Any(x => x.CODCONEXION == this.Motor.Certificado.Entidad))

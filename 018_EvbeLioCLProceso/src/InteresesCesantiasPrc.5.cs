@@ -314,10 +314,10 @@ namespace EvbeLio.CL.Proceso
 
             if (listaValores != null && listaValores.Any())
             {
-                List<EvbeLio.PE.Modelo.Entidad_MH> listaEntidad = _interesesCesantiasBD.SeleccionarEntidadLista();
+                List<EvbeLio.PP.Modelo.Entidad_MH> listaEntidad = _interesesCesantiasBD.SeleccionarEntidadLista();
                 // The entity is found by matching its connection code with the entity of the
                 // current engine's certificate.
-                EvbeLio.PE.Modelo.Entidad_MH entidadMH = listaEntidad.FirstOrDefault(x => x.CODCONEXION == Motor.Certificado.Entidad);
+                EvbeLio.PP.Modelo.Entidad_MH entidadMH = listaEntidad.FirstOrDefault(x => x.CODCONEXION == Motor.Certificado.Entidad);
 
                 if (entidadMH == null)
                     throw new ApplicationException("Error identificando la entidad");

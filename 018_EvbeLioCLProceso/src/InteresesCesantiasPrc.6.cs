@@ -28,6 +28,8 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using PrestacionOTCes_MPE = FendaNo.Modelo.PE.PrestacionOTCes_MPE;
+using GenerarTokenEntrada = EVROLIN.HG.Proceso.ClienteHttp.GenerarTokenEntradaFM;
+using Token = EVROLIN.HG.Proceso.ClienteHttp.LoginRespuestaFM;
 using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 
 namespace EvbeLio.CL.Proceso

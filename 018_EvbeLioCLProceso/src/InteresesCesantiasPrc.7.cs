@@ -14,6 +14,7 @@ using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
 using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using ProcesoInteresesCes_MFM = FendaNo.Modelo.FM.ProcesoInteresesCes_MFM;
 
 namespace EvbeLio.CL.Proceso
 {

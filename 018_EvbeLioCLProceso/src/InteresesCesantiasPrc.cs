@@ -271,14 +271,15 @@ namespace EvbeLio.CL.Proceso
             result.PagoCesantiaLista2 = lista;
 
             // Only entities flagged PAGARCESANTIAS = "S" produce per-period lines.
-            foreach (var item in entidades.Where(x => x.PAGARCESANTIAS == "S"))
+            var entidadesPagarCesantias = _interesesCesantiasBD.SeleccionarEntidadPagarCesantiasLista();
+            foreach (var item in entidades.Where(x => entidadesPagarCesantias.Contains(x.CODENTIDAD)))
             {
                 foreach (var periodo in lista.Where(x => x.CODENTIDAD == item.CODENTIDAD).Select(x => x.PERIODO).Distinct())
                 {
                     // A period adds a line only when its total is above zero; a null total also
                     // adds none. For example, payments of 100 and -100 in one period total 0, so
                     // no line is produced.
-                    var suma = lista.Where(x => x.PERIODO == periodo)?.Sum(x => x.VALORCESANTIAS);
+                    var suma = lista.Where(x => x.PERIODO == periodo)?.Sum(x => x.VALOR);
                     if (suma > 0)
                     {
                         result.PagoCesantiaLista.Add(new PagoCesantiaItem_M()
@@ -292,7 +293,7 @@ namespace EvbeLio.CL.Proceso
             }
             // The total counts only payment rows flagged PAGARCESANTIAS = "S". It does not depend
             // on which per-period lines were added above.
-            result.TotalCesantias = lista.Where(x => x.PAGARCESANTIAS == "S").Sum(x => x.VALORCESANTIAS);
+            result.TotalCesantias = lista.Where(x => entidadesPagarCesantias.Contains(x.CODENTIDAD)).Sum(x => x.VALOR);
 
             return result;
         }

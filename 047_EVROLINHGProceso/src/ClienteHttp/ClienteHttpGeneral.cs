@@ -101,6 +101,19 @@ namespace EVROLIN.HG.Proceso.ClienteHttp
             }
         }
 
+        /// <summary>
+        /// Sends the request with the given verb through the retry policy; entidad, when given, goes in the
+        /// "Entidad" header (the calling API works on that entity's connection).
+        /// </summary>
+        public async Task<T1> EjecutarSolicitud<T1, T2>(HttpMethod metodo, Uri urlSolicitud, T2 modelo, string entidad, string bearerToken, PollyConfig pollyConfig)
+        {
+            Dictionary<string, string> parametros = entidad == null ? null : new Dictionary<string, string> { { "Entidad", entidad } };
+            return await pollyConfig.PoliticaReintentos.ExecuteAsync(() =>
+                metodo == HttpMethod.Get ? GetAsync<T1>(urlSolicitud, parametros, bearerToken)
+                : metodo == HttpMethod.Put ? PutAsync<T1, T2>(urlSolicitud, modelo, parametros, bearerToken)
+                : PostAsync<T1, T2>(urlSolicitud, modelo, parametros, bearerToken));
+        }
+
         public async Task<T1> PutAsync<T1, T2>(Uri urlSolicitud, T2 modelo, Dictionary<string, string> parametros = null, string bearerToken = "")
         {
             try
