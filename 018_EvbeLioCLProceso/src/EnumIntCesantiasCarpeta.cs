@@ -24,6 +24,11 @@ namespace EvbeLio.CL.Proceso
         /// The trailing backslash lets this prefix go straight before a name.
         /// </summary>
         [EnumValorCadena("Entidad\\")]        
-        Entidad
+        Entidad,
+        /// <summary>
+        /// Support documents of a candidate (CandidatoIntCesantiasController); prefix written like Entidad's.
+        /// </summary>
+        [EnumValorCadena("Candidato\\")]
+        Candidato
     }
 }

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
+using MimeTypes = FendaNo.Comun.MimeTypes;
 
 namespace EvbeLio.CL.Web.Controllers
 {
@@ -110,7 +111,7 @@ namespace EvbeLio.CL.Web.Controllers
                     // The process code is obtained before the thread starts, so the message can
                     // report it even though Asignar runs after this request returns.
                     codigoProceso = prc.IniciarAsignacion(asignarViewModel, modo, 0);
-                    Thread thread = new Thread(prc.Asignar);
+                    Thread thread = new Thread((ThreadStart)prc.Asignar);
                     thread.Start();
                 }
                 else

@@ -230,6 +230,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/ReglaValidacionFltUC.ascx", "EvbeLio.CL.Web.ReglaValidacionFltUC")]
         [InlineData("~/CL/ReglaValidacionUC.ascx", "EvbeLio.CL.Web.ReglaValidacionUC")]
         [InlineData("~/CL/TrasladoNovUC.ascx", "EvbeLio.CL.Web.TrasladoNovUC")]
+        // payroll confirmation (IdControl=CL/ConfirmacionUC): runs ConfirmarNominaPrc or queues the EP's CF job
+        [InlineData("~/CL/ConfirmacionUC.ascx", "EvbeLio.CL.Web.ConfirmacionUC")]
         // 054 (PE, benefits): IdControl=PE/<class>; factors, novelties and service-time history, filters and entry screens
         [InlineData("~/PE/FactorFltUC.ascx", "EvbeLio.PE.Web.FactorFltUC")]
         [InlineData("~/PE/FactorUC.ascx", "EvbeLio.PE.Web.FactorUC")]
@@ -290,6 +292,11 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/Views/ProyeccionNomina/_CargosGrado.cshtml", "WebViewPage`1")]
         [InlineData("~/CL/Views/ProyeccionNomina/_Esquemas.cshtml", "WebViewPage`1")]
         [InlineData("~/CL/Views/ProyeccionNomina/_MensajesError.cshtml", "WebViewPage`1")]
+        // 060's severance-interest candidates (CL/CandidatoIntCesantias/Consultar, Asignar, ...)
+        [InlineData("~/CL/Views/CandidatoIntCesantias/Consultar.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/CandidatoIntCesantias/Asignar.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/CandidatoIntCesantias/ProcesoInteresesCes.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/CandidatoIntCesantias/ConsultarCesantias.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
         [InlineData("~/PE/Views/PrestacionFactor/Filtro.cshtml", "WebViewPage`1")]
         // 028: sick-leave reimbursement claims (SS/Recobro/Filtro)
@@ -322,6 +329,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("CL/ProyeccionDefinir/Filtro", true)]
         [InlineData("CL/ProyeccionConsulta/Filtro", true)]
         [InlineData("CL/ProyeccionEliminar/Eliminar", true)]
+        [InlineData("CL/CandidatoIntCesantias/Consultar", true)]
         // 028's contracts lookup (JSON, on HGBaseController)
         [InlineData("SS/VinculacionSS/BuscarVinculacionPorCodEmpleado", true)]
         // 028: sick-leave reimbursement claims and their JSON lookups (status types, employees)
