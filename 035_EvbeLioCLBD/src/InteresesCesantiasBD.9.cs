@@ -120,7 +120,7 @@ namespace EvbeLio.CL.BD
 
         /// <summary>
         /// Employees with a link in force at the period's date (one employee when codEmpleado is given), each
-        /// with the entities where it has severance payments.
+        /// with the entities where it has severance payments (this entity when it has none).
         /// </summary>
         public List<InfoEmpleadosMultiEntidad> ObtenerEmpleados(decimal codEntidad, DateTime periodo, decimal? codEmpleado)
         {
