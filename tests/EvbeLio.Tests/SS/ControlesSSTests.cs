@@ -1,0 +1,34 @@
+using EvbeLio.Tests.HGWeb;
+using Xunit;
+
+namespace EvbeLio.Tests.SS
+{
+    [Collection("SitioHG")]
+    public class ControlesSSTests
+    {
+        readonly SitioHG sitio;
+        public ControlesSSTests(SitioHG sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // absences (IdControl=SS/AusenciaFltUC, Flt -> UC)
+        [InlineData("AusenciaFltUC")] [InlineData("AusenciaUC")]
+        public async Task Cada_pantalla_de_ausencias_carga_con_los_controles_de_su_codigo(string control)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString("~/SS/" + control + ".ascx"));
+            Assert.Equal("EvbeLio.SS.Web." + control + ":", texto);
+        }
+
+        // the reimbursement claim opened from SS/Recobro/Filtro, and its states (RecobroEvolucion/Editar, from the claim):
+        // each view compiles, and HGBaseController asks for the sign-in first
+        [Theory]
+        [InlineData("Recobro")]
+        [InlineData("RecobroEvolucion")]
+        public async Task Cada_pantalla_de_recobro_tiene_su_vista_y_su_ruta(string controlador)
+        {
+            Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/SS/Views/" + controlador + "/Editar.cshtml")));
+            var respuesta = await sitio.Cliente.GetAsync("SS/" + controlador + "/Editar?secuenciaAusencia=1&numVinculacion=2");
+            Assert.Equal(System.Net.HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.Contains("/Ingresar.aspx?ReturnUrl=%2fSS%2f" + controlador + "%2fEditar", respuesta.Headers.Location!.ToString());
+        }
+    }
+}
