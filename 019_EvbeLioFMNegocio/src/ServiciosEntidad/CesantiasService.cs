@@ -123,7 +123,7 @@ namespace EvbeLio.FM.Negocio.ServiciosEntidad
             {
                 // Payment data comes from ValidarMultientidadPrc, which receives the whole request
                 // rather than selected fields.
-                using (var intCesantiasPrc = new ValidarMultientidadPrc(_contexto.Motor))
+                using (var intCesantiasPrc = new EvbeLio.CL.Proceso.ValidarMultientidadPrc(_contexto.Motor))
                 {
                     var listaRetorno = intCesantiasPrc.ObtenerPagoCensatiaEmpelados(request);
                   
