@@ -187,7 +187,7 @@ namespace EvbeLio.FM.Web.Controllers
         {
             string descripcion = string.Empty;
 
-            using(ClasesGeneralesPrc prc = new ClasesGeneralesPrc(this.Motor))
+            using(EvbeLio.PP.Proceso.ClasesGeneralesPrc prc = new EvbeLio.PP.Proceso.ClasesGeneralesPrc(this.Motor))
             {
                 // A blank or whitespace code skips the lookup, and the response body is an empty
                 // string.
