@@ -171,6 +171,60 @@ namespace EvbeLio.FM.BD
             }
         }
 
+        /// <summary>
+        /// The pensions assigned (A) to the schedule, ordered by NUMVINCULACION (the batches report and reverse by
+        /// NUMVINCULACION range): payee and account of the settled pension, its representative when it has one, and
+        /// the net value, the sum of its LIQUIDACION_TCL rows with RI rows subtracted, as CargarParaAsignarCooperativaLista
+        /// adds them.
+        /// </summary>
+        public List<EvbeLio.FM.Modelo.PagoPensionado_M> CargarParaPagoLista(string codCronogramaTexto)
+        {
+            string estadoAsignado = EvbeLio.FM.Modelo.EnumEstadoEnCronograma.A.ToString();
+
+            var result = from lbp in _pensionadoContexto.LiquidacionBaseProceso_MCL
+                         join lb in _pensionadoContexto.LiquidacionBase_MCL
+                         on new { lbp.NUMVINCULACION, lbp.CODNOMINA } equals new { lb.NUMVINCULACION, lb.CODNOMINA }
+                         join v in _pensionadoContexto.Vinculacion_MPP on lbp.NUMVINCULACION equals v.NUMVINCULACION
+                         join e in _pensionadoContexto.Empleado_MPP on v.CODEMPLEADO equals e.CODEMPLEADO
+                         join r in _pensionadoContexto.PensionadoRepresentante_MPP on lbp.NUMVINCULACION equals r.NUMVINCULACION into representantes
+                         from r in representantes.DefaultIfEmpty()
+                         where lbp.CODCRONOGRAMATEXTO == codCronogramaTexto
+                         && lbp.ESTADOENCRONOGRAMA == estadoAsignado
+                         orderby lbp.NUMVINCULACION
+                         select new
+                         {
+                             lbp.NUMVINCULACION, v.CODEMPLEADO, lbp.CODNOMINA, lbp.CODPROCESO,
+                             e.CODTIPODOCUMENTO, e.NUMDOCUMENTO, e.NOMBRE1, e.NOMBRE2, e.APELLIDO1, e.APELLIDO2,
+                             lb.CODBANCO, lb.CODBANCOSUCURSAL, lb.TIPOCUENTA, lb.NUMCUENTA,
+                             Representante = r,
+                             VALOR = _pensionadoContexto.Liquidacion_MCL
+                                 .Where(l => l.NUMVINCULACION == lbp.NUMVINCULACION && l.CODNOMINA == lbp.CODNOMINA)
+                                 .Sum(l => (decimal?)(l.VALOR * (l.CLASECONCEPTO == "RI" ? -1 : 1)))
+                         };
+
+            return result.ToList().Select(x => new EvbeLio.FM.Modelo.PagoPensionado_M()
+            {
+                NumVinculacion = x.NUMVINCULACION,
+                CodEmpleado = x.CODEMPLEADO,
+                CodNomina = x.CODNOMINA,
+                CodProceso = x.CODPROCESO,
+                Valor = x.VALOR.GetValueOrDefault(),
+                CodTipoDocumento = x.CODTIPODOCUMENTO,
+                NumDocumento = x.NUMDOCUMENTO,
+                NombreCompleto = string.Join(" ", new[] { x.NOMBRE1, x.NOMBRE2, x.APELLIDO1, x.APELLIDO2 }.Where(n => !string.IsNullOrWhiteSpace(n))),
+                CodBanco = x.CODBANCO,
+                CodBancoSucursal = x.CODBANCOSUCURSAL,
+                CodTipoCuenta = x.TIPOCUENTA,
+                NumCuenta = x.NUMCUENTA,
+                PensionadoRepresentante = x.Representante == null ? null : new EvbeLio.FM.Modelo.PagoPensionadoRepresentante_M()
+                {
+                    CODTIPODOCUMENTO = x.Representante.CODTIPODOCUMENTO,
+                    NUMERODOCUMENTO = x.Representante.NUMERODOCUMENTO,
+                    NombreCompleto = string.Join(" ", new[] { x.Representante.NOMBRE1, x.Representante.NOMBRE2, x.Representante.APELLIDO1, x.Representante.APELLIDO2 }.Where(n => !string.IsNullOrWhiteSpace(n)))
+                }
+            }).ToList();
+        }
+
         public List<EvbeLio.FM.Modelo.PagoPensionadoEmbargoPrevio_M> CargarParaAsignarEmbargoListaPrevia(string codNominaProceso, decimal codCronograma, string[] codCuentaTipoCronogramaLista)
         {
             // Expects "nomina-proceso", for example "N01-3", which gives N01 and 3. With no '-'

@@ -13,6 +13,8 @@ using System.Text;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoPensionadoCooperativa_MFM = FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM;
+using PagoPensionadoEmbargo_MFM = FendaNo.Modelo.FM.PagoPensionadoEmbargo_MFM;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -101,7 +103,7 @@ namespace EvbeLio.FM.Proceso
             _peticionBD = new PeticionBD(Motor);
             // The request is marked as running before the parameters are read, so a failure there
             // still leaves a state set.
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnEjecucion, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // Position 0 holds the schedule code as text and position 1 holds the starting batch
             // number as a decimal.
@@ -214,7 +216,7 @@ namespace EvbeLio.FM.Proceso
                     consecutivoReal++;
                     string msg = string.Format("Pago Pensionados: CodCronograma = {0}. Consecutivo = {1}", _codCronogramaTexto, consecutivoReal);
                     string categoriaPago = "PAGPENCAM";
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EnEjecucion, msg + ". Iniciando...");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, msg + ". Iniciando...");
 
                     // The first batch is written under the request that started the job. Each
                     // later batch gets its own child request, linked to the parent through the

@@ -1,11 +1,9 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Proceso.ClienteHttp;
-using EVROLIN.HG.Proceso.Util;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Proceso;
-using EvbeLio.PE.Proceso.Util;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -40,7 +38,7 @@ namespace EvbeLio.FM.Proceso
         {
             _procesoEstadoPrc = new ProcesoEstadoPrc(Motor);
             _cronogramaBD = new CronogramaBD(Motor);
-            var MotorPensionados = Humano.PE.Proceso.PrestacionPrc.ObtenerMotorPensionados(Motor);
+            var MotorPensionados = EvbeLio.PE.Proceso.PrestacionPrc.ObtenerMotorPensionados(Motor);
             _cronogramaPensionadoBD = new CronogramaPensionadoBD(MotorPensionados);
         }
 
