@@ -447,6 +447,42 @@ namespace EvbeLio.FM.BD
             _contexto.SaveChanges();
         }
 
+        /// <summary>
+        /// Embargos del afiliado con novedades sobre la vinculación de pensión dada, con el estado de esa novedad
+        /// (PP PensionadoConsultaPrc.CargarConsultaEmbargos y ReportarEmbargo).
+        /// </summary>
+        public List<EvbeLio.PP.Modelo.PensionadoConsultaEmbargosItem_M> CargarParaConsultaPensionados(decimal numVinculacion)
+        {
+            var lista = from e in _contexto.Embargo_MFM
+                        join a in _contexto.Afiliado_MFM on e.CODAFILIADO equals a.CODAFILIADO
+                        join td in _contexto.TipoDocumento_MPP on a.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO
+                        join np in _contexto.NovPeriodica_MFM on (decimal?)e.CODEMBARGO equals np.DETORIGEN
+                        join nv in _contexto.NovedadVinculacionPension_MFM on np.CODNOVPERIODICA equals nv.CODNOVPERIODICA
+                        join ne in _contexto.NovedadVinculacionEstado_MFM on nv.CODNOVEDADVINCULACIONESTADO equals ne.CODNOVEDADVINCULACIONESTADO
+                        join et in _contexto.EmbargoTipo_MFM on e.CODEMBARGOTIPO equals (decimal?)et.CODEMBARGOTIPO into tipos
+                        from et in tipos.DefaultIfEmpty()
+                        where np.CODORIGEN == 2 && nv.NUMVINCULACIONPENSION == numVinculacion
+                        select new EvbeLio.PP.Modelo.PensionadoConsultaEmbargosItem_M
+                        {
+                            CodEmbargo = e.CODEMBARGO,
+                            TipoDocumento = td.TIPODOCUMENTO,
+                            NumeroDocumento = a.NUMERODOCUMENTO,
+                            Nombre1 = a.NOMBRE1,
+                            Nombre2 = a.NOMBRE2,
+                            Apellido1 = a.APELLIDO1,
+                            Apellido2 = a.APELLIDO2,
+                            OficioEmbargo = e.NUMEROOFICIO,
+                            ExpedienteEmbargo = e.PROCESO,
+                            TipoEmbargo = et.EMBARGOTIPO,
+                            FechaEmbargo = e.FECHAEMBARGO,
+                            CodNovedad = np.CODNOVPERIODICA,
+                            CodEstado = nv.CODNOVEDADVINCULACIONESTADO,
+                            Estado = ne.NOVEDADVINCULACIONESTADO,
+                            UsuarioAsignado = e.USUARIOCONFIRMAR
+                        };
+            return lista.ToList();
+        }
+
         public List<EmbargoReparto_M> ConsultarEmbargoReparto(List<string> usuarioLista, decimal codEstado)
         {
             var parametros = usuarioLista.Cast<object>().ToArray();

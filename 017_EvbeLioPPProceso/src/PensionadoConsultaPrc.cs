@@ -15,11 +15,13 @@ namespace EvbeLio.PP.Proceso
     using EvbeLio.HG.Modelo;
     using EvbeLio.CL.Modelo;
     using PensionActo_MPE = FendaNo.Modelo.PE.PensionActo_MPE;
-    using PensionadoConsultaEmpleado = FendaNo.Modelo.PE.PensionadoConsultaEmpleado;
     using PensionadoRepresentante_MPP = FendaNo.Modelo.Pensionado.PensionadoRepresentante_MPP;
     using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
     using PrestacionDocPension_MPE = FendaNo.Modelo.PE.PrestacionDocPension_MPE;
     using TipoDocumentoPre_MPE = FendaNo.Modelo.PE.TipoDocumentoPre_MPE;
+    using NovPeriodicaBD = EvbeLio.CL.BD.NovPeriodicaBD;
+    using PeticionArchivo_M = FendaNo.Modelo.PE.PeticionArchivo_M;
+    using EmbargoBD = EvbeLio.FM.BD.EmbargoBD;
 
     public class PensionadoConsultaPrc : BasePrc
     {
@@ -89,7 +91,7 @@ namespace EvbeLio.PP.Proceso
             if (pensionado.CODPRESTACION.HasValue)
             {
                 var respuesta = PensionadoConsultaAccionApiXVinculacion(numVinculacion, new PensionadoConsultaApiRequest_M
-                { AccionApiTipo = AccionApiTipo.ConsultarPrestacionPension, CodPrestacion = pensionado.CODPRESTACION.Value });
+                { AccionApiTipo = AccionApiTipo.CargarPrestacionPension, CodPrestacion = pensionado.CODPRESTACION.Value });
 
                 modelo.PensionPrestacion = respuesta.PensionPrestacion;
             }
@@ -319,7 +321,7 @@ namespace EvbeLio.PP.Proceso
                 return null;
             var respuesta = PensionadoConsultaAccionApiXVinculacion(numVinculacion, new PensionadoConsultaApiRequest_M
             {
-                AccionApiTipo = AccionApiTipo.ConsultarActoAdministrativo,
+                AccionApiTipo = AccionApiTipo.CargarPensionActoLista,
                 CodPrestacion = pensionadoInformacion.PensionadoPersona.Pension.CODPRESTACION.Value
             });
 
@@ -353,7 +355,7 @@ namespace EvbeLio.PP.Proceso
                 throw new ApplicationException("La pension no tiene un código prestacion para el seguimiento del fallo.");
 
             var respuesta = PensionadoConsultaAccionApiXVinculacion(numVinculacion, new PensionadoConsultaApiRequest_M
-            { AccionApiTipo = AccionApiTipo.ConsultarFallo, CodPrestacion = pension.CODPRESTACION.Value });
+            { AccionApiTipo = AccionApiTipo.ObtenerModeloFallo, CodPrestacion = pension.CODPRESTACION.Value });
 
             var pensionadoFallo = respuesta.PensionadoConsultaFallo;
             if (pensionadoFallo == null)
@@ -376,7 +378,7 @@ namespace EvbeLio.PP.Proceso
             if (pensionado == null || pension == null || pension.CODPRESTACION == null)
                 return null;
             var respuesta = PensionadoConsultaAccionApiXVinculacion(numVinculacion, new PensionadoConsultaApiRequest_M
-            { AccionApiTipo = AccionApiTipo.ConsultarPensionDocumento, CodPrestacion = pension.CODPRESTACION.Value });
+            { AccionApiTipo = AccionApiTipo.CargarPensionDocumentoListas, CodPrestacion = pension.CODPRESTACION.Value });
 
             var pensionDocumentoLista = respuesta.TuplaDocumentoListas.Item1;
             var tipoDocumentoPreLista = respuesta.TuplaDocumentoListas.Item2;
@@ -443,7 +445,7 @@ namespace EvbeLio.PP.Proceso
             using (BD.PensionadoBD pensionadoBD = new BD.PensionadoBD(Motor))
             using (UtilHGBD utilHGBD = new UtilHGBD(Motor))
             {
-                var estadoCronograma = utilHGBD.CronogramaNovedad(enumNovedadTipo.Pension);
+                var estadoCronograma = utilHGBD.CronogramaNovedad(enumNovedadTipo.PENSIONADOS);
                 if (!estadoCronograma.ObtenerEstado())
                 {
                     if (Motor.LeerConfiguracion2EF("PEN_NUENOMFUT", "S") == "S")
@@ -757,12 +759,12 @@ namespace EvbeLio.PP.Proceso
                 var usuarios = BuscarUsuarioConfirmar();
                 var repartoEmbargo = embargoBD.ConsultarEmbargoReparto(usuarios, 2);
                 var usuarioConMenorReparto = (from us in usuarios
-                                              join e in repartoEmbargo on us equals e.Usuario into grp
+                                              join e in repartoEmbargo on us equals e.USUARIO into grp
                                               from emb in grp.DefaultIfEmpty()
                                               select new { us, emb }).Select(a => new
                                               {
                                                   us = a.us,
-                                                  Cantidad = a.emb?.Cantidad ?? 0
+                                                  Cantidad = a.emb?.CANTIDAD ?? 0
                                               }).OrderBy(x => x.Cantidad).FirstOrDefault().us;
 
                 foreach (var embargo in listaConsultar ?? new List<PensionadoConsultaEmbargosItem_M>())
@@ -796,7 +798,7 @@ namespace EvbeLio.PP.Proceso
         {
             var accionApi = PensionadoConsultaAccionApiXVinculacion(numVinculacion, new PensionadoConsultaApiRequest_M
             {
-                AccionApiTipo = AccionApiTipo.ConsultarObservacionReversarNomina,
+                AccionApiTipo = AccionApiTipo.CargarObservacionReversarLista,
                 CodPrestacion = codPrestacion
             });
             return accionApi.ObservacionReversarLista;
@@ -824,7 +826,7 @@ namespace EvbeLio.PP.Proceso
         {
             var accionApi = PensionadoConsultaAccionApiXVinculacion(numVinculacion, new PensionadoConsultaApiRequest_M
             {
-                AccionApiTipo = AccionApiTipo.CargarDocReversoNomina,
+                AccionApiTipo = AccionApiTipo.CargarDocReversarNomina,
                 CodReversoNomina = codReversoNomina
             });
             return accionApi.ReversarNominaDoc;
@@ -893,26 +895,26 @@ namespace EvbeLio.PP.Proceso
             PensionadoConsultaApiResponse_M res = new PensionadoConsultaApiResponse_M();
             switch (request.AccionApiTipo)
             {
-                case AccionApiTipo.ConsultarPrestacionPension:
+                case AccionApiTipo.CargarPrestacionPension:
                     res.PensionPrestacion = CargarPrestacionPension(motorGeneral, request.CodPrestacion);
                     break;
-                case AccionApiTipo.ConsultarActoAdministrativo:
+                case AccionApiTipo.CargarPensionActoLista:
                     res.PensionActoLista = CargarPensionActoLista(motorGeneral, request.CodPrestacion);
                     break;
-                case AccionApiTipo.ConsultarFallo:
+                case AccionApiTipo.ObtenerModeloFallo:
                     res.PensionadoConsultaFallo = ObtenerModeloFallo(motorGeneral, request.CodPrestacion);
                     break;
-                case AccionApiTipo.ConsultarPensionDocumento:
+                case AccionApiTipo.CargarPensionDocumentoListas:
                     res.TuplaDocumentoListas = CargarPensionDocumentoListas(motorGeneral, request.CodPrestacion);
                     break;
                 case AccionApiTipo.ReversarNomina:
                     ReversarNomina(motorGeneral, request.CodPrestacion, request.CodPension, request.NumVinculacion,
                         request.Observacion, request.Modulo);
                     break;
-                case AccionApiTipo.ConsultarObservacionReversarNomina:
+                case AccionApiTipo.CargarObservacionReversarLista:
                     res.ObservacionReversarLista = CargarObservacionReversarLista(motorGeneral, request.CodPrestacion);
                     break;
-                case AccionApiTipo.CargarDocReversoNomina:
+                case AccionApiTipo.CargarDocReversarNomina:
                     res.ReversarNominaDoc = CargarDocReversarNomina(motorGeneral, request.CodReversoNomina);
                     break;
             }

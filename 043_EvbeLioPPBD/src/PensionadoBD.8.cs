@@ -35,6 +35,34 @@ namespace EvbeLio.PP.BD
             }
         }
 
+        /// <summary>La pensión del pensionado de la vinculación (017 PensionadoConsultaPrc.CerrarVinculacionAnterior)</summary>
+        public Pension_MPP SeleccionarPension(decimal numVinculacion)
+        {
+            using (BDContextoPension contexto = new BDContextoPension(Motor))
+            {
+                return (from p in contexto.Pensionado_MPP
+                        join pe in contexto.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
+                        where p.NUMVINCULACION == numVinculacion
+                        select pe).FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// La configuración del tipo de prestación y de trámite de la pensión de la vinculación (PRESTACIONTRAMITECONFIG_TPP);
+        /// null si la pensión no tiene trámite o no hay configuración.
+        /// </summary>
+        public PrestacionTramiteConfig_MPP ObtenerPrestacionTramiteConfig(decimal numVinculacion)
+        {
+            var pension = SeleccionarPension(numVinculacion);
+            if (pension == null || !pension.CODTIPOTRAMITE.HasValue)
+                return null;
+            using (BDContextoPension contexto = new BDContextoPension(Motor))
+            {
+                return contexto.PrestacionTramiteConfig_TPP.FirstOrDefault(x => x.CODTIPOPRESTACION == pension.CODTIPOPRESTACION
+                    && x.CODTIPOTRAMITE == pension.CODTIPOTRAMITE.Value);
+            }
+        }
+
         public Pension_MPP SeleccionarPensionXCodPEnsion(decimal codPension)
         {
             using (BDContextoPension contexto = new BDContextoPension(Motor))

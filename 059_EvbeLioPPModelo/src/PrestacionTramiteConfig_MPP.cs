@@ -4,5 +4,6 @@ namespace EvbeLio.PP.Modelo
     {
         public decimal CODTIPOPRESTACION { get; set; }
         public decimal CODTIPOTRAMITE { get; set; }
+        public string RETIROVINCULACIONACTUAL { get; set; }
     }
 }

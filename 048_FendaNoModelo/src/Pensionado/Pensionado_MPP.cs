@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations.Schema;
 using FendaNo.Modelo.PE.PEParticular;
 
 namespace FendaNo.Modelo.Pensionado
@@ -67,5 +68,13 @@ namespace FendaNo.Modelo.Pensionado
         public decimal? CODPROCESOPENSIONADOESTADO { get; set; }
         public decimal? CODPENSIONADOACCION { get; set; }
         public decimal? CODPARENTESCO { get; set; }
+        /// <summary>
+        /// Fechas de estructuración y dictamen de la invalidez que muestra la consulta de pensionados (017 PensionadoConsultaPrc).
+        /// NotMapped: las consultas que llenan esta clase no leen esas columnas, así que quedan vacías.
+        /// </summary>
+        [NotMapped]
+        public DateTime? FECHAESTRUCTURACION { get; set; }
+        [NotMapped]
+        public DateTime? FECHADICTAMEN { get; set; }
     }
 }

@@ -39,6 +39,23 @@ namespace EvbeLio.Tests.PPProceso
         }
 
         [Fact]
+        public void Consulta_de_pensionados_comprueba_el_permiso_en_la_BD()
+        {
+            // 055 PensionadoConsultaController.Filtro: the search first checks the user's permission (Motor.Seguridad).
+            using (var prc = new PensionadoConsultaPrc(NuevoMotor()))
+                LlegaALaBD(() => prc.CargarFiltro(new EvbeLio.PP.Modelo.PensionadoConsultaFiltro { NumeroDocumento = "123" }));
+        }
+
+        [Fact]
+        public void Accion_del_API_de_consulta_de_pensionados_lee_la_BD_de_la_entidad()
+        {
+            // 008 PensionController.PensionadoConsultaAccion -> 023 PensionService -> PensionadoConsultaPrc.PensionadoConsultaAccion.
+            using (var prc = new PensionadoConsultaPrc(NuevoMotor()))
+                LlegaALaBD(() => prc.PensionadoConsultaAccion(NuevoMotor(), new EvbeLio.PP.Modelo.PensionadoConsultaApiRequest_M
+                { AccionApiTipo = EvbeLio.PP.Modelo.AccionApiTipo.CargarPensionActoLista, CodPrestacion = 7m }));
+        }
+
+        [Fact]
         public void Docente_de_la_vinculacion_se_lee_de_la_BD()
         {
             using (var prc = new DocentePrc(NuevoMotor()))
