@@ -7,6 +7,7 @@ using EVROLIN.HG.Proceso;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Comun;
+using CuentaTipo_MPE = FendaNo.Modelo.PE.TO.CuentaTipo_MPE_TO;
 
 namespace EvbeLio.PP.Proceso
 {
@@ -262,7 +263,7 @@ namespace EvbeLio.PP.Proceso
                 // save.
                 switch ((EnumTipoPensionado) pensionado.CodTipoPensionado)
                 {
-                    case EnumTipoPensionado.Titular: cuentaBancaria.TipoPersona = "P"; break;
+                    case EnumTipoPensionado.Pensionado: cuentaBancaria.TipoPersona = "P"; break;
                     case EnumTipoPensionado.Beneficiario: cuentaBancaria.TipoPersona = "B"; break;
                     default: 
                         throw new ArgumentOutOfRangeException("", "Tipo de pensionado no válido.");

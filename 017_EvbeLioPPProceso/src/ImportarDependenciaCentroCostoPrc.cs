@@ -97,7 +97,7 @@ namespace EvbeLio.PP.Proceso
             using (PeticionBD Peticio = new PeticionBD(Motor))
             {
                 // The request is marked in process before the file is downloaded.
-                Peticio.CambiarEstado(Peticion, enumPeticionEstado.EnProceso, "Iniciando...");
+                Peticio.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Iniciando...");
             }
             using (ArchivoBD Archivo = new ArchivoBD(Motor))
             {
@@ -185,7 +185,7 @@ namespace EvbeLio.PP.Proceso
                     {
                         // Request status is updated once for every non-empty line, before that
                         // line is validated.
-                        blahhhh.CambiarEstado(Peticion, enumPeticionEstado.EnProceso, "Procesando Linea:" + iTotalLineas.ToString());
+                        blahhhh.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Procesando Linea:" + iTotalLineas.ToString());
                     }
 
                     if (bProcesarLineaSPImportarDependencia(sLinea, sSeparador, sCaso, decimal.Parse(iTotalLineas.ToString())) == true)
@@ -225,16 +225,16 @@ namespace EvbeLio.PP.Proceso
             {
                 if (memStream.Length != 0)
                 {
-                    Peticion.CambiarEstado(this.Peticion, enumPeticionEstado.EnProceso, "Insertando Archivo");
+                    Peticion.CambiarEstado(this.Peticion, enumPeticionEstado.Proceso, "Insertando Archivo");
                     using (HerramientasReportes Reporte = new HerramientasReportes(Motor))
                     {
                         Reporte.InsertarArchivo(this.Peticion, memStream, "TXT");
                     }
-                    Peticion.CambiarEstado(this.Peticion, enumPeticionEstado.Finalizada, "Archivo Procesado");
+                    Peticion.CambiarEstado(this.Peticion, enumPeticionEstado.Terminado, "Archivo Procesado");
                 }
                 else
                 {
-                    Peticion.CambiarEstado(this.Peticion, enumPeticionEstado.Finalizada, "Archivo Procesado(Sin Datos)");
+                    Peticion.CambiarEstado(this.Peticion, enumPeticionEstado.Terminado, "Archivo Procesado(Sin Datos)");
                 }
             }
 

@@ -3,6 +3,7 @@ using EvbeLio.PP.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Registraduria_MH = EvbeLio.HG.Modelo.Registraduria_MH;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -2,6 +2,7 @@ using System;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
+using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 
@@ -38,11 +39,11 @@ namespace EvbeLio.PP.Proceso
                             {
                                 var modelo = new NovedadPlanta()
                                 {
-                                    CodEmpleado = pendiente.CODEMPLEADO,
-                                    CodSituacionLaboral = pendiente.CODSITUACIONLABORAL,
-                                    CodVinculacionNovedad = pendiente.CODVINCULACIONNOVEDAD,
-                                    NumVinculacion = pendiente.NUMVINCULACION,
-                                    FechaIni = pendiente.FECHAINI
+                                    CodEmpleado = pendiente.CODEMPLEADO.Value,
+                                    CodSituacionLaboral = pendiente.CODSITUACIONLABORAL.Value,
+                                    CodVinculacionNovedad = pendiente.CODVINCULACIONNOVEDAD.Value,
+                                    NumVinculacion = pendiente.NUMVINCULACION.Value,
+                                    FechaIni = pendiente.FECHAINI.Value
                                 };
 
                                 novedad.ProcesarNovedadPlanta(modelo , false);
@@ -57,7 +58,7 @@ namespace EvbeLio.PP.Proceso
                         catch (Exception ex)
                         {
                             var mensaje = UtilHGPrc.ObtenerCadenaMensajeException(ex);
-                            novedadBD.InsertarNovedadError(pendiente.NUMVINCULACION, mensaje);
+                            novedadBD.InsertarNovedadError(pendiente.NUMVINCULACION.Value, mensaje);
                         }
                     }
                 }

@@ -359,6 +359,115 @@ namespace EvbeLio.PP.BD
         }
 
         /// <summary>
+        /// Datos de la prestación de la vinculación de un pensionado para la pantalla de cuentas bancarias: documento, tipo
+        /// de prestación y de pensionado, acto de nombramiento, entidad (centro de costo del último detalle de la vinculación)
+        /// y causante (el titular de la pensión). Null si la vinculación no es de un pensionado.
+        /// </summary>
+        public DatosPrestacionBancaria_M CargarDatosPrestacion(decimal numVinculacion)
+        {
+            var datos = (from p in _contexto.Pensionado_MPP
+                         join e in _contexto.Empleado_MPP on p.CODEMPLEADO equals e.CODEMPLEADO
+                         join td in _contexto.TipoDocumento_MPP on e.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO
+                         join pt in _contexto.PensionadoTipo_MH on p.CODPENSIONADOTIPO equals pt.CODPENSIONADOTIPO
+                         join pe in _contexto.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION into pensiones
+                         from pe in pensiones.DefaultIfEmpty()
+                         join tp in _contexto.TipoPrestacion_MPP on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION into tipos
+                         from tp in tipos.DefaultIfEmpty()
+                         where p.NUMVINCULACION == numVinculacion
+                         select new { p.CODPENSION, td.TIPODOCUMENTO, e.NUMDOCUMENTO, pt.PENSIONADOTIPO, tp.TIPOPRESTACION, p.NUMACTOADMINISTRATIVO, p.FECHAACTOADMINISTRATIVO }).FirstOrDefault();
+            if (datos == null)
+                return null;
+
+            var causante = (from p in _contexto.Pensionado_MPP
+                            join e in _contexto.Empleado_MPP on p.CODEMPLEADO equals e.CODEMPLEADO
+                            join td in _contexto.TipoDocumento_MPP on e.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO
+                            where p.CODPENSION == datos.CODPENSION && p.CODPENSIONADOTIPO == (decimal)EnumTipoPensionado.Pensionado
+                            select new { td.TIPODOCUMENTO, e.NUMDOCUMENTO, e.NOMBRE1, e.NOMBRE2, e.APELLIDO1, e.APELLIDO2 }).FirstOrDefault();
+
+            var codCentroCosto = _contexto.VinculacionDet_MPP.Where(x => x.NUMVINCULACION == numVinculacion && x.FECHAINI != null)
+                .OrderByDescending(x => x.FECHAINI).Select(x => x.CODCENTROCOSTO).FirstOrDefault();
+
+            return new DatosPrestacionBancaria_M
+            {
+                TipoDocumento = causante?.TIPODOCUMENTO ?? datos.TIPODOCUMENTO,
+                NumDocumento = causante?.NUMDOCUMENTO ?? datos.NUMDOCUMENTO,
+                NombreCausante = causante == null ? null : string.Join(" ", new[] { causante.NOMBRE1, causante.NOMBRE2, causante.APELLIDO1, causante.APELLIDO2 }.Where(x => !string.IsNullOrWhiteSpace(x))),
+                TipoPrestacion = datos.TIPOPRESTACION,
+                Entidad = _contexto.CentroCosto_MPP.Where(x => x.CODCENTROCOSTO == codCentroCosto).Select(x => x.CENTROCOSTO).FirstOrDefault(),
+                NombramientoNumero = datos.NUMACTOADMINISTRATIVO,
+                NombramientoFecha = datos.FECHAACTOADMINISTRATIVO,
+                TipoPensionado = datos.PENSIONADOTIPO
+            };
+        }
+
+        /// <summary>
+        /// Cuentas bancarias que cumplen el filtro (empleado, documento de la cuenta, estado, banco, tipo de cuenta, ciudad),
+        /// con los datos de la prestación de cada vinculación.
+        /// </summary>
+        public List<CuentaBancariaItem_M> ObtenerCuentasBancarias(CuentaBancariaFiltro_M filtro)
+        {
+            string codCuentaTipo = filtro.CodTipoCuentaBancaria?.ToString();
+            var lista = (from c in _contexto.CuentaBancaria_MPP
+                         join v in _contexto.Vinculacion_MPP on c.NUMVINCULACION equals v.NUMVINCULACION
+                         join ve in _contexto.VinculacionEstado_MPP on v.CODVINCULACIONESTADO equals ve.CODVINCULACIONESTADO
+                         join b in _contexto.Banco_MH on c.CODBANCO equals b.CODBANCO
+                         join ec in _contexto.EstadoCuentaBancaria_MPP on c.CODESTADOCUENTABANCARIA equals ec.CODESTADOCUENTABANCARIA
+                         join ct in _contexto.CuentaTipo_MH on c.CODCUENTATIPO equals ct.CODCUENTATIPO into tiposCuenta
+                         from ct in tiposCuenta.DefaultIfEmpty()
+                         join ci in _contexto.Ciudad_MH on c.CODCIUDAD equals (decimal?)ci.CODCIUDAD into ciudades
+                         from ci in ciudades.DefaultIfEmpty()
+                         where (!filtro.CodEmpleadoFiltro.HasValue || v.CODEMPLEADO == filtro.CodEmpleadoFiltro.Value)
+                               && (string.IsNullOrEmpty(filtro.NumeroDocumento) || c.NUMERODOCUMENTO == filtro.NumeroDocumento)
+                               && (!filtro.CodEstadoCuentaBancaria.HasValue || c.CODESTADOCUENTABANCARIA == filtro.CodEstadoCuentaBancaria.Value)
+                               && (!filtro.CodBanco.HasValue || c.CODBANCO == filtro.CodBanco.Value)
+                               && (codCuentaTipo == null || c.CODCUENTATIPO == codCuentaTipo)
+                               && (!filtro.CodCiudad.HasValue || c.CODCIUDAD == filtro.CodCiudad.Value)
+                         select new CuentaBancariaItem_M
+                         {
+                             CodCuentaBancaria = c.CODCUENTABANCARIA,
+                             NumVinculacion = c.NUMVINCULACION,
+                             VinculacionEstado = ve.VINCULACIONESTADO,
+                             TipoPersona = c.TIPOPERSONA,
+                             NumCuenta = c.NUMCUENTA,
+                             Ciudad = ci.CIUDAD,
+                             Banco = b.BANCO,
+                             CuentaTipo = ct.CUENTATIPO,
+                             Estado = ec.ESTADOCUENTABANCARIA,
+                             FechaIni = c.FECHAINI,
+                             FechaFin = c.FECHAFIN,
+                             UsuarioCreacion = c.USUARIOCREACION,
+                             FechaCreacion = c.FECHACREACION,
+                             UsuarioModificacion = c.USUARIOMODIFICACION,
+                             FechaModificacion = c.FECHAMODIFICACION
+                         }).ToList();
+            foreach (var item in lista)
+                item.DatosPrestacion = CargarDatosPrestacion(item.NumVinculacion);
+            return lista;
+        }
+
+        /// <summary>
+        /// Vinculaciones a las que se registra la cuenta de un documento: las del pensionado con ese documento (tipo de
+        /// persona P si es titular, B si es beneficiario) y las de los pensionados que representa (R, representante activo).
+        /// </summary>
+        public List<VinculacionDatos_M> ObtenerVinculacionesPorDocumento(decimal codTipoDocumento, string numDocumento)
+        {
+            var pensionados = (from p in _contexto.Pensionado_MPP
+                               join e in _contexto.Empleado_MPP on p.CODEMPLEADO equals e.CODEMPLEADO
+                               where e.CODTIPODOCUMENTO == codTipoDocumento && e.NUMDOCUMENTO == numDocumento
+                               select new { p.NUMVINCULACION, p.CODPENSIONADOTIPO }).ToList()
+                               .Select(x => new VinculacionDatos_M
+                               {
+                                   NumVinculacion = x.NUMVINCULACION,
+                                   TipoPersona = x.CODPENSIONADOTIPO == (decimal)EnumTipoPensionado.Pensionado ? "P" : "B"
+                               });
+            var representados = _contexto.PensionadoRepresentante_MPP
+                .Where(x => x.CODTIPODOCUMENTO == codTipoDocumento && x.NUMERODOCUMENTO == numDocumento && x.CODESTADO == 1)
+                .Select(x => x.NUMVINCULACION).ToList()
+                .Select(x => new VinculacionDatos_M { NumVinculacion = x, TipoPersona = "R" });
+            return pensionados.Concat(representados).ToList();
+        }
+
+        /// <summary>
         /// Método para seleccionar cuenta tipo
         /// </summary>
         /// <date>2025/11/05</date>

@@ -190,7 +190,7 @@ namespace EvbeLio.PP.BD
                 Columns.Add("Basico", typeof(decimal));
                 Columns.Add("CVBasico", typeof(decimal));
                 Columns.Add("Sueldo", typeof(decimal));
-                Columns.Add("ValorActComp", typeof(decimal));
+                Columns.Add("ValorActComp", typeof(string));
                 Columns.Add("CodEncargo", typeof(string));
                 Columns.Add("GradoEncargo", typeof(string));
                 Columns.Add("BasicoEncargo", typeof(decimal));
@@ -283,9 +283,9 @@ namespace EvbeLio.PP.BD
                 set { this["Sueldo"] = value; }
             }
 
-            public decimal ValorActComp
+            public string ValorActComp
             {
-                get { return (decimal)this["ValorActComp"]; }
+                get { return this["ValorActComp"] as string; }
                 set { this["ValorActComp"] = value; }
             }
 

@@ -12,6 +12,8 @@ namespace EvbeLio.PP.Modelo
         Resuelto = 2,
         Devuelto = 3,
         Rechazado = 4,
-        CerrarSolicitud = 5
+        CerrarSolicitud = 5,
+        // 017 ValidarCertificacionEstadoPrc (a disabled certificate's last step made enabled again): code shown by no file, next free number
+        Habilitable = 6
     }
 }
