@@ -1406,7 +1406,7 @@ namespace EvbeLio.PP.Proceso
         {
             string codPlanViabilizada = string.Empty;
 
-            ClasesGeneralesPrc ClasesGeneralesPrc = new ClasesGeneralesPrc(Motor);
+            EO.Proceso.ClasesGeneralesPrc ClasesGeneralesPrc = new EO.Proceso.ClasesGeneralesPrc(Motor);
 
             using (CargoDepOcurrenciaPrc Prc = new CargoDepOcurrenciaPrc(Motor))
                 codPlanViabilizada = ClasesGeneralesPrc.ValidarCargoDependenciaAutoTipoPlanta(CodOcurrencia);
