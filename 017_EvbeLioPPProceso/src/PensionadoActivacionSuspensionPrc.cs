@@ -8,6 +8,7 @@ namespace EvbeLio.PP.Proceso
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Pensionado_MPP = FendaNo.Modelo.Pensionado.Pensionado_MPP;
 
     /// <summary>
     /// Backs the pensioner suspension, activation and retirement screens and also runs as a batch

@@ -103,6 +103,22 @@ namespace EvbeLio.PP.BD
             return resultado;
         }
 
+        /// <summary>
+        /// Datos base de la pantalla de activación y suspensión: vinculación, empleado y última novedad aplicada del
+        /// pensionado; null si la vinculación no es de un pensionado (017 PensionadoActivacionSuspensionPrc.CargarParaEditar).
+        /// </summary>
+        public PensionadoActivacionSuspension_M CargarParaEditar(decimal numVinculacion)
+        {
+            return _contexto.Pensionado_MPP.Where(x => x.NUMVINCULACION == numVinculacion)
+                .Select(x => new { x.NUMVINCULACION, x.CODEMPLEADO, x.ULTIMANOVEDADAPLICADA }).ToList()
+                .Select(x => new PensionadoActivacionSuspension_M
+                {
+                    NumVinculacion = x.NUMVINCULACION,
+                    CodEmpleado = x.CODEMPLEADO,
+                    UltimaNovedadAplicada = x.ULTIMANOVEDADAPLICADA
+                }).FirstOrDefault();
+        }
+
         public ActivacionSuspensionVinculacion_M CargarVinculacion(decimal numVinculacion)
         {            
             // This returns null when no link has this number.
