@@ -388,14 +388,13 @@ namespace EvbeLio.PP.Proceso
                 // Documents for this titular as they appear in the file, compared as text with the
                 // registered documents to find relatives missing from the file.
                 lsDocFamiliarArchivo = this.ModeloLista.Where(x => x.NUMDOCUMENTOTITULAR == NumeroDocumento).Select(x => x.NUMDOCUMENTO.ToString()).ToList();
-                lsDocFamiliarBD = BDFamisanar.DocumentoFamiliar(NumeroDocumento);
+                lsDocFamiliarBD = BDfamiliar.DocumentoFamiliar(NumeroDocumento);
                 Diferidos = lsDocFamiliarBD.Except(lsDocFamiliarArchivo, StringComparer.OrdinalIgnoreCase).ToList();
                 // Lines with equal identity fields (document, age, dates, name, card,
                 // relationship, period) collapse into one record with summed amounts. For example,
                 // two lines with VALORCUOTA 100 and 50 give one record with 150. Lines differing
                 // in any key field stay separate and count twice against TotalFamilia.
-                this.ModeloListaTemporal = this.ModeloLista.Where(x => x.NUMDOCUMENTOTITULAR == NumeroDocumento).Select(m => new { m.EDAD, m.FECHANACIMIENTO, m.FECHAVIGENCIA, m.NOMBREUSUARIO, m.NUMCARNET, m.NUMDOCUMENTO, m.NUMDOCUMENTOTITULAR, m.PARENTESCO, m.PERIODOINICIAL, m.PERIODOFINAL })
-                        .GroupBy(x => x).Select(g => new Famisanar_MPP()
+                this.ModeloListaTemporal = this.ModeloLista.Where(x => x.NUMDOCUMENTOTITULAR == NumeroDocumento).GroupBy(m => new { m.EDAD, m.FECHANACIMIENTO, m.FECHAVIGENCIA, m.NOMBREUSUARIO, m.NUMCARNET, m.NUMDOCUMENTO, m.NUMDOCUMENTOTITULAR, m.PARENTESCO, m.PERIODOINICIAL, m.PERIODOFINAL }).Select(g => new Famisanar_MPP()
                         {
                             EDAD = g.Key.EDAD,
                             FECHANACIMIENTO = g.Key.FECHANACIMIENTO,
@@ -480,8 +479,7 @@ namespace EvbeLio.PP.Proceso
             {
                 // This branch ignores its argument and always works on dTitularAnterior, the
                 // family that has just ended.
-                ModeloListaTemporal = this.ModeloLista.Where(x => x.NUMDOCUMENTOTITULAR == this.dTitularAnterior).Select(m => new { m.EDAD, m.FECHANACIMIENTO, m.FECHAVIGENCIA, m.NOMBREUSUARIO, m.NUMCARNET, m.NUMDOCUMENTO, m.NUMDOCUMENTOTITULAR, m.PARENTESCO, m.PERIODOINICIAL, m.PERIODOFINAL })
-                .GroupBy(x => x).Select(g => new Famisanar_MPP()
+                ModeloListaTemporal = this.ModeloLista.Where(x => x.NUMDOCUMENTOTITULAR == this.dTitularAnterior).GroupBy(m => new { m.EDAD, m.FECHANACIMIENTO, m.FECHAVIGENCIA, m.NOMBREUSUARIO, m.NUMCARNET, m.NUMDOCUMENTO, m.NUMDOCUMENTOTITULAR, m.PARENTESCO, m.PERIODOINICIAL, m.PERIODOFINAL }).Select(g => new Famisanar_MPP()
                 {
                     EDAD = g.Key.EDAD,
                     FECHANACIMIENTO = g.Key.FECHANACIMIENTO,

@@ -109,7 +109,7 @@ namespace EvbeLio.PP.BD
             IDbConnection cnConsulta = Motor.CrearConnection();
             IDbCommand dcConsulta = Motor.CrearCommand(cnConsulta);
 
-            dcConsulta.CommandText = "Update Vinculacion_TPP Set NombramientoCodActoAdmin=" + Motor.CrearParam(dcConsulta, "CodActo") + ", NombramientoFecha=" + Motor.CrearParam(dcConsulta, "Fecha", DbType.Date) + ", NombramientoNumero=" + Motor.CrearParam(dcConsulta, "Numero") + " Where NumVinculacion=" + Motor.CrearParam(dcConsulta, "NumVinculacion");
+            dcConsulta.CommandText = "Update Vinculacion_TPP Set NombramientoCodActoAdmin=" + Motor.CrearParam(dcConsulta, "CodActo") + ", NombramientoFecha=" + Motor.CrearParam(dcConsulta, "Fecha") + ", NombramientoNumero=" + Motor.CrearParam(dcConsulta, "Numero") + " Where NumVinculacion=" + Motor.CrearParam(dcConsulta, "NumVinculacion");
 
             Motor.ValorParam(dcConsulta, "CodActo", Modelo.NOMBRAMIENTOCODACTOADMIN);
             Motor.ValorParam(dcConsulta, "Fecha", Modelo.NOMBRAMIENTOFECHA);
@@ -128,7 +128,7 @@ namespace EvbeLio.PP.BD
             IDbConnection cnConsulta = Motor.CrearConnection();
             IDbCommand dcConsulta = Motor.CrearCommand(cnConsulta);
 
-            dcConsulta.CommandText = "Update VinculacionDet_TPP Set CodActoAdministrativo=" + Motor.CrearParam(dcConsulta, "CodActo") + ", FechaActoAdministrativo=" + Motor.CrearParam(dcConsulta, "Fecha", DbType.Date) + ", NumeroActoAdministrativo=" + Motor.CrearParam(dcConsulta, "Numero") + " Where NumVinculacion=" + Motor.CrearParam(dcConsulta, "NumVinculacion") + " And VinculacionDet=" + Motor.CrearParam(dcConsulta, "VinculacionDet");
+            dcConsulta.CommandText = "Update VinculacionDet_TPP Set CodActoAdministrativo=" + Motor.CrearParam(dcConsulta, "CodActo") + ", FechaActoAdministrativo=" + Motor.CrearParam(dcConsulta, "Fecha") + ", NumeroActoAdministrativo=" + Motor.CrearParam(dcConsulta, "Numero") + " Where NumVinculacion=" + Motor.CrearParam(dcConsulta, "NumVinculacion") + " And VinculacionDet=" + Motor.CrearParam(dcConsulta, "VinculacionDet");
 
             Motor.ValorParam(dcConsulta, "CodActo", Modelo.CODACTOADMINISTRATIVO);
             Motor.ValorParam(dcConsulta, "Fecha", Modelo.FECHAACTOADMINISTRATIVO);
