@@ -17,7 +17,7 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.HG.Modelo;
 namespace EvbeLio.PP.BD
 {
-    public class PensionadoAcrecimientoBD : BaseBD
+    public partial class PensionadoAcrecimientoBD : BaseBD
     {
 
         #region Propiedades
