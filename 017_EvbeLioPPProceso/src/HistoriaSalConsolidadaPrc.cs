@@ -8,6 +8,7 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.Configuration;
 using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 namespace EvbeLio.PP.Proceso
 {
     public class HistoriaSalConsolidadaPrc : BasePrc
@@ -187,13 +188,13 @@ namespace EvbeLio.PP.Proceso
                     // Waits for and takes the SALARIAL lock for this employee and entity. The
                     // finally block releases it even when an update in the loop throws, and
                     // updates already made in the loop are not rolled back here.
-                    prcCert.EsperarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.SALARIAL);
+                    prcCert.EsperarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.Salarial);
                     string aprobAutomatico = Motor.LeerMensajePrestacion("CERT_APRAUTSAL", "Aprobado automático");
                     // With PPCERT_GESAUTSAL = "S" each gestion gets the configured CERT_APRAUTSAL
                     // text as its observation. Otherwise the literal "GESAUTNA" is stored.
                     bool gesAutNa = Motor.LeerConfiguracion2("PPCERT_GESAUTSAL", "N") == "S";
                     foreach (decimal codHistoriaSalConsolidada in historiasSalariales)
-                        ActualizarGestion(codHistoriaSalConsolidada, (decimal)EnumEstadoHistoriaSal.APROBADO, 1, gesAutNa ? aprobAutomatico : "GESAUTNA");
+                        ActualizarGestion(codHistoriaSalConsolidada, (decimal)EnumEstadoHistoriaSal.Aprobado, 1, gesAutNa ? aprobAutomatico : "GESAUTNA");
                 }
                 catch (Exception ex)
                 {
@@ -201,7 +202,7 @@ namespace EvbeLio.PP.Proceso
                 }
                 finally
                 {
-                    prcCert.BorrarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.SALARIAL);
+                    prcCert.BorrarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.Salarial);
                 }
             }
         }
@@ -219,7 +220,7 @@ namespace EvbeLio.PP.Proceso
                         historiasSalariales != null ? historiasSalariales.FirstOrDefault() : 0);
                 try
                 {
-                    prcCert.EsperarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.SALARIAL);
+                    prcCert.EsperarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.Salarial);
                     bool gesAutNa = Motor.LeerConfiguracion2("PPCERT_GESAUTSAL", "N") == "S";
                     foreach (decimal codHistoriaSalConsolidada in historiasSalariales)
                         EscalarHistorialSalarial(codHistoriaSalConsolidada, (decimal)EnumEstadoHistoriaSal.ENVIADO_NO_APROBADO);
@@ -230,7 +231,7 @@ namespace EvbeLio.PP.Proceso
                 }
                 finally
                 {
-                    prcCert.BorrarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.SALARIAL);
+                    prcCert.BorrarTurno(modelo.CODEMPLEADO, codEntidad, EnumCertificacionControlTipo.Salarial);
                 }
             }
 
@@ -249,14 +250,14 @@ namespace EvbeLio.PP.Proceso
                         historiasSalariales != null ? historiasSalariales.FirstOrDefault() : 0);
                 try
                 {
-                    prcCert.EsperarTurno(modelo.CODEMPLEADO, codEntidadActual, EnumCertificacionControlTipo.SALARIAL);
+                    prcCert.EsperarTurno(modelo.CODEMPLEADO, codEntidadActual, EnumCertificacionControlTipo.Salarial);
                     // Here "S" passes an empty observation, which ActualizarGestion replaces with
                     // the target entity's CERT_APRAUTSAL message. Otherwise "GESAUTNA" is stored.
                     bool gesAutNa = Motor.LeerConfiguracion2("PPCERT_GESAUTSAL", "N") == "S";
                     // Codes are whole numbers, so the Int64 round trip keeps them unchanged. A
                     // fractional code would be rounded, for example 12.5 becomes 12.
                     foreach (decimal codHistoriaSalConsolidada in historiasSalariales)
-                        ActualizarGestion(Convert.ToInt64(codHistoriaSalConsolidada), (decimal)EnumEstadoHistoriaSal.APROBADO, 1, gesAutNa ? "" : "GESAUTNA", codEntidadActual, usuario, entidad);
+                        ActualizarGestion(Convert.ToInt64(codHistoriaSalConsolidada), (decimal)EnumEstadoHistoriaSal.Aprobado, 1, gesAutNa ? "" : "GESAUTNA", codEntidadActual, usuario, entidad);
                 }
                 catch (Exception ex)
                 {
@@ -264,7 +265,7 @@ namespace EvbeLio.PP.Proceso
                 }
                 finally
                 {
-                    prcCert.BorrarTurno(modelo.CODEMPLEADO, codEntidadActual, EnumCertificacionControlTipo.SALARIAL);
+                    prcCert.BorrarTurno(modelo.CODEMPLEADO, codEntidadActual, EnumCertificacionControlTipo.Salarial);
                 }
             }
 
@@ -516,7 +517,7 @@ namespace EvbeLio.PP.Proceso
                 opcionDevolver = true;
 
 			viewModel = viewModel.Where(x =>
-				(opcionAprobar && x.CODESTADOHISTORIASAL == (decimal)EnumEstadoHistoriaSal.APROBADO) ||
+				(opcionAprobar && x.CODESTADOHISTORIASAL == (decimal)EnumEstadoHistoriaSal.Aprobado) ||
 				(opcionAprobar && x.CODESTADOHISTORIASAL == (decimal)EnumEstadoHistoriaSal.CON_ALERTA) ||
 				(opcionSolicitar && x.CODESTADOHISTORIASAL == (decimal)EnumEstadoHistoriaSal.ENVIADO_NO_APROBADO) ||
 				(opcionDevolver && x.CODESTADOHISTORIASAL == (decimal)EnumEstadoHistoriaSal.PROV_ERR_TEVA) ||
@@ -530,14 +531,14 @@ namespace EvbeLio.PP.Proceso
 		/// </summary>
 		public bool EsSoloLecturaGestion(decimal codEstadoActual)
 		{
-            return codEstadoActual == (decimal)EnumEstadoHistoriaSal.APROBADO ||
+            return codEstadoActual == (decimal)EnumEstadoHistoriaSal.Aprobado ||
                 codEstadoActual == (decimal)EnumEstadoHistoriaSal.NO_APROBADO ||
                 codEstadoActual == (decimal)EnumEstadoHistoriaSal.ENVIADO_NO_APROBADO;
         }
 
         public bool EsSoloLecturaGestionRespuesta(decimal codEstadoActual)
         {
-            return codEstadoActual == (decimal)EnumEstadoHistoriaSal.APROBADO ||
+            return codEstadoActual == (decimal)EnumEstadoHistoriaSal.Aprobado ||
                 codEstadoActual == (decimal)EnumEstadoHistoriaSal.NO_APROBADO ||
                 codEstadoActual != (decimal)EnumEstadoHistoriaSal.ENVIADO_NO_APROBADO ||
                 codEstadoActual == (decimal)EnumEstadoHistoriaSal.PROV_ERR_TEVA;

@@ -589,6 +589,39 @@ namespace EvbeLio.PP.BD
         }
 
         /// <summary>
+        /// Las gestiones de un consolidado de la historia salarial, la más reciente primero, con la entidad y el motivo en
+        /// texto (017 HistoriaSalConsolidadaPrc.GestionarHistoriaSalSolicitud).
+        /// </summary>
+        public List<GestionarHistoriaSalItem> SeleccionarGestionHistoriaSalConsolidada(decimal codHistoriaSalConsolidada)
+        {
+            var lista = (from g in _contexto.GestionHistoriaSalarial_MPP
+                         join e in _contexto.Entidad_MH on g.CODENTIDAD equals e.CODENTIDAD into entidades
+                         from e in entidades.DefaultIfEmpty()
+                         where g.CODHISTORIASALCONSOLIDADA == codHistoriaSalConsolidada
+                         orderby g.FECHA descending
+                         select new { g, e.ENTIDAD }).ToList();
+            var motivos = new Dictionary<decimal, string>();
+            foreach (var codMotivo in lista.Select(x => x.g.CODMOTIVOHISTORIASAL).Distinct())
+            {
+                List<object> parametros = new List<object>();
+                string sql = "SELECT MOTIVOHISTORIASAL FROM MOTIVOHISTORIASAL_TPP WHERE CODMOTIVOHISTORIASAL = " + Motor.CrearParamEF(parametros, codMotivo);
+                motivos[codMotivo] = _contexto.Database.SqlQuery<string>(sql, parametros.ToArray()).FirstOrDefault();
+            }
+            return lista.Select(x => new GestionarHistoriaSalItem
+            {
+                CodGestionHistoriaSal = x.g.CODGESTIONHISTORIASALARIAL,
+                CodHistoriaSalConsolidada = x.g.CODHISTORIASALCONSOLIDADA,
+                Entidad = x.ENTIDAD,
+                MotivoHistoriaSal = motivos[x.g.CODMOTIVOHISTORIASAL],
+                Observaciones = x.g.OBSERVACIONES,
+                Fecha = x.g.FECHA,
+                NombreArchivo = x.g.NOMBREARCHIVO,
+                NombreArhivoOriginal = x.g.NOMBREARCHIVOORIGINAL,
+                Ruta = x.g.RUTA
+            }).ToList();
+        }
+
+        /// <summary>
         /// Selección registro gestión del consolidado de la historia Salarial por código
         /// </summary>
         /// <param name="codGestionHistoriaSalConsolidada">Código a seleccionar</param>

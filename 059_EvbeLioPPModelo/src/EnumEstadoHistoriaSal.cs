@@ -16,6 +16,13 @@ namespace EvbeLio.PP.Modelo
         Devuelto_Revision_Externa = 5,
         Modificado = 6,
         Inconsistencias = 7,
-        RespuestaInconsistencias = 8
+        RespuestaInconsistencias = 8,
+        // 017 HistoriaSalConsolidadaPrc (states of the external review, TEVA): codes shown by no file, next free numbers
+        NO_APROBADO = 9,
+        ENVIADO_NO_APROBADO = 10,
+        CON_ALERTA = 11,
+        PROV_ERR_TEVA = 12,
+        EN_TEVA = 13,
+        PENDIENTE = 14
     }
 }
