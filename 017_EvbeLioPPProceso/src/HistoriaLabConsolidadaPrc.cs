@@ -6,6 +6,10 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using HistoriaLabConsolidadaBD = EvbeLio.PP.BD.HistoriaLabConsolidadaBD;
+using FiltroItem = EvbeLio.FM.Modelo.FiltroItem;
+using FiltroViewModel = EvbeLio.FM.Modelo.FiltroViewModel;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -309,6 +309,39 @@ namespace EvbeLio.PP.BD
             _contexto.SaveChanges();
         }
 
+        /// <summary>
+        /// Las gestiones de un consolidado de la historia laboral, la más reciente primero, con la entidad y el motivo en
+        /// texto (017 HistoriaLabConsolidadaPrc), como HistoriaSalConsolidadaBD.SeleccionarGestionHistoriaSalConsolidada.
+        /// </summary>
+        public List<GestionarHistoriaLabItem> SeleccionarGestionHistoriaLabConsolidada(decimal codHistoriaLabConsolidada)
+        {
+            var lista = (from g in _contexto.GestionHistoriaLaboral_MPP
+                         join e in _contexto.Entidad_MH on g.CODENTIDAD equals e.CODENTIDAD into entidades
+                         from e in entidades.DefaultIfEmpty()
+                         where g.CODHISTORIALABCONSOLIDADA == codHistoriaLabConsolidada
+                         orderby g.FECHA descending
+                         select new { g, e.ENTIDAD }).ToList();
+            var motivos = new Dictionary<decimal, string>();
+            foreach (var codMotivo in lista.Select(x => x.g.CODMOTIVOHISTORIALAB).Distinct())
+            {
+                List<object> parametros = new List<object>();
+                string sql = "SELECT MOTIVOHISTORIALAB FROM MOTIVOHISTORIALAB_TPP WHERE CODMOTIVOHISTORIALAB = " + Motor.CrearParamEF(parametros, codMotivo);
+                motivos[codMotivo] = _contexto.Database.SqlQuery<string>(sql, parametros.ToArray()).FirstOrDefault();
+            }
+            return lista.Select(x => new GestionarHistoriaLabItem
+            {
+                CodGestionHistoriaLab = x.g.CODGESTIONHISTORIALABORAL,
+                CodHistoriaLabConsolidada = x.g.CODHISTORIALABCONSOLIDADA,
+                Entidad = x.ENTIDAD,
+                MotivoHistoriaLab = motivos[x.g.CODMOTIVOHISTORIALAB],
+                Observaciones = x.g.OBSERVACIONES,
+                Fecha = x.g.FECHA,
+                NombreArchivo = x.g.NOMBREARCHIVO,
+                NombreArhivoOriginal = x.g.NOMBREARCHIVOORIGINAL,
+                Ruta = x.g.RUTA
+            }).ToList();
+        }
+
         public GestionHistoriaLaboral_MPP SeleccionGestionHistoriaLabConsolidada(decimal codGestionHistoriaLabConsolidada)
         {
             return _contexto.GestionHistoriaLaboral_MPP.FirstOrDefault(x => x.CODGESTIONHISTORIALABORAL == codGestionHistoriaLabConsolidada);

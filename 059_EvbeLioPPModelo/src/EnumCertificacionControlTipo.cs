@@ -18,6 +18,9 @@ namespace EvbeLio.PP.Modelo
         /// <summary>
         /// Control de historia consolidada
         /// </summary>
-        CargarHistoriaConsolidada = 3
+        CargarHistoriaConsolidada = 3,
+
+        // 017 HistoriaLabConsolidadaPrc (control of the mass history management): code shown by no file, next free number
+        ProcesoMasivo = 4
     }
 }
