@@ -54,6 +54,20 @@ namespace EvbeLio.Tests.PPProceso
         }
 
         [Theory]
+        // 055 CertificacionController / 023 CertificacionService: the labour and salary history reviews read their record first.
+        [InlineData("Laboral")]
+        [InlineData("Salarial")]
+        public void La_gestion_de_la_historia_consolidada_lee_el_registro_de_la_BD(string historia)
+        {
+            if (historia == "Laboral")
+                using (var prc = new HistoriaLabConsolidadaPrc(NuevoMotor()))
+                    LlegaALaBD(() => prc.GestionarHistoriaLabSolicitud(9m, 1m));
+            else
+                using (var prc = new HistoriaSalConsolidadaPrc(NuevoMotor()))
+                    LlegaALaBD(() => prc.GestionarHistoriaSalSolicitud(9m, 1m));
+        }
+
+        [Theory]
         // 055 GestionNovedades/ActualizarActo: the current act number and date and the new act type, number and date are required.
         [InlineData("", 1, 2, "20", 1, "El Acto Administrativo Numero Actual NO es valido")]
         [InlineData("10", 0, 2, "20", 1, "La Fecha Acto Administrativo Actual NO es valida")]
