@@ -8,6 +8,7 @@ using EVROLIN.HG.Web;
 using EVROLIN.HG.Comun;
 using System.IO;
 
+using UtilUC = EvbeLio.PE.Web.UtilUC;
 namespace EvbeLio.EL
 {
     public class DepuracionPlantaEmpleados2FltUC : IUserControl
@@ -38,7 +39,7 @@ namespace EvbeLio.EL
 
         #region Atributros
 
-        HG.BD.Motor obMotor;
+        EVROLIN.HG.BD.Motor obMotor;
         decimal _usuario;
         string CodDependenciaEmp;
         string CodDependencia;
@@ -52,7 +53,7 @@ namespace EvbeLio.EL
         {
             InitializeComponent();
             base.OnInit(e);
-            obMotor = new HG.BD.Motor((HG.BD.Certificado)this.Page.Session["Certificado"]);
+            obMotor = new EVROLIN.HG.BD.Motor((EVROLIN.HG.BD.Certificado)this.Page.Session["Certificado"]);
 
             _usuario = Convert.ToDecimal(obMotor.Certificado.Usuario);
         }
@@ -76,11 +77,11 @@ namespace EvbeLio.EL
         {
             try
             {
-                this.Page.RegisterStartupScript("Buscar", HG.Web.BuscarJs.Buscar());
-                this.Page.RegisterStartupScript("ConfirmarMensaje", HG.Web.Scripts.ConfirmarMensaje());
+                this.Page.RegisterStartupScript("Buscar", EVROLIN.HG.Web.BuscarJs.Buscar());
+                this.Page.RegisterStartupScript("ConfirmarMensaje", EVROLIN.HG.Web.Scripts.ConfirmarMensaje());
 
                 btnEmpleado.Attributes.Add("onclick", BuscarJs.BuscarEmpleado_VIPPIl(string.Empty, txtCodEmpleado.ClientID, txtEmpleado.ClientID));
-                btnActualizar.Attributes.Add("onclick", HG.Web.Scripts.ConfimarMensajeIl("Recuerde que este proceso es irreversible. ¿Está seguro de ejecutarlo?"));
+                btnActualizar.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarMensajeIl("Recuerde que este proceso es irreversible. ¿Está seguro de ejecutarlo?"));
                 using (EvbeLio.PP.BD.DepuracionPlantaBD objWriter =
                     new EvbeLio.PP.BD.DepuracionPlantaBD(obMotor))
                 {
@@ -259,17 +260,17 @@ namespace EvbeLio.EL
 
                     if (objEmpleadoVerificado.CodDepuracionEstadoOri == 2)
                     {
-                        Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
                         Response.Redirect(string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
                     }
                     else if (objEmpleadoVerificado.CodDepuracionEstadoOri == 3)
                     {
-                        Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleadoSeleccionado={2}", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleadoSeleccionado={2}", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
                         Response.Redirect(string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
                     }
                     else
                     {
-                        Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Formulario, String.Format("Default.aspx?IdControl=DepuracionPlantaInconsistenciasPorEmpleado2UC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}&TipoProceso=D", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Formulario, String.Format("Default.aspx?IdControl=DepuracionPlantaInconsistenciasPorEmpleado2UC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}&TipoProceso=D", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
                         Response.Redirect(String.Format("Default.aspx?IdControl=DepuracionPlantaInconsistenciasPorEmpleado2UC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}&TipoProceso=D", txtCodProceso.Text, strCodDependencia, intCodEmpleado));
                     }
                 } 
@@ -365,7 +366,7 @@ namespace EvbeLio.EL
                         var lnkbValidar = (System.Web.UI.WebControls.LinkButton)e.Item.FindControl("lnkbValidar");
                         var lnkbInexistente = (LinkButton)e.Item.FindControl("lnkbInexistente");
                         lnkbInexistente.Enabled = true;
-                        lnkbInexistente.Attributes.Add("onclick", HG.Web.Scripts.ConfimarMensajeIl(String.Format("¿Desea reportar al empleado {0} como inexistente?", intCodEmpleado)));
+                        lnkbInexistente.Attributes.Add("onclick", EVROLIN.HG.Web.Scripts.ConfimarMensajeIl(String.Format("¿Desea reportar al empleado {0} como inexistente?", intCodEmpleado)));
                         if (objValidacionDependenciaPrc.CodDepuracionEstado == 3 || objValidacionDependenciaPrc.CodDepuracionEstado == 4 || objValidacionDependenciaPrc.CodDepuracionEstado == 5)
                             lnkbValidar.Text = "Consultar";
                     }
@@ -382,12 +383,12 @@ namespace EvbeLio.EL
             {
                 if (obMotor.LeerConfiguracion(6553, "N").Equals("S"))
                 {
-                    Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}", txtCodProceso.Text));
+                    Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}", txtCodProceso.Text));
                     Response.Redirect(string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}", txtCodProceso.Text));
                 }
                 else
                 {
-                    Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}&CodDependencia={1}", txtCodProceso.Text, txtCodDependencia.Text));
+                    Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}&CodDependencia={1}", txtCodProceso.Text, txtCodDependencia.Text));
                     Response.Redirect(string.Format("Default.aspx?IdControl=DepuracionPlantaNuevoEmpleado2UC&CodProceso={0}&CodDependencia={1}", txtCodProceso.Text, txtCodDependencia.Text));
                 }
             }
@@ -429,12 +430,12 @@ namespace EvbeLio.EL
                     CodDependenciaEmp = e.Item.Cells[3].Text;
                     if (obMotor.LeerConfiguracion(6553, "N").Equals("S"))
                     {
-                        Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleadoSeleccionado={2}", txtCodProceso.Text, CodDependenciaEmp, intCodEmpleado));
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleadoSeleccionado={2}", txtCodProceso.Text, CodDependenciaEmp, intCodEmpleado));
                         Response.Redirect(string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}", txtCodProceso.Text, CodDependenciaEmp, intCodEmpleado));
                     }
                     else
                     {
-                        Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleadoSeleccionado={2}", txtCodProceso.Text, txtCodDependencia.Text, intCodEmpleado));
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Formulario, string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleadoSeleccionado={2}", txtCodProceso.Text, txtCodDependencia.Text, intCodEmpleado));
                         Response.Redirect(string.Format("Default.aspx?IdControl=DepuracionPlantaInexistenteUC&CodProceso={0}&CodDependencia={1}&CodEmpleado={2}", txtCodProceso.Text, txtCodDependencia.Text, intCodEmpleado));
                     }
                 }

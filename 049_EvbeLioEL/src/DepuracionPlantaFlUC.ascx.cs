@@ -18,6 +18,7 @@ using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Web;
 
+using UtilUC = EvbeLio.PE.Web.UtilUC;
 namespace EvbeLio.EL
 {
     public class DepuracionPlantaFlUC : System.Web.UI.UserControl

@@ -9,6 +9,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
+using UtilUC = EvbeLio.PE.Web.UtilUC;
 namespace EvbeLio.EL
 {
     public class DepuracionPlantaInconsistenciasPorEmpleado2UC : UserControl
@@ -93,7 +94,7 @@ namespace EvbeLio.EL
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 lblMensajes.Text = ex.Message;
             }
         }
@@ -144,7 +145,7 @@ namespace EvbeLio.EL
                     if (oDepuracionDependenciaPrc.CodDepuracionEstado == 3 || oDepuracionDependenciaPrc.CodDepuracionEstado == 4 ||
                         oDepuracionDependenciaPrc.CodDepuracionEstado == 5)
                     {
-                        UtilUC.HabilitarDeshabilitarControles(Controls, false);
+                        EvbeLio.EO.Web.UtilUC.HabilitarDeshabilitarControles(Controls, false);
                         btnAceptar.Visible = false;
                     }
                 }
@@ -153,7 +154,7 @@ namespace EvbeLio.EL
 
         private void CargueInicialValidacion()
         {
-            if (!HG.Comun.Validar.EsNumero(txtCodPasoValidacion.Text))
+            if (!EVROLIN.HG.Comun.Validar.EsNumero(txtCodPasoValidacion.Text))
                 throw new ApplicationException("Para el tipo de proceso validación se requiere el parametro paso");
 
             if ((int)Convert.ToDecimal(txtCodPasoValidacion.Text) == 2)
@@ -196,7 +197,7 @@ namespace EvbeLio.EL
                 //Si esta cerrado no permite editar
                 if (oDepuracionEmpleadoPrc.CodDepuracionEstadoEmp != 1)
                 {
-                    UtilUC.HabilitarDeshabilitarControles(Controls, false);
+                    EvbeLio.EO.Web.UtilUC.HabilitarDeshabilitarControles(Controls, false);
                     btnAceptar.Visible = false;
                 }
             }
@@ -236,11 +237,11 @@ namespace EvbeLio.EL
                 }
 
                 if(!btnAceptar.Visible)
-                    UtilUC.HabilitarDeshabilitarControles(Controls, false);
+                    EvbeLio.EO.Web.UtilUC.HabilitarDeshabilitarControles(Controls, false);
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 lblMensajes.Text = ex.Message;
             }
         }
@@ -400,12 +401,12 @@ namespace EvbeLio.EL
                     }
                     if (_motor.LeerConfiguracion(6553, "N").Equals("S"))
                     {
-                        Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Standalone, "Default.aspx?IdControl=DepuracionPlantaEmpleados2FltUC&Proceso=D&CodProceso=" + txtCodProceso.Text);
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Standalone, "Default.aspx?IdControl=DepuracionPlantaEmpleados2FltUC&Proceso=D&CodProceso=" + txtCodProceso.Text);
                         Response.Redirect("Default.aspx?IdControl=DepuracionPlantaEmpleados2FltUC&Proceso=D&CodProceso=" + txtCodProceso.Text);
                     }
                     else
                     {
-                        Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Standalone, string.Format("Default.aspx?IdControl=DepuracionPlantaRegistrarInconsistenciasFlUC&Proceso=D&CodProceso={0}&CodDependencia={1}", txtCodProceso.Text, txtCodDependencia.Text));
+                        Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Standalone, string.Format("Default.aspx?IdControl=DepuracionPlantaRegistrarInconsistenciasFlUC&Proceso=D&CodProceso={0}&CodDependencia={1}", txtCodProceso.Text, txtCodDependencia.Text));
                         Response.Redirect(string.Format("Default.aspx?IdControl=DepuracionPlantaRegistrarInconsistenciasFlUC&Proceso=D&CodProceso={0}&CodDependencia={1}", txtCodProceso.Text, txtCodDependencia.Text));
                     }
                 }
@@ -415,13 +416,13 @@ namespace EvbeLio.EL
                     {
                         oDepuracionEmpleadoPrc.InsertarValidacion(txtCodProceso.Text, txtCodDependencia.Text, txtCodEmpleado.Text, _temp, decimal.One.ToString(), txtObservacionRector.Text, txtCodPasoValidacion.Text);
                     }
-                    Session["Navegar"] = new HG.Web.Navegar(HG.Web.enumModoNavegar.Standalone, "Default.aspx?IdControl=ValidacionInformacion2UC");
+                    Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Standalone, "Default.aspx?IdControl=ValidacionInformacion2UC");
                     Response.Redirect("Default.aspx?IdControl=ValidacionInformacion2UC");
                 }
             }
             catch (Exception ex)
             {
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 lblMensajes.Text = ex.Message;
             }
         }

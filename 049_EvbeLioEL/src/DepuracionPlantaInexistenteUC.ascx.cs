@@ -11,6 +11,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
+using UtilUC = EvbeLio.PE.Web.UtilUC;
 namespace EvbeLio.EL
 {
     public class DepuracionPlantaInexistenteUC : System.Web.UI.UserControl
@@ -91,7 +92,7 @@ namespace EvbeLio.EL
                             depuracionDependenciaPrc.CodDepuracionEstado == (decimal)enumDepuracionProcesoEstado.Verificado ||
                             depuracionDependenciaPrc.CodDepuracionEstado == (decimal)enumDepuracionProcesoEstado.ActualizadoPorCoordinador)
                         {
-                            UtilUC.HabilitarDeshabilitarControles(Controls, false);
+                            EvbeLio.EO.Web.UtilUC.HabilitarDeshabilitarControles(Controls, false);
                             btnAceptar.Visible = false;
                         }
                     }

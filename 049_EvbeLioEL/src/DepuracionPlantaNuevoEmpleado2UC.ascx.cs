@@ -13,6 +13,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
+using UtilUC = EvbeLio.PE.Web.UtilUC;
 namespace EvbeLio.EL
 {
     public class DepuracionPlantaNuevoEmpleado2UC : System.Web.UI.UserControl
@@ -138,7 +139,7 @@ namespace EvbeLio.EL
                             depuracionDependenciaPrc.CodDepuracionEstado == (decimal)enumDepuracionProcesoEstado.Verificado ||
                             depuracionDependenciaPrc.CodDepuracionEstado == (decimal)enumDepuracionProcesoEstado.ActualizadoPorCoordinador)
                         {
-                            UtilUC.HabilitarDeshabilitarControles(Controls, false);
+                            EvbeLio.EO.Web.UtilUC.HabilitarDeshabilitarControles(Controls, false);
                             btnAceptar.Visible = false;
                         }
                     }
@@ -200,7 +201,7 @@ namespace EvbeLio.EL
                 }
 
                 if (!btnAceptar.Visible)
-                    UtilUC.HabilitarDeshabilitarControles(Controls, false);
+                    EvbeLio.EO.Web.UtilUC.HabilitarDeshabilitarControles(Controls, false);
             }
             catch (Exception ex)
             {

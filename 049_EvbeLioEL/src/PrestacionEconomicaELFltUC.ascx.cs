@@ -10,6 +10,7 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Web;
 using EvbeLio.PE.Modelo;
 
+using UtilUC = EvbeLio.PE.Web.UtilUC;
 namespace EvbeLio.EL
 {
     public partial class PrestacionEconomicaELFltUC : System.Web.UI.UserControl

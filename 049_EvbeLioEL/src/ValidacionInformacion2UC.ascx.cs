@@ -12,6 +12,7 @@ using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Web;
 using EvbeLio.EL.DepuracionControles;
 
+using UtilUC = EvbeLio.EO.Web.UtilUC;
 namespace EvbeLio.EL
 {
     /// <summary>

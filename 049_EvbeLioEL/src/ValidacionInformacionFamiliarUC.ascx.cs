@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI.WebControls;
 
+using UtilUC = EvbeLio.EO.Web.UtilUC;
 namespace EvbeLio.EL
 {
     /// <summary>

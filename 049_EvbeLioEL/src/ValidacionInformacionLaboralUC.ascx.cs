@@ -9,6 +9,7 @@ using EvbeLio.EL.DepuracionControles;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Web;
 
+using UtilUC = EvbeLio.EO.Web.UtilUC;
 namespace EvbeLio.EL
 {
     /// <summary>

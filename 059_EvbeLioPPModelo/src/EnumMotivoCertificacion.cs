@@ -12,6 +12,12 @@ namespace EvbeLio.PP.Modelo
         Auxilio = 2,
         Cesantias = 3,
         BonosPensionales = 4,
-        TrasladoAportes = 5
+        TrasladoAportes = 5,
+        // motivos que el EL lleva a SolicitudCertificacion (SolicitudCertificacionController)
+        CertificaSalario = 6,
+        CertificacionVicerrectoria = 7,
+        Honorarios = 8,
+        IngresoRetiro = 9,
+        SalarioAnual = 10
     }
 }

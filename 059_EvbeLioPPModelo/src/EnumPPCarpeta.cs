@@ -6,6 +6,8 @@ namespace EvbeLio.PP.Modelo
         /// Values are implicit, 0 and 1; reordering the members changes them.
         /// </summary>
         Docente,
-        Entidad
+        Entidad,
+        // carpeta de los documentos de una certificación del EL (CertificacionBaseController)
+        CARPETA_RAIZ = 2
     }
 }

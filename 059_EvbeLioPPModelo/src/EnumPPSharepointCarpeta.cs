@@ -9,6 +9,8 @@ namespace EvbeLio.PP.Modelo
         /// Same numbers as EnumPPCarpeta and the first two members of EnumOrigenPPCarpeta.
         /// </summary>
         Docente = 0,
-        Entidad = 1
+        Entidad = 1,
+        // carpeta de los documentos de una certificación del EL (CertificacionBaseController)
+        CARPETA_RAIZ = 2
     }
 }

@@ -8,6 +8,7 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
 
 namespace EvbeLio.EL.Areas.Auxilios.Controllers
 {
@@ -25,7 +26,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -67,7 +68,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -120,7 +121,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
                 if (!string.IsNullOrWhiteSpace(nombreArchivo) && System.IO.File.Exists(nombreArchivo))
                     System.IO.File.Delete(nombreArchivo);
 
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Web;
 using System.Web.Mvc;
@@ -12,6 +13,9 @@ using EVROLIN.HG.Web.Controllers;
 
 using myEnum = EvbeLio.PP.Modelo.EnumPPCarpeta;
 using TipoHistoria = EvbeLio.PP.Modelo.EnumTipoHistoria;
+using CertificacionDocumento = FendaNo.Modelo.PP.TO.CertificacionDocumento_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.EL.Areas.Certificacion.Controllers
 {
@@ -187,7 +191,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             {
                 ValidarNombreArchivo(nombreArchivo);
                 var pSharepoint = new GestionHistoriaDocumentosNasPrc();
-                var archivo = pSharepoint.DescargarDocumento(codHistoriaLaboral, myEnum.CARPETA_RAIZ, nombreArchivo, TipoHistoria.LABORAL);
+                var archivo = pSharepoint.DescargarDocumento(codHistoriaLaboral, myEnum.CARPETA_RAIZ, nombreArchivo, TipoHistoria.Laboral);
                 var fileType = MimeTypes.GetContentType(nombreArchivo);
                 return File(archivo, fileType, nombreArchivo);
             }
@@ -202,7 +206,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             {
                 ValidarNombreArchivo(nombreArchivo);
                 var pSharepoint = new GestionHistoriaDocumentosNasPrc();
-                var archivo = pSharepoint.DescargarDocumento(codHistoriaSalarial, myEnum.CARPETA_RAIZ, nombreArchivo, TipoHistoria.SALARIAL);
+                var archivo = pSharepoint.DescargarDocumento(codHistoriaSalarial, myEnum.CARPETA_RAIZ, nombreArchivo, TipoHistoria.Salarial);
                 var fileType = MimeTypes.GetContentType(nombreArchivo);
                 return File(archivo, fileType, nombreArchivo);
             }

@@ -1,5 +1,4 @@
 using EVROLIN.HG.Web;
-using EvbeLio.Modelo.Clases;
 using EvbeLio.PP.Modelo.Cetil.Dto;
 using EvbeLio.PP.Modelo.Cetil.ViewModel;
 using EvbeLio.PP.Proceso;

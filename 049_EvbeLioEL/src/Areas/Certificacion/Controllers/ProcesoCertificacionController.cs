@@ -5,13 +5,15 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
     using System.Linq;
     using System.Web;
     using System.Web.Mvc;
-    using EvbeLio.EL.Filters;
     using EvbeLio.HG.Modelo;
     using EvbeLio.PE.Modelo;
     using EvbeLio.PE.Proceso;
     using EvbeLio.PP.Modelo;
     using EvbeLio.PP.Proceso;
     using EVROLIN.HG.Comun;
+    using CrearViewModel = FendaNo.Modelo.PP.TO.CrearViewModel_TO;
+    using ProcesoCertificacionViewModel = FendaNo.Modelo.PP.TO.ProcesoCertificacionViewModel_TO;
+    using ProcesoCertificacionFiltroViewModel = FendaNo.Modelo.PP.TO.ProcesoCertificacionFiltroViewModel_TO;
 
     #region [ Controlador: Certificacion ]
 
@@ -43,7 +45,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -67,7 +69,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -94,7 +96,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -121,7 +123,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -148,7 +150,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -223,7 +225,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -246,7 +248,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -277,7 +279,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -304,7 +306,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

@@ -319,7 +319,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
 
                 string ajusteTextField = null;
                 string ajusteValueField = null;
-                DataTable dtMotivos = concertacionPrc.SeleccionarMotivosAjuste(ref ajusteTextField, ref ajusteValueField);
+                DataTable dtMotivos = concertacionPrc.SeleccionarMotivosAjuste(out ajusteTextField, out ajusteValueField);
                 List<OpcionItem> listaMotivosAjuste = DataTableToOpcionList(dtMotivos, ajusteValueField, ajusteTextField);
 
                 if (ajusteActivo != null && !string.IsNullOrWhiteSpace(ajusteActivo.DetalleCambios))

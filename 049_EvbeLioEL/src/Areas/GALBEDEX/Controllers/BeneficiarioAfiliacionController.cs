@@ -7,10 +7,8 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EVROLIN.HG.Web.Controllers;
-using EvbeLio.Cfg.Web;
 using EvbeLio.ED.Modelo;
 using EvbeLio.FM.Modelo;
-using EvbeLio.FM.Web.Controllers;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Proceso;
 using BeneficiarioAfiliacionPrc = EvbeLio.FM.Proceso.BeneficiarioAfiliacionPrc;
@@ -50,7 +48,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Bloqueante);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Bloqueante);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -77,7 +75,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Bloqueante);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Bloqueante);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -104,7 +102,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Bloqueante);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Bloqueante);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -131,7 +129,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, ExcepcionTipo: ExcepcionTipo.Bloqueante);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Bloqueante);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

@@ -12,6 +12,10 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using CrearBonoPensionalVM = FendaNo.Modelo.PE.CrearBonoPensionalVM;
+using BonoPensionalFiltroViewModel = FendaNo.Modelo.PE.BonoPensionalFiltroViewModel;
+using SolicitudBono_M = FendaNo.Modelo.PE.SolicitudBono_M;
+using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -26,7 +27,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException e)
             {
-                Mensajes.Agregar(e.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(e.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception e)
@@ -54,7 +55,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException e)
             {
-                Mensajes.Agregar(e.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(e.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception e)
@@ -79,7 +80,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException e)
             {
-                Mensajes.Agregar(e.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(e.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception e)

@@ -8,6 +8,8 @@ using System.Data;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using DocumentoObservacionNovedad = FendaNo.Modelo.FM.DocumentoObservacionNovedad;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -381,7 +383,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                                                                                 EnumNovedadCarpeta.Soportes,
                                                                                 novedadDocumento.NOMBRE);
 
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(novedadDocumento.NOMBRE);
+                    string contentType = MimeTypes.GetContentType(novedadDocumento.NOMBRE);
 
                     return File(document, contentType, novedadDocumento.NOMBREORIGINAL);
                 }
@@ -492,7 +494,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                                                                                 EnumNovedadCarpeta.Soportes,
                                                                                 novedadDocumento.NOMBRE);
 
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(novedadDocumento.NOMBRE);
+                    string contentType = MimeTypes.GetContentType(novedadDocumento.NOMBRE);
 
                     return File(document, contentType, novedadDocumento.NOMBREORIGINAL);
                 }

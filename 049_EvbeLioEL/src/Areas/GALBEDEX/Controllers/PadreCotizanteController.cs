@@ -11,6 +11,8 @@ using EvbeLio.FM.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
 using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
+using MensualidadPago_M = FendaNo.Modelo.FM.MensualidadPago_M;
+using PadreCotizanteViewModel = FendaNo.Modelo.FM.PadreCotizanteViewModel;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {

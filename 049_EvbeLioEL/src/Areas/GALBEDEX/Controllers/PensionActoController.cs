@@ -1,5 +1,4 @@
 using EvbeLio.EL.BD;
-using EvbeLio.EL.Modelo;
 using EvbeLio.EL.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Proceso;
@@ -9,6 +8,9 @@ using System;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PensionActoEL_M = FendaNo.Modelo.PE.TO.PensionActoEL_M_TO;
+using PensionRecurso_M = FendaNo.Modelo.PE.TO.PensionRecurso_M_TO;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -16,7 +18,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
     {
         public ActionResult Consultar(decimal codPrestacion)
         {
-            PE.Modelo.PensionActoEL_M pp_M = new PE.Modelo.PensionActoEL_M();
+            PensionActoEL_M pp_M = new PensionActoEL_M();
             try
             {
                 using (PensionActoPrc transaccion = new PensionActoPrc(Motor))
@@ -62,7 +64,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     string nombreArchivo;
                     System.IO.Stream stream = transaccion.DescargarDocumento(codPensionActo, out nombreArchivo);
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(nombreArchivo);
+                    string contentType = MimeTypes.GetContentType(nombreArchivo);
                     return File(stream, contentType, nombreArchivo);
                 }
             }
@@ -74,7 +76,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 
         public ActionResult Recurso(decimal codPrestacion, decimal codPensionActo)
         {
-            PE.Modelo.PensionRecurso_M modelo = new PE.Modelo.PensionRecurso_M();
+            PensionRecurso_M modelo = new PensionRecurso_M();
             try
             {
                 using (PensionActoPrc transaccion = new PensionActoPrc(Motor))
@@ -88,7 +90,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         }
 
         [HttpPost]
-        public ActionResult Recurso(PE.Modelo.PensionRecurso_M modelo)
+        public ActionResult Recurso(PensionRecurso_M modelo)
         {
             string rutaArchivo = "";
             try
@@ -140,7 +142,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     string nombreArchivo;
                     System.IO.Stream stream = transaccion.DescargarDocumentoRecurso(codPrestacion, codPensionRecurso, out nombreArchivo);
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(nombreArchivo);
+                    string contentType = MimeTypes.GetContentType(nombreArchivo);
                     return File(stream, contentType, nombreArchivo);
                 }
             }

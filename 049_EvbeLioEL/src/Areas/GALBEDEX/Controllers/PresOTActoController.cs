@@ -1,5 +1,4 @@
 using EvbeLio.EL.BD;
-using EvbeLio.EL.Modelo;
 using EvbeLio.EL.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Proceso;
@@ -9,6 +8,7 @@ using System;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using MimeTypes = FendaNo.Comun.MimeTypes;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -59,7 +59,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     string nombreArchivo;
                     System.IO.Stream stream = transaccion.DescargarDocumento(codPresOTActo, out nombreArchivo);
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(nombreArchivo);
+                    string contentType = MimeTypes.GetContentType(nombreArchivo);
                     return File(stream, contentType, nombreArchivo);
                 }
             }
@@ -133,7 +133,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     string nombreArchivo;
                     System.IO.Stream stream = transaccion.DescargarDocumentoRecurso(codPrestacion, codPresOTRecurso, out nombreArchivo);
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(nombreArchivo);
+                    string contentType = MimeTypes.GetContentType(nombreArchivo);
                     return File(stream, contentType, nombreArchivo);
                 }
             }

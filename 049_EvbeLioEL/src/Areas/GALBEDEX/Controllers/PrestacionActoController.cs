@@ -5,6 +5,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.EL.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -31,7 +32,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -77,7 +78,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -130,7 +131,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -219,7 +220,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

@@ -3,6 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
+using CrearViewModel = FendaNo.Modelo.PE.TO.CrearViewModel_TO;
+using DesistirViewModel = FendaNo.Modelo.PE.TO.DesistirViewModel_TO;
+using ProcesoPrestacionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionFiltroViewModel_TO;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -13,7 +16,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         [HttpGet]
         public ActionResult Filtro()
         {
-            PE.Modelo.ProcesoPrestacionFiltroViewModel procesoPrestacionFiltro = new PE.Modelo.ProcesoPrestacionFiltroViewModel();
+            ProcesoPrestacionFiltroViewModel procesoPrestacionFiltro = new ProcesoPrestacionFiltroViewModel();
             try
             {
                 CargarListaTipoPrestacionPadre(true, false);
@@ -34,7 +37,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         }
 
         [HttpPost]
-        public ActionResult Filtro(PE.Modelo.ProcesoPrestacionFiltroViewModel procesoPrestacionFiltro)
+        public ActionResult Filtro(ProcesoPrestacionFiltroViewModel procesoPrestacionFiltro)
         {
             try
             {
@@ -70,7 +73,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         [HttpGet]
         public ActionResult Crear()
         {
-            PE.Modelo.CrearViewModel crearViewModel = new PE.Modelo.CrearViewModel();
+            CrearViewModel crearViewModel = new CrearViewModel();
             try
             {
 
@@ -91,7 +94,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         }
 
         [HttpPost]
-        public ActionResult Crear(PE.Modelo.CrearViewModel crearViewModel)
+        public ActionResult Crear(CrearViewModel crearViewModel)
         {
             try
             {
@@ -157,7 +160,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 
         public ActionResult Desistir(decimal codPrestacionEconomica)
         {
-            PE.Modelo.DesistirViewModel desistirModelo = new PE.Modelo.DesistirViewModel();
+            DesistirViewModel desistirModelo = new DesistirViewModel();
             try
             {
                 CargarListaMotivoDesistimiento(false, true);
@@ -179,7 +182,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         }
 
         [HttpPost]
-        public ActionResult Desistir(PE.Modelo.DesistirViewModel desistirModelo)
+        public ActionResult Desistir(DesistirViewModel desistirModelo)
         {
             try
             {

@@ -10,10 +10,13 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.PE.Proceso;
-using EVROLIN.HG.Web.Helpers;
 using EvbeLio.EL.Areas.GALBEDEX.Controllers;
 using EvbeLio.PE.Modelo;
 using EvbeLio.HG.Modelo;
+using CrearTrasladoAporteVM = FendaNo.Modelo.PE.CrearTrasladoAporteVM;
+using TrasladoAporteFiltroViewModel = FendaNo.Modelo.PE.TrasladoAporteFiltroViewModel;
+using SolicitudTraslado_M = FendaNo.Modelo.PE.SolicitudTraslado_M;
+using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
