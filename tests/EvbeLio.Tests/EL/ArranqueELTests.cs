@@ -67,6 +67,11 @@ namespace EvbeLio.Tests.EL
         [InlineData("api/NoExiste", HttpStatusCode.NotFound, "No HTTP resource was found")]
         // PeticionController (HGBaseController, [Authorize]) is routed; with no sign-in, forms authentication sends to Ingresar.aspx.
         [InlineData("Peticion/Index", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fPeticion%2fIndex")]
+        // Area routes reach their controllers (HGBaseController, [Authorize]): Certificacion's CETIL request and the
+        // ED/EvaluacionDesempenoEL evaluator's filter and improvement plan; with no sign-in they send to Ingresar.aspx.
+        [InlineData("Certificacion/Cetil/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fCertificacion%2fCetil%2fFiltro")]
+        [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/FiltroEL", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fEvaluacionAdmProvisional%2fFiltroEL")]
+        [InlineData("ED/EvaluacionDesempenoEL/ProvisionalPlanMejora/PlanMejora", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fProvisionalPlanMejora%2fPlanMejora")]
         // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
