@@ -69,10 +69,42 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/DepuracionControles/FechaUC.ascx", "EvbeLio.PP.DepuracionControles.FechaUC:")]
         [InlineData("~/PP/DepuracionControles/ListaUC.ascx", "EvbeLio.PP.DepuracionControles.ListaUC:")]
         [InlineData("~/PP/DepuracionControles/TextoUC.ascx", "EvbeLio.PP.DepuracionControles.TextoUC:")]
+        // employee, hiring, funds, pensioners, cost centres, contract novelties: filters (they take FiltroEstandarUC1 by field or FindControl)
+        [InlineData("~/PP/EmpleadoFltUC.ascx", "EvbeLio.PP.Web.EmpleadoFltUC:")]
+        [InlineData("~/PP/VinculacionFltUC.ascx", "EvbeLio.PP.Web.VinculacionFltUC:")]
+        [InlineData("~/PP/FondoXEmpleadoFltUC.ascx", "EvbeLio.PP.Web.FondoXEmpleadoFltUC:")]
+        [InlineData("~/PP/PensionadoFltUC.ascx", "EvbeLio.PP.Web.PensionadoFltUC:_filtroEstandarUC")]
+        [InlineData("~/PP/CentroCostoFltUC.ascx", "EvbeLio.PP.Web.CentroCostoFltUC:")]
+        [InlineData("~/PP/NovContratoFltUC.ascx", "EvbeLio.PP.Web.NovContratoFltUC:_filtroEstandarUC")]
+        [InlineData("~/PP/ConfirmarFltUC.ascx", "EvbeLio.PP.Web.ConfirmarFltUC:")]
+        // their entry screens, the cost-centre import and the increment launchers (→ ProcesoEstado)
+        [InlineData("~/PP/FondoXEmpleadoUC.ascx", "EvbeLio.PP.Web.FondoXEmpleadoUC:")]
+        // (NovContratoUC makes its working list chkRequisitosPagoTemp in code when it starts)
+        [InlineData("~/PP/NovContratoUC.ascx", "EvbeLio.PP.Web.NovContratoUC:chkRequisitosPagoTemp")]
+        [InlineData("~/PP/ImportarCentrosDeCostoUC.ascx", "EvbeLio.PP.Web.ImportarCentrosDeCostoUC:")]
+        [InlineData("~/PP/IncrementoRetroActivoUC.ascx", "EvbeLio.PP.Web.IncrementoRetroActivoUC:")]
+        [InlineData("~/PP/IncrementosConceptoUC.ascx", "EvbeLio.PP.Web.IncrementosConceptoUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
             Assert.Equal(esperado, texto);
+        }
+
+        [Theory]
+        // working days, statutory schedules, overtime-bank distributions: their views compile as MVC builds them
+        [InlineData("~/PP/Views/JornadaLaboral/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/JornadaLaboral/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/JornadaLaboral/Editar.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/HorarioNormativo/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/HorarioNormativo/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/HorarioNormativo/Editar.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Editar.cshtml", "WebViewPage`1")]
+        public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
+            Assert.Equal(baseEsperada, texto);
         }
 
         [Theory]
