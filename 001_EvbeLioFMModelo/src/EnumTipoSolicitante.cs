@@ -5,6 +5,7 @@ namespace EvbeLio.FM.Modelo
         /// <summary>
         /// Only Docente, at 1; any other number names no member.
         /// </summary>
-        Docente = 1
+        Docente = 1,
+        Empleado = Docente
     }
 }

@@ -301,6 +301,11 @@ namespace EvbeLio.PE.Modelo
         SustanciacionRechazoPagoSolicitante = 48,
         FinalizadaPorInactividad = 110,
         CertificacionEnCurso = 120,
+        AdmitidaFormulario = 121,
+        ValidadaInformacion = 122,
+        ValidadoCertificado = 123,
+        ValidadasDocumentos = 124,
+        Subsanacion = 125,
 
     }
 
@@ -425,6 +430,7 @@ namespace EvbeLio.PE.Modelo
         PasoAPensionados = 20,
         ActoAdministrativoEjecutoriado = 21,
         ProcesoActoDevueltoGALBEDEX = 22,
+        PENDIENTEREPORTAR = 23,
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
@@ -889,6 +895,7 @@ namespace EvbeLio.PE.Modelo
         Radiado = EnCurso,
         Historico = Finalizadas,
         Todos = Todas,
+        Enviadas = EnCurso,
         CerradoPorInactividad = 110,
     }
 
@@ -987,6 +994,9 @@ namespace EvbeLio.PE.Modelo
         CesantiasParcialesRemodelacion = 32,
         CesantiasParcialesLiberacionGravamen = 33,
         CesantiasParcialesEducacion = 34,
+        SustitucionPension = 35,
+        IndemnizacionSustitutiva = 36,
+        PensionSobrevivientes = 37,
         OnBase =  999999,
     }
 
@@ -1073,6 +1083,7 @@ namespace EvbeLio.PE.Modelo
         Fallo = 2,
         SancionMora = 3,
         Ajuste = 5,
+        UsoAdministrador = 6,
     }
 
     /// <summary>

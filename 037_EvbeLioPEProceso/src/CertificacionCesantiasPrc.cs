@@ -6,6 +6,8 @@ using EvbeLio.HG.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -25,6 +25,9 @@ using PrestacionInfo = FendaNo.Modelo.PE.TO.PrestacionInfo_TO;
 using ProcesoPrestacionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionFiltroViewModel_TO;
 using ExisteResponse = FendaNo.Modelo.PE.TO.ExisteResponse_TO;
 using UsuarioExterno_MH = EvbeLio.HG.Modelo.UsuarioExterno_MH;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -179,7 +182,7 @@ namespace EvbeLio.PE.Proceso
 
                 if (
                     vinculacion.RETIROFECHA != null &&
-                    vinculacion.RETIROCONFIRMADO == "S" &&
+                    vinculacion.RETIROCONFIRMADO == 'S' &&
                     causaRetiro.CODCAUSARETIROESTANDAR == 6
                 )
                     throw new ApplicationException("No puede solicitar este tiempo de prestación. El docente presenta retiro por fallecimiento");
@@ -453,7 +456,7 @@ namespace EvbeLio.PE.Proceso
                         UrlPaso = itemProcesoPaso.URLPASO,
                         Existe = true,
                         CodProcesoPrestacion = item.CODPROCESOPRESTACION,
-                        CodEstadoPaso = item.CODESTADOPASO,
+                        CodEstadoPaso = item.CODESTADOPASO.ToString(),
                         Fecha = item.FECHA.ToShortDateString(),
                         EstadoPrestacion = e
                     });
@@ -730,7 +733,7 @@ namespace EvbeLio.PE.Proceso
                     using (CorreoBD correoBD = new CorreoBD(Motor))
                     {
                         correoBD.InsertarCorreo((decimal)Motor.ValorSecuenciaGlobal("Correo"), email,
-                            correoPlantilla_MH.ASUNTO, cuerpo, correoPlantilla_MH.FORMATO);
+                            correoPlantilla_MH.ASUNTO, cuerpo, correoPlantilla_MH.FORMATO.ToString());
 
                         if (archivo == null)
                         {

@@ -17,6 +17,10 @@ using ProcesoPrestacion = FendaNo.Modelo.PE.TO.ProcesoPrestacion_TO;
 using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 using ProcesoPrestacion_MPE = EvbeLio.PE.Modelo.ProcesoPrestacion_MPE;
+using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
+using CausaRetiro_MPP = EvbeLio.PE.Modelo.CausaRetiro_MPP;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
 
 namespace EvbeLio.PE.BD
 {
@@ -359,6 +363,86 @@ AND CODTIPOTRAMITE = {Motor.CrearParamEF(parametros, codTipoTramite)}";
             }
 
             return dt;
+        }
+
+        /// <summary>
+        /// Acciones del paso actual, cada una con el paso siguiente (null si no hay), el estado de prestación y el estado de paso que produce
+        /// </summary>
+        public List<Tuple<ProcesoAccion_MPE, ProcesoPaso_MPE, EstadoPrestacion_MPE, EstadoPaso_MPE>> SeleccionarProcesoAccion(decimal codProcesoPasoActual)
+        {
+            var lista = (from pa in _contexto.ProcesoAccion_MPE
+                         join pp in _contexto.ProcesoPaso_MPE on pa.CODPROCESOPASOSIGUIENTE equals (decimal?)pp.CODPROCESOPASO into pasos
+                         from pp in pasos.DefaultIfEmpty()
+                         join ep in _contexto.EstadoPrestacion_MPE on pa.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION
+                         join es in _contexto.EstadoPaso_MPE on pa.CODESTADOPASO equals es.CODESTADOPASO
+                         where pa.CODPROCESOPASO == codProcesoPasoActual
+                         select new { pa, pp, ep, es }).ToList();
+            return lista.Select(x => Tuple.Create(x.pa, x.pp, x.ep, x.es)).ToList();
+        }
+
+        /// <summary>
+        /// Última vinculación del empleado (mayor NUMVINCULACION) y su causa de retiro (null si no tiene); null si no tiene vinculaciones
+        /// </summary>
+        public Tuple<Vinculacion_MPP, CausaRetiro_MPP> TupleVinculacionCausaRetiro(decimal codEmpleado)
+        {
+            var item = (from v in _contexto.Vinculacion_MPP
+                        join c in _contexto.CausaRetiro_MPP on v.CODCAUSARETIRO equals (decimal?)c.CODCAUSARETIRO into causas
+                        from c in causas.DefaultIfEmpty()
+                        where v.CODEMPLEADO == codEmpleado
+                        orderby v.NUMVINCULACION descending
+                        select new { v, c }).FirstOrDefault();
+            return item == null ? null : Tuple.Create(item.v, item.c);
+        }
+
+        /// <summary>
+        /// Prestaciones del empleado con su estado y su tipo de prestación
+        /// </summary>
+        public List<Tuple<PrestacionEconomica_MPE, EstadoPrestacion_MPE, TipoPrestacion_MPE>> TuplePrestacionEstadoLista(decimal codEmpleado)
+        {
+            var lista = (from pe in _contexto.PrestacionEconomica_MPE
+                         join ep in _contexto.EstadoPrestacion_MPE on pe.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION
+                         join tp in _contexto.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                         where pe.CODEMPLEADO == codEmpleado
+                         select new { pe, ep, tp }).ToList();
+            return lista.Select(x => Tuple.Create(x.pe, x.ep, x.tp)).ToList();
+        }
+
+        /// <summary>
+        /// Prestación con su información, estado, tipo de prestación y tipo de trámite (copiados por nombre de propiedad); null si no existe
+        /// </summary>
+        public FendaNo.Modelo.PE.TO.PrestacionInfo_TO SeleccionarPrestacionInfo(decimal codPrestacionEconomica)
+        {
+            var item = (from pe in _contexto.PrestacionEconomica_MPE
+                        join pi in _contexto.PrestacionInformacion_MPE on pe.CODPRESTACIONECONOMICA equals pi.CODPRESTACIONECONOMICA into informaciones
+                        from pi in informaciones.DefaultIfEmpty()
+                        join ep in _contexto.EstadoPrestacion_MPE on pe.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION into estados
+                        from ep in estados.DefaultIfEmpty()
+                        join tp in _contexto.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION into tipos
+                        from tp in tipos.DefaultIfEmpty()
+                        join tt in _contexto.TipoTramite_MPE on pe.CODTIPOTRAMITE equals tt.CODTIPOTRAMITE into tramites
+                        from tt in tramites.DefaultIfEmpty()
+                        where pe.CODPRESTACIONECONOMICA == codPrestacionEconomica
+                        select new { pe, pi, ep, tp, tt }).FirstOrDefault();
+            if (item == null)
+                return null;
+
+            var mapper = new AutoMapper.MapperConfiguration(x =>
+            {
+                x.CreateMap<PrestacionEconomica_MPE, FendaNo.Modelo.PE.TO.PrestacionEconomica_MPE_TO>();
+                x.CreateMap<PrestacionInformacion_MPE, FendaNo.Modelo.PE.TO.PrestacionInformacion_MPE_TO>();
+                x.CreateMap<EstadoPrestacion_MPE, FendaNo.Modelo.PE.TO.EstadoPrestacion_MPE_TO>();
+                x.CreateMap<TipoPrestacion_MPE, FendaNo.Modelo.PE.TO.TipoPrestacion_MPE_TO>();
+                x.CreateMap<TipoTramite_MPE, FendaNo.Modelo.PE.TO.TipoTramite_MPE_TO>();
+            }).CreateMapper();
+
+            return new FendaNo.Modelo.PE.TO.PrestacionInfo_TO
+            {
+                PrestacionEconomica = mapper.Map<FendaNo.Modelo.PE.TO.PrestacionEconomica_MPE_TO>(item.pe),
+                PrestacionInformacion = item.pi == null ? null : mapper.Map<FendaNo.Modelo.PE.TO.PrestacionInformacion_MPE_TO>(item.pi),
+                EstadoPrestacion = item.ep == null ? null : mapper.Map<FendaNo.Modelo.PE.TO.EstadoPrestacion_MPE_TO>(item.ep),
+                TipoPrestacion = item.tp == null ? null : mapper.Map<FendaNo.Modelo.PE.TO.TipoPrestacion_MPE_TO>(item.tp),
+                TipoTramite = item.tt == null ? null : mapper.Map<FendaNo.Modelo.PE.TO.TipoTramite_MPE_TO>(item.tt)
+            };
         }
     }
 }

@@ -491,6 +491,20 @@ namespace EvbeLio.PE.BD
         }
 
 
+        /// <summary>
+        /// Anticipos pagados (estado 44) de la información externa (tablas Ext), con los tipos de prestación y trámite dados
+        /// </summary>
+        public List<Anticipo> SeleccionarAnticiposExternos(decimal codEmpleado, List<decimal> codTipoPrestacionLista, List<decimal> codTipoTramiteLista)
+        {
+            var lista = (from pe in _contextoExterna.PrestacionEconomicaExt_MPE
+                         join tp in _contextoExterna.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                         where pe.CODEMPLEADO == codEmpleado && pe.CODESTADOPRESTACION == 44m
+                         && codTipoPrestacionLista.Contains(pe.CODTIPOPRESTACION) && codTipoTramiteLista.Contains(pe.CODTIPOTRAMITE)
+                         select new { pe, tp.TIPOPRESTACION }).ToList();
+            var prestacionLista = MapearPE.PrestacionEconomicaMap(lista.Select(x => x.pe).ToList());
+            return lista.Select((x, i) => new Anticipo { PrestacionEconomica_MPE = prestacionLista[i], TIPOPRESTACION = x.TIPOPRESTACION }).ToList();
+        }
+
         #endregion
 
 

@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
 namespace FendaNo.Modelo.PE
 {
     /// <summary>
@@ -9,5 +11,7 @@ namespace FendaNo.Modelo.PE
         public string ESTADOPRESTACION { get; set; }
         public string DESCRIPCION { get; set; }
         public string ESESTADOFINAL { get; set; }
+        [NotMapped]
+        public string MENSAJE { get; set; }
     }
 }

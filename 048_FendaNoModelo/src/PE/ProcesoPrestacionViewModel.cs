@@ -9,6 +9,8 @@ namespace FendaNo.Modelo.PE
         public bool PuedeDesistir { get; set; }
         public bool AprobarActoAdministrativo { get; set; }
         public List<ProcesoPasoMD> ProcesoPasos { get; set; } = new List<ProcesoPasoMD>();
+        public TO.InformacionGeneral_TO InformacionGeneral { get; set; }
+        public string MensajeEstado { get; set; }
     }
 
     /// <summary>

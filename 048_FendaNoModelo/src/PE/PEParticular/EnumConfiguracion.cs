@@ -9,6 +9,11 @@ namespace FendaNo.Modelo.PE.PEParticular
         /// The number itself is used as the configuration ID, so renumbering changes which entry is
         /// meant.
         /// </summary>
-        LiquidacionFactorTotal = 6153
+        LiquidacionFactorTotal = 6153,
+        MenuNovedadesGALBEDEX = 6154,
+        MenuPrestaciones = 6155,
+        MenuPrestacionesSolicitarValidarEmpleado = 6156,
+        FactorValorPrestacion = 6157,
+        FactorValorPago = 6158
     }
 }

@@ -29,5 +29,7 @@ namespace FendaNo.Modelo.PE.TO
         public string NombreEmpleadoBUE { get; set; }
 
         public decimal MotivoAccesoBUE { get; set; }
+
+        public string RadicadoPorOficio { get; set; }
     }
 }
