@@ -191,6 +191,12 @@ namespace EvbeLio.PE.Modelo
         Solicitud_Revision_Externa = 4,
         Devuelto_Revision_Externa = 5,
         Modificado = 6,
+        Pendiente = 9,
+        Solicitado = 10,
+        Devuelto = 11,
+        Rechazado = 12,
+        Reportado = 13,
+        Valido = 14,
     }
 
     public enum EnumEstadoPagoCesantia

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using EVROLIN.HG.Proceso;
 using FendaNo.Modelo.PE;
 using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -37,7 +37,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         // Claims are grouped by connection so each client database gets one motor
                         // and one ProcesoPrestacionPrc.
-                        var listaConexiones = prestacionesAcompletar.Select(x => x.CodConexion).Distinct();
+                        var listaConexiones = prestacionesAcompletar.Select(x => x.CODCONEXION).Distinct();
                         foreach (var conexionItem in listaConexiones)
                         {
                             var motorNov = EVROLIN.HG.Proceso.UtilHGPrc.ObtenerMotor(_motor, conexionItem);
@@ -47,7 +47,7 @@ namespace EvbeLio.PE.Proceso
 
                             using (ProcesoPrestacionPrc prctPrsActEco = new ProcesoPrestacionPrc(motorNov))
                             {
-                                foreach (var prestacionItem in prestacionesAcompletar.Where(x => x.CodConexion == conexionItem))
+                                foreach (var prestacionItem in prestacionesAcompletar.Where(x => x.CODCONEXION == conexionItem))
                                 {
                                     try
                                     {
@@ -55,7 +55,7 @@ namespace EvbeLio.PE.Proceso
                                         // the same fixed observation text.
                                         DesistirViewModel model = new DesistirViewModel
                                         {
-                                            CodPrestacionEconomica = prestacionItem.CodPrestacionEconomica,
+                                            CodPrestacionEconomica = prestacionItem.CODPRESTACIONECONOMICA,
                                             CodMotivoDesistimiento = 99,
                                             ObsDesistimiento = "Se aplico el desistimiento automático tras cumplir el máximo de días sin gestionar la prestación"
                                         };
@@ -65,7 +65,7 @@ namespace EvbeLio.PE.Proceso
                                     catch (Exception ex)
                                     {
                                         var mensaje = EVROLIN.HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(ex);
-                                        prct.InsertarPrestacionObservacion(prestacionItem.CodPrestacionEconomica, "Error Desistimiento Tácito: " + mensaje);
+                                        prct.InsertarPrestacionObservacion(prestacionItem.CODPRESTACIONECONOMICA, "Error Desistimiento Tácito: " + mensaje);
                                     }
                                 }
                             }

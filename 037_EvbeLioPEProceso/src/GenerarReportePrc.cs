@@ -6,6 +6,7 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using FendaNo.Modelo.PE;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using RegistraduriaBD = EvbeLio.PP.BD.RegistraduriaBD;
 
 namespace EvbeLio.PE.Proceso
 {

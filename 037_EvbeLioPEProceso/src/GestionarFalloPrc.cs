@@ -5,6 +5,8 @@ using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.PE;
 using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
 using TipoFallo_MPE = FendaNo.Modelo.PE.TO.TipoFallo_MPE_TO;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

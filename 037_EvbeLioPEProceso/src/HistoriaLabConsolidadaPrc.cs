@@ -17,6 +17,8 @@ using EstadoHistoriaLab_MPP = EvbeLio.PP.Modelo.EstadoHistoriaLab_MPP;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using HistoriaLabConsolidadaBD = EvbeLio.PE.BD.HistoriaLabConsolidadaBD;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -5,6 +5,7 @@ using EvbeLio.PE.Modelo;
 
 using System.Collections.Generic;
 using FendaNo.Modelo.Particular.PE;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

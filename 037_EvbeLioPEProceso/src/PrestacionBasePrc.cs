@@ -5,6 +5,7 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using FendaNo.Modelo.PE;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -13,6 +13,10 @@ using PrestacionDocumentoPension = EvbeLio.PE.Modelo.PrestacionDocumentoPension;
 using PrestacionDocumentoFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoFallo_MPE_TO;
 using PrestacionDocumentoObs_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoObs_MPE_TO;
 using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
+using PresDocPenCriterio_MPE = EvbeLio.PE.Modelo.PresDocPenCriterio_MPE;
+using PresDocOTCriterio_MPE = EvbeLio.PE.Modelo.PresDocOTCriterio_MPE;
+using CriterioDocPension_MPE = EvbeLio.PE.Modelo.CriterioDocPension_MPE;
+using CriterioDocOT_MPE = EvbeLio.PE.Modelo.CriterioDocOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -377,7 +381,7 @@ namespace EvbeLio.PE.Proceso
                             // An email failure is not rethrown. Its message is stored as an
                             // observation on the claim instead. If storing that observation fails,
                             // that exception does propagate.
-                            procesoPrestacionPrc.EnviarCorreo(prestacionOtroDocumento.CODPRESTACIONECONOMICA, "PEOTRDOC");
+                            procesoPrestacionPrc.EnviarCorreo(prestacionOtroDocumento.CODPRESTACIONECONOMICA, "PEOTRDOC", null);
                         }
                         catch (Exception ex)
                         {

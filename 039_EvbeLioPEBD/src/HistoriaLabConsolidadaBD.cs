@@ -237,5 +237,23 @@ namespace EvbeLio.PE.BD
             // Distinct merges the several history records of one employee into a single item.
             return query.Distinct().ToList();
         }
+
+        /// <summary>
+        /// Gestiones de un registro de historia laboral consolidada, la más reciente primero, con la entidad y el motivo
+        /// </summary>
+        public List<GestionarHistoriaLabItem> SeleccionarGestionHistoriaLabConsolidada(decimal codHistoriaLabConsolidada)
+        {
+            var parametros = new List<object>();
+            string consulta = @"SELECT G.CODGESTIONHISTORIALABORAL CodGestionHistoriaLab, G.CODHISTORIALABCONSOLIDADA CodHistoriaLabConsolidada
+                , E.ENTIDAD Entidad, M.MOTIVOHISTORIALAB MotivoHistoriaLab, G.OBSERVACIONES Observaciones, G.FECHA Fecha
+                , G.NOMBREARCHIVO NombreArchivo, G.NOMBREARCHIVOORIGINAL NombreArhivoOriginal, G.RUTA Ruta, H.CODESTADOHISTORIALAB Estado
+                FROM GESTIONHISTORIALAB_TPP G
+                INNER JOIN HISTORIALABCONSOLIDADA_TPP H ON H.CODHISTORIALABCONSOLIDADA = G.CODHISTORIALABCONSOLIDADA
+                LEFT JOIN ENTIDAD_TH E ON E.CODENTIDAD = G.CODENTIDAD
+                LEFT JOIN MOTIVOHISTORIALAB_TPP M ON M.CODMOTIVOHISTORIALAB = G.CODMOTIVOHISTORIALAB
+                WHERE G.CODHISTORIALABCONSOLIDADA = " + Motor.CrearParamEF(parametros, codHistoriaLabConsolidada) + @"
+                ORDER BY G.FECHA DESC";
+            return _contexto.Database.SqlQuery<GestionarHistoriaLabItem>(consulta, parametros.ToArray()).ToList();
+        }
     }
 }

@@ -12,6 +12,13 @@ using PrestacionDocumentoFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoFal
 using PrestacionDocumentoObs_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoObs_MPE_TO;
 using PresDocOTCriterio_MPE = EvbeLio.PE.Modelo.PresDocOTCriterio_MPE;
 using PresDocPenCriterio_MPE = EvbeLio.PE.Modelo.PresDocPenCriterio_MPE;
+using CriterioDocPension_MPE = EvbeLio.PE.Modelo.CriterioDocPension_MPE;
+using CriterioDocOT_MPE = EvbeLio.PE.Modelo.CriterioDocOT_MPE;
+using CriterioDocumento_MPE = EvbeLio.PE.Modelo.CriterioDocumento_MPE;
+using CriterioDocumento_M = EvbeLio.PE.Modelo.CriterioDocumento_M;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using PrestacionDocumentoPension = EvbeLio.PE.Modelo.PrestacionDocumentoPension;
+using PrestacionDocumentoOT = EvbeLio.PE.Modelo.PrestacionDocumentoOT;
 
 namespace EvbeLio.PE.BD
 {
@@ -605,6 +612,130 @@ AND TT.ESOBLIGATORIO = {3}",
         {
             this._contexto.PresDocOTCriterio_MPE.Add(modelo);
             this._contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Documentos configurados para el tipo de pensión (el dado o el de la prestación) y el trámite de la prestación,
+        /// con el archivo cargado (Existe 1) o no (Existe 0). Con fase, cada documento trae sus criterios de esa fase y lo
+        /// que se registró de cada uno.
+        /// </summary>
+        public List<PrestacionDocumentoPension> CargarDocumentosPension(decimal codPrestacion, decimal? codTipoPension = null, decimal? fase = null, decimal? codTipoPenConversion = null)
+        {
+            var pension = this._contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (pension == null)
+                return new List<PrestacionDocumentoPension>();
+            decimal tipoPension = codTipoPension ?? pension.CODTIPOPENSION;
+
+            var lista = (from tt in this._contexto.TDocumentoXTPension_MPE
+                         join td in this._contexto.TipoDocumentoPre_MPE on tt.CODTIPODOCUMENTOPRE equals td.CODTIPODOCUMENTOPRE
+                         join pd in this._contexto.PrestacionDocPension_MPE.Where(x => x.CODPRESTACION == codPrestacion) on tt.CODTIPODOCUMENTOPRE equals pd.CODTIPODOCUMENTOPRE into documentos
+                         from pd in documentos.DefaultIfEmpty()
+                         where tt.CODTIPOPENSION == tipoPension && tt.CODTIPOTRAMITEPENSION == pension.CODTIPOTRAMITEPENSION
+                         && (codTipoPenConversion.HasValue ? tt.CODTIPOPENCONVERTIR == codTipoPenConversion : tt.CODTIPOPENCONVERTIR == null)
+                         select new { tt, td, pd }).ToList();
+
+            return lista.Select(x => new PrestacionDocumentoPension
+            {
+                CodPrestacion = codPrestacion,
+                CodEstadoPrestacion = pension.CODESTADOPRESTACIONPENSION,
+                CodTipoDocumento = x.tt.CODTIPODOCUMENTOPRE,
+                TipoDocumento = x.td.TIPODOCUMENTOPRE,
+                EsObligatorio = x.tt.ESOBLIGATORIO,
+                NombreOriginal = x.pd?.NOMBREORIGINAL,
+                Ruta = x.pd?.RUTA,
+                EsValido = x.pd?.ESVALIDO,
+                Existe = x.pd != null ? 1 : 0,
+                Observaciones = x.td.OBSERVACIONES,
+                NombreFase = fase?.ToString(),
+                CodTipoPenConvertir = x.tt.CODTIPOPENCONVERTIR,
+                Criterios = fase.HasValue
+                    ? (from c in this._contexto.CriterioDocPension_MPE
+                       join cd in this._contexto.CriterioDocumento_MPE on c.CODCRITERIODOCUMENTO equals cd.CODCRITERIODOCUMENTO
+                       where c.CODTDOCUMENTOXTPENSION == x.tt.CODTDOCUMENTOXTPENSION && c.FASE == fase.Value
+                       select new CriterioDocumento_M
+                       {
+                           CodCriterioDocumento = cd.CODCRITERIODOCUMENTO,
+                           CriterioDocumento = cd.CRITERIODOCUMENTO,
+                           Cumple = this._contexto.PresDocPenCriterio_MPE.Where(y => y.CODPRESTACION == codPrestacion && y.CODTIPODOCUMENTOPRE == x.tt.CODTIPODOCUMENTOPRE && y.CODCRITERIODOCUMENTO == cd.CODCRITERIODOCUMENTO && y.FASE == fase.Value).Select(y => y.CUMPLE).FirstOrDefault()
+                       }).ToList()
+                    : new List<CriterioDocumento_M>()
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Verdadero si cada documento obligatorio configurado para la pensión de la prestación está cargado
+        /// </summary>
+        public bool ValidarDocumentosPrestacionPension(decimal codPrestacion, decimal? codTipoPension = null, decimal? codTipoPenConversion = null)
+        {
+            return !CargarDocumentosPension(codPrestacion, codTipoPension, null, codTipoPenConversion).Any(x => x.EsObligatorio == "S" && x.Existe == 0);
+        }
+
+        /// <summary>
+        /// Criterios de la fase para el tipo de documento según la configuración (tipo de pensión y trámite) de la prestación
+        /// </summary>
+        public List<CriterioDocPension_MPE> SeleccionarCriterioDocPension(decimal codPrestacion, decimal codTipoDocumento, decimal fase)
+        {
+            return (from p in this._contexto.PrestacionPension_MPE
+                    join tt in this._contexto.TDocumentoXTPension_MPE on new { p.CODTIPOPENSION, p.CODTIPOTRAMITEPENSION } equals new { tt.CODTIPOPENSION, tt.CODTIPOTRAMITEPENSION }
+                    join c in this._contexto.CriterioDocPension_MPE on tt.CODTDOCUMENTOXTPENSION equals c.CODTDOCUMENTOXTPENSION
+                    where p.CODPRESTACION == codPrestacion && tt.CODTIPODOCUMENTOPRE == codTipoDocumento && c.FASE == fase
+                    select c).ToList();
+        }
+
+        /// <summary>
+        /// Documentos configurados para el tipo de prestación padre, tipo de prestación y trámite (los dados o los de la
+        /// prestación OT), con el archivo cargado (Existe 1) o no (Existe 0) y los criterios de la fase actual
+        /// </summary>
+        public List<PrestacionDocumentoOT> CargarDocumentosOT(decimal codPrestacion, decimal? codTipoPrestacionPadre = null, decimal? codTipoPrestacion = null, decimal? codTipoTramite = null)
+        {
+            var prestacion = this._contexto.PrestacionOT_VPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            decimal tipoPadre = codTipoPrestacionPadre ?? prestacion?.CODTIPOPRESTACIONPADRE ?? 0;
+            decimal tipoPrestacion = codTipoPrestacion ?? prestacion?.CODTIPOPRESTACION ?? 0;
+            decimal tipoTramite = codTipoTramite ?? prestacion?.CODTIPOTRAMITE ?? 0;
+            decimal fase = prestacion == null ? 0 : ObtenerFaseOT(codPrestacion);
+
+            var lista = (from cf in this._contexto.PrestacionOTConfigDoc_MPE
+                         join td in this._contexto.TipoDocumentoPre_MPE on cf.CODTIPODOCUMENTOPRE equals td.CODTIPODOCUMENTOPRE
+                         join pd in this._contexto.PrestacionDocOT_MPE.Where(x => x.CODPRESTACION == codPrestacion) on cf.CODTIPODOCUMENTOPRE equals pd.CODTIPODOCUMENTOPRE into documentos
+                         from pd in documentos.DefaultIfEmpty()
+                         where cf.CODTIPOPRESTACIONPADRE == tipoPadre && cf.CODTIPOPRESTACION == tipoPrestacion && cf.CODTIPOTRAMITE == tipoTramite
+                         select new { cf, td, pd }).ToList();
+
+            return lista.Select(x => new PrestacionDocumentoOT
+            {
+                CodPrestacion = codPrestacion,
+                CodEstadoPrestacion = prestacion?.CODESTADOPRESTACION ?? 0,
+                CodTipoDocumento = x.cf.CODTIPODOCUMENTOPRE,
+                TipoDocumento = x.td.TIPODOCUMENTOPRE,
+                EsObligatorio = x.cf.ESOBLIGATORIO,
+                NombreOriginal = x.pd?.NOMBREORIGINAL,
+                Ruta = x.pd?.RUTA,
+                EsValido = x.pd?.ESVALIDO,
+                Existe = x.pd != null ? 1 : 0,
+                Observaciones = x.td.OBSERVACIONES,
+                NombreFase = fase.ToString(),
+                Criterios = (from c in this._contexto.CriterioDocOT_MPE
+                             join cd in this._contexto.CriterioDocumento_MPE on c.CODCRITERIODOCUMENTO equals cd.CODCRITERIODOCUMENTO
+                             where c.CODPRESTACIONOTCONFIG == x.cf.CODPRESTACIONOTCONFIG && c.FASE == fase
+                             select new CriterioDocOT_M
+                             {
+                                 CodCriterioDocumento = cd.CODCRITERIODOCUMENTO,
+                                 CriterioDocumento = cd.CRITERIODOCUMENTO,
+                                 Cumple = this._contexto.PresDocOTCriterio_MPE.Where(y => y.CODPRESTACION == codPrestacion && y.CODTIPODOCUMENTOPRE == x.cf.CODTIPODOCUMENTOPRE && y.CODCRITERIODOCUMENTO == cd.CODCRITERIODOCUMENTO && y.FASE == fase).Select(y => y.CUMPLE).FirstOrDefault()
+                             }).ToList()
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Criterios de la fase para el tipo de documento según la configuración OT (tipo padre, tipo y trámite) de la prestación
+        /// </summary>
+        public List<CriterioDocOT_MPE> SeleccionarCriterioDocOT(decimal codPrestacion, decimal codTipoDocumento, decimal fase)
+        {
+            return (from p in this._contexto.PrestacionOT_VPE
+                    join cf in this._contexto.PrestacionOTConfigDoc_MPE on new { p.CODTIPOPRESTACIONPADRE, p.CODTIPOPRESTACION, p.CODTIPOTRAMITE } equals new { cf.CODTIPOPRESTACIONPADRE, cf.CODTIPOPRESTACION, cf.CODTIPOTRAMITE }
+                    join c in this._contexto.CriterioDocOT_MPE on cf.CODPRESTACIONOTCONFIG equals c.CODPRESTACIONOTCONFIG
+                    where p.CODPRESTACION == codPrestacion && cf.CODTIPODOCUMENTOPRE == codTipoDocumento && c.FASE == fase
+                    select c).ToList();
         }
 
     }    

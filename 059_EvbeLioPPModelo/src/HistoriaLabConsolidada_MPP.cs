@@ -58,6 +58,15 @@ namespace EvbeLio.PP.Modelo
         [NotMapped]
         public bool EsNovedadRetiro { get { return NOVEDAD == "Retiro"; } }
 
+        [NotMapped]
+        public bool EsFondoPrivado { get; set; }
+        [NotMapped]
+        public decimal? CodPensionFondoPrivado { get; set; }
+        [NotMapped]
+        public decimal? CodFondoPrivado { get; set; }
+        [NotMapped]
+        public decimal? Semanas { get; set; }
+
         public decimal? DIASAUSENCIAS { get; set; }
 
         public DateTime FECHACREACION { get; set; }

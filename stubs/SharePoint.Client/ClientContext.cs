@@ -87,6 +87,10 @@ namespace Microsoft.SharePoint.Client
         public FolderCollection Folders { get; } = new FolderCollection();
 
         public FileCollection Files { get; } = new FileCollection();
+
+        public void DeleteObject()
+        {
+        }
     }
 
     public class FolderCollection : List<Folder>
@@ -121,6 +125,18 @@ namespace Microsoft.SharePoint.Client
         public static void SaveBinaryDirect(ClientContext context, string serverRelativeUrl, Stream stream, bool overwriteIfExists)
         {
             throw ClientContext.SinServidor(context.Url);
+        }
+    }
+
+    public class MoveCopyOptions
+    {
+    }
+
+    public static class MoveCopyUtil
+    {
+        // The copy would run on the server at the next ExecuteQuery, which throws here.
+        public static void CopyFile(ClientContext context, string srcUrl, string destUrl, bool overwrite, MoveCopyOptions options)
+        {
         }
     }
 

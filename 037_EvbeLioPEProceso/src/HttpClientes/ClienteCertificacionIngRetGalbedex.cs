@@ -5,6 +5,8 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Linq;
 using FendaNo.Modelo.PE;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.Proceso.HttpClientes
 {

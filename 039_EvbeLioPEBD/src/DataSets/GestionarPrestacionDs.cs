@@ -73,10 +73,12 @@ namespace EvbeLio.PE.BD
             }
         }
 
-        public class BeneficiariosPrestacionDataTable : DataTable
+        public class BeneficiariosPrestacionDataTable : TypedTableBase<BeneficiariosPrestacionRow>
         {
-            public BeneficiariosPrestacionDataTable() : base("BeneficiariosPrestacion")
+            public BeneficiariosPrestacionDataTable()
             {
+                TableName = "BeneficiariosPrestacion";
+                Columns.Add("FamiliarConsecutivoRef", typeof(decimal));
             }
 
             protected override Type GetRowType()
@@ -94,6 +96,12 @@ namespace EvbeLio.PE.BD
         {
             internal BeneficiariosPrestacionRow(DataRowBuilder builder) : base(builder)
             {
+            }
+
+            public decimal FamiliarConsecutivoRef
+            {
+                get { return (decimal)this["FamiliarConsecutivoRef"]; }
+                set { this["FamiliarConsecutivoRef"] = value; }
             }
         }
     }

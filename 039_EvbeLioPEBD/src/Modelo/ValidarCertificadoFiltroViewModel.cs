@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
@@ -7,5 +9,6 @@ namespace EvbeLio.PE.Modelo
     {
         public string Empleado { get; set; }
         public decimal? CodEmpleado { get; set; }
+        public List<ValidarCertificadoFiltroItem> FiltroLista { get; set; }
     }
 }
