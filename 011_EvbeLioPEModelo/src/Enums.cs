@@ -232,6 +232,9 @@ namespace EvbeLio.PE.Modelo
         DEVOLUCION = 3,
         FINALIZADO = 5,
         INACTIVO = 14,
+        RevalidarHistoriaLaboral = 15,
+        Autorizar = 16,
+        FinalizoIncorrecto = 17,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -312,6 +315,7 @@ namespace EvbeLio.PE.Modelo
         ValidadoCertificado = 123,
         ValidadasDocumentos = 124,
         Subsanacion = 125,
+        Finalizada = 126,
 
     }
 
@@ -678,6 +682,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumPELiqPromedioModo
     {
         Suma = 1, Promedio = 2, Primero =3, Ultimo =4, Menor =5, Mayor =6,
+        MENSUAL_SUMAR = Suma, MENSUAL_PROMEDIO = Promedio, MENSUAL_PRIMERO = Primero, MENSUAL_ULTIMO = Ultimo, MENSUAL_MINIMO = Menor, MENSUAL_MAXIMO = Mayor,
     }
 
     public enum EnumPEResponsable
@@ -1003,6 +1008,8 @@ namespace EvbeLio.PE.Modelo
         SustitucionPension = 35,
         IndemnizacionSustitutiva = 36,
         PensionSobrevivientes = 37,
+        VoluntariosDefinitivos = 38,
+        InteresesCesantias = 39,
         OnBase =  999999,
     }
 

@@ -1,5 +1,7 @@
 using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
 using HistoriaSalarial_MPE = FendaNo.Modelo.Particular.PE.HistoriaSalarial_MPE;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using FendaNo.Modelo.PE;
 using System;
 using System.Collections.Generic;

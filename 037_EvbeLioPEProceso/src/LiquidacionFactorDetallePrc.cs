@@ -14,6 +14,8 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 using VinculacionDetOtros = FendaNo.Modelo.PE.TO.VinculacionDetOtros_TO;
+using ValorPeriodoLog_M = FendaNo.Modelo.PE.TO.ValorPeriodoLog_M_TO;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PE.Proceso
 {

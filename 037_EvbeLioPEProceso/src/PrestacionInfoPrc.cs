@@ -315,7 +315,7 @@ namespace EvbeLio.PE.Proceso
                 // A date is returned only for a confirmed retirement whose standard cause code is
                 // 6. A missing cause record (Item2 null) yields null rather than throwing.
                 if (tupleVinculacionCausaRetiro.Item1.RETIROFECHA != null
-                    && tupleVinculacionCausaRetiro.Item1.RETIROCONFIRMADO == "S"
+                    && tupleVinculacionCausaRetiro.Item1.RETIROCONFIRMADO == 'S'
                     && tupleVinculacionCausaRetiro.Item2?.CODCAUSARETIROESTANDAR == 6)
                 {
                     var dateTime = (DateTime)tupleVinculacionCausaRetiro.Item1.RETIROFECHA;

@@ -8,6 +8,7 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using Newtonsoft.Json;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -732,7 +733,7 @@ namespace EvbeLio.PE.Proceso
         {
             using (EvbeLio.PP.Proceso.EmpleadoPrc empleadoPrc = new EvbeLio.PP.Proceso.EmpleadoPrc(this.Motor))
             {
-                EvbeLio.PP.Modelo.Empleado_MPP empleado_MPP =  empleadoPrc.SeleccionarModelo(this.CodEmpleado);
+                FendaNo.Modelo.Particular.FM.Empleado_MPP empleado_MPP =  empleadoPrc.SeleccionarModelo(this.CodEmpleado);
                 int anios=0, meses=0, dias=0;
                 Fecha.DiferenciaAMD(empleado_MPP.FECHANACIMIENTO, fechaSolicitud, ref anios, ref meses, ref dias);
                 return anios;

@@ -10,6 +10,9 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.Particular.PE;
 using VinculacionSeleccionada = FendaNo.Modelo.PE.TO.VinculacionSeleccionada_TO;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -442,10 +445,10 @@ namespace EvbeLio.PE.Proceso
                 NUMVINCULACION = x.NumVinculacion,
                 FECHAINGRESO = x.FechaIni,
                 FECHARETIRO = x.FechaFin,
-                NOMBRAMIENTOFECHA = x.NombramientoFecha,
-                NOMBRAMIENTONUMERO = x.NombramientoNumero,
-                POSESIONFECHA = x.PosesionFecha,
-                POSESIONNUMERO = x.PosesionNumero,
+                NOMBRAMIENTOFECHA = (DateTime?)x.NombramientoFecha,
+                NOMBRAMIENTONUMERO = (string)x.NombramientoNumero,
+                POSESIONFECHA = (DateTime?)x.PosesionFecha,
+                POSESIONNUMERO = (string)x.PosesionNumero,
                 ORIGEN = x.Origen,
                 CODENTIDAD = x.CodEntidad,
                 ENTIDAD = entidades.FirstOrDefault(y => y.CODENTIDAD == x.CodEntidad).NOMBRECORTE

@@ -26,6 +26,15 @@ using SituacionLaboral_MPE = EvbeLio.PE.Modelo.SituacionLaboral_MPE;
 using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
 using ValidacionInformacionBD = EvbeLio.PE.BD.ValidacionInformacionBD;
 using ConfiguracionEntrada = FendaNo.Modelo.PE.TO.ConfiguracionEntrada_TO;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using EnumEstadoPrestacion = EvbeLio.PE.Modelo.EnumEstadoPrestacion;
+using EnumTipoPrestacion = EvbeLio.PE.Modelo.EnumTipoPrestacion;
+using ValorInteresFNA_M = EvbeLio.PE.Modelo.ValorInteresFNA_M;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -137,7 +146,7 @@ namespace EvbeLio.PE.Proceso
             }
             // The end date is not recalculated here and no notice or error mail is sent. The
             // capture flag tells the step transaction whether to save the new certifying user.
-            _prestacionEconomicaPrc.TransaccionSiguientePaso(prestacionEconomica, historiaLaboral.CodProcesoPrestacion, estadoPaso, true, calculaFechaTermino: false, enviarCorreoError: false, capturarUsuarioCertificado: capturarUsuarioCertificado, enviarNotificacion: false);
+            _prestacionEconomicaPrc.TransaccionSiguientePaso(prestacionEconomica, historiaLaboral.CodProcesoPrestacion, estadoPaso, true, actualizarUsuarioCertificado: capturarUsuarioCertificado);
         }
 
         public void GuardarRespuestaHistoriaLaboralCes(HistoriaLaboralViewModel historiaLaboral)
@@ -535,7 +544,7 @@ namespace EvbeLio.PE.Proceso
                 string cadena = conexion.CADENACONEXION;
                 int tipoBD = Convert.ToInt32(conexion.TIPOBD);
                 int proveedorBD = Convert.ToInt32(conexion.PROVEEDORBD);
-                Certificado certificado = new Certificado(usuario: usuario, clave: clavePlano, cadenaConexion: cadena, proveedorBD: (EnumProveedorBD)proveedorBD, tipoBD: (EnumTipoBD)tipoBD, entidad: conexion.CODCONEXION, info: string.Empty, vpn: string.Empty, token: string.Empty, codigoPais: 1);
+                Certificado certificado = new Certificado(usuario, clavePlano, cadena, (EnumProveedorBD)proveedorBD, (EnumTipoBD)tipoBD, conexion.CODCONEXION, string.Empty, string.Empty, string.Empty, 1);
                 Motor motorLocal = new Motor(certificado);
                 // The per-entity engine runs under the calling user's name rather than the
                 // connection's.
@@ -621,7 +630,7 @@ namespace EvbeLio.PE.Proceso
                 string cadena = conexion.CADENACONEXION;
                 int tipoBD = Convert.ToInt32(conexion.TIPOBD);
                 int proveedorBD = Convert.ToInt32(conexion.PROVEEDORBD);
-                Certificado certificado = new Certificado(usuario: usuario, clave: clavePlano, cadenaConexion: cadena, proveedorBD: (EnumProveedorBD)proveedorBD, tipoBD: (EnumTipoBD)tipoBD, entidad: conexion.CODCONEXION, info: string.Empty, vpn: string.Empty, token: string.Empty, codigoPais: 1);
+                Certificado certificado = new Certificado(usuario, clavePlano, cadena, (EnumProveedorBD)proveedorBD, (EnumTipoBD)tipoBD, conexion.CODCONEXION, string.Empty, string.Empty, string.Empty, 1);
                 Motor motorLocal = new Motor(certificado);
                 motorLocal.Certificado.Usuario = Motor.Certificado.Usuario;
                 //Carga la historia salarial local

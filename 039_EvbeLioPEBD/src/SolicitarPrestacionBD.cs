@@ -562,21 +562,21 @@ namespace EvbeLio.PE.BD
         /// <summary>
         /// Orígen de datos de la entidad SolicitarPrestacion
         /// </summary>
-        public DataTable DataSource
+        public SolicitarPrestacionDs.PrestacionEconomica_TPEDataTable DataSource
         {
             // This is the table filled by the last Seleccionar or SeleccionarSimple. Insertar,
             // Actualizar, ActualizarUsuarioAsignado and Eliminar all reload it, so its content
             // changes after those calls.
-            get { return dsSolicitarPrestacion.Tables["PrestacionEconomica_TPE"]; }
+            get { return (SolicitarPrestacionDs.PrestacionEconomica_TPEDataTable)dsSolicitarPrestacion.Tables["PrestacionEconomica_TPE"]; }
         }
 
         /// <summary>
         /// Orígen de datos de la información del docente
         /// </summary>
-        public DataTable DataSourceInformacionDocente
+        public SolicitarPrestacionDs.InformacionDocenteDataTable DataSourceInformacionDocente
         {
             // Filled only by CargarInformacionDocente.
-            get { return dsSolicitarPrestacion.Tables["InformacionDocente"]; }
+            get { return (SolicitarPrestacionDs.InformacionDocenteDataTable)dsSolicitarPrestacion.Tables["InformacionDocente"]; }
         }
         #endregion
         #region Metodos adicionales

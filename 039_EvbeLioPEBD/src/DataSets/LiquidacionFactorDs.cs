@@ -20,10 +20,11 @@ namespace EvbeLio.PE.BD
             Tables.Add(new VinculacionDetDataTable());
         }
 
-        public class FormulaPrestacion_TPEDataTable : DataTable
+        public class FormulaPrestacion_TPEDataTable : TypedTableBase<FormulaPrestacion_TPERow>
         {
-            public FormulaPrestacion_TPEDataTable() : base("FormulaPrestacion_TPE")
+            public FormulaPrestacion_TPEDataTable()
             {
+                TableName = "FormulaPrestacion_TPE";
             }
 
             protected override Type GetRowType()
@@ -41,6 +42,31 @@ namespace EvbeLio.PE.BD
         {
             internal FormulaPrestacion_TPERow(DataRowBuilder builder) : base(builder)
             {
+            }
+
+            public string CodFactor
+            {
+                get { return Convert.ToString(this["CodFactor"]); }
+            }
+
+            public string Formula
+            {
+                get { return Convert.ToString(this["Formula"]); }
+            }
+
+            public decimal Prioridad
+            {
+                get { return Convert.ToDecimal(this["Prioridad"]); }
+            }
+
+            public decimal PrioridadDescuento
+            {
+                get { return Convert.ToDecimal(this["PrioridadDescuento"]); }
+            }
+
+            public bool IsPrioridadDescuentoNull()
+            {
+                return IsNull("PrioridadDescuento");
             }
         }
 
@@ -137,6 +163,26 @@ namespace EvbeLio.PE.BD
         {
             internal LiquidacionFactor_TPERow(DataRowBuilder builder) : base(builder)
             {
+            }
+
+            public decimal CodPrestacionEconomica
+            {
+                get { return Convert.ToDecimal(this["CodPrestacionEconomica"]); }
+            }
+
+            public decimal CodMetodoCalculo
+            {
+                get { return Convert.ToDecimal(this["CodMetodoCalculo"]); }
+            }
+
+            public DateTime FechaIni
+            {
+                get { return Convert.ToDateTime(this["FechaIni"]); }
+            }
+
+            public DateTime FechaFin
+            {
+                get { return Convert.ToDateTime(this["FechaFin"]); }
             }
         }
 

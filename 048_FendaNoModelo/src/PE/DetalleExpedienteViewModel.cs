@@ -56,6 +56,18 @@ namespace FendaNo.Modelo.PE
     {
         public LiquidacionFactorDetalle_MPE LiquidacionFactorDetalle { get; set; }
         public string Factor { get; set; }
+        public string CodFactor { get; set; }
+        public string Formula { get; set; }
+        public decimal Prioridad { get; set; }
+        public decimal? PrioridadDescuento { get; set; }
+        public decimal? CodNovPeriodica { get; set; }
+        public decimal? CodEmbargo { get; set; }
+        public decimal PrioridadEmbargo { get; set; }
+        public DateTime PrioridadEmbargoFecha { get; set; }
+        public decimal ValorTotal { get; set; }
+        public decimal ValorAcumulado { get; set; }
+        public decimal? PorcentajeLimite { get; set; }
+        public decimal Valor { get; set; }
     }
 
     public class RespuestaPrestacionModel
