@@ -191,6 +191,12 @@ namespace EvbeLio.PE.Modelo
         Solicitud_Revision_Externa = 4,
         Devuelto_Revision_Externa = 5,
         Modificado = 6,
+        Pendiente = 9,
+        Solicitado = 10,
+        Devuelto = 11,
+        Rechazado = 12,
+        Reportado = 13,
+        Valido = 14,
     }
 
     public enum EnumEstadoPagoCesantia
@@ -226,6 +232,9 @@ namespace EvbeLio.PE.Modelo
         DEVOLUCION = 3,
         FINALIZADO = 5,
         INACTIVO = 14,
+        RevalidarHistoriaLaboral = 15,
+        Autorizar = 16,
+        FinalizoIncorrecto = 17,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -301,6 +310,12 @@ namespace EvbeLio.PE.Modelo
         SustanciacionRechazoPagoSolicitante = 48,
         FinalizadaPorInactividad = 110,
         CertificacionEnCurso = 120,
+        AdmitidaFormulario = 121,
+        ValidadaInformacion = 122,
+        ValidadoCertificado = 123,
+        ValidadasDocumentos = 124,
+        Subsanacion = 125,
+        Finalizada = 126,
 
     }
 
@@ -425,6 +440,7 @@ namespace EvbeLio.PE.Modelo
         PasoAPensionados = 20,
         ActoAdministrativoEjecutoriado = 21,
         ProcesoActoDevueltoGALBEDEX = 22,
+        PENDIENTEREPORTAR = 23,
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
@@ -666,6 +682,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumPELiqPromedioModo
     {
         Suma = 1, Promedio = 2, Primero =3, Ultimo =4, Menor =5, Mayor =6,
+        MENSUAL_SUMAR = Suma, MENSUAL_PROMEDIO = Promedio, MENSUAL_PRIMERO = Primero, MENSUAL_ULTIMO = Ultimo, MENSUAL_MINIMO = Menor, MENSUAL_MAXIMO = Mayor,
     }
 
     public enum EnumPEResponsable
@@ -889,6 +906,7 @@ namespace EvbeLio.PE.Modelo
         Radiado = EnCurso,
         Historico = Finalizadas,
         Todos = Todas,
+        Enviadas = EnCurso,
         CerradoPorInactividad = 110,
     }
 
@@ -987,6 +1005,11 @@ namespace EvbeLio.PE.Modelo
         CesantiasParcialesRemodelacion = 32,
         CesantiasParcialesLiberacionGravamen = 33,
         CesantiasParcialesEducacion = 34,
+        SustitucionPension = 35,
+        IndemnizacionSustitutiva = 36,
+        PensionSobrevivientes = 37,
+        VoluntariosDefinitivos = 38,
+        InteresesCesantias = 39,
         OnBase =  999999,
     }
 
@@ -1073,6 +1096,7 @@ namespace EvbeLio.PE.Modelo
         Fallo = 2,
         SancionMora = 3,
         Ajuste = 5,
+        UsoAdministrador = 6,
     }
 
     /// <summary>
