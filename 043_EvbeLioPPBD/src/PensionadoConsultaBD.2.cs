@@ -20,16 +20,10 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public List<PensionadoConsultaFiltroItem> CargarFiltro(PensionadoConsultaFiltro modelo, bool soloAsignados, bool limitar)
         {
-            string usuario = Motor.Certificado.Usuario;
-            var consulta = ConsultaFiltro().Where(x =>
-                (string.IsNullOrEmpty(modelo.NumeroDocumento) || x.NumeroDocumento == modelo.NumeroDocumento) &&
-                (string.IsNullOrEmpty(modelo.Nombre) || x.Empleado.Contains(modelo.Nombre)) &&
-                (!modelo.CodVinculacionEstado.HasValue || x.CodVinculacionEstado == modelo.CodVinculacionEstado.Value) &&
-                (!soloAsignados || x.Item.UsuarioAsignado == usuario));
-            var lista = consulta.Select(x => x.Item);
+            var consulta = ConsultaFiltro(modelo.NumeroDocumento, modelo.Nombre, modelo.CodVinculacionEstado, soloAsignados ? Motor.Certificado.Usuario : null);
             if (limitar)
-                lista = lista.Take(200);
-            return lista.ToList();
+                consulta = consulta.Take(200);
+            return consulta.ToList();
         }
 
         /// <summary>
@@ -37,13 +31,11 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public List<PensionadoConsultaFiltroItem> CargarFiltroReparto(PensionadoConsultaFiltroReparto filtro)
         {
-            return ConsultaFiltro().Where(x =>
-                (string.IsNullOrEmpty(filtro.NumeroDocumento) || x.NumeroDocumento == filtro.NumeroDocumento) &&
-                (string.IsNullOrEmpty(filtro.UsuarioAsignado) || x.Item.UsuarioAsignado == filtro.UsuarioAsignado))
-                .Select(x => x.Item).ToList();
+            return ConsultaFiltro(filtro.NumeroDocumento, null, null, filtro.UsuarioAsignado).ToList();
         }
 
-        private IQueryable<FilaFiltro> ConsultaFiltro()
+        /// <summary>Pensionados con su pensión, vinculación y empleado; cada criterio vacío no filtra.</summary>
+        private IQueryable<PensionadoConsultaFiltroItem> ConsultaFiltro(string numeroDocumento, string nombre, decimal? codVinculacionEstado, string usuarioAsignado)
         {
             return from p in _contexto.Pensionado_MPP
                    join pe in _contexto.Pension_MPP on p.CODPENSION equals (decimal?)pe.CODPENSION
@@ -54,32 +46,22 @@ namespace EvbeLio.PP.BD
                    join pt in _contexto.PensionadoTipo_MH on p.CODPENSIONADOTIPO equals pt.CODPENSIONADOTIPO
                    join tp in _contexto.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
                    join ve in _contexto.VinculacionEstado_MPP on v.CODVINCULACIONESTADO equals ve.CODVINCULACIONESTADO
-                   select new FilaFiltro
+                   where (string.IsNullOrEmpty(numeroDocumento) || e.NUMDOCUMENTO == numeroDocumento)
+                         && (string.IsNullOrEmpty(nombre) || ev.EMPLEADO.Contains(nombre))
+                         && (!codVinculacionEstado.HasValue || v.CODVINCULACIONESTADO == codVinculacionEstado.Value)
+                         && (string.IsNullOrEmpty(usuarioAsignado) || pe.USUARIOASIGNADO == usuarioAsignado)
+                   select new PensionadoConsultaFiltroItem
                    {
+                       NumVinculacion = p.NUMVINCULACION,
+                       CodPension = pe.CODPENSION,
+                       TipoDocumento = td.TIPODOCUMENTO,
                        NumeroDocumento = e.NUMDOCUMENTO,
                        Empleado = ev.EMPLEADO,
-                       CodVinculacionEstado = v.CODVINCULACIONESTADO,
-                       Item = new PensionadoConsultaFiltroItem
-                       {
-                           NumVinculacion = p.NUMVINCULACION,
-                           CodPension = pe.CODPENSION,
-                           TipoDocumento = td.TIPODOCUMENTO,
-                           NumeroDocumento = e.NUMDOCUMENTO,
-                           Empleado = ev.EMPLEADO,
-                           PensionadoTipo = pt.PENSIONADOTIPO,
-                           TipoPrestacion = tp.TIPOPRESTACION,
-                           VinculacionEstado = ve.VINCULACIONESTADO,
-                           UsuarioAsignado = pe.USUARIOASIGNADO
-                       }
+                       PensionadoTipo = pt.PENSIONADOTIPO,
+                       TipoPrestacion = tp.TIPOPRESTACION,
+                       VinculacionEstado = ve.VINCULACIONESTADO,
+                       UsuarioAsignado = pe.USUARIOASIGNADO
                    };
-        }
-
-        private class FilaFiltro
-        {
-            public string NumeroDocumento { get; set; }
-            public string Empleado { get; set; }
-            public decimal CodVinculacionEstado { get; set; }
-            public PensionadoConsultaFiltroItem Item { get; set; }
         }
 
         /// <summary>
