@@ -27,6 +27,7 @@ namespace EvbeLio.FM.Modelo
         public Direccion_MTH DIRECCION { get; set; }
         public string DIRECCIONCOMPLETA { get; set; }
         public string EMAIL { get; set; }
+        public bool ESEDITAR { get; set; }
         public decimal ESTADOCIVIL { get; set; }
         public string FALLOJUDICIAL { get; set; }
         public System.DateTime? FECHAFALLO { get; set; }

@@ -10,6 +10,10 @@ namespace EvbeLio.FM.Modelo
         TrasladoIPS =103,
         Retiro = 104, Reintegro = 105,
         CambioTipoAfiliacion = 106,
-        CambioPadresCotizantesEntreCotizantes = 107
+        CambioPadresCotizantesEntreCotizantes = 107,
+        // nombres con que el EL (PadreCotizanteController) lee estos mismos cambios, y el cambio de un padre beneficiario a cotizante
+        Actualizar = ActualizacionDatos,
+        CambioPadresCotizantes = CambioPadresCotizantesEntreCotizantes,
+        CambioDePadreBeneficiariosAPadreCotizantes = 108
     }
 }

@@ -49,6 +49,9 @@ namespace EvbeLio.FM.Modelo
         /// </summary>
         Actualizacion_Cotizante = 201,
 
+        // novedades de beneficiarios por las que reparte el EL (BeneficiarioNovedadController)
+        BNA = 30, BNR = 31, BNC = 32, BNE = 33, BNT = 34, BNI = 35, BND = 36, BNM = 37, BNP = 38,
+
 
     }
 }

@@ -5,7 +5,9 @@ namespace EvbeLio.FM.Modelo
         /// <summary>
         /// Single member at 0, so an unset value selects it.
         /// </summary>
-        Docente = 0
+        Docente = 0,
+        // soportes de una novedad que el empleado adjunta en el EL (NovedadBaseController)
+        Soportes = 1
 
     }
 }

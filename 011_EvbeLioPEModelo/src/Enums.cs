@@ -640,7 +640,10 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumPECarpeta
     {
-        Docente, Entidad, CuotaParte, CuotaParteOT, ReversoNomina
+        Docente, Entidad, CuotaParte, CuotaParteOT, ReversoNomina,
+        // carpetas de los documentos que leen y guardan las pantallas GALBEDEX y Auxilios del EL (049)
+        Acto = 5, Actos = 6, Archivo = 7, Bonos = 8, Empleado = 9, Pendientes = 10, Rechazados = 11, Recursos = 12,
+        decision_base = 13, edicto = 14,
 
     }
 
@@ -679,7 +682,10 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumPESharepointCarpeta
     {
-        Docente, Entidad, CuotaParte, ReversoNomina
+        Docente, Entidad, CuotaParte, ReversoNomina,
+        // carpetas de los documentos que leen y guardan las pantallas GALBEDEX y Auxilios del EL (049)
+        ArchivosBono = 4, PDF = 5, Pendientes = 6, Pension = 7, RadicacionPrestacion = 8, Soportes = 9, Traslados = 10,
+        decision_base = 11,
 
     }
 
@@ -908,7 +914,9 @@ namespace EvbeLio.PE.Modelo
     public enum EnumTipoNotificacion
     {
         Electronica = 1,
-        PorAviso = 2
+        PorAviso = 2,
+        // notificación del acto dentro del EL (PrestacionActoController)
+        Interna = 3
     }
 
     public enum EnumTipoOTFallo

@@ -27,5 +27,6 @@ namespace FendaNo.Modelo.FM
         /// Only the status is nullable; an unset FechaPAgo reads as DateTime.MinValue.
         /// </summary>
         public decimal? CodEstadoPago { get; set; } 
+        public decimal Fase { get; set; }
     }
 }

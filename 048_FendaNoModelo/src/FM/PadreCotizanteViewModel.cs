@@ -68,6 +68,7 @@ namespace FendaNo.Modelo.FM
         public string EMAIL { get; set; }
         public string ESCERTIFICADODISCAPACIDADTEXTO { get; set; }
         public bool ESEDITAR { get; set; }
+        public bool APLICAFASES { get; set; }
         public decimal ESTADOCIVIL { get; set; }
         public string FALLOJUDICIAL { get; set; }
         public System.DateTime? FECHAEFECTIVARETIRO { get; set; }

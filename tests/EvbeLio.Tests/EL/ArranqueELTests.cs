@@ -72,6 +72,11 @@ namespace EvbeLio.Tests.EL
         [InlineData("Certificacion/Cetil/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fCertificacion%2fCetil%2fFiltro")]
         [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/FiltroEL", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fEvaluacionAdmProvisional%2fFiltroEL")]
         [InlineData("ED/EvaluacionDesempenoEL/ProvisionalPlanMejora/PlanMejora", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fProvisionalPlanMejora%2fPlanMejora")]
+        // GALBEDEX: the change-request hub (ProcesoNovedad, over NovedadBaseController) and the parents-as-dependents screens.
+        [InlineData("GALBEDEX/ProcesoNovedad/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fProcesoNovedad%2fFiltro")]
+        [InlineData("GALBEDEX/PadreCotizante/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fPadreCotizante%2fFiltro")]
+        // DatoDigitalELController (digital documents as partials inside other screens), root route.
+        [InlineData("DatoDigitalEL/Lista?codFuncionalidad=1&referencia=1", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fDatoDigitalEL%2fLista%3fcodFuncionalidad%3d1%26referencia%3d1")]
         // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]

@@ -10,6 +10,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.Auxilios.Controllers
 {
     public class AuxilioActoController : AuxiliosBaseController

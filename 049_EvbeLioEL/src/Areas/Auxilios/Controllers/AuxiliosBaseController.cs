@@ -12,6 +12,8 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Proceso;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionCarpetaEnum = FendaNo.Modelo.PE.PrestacionCarpetaEnum;
 namespace EvbeLio.EL.Areas.Auxilios.Controllers
 {
     public class AuxiliosBaseController : HGBaseController

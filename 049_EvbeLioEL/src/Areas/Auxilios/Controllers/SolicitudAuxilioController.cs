@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
 
+using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum;
 namespace EvbeLio.EL.Areas.Auxilios.Controllers
 {
     public class SolicitudAuxilioController : AuxiliosBaseController

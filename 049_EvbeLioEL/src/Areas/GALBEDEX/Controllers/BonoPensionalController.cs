@@ -17,6 +17,7 @@ using BonoPensionalFiltroViewModel = FendaNo.Modelo.PE.BonoPensionalFiltroViewMo
 using SolicitudBono_M = FendaNo.Modelo.PE.SolicitudBono_M;
 using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class BonoPensionalController : BonoTransladoBaseController

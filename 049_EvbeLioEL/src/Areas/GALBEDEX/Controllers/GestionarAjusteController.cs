@@ -7,6 +7,7 @@ using System.Web.Mvc;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class GestionarAjusteController : PrestacionBaseController

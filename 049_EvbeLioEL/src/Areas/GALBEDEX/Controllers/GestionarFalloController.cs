@@ -8,6 +8,7 @@ using System.Web;
 using System.Web.Mvc;
 using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class GestionarFalloController : PrestacionBaseController

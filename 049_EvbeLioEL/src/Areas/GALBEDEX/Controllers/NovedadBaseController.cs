@@ -10,6 +10,11 @@ using System.Web;
 using System.Web.Mvc;
 using MimeTypes = FendaNo.Comun.MimeTypes;
 using DocumentoObservacionNovedad = FendaNo.Modelo.FM.DocumentoObservacionNovedad;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using NovedadDocumento = FendaNo.Modelo.FM.NovedadDocumento;
+using NovedadDocumentoObservaciones = FendaNo.Modelo.FM.NovedadDocumentoObservaciones;
+using NovedadDocumento_MFM = FendaNo.Modelo.FM.NovedadDocumento_MFM;
+using NovedadObservacion_MFM = FendaNo.Modelo.FM.NovedadObservacion_MFM;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -38,7 +43,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     using (EmpleadoPrc empeladoPrc = new EmpleadoPrc(Motor))
                     {
-                        PP.Modelo.Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
+                        Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
                         _codTipoDocumento = empleado_MPP.CODTIPODOCUMENTO;
                         _numeroDocumento = empleado_MPP.NUMDOCUMENTO;
                     }
@@ -54,7 +59,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     using (EmpleadoPrc empeladoPrc = new EmpleadoPrc(Motor))
                     {
-                        PP.Modelo.Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
+                        Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
                         _codTipoDocumento = empleado_MPP.CODTIPODOCUMENTO;
                         _numeroDocumento = empleado_MPP.NUMDOCUMENTO;
                     }

@@ -13,6 +13,9 @@ using EVROLIN.HG.Web;
 using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
 using MensualidadPago_M = FendaNo.Modelo.FM.MensualidadPago_M;
 using PadreCotizanteViewModel = FendaNo.Modelo.FM.PadreCotizanteViewModel;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
+using RespuestaPadreCotizante_M = FendaNo.Modelo.FM.RespuestaPadreCotizante_M;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -1703,7 +1706,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             using (EvbeLio.FM.Proceso.ClasesGeneralesPrc Prc = new EvbeLio.FM.Proceso.ClasesGeneralesPrc(Motor))
             {
 
-                var lstODUE = Prc.CargarListaAfiliadosPadreCotizante(CodAfiliado,activo:activo,choose:false, todoText:true,todosPadres: todosPadres);
+                var lstODUE = Prc.CargarListaAfiliadosPadreCotizante(CodAfiliado,activo:activo,agregarItemSeleccionar:false, agregarItemTodo:true,todosPadres: todosPadres);
 
                 List<SelectListItem> ListaAfiliados = new List<SelectListItem>();
                 

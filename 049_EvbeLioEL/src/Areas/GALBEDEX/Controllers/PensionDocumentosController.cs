@@ -9,6 +9,7 @@ using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     /// <summary>

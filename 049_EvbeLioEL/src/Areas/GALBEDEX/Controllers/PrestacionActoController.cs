@@ -7,6 +7,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionActoController : PrestacionBaseController

@@ -10,6 +10,8 @@ using System.Data;
 using System.IO;
 using System.Web.Mvc;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionCarpetaEnum = FendaNo.Modelo.PE.PrestacionCarpetaEnum;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionBaseController : HGBaseController

@@ -18,6 +18,7 @@ using TrasladoAporteFiltroViewModel = FendaNo.Modelo.PE.TrasladoAporteFiltroView
 using SolicitudTraslado_M = FendaNo.Modelo.PE.SolicitudTraslado_M;
 using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class TrasladoAporteController : BonoTransladoBaseController
