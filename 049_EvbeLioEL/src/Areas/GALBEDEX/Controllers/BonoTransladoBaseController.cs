@@ -12,6 +12,8 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using PrestacionObs_MPE = FendaNo.Modelo.PE.PrestacionObs_MPE;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class BonoTransladoBaseController : HGBaseController
@@ -37,7 +39,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     using (EvbeLio.PP.Proceso.EmpleadoPrc objProceso = new EvbeLio.PP.Proceso.EmpleadoPrc(Motor))
                     {
-                        EvbeLio.PP.Modelo.Empleado_MPP objModelo = objProceso.SeleccionarModelo(CodEmpleado);
+                        Empleado_MPP objModelo = objProceso.SeleccionarModelo(CodEmpleado);
                         _codTipoDocumento = objModelo.CODTIPODOCUMENTO;
                         _numeroDocumento = objModelo.NUMDOCUMENTO;
                     }
@@ -54,7 +56,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     using (EvbeLio.PP.Proceso.EmpleadoPrc objProceso = new EvbeLio.PP.Proceso.EmpleadoPrc(Motor))
                     {
-                        EvbeLio.PP.Modelo.Empleado_MPP objModelo = objProceso.SeleccionarModelo(CodEmpleado);
+                        Empleado_MPP objModelo = objProceso.SeleccionarModelo(CodEmpleado);
                         _codTipoDocumento = objModelo.CODTIPODOCUMENTO;
                         _numeroDocumento = objModelo.NUMDOCUMENTO;
                     }

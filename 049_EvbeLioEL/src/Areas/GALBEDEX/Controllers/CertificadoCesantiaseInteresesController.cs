@@ -12,6 +12,7 @@ using System.Web.Mvc;
 using System.Web.UI;
 
 
+using EvbeLio.PE.Web.Controllers;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class CertificadoCesantiaseInteresesController : PrestacionPensionBaseController

@@ -9,6 +9,7 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 
+using EvbeLio.PE.Web.Controllers;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class CertificadoIngRetController : PrestacionPensionBaseController

@@ -26,7 +26,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Error, null);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Error, null);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -59,7 +59,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Error, null);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Error, null);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

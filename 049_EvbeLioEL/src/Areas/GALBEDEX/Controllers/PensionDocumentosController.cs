@@ -10,6 +10,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
+using EvbeLio.PE.Web.Controllers;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     /// <summary>

@@ -89,7 +89,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             {
                 bool valido = ValidarPrestacionEmpleado(Request.Params["codPrestacionEconomica"]);
                 if (!valido)
-                    filterContext.Result = new RedirectResult("~/Default.aspx", isPermanent: false);
+                    filterContext.Result = new RedirectResult("~/Default.aspx", permanent: false);
             }
 
 

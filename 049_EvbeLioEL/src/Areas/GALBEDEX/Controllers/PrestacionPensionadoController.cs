@@ -10,6 +10,8 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 
+using EvbeLio.PE.Web.Controllers;
+using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionPensionadoController : PrestacionPensionBaseController

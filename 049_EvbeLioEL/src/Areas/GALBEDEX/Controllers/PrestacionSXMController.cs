@@ -16,6 +16,10 @@ using System.Linq;
 using System.Net.Http;
 using System.Web.Mvc;
 
+using EvbeLio.PE.Web.Controllers;
+using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
+using CrearOTViewModel = FendaNo.Modelo.PE.TO.CrearOTViewModel_TO;
+using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionSXMController : PrestacionPensionBaseController

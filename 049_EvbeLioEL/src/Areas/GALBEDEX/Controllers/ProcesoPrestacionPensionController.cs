@@ -1,4 +1,3 @@
-using EvbeLio.EL.Web;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using System;
@@ -7,6 +6,10 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 
+using EvbeLio.PE.Web.Controllers;
+using CrearPensionViewModel = FendaNo.Modelo.PE.TO.CrearPensionViewModel_TO;
+using DesistirPensionViewModel = FendaNo.Modelo.PE.TO.DesistirPensionViewModel_TO;
+using ProcesoPrestacionPensionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionFiltroViewModel_TO;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class ProcesoPrestacionPensionController : PrestacionPensionBaseController
