@@ -497,7 +497,7 @@ namespace EvbeLio.EL
                             if (strText != "")
                             {
                                 P = "";
-                                iParam = (int)parametro.FindByCodParametro(decimal.Parse(CodParam)).Parametros;
+                                iParam = Convert.ToInt32(parametro.FindByCodParametro(decimal.Parse(CodParam)).Parametros);
                                 if ((iParam & 16) == 16)
                                     P = "%";
 

@@ -11,9 +11,8 @@ using EVROLIN.HG.Web;
 using EvbeLio.EL.BD;
 using EVROLIN.HG.Comun;
 using EvbeLio.ED.Web;
-using EvbeLio.VT.Proceso;
-using EvbeLio.TL.Web;
 
+using EvaluacionLsSel = EvbeLio.EL.BD.EvaluacionLsSel;
 namespace EvbeLio.EL
 {
     public class EvaluacionEmpleadoCompromisoAdministrativo : System.Web.UI.UserControl

@@ -8,7 +8,6 @@ using System.Configuration;
 using EVROLIN.HG.Comun;
 using EvbeLio.EL.BD;
 using EvbeLio.EL.Proceso;
-using EvbeLio.TL.Web;
 using System.IO;
 
 namespace EvbeLio.EL

@@ -1,13 +1,11 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Web.Util;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
-using EvbeLio.TL.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -17,6 +15,8 @@ using System.Web.Mvc;
 using System.Data;
 using EvbeLio.EO.Modelo;
 
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using ConfiguracionEntrada = FendaNo.Modelo.PE.TO.ConfiguracionEntrada_TO;
 namespace EvbeLio.EL.Controllers
 {
     public class UsuarioExternoController : Controller

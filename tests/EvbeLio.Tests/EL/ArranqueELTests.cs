@@ -81,6 +81,9 @@ namespace EvbeLio.Tests.EL
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
         [InlineData("ReporteVer.aspx?CodPeticion=1", HttpStatusCode.Found, "/Ingresar.aspx")]
+        // The payment-gateway status page (PasarelaPagoEstado) builds its own connection for the entity and stops at that
+        // first database call (the central connection lookup), which fails here.
+        [InlineData("PasarelaPagoEstado.aspx?Ent=1&id_pago=1", HttpStatusCode.InternalServerError, "SNI")]
         public async Task Las_rutas_del_arranque_llevan_a_su_controlador(string url, HttpStatusCode estado, string texto)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.EvaluacionEmpleadoFltUC" %>
+<asp:TextBox ID="txtMensajeConcertacion" runat="server" />
+<asp:TextBox ID="txtMensajeSeguimiento1" runat="server" />
+<asp:TextBox ID="txtMensajeSeguimiento2" runat="server" />
+<asp:TextBox ID="txtMensajeCalificacion" runat="server" />
+<asp:DropDownList ID="ddlCodEvaluacion" runat="server" />
+<asp:TextBox ID="txtCodEmpleadoEvaluador" runat="server" />
+<asp:TextBox ID="txtEmpleadoEvaluador" runat="server" />
+<asp:TextBox ID="txtFechaIni" runat="server" />
+<asp:TextBox ID="txtFechaFin" runat="server" />
+<asp:TextBox ID="txtFechaCierre" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:Button ID="btnCodEmpleado" runat="server" />
+<asp:TextBox ID="txtEmpleado" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" />
+<asp:Label ID="lblMensajes" runat="server" />
+<asp:DataGrid ID="dgEvaluacionEmpleadoFlt" runat="server" />

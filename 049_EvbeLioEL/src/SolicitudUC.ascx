@@ -1,0 +1,6 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.SolicitudUC" %>
+<asp:Panel ID="Panel1" runat="server" />
+<asp:DropDownList ID="ddlTipoSolicitud" runat="server" />
+<asp:FileUpload ID="solArchivo" runat="server" />
+<asp:Button ID="btnAceptar" runat="server" />
+<asp:Label ID="lblMensaje" runat="server" />
