@@ -11,10 +11,8 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.BD;
-using EvbeLio.PP.BD.InconsistenciaHistLabDSTableAdapters;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Proceso.Rpt;
 
 namespace EvbeLio.PP.Web
 {
@@ -45,7 +43,7 @@ namespace EvbeLio.PP.Web
 
             if (!Page.IsPostBack)
             {
-                Humano.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel TipoInconsistencias = new Humano.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel(this.Motor, true);
+                EvbeLio.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel TipoInconsistencias = new EvbeLio.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel(this.Motor, true);
                 TipoInconsistencias.CargarDatos();
 
                 this.ddlCodTipoInconsistencia.DataSource = TipoInconsistencias.DataSource;
@@ -53,7 +51,7 @@ namespace EvbeLio.PP.Web
                 this.ddlCodTipoInconsistencia.DataValueField = TipoInconsistencias.DataValueField;
                 this.ddlCodTipoInconsistencia.DataBind();
 
-                Humano.PP.BD.InconsistenciaHistLabBD.NovedadFiltroHistLabLsSel Novedad = new Humano.PP.BD.InconsistenciaHistLabBD.NovedadFiltroHistLabLsSel(this.Motor, true);
+                EvbeLio.PP.BD.InconsistenciaHistLabBD.NovedadFiltroHistLabLsSel Novedad = new EvbeLio.PP.BD.InconsistenciaHistLabBD.NovedadFiltroHistLabLsSel(this.Motor, true);
                 Novedad.CargarDatos();
 
                 this.ddlNovedad.DataSource = Novedad.DataSource;

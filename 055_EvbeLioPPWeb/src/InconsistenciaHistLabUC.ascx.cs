@@ -5,9 +5,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Proceso.Rpt;
 using EvbeLio.PP.BD;
-using EvbeLio.PP.BD.InconsistenciaHistLabDSTableAdapters;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
@@ -78,7 +76,7 @@ namespace EvbeLio.PP.Web
 
             if (!Page.IsPostBack)
             {
-                Humano.PP.BD.ActoAdministrativoLsSel ActoAdministrativo = new Humano.PP.BD.ActoAdministrativoLsSel(this.obMotor, true);
+                EvbeLio.PP.BD.ActoAdministrativoLsSel ActoAdministrativo = new EvbeLio.PP.BD.ActoAdministrativoLsSel(this.obMotor, true);
                 ActoAdministrativo.CargarDatos();
 
                     this.ddlCodActoAdministrativo.DataSource = ActoAdministrativo.DataSource;
@@ -87,7 +85,7 @@ namespace EvbeLio.PP.Web
                     this.ddlCodActoAdministrativo.DataBind();
 
 
-                Humano.PP.BD.InconsistenciaHistLabBD.AccionesSecretariaLsSel AccionSecretaria = new Humano.PP.BD.InconsistenciaHistLabBD.AccionesSecretariaLsSel(this.obMotor, false);
+                EvbeLio.PP.BD.InconsistenciaHistLabBD.AccionesSecretariaLsSel AccionSecretaria = new EvbeLio.PP.BD.InconsistenciaHistLabBD.AccionesSecretariaLsSel(this.obMotor, false);
                 AccionSecretaria.CargarDatos();
 
                 this.ddlCodAccionSecretaria.DataSource = AccionSecretaria.DataSource;
@@ -95,7 +93,7 @@ namespace EvbeLio.PP.Web
                 this.ddlCodAccionSecretaria.DataValueField = AccionSecretaria.DataValueField;
                 this.ddlCodAccionSecretaria.DataBind();
 
-                Humano.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel TipoInconsistencias = new Humano.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel(this.obMotor, true);
+                EvbeLio.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel TipoInconsistencias = new EvbeLio.PP.BD.InconsistenciaHistLabBD.TipoInconsistenciasLsSel(this.obMotor, true);
                 TipoInconsistencias.CargarDatos();
 
                 this.ddlCodTipoInconsistencia.DataSource = TipoInconsistencias.DataSource;
@@ -103,7 +101,7 @@ namespace EvbeLio.PP.Web
                 this.ddlCodTipoInconsistencia.DataValueField = TipoInconsistencias.DataValueField;
                 this.ddlCodTipoInconsistencia.DataBind();
 
-                Humano.PP.BD.InconsistenciaHistLabBD.NovedadHistLabLsSel Novedad = new Humano.PP.BD.InconsistenciaHistLabBD.NovedadHistLabLsSel(this.obMotor, false);
+                EvbeLio.PP.BD.InconsistenciaHistLabBD.NovedadHistLabLsSel Novedad = new EvbeLio.PP.BD.InconsistenciaHistLabBD.NovedadHistLabLsSel(this.obMotor, false);
                 Novedad.CargarDatos();
 
                 this.ddlCodNovedad.DataSource = Novedad.DataSource;
@@ -333,8 +331,8 @@ namespace EvbeLio.PP.Web
             }
 
             decimal sEstado = 1;
-            EvbeLio.PP.BD.InconsistenciaHistLabBD Estado = new Humano.PP.BD.InconsistenciaHistLabBD(obMotor);
-            EvbeLio.PP.Proceso.InconsistenciaHistLabPrc Union = new Humano.PP.Proceso.InconsistenciaHistLabPrc(obMotor);
+            EvbeLio.PP.BD.InconsistenciaHistLabBD Estado = new EvbeLio.PP.BD.InconsistenciaHistLabBD(obMotor);
+            EvbeLio.PP.Proceso.InconsistenciaHistLabPrc Union = new EvbeLio.PP.Proceso.InconsistenciaHistLabPrc(obMotor);
             sEstado = Estado.ObtenerEstadoInconsistencia(Decimal.Parse(this.ddlCodAccionSecretaria.SelectedItem.Value));
 
             try

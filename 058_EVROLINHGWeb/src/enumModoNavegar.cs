@@ -115,6 +115,8 @@ namespace EVROLIN.HG.Web
         ComenzarANavegarModoActualizar,
         ComenzarANavegarModoPrimero,
         AbrirControl,
-        Eliminar
+        Eliminar,
+        // and 055's InconsistenciaHistLabFltUC
+        al_Primero
     }
 }

@@ -84,6 +84,9 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/ImportarCentrosDeCostoUC.ascx", "EvbeLio.PP.Web.ImportarCentrosDeCostoUC:")]
         [InlineData("~/PP/IncrementoRetroActivoUC.ascx", "EvbeLio.PP.Web.IncrementoRetroActivoUC:")]
         [InlineData("~/PP/IncrementosConceptoUC.ascx", "EvbeLio.PP.Web.IncrementosConceptoUC:")]
+        // labour-history inconsistencies of a staff-plant purge: filter (PP/InconsistenciaHistLabFltUC) and its entry (PP/InconsistenciaHistLabUC)
+        [InlineData("~/PP/InconsistenciaHistLabFltUC.ascx", "EvbeLio.PP.Web.InconsistenciaHistLabFltUC:")]
+        [InlineData("~/PP/InconsistenciaHistLabUC.ascx", "EvbeLio.PP.Web.InconsistenciaHistLabUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
