@@ -6,7 +6,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class GestionarFalloController : PrestacionBaseController
@@ -26,7 +28,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException e)
             {
-                Mensajes.Agregar(e.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(e.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception e)
@@ -54,7 +56,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException e)
             {
-                Mensajes.Agregar(e.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(e.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception e)
@@ -79,7 +81,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException e)
             {
-                Mensajes.Agregar(e.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(e.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception e)

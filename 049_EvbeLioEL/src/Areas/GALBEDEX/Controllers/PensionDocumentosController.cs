@@ -9,6 +9,8 @@ using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using EvbeLio.PE.Web.Controllers;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     /// <summary>

@@ -10,6 +10,8 @@ using System.Data;
 using System.IO;
 using System.Web.Mvc;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionCarpetaEnum = FendaNo.Modelo.PE.PrestacionCarpetaEnum;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionBaseController : HGBaseController
@@ -87,7 +89,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             {
                 bool valido = ValidarPrestacionEmpleado(Request.Params["codPrestacionEconomica"]);
                 if (!valido)
-                    filterContext.Result = new RedirectResult("~/Default.aspx", isPermanent: false);
+                    filterContext.Result = new RedirectResult("~/Default.aspx", permanent: false);
             }
 
 

@@ -10,11 +10,15 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.PE.Proceso;
-using EVROLIN.HG.Web.Helpers;
 using EvbeLio.EL.Areas.GALBEDEX.Controllers;
 using EvbeLio.PE.Modelo;
 using EvbeLio.HG.Modelo;
+using CrearTrasladoAporteVM = FendaNo.Modelo.PE.CrearTrasladoAporteVM;
+using TrasladoAporteFiltroViewModel = FendaNo.Modelo.PE.TrasladoAporteFiltroViewModel;
+using SolicitudTraslado_M = FendaNo.Modelo.PE.SolicitudTraslado_M;
+using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class TrasladoAporteController : BonoTransladoBaseController
