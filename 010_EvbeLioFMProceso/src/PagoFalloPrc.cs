@@ -106,7 +106,7 @@ namespace EvbeLio.FM.Proceso
                     throw new ApplicationException("No se encontro el cronograma " + _codCronogramaTexto);
                 // Only benefit schedules can be reported; any other schedule type stops here,
                 // before the lock is taken.
-                if (cronograma.CODTIPOCRONOGRAMA != (decimal)EnumTipoCronogramaFM.Prestacion)
+                if (cronograma.CODTIPOCRONOGRAMA != (decimal)EnumTipoCronogramaFM.Cesantias)
                     throw new ApplicationException("Solo es válido para cronogramas de Fallos");
                 // The Reporte state acts as the lock. A run that finds it already set throws
                 // before cambioEstado becomes true, so the finally block leaves the other run's
@@ -363,7 +363,7 @@ namespace EvbeLio.FM.Proceso
 
                     // A benefit in any state other than ACalcular aborts the whole voucher. The
                     // outer catch then reverses the list.
-                    if (item.Fallo.CODESTADOFALLO != (decimal)EnumTipoEstadoFallo.ACalcular) throw new ApplicationException(string.Format("No se puede reportar una prestación en estado {0}", item.Fallo.CODESTADOFALLO));
+                    if (item.Fallo.CODESTADOFALLO != (decimal)EnumEstadoFallo.ACalcular) throw new ApplicationException(string.Format("No se puede reportar una prestación en estado {0}", item.Fallo.CODESTADOFALLO));
 
                     pagoFalloItem = SeleccionarPagoFallo(item.Fallo.CODPRESTACION, _bancoLista == null);
 
@@ -371,7 +371,7 @@ namespace EvbeLio.FM.Proceso
                     // The benefit is marked reported before its line is built. If the build
                     // throws, for example on a zero amount, Ejecutar's catch reverses the mark.
                     ReportarPagoFallo(item.Fallo.CODPRESTACION);
-                    ConstruirDetallePagoPrestacion(pagoFalloItem, pagoPrestacion, item.ValorPago.Value);
+                    ConstruirDetallePagoPrestacion(pagoFalloItem, pagoPrestacion, item.ValorPago);
                     #endregion
                 }
             }
@@ -562,7 +562,7 @@ namespace EvbeLio.FM.Proceso
                 var eConexion = motor.LeerConfiguracion2("CONEXION_GEN", "");
                 if (String.IsNullOrWhiteSpace(eConexion))
                     throw new ApplicationException("No fue posible cargar la conexión del esquema general");
-                using (var conexionBD = new ConexionBD(motor))
+                using (var conexionBD = new EvbeLio.FM.BD.ConexionBD(motor))
                 {
                     var conexionDTO = conexionBD.Seleccionar(eConexion);
                     if (conexionDTO == null)

@@ -181,6 +181,8 @@ namespace EvbeLio.PE.Modelo
         PENDIENTEMIGRACION = 17,
         REALIZADO = 18,
         APRUEBAPAGO = 19,
+        // code guessed (no file shows it): the next free number; the rulings that the payment report takes
+        ACalcular = 20,
     }
 
     public enum EnumEstadoHistoriaLab
