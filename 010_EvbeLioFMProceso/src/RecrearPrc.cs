@@ -12,6 +12,7 @@ using System.Reflection;
 using EstadoPrestacion_MPE = FendaNo.Modelo.PE.EstadoPrestacion_MPE;
 using ProcesoAccion_MPE = FendaNo.Modelo.Particular.PE.ProcesoAccion_MPE;
 using ProcesoPaso_MPE = FendaNo.Modelo.PE.ProcesoPaso_MPE;
+using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
 
 namespace EvbeLio.FM.Proceso
 {
