@@ -16,6 +16,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.FM.Proceso
 {

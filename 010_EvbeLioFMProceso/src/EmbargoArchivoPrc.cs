@@ -12,6 +12,8 @@ namespace EvbeLio.FM.Proceso
     using System.Data;
     using System.Linq;
     using System.Text;
+    using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+    using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
     /// <summary>
     /// Builds the garnishment bank file. It gathers items from every linked entity database, writes
