@@ -640,8 +640,13 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumPECarpeta
     {
-        Docente, Entidad, CuotaParte, CuotaParteOT, ReversoNomina
-
+        Docente, Entidad, CuotaParte, CuotaParteOT, ReversoNomina,
+        // folders under which the PE/FM screens (025, 037, 049, 054) file their documents; numbers guessed (next free)
+        ACCVARCFINAL = 5, ACCVARPRESTACION = 6, Acto = 7, Actos = 8, Afiliado = 9, Archivo = 10, Auxilios = 11,
+        Bonos = 12, Corporativa = 13, DOC = 14, Edictos = 15, Empleado = 16, Ninguna = 17, Observaciones = 18,
+        Pendientes = 19, PreActo = 20, PRESTACION = 21, Prestacion = 22, PrestacionActo = 23, PrestacionEconomica = 24,
+        PrestacionOtroDocumento = 25, PrestacionesPensionales = 26, Rechazados = 27, Recursos = 28, SOLICITUDES = 29,
+        decision_base = 30, edicto = 31
     }
 
     /// <summary>
@@ -679,8 +684,11 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumPESharepointCarpeta
     {
-        Docente, Entidad, CuotaParte, ReversoNomina
-
+        Docente, Entidad, CuotaParte, ReversoNomina,
+        // libraries under which the PE/FM screens (025, 049, 054) keep their documents; numbers guessed (next free)
+        ACCVARPRESTACION = 4, ACTOADMINISTRATIVO = 5, ArchivosBono = 6, FM = 7, Ninguna = 8, PDF = 9, Pendientes = 10,
+        Pension = 11, PRESTACION = 12, PrestacionesPensionales = 13, PrestacionPensionCuotaParte = 14,
+        RadicacionPrestacion = 15, Soportes = 16, Traslados = 17, Tutela = 18, decision_base = 19
     }
 
     public enum EnumPETipoSolicitante

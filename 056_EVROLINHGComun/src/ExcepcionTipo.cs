@@ -77,6 +77,14 @@ namespace EVROLIN.HG.Comun
         // names under which 060's (CL) screens report these same kinds
         Modificado = EXITOSO,
         Information = INFORMACION,
-        Note = INFORMACION
+        Note = INFORMACION,
+        // names under which 054's (PE) screens report these same kinds: success, business-rule (ApplicationException)
+        // messages, and internal or unexpected errors
+        Correcta = EXITOSO,
+        Invalida = ADVERTENCIA,
+        ILogica = ADVERTENCIA,
+        Uso = ADVERTENCIA,
+        Interna = ERROR,
+        Inesperado = ERROR
     }
 }

@@ -8,9 +8,12 @@ using System.Web.UI.WebControls;
 using EVROLIN.HG.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using EVROLIN.HG.Comun;
 using EvbeLio.FM.Modelo;
 using EvbeLio.FM.Proceso;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using CoordinarPrestacion = FendaNo.Modelo.PE.TO.CoordinarPrestacion_TO;
 
 namespace EvbeLio.PE.Web
 {

@@ -14,6 +14,8 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Comun;
 using Panel = System.Web.UI.WebControls.Panel;
+using ConfiguracionEntrada = FendaNo.Modelo.PE.TO.ConfiguracionEntrada_TO;
+using CoordinarPrestacion = FendaNo.Modelo.PE.TO.CoordinarPrestacion_TO;
 
 namespace EvbeLio.PE.Web
 {

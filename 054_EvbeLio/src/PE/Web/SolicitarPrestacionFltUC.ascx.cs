@@ -3,6 +3,7 @@ using EVROLIN.HG.Web;
 using EvbeLio.FM.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using System;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;

@@ -12,6 +12,7 @@ using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
 using System.IO;
 using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 
 namespace EvbeLio.PE.Web

@@ -8,6 +8,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Web.UI.WebControls;
+using VinculacionSeleccionada = FendaNo.Modelo.PE.TO.VinculacionSeleccionada_TO;
 
 namespace EvbeLio.PE.Web
 {

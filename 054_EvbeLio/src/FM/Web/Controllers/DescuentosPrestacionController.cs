@@ -7,6 +7,7 @@ using EVROLIN.HG.Comun;
 
 
 using EvbeLio.PE.Modelo;
+using DescuentoPrestacionViewModel = FendaNo.Modelo.PE.DescuentoPrestacionViewModel;
 
 
 namespace EvbeLio.FM.Web.Controllers

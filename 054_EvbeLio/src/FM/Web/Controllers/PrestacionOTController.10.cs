@@ -3,7 +3,6 @@ using System.Web.Mvc;
 using System.Web.Security;
 using System.Web.WebPages;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.EXTENSIONES;
 using EvbeLio.HG.Modelo;
 using EvbeLio.FM.Modelo;
 using EvbeLio.FM.Proceso;
@@ -11,7 +10,6 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Web;
 using EvbeLio.PE.Web.Controllers;
-using EvbeLio.HG.Proceso;
 using System.Runtime.Serialization.Json;
 
 namespace EvbeLio.FM.Web.Controllers

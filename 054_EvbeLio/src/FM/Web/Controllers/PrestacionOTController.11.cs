@@ -3,19 +3,14 @@ using EvbeLio.FM.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Excepciones;
-using EVROLIN.HG.Comun.WEB;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
-using EvbeLio.PE.Web.Extensions;
 using EVROLIN.HG.BD;
 using System.Data;
-using EVROLIN.HG.BD.OperadorConsultasPersonalizadas;
-using EVROLIN.HG.BD.DepositoDatosLt;
 
 
 using EvbeLio.PE.Web.Controllers;

@@ -1,16 +1,13 @@
 using EvbeLio.FM.Proceso;
 using EvbeLio.FM.Modelo;
 using EvbeLio.HG.Modelo;
-using EvbeLio.HG.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Web.Controllers;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.BD.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Helpers;
 using EVROLIN.HG.Proceso;
 using System;
 using System.Collections.Generic;
@@ -24,8 +21,10 @@ using EvbeLio.FM.Web.Controllers;
 using System.Data.Entity;
 using System.Web;
 using System.ComponentModel.DataAnnotations;
-using EvbeLio.FM.Modelo.FM;
 using LinqKit;
+using ProcesoPrestacionOT_MPE = FendaNo.Modelo.PE.ProcesoPrestacionOT_MPE;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
 
 namespace EvbeLio.FM.Web.Controllers
 {

@@ -13,6 +13,7 @@ using EvbeLio.HG.BD;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
 
 namespace EvbeLio.FM.Web.Controllers
 {

@@ -14,6 +14,8 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
+using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
+using TiemposDeServicioViewModel = FendaNo.Modelo.PE.TiemposDeServicioViewModel;
 
 namespace EvbeLio.FM.Web.Controllers
 {

@@ -10,7 +10,8 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EVROLIN.HG.Web.Mvc;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
 
 namespace EvbeLio.FM.Web.Controllers
 {

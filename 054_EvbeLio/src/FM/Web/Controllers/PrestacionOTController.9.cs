@@ -5,19 +5,14 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Web.Controllers;
-using EvbeLio.PE.Web.Models;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.HG.Web.Models;
-using EvbeLio.PE.Web.Report;
-using EvbeLio.PE.Web.Util;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using static EvbeLio.PE.Proceso.CuentaIndividualBP;
 
 namespace EvbeLio.FM.Web.Controllers
 {

@@ -4,6 +4,7 @@ using System.Web.Mvc;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Web.Controllers;
+using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
 
 namespace EvbeLio.FM.Web.Controllers
 {

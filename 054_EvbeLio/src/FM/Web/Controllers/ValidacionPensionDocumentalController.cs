@@ -8,6 +8,10 @@ using System.Linq.Expressions;
 using System.Web.Mvc;
 using FiltroPensionViewModel = FendaNo.Modelo.PE.FiltroPensionViewModel;
 using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
+using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
+using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
+using PrestacionInfo_MPE = FendaNo.Modelo.PE.PrestacionInfo_MPE;
+using TipoPension_MPE = FendaNo.Modelo.PE.TipoPension_MPE;
 
 namespace EvbeLio.FM.Web.Controllers
 {

@@ -6,6 +6,8 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
+using AuxilioResultado_MPE = FendaNo.Modelo.PE.AuxilioResultado_MPE;
+using PrestacionResultado_MPE = FendaNo.Modelo.PE.PrestacionResultado_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

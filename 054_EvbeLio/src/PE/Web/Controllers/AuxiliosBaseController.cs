@@ -10,6 +10,8 @@ using EVROLIN.HG.Web.Controllers;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Proceso;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionCarpetaEnum = FendaNo.Modelo.PE.PrestacionCarpetaEnum;
 
 namespace EvbeLio.PE.Web.Controllers
 {

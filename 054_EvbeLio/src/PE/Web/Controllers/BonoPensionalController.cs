@@ -20,6 +20,15 @@ using BonoDocumentoObservacion = FendaNo.Modelo.PE.BonoDocumentoObservacion;
 using BonoPensionalFiltroViewModel = FendaNo.Modelo.PE.BonoPensionalFiltroViewModel;
 using CalculoPrestacionBono_MPE = FendaNo.Modelo.PE.CalculoPrestacionBono_MPE;
 using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
+using BonoDocumento = FendaNo.Modelo.PE.BonoDocumento;
+using BonoDocumento_MPE = FendaNo.Modelo.PE.BonoDocumento_MPE;
+using EstadoPrestacionBono_MPE = FendaNo.Modelo.PE.EstadoPrestacionBono_MPE;
+using HistoriaSalConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaSalConsolidadaViewModel;
+using LiquidacionBono_M = FendaNo.Modelo.PE.LiquidacionBono_M;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using ProcesoPrestacionBono = FendaNo.Modelo.PE.ProcesoPrestacionBono;
+using SolicitudBono_M = FendaNo.Modelo.PE.SolicitudBono_M;
+using TiemposDeServicioViewModel = FendaNo.Modelo.PE.TiemposDeServicioViewModel;
 
 namespace EvbeLio.PE.Web.Controllers
 {

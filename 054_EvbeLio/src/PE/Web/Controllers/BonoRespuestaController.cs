@@ -6,9 +6,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;
-using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Web.Models;
 
 namespace EvbeLio.PE.Web.Controllers
 {

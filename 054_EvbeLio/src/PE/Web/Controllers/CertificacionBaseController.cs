@@ -9,6 +9,9 @@ using System.IO;
 using EvbeLio.PP.Modelo;
 using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 using EVROLIN.HG.Proceso;
+using CertificacionDocumento = FendaNo.Modelo.PP.TO.CertificacionDocumento_TO;
+using CertificacionDocumento_MPP = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
+using MimeTypes = FendaNo.Comun.MimeTypes;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -10,6 +10,8 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using PrestacionActoEditarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoEditarViewModel_TO;
+using PrestacionFalloEditarViewModel = FendaNo.Modelo.PE.TO.PrestacionFalloEditarViewModel_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -5,6 +5,7 @@ using EvbeLio.FM.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using System;
@@ -19,6 +20,19 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
+using ActoNotifAuxilio_MPE = FendaNo.Modelo.PE.ActoNotifAuxilio_MPE;
+using ActoNotifPension_MPE = FendaNo.Modelo.PE.ActoNotifPension_MPE;
+using ActoNotificaPresOT_MPE = FendaNo.Modelo.PE.ActoNotificaPresOT_MPE;
+using CuotasPartesOT_MPE = FendaNo.Modelo.PE.CuotasPartesOT_MPE;
+using CuotasPartesPension_MPE = FendaNo.Modelo.PE.CuotasPartesPension_MPE;
+using DatosEmpleadoInfo = FendaNo.Modelo.PE.DatosEmpleadoInfo;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionCarpetaEnum = FendaNo.Modelo.PE.PrestacionCarpetaEnum;
+using PrestacionDocOT_MPE = FendaNo.Modelo.PE.PrestacionDocOT_MPE;
+using PrestacionDocPension_MPE = FendaNo.Modelo.PE.PrestacionDocPension_MPE;
+using PrestacionInfo_MPE = FendaNo.Modelo.PE.PrestacionInfo_MPE;
+using PrestacionObs_MPE = FendaNo.Modelo.PE.PrestacionObs_MPE;
+using PrestacionPension_MPE = FendaNo.Modelo.PE.PrestacionPension_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

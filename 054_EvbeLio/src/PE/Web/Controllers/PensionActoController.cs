@@ -12,6 +12,12 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PE.BD;
 using PensionActoDet_M = FendaNo.Modelo.PE.PensionActoDet_M;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PensionActoEL_M = FendaNo.Modelo.PE.TO.PensionActoEL_M_TO;
+using PensionActo_M = FendaNo.Modelo.PE.PensionActo_M;
+using PensionRecurso_M = FendaNo.Modelo.PE.TO.PensionRecurso_M_TO;
+using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
 
 namespace EvbeLio.PE.Web.Controllers
 {

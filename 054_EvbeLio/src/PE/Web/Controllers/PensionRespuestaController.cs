@@ -4,11 +4,15 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
+using PensionRespuestaEditar_M = FendaNo.Modelo.PE.TO.PensionRespuestaEditar_M_TO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
+using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using PrestacionResultado_MPE = FendaNo.Modelo.PE.PrestacionResultado_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -15,6 +15,9 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
 
 
 namespace EvbeLio.PE.Web.Controllers

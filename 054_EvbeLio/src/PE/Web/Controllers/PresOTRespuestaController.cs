@@ -14,6 +14,7 @@ using EvbeLio.PP.Web.Controllers;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
+using PrestacionResultado_MPE = FendaNo.Modelo.PE.PrestacionResultado_MPE;
 
 #endregion
 

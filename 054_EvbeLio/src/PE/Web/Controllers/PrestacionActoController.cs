@@ -8,6 +8,15 @@ using EvbeLio.PE.Proceso;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
+using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
+using PrestacionPeticionViewModel = FendaNo.Modelo.PE.TO.PrestacionPeticionViewModel_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionActoConsultarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoConsultarViewModel_TO;
+using PrestacionActoEditarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoEditarViewModel_TO;
+using PrestacionActo_MPE = FendaNo.Modelo.PE.PEParticular.PrestacionActo_MPE;
+using PrestacionOtroDocumento_MPE = FendaNo.Modelo.Particular.PE.PrestacionOtroDocumento_MPE;
+using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
+using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -12,6 +12,10 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;
 using System.ComponentModel.DataAnnotations;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionCarpetaEnum = FendaNo.Modelo.PE.PrestacionCarpetaEnum;
+using PrestacionObservacion_MPE = FendaNo.Modelo.PE.PrestacionObservacion_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

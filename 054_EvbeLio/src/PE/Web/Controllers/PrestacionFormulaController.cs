@@ -6,6 +6,11 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using PrestacionFormulaFiltro_M = FendaNo.Modelo.PE.PrestacionFormulaFiltro_M;
 using PrestacionFormula_M = FendaNo.Modelo.PE.PrestacionFormula_M;
+using PrestacionFuncion_M = FendaNo.Modelo.PE.PrestacionFuncion_M;
+using PrestacionVariable_M = FendaNo.Modelo.PE.PrestacionVariable_M;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoPrestacionLiq_MPE = FendaNo.Modelo.PE.TipoPrestacionLiq_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

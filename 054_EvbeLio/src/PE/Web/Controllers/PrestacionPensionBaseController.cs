@@ -1,5 +1,6 @@
 using System;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using System.Collections.Generic;
 using System.Data;
 using System.Web.Mvc;
@@ -12,6 +13,9 @@ using System.IO;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Web;
+using Mensaje_MPE = FendaNo.Modelo.FM.Mensaje_MPE;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionObs_MPE = FendaNo.Modelo.PE.PrestacionObs_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -17,6 +17,12 @@ using EvbeLio.PP.Web;
 using EVROLIN.HG.Web;
 using FiltroPensionViewModel = FendaNo.Modelo.PE.FiltroPensionViewModel;
 using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
+using ProcesoPrestacionPensionViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionViewModel_TO;
+using TiemposDeServicioViewModel = FendaNo.Modelo.PE.TiemposDeServicioViewModel;
+using TipoPension_MPE = FendaNo.Modelo.PE.TipoPension_MPE;
+using TipoTramitePension_MPE = FendaNo.Modelo.PE.TipoTramitePension_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

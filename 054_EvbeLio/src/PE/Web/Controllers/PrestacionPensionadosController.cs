@@ -8,6 +8,8 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.HG.BD;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Web;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

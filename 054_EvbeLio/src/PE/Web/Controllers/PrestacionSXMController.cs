@@ -6,7 +6,6 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
-using EvbeLio.PE.Proceso.Enumerables;
 using EvbeLio.PE.Web.Controllers;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Web.Controllers;
@@ -16,6 +15,11 @@ using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using System;
 using System.Web;
+using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
+using Mensaje_MPE = FendaNo.Modelo.FM.Mensaje_MPE;
+using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -11,7 +11,10 @@ using EVROLIN.HG.BD;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Web.WebParametros;
+using CrearViewModel = FendaNo.Modelo.PP.TO.CrearViewModel_TO;
+using ProcesoCertificacionFiltroViewModel = FendaNo.Modelo.PP.TO.ProcesoCertificacionFiltroViewModel_TO;
+using MotivoCertificacion_MPP = FendaNo.Modelo.PP.TO.MotivoCertificacion_MPP_TO;
+using ProcesoCertificacionViewModel = FendaNo.Modelo.PP.TO.ProcesoCertificacionViewModel_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -8,6 +8,11 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
+using CrearViewModel = FendaNo.Modelo.PE.TO.CrearViewModel_TO;
+using DesistirViewModel = FendaNo.Modelo.PE.TO.DesistirViewModel_TO;
+using ProcesoPrestacionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionFiltroViewModel_TO;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using ProcesoPrestacionViewModel = FendaNo.Modelo.PE.ProcesoPrestacionViewModel;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -4,6 +4,12 @@ using EvbeLio.PE.Proceso;
 using EVROLIN.HG.Comun;
 using System;
 using System.Web.Mvc;
+using CrearPensionViewModel = FendaNo.Modelo.PE.TO.CrearPensionViewModel_TO;
+using DesistirPensionViewModel = FendaNo.Modelo.PE.TO.DesistirPensionViewModel_TO;
+using ProcesoPrestacionPensionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionFiltroViewModel_TO;
+using ProcesoPrestacionPensionViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionViewModel_TO;
+using TipoPension_MPE = FendaNo.Modelo.PE.TipoPension_MPE;
+using TipoTramitePension_MPE = FendaNo.Modelo.PE.TipoTramitePension_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -1,15 +1,13 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Web.Class.Alertas;
-using EVROLIN.HG.Web.Clases;
-using EVROLIN.HG.Web.Modelos;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
+using BeneficiarioPrestacion_M = FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {
@@ -156,7 +154,7 @@ namespace EvbeLio.PE.Web.Controllers
                     // loaded, the ACCHESOL effect is validated (it throws if not allowed), and
                     // only then is the save done. A benefit already under study only has its state
                     // updated.
-                    if (prestacionEconomica.CODESTADOPRESTACION != (decimal)EnumEstadosPrestacion.En_Estudio)
+                    if (prestacionEconomica.CODESTADOPRESTACION != (decimal)EnumEstadoPrestacion.Estudio_Secretaria)
                     {
                         //Llamado a funciones para buscar la instancia para hacer el guardado de los datos
                         solicitudPrestacionCesantiasPrc.CargarSolicitudCesantias(solicitudPrestacionCesantias);
@@ -339,7 +337,7 @@ namespace EvbeLio.PE.Web.Controllers
 
                     // Same order as the final-withdrawal POST: load, validate the ACCHESOL effect,
                     // then save. The else branch only updates the state.
-                    if (prestacionEconomica.CODESTADOPRESTACION != (decimal)EnumEstadosPrestacion.En_Estudio)
+                    if (prestacionEconomica.CODESTADOPRESTACION != (decimal)EnumEstadoPrestacion.Estudio_Secretaria)
                     {
                         //Llamado a funciones para buscar la instancia para hacer el guardado de los datos
                         solicitudPrestacionCesantiasPrc.CargarSolicitudCesantias(solicitudPrestacionCesantias);
@@ -422,7 +420,7 @@ namespace EvbeLio.PE.Web.Controllers
                     {
                         var prestacionEconomica = prestacionEconomicaPrc.Seleccionar(solicitudPrestacionCesantias.CODPRESTACIONECONOMICA);
 
-                        if (prestacionEconomica.CODESTADOPRESTACION != (decimal)EnumEstadosPrestacion.En_Estudio)
+                        if (prestacionEconomica.CODESTADOPRESTACION != (decimal)EnumEstadoPrestacion.Estudio_Secretaria)
                         {
                             //Valida que el efecto de la prestación se pueda ejecutar y cambie el estado a Aceptado, si no es así lanza una exception
                             PrestacionEconomicaPrc.ValidarEstadoEfecto(Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHESOL", true);

@@ -9,6 +9,7 @@ using System.Web.Mvc;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Modelo;
 using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
+using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -1,3 +1,7 @@
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using TrasladoActo_M = FendaNo.Modelo.PE.TrasladoActo_M;
+using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
 namespace EvbeLio.PE.Web.Controllers
 {
     using System;

@@ -9,6 +9,15 @@ using System.IO;
 using System.Linq;
 using System.Web.Mvc;
 using EvbeLio.HG.BD;
+using ActualizarPrestacionTraslado_M = FendaNo.Modelo.PE.ActualizarPrestacionTraslado_M;
+using EstadoPrestacionTraslado_MPE = FendaNo.Modelo.PE.EstadoPrestacionTraslado_MPE;
+using LiquidacionTraslado_M = FendaNo.Modelo.PE.LiquidacionTraslado_M;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using ProcesoPrestacionTraslado = FendaNo.Modelo.PE.ProcesoPrestacionTraslado;
+using SolicitudTraslado_M = FendaNo.Modelo.PE.SolicitudTraslado_M;
+using TiemposDeServicioTrasladoViewModel = FendaNo.Modelo.PE.TiemposDeServicioTrasladoViewModel;
+using TrasladoDocumento = FendaNo.Modelo.PE.TrasladoDocumento;
+using TrasladoDocumento_MPE = FendaNo.Modelo.PE.TrasladoDocumento_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -19,6 +19,11 @@ using EVROLIN.HG.BD;
 using EvbeLio.HG.BD;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
+using EstadoPrestacionTutela_MPE = FendaNo.Modelo.PE.EstadoPrestacionTutela_MPE;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using TipoTerminoTutela_MPE = FendaNo.Modelo.PE.TipoTerminoTutela_MPE;
+using TutelaDocumento = FendaNo.Modelo.PE.TutelaDocumento;
+using TutelaDocumentoBase = FendaNo.Modelo.PE.TutelaDocumentoBase;
 namespace EvbeLio.PE.Web.Controllers
 {
     /// <summary>

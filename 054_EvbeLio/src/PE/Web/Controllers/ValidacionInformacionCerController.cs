@@ -14,6 +14,7 @@ using EvbeLio.PP.BD;
 using System.Data.SqlClient;
 using Enumerable = System.Linq.Enumerable;
 using EVROLIN.HG.Comun;
+using ValidacionInformacionViewModel = FendaNo.Modelo.PP.TO.ValidacionInformacionViewModel_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {
