@@ -17,5 +17,6 @@ namespace EvbeLio.PE.Modelo
         public string Radicado { get; set; }
         public DateTime? FechaRadicado { get; set; }
         public string Observacion { get; set; }
+        public string Error { get; set; }
     }
 }

@@ -35,7 +35,11 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumAccionPrestacionPensionado
     {
-        Devolver, Rechazar, Aceptar,Calcular,GuardarDatos, CargarCapital, Guardado = 6
+        Devolver, Rechazar, Aceptar,Calcular,GuardarDatos, CargarCapital, Guardado = 6,
+        // actions of 054's PrestacionPensionados screen; codes guessed (next free)
+        ActualizarSolicitud = 7, ActualizarSolicitudYAprobarSolicitud = 8, ActualizarSolicitudYDevolver = 9,
+        ActualizarLiquidacionYCalcular = 10, ActualizarLiquidacionYObtenerCapital = 11, ActualizarLiquidacionYAprobarLiquidacion = 12,
+        ActualizarLiquidacionYDevolver = 13
     }
 
     public enum EnumActoNotifEstado
@@ -73,7 +77,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumCategoriaPension
     {
-        Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4
+        Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4,
+        // names under which 054's pension screens read these same categories (vejez is the common old-age pension)
+        Vejez = Comun, VEJEZ = Comun, INVALIDEZ = Invalidez, FALLECIDO = Fallecido, Muerte = Fallecido
     }
 
     public enum EnumCausaFallecimiento
@@ -874,6 +880,10 @@ namespace EvbeLio.PE.Modelo
         MesadasOrdinarias = 1,
         MesadasAdicionales = 2,
         Todas = 3,
+        // names under which 054's PrestacionPensionados reads these same conditions
+        SoloMesadasOrdinarias = MesadasOrdinarias,
+        SoloMesadasAdicionales = MesadasAdicionales,
+        TodasLasMesadas = Todas,
     }
 
     public enum EnumTipoDescuento
@@ -931,6 +941,9 @@ namespace EvbeLio.PE.Modelo
     {
         Consignacion = 1,
         Ventanilla = 2,
+        // payment types of 054's FM/PrestacionOT beneficiaries; codes guessed (next free)
+        Converger = 3,
+        Vencimiento = 4,
     }
 
     public enum EnumTipoPagoOT
@@ -996,6 +1009,11 @@ namespace EvbeLio.PE.Modelo
         CesantiasParcialesLiberacionGravamen = 33,
         CesantiasParcialesEducacion = 34,
         OnBase =  999999,
+        // severance types that 054's SolicitudPrestacionCesantias screen opens; codes guessed (next free)
+        CesantiasDefinitivasFallecimientoTrabajador = 35,
+        CesantiasPagoDirectoTrabajador = 36,
+        CesantiasParcialesLeyMIF = 37,
+        CesantiasParcialesMejorasVivienda = 38,
     }
 
     public enum EnumTipoPrestacionLiq

@@ -16,5 +16,8 @@ namespace EvbeLio.PE.Modelo
         public List<PrestacionPrescripcionSXM> PrestacionPrescripcion { get; set; } = new List<PrestacionPrescripcionSXM>();
         public bool Prescribio { get; set; }
         public EscenarioSXM DatosEscenario { get; set; }
+        public string Determinacion { get; set; }
+        public string MensajeAceptar { get; set; }
+        public string Observacion { get; set; }
     }
 }

@@ -14,5 +14,6 @@ namespace EvbeLio.PE.Modelo
         public string ObservacionEmbargo { get; set; }
         public List<PrestacionPrescripcionSXM> PrestacionPrescripcion { get; set; } = new List<PrestacionPrescripcionSXM>();
         public bool Prescrita { get; set; }
+        public bool EncenderCamposCes { get; set; }
     }
 }

@@ -70,6 +70,8 @@ namespace EVROLIN.HG.Web
         Listar,
         Administrativo,
         Volver,
+        MenuControl,
+        Adicionar,
         // modes that 049's (EL) screens store in Session["Navegar"]
         Actual,
         Buscar,

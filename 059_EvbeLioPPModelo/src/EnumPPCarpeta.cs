@@ -6,6 +6,10 @@ namespace EvbeLio.PP.Modelo
         /// Values are implicit, 0 and 1; reordering the members changes them.
         /// </summary>
         Docente,
-        Entidad
+        Entidad,
+        // folders of the certification screens of 054 (PE/ProcesoCertificacion, ValidacionInformacionCer/Pension); codes guessed
+        Principal,
+        HISTORIA_GESTION,
+        HistoriaLaboral
     }
 }

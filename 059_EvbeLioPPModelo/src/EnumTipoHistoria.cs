@@ -10,6 +10,11 @@ namespace EvbeLio.PP.Modelo
         /// EnumCertificacionControlTipo.
         /// </summary>
         Laboral,
-        Salarial
+        Salarial,
+        // names under which 054's certification screens read these same kinds
+        LAB = Laboral,
+        SAL = Salarial,
+        HistoriaLaboral = Laboral,
+        HistoriaSalarial = Salarial
     }
 }

@@ -15,5 +15,7 @@ namespace FendaNo.Modelo.PE
         public BonoActoDet_MPE BonoActoDetActual { get; set; }
         public bool Firmar { get; set; }
         public string UsuarioAsignado { get; set; }
+        public decimal CodBonoActo { get; set; }
+        public decimal CodPrestacion { get; set; }
     }
 }

@@ -25,5 +25,7 @@ namespace FendaNo.Modelo.PE
         public string Estado { get; set; }
         public DateTime? FechaIni { get; set; }
         public DateTime? FechaFin { get; set; }
+        public decimal CodPensionActo { get; set; }
+        public decimal CodPrestacion { get; set; }
     }
 }

@@ -9,6 +9,9 @@ namespace FendaNo.Modelo.PE
         public bool PuedeDesistir { get; set; }
         public bool AprobarActoAdministrativo { get; set; }
         public List<ProcesoPasoMD> ProcesoPasos { get; set; } = new List<ProcesoPasoMD>();
+        public string IdentificacionEmpleado { get; set; }
+        public string NombreEmpleado { get; set; }
+        public string SecretariaEmpleado { get; set; }
     }
 
     /// <summary>

@@ -373,6 +373,8 @@ namespace FendaNo.Modelo.PE
         public string Estado { get; set; }
         public DateTime? FechaIni { get; set; }
         public DateTime? FechaFin { get; set; }
+        public decimal CodAuxilioActo { get; set; }
+        public decimal CodPrestacion { get; set; }
     }
 
     /// <summary>

@@ -54,6 +54,7 @@ namespace FendaNo.Modelo.PE
         public string SituadoFiscal { get; set; }
         public string ConPasivo { get; set; }
         public DateTime? FechaNacimiento { get; set; }
+        public string SubTipoPrestacion { get; set; }
     }
 
     public class EntidadesPrivadasBonosTrasladosViewModel

@@ -28,5 +28,7 @@ namespace FendaNo.Modelo.PE
         public TrasladoActoDet_MPE TrasladoActoDetActual { get; set; }
         public bool Firmar { get; set; }
         public string UsuarioAsignado { get; set; }
+        public decimal CodTrasladoActo { get; set; }
+        public decimal CodPrestacion { get; set; }
     }
 }

@@ -29,5 +29,9 @@ namespace FendaNo.Modelo.PE.TO
         public string NombreEmpleadoBUE { get; set; }
 
         public decimal MotivoAccesoBUE { get; set; }
+        public string IdentificacionEmpleado { get; set; }
+        public string RadicadoPorOficio { get; set; }
+        public string SecretariaEmpleado { get; set; }
+        public string TipoIdentificacionEmpleado { get; set; }
     }
 }

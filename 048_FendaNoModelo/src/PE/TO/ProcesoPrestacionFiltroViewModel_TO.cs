@@ -21,6 +21,9 @@ namespace FendaNo.Modelo.PE.TO
 		public string NombreEmpleadoBUE { get; set; }
 		public decimal MotivoAccesoBUE { get; set; }
 		public List<ProcesoPrestacion_TO> Procesos { get; set; } = new List<ProcesoPrestacion_TO>();
+	    public string IdentificacionEmpleado { get; set; }
+	    public string SecretariaEmpleado { get; set; }
+	    public string TipoIdentificacionEmpleado { get; set; }
 	}
 
 	public class ProcesoPrestacion_TO

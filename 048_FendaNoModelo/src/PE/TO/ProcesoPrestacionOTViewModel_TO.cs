@@ -21,6 +21,9 @@ namespace FendaNo.Modelo.PE.TO
 		public decimal? CodTipoPrestacion { get; set; }
 		public decimal? CodTipoTramite { get; set; }
 		public List<ProcesoPrestacionOT_TO> Procesos { get; set; } = new List<ProcesoPrestacionOT_TO>();
+	    public string IdentificacionEmpleado { get; set; }
+	    public string SecretariaEmpleado { get; set; }
+	    public string TipoIdentificacionEmpleado { get; set; }
 	}
 
 	public class ProcesoPrestacionOT_TO
@@ -49,6 +52,9 @@ namespace FendaNo.Modelo.PE.TO
 		/// </summary>
 		public List<ProcesoPasoOTMD_TO> ProcesoPasos { get; set; } = new List<ProcesoPasoOTMD_TO>();
 		public InformacionGeneralOT_TO InformacionGeneral { get; set; } = new InformacionGeneralOT_TO();
+	    public string IdentificacionEmpleado { get; set; }
+	    public string NombreEmpleado { get; set; }
+	    public string SecretariaEmpleado { get; set; }
 	}
 
 	public class ProcesoPasoOTMD_TO
@@ -98,6 +104,10 @@ namespace FendaNo.Modelo.PE.TO
 		public decimal CodProcesoPaso { get; set; }
 		public decimal CodEntidad { get; set; }
 		public decimal Edad { get; set; }
+	    public string IdentificacionEmpleado { get; set; }
+	    public string RadicadoPorOficio { get; set; }
+	    public string SecretariaEmpleado { get; set; }
+	    public string TipoIdentificacionEmpleado { get; set; }
 	}
 
 	public class InformacionGeneralOT_TO

@@ -25,6 +25,8 @@ namespace FendaNo.Modelo.PE.TO
 		/// </summary>
 		public decimal MotivoAccesoBUE { get; set; }
 		public List<ProcesoPrestacionPension_TO> Procesos { get; set; } = new List<ProcesoPrestacionPension_TO>();
+	    public string IdentificacionEmpleado { get; set; }
+	    public string SecretariaEmpleado { get; set; }
 	}
 
 	public class ProcesoPrestacionPension_TO
@@ -51,6 +53,9 @@ namespace FendaNo.Modelo.PE.TO
 		/// </summary>
 		public List<ProcesoPasoPensionMD_TO> ProcesoPasos { get; set; } = new List<ProcesoPasoPensionMD_TO>();
 		public InformacionGeneralPension_TO InformacionGeneral { get; set; } = new InformacionGeneralPension_TO();
+	    public string IdentificacionEmpleado { get; set; }
+	    public string NombreEmpleado { get; set; }
+	    public string SecretariaEmpleado { get; set; }
 	}
 
 	public class ProcesoPasoPensionMD_TO
@@ -121,6 +126,9 @@ namespace FendaNo.Modelo.PE.TO
 		/// </summary>
 		public List<PrestacionReconocida_TO> PrestacionesReconocidas { get; set; } = new List<PrestacionReconocida_TO>();
 
+	    public string IdentificacionEmpleado { get; set; }
+	    public string RadicadoPorOficio { get; set; }
+	    public string SecretariaEmpleado { get; set; }
 	}
 
 	public class InformacionGeneralPension_TO

@@ -17,5 +17,8 @@ namespace FendaNo.Modelo.PP.TO
         public string NombreEmpleado { get; set; }
         public string AplicaCetil { get; set; }
         public string RadicadoPorOficio { get; set; }
+        public string IdentificacionEmpleado { get; set; }
+        public string SecretariaEmpleado { get; set; }
+        public string TipoIdentificacionEmpleado { get; set; }
     }
 }

@@ -21,6 +21,9 @@ namespace FendaNo.Modelo.PP.TO
         /// empty search.
         /// </summary>
         public List<ProcesoCertificacion_TO> Procesos { get; set; } = new List<ProcesoCertificacion_TO>();
+        public string IdentificacionEmpleado { get; set; }
+        public string SecretariaEmpleado { get; set; }
+        public string TipoIdentificacionEmpleado { get; set; }
     }
 
     /// <summary>

@@ -12,6 +12,9 @@ namespace FendaNo.Modelo.PP.TO
         public decimal CodCertificacion { get; set; }
         public List<ProcesoPasoMD_TO> ProcesoPasos { get; set; } = new List<ProcesoPasoMD_TO>();
         public InformacionGeneral_TO InformacionGeneral { get; set; } = new InformacionGeneral_TO();
+        public string IdentificacionEmpleado { get; set; }
+        public string NombreEmpleado { get; set; }
+        public string SecretariaEmpleado { get; set; }
     }
 
     public class ProcesoPasoMD_TO

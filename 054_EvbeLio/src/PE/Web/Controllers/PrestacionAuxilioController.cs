@@ -17,7 +17,7 @@ using EstadoPrestacionAuxilioEnum = FendaNo.Modelo.PE.EstadoPrestacionAuxilioEnu
 using HistoriaSalarialAuxilio_MPE = FendaNo.Modelo.PE.HistoriaSalarialAuxilio_MPE;
 using MimeTypes = FendaNo.Comun.MimeTypes;
 using PrestacionLiquidacionDet_MPE = FendaNo.Modelo.PE.PrestacionLiquidacionDet_MPE;
-using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TipoPrestacionAuxilioEnum;
+using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum;
     using EvbeLio.HG.BD;
     using EvbeLio.PP.Modelo;
     using EvbeLio.PP.BD;

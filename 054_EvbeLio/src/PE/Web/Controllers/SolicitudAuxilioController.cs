@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TipoPrestacionAuxilioEnum;
+using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum;
 
 namespace EvbeLio.PE.Web.Controllers
 {
