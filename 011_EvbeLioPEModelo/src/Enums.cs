@@ -197,6 +197,12 @@ namespace EvbeLio.PE.Modelo
         Solicitud_Revision_Externa = 4,
         Devuelto_Revision_Externa = 5,
         Modificado = 6,
+        Pendiente = 9,
+        Solicitado = 10,
+        Devuelto = 11,
+        Rechazado = 12,
+        Reportado = 13,
+        Valido = 14,
     }
 
     public enum EnumEstadoPagoCesantia
@@ -232,6 +238,9 @@ namespace EvbeLio.PE.Modelo
         DEVOLUCION = 3,
         FINALIZADO = 5,
         INACTIVO = 14,
+        RevalidarHistoriaLaboral = 15,
+        Autorizar = 16,
+        FinalizoIncorrecto = 17,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -307,6 +316,12 @@ namespace EvbeLio.PE.Modelo
         SustanciacionRechazoPagoSolicitante = 48,
         FinalizadaPorInactividad = 110,
         CertificacionEnCurso = 120,
+        AdmitidaFormulario = 121,
+        ValidadaInformacion = 122,
+        ValidadoCertificado = 123,
+        ValidadasDocumentos = 124,
+        Subsanacion = 125,
+        Finalizada = 126,
 
     }
 
@@ -431,6 +446,7 @@ namespace EvbeLio.PE.Modelo
         PasoAPensionados = 20,
         ActoAdministrativoEjecutoriado = 21,
         ProcesoActoDevueltoGALBEDEX = 22,
+        PENDIENTEREPORTAR = 23,
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
@@ -677,6 +693,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumPELiqPromedioModo
     {
         Suma = 1, Promedio = 2, Primero =3, Ultimo =4, Menor =5, Mayor =6,
+        MENSUAL_SUMAR = Suma, MENSUAL_PROMEDIO = Promedio, MENSUAL_PRIMERO = Primero, MENSUAL_ULTIMO = Ultimo, MENSUAL_MINIMO = Menor, MENSUAL_MAXIMO = Mayor,
     }
 
     public enum EnumPEResponsable
@@ -907,6 +924,7 @@ namespace EvbeLio.PE.Modelo
         Radiado = EnCurso,
         Historico = Finalizadas,
         Todos = Todas,
+        Enviadas = EnCurso,
         CerradoPorInactividad = 110,
     }
 
@@ -1008,6 +1026,11 @@ namespace EvbeLio.PE.Modelo
         CesantiasParcialesRemodelacion = 32,
         CesantiasParcialesLiberacionGravamen = 33,
         CesantiasParcialesEducacion = 34,
+        SustitucionPension = 35,
+        IndemnizacionSustitutiva = 36,
+        PensionSobrevivientes = 37,
+        VoluntariosDefinitivos = 38,
+        InteresesCesantias = 39,
         OnBase =  999999,
         // severance types that 054's SolicitudPrestacionCesantias screen opens; codes guessed (next free)
         CesantiasDefinitivasFallecimientoTrabajador = 35,
@@ -1099,6 +1122,7 @@ namespace EvbeLio.PE.Modelo
         Fallo = 2,
         SancionMora = 3,
         Ajuste = 5,
+        UsoAdministrador = 6,
     }
 
     /// <summary>

@@ -7,9 +7,12 @@ namespace EvbeLio.PP.Modelo
         /// </summary>
         Docente,
         Entidad,
-        // folders of the certification screens of 054 (PE/ProcesoCertificacion, ValidacionInformacionCer/Pension); codes guessed
-        Principal,
-        HISTORIA_GESTION,
-        HistoriaLaboral
+        // carpeta de los documentos de una certificación del EL (CertificacionBaseController)
+        CARPETA_RAIZ = 2,
+        // folders of the certification screens of 054 (PE/ProcesoCertificacion, ValidacionInformacionCer/Pension): the root
+        // folder under 054's name, and two history folders (codes guessed, next free)
+        Principal = CARPETA_RAIZ,
+        HISTORIA_GESTION = 3,
+        HistoriaLaboral = 4
     }
 }
