@@ -9,6 +9,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
+using HistoriaLaboral_MPE = FendaNo.Modelo.Particular.PE.HistoriaLaboral_MPE;
+using HistoriaSalarial_MPE = FendaNo.Modelo.Particular.PE.HistoriaSalarial_MPE;
+using ExisteResponse = FendaNo.Modelo.PE.TO.ExisteResponse_TO;
 
 namespace EvbeLio.PE.Negocio.ServiciosEntidad
 {
@@ -431,7 +434,7 @@ namespace EvbeLio.PE.Negocio.ServiciosEntidad
                     request.CodTipoDocumento = Convert.ToDecimal(Convert.ToInt64(request.CodTipoDocumento));
 
                     // The second argument is always null from this service.
-                    Modelo.DescuentoPrestacionViewModel cargarDescuentoTiempoServicio 
+                    FendaNo.Modelo.PE.DescuentoPrestacionViewModel cargarDescuentoTiempoServicio 
                         = reporteRuafBD.CargarDescuento(request, null);
 
                     _responseService.Estado = true;
