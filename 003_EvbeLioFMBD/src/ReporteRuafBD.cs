@@ -131,6 +131,19 @@ namespace EvbeLio.FM.BD
         }
 
         /// <summary>
+        /// API side of annex 4 (PE API Prestacion/V1/CargarInfoReporteRuaf): the requesting entity sends its pensioners;
+        /// this entity answers with its contributors (those of CargarDetalleAfiliados) whose document is the causante's
+        /// document of one of them, each carrying that pension.
+        /// </summary>
+        public List<ReporteRuaf_M> ObtenerAfiliadosAPI(EVROLIN.HG.BD.Motor motor, ReporteRuafRequest request)
+        {
+            var pensionados = request.ListaPensionados ?? new List<FendaNo.Modelo.Particular.PE.PensionadoRUAF_MPE>();
+            var afiliados = CargarDetalleAfiliados(1).Where(a => pensionados.Any(p => p.DOCUMENTO_CAUSANTE == a.NUMERODOCUMENTO)).ToList();
+            afiliados.ForEach(a => a.PENSIONADO = pensionados.First(p => p.DOCUMENTO_CAUSANTE == a.NUMERODOCUMENTO));
+            return afiliados;
+        }
+
+        /// <summary>
         /// Obtener Conexión de la entidad en base de datos
         /// </summary>
         /// <param name="codConexion"></param>
