@@ -186,7 +186,9 @@ namespace EvbeLio.PE.Modelo
         LIQUIDANDO = 16,
         PENDIENTEMIGRACION = 17,
         REALIZADO = 18,
-        APRUEBAPAGO = 19
+        APRUEBAPAGO = 19,
+        // code guessed (no file shows it): the next free number; the rulings that the payment report takes
+        ACalcular = 20,
     }
 
     public enum EnumEstadoHistoriaLab
