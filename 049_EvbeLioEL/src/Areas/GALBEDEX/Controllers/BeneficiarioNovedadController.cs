@@ -4,6 +4,8 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.FM.Proceso;
 using EvbeLio.HG.Modelo;
 using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
+using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,8 +30,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             using (ProcesoNovedadPrc procesoNovedadPrc = new ProcesoNovedadPrc(Motor))
             using (NovedadPrc novedadPrc = new NovedadPrc(Motor))
             {
-                FM.Modelo.ProcesoNovedad_MFM procesoNovedad = procesoNovedadPrc.Seleccionar(codProcesoNovedad);
-                FM.Modelo.Novedad_MFM novedad = novedadPrc.Seleccionar(procesoNovedad.CODNOVEDAD);
+                ProcesoNovedad_MFM procesoNovedad = procesoNovedadPrc.Seleccionar(codProcesoNovedad);
+                Novedad_MFM novedad = novedadPrc.Seleccionar(procesoNovedad.CODNOVEDAD);
                 FM.Modelo.EnumFMTipoNovedad enumFMTipoNovedad = (FM.Modelo.EnumFMTipoNovedad)novedad.CODTIPONOVEDAD;
                 // The forms set ESEDITAR by comparing OP with a fresh Encriptar("EDITAR"). This
                 // token therefore opens them in edit mode only as long as Encriptar returns the
