@@ -19,7 +19,6 @@ using EVROLIN.HG.Web;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.EL.BD;
 using EvbeLio.EL.Proceso;
-using EvbeLio.VT.Proceso;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
 

@@ -79,6 +79,9 @@ namespace EvbeLio.Tests.EL
         [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmTemporalesProvisionales/SeleccionarModoEL?modo=EVALUADO", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fEvaluacionAdmTemporalesProvisionales%2fSeleccionarModoEL%3fmodo%3dEVALUADO")]
         // DatoDigitalELController (digital documents as partials inside other screens), root route.
         [InlineData("DatoDigitalEL/Lista?codFuncionalidad=1&referencia=1", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fDatoDigitalEL%2fLista%3fcodFuncionalidad%3d1%26referencia%3d1")]
+        // Work clothing receipt (Dotacion) and the Tramite area's work team (EquipoTrabajo).
+        [InlineData("Dotacion/Entrega", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fDotacion%2fEntrega")]
+        [InlineData("Tramite/EquipoTrabajo/Consultar", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fTramite%2fEquipoTrabajo%2fConsultar")]
         // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]

@@ -5,7 +5,6 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.VT.Proceso;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
@@ -14,18 +13,16 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using EvbeLio.TL.Proceso;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.UI;
 using System.Net.Http.Headers;
-using EvbeLio.FD.Proceso;
 using EvbeLio.EO.Proceso;
 using EvbeLio.EO.Modelo;
 using EvbeLio.FM.Proceso;
 using EvbeLio.FM.Modelo;
-using EvbeLio.TR.Proceso;
 
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 namespace EvbeLio.EL.Areas.Tramite.Controllers
 {
     public class EquipoTrabajoController : HGBaseController
