@@ -48,6 +48,9 @@ namespace EvbeLio.FM.Modelo
         /// type, not a state.
         /// </summary>
         Actualizacion_Cotizante = 201,
+        // retiro y mora del cotizante, novedades que el EL reporta (CotizanteNovedadController)
+        RETIRO_COTIZANTE = 202,
+        MORA_COTIZANTE = 203,
 
         // novedades de beneficiarios por las que reparte el EL (BeneficiarioNovedadController)
         BNA = 30, BNR = 31, BNC = 32, BNE = 33, BNT = 34, BNI = 35, BND = 36, BNM = 37, BNP = 38,

@@ -75,6 +75,7 @@ namespace EvbeLio.Tests.EL
         // GALBEDEX: the change-request hub (ProcesoNovedad, over NovedadBaseController) and the parents-as-dependents screens.
         [InlineData("GALBEDEX/ProcesoNovedad/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fProcesoNovedad%2fFiltro")]
         [InlineData("GALBEDEX/PadreCotizante/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fPadreCotizante%2fFiltro")]
+        [InlineData("GALBEDEX/CotizanteNovedad/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fCotizanteNovedad%2fFiltro")]
         [InlineData("GALBEDEX/BeneficiarioNovedad/ReportarNovedad?codProcesoNovedad=1", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fBeneficiarioNovedad%2fReportarNovedad%3fcodProcesoNovedad%3d1")]
         [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmTemporalesProvisionales/SeleccionarModoEL?modo=EVALUADO", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fEvaluacionAdmTemporalesProvisionales%2fSeleccionarModoEL%3fmodo%3dEVALUADO")]
         // DatoDigitalELController (digital documents as partials inside other screens), root route.

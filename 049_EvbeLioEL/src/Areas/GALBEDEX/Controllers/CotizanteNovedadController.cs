@@ -3,19 +3,17 @@
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     using EVROLIN.HG.Comun;
-    using EVROLIN.HG.Comun.Extensiones;
-    using EVROLIN.HG.Comun.Motor;
-    using EVROLIN.HG.Modelo;
     using EvbeLio.FM.Modelo;
     using EvbeLio.FM.Proceso;
     using EvbeLio.PP.Modelo;
     using EvbeLio.PP.Proceso;
-    using EvbeLio.VT.Proceso;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Web.Mvc;
     using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
+    using Novedad_MFM = FendaNo.Modelo.FM.Novedad_MFM;
+    using ProcesoNovedad_MFM = FendaNo.Modelo.Particular.FM.ProcesoNovedad_MFM;
 
     /// <summary>
     /// Actions for creating, filtering and editing contributor change processes, plus the court and

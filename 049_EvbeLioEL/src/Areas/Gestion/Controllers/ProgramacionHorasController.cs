@@ -2,7 +2,6 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Modelo;
 using EVROLIN.HG.Web.Controllers;
-using EVROLIN.HG.Web.Filters;
 using EvbeLio.ED.Modelo;
 using EvbeLio.EL.BD;
 using EvbeLio.EL.Proceso;
@@ -19,9 +18,6 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 
-using EvbeLio.TR.Proceso;
-using EvbeLio.TR.BD;
-using EvbeLio.TR.Web;
 
 using System.Globalization;
 using EvbeLio.CL.Modelo;
