@@ -70,6 +70,8 @@ namespace EVROLIN.HG.Web
         Listar,
         Administrativo,
         Volver,
+        MenuControl,
+        Adicionar,
         // modes that 049's (EL) screens store in Session["Navegar"]
         Actual,
         Buscar,
@@ -115,6 +117,8 @@ namespace EVROLIN.HG.Web
         ComenzarANavegarModoActualizar,
         ComenzarANavegarModoPrimero,
         AbrirControl,
-        Eliminar
+        Eliminar,
+        // and 055's InconsistenciaHistLabFltUC
+        al_Primero
     }
 }

@@ -11,6 +11,9 @@ namespace FendaNo.Modelo.PE
         public List<ProcesoPasoMD> ProcesoPasos { get; set; } = new List<ProcesoPasoMD>();
         public TO.InformacionGeneral_TO InformacionGeneral { get; set; }
         public string MensajeEstado { get; set; }
+        public string IdentificacionEmpleado { get; set; }
+        public string NombreEmpleado { get; set; }
+        public string SecretariaEmpleado { get; set; }
     }
 
     /// <summary>
