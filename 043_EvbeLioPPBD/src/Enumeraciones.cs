@@ -28,6 +28,8 @@ namespace EvbeLio.PP.BD
         Reportado = 2,
         Revisado = 3,
         Cerrado = 4, 
+        // DepuracionPlantaFltUC: a Planificado process closed and awaiting its employee update file (code not shown by any file)
+        Cerrado_Planificado = 5,
     }
     public enum enumDepuracionProcesoRegistroEstados
     {

@@ -18,6 +18,9 @@ namespace EvbeLio.PP.BD
 
         public class Pensionado_TPPDataTable : TypedTableBase<Pensionado_TPPRow>
         {
+            // the row count, as typed tables give it (055 PensionadoUC asks dtPensionado.Count)
+            public int Count { get { return Rows.Count; } }
+
             public Pensionado_TPPDataTable() : base()
             {
                 TableName = "Pensionado_TPP";

@@ -146,7 +146,7 @@ namespace EvbeLio.PP.Web
                     lCodProcesoEstado = oAdministracionPuntosPrc.IniciarAplicarPuntos();
                     // The worker thread keeps running after the redirect ends this request. Its
                     // progress is followed on ProcesoEstadoUC.
-                    var oThread = new Thread(oAdministracionPuntosPrc.AplicarNuevosPuntos);
+                    var oThread = new Thread(new ThreadStart(oAdministracionPuntosPrc.AplicarNuevosPuntos));
                     oThread.Start();
                    
 
@@ -181,7 +181,7 @@ namespace EvbeLio.PP.Web
                         // match the format ValorPunto.ToString produced in Page_Load.
                         lCodProcesoEstado = oAdministracionPuntosPrc.IniciarCambiarValorPunto(Fecha.ParseFecha(txtUltimaFecha.Text),
                             decimal.Parse(txtUltimoValor.Text), true);
-                        var oThread = new Thread(oAdministracionPuntosPrc.CambiarValorPunto);
+                        var oThread = new Thread(new ThreadStart(oAdministracionPuntosPrc.CambiarValorPunto));
                         oThread.Start();
                       
 
@@ -226,7 +226,7 @@ namespace EvbeLio.PP.Web
                         var oAdministracionPuntos = new AdministracionPuntosPrc(Motor);
                         // Parsing happens only after both texts passed EsFecha and EsNumero above.
                         lCodProcesoEstado = oAdministracionPuntos.IniciarCambiarValorPunto(Fecha.ParseFecha(txtNuevaFecha.Text), decimal.Parse(txtNuevoValor.Text), false);
-                        var oThread2 = new Thread(oAdministracionPuntos.CambiarValorPunto);
+                        var oThread2 = new Thread(new ThreadStart(oAdministracionPuntos.CambiarValorPunto));
                         oThread2.Start();
                 
 

@@ -238,7 +238,7 @@ namespace EvbeLio.PP.Web
                     {
                         var oProceso = new TrasladoMasivoPrc(Motor);
                         var lCodProceso = oProceso.IniciarTraslados(decimal.Parse(txtCodTrasladoMasivo.Text));
-                        var oThread = new Thread(oProceso.AplicarTraslados);
+                        var oThread = new Thread(new ThreadStart(oProceso.AplicarTraslados));
                         // The thread keeps running after the redirect ends this request.
                         oThread.Start();
                       

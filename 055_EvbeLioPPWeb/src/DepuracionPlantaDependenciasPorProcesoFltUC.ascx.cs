@@ -212,7 +212,7 @@ namespace EvbeLio.PP.Web
         /// </summary>
         private void CargarDataGridDeResultados()
         {
-            using (DepuracionDependenciaPrc objPadre = new DepuracionDependenciaPrc(obMotor, false))
+            using (DepuracionDependenciaPrc objPadre = new DepuracionDependenciaPrc(obMotor, false, 0))
             {
                 IDbCommand cmdConsultar = objPadre.CargarFiltro(
                                             txtCodDependencia.Text,
@@ -311,7 +311,7 @@ namespace EvbeLio.PP.Web
 
 
 
-                using (DepuracionDependenciaPrc objPrc = new DepuracionDependenciaPrc(obMotor, false))
+                using (DepuracionDependenciaPrc objPrc = new DepuracionDependenciaPrc(obMotor, false, 0))
                 {
                     // A non-numeric responsible code throws a FormatException, which is shown in
                     // lblMensajes. The redirect runs only if reporting returned without an
@@ -348,7 +348,7 @@ namespace EvbeLio.PP.Web
 
 
 
-                using (DepuracionDependenciaPrc objPadre = new DepuracionDependenciaPrc(obMotor, false))
+                using (DepuracionDependenciaPrc objPadre = new DepuracionDependenciaPrc(obMotor, false, 0))
                 {
                     // When a file is produced, the response ends inside this call. An empty result
                     // surfaces as a message instead.
@@ -385,7 +385,7 @@ namespace EvbeLio.PP.Web
                 string CodEmpleadoResponsable = gridViewRow.Cells[i].Text;
 
 
-                using (DepuracionDependenciaPrc objPadre = new DepuracionDependenciaPrc(obMotor, false))
+                using (DepuracionDependenciaPrc objPadre = new DepuracionDependenciaPrc(obMotor, false, 0))
                 {
                     GenerarArchivoActualizacionFamiliar(objPadre, CodDepuracionProceso, CodDependencia);
 
@@ -531,7 +531,7 @@ namespace EvbeLio.PP.Web
                 LinkButton linkEditarColumna3 = (LinkButton)e.Row.FindControl(FiltroEstandarUC1.FiltroBotonOpcional3ID);
                 linkEditarColumna3.Text = "Archivo Actualización Empleado";
 
-                using (DepuracionDependenciaPrc objDepPadre = new DepuracionDependenciaPrc(obMotor, false))
+                using (DepuracionDependenciaPrc objDepPadre = new DepuracionDependenciaPrc(obMotor, false, 0))
                 {
                     List<List<string>> valores = objDepPadre.CargarInfoActualizacionEmpleados(txtCodProceso.Text, txtCodDependencia.Text);
                     if (valores.Count == 0)
@@ -554,7 +554,7 @@ namespace EvbeLio.PP.Web
                     // enabled unless the process state is 1 or 5.
                     if (ObjCliPadre.CodTipoProceso == 1)
                     {
-                        using (DepuracionDependenciaPrc objDepPadre = new DepuracionDependenciaPrc(obMotor, false))
+                        using (DepuracionDependenciaPrc objDepPadre = new DepuracionDependenciaPrc(obMotor, false, 0))
                         {
                             // CodEmpleadoResponsable must be numeric text. Otherwise
                             // Convert.ToDecimal throws a FormatException, which nothing in this

@@ -197,9 +197,9 @@ namespace EvbeLio.PP.Web
                     FiltroEstandarUC1.CargarDatosCommand(lscmd);
                 }
 
-                FiltroEstandarUC1.FiltroRegilla.DataBind();
+                ((GridView)FiltroEstandarUC1.FiltroRegilla).DataBind();
 
-                Table = FiltroEstandarUC1.FiltroRegilla.DataSource as DataTable;
+                Table = ((GridView)FiltroEstandarUC1.FiltroRegilla).DataSource as DataTable;
                 // The report button is shown only while the list has rows.
                 btnReportar.Visible = Table.Rows.Count > 0;
                 if (Table.Rows.Count > 0)
@@ -275,14 +275,14 @@ namespace EvbeLio.PP.Web
 
             // These four indexes depend on the column order FiltroEstandarUC1 builds. Of the first
             // four columns, only the fourth stays visible.
-            FiltroEstandarUC1.FiltroRegilla.Columns[0].Visible = false;
-            FiltroEstandarUC1.FiltroRegilla.Columns[1].Visible = false;
-            FiltroEstandarUC1.FiltroRegilla.Columns[2].Visible = false;
-            FiltroEstandarUC1.FiltroRegilla.Columns[3].Visible = true;
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).Columns[0].Visible = false;
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).Columns[1].Visible = false;
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).Columns[2].Visible = false;
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).Columns[3].Visible = true;
 
-            FiltroEstandarUC1.FiltroRegilla.DataBind();
+            ((GridView)FiltroEstandarUC1.FiltroRegilla).DataBind();
 
-            Table = FiltroEstandarUC1.FiltroRegilla.DataSource as DataTable;
+            Table = ((GridView)FiltroEstandarUC1.FiltroRegilla).DataSource as DataTable;
             // The report button is shown only while the search returns rows.
             btnReportar.Visible = Table.Rows.Count > 0;
         }

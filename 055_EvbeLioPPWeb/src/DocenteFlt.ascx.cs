@@ -10,6 +10,8 @@ using System.Web.UI.WebControls;
 
 namespace EvbeLio.PP.Web
 {
+    using HG = EVROLIN.HG;
+
     public class DocenteFltUC : IUserControlFiltro
     {
         Motor _motor;

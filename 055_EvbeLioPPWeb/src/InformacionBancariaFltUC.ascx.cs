@@ -475,7 +475,7 @@ namespace EvbeLio.PP.Web
                     // consult and delete columns and shows the custom consult and second optional
                     // columns, which InitializeComponent wires to the redirect and delete handlers
                     // below.
-                    GridView grvFiltroTmp = this.FiltroEstandarUC2.FiltroRegilla;
+                    GridView grvFiltroTmp = (GridView)this.FiltroEstandarUC2.FiltroRegilla;
                     grvFiltroTmp.Columns[FiltroEstandarUC2.FiltroBtnConsultarIndex].Visible = false;
                     grvFiltroTmp.Columns[FiltroEstandarUC2.FiltroBtnEliminarIndex].Visible = false;
                     grvFiltroTmp.Columns[FiltroEstandarUC2.FiltroBtnConsultarPersonalizadoIndex].Visible = true;

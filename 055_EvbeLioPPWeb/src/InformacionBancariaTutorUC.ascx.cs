@@ -586,7 +586,7 @@ namespace EvbeLio.PP.Web
                         this.txtCodBanco.Text = Row.CodBanco.ToString();
                         this.txtBanco.Text = BD.ValidaBanco(decimal.Parse(this.txtCodBanco.Text));
                         this.txtTutorFechaActoAdministrativo.Text = Row.ActoAdministrativoFecha.ToShortDateString();
-                        this.ddlTutorCodActoAdministrativo.SelectedIndex = this.ddlTutorCodActoAdministrativo.Items.IndexOf(this.ddlTutorCodActoAdministrativo.Items.FindByValue(Row.ActoAdministrativoTipo));
+                        this.ddlTutorCodActoAdministrativo.SelectedIndex = this.ddlTutorCodActoAdministrativo.Items.IndexOf(this.ddlTutorCodActoAdministrativo.Items.FindByValue(Row.ActoAdministrativoTipo.ToString()));
                         this.txtTutorNumeroActoAdministrativo.Text = Row.ActoAdministrativoNumero.ToString();
                         this.txtCodCiudad.Text = Row.CodCiudad.ToString();
                         this.txtCiudad.Text = BD.ValidaCiudad(decimal.Parse(this.txtCodCiudad.Text));
@@ -595,7 +595,7 @@ namespace EvbeLio.PP.Web
                         // FechaFin is nullable. When it is null the text box is left as it was.
                         if (!Row.IsFechaFinNull())
                             this.txtFechaFin.Text = Row.FechaFin.ToShortDateString();
-                        this.ddlCodCuentaTipo.SelectedIndex = this.ddlCodCuentaTipo.Items.IndexOf(this.ddlCodCuentaTipo.Items.FindByValue(Row.CodCuentaTipo));
+                        this.ddlCodCuentaTipo.SelectedIndex = this.ddlCodCuentaTipo.Items.IndexOf(this.ddlCodCuentaTipo.Items.FindByValue(Row.CodCuentaTipo.ToString()));
                     }
                 }
             }

@@ -552,7 +552,7 @@ namespace EvbeLio.PP.Web
                                 throw new ApplicationException("No se puede eliminar, existen registros relacionados.");
                             InformacionBancariaPrc.Borrar(decimal.Parse(hdCodEmpleado.Value), hdNumCuenta.Value);
                             // Borrar "D" marks the redirect as coming from a delete.
-                            RedireccionDesdeCRUD(Borrar: "D");
+                            RedireccionDesdeCRUD(Modo: "D");
                         }
                     }
                 }

@@ -10,6 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using EVROLIN.HG.Web;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
+using Xml = EVROLIN.HG.Comun.Xml;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.Proceso;
 using System.Data.SqlTypes;

@@ -156,13 +156,13 @@ namespace EvbeLio.PP.Web.Controllers
                 }
                 else
                 {
-                    this.Mensajes.Agregar(sMensajeValidacion, TipoMensaje: ExcepcionTipo.Invalido);
+                    this.Mensajes.Agregar(sMensajeValidacion, Tipo: ExcepcionTipo.Invalido);
                     this.MostrarMensajes(this.Mensajes);
                 }
             }
             catch (ApplicationException exception)
             {
-                this.Mensajes.Agregar(exception.Message, TipoMensaje: ExcepcionTipo.Invalido);
+                this.Mensajes.Agregar(exception.Message, Tipo: ExcepcionTipo.Invalido);
                 this.MostrarMensajes(this.Mensajes);
             }
             catch (Exception exception)
@@ -235,7 +235,7 @@ namespace EvbeLio.PP.Web.Controllers
                             // itself was changed. This is rejected and the form is shown again.
                             if (Modelo.CODCENTROCOSTO != item.CODCENTROCOSTO && Modelo.FECHAINI == item.FECHAINI && Modelo.NUMVINCULACION == item.NUMVINCULACION)
                             {
-                                this.Mensajes.Agregar("Centro de costo no se puede modificar", TipoMensaje: ExcepcionTipo.Invalido);
+                                this.Mensajes.Agregar("Centro de costo no se puede modificar", Tipo: ExcepcionTipo.Invalido);
                                 this.MostrarMensajes(this.Mensajes);
                                 borrarRegistro = true;
                                 break;
@@ -266,7 +266,7 @@ namespace EvbeLio.PP.Web.Controllers
                             // Added after the success message, with the Invalido type, so both are
                             // shown.
                             string MsjRegenerarLiq = "Registro editado es necesario volver a aplicar el proceso de distribución - ";
-                            this.Mensajes.Agregar(MsjRegenerarLiq, TipoMensaje: ExcepcionTipo.Invalido);
+                            this.Mensajes.Agregar(MsjRegenerarLiq, Tipo: ExcepcionTipo.Invalido);
                             this.MostrarMensajes(this.Mensajes);
 
                             return RedirectToAction("Filtro", new { IDMM = Request.Params["IDMM"] });
@@ -276,14 +276,14 @@ namespace EvbeLio.PP.Web.Controllers
                 }
                 else
                 {
-                    this.Mensajes.Agregar(sMensajeValidacion, TipoMensaje: ExcepcionTipo.Invalido);
+                    this.Mensajes.Agregar(sMensajeValidacion, Tipo: ExcepcionTipo.Invalido);
                     this.MostrarMensajes(this.Mensajes);
                     return View("Crear", Modelo);
                 }
             }
             catch (ApplicationException ex)
             {
-                this.Mensajes.Agregar(ex.Message, TipoMensaje: ExcepcionTipo.Invalido);
+                this.Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Invalido);
                 this.MostrarMensajes(this.Mensajes);
             }
             catch (Exception exception)
@@ -333,7 +333,7 @@ namespace EvbeLio.PP.Web.Controllers
                         {
                             if (HGAjax)
                             {
-                                this.Mensajes.Agregar("No fue posible eliminar la distribución del centro de costo.", TipoMensaje: ExcepcionTipo.Error);
+                                this.Mensajes.Agregar("No fue posible eliminar la distribución del centro de costo.", Tipo: ExcepcionTipo.Error);
                                 this.MostrarMensajes(this.Mensajes);
                                 return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar").Replace("&HGA=C", ""));
                             }
@@ -349,7 +349,7 @@ namespace EvbeLio.PP.Web.Controllers
                 {
                     if (HGAjax)
                     {
-                        this.Mensajes.Agregar(sMensajeValidacion, TipoMensaje: ExcepcionTipo.Error);
+                        this.Mensajes.Agregar(sMensajeValidacion, Tipo: ExcepcionTipo.Error);
                         this.MostrarMensajes(this.Mensajes);
                         // Unlike the branches above, the HGA flag is kept in this URL.
                         return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar"));
@@ -365,13 +365,13 @@ namespace EvbeLio.PP.Web.Controllers
             {
                 if (HGAjax)
                 {
-                    this.Mensajes.Agregar(RG.EventoCatch(this.Motor, exception, "PP", "DistribucionCentrosCostos/Eliminar"), TipoMensaje: ExcepcionTipo.Error);
+                    this.Mensajes.Agregar(RG.EventoCatch(this.Motor, exception, "PP", "DistribucionCentrosCostos/Eliminar"), Tipo: ExcepcionTipo.Error);
                     this.MostrarMensajes(this.Mensajes);
                     return Redirect(Request.Url.AbsoluteUri.Replace(Url.RequestContext.RouteData.Values["action"].ToString(), "Editar"));
                 }
                 else
                 {
-                    this.Mensajes.Agregar(RG.EventoCatch(this.Motor, exception, "PP", "DistribucionCentrosCostos/Eliminar"), TipoMensaje: ExcepcionTipo.Error);
+                    this.Mensajes.Agregar(RG.EventoCatch(this.Motor, exception, "PP", "DistribucionCentrosCostos/Eliminar"), Tipo: ExcepcionTipo.Error);
                     this.MostrarMensajes(this.Mensajes);
                     return Json(new { ID = "0", Mensaje = RG.EventoCatch(this.Motor, exception, "PP", "DistribucionCentrosCostos/Eliminar") });
                 }

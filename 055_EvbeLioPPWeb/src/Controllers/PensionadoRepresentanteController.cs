@@ -296,7 +296,6 @@ namespace EvbeLio.PP.Web.Controllers
                 // The death document list is built from the administrative act list, with
                 // unicoActivo false.
                 LsSel lista = prcClasesGenerales.CargarListaActoAdministrativo(
-                    unicoActivo: false,
                     agregarItemSeleccionar: true);
 
                 ViewBag.ListaTipoDocumentoFallecimiento = DataSourceASelectList(lista.DataSource);
@@ -315,7 +314,7 @@ namespace EvbeLio.PP.Web.Controllers
             using (ClasesGeneralesPrc prcClasesGenerales = new ClasesGeneralesPrc(Motor))
             {
                 LsSel lista = prcClasesGenerales.CargarListaEstadoRepresentante(
-                    agregarItemTodos: agregarItemTodos,
+                    agregarItemTodo: agregarItemTodos,
                     agregarItemSeleccionar: agregarItemSeleccionar);
 
                 // Both the filter and the edit variants write to the same ViewBag.ListaEstado key.
@@ -336,7 +335,7 @@ namespace EvbeLio.PP.Web.Controllers
                 using (ClasesGeneralesPrc prcClasesGenerales = new ClasesGeneralesPrc(Motor))
                 {
                     LsSel lista = prcClasesGenerales.CargarListaBancoSucursal(
-                        filtro: "CODBANCO = " + Motor.Sql.Numero(codBanco),
+                        condicion: "CODBANCO = " + Motor.Sql.Numero(codBanco),
                         agregarItemSeleccionar: true);
 
                     var sucursales = DataSourceASelectList(lista.DataSource);
@@ -371,7 +370,7 @@ namespace EvbeLio.PP.Web.Controllers
                     // The engagements are only those of the given employee code, with a leading
                     // "select" item.
                     var lista = prcClasesGenerales.CargarListaVinculacion(
-                        numCodigoEmpleado: codEmpleado,
+                        codEmpleado: codEmpleado,
                         agregarItemSeleccionar: true);
 
                     var vinculaciones = DataSourceASelectList(lista.DataSource);

@@ -87,6 +87,21 @@ namespace EvbeLio.Tests.PPWeb
         // labour-history inconsistencies of a staff-plant purge: filter (PP/InconsistenciaHistLabFltUC) and its entry (PP/InconsistenciaHistLabUC)
         [InlineData("~/PP/InconsistenciaHistLabFltUC.ascx", "EvbeLio.PP.Web.InconsistenciaHistLabFltUC:")]
         [InlineData("~/PP/InconsistenciaHistLabUC.ascx", "EvbeLio.PP.Web.InconsistenciaHistLabUC:")]
+        // pay points and mass-transfer launchers (→ ProcesoEstado), bank accounts (filter, entry, tutor), pensioners, teachers' filter
+        [InlineData("~/PP/AdministracionPuntosUC.ascx", "EvbeLio.PP.Web.AdministracionPuntosUC:")]
+        [InlineData("~/PP/AsignacionTrasladosUC.ascx", "EvbeLio.PP.Web.AsignacionTrasladosUC:")]
+        [InlineData("~/PP/TrasladoMasivoUC.ascx", "EvbeLio.PP.Web.TrasladoMasivoUC:")]
+        [InlineData("~/PP/InformacionBancariaFltUC.ascx", "EvbeLio.PP.Web.InformacionBancariaFltUC:")]
+        [InlineData("~/PP/InformacionBancariaUC.ascx", "EvbeLio.PP.Web.InformacionBancariaUC:")]
+        [InlineData("~/PP/InformacionBancariaTutorUC.ascx", "EvbeLio.PP.Web.InformacionBancariaTutorUC:")]
+        [InlineData("~/PP/PensionadoUC.ascx", "EvbeLio.PP.Web.PensionadoUC:")]
+        [InlineData("~/PP/DocenteFltUC.ascx", "EvbeLio.PP.Web.DocenteFltUC:_filtroEstandarUC")]
+        // staff-plant purge: process filter, units per process, inconsistencies review, an employee's inconsistencies and validation
+        [InlineData("~/PP/DepuracionPlantaFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaFltUC:")]
+        [InlineData("~/PP/DepuracionPlantaDependenciasPorProcesoFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaDependenciasPorProcesoFltUC:")]
+        [InlineData("~/PP/DepuracionPlantaRevisarInconsistenciasFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaRevisarInconsistenciasFltUC:")]
+        [InlineData("~/PP/DepuracionPlantaInconsistenciasPorEmpleado2UC.ascx", "EvbeLio.PP.Web.DepuracionPlantaInconsistenciasPorEmpleado2UC:")]
+        [InlineData("~/PP/DepuracionPlantaValidacionEmpleadoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaValidacionEmpleadoUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -104,6 +119,12 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Crear.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Editar.cshtml", "WebViewPage`1")]
+        // cost-centre distribution of an employment, pensioners' representatives
+        [InlineData("~/PP/Views/DistribucionCentrosCostos/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionCentrosCostos/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionCentrosCostos/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoRepresentante/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoRepresentante/Editar.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
