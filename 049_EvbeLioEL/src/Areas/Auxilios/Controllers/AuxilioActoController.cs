@@ -8,7 +8,9 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.Auxilios.Controllers
 {
     public class AuxilioActoController : AuxiliosBaseController
@@ -25,7 +27,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -67,7 +69,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -120,7 +122,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
                 if (!string.IsNullOrWhiteSpace(nombreArchivo) && System.IO.File.Exists(nombreArchivo))
                     System.IO.File.Delete(nombreArchivo);
 
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

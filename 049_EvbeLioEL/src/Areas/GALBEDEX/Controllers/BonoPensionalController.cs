@@ -12,7 +12,12 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using CrearBonoPensionalVM = FendaNo.Modelo.PE.CrearBonoPensionalVM;
+using BonoPensionalFiltroViewModel = FendaNo.Modelo.PE.BonoPensionalFiltroViewModel;
+using SolicitudBono_M = FendaNo.Modelo.PE.SolicitudBono_M;
+using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class BonoPensionalController : BonoTransladoBaseController

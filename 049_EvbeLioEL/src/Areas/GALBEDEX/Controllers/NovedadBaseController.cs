@@ -8,6 +8,13 @@ using System.Data;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using DocumentoObservacionNovedad = FendaNo.Modelo.FM.DocumentoObservacionNovedad;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using NovedadDocumento = FendaNo.Modelo.FM.NovedadDocumento;
+using NovedadDocumentoObservaciones = FendaNo.Modelo.FM.NovedadDocumentoObservaciones;
+using NovedadDocumento_MFM = FendaNo.Modelo.FM.NovedadDocumento_MFM;
+using NovedadObservacion_MFM = FendaNo.Modelo.FM.NovedadObservacion_MFM;
 
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
@@ -36,7 +43,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     using (EmpleadoPrc empeladoPrc = new EmpleadoPrc(Motor))
                     {
-                        PP.Modelo.Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
+                        Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
                         _codTipoDocumento = empleado_MPP.CODTIPODOCUMENTO;
                         _numeroDocumento = empleado_MPP.NUMDOCUMENTO;
                     }
@@ -52,7 +59,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     using (EmpleadoPrc empeladoPrc = new EmpleadoPrc(Motor))
                     {
-                        PP.Modelo.Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
+                        Empleado_MPP empleado_MPP = empeladoPrc.SeleccionarModelo(CodEmpleado);
                         _codTipoDocumento = empleado_MPP.CODTIPODOCUMENTO;
                         _numeroDocumento = empleado_MPP.NUMDOCUMENTO;
                     }
@@ -381,7 +388,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                                                                                 EnumNovedadCarpeta.Soportes,
                                                                                 novedadDocumento.NOMBRE);
 
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(novedadDocumento.NOMBRE);
+                    string contentType = MimeTypes.GetContentType(novedadDocumento.NOMBRE);
 
                     return File(document, contentType, novedadDocumento.NOMBREORIGINAL);
                 }
@@ -492,7 +499,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                                                                                 EnumNovedadCarpeta.Soportes,
                                                                                 novedadDocumento.NOMBRE);
 
-                    string contentType = PE.Modelo.MimeTypes.GetContentType(novedadDocumento.NOMBRE);
+                    string contentType = MimeTypes.GetContentType(novedadDocumento.NOMBRE);
 
                     return File(document, contentType, novedadDocumento.NOMBREORIGINAL);
                 }

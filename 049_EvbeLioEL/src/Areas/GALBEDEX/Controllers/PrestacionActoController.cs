@@ -5,7 +5,9 @@ using EVROLIN.HG.Comun;
 using EvbeLio.EL.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionActoController : PrestacionBaseController
@@ -31,7 +33,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -77,7 +79,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -130,7 +132,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -219,7 +221,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
