@@ -102,6 +102,13 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/DepuracionPlantaRevisarInconsistenciasFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaRevisarInconsistenciasFltUC:")]
         [InlineData("~/PP/DepuracionPlantaInconsistenciasPorEmpleado2UC.ascx", "EvbeLio.PP.Web.DepuracionPlantaInconsistenciasPorEmpleado2UC:")]
         [InlineData("~/PP/DepuracionPlantaValidacionEmpleadoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaValidacionEmpleadoUC:")]
+        // salary increments (by post, pensioners, percentage; confirmation) and uniforms (allocation, delivery)
+        [InlineData("~/PP/IncrementosCargoUC.ascx", "EvbeLio.PP.Web.IncrementosCargoUC:")]
+        [InlineData("~/PP/IncrementosPensionadosUC.ascx", "EvbeLio.PP.Web.IncrementosPensionadosUC:")]
+        [InlineData("~/PP/IncrementosPorcentualUC.ascx", "EvbeLio.PP.Web.IncrementosPorcentualUC:")]
+        [InlineData("~/PP/ConfirmarIncrementoUC.ascx", "EvbeLio.PP.Web.ConfirmarIncrementoUC:")]
+        [InlineData("~/PP/DotacionUC.ascx", "EvbeLio.PP.Web.DotacionUC:")]
+        [InlineData("~/PP/DotacionEntregaUC.ascx", "EvbeLio.PP.Web.DotacionEntregaUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -125,6 +132,10 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/DistribucionCentrosCostos/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/PensionadoRepresentante/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/PensionadoRepresentante/Editar.cshtml", "WebViewPage`1")]
+        // pensioners' bank accounts
+        [InlineData("~/PP/Views/CuentaBancaria/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/CuentaBancaria/Editar.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/CuentaBancaria/_DatosPrestacion.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
