@@ -74,6 +74,8 @@ namespace EVROLIN.HG.Comun
         Critico = ERROR,
         Fatal = ERROR,
         Delivery = ERROR,
+        // a business message that does not stop the screen (055 PensionadoConsultaController)
+        NoFatal = ADVERTENCIA,
         // names under which 060's (CL) screens report these same kinds
         Modificado = EXITOSO,
         Information = INFORMACION,

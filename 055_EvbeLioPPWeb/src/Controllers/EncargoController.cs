@@ -82,7 +82,7 @@ namespace EvbeLio.PP.Web.Controllers
             // limpia la sesion
             Session.Remove("CicloDatos");
 
-            return Json(new ai<string>(url));
+            return Json(new EVROLIN.HG.Web.Controllers.ResultadoWeb<string>(url));
         }
         #endregion
 

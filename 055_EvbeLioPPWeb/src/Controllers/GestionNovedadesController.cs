@@ -32,7 +32,7 @@ namespace EvbeLio.PP.Web.Controllers
         [HttpGet]
         public ActionResult ActualizarActo()
         {
-            ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+            ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
             CargarListas();
 
@@ -127,7 +127,7 @@ namespace EvbeLio.PP.Web.Controllers
         [HttpGet]
         public ActionResult Traslados()
         {
-            ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+            ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
             return View("Filtro");
         }
@@ -139,7 +139,7 @@ namespace EvbeLio.PP.Web.Controllers
         [HttpPost]
         public ActionResult Traslados(TrasladoEmpleado_M Modelo)
         {
-            ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+            ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
             List<TrasladoEmpleado_E> listFiltro = null;
             try
             {
@@ -165,7 +165,7 @@ namespace EvbeLio.PP.Web.Controllers
         /// <returns></returns>
         public ActionResult InformacionTraslado(decimal CodEmpleado, string Modo)
         {
-            ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+            ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
             TrasladoInformacionEmpleado_M informacion = null;
 
@@ -351,7 +351,7 @@ namespace EvbeLio.PP.Web.Controllers
         [HttpGet]
         public ActionResult GeneracionDocumento()
         {
-            ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+            ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
             CargarListas();
             CargarTipoNombramiento();
@@ -423,7 +423,7 @@ namespace EvbeLio.PP.Web.Controllers
 
                         //Se adiciona el manejo de las peticiones.
                         PeticionBD petBD = new PeticionBD(Motor);
-                        if (petBD.Existe(mensajePeticion, operacion: "I"))
+                        if (petBD.Existe(mensajePeticion, Estado: "I"))
                         {
                             throw new Exception("Ya existe una peticion igual esperando a ser procesada");
                         }
@@ -540,7 +540,7 @@ namespace EvbeLio.PP.Web.Controllers
         [HttpGet]
         public ActionResult Permutas()
         {
-            ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+            ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
             CargarActoAdministrativo();
 
@@ -707,7 +707,7 @@ namespace EvbeLio.PP.Web.Controllers
 
             try
             {
-                ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+                ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
 
                 using (var prc = new PermutaPrc(Motor))
                 {
@@ -773,7 +773,7 @@ namespace EvbeLio.PP.Web.Controllers
 
                         using (var prcVinculacionDet = new VinculacionDetPrc(Motor))
                         {
-                            prcVinculacionDet.ValidarFechasOcurrencia(fIni, codFrecuencia, out validarFechasOcurrencia);
+                            prcVinculacionDet.ValidarFechasOcurrencia(fIni, codFrecuencia, ref validarFechasOcurrencia);
 
                             if (validarFechasOcurrencia)
                                 fechaIni =
@@ -789,7 +789,7 @@ namespace EvbeLio.PP.Web.Controllers
                             {
                                 while (!ExisteInicioLiquidacion)
                                 {
-                                    prcVinculacionDet.ValidarCronograma("PERMUTA", false, false, fechaIni, 1, ref fIniCronograma);
+                                    prcVinculacionDet.ValidarCronograma("PERMUTA", false, false, fechaIni, 1, out fIniCronograma);
 
                                     if (fIniCronograma != fechaIni)
                                     {
@@ -826,7 +826,7 @@ namespace EvbeLio.PP.Web.Controllers
         [HttpGet]
         public ActionResult EstadoAmenaza()
         {
-            ConfigurarBotones(Nuevo: false, Guardar: false, Eliminar: false, Buscar: false, Cancelar: true);
+            ConfigurarBotones(bImplementaBtnFiltro: false, bImplementaBtnNuevo: false, bImplementaBtnEliminar: false, bImplementaBtnGuardar: false);
             return View();
         }
 

@@ -5,7 +5,6 @@ using System.Web.Mvc;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.GE.Proceso;
 using System.Web.UI;
 
 namespace EvbeLio.PP.Web.Controllers
@@ -74,7 +73,7 @@ namespace EvbeLio.PP.Web.Controllers
             Redireccion = string.Format("/Humano/Default.aspx?IdMenu=PPDB&IdControl=PP/EmpleadoUC&Modo={0}&Origen=99&autoClick={1}&OrigenN=S&CodEmpleado={2}&HGA=C",
                 Modo, Modo.Equals("I") ? "N" : "U", CodEmpleado);
 
-            return Json(new ai<string>(Redireccion));
+            return Json(new EVROLIN.HG.Web.Controllers.ResultadoWeb<string>(Redireccion));
         }
 
         [HttpGet]

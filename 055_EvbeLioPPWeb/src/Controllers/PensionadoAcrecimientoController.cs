@@ -11,7 +11,6 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
 using System.Security.Cryptography;
-using static EVROLIN.HG.Comun.Entorno;
 using System.Data;
 using System.Web.Configuration;
 using System.Security.Cryptography.X509Certificates;

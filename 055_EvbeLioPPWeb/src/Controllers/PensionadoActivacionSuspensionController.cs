@@ -4,11 +4,9 @@ using EvbeLio.PP.Proceso;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.GE.Proceso;
 using EvbeLio.PP.BD;
 using EVROLIN.HG.Web;
 using EVROLIN.HG.Web.Helpers;
-using EVROLIN.HG.Web.Proceso;
 using EvbeLio.GE.BD;
 using System;
 using System.Collections.Generic;
@@ -243,7 +241,7 @@ namespace EvbeLio.PP.Web.Controllers
             {
                 // An ApplicationException carries a message meant for the user and is shown as an
                 // error; any other exception goes whole to MostrarMensajes.
-                Mensajes.Agregar(ex.Message, tipoConsola: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -280,7 +278,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipoConsola: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -317,7 +315,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipoConsola: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -352,7 +350,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipoConsola: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

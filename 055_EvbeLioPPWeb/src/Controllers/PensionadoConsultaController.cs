@@ -471,7 +471,7 @@ namespace EvbeLio.PP.Web.Controllers
                     // after the using block has ended.
                     System.IO.Stream stream = nasPrc.DescargarDocumento(Path, doc.NOMBRE);
                     // Define el tipo de contenido según el nombre del archivo
-                    string contentType = HG.Modelo.MimeTypes.GetContentType(doc.NOMBRE);
+                    string contentType = EVROLIN.HG.Comun.MimeTypesUtil.GetContentType(doc.NOMBRE);
                     // Crea y retorna el objeto FileResult
                     return File(stream, contentType, doc.NOMBREORIGINAL);
                 }

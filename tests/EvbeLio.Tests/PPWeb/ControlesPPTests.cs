@@ -136,6 +136,21 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/CuentaBancaria/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/CuentaBancaria/Editar.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/CuentaBancaria/_DatosPrestacion.cshtml", "WebViewPage`1")]
+        // appointments, acting posts, bulk updates; pensioners' increases, suspension/activation and consultation
+        [InlineData("~/PP/Views/Nombramientos/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Nombramientos/_GestionarProceso.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Encargo/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Encargo/_GestionarProcesoEncargo.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/ActualizarActo.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/GeneracionDocumento.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoAcrecimiento/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoAcrecimiento/FiltroGestion.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoActivacionSuspension/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoActivacionSuspension/Editar.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoConsulta/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoConsulta/Reparto.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
