@@ -241,6 +241,8 @@ namespace EvbeLio.PE.Modelo
         RevalidarHistoriaLaboral = 15,
         Autorizar = 16,
         FinalizoIncorrecto = 17,
+        // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
+        Aceptar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -322,6 +324,9 @@ namespace EvbeLio.PE.Modelo
         ValidadasDocumentos = 124,
         Subsanacion = 125,
         Finalizada = 126,
+        // states that 054's PrestacionSXM screen reads: three under other names of the same states, three with codes guessed (next free)
+        Solicitada = SolicitudPrestacionRealizada, Rechazada = SolicitudRechazada, Devuelta = SolicitudDevueltaParaRevision,
+        Anulada = 127, Revocada = 128, DevueltaCDP = 129,
 
     }
 

@@ -44,6 +44,7 @@ namespace FendaNo.Modelo.PE
         public List<decimal> estadopensionado { get; set; }
         public string TipoPrestacion { get; set; }
         public string CasoEspecialPension { get; set; }
+        public string ActivarReversar { get; set; }
     }
 
     /// <summary>

@@ -54,6 +54,7 @@ namespace FendaNo.Modelo.PE
         public List<ValorInteresFNA_M> ValoresFNA { get; set; }
         public bool CertificacionReq { get; set; } = false;
 
+        public bool EsFallo { get; set; }
     }
     /// <summary>
     /// One consolidated work-history row. Codes and dates (Desde, Hasta, FechaAA) are kept as

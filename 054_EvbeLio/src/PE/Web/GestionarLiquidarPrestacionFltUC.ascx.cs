@@ -311,7 +311,7 @@ namespace EvbeLio.PE.Web
                 // lookups. The using block disposes the process object after each row.
                 using (PrestacionEconomicaPrc prcPrestacionEconomica = new PrestacionEconomicaPrc(motor))
                 {
-                    Modelo.PrestacionEconomica_MPE oPrestacionEconomica = prcPrestacionEconomica.Seleccionar(lngCodPrestacionEconomica);
+                    FendaNo.Modelo.PE.PrestacionEconomica_MPE oPrestacionEconomica = prcPrestacionEconomica.Seleccionar(lngCodPrestacionEconomica);
                     // A claim counts as migrated only when ESMIGRACION is exactly "S", and as
                     // court ordered only when CODTIPOTRAMITE equals 2. Any other value leaves the
                     // actions enabled.

@@ -45,12 +45,12 @@ namespace EvbeLio.FM.Web.Controllers
             if (soloTramXModalidad == "S")
             {
                 // Anything other than "N" in HABILITARHL counts as enabled.
-                tipoHabTram = CargarListaPE<TipoOTXTipoTramite_MPE>(x => x.CODTIPOPRESTACION == codTipoPrestacion && x.HABILITARHL != "N" && !tipoTram.Contains(x.CODTIPOTRAMITE));
+                tipoHabTram = CargarListaPE<TipoOTXTipoTramite_MPE>(x => x.CODTIPOPRESTACION == codTipoPrestacion && x.HABILITARHL != "N" && !tipoTram.Contains(x.CODTIPOTRAMITE)).ToList();
 
             }
             else {
 
-                tipoHabTram = CargarListaPE<TipoOTXTipoTramite_MPE>(x => x.CODTIPOPRESTACION == codTipoPrestacion && x.HABILITARHL != "N");
+                tipoHabTram = CargarListaPE<TipoOTXTipoTramite_MPE>(x => x.CODTIPOPRESTACION == codTipoPrestacion && x.HABILITARHL != "N").ToList();
             }
             var codTipoTramite = tipoHabTram.Select(c => c.CODTIPOTRAMITE).ToList();
             
@@ -78,7 +78,7 @@ namespace EvbeLio.FM.Web.Controllers
             string estadoGestion = Motor.LeerAliasNumeroEF("PREOTCONF", "ESTGES", "0");
             // The two alias values are joined into one list, e.g. "3,4" and "7" become "3,4,7".
             string estado = estadoConsulta + "," + estadoGestion;
-            List<decimal> estadosLista = estado.TextoXListaDecimal(',');
+            List<decimal> estadosLista = UtilHG.TextoXListaDecimal(estado, ',');
             IEnumerable<EstadoPrestacionOT_MPE> lista = CargarListaPE<EstadoPrestacionOT_MPE>(x => estadosLista.Contains(x.CODESTADOPRESTACION));
             ViewBag.ListaEstados = CargarSelectList(lista, "CODESTADOPRESTACION", "ESTADOPRESTACION", true);
         }

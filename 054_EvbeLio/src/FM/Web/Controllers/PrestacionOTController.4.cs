@@ -17,7 +17,7 @@ namespace EvbeLio.FM.Web.Controllers
             // Code 0 is excluded from the options.
             var lista = CargarListaPE<TipoOTFallo_MPE>(x => x.CODTIPOFALLO != 0).OrderBy(x => x.CODTIPOFALLO);
 
-            ViewBag.ListaTipoFallo = CargarSelectList(lista, nameof(TipoOTFallo_MPE.CODTIPOFALLO), nameof(TipoOTFallo_MPE.TIPOFALLO), agregarSeleccionar: true);
+            ViewBag.ListaTipoFallo = CargarSelectList(lista, nameof(TipoOTFallo_MPE.CODTIPOFALLO), nameof(TipoOTFallo_MPE.TIPOFALLO), agregarItemSeleccionar: true);
 
         }
 
@@ -31,7 +31,7 @@ namespace EvbeLio.FM.Web.Controllers
 
             using (ClasesGeneralesPrc Prc = new ClasesGeneralesPrc(base.Motor))
             {
-                var lista = Prc.CargarListaTipoDocumento(tipoDocumento, agregarSeleccionar: agregarItemSeleccionar);
+                var lista = Prc.CargarListaTipoDocumento(tipoDocumento, agregarItemSeleccionar: agregarItemSeleccionar);
 
                 ViewBag.ListaTipoDocumento = this.DataSourceASelectList(lista.DataSource);
             }
@@ -42,14 +42,14 @@ namespace EvbeLio.FM.Web.Controllers
         {
             var lista = CargarListaPE<TipoInstanciaOT_MPE>(x => x.CODTIPOINSTANCIA != 0).OrderBy(x => x.CODTIPOINSTANCIA);
 
-            ViewBag.ListaInstancia = CargarSelectList(lista, nameof(TipoInstanciaOT_MPE.CODTIPOINSTANCIA), nameof(TipoInstanciaOT_MPE.TIPOINSTANCIA), agregarSeleccionar: true);
+            ViewBag.ListaInstancia = CargarSelectList(lista, nameof(TipoInstanciaOT_MPE.CODTIPOINSTANCIA), nameof(TipoInstanciaOT_MPE.TIPOINSTANCIA), agregarItemSeleccionar: true);
         }
 
         private void CargarListaTipoDocumentoTodos(bool agregarItemSeleccionar = false)
         {
             using (ClasesGeneralesPrc Prc = new ClasesGeneralesPrc(base.Motor))
             {
-                var lista = Prc.CargarListaTipoDocumento(agregarSeleccionar: agregarItemSeleccionar);
+                var lista = Prc.CargarListaTipoDocumento(agregarItemSeleccionar: agregarItemSeleccionar);
 
                 ViewBag.ListaTipoDocumento = this.DataSourceASelectList(lista.DataSource);
             }
@@ -60,7 +60,7 @@ namespace EvbeLio.FM.Web.Controllers
         {
             using (ClasesGeneralesPrc prc = new ClasesGeneralesPrc(base.Motor))
             {
-                var lista = prc.CargarListaFondoPrivado(agregarSeleccionar : agregarItemSeleccionar);
+                var lista = prc.CargarListaFondoPrivado(agregarItemSeleccionar: agregarItemSeleccionar);
                 ViewBag.ListaFondoPrivado = this.DataSourceASelectList(lista.DataSource);
             }
         }

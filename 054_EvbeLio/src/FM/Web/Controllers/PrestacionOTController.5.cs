@@ -304,7 +304,7 @@ namespace EvbeLio.FM.Web.Controllers
         public PartialViewResult BuscarUsuarioTH(string CampoCodigo = "USUARIO", string CampoDescripcion = "DESCRIPCIONUSUARIO", string Usuario = "", string Descripcion = "", string CampoEtiqueta = "UsuarioAsignado",
                                                 bool EsRequerido = false, bool CampoDescripcionHabilitado = false, string Clase = "")
         {
-            ViewBag.JsBuscar = BuscarJs.BuscaUsuario_TH(CampoCodigo: CampoCodigo, CampoDescripcion: CampoDescripcion);
+            ViewBag.JsBuscar = BuscarJs.BuscaUsuario_TH("", CampoCodigo, CampoDescripcion);
             ViewBag.CampoCodigo = CampoCodigo; // Variable para preguntarle al JS el nombre del control Razor que vamos a mapear.
             ViewBag.CampoDescripcion = CampoDescripcion;
             ViewBag.Codigo = Usuario;

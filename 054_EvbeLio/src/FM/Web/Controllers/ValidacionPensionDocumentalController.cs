@@ -20,7 +20,7 @@ namespace EvbeLio.FM.Web.Controllers
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             base.OnActionExecuting(filterContext);
-            ConfigurarBotones(habilitarConsultar: true, habilitarEditar: false, habilitarEliminar: false, habilitarAdicionar: true, habilitarBuscar: false);
+            ConfigurarBotones(true, false, false, true, false);
         }
 
         [HttpGet]
@@ -560,7 +560,7 @@ namespace EvbeLio.FM.Web.Controllers
         {
             using (var prc = new ClasesGeneralesPrc(Motor))
             {
-                var sel = prc.CargarListaTipoDocumento(soloCabeza: false, agregarItemSeleccionar: agregarItemSeleccionar, txtBlanco: false);
+                var sel = prc.CargarListaTipoDocumento(false, agregarItemSeleccionar, false);
                 ViewBag.ListaTipoDocumento = DataSourceASelectList(sel.DataSource);
             }
         }
@@ -621,7 +621,7 @@ namespace EvbeLio.FM.Web.Controllers
         {
             using (var prc = new ClasesGeneralesPrc(Motor))
             {
-                var sel = prc.CargarListaTipoDocumento(soloCabeza: false, agregarItemSeleccionar: agregarItemSeleccionar, txtBlanco: false);
+                var sel = prc.CargarListaTipoDocumento(false, agregarItemSeleccionar, false);
                 ViewBag.ListaTipoDocumento = DataSourceASelectList(sel.DataSource);
             }
         }

@@ -20,12 +20,12 @@ namespace EvbeLio.PE.Web.Controllers
                 {
                     codPeticion = GenerarReportePrc.GenerarPeticionReporteRegistraduria(modelo);
                 }
-                Mensajes.Agregar(string.Format("La petición ha sido generado con el código: {0}", codPeticion), tipo: ExcepcionTipo.Informativo);
+                Mensajes.Agregar(string.Format("La petición ha sido generado con el código: {0}", codPeticion), Tipo: ExcepcionTipo.Informativo);
                 MostrarMensajes(Mensajes);
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

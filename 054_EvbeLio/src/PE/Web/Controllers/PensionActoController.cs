@@ -26,7 +26,7 @@ namespace EvbeLio.PE.Web.Controllers
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             base.OnActionExecuting(filterContext);
-            base.ConfigurarBotones(agregar: false, editar: false, borrar: false, buscar: false, consultar: true);
+            base.ConfigurarBotones(false, false, false, false, true);
         }
 
         /// <summary>

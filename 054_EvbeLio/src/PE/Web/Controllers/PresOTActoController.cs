@@ -35,7 +35,7 @@ namespace EvbeLio.PE.Web.Controllers
             base.OnActionExecuting(filterContext);
             // Only the help button is enabled on this controller's toolbar; save, new, reload and
             // edit are turned off.
-            ConfigurarBotones(configGuardar: false, configNuevo: false, configRecargar: false, configEditar: false, configAyuda: true);
+            ConfigurarBotones(false, false, false, false, true);
         }
 
         #endregion
@@ -58,7 +58,7 @@ namespace EvbeLio.PE.Web.Controllers
                 // ApplicationException carries a message meant for the user and is shown as is;
                 // any other exception takes the generic path below. Either way the view gets an
                 // empty model.
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)
@@ -90,7 +90,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)
@@ -121,7 +121,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)
@@ -172,7 +172,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)
@@ -286,7 +286,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)
@@ -389,7 +389,7 @@ namespace EvbeLio.PE.Web.Controllers
                 if (!string.IsNullOrWhiteSpace(archivo) && System.IO.File.Exists(archivo))
                     System.IO.File.Delete(archivo);
 
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)

@@ -54,7 +54,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)
@@ -100,7 +100,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)

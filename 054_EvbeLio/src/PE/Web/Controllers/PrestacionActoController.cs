@@ -42,7 +42,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -82,7 +82,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -108,7 +108,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -146,7 +146,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -170,7 +170,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -243,7 +243,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -440,7 +440,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)

@@ -53,7 +53,7 @@ namespace EvbeLio.PE.Web.Controllers
                 // Business-rule errors arrive as ApplicationException and are shown as an
                 // informational message. This catch has to stay ahead of the System.Exception one,
                 // since C# rejects a catch that an earlier clause already covers.
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -89,7 +89,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -120,7 +120,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -165,7 +165,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
                 // The view name must be given because this action is Crear but the form lives in
                 // Editar.
@@ -202,7 +202,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -242,7 +242,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
                 // The default view name here is Editar, so the posted model is shown again
                 // together with the error.
@@ -345,7 +345,7 @@ namespace EvbeLio.PE.Web.Controllers
                 // valor takes the text of CODHOMOLOGO and falls back to CODTIPOPRESTACION only
                 // when that text is empty or blank. A nullable CODHOMOLOGO with no value prints as
                 // an empty string, so it falls back.
-                List<TipoPrestacionLista_M> TipoPrestacionLista_M = TipoPrestacionOT.Select(x => new TipoPrestacionLista_M
+                List<FendaNo.Modelo.PE.TipoPrestacionLista_M> TipoPrestacionLista_M = TipoPrestacionOT.Select(x => new FendaNo.Modelo.PE.TipoPrestacionLista_M
                 {
                     valor = string.IsNullOrWhiteSpace((x.CODHOMOLOGO).ToString()) ? x.CODTIPOPRESTACION.ToString() : (x.CODHOMOLOGO).ToString(),
                     texto = x.TIPOPRESTACION

@@ -1,4 +1,5 @@
 using System;
+using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -202,7 +203,7 @@ namespace EvbeLio.PE.Web.Controllers
                     string codFactorLog = historiasalarialpensionlistas.CodFactorLog;
                     // A log is requested only when a factor code was posted. It covers that single
                     // factor and is written to a file.
-                    EvbeLio.PE.Modelo.Log_M log = string.IsNullOrWhiteSpace(codFactorLog) ? null : new EvbeLio.PE.Modelo.Log_M { EscribirLog = true,
+                    Log_M log = string.IsNullOrWhiteSpace(codFactorLog) ? null : new Log_M { EscribirLog = true,
                         CodFactorLista = new List<string> { codFactorLog }, Salida = "Archivo" };
 
                     // This replaces the posted model with the one reloaded from the database.

@@ -479,7 +479,7 @@ namespace EvbeLio.PE.Web.Controllers
         {
             using (ClasesGeneralesPrc obj = new ClasesGeneralesPrc(this.Motor))
             {
-                EVROLIN.HG.BD.LsSel lsSel = obj.CargarListaTipoDocumento(Incluir_Seleccionar_: false, Incluir_Otro_: true, incluirItemOtro_: false);
+                EVROLIN.HG.BD.LsSel lsSel = obj.CargarListaTipoDocumento(false, true, false);
                 ViewBag.ListaTipoDocumento = DataSourceASelectList(lsSel.DataSource);
             }
         }
@@ -487,7 +487,7 @@ namespace EvbeLio.PE.Web.Controllers
         {
             using (ClasesGeneralesPrc obj = new ClasesGeneralesPrc(this.Motor))
             {
-                EVROLIN.HG.BD.LsSel lsSel = obj.CargarListaTipoParentesco(Incluir_Seleccionar_: false, Incluir_Otro_: true, incluirItemOtro_: false);
+                EVROLIN.HG.BD.LsSel lsSel = obj.CargarListaTipoParentesco(false, true, false);
                 ViewBag.ListaParentesco = DataSourceASelectList(lsSel.DataSource);
             }
         }
@@ -513,7 +513,7 @@ namespace EvbeLio.PE.Web.Controllers
             {
                 EVROLIN.HG.BD.LsSel L_lSel;
 
-                L_lSel = aux.CargarListaTipoSolicitante(Incluir_Seleccionar_: true, Incluir_Otro_: false, incluirItemOtro_: false);
+                L_lSel = aux.CargarListaTipoSolicitante(true, false, false);
 
                 ViewBag.ListaTipoSolicitante = DataSourceASelectList(L_lSel.DataSource);
             }
@@ -585,7 +585,7 @@ namespace EvbeLio.PE.Web.Controllers
             {
                 EVROLIN.HG.BD.LsSel L_lSel;
 
-                L_lSel = aux.CargarListaTipoFalloPrestacion(Incluir_Seleccionar_: false, Incluir_Otro_: true, incluirItemOtro_: false);
+                L_lSel = aux.CargarListaTipoFalloPrestacion(false, true, false);
 
                 ViewBag.ListaTipoFallo = DataSourceASelectList(L_lSel.DataSource);
             }
@@ -594,7 +594,7 @@ namespace EvbeLio.PE.Web.Controllers
         {
             using (EvbeLio.PE.Proceso.ClasesGeneralesPrc obj = new EvbeLio.PE.Proceso.ClasesGeneralesPrc(this.Motor))
             {
-                EVROLIN.HG.BD.LsSel lsSel = obj.CargarListaInstanciasFallo(Incluir_Seleccionar_: false, Incluir_Otro_: true, incluirItemOtro_: false);
+                EVROLIN.HG.BD.LsSel lsSel = obj.CargarListaInstanciasFallo(false, true, false);
                 ViewBag.ListaInstancia = DataSourceASelectList(lsSel.DataSource);
             }
         }

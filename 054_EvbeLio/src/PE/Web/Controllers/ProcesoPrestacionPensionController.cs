@@ -42,7 +42,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -86,7 +86,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -117,7 +117,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
                 ViewBag.DeshabilitarBoton = true;
             }
@@ -192,7 +192,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -232,7 +232,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -263,7 +263,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -294,7 +294,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -324,7 +324,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -375,7 +375,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -399,7 +399,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

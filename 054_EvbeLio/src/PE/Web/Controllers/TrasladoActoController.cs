@@ -40,7 +40,7 @@ namespace EvbeLio.PE.Web.Controllers
             {
                 // Only ApplicationException messages are shown as alerts; any other exception goes
                 // to MostrarMensajes as an exception.
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -69,7 +69,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -102,7 +102,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -132,7 +132,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

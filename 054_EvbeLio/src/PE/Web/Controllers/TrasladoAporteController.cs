@@ -28,7 +28,7 @@ namespace EvbeLio.PE.Web.Controllers
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             base.OnActionExecuting(filterContext);
-            ConfigurarBotones(_Guardar: true, _Exportar: false, _ExportarPdf: false, _Nuevo: true, _Borrar: false);
+            ConfigurarBotones(true, false, false, true, false);
         }
 
         #endregion
@@ -59,7 +59,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -79,7 +79,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -106,7 +106,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -189,7 +189,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -357,7 +357,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -387,7 +387,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -483,7 +483,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)

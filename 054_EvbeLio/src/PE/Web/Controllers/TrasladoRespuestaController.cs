@@ -15,7 +15,7 @@ namespace EvbeLio.PE.Web.Controllers
         {
             base.OnActionExecuting(filterContext);
             // Of the toolbar buttons, only "new" is enabled on this screen.
-            ConfigurarBotones(consultar: false, eliminar: false, imprimir: false, filtrar: false, nuevo: true);
+            ConfigurarBotones(false, false, false, false, true);
         }
 
         [HttpGet]

@@ -407,7 +407,7 @@ namespace EvbeLio.PE.Web.Controllers
         )
         {
 
-            this.ViewBag.JsBuscar = EVROLIN.HG.Web.BuscarJs.BuscaUsuario_TH(CampoCodigo: CampoCodigo, CampoDescripcion: CampoDescripcion);
+            this.ViewBag.JsBuscar = EVROLIN.HG.Web.BuscarJs.BuscaUsuario_TH("", CampoCodigo, CampoDescripcion);
             this.ViewBag.CampoCodigo = CampoCodigo;
             this.ViewBag.CampoDescripcion = CampoDescripcion;
             this.ViewBag.Codigo = Usuario;

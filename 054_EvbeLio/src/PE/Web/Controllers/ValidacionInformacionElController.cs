@@ -33,7 +33,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -58,7 +58,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -81,7 +81,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

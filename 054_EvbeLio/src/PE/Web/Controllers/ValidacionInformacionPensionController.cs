@@ -31,7 +31,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Uso);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Uso);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -61,7 +61,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Uso);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Uso);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -95,7 +95,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Uso);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Uso);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
