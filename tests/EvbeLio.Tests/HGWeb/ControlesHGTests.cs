@@ -309,6 +309,11 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/CL/Views/CandidatoIntCesantias/ConsultarCesantias.cshtml", "WebViewPage`1")]
         // 054: the benefit factors screen (PE/PrestacionFactor/Filtro)
         [InlineData("~/PE/Views/PrestacionFactor/Filtro.cshtml", "WebViewPage`1")]
+        // 054: labour certification process (PE/ProcesoCertificacion/FiltroEmpleado -> Filtro -> CrearCertificacion, ProcesoCertificacion)
+        [InlineData("~/PE/Views/ProcesoCertificacion/FiltroEmpleado.cshtml", "WebViewPage`1")]
+        [InlineData("~/PE/Views/ProcesoCertificacion/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PE/Views/ProcesoCertificacion/CrearCertificacion.cshtml", "WebViewPage`1")]
+        [InlineData("~/PE/Views/ProcesoCertificacion/ProcesoCertificacion.cshtml", "WebViewPage`1")]
         // 025: FM data synchronization (FM/SincronizarDatos/Ejecutar)
         [InlineData("~/FM/Views/SincronizarDatos/Ejecutar.cshtml", "WebViewPage`1")]
         // 028: sick-leave reimbursement claims (SS/Recobro/Filtro)
@@ -351,6 +356,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("SS/Empleado/ObtenerComboBoxPorCodigoNombre", true)]
         // 054: benefit factors (on HGBaseController)
         [InlineData("PE/PrestacionFactor/Filtro", true)]
+        // 054: labour certification process (on CertificacionBaseController)
+        [InlineData("PE/ProcesoCertificacion/FiltroEmpleado", true)]
         // 025: FM data synchronization (on HGBaseController)
         [InlineData("FM/SincronizarDatos/Ejecutar", true)]
         public async Task Las_pantallas_MVC_de_HG_piden_el_ingreso(string url, bool pideIngreso)

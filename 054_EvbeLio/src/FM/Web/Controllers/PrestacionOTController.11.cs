@@ -2,6 +2,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.FM.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;

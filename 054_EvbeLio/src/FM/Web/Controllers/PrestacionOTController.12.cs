@@ -1,6 +1,7 @@
 using EvbeLio.FM.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using EvbeLio.PE.Web.Controllers;
 using EvbeLio.PP.Modelo;
 using EVROLIN.HG.BD;

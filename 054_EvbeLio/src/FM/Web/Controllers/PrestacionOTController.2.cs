@@ -5,6 +5,7 @@ using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using EvbeLio.PE.Web.Controllers;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;

@@ -6,6 +6,7 @@ using EvbeLio.HG.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using System;
@@ -457,7 +458,7 @@ namespace EvbeLio.PE.Web.Controllers
         {
             using (ClasesGeneralesPrc claseGralP = new ClasesGeneralesPrc(Motor))
             {
-                LsSel listResult = claseGralP.CargarListaTipoTramiteBono(soloActivos: true);
+                LsSel listResult = claseGralP.CargarListaTipoTramiteBono(true);
                 ViewBag.ListaTipoTramite = DataSourceASelectList(listResult.DataSource);
             }
         }
@@ -468,7 +469,7 @@ namespace EvbeLio.PE.Web.Controllers
             {
                 // The document type codes are passed as one comma-separated string.
                 string tipoDoc = "1,2,3,4,5,6,7,8,9,10,11,12";
-                LsSel listResult = claseGralP.CargarListaTipoDocumento(tipoDoc, retomaActasConciliacion: false, llenarPaso: true, esCompleta: false);
+                LsSel listResult = claseGralP.CargarListaTipoDocumento(tipoDoc, false, true, false);
                 ViewBag.ListaTipoDocumento = DataSourceASelectList(listResult.DataSource);
             }
         }

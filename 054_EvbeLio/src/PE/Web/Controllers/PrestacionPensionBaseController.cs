@@ -700,7 +700,7 @@ namespace EvbeLio.PE.Web.Controllers
         public ContentResult BuscarDiagnosticoPensionadoDescripcion(string Codigo)
         {
             string diagnosticoPensionado = string.Empty;
-            using (EvbeLio.PP.Proceso.ClasesGeneralesPrc clasesGeneralesPrc = new ClasesGeneralesPrc(Motor))
+            using (EvbeLio.PP.Proceso.ClasesGeneralesPrc clasesGeneralesPrc = new EvbeLio.PP.Proceso.ClasesGeneralesPrc(Motor))
             {
                 if (!string.IsNullOrWhiteSpace(Codigo))
                     diagnosticoPensionado = clasesGeneralesPrc.ValidarDiagnosticoPensionado(Codigo, false);
