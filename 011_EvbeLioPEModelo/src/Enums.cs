@@ -25,7 +25,7 @@ namespace EvbeLio.PE.Modelo
         DatosPensionadoPlanta = 14,
         ExistePensionadoConPension = 15,
         EstaActivoEnSecretaria = 16,
-        PensionadoRetiradoXFallecimiento = 17,
+        PensionadoRetiradoXFallecimiento = 17
        
     }
 
@@ -45,7 +45,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumActoNotifEstado
     {
         AADisponible=1, AAPorAviso=2,
-        AAFijacionPorAviso=3, 
+        AAFijacionPorAviso=3,
         AAAprobadoPorAviso=4, AAAprobado=5
     }
 
@@ -55,18 +55,18 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumAuxilioAsignacion
     {
-        GestionarAuxilios = 101, //gestion
-        CoordinarAuxilios = 102, // coordinador
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        ValidacionLiquidacion = 3, // validador liquidacion
+        GestionarAuxilios = 101,  //gestion
+        CoordinarAuxilios = 102,  // coordinador
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        ValidacionLiquidacion = 3  // validador liquidacion
     }
 
     public enum EnumBonoAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumCalculoFecha
@@ -107,9 +107,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumConciliacionAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        AprobadorPago = 3, // aprobador de pago
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        AprobadorPago = 3  // aprobador de pago
     }
 
     public enum EnumEstadoConciliacion
@@ -122,7 +122,7 @@ namespace EvbeLio.PE.Modelo
         SolicitudSustanciacionDevuelta = 6,
         SolicitudSustanciacionRechazada = 7,
         Finalizado = 8,
-        SolicitudPagoDevuelto = 9,
+        SolicitudPagoDevuelto = 9
     }
 
     /// <summary>
@@ -135,7 +135,7 @@ namespace EvbeLio.PE.Modelo
         Asignado = 1,
         Reportado = 2,
         Pagado = 3,
-        Pendiente = 4,
+        Pendiente = 4
     }
 
     public enum EnumEstadoEnCronogramaFallo
@@ -144,7 +144,7 @@ namespace EvbeLio.PE.Modelo
         Asignado = 1,
         Reportado = 2,
         PENDIENTE = 3,
-        REALIZADO = 4,
+        REALIZADO = 4
     }
 
     public enum EnumEstadoEnCronogramaTraslado
@@ -153,7 +153,7 @@ namespace EvbeLio.PE.Modelo
         Asignado = 1,
         Reportado = 2,
         Pagada = 3,
-        Pendiente = 4,
+        Pendiente = 4
     }
 
     public enum EnumEstadoFNA
@@ -186,7 +186,7 @@ namespace EvbeLio.PE.Modelo
         LIQUIDANDO = 16,
         PENDIENTEMIGRACION = 17,
         REALIZADO = 18,
-        APRUEBAPAGO = 19,
+        APRUEBAPAGO = 19
     }
 
     public enum EnumEstadoHistoriaLab
@@ -202,13 +202,13 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 11,
         Rechazado = 12,
         Reportado = 13,
-        Valido = 14,
+        Valido = 14
     }
 
     public enum EnumEstadoPagoCesantia
     {
         Reportado = 1,
-        Confirmado = 2,
+        Confirmado = 2
     }
 
     /// <summary>
@@ -251,7 +251,7 @@ namespace EvbeLio.PE.Modelo
         Resuelto = 2,
         Devuelto = 3,
         Rechazado = 4,
-        Finalizado = 5,
+        Finalizado = 5
     }
 
     public enum EnumEstadoPasoFallo
@@ -262,7 +262,7 @@ namespace EvbeLio.PE.Modelo
         Rechazado = 4,
         Finalizado = 5,
         APROBADO = 6,
-        PENDIENTE = 7,
+        PENDIENTE = 7
     }
 
     public enum EnumEstadoPasoTutela
@@ -272,7 +272,7 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 3,
         Rechazado = 4,
         Finalizado = 5,
-        Revocado = 6,
+        Revocado = 6
     }
 
     /// <summary>
@@ -298,7 +298,7 @@ namespace EvbeLio.PE.Modelo
         RevisiónCertificadoDevuelta = 24,
         SolicitudPrestacionRealizada=25,
         ValidaciónDocumentosAprobada=26,
-        ValidaciónDocumentosDevuelta=27, 
+        ValidaciónDocumentosDevuelta=27,
         ValidaciónPrestacionAprobada=28,
         SolicitudRechazada = 29,
         GestionPrestacionFinalizada = 30,
@@ -364,7 +364,7 @@ namespace EvbeLio.PE.Modelo
         PagoRechazado = 27,
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
-        SolicitudDesistida = 99,
+        SolicitudDesistida = 99
 
     }
 
@@ -420,7 +420,7 @@ namespace EvbeLio.PE.Modelo
 
         Determinacion = 110,
         DevueltaSustanciacion = 111,
-        DevueltaLiquidacion = 112,
+        DevueltaLiquidacion = 112
     }
 
     /// <summary>
@@ -455,7 +455,7 @@ namespace EvbeLio.PE.Modelo
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
-        Finalizada = 100,
+        Finalizada = 100
     }
 
     public enum EnumEstadoPrestacionTraslado
@@ -491,7 +491,7 @@ namespace EvbeLio.PE.Modelo
         SolicitudDesistida = 99,
         Pagado = 28,
         EnEjecucionPago = 29,
-        Desistido = 30,
+        Desistido = 30
     }
 
     /// <summary>
@@ -505,7 +505,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoTacito = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoBono
@@ -515,7 +515,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaAutomaticamente = 4,
         Desistimiento = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoOT
@@ -525,7 +525,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoAutomático = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoPension
@@ -535,7 +535,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoAutomático = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoTraslado
@@ -545,7 +545,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaAutomaticamente = 4,
         Desistimiento = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     /// <summary>
@@ -569,13 +569,13 @@ namespace EvbeLio.PE.Modelo
     public enum EnumEstadosPagosTraslado
     {
         AprobadaPago = 23,
-        AsignadaCronograma = 24,
+        AsignadaCronograma = 24
     }
 
     //Estados en los que puede adjuntar un documentos el solicitante
     public enum EnumEstadosPuedeAdjuntar
     {
-        SolicitudBonoIniciada = 1, 
+        SolicitudBonoIniciada = 1,
         ValidaciónDocumentosDevuelta = 4,
         SolicitudSustanciacionDevuelta = 5
     }
@@ -601,7 +601,7 @@ namespace EvbeLio.PE.Modelo
         LiquidacionAprobadaGALBEDEX = 11,
         LiquidacionDevueltaGALBEDEX = 12,
         EnRespuestaPrestacion = 13,
-        ProcesoActoAdministrativo = 15,
+        ProcesoActoAdministrativo = 15
     }
 
     //Estados en los que puede desistir el solicitante
@@ -617,7 +617,7 @@ namespace EvbeLio.PE.Modelo
         LiquidacionAprobadaGALBEDEX = 11,
         LiquidacionDevueltaGALBEDEX = 12,
         EnRespuestaPrestacion = 13,
-        ProcesoActoAdministrativo = 15,
+        ProcesoActoAdministrativo = 15
     }
 
     /// <summary>
@@ -627,21 +627,21 @@ namespace EvbeLio.PE.Modelo
     {
         EnValidaciónDocumental = 2,
         EnSustanciacion = 3,
-        LiquidacionDevueltaGALBEDEX = 12,
+        LiquidacionDevueltaGALBEDEX = 12
     }
 
     public enum EnumEstadosPuedeGestionarTraslado
     {
         EnValidaciónDocumental = 2,
         EnSustanciacion = 3,
-        LiquidacionDevueltaGALBEDEX = 12,
+        LiquidacionDevueltaGALBEDEX = 12
     }
 
     public enum EnumFalloAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        AprobadorPago = 3, // aprobador de pago
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        AprobadorPago = 3  // aprobador de pago
     }
 
     public enum EnumFasesMotivoCesantia
@@ -657,7 +657,7 @@ namespace EvbeLio.PE.Modelo
         MIN = 0, PEN=1,
         None = 2,
         Pagos_de_cesantias = 3,
-        FondoNacionalAhorro = 4,
+        FondoNacionalAhorro = 4
     }
 
     /// <summary>
@@ -698,7 +698,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumPELiqPromedioModo
     {
         Suma = 1, Promedio = 2, Primero =3, Ultimo =4, Menor =5, Mayor =6,
-        MENSUAL_SUMAR = Suma, MENSUAL_PROMEDIO = Promedio, MENSUAL_PRIMERO = Primero, MENSUAL_ULTIMO = Ultimo, MENSUAL_MINIMO = Menor, MENSUAL_MAXIMO = Mayor,
+        MENSUAL_SUMAR = Suma, MENSUAL_PROMEDIO = Promedio, MENSUAL_PRIMERO = Primero, MENSUAL_ULTIMO = Ultimo, MENSUAL_MINIMO = Menor, MENSUAL_MAXIMO = Mayor
     }
 
     public enum EnumPEResponsable
@@ -726,31 +726,31 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumPasoAPensionadoTablaTipo
     {
-        Normal = 1, InformacionBancaria = 2, UsaConsultaBase = 3,
+        Normal = 1, InformacionBancaria = 2, UsaConsultaBase = 3
     }
 
     public enum EnumPasoGestionOT {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2  // sustanciador
     }
 
     public enum EnumPensionAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumPreLiquidacionMotivo
     {
-        SancionMora=1, Recurso=2, FalloSXM=3, 
+        SancionMora=1, Recurso=2, FalloSXM=3
     }
 
     public enum EnumPresOTAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumPrestacionResultado
@@ -776,7 +776,7 @@ namespace EvbeLio.PE.Modelo
         PrestacionPension = 1,
         PrestacionAuxilio = 2,
         PrestacionCesantia = 3,
-        PrestacionOT = 4,
+        PrestacionOT = 4
     }
 
     /// <summary>
@@ -789,8 +789,8 @@ namespace EvbeLio.PE.Modelo
         RevisarCertificacion=2,
         SolicitarPrestacion = 3,
         ValidarDocumentos = 4,
-        ValidarPrestacion = 6,        
-        ProcesoFinalizado = 10,
+        ValidarPrestacion = 6,
+        ProcesoFinalizado = 10
     }
 
     
@@ -815,7 +815,7 @@ namespace EvbeLio.PE.Modelo
         ValidacionDocumentos = 1,
         Sustaciacion = 2,
         Pago = 3,
-        Finalizada = 4,
+        Finalizada = 4
     }
 
     public enum EnumProcesoPasoFallo
@@ -825,7 +825,7 @@ namespace EvbeLio.PE.Modelo
         ApropacionPago = 3,
         GestionPago = 4,
         Finalizada = 5,
-        PAGO = 6,
+        PAGO = 6
     }
 
     public enum EnumProcesoPasoOT
@@ -858,7 +858,7 @@ namespace EvbeLio.PE.Modelo
         GenerandoActoAdministrativo = 6,
         ValidandoActoAdministrativo = 7,
         LiquidacionCuotasPartes = 8,
-        ValidacionGALBEDEX = 9,        
+        ValidacionGALBEDEX = 9,
         Finalizada = 99
     
     }
@@ -894,7 +894,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumSancionMoraTipoArchivo
     {
         RespuestaASolicitante = 1,
-        SoportePago = 2,
+        SoportePago = 2
     }
 
     public enum EnumTipoCondicionDevolucionAportes
@@ -905,12 +905,12 @@ namespace EvbeLio.PE.Modelo
         // names under which 054's PrestacionPensionados reads these same conditions
         SoloMesadasOrdinarias = MesadasOrdinarias,
         SoloMesadasAdicionales = MesadasAdicionales,
-        TodasLasMesadas = Todas,
+        TodasLasMesadas = Todas
     }
 
     public enum EnumTipoDescuento
     {
-        CesantiasPignoradas = 40,
+        CesantiasPignoradas = 40
     }
 
     public enum EnumTipoDocumento
@@ -930,14 +930,14 @@ namespace EvbeLio.PE.Modelo
         Historico = Finalizadas,
         Todos = Todas,
         Enviadas = EnCurso,
-        CerradoPorInactividad = 110,
+        CerradoPorInactividad = 110
     }
 
     public enum EnumTipoFallo
     {
         FalloTutela = 1,
         FalloContenciosoAdministrativo = 2,
-        FalloEjecutivo = 3,
+        FalloEjecutivo = 3
     }
 
     public enum EnumTipoModelo
@@ -949,7 +949,9 @@ namespace EvbeLio.PE.Modelo
     public enum EnumTipoNotificacion
     {
         Electronica = 1,
-        PorAviso = 2
+        PorAviso = 2,
+        // notificación del acto dentro del EL (PrestacionActoController)
+        Interna = 3
     }
 
     public enum EnumTipoOTFallo
@@ -957,7 +959,7 @@ namespace EvbeLio.PE.Modelo
         Ordinario = 1,
         OrdinarioLaboral = 2,
         Ejecutivo = 3,
-        Concreto = 4,
+        Concreto = 4
     }
 
     public enum EnumTipoPago
@@ -966,7 +968,7 @@ namespace EvbeLio.PE.Modelo
         Ventanilla = 2,
         // payment types of 054's FM/PrestacionOT beneficiaries; codes guessed (next free)
         Converger = 3,
-        Vencimiento = 4,
+        Vencimiento = 4
     }
 
     public enum EnumTipoPagoOT
@@ -1003,7 +1005,7 @@ namespace EvbeLio.PE.Modelo
         MesadaHerederos = 17,
         GenericaDocenteActivo=91,
         GenericaInvalidez=92,
-        GenericaFallecido=93,
+        GenericaFallecido=93
     }
 
     public enum EnumTipoPensionCorrespondiente
@@ -1012,7 +1014,7 @@ namespace EvbeLio.PE.Modelo
         PensionPensionadoRetirado = 1,
         PensionInvalidez = 2,
         PensionPensionadoFallecido = 3,
-        PensionSustitucionPensional = 4,
+        PensionSustitucionPensional = 4
 
     }
 
@@ -1026,7 +1028,7 @@ namespace EvbeLio.PE.Modelo
         CesantiasDefinitivas = 5,
         CesantiasParciales = 6,
         CesantiasDefinitivasBeneficiarios = 7,
-        CesantiasParcialesVivienda = 30,        
+        CesantiasParcialesVivienda = 30,
         CesantiasParcialesConstruccion = 31,
         CesantiasParcialesRemodelacion = 32,
         CesantiasParcialesLiberacionGravamen = 33,
@@ -1041,7 +1043,7 @@ namespace EvbeLio.PE.Modelo
         CesantiasDefinitivasFallecimientoTrabajador = 35,
         CesantiasPagoDirectoTrabajador = 36,
         CesantiasParcialesLeyMIF = 37,
-        CesantiasParcialesMejorasVivienda = 38,
+        CesantiasParcialesMejorasVivienda = 38
     }
 
     public enum EnumTipoPrestacionLiq
@@ -1051,7 +1053,7 @@ namespace EvbeLio.PE.Modelo
         CesantiaDefinitiva = 3,
         CesantiaParcial = 4,
         CesantiaDefinitivaBeneficiarios = 5,
-        SancionPorMora = 6,
+        SancionPorMora = 6
     }
 
     /// <summary>
@@ -1082,7 +1084,7 @@ namespace EvbeLio.PE.Modelo
         IndemnizaciónEnfermedadProfesional = 31,
         PagoMesadaHerederos = 32,
         SancionPorMora = 33,
-        FalloSancionPorMora = 34,
+        FalloSancionPorMora = 34
 
     }
 
@@ -1095,12 +1097,12 @@ namespace EvbeLio.PE.Modelo
     public enum EnumTipoSolicitudCesantias
     {
         NA = 0,
-        Definitivas = 5,        
+        Definitivas = 5,
         ParcialesEducacion = 34,
         ParcialesVivienda = 30,
         Definitiva = Definitivas,
         Educacion = ParcialesEducacion,
-        Vivienda = ParcialesVivienda,
+        Vivienda = ParcialesVivienda
     }
 
     public enum EnumTipoTasa
@@ -1109,13 +1111,13 @@ namespace EvbeLio.PE.Modelo
         DTF = 2,
         Muerta = 3,
         Corriente6Meses = 4,
-        Corriente = 5,
+        Corriente = 5
     }
 
     public enum EnumTipoTerminoTutela
     {
         Horas = 1,
-        Dias = 2,
+        Dias = 2
     }
 
     /// <summary>
@@ -1127,7 +1129,7 @@ namespace EvbeLio.PE.Modelo
         Fallo = 2,
         SancionMora = 3,
         Ajuste = 5,
-        UsoAdministrador = 6,
+        UsoAdministrador = 6
     }
 
     /// <summary>
@@ -1145,38 +1147,38 @@ namespace EvbeLio.PE.Modelo
         FalloSancionPorMora = 8,
         Otros = 9,
         FalloDevolucionAportes = 90,
-        FalloMesada14 = 91,
+        FalloMesada14 = 91
     }
 
     public enum EnumTipoTramitePension
     {
         Comun = 1,
         ReliquidarAjuste = 2,
-        Fallo = 3,
+        Fallo = 3
     }
 
     public enum EnumTipoValorCesantia
     {
         Cesantias = 1,
-        InteresesCesantias = 2,
+        InteresesCesantias = 2
 
     }
 
 
     public enum EnumTrasladoAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumTutelaAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3,  // galbedex
         Tutela = 4,
-        Primo = 5,
+        Primo = 5
     }
 
     /// <summary>
@@ -1184,26 +1186,26 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumVinculacionEstado
     {
-        Activa=1,Inactiva=2,NoConfirmada=4,Revocada=5,Reversado=6,
+        Activa=1,Inactiva=2,NoConfirmada=4,Revocada=5,Reversado=6
     }
 
     public enum FactorManualTipo
     {
         Pension = 1,
         Auxilios = 2,
-        OT = 3,
+        OT = 3
     }
 
     public enum FactorManualTipoAgrupacion
     {
         Concepto = 1,
-        Coleccion = 2,
+        Coleccion = 2
     }
 
     public enum FactorManualTipoCalculo
     {
         EntreFechas = 1,
-        UltimoValor = 2,
+        UltimoValor = 2
     }
 
 
@@ -1211,14 +1213,14 @@ namespace EvbeLio.PE.Modelo
     {
         Reemplazar = 1,
         Sumar = 2,
-        Restar = 3,
+        Restar = 3
     }
 
     public enum FactorManualTipoValor
     {
         Fijo = 1,
         Porcentaje = 2,
-        ConceptoLiquidado = 3,
+        ConceptoLiquidado = 3
     }
 
     /// <summary>
@@ -1249,7 +1251,7 @@ namespace EvbeLio.PE.Modelo
         Validacion = 1,
         Sustanciacion = 2,
         Consulta=3,
-        Finaliza = 4,
+        Finaliza = 4
     }
 
     /// <summary>
@@ -1272,7 +1274,7 @@ namespace EvbeLio.PE.Modelo
         Existe = 12,
         ExisteEmpleado = 13,
         QueryNovedadVinculacionPensionLista = 14,
-        ObtenerNumVinculacionLista = 15,
+        ObtenerNumVinculacionLista = 15
     }
 
     /// <summary>
@@ -1293,7 +1295,7 @@ namespace EvbeLio.PE.Modelo
         CrearPaso = 2,
         ModificarPaso=3,
         Crear = 4,
-        Editar = 5,
+        Editar = 5
     }
 
     /// <summary>
@@ -1302,7 +1304,7 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum TramiteManualTipo
     {
-        Pension=1,Auxilio=2,OT=3,
+        Pension=1,Auxilio=2,OT=3
     }
 
     /// <summary>
