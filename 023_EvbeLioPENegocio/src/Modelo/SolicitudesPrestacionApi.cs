@@ -36,8 +36,7 @@ namespace EvbeLio.PE.Modelo
         public decimal CodEmpleado { get; set; }
         public decimal CodTipoDocumento { get; set; }
         public string NumDocumento { get; set; }
-        /// <summary>"S" cuando la entidad usa la base de datos de FOMAG (como el ajuste UsaBDFOMAG de los procesos FM).</summary>
-        public string UsaBDFOMAG { get; set; }
+        public bool UsaBDFOMAG { get; set; }
     }
 
     public class CargarAnticiposPagosCesantiasRequest
