@@ -235,6 +235,11 @@ namespace EvbeLio.PE.Modelo
         RevalidarHistoriaLaboral = 15,
         Autorizar = 16,
         FinalizoIncorrecto = 17,
+        // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
+        Inicial = 18,
+        Negado = 19,
+        NoObjecion = 20,
+        CompletadoAutomáticamente = 21,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -445,6 +450,27 @@ namespace EvbeLio.PE.Modelo
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
         Finalizada = 100,
+        // Estados de ProcesoPrestacionPensionPrc y PrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres (EN_LIQUIDACION es EnLiquidacion).
+        CreadoWeb = 24,
+        Rechazado = 25,
+        Recibido = 26,
+        MemorandoBUPReenviado = 27,
+        MemorandoBUPGenerado = 28,
+        MemorandoBUPGeneradoF020 = 29,
+        CalculoBUP = 30,
+        ReconocimientosConfirmado = 31,
+        ActualizacionRealizada = 32,
+        ActualizacionBUA = 33,
+        MemorandoBUAReenviado = 34,
+        GenerarPyGBUP = 35,
+        CargarPyGSICY = 36,
+        RevisadoConDevolucion = 37,
+        ActaAprobadaParaPublicar = 38,
+        FirmadoConDevolucion = 39,
+        PensionNegadaPorNoObjecion = 40,
+        Resuelta = 41,
+        EN_RECONOCIMIENTO = 42,
+        EN_LIQUIDACION = 7,
     }
 
     public enum EnumEstadoPrestacionTraslado
@@ -840,8 +866,17 @@ namespace EvbeLio.PE.Modelo
         ValidandoActoAdministrativo = 7,
         LiquidacionCuotasPartes = 8,
         ValidacionGALBEDEX = 9,        
-        Finalizada = 99
-    
+        Finalizada = 99,
+        // Pasos de ProcesoPrestacionPensionPrc.SeleccionarProcesoAccion: códigos que ningún archivo muestra, siguientes números libres.
+        SolicitudWeb = 10,
+        RecibirDocumentacionBOE = 11,
+        GenerarMemorando = 12,
+        ConfirmarActualizacionTS = 13,
+        CalcularPension = 14,
+        ActualizacionAbonos = 15,
+        FinEnFirme = 16,
+        RegistrarResultadoCalculo = 17,
+        FirmarActoEstudioPension = 18,
     }
 
     /// <summary>

@@ -14,6 +14,8 @@ using EvbeLio.PP.Modelo;
 using System.Security.Policy;
 using FendaNo.Modelo.PE;
 using static EvbeLio.PE.BD.ActoNotifPensionBD;
+using PensionActo_M = FendaNo.Modelo.PE.TO.PensionActo_M_TO;
+using PensionActoDet_M = FendaNo.Modelo.PE.TO.PensionActoDet_M_TO;
 using PensionActoDetItem_M = FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO;
 using PensionActoEL_M = FendaNo.Modelo.PE.TO.PensionActoEL_M_TO;
 using PensionDatosGenerales_M = FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO;
@@ -744,7 +746,7 @@ namespace EvbeLio.PE.Proceso
             // file and record are stored.
             using (LiquidacionPrestacionProcesoPrc liquidacionPrc = new LiquidacionPrestacionProcesoPrc(Motor))
             {
-                liquidacionPrc.GuardarLiquidacionHistoria(modelo.CodPrestacion, EnumPreLiquidacionMotivo.RecursoReposicion);
+                liquidacionPrc.GuardarLiquidacionHistoria(modelo.CodPrestacion, EnumPreLiquidacionMotivo.Recurso);
             }
 
             string nuevoNombreArchivo = ObtenerNuevoNombreArchivoRecurso(nombreArchivoActual, modelo.CodPensionActo);

@@ -470,7 +470,7 @@ namespace EvbeLio.PE.Proceso
         {
             using (var _prestacionXmlPrc = new VinculacionPrc(Motor))
             {
-                List<EvbeLio.PP.Modelo.Vinculacion_MPP> vinculaciones = _prestacionXmlPrc.SeleccionarVinculacionLista(codEmpleado, validarVigenciaFin: true) ?? throw new ApplicationException(PrestacionPrc.ObtenerMensaje(Motor, "PENOVIN"));
+                List<EvbeLio.PP.Modelo.Vinculacion_MPP> vinculaciones = _prestacionXmlPrc.SeleccionarVinculacionLista(codEmpleado) ?? throw new ApplicationException(PrestacionPrc.ObtenerMensaje(Motor, "PENOVIN"));
 
                 // Takes the link with the latest company entry date. An empty list yields null
                 // here.

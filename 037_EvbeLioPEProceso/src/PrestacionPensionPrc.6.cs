@@ -113,7 +113,7 @@ namespace EvbeLio.PE.Proceso
         {
             using(LiquidacionPrestacionProcesoBD miBD = new LiquidacionPrestacionProcesoBD(this.Motor))
             {
-                modelo.FactorManualConfig = miBD.FactorManualConfiguracion(FactorManualTipo.Pensionados, prestacionPension.CODTIPOPENSION, prestacionPension.CODTIPOTRAMITEPENSION);
+                modelo.FactorManualConfig = miBD.FactorManualConfiguracion(FactorManualTipo.Pension, prestacionPension.CODTIPOPENSION, prestacionPension.CODTIPOTRAMITEPENSION);
                 // Permission is signalled by an exception. Any exception from the check, whatever
                 // its cause, is read as "cannot modify" and is not propagated. The factor
                 // configuration above is loaded either way.

@@ -14,6 +14,7 @@ using DesistirPensionViewModel = FendaNo.Modelo.PE.TO.DesistirPensionViewModel_T
 using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
 using ProcesoAccionPension_M = FendaNo.Modelo.PE.TO.ProcesoAccionPension_M_TO;
 using ProcesoPrestacionPensionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionFiltroViewModel_TO;
+using ProcesoPasoPensionMD = FendaNo.Modelo.PE.TO.ProcesoPasoPensionMD_TO;
 using ProcesoPrestacionPensionViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionViewModel_TO;
 
 namespace EvbeLio.PE.Proceso
@@ -206,7 +207,7 @@ namespace EvbeLio.PE.Proceso
             {
                 using (EvbeLio.PP.Proceso.CertificacionPrc certificacionPrc = new EvbeLio.PP.Proceso.CertificacionPrc(Motor))
                 {
-                    List<EvbeLio.PP.Modelo.Certificacion_MPP> certificacionesE = certificacionPrc.SeleccionarXEmpleado((decimal)crearViewModel.CodEmpleado);
+                    List<FendaNo.Modelo.PE.Certificacion_MPP> certificacionesE = certificacionPrc.SeleccionarXEmpleado((decimal)crearViewModel.CodEmpleado);
                     if (!certificacionesE.Any(x => x.CODESTADOCERTIFICACION == 2))
                         throw new ApplicationException(PrestacionPrc.ObtenerMensaje(Motor, "PECERFIN"));
                 }
@@ -238,7 +239,7 @@ namespace EvbeLio.PE.Proceso
 
                     using (EvbeLio.PP.Proceso.CertificacionPrc certificacionPrc = new EvbeLio.PP.Proceso.CertificacionPrc(Motor))
                     {
-                        List<EvbeLio.PP.Modelo.Certificacion_MPP> certificacionesE = certificacionPrc.SeleccionarXEmpleado((decimal)crearViewModel.CodEmpleado);
+                        List<FendaNo.Modelo.PE.Certificacion_MPP> certificacionesE = certificacionPrc.SeleccionarXEmpleado((decimal)crearViewModel.CodEmpleado);
                         // Days and weeks are only recalculated when the employee has
                         // certifications. Otherwise the incoming values are kept.
                         if (certificacionesE != null && certificacionesE.Any())

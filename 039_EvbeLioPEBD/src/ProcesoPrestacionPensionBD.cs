@@ -117,5 +117,63 @@ namespace EvbeLio.PE.BD
       var tipoPension = _contexto.TipoPension_MPE.FirstOrDefault(x => x.CODTIPOPENSION == codTipoPension);
       return tipoPension;
     }
+    /// <summary>
+    /// Solicitudes de pensión del empleado con ese documento, cada una con su último paso; el tipo de trámite
+    /// filtra solo cuando viene. Un usuario externo ve solo las que él solicitó.
+    /// </summary>
+    public List<FendaNo.Modelo.PE.TO.ProcesoPrestacionPension_TO> CargarProcesoPrestacionFiltro(decimal? codTipoTramite, decimal codTipoDocumento, string numeroDocumento, UsuarioExterno_M usuarioExterno = null)
+    {
+      var parametros = new List<object>();
+      var consulta = $@"
+SELECT
+PP.CODPRESTACION CodPrestacion
+, TT.TIPOTRAMITEPENSION TipoTramite
+, TP.TIPOPENSION TipoPension
+, PS.PROCESOPASOPENSION ProcesoPaso
+, EP.ESTADOPRESTACIONPENSION Estado
+, PR.FECHA Fecha
+, EM.NUMDOCUMENTO NumeroDocumento
+, P.RADICADOPOROFICIO RadicadoPorOficio
+, P.RADICADOPOROFICIONIT RadicadoPorOficioNit
+FROM PRESTACIONPENSION_TPE PP
+INNER JOIN PRESTACION_TPE P ON P.CODPRESTACION = PP.CODPRESTACION
+INNER JOIN EMPLEADO_TPP EM ON EM.CODEMPLEADO = P.CODEMPLEADO
+INNER JOIN PROCESOPRESTACIONPENSION_TPE PR ON PR.CODPRESTACION = PP.CODPRESTACION
+INNER JOIN PROCESOPASOPENSION_TPE PS ON PS.CODPROCESOPASOPENSION = PR.CODPROCESOPASOPENSION
+INNER JOIN TIPOTRAMITEPENSION_TPE TT ON TT.CODTIPOTRAMITEPENSION = PP.CODTIPOTRAMITEPENSION
+INNER JOIN TIPOPENSION_TPE TP ON TP.CODTIPOPENSION = PP.CODTIPOPENSION
+INNER JOIN ESTADOPRESTACIONPENSION_TPE EP ON EP.CODESTADOPRESTACIONPENSION = PP.CODESTADOPRESTACIONPENSION
+WHERE EM.CODTIPODOCUMENTO = {Motor.CrearParamEF(parametros, codTipoDocumento)}
+AND EM.NUMDOCUMENTO = {Motor.CrearParamEF(parametros, numeroDocumento)}
+AND PR.CODPROCESOPRESTACIONPENSION = (SELECT MAX(PR2.CODPROCESOPRESTACIONPENSION) FROM PROCESOPRESTACIONPENSION_TPE PR2 WHERE PR2.CODPRESTACION = PP.CODPRESTACION)";
+
+      if (codTipoTramite != null)
+        consulta += $@"
+AND PP.CODTIPOTRAMITEPENSION = {Motor.CrearParamEF(parametros, codTipoTramite.Value)}";
+
+      if (usuarioExterno != null && usuarioExterno.UsuarioExterno != null)
+        consulta += $@"
+AND PP.CODSOLICITANTE = {Motor.CrearParamEF(parametros, usuarioExterno.UsuarioExterno.NUMERODOCUMENTO)}";
+
+      consulta += " ORDER BY PP.FECHASOLICITUD DESC";
+      return _contexto.Database.SqlQuery<FendaNo.Modelo.PE.TO.ProcesoPrestacionPension_TO>(consulta, parametros.ToArray()).ToList();
+    }
+
+    /// <summary>
+    /// Verdadero si el empleado tiene una solicitud de pensión de ese tipo de trámite en un estado que no es final.
+    /// </summary>
+    public bool ExisteSolicitudPrestacionEnCurso(decimal codEmpleado, decimal codTipoTramitePension)
+    {
+      var parametros = new List<object>();
+      string consulta = $@"
+                SELECT {Motor.Sql.ConvNumber("1")}
+                FROM PRESTACIONPENSION_TPE PP
+                INNER JOIN PRESTACION_TPE P ON P.CODPRESTACION = PP.CODPRESTACION
+                INNER JOIN ESTADOPRESTACIONPENSION_TPE EP ON EP.CODESTADOPRESTACIONPENSION = PP.CODESTADOPRESTACIONPENSION
+                WHERE P.CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
+                AND PP.CODTIPOTRAMITEPENSION = {Motor.CrearParamEF(parametros, codTipoTramitePension)}
+                AND EP.ESESTADOFINAL <> 'S'";
+      return _contexto.Database.SqlQuery<decimal?>(consulta, parametros.ToArray()).FirstOrDefault().HasValue;
+    }
   }
 }

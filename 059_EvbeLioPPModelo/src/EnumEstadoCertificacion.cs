@@ -6,6 +6,9 @@ namespace EvbeLio.PP.Modelo
     /// </summary>
     public enum EnumEstadoCertificacion
     {
-        Deshabilitada = 3
+        Deshabilitada = 3,
+        // CANCELADA e INACTIVADA (037 PrestacionPensionPrc.10): ningún archivo las muestra, siguientes números libres.
+        CANCELADA = 4,
+        INACTIVADA = 5
     }
 }

@@ -37,5 +37,11 @@ namespace FendaNo.Modelo.Pensionado
         public System.DateTime FECHANACIMIENTO { get; set; }
 
         public string SEXO { get; set; }
+
+        public string DIRECCION { get; set; }
+
+        public string TELEFONO { get; set; }
+
+        public decimal? CODCIUDADRESIDENCIA { get; set; }
     }
 }

@@ -109,6 +109,9 @@ namespace FendaNo.Modelo.PE.TO
 		/// </summary>
 		public bool EsSolicitudSustitucion { get; set; }
 		public string ESSOLICITUDSUSTITUCIONTEXTO { get; set; }
+		public bool EsSolicitudMesadaHerederos { get; set; }
+		public string EsSolicitudMesadaHerederosTexto { get; set; }
+		public string RadicadoPorOficio { get; set; }
 		public string PreguntaInvalidezMensaje { get; set; }
 		public string PreguntaFallecidoMensaje { get; set; }
 		public string NombreEmpleado { get; set; }
