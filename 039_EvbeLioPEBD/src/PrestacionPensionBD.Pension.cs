@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EVROLIN.HG.BD;
+using FendaNo.Modelo.PE;
+using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
+using PensionSilencioAdmin_MPE = EvbeLio.PE.Modelo.PensionSilencioAdmin_MPE;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using SubTipoXTipoPension_MPE = EvbeLio.PE.Modelo.SubTipoXTipoPension_MPE;
+
+namespace EvbeLio.PE.BD
+{
+    /// <summary>
+    /// Consultas y actualizaciones de la prestación de pensión que llama PrestacionPensionPrc (037),
+    /// escritas como las de PrestacionOTBD y BonoPensionalBD sobre el mismo contexto.
+    /// </summary>
+    public partial class PrestacionPensionBD
+    {
+        #region PensionSilencioAdmin
+        public PensionSilencioAdmin_MPE SeleccionarPensionSilencioAdmin(decimal codPrestacion)
+        {
+            return _contexto.PensionSilencioAdmin_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        /// <summary>
+        /// Crea el registro la primera vez; si ya existe, cambia la petición y limpia el archivo anterior.
+        /// </summary>
+        public void ActualizarPensionSilencioAdmin(decimal codPrestacion, decimal codPeticion)
+        {
+            var registro = _contexto.PensionSilencioAdmin_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (registro == null)
+            {
+                registro = new PensionSilencioAdmin_MPE()
+                {
+                    CODPRESTACION = codPrestacion,
+                    CODPETICION = codPeticion
+                };
+                _contexto.PensionSilencioAdmin_MPE.Add(registro);
+            }
+            else
+            {
+                registro.CODPETICION = codPeticion;
+                registro.NOMBREARCHIVO = null;
+                registro.RUTAARCHIVO = null;
+            }
+            _contexto.SaveChanges();
+        }
+
+        public void ActualizarPensionSilencioAdmin(decimal codPrestacion, string nombreArchivo, string rutaArchivo)
+        {
+            var registro = _contexto.PensionSilencioAdmin_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (registro != null)
+            {
+                registro.NOMBREARCHIVO = nombreArchivo;
+                registro.RUTAARCHIVO = rutaArchivo;
+                _contexto.SaveChanges();
+            }
+        }
+        #endregion
+
+        #region Cuotas partes
+        public void GuardarDocumentoCuotaParte(CuotasPartesPension_MPE registro)
+        {
+            var entidad = ObtenerCuotasPartesPension(registro.CODFONDO, registro.CODPRESTACION);
+            entidad.SOPORTENOMBRE = registro.SOPORTENOMBRE;
+            entidad.SOPORTENOMBREORIGINAL = registro.SOPORTENOMBREORIGINAL;
+            entidad.SOPORTERUTA = registro.SOPORTERUTA;
+            _contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Cuotas partes en estado 1 (En Consulta), las que el silencio administrativo revisa.
+        /// </summary>
+        public List<CuotasPartesPension_MPE> CargarCuotaParteEnConsultaLista()
+        {
+            return _contexto.CuotasPartesPension_MPE.Where(x => x.ESTADO == 1m).ToList();
+        }
+
+        public void ActualizarEstadoCuotaParte(decimal codPrestacion, decimal codFondo, decimal estado)
+        {
+            var entidad = ObtenerCuotasPartesPension(codFondo, codPrestacion);
+            if (entidad != null)
+            {
+                entidad.ESTADO = estado;
+                _contexto.SaveChanges();
+            }
+        }
+        #endregion
+
+        #region PrestacionPension
+        public void ActualizarFechaPrescripcion(decimal codPrestacion, DateTime? fechaPrescripcion)
+        {
+            var modeloDB = _contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (modeloDB != null)
+            {
+                modeloDB.FECHAPRESCRIPCION = fechaPrescripcion;
+                _contexto.SaveChanges();
+            }
+        }
+
+        public void GuardarDiasTotal(decimal codPrestacion, decimal dias)
+        {
+            var modelo = _contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            modelo.DIASCOTIZADOSTOTAL = dias;
+            _contexto.SaveChanges();
+        }
+
+        public void ActualizarHistoriaFondoPrivado(decimal codPensionFondoPrivado, decimal salario)
+        {
+            var registro = _contexto.PensionFondoPrivado_MPE.FirstOrDefault(x => x.CODPENSIONFONDOPRIVADO == codPensionFondoPrivado);
+            if (registro != null)
+            {
+                registro.SALARIO = salario;
+                _contexto.SaveChanges();
+            }
+        }
+
+        public SubTipoXTipoPension_MPE ObtenerSubTipoXTipoPension(decimal codTipoPension, decimal codTipoPensionPensionado)
+        {
+            return _contexto.SubTipoXTipoPension_MPE
+                .FirstOrDefault(x => x.CODTIPOPENSION == codTipoPension && x.CODPENSIONTIPOPENSIONADO == codTipoPensionPensionado);
+        }
+
+        public EstadoPrestacionPension_MPE SeleccionarEstadoPrestacion(decimal codEstadoPrestacion)
+        {
+            return _contexto.EstadoPrestacionPension_MPE.FirstOrDefault(x => x.CODESTADOPRESTACIONPENSION == codEstadoPrestacion);
+        }
+        #endregion
+
+        #region Sustitución y mesada de herederos
+        /// <summary>
+        /// Sustituciones pensionales de las prestaciones del empleado que no vienen de OT.
+        /// </summary>
+        public List<PensionSustitucion_MPE> ObtenerPensionSustitucion(decimal codEmpleado)
+        {
+            return (from ps in _contexto.PensionSustitucion_MPE
+                    join pe in _contexto.Prestacion_MPE on ps.CODPRESTACION equals pe.CODPRESTACION
+                    where pe.CODEMPLEADO == codEmpleado && (ps.ORIGEN == null || ps.ORIGEN != "OT")
+                    select ps).ToList();
+        }
+
+        /// <summary>
+        /// Sustituciones pensionales de las prestaciones del empleado con origen OT.
+        /// </summary>
+        public List<PensionSustitucion_MPE> ObtenerPensionSustitucionOT(decimal codEmpleado)
+        {
+            return (from ps in _contexto.PensionSustitucion_MPE
+                    join pe in _contexto.Prestacion_MPE on ps.CODPRESTACION equals pe.CODPRESTACION
+                    where pe.CODEMPLEADO == codEmpleado && ps.ORIGEN == "OT"
+                    select ps).ToList();
+        }
+
+        public List<PensionMesada_MPE> ObtenerPensionMesada(decimal codEmpleado)
+        {
+            return (from pm in _contexto.PensionMesada_MPE
+                    join pe in _contexto.Prestacion_MPE on pm.CODPRESTACION equals pe.CODPRESTACION
+                    where pe.CODEMPLEADO == codEmpleado
+                    select pm).ToList();
+        }
+        #endregion
+
+        #region Notificación del acto
+        /// <summary>
+        /// La notificación empieza en estado 1, con fecha de creación y de notificación de ahora.
+        /// </summary>
+        public void InsertarNotificacionActo(decimal codPrestacion, decimal codActo)
+        {
+            var insert = new ActoNotifPension_MPE
+            {
+                CODPRESTACION = codPrestacion,
+                CODPENSIONACTO = codActo,
+                CODACTONOTIFESTADO = decimal.One,
+                FECHACREACION = DateTime.Now,
+                FECHANOTIFICACION = DateTime.Now
+            };
+
+            _contexto.ActoNotifPension_MPE.Add(insert);
+            _contexto.SaveChanges();
+        }
+
+        public ActoNotifPension_MPE ObtenerNotificacionActo(decimal codPrestacion, decimal codActo)
+        {
+            return _contexto.ActoNotifPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODPENSIONACTO == codActo);
+        }
+
+        /// <summary>
+        /// Pensiones en ese estado cuya notificación del acto está en ese estado de notificación, con su entidad.
+        /// </summary>
+        public List<EvbeLio.PE.Modelo.ValidarSolicitudPension_M> SeleccionarPensionesXNotificacion(decimal codEstadoPrestacion, decimal codEstadoNotificacion)
+        {
+            return (from pp in _contexto.PrestacionPension_MPE
+                    join pe in _contexto.Prestacion_MPE on pp.CODPRESTACION equals pe.CODPRESTACION
+                    join an in _contexto.ActoNotifPension_MPE on pp.CODPRESTACION equals an.CODPRESTACION
+                    where pp.CODESTADOPRESTACIONPENSION == codEstadoPrestacion && an.CODACTONOTIFESTADO == codEstadoNotificacion
+                    select new EvbeLio.PE.Modelo.ValidarSolicitudPension_M
+                    {
+                        PrestacionPension = pp,
+                        ActoNotficacion = an,
+                        CodEntidad = pe.CODENTIDAD
+                    }).ToList();
+        }
+        #endregion
+    }
+}
