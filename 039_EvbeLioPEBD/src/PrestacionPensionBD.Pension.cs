@@ -199,6 +199,83 @@ namespace EvbeLio.PE.BD
                         CodEntidad = pe.CODENTIDAD
                     }).ToList();
         }
+        /// <summary>
+        /// Notificación del acto de la pensión con su estado, el archivo de la petición y el del edicto; un modelo vacío si no hay.
+        /// </summary>
+        public ActoNotif_M CargarNotificacionActo(decimal codPrestacion, decimal codActo)
+        {
+            var datos = (from notificacion in _contexto.ActoNotifPension_MPE
+                         join estado in _contexto.ActoNotifEstado_MPE on notificacion.CODACTONOTIFESTADO equals estado.CODACTONOTIFESTADO
+                         where notificacion.CODPRESTACION == codPrestacion && notificacion.CODPENSIONACTO == codActo
+                         select new ActoNotif_M
+                         {
+                             CodPrestacion = notificacion.CODPRESTACION,
+                             CodActo = notificacion.CODPENSIONACTO,
+                             CodActoNotifEstado = notificacion.CODACTONOTIFESTADO,
+                             ActoNotifEstado = estado.ACTONOTIFESTADO,
+                             FechaCreacion = notificacion.FECHACREACION,
+                             FechaNotificacion = notificacion.FECHANOTIFICACION,
+                             ActivarEdicto = notificacion.ACTIVAREDICTO,
+                             FechaFijacion = notificacion.FECHAFIJACION,
+                             FechaDesfijacion = notificacion.FECHADESFIJACION,
+                             CodPeticion = notificacion.CODPETICION,
+                             EdictoOriginal = notificacion.EDICTOORIGINAL,
+                             EdictoArchivo = notificacion.EDICTOARCHIVO,
+                             EdictoRuta = notificacion.EDICTORUTA
+                         }).FirstOrDefault();
+
+            if (datos == null) return new ActoNotif_M();
+
+            using (var reporteBD = new ReporteBD(Motor))
+            {
+                if (datos.CodPeticion.HasValue)
+                {
+                    var archivo = reporteBD.SeleccionarPeticionArchivo(datos.CodPeticion.Value);
+                    datos.ArchivoPeticion.CodPeticion = archivo.CODPETICION;
+                    datos.ArchivoPeticion.Peticion = archivo.NOMBREARCHIVOCORTO;
+                    datos.ArchivoPeticion.Estado = archivo.ESTADO;
+                    datos.ArchivoPeticion.Archivo = archivo.ARCHIVO;
+                    datos.ArchivoPeticion.ArchivoByte = archivo.ARCHIVOBYTE;
+                }
+            }
+
+            datos.ArchivoEdicto.CodPrestacion = datos.CodPrestacion;
+            datos.ArchivoEdicto.CodActo = datos.CodActo;
+            datos.ArchivoEdicto.PrestacionCarpeta = PrestacionCarpetaEnum.Pension.Nombre;
+
+            if (!string.IsNullOrWhiteSpace(datos.EdictoRuta))
+            {
+                datos.ArchivoEdicto.NombreOriginal = string.IsNullOrWhiteSpace(datos.EdictoOriginal) ? string.Empty : datos.EdictoOriginal;
+                datos.ArchivoEdicto.NombreArchivo = string.IsNullOrWhiteSpace(datos.EdictoArchivo) ? string.Empty : datos.EdictoArchivo;
+                datos.ArchivoEdicto.Ruta = datos.EdictoRuta;
+                datos.ArchivoEdicto.Existe = "S";
+            }
+
+            return datos;
+        }
         #endregion
+
+        /// <summary>
+        /// Fecha de afiliación del empleado al fondo en esa vinculación; null si no tiene.
+        /// </summary>
+        public DateTime? FechaAfiliacionFondo(decimal codEntidad, decimal codEmpleado, decimal numVinculacion)
+        {
+            var fondo = _contexto.AfiliacionFondo_MFM
+                .Where(x => x.CODENTIDAD == codEntidad
+                            && x.CODEMPLEADO == codEmpleado
+                            && x.NUMVINCULACION == numVinculacion).FirstOrDefault();
+            if (fondo != null) return fondo.FECHAAFILIACION;
+            else return default;
+        }
+
+        /// <summary>
+        /// Observaciones de las reversiones de nómina de la prestación, marcando las que tienen documento.
+        /// </summary>
+        public List<EvbeLio.PE.Modelo.ObservacionReversarNomina> CargarListaObservacionPrestacion(decimal codPrestacion)
+        {
+            return _contexto.ReversarNomina_MPP.Where(r => r.CODPRESTACION == codPrestacion).OrderBy(r => r.CODREVERSONOMINA)
+                .Select(r => new { r.CODREVERSONOMINA, r.OBSERVACION, DOCUMENTO = _contexto.ReversarNominaDoc_MPP.Any(d => d.CODREVERSONOMINA == r.CODREVERSONOMINA) }).ToList()
+                .Select(r => new EvbeLio.PE.Modelo.ObservacionReversarNomina { CODREVERSONOMINA = r.CODREVERSONOMINA, CODPRESTACION = codPrestacion, OBSERVACION = r.OBSERVACION, DOCUMENTO = r.DOCUMENTO }).ToList();
+        }
     }
 }
