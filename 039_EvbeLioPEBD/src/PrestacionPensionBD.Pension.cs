@@ -277,5 +277,74 @@ namespace EvbeLio.PE.BD
                 .Select(r => new { r.CODREVERSONOMINA, r.OBSERVACION, DOCUMENTO = _contexto.ReversarNominaDoc_MPP.Any(d => d.CODREVERSONOMINA == r.CODREVERSONOMINA) }).ToList()
                 .Select(r => new EvbeLio.PE.Modelo.ObservacionReversarNomina { CODREVERSONOMINA = r.CODREVERSONOMINA, CODPRESTACION = codPrestacion, OBSERVACION = r.OBSERVACION, DOCUMENTO = r.DOCUMENTO }).ToList();
         }
+        /// <summary>
+        /// Solicitudes de pensión de la entidad del certificado para la gestión: del sustanciador actual si validarUsuario,
+        /// en los estados válidos (todos si la lista está vacía) y con los filtros dados; las de tutela primero, luego por fecha.
+        /// </summary>
+        public List<FendaNo.Modelo.PE.FiltroPensionItem> CargarFiltroGestionPension(FiltroPensionViewModel filtro, bool validarUsuario, List<decimal> estadosValidos)
+        {
+            decimal codEntidad = Convert.ToDecimal(Motor.Certificado.Entidad);
+            var detalle = _contexto.PrestacionPension_VPE
+                .Join(_contexto.Prestacion_MPE, ce => ce.CODPRESTACION, p => p.CODPRESTACION, (ce, p) => new { ce, p })
+                .Where(x => x.p.CODENTIDAD == codEntidad)
+                .Select(x => x.ce);
+
+            if (filtro.CodSolicitante.HasValue)
+                detalle = detalle.Where(x => (decimal?)x.CODSOLICITANTE == filtro.CodSolicitante);
+
+            if (validarUsuario)
+            {
+                string usuario = Motor.Certificado.Usuario;
+                detalle = detalle.Where(x => x.USUARIOSUSTANCIACION == usuario);
+            }
+
+            if (estadosValidos.Any())
+                detalle = detalle.Where(x => estadosValidos.Contains(x.CODESTADOPRESTACIONPENSION));
+
+            if (filtro.FechaIniSolicitud.HasValue)
+            {
+                if (!filtro.FechaFinSolicitud.HasValue)
+                    filtro.FechaFinSolicitud = new DateTime(DateTime.Now.Year + 1, 12, 31);
+
+                detalle = detalle.Where(x => x.FECHASOLICITUD >= filtro.FechaIniSolicitud && x.FECHASOLICITUD <= filtro.FechaFinSolicitud);
+            }
+
+            if (filtro.CodEstadoSolicitud.HasValue)
+                detalle = detalle.Where(x => (decimal?)x.CODESTADOPRESTACIONPENSION == filtro.CodEstadoSolicitud);
+
+            if (filtro.CodTipoSolicitante.HasValue)
+                detalle = detalle.Where(x => x.CODTIPOSOLICITANTE == filtro.CodTipoSolicitante);
+
+            if (filtro.CodTipoPension.HasValue)
+                detalle = detalle.Where(x => (decimal?)x.CODTIPOPENSION == filtro.CodTipoPension);
+
+            return detalle.ToList()
+                .Where(x => x.FECHASOLICITUD != null)
+                .OrderBy(x => x.ORDENTUTELA).ThenBy(x => x.FECHASOLICITUD)
+                .Select(p => new FendaNo.Modelo.PE.FiltroPensionItem
+                {
+                    CodPrestacion = p.CODPRESTACION,
+                    CodEmpleado = p.CODEMPLEADO,
+                    CodEstadoPrestacionPension = p.CODESTADOPRESTACIONPENSION,
+                    CodTipoTramitePension = p.CODTIPOTRAMITEPENSION,
+                    Estado = p.ESTADOPRESTACIONPENSION,
+                    TipoTramite = p.ORDENTUTELA == 1 ? "Trámite por Tutela" : p.TIPOTRAMITEPENSION,
+                    TipoPrestacion = p.TIPOPENSION,
+                    SubTipoPension = p.SUBTIPOPENSION,
+                    CodSolicitante = p.CODSOLICITANTE,
+                    TipoSolicitante = p.TIPOSOLICITANTE,
+                    Solicitante = p.SOLICITANTE,
+                    FechaSolicitud = p.FECHASOLICITUD,
+                    FechaRespuesta = p.FECHARADICADO,
+                    NumeroRadicado = p.NUMERORADICADO,
+                    SemanasCotizadas = p.SEMANASCOTIZADAS,
+                    Usuario = p.USUARIOSUSTANCIACION,
+                    CodCertificacion = p.CODCERTIFICACION ?? 0,
+                    Terminos = p.TERMINOS,
+                    OrdenTramite = p.ORDENGESTION,
+                    EstadoNotificacion = p.ESTADONOTIFICACION,
+                    ActoFlujo = p.ACTOFLUJO
+                }).ToList();
+        }
     }
 }
