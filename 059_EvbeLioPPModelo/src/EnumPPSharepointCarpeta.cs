@@ -11,6 +11,10 @@ namespace EvbeLio.PP.Modelo
         Docente = 0,
         Entidad = 1,
         // carpeta de los documentos de una certificación del EL (CertificacionBaseController)
-        CARPETA_RAIZ = 2
+        CARPETA_RAIZ = 2,
+        // libraries of the certification screens of 054: the root under 054's name, and the history library (codes guessed, next free)
+        Principal = CARPETA_RAIZ,
+        HISTORIA_LABORAL = 3,
+        HL = HISTORIA_LABORAL
     }
 }

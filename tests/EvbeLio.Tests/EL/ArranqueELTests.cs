@@ -72,10 +72,18 @@ namespace EvbeLio.Tests.EL
         [InlineData("Certificacion/Cetil/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fCertificacion%2fCetil%2fFiltro")]
         [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/FiltroEL", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fEvaluacionAdmProvisional%2fFiltroEL")]
         [InlineData("ED/EvaluacionDesempenoEL/ProvisionalPlanMejora/PlanMejora", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fED%2fEvaluacionDesempenoEL%2fProvisionalPlanMejora%2fPlanMejora")]
+        // GALBEDEX: the change-request hub (ProcesoNovedad, over NovedadBaseController) and the parents-as-dependents screens.
+        [InlineData("GALBEDEX/ProcesoNovedad/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fProcesoNovedad%2fFiltro")]
+        [InlineData("GALBEDEX/PadreCotizante/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGALBEDEX%2fPadreCotizante%2fFiltro")]
+        // DatoDigitalELController (digital documents as partials inside other screens), root route.
+        [InlineData("DatoDigitalEL/Lista?codFuncionalidad=1&referencia=1", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fDatoDigitalEL%2fLista%3fcodFuncionalidad%3d1%26referencia%3d1")]
         // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
         [InlineData("ReporteVer.aspx?CodPeticion=1", HttpStatusCode.Found, "/Ingresar.aspx")]
+        // The payment-gateway status page (PasarelaPagoEstado) builds its own connection for the entity and stops at that
+        // first database call (the central connection lookup), which fails here.
+        [InlineData("PasarelaPagoEstado.aspx?Ent=1&id_pago=1", HttpStatusCode.InternalServerError, "SNI")]
         public async Task Las_rutas_del_arranque_llevan_a_su_controlador(string url, HttpStatusCode estado, string texto)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

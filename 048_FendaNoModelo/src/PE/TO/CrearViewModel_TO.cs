@@ -31,5 +31,8 @@ namespace FendaNo.Modelo.PE.TO
         public decimal MotivoAccesoBUE { get; set; }
 
         public string RadicadoPorOficio { get; set; }
+        public string IdentificacionEmpleado { get; set; }
+        public string SecretariaEmpleado { get; set; }
+        public string TipoIdentificacionEmpleado { get; set; }
     }
 }

@@ -7,6 +7,7 @@ using System.Web.Mvc;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 
+using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class GestionarAjusteController : PrestacionBaseController
@@ -25,7 +26,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Error, null);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Error, null);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -58,7 +59,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, null, HG.Comun.ExcepcionTipo.Error, null);
+                Mensajes.Agregar(ex.Message, null, EVROLIN.HG.Comun.ExcepcionTipo.Error, null);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
