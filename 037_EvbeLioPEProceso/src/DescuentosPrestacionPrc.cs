@@ -142,7 +142,7 @@ namespace EvbeLio.PE.Proceso
                             CodEmpleado = prestacionEconomica.CODEMPLEADO,
                             CodTipoDocumento = prestacionInformacion.CODTIPODOCUMENTO,
                             NumDocumento = prestacionInformacion.NUMDOCUMENTO,
-                            UsaBDFOMAG = usaBDFOMAG == "S"
+                            UsaBDFOMAG = usaBDFOMAG
                         };
 
                         var listaDatos = prcPrestacionEconomica.ClienteHttpPrestaciones<DescuentoPrestacionViewModel, CargarDescuentoEntidadRequest>(uri, datosRemotos, conexionUsuario);
@@ -187,7 +187,7 @@ namespace EvbeLio.PE.Proceso
                             CodEmpleado = prestacionEconomica.CODEMPLEADO,
                             CodTipoDocumento = prestacionInformacion.CODTIPODOCUMENTO,
                             NumDocumento = prestacionInformacion.NUMDOCUMENTO,
-                            UsaBDFOMAG = usaBDFOMAG == "S"
+                            UsaBDFOMAG = usaBDFOMAG
                         };
 
                         var listaDatos = prcPrestacionEconomica.ClienteHttpPrestaciones<DescuentoPrestacionViewModel, CargarDescuentoEntidadRequest>(uri, datosRemotos, conexionUsuario);

@@ -119,7 +119,7 @@ namespace EvbeLio.PE.Proceso
                 // configuration above is loaded either way.
                 try
                 {
-                    this.ValidarAccionXPrestacion(this.Motor, prestacionPension.CODPRESTACION, "VALACCCALLIQ");
+                    ValidarAccionXPrestacion(this.Motor, prestacionPension.CODPRESTACION, "VALACCCALLIQ");
                     modelo.PuedeModificarFactorManual = true;
                 }
                 catch

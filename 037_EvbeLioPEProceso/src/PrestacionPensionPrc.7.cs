@@ -52,7 +52,7 @@ namespace EvbeLio.PE.Proceso
         /// </summary>
         public void ActualizarEstadoPrestacionPension(decimal codPrestacion, decimal codEstadoPension)
         {
-            _prestacionPensionBD.ActualizarEstadoPrestacionPension(new Modelo.PrestacionPension_MPE { CODPRESTACION = codPrestacion, CODESTADOPRESTACIONPENSION = codEstadoPension }, null);
+            _prestacionPensionBD.ActualizarEstadoPrestacionPension(new FendaNo.Modelo.PE.PrestacionPension_MPE { CODPRESTACION = codPrestacion, CODESTADOPRESTACIONPENSION = codEstadoPension }, null);
         }
 
         public void CargarFiltroReparto(PEFiltroReparto filtro)
@@ -351,15 +351,15 @@ namespace EvbeLio.PE.Proceso
             {
                 using (ProcesoPrestacionPensionPrc proceso = new ProcesoPrestacionPensionPrc(Motor))
                 {
-                    List<Modelo.ProcesoPrestacionPension_MPE> resProceso = proceso.SeleccionarProcesoPrestacion(codPrestacion);
+                    List<FendaNo.Modelo.PE.ProcesoPrestacionPension_MPE> resProceso = proceso.SeleccionarProcesoPrestacion(codPrestacion);
                     if (resProceso == null || !resProceso.Any())
                         throw new ApplicationException($"No fue posible cargar el proceso de la prestación {codPrestacion}");
 
                     // The step advances on the process with the highest
                     // CODPROCESOPRESTACIONPENSION.
-                    Modelo.ProcesoPrestacionPension_MPE procesoLast = resProceso.OrderBy(x => x.CODPROCESOPRESTACIONPENSION).LastOrDefault();
+                    FendaNo.Modelo.PE.ProcesoPrestacionPension_MPE procesoLast = resProceso.OrderBy(x => x.CODPROCESOPRESTACIONPENSION).LastOrDefault();
 
-                    Modelo.PrestacionPension_MPE prestacion = new Modelo.PrestacionPension_MPE
+                    FendaNo.Modelo.PE.PrestacionPension_MPE prestacion = new FendaNo.Modelo.PE.PrestacionPension_MPE
                     {
                         CODPRESTACION = codPrestacion
                     };

@@ -269,8 +269,8 @@ namespace EvbeLio.PE.Proceso
             cuotasParte.ObservacionCuotaParte = modeloPensionSilencioAdmin.OBSCUOTAPARTE;
 
 
-            var diasFormula = Motor.LeerAliasNumero("PREPENCONF", "LIQCUOPAR_DIATOTAL");
-            var valorFormula = Motor.LeerAliasNumero("PREPENCONF", "LIQCUOPAR_VALTOTAL");
+            var diasFormula = Motor.LeerAliasNumero("PREPENCONF", "LIQCUOPAR_DIATOTAL", "");
+            var valorFormula = Motor.LeerAliasNumero("PREPENCONF", "LIQCUOPAR_VALTOTAL", "");
 
             cuotasParte.CuotasPartes = CargarCuotasPartes(cuotasParte.CodPrestacion);
             cuotasParte.TotalDias = cuotasParte.CuotasPartes?.Sum(x => x.Dias) ?? 0;
