@@ -245,6 +245,11 @@ namespace EvbeLio.PE.Modelo
         FinalizoIncorrecto = 17,
         // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
         Aceptar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
+        Inicial = 18,
+        Negado = 19,
+        NoObjecion = 20,
+        CompletadoAutomáticamente = 21,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -457,7 +462,28 @@ namespace EvbeLio.PE.Modelo
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
-        Finalizada = 100
+        Finalizada = 100,
+        // Estados de ProcesoPrestacionPensionPrc y PrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres (EN_LIQUIDACION es EnLiquidacion).
+        CreadoWeb = 24,
+        Rechazado = 25,
+        Recibido = 26,
+        MemorandoBUPReenviado = 27,
+        MemorandoBUPGenerado = 28,
+        MemorandoBUPGeneradoF020 = 29,
+        CalculoBUP = 30,
+        ReconocimientosConfirmado = 31,
+        ActualizacionRealizada = 32,
+        ActualizacionBUA = 33,
+        MemorandoBUAReenviado = 34,
+        GenerarPyGBUP = 35,
+        CargarPyGSICY = 36,
+        RevisadoConDevolucion = 37,
+        ActaAprobadaParaPublicar = 38,
+        FirmadoConDevolucion = 39,
+        PensionNegadaPorNoObjecion = 40,
+        Resuelta = 41,
+        EN_RECONOCIMIENTO = 42,
+        EN_LIQUIDACION = 7,
     }
 
     public enum EnumEstadoPrestacionTraslado
@@ -860,9 +886,18 @@ namespace EvbeLio.PE.Modelo
         GenerandoActoAdministrativo = 6,
         ValidandoActoAdministrativo = 7,
         LiquidacionCuotasPartes = 8,
-        ValidacionGALBEDEX = 9,
-        Finalizada = 99
-    
+        ValidacionGALBEDEX = 9,        
+        Finalizada = 99,
+        // Pasos de ProcesoPrestacionPensionPrc.SeleccionarProcesoAccion: códigos que ningún archivo muestra, siguientes números libres.
+        SolicitudWeb = 10,
+        RecibirDocumentacionBOE = 11,
+        GenerarMemorando = 12,
+        ConfirmarActualizacionTS = 13,
+        CalcularPension = 14,
+        ActualizacionAbonos = 15,
+        FinEnFirme = 16,
+        RegistrarResultadoCalculo = 17,
+        FirmarActoEstudioPension = 18,
     }
 
     /// <summary>
