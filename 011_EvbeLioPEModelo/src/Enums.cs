@@ -25,7 +25,7 @@ namespace EvbeLio.PE.Modelo
         DatosPensionadoPlanta = 14,
         ExistePensionadoConPension = 15,
         EstaActivoEnSecretaria = 16,
-        PensionadoRetiradoXFallecimiento = 17,
+        PensionadoRetiradoXFallecimiento = 17
        
     }
 
@@ -35,13 +35,17 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumAccionPrestacionPensionado
     {
-        Devolver, Rechazar, Aceptar,Calcular,GuardarDatos, CargarCapital, Guardado = 6
+        Devolver, Rechazar, Aceptar,Calcular,GuardarDatos, CargarCapital, Guardado = 6,
+        // actions of 054's PrestacionPensionados screen; codes guessed (next free)
+        ActualizarSolicitud = 7, ActualizarSolicitudYAprobarSolicitud = 8, ActualizarSolicitudYDevolver = 9,
+        ActualizarLiquidacionYCalcular = 10, ActualizarLiquidacionYObtenerCapital = 11, ActualizarLiquidacionYAprobarLiquidacion = 12,
+        ActualizarLiquidacionYDevolver = 13
     }
 
     public enum EnumActoNotifEstado
     {
         AADisponible=1, AAPorAviso=2,
-        AAFijacionPorAviso=3, 
+        AAFijacionPorAviso=3,
         AAAprobadoPorAviso=4, AAAprobado=5
     }
 
@@ -51,18 +55,18 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumAuxilioAsignacion
     {
-        GestionarAuxilios = 101, //gestion
-        CoordinarAuxilios = 102, // coordinador
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        ValidacionLiquidacion = 3, // validador liquidacion
+        GestionarAuxilios = 101,  //gestion
+        CoordinarAuxilios = 102,  // coordinador
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        ValidacionLiquidacion = 3  // validador liquidacion
     }
 
     public enum EnumBonoAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumCalculoFecha
@@ -73,7 +77,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumCategoriaPension
     {
-        Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4
+        Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4,
+        // names under which 054's pension screens read these same categories (vejez is the common old-age pension)
+        Vejez = Comun, VEJEZ = Comun, INVALIDEZ = Invalidez, FALLECIDO = Fallecido, Muerte = Fallecido
     }
 
     public enum EnumCausaFallecimiento
@@ -101,9 +107,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumConciliacionAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        AprobadorPago = 3, // aprobador de pago
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        AprobadorPago = 3  // aprobador de pago
     }
 
     public enum EnumEstadoConciliacion
@@ -116,7 +122,7 @@ namespace EvbeLio.PE.Modelo
         SolicitudSustanciacionDevuelta = 6,
         SolicitudSustanciacionRechazada = 7,
         Finalizado = 8,
-        SolicitudPagoDevuelto = 9,
+        SolicitudPagoDevuelto = 9
     }
 
     /// <summary>
@@ -129,7 +135,7 @@ namespace EvbeLio.PE.Modelo
         Asignado = 1,
         Reportado = 2,
         Pagado = 3,
-        Pendiente = 4,
+        Pendiente = 4
     }
 
     public enum EnumEstadoEnCronogramaFallo
@@ -138,7 +144,7 @@ namespace EvbeLio.PE.Modelo
         Asignado = 1,
         Reportado = 2,
         PENDIENTE = 3,
-        REALIZADO = 4,
+        REALIZADO = 4
     }
 
     public enum EnumEstadoEnCronogramaTraslado
@@ -147,7 +153,7 @@ namespace EvbeLio.PE.Modelo
         Asignado = 1,
         Reportado = 2,
         Pagada = 3,
-        Pendiente = 4,
+        Pendiente = 4
     }
 
     public enum EnumEstadoFNA
@@ -198,13 +204,13 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 11,
         Rechazado = 12,
         Reportado = 13,
-        Valido = 14,
+        Valido = 14
     }
 
     public enum EnumEstadoPagoCesantia
     {
         Reportado = 1,
-        Confirmado = 2,
+        Confirmado = 2
     }
 
     /// <summary>
@@ -237,6 +243,13 @@ namespace EvbeLio.PE.Modelo
         RevalidarHistoriaLaboral = 15,
         Autorizar = 16,
         FinalizoIncorrecto = 17,
+        // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
+        Aceptar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
+        Inicial = 18,
+        Negado = 19,
+        NoObjecion = 20,
+        CompletadoAutomáticamente = 21,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -245,7 +258,7 @@ namespace EvbeLio.PE.Modelo
         Resuelto = 2,
         Devuelto = 3,
         Rechazado = 4,
-        Finalizado = 5,
+        Finalizado = 5
     }
 
     public enum EnumEstadoPasoFallo
@@ -256,7 +269,7 @@ namespace EvbeLio.PE.Modelo
         Rechazado = 4,
         Finalizado = 5,
         APROBADO = 6,
-        PENDIENTE = 7,
+        PENDIENTE = 7
     }
 
     public enum EnumEstadoPasoTutela
@@ -266,7 +279,7 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 3,
         Rechazado = 4,
         Finalizado = 5,
-        Revocado = 6,
+        Revocado = 6
     }
 
     /// <summary>
@@ -292,7 +305,7 @@ namespace EvbeLio.PE.Modelo
         RevisiónCertificadoDevuelta = 24,
         SolicitudPrestacionRealizada=25,
         ValidaciónDocumentosAprobada=26,
-        ValidaciónDocumentosDevuelta=27, 
+        ValidaciónDocumentosDevuelta=27,
         ValidaciónPrestacionAprobada=28,
         SolicitudRechazada = 29,
         GestionPrestacionFinalizada = 30,
@@ -318,6 +331,9 @@ namespace EvbeLio.PE.Modelo
         ValidadasDocumentos = 124,
         Subsanacion = 125,
         Finalizada = 126,
+        // states that 054's PrestacionSXM screen reads: three under other names of the same states, three with codes guessed (next free)
+        Solicitada = SolicitudPrestacionRealizada, Rechazada = SolicitudRechazada, Devuelta = SolicitudDevueltaParaRevision,
+        Anulada = 127, Revocada = 128, DevueltaCDP = 129,
 
     }
 
@@ -355,7 +371,7 @@ namespace EvbeLio.PE.Modelo
         PagoRechazado = 27,
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
-        SolicitudDesistida = 99,
+        SolicitudDesistida = 99
 
     }
 
@@ -411,7 +427,7 @@ namespace EvbeLio.PE.Modelo
 
         Determinacion = 110,
         DevueltaSustanciacion = 111,
-        DevueltaLiquidacion = 112,
+        DevueltaLiquidacion = 112
     }
 
     /// <summary>
@@ -447,6 +463,27 @@ namespace EvbeLio.PE.Modelo
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
         Finalizada = 100,
+        // Estados de ProcesoPrestacionPensionPrc y PrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres (EN_LIQUIDACION es EnLiquidacion).
+        CreadoWeb = 24,
+        Rechazado = 25,
+        Recibido = 26,
+        MemorandoBUPReenviado = 27,
+        MemorandoBUPGenerado = 28,
+        MemorandoBUPGeneradoF020 = 29,
+        CalculoBUP = 30,
+        ReconocimientosConfirmado = 31,
+        ActualizacionRealizada = 32,
+        ActualizacionBUA = 33,
+        MemorandoBUAReenviado = 34,
+        GenerarPyGBUP = 35,
+        CargarPyGSICY = 36,
+        RevisadoConDevolucion = 37,
+        ActaAprobadaParaPublicar = 38,
+        FirmadoConDevolucion = 39,
+        PensionNegadaPorNoObjecion = 40,
+        Resuelta = 41,
+        EN_RECONOCIMIENTO = 42,
+        EN_LIQUIDACION = 7,
     }
 
     public enum EnumEstadoPrestacionTraslado
@@ -482,7 +519,7 @@ namespace EvbeLio.PE.Modelo
         SolicitudDesistida = 99,
         Pagado = 28,
         EnEjecucionPago = 29,
-        Desistido = 30,
+        Desistido = 30
     }
 
     /// <summary>
@@ -496,7 +533,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoTacito = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoBono
@@ -506,7 +543,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaAutomaticamente = 4,
         Desistimiento = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoOT
@@ -516,7 +553,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoAutomático = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoPension
@@ -526,7 +563,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoAutomático = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     public enum EnumEstadoTiempoTraslado
@@ -536,7 +573,7 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaAutomaticamente = 4,
         Desistimiento = 5,
-        CerrarSolicitud = 6,
+        CerrarSolicitud = 6
     }
 
     /// <summary>
@@ -560,13 +597,13 @@ namespace EvbeLio.PE.Modelo
     public enum EnumEstadosPagosTraslado
     {
         AprobadaPago = 23,
-        AsignadaCronograma = 24,
+        AsignadaCronograma = 24
     }
 
     //Estados en los que puede adjuntar un documentos el solicitante
     public enum EnumEstadosPuedeAdjuntar
     {
-        SolicitudBonoIniciada = 1, 
+        SolicitudBonoIniciada = 1,
         ValidaciónDocumentosDevuelta = 4,
         SolicitudSustanciacionDevuelta = 5
     }
@@ -592,7 +629,7 @@ namespace EvbeLio.PE.Modelo
         LiquidacionAprobadaGALBEDEX = 11,
         LiquidacionDevueltaGALBEDEX = 12,
         EnRespuestaPrestacion = 13,
-        ProcesoActoAdministrativo = 15,
+        ProcesoActoAdministrativo = 15
     }
 
     //Estados en los que puede desistir el solicitante
@@ -608,7 +645,7 @@ namespace EvbeLio.PE.Modelo
         LiquidacionAprobadaGALBEDEX = 11,
         LiquidacionDevueltaGALBEDEX = 12,
         EnRespuestaPrestacion = 13,
-        ProcesoActoAdministrativo = 15,
+        ProcesoActoAdministrativo = 15
     }
 
     /// <summary>
@@ -618,21 +655,21 @@ namespace EvbeLio.PE.Modelo
     {
         EnValidaciónDocumental = 2,
         EnSustanciacion = 3,
-        LiquidacionDevueltaGALBEDEX = 12,
+        LiquidacionDevueltaGALBEDEX = 12
     }
 
     public enum EnumEstadosPuedeGestionarTraslado
     {
         EnValidaciónDocumental = 2,
         EnSustanciacion = 3,
-        LiquidacionDevueltaGALBEDEX = 12,
+        LiquidacionDevueltaGALBEDEX = 12
     }
 
     public enum EnumFalloAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        AprobadorPago = 3, // aprobador de pago
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        AprobadorPago = 3  // aprobador de pago
     }
 
     public enum EnumFasesMotivoCesantia
@@ -648,7 +685,7 @@ namespace EvbeLio.PE.Modelo
         MIN = 0, PEN=1,
         None = 2,
         Pagos_de_cesantias = 3,
-        FondoNacionalAhorro = 4,
+        FondoNacionalAhorro = 4
     }
 
     /// <summary>
@@ -659,10 +696,12 @@ namespace EvbeLio.PE.Modelo
     public enum EnumPECarpeta
     {
         Docente, Entidad, CuotaParte, CuotaParteOT, ReversoNomina,
-        // carpetas de los documentos que leen y guardan las pantallas GALBEDEX y Auxilios del EL (049)
-        Acto = 5, Actos = 6, Archivo = 7, Bonos = 8, Empleado = 9, Pendientes = 10, Rechazados = 11, Recursos = 12,
-        decision_base = 13, edicto = 14,
-
+        // folders under which the PE/FM screens (025, 037, 049, 054) file their documents; numbers guessed (next free)
+        ACCVARCFINAL = 5, ACCVARPRESTACION = 6, Acto = 7, Actos = 8, Afiliado = 9, Archivo = 10, Auxilios = 11,
+        Bonos = 12, Corporativa = 13, DOC = 14, Edictos = 15, Empleado = 16, Ninguna = 17, Observaciones = 18,
+        Pendientes = 19, PreActo = 20, PRESTACION = 21, Prestacion = 22, PrestacionActo = 23, PrestacionEconomica = 24,
+        PrestacionOtroDocumento = 25, PrestacionesPensionales = 26, Rechazados = 27, Recursos = 28, SOLICITUDES = 29,
+        decision_base = 30, edicto = 31
     }
 
     /// <summary>
@@ -687,7 +726,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumPELiqPromedioModo
     {
         Suma = 1, Promedio = 2, Primero =3, Ultimo =4, Menor =5, Mayor =6,
-        MENSUAL_SUMAR = Suma, MENSUAL_PROMEDIO = Promedio, MENSUAL_PRIMERO = Primero, MENSUAL_ULTIMO = Ultimo, MENSUAL_MINIMO = Menor, MENSUAL_MAXIMO = Mayor,
+        MENSUAL_SUMAR = Suma, MENSUAL_PROMEDIO = Promedio, MENSUAL_PRIMERO = Primero, MENSUAL_ULTIMO = Ultimo, MENSUAL_MINIMO = Menor, MENSUAL_MAXIMO = Mayor
     }
 
     public enum EnumPEResponsable
@@ -702,10 +741,10 @@ namespace EvbeLio.PE.Modelo
     public enum EnumPESharepointCarpeta
     {
         Docente, Entidad, CuotaParte, ReversoNomina,
-        // carpetas de los documentos que leen y guardan las pantallas GALBEDEX y Auxilios del EL (049)
-        ArchivosBono = 4, PDF = 5, Pendientes = 6, Pension = 7, RadicacionPrestacion = 8, Soportes = 9, Traslados = 10,
-        decision_base = 11,
-
+        // libraries under which the PE/FM screens (025, 049, 054) keep their documents; numbers guessed (next free)
+        ACCVARPRESTACION = 4, ACTOADMINISTRATIVO = 5, ArchivosBono = 6, FM = 7, Ninguna = 8, PDF = 9, Pendientes = 10,
+        Pension = 11, PRESTACION = 12, PrestacionesPensionales = 13, PrestacionPensionCuotaParte = 14,
+        RadicacionPrestacion = 15, Soportes = 16, Traslados = 17, Tutela = 18, decision_base = 19
     }
 
     public enum EnumPETipoSolicitante
@@ -715,31 +754,31 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumPasoAPensionadoTablaTipo
     {
-        Normal = 1, InformacionBancaria = 2, UsaConsultaBase = 3,
+        Normal = 1, InformacionBancaria = 2, UsaConsultaBase = 3
     }
 
     public enum EnumPasoGestionOT {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2  // sustanciador
     }
 
     public enum EnumPensionAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumPreLiquidacionMotivo
     {
-        SancionMora=1, Recurso=2, FalloSXM=3, 
+        SancionMora=1, Recurso=2, FalloSXM=3
     }
 
     public enum EnumPresOTAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumPrestacionResultado
@@ -765,7 +804,7 @@ namespace EvbeLio.PE.Modelo
         PrestacionPension = 1,
         PrestacionAuxilio = 2,
         PrestacionCesantia = 3,
-        PrestacionOT = 4,
+        PrestacionOT = 4
     }
 
     /// <summary>
@@ -778,8 +817,8 @@ namespace EvbeLio.PE.Modelo
         RevisarCertificacion=2,
         SolicitarPrestacion = 3,
         ValidarDocumentos = 4,
-        ValidarPrestacion = 6,        
-        ProcesoFinalizado = 10,
+        ValidarPrestacion = 6,
+        ProcesoFinalizado = 10
     }
 
     
@@ -804,7 +843,7 @@ namespace EvbeLio.PE.Modelo
         ValidacionDocumentos = 1,
         Sustaciacion = 2,
         Pago = 3,
-        Finalizada = 4,
+        Finalizada = 4
     }
 
     public enum EnumProcesoPasoFallo
@@ -814,7 +853,7 @@ namespace EvbeLio.PE.Modelo
         ApropacionPago = 3,
         GestionPago = 4,
         Finalizada = 5,
-        PAGO = 6,
+        PAGO = 6
     }
 
     public enum EnumProcesoPasoOT
@@ -848,8 +887,17 @@ namespace EvbeLio.PE.Modelo
         ValidandoActoAdministrativo = 7,
         LiquidacionCuotasPartes = 8,
         ValidacionGALBEDEX = 9,        
-        Finalizada = 99
-    
+        Finalizada = 99,
+        // Pasos de ProcesoPrestacionPensionPrc.SeleccionarProcesoAccion: códigos que ningún archivo muestra, siguientes números libres.
+        SolicitudWeb = 10,
+        RecibirDocumentacionBOE = 11,
+        GenerarMemorando = 12,
+        ConfirmarActualizacionTS = 13,
+        CalcularPension = 14,
+        ActualizacionAbonos = 15,
+        FinEnFirme = 16,
+        RegistrarResultadoCalculo = 17,
+        FirmarActoEstudioPension = 18,
     }
 
     /// <summary>
@@ -883,7 +931,7 @@ namespace EvbeLio.PE.Modelo
     public enum EnumSancionMoraTipoArchivo
     {
         RespuestaASolicitante = 1,
-        SoportePago = 2,
+        SoportePago = 2
     }
 
     public enum EnumTipoCondicionDevolucionAportes
@@ -891,11 +939,15 @@ namespace EvbeLio.PE.Modelo
         MesadasOrdinarias = 1,
         MesadasAdicionales = 2,
         Todas = 3,
+        // names under which 054's PrestacionPensionados reads these same conditions
+        SoloMesadasOrdinarias = MesadasOrdinarias,
+        SoloMesadasAdicionales = MesadasAdicionales,
+        TodasLasMesadas = Todas
     }
 
     public enum EnumTipoDescuento
     {
-        CesantiasPignoradas = 40,
+        CesantiasPignoradas = 40
     }
 
     public enum EnumTipoDocumento
@@ -915,14 +967,14 @@ namespace EvbeLio.PE.Modelo
         Historico = Finalizadas,
         Todos = Todas,
         Enviadas = EnCurso,
-        CerradoPorInactividad = 110,
+        CerradoPorInactividad = 110
     }
 
     public enum EnumTipoFallo
     {
         FalloTutela = 1,
         FalloContenciosoAdministrativo = 2,
-        FalloEjecutivo = 3,
+        FalloEjecutivo = 3
     }
 
     public enum EnumTipoModelo
@@ -944,13 +996,16 @@ namespace EvbeLio.PE.Modelo
         Ordinario = 1,
         OrdinarioLaboral = 2,
         Ejecutivo = 3,
-        Concreto = 4,
+        Concreto = 4
     }
 
     public enum EnumTipoPago
     {
         Consignacion = 1,
         Ventanilla = 2,
+        // payment types of 054's FM/PrestacionOT beneficiaries; codes guessed (next free)
+        Converger = 3,
+        Vencimiento = 4
     }
 
     public enum EnumTipoPagoOT
@@ -987,7 +1042,7 @@ namespace EvbeLio.PE.Modelo
         MesadaHerederos = 17,
         GenericaDocenteActivo=91,
         GenericaInvalidez=92,
-        GenericaFallecido=93,
+        GenericaFallecido=93
     }
 
     public enum EnumTipoPensionCorrespondiente
@@ -996,7 +1051,7 @@ namespace EvbeLio.PE.Modelo
         PensionPensionadoRetirado = 1,
         PensionInvalidez = 2,
         PensionPensionadoFallecido = 3,
-        PensionSustitucionPensional = 4,
+        PensionSustitucionPensional = 4
 
     }
 
@@ -1010,7 +1065,7 @@ namespace EvbeLio.PE.Modelo
         CesantiasDefinitivas = 5,
         CesantiasParciales = 6,
         CesantiasDefinitivasBeneficiarios = 7,
-        CesantiasParcialesVivienda = 30,        
+        CesantiasParcialesVivienda = 30,
         CesantiasParcialesConstruccion = 31,
         CesantiasParcialesRemodelacion = 32,
         CesantiasParcialesLiberacionGravamen = 33,
@@ -1021,6 +1076,11 @@ namespace EvbeLio.PE.Modelo
         VoluntariosDefinitivos = 38,
         InteresesCesantias = 39,
         OnBase =  999999,
+        // severance types that 054's SolicitudPrestacionCesantias screen opens; codes guessed (next free)
+        CesantiasDefinitivasFallecimientoTrabajador = 35,
+        CesantiasPagoDirectoTrabajador = 36,
+        CesantiasParcialesLeyMIF = 37,
+        CesantiasParcialesMejorasVivienda = 38
     }
 
     public enum EnumTipoPrestacionLiq
@@ -1030,7 +1090,7 @@ namespace EvbeLio.PE.Modelo
         CesantiaDefinitiva = 3,
         CesantiaParcial = 4,
         CesantiaDefinitivaBeneficiarios = 5,
-        SancionPorMora = 6,
+        SancionPorMora = 6
     }
 
     /// <summary>
@@ -1061,7 +1121,7 @@ namespace EvbeLio.PE.Modelo
         IndemnizaciónEnfermedadProfesional = 31,
         PagoMesadaHerederos = 32,
         SancionPorMora = 33,
-        FalloSancionPorMora = 34,
+        FalloSancionPorMora = 34
 
     }
 
@@ -1074,12 +1134,12 @@ namespace EvbeLio.PE.Modelo
     public enum EnumTipoSolicitudCesantias
     {
         NA = 0,
-        Definitivas = 5,        
+        Definitivas = 5,
         ParcialesEducacion = 34,
         ParcialesVivienda = 30,
         Definitiva = Definitivas,
         Educacion = ParcialesEducacion,
-        Vivienda = ParcialesVivienda,
+        Vivienda = ParcialesVivienda
     }
 
     public enum EnumTipoTasa
@@ -1088,13 +1148,13 @@ namespace EvbeLio.PE.Modelo
         DTF = 2,
         Muerta = 3,
         Corriente6Meses = 4,
-        Corriente = 5,
+        Corriente = 5
     }
 
     public enum EnumTipoTerminoTutela
     {
         Horas = 1,
-        Dias = 2,
+        Dias = 2
     }
 
     /// <summary>
@@ -1106,7 +1166,7 @@ namespace EvbeLio.PE.Modelo
         Fallo = 2,
         SancionMora = 3,
         Ajuste = 5,
-        UsoAdministrador = 6,
+        UsoAdministrador = 6
     }
 
     /// <summary>
@@ -1124,38 +1184,38 @@ namespace EvbeLio.PE.Modelo
         FalloSancionPorMora = 8,
         Otros = 9,
         FalloDevolucionAportes = 90,
-        FalloMesada14 = 91,
+        FalloMesada14 = 91
     }
 
     public enum EnumTipoTramitePension
     {
         Comun = 1,
         ReliquidarAjuste = 2,
-        Fallo = 3,
+        Fallo = 3
     }
 
     public enum EnumTipoValorCesantia
     {
         Cesantias = 1,
-        InteresesCesantias = 2,
+        InteresesCesantias = 2
 
     }
 
 
     public enum EnumTrasladoAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3  // galbedex
     }
 
     public enum EnumTutelaAsignacion
     {
-        ValidacionDocumentos = 1, // validador
-        Sustanciacion = 2, // sustanciador
-        Galbedex = 3, // galbedex
+        ValidacionDocumentos = 1,  // validador
+        Sustanciacion = 2,  // sustanciador
+        Galbedex = 3,  // galbedex
         Tutela = 4,
-        Primo = 5,
+        Primo = 5
     }
 
     /// <summary>
@@ -1163,26 +1223,26 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumVinculacionEstado
     {
-        Activa=1,Inactiva=2,NoConfirmada=4,Revocada=5,Reversado=6,
+        Activa=1,Inactiva=2,NoConfirmada=4,Revocada=5,Reversado=6
     }
 
     public enum FactorManualTipo
     {
         Pension = 1,
         Auxilios = 2,
-        OT = 3,
+        OT = 3
     }
 
     public enum FactorManualTipoAgrupacion
     {
         Concepto = 1,
-        Coleccion = 2,
+        Coleccion = 2
     }
 
     public enum FactorManualTipoCalculo
     {
         EntreFechas = 1,
-        UltimoValor = 2,
+        UltimoValor = 2
     }
 
 
@@ -1190,14 +1250,14 @@ namespace EvbeLio.PE.Modelo
     {
         Reemplazar = 1,
         Sumar = 2,
-        Restar = 3,
+        Restar = 3
     }
 
     public enum FactorManualTipoValor
     {
         Fijo = 1,
         Porcentaje = 2,
-        ConceptoLiquidado = 3,
+        ConceptoLiquidado = 3
     }
 
     /// <summary>
@@ -1228,7 +1288,7 @@ namespace EvbeLio.PE.Modelo
         Validacion = 1,
         Sustanciacion = 2,
         Consulta=3,
-        Finaliza = 4,
+        Finaliza = 4
     }
 
     /// <summary>
@@ -1251,7 +1311,7 @@ namespace EvbeLio.PE.Modelo
         Existe = 12,
         ExisteEmpleado = 13,
         QueryNovedadVinculacionPensionLista = 14,
-        ObtenerNumVinculacionLista = 15,
+        ObtenerNumVinculacionLista = 15
     }
 
     /// <summary>
@@ -1272,7 +1332,7 @@ namespace EvbeLio.PE.Modelo
         CrearPaso = 2,
         ModificarPaso=3,
         Crear = 4,
-        Editar = 5,
+        Editar = 5
     }
 
     /// <summary>
@@ -1281,7 +1341,7 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum TramiteManualTipo
     {
-        Pension=1,Auxilio=2,OT=3,
+        Pension=1,Auxilio=2,OT=3
     }
 
     /// <summary>

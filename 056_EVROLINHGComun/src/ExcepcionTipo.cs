@@ -74,9 +74,19 @@ namespace EVROLIN.HG.Comun
         Critico = ERROR,
         Fatal = ERROR,
         Delivery = ERROR,
+        // a business message that does not stop the screen (055 PensionadoConsultaController)
+        NoFatal = ADVERTENCIA,
         // names under which 060's (CL) screens report these same kinds
         Modificado = EXITOSO,
         Information = INFORMACION,
-        Note = INFORMACION
+        Note = INFORMACION,
+        // names under which 054's (PE) screens report these same kinds: success, business-rule (ApplicationException)
+        // messages, and internal or unexpected errors
+        Correcta = EXITOSO,
+        Invalida = ADVERTENCIA,
+        ILogica = ADVERTENCIA,
+        Uso = ADVERTENCIA,
+        Interna = ERROR,
+        Inesperado = ERROR
     }
 }

@@ -8,6 +8,10 @@ using System.Linq.Expressions;
 using System.Web.Mvc;
 using FiltroPensionViewModel = FendaNo.Modelo.PE.FiltroPensionViewModel;
 using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
+using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
+using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
+using PrestacionInfo_MPE = FendaNo.Modelo.PE.PrestacionInfo_MPE;
+using TipoPension_MPE = FendaNo.Modelo.PE.TipoPension_MPE;
 
 namespace EvbeLio.FM.Web.Controllers
 {
@@ -16,7 +20,7 @@ namespace EvbeLio.FM.Web.Controllers
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             base.OnActionExecuting(filterContext);
-            ConfigurarBotones(habilitarConsultar: true, habilitarEditar: false, habilitarEliminar: false, habilitarAdicionar: true, habilitarBuscar: false);
+            ConfigurarBotones(true, false, false, true, false);
         }
 
         [HttpGet]
@@ -556,7 +560,7 @@ namespace EvbeLio.FM.Web.Controllers
         {
             using (var prc = new ClasesGeneralesPrc(Motor))
             {
-                var sel = prc.CargarListaTipoDocumento(soloCabeza: false, agregarItemSeleccionar: agregarItemSeleccionar, txtBlanco: false);
+                var sel = prc.CargarListaTipoDocumento(false, agregarItemSeleccionar, false);
                 ViewBag.ListaTipoDocumento = DataSourceASelectList(sel.DataSource);
             }
         }
@@ -617,7 +621,7 @@ namespace EvbeLio.FM.Web.Controllers
         {
             using (var prc = new ClasesGeneralesPrc(Motor))
             {
-                var sel = prc.CargarListaTipoDocumento(soloCabeza: false, agregarItemSeleccionar: agregarItemSeleccionar, txtBlanco: false);
+                var sel = prc.CargarListaTipoDocumento(false, agregarItemSeleccionar, false);
                 ViewBag.ListaTipoDocumento = DataSourceASelectList(sel.DataSource);
             }
         }

@@ -6,6 +6,7 @@ using EvbeLio.HG.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using System;
@@ -20,6 +21,15 @@ using BonoDocumentoObservacion = FendaNo.Modelo.PE.BonoDocumentoObservacion;
 using BonoPensionalFiltroViewModel = FendaNo.Modelo.PE.BonoPensionalFiltroViewModel;
 using CalculoPrestacionBono_MPE = FendaNo.Modelo.PE.CalculoPrestacionBono_MPE;
 using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
+using BonoDocumento = FendaNo.Modelo.PE.BonoDocumento;
+using BonoDocumento_MPE = FendaNo.Modelo.PE.BonoDocumento_MPE;
+using EstadoPrestacionBono_MPE = FendaNo.Modelo.PE.EstadoPrestacionBono_MPE;
+using HistoriaSalConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaSalConsolidadaViewModel;
+using LiquidacionBono_M = FendaNo.Modelo.PE.LiquidacionBono_M;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using ProcesoPrestacionBono = FendaNo.Modelo.PE.ProcesoPrestacionBono;
+using SolicitudBono_M = FendaNo.Modelo.PE.SolicitudBono_M;
+using TiemposDeServicioViewModel = FendaNo.Modelo.PE.TiemposDeServicioViewModel;
 
 namespace EvbeLio.PE.Web.Controllers
 {
@@ -448,7 +458,7 @@ namespace EvbeLio.PE.Web.Controllers
         {
             using (ClasesGeneralesPrc claseGralP = new ClasesGeneralesPrc(Motor))
             {
-                LsSel listResult = claseGralP.CargarListaTipoTramiteBono(soloActivos: true);
+                LsSel listResult = claseGralP.CargarListaTipoTramiteBono(true);
                 ViewBag.ListaTipoTramite = DataSourceASelectList(listResult.DataSource);
             }
         }
@@ -459,7 +469,7 @@ namespace EvbeLio.PE.Web.Controllers
             {
                 // The document type codes are passed as one comma-separated string.
                 string tipoDoc = "1,2,3,4,5,6,7,8,9,10,11,12";
-                LsSel listResult = claseGralP.CargarListaTipoDocumento(tipoDoc, retomaActasConciliacion: false, llenarPaso: true, esCompleta: false);
+                LsSel listResult = claseGralP.CargarListaTipoDocumento(tipoDoc, false, true, false);
                 ViewBag.ListaTipoDocumento = DataSourceASelectList(listResult.DataSource);
             }
         }

@@ -14,6 +14,7 @@ using EvbeLio.PP.Web.Controllers;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
+using PrestacionResultado_MPE = FendaNo.Modelo.PE.PrestacionResultado_MPE;
 
 #endregion
 
@@ -53,7 +54,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)
@@ -99,7 +100,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException a_ex)
             {
-                this.Mensajes.Agregar(a_ex.Message, procedimiento: null, excepcionTipo: ExcepcionTipo.Ninguna, tablaHtml: null);
+                this.Mensajes.Agregar(a_ex.Message, Codigo: null, Tipo: ExcepcionTipo.Ninguna, InnerException: null);
                 this.MostrarMensajes((Exception)this.Mensajes);
             }
             catch (Exception ex)

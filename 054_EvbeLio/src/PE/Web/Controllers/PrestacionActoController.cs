@@ -8,6 +8,15 @@ using EvbeLio.PE.Proceso;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
+using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
+using PrestacionPeticionViewModel = FendaNo.Modelo.PE.TO.PrestacionPeticionViewModel_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionActoConsultarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoConsultarViewModel_TO;
+using PrestacionActoEditarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoEditarViewModel_TO;
+using PrestacionActo_MPE = FendaNo.Modelo.PE.PEParticular.PrestacionActo_MPE;
+using PrestacionOtroDocumento_MPE = FendaNo.Modelo.Particular.PE.PrestacionOtroDocumento_MPE;
+using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
+using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {
@@ -33,7 +42,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -73,7 +82,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -99,7 +108,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -137,7 +146,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -161,7 +170,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -234,7 +243,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)
@@ -431,7 +440,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException _aex)
             {
-                Mensajes.Agregar(_aex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(_aex.Message, Tipo: ExcepcionTipo.Error);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception _ex)

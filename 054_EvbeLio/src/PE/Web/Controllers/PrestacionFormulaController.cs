@@ -6,6 +6,11 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using PrestacionFormulaFiltro_M = FendaNo.Modelo.PE.PrestacionFormulaFiltro_M;
 using PrestacionFormula_M = FendaNo.Modelo.PE.PrestacionFormula_M;
+using PrestacionFuncion_M = FendaNo.Modelo.PE.PrestacionFuncion_M;
+using PrestacionVariable_M = FendaNo.Modelo.PE.PrestacionVariable_M;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoPrestacionLiq_MPE = FendaNo.Modelo.PE.TipoPrestacionLiq_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {
@@ -48,7 +53,7 @@ namespace EvbeLio.PE.Web.Controllers
                 // Business-rule errors arrive as ApplicationException and are shown as an
                 // informational message. This catch has to stay ahead of the System.Exception one,
                 // since C# rejects a catch that an earlier clause already covers.
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -84,7 +89,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -115,7 +120,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -160,7 +165,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
                 // The view name must be given because this action is Crear but the form lives in
                 // Editar.
@@ -197,7 +202,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -237,7 +242,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException exNeg)
             {
-                Mensajes.Agregar(exNeg.Message, eExcepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(exNeg.Message, Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Informacion);
                 base.MostrarMensajes(Mensajes);
                 // The default view name here is Editar, so the posted model is shown again
                 // together with the error.
@@ -340,7 +345,7 @@ namespace EvbeLio.PE.Web.Controllers
                 // valor takes the text of CODHOMOLOGO and falls back to CODTIPOPRESTACION only
                 // when that text is empty or blank. A nullable CODHOMOLOGO with no value prints as
                 // an empty string, so it falls back.
-                List<TipoPrestacionLista_M> TipoPrestacionLista_M = TipoPrestacionOT.Select(x => new TipoPrestacionLista_M
+                List<FendaNo.Modelo.PE.TipoPrestacionLista_M> TipoPrestacionLista_M = TipoPrestacionOT.Select(x => new FendaNo.Modelo.PE.TipoPrestacionLista_M
                 {
                     valor = string.IsNullOrWhiteSpace((x.CODHOMOLOGO).ToString()) ? x.CODTIPOPRESTACION.ToString() : (x.CODHOMOLOGO).ToString(),
                     texto = x.TIPOPRESTACION

@@ -1,5 +1,6 @@
 using System;
 using EvbeLio.PE.Proceso;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using System.Collections.Generic;
 using System.Data;
 using System.Web.Mvc;
@@ -12,6 +13,9 @@ using System.IO;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.HG.Modelo;
 using EVROLIN.HG.Web;
+using Mensaje_MPE = FendaNo.Modelo.FM.Mensaje_MPE;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionObs_MPE = FendaNo.Modelo.PE.PrestacionObs_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {
@@ -696,7 +700,7 @@ namespace EvbeLio.PE.Web.Controllers
         public ContentResult BuscarDiagnosticoPensionadoDescripcion(string Codigo)
         {
             string diagnosticoPensionado = string.Empty;
-            using (EvbeLio.PP.Proceso.ClasesGeneralesPrc clasesGeneralesPrc = new ClasesGeneralesPrc(Motor))
+            using (EvbeLio.PP.Proceso.ClasesGeneralesPrc clasesGeneralesPrc = new EvbeLio.PP.Proceso.ClasesGeneralesPrc(Motor))
             {
                 if (!string.IsNullOrWhiteSpace(Codigo))
                     diagnosticoPensionado = clasesGeneralesPrc.ValidarDiagnosticoPensionado(Codigo, false);

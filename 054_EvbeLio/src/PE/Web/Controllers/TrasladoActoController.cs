@@ -1,3 +1,7 @@
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using TrasladoActo_M = FendaNo.Modelo.PE.TrasladoActo_M;
+using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
 namespace EvbeLio.PE.Web.Controllers
 {
     using System;
@@ -36,7 +40,7 @@ namespace EvbeLio.PE.Web.Controllers
             {
                 // Only ApplicationException messages are shown as alerts; any other exception goes
                 // to MostrarMensajes as an exception.
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -65,7 +69,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -98,7 +102,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -128,7 +132,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Alerta);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Alerta);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

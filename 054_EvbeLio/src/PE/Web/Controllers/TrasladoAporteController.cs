@@ -9,6 +9,15 @@ using System.IO;
 using System.Linq;
 using System.Web.Mvc;
 using EvbeLio.HG.BD;
+using ActualizarPrestacionTraslado_M = FendaNo.Modelo.PE.ActualizarPrestacionTraslado_M;
+using EstadoPrestacionTraslado_MPE = FendaNo.Modelo.PE.EstadoPrestacionTraslado_MPE;
+using LiquidacionTraslado_M = FendaNo.Modelo.PE.LiquidacionTraslado_M;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using ProcesoPrestacionTraslado = FendaNo.Modelo.PE.ProcesoPrestacionTraslado;
+using SolicitudTraslado_M = FendaNo.Modelo.PE.SolicitudTraslado_M;
+using TiemposDeServicioTrasladoViewModel = FendaNo.Modelo.PE.TiemposDeServicioTrasladoViewModel;
+using TrasladoDocumento = FendaNo.Modelo.PE.TrasladoDocumento;
+using TrasladoDocumento_MPE = FendaNo.Modelo.PE.TrasladoDocumento_MPE;
 
 namespace EvbeLio.PE.Web.Controllers
 {
@@ -19,7 +28,7 @@ namespace EvbeLio.PE.Web.Controllers
         protected override void OnActionExecuting(ActionExecutingContext filterContext)
         {
             base.OnActionExecuting(filterContext);
-            ConfigurarBotones(_Guardar: true, _Exportar: false, _ExportarPdf: false, _Nuevo: true, _Borrar: false);
+            ConfigurarBotones(true, false, false, true, false);
         }
 
         #endregion
@@ -50,7 +59,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -70,7 +79,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -97,7 +106,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -180,7 +189,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -348,7 +357,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -378,7 +387,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)
@@ -474,7 +483,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (System.ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Advertencia);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Advertencia);
                 MostrarMensajes(Mensajes);
             }
             catch (System.Exception ex)

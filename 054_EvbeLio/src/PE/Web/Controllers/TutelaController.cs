@@ -19,6 +19,11 @@ using EVROLIN.HG.BD;
 using EvbeLio.HG.BD;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
+using EstadoPrestacionTutela_MPE = FendaNo.Modelo.PE.EstadoPrestacionTutela_MPE;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using TipoTerminoTutela_MPE = FendaNo.Modelo.PE.TipoTerminoTutela_MPE;
+using TutelaDocumento = FendaNo.Modelo.PE.TutelaDocumento;
+using TutelaDocumentoBase = FendaNo.Modelo.PE.TutelaDocumentoBase;
 namespace EvbeLio.PE.Web.Controllers
 {
     /// <summary>
@@ -402,7 +407,7 @@ namespace EvbeLio.PE.Web.Controllers
         )
         {
 
-            this.ViewBag.JsBuscar = EVROLIN.HG.Web.BuscarJs.BuscaUsuario_TH(CampoCodigo: CampoCodigo, CampoDescripcion: CampoDescripcion);
+            this.ViewBag.JsBuscar = EVROLIN.HG.Web.BuscarJs.BuscaUsuario_TH("", CampoCodigo, CampoDescripcion);
             this.ViewBag.CampoCodigo = CampoCodigo;
             this.ViewBag.CampoDescripcion = CampoDescripcion;
             this.ViewBag.Codigo = Usuario;

@@ -9,6 +9,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
+using PrestacionOtroDocumento_MPE = FendaNo.Modelo.Particular.PE.PrestacionOtroDocumento_MPE;
 
 #endregion
 
@@ -30,7 +33,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -55,7 +58,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -78,7 +81,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Error);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Error);
                 this.MostrarMensajes(Mensajes);
             }
             catch (Exception ex)

@@ -9,6 +9,7 @@ using System.Web;
 using System.Web.Compilation;
 using System.Web.Mvc;
 using System.Web.Routing;
+using ValidacionInformacionViewModel = FendaNo.Modelo.PP.TO.ValidacionInformacionViewModel_TO;
 
 namespace EvbeLio.PE.Web.Controllers
 {
@@ -30,7 +31,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Uso);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Uso);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -60,7 +61,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Uso);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Uso);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -94,7 +95,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.Uso);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Uso);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
