@@ -219,7 +219,7 @@ namespace EvbeLio.PP.Proceso
         {
             try
             {
-                using (var datoDigitalPrc = new DatoDigitalPrc(Motor))
+                using (var datoDigitalPrc = new EVROLIN.HG.Proceso.DatoDigitalPrc(Motor))
                 {
                     var datoDigital = new DatoDigitalViewModel
                     {

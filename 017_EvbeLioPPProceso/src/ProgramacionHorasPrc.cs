@@ -1158,15 +1158,15 @@ namespace EvbeLio.PP.Proceso
                 // and a teaching one only to a teaching employee. An original of neither type is
                 // not held back here, but the receiver must still be one of the two types or the
                 // insert step below throws.
-                if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoAdministrativo, objEmpleadoReprogramante.CODCARGOTIPO))
+                if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoAdministrativo, objEmpleadoReprogramante.CODCARGOTIPO.ToString()))
                 {
-                    if (!ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoAdministrativo, objEmpleadoReprogramado.CODCARGOTIPO))
+                    if (!ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoAdministrativo, objEmpleadoReprogramado.CODCARGOTIPO.ToString()))
                         throw new ApplicationException("El empleado a reprogramar no es administrativo.");
                 }
 
-                if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoDocente, objEmpleadoReprogramante.CODCARGOTIPO))
+                if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoDocente, objEmpleadoReprogramante.CODCARGOTIPO.ToString()))
                 {
-                    if (!ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoDocente, objEmpleadoReprogramado.CODCARGOTIPO))
+                    if (!ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoDocente, objEmpleadoReprogramado.CODCARGOTIPO.ToString()))
                         throw new ApplicationException("El empleado a reprogramar no es docente.");
                 }
 
@@ -1182,7 +1182,7 @@ namespace EvbeLio.PP.Proceso
                 // work days, or the process stops before any write.
                 using (var HorarioNormativoPrc = new HorarioNormativoPrc(Motor))
                 {
-                    listaHorarioNormativo = HorarioNormativoPrc.Filtrar(new HorarioNormativoFiltro() { ESTADO = "A", CODCARGOTIPO = objEmpleadoReprogramado.CODCARGOTIPO });
+                    listaHorarioNormativo = HorarioNormativoPrc.Filtrar(new HorarioNormativoFiltro() { ESTADO = "A", CODCARGOTIPO = objEmpleadoReprogramado.CODCARGOTIPO.ToString() });
                     if (listaHorarioNormativo.Count() == 0) throw new ApplicationException("No existen registros parametrizados para horario normativo.");
                 }
 
@@ -1190,7 +1190,7 @@ namespace EvbeLio.PP.Proceso
                 List<JornadaLaboral_MPP> listaJornadaLaboral = new List<JornadaLaboral_MPP>();
                 using (var JornadaLaboralPrc = new JornadaLaboralPrc(Motor))
                 {
-                    listaJornadaLaboral = JornadaLaboralPrc.Filtrar(new JornadaLaboralFiltro() { ESTADO = "A", CODCARGOTIPO = objEmpleadoReprogramado.CODCARGOTIPO, OcultarCarceles = "S" });
+                    listaJornadaLaboral = JornadaLaboralPrc.Filtrar(new JornadaLaboralFiltro() { ESTADO = "A", CODCARGOTIPO = objEmpleadoReprogramado.CODCARGOTIPO.ToString(), OcultarCarceles = "S" });
                     if (listaJornadaLaboral.Count() == 0) throw new ApplicationException("No existen registros parametrizados para jornada laboral.");
                 }
 
@@ -1275,13 +1275,13 @@ namespace EvbeLio.PP.Proceso
                 // work team. Only the teaching insert receives it.
                 string dependenciaRector = ObtenerDependenciaRector(decimal.Parse(Motor.Certificado.Usuario));
 
-                if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoAdministrativo, objEmpleadoReprogramado.CODCARGOTIPO))
+                if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoAdministrativo, objEmpleadoReprogramado.CODCARGOTIPO.ToString()))
                 {
                     ProgramacionHorasDetPrc.InsertarHorasAdministrativo(filtro, true);
                 }
-                else if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoDocente, objEmpleadoReprogramado.CODCARGOTIPO))
+                else if (ProgramacionHorasDetPrc.ValidarCargoTipo(valorCodCargoTipoDocente, objEmpleadoReprogramado.CODCARGOTIPO.ToString()))
                 {
-                    ProgramacionHorasDetPrc.InsertarHorasDocente(filtro, dependenciaRector, objEmpleadoReprogramado.CODCARGOTIPO, true);
+                    ProgramacionHorasDetPrc.InsertarHorasDocente(filtro, dependenciaRector, objEmpleadoReprogramado.CODCARGOTIPO.ToString(), true);
                 }
                 else
                 {

@@ -19,7 +19,7 @@ namespace EvbeLio.PP.BD
     /// <summary>
     /// Descripción breve de ProgramacionHorasBD
     /// </summary>
-    public class ProgramacionHorasBD : BaseBD
+    public partial class ProgramacionHorasBD : BaseBD
     {
         IDbConnection cnBD;
         IDbCommand dcSel;
@@ -405,8 +405,32 @@ namespace EvbeLio.PP.BD
             // CODDEPENDENCIA.Contains becomes a substring match, so "12" also selects "120" and
             // "312". The year comes from FECHAINI only. TipoHorasPermitido is matched as text:
             // with "1,12", type 2 passes because "2" occurs in the string.
-            return query.ToList();
+            var lista = query.ToList();
+            CompletarDistribucion(lista);
+            return lista;
 
+        }
+
+        /// <summary>
+        /// Llena lo que la vista DISTRUBUCIONBOLSAHORAS_VPP no trae: nombres del tipo y subtipo de
+        /// hora y la cantidad asignada a la distribución.
+        /// </summary>
+        private void CompletarDistribucion(List<DistribucionBolsaHoras_VPP> lista)
+        {
+            foreach (var item in lista)
+            {
+                var subtipo = BDContexto.SubTipoHoraProgramacion_MVPP.Where(x => x.CODSUBTIPOHORA == item.CODSUBTIPOHORA).FirstOrDefault();
+                if (subtipo != null)
+                {
+                    item.TIPOHORA = subtipo.TIPOHORA;
+                    item.SUBTIPOHORA = subtipo.SUBTIPOHORA;
+                }
+                using (IDbCommand cmd = Motor.CrearCommand(cnBD))
+                {
+                    cmd.CommandText = "SELECT CANTIDAD FROM DISTRIBUCIONBOLSAHORAEXTRA_TPP WHERE CODDISTRIBUCIOBOLSAHORA = " + Motor.CrearParam(cmd, "CodDistribucionBolsaHora", item.CODDISTRIBUCIOBOLSAHORA);
+                    item.CANTIDAD = decimal.Parse(Motor.LeerEscalar(cmd, "0").ToString());
+                }
+            }
         }
 
         /// <summary>

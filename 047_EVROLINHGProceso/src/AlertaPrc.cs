@@ -8,7 +8,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 namespace EVROLIN.HG.Proceso
 {
-    public class AlertaPrc : BasePrc
+    public partial class AlertaPrc : BasePrc
     {
         private AlertaBD bdAlerta;
         private decimal dFrecuenciaPeriodicidadResponsable, dUnidadTipoPeriodicidadResponsable;

@@ -23,5 +23,27 @@ namespace EvbeLio.PP.Modelo
         public List<ProgHorasAceptadas_MPP> ListaProgHorasAceptadas { get; set; }
         [NotMapped]
         public List<ProgHorasEjecutadas_MPP> ListaProgHorasEjecutadas { get; set; }
+        /// <summary>
+        /// Datos que la vista no trae: ProgramacionHorasDetBD (CompletarVista) los llena desde la
+        /// programación, la vinculación del empleado, la línea y su observación.
+        /// </summary>
+        [NotMapped]
+        public DateTime FECHAHORAFIN { get; set; }
+        [NotMapped]
+        public string CODCONCEPTO { get; set; }
+        [NotMapped]
+        public string NOMBRE { get; set; }
+        [NotMapped]
+        public string DEPENDENCIA { get; set; }
+        [NotMapped]
+        public string CARGOEMPRESA { get; set; }
+        [NotMapped]
+        public string OBSERVACION { get; set; }
+        [NotMapped]
+        public decimal CODEMPLEADORESPONSABLE { get; set; }
+        [NotMapped]
+        public string EMPLEADORESPONSABLE { get; set; }
+        [NotMapped]
+        public decimal HORASRECHAZADAS { get; set; }
     }
 }
