@@ -22,7 +22,7 @@ namespace EvbeLio.PP.Proceso
 
         private readonly bool _validarPermisos;
 
-        public PensionDocumentoPrc(EVROLIN.HG.BD.Motor MotorBD, bool validarPermisos) : base(MotorBD)
+        public PensionDocumentoPrc(EVROLIN.HG.BD.Motor MotorBD, bool validarPermisos = true) : base(MotorBD)
         {
             this._validarPermisos = validarPermisos;
         }
@@ -417,7 +417,7 @@ namespace EvbeLio.PP.Proceso
                 if (!situacionActivo && accion != null)
                 {
                     //Obtenemos la vinculación 
-                    var vinculacionDet = bd.SeleccionarUltimaVinculacionDet(codVinculacion, marcado: true);
+                    var vinculacionDet = bd.SeleccionarUltimaVinculacionDet(codVinculacion, incluyeNoConfirmado: true);
 
                     if (accion.SOLOMARCAR != "S" && (accion.CODVINCULACIONNOVEDAD == null || accion.CODSITUACIONLABORAL == null))
                         throw new ApplicationException("La configuración para esta acción de activación no se encuentra o esta incompleta. Acción: actualización documento");

@@ -26,7 +26,7 @@ using TipoDocumento_MPP = FendaNo.Modelo.PE.TipoDocumento_MPP;
 
 namespace EvbeLio.PP.BD
 {
-    public class PensionDocumentoBD : BaseBD
+    public partial class PensionDocumentoBD : BaseBD
     {
         public PensionDocumentoBD(Motor MotorBD) : base(MotorBD)
         {

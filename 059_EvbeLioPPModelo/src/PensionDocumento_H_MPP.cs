@@ -29,6 +29,8 @@ namespace EvbeLio.PP.Modelo
         public decimal? CODDIAGNOSTICOPENSIONADO { get; set; }
         public string RESIDENCIA { get; set; }
         public DateTime? FECHAVALORACION { get; set; }
+        // Column of PENSIONDOCUMENTO_H_TPP that PensionDocumentoPrc copies into the history.
+        public DateTime? FECHAESTRUCTURACION { get; set; }
         public string ORIGENCARGA { get; set; }
         public string USUARIOCARGA { get; set; }
     }

@@ -30,5 +30,10 @@ namespace EvbeLio.PP.Modelo
         public DateTime? FECHAVALORACION { get; set; }
         public string ORIGENCARGA { get; set; }
         public string USUARIOCARGA { get; set; }
+        // Columns of PENSIONDOCUMENTO_TPP that the first-commit processes write by name
+        // (PensionDocumentoPrc, DictamenPerdidaCapaLabMasivoPrc).
+        public DateTime? FECHAESTRUCTURACION { get; set; }
+        public string ESPRIMERAVEZBANCO { get; set; }
+        public decimal? CODORIGENPCL { get; set; }
     }
 }
