@@ -83,6 +83,11 @@ namespace EvbeLio.Tests.EL
         // Work clothing receipt (Dotacion) and the Tramite area's work team (EquipoTrabajo).
         [InlineData("Dotacion/Entrega", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fDotacion%2fEntrega")]
         [InlineData("Tramite/EquipoTrabajo/Consultar", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fTramite%2fEquipoTrabajo%2fConsultar")]
+        // Gestion area (working-hours scheduling): the manager's schedule, the employee's own schedule and the absence report,
+        // at the addresses the schedule mails of 017's ProgramacionHorasPrc link to.
+        [InlineData("Gestion/ProgramacionHoras/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGestion%2fProgramacionHoras%2fFiltro")]
+        [InlineData("Gestion/ProgramacionHorasDet/MiProgramacionHoras", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGestion%2fProgramacionHorasDet%2fMiProgramacionHoras")]
+        [InlineData("Gestion/ReporteNovedad/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGestion%2fReporteNovedad%2fFiltro")]
         // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]

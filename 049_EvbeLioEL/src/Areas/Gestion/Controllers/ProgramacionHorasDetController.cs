@@ -80,13 +80,13 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
                         string CodCargoTipoDocente = Motor.LeerConfiguracion(6490, "0").ToString();
 
                         EmpleadoVinculacionDetFiltro emp = prcprogramacionhoras.SeleccionarEmpleado(new EmpleadoVinculacionDetFiltro { CODEMPLEADO = detalleprogramacion.CODEMPLEADO });
-                        if (prc.ValidarCargoTipo(CodCargoTipoAdministrativo, emp.CODCARGOTIPO))
+                        if (prc.ValidarCargoTipo(CodCargoTipoAdministrativo, Convert.ToString(emp.CODCARGOTIPO)))
                         {
                             prc.InsertarHorasAdministrativo(detalleprogramacion, false);
                         }
-                        else if (prc.ValidarCargoTipo(CodCargoTipoDocente, emp.CODCARGOTIPO))
+                        else if (prc.ValidarCargoTipo(CodCargoTipoDocente, Convert.ToString(emp.CODCARGOTIPO)))
                         {
-                            prc.InsertarHorasDocente(detalleprogramacion, sCodDependenciaRector, emp.CODCARGOTIPO, false);
+                            prc.InsertarHorasDocente(detalleprogramacion, sCodDependenciaRector, Convert.ToString(emp.CODCARGOTIPO), false);
                         }
                         else { throw new ApplicationException("Cargo tipo del empleado no parametrizado."); }
                         prc.InsertarObservacion(detalleprogramacion.CODPROGRAMACION, detalleprogramacion.NUMVINCULACION, detalleprogramacion.OBSERVACION);
@@ -198,7 +198,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
 
                 using (ProgramacionHorasDetPrc prc = new ProgramacionHorasDetPrc(this.Motor))
                 {
-                    observacion = prc.ObtenerObservacion(CodProgramacion, DatosEmpleado.NUMVINCULACION.Value);
+                    observacion = prc.ObtenerObservacion(CodProgramacion, DatosEmpleado.NUMVINCULACION);
                 }
 
                 ViewBag.CodProgramacion = CodProgramacion;
@@ -208,18 +208,18 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
                 ViewBag.Observaciones = observacion;
                 using (ProgramacionHorasDetPrc prc = new ProgramacionHorasDetPrc(this.Motor))
                 {
-                    if (prc.ValidarCargoTipo(CodCargoTipoAdministrativo, DatosEmpleado.CODCARGOTIPO))
+                    if (prc.ValidarCargoTipo(CodCargoTipoAdministrativo, Convert.ToString(DatosEmpleado.CODCARGOTIPO)))
                     {
                         subtiposhoraadmin = prc.SubtiposHoraAdministrativo();
-                        DistribucionHorasEmpelado = prc.FiltroAgrupadoHoras(new ProgramacionHorasDet_MPP { CODPROGRAMACION = CodProgramacion, NUMVINCULACION = DatosEmpleado.NUMVINCULACION.Value, VINCULACIONDET = DatosEmpleado.VINCULACIONDET.Value });
+                        DistribucionHorasEmpelado = prc.FiltroAgrupadoHoras(new ProgramacionHorasDet_MPP { CODPROGRAMACION = CodProgramacion, NUMVINCULACION = DatosEmpleado.NUMVINCULACION, VINCULACIONDET = DatosEmpleado.VINCULACIONDET });
                         ViewBag.EsAdministrativo = 1;
                     }
-                    else if (prc.ValidarCargoTipo(CodCargoTipoDocente, DatosEmpleado.CODCARGOTIPO))
+                    else if (prc.ValidarCargoTipo(CodCargoTipoDocente, Convert.ToString(DatosEmpleado.CODCARGOTIPO)))
                     {
                         using (ProgramacionHorasPrc prcProgramacionHoras = new ProgramacionHorasPrc(this.Motor))
                         {
-                            distribucionbolsahoras = prcProgramacionHoras.SeleccionarListaDistribucion(CodDependencia, DateTime.Parse(modelPadre.FECHAINI.ToString()), DatosEmpleado.CODESQUEMA.Value);
-                            DistribucionHorasEmpelado = prc.FiltroAgrupadoHoras(new ProgramacionHorasDet_MPP { CODPROGRAMACION = CodProgramacion, NUMVINCULACION = DatosEmpleado.NUMVINCULACION.Value, VINCULACIONDET = DatosEmpleado.VINCULACIONDET.Value });
+                            distribucionbolsahoras = prcProgramacionHoras.SeleccionarListaDistribucion(CodDependencia, DateTime.Parse(modelPadre.FECHAINI.ToString()), DatosEmpleado.CODESQUEMA);
+                            DistribucionHorasEmpelado = prc.FiltroAgrupadoHoras(new ProgramacionHorasDet_MPP { CODPROGRAMACION = CodProgramacion, NUMVINCULACION = DatosEmpleado.NUMVINCULACION, VINCULACIONDET = DatosEmpleado.VINCULACIONDET });
                         }
                         ViewBag.EsDocente = 1;
                     }
@@ -293,8 +293,8 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
                     using (ProgramacionHorasPrc prcProgramacionHoras = new ProgramacionHorasPrc(this.Motor))
                     {
                         DatosEmpleado = prcProgramacionHoras.SeleccionarEmpleado(DatosEmpleado);
-                        Modelo.NUMVINCULACION = DatosEmpleado.NUMVINCULACION.Value;
-                        Modelo.VINCULACIONDET = DatosEmpleado.VINCULACIONDET.Value;
+                        Modelo.NUMVINCULACION = DatosEmpleado.NUMVINCULACION;
+                        Modelo.VINCULACIONDET = DatosEmpleado.VINCULACIONDET;
                     }
                 }
                 using (ProgramacionHorasDetPrc prc = new ProgramacionHorasDetPrc(this.Motor))
