@@ -12,6 +12,10 @@ using System.Web.Mvc;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
 using PrestacionCarpetaEnum = FendaNo.Modelo.PE.PrestacionCarpetaEnum;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using PrestacionDocumento_MPE = FendaNo.Modelo.PE.PEParticular.PrestacionDocumento_MPE;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using PrestacionObservacion_MPE = FendaNo.Modelo.PE.PrestacionObservacion_MPE;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionBaseController : HGBaseController
