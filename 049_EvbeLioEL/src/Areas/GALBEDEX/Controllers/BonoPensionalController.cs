@@ -18,6 +18,9 @@ using SolicitudBono_M = FendaNo.Modelo.PE.SolicitudBono_M;
 using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
+using BonoDocumento = FendaNo.Modelo.PE.BonoDocumento;
+using ProcesoPrestacionBono = FendaNo.Modelo.PE.ProcesoPrestacionBono;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class BonoPensionalController : BonoTransladoBaseController

@@ -8,6 +8,8 @@ using EvbeLio.PE.Proceso;
 using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionActoConsultarViewModel = FendaNo.Modelo.PE.TO.PrestacionActoConsultarViewModel_TO;
+using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionActoController : PrestacionBaseController

@@ -7,6 +7,7 @@ using CrearViewModel = FendaNo.Modelo.PE.TO.CrearViewModel_TO;
 using DesistirViewModel = FendaNo.Modelo.PE.TO.DesistirViewModel_TO;
 using ProcesoPrestacionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionFiltroViewModel_TO;
 
+using ProcesoPrestacionViewModel = FendaNo.Modelo.PE.ProcesoPrestacionViewModel;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class ProcesoPrestacionController : PrestacionBaseController
@@ -134,7 +135,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         {
             TempData.Remove("VALIDACION_MENSAJES");
 
-            PE.Modelo.ProcesoPrestacionViewModel procesoPrestacion = new PE.Modelo.ProcesoPrestacionViewModel();
+            ProcesoPrestacionViewModel procesoPrestacion = new ProcesoPrestacionViewModel();
             try
             {
                 procesoPrestacion.CodPrestacionEconomica = codPrestacionEconomica;

@@ -19,6 +19,10 @@ using SolicitudTraslado_M = FendaNo.Modelo.PE.SolicitudTraslado_M;
 using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionTraslado_MPE = FendaNo.Modelo.PE.PrestacionTraslado_MPE;
+using ProcesoPrestacionTraslado = FendaNo.Modelo.PE.ProcesoPrestacionTraslado;
+using TrasladoDocumento = FendaNo.Modelo.PE.TrasladoDocumento;
+using TrasladoDocumento_MPE = FendaNo.Modelo.PE.TrasladoDocumento_MPE;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class TrasladoAporteController : BonoTransladoBaseController

@@ -11,6 +11,8 @@ using System.Web.Mvc;
 using Newtonsoft.Json;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
+using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
+using PrestacionOtroDocumento_MPE = FendaNo.Modelo.Particular.PE.PrestacionOtroDocumento_MPE;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class ValidacionInformacionController : PrestacionBaseController
