@@ -9,6 +9,7 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
+using AuxilioActoEL_M = FendaNo.Modelo.PE.TO.AuxilioActoEL_M_TO;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
 namespace EvbeLio.EL.Areas.Auxilios.Controllers
