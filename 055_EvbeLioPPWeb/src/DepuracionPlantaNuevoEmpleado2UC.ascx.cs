@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.GE.Proceso;
 using EvbeLio.EO.Proceso;
 using EvbeLio.FM.Modelo;
 using EvbeLio.CL.Proceso;
@@ -12,6 +11,7 @@ using EvbeLio.PP.DepuracionControles;
 using ClosedXML.Excel;
 using EVROLIN.HG.Comun;
 using System.Web.UI.WebControls;
+using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
 
 namespace EvbeLio.PP.Web
 {

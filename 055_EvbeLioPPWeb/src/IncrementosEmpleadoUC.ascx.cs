@@ -16,6 +16,8 @@ using EvbeLio.PP.Proceso;
 
 namespace EvbeLio.PP.Web
 {
+	using HG = EVROLIN.HG;
+
 	public class IncrementosEmpleadoUC : EVROLIN.HG.Web.IUserControl
 	{
         protected Label lblMensajes;

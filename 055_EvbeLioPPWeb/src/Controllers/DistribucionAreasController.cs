@@ -8,10 +8,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Modelo;
-using EvbeLio.TL.Proceso;
 using EVROLIN.HG.Proceso;
-using EvbeLio.GE.Proceso;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using Newtonsoft.Json;
@@ -38,11 +35,10 @@ namespace EvbeLio.PP.Web.Controllers
             base.OnActionExecuting(filterContext);
             // Indica el estado de visible o no de los botones [Grabar, Eliminar, Exportar, Filtrar, Retornar]
             ConfigurarBotones(
-                grabar: true,
-                eliminar: true,
-                exportar: false,
-                filtrar: true,
-                retornar: true
+                bImplementaBtnGuardar: true,
+                bImplementaBtnEliminar: true,
+                bImplementaBtnExportar: false,
+                bImplementaBtnFiltro: true
             );
         }
         #endregion
@@ -90,7 +86,7 @@ namespace EvbeLio.PP.Web.Controllers
 			if (!String.IsNullOrWhiteSpace(Modo) && String.Compare(Modo, "U", true) == 0)
 			{
 				ViewBag.Modo = Modo;
-				ConfigurarBotones(grabar: true, eliminar: true, exportar: false, filtrar: true, retornar: true);
+				ConfigurarBotones(bImplementaBtnGuardar: true, bImplementaBtnEliminar: true, bImplementaBtnExportar: false, bImplementaBtnFiltro: true);
 			}
 			// The form always posts as an insert. The "U" mode reaches the view only through
 			// ViewBag.Modo.
@@ -108,7 +104,7 @@ namespace EvbeLio.PP.Web.Controllers
 			string validaciones = string.Empty;
 			try
 			{
-				ConfigurarBotones(grabar: true, eliminar: true, exportar: false, filtrar: true, retornar: true);
+				ConfigurarBotones(bImplementaBtnGuardar: true, bImplementaBtnEliminar: true, bImplementaBtnExportar: false, bImplementaBtnFiltro: true);
 				List<AreaSecundaria_E> listCentroCostoSecundario = null;
 				using (DistribucionAreaPrc obj = new DistribucionAreaPrc(Motor))
 				{
@@ -213,7 +209,7 @@ namespace EvbeLio.PP.Web.Controllers
 		/// </summary>
 		public ActionResult Editar(string Numvinculacion,string CodArea, decimal Porcentaje, DateTime FechaIni, string Modo)
 		{
-			ConfigurarBotones(grabar: true, eliminar: true, exportar: true, filtrar: true, retornar: true);
+			ConfigurarBotones(bImplementaBtnGuardar: true, bImplementaBtnEliminar: true, bImplementaBtnExportar: true, bImplementaBtnFiltro: true);
 			AreaSecundaria_MPP modelo = new AreaSecundaria_MPP();
 			using (DistribucionAreaPrc obj = new DistribucionAreaPrc(Motor))
 			{
@@ -227,7 +223,7 @@ namespace EvbeLio.PP.Web.Controllers
 				});
 			}
 			// Buttons are set again after loading so that Delete is hidden while editing.
-			ConfigurarBotones(grabar: true, eliminar: false, exportar: true, filtrar: true, retornar: true);
+			ConfigurarBotones(bImplementaBtnGuardar: true, bImplementaBtnEliminar: false, bImplementaBtnExportar: true, bImplementaBtnFiltro: true);
 			modelo.Modo = "U";
 			return View("Crear", modelo);
 		}

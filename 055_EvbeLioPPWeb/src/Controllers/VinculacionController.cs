@@ -338,7 +338,7 @@ namespace EvbeLio.PP.Web.Controllers
                     if (vinculacion_MPP_View.Modo == "I")
                     {
                         oPrc.ValidarCronograma(vinculacionEstado, model.RETIROFECHA, model.RETIROCONFIRMADO, model.CODVINCULACIONESTADO, model.FECHAINGRESONOMINA,
-                        vinculacion_MPP_View.Modo, model.CODVACACIONESMETODO, ref fechaInicioCronograma, ref validacionCronograma);
+                        vinculacion_MPP_View.Modo, model.CODVACACIONESMETODO, out fechaInicioCronograma, out validacionCronograma);
 
                         if (validacionCronograma == false)
                         {

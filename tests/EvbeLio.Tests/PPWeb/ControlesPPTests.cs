@@ -109,6 +109,9 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/ConfirmarIncrementoUC.ascx", "EvbeLio.PP.Web.ConfirmarIncrementoUC:")]
         [InlineData("~/PP/DotacionUC.ascx", "EvbeLio.PP.Web.DotacionUC:")]
         [InlineData("~/PP/DotacionEntregaUC.ascx", "EvbeLio.PP.Web.DotacionEntregaUC:")]
+        // increments per employee; a new employee found in a staff-plant purge
+        [InlineData("~/PP/IncrementosEmpleadoUC.ascx", "EvbeLio.PP.Web.IncrementosEmpleadoUC:")]
+        [InlineData("~/PP/DepuracionPlantaNuevoEmpleado2UC.ascx", "EvbeLio.PP.Web.DepuracionPlantaNuevoEmpleado2UC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -151,6 +154,14 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/PensionadoActivacionSuspension/Editar.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/PensionadoConsulta/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/PensionadoConsulta/Reparto.cshtml", "WebViewPage`1")]
+        // area distribution of an employment; employments and the reversal of a retirement
+        [InlineData("~/PP/Views/DistribucionAreas/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionAreas/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionAreas/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Vinculacion/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Vinculacion/ReversoRetiroVinculacion.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Vinculacion/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Vinculacion/Editar.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
