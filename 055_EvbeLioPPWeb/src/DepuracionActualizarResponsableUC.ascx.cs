@@ -6,7 +6,6 @@ using EVROLIN.HG.Comun;
 using System.Web.Helpers;
 using System.Web.Mvc;
 using EVROLIN.HG.Web;
-using EVROLIN.HG.Web.Clases;
 using System.Web.UI;
 
 namespace EvbeLio.PP.Web
@@ -111,7 +110,7 @@ namespace EvbeLio.PP.Web
 
             try
             {
-                using (var depuracionDependenciaPrc = new DepuracionDependenciaPrc(_motor, false))
+                using (var depuracionDependenciaPrc = new DepuracionDependenciaPrc(_motor, false, 0))
                 {
                     var dependenciasAfectadas = depuracionDependenciaPrc.ActualizarResponsable(txtCodDepuracionProceso.Text, txtCodDependencia.Text, txtCodEmpleadoNuevo.Text, chkActualizarEnCascada.Checked);
 

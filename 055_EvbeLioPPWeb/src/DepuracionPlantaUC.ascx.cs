@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Web.Helpers;
 using System.Web.Mvc;
 using System.Web.UI.WebControls;
-using UWebHumanoGestionHG;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
 

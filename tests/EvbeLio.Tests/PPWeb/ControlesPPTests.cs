@@ -112,6 +112,9 @@ namespace EvbeLio.Tests.PPWeb
         // increments per employee; a new employee found in a staff-plant purge
         [InlineData("~/PP/IncrementosEmpleadoUC.ascx", "EvbeLio.PP.Web.IncrementosEmpleadoUC:")]
         [InlineData("~/PP/DepuracionPlantaNuevoEmpleado2UC.ascx", "EvbeLio.PP.Web.DepuracionPlantaNuevoEmpleado2UC:")]
+        // staff-plant purge: process definition and the change of a unit's responsible
+        [InlineData("~/PP/DepuracionPlantaUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaUC:")]
+        [InlineData("~/PP/DepuracionActualizarResponsableUC.ascx", "EvbeLio.PP.Web.DepuracionActualizarResponsableUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
