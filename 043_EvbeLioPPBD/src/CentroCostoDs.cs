@@ -248,6 +248,33 @@ namespace EvbeLio.PP.BD
                 get { return (string)this[this.tabla.ACTIVOColumn]; }
                 set { this[this.tabla.ACTIVOColumn] = value; }
             }
+
+            // the names (and Is*Null checks) under which 055's CentroCostoUC reads these same columns; it shows the parent
+            // and alternate codes as text
+            public string CodCentroCosto { get { return this.CODCENTROCOSTO; } }
+            public bool IsCodCentroCostoNull() { return this.IsNull(this.tabla.CODCENTROCOSTOColumn); }
+            public string CentroCosto { get { return this.CENTROCOSTO; } }
+            public bool IsCentroCostoNull() { return this.IsNull(this.tabla.CENTROCOSTOColumn); }
+            public decimal CodCiudad { get { return this.CODCIUDAD; } }
+            public bool IsCodCiudadNull() { return this.IsNull(this.tabla.CODCIUDADColumn); }
+            public decimal CodSucursal { get { return this.CODSUCURSAL; } }
+            public bool IsCodSucursalNull() { return this.IsNull(this.tabla.CODSUCURSALColumn); }
+            public string CodPadre { get { return System.Convert.ToString(this[this.tabla.CODPADREColumn]); } }
+            public bool IsCodPadreNull() { return this.IsNull(this.tabla.CODPADREColumn); }
+            public string EsGrupo { get { return this.ESGRUPO; } }
+            public bool IsEsGrupoNull() { return this.IsNull(this.tabla.ESGRUPOColumn); }
+            public decimal Nivel { get { return this.NIVEL; } }
+            public bool IsNivelNull() { return this.IsNull(this.tabla.NIVELColumn); }
+            public decimal CodArbolFormato { get { return this.CODARBOLFORMATO; } }
+            public bool IsCodArbolFormatoNull() { return this.IsNull(this.tabla.CODARBOLFORMATOColumn); }
+            public string CodAlterno { get { return System.Convert.ToString(this[this.tabla.CODALTERNOColumn]); } }
+            public bool IsCodAlternoNull() { return this.IsNull(this.tabla.CODALTERNOColumn); }
+            public decimal Zona { get { return this.ZONA; } }
+            public bool IsZonaNull() { return this.IsNull(this.tabla.ZONAColumn); }
+            public decimal CodCentroCostoTipo { get { return this.CODCENTROCOSTOTIPO; } }
+            public bool IsCodCentroCostoTipoNull() { return this.IsNull(this.tabla.CODCENTROCOSTOTIPOColumn); }
+            public string Activo { get { return this.ACTIVO; } }
+            public bool IsActivoNull() { return this.IsNull(this.tabla.ACTIVOColumn); }
         }
     }
 }

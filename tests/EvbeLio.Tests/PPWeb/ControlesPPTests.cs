@@ -115,6 +115,8 @@ namespace EvbeLio.Tests.PPWeb
         // staff-plant purge: process definition and the change of a unit's responsible
         [InlineData("~/PP/DepuracionPlantaUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaUC:")]
         [InlineData("~/PP/DepuracionActualizarResponsableUC.ascx", "EvbeLio.PP.Web.DepuracionActualizarResponsableUC:")]
+        // a cost centre (opened from PP/CentroCostoFltUC)
+        [InlineData("~/PP/CentroCostoUC.ascx", "EvbeLio.PP.Web.CentroCostoUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
