@@ -594,6 +594,18 @@ namespace EvbeLio.PP.BD
             {
                 return this.IsNull(this.tabla.TelefonoColumn);
             }
+
+            // the names under which 055's FamiliarUC reads these same columns (their Is*Null checks are above)
+            public string CodmedicinaPrepagada { get { return Convert.ToString(this[this.tabla.CODMEDICINAPREPAGADAColumn]); } }
+            public decimal CodTipoDIscapacidad { get { return (decimal)this[this.tabla.CodtipodiscapacidadColumn]; } }
+            public decimal CodGradoDiscapacidad { get { return (decimal)this[this.tabla.CodgradodiscapacidadColumn]; } }
+            public string CondicionEspecial { get { return (string)this[this.tabla.CondicionespecialColumn]; } }
+            public string BeneficiosPrepagada { get { return (string)this[this.tabla.BENEFICIOSPREPAGADAColumn]; } }
+            public DateTime FechaIniBeneficiosPrepagada { get { return (DateTime)this[this.tabla.FECHAINIBENEFICIOSPREPAGADAColumn]; } }
+            public DateTime FechaFinBeneficiosPrepagada { get { return (DateTime)this[this.tabla.FECHAFINBENEFICIOSPREPAGADAColumn]; } }
+            public string DepTributario { get { return (string)this[this.tabla.DEPTRIBUTARIOColumn]; } }
+            public DateTime FechaIniDepTributario { get { return (DateTime)this[this.tabla.FECHAINIDEPTRIBUTARIOColumn]; } }
+            public DateTime FechaFinDepTributario { get { return (DateTime)this[this.tabla.FECHAFINDEPTRIBUTARIOColumn]; } }
         }
     }
 }

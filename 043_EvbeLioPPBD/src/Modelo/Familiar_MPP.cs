@@ -20,5 +20,32 @@ namespace EvbeLio.PP.Modelo
         public string EMAIL { get; set; }
         public string TELEFONO { get; set; }
         public decimal CODCIUDADRESIDENCIA { get; set; }
+
+        // the family data that arrives from another entity (PortabilidadE.Familiar) and 055's FamiliarUC shows; not mapped,
+        // so PPContexto's queries on FAMILIAR_TPP keep their columns
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal CODCIUDADNACIMIENTO { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DIRECCION { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DEPENDENCIA { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string SUBSIDIO { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string CODCONCEPTOUPC { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string CONTACTOEMERGENCIA { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal? CODTIPODISCAPACIDAD { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal? CODGRADODISCAPACIDAD { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string CONDICIONESPECIAL { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal? CODMEDICINAPREPAGADA { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public System.DateTime? FECHAINIBENEFICIOSPREPAGADA { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public System.DateTime? FECHAFINBENEFICIOSPREPAGADA { get; set; }
     }
 }

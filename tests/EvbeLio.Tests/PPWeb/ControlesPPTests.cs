@@ -117,6 +117,8 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/DepuracionActualizarResponsableUC.ascx", "EvbeLio.PP.Web.DepuracionActualizarResponsableUC:")]
         // a cost centre (opened from PP/CentroCostoFltUC)
         [InlineData("~/PP/CentroCostoUC.ascx", "EvbeLio.PP.Web.CentroCostoUC:")]
+        // a family member of the employee file (opened from PP/FamiliarFltUC; shows a portability import from the session)
+        [InlineData("~/PP/FamiliarUC.ascx", "EvbeLio.PP.Web.FamiliarUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
