@@ -169,6 +169,12 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/Vinculacion/ReversoRetiroVinculacion.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Vinculacion/Crear.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Vinculacion/Editar.cshtml", "WebViewPage`1")]
+        // uniforms (Dotacion area, reached through the PP route): assignment per employee, delivery periods
+        [InlineData("~/PP/Views/Asignacion/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Asignacion/Editar.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Periodo/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Periodo/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Periodo/EmpleadosIncluidos.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));

@@ -150,7 +150,7 @@ namespace EvbeLio.PP.Web.Areas.Dotacion.Controllers
                         foreach (var agregar in Modelo.EmpleadosAsignados)
                         {
                             if (agregar.EsSeleccionado)
-                                oDotacionPrc.ValidaPresupuesto(agregar.CANTIDAD, Modelo.CODDOTACIONENTREGA);
+                                oDotacionPrc.ValidaPresupuesto(agregar.CANTIDAD.Value, Modelo.CODDOTACIONENTREGA);
 
                         }// foreach
                         // The current period is passed as the previous one, so the element list is
