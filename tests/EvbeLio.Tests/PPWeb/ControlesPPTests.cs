@@ -175,6 +175,9 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/Periodo/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Periodo/Crear.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Periodo/EmpleadosIncluidos.cshtml", "WebViewPage`1")]
+        // overtime schedule authorization
+        [InlineData("~/PP/Views/AutorizacionProgramacion/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/AutorizacionProgramacion/VerProgramacion.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
