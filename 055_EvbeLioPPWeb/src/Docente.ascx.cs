@@ -293,13 +293,13 @@ namespace EvbeLio.PP.Web
         /// Fills only the fields the portability model carries. The fields it leaves out, and any
         /// null values, keep the defaults set by CargueInicial.
         /// </summary>
-        void CargarDatos(PP.Modelo.Docente_MPP Modelo)
+        void CargarDatos(FendaNo.Modelo.PE.PEParticular.Docente_MPP Modelo)
         {
             using (DocentePrc modDoc = new DocentePrc(_motor))
             {
                 using (ClasesGeneralesPrc modCG = new ClasesGeneralesPrc(_motor))
                 {
-                    txtCodEmpleado.Text = modCG.ObtenerCodEmpleado(Modelo.NUMVINCULACION).ToString();
+                    txtCodEmpleado.Text = modCG.ObtenerCodEmpleado(Modelo.NUMVINCULACION.Value).ToString();
                     CargarVinculaciones();
                     txtCodEmpleado.ReadOnly = true;
                     ddlVinculacion.Enabled = false;
