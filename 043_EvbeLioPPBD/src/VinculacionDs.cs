@@ -613,6 +613,10 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.ActoAdminNumeroRevoColumn] = value; }
             }
 
+            // 055 VinculacionUC checks these two before reading them
+            public bool IsCodCausaRetiroNull() { return this.IsNull(this.tabla.CodCausaRetiroColumn); }
+            public bool IsRetiroDesligarNull() { return this.IsNull(this.tabla.RetiroDesligarColumn); }
+
             public bool IsOrigenNull()
             {
                 return this.IsNull(this.tabla.OrigenColumn);

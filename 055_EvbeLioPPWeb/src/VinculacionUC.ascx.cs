@@ -20,6 +20,9 @@ using System.Collections.Generic;
 
 namespace EvbeLio.PP.Web
 {
+    using HG = EVROLIN.HG;
+    using ActoAdministrativoLsSel = EvbeLio.PP.BD.ActoAdministrativoLsSel;
+
     public class VinculacionUC : IUserControl
     {
         string sModo, sIdMenu, sCodCargoEmpresa, sCodDependencia, sOrigen, sOrigenNombramiento, sOrigenTraslados;
@@ -1490,7 +1493,7 @@ namespace EvbeLio.PP.Web
                                     }
                                     string piAsignacion = "";//Variable output ValidarFechasOcurrencia
                                     oVinculacion.ValidarFechasOcurrencia(1, decimal.Parse(this.txtCodEmpleado.Text), decimal.Parse(ddlCodMetodoVacaciones.SelectedValue),
-                                        Fecha.ParseFecha(this.txtRetiroFecha.Text).ToShortDateString(), this.sModo, CodOrigen, DBNull.Value, Fecha.ParseFecha(this.txtRetiroFecha.Text), decimal.Parse(ddlCodVinculacionEstado.SelectedItem.Value), out piAsignacion,
+                                        Fecha.ParseFecha(this.txtRetiroFecha.Text).ToShortDateString(), this.sModo, CodOrigen, DBNull.Value, Fecha.ParseFecha(this.txtRetiroFecha.Text), decimal.Parse(ddlCodVinculacionEstado.SelectedItem.Value), ref piAsignacion,
                                         //Defecto 11150
                                         this.sModo.Equals("U") ? decimal.Parse(this.Page.Request.Params["NumVinculacion"]) : 0);
                                     this.txtRetiroFechaLiq.Text = EVROLIN.HG.Comun.Fecha.ParseFecha(piAsignacion).ToShortDateString();
@@ -1536,7 +1539,7 @@ namespace EvbeLio.PP.Web
                             if (Motor.LeerConfiguracion(6095, "N").Equals("S", StringComparison.OrdinalIgnoreCase))
                             {
                                 string sCodigoAsignacionIngreso = "";
-                                oVinculacion.ValidarFechasOcurrencia(1, decimal.Parse(this.txtCodEmpleado.Text), decimal.Parse(ddlCodMetodoVacaciones.SelectedValue), EVROLIN.HG.Comun.Fecha.ParseFecha(this.txtFechaIngresoEmpresa.Text).ToShortDateString(), this.sModo, CodOrigen, System.DBNull.Value, System.DBNull.Value, decimal.Parse(ddlCodVinculacionEstado.SelectedItem.Value), out sCodigoAsignacionIngreso, 0);
+                                oVinculacion.ValidarFechasOcurrencia(1, decimal.Parse(this.txtCodEmpleado.Text), decimal.Parse(ddlCodMetodoVacaciones.SelectedValue), EVROLIN.HG.Comun.Fecha.ParseFecha(this.txtFechaIngresoEmpresa.Text).ToShortDateString(), this.sModo, CodOrigen, System.DBNull.Value, System.DBNull.Value, decimal.Parse(ddlCodVinculacionEstado.SelectedItem.Value), ref sCodigoAsignacionIngreso, 0);
 
                                 if (EVROLIN.HG.Comun.Fecha.ParseFecha(this.txtFechaIngresoEmpresa.Text) > EVROLIN.HG.Comun.Fecha.ParseFecha(sCodigoAsignacionIngreso))
                                 {
@@ -1875,7 +1878,7 @@ namespace EvbeLio.PP.Web
                                 {
                                     string piAsignacion = "";//Variable output ValidarFechasOcurrencia
                                     oVinculacion.ValidarFechasOcurrencia(1, decimal.Parse(this.txtCodEmpleado.Text), decimal.Parse(ddlCodMetodoVacaciones.SelectedValue),
-                                        EVROLIN.HG.Comun.Fecha.ParseFecha(this.txtFechaIngresoEmpresa.Text).ToShortDateString(), this.sModo, CodOrigen, System.DBNull.Value, RetiroFecha, decimal.Parse(ddlCodVinculacionEstado.SelectedItem.Value), out piAsignacion,0);
+                                        EVROLIN.HG.Comun.Fecha.ParseFecha(this.txtFechaIngresoEmpresa.Text).ToShortDateString(), this.sModo, CodOrigen, System.DBNull.Value, RetiroFecha, decimal.Parse(ddlCodVinculacionEstado.SelectedItem.Value), ref piAsignacion,0);
                                     this.txtFechaIngresoNomina.Text = EVROLIN.HG.Comun.Fecha.ParseFecha(piAsignacion).ToShortDateString();
                                 }
                             }
@@ -2164,9 +2167,9 @@ namespace EvbeLio.PP.Web
         {
             decimal CodOrigen = (!string.IsNullOrEmpty(Page.Request.Params["ORIGEN"]) && !Page.Request.Params["ORIGEN"].ToString().Equals("&nbsp;", StringComparison.OrdinalIgnoreCase) ? decimal.Parse(Request["ORIGEN"]) : 0);
             if (CodOrigen != 6)
-                base.ConfigurarBotones(MostrarBtnAceptar: false, MostrarBtnCancelar: true, MostrarBtnEliminar: true, MostrarBtnImprimir: true);
+                base.ConfigurarBotones(bImplementaGuardar: false, bImplementaEliminar: true);
             else
-                base.ConfigurarBotones(MostrarBtnAceptar: true, MostrarBtnCancelar: true, MostrarBtnEliminar: true, MostrarBtnImprimir: true);
+                base.ConfigurarBotones(bImplementaGuardar: true, bImplementaEliminar: true);
 
         }
 
@@ -2180,7 +2183,7 @@ namespace EvbeLio.PP.Web
                 {
                     oVinculacion.Borrar(CodVinculacion);
                 }
-                base.RedireccionDesdeCRUD(FlagEliminado: "D");
+                base.RedireccionDesdeCRUD(Modo: "D");
 
             }
             catch (Exception Ex)

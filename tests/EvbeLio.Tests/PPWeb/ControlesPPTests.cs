@@ -121,6 +121,8 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/FamiliarUC.ascx", "EvbeLio.PP.Web.FamiliarUC:")]
         // a teacher's data (opened from PP/DocenteFltUC; shows a portability import from the session)
         [InlineData("~/PP/DocenteUC.ascx", "EvbeLio.PP.Web.DocenteUC:")]
+        // an employment (opened from PP/VinculacionFltUC)
+        [InlineData("~/PP/VinculacionUC.ascx", "EvbeLio.PP.Web.VinculacionUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
