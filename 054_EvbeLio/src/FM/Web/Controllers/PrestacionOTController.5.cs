@@ -13,7 +13,7 @@ using EvbeLio.HG.BD;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
-using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.TO.HistoriaFondoPrivado_M_TO;
 
 namespace EvbeLio.FM.Web.Controllers
 {

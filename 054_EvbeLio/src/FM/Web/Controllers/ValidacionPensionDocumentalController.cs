@@ -7,7 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Web.Mvc;
 using FiltroPensionViewModel = FendaNo.Modelo.PE.FiltroPensionViewModel;
-using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.TO.HistoriaFondoPrivado_M_TO;
 using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
 using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
 using PrestacionInfo_MPE = FendaNo.Modelo.PE.PrestacionInfo_MPE;

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Web.Mvc;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Modelo;
-using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.TO.HistoriaFondoPrivado_M_TO;
 using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
 
 namespace EvbeLio.PE.Web.Controllers

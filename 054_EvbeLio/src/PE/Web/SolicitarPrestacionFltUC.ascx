@@ -1,0 +1,17 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.PE.Web.SolicitarPrestacionFltUC" %>
+<%@ Register TagPrefix="hg" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
+<hg:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
+<asp:TextBox ID="txtFechaSolicitud" runat="server" />
+<asp:TextBox ID="txtNumeroSolicitud" runat="server" />
+<asp:TextBox ID="txtFechaRadicacionNURF" runat="server" />
+<asp:TextBox ID="txtNumeroRadicacionNURF" runat="server" />
+<asp:DropDownList ID="ddlGenericoPrestacion" runat="server" />
+<asp:DropDownList ID="ddlPrestacionPrincipal" runat="server" />
+<asp:DropDownList ID="ddlClasificacion" runat="server" />
+<asp:DropDownList ID="ddlEstadoPrestacion" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:Button ID="btnEmpleado" runat="server" />
+<asp:TextBox ID="txtEmpleado" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
+<asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
+<asp:Label ID="lblMensajes" runat="server" />
