@@ -87,6 +87,28 @@ namespace EvbeLio.Tests.PPWeb
         // labour-history inconsistencies of a staff-plant purge: filter (PP/InconsistenciaHistLabFltUC) and its entry (PP/InconsistenciaHistLabUC)
         [InlineData("~/PP/InconsistenciaHistLabFltUC.ascx", "EvbeLio.PP.Web.InconsistenciaHistLabFltUC:")]
         [InlineData("~/PP/InconsistenciaHistLabUC.ascx", "EvbeLio.PP.Web.InconsistenciaHistLabUC:")]
+        // pay points and mass-transfer launchers (→ ProcesoEstado), bank accounts (filter, entry, tutor), pensioners, teachers' filter
+        [InlineData("~/PP/AdministracionPuntosUC.ascx", "EvbeLio.PP.Web.AdministracionPuntosUC:")]
+        [InlineData("~/PP/AsignacionTrasladosUC.ascx", "EvbeLio.PP.Web.AsignacionTrasladosUC:")]
+        [InlineData("~/PP/TrasladoMasivoUC.ascx", "EvbeLio.PP.Web.TrasladoMasivoUC:")]
+        [InlineData("~/PP/InformacionBancariaFltUC.ascx", "EvbeLio.PP.Web.InformacionBancariaFltUC:")]
+        [InlineData("~/PP/InformacionBancariaUC.ascx", "EvbeLio.PP.Web.InformacionBancariaUC:")]
+        [InlineData("~/PP/InformacionBancariaTutorUC.ascx", "EvbeLio.PP.Web.InformacionBancariaTutorUC:")]
+        [InlineData("~/PP/PensionadoUC.ascx", "EvbeLio.PP.Web.PensionadoUC:")]
+        [InlineData("~/PP/DocenteFltUC.ascx", "EvbeLio.PP.Web.DocenteFltUC:_filtroEstandarUC")]
+        // staff-plant purge: process filter, units per process, inconsistencies review, an employee's inconsistencies and validation
+        [InlineData("~/PP/DepuracionPlantaFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaFltUC:")]
+        [InlineData("~/PP/DepuracionPlantaDependenciasPorProcesoFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaDependenciasPorProcesoFltUC:")]
+        [InlineData("~/PP/DepuracionPlantaRevisarInconsistenciasFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaRevisarInconsistenciasFltUC:")]
+        [InlineData("~/PP/DepuracionPlantaInconsistenciasPorEmpleado2UC.ascx", "EvbeLio.PP.Web.DepuracionPlantaInconsistenciasPorEmpleado2UC:")]
+        [InlineData("~/PP/DepuracionPlantaValidacionEmpleadoUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaValidacionEmpleadoUC:")]
+        // salary increments (by post, pensioners, percentage; confirmation) and uniforms (allocation, delivery)
+        [InlineData("~/PP/IncrementosCargoUC.ascx", "EvbeLio.PP.Web.IncrementosCargoUC:")]
+        [InlineData("~/PP/IncrementosPensionadosUC.ascx", "EvbeLio.PP.Web.IncrementosPensionadosUC:")]
+        [InlineData("~/PP/IncrementosPorcentualUC.ascx", "EvbeLio.PP.Web.IncrementosPorcentualUC:")]
+        [InlineData("~/PP/ConfirmarIncrementoUC.ascx", "EvbeLio.PP.Web.ConfirmarIncrementoUC:")]
+        [InlineData("~/PP/DotacionUC.ascx", "EvbeLio.PP.Web.DotacionUC:")]
+        [InlineData("~/PP/DotacionEntregaUC.ascx", "EvbeLio.PP.Web.DotacionEntregaUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -104,6 +126,31 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Crear.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/DistribucionBolsaHoraExtra/Editar.cshtml", "WebViewPage`1")]
+        // cost-centre distribution of an employment, pensioners' representatives
+        [InlineData("~/PP/Views/DistribucionCentrosCostos/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionCentrosCostos/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/DistribucionCentrosCostos/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoRepresentante/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoRepresentante/Editar.cshtml", "WebViewPage`1")]
+        // pensioners' bank accounts
+        [InlineData("~/PP/Views/CuentaBancaria/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/CuentaBancaria/Editar.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/CuentaBancaria/_DatosPrestacion.cshtml", "WebViewPage`1")]
+        // appointments, acting posts, bulk updates; pensioners' increases, suspension/activation and consultation
+        [InlineData("~/PP/Views/Nombramientos/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Nombramientos/_GestionarProceso.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Encargo/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Encargo/_GestionarProcesoEncargo.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/ActualizarActo.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/GestionNovedades/GeneracionDocumento.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoAcrecimiento/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoAcrecimiento/FiltroGestion.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoActivacionSuspension/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoActivacionSuspension/Editar.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoConsulta/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoConsulta/Reparto.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
