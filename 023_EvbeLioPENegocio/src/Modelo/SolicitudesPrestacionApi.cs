@@ -36,7 +36,8 @@ namespace EvbeLio.PE.Modelo
         public decimal CodEmpleado { get; set; }
         public decimal CodTipoDocumento { get; set; }
         public string NumDocumento { get; set; }
-        public bool UsaBDFOMAG { get; set; }
+        /// <summary>"S" cuando la entidad usa la base de datos de FOMAG (el ajuste UsaBDFOMAG de quien pide).</summary>
+        public string UsaBDFOMAG { get; set; }
     }
 
     public class CargarAnticiposPagosCesantiasRequest

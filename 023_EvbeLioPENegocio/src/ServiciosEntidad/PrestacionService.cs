@@ -210,7 +210,7 @@ namespace EvbeLio.PE.Negocio.ServiciosEntidad
                     var respuesta = descuentosPrestacionPrc.CargarDescuentoEmpleado(
                         Convert.ToDecimal(Convert.ToInt64(request.CodEmpleado))
                         , Convert.ToDecimal(Convert.ToInt64(request.CodTipoDocumento)), request.NumDocumento
-                        , request.UsaBDFOMAG ? "S" : "N");
+                        , request.UsaBDFOMAG);
 
                     _responseService.Estado = true;
                     _responseService.EstablecerRespuesta(estado: true, respuesta: respuesta
