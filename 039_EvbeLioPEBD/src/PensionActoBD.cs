@@ -39,6 +39,36 @@ namespace EvbeLio.PE.BD
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// Actos de la prestación con su paso; el estado de cada acto es el de su detalle más reciente y se trae
+        /// su notificación. Con soloPasofinal "S" solo quedan los actos del paso final.
+        /// </summary>
+        public List<FendaNo.Modelo.PE.TO.PensionActoItem_M_TO> SeleccionarPensionActoLista(decimal codPrestacion, string soloPasofinal = "")
+        {
+            var lista = (from aa in _pensionContexto.PensionActo_MPE
+                         join aaf in _pensionContexto.PensionActoFlujo_MPE on aa.CODPENSIONACTOFLUJO equals aaf.CODPENSIONACTOFLUJO
+                         where aa.CODPRESTACION == codPrestacion
+                         select new FendaNo.Modelo.PE.TO.PensionActoItem_M_TO
+                         {
+                             CodPensionActo = aa.CODPENSIONACTO,
+                             PensionActo = aa,
+                             EsPasoFinal = aaf.ESPASOFINAL,
+                             Paso = aaf.PASO
+                         }).ToList();
+
+            foreach (var item in lista)
+            {
+                item.EstadoAADet = _pensionContexto.PensionActoDet_MPE.Where(x => x.CODPENSIONACTO == item.CodPensionActo).OrderByDescending(x => x.CODPENSIONACTODET).FirstOrDefault()?.ESTADO;
+                item.ActoNotifPension = _pensionContexto.ActoNotifPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODPENSIONACTO == item.CodPensionActo);
+                if (item.ActoNotifPension != null)
+                    item.EstadoNotificacion = _pensionContexto.ActoNotifEstado_MPE.Where(x => x.CODACTONOTIFESTADO == item.ActoNotifPension.CODACTONOTIFESTADO).Select(x => x.ACTONOTIFESTADO).FirstOrDefault();
+            }
+
+            if (soloPasofinal == "S") lista = lista.Where(x => x.EsPasoFinal == "S").ToList();
+
+            return lista;
+        }
+
         public FendaNo.Modelo.PE.PensionActo_MPE SeleccionarPensionActo(decimal codPensionActo)
         {
             return _pensionContexto.PensionActo_MPE.FirstOrDefault(x => x.CODPENSIONACTO == codPensionActo);

@@ -221,6 +221,23 @@ namespace EvbeLio.PE.BD
                     select x).FirstOrDefault();
         }
 
+        /// <summary>
+        /// Prestación de pensión con su información y su tipo de pensión; null si la prestación no existe.
+        /// </summary>
+        public FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO SeleccionarPensionDatosGenerales(decimal codPrestacion)
+        {
+            return (from pp in _pensionContexto.PrestacionPension_MPE
+                    join pi in _pensionContexto.PrestacionInfo_MPE on pp.CODPRESTACION equals pi.CODPRESTACION
+                    join tp in _pensionContexto.TipoPension_MPE on pp.CODTIPOPENSION equals tp.CODTIPOPENSION
+                    where pp.CODPRESTACION == codPrestacion
+                    select new FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO
+                    {
+                        PrestacionPension = pp,
+                        PrestacionInfo = pi,
+                        TipoPension = tp
+                    }).FirstOrDefault();
+        }
+
         #endregion
     }
 }
