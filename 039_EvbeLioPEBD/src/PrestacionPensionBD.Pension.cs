@@ -346,5 +346,63 @@ namespace EvbeLio.PE.BD
                     ActoFlujo = p.ACTOFLUJO
                 }).ToList();
         }
+        /// <summary>
+        /// Solicitudes de pensión para el reparto, con el sustanciador (asignación 2) y el validador de documentos
+        /// (asignación 1) y si cada uno está inactivo. ListaEstadoReparto limita los estados cuando trae alguno distinto de 0.
+        /// </summary>
+        public List<EvbeLio.PE.Modelo.PEFiltroRepartoItem> CargarFiltroReparto(EvbeLio.PE.Modelo.PEFiltroReparto filtro)
+        {
+            var parametros = new List<object>();
+            string consulta = @"
+SELECT PP.CODPRESTACION CodPrestacion
+, PA2.USUARIO UsuarioAsignado
+, PA1.USUARIO UsuarioValDoc
+, E.CODEMPLEADO CodEmpleado
+, E.NOMBRE1 Nombre
+, E.NOMBRE2 Nombre2
+, E.APELLIDO1 Apellido
+, E.APELLIDO2 Apellido2
+, PP.CODTIPOSOLICITANTE CodTipoSolicitante
+, PP.CODSOLICITANTE CodSolicitante
+, PP.SOLICITANTE Solicitante
+, PP.CODTIPOPENSION CodTipoPrestacion
+, TP.TIPOPENSION TipoPrestacion
+, PP.CODTIPOTRAMITEPENSION CodTipoTramite
+, TT.TIPOTRAMITEPENSION TipoTramite
+, PP.CODESTADOPRESTACIONPENSION CodEstadoPrestacion
+, EP.ESTADOPRESTACIONPENSION EstadoPrestacion
+, PP.FECHAESTADO FechaEstado
+, U2.INACTIVO UsuarioAsignadoInactivo
+, U1.INACTIVO UsuarioValDocInactivo
+FROM PRESTACIONPENSION_TPE PP
+INNER JOIN PRESTACION_TPE P ON P.CODPRESTACION = PP.CODPRESTACION
+INNER JOIN EMPLEADO_TPP E ON E.CODEMPLEADO = P.CODEMPLEADO
+INNER JOIN TIPOPENSION_TPE TP ON TP.CODTIPOPENSION = PP.CODTIPOPENSION
+INNER JOIN TIPOTRAMITEPENSION_TPE TT ON TT.CODTIPOTRAMITEPENSION = PP.CODTIPOTRAMITEPENSION
+INNER JOIN ESTADOPRESTACIONPENSION_TPE EP ON EP.CODESTADOPRESTACIONPENSION = PP.CODESTADOPRESTACIONPENSION
+LEFT JOIN PENSIONASIGNACIONDET_TPE PA1 ON PA1.CODPRESTACION = PP.CODPRESTACION AND PA1.CODPENSIONASIGNACION = 1
+LEFT JOIN PENSIONASIGNACIONDET_TPE PA2 ON PA2.CODPRESTACION = PP.CODPRESTACION AND PA2.CODPENSIONASIGNACION = 2
+LEFT JOIN USUARIO_TH U1 ON U1.USUARIO = PA1.USUARIO
+LEFT JOIN USUARIO_TH U2 ON U2.USUARIO = PA2.USUARIO
+WHERE 1 = 1";
+
+            if (filtro.CodEmpleado.HasValue)
+                consulta += " AND E.CODEMPLEADO = " + Motor.CrearParamEF(parametros, filtro.CodEmpleado.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.UsuarioAsignado))
+                consulta += " AND (PA2.USUARIO = " + Motor.CrearParamEF(parametros, filtro.UsuarioAsignado) + " OR PA1.USUARIO = " + Motor.CrearParamEF(parametros, filtro.UsuarioAsignado) + ")";
+            if (filtro.CodTipoPrestacion.HasValue)
+                consulta += " AND PP.CODTIPOPENSION = " + Motor.CrearParamEF(parametros, filtro.CodTipoPrestacion.Value);
+            if (filtro.CodTipoTramite.HasValue)
+                consulta += " AND PP.CODTIPOTRAMITEPENSION = " + Motor.CrearParamEF(parametros, filtro.CodTipoTramite.Value);
+            if (filtro.CodEstadoPrestacion.HasValue)
+                consulta += " AND PP.CODESTADOPRESTACIONPENSION = " + Motor.CrearParamEF(parametros, filtro.CodEstadoPrestacion.Value);
+            if (filtro.CodTipoSolicitante.HasValue)
+                consulta += " AND PP.CODTIPOSOLICITANTE = " + Motor.CrearParamEF(parametros, filtro.CodTipoSolicitante.Value);
+            if (filtro.ListaEstadoReparto != null && filtro.ListaEstadoReparto.Any(x => x != 0))
+                consulta += " AND PP.CODESTADOPRESTACIONPENSION IN (" + string.Join(",", filtro.ListaEstadoReparto.Select(x => Motor.CrearParamEF(parametros, x))) + ")";
+
+            consulta += " ORDER BY PP.FECHASOLICITUD";
+            return _contexto.Database.SqlQuery<EvbeLio.PE.Modelo.PEFiltroRepartoItem>(consulta, parametros.ToArray()).ToList();
+        }
     }
 }
