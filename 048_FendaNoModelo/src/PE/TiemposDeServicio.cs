@@ -53,6 +53,13 @@ namespace FendaNo.Modelo.PE
         public decimal? SaldoTotalFNA { get; set; }
         public List<ValorInteresFNA_M> ValoresFNA { get; set; }
         public bool CertificacionReq { get; set; } = false;
+        public decimal CodPrestacion { get; set; }
+        public decimal CodPrestacionRef { get; set; }
+        public DatosEmpleadoInfo DatosEmpleadoInfo { get; set; }
+        public bool EsFallo { get; set; }
+        public bool PuedeRecargarTiempos { get; set; }
+        public bool NuevaCertificacionEnCurso { get; set; }
+        public string MensajeNuevaCertificacionEnCurso { get; set; }
 
     }
     /// <summary>
