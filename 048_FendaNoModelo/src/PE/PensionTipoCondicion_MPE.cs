@@ -23,5 +23,8 @@ namespace FendaNo.Modelo.PE
         public string TIENEHIJOCONDISCAPACIDAD { get; set; }
         public decimal? PORCENTAJEDEFICIENCIA { get; set; }
         public decimal? CODMOTIVOINVALIDEZ { get; set; }
+        public string INVERTIRCOMPARACIONDIAS { get; set; }
+        public string ESMESADAHEREDEROS { get; set; }
+        public string PENFALLECIDOSITLAB { get; set; }
     }
 }
