@@ -169,7 +169,7 @@ namespace EvbeLio.PE.Proceso {
                     };
                     // Any exception here, including a missing PensionadoOTDatos, returns null.
                     // Callers then treat this as "no date" and fall back, instead of failing.
-                    var result = prestacionPrc.AccionEsquemaPensionadosApi((int)EnumAccionEsquemaPen.ValidarEstadoPensionado, solicitudDatos);
+                    var result = prestacionPrc.AccionEsquemaPensionadosApi((int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.PensionadoOTDatos, solicitudDatos);
                     return (DateTime?)result.PensionadoOTDatos.FechaEfectividad;
                 }
             } catch {

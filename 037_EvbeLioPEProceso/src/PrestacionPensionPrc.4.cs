@@ -59,7 +59,7 @@ namespace EvbeLio.PE.Proceso
                 // match.
                 solicitudPrestacionPension.PorcentajeDeficiencia = solicitudPrestacionPension.PorcentajeDeficiencia >= Convert.ToDecimal(sPorcentajeDeficiencia) ? solicitudPrestacionPension.PorcentajeDeficiencia : null;
 
-                AccionEsquemaPensionadosResult datosPensionado = prestacionPension.AccionEsquemaPensionadosApi((int)TipoOpcionEsquemaPension.ConsultarDatosPensionado, new AccionEsquemaPensionados_M()
+                AccionEsquemaPensionadosResult datosPensionado = prestacionPension.AccionEsquemaPensionadosApi((int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.DatosPensionadoPlanta, new AccionEsquemaPensionados_M()
                 {
                     CodTipoDocumento = prestacionInfo.CODTIPODOCUMENTO,
                     NumeroDocumento = prestacionInfo.NUMDOCUMENTO
@@ -89,7 +89,7 @@ namespace EvbeLio.PE.Proceso
                 (!x.PORCENTAJEINVALIDEZ.HasValue || !solicitudPrestacionPension.PorcentajeCapacidadLaboral.HasValue || solicitudPrestacionPension.PorcentajeCapacidadLaboral >= x.PORCENTAJEINVALIDEZ.Value) &&
                 (!x.PORCENTAJEDEFICIENCIA.HasValue || !solicitudPrestacionPension.PorcentajeDeficiencia.HasValue || solicitudPrestacionPension.PorcentajeDeficiencia >= x.PORCENTAJEDEFICIENCIA.Value) &&
                 (!x.CODMOTIVOINVALIDEZ.HasValue || x.CODMOTIVOINVALIDEZ == solicitudPrestacionPension.CodMotivoInvalidez) &&
-                (string.IsNullOrWhiteSpace(x.ESPENSIONADO) || x.ESPENSIONADO == "N" || (codTipoAfiliado == (int)TipoAfiliado.Pensionado)) &&
+                (string.IsNullOrWhiteSpace(x.ESPENSIONADO) || x.ESPENSIONADO == "N" || (codTipoAfiliado == (int)EvbeLio.FM.Modelo.EnumFMTipoAfiliado.Pensionado)) &&
                 (!(!string.IsNullOrWhiteSpace(x.PENFALLECIDOSITLAB) && datosPensionado.DatosPensionadoPlanta == null) || x.PENFALLECIDOSITLAB.Contains(UltimaViculacionDet))
                 ).ToList();
 

@@ -147,7 +147,7 @@ namespace EvbeLio.PE.Proceso
                 // code is passed as the employment-link reference.
                 PensionReconocidaPensionado pensionReconocida = prestaBD
                     .AccionEsquemaPensionadosApi(
-                        (int)OpcionesEsquemaPensionados.CargaDatosPensionReconocida, 
+                        (int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.PensionReconocidaDatos, 
                         modelo
                     ).PensionReconocidaDatos;
 

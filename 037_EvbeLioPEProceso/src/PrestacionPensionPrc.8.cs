@@ -1,3 +1,4 @@
+using ParametroReporte_M = FendaNo.Modelo.PE.PEParticular.ParametroReporte_M;
 using Newtonsoft.Json;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
@@ -278,7 +279,7 @@ namespace EvbeLio.PE.Proceso
             codTipoPrestacion = ObtenerArrayDecimal("PENSUSNOTIPOPREST", "").ToList();
             using (var prestacionPrc = new PrestacionPrc(Motor))
             {
-                AccionEsquemaPensionadosResult accion = prestacionPrc.AccionEsquemaPensionadosApi(PeticionAccion.ObtenerPensionSustitucionPrevia, new AccionEsquemaPensionados_M()
+                AccionEsquemaPensionadosResult accion = prestacionPrc.AccionEsquemaPensionadosApi((int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.SustitucionPrevia, new AccionEsquemaPensionados_M()
                 {
                     NumeroDocumento = numDocumento,
                     CodTipoDocumento = codTipoDocumento,
@@ -298,7 +299,7 @@ namespace EvbeLio.PE.Proceso
             using(var prestacionPrc = new PrestacionPrc(Motor))
             {
                 codTipoPrestacion = ObtenerArrayDecimal("PENMHNOTIPOPREST", "").ToList();
-                AccionEsquemaPensionadosResult accion = prestacionPrc.AccionEsquemaPensionadosApi(PeticionAccion.ObtenerPensionMesadaHerederosPrevia, new AccionEsquemaPensionados_M()
+                AccionEsquemaPensionadosResult accion = prestacionPrc.AccionEsquemaPensionadosApi((int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.MesadaHerederosPrevia, new AccionEsquemaPensionados_M()
                 {
                     NumeroDocumento = numDocumento,
                     CodTipoDocumento = codTipoDocumento,
