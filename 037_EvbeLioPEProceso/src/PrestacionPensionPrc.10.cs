@@ -1,3 +1,4 @@
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -144,7 +145,7 @@ namespace EvbeLio.PE.Proceso {
 
         private DateTime? ObtenerFechaEfectivaRetiro(decimal codPrestacion) {
             PrestacionInfo_MPE prestacion = SeleccionarPrestacionInfo(codPrestacion);
-            VinculacionDet_MPP vinculacion = SeleccionarVinculacion((decimal)prestacion.NUMVINCULACION);
+            Vinculacion_MPP vinculacion = SeleccionarVinculacion((decimal)prestacion.NUMVINCULACION);
             return vinculacion?.RETIROFECHA;
         }
 

@@ -12,6 +12,9 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using UltimaAfiliacionRequest = FendaNo.Modelo.PE.TO.UltimaAfiliacionRequest_TO;
 using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -42,7 +45,7 @@ namespace EvbeLio.PE.Proceso
                 Prestacion_MPE prestacion = prestacionPension.Seleccionar(solicitudPrestacionPension.CodPrestacion);
                 PrestacionInfo_MPE prestacionInfo = SeleccionarPrestacionInfo(solicitudPrestacionPension.CodPrestacion);
                 PrestacionPension_MPE prestacionPensionB = SeleccionarPrestacionPension(solicitudPrestacionPension.CodPrestacion);
-                EvbeLio.PP.Modelo.Empleado_MPP empleado = _prestacionPensionBD.SeleccionarEmpleado(prestacion.CODEMPLEADO);
+                FendaNo.Modelo.Pensionado.Empleado_MPP empleado = _prestacionPensionBD.SeleccionarEmpleado(prestacion.CODEMPLEADO);
                 Vinculacion_MPP ultimaVinculacion = _prestacionPensionBD.SeleccionarVinculacion(solicitudPrestacionPension.Empleado.CODEMPLEADO);
                 FM.Modelo.Afiliado_MFM ultimaAfiliacion = SeleccionarUltimaAfiliacionApi(prestacionInfo.CODTIPODOCUMENTO, prestacionInfo.NUMDOCUMENTO);
                 // With no affiliation found, the type is 0.
