@@ -15,6 +15,8 @@ using FendaNo.Modelo.Particular.PE;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 using PensionSilencioAdmin_MPE = EvbeLio.PE.Modelo.PensionSilencioAdmin_MPE;
 using PrestacionDocumentoPension = EvbeLio.PE.Modelo.PrestacionDocumentoPension;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
 
 namespace EvbeLio.PE.Proceso
 {

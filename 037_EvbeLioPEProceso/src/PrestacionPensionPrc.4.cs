@@ -172,7 +172,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         // Type 15 needs a confirmed retirement whose cause equals COD_CAURET_FOR.
                         // Age is measured at the retirement date, not today.
-                        if (ultimaVinculacion.RETIROFECHA == null || ultimaVinculacion.RETIROCONFIRMADO != "S")
+                        if (ultimaVinculacion.RETIROFECHA == null || ultimaVinculacion.RETIROCONFIRMADO != 'S')
                             continue;
                         decimal codCausaRetiroForzoso = Convert.ToDecimal(Motor.LeerConfiguracion2("COD_CAURET_FOR", "0"));
                         //vailda la causal de retiro que se configura para verificar el retiro unilateral

@@ -168,7 +168,7 @@ namespace EvbeLio.PE.Proceso
             {
                 var causaRetiro = procesoPrestacionPrc.TupleVinculacionCausaRetiro(codEmpleado);
 
-                if (causaRetiro.Item1.RETIROFECHA != null && causaRetiro.Item1.RETIROCONFIRMADO == "S" &&
+                if (causaRetiro.Item1.RETIROFECHA != null && causaRetiro.Item1.RETIROCONFIRMADO == 'S' &&
                     causaRetiro.Item2?.CODCAUSARETIROESTANDAR == 6)
                 {
                     fechaValidar = causaRetiro.Item1.RETIROFECHA.Value;
