@@ -248,7 +248,7 @@ namespace EvbeLio.PE.Proceso
                 var bytes = _ms.ToArray();
                 if (bytes != null)
                 {
-                    var tipo = EvbeLio.PE.Modelo.MimeTypes.GetContentType("LogTiempos.txt");
+                    var tipo = FendaNo.Comun.MimeTypes.GetContentType("LogTiempos.txt");
                     return "data:" + tipo + ";base64," + Convert.ToBase64String(bytes, 0, bytes.Length);
                 }
             }
