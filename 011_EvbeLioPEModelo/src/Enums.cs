@@ -186,7 +186,9 @@ namespace EvbeLio.PE.Modelo
         LIQUIDANDO = 16,
         PENDIENTEMIGRACION = 17,
         REALIZADO = 18,
-        APRUEBAPAGO = 19
+        APRUEBAPAGO = 19,
+        // code guessed (no file shows it): the next free number; the rulings that the payment report takes
+        ACalcular = 20,
     }
 
     public enum EnumEstadoHistoriaLab
@@ -241,6 +243,8 @@ namespace EvbeLio.PE.Modelo
         RevalidarHistoriaLaboral = 15,
         Autorizar = 16,
         FinalizoIncorrecto = 17,
+        // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
+        Aceptar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
         // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
         Inicial = 18,
         Negado = 19,
@@ -326,7 +330,10 @@ namespace EvbeLio.PE.Modelo
         ValidadoCertificado = 123,
         ValidadasDocumentos = 124,
         Subsanacion = 125,
-        Finalizada = 126
+        Finalizada = 126,
+        // states that 054's PrestacionSXM screen reads: three under other names of the same states, three with codes guessed (next free)
+        Solicitada = SolicitudPrestacionRealizada, Rechazada = SolicitudRechazada, Devuelta = SolicitudDevueltaParaRevision,
+        Anulada = 127, Revocada = 128, DevueltaCDP = 129,
 
     }
 

@@ -61,6 +61,7 @@ namespace FendaNo.Modelo.PE
         public bool NuevaCertificacionEnCurso { get; set; }
         public string MensajeNuevaCertificacionEnCurso { get; set; }
 
+        public bool EsFallo { get; set; }
     }
     /// <summary>
     /// One consolidated work-history row. Codes and dates (Desde, Hasta, FechaAA) are kept as
