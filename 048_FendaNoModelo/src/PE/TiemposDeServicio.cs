@@ -60,8 +60,6 @@ namespace FendaNo.Modelo.PE
         public bool PuedeRecargarTiempos { get; set; }
         public bool NuevaCertificacionEnCurso { get; set; }
         public string MensajeNuevaCertificacionEnCurso { get; set; }
-
-        public bool EsFallo { get; set; }
     }
     /// <summary>
     /// One consolidated work-history row. Codes and dates (Desde, Hasta, FechaAA) are kept as
