@@ -1,3 +1,4 @@
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -144,7 +145,7 @@ namespace EvbeLio.PE.Proceso {
 
         private DateTime? ObtenerFechaEfectivaRetiro(decimal codPrestacion) {
             PrestacionInfo_MPE prestacion = SeleccionarPrestacionInfo(codPrestacion);
-            VinculacionDet_MPP vinculacion = SeleccionarVinculacion((decimal)prestacion.NUMVINCULACION);
+            Vinculacion_MPP vinculacion = SeleccionarVinculacion((decimal)prestacion.NUMVINCULACION);
             return vinculacion?.RETIROFECHA;
         }
 
@@ -169,7 +170,7 @@ namespace EvbeLio.PE.Proceso {
                     };
                     // Any exception here, including a missing PensionadoOTDatos, returns null.
                     // Callers then treat this as "no date" and fall back, instead of failing.
-                    var result = prestacionPrc.AccionEsquemaPensionadosApi((int)EnumAccionEsquemaPen.ValidarEstadoPensionado, solicitudDatos);
+                    var result = prestacionPrc.AccionEsquemaPensionadosApi((int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.PensionadoOTDatos, solicitudDatos);
                     return (DateTime?)result.PensionadoOTDatos.FechaEfectividad;
                 }
             } catch {
