@@ -186,7 +186,9 @@ namespace EvbeLio.PE.Modelo
         LIQUIDANDO = 16,
         PENDIENTEMIGRACION = 17,
         REALIZADO = 18,
-        APRUEBAPAGO = 19
+        APRUEBAPAGO = 19,
+        // code guessed (no file shows it): the next free number; the rulings that the payment report takes
+        ACalcular = 20,
     }
 
     public enum EnumEstadoHistoriaLab
@@ -240,7 +242,14 @@ namespace EvbeLio.PE.Modelo
         INACTIVO = 14,
         RevalidarHistoriaLaboral = 15,
         Autorizar = 16,
-        FinalizoIncorrecto = 17
+        FinalizoIncorrecto = 17,
+        // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
+        Aceptar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
+        Inicial = 18,
+        Negado = 19,
+        NoObjecion = 20,
+        CompletadoAutomáticamente = 21,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -321,7 +330,10 @@ namespace EvbeLio.PE.Modelo
         ValidadoCertificado = 123,
         ValidadasDocumentos = 124,
         Subsanacion = 125,
-        Finalizada = 126
+        Finalizada = 126,
+        // states that 054's PrestacionSXM screen reads: three under other names of the same states, three with codes guessed (next free)
+        Solicitada = SolicitudPrestacionRealizada, Rechazada = SolicitudRechazada, Devuelta = SolicitudDevueltaParaRevision,
+        Anulada = 127, Revocada = 128, DevueltaCDP = 129,
 
     }
 
@@ -450,7 +462,28 @@ namespace EvbeLio.PE.Modelo
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
         SolicitudDesistida = 99,
-        Finalizada = 100
+        Finalizada = 100,
+        // Estados de ProcesoPrestacionPensionPrc y PrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres (EN_LIQUIDACION es EnLiquidacion).
+        CreadoWeb = 24,
+        Rechazado = 25,
+        Recibido = 26,
+        MemorandoBUPReenviado = 27,
+        MemorandoBUPGenerado = 28,
+        MemorandoBUPGeneradoF020 = 29,
+        CalculoBUP = 30,
+        ReconocimientosConfirmado = 31,
+        ActualizacionRealizada = 32,
+        ActualizacionBUA = 33,
+        MemorandoBUAReenviado = 34,
+        GenerarPyGBUP = 35,
+        CargarPyGSICY = 36,
+        RevisadoConDevolucion = 37,
+        ActaAprobadaParaPublicar = 38,
+        FirmadoConDevolucion = 39,
+        PensionNegadaPorNoObjecion = 40,
+        Resuelta = 41,
+        EN_RECONOCIMIENTO = 42,
+        EN_LIQUIDACION = 7,
     }
 
     public enum EnumEstadoPrestacionTraslado
@@ -853,9 +886,18 @@ namespace EvbeLio.PE.Modelo
         GenerandoActoAdministrativo = 6,
         ValidandoActoAdministrativo = 7,
         LiquidacionCuotasPartes = 8,
-        ValidacionGALBEDEX = 9,
-        Finalizada = 99
-    
+        ValidacionGALBEDEX = 9,        
+        Finalizada = 99,
+        // Pasos de ProcesoPrestacionPensionPrc.SeleccionarProcesoAccion: códigos que ningún archivo muestra, siguientes números libres.
+        SolicitudWeb = 10,
+        RecibirDocumentacionBOE = 11,
+        GenerarMemorando = 12,
+        ConfirmarActualizacionTS = 13,
+        CalcularPension = 14,
+        ActualizacionAbonos = 15,
+        FinEnFirme = 16,
+        RegistrarResultadoCalculo = 17,
+        FirmarActoEstudioPension = 18,
     }
 
     /// <summary>
