@@ -52,11 +52,11 @@ namespace EvbeLio.PP.Proceso
                 UltimaLinea = Convert.ToDecimal(Motor.LeerEscalar("SELECT VALOR1 FROM LISTAVALOR_TH WHERE CODLISTAVALOR = 'ImportarColsanitasPrepagadaPrc'", "0"));
             // Same caching for the VAT percentage used on the employer share.
             if (dPorcentajeIva.Equals(0))
-                dPorcentajeIva = Convert.ToDecimal(Motor.LeerConfiguracion((long)RecursoSistemaEnum.CostoBeneficioIva, "0"));
+                dPorcentajeIva = Convert.ToDecimal(Motor.LeerConfiguracion((int)RecursoSistemaEnum.CostoBeneficioIva, "0"));
             // Leading lines are skipped until the counter exceeds the configured count. With the
             // default 12, calls made while the counter is 0 to 12 are skipped, so the first 13
             // lines are skipped and the 14th is the first parsed.
-            if (ContadoLineas > Convert.ToDecimal(Motor.LeerConfiguracion((long)RecursoSistemaEnum.CantiLineaColsanitasPrepagada, "12")))
+            if (ContadoLineas > Convert.ToDecimal(Motor.LeerConfiguracion((int)RecursoSistemaEnum.CantiLineaColsanitasPrepagada, "12")))
             {
                 ContadoLineas++;
                 var param = (ParamProcesar)Xml.Deserializar(typeof(ParamProcesar), ParamXML);
