@@ -152,8 +152,13 @@ AND PR.CODPROCESOPRESTACIONPENSION = (SELECT MAX(PR2.CODPROCESOPRESTACIONPENSION
 AND PP.CODTIPOTRAMITEPENSION = {Motor.CrearParamEF(parametros, codTipoTramite.Value)}";
 
       if (usuarioExterno != null && usuarioExterno.UsuarioExterno != null)
+      {
+        // Como en las prestaciones económicas: el solicitante es el documento numérico del usuario externo (0 si no lo es).
+        decimal codSolicitante;
+        decimal.TryParse(usuarioExterno.UsuarioExterno.NUMERODOCUMENTO, out codSolicitante);
         consulta += $@"
-AND PP.CODSOLICITANTE = {Motor.CrearParamEF(parametros, usuarioExterno.UsuarioExterno.NUMERODOCUMENTO)}";
+AND PP.CODSOLICITANTE = {Motor.CrearParamEF(parametros, codSolicitante)}";
+      }
 
       consulta += " ORDER BY PP.FECHASOLICITUD DESC";
       return _contexto.Database.SqlQuery<FendaNo.Modelo.PE.TO.ProcesoPrestacionPension_TO>(consulta, parametros.ToArray()).ToList();
