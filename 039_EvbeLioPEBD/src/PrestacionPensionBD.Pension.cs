@@ -278,15 +278,17 @@ namespace EvbeLio.PE.BD
                 .Select(r => new EvbeLio.PE.Modelo.ObservacionReversarNomina { CODREVERSONOMINA = r.CODREVERSONOMINA, CODPRESTACION = codPrestacion, OBSERVACION = r.OBSERVACION, DOCUMENTO = r.DOCUMENTO }).ToList();
         }
         /// <summary>
-        /// Solicitudes de pensión de la entidad del certificado para la gestión: del sustanciador actual si validarUsuario,
+        /// Solicitudes de pensión de la entidad (conexión) del certificado para la gestión: del sustanciador actual si validarUsuario,
         /// en los estados válidos (todos si la lista está vacía) y con los filtros dados; las de tutela primero, luego por fecha.
         /// </summary>
         public List<FendaNo.Modelo.PE.FiltroPensionItem> CargarFiltroGestionPension(FiltroPensionViewModel filtro, bool validarUsuario, List<decimal> estadosValidos)
         {
-            decimal codEntidad = Convert.ToDecimal(Motor.Certificado.Entidad);
+            // La entidad del certificado es la de su conexión (CODCONEXION).
+            string codConexion = Motor.Certificado.Entidad;
             var detalle = _contexto.PrestacionPension_VPE
                 .Join(_contexto.Prestacion_MPE, ce => ce.CODPRESTACION, p => p.CODPRESTACION, (ce, p) => new { ce, p })
-                .Where(x => x.p.CODENTIDAD == codEntidad)
+                .Join(_contexto.Entidad_MH, x => x.p.CODENTIDAD, e => e.CODENTIDAD, (x, e) => new { x.ce, e })
+                .Where(x => x.e.CODCONEXION == codConexion)
                 .Select(x => x.ce);
 
             if (filtro.CodSolicitante.HasValue)
