@@ -314,6 +314,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/PE/Views/ProcesoCertificacion/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PE/Views/ProcesoCertificacion/CrearCertificacion.cshtml", "WebViewPage`1")]
         [InlineData("~/PE/Views/ProcesoCertificacion/ProcesoCertificacion.cshtml", "WebViewPage`1")]
+        [InlineData("~/PE/Views/Shared/_CertificacionDocumentos.cshtml", "WebViewPage`1")]
         // 025: FM data synchronization (FM/SincronizarDatos/Ejecutar)
         [InlineData("~/FM/Views/SincronizarDatos/Ejecutar.cshtml", "WebViewPage`1")]
         // 028: sick-leave reimbursement claims (SS/Recobro/Filtro)
