@@ -70,8 +70,6 @@ namespace EVROLIN.HG.Web
         Listar,
         Administrativo,
         Volver,
-        MenuControl,
-        Adicionar,
         // modes that 049's (EL) screens store in Session["Navegar"]
         Actual,
         Buscar,
@@ -119,6 +117,9 @@ namespace EVROLIN.HG.Web
         AbrirControl,
         Eliminar,
         // and 055's InconsistenciaHistLabFltUC
-        al_Primero
+        al_Primero,
+        // and more of 054's (PE), last so that no member before them changes its number
+        MenuControl,
+        Adicionar
     }
 }
