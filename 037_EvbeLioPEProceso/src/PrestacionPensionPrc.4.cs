@@ -12,6 +12,9 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using UltimaAfiliacionRequest = FendaNo.Modelo.PE.TO.UltimaAfiliacionRequest_TO;
 using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -42,7 +45,7 @@ namespace EvbeLio.PE.Proceso
                 Prestacion_MPE prestacion = prestacionPension.Seleccionar(solicitudPrestacionPension.CodPrestacion);
                 PrestacionInfo_MPE prestacionInfo = SeleccionarPrestacionInfo(solicitudPrestacionPension.CodPrestacion);
                 PrestacionPension_MPE prestacionPensionB = SeleccionarPrestacionPension(solicitudPrestacionPension.CodPrestacion);
-                EvbeLio.PP.Modelo.Empleado_MPP empleado = _prestacionPensionBD.SeleccionarEmpleado(prestacion.CODEMPLEADO);
+                FendaNo.Modelo.Pensionado.Empleado_MPP empleado = _prestacionPensionBD.SeleccionarEmpleado(prestacion.CODEMPLEADO);
                 Vinculacion_MPP ultimaVinculacion = _prestacionPensionBD.SeleccionarVinculacion(solicitudPrestacionPension.Empleado.CODEMPLEADO);
                 FM.Modelo.Afiliado_MFM ultimaAfiliacion = SeleccionarUltimaAfiliacionApi(prestacionInfo.CODTIPODOCUMENTO, prestacionInfo.NUMDOCUMENTO);
                 // With no affiliation found, the type is 0.
@@ -59,7 +62,7 @@ namespace EvbeLio.PE.Proceso
                 // match.
                 solicitudPrestacionPension.PorcentajeDeficiencia = solicitudPrestacionPension.PorcentajeDeficiencia >= Convert.ToDecimal(sPorcentajeDeficiencia) ? solicitudPrestacionPension.PorcentajeDeficiencia : null;
 
-                AccionEsquemaPensionadosResult datosPensionado = prestacionPension.AccionEsquemaPensionadosApi((int)TipoOpcionEsquemaPension.ConsultarDatosPensionado, new AccionEsquemaPensionados_M()
+                AccionEsquemaPensionadosResult datosPensionado = prestacionPension.AccionEsquemaPensionadosApi((int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.DatosPensionadoPlanta, new AccionEsquemaPensionados_M()
                 {
                     CodTipoDocumento = prestacionInfo.CODTIPODOCUMENTO,
                     NumeroDocumento = prestacionInfo.NUMDOCUMENTO
@@ -89,7 +92,7 @@ namespace EvbeLio.PE.Proceso
                 (!x.PORCENTAJEINVALIDEZ.HasValue || !solicitudPrestacionPension.PorcentajeCapacidadLaboral.HasValue || solicitudPrestacionPension.PorcentajeCapacidadLaboral >= x.PORCENTAJEINVALIDEZ.Value) &&
                 (!x.PORCENTAJEDEFICIENCIA.HasValue || !solicitudPrestacionPension.PorcentajeDeficiencia.HasValue || solicitudPrestacionPension.PorcentajeDeficiencia >= x.PORCENTAJEDEFICIENCIA.Value) &&
                 (!x.CODMOTIVOINVALIDEZ.HasValue || x.CODMOTIVOINVALIDEZ == solicitudPrestacionPension.CodMotivoInvalidez) &&
-                (string.IsNullOrWhiteSpace(x.ESPENSIONADO) || x.ESPENSIONADO == "N" || (codTipoAfiliado == (int)TipoAfiliado.Pensionado)) &&
+                (string.IsNullOrWhiteSpace(x.ESPENSIONADO) || x.ESPENSIONADO == "N" || (codTipoAfiliado == (int)EvbeLio.FM.Modelo.EnumFMTipoAfiliado.Pensionado)) &&
                 (!(!string.IsNullOrWhiteSpace(x.PENFALLECIDOSITLAB) && datosPensionado.DatosPensionadoPlanta == null) || x.PENFALLECIDOSITLAB.Contains(UltimaViculacionDet))
                 ).ToList();
 
@@ -169,7 +172,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         // Type 15 needs a confirmed retirement whose cause equals COD_CAURET_FOR.
                         // Age is measured at the retirement date, not today.
-                        if (ultimaVinculacion.RETIROFECHA == null || ultimaVinculacion.RETIROCONFIRMADO != "S")
+                        if (ultimaVinculacion.RETIROFECHA == null || ultimaVinculacion.RETIROCONFIRMADO != 'S')
                             continue;
                         decimal codCausaRetiroForzoso = Convert.ToDecimal(Motor.LeerConfiguracion2("COD_CAURET_FOR", "0"));
                         //vailda la causal de retiro que se configura para verificar el retiro unilateral
