@@ -1077,10 +1077,10 @@ namespace EvbeLio.PE.Modelo
         InteresesCesantias = 39,
         OnBase =  999999,
         // severance types that 054's SolicitudPrestacionCesantias screen opens; codes guessed (next free)
-        CesantiasDefinitivasFallecimientoTrabajador = 35,
-        CesantiasPagoDirectoTrabajador = 36,
-        CesantiasParcialesLeyMIF = 37,
-        CesantiasParcialesMejorasVivienda = 38
+        CesantiasDefinitivasFallecimientoTrabajador = 40,
+        CesantiasPagoDirectoTrabajador = 41,
+        CesantiasParcialesLeyMIF = 42,
+        CesantiasParcialesMejorasVivienda = 43
     }
 
     public enum EnumTipoPrestacionLiq
