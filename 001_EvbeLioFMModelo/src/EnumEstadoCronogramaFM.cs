@@ -7,6 +7,8 @@ namespace EvbeLio.FM.Modelo
         /// </summary>
         Proceso = 1, Proyectado = 2, Bloqueado = 3, Aprobado = 4,
         // codes guessed (no file shows them): the next free numbers
-        Abierto = 5, Activo = 6, Reporte = 7, Finalizado = 8, Pendiente = 9
+        Abierto = 5, Activo = 6, Reporte = 7, Finalizado = 8, Pendiente = 9,
+        // codes guessed for the interest-on-severance schedules (010 ConsultarIntCesantiasPrc, ReportarIntCesantiasPrc)
+        Liquidado = 10, EnConsultaRespuesta = 11, PorReportar = 12
     }
 }

@@ -11,6 +11,9 @@ using EVROLIN.HG.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -106,7 +109,7 @@ namespace EvbeLio.FM.Proceso
                 if (cronograma.CODESTADOCRONOGRAMA == 3)
                     throw new ApplicationException("El cronograma esta bloqueado por otro proceso");
 
-                _cronogramaBD.ActualizarEstadoCronograma(_codCronogramaTexto, EnumEstadoCronogramaFM.Procesando);
+                _cronogramaBD.ActualizarEstadoCronograma(_codCronogramaTexto, EnumEstadoCronogramaFM.Proceso);
 
                 // From here on every exit path, including exceptions and the early return, reaches
                 // the finally block that releases the schedule.
@@ -251,7 +254,7 @@ namespace EvbeLio.FM.Proceso
             catch (Exception ex)
             {
                 string mensaje = UtilHGPrc.ObtenerCadenaMensajeException(ex);
-                ex.EventoCatch();
+                UtilHG.EventoCatch(ex);
 
                 _procesoEstadoPrc.EstadoSet(_codProceso, "E", " " + mensaje + ".", 100, false);
             }

@@ -126,14 +126,14 @@ namespace EvbeLio.FM.Proceso
             {
                 // Expected business errors are only reported on the process status. Other
                 // exceptions are also logged through EventoCatch.
-                string mensajeError = aex.ObtenerCadenaMensajeException();
+                string mensajeError = UtilPrc.ObtenerCadenaMensajeException(aex);
 
                 _procesoEstadoPrc.EstadoSet(_codProceso, EstadosProceso.ConError, $" {mensajeError }.", 100, false);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                string mensajeError = ex.ObtenerCadenaMensajeException();
+                string mensajeError = UtilPrc.ObtenerCadenaMensajeException(ex);
 
                 _procesoEstadoPrc.EstadoSet(_codProceso, EstadosProceso.ConError, $" {mensajeError }.", 100, false);
             }
@@ -276,7 +276,7 @@ namespace EvbeLio.FM.Proceso
                     }
                     catch (Exception ex_)
                     {
-                        string mensajeError = ex_.ObtenerCadenaMensajeException();
+                        string mensajeError = UtilPrc.ObtenerCadenaMensajeException(ex_);
                         _interesesCesantiasPrc.ActualizarAsignadoConsulta(item, null, mensajeError, null);
                         registrosError++;
                     }

@@ -6,5 +6,7 @@ namespace EvbeLio.FM.Proceso
     public static class EstadosProceso
     {
         public const string ConError = "E";
+        public const string Procesando = "P";
+        public const string Terminado = "T";
     }
 }

@@ -9,6 +9,8 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -215,14 +217,14 @@ namespace EvbeLio.FM.Proceso
             catch (ApplicationException ex)
             {
                 /// Obtiene la cadena de errores
-                string cadenaError = ex.ObtenerCadenaMensajeException();
+                string cadenaError = UtilPrc.ObtenerCadenaMensajeException(ex);
                 _procesoEstadoPrc.EstadoSet(_codProceso, "E", " " + cadenaError, 100);
             }
             catch (Exception ex)
             {
-                ex.EventoCatch();
+                UtilHG.EventoCatch(ex);
                 /// Obtiene la cadena de errores
-                string cadenaError = ex.ObtenerCadenaMensajeException();
+                string cadenaError = UtilPrc.ObtenerCadenaMensajeException(ex);
                 _procesoEstadoPrc.EstadoSet(_codProceso, "E", " " + cadenaError, 100);
             }
         }
@@ -269,7 +271,7 @@ namespace EvbeLio.FM.Proceso
                         }
                         catch (Exception ex)
                         {
-                            string errorCadena = ex.ObtenerCadenaMensajeException();
+                            string errorCadena = UtilPrc.ObtenerCadenaMensajeException(ex);
                             asignado.RESPUESTALIQUIDACION = "Error liquidando interés: " + errorCadena;
                             interesesCesantiasPrc.ActualizarAsignadoLiquidado(asignado, true);
                             fallidos++;
@@ -332,7 +334,7 @@ namespace EvbeLio.FM.Proceso
                 }
                 catch (Exception ex)
                 {
-                    string errorCadena = ex.ObtenerCadenaMensajeException();
+                    string errorCadena = UtilPrc.ObtenerCadenaMensajeException(ex);
                     asignado.RESPUESTALIQUIDACION = $"Error liquidando interes: {errorCadena}";
                     _interesesCesantiasPrc.ActualizarAsignadoLiquidado(asignado, true);
                     _fallidos++;
@@ -358,7 +360,7 @@ namespace EvbeLio.FM.Proceso
                 using (ConexionBD conexionBD = new ConexionBD(motor))
                 {
                     /// Consulta la cadena de conexión
-                    Humano.HG.Modelo.Conexion_MH conexion = conexionBD.SeleccionarConexion(conexionID);
+                    EvbeLio.HG.Modelo.Conexion_MH conexion = conexionBD.SeleccionarConexion(conexionID);
                     if (conexion == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de GALBEDEX Externo");
 

@@ -14,6 +14,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ConexionBD = EVROLIN.HG.BD.ConexionBD;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
+using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -15,6 +15,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -76,7 +77,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             _parametros = parametros;
             _codCronogramaTexto = (string)FMExtension.ValorParametro(parametros, 0);
             _consecutivoDesde = (decimal)FMExtension.ValorParametro(parametros, 1);
@@ -171,7 +172,7 @@ namespace EvbeLio.FM.Proceso
                     var consecutivo_ = consecutivo.ToString("#0");
                     _parametros.FirstOrDefault(x => x.Posicion == 1).Valor = consecutivo_;
                     _codPeticion = _peticionBD.Insertar("PagoIntCesantiasArchivo(" + _codCronogramaTexto + "," + consecutivo_ + ")", "AFM", JsonConvert.SerializeObject(_parametros), "ND", "I", 5, System.DBNull.Value);
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
                     _cronogramaBD.InsertarCronogramaArchivoDet(cronograma.CODCRONOGRAMA, _codPeticionPadre, _codPeticion);
                 }
 

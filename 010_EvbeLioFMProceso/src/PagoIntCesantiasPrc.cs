@@ -57,7 +57,7 @@ namespace EvbeLio.FM.Proceso
 		/// Contructor
 		/// </summary>
 		/// <param name="MotorBD">Motor de base de datos</param>
-		public PagoIntCesantiasPrc(HG.BD.Motor MotorBD) : base(MotorBD)
+		public PagoIntCesantiasPrc(EVROLIN.HG.BD.Motor MotorBD) : base(MotorBD)
 		{
 			_procesoEstadoPrc = new ProcesoEstadoPrc(Motor);
 			_cronogramaBD = new BD.CronogramaBD(Motor);
@@ -439,7 +439,7 @@ namespace EvbeLio.FM.Proceso
 			foreach (decimal codEntidad in entidadLista)
 			{
 				// Construir motor (carga base de datos de homologación también)
-				HG.BD.Motor motorEntidad = UtilHGPrc.ObtenerMotor(Motor, codEntidad, valAliasPeopleSoft: true);
+				EVROLIN.HG.BD.Motor motorEntidad = UtilHGPrc.ObtenerMotor(Motor, codEntidad, valAliasPeopleSoft: true);
 
 				using (ServicioDocente prestacionEconomicaEntidad = new ServicioDocente(motorEntidad))
 				{

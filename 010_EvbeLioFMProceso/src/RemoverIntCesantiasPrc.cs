@@ -141,7 +141,7 @@ namespace EvbeLio.FM.Proceso
             }
             catch (Exception ex)
             {
-                string mensaje = ex.ObtenerCadenaMensajeException();
+                string mensaje = UtilPrc.ObtenerCadenaMensajeException(ex);
                 UtilHG.EventoCatch(ex);
                 _procesoEstadoPrc.EstadoSet(_codProceso, "E", " " + mensaje + ".", 100, false);
             }

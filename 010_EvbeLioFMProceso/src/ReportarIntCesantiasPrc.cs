@@ -18,6 +18,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 using ClienteHttp = EVROLIN.HG.Proceso.ClienteHttp;
+using PagoCesantia_MCL = EvbeLio.PP.Modelo.PagoCesantia_MCL;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -98,7 +99,7 @@ namespace EvbeLio.FM.Proceso
                 _procesoEstadoPrc.EstadoSet(_codProceso, "P", _mensajeGeneral + ". ", 0, false);
 
                 var cronograma = ValidacionesCronograma();
-                _cronogramaBD.ActualizarEstadoCronograma(_codCronogramaTexto, EnumEstadoCronogramaFM.EnProceso);
+                _cronogramaBD.ActualizarEstadoCronograma(_codCronogramaTexto, EnumEstadoCronogramaFM.Proceso);
                 // Set only once this run has marked the schedule EnProceso, so a rejected
                 // validation, including a schedule already EnProceso, never resets the state
                 // another run set. From here on, the finally block returns the schedule to
@@ -287,7 +288,7 @@ namespace EvbeLio.FM.Proceso
             var cronograma = _cronogramaBD.Seleccionar(_codCronogramaTexto);
             if (cronograma == null) throw new ApplicationException("No se encontro el cronograma " + _codCronogramaTexto);
             // A schedule already EnProceso is rejected before this run marks it.
-            if (cronograma.CODESTADOCRONOGRAMA == (decimal)EnumEstadoCronogramaFM.EnProceso) throw new ApplicationException("El cronograma esta bloqueado por otro proceso");
+            if (cronograma.CODESTADOCRONOGRAMA == (decimal)EnumEstadoCronogramaFM.Proceso) throw new ApplicationException("El cronograma esta bloqueado por otro proceso");
             return cronograma;
         }
 
@@ -388,7 +389,7 @@ namespace EvbeLio.FM.Proceso
                         CODEMPLEADO = liquidacionTemp.CODEMPLEADO,
                         NUMVINCULACION = asignado.NUMVINCULACION,
                         PERIODO = liquidacionTemp.PERIODO,
-                        CODTIPOVALORCESANTIA = (decimal)ClTipovalorcesantiaHg.Intereses_de_cesantías,
+                        CODTIPOVALORCESANTIA = (decimal)EnumTipoValorCesantia.InteresesCesantias,
                         VALOR = liquidacionTemp.VALOR,
                         DTF = liquidacionTemp.DTF,
                         FECHAREPORTE = DateTime.Now,
