@@ -175,11 +175,11 @@ namespace EvbeLio.FM.Negocio.ServiciosEntidad
                 {
                     // Periodo.Value throws when Periodo is null. The catch turns that into Estado
                     // false with the message, so callers must always send a period.
-                    var response = asignarIntCesantiasPrc.ProcesarAsignacionCronograma(request.ConsultarEnLinea, request.CodCronograma, request.Periodo.Value);
+                    var response = asignarIntCesantiasPrc.ProcesarAsignacionCronograma(request.ConsultarEnLinea, request.CodCronograma, request.Periodo.Value, false);
                     _responseService.Estado = true;
-                    // Data is a tuple of AsignadosActivos and AsignadosIntencion. The count field
+                    // Data is the tuple of successful and failed assignments. The count field
                     // is always 0 for this response.
-                    _responseService.EstablecerRespuesta(true, (response.AsignadosActivos, response.AsignadosIntencion), 0);
+                    _responseService.EstablecerRespuesta(true, (response.exitosos, response.fallidos), 0);
                     return await Task.FromResult(_responseService);
                 }
             }
@@ -201,7 +201,7 @@ namespace EvbeLio.FM.Negocio.ServiciosEntidad
                     // and CodEntidad restrict it to one entity.
                     var response = asignarIntCesantiasPrc.ProcesarAsignacionCronograma(request.ConsultarEnLinea, request.CodCronograma, request.Periodo.Value, true, request.CodEntidad);
                     _responseService.Estado = true;
-                    _responseService.EstablecerRespuesta(true, (response.AsignadosActivos, response.AsignadosIntencion), 0);
+                    _responseService.EstablecerRespuesta(true, (response.exitosos, response.fallidos), 0);
                     return await Task.FromResult(_responseService);
                 }
             }
@@ -380,7 +380,8 @@ namespace EvbeLio.FM.Negocio.ServiciosEntidad
         {
             try
             {
-                using (var prestacionEconomicaPrc = new PrestacionEconomicaPrc(_contexto.Motor))
+                // PrestacionEconomicaPrc.SeleccionarPagoPrestacion hands on to PrestacionEconomicaBD, which is called directly.
+                using (var prestacionEconomicaPrc = new EvbeLio.PE.BD.PrestacionEconomicaBD(_contexto.Motor))
                 {
                     var lista = prestacionEconomicaPrc.SeleccionarPagoPrestacion(request, true);
                     _responseService.Estado = true;
