@@ -74,7 +74,8 @@ namespace EvbeLio.FM.API
             services.AddScoped<IEscalamientoService, EscalamientoService>();
             services.AddScoped<IProcesoNovedadService, ProcesoNovedadService>();
             services.AddScoped<IBeneficiarioAfiliacionService, BeneficiarioAfiliacionService>();
-            // BeneficiarioAfiliacion, Cesantias, Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
+            services.AddScoped<ICesantiasService, CesantiasService>();
+            // Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
 
             services.AddControllers();
         }
