@@ -205,7 +205,8 @@ namespace EvbeLio.FM.Proceso
         private void ProcesarRespuesta(List<MensajeSalidaDetalle> mensajeSalidaLista, List<AsignadoIntCesantias_MFM> asignadoLista)
         {
 
-            PrestacionEconomicaPrc _prestacionEconomicaPrc = new EvbeLio.PE.Proceso.PrestacionEconomicaPrc(Motor);
+            // PrestacionEconomicaPrc.SeleccionarEntidadLista hands on to PrestacionEconomicaBD, which is called directly.
+            EvbeLio.PE.BD.PrestacionEconomicaBD _prestacionEconomicaPrc = new EvbeLio.PE.BD.PrestacionEconomicaBD(Motor);
             var entidadAPI = _prestacionEconomicaPrc.SeleccionarEntidadLista().FirstOrDefault(x => x.USARAPI == "S");
 
             int totalRegistros = asignadoLista.Count;

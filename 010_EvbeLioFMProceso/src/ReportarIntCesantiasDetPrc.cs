@@ -13,6 +13,8 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using EvbeLio.PE.Proceso;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.FM.Proceso
 {
