@@ -126,14 +126,14 @@ namespace EvbeLio.FM.Proceso
             {
                 // Expected business errors are only reported on the process status. Other
                 // exceptions are also logged through EventoCatch.
-                string mensajeError = aex.ObtenerCadenaMensajeException();
+                string mensajeError = UtilPrc.ObtenerCadenaMensajeException(aex);
 
                 _procesoEstadoPrc.EstadoSet(_codProceso, EstadosProceso.ConError, $" {mensajeError }.", 100, false);
             }
             catch (Exception ex)
             {
                 UtilHG.EventoCatch(ex);
-                string mensajeError = ex.ObtenerCadenaMensajeException();
+                string mensajeError = UtilPrc.ObtenerCadenaMensajeException(ex);
 
                 _procesoEstadoPrc.EstadoSet(_codProceso, EstadosProceso.ConError, $" {mensajeError }.", 100, false);
             }
@@ -205,7 +205,8 @@ namespace EvbeLio.FM.Proceso
         private void ProcesarRespuesta(List<MensajeSalidaDetalle> mensajeSalidaLista, List<AsignadoIntCesantias_MFM> asignadoLista)
         {
 
-            PrestacionEconomicaPrc _prestacionEconomicaPrc = new EvbeLio.PE.Proceso.PrestacionEconomicaPrc(Motor);
+            // PrestacionEconomicaPrc.SeleccionarEntidadLista hands on to PrestacionEconomicaBD, which is called directly.
+            EvbeLio.PE.BD.PrestacionEconomicaBD _prestacionEconomicaPrc = new EvbeLio.PE.BD.PrestacionEconomicaBD(Motor);
             var entidadAPI = _prestacionEconomicaPrc.SeleccionarEntidadLista().FirstOrDefault(x => x.USARAPI == "S");
 
             int totalRegistros = asignadoLista.Count;
@@ -276,7 +277,7 @@ namespace EvbeLio.FM.Proceso
                     }
                     catch (Exception ex_)
                     {
-                        string mensajeError = ex_.ObtenerCadenaMensajeException();
+                        string mensajeError = UtilPrc.ObtenerCadenaMensajeException(ex_);
                         _interesesCesantiasPrc.ActualizarAsignadoConsulta(item, null, mensajeError, null);
                         registrosError++;
                     }
