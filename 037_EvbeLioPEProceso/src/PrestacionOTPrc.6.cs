@@ -8,6 +8,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.HG.Modelo;
 using System.Runtime.CompilerServices;
+using Mensaje_MPE = FendaNo.Modelo.FM.Mensaje_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

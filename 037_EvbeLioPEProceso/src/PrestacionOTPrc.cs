@@ -17,6 +17,9 @@ using FendaNo.Modelo.PE;
 using PrestacionPrevias_VPE = EvbeLio.PE.Modelo.PrestacionPrevias_VPE;
 using CrearOTViewModel = FendaNo.Modelo.PE.TO.CrearOTViewModel_TO;
 using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
+using PensionadoOTDatos = EvbeLio.PE.Modelo.PensionadoOTDatos;
+using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -290,7 +293,7 @@ namespace EvbeLio.PE.Proceso
                     procesoPrestacionFiltro.CodTipoPrestacion,
                     procesoPrestacionFiltro.CodTipoTramite,
                     codMotivoAccesoUsuarioExterno,
-                    TipoFiltroEspecial.N
+                    TipoFiltroEspecial.Ninguno
                     );
 
             return procesoPrestacionFiltro;
@@ -435,7 +438,7 @@ namespace EvbeLio.PE.Proceso
             {
                 tipoPres = "PEN";
                 var datosPen = ObtenerDatosPension(codPrestacionRef);
-                PrestacionPension_MPE pension = datosPen.pension;
+                PrestacionPension_MPE pension = datosPen.prestacionpension;
                 PensionadoOTDatos pensionado = datosPen.pensionado;
                 PrestacionInfo_MPE prestacion = SeleccionarPrestacionInfo(codPrestacionRef);
                 // Pensioner values win over the pension record; the monthly amounts and identifier

@@ -46,6 +46,68 @@ namespace EvbeLio.PE.BD
         }
         #endregion
 
+        #region ExisteSolicitudPrestacionEnCurso
+
+        /// <summary>
+        /// Verdadero si el empleado tiene una prestación OT del mismo tipo padre, tipo y trámite en un estado que no es final.
+        /// </summary>
+        public bool ExisteSolicitudPrestacionEnCurso(decimal codEmpleado, decimal codTipoPrestacionPadre, decimal codTipoPrestacion, decimal codTipoTramite)
+        {
+            return (from p in _contexto.PrestacionOT_VPE
+                    join e in _contexto.EstadoPrestacionOT_MPE on p.CODESTADOPRESTACION equals e.CODESTADOPRESTACION
+                    where p.CODEMPLEADO == codEmpleado
+                          && p.CODTIPOPRESTACIONPADRE == codTipoPrestacionPadre
+                          && p.CODTIPOPRESTACION == codTipoPrestacion
+                          && p.CODTIPOTRAMITE == codTipoTramite
+                          && e.ESESTADOFINAL != "S"
+                    select p.CODPRESTACION).Any();
+        }
+
+        #endregion
+
+        #region CargarProcesoPrestacionFiltro
+
+        /// <summary>
+        /// Prestaciones OT del empleado, cada una con su último paso; tipo padre, tipo y trámite filtran solo cuando vienen.
+        /// Un usuario externo con motivo de acceso ve solo los tipos de prestación de ese motivo (CODMOTIVOACCESOUE).
+        /// El filtro especial no restringe más la lista en esta consulta.
+        /// </summary>
+        public List<FendaNo.Modelo.PE.TO.ProcesoPrestacionOT_TO> CargarProcesoPrestacionFiltro(decimal codEmpleado, decimal? codTipoPrestacionPadre, decimal? codTipoPrestacion,
+            decimal? codTipoTramite, decimal? codMotivoAccesoUsuarioExterno, TipoFiltroEspecial tipoFiltroEspecial)
+        {
+            var consulta = from p in _contexto.PrestacionOT_VPE
+                           join tp in _contexto.TipoPrestacionOT_MPE on p.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                           join pp in _contexto.ProcesoPrestacionOT_MPE on p.CODPRESTACION equals pp.CODPRESTACION
+                           join ps in _contexto.ProcesoPasoOT_MPE on pp.CODPROCESOPASO equals ps.CODPROCESOPASO
+                           join e in _contexto.EstadoPrestacionOT_MPE on p.CODESTADOPRESTACION equals e.CODESTADOPRESTACION
+                           where p.CODEMPLEADO == codEmpleado
+                                 && pp.CODPROCESOPRESTACION == _contexto.ProcesoPrestacionOT_MPE.Where(x => x.CODPRESTACION == p.CODPRESTACION).Max(x => x.CODPROCESOPRESTACION)
+                           select new { p, tp, ps, e, pp };
+
+            if (codTipoPrestacionPadre != null)
+                consulta = consulta.Where(x => x.p.CODTIPOPRESTACIONPADRE == codTipoPrestacionPadre.Value);
+            if (codTipoPrestacion != null)
+                consulta = consulta.Where(x => x.p.CODTIPOPRESTACION == codTipoPrestacion.Value);
+            if (codTipoTramite != null)
+                consulta = consulta.Where(x => x.p.CODTIPOTRAMITE == codTipoTramite.Value);
+            if (codMotivoAccesoUsuarioExterno != null)
+                consulta = consulta.Where(x => x.tp.CODMOTIVOACCESOUE == codMotivoAccesoUsuarioExterno.Value);
+
+            return consulta.OrderByDescending(x => x.p.FECHASOLICITUD).ToList()
+                .Select(x => new FendaNo.Modelo.PE.TO.ProcesoPrestacionOT_TO
+                {
+                    CodPrestacion = x.p.CODPRESTACION,
+                    TipoTramite = x.p.TIPOTRAMITE,
+                    TipoPrestacion = x.p.TIPOPRESTACION,
+                    ProcesoPaso = x.ps.PROCESOPASO,
+                    Estado = x.e.ESTADOPRESTACION,
+                    Fecha = x.pp.FECHA,
+                    CodTipoTramite = x.p.CODTIPOTRAMITE
+                }).ToList();
+        }
+
+        #endregion
+
         #region SeleccionarProcesoPrestacionPresOTLista
         public List<ProcesoPrestacionOT_MPE> SeleccionarProcesoPrestacionPresOTLista(decimal codPrestacion, decimal codEstadoPrestacion)
         {

@@ -81,6 +81,30 @@ namespace EvbeLio.PE.BD
         /// <summary>
         /// Guarda la sustitución pensional de la prestación: una fila por prestación, que se actualiza si ya existe.
         /// </summary>
+        /// <summary>
+        /// Sustitución pensional guardada para la prestación (la que escribe GuardarSustitucion), o null.
+        /// </summary>
+        public PensionSustitucion_MPE ObtenerSustitucion(decimal codPrestacion)
+        {
+            return _contexto.PensionSustitucion_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        /// <summary>
+        /// Sustitución pensional de la prestación con ese origen, o null.
+        /// </summary>
+        public PensionSustitucion_MPE ObtenerSustitucion(decimal codPrestacion, string origen)
+        {
+            return _contexto.PensionSustitucion_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.ORIGEN == origen);
+        }
+
+        /// <summary>
+        /// Respuesta (resultado y acto) registrada para la prestación OT, o null.
+        /// </summary>
+        public EvbeLio.PE.Modelo.PresOTRespuesta_MPE ObtenerRespuesta(decimal codPrestacion)
+        {
+            return _contexto.PresOTRespuesta_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
         public void GuardarSustitucion(PensionSustitucion_MPE sustitucion)
         {
             var actual = _contexto.PensionSustitucion_MPE.FirstOrDefault(x => x.CODPRESTACION == sustitucion.CODPRESTACION);
