@@ -250,6 +250,10 @@ namespace EvbeLio.PE.Modelo
         Negado = 19,
         NoObjecion = 20,
         CompletadoAutomáticamente = 21,
+        // Pasos de PrestacionOTPrc (cronograma de pago, finalización previa): códigos que ningún archivo muestra, siguientes números libres.
+        AsignacionCronogramaPago = 22,
+        SalidaCronogramaPago = 23,
+        FinalizarPreviamente = 24,
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -427,7 +431,8 @@ namespace EvbeLio.PE.Modelo
 
         Determinacion = 110,
         DevueltaSustanciacion = 111,
-        DevueltaLiquidacion = 112
+        DevueltaLiquidacion = 112,
+        DevueltaCorreccion = 113
     }
 
     /// <summary>

@@ -18,6 +18,7 @@ using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
 using HistoriaSalarialOTListas = EvbeLio.PE.Modelo.HistoriaSalarialOTListas;
 using PEFiltroReparto = EvbeLio.PE.Modelo.PEFiltroReparto;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -15,6 +15,7 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using Banco_MPE = EvbeLio.PE.Modelo.Banco_MPE;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -16,6 +16,8 @@ using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
 using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
+using TipoTramite_E = EvbeLio.PE.Modelo.EnumTipoTramiteOT;
+using EstadoPrestacionOT_E = EvbeLio.PE.Modelo.EnumEstadoPrestacionOT;
 
 namespace EvbeLio.PE.Proceso
 {

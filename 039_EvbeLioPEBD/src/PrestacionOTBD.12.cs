@@ -127,6 +127,37 @@ namespace EvbeLio.PE.BD
             };
         }
 
+        /// <summary>
+        /// Beneficiarios de la prestación OT con su banco y tipo de cuenta; la última inconsistencia guardada marca TieneInconsistencia.
+        /// </summary>
+        public List<PrestacionOTBeneficiario_M> CargarBeneficiarios(decimal codPrestacion)
+        {
+            var lista = (from b in _contexto.PrestacionOTBeneficiario
+                         join ba in _contexto.Banco_MPE on b.CODBANCO equals ba.CODBANCO into bancos
+                         from ba in bancos.DefaultIfEmpty()
+                         join ct in _contexto.CuentaTipo_MPE on b.CODCUENTATIPO equals ct.CODCUENTATIPO into cuentas
+                         from ct in cuentas.DefaultIfEmpty()
+                         where b.CODPRESTACION == codPrestacion
+                         select new { b, ba, ct }).ToList();
+
+            return lista.Select(x => new PrestacionOTBeneficiario_M
+            {
+                PrestacionOTBeneficiario = x.b,
+                Banco = x.ba,
+                CuentaTipo = x.ct,
+                TieneInconsistencia = !string.IsNullOrWhiteSpace(x.b.ULTIMAINCONSISTENCIA),
+                Inconsistencia = x.b.ULTIMAINCONSISTENCIA
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Tiempo de servicio guardado para la prestación de referencia (como PrestacionEconomicaBD.SeleccionarTiempoServicio), o null.
+        /// </summary>
+        public FendaNo.Modelo.PE.PEParticular.TiempoServicio_MPE SeleccionarTiempoServicio(decimal codPrestacionRef)
+        {
+            return _contexto.TiempoServicio_MPE.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionRef);
+        }
+
         public List<PrestacionOTBeneficiario> SeleccionarListaBeneficiario(decimal codPrestacion)
         {
             return _contexto.PrestacionOTBeneficiario.Where(x => x.CODPRESTACION == codPrestacion).ToList();
