@@ -2,6 +2,10 @@ using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.PE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using TiempoServicio_MPE = FendaNo.Modelo.PE.PEParticular.TiempoServicio_MPE;
 namespace EvbeLio.PE.Proceso
 {    
     #region Call Namespaces

@@ -105,6 +105,68 @@ namespace EvbeLio.PE.BD
             return _contexto.PresOTRespuesta_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
         }
 
+        /// <summary>
+        /// Datos básicos del docente de la prestación OT (empleado, tipo de documento, fecha de deceso de la información de la prestación), o null.
+        /// La ciudad de residencia va como código.
+        /// </summary>
+        public OTDatosBasicosDocente_DTO DatosBasicosDocenteOT(decimal codPrestacion)
+        {
+            var dato = (from p in _contexto.PrestacionOT_VPE
+                        join e in _contexto.Empleado_MPP on p.CODEMPLEADO equals e.CODEMPLEADO
+                        join t in _contexto.TipoDocumento_MPP on e.CODTIPODOCUMENTO equals t.CODTIPODOCUMENTO into tipos
+                        from t in tipos.DefaultIfEmpty()
+                        join i in _contexto.PrestacionInfo_MPE on p.CODPRESTACION equals i.CODPRESTACION into infos
+                        from i in infos.DefaultIfEmpty()
+                        where p.CODPRESTACION == codPrestacion
+                        select new { e, t.TIPODOCUMENTO, FECHADECESO = (DateTime?)i.FECHADECESO }).FirstOrDefault();
+            if (dato == null)
+                return null;
+
+            DateTime hoy = DateTime.Today;
+            decimal edad = hoy.Year - dato.e.FECHANACIMIENTO.Year;
+            if (dato.e.FECHANACIMIENTO.Date > hoy.AddYears(-(int)edad)) edad--;
+
+            return new OTDatosBasicosDocente_DTO
+            {
+                Docente = dato.e.CODEMPLEADO,
+                PrimerNombre = dato.e.NOMBRE1,
+                NombreCompleto = string.Join(" ", new[] { dato.e.NOMBRE1, dato.e.NOMBRE2, dato.e.APELLIDO1, dato.e.APELLIDO2 }.Where(x => !string.IsNullOrWhiteSpace(x))),
+                TipoDocumento = dato.TIPODOCUMENTO,
+                NumeroDocumento = dato.e.NUMDOCUMENTO,
+                FechaNacimiento = dato.e.FECHANACIMIENTO,
+                Edad = edad,
+                FechaDeceso = dato.FECHADECESO,
+                DireccionResidencia = dato.e.DIRECCION,
+                CiudadResidencia = dato.e.CODCIUDADRESIDENCIA?.ToString(),
+                Telefono = dato.e.TELEFONO,
+                Email = dato.e.EMAIL
+            };
+        }
+
+        /// <summary>
+        /// Situación laboral del docente de la prestación OT: el último detalle de vinculación del empleado (cargo, dependencia
+        /// y ciudad como códigos, fechas de inicio y fin), o null. Certificado y días cotizados los pone el proceso.
+        /// </summary>
+        public OTSituacionLaboralDocente_DTO DatosSituacionLaboralOT(decimal codPrestacion)
+        {
+            var detalle = (from p in _contexto.PrestacionOT_VPE
+                           join d in _contexto.VinculacionDet_MPP on p.CODEMPLEADO equals d.CODEMPLEADO
+                           where p.CODPRESTACION == codPrestacion
+                           orderby d.FECHAINI descending, d.VINCULACIONDET descending
+                           select d).FirstOrDefault();
+            if (detalle == null)
+                return null;
+
+            return new OTSituacionLaboralDocente_DTO
+            {
+                Cargo = detalle.CODCARGOEMPRESA,
+                Dependencia = detalle.CODDEPENDENCIA,
+                CiudadLabora = detalle.CODCIUDADUBICACIONLABORAL.ToString(),
+                FechaPosesion = detalle.FECHAINI,
+                FechaRetiro = detalle.FECHAFIN
+            };
+        }
+
         public void GuardarSustitucion(PensionSustitucion_MPE sustitucion)
         {
             var actual = _contexto.PensionSustitucion_MPE.FirstOrDefault(x => x.CODPRESTACION == sustitucion.CODPRESTACION);
