@@ -14,6 +14,7 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
 using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
+using MimeTypes = FendaNo.Comun.MimeTypes;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -334,7 +335,7 @@ namespace EvbeLio.PE.Proceso
             else if (tipoPrestacion == "AUX") modeloAux = new PrestacionOTAux_MPE { CODPRESTACION = codPrestacion };
 
             TransaccionSiguientePaso(modeloCes, modeloPen, modeloAux, procesoPrestacion.CODPROCESOPRESTACION,
-                estadoPaso, false, false, false, true, false, false, false, false, usu: null,
+                estadoPaso, false, false, false, true, false, false, false, false,
                 insertarNotificacion: insertarNotificacion, codActo: codActo, respuestaNegada: respuestaNegada);
         }
 
@@ -366,8 +367,8 @@ namespace EvbeLio.PE.Proceso
                     modeloAux = new PrestacionOTAux_MPE { CODPRESTACION = codPrestacion };
 
                 TransaccionSiguientePaso(modeloCes, modeloPen, modeloAux, procesoPrestacion.CODPROCESOPRESTACION,
-                    EnumEstadoPaso.FinalizarPreviamente, false, false, false, true, false, false, false, false, usu: null,
-                    usuarioFuturo: usuarioGALBEDEX, insertarNotificacion: false, respuestaNegada: "N");
+                    EnumEstadoPaso.FinalizarPreviamente, false, false, false, true, false, false, false, false,
+                    usuarioGALBEDEX: usuarioGALBEDEX, insertarNotificacion: false, respuestaNegada: "N");
             }
         }
 

@@ -32,7 +32,7 @@ namespace EvbeLio.PE.Proceso
             var PrestacionOT = SeleccionarPrestacionOT(prestacion.CODPRESTACION);
 
             var pensionado = new MpePE.PensionadoOTDatos();
-            var prestacionpension = new MpePE.PrestacionPension_MPE();
+            var prestacionpension = new FendaNo.Modelo.PE.PrestacionPension_MPE();
 
             // With no reference claim, nothing is computed or saved.
             if ((PrestacionOT.CODPRESTACIONREF == null) || (PrestacionOT.CODPRESTACIONREF == 0))
@@ -178,7 +178,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         if (item.FECHASOLICITUD >= fechalimite)
                         {
-                            fechalimite = item.FECHASOLICITUD ?? DateTime.Now;
+                            fechalimite = item.FECHASOLICITUD;
                             fechalimite = fechalimite.AddYears(antiguedadPRESCRIPCION * -1);
                         }
                     }
@@ -226,7 +226,7 @@ namespace EvbeLio.PE.Proceso
 
         private (FendaNo.Modelo.PE.PrestacionPension_MPE prestacionpension, MpePE.PensionadoOTDatos pensionado) ObtenerDatosPension(decimal codPrestacionRef)
         {
-            MpePE.PrestacionPension_MPE prestacionpension = null;
+            FendaNo.Modelo.PE.PrestacionPension_MPE prestacionpension = null;
             MpePE.PensionadoOTDatos pensionado = null;
 
             using (var prestacionpensionPrc = new PrestacionPensionPrc(Motor))
@@ -331,7 +331,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         if (item.FECHASOLICITUD >= fechalimite)
                         {
-                            fechalimite = item.FECHASOLICITUD ?? DateTime.Now;
+                            fechalimite = item.FECHASOLICITUD;
                             fechalimite = fechalimite.AddYears(antiguedadPRESCRIPCION * -1);
                         }
                     }

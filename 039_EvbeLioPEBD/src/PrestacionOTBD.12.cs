@@ -158,6 +158,63 @@ namespace EvbeLio.PE.BD
             return _contexto.TiempoServicio_MPE.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionRef);
         }
 
+        /// <summary>
+        /// Beneficiarios de la prestación OT para el control de la solicitud, con nombres de tipo de documento, parentesco,
+        /// banco y tipo de cuenta.
+        /// </summary>
+        public List<OTBeneficiario_DTO> CargarBeneficiariosOT(decimal codPrestacion)
+        {
+            return CargarBeneficiariosDTO(codPrestacion, false);
+        }
+
+        /// <summary>
+        /// Los mismos beneficiarios con los valores que traían de la prestación de referencia (grupo REF: porcentaje de pago,
+        /// parentesco, invalidez, representante, suspensión, no tiene derecho e inconsistencia).
+        /// </summary>
+        public List<OTBeneficiario_DTO> CargarBeneficiariosReferenciaOT(decimal codPrestacion)
+        {
+            return CargarBeneficiariosDTO(codPrestacion, true);
+        }
+
+        private List<OTBeneficiario_DTO> CargarBeneficiariosDTO(decimal codPrestacion, bool referencia)
+        {
+            var beneficiarios = _contexto.PrestacionOTBeneficiario.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+            var tiposDocumento = _contexto.TipoDocumento_MPP.ToList();
+            var parentescos = _contexto.Parentesco_MPP.ToList();
+            var bancos = _contexto.Banco_MPE.ToList();
+            var cuentas = _contexto.CuentaTipo_MPE.ToList();
+
+            return beneficiarios.Select(b =>
+            {
+                decimal? codParentesco = referencia ? b.CODPARENTESCOREF : b.CODPARENTESCO;
+                decimal? codTipoDocumentoRpte = referencia ? b.RPTECODTIPODOCUMENTOREF : b.RPTECODTIPODOCUMENTO;
+                return new OTBeneficiario_DTO
+                {
+                    CodBeneficiario = b.CODPRESTACIONOTBENEFICIARIO,
+                    TipoDocumento = tiposDocumento.FirstOrDefault(t => t.CODTIPODOCUMENTO == b.CODTIPODOCUMENTO)?.TIPODOCUMENTO,
+                    NumeroDocumento = b.NUMDOCUMENTO,
+                    NombreCompleto = b.NOMBRECOMPLETO,
+                    Parentesco = parentescos.FirstOrDefault(t => t.CODPARENTESCO == codParentesco)?.PARENTESCO,
+                    FechaNacimiento = b.FECHANACIMIENTO,
+                    Edad = b.EDAD,
+                    PorcentajeInvalidez = referencia ? b.PORCENTAJEINVALIDEZREF : b.PORCENTAJEINVALIDEZ,
+                    CodTipoPago = b.CODTIPOPAGO,
+                    CodBanco = b.CODBANCO,
+                    Banco = bancos.FirstOrDefault(t => t.CODBANCO == b.CODBANCO)?.BANCO,
+                    CodTipoCuenta = b.CODCUENTATIPO,
+                    TipoCuenta = cuentas.FirstOrDefault(t => t.CODCUENTATIPO == b.CODCUENTATIPO)?.CUENTATIPO,
+                    NumeroCuenta = b.NUMCUENTA,
+                    PorcentajePago = referencia ? b.PORCENTAJEPAGOREF : b.PORCENTAJEPAGO,
+                    Suspendido = referencia ? b.SUSPENDIDOREF : b.SUSPENDIDO,
+                    NoTieneDerecho = referencia ? b.NOTIENEDERECHOREF : b.NOTIENEDERECHO,
+                    Inconsistencia = referencia ? b.ULTIMAINCONSISTENCIAREF : b.ULTIMAINCONSISTENCIA,
+                    RepresentanteLegal = referencia ? b.RPTENOMBRECOMPLETOREF : b.RPTENOMBRECOMPLETO,
+                    TipoDocumentoRpte = tiposDocumento.FirstOrDefault(t => t.CODTIPODOCUMENTO == codTipoDocumentoRpte)?.TIPODOCUMENTO,
+                    NumeroDocumentoRpte = referencia ? b.RPTENUMDOCUMENTOREF : b.RPTENUMDOCUMENTO
+                };
+            }).ToList();
+        }
+
         public List<PrestacionOTBeneficiario> SeleccionarListaBeneficiario(decimal codPrestacion)
         {
             return _contexto.PrestacionOTBeneficiario.Where(x => x.CODPRESTACION == codPrestacion).ToList();
