@@ -254,6 +254,9 @@ namespace EvbeLio.PE.Modelo
         AsignacionCronogramaPago = 22,
         SalidaCronogramaPago = 23,
         FinalizarPreviamente = 24,
+        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
+        Desistida = 25,
+        Expirada = 26
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -432,7 +435,34 @@ namespace EvbeLio.PE.Modelo
         Determinacion = 110,
         DevueltaSustanciacion = 111,
         DevueltaLiquidacion = 112,
-        DevueltaCorreccion = 113
+        DevueltaCorreccion = 113,
+        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
+        ActivadaConsignaSancionOT = 114,
+        AjustePagoOT = 115,
+        AjusteReintegroOT = 116,
+        AprobadaResolucionOT = 117,
+        CobrarCarta = 118,
+        CobrarCartaOT = 119,
+        EmitiendoCartaPensionOT = 120,
+        EnInfoLiquidacionOT = 121,
+        EnPostValidacionOT = 122,
+        EnResolucionOT = 123,
+        EnValidacionOT = 124,
+        InfoLiquidacionDevueltaOT = 125,
+        NegadaAprobacionNominaOT = 126,
+        NegadaOT = 127,
+        NotificacionCartaPensionDevueltaOT = 128,
+        NotificarCartaPensionOT = 129,
+        OnBaseCartaPensionOT = 130,
+        PromotorInfoCompletaOT = 131,
+        PteAprobacionNominaOT = 132,
+        PteInfoOT = 133,
+        PteIngresoNominaOT = 134,
+        PtePagoOT = 135,
+        RadicadaOT = 136,
+        RechazadaPreOT = 137,
+        RegistroNominasOT = 138,
+        ValidacionNominaDevueltaOT = 139
     }
 
     /// <summary>
@@ -876,7 +906,20 @@ namespace EvbeLio.PE.Modelo
         AprobadoParaPago = 10,
         GestionPago = 11,
         PagoReportado = 12,
-        Finalizada = 99
+        Finalizada = 99,
+        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
+        ActivacionNominaOT = 13,
+        CobrarCartaOT = 14,
+        ExpedirCartaPensionOT = 15,
+        NotificarCartaPensionOT = 16,
+        NuevaInfoLiquidacion = 17,
+        OnBaseCartaPensionOT = 18,
+        PostValidaSolicitudOT = 19,
+        RadicaOT = 20,
+        RegistroNominaOT = 21,
+        ResolucionOT = 22,
+        ValidaSolicitudOT = 23,
+        ValidacionNominaOT = 24
     
     }
 
@@ -1085,7 +1128,9 @@ namespace EvbeLio.PE.Modelo
         CesantiasDefinitivasFallecimientoTrabajador = 40,
         CesantiasPagoDirectoTrabajador = 41,
         CesantiasParcialesLeyMIF = 42,
-        CesantiasParcialesMejorasVivienda = 43
+        CesantiasParcialesMejorasVivienda = 43,
+        // tipo de PrestacionOTPrc.13: código supuesto (siguiente libre)
+        Sustitucion = 44
     }
 
     public enum EnumTipoPrestacionLiq

@@ -21,6 +21,7 @@ using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
 using FendaNo.Modelo.Particular.PE;
 using EnumTipoPrestacion = EvbeLio.PE.Modelo.EnumTipoPrestacion;
 using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
 
 namespace EvbeLio.PE.Proceso
 {

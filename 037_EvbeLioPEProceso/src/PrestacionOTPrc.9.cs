@@ -7,6 +7,7 @@ using FendaNo.Modelo.PE;
 using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -496,7 +497,7 @@ namespace EvbeLio.PE.Proceso
             // data has already been filled in, but before anything is saved.
             switch (data.PasoGestion)
             {
-                case EnumPasoGestionOT.ValDocumentos:
+                case EnumPasoGestionOT.ValidacionDocumentos:
                     _prestacionOTBD.TransaccionSiguientePasoValDoc(data);
                     break;
                 case EnumPasoGestionOT.Sustanciacion:

@@ -167,6 +167,46 @@ namespace EvbeLio.PE.BD
             };
         }
 
+        /// <summary>
+        /// Datos del empleado de la prestación OT: los básicos del docente y su situación laboral (DatosBasicosDocenteOT y
+        /// DatosSituacionLaboralOT) con tipo de prestación y de trámite, o null.
+        /// </summary>
+        public DatosEmpleadoOT SeleccionarEmpleadoOT(decimal codPrestacion)
+        {
+            var prestacion = _contexto.PrestacionOT_VPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            var empleado = prestacion == null ? null : _contexto.Empleado_MPP.AsNoTracking().FirstOrDefault(x => x.CODEMPLEADO == prestacion.CODEMPLEADO);
+            if (empleado == null)
+                return null;
+
+            var basicos = DatosBasicosDocenteOT(codPrestacion);
+            var laboral = DatosSituacionLaboralOT(codPrestacion) ?? new OTSituacionLaboralDocente_DTO();
+            return new DatosEmpleadoOT
+            {
+                CodEmpleado = empleado.CODEMPLEADO,
+                Nombre1 = empleado.NOMBRE1,
+                Nombre2 = empleado.NOMBRE2,
+                Apellido1 = empleado.APELLIDO1,
+                Apellido2 = empleado.APELLIDO2,
+                TipoPrestacion = prestacion.TIPOPRESTACION,
+                SubTipoPrestacion = prestacion.PRESTACION,
+                TipoTramite = prestacion.TIPOTRAMITE,
+                TipoDocumento = basicos.TipoDocumento,
+                CodTipoDocumento = empleado.CODTIPODOCUMENTO,
+                NumeroDocumento = empleado.NUMDOCUMENTO,
+                DireccionResidencia = empleado.DIRECCION,
+                CiudadResidencia = basicos.CiudadResidencia,
+                Email = empleado.EMAIL,
+                Telefono = empleado.TELEFONO,
+                FechaNacimiento = empleado.FECHANACIMIENTO,
+                Edad = basicos.Edad ?? 0,
+                FechaFallecimiento = basicos.FechaDeceso,
+                CiudadLaboral = laboral.CiudadLabora,
+                FechaPosesion = laboral.FechaPosesion,
+                Cargoempresa = laboral.Cargo,
+                Dependencia = laboral.Dependencia
+            };
+        }
+
         public void GuardarSustitucion(PensionSustitucion_MPE sustitucion)
         {
             var actual = _contexto.PensionSustitucion_MPE.FirstOrDefault(x => x.CODPRESTACION == sustitucion.CODPRESTACION);
