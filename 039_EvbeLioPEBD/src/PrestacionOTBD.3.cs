@@ -81,6 +81,132 @@ namespace EvbeLio.PE.BD
         /// <summary>
         /// Guarda la sustitución pensional de la prestación: una fila por prestación, que se actualiza si ya existe.
         /// </summary>
+        /// <summary>
+        /// Sustitución pensional guardada para la prestación (la que escribe GuardarSustitucion), o null.
+        /// </summary>
+        public PensionSustitucion_MPE ObtenerSustitucion(decimal codPrestacion)
+        {
+            return _contexto.PensionSustitucion_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        /// <summary>
+        /// Sustitución pensional de la prestación con ese origen, o null.
+        /// </summary>
+        public PensionSustitucion_MPE ObtenerSustitucion(decimal codPrestacion, string origen)
+        {
+            return _contexto.PensionSustitucion_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.ORIGEN == origen);
+        }
+
+        /// <summary>
+        /// Respuesta (resultado y acto) registrada para la prestación OT, o null.
+        /// </summary>
+        public EvbeLio.PE.Modelo.PresOTRespuesta_MPE ObtenerRespuesta(decimal codPrestacion)
+        {
+            return _contexto.PresOTRespuesta_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        /// <summary>
+        /// Datos básicos del docente de la prestación OT (empleado, tipo de documento, fecha de deceso de la información de la prestación), o null.
+        /// La ciudad de residencia va como código.
+        /// </summary>
+        public OTDatosBasicosDocente_DTO DatosBasicosDocenteOT(decimal codPrestacion)
+        {
+            var dato = (from p in _contexto.PrestacionOT_VPE
+                        join e in _contexto.Empleado_MPP on p.CODEMPLEADO equals e.CODEMPLEADO
+                        join t in _contexto.TipoDocumento_MPP on e.CODTIPODOCUMENTO equals t.CODTIPODOCUMENTO into tipos
+                        from t in tipos.DefaultIfEmpty()
+                        join i in _contexto.PrestacionInfo_MPE on p.CODPRESTACION equals i.CODPRESTACION into infos
+                        from i in infos.DefaultIfEmpty()
+                        where p.CODPRESTACION == codPrestacion
+                        select new { e, t.TIPODOCUMENTO, FECHADECESO = (DateTime?)i.FECHADECESO }).FirstOrDefault();
+            if (dato == null)
+                return null;
+
+            DateTime hoy = DateTime.Today;
+            decimal edad = hoy.Year - dato.e.FECHANACIMIENTO.Year;
+            if (dato.e.FECHANACIMIENTO.Date > hoy.AddYears(-(int)edad)) edad--;
+
+            return new OTDatosBasicosDocente_DTO
+            {
+                Docente = dato.e.CODEMPLEADO,
+                PrimerNombre = dato.e.NOMBRE1,
+                NombreCompleto = string.Join(" ", new[] { dato.e.NOMBRE1, dato.e.NOMBRE2, dato.e.APELLIDO1, dato.e.APELLIDO2 }.Where(x => !string.IsNullOrWhiteSpace(x))),
+                TipoDocumento = dato.TIPODOCUMENTO,
+                NumeroDocumento = dato.e.NUMDOCUMENTO,
+                FechaNacimiento = dato.e.FECHANACIMIENTO,
+                Edad = edad,
+                FechaDeceso = dato.FECHADECESO,
+                DireccionResidencia = dato.e.DIRECCION,
+                CiudadResidencia = dato.e.CODCIUDADRESIDENCIA?.ToString(),
+                Telefono = dato.e.TELEFONO,
+                Email = dato.e.EMAIL
+            };
+        }
+
+        /// <summary>
+        /// Situación laboral del docente de la prestación OT: el último detalle de vinculación del empleado (cargo, dependencia
+        /// y ciudad como códigos, fechas de inicio y fin), o null. Certificado y días cotizados los pone el proceso.
+        /// </summary>
+        public OTSituacionLaboralDocente_DTO DatosSituacionLaboralOT(decimal codPrestacion)
+        {
+            var detalle = (from p in _contexto.PrestacionOT_VPE
+                           join d in _contexto.VinculacionDet_MPP on p.CODEMPLEADO equals d.CODEMPLEADO
+                           where p.CODPRESTACION == codPrestacion
+                           orderby d.FECHAINI descending, d.VINCULACIONDET descending
+                           select d).FirstOrDefault();
+            if (detalle == null)
+                return null;
+
+            return new OTSituacionLaboralDocente_DTO
+            {
+                Cargo = detalle.CODCARGOEMPRESA,
+                Dependencia = detalle.CODDEPENDENCIA,
+                CiudadLabora = detalle.CODCIUDADUBICACIONLABORAL.ToString(),
+                FechaPosesion = detalle.FECHAINI,
+                FechaRetiro = detalle.FECHAFIN
+            };
+        }
+
+        /// <summary>
+        /// Datos del empleado de la prestación OT: los básicos del docente y su situación laboral (DatosBasicosDocenteOT y
+        /// DatosSituacionLaboralOT) con tipo de prestación y de trámite, o null.
+        /// </summary>
+        public DatosEmpleadoOT SeleccionarEmpleadoOT(decimal codPrestacion)
+        {
+            var prestacion = _contexto.PrestacionOT_VPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            var empleado = prestacion == null ? null : _contexto.Empleado_MPP.AsNoTracking().FirstOrDefault(x => x.CODEMPLEADO == prestacion.CODEMPLEADO);
+            if (empleado == null)
+                return null;
+
+            var basicos = DatosBasicosDocenteOT(codPrestacion);
+            var laboral = DatosSituacionLaboralOT(codPrestacion) ?? new OTSituacionLaboralDocente_DTO();
+            return new DatosEmpleadoOT
+            {
+                CodEmpleado = empleado.CODEMPLEADO,
+                Nombre1 = empleado.NOMBRE1,
+                Nombre2 = empleado.NOMBRE2,
+                Apellido1 = empleado.APELLIDO1,
+                Apellido2 = empleado.APELLIDO2,
+                TipoPrestacion = prestacion.TIPOPRESTACION,
+                SubTipoPrestacion = prestacion.PRESTACION,
+                TipoTramite = prestacion.TIPOTRAMITE,
+                TipoDocumento = basicos.TipoDocumento,
+                CodTipoDocumento = empleado.CODTIPODOCUMENTO,
+                NumeroDocumento = empleado.NUMDOCUMENTO,
+                DireccionResidencia = empleado.DIRECCION,
+                CiudadResidencia = basicos.CiudadResidencia,
+                Email = empleado.EMAIL,
+                Telefono = empleado.TELEFONO,
+                FechaNacimiento = empleado.FECHANACIMIENTO,
+                Edad = basicos.Edad ?? 0,
+                FechaFallecimiento = basicos.FechaDeceso,
+                CiudadLaboral = laboral.CiudadLabora,
+                FechaPosesion = laboral.FechaPosesion,
+                Cargoempresa = laboral.Cargo,
+                Dependencia = laboral.Dependencia
+            };
+        }
+
         public void GuardarSustitucion(PensionSustitucion_MPE sustitucion)
         {
             var actual = _contexto.PensionSustitucion_MPE.FirstOrDefault(x => x.CODPRESTACION == sustitucion.CODPRESTACION);
