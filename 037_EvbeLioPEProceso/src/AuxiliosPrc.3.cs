@@ -23,6 +23,8 @@ using Auxilio_M = EvbeLio.PE.Modelo.Auxilio_M;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using HistoriaSalarialAuxilioView_M = EvbeLio.PE.Modelo.HistoriaSalarialAuxilioView_M;
 using SolicitudAuxilio_M = EvbeLio.PE.Modelo.SolicitudAuxilio_M;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
+using HistoriaSalarial_MPE = FendaNo.Modelo.Particular.PE.HistoriaSalarial_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -408,7 +410,7 @@ namespace EvbeLio.PE.Proceso
             var empleado = SeleccionarPrestacionInfo(codPrestacion); ;
 
             // Only the first pensioner record returned for the document is used.
-            var datosPensionado = new PrestacionPrc(Motor).AccionEsquemaPensionadosApi((int)MetodosApiPensionados.PensionadoInfoLista,
+            var datosPensionado = new PrestacionPrc(Motor).AccionEsquemaPensionadosApi((int)EnumAccionEsquemaPensionados.PensionadoInfoLista,
                 new AccionEsquemaPensionados_M
                 {
                     CodTipoDocumento = empleado.CODTIPODOCUMENTO,
@@ -427,7 +429,7 @@ namespace EvbeLio.PE.Proceso
             var hsPensionados = habilitaHSPensionados == "S" && esPensionados == "S" && esFuneral ? "S" : "N";
             
             List<HistoriaSalarial_MPE> lista = hsPensionados == "S"
-                ? new PrestacionPrc(Motor).AccionEsquemaPensionadosApi((int)MetodosApiPensionados.HistoriaSalarial,
+                ? new PrestacionPrc(Motor).AccionEsquemaPensionadosApi((int)EnumAccionEsquemaPensionados.PensionadoHistoriaSalarial,
                     new AccionEsquemaPensionados_M
                     {
                         CodPrestacion = prestacion.CODPRESTACION,

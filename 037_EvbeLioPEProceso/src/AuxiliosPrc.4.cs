@@ -13,6 +13,7 @@ using EvbeLio.HG.Modelo;
 using FendaNo.Modelo.PE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using TipoTramiteAuxilioEnum = FendaNo.Modelo.PE.TO.TipoTramiteAuxilioEnum;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -192,7 +193,7 @@ namespace EvbeLio.PE.Proceso
 
                     // Cause code 5 with a confirmed retirement blocks subtypes meant for living
                     // teachers.
-                    if (EsUsuarioDocenteActivo && TupleVinculacion.RETIROFECHA.HasValue && TupleVinculacion.RETIROCONFIRMADO == "S" && TupleVinculacion.CODCAUSARETIRO == 5) throw new ApplicationException("No puede solicitar este tipo de prestación. El docente presenta retiro por fallecimiento");
+                    if (EsUsuarioDocenteActivo && TupleVinculacion.RETIROFECHA.HasValue && TupleVinculacion.RETIROCONFIRMADO == 'S' && TupleVinculacion.CODCAUSARETIRO == 5) throw new ApplicationException("No puede solicitar este tipo de prestación. El docente presenta retiro por fallecimiento");
 
                     // Deceased-teacher subtypes other than PagoMesadaHerederos are blocked only
                     // when both the retirement date and the confirmation are missing.

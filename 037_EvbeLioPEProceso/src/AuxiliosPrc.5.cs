@@ -12,6 +12,8 @@ using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExtern
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using UsuarioExterno_MPE = FendaNo.Modelo.PE.TO.UsuarioExterno_MPE_TO;
 using AuxilioDocumento = EvbeLio.PE.Modelo.AuxilioDocumento;
+using EnumHelper = FendaNo.Comun.Enums.Enumerador;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.Proceso
 {

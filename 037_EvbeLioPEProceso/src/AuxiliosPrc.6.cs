@@ -21,6 +21,7 @@ using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExtern
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
 using FasesEnum = EvbeLio.PE.Modelo.FasesEnum;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -465,7 +466,7 @@ namespace EvbeLio.PE.Proceso
             // argument is "S" only when the claim moves into that state.
             AuxilioAsignacionDet_MPE auxilioAsignacion = ValidarAuxilioAsignacion(auxilio.CODPRESTACION,
                 (decimal)AuxilioAsignacionEnum.ValidacionLiquidacion.Id, procesoNuevo.CODESTADOPRESTACION,
-                auxilio.CODSUBTIPOPRESTACION, auxilio.CODTIPOTRAMITE, excluirReparto: false,
+                auxilio.CODSUBTIPOPRESTACION, auxilio.CODTIPOTRAMITE, validarExistenciaUsuario: false,
                 codEstadoNuevo == (decimal)EstadoPrestacionAuxilioEnum.ValidacionLiquidacion.Id ? "S" : "N");
 
             decimal? codEstadoPago = null;

@@ -16,6 +16,10 @@ using FendaNo.Modelo.PE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using SolicitudAuxilio_M = EvbeLio.PE.Modelo.SolicitudAuxilio_M;
 using Usuario_MFM = EvbeLio.FM.Modelo.Usuario_MFM;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using FasesEnum = EvbeLio.PE.Modelo.FasesEnum;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 
 namespace EvbeLio.PE.Proceso
 {

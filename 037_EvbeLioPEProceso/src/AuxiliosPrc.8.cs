@@ -6,6 +6,8 @@ using EvbeLio.PE.BD;
 using EvbeLio.FM.Modelo;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
+using EstadoPrestacionAuxilioEnum = FendaNo.Modelo.PE.EstadoPrestacionAuxilioEnum;
+using EnumHelper = FendaNo.Comun.Enums.Enumerador;
 
 namespace EvbeLio.PE.Proceso
 {

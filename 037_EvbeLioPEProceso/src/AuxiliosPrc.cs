@@ -13,6 +13,10 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.FM.Modelo;
 using System.Data;
 using Humano = EvbeLio;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
+using EstadoPrestacionAuxilioEnum = FendaNo.Modelo.PE.EstadoPrestacionAuxilioEnum;
+using AuxilioAsignacionEnum = FendaNo.Modelo.PE.AuxilioAsignacionEnum;
+using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TipoPrestacionAuxilioEnum;
 // using HG.Servicios; (no part holds this namespace and nothing here uses a type from it)
 
 namespace EvbeLio.PE.Proceso
@@ -384,7 +388,7 @@ namespace EvbeLio.PE.Proceso
         {
             using (var prestaPrc = new PrestacionPrc(Motor))
             {
-                var r = prestaPrc.AccionEsquemaPensionadosApi(Humano.PE.Modelo.AccionEsquemaPensionadosApiEnum.Consultar,
+                var r = prestaPrc.AccionEsquemaPensionadosApi((int)Humano.PE.Modelo.EnumAccionEsquemaPensionados.UltimaVinculacionDet,
                     new AccionEsquemaPensionados_M() { CodTipoDocumento = prestacionInfo.CODTIPODOCUMENTO, NumeroDocumento = prestacionInfo.NUMDOCUMENTO });
                 if (r.Basico.HasValue)
                 {

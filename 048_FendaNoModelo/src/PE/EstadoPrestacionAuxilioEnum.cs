@@ -131,6 +131,12 @@ namespace FendaNo.Modelo.PE
             return new[] { (decimal)DevueltaValidacionDocumentos.Id, (decimal)DevueltaSustanciacion.Id };
         }
 
+        public static IList<decimal> ListaLimpiarCriterios()
+        {
+            // The returned states: the claim is filed again and its documents are checked anew.
+            return new[] { (decimal)DevueltaValidacionDocumentos.Id, (decimal)DevueltaSustanciacion.Id };
+        }
+
         public static IList<decimal> ListaEnvioCorreoRechazada()
         {
             return new[] { (decimal)SolicitudRechazada.Id };

@@ -74,6 +74,16 @@ namespace FendaNo.Modelo.PE
         /// <returns>Datos Obtenidos</returns>
         public static IList<decimal> ListaParaOtros() => new decimal[] { PagoMesadaHerederos.Id };
 
+        /// <summary>
+        /// Retornar la colección de Id de Tipo Auxilios por docente fallecido (solicitados por terceros)
+        /// </summary>
+        public static IList<decimal> ListaDocenteFallecido() => new decimal[] { AuxilioFunerario.Id, SeguroPorMuerte.Id, PagoMesadaHerederos.Id };
+
+        /// <summary>
+        /// Retornar la colección de Id de Tipo Auxilios del docente vivo
+        /// </summary>
+        public static IList<decimal> ListaDocenteVivo() => new decimal[] { AuxilioAccidenteTrabajo.Id, AuxilioEnfermedadNoProfesional.Id, AuxilioEnfermedadProfesional.Id };
+
         //Se exponen los posibles Tipo de Prestaciones.
 
         public static TipoPrestacionAuxilioEnum Auxilios = new TipoPrestacionAuxilioEnum(1, "Auxilios", 0);
