@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EVROLIN.HG.BD;
+using EvbeLio.PE.Modelo;
+using FendaNo.Modelo.PE;
+using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
+
+namespace EvbeLio.PE.BD
+{
+    public partial class AuxiliosBD : BaseBD
+    {
+        /// <summary>
+        /// Subtipo de prestación de auxilio por código
+        /// </summary>
+        public TipoPrestacionAuxilio_MPE SeleccionarTipoPrestacion(decimal codSubTipoPrestacion)
+        {
+            return _contexto.TipoPrestacionAuxilio_MPE.FirstOrDefault(x => x.CODTIPOPRESTACION == codSubTipoPrestacion);
+        }
+
+        public AuxilioBeneficiario_MPE SeleccionarAuxilioBeneficiario(decimal codAuxilioBeneficiario)
+        {
+            return _contexto.AuxilioBeneficiario_MPE.FirstOrDefault(x => x.CODAUXILIOBENEFICIARIO == codAuxilioBeneficiario);
+        }
+
+        public List<AuxilioBeneficiario_MPE> SeleccionarAuxilioBeneficiarioLista(decimal codPrestacion)
+        {
+            return _contexto.AuxilioBeneficiario_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+        }
+
+        /// <summary>
+        /// Mensaje del pago en el beneficiario; sin beneficiario (-1), en el auxilio
+        /// </summary>
+        public void ActualizarMensajePago(decimal codPrestacion, decimal codAuxilioBeneficiario, string mensaje)
+        {
+            if (codAuxilioBeneficiario != -1)
+            {
+                var beneficiario = _contexto.AuxilioBeneficiario_MPE.FirstOrDefault(x => x.CODAUXILIOBENEFICIARIO == codAuxilioBeneficiario);
+                if (beneficiario != null) beneficiario.MENSAJEPAGO = mensaje;
+            }
+            else
+            {
+                var auxilio = _contexto.Auxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+                if (auxilio != null) auxilio.MENSAJEPAGO = mensaje;
+            }
+            _contexto.SaveChanges();
+        }
+
+        public void ActualizarNoTieneDerecho(decimal codAuxilioBeneficiario, string noTieneDerecho)
+        {
+            var beneficiario = _contexto.AuxilioBeneficiario_MPE.FirstOrDefault(x => x.CODAUXILIOBENEFICIARIO == codAuxilioBeneficiario);
+            beneficiario.NOTIENEDERECHO = noTieneDerecho;
+            _contexto.SaveChanges();
+        }
+
+        public void ActualizarSuspendido(decimal codAuxilioBeneficiario, string suspendido)
+        {
+            var beneficiario = _contexto.AuxilioBeneficiario_MPE.FirstOrDefault(x => x.CODAUXILIOBENEFICIARIO == codAuxilioBeneficiario);
+            beneficiario.SUSPENDIDO = suspendido;
+            _contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Cambia el usuario de la asignación de la prestación en ese paso
+        /// </summary>
+        public void ActualizarAuxilioAsignacion(AuxilioAsignacionDet_MPE modelo)
+        {
+            var asignacion = _contexto.AuxilioAsignacionDet_MPE.FirstOrDefault(x => x.CODPRESTACION == modelo.CODPRESTACION && x.CODAUXILIOASIGNACION == modelo.CODAUXILIOASIGNACION);
+            asignacion.CODESTADOPRESTACION = modelo.CODESTADOPRESTACION;
+            asignacion.USUARIO = modelo.USUARIO;
+            asignacion.FECHA = DateTime.Now;
+            asignacion.QUIEN = Motor.Certificado.Usuario;
+            _contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Usuario activo de la entidad (Galbedex); null si no está o está inactivo
+        /// </summary>
+        public EvbeLio.FM.Modelo.Usuario_MFM UsuariosGalbedex(string usuario)
+        {
+            return _contexto.Usuario_MFM.FirstOrDefault(x => x.USUARIO == usuario && x.INACTIVO == "N");
+        }
+
+        /// <summary>
+        /// Usuario activo de la secretaría (SED); null si no está o está inactivo
+        /// </summary>
+        public Usuario_MH UsuariosSED(string usuario)
+        {
+            return _contexto.Usuario_MH.FirstOrDefault(x => x.USUARIO == usuario && x.INACTIVO == "N");
+        }
+
+        #region Notificación del acto
+
+        public ActoNotifAuxilio_MPE ObtenerNotificacionActo(decimal codPrestacion, decimal codActo)
+        {
+            return _contexto.ActoNotifAuxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODAUXILIOACTO == codActo);
+        }
+
+        public void ActualizarNotificacionActo(ActoNotifAuxilio_MPE modelo)
+        {
+            var item = _contexto.ActoNotifAuxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == modelo.CODPRESTACION && x.CODAUXILIOACTO == modelo.CODAUXILIOACTO);
+            item.CODACTONOTIFESTADO = modelo.CODACTONOTIFESTADO;
+            item.FECHANOTIFICACION = modelo.FECHANOTIFICACION;
+            item.ACTIVAREDICTO = modelo.ACTIVAREDICTO;
+            item.FECHAFIJACION = modelo.FECHAFIJACION;
+            item.FECHADESFIJACION = modelo.FECHADESFIJACION;
+            item.CODPETICION = modelo.CODPETICION;
+            item.EDICTOORIGINAL = modelo.EDICTOORIGINAL;
+            item.EDICTOARCHIVO = modelo.EDICTOARCHIVO;
+            item.EDICTORUTA = modelo.EDICTORUTA;
+            item.FECHAHORAACEPTATERMINO = modelo.FECHAHORAACEPTATERMINO;
+            _contexto.SaveChanges();
+        }
+
+        /// <summary>
+        /// Auxilios en ese estado cuya notificación del acto está en ese estado de notificación, con su entidad.
+        /// </summary>
+        public List<ValidarSolicitudAuxilio_M> SeleccionarAuxiliosXNotificacion(decimal codEstadoPrestacion, decimal codEstadoNotificacion)
+        {
+            return (from au in _contexto.Auxilio_MPE
+                    join pe in _contexto.Prestacion_MPE on au.CODPRESTACION equals pe.CODPRESTACION
+                    join an in _contexto.ActoNotifAuxilio_MPE on au.CODPRESTACION equals an.CODPRESTACION
+                    where au.CODESTADOPRESTACION == codEstadoPrestacion && an.CODACTONOTIFESTADO == codEstadoNotificacion
+                    select new ValidarSolicitudAuxilio_M
+                    {
+                        Auxilio = au,
+                        ActoNotficacion = an,
+                        CodEntidad = pe.CODENTIDAD
+                    }).ToList();
+        }
+
+        /// <summary>
+        /// Notificación del acto del auxilio con su estado, el archivo de la petición y el del edicto; un modelo vacío si no hay.
+        /// </summary>
+        public ActoNotif_M CargarNotificacionActo(decimal codPrestacion, decimal codActo)
+        {
+            var datos = (from notificacion in _contexto.ActoNotifAuxilio_MPE
+                         join estado in _contexto.ActoNotifEstado_MPE on notificacion.CODACTONOTIFESTADO equals estado.CODACTONOTIFESTADO
+                         where notificacion.CODPRESTACION == codPrestacion && notificacion.CODAUXILIOACTO == codActo
+                         select new ActoNotif_M
+                         {
+                             CodPrestacion = notificacion.CODPRESTACION,
+                             CodActo = notificacion.CODAUXILIOACTO,
+                             CodActoNotifEstado = notificacion.CODACTONOTIFESTADO,
+                             ActoNotifEstado = estado.ACTONOTIFESTADO,
+                             FechaCreacion = notificacion.FECHACREACION,
+                             FechaNotificacion = notificacion.FECHANOTIFICACION,
+                             ActivarEdicto = notificacion.ACTIVAREDICTO,
+                             FechaFijacion = notificacion.FECHAFIJACION,
+                             FechaDesfijacion = notificacion.FECHADESFIJACION,
+                             CodPeticion = notificacion.CODPETICION,
+                             EdictoOriginal = notificacion.EDICTOORIGINAL,
+                             EdictoArchivo = notificacion.EDICTOARCHIVO,
+                             EdictoRuta = notificacion.EDICTORUTA
+                         }).FirstOrDefault();
+
+            if (datos == null) return new ActoNotif_M();
+
+            using (var reporteBD = new ReporteBD(Motor))
+            {
+                if (datos.CodPeticion.HasValue)
+                {
+                    var archivo = reporteBD.SeleccionarPeticionArchivo(datos.CodPeticion.Value);
+                    datos.ArchivoPeticion.CodPeticion = archivo.CODPETICION;
+                    datos.ArchivoPeticion.Peticion = archivo.NOMBREARCHIVOCORTO;
+                    datos.ArchivoPeticion.Estado = archivo.ESTADO;
+                    datos.ArchivoPeticion.Archivo = archivo.ARCHIVO;
+                    datos.ArchivoPeticion.ArchivoByte = archivo.ARCHIVOBYTE;
+                }
+            }
+
+            datos.ArchivoEdicto.CodPrestacion = datos.CodPrestacion;
+            datos.ArchivoEdicto.CodActo = datos.CodActo;
+            datos.ArchivoEdicto.PrestacionCarpeta = PrestacionCarpetaEnum.Auxilio.Nombre;
+
+            if (!string.IsNullOrWhiteSpace(datos.EdictoRuta))
+            {
+                datos.ArchivoEdicto.NombreOriginal = string.IsNullOrWhiteSpace(datos.EdictoOriginal) ? string.Empty : datos.EdictoOriginal;
+                datos.ArchivoEdicto.NombreArchivo = string.IsNullOrWhiteSpace(datos.EdictoArchivo) ? string.Empty : datos.EdictoArchivo;
+                datos.ArchivoEdicto.Ruta = datos.EdictoRuta;
+                datos.ArchivoEdicto.Existe = "S";
+            }
+
+            return datos;
+        }
+        #endregion
+    }
+}
