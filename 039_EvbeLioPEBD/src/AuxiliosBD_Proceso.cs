@@ -6,6 +6,7 @@ using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.PE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
+using AuxilioDocumentoObservacion = EvbeLio.PE.Modelo.AuxilioDocumentoObservacion;
 
 namespace EvbeLio.PE.BD
 {
@@ -89,6 +90,164 @@ namespace EvbeLio.PE.BD
         {
             return _contexto.Usuario_MH.FirstOrDefault(x => x.USUARIO == usuario && x.INACTIVO == "N");
         }
+
+        public bool ExistePrestacion(decimal codPrestacion)
+        {
+            return _contexto.Prestacion_MPE.Any(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        public PrestacionInfo_MPE SeleccionarPrestacionInfo(decimal codPrestacion)
+        {
+            return _contexto.PrestacionInfo_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        public TipoTramiteAuxilio_MPE SeleccionarTipoTramite(decimal codTipoTramite)
+        {
+            return _contexto.TipoTramiteAuxilio_MPE.FirstOrDefault(x => x.CODTIPOTRAMITE == codTipoTramite);
+        }
+
+        /// <summary>
+        /// Salida del alias para esa entrada; error si el par no está configurado
+        /// </summary>
+        public string CargarDatosAlias(string codAliasNumero, string codEntrada)
+        {
+            var alias = _contexto.AliasNumeroDet_MH.FirstOrDefault(x => x.CODALIASNUMERO == codAliasNumero && x.CODENTRADA == codEntrada);
+            if (alias == null) throw new ApplicationException($"Alias:{codAliasNumero}/entrada:{codEntrada} no esta configurado");
+            return alias.CODSALIDA;
+        }
+
+        public bool ExisteEmpleadoXVinculacionEstado(decimal codEmpleado, decimal codVinculacionEstado)
+        {
+            return _contexto.Vinculacion_MPP.Any(x => x.CODEMPLEADO == codEmpleado && x.CODVINCULACIONESTADO == codVinculacionEstado);
+        }
+
+        /// <summary>
+        /// Hay otra solicitud del empleado, del mismo tipo y subtipo, en alguno de esos estados
+        /// </summary>
+        public bool ExisteSolicitudAuxilio(decimal codEmpleado, decimal codTipoPrestacion, decimal codSubTipoPrestacion, List<decimal> estados)
+        {
+            return (from pe in _contexto.Prestacion_MPE
+                    join au in _contexto.Auxilio_MPE on pe.CODPRESTACION equals au.CODPRESTACION
+                    where pe.CODEMPLEADO == codEmpleado && au.CODTIPOPRESTACION == codTipoPrestacion
+                    && au.CODSUBTIPOPRESTACION == codSubTipoPrestacion && estados.Contains(au.CODESTADOPRESTACION)
+                    select au).Any();
+        }
+
+        #region Beneficiarios
+
+        /// <summary>
+        /// Beneficiarios de la prestación; con el filtro, sin los marcados sin derecho ("S")
+        /// </summary>
+        public List<AuxilioBeneficiario_MPE> CargarListaBeneficiarios(decimal codPrestacion, bool filtrarTieneDerecho = false)
+        {
+            var result = _contexto.AuxilioBeneficiario_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+            if (filtrarTieneDerecho)
+                result = result.Where(x => x.NOTIENEDERECHO != "S").ToList();
+            return result;
+        }
+
+        public void EliminarBeneficiario(decimal codBeneficiario)
+        {
+            var entidad = _contexto.AuxilioBeneficiario_MPE.FirstOrDefault(x => x.CODAUXILIOBENEFICIARIO == codBeneficiario);
+            _contexto.AuxilioBeneficiario_MPE.Remove(entidad);
+            _contexto.SaveChanges();
+        }
+
+        public void ActualizarUltimaInconsistencia(decimal codAuxilioBeneficiario, string inconsistencia)
+        {
+            var beneficiario = _contexto.AuxilioBeneficiario_MPE.FirstOrDefault(x => x.CODAUXILIOBENEFICIARIO == codAuxilioBeneficiario);
+            beneficiario.ULTIMAINCONSISTENCIA = inconsistencia;
+            _contexto.SaveChanges();
+        }
+
+        public List<AuxilioBeneficiarioControl_MPE> SeleccionarAuxilioBeneficiarioControlLista()
+        {
+            return _contexto.AuxilioBeneficiarioControl_MPE.OrderBy(x => x.ORDEN).ToList();
+        }
+
+        public List<AuxilioPorcentajeControl_MPE> SeleccionarAuxilioPorcentajeControlLista()
+        {
+            return _contexto.AuxilioPorcentajeControl_MPE.OrderBy(x => x.ORDEN).ToList();
+        }
+        #endregion
+
+        /// <summary>
+        /// Borra la historia salarial cargada para la prestación y la deja marcada sin historia
+        /// </summary>
+        public void EliminarHistoriaSalarial(decimal codPrestacion)
+        {
+            var items = _contexto.HistoriaSalarialAuxilio_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+            _contexto.HistoriaSalarialAuxilio_MPE.RemoveRange(items);
+            var auxilio = _contexto.Auxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (auxilio != null) auxilio.HISTORIASALARIAL = "N";
+            _contexto.SaveChanges();
+        }
+
+        #region Documentos
+
+        public List<PrestacionDocAuxilio_MPE> BuscarDocumentos(decimal codPrestacion)
+        {
+            return _contexto.PrestacionDocAuxilio_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+        }
+
+        public PrestacionDocAuxilio_MPE BuscarDocumento(decimal codPrestacion, decimal codTipoDocumento)
+        {
+            return _contexto.PrestacionDocAuxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODTIPODOCUMENTOPRE == codTipoDocumento);
+        }
+
+        public void EliminarDocumento(decimal codPrestacion, decimal codTipoDocumento)
+        {
+            var entidad = BuscarDocumento(codPrestacion, codTipoDocumento);
+            if (entidad != null)
+            {
+                _contexto.PrestacionDocAuxilio_MPE.Remove(entidad);
+                _contexto.SaveChanges();
+            }
+        }
+
+        public void GuardarDocumento(PrestacionDocAuxilio_MPE modelo)
+        {
+            _contexto.PrestacionDocAuxilio_MPE.Add(modelo);
+            _contexto.SaveChanges();
+        }
+
+        public bool ExisteDocumentoCriterio(decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase)
+        {
+            return _contexto.PresDocAuxCriterio_MPE.Any(x => x.CODPRESTACION == codPrestacion && x.CODTIPODOCUMENTOPRE == codTipoDocumento
+                && x.CODCRITERIODOCUMENTO == codCriterio && x.FASE == fase);
+        }
+
+        public List<AuxilioDocumentoObservacion> CargarObservaciones(decimal codPrestacion, decimal codTipoDocumento)
+        {
+            return _contexto.PrestacionDocObs_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.CODTIPODOCUMENTOPRE == codTipoDocumento)
+                .Select(o => new AuxilioDocumentoObservacion
+                {
+                    CodPrestacion = o.CODPRESTACION,
+                    CodTipoDocumento = o.CODTIPODOCUMENTOPRE,
+                    Observaciones = o.OBSERVACIONES,
+                    Fecha = o.FECHA,
+                    Usuario = o.USUARIO
+                }).ToList();
+        }
+
+        /// <summary>
+        /// FECHA y USUARIO salen del servidor y la sesión
+        /// </summary>
+        public void InsertarObservaciones(AuxilioDocumentoObservacion modelo)
+        {
+            decimal actual = _contexto.PrestacionDocObs_MPE.Any() ? _contexto.PrestacionDocObs_MPE.Max(x => x.CODPRESTACIONDOCOBS) : 0;
+            _contexto.PrestacionDocObs_MPE.Add(new PrestacionDocObs_MPE
+            {
+                CODPRESTACIONDOCOBS = actual + 1,
+                CODPRESTACION = modelo.CodPrestacion,
+                CODTIPODOCUMENTOPRE = modelo.CodTipoDocumento,
+                OBSERVACIONES = modelo.Observaciones,
+                FECHA = DateTime.Now,
+                USUARIO = Motor.Certificado.Usuario
+            });
+            _contexto.SaveChanges();
+        }
+        #endregion
 
         #region Notificación del acto
 
