@@ -7,6 +7,7 @@ using FendaNo.Modelo.PE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
 using AuxilioDocumentoObservacion = EvbeLio.PE.Modelo.AuxilioDocumentoObservacion;
+using UsuarioExterno_MPE = FendaNo.Modelo.PE.TO.UsuarioExterno_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {
@@ -131,6 +132,48 @@ namespace EvbeLio.PE.BD
                     where pe.CODEMPLEADO == codEmpleado && au.CODTIPOPRESTACION == codTipoPrestacion
                     && au.CODSUBTIPOPRESTACION == codSubTipoPrestacion && estados.Contains(au.CODESTADOPRESTACION)
                     select au).Any();
+        }
+
+        public List<HistoriaSalarialAuxilio_MPE> SeleccionarHistoriaSalarial(decimal codPrestacion)
+        {
+            return _contexto.HistoriaSalarialAuxilio_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+        }
+
+        public List<PrestacionLiquidacionDet_MPE> SeleccionarLiquidacion(decimal codPrestacion)
+        {
+            return _contexto.PrestacionLiquidacionDet_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+        }
+
+        public UsuarioExterno_MPE ObtenerUsuarioExterno(decimal codTipoDocumento, string numeroDocumento)
+        {
+            return _contexto.UsuarioExterno_MPE.FirstOrDefault(x => x.CODTIPODOCUMENTO == codTipoDocumento && x.NUMERODOCUMENTO == numeroDocumento);
+        }
+
+        /// <summary>
+        /// Solicitudes de auxilio del empleado con su estado y su subtipo
+        /// </summary>
+        public List<Tuple<Prestacion_MPE, Auxilio_MPE, EstadoPrestacionAuxilio_MPE, TipoPrestacionAuxilio_MPE>> TupleAuxilioEstadoLista(decimal codEmpleado)
+        {
+            var lista = (from pe in _contexto.Prestacion_MPE
+                         join au in _contexto.Auxilio_MPE on pe.CODPRESTACION equals au.CODPRESTACION
+                         join es in _contexto.EstadoPrestacionAuxilio_MPE on au.CODESTADOPRESTACION equals es.CODESTADOPRESTACION
+                         join tp in _contexto.TipoPrestacionAuxilio_MPE on au.CODSUBTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                         where pe.CODEMPLEADO == codEmpleado
+                         select new { pe, au, es, tp }).ToList();
+            return lista.Select(x => Tuple.Create(x.pe, x.au, x.es, x.tp)).ToList();
+        }
+
+        /// <summary>
+        /// Solicitudes anteriores del empleado del mismo tipo, subtipo y trámite en esos estados
+        /// </summary>
+        public List<Auxilio_MPE> AuxiliosAnterioresRechazados(decimal codEmpleado, decimal codTipoPrestacion, decimal codSubTipoPrestacion, decimal codTipoTramite, List<decimal> estados)
+        {
+            return (from pe in _contexto.Prestacion_MPE
+                    join au in _contexto.Auxilio_MPE on pe.CODPRESTACION equals au.CODPRESTACION
+                    where pe.CODEMPLEADO == codEmpleado && au.CODTIPOPRESTACION == codTipoPrestacion
+                    && au.CODSUBTIPOPRESTACION == codSubTipoPrestacion && au.CODTIPOTRAMITE == codTipoTramite
+                    && estados.Contains(au.CODESTADOPRESTACION)
+                    select au).ToList();
         }
 
         #region Beneficiarios

@@ -6,5 +6,7 @@ namespace EvbeLio.PE.Modelo
     public class PrestacionTiempoAuxilio_MPE
     {
         public decimal CODESTADOPRESTACION { get; set; }
+        public decimal CODESTADOTIEMPO { get; set; }
+        public decimal DIAS { get; set; }
     }
 }
