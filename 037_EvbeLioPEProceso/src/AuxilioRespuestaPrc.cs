@@ -11,6 +11,7 @@ using FendaNo.Modelo.PE;
 using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad_MPE_TO;
 using FendaNo.Modelo.PE.PEParticular;
 using Humano = EvbeLio;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -176,7 +177,7 @@ namespace EvbeLio.PE.Proceso
 
             // The assignment detail selected with code 2 supplies the user passed to the save.
             // Without it the answer is not saved and the step does not move.
-            Humano.PE.Modelo.AuxilioAsignacionDet_MPE AuxilioAsignacionDetSustanciador =
+            FendaNo.Modelo.PE.AuxilioAsignacionDet_MPE AuxilioAsignacionDetSustanciador =
                 _auxilioRespuestaBD.SeleccionarAuxilioAsignacionDet(modelo.CodPrestacion, 2);
 
             if (AuxilioAsignacionDetSustanciador == null) { throw new ApplicationException("No fue posible cargar al usuario sustanciador"); }
@@ -327,7 +328,7 @@ namespace EvbeLio.PE.Proceso
 
             PeticionReporte_M peticionReporte = ObtenerPeticionReporte(auxilioResultado.CODREPORTE.Value, datosGenerales);
 
-            Humano.PE.Modelo.AuxilioAsignacionDet_MPE AuxilioAsignacionDetSustanciador =
+            FendaNo.Modelo.PE.AuxilioAsignacionDet_MPE AuxilioAsignacionDetSustanciador =
                 _auxilioRespuestaBD.SeleccionarAuxilioAsignacionDet(modelo.CodPrestacion, 2);
 
             if (AuxilioAsignacionDetSustanciador == null) { throw new ApplicationException("No fue posible cargar al usuario sustanciador"); }
@@ -369,7 +370,7 @@ namespace EvbeLio.PE.Proceso
 
             using (PrestacionPrc prestacionPrc = new PrestacionPrc(Motor))
             {
-                Humano.PE.Modelo.Entidad_MH entidad = prestacionPrc.ObtenerEntidadActual();
+                Humano.PP.Modelo.Entidad_MH entidad = prestacionPrc.ObtenerEntidadActual();
 
                 // The ".##" part adds nothing for a long, so the number is zero padded to seven
                 // digits. For example, SIGLA "XY", prefix "RES" and sequence value 42 give
@@ -386,7 +387,7 @@ namespace EvbeLio.PE.Proceso
         /// <returns></returns>
         public AuxilioResultado_MPE ObtenerAuxilioResultado(decimal codSubTipoPrestacion, decimal codPrestacionResultado)
         {
-            EvbeLio.PE.Modelo.AuxilioResultado_MPE auxilioResultado =
+            FendaNo.Modelo.PE.AuxilioResultado_MPE auxilioResultado =
                 _auxilioRespuestaBD.SeleccionarAuxilioResultado(codSubTipoPrestacion, codPrestacionResultado);
 
             // Throws when no resultado is configured for this subtype and result pair. The callers
@@ -424,7 +425,7 @@ namespace EvbeLio.PE.Proceso
             using (ReportePrc reportePrc = new ReportePrc(Motor))
             {
                 //Selecciona el reporte
-                Humano.PE.Modelo.Reporte_MPE reporte = reportePrc.Seleccionar(codReporte);
+                FendaNo.Modelo.PE.TO.Reporte_MPE_TO reporte = reportePrc.Seleccionar(codReporte);
 
                 if (reporte == null)
                 {
