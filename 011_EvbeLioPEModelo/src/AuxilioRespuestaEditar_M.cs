@@ -1,5 +1,6 @@
 using FendaNo.Modelo.PE;
 using System.ComponentModel.DataAnnotations;
+using AuxilioRespuesta_MPE = FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO;
 
 namespace EvbeLio.PE.Modelo
 {

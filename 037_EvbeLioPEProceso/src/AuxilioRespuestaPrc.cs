@@ -12,6 +12,7 @@ using AuxilioResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.AuxilioResultadoEntidad
 using FendaNo.Modelo.PE.PEParticular;
 using Humano = EvbeLio;
 using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
+using AuxilioRespuesta_MPE = FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

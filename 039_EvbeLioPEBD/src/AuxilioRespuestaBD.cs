@@ -179,5 +179,22 @@ namespace EvbeLio.PE.BD
         {
             return _pensionContexto.PrestacionResultado_MPE.FirstOrDefault(x => x.CODPRESTACIONRESULTADO == codResultado);
         }
+
+        /// <summary>
+        /// Datos generales del auxilio: el auxilio, la información de la prestación y su subtipo; null si no hay auxilio.
+        /// </summary>
+        public AuxilioDatosGenerales_M SeleccionarAuxilioDatosGenerales(decimal codPrestacion)
+        {
+            return (from au in _pensionContexto.Auxilio_MPE
+                    join pi in _pensionContexto.PrestacionInfo_MPE on au.CODPRESTACION equals pi.CODPRESTACION
+                    join tp in _pensionContexto.TipoPrestacionAuxilio_MPE on au.CODSUBTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                    where au.CODPRESTACION == codPrestacion
+                    select new AuxilioDatosGenerales_M
+                    {
+                        Auxilio = au,
+                        PrestacionInfo = pi,
+                        TipoPrestacionAuxilio = tp
+                    }).FirstOrDefault();
+        }
     }
 }
