@@ -1148,7 +1148,11 @@ namespace EvbeLio.PE.Modelo
         DTF = 2,
         Muerta = 3,
         Corriente6Meses = 4,
-        Corriente = 5
+        Corriente = 5,
+        TASAMORA = 6,
+        LIBOR = 7,
+        TASAVIGENTE = 8,
+        TASAVIGENTEINTERES = 9
     }
 
     public enum EnumTipoTerminoTutela

@@ -125,13 +125,13 @@ namespace EvbeLio.PE.Proceso {
             // throws.
             switch ((EnumPrestacionTipoCalculo)interes.CODPRESTACIONTIPOCALCULO)
             {
-                case EnumPrestacionTipoCalculo.DIA:
+                case EnumPrestacionTipoCalculo.Por_Dia:
                     list = this.CalcularInteresPorDia(interes, fechaIni, fechaFin, valorOriginal, valorAprox, codPrestacion, codEmpleado, codConceptoValor, codCasoPrestacion, consecutivo1, ref consecutivo2, writer, falloBD);
                     break;
-                case EnumPrestacionTipoCalculo.MES:
+                case EnumPrestacionTipoCalculo.Por_Mes:
                     list = this.CalcularInteresPorMes(interes, fechaIni, fechaFin, valorOriginal, valorAprox, codPrestacion, codEmpleado, codConceptoValor, codCasoPrestacion, consecutivo1, ref consecutivo2, writer, falloBD);
                     break;
-                case EnumPrestacionTipoCalculo.TASA:
+                case EnumPrestacionTipoCalculo.Por_Tasa:
                     list = this.CalcularInteresPorTasa(interes, fechaIni, fechaFin, valorOriginal, valorAprox, codPrestacion, codEmpleado, codConceptoValor, codCasoPrestacion, consecutivo1, ref consecutivo2, writer, falloBD);
                     break;
                 default:

@@ -23,6 +23,7 @@ using PasoAPensionado_M = FendaNo.Modelo.PE.TO.PasoAPensionado_M_TO;
 using EvbeLio.CL.BD;
 using FendaNo.Modelo.FM;
 using PasoAPensionadoReferencia_M = FendaNo.Modelo.PE.TO.PasoAPensionadoReferencia_M_TO;
+using EmbargoBD = EvbeLio.FM.BD.EmbargoBD;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -552,10 +553,10 @@ namespace EvbeLio.PE.Proceso
                     case EnumPasoAPensionadoTablaTipo.Normal:
                         ObtenerQuery(queryDinamico, parametros, resultadoConsultas, destino);
                         break;
-                    case EnumPasoAPensionadoTablaTipo.Informacionbancaria:
+                    case EnumPasoAPensionadoTablaTipo.InformacionBancaria:
                         ObtenerQueryInfoBancaria(queryDinamico, parametros, resultadoConsultas, destino);
                         break;
-                    case EnumPasoAPensionadoTablaTipo.ConConsultaBase:
+                    case EnumPasoAPensionadoTablaTipo.UsaConsultaBase:
                         ObtenerQuery(queryDinamico, parametros, resultadoConsultas, destino, true);
                         break;
                     default:
