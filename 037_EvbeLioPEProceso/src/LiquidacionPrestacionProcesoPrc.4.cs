@@ -19,6 +19,7 @@ using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
+using MimeTypes = FendaNo.Comun.MimeTypes;
 
 namespace EvbeLio.PE.Proceso
 {

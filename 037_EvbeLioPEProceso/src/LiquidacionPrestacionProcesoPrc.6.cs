@@ -271,7 +271,7 @@ namespace EvbeLio.PE.Proceso
                 bool esBasico = codConcepto == "SUBASICO";
                 codConcepto = codConcepto == "SUBASICO" ? "DIASL" : codConcepto;
 
-                ultimoValor = this._liquidacionPrestacionProcesoBD.ObtenerUltimoValorPension(this._codEmpleado, codConcepto, fecha: this._fechaFinLiquidacion, esBasico);
+                ultimoValor = this._liquidacionPrestacionProcesoBD.ObtenerUltimoValorPension(this._codEmpleado, codConcepto, fechaHasta: this._fechaFinLiquidacion, esBasico);
             }
             else
             {
@@ -545,7 +545,7 @@ namespace EvbeLio.PE.Proceso
             }
             else if (this._esOTCes)
             {
-                var vinculacionDet = this._liquidacionPrestacionProcesoBD.SeleccionarVinculacionDetFecha(this._codEmpleado, fecha);
+                var vinculacionDet = this._liquidacionPrestacionProcesoBD.ObtenerVinculacionDetFecha(this._codEmpleado, fecha);
                 // Here a missing vinculación detalle is not turned into 0, unlike the fallo branch
                 // below.
                 basicoValor = vinculacionDet.BASICO;

@@ -108,5 +108,59 @@ namespace EvbeLio.PE.BD
                     (!soloVinculacionDetalle || x.ESNOVEDADVINCULACION == "N")).ToList();
             return result;
         }
+
+        /// <summary>
+        /// Liquidación actual de la prestación; null cuando no tiene.
+        /// </summary>
+        public PrestacionLiquidacion_MPE SeleccionarLiquidacionActual(decimal codPrestacion)
+        {
+            return _PEPrestacionContexto.PrestacionLiquidacion_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        public List<PrestacionLiquidacionDet_MPE> SeleccionarLiquidacionActualLista(decimal codPrestacion)
+        {
+            return _PEPrestacionContexto.PrestacionLiquidacionDet_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+        }
+
+        /// <summary>
+        /// Guarda la liquidación actual y su detalle en la historia con el siguiente consecutivo de la prestación.
+        /// Sin liquidación actual no guarda nada.
+        /// </summary>
+        public void GuardarLiquidacionHistoria(decimal codPrestacion, PrestacionLiquidacion_MPE liquidacion, List<PrestacionLiquidacionDet_MPE> liquidacionLista, decimal codMotivo)
+        {
+            decimal consecutivo = 1;
+            if (_PEPrestacionContexto.PreLiquidacion_H_MPE.Any(x => x.CODPRESTACION == codPrestacion))
+                consecutivo = _PEPrestacionContexto.PreLiquidacion_H_MPE.Where(x => x.CODPRESTACION == codPrestacion).Max(x => x.CONSECUTIVO) + 1;
+            if (liquidacion != null)
+            {
+                _PEPrestacionContexto.PreLiquidacion_H_MPE.Add(new PreLiquidacion_H_MPE()
+                {
+                    CODPRESTACION = liquidacion.CODPRESTACION, CONSECUTIVO = consecutivo, FECHALIQUIDACION = liquidacion.FECHALIQUIDACION,
+                    FECHAMAXIMOPAGOSED = liquidacion.FECHAMAXIMOPAGOSED, FECHAMAXIMOPAGOFOMAG = liquidacion.FECHAMAXIMOPAGOFOMAG, CODPRELIQUIDACION_H_MOTIVO = codMotivo
+                });
+                _PEPrestacionContexto.SaveChanges();
+
+                if (liquidacionLista != null && liquidacionLista.Any())
+                {
+                    foreach (PrestacionLiquidacionDet_MPE item in liquidacionLista)
+                    {
+                        _PEPrestacionContexto.PreLiquidacionDet_H_MPE.Add(new PreLiquidacionDet_H_MPE()
+                        {
+                            CODPRESTACION = item.CODPRESTACION, CONSECUTIVO = consecutivo, CODFACTOR = item.CODFACTOR, VALOR = item.VALOR, CODTERCERO = item.CODTERCERO
+                        });
+                        _PEPrestacionContexto.SaveChanges();
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Número de parámetros de la función de fórmula; -1 cuando la función no existe.
+        /// </summary>
+        public int INumeroParametros(string funcion)
+        {
+            NumeroParametro_MPE nro = _PEPrestacionContexto.NumeroParametro_MPE.Where(n => n.NOMBREFUNCION == funcion).FirstOrDefault();
+            if (nro != null) return nro.NUMPARAMETROS; else return -1;
+        }
     }
 }

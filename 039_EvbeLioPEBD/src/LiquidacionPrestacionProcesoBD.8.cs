@@ -15,6 +15,7 @@ using System.Data.Entity.Core.Objects;
 using System.Data.SqlClient;
 using System.Data.Entity;
 using System.Data;
+using HistoriaSalarialAuxilio_MPE = FendaNo.Modelo.PE.HistoriaSalarialAuxilio_MPE;
 
 namespace EvbeLio.PE.BD
 {
@@ -51,6 +52,81 @@ namespace EvbeLio.PE.BD
                     TIPOCONCEPTO = a.TIPOCONCEPTO,
                     TIPO = a.TIPO
                 }).ToList();
+        }
+
+        /// <summary>
+        /// Historia salarial de pensión del empleado para un concepto; las dos fechas acotan FECHAFIN (inclusivas, null deja ese lado abierto).
+        /// </summary>
+        public List<HistoriaSalConsolidada_MPP> SeleccionarHistoriaSalarialPension(decimal codEmpleado, string codConcepto, DateTime? fechaDesde = null, DateTime? fechaHasta = null)
+        {
+            return _historiaLabConsolidadaContexto.HistoriaSalConsolidada_MPP.Where(x => x.CODEMPLEADO == codEmpleado && x.CODCONCEPTO == codConcepto &&
+                (fechaDesde == null || x.FECHAFIN >= fechaDesde) &&
+                (fechaHasta == null || x.FECHAFIN <= fechaHasta)).ToList();
+        }
+
+        /// <summary>
+        /// Historia salarial de pensión del empleado (todos los conceptos) del periodo que contiene la fecha.
+        /// </summary>
+        public List<HistoriaSalConsolidada_MPP> SeleccionarHistoriaSalarialPension(decimal codEmpleado, DateTime fecha)
+        {
+            return _historiaLabConsolidadaContexto.HistoriaSalConsolidada_MPP.Where(x => x.CODEMPLEADO == codEmpleado && x.FECHAINI <= fecha && x.FECHAFIN >= fecha).ToList();
+        }
+
+        /// <summary>
+        /// Historia salarial del auxilio (todos los conceptos) del periodo que contiene la fecha.
+        /// </summary>
+        public List<HistoriaSalarialAuxilio_MPE> SeleccionarHistoriaSalarialAuxilio(decimal codPrestacion, DateTime fecha)
+        {
+            return _PEPrestacionContexto.HistoriaSalarialAuxilio_MPE.Where(a => a.CODPRESTACION == codPrestacion && a.FECHAINI <= fecha && a.FECHAFIN >= fecha).ToList();
+        }
+
+        /// <summary>
+        /// Último valor del concepto en la historia de pensión, sin límite de fecha; 0 si no hay.
+        /// </summary>
+        public decimal ObtenerUltimoValorPension(decimal codEmpleado, string codConcepto, bool retornarBasico)
+        {
+            var ultimoValor = _historiaLabConsolidadaContexto.HistoriaSalConsolidada_MPP
+                .Where(x => x.CODEMPLEADO == codEmpleado && x.CODCONCEPTO == codConcepto)
+                .OrderByDescending(x => x.FECHAFIN).FirstOrDefault();
+            var result = retornarBasico ? ultimoValor?.BASICO : ultimoValor?.VALOR;
+            return result ?? 0;
+        }
+
+        /// <summary>
+        /// Último registro del concepto en la historia del auxilio con FECHAFIN hasta la fecha; null si no hay.
+        /// </summary>
+        public HistoriaSalarialAuxilio_MPE ObtenerUltimoValorAuxilioModelo(decimal codPrestacion, string codConcepto, DateTime fecha)
+        {
+            return _PEPrestacionContexto.HistoriaSalarialAuxilio_MPE
+                .Where(a => a.CODPRESTACION == codPrestacion && a.CODCONCEPTO == codConcepto && a.FECHAFIN <= fecha)
+                .OrderByDescending(a => a.FECHAFIN).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Último valor (o básico) del concepto en la historia del auxilio con FECHAFIN hasta la fecha, dejando fuera
+        /// los periodos que terminan entre las fechas de exclusión cuando se dan; 0 si no hay.
+        /// </summary>
+        public decimal ObtenerUltimoValorAuxilio(decimal codPrestacion, string codConcepto, DateTime fecha, bool esBasico = false,
+            DateTime? fechaIniIncluirExcluir = null, DateTime? fechaFinIncluirExcluir = null)
+        {
+            var ultimoValor = _PEPrestacionContexto.HistoriaSalarialAuxilio_MPE
+                .Where(a => a.CODPRESTACION == codPrestacion && a.CODCONCEPTO == codConcepto && a.FECHAFIN <= fecha &&
+                    !(fechaIniIncluirExcluir.HasValue && fechaFinIncluirExcluir.HasValue && a.FECHAFIN >= fechaIniIncluirExcluir && a.FECHAFIN <= fechaFinIncluirExcluir))
+                .OrderByDescending(a => a.FECHAFIN).FirstOrDefault();
+            var result = esBasico ? ultimoValor?.BASICO : ultimoValor?.VALOR;
+            return result ?? 0;
+        }
+
+        /// <summary>
+        /// Último valor (o básico) del concepto en la historia del auxilio, sin límite de fecha; 0 si no hay.
+        /// </summary>
+        public decimal ObtenerUltimoValorAuxilio(decimal codPrestacion, string codConcepto, bool esBasico)
+        {
+            var ultimoValor = _PEPrestacionContexto.HistoriaSalarialAuxilio_MPE
+                .Where(a => a.CODPRESTACION == codPrestacion && a.CODCONCEPTO == codConcepto)
+                .OrderByDescending(a => a.FECHAFIN).FirstOrDefault();
+            var result = esBasico ? ultimoValor?.BASICO : ultimoValor?.VALOR;
+            return result ?? 0;
         }
     }
 }
