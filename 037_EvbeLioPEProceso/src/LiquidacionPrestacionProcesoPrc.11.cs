@@ -19,6 +19,7 @@ using EvbeLio.CL.Modelo;
 using EvbeLio.FM.Modelo;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.BD;
+using ValorPeriodoFactor_M = FendaNo.Modelo.PE.TO.ValorPeriodoFactor_M_TO;
 
 
 
@@ -53,7 +54,7 @@ namespace EvbeLio.PE.Proceso
 			EscribirLog("LISTA DEL CONCEPTO (" + codConcepto + ")", lista);
 
 			var listaAgrupado = lista.GroupBy(x => new { Anio = x.Fecha.Year })
-								.Select(x => new EvbeLio.PE.Modelo.ValorPeriodoFactor_M
+								.Select(x => new ValorPeriodoFactor_M
 								{
 									FechaIni = x.Min(y => y.FechaIni),
 									Fecha = x.Max(y => y.Fecha),
@@ -108,7 +109,7 @@ namespace EvbeLio.PE.Proceso
 			EscribirLog("LISTA DEL CONCEPTO (" + codConcepto + ")", lista);
 
 			var listaAgrupado = lista.GroupBy(x => new { Anio = x.Fecha.Year })
-								.Select(x => new EvbeLio.PE.Modelo.ValorPeriodoFactor_M
+								.Select(x => new ValorPeriodoFactor_M
 								{
 									FechaIni = x.Min(y => y.FechaIni),
 									Fecha = x.Max(y => y.Fecha),
@@ -162,7 +163,7 @@ namespace EvbeLio.PE.Proceso
 			EscribirLog("LISTA DEL CONCEPTO (" + codConcepto + ")", lista);
 
 			var listaAgrupado = lista.GroupBy(x => new { Anio = x.Fecha.Year })
-								.Select(x => new EvbeLio.PE.Modelo.ValorPeriodoFactor_M
+								.Select(x => new ValorPeriodoFactor_M
 								{
 									FechaIni = x.Min(y => y.FechaIni),
 									Fecha = x.Max(y => y.Fecha),

@@ -39,7 +39,7 @@ namespace EvbeLio.PE.Proceso
 
             decimal valor = 0;
             string codConcepto = "BONIPEG";
-            List<FendaNo.Modelo.PE.HistoriaLabConsolidada_MPP> hco_ls_tempo = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null, true);
+            List<HistoriaLabConsolidada_MPP> hco_ls_tempo = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null, true);
             if (hco_ls_tempo == null) throw new ApplicationException("No fue posible cargar la información laboral del empleado");
 
             // An empty history makes Min throw InvalidOperationException.

@@ -18,6 +18,8 @@ using System.Web;
 using System.Web.Mvc;
 using FendaNo.Modelo.PE;
 using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using HistoriaLabConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaLabConsolidadaViewModel;
 
 namespace EvbeLio.PE.Proceso
 {

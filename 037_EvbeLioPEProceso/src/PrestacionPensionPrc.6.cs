@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using FendaNo.Modelo.PE;
-using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using HistoriaLabConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaLabConsolidadaViewModel;
 using HistoriaSalarialPensionListas = EvbeLio.PE.Modelo.HistoriaSalarialPensionListas;
 using PensionReconocidaPensionado = EvbeLio.PE.Modelo.PensionReconocidaPensionado;
 using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;

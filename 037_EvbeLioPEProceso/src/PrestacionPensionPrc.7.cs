@@ -13,7 +13,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PE.BD.Contexto;
 using static EvbeLio.PE.BD.PrestacionPensionBD;
-using HistoriaLabConsolidada_MPP = FendaNo.Modelo.PE.HistoriaLabConsolidada_MPP;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using HistoriaSalConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaSalConsolidada_MPP;

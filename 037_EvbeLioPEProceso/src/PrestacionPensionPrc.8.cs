@@ -23,6 +23,7 @@ using FendaNo.Modelo.PE;
 using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

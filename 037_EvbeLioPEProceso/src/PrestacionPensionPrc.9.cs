@@ -13,6 +13,7 @@ using System.Xml.Serialization;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.BD.Contexto;
 using FendaNo.Modelo.PE;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -18,6 +18,7 @@ using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
 using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
 using PensionBeneficiario_M = FendaNo.Modelo.PE.TO.PensionBeneficiario_M_TO;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 #endregion
 
