@@ -30,6 +30,9 @@ using PrestacionFactorManual_MPE = EvbeLio.PE.Modelo.PrestacionFactorManual_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
 using Fallo_M = EvbeLio.PE.Modelo.Fallo_M;
+using TasaBancaria_MPE = EvbeLio.PE.Modelo.TasaBancaria_MPE;
+using TasaDTF_MPE = EvbeLio.PE.Modelo.TasaDTF_MPE;
+using TablaAjusteDet_MPE = EvbeLio.PE.Modelo.TablaAjusteDet_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -20,6 +20,8 @@ using PensionActoDetItem_M = FendaNo.Modelo.PE.TO.PensionActoDetItem_M_TO;
 using PensionActoEL_M = FendaNo.Modelo.PE.TO.PensionActoEL_M_TO;
 using PensionDatosGenerales_M = FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO;
 using PensionRecurso_M = FendaNo.Modelo.PE.TO.PensionRecurso_M_TO;
+using PensionActoItem_M = FendaNo.Modelo.PE.TO.PensionActoItem_M_TO;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 
 namespace EvbeLio.PE.Proceso
 {

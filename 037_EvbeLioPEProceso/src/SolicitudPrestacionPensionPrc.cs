@@ -19,6 +19,8 @@ using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
 using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
 using PensionBeneficiario_M = FendaNo.Modelo.PE.TO.PensionBeneficiario_M_TO;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
+using PensionadoOTDatos = EvbeLio.PE.Modelo.PensionadoOTDatos;
 
 #endregion
 
