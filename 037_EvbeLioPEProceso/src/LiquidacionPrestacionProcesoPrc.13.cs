@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.Particular.PE;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
 
 namespace EvbeLio.PE.Proceso
 {

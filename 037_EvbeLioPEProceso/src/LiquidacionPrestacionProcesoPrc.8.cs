@@ -51,7 +51,7 @@ namespace EvbeLio.PE.Proceso
                 // Verificar si debe obtener histórico de cuentas FPC adicionales a la principal
                 tomarValoresOtrosFondos = tomarValoresOtrosFondos && _conceptosAfectadosPorFondosPrivados.Contains(_codFactor);
 
-                historiaSalLf = SeleccionarHistoriaSalarialPension(codEmpleado, _codPrestacion,codConcepto, fechaFin: fechaHasta, tomarValoresOtrosFondos: tomarValoresOtrosFondos);
+                historiaSalLf = SeleccionarHistoriaSalarialPension(codEmpleado, _codPrestacion,codConcepto, fechaHasta: fechaHasta, tomarValoresOtrosFondos: tomarValoresOtrosFondos);
             }
             else
             {

@@ -15,6 +15,7 @@ using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad
 using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
 using FendaNo.Modelo.PE.PEParticular;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.Proceso
 {

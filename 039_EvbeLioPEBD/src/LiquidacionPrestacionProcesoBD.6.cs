@@ -157,5 +157,15 @@ namespace EvbeLio.PE.BD
             // The code is matched as passed, with no upper-casing, unlike the insert.
             return _PEPrestacionContexto.Concepto_MCL.Any(x => x.CODCONCEPTO == codConcepto);
         }
+
+        /// <summary>
+        /// Configuración de factores manuales del tipo (pensión, auxilios, OT) para el tipo de prestación y trámite; null si no hay.
+        /// </summary>
+        public FactorManualConfiguracion_MPE FactorManualConfiguracion(FactorManualTipo tipo, decimal codTipoPrestacion, decimal codTipoTramite)
+        {
+            decimal codFactorManualTipo = (decimal)tipo;
+            return _PEPrestacionContexto.FactorManualConfiguracion_MPE.FirstOrDefault(x => x.CODFACTORMANUALTIPO == codFactorManualTipo &&
+                x.CODTIPOPRESTACION == codTipoPrestacion && x.CODTIPOTRAMITE == codTipoTramite);
+        }
     }
 }
