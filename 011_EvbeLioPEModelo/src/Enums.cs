@@ -25,7 +25,8 @@ namespace EvbeLio.PE.Modelo
         DatosPensionadoPlanta = 14,
         ExistePensionadoConPension = 15,
         EstaActivoEnSecretaria = 16,
-        PensionadoRetiradoXFallecimiento = 17
+        PensionadoRetiradoXFallecimiento = 17,
+        ConsultaFondoBasico = 18
        
     }
 

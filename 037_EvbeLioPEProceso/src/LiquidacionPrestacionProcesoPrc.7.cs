@@ -18,6 +18,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.CL.BD;
 using EvbeLio.HG.Modelo;
+using AccionEsquemaPensionados_E = EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados;
 
 namespace EvbeLio.PE.Proceso
 {

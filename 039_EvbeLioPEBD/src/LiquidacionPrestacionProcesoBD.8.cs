@@ -128,5 +128,14 @@ namespace EvbeLio.PE.BD
             var result = esBasico ? ultimoValor?.BASICO : ultimoValor?.VALOR;
             return result ?? 0;
         }
+
+        /// <summary>
+        /// Suma del concepto en la historia salarial de pensión del empleado para el periodo que termina en la fecha (como ObtenerValorAuxilio).
+        /// </summary>
+        public decimal ObtenerValorPension(decimal codEmpleado, string codConcepto, DateTime fecha)
+        {
+            var r = _historiaLabConsolidadaContexto.HistoriaSalConsolidada_MPP.Where(x => x.CODEMPLEADO == codEmpleado && x.CODCONCEPTO == codConcepto && x.FECHAFIN == fecha).ToList();
+            return r != null ? r.Sum(x => x.VALOR) : decimal.Zero;
+        }
     }
 }
