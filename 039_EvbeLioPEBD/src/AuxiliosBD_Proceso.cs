@@ -292,6 +292,14 @@ namespace EvbeLio.PE.BD
         }
         #endregion
 
+        /// <summary>
+        /// El usuario tiene el rol del estado de la prestación (asignación-subtipo-trámite)
+        /// </summary>
+        public bool ValidarUsuarioRolXPrestacionEstado(string rolUsuario, string usuarioAsignado)
+        {
+            return _contexto.RolUsuario_MH.Any(x => x.ROL == rolUsuario && x.USUARIO == usuarioAsignado);
+        }
+
         #region Notificación del acto
 
         public ActoNotifAuxilio_MPE ObtenerNotificacionActo(decimal codPrestacion, decimal codActo)
