@@ -108,6 +108,31 @@ namespace EvbeLio.PE.BD
 
         #endregion
 
+        #region SeleccionarPrestacionOTXEstado
+
+        /// <summary>
+        /// Prestaciones OT en el estado dado (código de EnumEstadoPrestacionOT), cada una con la notificación de su último acto
+        /// (o null) y la entidad de este motor, para los procesos que las recorren por entidad.
+        /// </summary>
+        public List<ValidarSolicitudOT_M> SeleccionarPrestacionOTXEstado(decimal codEstadoPrestacion)
+        {
+            decimal codEntidad;
+            decimal.TryParse(Motor.Certificado.Entidad, out codEntidad);
+
+            var prestaciones = _contexto.PrestacionOT_VPE.AsNoTracking().Where(x => x.CODESTADOPRESTACION == codEstadoPrestacion).ToList();
+            var codigos = prestaciones.Select(x => x.CODPRESTACION).ToList();
+            var notificaciones = _contexto.ActoNotificaPresOT_MPE.AsNoTracking().Where(x => codigos.Contains(x.CODPRESTACION)).ToList();
+
+            return prestaciones.Select(x => new ValidarSolicitudOT_M
+            {
+                PrestacionOT = x,
+                ActoNotifica = notificaciones.Where(n => n.CODPRESTACION == x.CODPRESTACION).OrderByDescending(n => n.CODPRESOTACTO).FirstOrDefault(),
+                CodEntidad = codEntidad
+            }).ToList();
+        }
+
+        #endregion
+
         #region SeleccionarProcesoPrestacionPresOTLista
         public List<ProcesoPrestacionOT_MPE> SeleccionarProcesoPrestacionPresOTLista(decimal codPrestacion, decimal codEstadoPrestacion)
         {
