@@ -22,6 +22,10 @@ using EvbeLio.CL.Proceso;
 using ClosedXML.Excel;
 using System.Web;
 using FendaNo.Modelo.PE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using PensionSilencioAdmin_MPE = EvbeLio.PE.Modelo.PensionSilencioAdmin_MPE;
+using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
+using ReporteBD = EvbeLio.PE.BD.ReporteBD;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -31,9 +35,9 @@ namespace EvbeLio.PE.Proceso
         {
             using (PrestacionPensionPrc prestacionPensionPrc = new PrestacionPensionPrc(Motor))
             {
-                var configCOLPENSIONES = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES");
+                var configCOLPENSIONES = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "");
                 var codFondoCOLPENSIONESLista = configCOLPENSIONES.Split(',').ToList().Select(x => Convert.ToDecimal(x));
-                decimal[] fondosprivados = prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO");
+                decimal[] fondosprivados = prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
                 List<HistoriaOTFondoPrivado_M> fondoslista = this.CargarHistoriaFondosPrivados(codPrestacion);
                 // A fund needs a shared contribution only if it is not marked as previous and is
                 // in neither the COLPENSIONES list nor the private fund list. Each comma-separated
@@ -250,7 +254,7 @@ namespace EvbeLio.PE.Proceso
         private void ValidarCoutaParte(CuotasPartesEntidadReporte modelo)
         {
             // Stops unless the claim allows the "ESTCUOPAR" action.
-            this.ValidarAccionXPrestacion(this.Motor, modelo.CodPrestacion, "ESTCUOPAR");
+            ValidarAccionXPrestacion(this.Motor, modelo.CodPrestacion, "ESTCUOPAR");
             var valoresPermitidos = new List<decimal>() { 1, 2, 3, 4, 5 };
             var activar = new List<decimal>() { 1 };
             var obsRequerida = new List<decimal>() { 3, 4 };
@@ -406,7 +410,7 @@ namespace EvbeLio.PE.Proceso
             using (ProcesoPrestacionPrc pro = new ProcesoPrestacionPrc(Motor))
             {
                 // Same "ESTCUOPAR" action check as for a single fund.
-                this.ValidarAccionXPrestacion(this.Motor, codPrestacion, "ESTCUOPAR");
+                ValidarAccionXPrestacion(this.Motor, codPrestacion, "ESTCUOPAR");
                 bool existeCuotaPartePension = _prestacionOTBD.ExisteCuotasPartesPension(codPrestacion);
 
                 if (!existeCuotaPartePension)
