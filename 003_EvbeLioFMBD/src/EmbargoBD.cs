@@ -551,5 +551,28 @@ namespace EvbeLio.FM.BD
                 }
             }
         }
+
+        /// <summary>
+        /// Novedades de embargo asociadas a la vinculación de pensión dada (PE PasoANominaPensionadoPrc,
+        /// que las copia a la nueva vinculación del pensionado).
+        /// </summary>
+        public List<NovedadVinculacionPension_MFM> ObtenerNovedadesVinculacionPension(decimal numVinculacionPension)
+        {
+            return _contexto.NovedadVinculacionPension_MFM.Where(x => x.NUMVINCULACIONPENSION == numVinculacionPension).ToList();
+        }
+
+        /// <summary>
+        /// Novedades periódicas de embargo (origen 2) del afiliado con el documento dado que aún no están
+        /// asociadas a la vinculación del pensionado (PE PasoANominaPensionadoPrc.QueryNovedadVinculacionPensionLista).
+        /// </summary>
+        public List<FendaNo.Modelo.FM.NovPeriodica_MFM> CargarNovEmbargoParaAsociarAPensionadoLista(decimal codTipoDocumento, string numeroDocumento, decimal numVinculacionPensionado)
+        {
+            return (from e in _contexto.Embargo_MFM
+                    join a in _contexto.Afiliado_MFM on e.CODAFILIADO equals a.CODAFILIADO
+                    join np in _contexto.NovPeriodica_MFM on (decimal?)e.CODEMBARGO equals np.DETORIGEN
+                    where np.CODORIGEN == 2 && a.CODTIPODOCUMENTO == codTipoDocumento && a.NUMERODOCUMENTO == numeroDocumento
+                          && !_contexto.NovedadVinculacionPension_MFM.Any(nv => nv.CODNOVPERIODICA == np.CODNOVPERIODICA && nv.NUMVINCULACIONPENSION == numVinculacionPensionado)
+                    select np).ToList();
+        }
     }
 }

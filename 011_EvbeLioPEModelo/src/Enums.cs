@@ -257,7 +257,11 @@ namespace EvbeLio.PE.Modelo
         FinalizarPreviamente = 24,
         // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
         Desistida = 25,
-        Expirada = 26
+        Expirada = 26,
+        // Pasos del acto de pensión (PensionActoPrc): códigos que ningún archivo muestra, siguientes números libres.
+        PreNominaPensionado = 27,
+        PreEmail = 28,
+        DevolucionActoProceso = 29
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -519,6 +523,8 @@ namespace EvbeLio.PE.Modelo
         PensionNegadaPorNoObjecion = 40,
         Resuelta = 41,
         EN_RECONOCIMIENTO = 42,
+        // Estado de notificación del acto de pensión (PensionActoPrc): código que ningún archivo muestra, siguiente número libre.
+        PreEmail = 43,
         EN_LIQUIDACION = 7,
     }
 

@@ -22,6 +22,9 @@ using PensionDatosGenerales_M = FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO;
 using PensionRecurso_M = FendaNo.Modelo.PE.TO.PensionRecurso_M_TO;
 using PensionActoItem_M = FendaNo.Modelo.PE.TO.PensionActoItem_M_TO;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using EnumEstadosPEPrestacionPension = EvbeLio.PE.Modelo.EnumEstadoPrestacionPension;
+using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using PensionRespuesta_MPE = FendaNo.Modelo.PE.TO.PensionRespuesta_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -218,7 +221,7 @@ namespace EvbeLio.PE.Proceso
         /// Returns the users the act can be assigned to next. Which users depends on whether the
         /// next step goes to the sustanciador, to GALBEDEX, or to the step's own user object.
         /// </summary>
-        public List<FendaNo.Modelo.PE.TO.Usuario_MH_TO> CargarListaAsignarA(decimal codPensionActo)
+        public List<EvbeLio.FM.Modelo.Usuario_MH> CargarListaAsignarA(decimal codPensionActo)
         {
             PensionActo_MPE pensionActo = _pensionActoBD.SeleccionarPensionActo(codPensionActo);
             if (pensionActo == null)
@@ -235,7 +238,7 @@ namespace EvbeLio.PE.Proceso
             if (pasoSiguiente == null && pasoActual.ESPASOFINAL != "S")
                 throw new ApplicationException("No se parametrizo el siguiente paso en el proceso del acto");
 
-            List<EvbeLio.PE.Modelo.Usuario_MH> usuarioLista = new List<EvbeLio.PE.Modelo.Usuario_MH>();
+            List<EvbeLio.FM.Modelo.Usuario_MH> usuarioLista = new List<EvbeLio.FM.Modelo.Usuario_MH>();
             using (PensionActoBD db = new PensionActoBD(Motor))
             {
                 // This branch is reached with a null next step only when the current step is final
@@ -246,11 +249,11 @@ namespace EvbeLio.PE.Proceso
                     if (pensionAsignacionDetSustanciador == null)
                         throw new ApplicationException("No fue posible cargar al usuario sustanciador");
 
-                    EvbeLio.PE.Modelo.Usuario_MH usuario = db.CargarUsuario(pensionAsignacionDetSustanciador.USUARIO);
+                    EvbeLio.FM.Modelo.Usuario_MH usuario = db.CargarUsuario(pensionAsignacionDetSustanciador.USUARIO);
                     if (usuario == null)
                         throw new ApplicationException("No fue posible cargar al usuario " + pensionAsignacionDetSustanciador.USUARIO);
 
-                    usuarioLista.Add(new EvbeLio.PE.Modelo.Usuario_MH() { USUARIO = usuario.USUARIO, DESCRIPCIONUSUARIO = usuario.DESCRIPCIONUSUARIO });
+                    usuarioLista.Add(new EvbeLio.FM.Modelo.Usuario_MH() { USUARIO = usuario.USUARIO, DESCRIPCIONUSUARIO = usuario.DESCRIPCIONUSUARIO });
                 }
                 else if (pasoSiguiente.PASOFOMAG == "S")
                 {
@@ -274,7 +277,7 @@ namespace EvbeLio.PE.Proceso
                     if (usuarioGalbedex == null)
                         throw new ApplicationException("No fue posible cargar al usuario del GALBEDEX " + pensionAsignacionDetSustanciador.USUARIO);
 
-                    usuarioLista.Add(new EvbeLio.PE.Modelo.Usuario_MH() { USUARIO = usuarioGalbedex.USUARIO, DESCRIPCIONUSUARIO = usuarioGalbedex.DESCRIPCIONUSUARIO });
+                    usuarioLista.Add(new EvbeLio.FM.Modelo.Usuario_MH() { USUARIO = usuarioGalbedex.USUARIO, DESCRIPCIONUSUARIO = usuarioGalbedex.DESCRIPCIONUSUARIO });
                 }
                 else
                 {
@@ -732,7 +735,7 @@ namespace EvbeLio.PE.Proceso
         {
             using (PrestacionPensionPrc prc = new PrestacionPensionPrc(Motor))
             {
-                prc.TransaccionSiguientePaso(codPrestacion, estadoPaso, usarCodObjeto: false, respuestaNegada: respuestaNegada);
+                prc.TransaccionSiguientePaso(codPrestacion, estadoPaso, respuestaNegada: respuestaNegada);
             }
         }
 

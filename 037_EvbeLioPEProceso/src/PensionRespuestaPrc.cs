@@ -13,6 +13,7 @@ using PensionDatosGenerales_M = FendaNo.Modelo.PE.TO.PensionDatosGenerales_M_TO;
 using PensionRespuestaEditar_M = FendaNo.Modelo.PE.TO.PensionRespuestaEditar_M_TO;
 using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
 using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using PensionRespuesta_MPE = FendaNo.Modelo.PE.TO.PensionRespuesta_MPE_TO;
 using FendaNo.Modelo.PE.PEParticular;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;

@@ -163,6 +163,20 @@ namespace EvbeLio.PE.BD
             return _contexto.Auxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
         }
 
+        /// <summary>
+        /// Referencia y vinculación de nómina que el paso a nómina dio al auxilio.
+        /// </summary>
+        public void ActualizarReferencia(decimal codPrestacion, string referencia, decimal? numVinculacionRef)
+        {
+            var registro = _contexto.Auxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (registro != null)
+            {
+                registro.REFERENCIA = referencia;
+                registro.NUMVINCULACIONREF = numVinculacionRef;
+                _contexto.SaveChanges();
+            }
+        }
+
         public bool ExisteAuxilioAsignacion(decimal codPrestacion, decimal codAuxilioAsignacion)
         {
             return _contexto.AuxilioAsignacionDet_MPE.Any(x => x.CODPRESTACION == codPrestacion && x.CODAUXILIOASIGNACION == codAuxilioAsignacion);

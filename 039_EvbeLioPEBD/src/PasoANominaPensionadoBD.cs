@@ -68,6 +68,29 @@ namespace EvbeLio.PE.BD
 
         #region Seleccionar
 
+        /// <summary>
+        /// Configuración del paso a nómina de un tipo de persona ("DOC" o "BEN"): cada campo destino con su
+        /// destino, la consulta de la que toma el valor y la consulta base del destino (null si no tienen).
+        /// </summary>
+        public List<FendaNo.Modelo.PE.TO.PasoAPensionado_M_TO> SeleccionarPasoAPensionadoConfiguracion(decimal codTipoPrestacionLiq, decimal codTipoPrestacion, string tipoPersona, decimal codTipoTramite)
+        {
+            return (from d in _pensionadoContexto.PasoAPensionadoDestino_MPP
+                    join dd in _pensionadoContexto.PasoAPensionadoDestinoDet_MPP
+                        on new { d.CODTIPOPRESTACIONLIQ, d.CODTIPOPRESTACION, d.TIPOPERSONA, d.DESTINO, d.CODTIPOTRAMITE }
+                        equals new { dd.CODTIPOPRESTACIONLIQ, dd.CODTIPOPRESTACION, dd.TIPOPERSONA, dd.DESTINO, dd.CODTIPOTRAMITE }
+                    from c in _pensionadoContexto.PasoAPensionadoConsulta_MPP.Where(c => c.CODPASOAPENSIONADOCONSULTA == dd.CODPASOAPENSIONADOCONSULTA).DefaultIfEmpty()
+                    from cb in _pensionadoContexto.PasoAPensionadoConsulta_MPP.Where(cb => cb.CODPASOAPENSIONADOCONSULTA == d.CODCONSULTABASE).DefaultIfEmpty()
+                    where d.CODTIPOPRESTACIONLIQ == codTipoPrestacionLiq && d.CODTIPOPRESTACION == codTipoPrestacion
+                          && d.TIPOPERSONA == tipoPersona && d.CODTIPOTRAMITE == codTipoTramite
+                    select new FendaNo.Modelo.PE.TO.PasoAPensionado_M_TO
+                    {
+                        PasoAPensionadoDestino = d,
+                        PasoAPensionadoDestinoDet = dd,
+                        PasoAPensionadoConsulta = c,
+                        ConsultaBase = cb
+                    }).ToList();
+        }
+
         public List<Dictionary<string, PasoAPensionadoValor_M>> ObtenerResultadoConsulta(string consulta, Dictionary<string, string> parametros, string formatoFecha)
         {
             List<Dictionary<string, PasoAPensionadoValor_M>> lista = new List<Dictionary<string, PasoAPensionadoValor_M>>();

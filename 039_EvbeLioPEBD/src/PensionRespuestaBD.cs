@@ -8,6 +8,7 @@ using EvbeLio.PE.Modelo;
 using FendaNo.Modelo.PE;
 using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
 using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using PensionRespuesta_MPE = FendaNo.Modelo.PE.TO.PensionRespuesta_MPE_TO;
 
 namespace EvbeLio.PE.BD
 {
@@ -195,6 +196,19 @@ namespace EvbeLio.PE.BD
             return (from x in _pensionContexto.PensionResultado_MPE
                     where x.CODTIPOPENSION == codTipoPension &&
                           x.CODPRESTACIONRESULTADO == codPrestacionResultado
+                    select x).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Resultado de la respuesta registrada para la prestación (tipo de pensión de la prestación y
+        /// resultado de su respuesta); null si la prestación no tiene respuesta.
+        /// </summary>
+        public PensionResultado_MPE SeleccionarPensionResultado(decimal codPrestacion)
+        {
+            return (from r in _pensionContexto.PensionRespuesta_MPE
+                    join pp in _pensionContexto.PrestacionPension_MPE on r.CODPRESTACION equals pp.CODPRESTACION
+                    join x in _pensionContexto.PensionResultado_MPE on new { pp.CODTIPOPENSION, r.CODPRESTACIONRESULTADO } equals new { x.CODTIPOPENSION, x.CODPRESTACIONRESULTADO }
+                    where r.CODPRESTACION == codPrestacion
                     select x).FirstOrDefault();
         }
 

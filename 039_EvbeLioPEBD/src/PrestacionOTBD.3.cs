@@ -49,6 +49,20 @@ namespace EvbeLio.PE.BD
             }
         }
 
+        /// <summary>
+        /// Referencia y vinculación de nómina que el paso a nómina dio al beneficiario de la prestación OT.
+        /// </summary>
+        public void ActualizarReferenciaBeneficiario(decimal codPrestacionOTBeneficiario, string referencia, decimal? numVinculacionRef)
+        {
+            var registro = _contexto.PrestacionOTBeneficiario.FirstOrDefault(x => x.CODPRESTACIONOTBENEFICIARIO == codPrestacionOTBeneficiario);
+            if (registro != null)
+            {
+                registro.REFERENCIA = referencia;
+                registro.NUMVINCULACIONREF = numVinculacionRef;
+                _contexto.SaveChanges();
+            }
+        }
+
         public void ActualizarFechaMaximoPagoSED(decimal codPrestacion, DateTime? fecha)
         {
             PrestacionOTCes_MPE entity = _contexto.PrestacionOTCes_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);

@@ -89,6 +89,20 @@ namespace EvbeLio.PE.BD
 
         }
 
+        /// <summary>
+        /// Referencia y vinculación de nómina que el paso a nómina dio a la prestación de pensión.
+        /// </summary>
+        public void ActualizarReferencia(decimal codPrestacion, string referencia, decimal? numVinculacionRef)
+        {
+            var registro = _contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (registro != null)
+            {
+                registro.REFERENCIA = referencia;
+                registro.NUMVINCULACIONREF = numVinculacionRef;
+                _contexto.SaveChanges();
+            }
+        }
+
         public void ActualizarReferenciaBeneficiario( decimal codPensionBeneficiario, string referencia, decimal? numVinculacionRef)
         {
             var registro = _contexto.PensionBeneficiario.FirstOrDefault(x => x.CODPENSIONBENEFICIARIO == codPensionBeneficiario);

@@ -12,6 +12,7 @@ using FendaNo.Modelo.Pensionado;
 using PensionAsignacion_MPE = FendaNo.Modelo.PE.TO.PensionAsignacion_MPE_TO;
 using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
 using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using PensionRespuesta_MPE = FendaNo.Modelo.PE.TO.PensionRespuesta_MPE_TO;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;

@@ -25,5 +25,6 @@ namespace FendaNo.Modelo.PE.TO
         public bool AsignarAGalbedex { get; set; }
         public bool Firmar { get; set; }
         public bool Continuar { get; set; }
+        public bool PuedeReiniciarPeticion { get; set; }
     }
 }

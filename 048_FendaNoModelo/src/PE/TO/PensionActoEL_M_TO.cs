@@ -12,5 +12,6 @@ namespace FendaNo.Modelo.PE.TO
         public string TipoPension { get; set; }
         public string Empleado { get; set; }
         public List<PensionActoItem_M_TO> PensionActoLista { get; set; }
+        public string MostrarAceptaTerminos { get; set; }
     }
 }

@@ -55,5 +55,15 @@ namespace FendaNo.Modelo.PE.TO
         }
         public byte[]? ARCHIVOBYTE { get; set; }
         public string? ESTADO { get; set; }
+
+        /// <summary>
+        /// The same request file as FendaNo.Modelo.PE.PeticionArchivo_M (same columns): callers that
+        /// read it with the PE data layer hand it on to models that hold this class, and back.
+        /// </summary>
+        public static implicit operator PeticionArchivo_M_TO(PeticionArchivo_M archivo) => archivo == null ? null
+            : new PeticionArchivo_M_TO { CODPETICION = archivo.CODPETICION, PETICION = archivo.PETICION, FORMATO = archivo.FORMATO, ARCHIVOBYTE = archivo.ARCHIVOBYTE, ESTADO = archivo.ESTADO };
+
+        public static implicit operator PeticionArchivo_M(PeticionArchivo_M_TO archivo) => archivo == null ? null
+            : new PeticionArchivo_M { CODPETICION = archivo.CODPETICION, PETICION = archivo.PETICION, FORMATO = archivo.FORMATO, ARCHIVOBYTE = archivo.ARCHIVOBYTE, ESTADO = archivo.ESTADO };
     }
 }
