@@ -261,7 +261,9 @@ namespace EvbeLio.PE.Modelo
         // Pasos del acto de pensión (PensionActoPrc): códigos que ningún archivo muestra, siguientes números libres.
         PreNominaPensionado = 27,
         PreEmail = 28,
-        DevolucionActoProceso = 29
+        DevolucionActoProceso = 29,
+        // nombres con los que SolicitudPrestacionCesantiasPrc cierra un paso (autorizar, devolver, rechazar): los mismos estados
+        Autorizado = Autorizar, Aplazado = Devuelto, NoAprobado = Rechazado
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -1002,7 +1004,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumTipoDescuento
     {
-        CesantiasPignoradas = 40
+        CesantiasPignoradas = 40,
+        // nombre con el que SolicitudPrestacionCesantiasPrc guarda y lee el descuento de cesantías pignoradas
+        Embargo = CesantiasPignoradas
     }
 
     public enum EnumTipoDocumento

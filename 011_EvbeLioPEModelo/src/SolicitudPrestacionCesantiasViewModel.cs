@@ -1,5 +1,6 @@
 using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.PE;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
 using System;
 using System.Collections.Generic;
 

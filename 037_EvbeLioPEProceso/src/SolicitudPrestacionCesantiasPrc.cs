@@ -14,6 +14,17 @@ using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Pensionado;
 using BeneficiarioPrestacion_M = FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO;
 using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
+using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using BeneficiarioRegla_MPE = EvbeLio.PE.Modelo.BeneficiarioRegla_MPE;
+using EnumTipoDescuento = EvbeLio.PE.Modelo.EnumTipoDescuento;
+using InformacionBancaria_MPP = EvbeLio.FM.Modelo.InformacionBancaria_MPP;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using CoordinarPrestacion = FendaNo.Modelo.PE.TO.CoordinarPrestacion_TO;
+using PrestacionDocumentoObs_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoObs_MPE_TO;
+using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
+using PrestacionFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionFallo_MPE_TO;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
+using HistoriaSalarial_MPE = FendaNo.Modelo.Particular.PE.HistoriaSalarial_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

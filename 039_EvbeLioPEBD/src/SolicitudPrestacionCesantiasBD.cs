@@ -323,6 +323,66 @@ namespace EvbeLio.PE.BD
             _contexto.SaveChanges();
         }
 
+        /// <summary>
+        /// Beneficiarios de la solicitud con su banco y su tipo de cuenta (null cuando no tienen).
+        /// </summary>
+        public List<FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO> CargarBeneficiariosEducacion(decimal codPrestacionEconomica)
+        {
+            var lista = (from b in _contexto.BeneficiarioEducacion
+                         from ba in _contexto.Banco_MPE.Where(x => x.CODBANCO == b.CODBANCO).DefaultIfEmpty()
+                         from ct in _contexto.CuentaTipo_MPE.Where(x => x.CODCUENTATIPO == b.CODCUENTATIPO).DefaultIfEmpty()
+                         where b.CODPRESTACIONECONOMICA == codPrestacionEconomica
+                         select new { b, ba, ct }).ToList();
+
+            return lista.Select(x => new FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO
+            {
+                BeneficiarioEducacion = new FendaNo.Modelo.PE.PEParticular.BeneficiarioSolicitud_MPE
+                {
+                    CODBENEFICIARIOSOLICITUD = x.b.CODBENEFICIARIOSOLICITUD,
+                    CODPRESTACIONECONOMICA = x.b.CODPRESTACIONECONOMICA,
+                    CODTIPODOCUMENTO = x.b.CODTIPODOCUMENTO,
+                    NUMDOCUMENTO = x.b.NUMDOCUMENTO,
+                    NOMBRECOMPLETO = x.b.NOMBRECOMPLETO,
+                    CODPARENTESCO = x.b.CODPARENTESCO,
+                    NITTERCERO = x.b.NITTERCERO,
+                    NOMBRETERCERO = x.b.NOMBRETERCERO,
+                    FECHAINGRESO = x.b.FECHAINGRESO,
+                    VALOR = x.b.VALOR,
+                    NUMCUENTA = x.b.NUMCUENTA,
+                    CODBANCO = x.b.CODBANCO,
+                    CODCUENTATIPO = x.b.CODCUENTATIPO,
+                    PORCENTAJE = x.b.PORCENTAJE,
+                    FECHANACIMIENTO = x.b.FECHANACIMIENTO,
+                    EDAD = x.b.EDAD,
+                    ESDEPENDIENTEECONOMICO = x.b.ESDEPENDIENTEECONOMICO,
+                    CODCIUDADBANCO = x.b.CODCIUDADBANCO,
+                    TIPOPAGO = x.b.TIPOPAGO,
+                    RESPUESTAPAGO = x.b.RESPUESTAPAGO,
+                    FECHAPAGO = x.b.FECHAPAGO,
+                    EMAIL = x.b.EMAIL,
+                    CODESTADOPAGO = x.b.CODESTADOPAGO,
+                    SUSPENDIDO = x.b.SUSPENDIDO,
+                    Banco = x.ba?.BANCO,
+                    CuentaTipo = x.ct?.CUENTATIPO
+                },
+                Banco = x.ba == null ? null : new FendaNo.Modelo.PE.PEParticular.Banco_MH
+                {
+                    CODBANCO = x.ba.CODBANCO,
+                    BANCO = x.ba.BANCO,
+                    DIRECCION = x.ba.DIRECCION,
+                    CODBANCOCAJASOCIAL = x.ba.CODBANCOCAJASOCIAL,
+                    CODBANCOPOPULAR = x.ba.CODBANCOPOPULAR,
+                    CODSUPERBANCARIA = x.ba.CODSUPERBANCARIA,
+                    CODACH = x.ba.CODACH,
+                    BANCONIT = x.ba.BANCONIT,
+                    DIGITOVERIFICACION = x.ba.DIGITOVERIFICACION,
+                    CODBANCOLOMBIA = x.ba.CODBANCOLOMBIA,
+                    CANTIDADDIGITOSVALIDA = x.ba.CANTIDADDIGITOSVALIDA
+                },
+                CuentaTipo = x.ct == null ? null : new FendaNo.Modelo.PE.CuentaTipo_MPP { CODCUENTATIPO = x.ct.CODCUENTATIPO, CUENTATIPO = x.ct.CUENTATIPO }
+            }).ToList();
+        }
+
         // Summary:
         //     Obtiene la informacion bancaria del solicitante, propia de nomina
         //
