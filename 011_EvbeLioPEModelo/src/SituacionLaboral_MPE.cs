@@ -24,5 +24,13 @@ namespace EvbeLio.PE.Modelo
         public string REGIMENCESANTIASFG { get; set; }
         public string REGIMENPENSIONES { get; set; }
         public decimal? CODREGIMENPENSIONES { get; set; }
+
+        /// <summary>
+        /// La misma situación laboral como la guardan los modelos de FendaNo.Modelo.PE (GestionarFalloViewModel_TO).
+        /// </summary>
+        public static implicit operator FendaNo.Modelo.PE.SituacionLaboral_MIPE(SituacionLaboral_MPE s) => s == null ? null : new FendaNo.Modelo.PE.SituacionLaboral_MIPE
+        {
+            REGIMENCESANTIA = s.REGIMENCESANTIA, REGIMENPENSION = s.REGIMENPENSION, CARGOEMPRESA = s.CARGOEMPRESA, CARGONIVEL = s.CARGONIVEL, DEPENDENCIA = s.DEPENDENCIA, CIUDAD = s.CIUDAD, DEPARTAMENTO = s.DEPARTAMENTO, CODEMPLEADO = s.CODEMPLEADO, CODREGIMENCESANTIA = s.CODREGIMENCESANTIA, CODREGIMENPENSION = s.CODREGIMENPENSION, CODCARGOEMPRESA = s.CODCARGOEMPRESA, CODCARGONIVEL = s.CODCARGONIVEL, CODDEPENDENCIA = s.CODDEPENDENCIA, CODCIUDAD = s.CODCIUDAD, CODREGIMENCESANTIASFG = s.CODREGIMENCESANTIASFG, REGIMENCESANTIASFG = s.REGIMENCESANTIASFG, REGIMENPENSIONES = s.REGIMENPENSIONES, CODREGIMENPENSIONES = s.CODREGIMENPENSIONES
+        };
     }
 }

@@ -34,6 +34,26 @@ namespace EvbeLio.PE.BD
             if (contexto == null) contexto = _contexto;
             return contexto.PrestacionFallo_MPE.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica);
         }
+        /// <summary>
+        /// True cuando otra prestación del empleado con el mismo número de proceso de fallo y tipo de trámite
+        /// está en un estado que no es final ni 99 (la regla de ProcesoPrestacionBD.ExisteSolicitudPrestacionEnCurso).
+        /// </summary>
+        public bool ExisteFalloNumeroProcesoEnCurso(string numeroProceso, decimal codEmpleado, decimal codTipoTramite)
+        {
+            var parametros = new List<object>();
+            string consulta = $@"
+                SELECT {Motor.Sql.ConvNumber("1")}
+                FROM PRESTACIONECONOMICA_TPE PE
+                INNER JOIN PRESTACIONFALLO_TPE PF ON PF.CODPRESTACIONECONOMICA = PE.CODPRESTACIONECONOMICA
+                INNER JOIN ESTADOPRESTACION_TPE EP ON EP.CODESTADOPRESTACION = PE.CODESTADOPRESTACION
+                WHERE PE.CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
+                AND PE.CODTIPOTRAMITE = {Motor.CrearParamEF(parametros, codTipoTramite)}
+                AND PF.NUMEROPROCESO = {Motor.CrearParamEF(parametros, numeroProceso)}
+                AND EP.ESESTADOFINAL <> 'S'
+                AND EP.CODESTADOPRESTACION <> {99m}";
+            return _contexto.Database.SqlQuery<decimal?>(consulta, parametros.ToArray()).FirstOrDefault().HasValue;
+        }
+
         public List<TipoSolicitante_MPE> SeleccionarTipoSolicitante() 
         {
             return _contexto.TipoSolicitante_MPE.ToList();

@@ -124,6 +124,15 @@ namespace EvbeLio.PP.Modelo
         public string EMAIL { get; set; }
         public string MOVIL { get; set; }
         public decimal CODTIPODOCUMENTO { get; set; }
+
+        /// <summary>
+        /// El mismo empleado como lo guardan los modelos de FendaNo.Modelo.PE (GestionarFalloViewModel_TO).
+        /// </summary>
+        public static implicit operator FendaNo.Modelo.PE.Empleado_MPE(Empleado e) => e == null ? null : new FendaNo.Modelo.PE.Empleado_MPE
+        {
+            CODEMPLEADO = e.CODEMPLEADO, NOMBRES = e.NOMBRES, APELLIDOS = e.APELLIDOS, TIPODOCUMENTO = e.TIPODOCUMENTO,
+            NUMDOCUMENTO = e.NUMDOCUMENTO, EMAIL = e.EMAIL, MOVIL = e.MOVIL, CODTIPODOCUMENTO = e.CODTIPODOCUMENTO
+        };
     }
 
     /// <summary>

@@ -14,6 +14,7 @@ namespace FendaNo.Modelo.PE.TO
         public DateTime FECHARADICADO { get; set; }
         public string NUMEROPROCESO { get; set; }
         public DateTime FECHAEJECUTORIA { get; set; }
+        public DateTime FECHASOLICITUDCUMPLIMIENTO { get; set; }
         public string DECISIONFALLO { get; set; }
         public string NOMBRES { get; set; }
         public string APELLIDOS { get; set; }
