@@ -293,7 +293,9 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 3,
         Rechazado = 4,
         Finalizado = 5,
-        Revocado = 6
+        Revocado = 6,
+        // nombres con que PrestacionTutelaPrc abre, aprueba, devuelve y rechaza un paso: los mismos estados
+        EnValidacionDocs = EnProceso, ValidacionDocs = Resuelto, Consulta = Devuelto, DenegadaValidacionDocs = Rechazado
     }
 
     /// <summary>
@@ -1219,7 +1221,9 @@ namespace EvbeLio.PE.Modelo
     public enum EnumTipoTerminoTutela
     {
         Horas = 1,
-        Dias = 2
+        Dias = 2,
+        // nombres con que PrestacionTutelaPrc ordena los trámites: el término en horas es el urgente
+        URGENTE = Horas, REGULAR = Dias
     }
 
     /// <summary>
@@ -1280,7 +1284,9 @@ namespace EvbeLio.PE.Modelo
         Sustanciacion = 2,  // sustanciador
         Galbedex = 3,  // galbedex
         Tutela = 4,
-        Primo = 5
+        Primo = 5,
+        // nombres con que PrestacionTutelaPrc pide el validador y el sustanciador
+        ASIGNVALDOC = ValidacionDocumentos, ASIGNSUST = Sustanciacion
     }
 
     /// <summary>

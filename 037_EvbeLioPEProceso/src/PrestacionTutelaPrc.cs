@@ -28,6 +28,10 @@ using EnumEstadoPasoTutela = EvbeLio.PE.Modelo.EnumEstadoPasoTutela;
 using EnumTutelaAsignacion = EvbeLio.PE.Modelo.EnumTutelaAsignacion;
 using JuzgadoTutela_MPE = EvbeLio.PE.Modelo.JuzgadoTutela_MPE;
 using TipoInstanciaTutela_MPE = EvbeLio.PE.Modelo.TipoInstanciaTutela_MPE;
+using EnumTipoTerminoTutela = EvbeLio.PE.Modelo.EnumTipoTerminoTutela;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
+using PresDocTutCriterio_MPE = EvbeLio.PE.Modelo.PresDocTutCriterio_MPE;
+using FasesEnum = EvbeLio.PE.Modelo.FasesEnum;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -102,7 +106,7 @@ namespace EvbeLio.PE.Proceso
         public void CrearTramiteTutela(SolicitudTutelaViewModel modelo)
         {
             var tramiteTutela = Seleccionar(modelo.CodPrestacionTutela.Value);
-            RadicarYAsignarTramite(tramiteTutela, modelo.FechaRadicado);
+            RadicarYAsignarTramite(tramiteTutela, modelo.FechaRadicado.Value);
 
             TransaccionSiguientePaso(tramiteTutela, modelo.CodProceso.Value, EnumEstadoPasoTutela.ValidacionDocs, actualizarRadicadoYAsignacion: true, actualizarEstadoPrestacion: true, modeloActualizar: modelo);
         }

@@ -6,6 +6,8 @@ using Newtonsoft.Json;
 using System.Data.Odbc;
 using System.Diagnostics.Eventing.Reader;
 using FendaNo.Modelo.PE;
+using System.Collections.Generic;
+using FiltroPensionItem = FendaNo.Modelo.PE.FiltroPensionItem;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -41,7 +43,9 @@ namespace EvbeLio.PE.Proceso
             using (PrestacionPensionPrc procesoPD = new PrestacionPensionPrc(this.Motor))
             {
                 // Overwrites FiltroLista on the same object that is passed in as the load's input.
-                filtro.FiltroLista  = procesoPD.CargarFiltroValidacionDocumental(filtro);
+                // The pension data layer gives the PE items; the FendaNo view model holds its own
+                // FiltroPensionItem with the same-named members, copied over by name.
+                filtro.FiltroLista  = JsonConvert.DeserializeObject<List<FiltroPensionItem>>(JsonConvert.SerializeObject(procesoPD.CargarFiltroValidacionDocumental(filtro)));
             }
         }
     }
