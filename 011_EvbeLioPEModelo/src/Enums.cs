@@ -1118,7 +1118,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumTipoPersonaFiltroCertIngRet
     {
-        Docente =1, Pensionado = 2, Representante = 3, BeneficiarioSED = 4
+        Docente =1, Pensionado = 2, Representante = 3, BeneficiarioSED = 4,
+        // nombres con que CertificacionIngRetGalbedexPrc separa las personas: los mismos tipos (el provisional se busca como beneficiario)
+        DocenteNombramiento = Docente, JubiladoDocente = Pensionado, RepresentanteLegalDocente = Representante, DocenteProvisional = BeneficiarioSED
     }
 
     public enum EnumTipoPrestacion

@@ -37,6 +37,43 @@ public partial class InteresesCesantiasBD : BaseBD
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// Peticiones del certificado de cesantías e intereses (reporte CCI_CODREP) hechas por el empleado, la más
+        /// reciente primero (PE CertCesantiaseInteresesPrc).
+        /// </summary>
+        public List<global::EvbeLio.PE.Modelo.PeticionArchivoCertCes_M> CargarPeticionesCertificadoCI(decimal codEmpleado)
+        {
+            decimal codigoReporte = decimal.Parse(Motor.LeerConfiguracion2("CCI_CODREP", "10653"));
+            string usuario = codEmpleado.ToString();
+            return _contexto.Peticion_MPE
+                .Where(x => x.CODREPORTE == codigoReporte && x.USUARIO == usuario)
+                .OrderByDescending(x => x.FECHAINI)
+                .Select(x => new global::EvbeLio.PE.Modelo.PeticionArchivoCertCes_M
+                {
+                    CodPeticion = x.CODPETICION,
+                    FechaIni = x.FECHAINI,
+                    Peticion = x.PETICION,
+                    Estado = x.ESTADO,
+                    EstadoDescripcion = x.ESTADODESCRIPCION
+                }).ToList();
+        }
+
+        /// <summary>
+        /// Guarda la petición con el código de la secuencia global "Peticion" y lo devuelve.
+        /// </summary>
+        public decimal InsertarPeticion(global::FendaNo.Modelo.PE.Peticion_MPE peticion)
+        {
+            peticion.CODPETICION = Convert.ToDecimal(Motor.ValorSecuenciaGlobal("Peticion"));
+            _contexto.Peticion_MPE.Add(peticion);
+            _contexto.SaveChanges();
+            return peticion.CODPETICION;
+        }
+
+        public global::FendaNo.Modelo.Particular.FM.Empleado_MPP ObtenerDatosEmpleado(decimal codEmpleado)
+        {
+            return _contexto.Empleado_MPP.FirstOrDefault(x => x.CODEMPLEADO == codEmpleado);
+        }
+
         public decimal ObtenerConsecutivoAsignado(decimal codEntidad)
         {
             decimal consecutivo = 0;

@@ -135,7 +135,7 @@ namespace EvbeLio.PE.Proceso
             {
                 // The failure is logged, then replaced by a generic message; the original
                 // exception is not attached, so callers see only that message.
-                HG.Comun.UtilHG.EventoCatch(ex);
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
                 throw new System.ApplicationException("No se pudo obtener el archivo seleccionado.");
             }
         }

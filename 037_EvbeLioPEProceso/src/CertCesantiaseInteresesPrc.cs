@@ -8,6 +8,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using FendaNo.Modelo.Pensionado;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
+using Peticion_MPE = FendaNo.Modelo.PE.Peticion_MPE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using ParametroReporte_M = FendaNo.Modelo.PE.PEParticular.ParametroReporte_M;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -14,6 +14,10 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using FendaNo.Modelo.Pensionado;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using Peticion_MPE = FendaNo.Modelo.PE.Peticion_MPE;
+using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

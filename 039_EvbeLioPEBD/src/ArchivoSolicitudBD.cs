@@ -67,7 +67,7 @@ namespace EvbeLio.PE.BD
             Motor.Auditoria.Pista("PE", "ArchivoSolicitud", "D", pistJson);
         }
 
-        public DataTable ObtenerArchivosSolicitud(decimal codPrestacionEconomica)
+        public ArchivoSolicitudDs.ArchivoSolicitud_TPEDataTable ObtenerArchivosSolicitud(decimal codPrestacionEconomica)
         {
             Motor.Seguridad.Permiso("SolicitarPrestacion", "S");
             dcSel.Parameters.Clear();
@@ -76,10 +76,10 @@ namespace EvbeLio.PE.BD
                 "WHERE codprestacioneconomica = " + Motor.CrearParam(dcSel, "codPrestacionEconomica", codPrestacionEconomica);
 
             Motor.CargarDatos(dsArchivoSolicitud, daDatos, "ArchivoSolicitud_TPE");
-            return dsArchivoSolicitud.Tables["ArchivoSolicitud_TPE"];
+            return (ArchivoSolicitudDs.ArchivoSolicitud_TPEDataTable)dsArchivoSolicitud.Tables["ArchivoSolicitud_TPE"];
         }
 
-        public DataTable ObtenerArchivosSolicitud(string codigosArchivo)
+        public ArchivoSolicitudDs.ArchivoSolicitud_TPEDataTable ObtenerArchivosSolicitud(string codigosArchivo)
         {
             Motor.Seguridad.Permiso("SolicitarPrestacion", "S");
             dcSel.Parameters.Clear();
@@ -88,7 +88,7 @@ namespace EvbeLio.PE.BD
                 "WHERE codarchivosolicitud IN (" + ParametrosCodigos(dcSel, codigosArchivo) + ")";
 
             Motor.CargarDatos(dsArchivoSolicitud, daDatos, "ArchivoSolicitud_TPE");
-            return dsArchivoSolicitud.Tables["ArchivoSolicitud_TPE"];
+            return (ArchivoSolicitudDs.ArchivoSolicitud_TPEDataTable)dsArchivoSolicitud.Tables["ArchivoSolicitud_TPE"];
         }
 
         public byte[] ObtenerArchivo(decimal codArchivoSolicitud)

@@ -82,6 +82,39 @@ namespace EvbeLio.PE.BD
 
         #endregion Obtener Pensionado Por Representante
 
+        /// <summary>
+        /// Pensionado del que la persona con el documento dado es beneficiaria: la vinculación de la
+        /// persona registrada como empleado (como ObtenerPensionadoPorRepresentante, sin representante).
+        /// </summary>
+        public FendaNo.Modelo.Pensionado.Empleado_MPP ObtenerPensionadoPorBeneficiario(decimal codTipoDocumento, string numeroDocumento)
+        {
+            return _contextoPensionado.Empleado_MPP
+                .FirstOrDefault(x => x.NUMDOCUMENTO == numeroDocumento && x.CODTIPODOCUMENTO == codTipoDocumento);
+        }
+
+        /// <summary>
+        /// Nómina de pensionado liquidada al empleado en la vigencia, una línea por concepto (los RI restan,
+        /// como en CronogramaPensionadoBD).
+        /// </summary>
+        public System.Collections.Generic.List<CertificadoIRGalbedex_MFM> CargarConsolidadoPensionado(decimal codEmpleado, string vigencia)
+        {
+            var valorVigencia = Convert.ToInt32(vigencia);
+            string fuente = EnumFuenteConsolidacion.PEN.ToString();
+            var consolidado = _contextoPensionado.Liquidacion_MCL
+                .Where(l => l.CODEMPLEADO == codEmpleado && l.FECHA.Year == valorVigencia)
+                .GroupBy(l => l.CODCONCEPTO)
+                .Select(g => new
+                {
+                    CODCONCEPTO = g.Key,
+                    VALOR = g.Sum(l => l.VALOR * (l.CLASECONCEPTO == "RI" ? -1 : 1)),
+                    VIGENCIA = vigencia,
+                    FUENTE = fuente,
+                    CODEMPLEADO = codEmpleado,
+                    NATURALEZA = "I"
+                }).ToList();
+            return consolidado.Select(x => ConvertirACertificado(x)).ToList();
+        }
+
         #region Generar Carta
 
         #region Valida que la cedula exista en TH

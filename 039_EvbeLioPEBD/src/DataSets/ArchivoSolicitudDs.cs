@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 namespace EvbeLio.PE.BD
 {
@@ -30,6 +32,11 @@ namespace EvbeLio.PE.BD
             {
                 return new ArchivoSolicitud_TPERow(builder);
             }
+
+            public IEnumerator<ArchivoSolicitud_TPERow> GetEnumerator()
+            {
+                return Rows.Cast<ArchivoSolicitud_TPERow>().GetEnumerator();
+            }
         }
 
         public class ArchivoSolicitud_TPERow : DataRow
@@ -37,6 +44,10 @@ namespace EvbeLio.PE.BD
             internal ArchivoSolicitud_TPERow(DataRowBuilder builder) : base(builder)
             {
             }
+
+            public decimal CodArchivoSolicitud { get { return (decimal)this["CodArchivoSolicitud"]; } }
+            public decimal CodPrestacionEconomica { get { return (decimal)this["CodPrestacionEconomica"]; } }
+            public string ArchivoSolicitud { get { return this["ArchivoSolicitud"] as string; } }
         }
     }
 }
