@@ -245,7 +245,7 @@ namespace EvbeLio.PE.Modelo
         Autorizar = 16,
         FinalizoIncorrecto = 17,
         // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
-        Aceptar = Aprobado, Aprobar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        Aceptar = Aprobado, Aprobar = Aprobado, Respondido = Resuelto, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
         // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
         Inicial = 18,
         Negado = 19,
@@ -257,7 +257,10 @@ namespace EvbeLio.PE.Modelo
         FinalizarPreviamente = 24,
         // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
         Desistida = 25,
-        Expirada = 26
+        Expirada = 26,
+        // Pasos de la sanción por mora OT (PreOTSancionMoraPrc): códigos que ningún archivo muestra, siguientes números libres.
+        PasoActual = 27,
+        PasoAnterior = 28
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -342,6 +345,8 @@ namespace EvbeLio.PE.Modelo
         // states that 054's PrestacionSXM screen reads: three under other names of the same states, three with codes guessed (next free)
         Solicitada = SolicitudPrestacionRealizada, Rechazada = SolicitudRechazada, Devuelta = SolicitudDevueltaParaRevision,
         Anulada = 127, Revocada = 128, DevueltaCDP = 129,
+        // estados OT de la sanción por mora que lee PreOTSancionMoraPrc: códigos que ningún archivo muestra, siguientes números libres
+        EnRevSancionMoraA3 = 130, EnspreA4 = 131,
 
     }
 
@@ -1378,7 +1383,9 @@ namespace EvbeLio.PE.Modelo
     {
         Ninguno = 0,
         SXM = 1,
-        Fallo = 2
+        Fallo = 2,
+        // filtro de PrestacionPensionFalloPrc: código que ningún archivo muestra, siguiente número libre
+        NoCandidatoENContrato = 3
     }
 
     public enum TramiteManualAccion

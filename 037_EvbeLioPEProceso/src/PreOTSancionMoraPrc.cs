@@ -10,6 +10,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.BD;
 using FendaNo.Modelo.PE;
 using PrestacionOTSancionMora_M = EvbeLio.PE.Modelo.PrestacionOTSancionMora_M;
+using EnumEstadoPrestacion = EvbeLio.PE.Modelo.EnumEstadoPrestacion;
 
 namespace EvbeLio.PE.Proceso
 {

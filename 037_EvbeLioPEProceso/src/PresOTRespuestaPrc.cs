@@ -14,6 +14,7 @@ using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
 using PresOTResultadoEntidad_MPE = EvbeLio.PE.Modelo.PresOTResultadoEntidad_MPE;
 using PresOTResultado_MPE = EvbeLio.PE.Modelo.PresOTResultado_MPE;
 using PresOTActo_MPE = EvbeLio.PE.Modelo.PresOTActo_MPE;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
 
 namespace EvbeLio.PE.Proceso
 {

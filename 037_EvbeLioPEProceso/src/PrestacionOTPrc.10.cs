@@ -15,6 +15,7 @@ using FendaNo.Modelo.PE;
 using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
 using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 using MimeTypes = FendaNo.Comun.MimeTypes;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

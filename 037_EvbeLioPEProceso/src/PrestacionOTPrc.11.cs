@@ -15,6 +15,7 @@ using System.Data.SqlTypes;
 using System.Web.Mvc;
 using FendaNo.Modelo.PE;
 using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
+using IPrestacionOT = FendaNo.Modelo.PE.IPrestacionOT;
 
 namespace EvbeLio.PE.Proceso
 {

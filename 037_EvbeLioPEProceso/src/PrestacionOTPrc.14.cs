@@ -325,7 +325,7 @@ namespace EvbeLio.PE.Proceso
 							fechaCorte = _prestacionOTPen?.FECHASTATUS ?? prestacionPension.FECHACORTE;
 						}
 						else
-							fechaCorte = _prestacionOTPen?.FECHASTATUS ?? _prestacionOTPen.FECHASOLICITUD ?? DateTime.Now;
+							fechaCorte = _prestacionOTPen?.FECHASTATUS ?? _prestacionOTPen.FECHASOLICITUD;
 
 						// An explicit fecha overrides the computed cut-off date for every count
 						// below.
@@ -434,7 +434,7 @@ namespace EvbeLio.PE.Proceso
 						if (_prestacion == null) throw new ApplicationException(string.Format("No fue posible cargar los datos de la prestación con código {0}", codPrestacion));
 						// The cut-off date is the explicit fecha, then the request date, then the
 						// current time.
-						DateTime xfecha = fecha ?? _prestacionOTCes.FECHASOLICITUD ?? DateTime.Now;
+						DateTime xfecha = fecha ?? _prestacionOTCes.FECHASOLICITUD;
 						var lst = prcHistoriaLabConsolidada.SeleccionarListaXEmpleado(_prestacion.CODEMPLEADO).FindAll(x => x.ESNOVEDADVINCULACION == "S" && !x.EsNovedadRetiro);
 
 						List<HistoriaLabConsolidada_MPP> listaTotal = new List<HistoriaLabConsolidada_MPP>();

@@ -574,7 +574,7 @@ namespace EvbeLio.PE.Proceso
                 EnumEstadoPaso.AsignacionCronogramaPago,
                 true,
                 true,
-                codCronogramaTexto: codCronogramaTexto,
+                cronograma: codCronogramaTexto,
                 valorPago: valorPago,
                 codBeneficiarioOT: codBeneficiarioOT,
                 usuarioPagoGALBEDEX: usuarioPagoGALBEDEX,

@@ -26,6 +26,7 @@ using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using PensionSilencioAdmin_MPE = EvbeLio.PE.Modelo.PensionSilencioAdmin_MPE;
 using HistoriaOTFondoPrivado_M = EvbeLio.PE.Modelo.HistoriaOTFondoPrivado_M;
 using ReporteBD = EvbeLio.PE.BD.ReporteBD;
+using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -51,7 +52,8 @@ namespace EvbeLio.PE.Proceso
         {
             EntidadesPrivadasOTViewModel model = new EntidadesPrivadasOTViewModel()
             {
-                Entidades = this.CargarHistoriaFondosPrivados(codPrestacion)
+                Entidades = new AutoMapper.MapperConfiguration(x => x.CreateMap<HistoriaOTFondoPrivado_M, FendaNo.Modelo.PE.HistoriaOTFondoPrivado_M>()).CreateMapper()
+                    .Map<List<FendaNo.Modelo.PE.HistoriaOTFondoPrivado_M>>(this.CargarHistoriaFondosPrivados(codPrestacion))
             };
             model.DiasCotizadas = model.Entidades.Sum(x => x.Dias);
             // Any fraction of a day is dropped before dividing by 7. For example, 100 days gives

@@ -463,7 +463,7 @@ namespace EvbeLio.PE.Proceso
                     ValidarCertificacion(prestacionAux.CODCERTIFICACION ?? 0);
 
                     // An auxilio with no request date is evaluated against the current time.
-                    DateTime fechaReferencia = prestacionAux.FECHASOLICITUD ?? DateTime.Now;
+                    DateTime fechaReferencia = prestacionAux.FECHASOLICITUD;
 
                     //SITUACIONES ADMINISTRATIVAS
                     model.SituacionesAdministrativas = CargarSituacionesAdministrativasViewModel(prestacionInfo.CODEMPLEADO, fechaReferencia);
@@ -513,7 +513,7 @@ namespace EvbeLio.PE.Proceso
 
                     // A severance claim with no request date is evaluated against the current
                     // time.
-                    DateTime fechaReferencia = prestacionCes.FECHASOLICITUD ?? DateTime.Now;
+                    DateTime fechaReferencia = prestacionCes.FECHASOLICITUD;
 
                     //SITUACIONES ADMINISTRATIVAS
                     model.SituacionesAdministrativas = CargarSituacionesAdministrativasViewModel(prestacionInfo.CODEMPLEADO, fechaReferencia);

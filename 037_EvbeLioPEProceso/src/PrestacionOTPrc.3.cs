@@ -257,7 +257,7 @@ namespace EvbeLio.PE.Proceso
         {
             using (LiquidacionPrestacionProcesoBD liquidacionPrestacionProcesoBD = new LiquidacionPrestacionProcesoBD(Motor))
             { 
-                modelo.FactorManualConfig = liquidacionPrestacionProcesoBD.FactorManualConfiguracion(FactorManualTipo.FACTORSALARIO, prestacion.CODTIPOPRESTACION, prestacion.CODTIPOTRAMITE);
+                modelo.FactorManualConfig = liquidacionPrestacionProcesoBD.FactorManualConfiguracion(FactorManualTipo.OT, prestacion.CODTIPOPRESTACION, prestacion.CODTIPOTRAMITE);
 
                 try
                 {
@@ -328,7 +328,7 @@ namespace EvbeLio.PE.Proceso
                 if (item.CODESTADOPRESTACION == EstProActaDecimal)
                 {
                     procesoPrestacionVM.EsEstadoProcesoActo = true;
-                    procesoPrestacionVM.PresOTActoDetLista = this.SeleccionarPresOTActoDetListaXProceso(prestacion.CODPRESTACION, item.CODPROCESOPRESTACION, item.CODESTADOPRESTACION);
+                    procesoPrestacionVM.PresOTActoDetLista = MapeoActoDet.Map<List<FendaNo.Modelo.PE.TO.PresOTActoDetItem_M_TO>>(this.SeleccionarPresOTActoDetListaXProceso(prestacion.CODPRESTACION, item.CODPROCESOPRESTACION, item.CODESTADOPRESTACION));
                 }
 
                 procesoPasoVMs.Add(procesoPrestacionVM);
@@ -367,6 +367,14 @@ namespace EvbeLio.PE.Proceso
 
             return procesoprestacion;
         }
+
+        /// <summary>Copia el historial de actos (modelo PE) al de la vista (FendaNo.Modelo TO), que tiene los mismos nombres.</summary>
+        private static readonly AutoMapper.IMapper MapeoActoDet = new AutoMapper.MapperConfiguration(x =>
+        {
+            x.CreateMap<PresOTActoDetItem_M, FendaNo.Modelo.PE.TO.PresOTActoDetItem_M_TO>();
+            x.CreateMap<EvbeLio.PE.Modelo.PresOTActoDet_MPE, FendaNo.Modelo.PE.TO.PresOTActoDet_MPE_TO>();
+            x.CreateMap<EvbeLio.PE.Modelo.PresOTActoFlujo_MPE, FendaNo.Modelo.PE.TO.PresOTActoFlujo_MPE_TO>();
+        }).CreateMapper();
 
         /// <summary>
         /// <inheritdoc cref="PEP.SeleccionarPresOTActoDetListaXProceso"/>

@@ -301,31 +301,19 @@ namespace EvbeLio.PE.Proceso
                 // assigned.
                 var modeloSustituccion = ModeloSustitucion(solicitud.PensionSustitucion, solicitud.CodPrestacion, solicitud.EsPension, solicitud.CodTipoPrestacion, solicitud.CodEstadoPrestacion);
 
+                // Kept signature (PrestacionOTPrc.9): the filing number travels in the models and actualizarRadicado
+                // writes it, the assigned user is the sustanciación one.
                 TransaccionSiguientePaso(
                     prestacionOTCes,
                     prestacionOTPen,
                     prestacionOTAux,
                     solicitud.CodProcesoPrestacion,
                     codEstadoPaso,
-                    cambiarEstado: false,
-                    actualizarImposibilidad: false,
-                    enviarAPenAut: false,
-                    actualizarBeneficiario: true,
-                    radicado: radicado,
-                    actualizarAsignacion: false,
-                    actualizarFechasCD: false,
-                    actualizarRadicadoRef: false,
-                    codUsuarioAsignar: usuario,
-                    radicadoPrev: null,
-                    radicadoPrevRef: null,
-                    observaciones: solicitud.Observacion,
-                    observFunc: null,
-                    representanteLegal: null,
-                    falloPres: null,
-                    codTecnico: null,
-                    incluirSisdevengue: false,
-                    prestacionFechaDeceso: prestacionFechaDeceso,
-                    pensionSust: modeloSustituccion);
+                    actualizarRadicado: radicado,
+                    usuarioSustanciacion: usuario,
+                    observacion: solicitud.Observacion,
+                    fechaDeceso: prestacionFechaDeceso,
+                    sustitucion: modeloSustituccion);
 
                 // Mail goes out only on aceptar or devolver, after TransaccionSiguientePaso has
                 // returned. A mail failure is stored as a prestación error instead of being

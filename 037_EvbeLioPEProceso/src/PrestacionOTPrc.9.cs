@@ -8,6 +8,10 @@ using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
+using BeneficiarioPrestacion_M = FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO;
+using PensionBeneficiario_M = FendaNo.Modelo.PE.TO.PensionBeneficiario_M_TO;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
+using EnumHelper = FendaNo.Modelo.PE.TO.EnumHelper;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -145,8 +145,8 @@ namespace EvbeLio.PE.Proceso
                     Estado = x.Estado,
                     Fecha = x.Fecha,
                     NumeroDocumento = x.NumeroDocumento,
-                    RadicadoPor = x.RadicadoPor,
-                    RadicadoPorNit = x.RadicadoPorNit,
+                    RadicadoPor = x.RadicadoPorOficio,
+                    RadicadoPorNit = x.RadicadoPorOficioNit,
                     CodTipoTramite = x.CodTipoTramite
                 }).ToList();
             }

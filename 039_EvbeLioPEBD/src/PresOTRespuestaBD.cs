@@ -183,5 +183,24 @@ namespace EvbeLio.PE.BD
         {
             return _prOTContexto.PrestacionResultado_MPE.FirstOrDefault(x => x.CODPRESTACIONRESULTADO == codResultado);
         }
+
+        /// <summary>Datos generales de la prestación OT: la vista, su información, tipo padre, tipo y trámite; null si no existe</summary>
+        public PresOTDatosGenerales_M SeleccionarPresOTDatosGenerales(Decimal codPrestacion)
+        {
+            return (from po in _prOTContexto.PrestacionOT_VPE
+                    join pi in _prOTContexto.PrestacionInfo_MPE on po.CODPRESTACION equals pi.CODPRESTACION
+                    join tpp in _prOTContexto.TipoPrestacionOT_MPE on po.CODTIPOPRESTACIONPADRE equals tpp.CODTIPOPRESTACION
+                    join tp in _prOTContexto.TipoPrestacionOT_MPE on po.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                    join tt in _prOTContexto.TipoTramiteOT_MPE on po.CODTIPOTRAMITE equals tt.CODTIPOTRAMITE
+                    where po.CODPRESTACION == codPrestacion
+                    select new PresOTDatosGenerales_M
+                    {
+                        PrestacionOT = po,
+                        PrestacionInfo = pi,
+                        TipoPrestacionPadre = tpp,
+                        TipoPrestacion = tp,
+                        TipoTramite = tt
+                    }).FirstOrDefault();
+        }
     }
 }

@@ -460,5 +460,31 @@ namespace EvbeLio.PE.BD
         }
 
         #endregion Fondos Pensiones
+
+        /// <summary>
+        /// Encabezado del proceso de fallo: tipo de fallo (como tipo de prestación), fecha de creación, estado de su último paso y radicado por oficio;
+        /// null si la prestación no tiene fallo. El fallo no tiene radicado propio: FechaRadicado y NumeroRadicado quedan vacíos.
+        /// </summary>
+        public InformacionGeneralFallo CargarInformacionGeneral(decimal codPrestacion)
+        {
+            var datos = (from p in _contexto.Prestacion_MPE
+                         join f in _contexto.PrestacionOTFallo_MPE on p.CODPRESTACION equals f.CODPRESTACION
+                         join tf in _contexto.TipoOTFallo_MPE on f.CODTIPOFALLO equals tf.CODTIPOFALLO into tfs
+                         from tf in tfs.DefaultIfEmpty()
+                         where p.CODPRESTACION == codPrestacion
+                         select new { p.FECHACREACION, p.RADICADOPOROFICIO, tf.TIPOFALLO }).FirstOrDefault();
+            if (datos == null) return null;
+
+            var ultimoPaso = _contexto.ProcesoPrestacionOT_MPE.Where(x => x.CODPRESTACION == codPrestacion).OrderByDescending(x => x.CODPROCESOPRESTACION).FirstOrDefault();
+            var estado = ultimoPaso == null ? null : SeleccionarEstadoOT(ultimoPaso.CODESTADOPRESTACION);
+            return new InformacionGeneralFallo
+            {
+                TipoPrestacion = datos.TIPOFALLO,
+                Fecha = datos.FECHACREACION,
+                Estado = estado?.ESTADOPRESTACION,
+                CodEstado = ultimoPaso?.CODESTADOPRESTACION,
+                RadicadoPorOficio = datos.RADICADOPOROFICIO
+            };
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace FendaNo.Modelo.PE
     /// Claim record for one procedure. Non-nullable dates and decimals read as DateTime.MinValue
     /// and 0 when unset, so 0 cannot be told apart from a missing code.
     /// </summary>
-    public class PrestacionOTAux_MPE
+    public class PrestacionOTAux_MPE : IPrestacionOT
     {
         public decimal CODPRESTACION { get; set; }
         public decimal CODESTADOPRESTACION { get; set; }
@@ -71,7 +71,7 @@ namespace FendaNo.Modelo.PE
     /// Carries every member of PrestacionOTAux_MPE plus CODPROCESOLIQFOMAG and OBSERVACIONEMBARGO.
     /// The two classes share no base type, so a member added to one is not added to the other.
     /// </summary>
-    public class PrestacionOTCes_MPE
+    public class PrestacionOTCes_MPE : IPrestacionOT
     {
         public decimal CODPRESTACION { get; set; }
         public decimal CODESTADOPRESTACION { get; set; }
@@ -419,7 +419,7 @@ namespace FendaNo.Modelo.PE
     /// As in PrestacionOTAux_MPE, FECHASOLICITUD and FECHAESTADO are non-nullable while every other
     /// date is nullable.
     /// </summary>
-    public class PrestacionOTPen_MPE
+    public class PrestacionOTPen_MPE : IPrestacionOT
     {
         public decimal CODPRESTACION { get; set; }
         public decimal CODESTADOPRESTACION { get; set; }

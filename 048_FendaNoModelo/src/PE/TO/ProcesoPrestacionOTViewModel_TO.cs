@@ -77,6 +77,8 @@ namespace FendaNo.Modelo.PE.TO
 		/// </summary>
 		public decimal? CodProcesoPrestacion { get; set; }
 		public decimal? CodEstadoPaso { get; set; }
+		public bool EsEstadoProcesoActo { get; set; }
+		public List<PresOTActoDetItem_M_TO> PresOTActoDetLista { get; set; }
 	}
 
 	public class ProcesoAccionOT_M_TO
