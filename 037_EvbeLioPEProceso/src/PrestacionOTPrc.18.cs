@@ -21,6 +21,7 @@ using FendaNo.Modelo.PE.PEParticular;
 using FendaNo.Modelo.Particular.PE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
 using ReversarNomina_MPP = EvbeLio.PE.Modelo.ReversarNomina_MPP;
+using AliasNumeroDet_MH = EvbeLio.PP.Modelo.AliasNumeroDet_MH;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -261,7 +262,7 @@ namespace EvbeLio.PE.Proceso
 
                 using (EvbeLio.FM.BD.ConexionBD conexionBD = new EvbeLio.FM.BD.ConexionBD(motor))
                 {
-                    EvbeLio.FM.Modelo.Conexion_MH conexionMD = conexionBD.Seleccionar(conexionPen);
+                    EvbeLio.HG.Modelo.Conexion_MH conexionMD = conexionBD.Seleccionar(conexionPen);
                     if (conexionMD == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema de pensionados");
 
@@ -294,6 +295,16 @@ namespace EvbeLio.PE.Proceso
         #endregion
 
         #region Calcular Tiempo de Servicio
+
+        /// <summary>Copia a los modelos de la vista de tiempos (FendaNo.Modelo.PE, mismos nombres) lo que dan los procesos PE/PP.</summary>
+        private static readonly AutoMapper.IMapper MapeoVista = new AutoMapper.MapperConfiguration(x =>
+        {
+            x.CreateMap<EvbeLio.PE.Modelo.HistoriaSalarialAuxilioView_M, FendaNo.Modelo.PE.HistoriaSalarialAuxilioView_M>();
+            x.CreateMap<EvbeLio.PE.Modelo.PagoCesantia_M, FendaNo.Modelo.PE.PagoCesantia_M>();
+            x.CreateMap<EvbeLio.PE.Modelo.PagoCesantiaItem_M, FendaNo.Modelo.PE.PagoCesantiaItem_M>();
+            x.CreateMap<EvbeLio.PP.Modelo.PagoCesantia_MCL, FendaNo.Modelo.PE.PagoCesantia_MCL>();
+            x.CreateMap<EvbeLio.PE.Modelo.ValorInteresFNA_M, FendaNo.Modelo.PE.ValorInteresFNA_M>();
+        }).CreateMapper();
 
         public TiemposDeServicioViewModel ObtenerModeloTiemposDeServicioOT(decimal codPrestacion, decimal codPrestacionRef)
         {
@@ -473,7 +484,7 @@ namespace EvbeLio.PE.Proceso
                 }
 
                 //HISTORIA SALARIAL
-                model.HistoriaSalarialAuxilios = auxPrc.ObtenerHistoriaSalarialView(codPrestacionRef);
+                model.HistoriaSalarialAuxilios = MapeoVista.Map<List<FendaNo.Modelo.PE.HistoriaSalarialAuxilioView_M>>(auxPrc.ObtenerHistoriaSalarialView(codPrestacionRef));
 
                 model.EsFallo = prestacionAux.CODTIPOTRAMITE == 1;
                 model.CodEstadoPrestacion = prestacionAux.CODESTADOPRESTACION;
@@ -546,14 +557,14 @@ namespace EvbeLio.PE.Proceso
                         model.Anticipos = presPrc.CargarAnticiposTiempoServicio(prestacionInfo.CODEMPLEADO);
 
                         //cargar las cesantias reportadas
-                        model.CesantiasReportadas = cesantiasRef.PagosCesantias2;
+                        model.CesantiasReportadas = MapeoVista.Map<FendaNo.Modelo.PE.PagoCesantia_M>(cesantiasRef.PagosCesantias2);
 
                         // The FNA figures come only from the referenced severance record.
                         model.SaldoFNA = cesantiasRef.SaldoFNA;
                         model.AnticiposFNA = cesantiasRef.AnticiposFNA;
                         model.ValoresReportadosFNA = cesantiasRef.ValoresReportadosFNA;
                         model.SaldoTotalFNA = cesantiasRef.SaldoTotalFNA;
-                        model.ValoresFNA = cesantiasRef.ValoresFNA;
+                        model.ValoresFNA = MapeoVista.Map<List<FendaNo.Modelo.PE.ValorInteresFNA_M>>(cesantiasRef.ValoresFNA);
                     }
                 }
 
@@ -561,7 +572,7 @@ namespace EvbeLio.PE.Proceso
                 model.Anticipos = presPrc.CargarAnticiposTiempoServicio(prestacionInfo.CODEMPLEADO);
 
                 //cargar las cesantias reportadas
-                model.CesantiasReportadas = presPrc.CargarPagosCesantias2(prestacionInfo.CODEMPLEADO);
+                model.CesantiasReportadas = MapeoVista.Map<FendaNo.Modelo.PE.PagoCesantia_M>(presPrc.CargarPagosCesantias2(prestacionInfo.CODEMPLEADO));
 
                 //CARGAR INFORMACIÓN DE LOS EMBARGOS Y NOVEDADES DE PRESTACIÓN
                 using (DescuentosPrestacionPrc descPrc = new DescuentosPrestacionPrc(Motor))

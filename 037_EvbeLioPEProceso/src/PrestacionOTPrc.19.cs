@@ -14,7 +14,7 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using Banco_MPE = EvbeLio.PE.Modelo.Banco_MPE;
-using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using HistoriaLabConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaLabConsolidadaViewModel;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 
 namespace EvbeLio.PE.Proceso

@@ -14,6 +14,9 @@ namespace FendaNo.Modelo.PE
         public decimal TiempoTotalDiasSE { get; set; } = 0;
         public decimal TiempoTotalSemanasSE { get; set; } = 0;
         public decimal TiempoAusenciaDiasSE { get; set; } = 0;
+        public decimal TiempoServicioDiasRefSE { get; set; } = 0;
+        public decimal TiempoAusenciaDiasRefSE { get; set; } = 0;
+        public decimal TiempoTotalDiasRefSE { get; set; } = 0;
         /// <summary>
         /// Unlike the totals above, these counts have no initializer, but decimal still defaults to
         /// 0.
