@@ -245,7 +245,7 @@ namespace EvbeLio.PE.Modelo
         Autorizar = 16,
         FinalizoIncorrecto = 17,
         // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
-        Aceptar = Aprobado, Aprobar = Aprobado, Respondido = Resuelto, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        Aceptar = Aprobado, Aprobar = Aprobado, Respondido = Resuelto, Terminado = Finalizado, Devuelta = Devuelto, Rechazada = Rechazado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
         // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
         Inicial = 18,
         Negado = 19,

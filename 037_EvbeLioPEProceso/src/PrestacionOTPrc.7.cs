@@ -9,6 +9,8 @@ namespace EvbeLio.PE.Proceso
     using EvbeLio.PE.Modelo;
     using ClosedXML.Excel;
     using EvbeLio.PP.BD;
+    using FendaNo.Modelo.PE;
+    using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 
     public partial class PrestacionOTPrc : BasePrc
     {
@@ -356,7 +358,7 @@ namespace EvbeLio.PE.Proceso
 
             var prestacionHWOT = new PrestacionHWOT_Guardar
             {
-                PasoGestion = EnumPasoGestionOT.ValidacionDoc,
+                PasoGestion = EnumPasoGestionOT.ValidacionDocumentos,
                 CodPrestacion = solicitud.CodPrestacion,
                 TipoPrestacion = TipoPresXCodTipoPrestacion(solicitud.CodSubTipoPrestacion ?? 0),
                 EstadoPaso = EnumEstadoPaso.Devuelta
@@ -373,7 +375,7 @@ namespace EvbeLio.PE.Proceso
         {
             var prestacionHWOT = new PrestacionHWOT_Guardar
             {
-                PasoGestion = EnumPasoGestionOT.ValidacionDoc,
+                PasoGestion = EnumPasoGestionOT.ValidacionDocumentos,
                 CodPrestacion = solicitud.CodPrestacion,
                 TipoPrestacion = TipoPresXCodTipoPrestacion(solicitud.CodSubTipoPrestacion ?? 0),
                 UsuarioSustanciacion = ObtenerUsuarioAsignar(solicitud.CodPrestacion),
@@ -438,7 +440,7 @@ namespace EvbeLio.PE.Proceso
             // If the setting is missing, NO is used, so no edit happens. The value is trimmed and
             // upper-cased before it is compared.
             var breOperativos =
-                Motor.LeerConfiguracion2<string>("PREOT_EDIT_APROB", ValidacionesGenericas.NO);
+                Motor.LeerConfiguracion2("PREOT_EDIT_APROB", ValidacionesGenericas.NO);
 
             // A null setting skips the edit.
             if (breOperativos?.Trim().ToUpper() == ValidacionesGenericas.SI) EditarSustanciacionHW(solicitud);
