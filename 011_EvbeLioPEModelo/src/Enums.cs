@@ -245,7 +245,7 @@ namespace EvbeLio.PE.Modelo
         Autorizar = 16,
         FinalizoIncorrecto = 17,
         // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
-        Aceptar = Aprobado, Aprobar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        Aceptar = Aprobado, Aprobar = Aprobado, Respondido = Resuelto, Terminado = Finalizado, Devuelta = Devuelto, Rechazada = Rechazado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
         // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
         Inicial = 18,
         Negado = 19,
@@ -263,7 +263,10 @@ namespace EvbeLio.PE.Modelo
         PreEmail = 28,
         DevolucionActoProceso = 29,
         // nombres con los que SolicitudPrestacionCesantiasPrc cierra un paso (autorizar, devolver, rechazar): los mismos estados
-        Autorizado = Autorizar, Aplazado = Devuelto, NoAprobado = Rechazado
+        Autorizado = Autorizar, Aplazado = Devuelto, NoAprobado = Rechazado,
+        // Pasos de la sanción por mora OT (PreOTSancionMoraPrc): códigos que ningún archivo muestra, siguientes números libres.
+        PasoActual = 30,
+        PasoAnterior = 31
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -350,6 +353,8 @@ namespace EvbeLio.PE.Modelo
         // states that 054's PrestacionSXM screen reads: three under other names of the same states, three with codes guessed (next free)
         Solicitada = SolicitudPrestacionRealizada, Rechazada = SolicitudRechazada, Devuelta = SolicitudDevueltaParaRevision,
         Anulada = 127, Revocada = 128, DevueltaCDP = 129,
+        // estados OT de la sanción por mora que lee PreOTSancionMoraPrc: códigos que ningún archivo muestra, siguientes números libres
+        EnRevSancionMoraA3 = 130, EnspreA4 = 131,
 
     }
 
@@ -1394,7 +1399,9 @@ namespace EvbeLio.PE.Modelo
     {
         Ninguno = 0,
         SXM = 1,
-        Fallo = 2
+        Fallo = 2,
+        // filtro de PrestacionPensionFalloPrc: código que ningún archivo muestra, siguiente número libre
+        NoCandidatoENContrato = 3
     }
 
     public enum TramiteManualAccion
