@@ -286,7 +286,7 @@ namespace EvbeLio.PE.Modelo
 
         public List<AuxilioBeneficiario_L> Beneficiarios { get; set; }
 
-        public AuxilioRespuesta_MPE AuxilioRespuesta { get; set; } = new AuxilioRespuesta_MPE();
+        public FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO AuxilioRespuesta { get; set; } = new FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO(); // the class PensionContexto maps and AuxilioRespuestaPrc gives
 
         // Extensión
 

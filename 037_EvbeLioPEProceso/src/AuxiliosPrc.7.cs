@@ -616,7 +616,7 @@ namespace EvbeLio.PE.Proceso
 
             using (var preCurBL = new PrestacionPrc(Motor))
             {
-                var infoEsquema = preCurBL.AccionEsquemaPensionadosApi((int)ServicioSistemaPensionadoEnum.SeleccionarDatosBasicosEmpleado,
+                var infoEsquema = preCurBL.AccionEsquemaPensionadosApi((int)EvbeLio.PE.Modelo.EnumAccionEsquemaPensionados.PensionadoRetiradoXFallecimiento, // the action whose result carries Vinculacion
                     new AccionEsquemaPensionados_M
                     {
                         CodTipoDocumento = prestacionInfo.CODTIPODOCUMENTO,

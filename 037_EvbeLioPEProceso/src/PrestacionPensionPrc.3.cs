@@ -112,9 +112,9 @@ namespace EvbeLio.PE.Proceso
                     throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
                 else
                 {
-                    modeloEntrada.Semanas = Convert.ToDecimal(modeloEntrada.SemanasStr);
-                    pensionFondoPrivado.SEMANAS = modeloEntrada.Semanas;
-                    pensionFondoPrivado.DIAS = DiferenciaSemanas(modeloEntrada.Semanas.Value);
+                    var semanas = Convert.ToDecimal(modeloEntrada.SemanasStr); // Semanas del modelo se deriva de Dias
+                    pensionFondoPrivado.SEMANAS = semanas;
+                    pensionFondoPrivado.DIAS = DiferenciaSemanas(semanas);
                 }
             }
             else
@@ -259,8 +259,7 @@ namespace EvbeLio.PE.Proceso
                                 CodFondoPrivado = registro.CodFondoPrivado,
                                 FechaIni = fechaIni,
                                 FechaFin = fechaFin,
-                                FondoPrivado = registro.FondoPrivado,
-                                Semanas = registro.Semanas
+                                FondoPrivado = registro.FondoPrivado
                             };
 
                             List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
@@ -270,10 +269,7 @@ namespace EvbeLio.PE.Proceso
                             // day count.
                             if (codFondoColpensionesLista.Contains(modelo.CodFondoPrivado))
                             {
-                                if (!modelo.Semanas.HasValue)
-                                    throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
-                                else
-                                    modelo.Dias = DiferenciaSemanas(modelo.Semanas.Value);
+                                modelo.Dias = DiferenciaSemanas(registro.Semanas); // Semanas se deriva de Dias: siempre tiene valor
                             }
                             else
                             {
@@ -295,8 +291,7 @@ namespace EvbeLio.PE.Proceso
                         FechaIni = fechaIni,
                         FechaFin = fechaFin,
                         FondoPrivado = registro.FondoPrivado,
-                        Dias = registro.Dias,
-                        Semanas = registro.Semanas
+                        Dias = registro.Dias
                     });
                 }
             }

@@ -211,12 +211,12 @@ namespace EvbeLio.PE.Proceso
                     {
                         var usuario = ObtenerUsuarioAsignarGALBEDEX(codPrestacion);
 						prestacionPensionPrc.TransaccionSiguientePaso(modeloPrestacion,
-							modeloProcesoUltimo.CODPROCESOPRESTACIONPENSION, estadoPaso, asignarProceso: true, usuarioAlterno: usuario, externo:"N");
+							modeloProcesoUltimo.CODPROCESOPRESTACIONPENSION, estadoPaso, usuarioGALBEDEX: usuario);
 					}
 					else
 					{
 						prestacionPensionPrc.TransaccionSiguientePaso(modeloPrestacion,
-							modeloProcesoUltimo.CODPROCESOPRESTACIONPENSION, estadoPaso, asignarProceso: true, externo:"N");
+							modeloProcesoUltimo.CODPROCESOPRESTACIONPENSION, estadoPaso);
 					}
 
 				}
@@ -242,7 +242,7 @@ namespace EvbeLio.PE.Proceso
 
 						var usuario = ObtenerUsuarioAsignarGALBEDEX(codPrestacion);
 						prestacionPensionPrc.TransaccionSiguientePaso(modeloPrestacion,
-							modeloProcesoUltimo.CODPROCESOPRESTACIONPENSION, EnumEstadoPaso.FinalizoCorrecto, asignarProceso: true, usuarioAlterno: usuario, externo:"N");
+							modeloProcesoUltimo.CODPROCESOPRESTACIONPENSION, EnumEstadoPaso.FinalizoCorrecto, usuarioGALBEDEX: usuario);
 				}
             }
         }

@@ -103,6 +103,7 @@ namespace FendaNo.Modelo.PE
         public string ESRESOLUCION { get; set; }
         public string ESACLARATORIA { get; set; }
         public string ESREVOCATORIA { get; set; }
+        public string ESRECURSO { get; set; }
         public string FINALIZAPROCESO { get; set; }
         public string APLICAASED { get; set; }
         public string APLICAAFOMAG { get; set; }
