@@ -80,7 +80,9 @@ namespace EvbeLio.PE.Modelo
     {
         Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4,
         // names under which 054's pension screens read these same categories (vejez is the common old-age pension)
-        Vejez = Comun, VEJEZ = Comun, INVALIDEZ = Invalidez, FALLECIDO = Fallecido, Muerte = Fallecido
+        Vejez = Comun, VEJEZ = Comun, INVALIDEZ = Invalidez, FALLECIDO = Fallecido, Muerte = Fallecido,
+        // names under which SolicitudPrestacionPensionPrc reads them (jubilación = común, sustitución pensional = fallecido)
+        Jubilado = Comun, SustitucionPensional = Fallecido
     }
 
     public enum EnumCausaFallecimiento

@@ -17,7 +17,9 @@ using FendaNo.Modelo.PE;
 using PensionMesada_MPE = EvbeLio.PE.Modelo.PensionMesada_MPE;
 using Prestacion_M = EvbeLio.PE.Modelo.Prestacion_M;
 using SolicitudPrestacionPensionViewModel = EvbeLio.PE.Modelo.SolicitudPrestacionPensionViewModel;
-using PensionBeneficiario_M = FendaNo.Modelo.PE.TO.PensionBeneficiario_M_TO;
+using PensionBeneficiario_M = EvbeLio.PE.Modelo.PensionBeneficiario_M;
+using Mensaje_MPE = FendaNo.Modelo.FM.Mensaje_MPE;
+using Empleado_MPP = FendaNo.Modelo.Pensionado.Empleado_MPP;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
 using PensionSustitucion_MPE = EvbeLio.PE.Modelo.PensionSustitucion_MPE;
 using PensionadoOTDatos = EvbeLio.PE.Modelo.PensionadoOTDatos;
@@ -442,7 +444,7 @@ namespace EvbeLio.PE.Proceso
                         CodTipoDocumento = solicitudPrestacionPension.Empleado.CODTIPODOCUMENTO,
                         CodTipoPrestacion = tipo
                     };
-                    pensionadoLista.AddRange(procesoPrestacionPrc.AccionEsquemaPensionadosApi((int)EnumAccionPensionados.BuscarListaPensionadoOtDatos, accionPensionado).ListaPensionadoOTDatos);
+                    pensionadoLista.AddRange(procesoPrestacionPrc.AccionEsquemaPensionadosApi((int)EnumAccionEsquemaPensionados.PensionadoReconocidas, accionPensionado).ListaPensionadoOTDatos);
                 }
 
                 // The first match wins, in the order of the homologated codes. When nothing is

@@ -193,6 +193,17 @@ namespace EvbeLio.PE.BD
             return vinculacion.RETIROFECHA;
         }
 
+        /// <summary>
+        /// Régimen de pensión con que quedó la solicitud más reciente del empleado que lo tiene; null si ninguna
+        /// </summary>
+        public string ObtenerRegimenPension(decimal codEmpleado)
+        {
+            return _contexto.PrestacionInfo_MPE.Where(x => x.CODEMPLEADO == codEmpleado && x.REGIMENPENSION != null)
+                .OrderByDescending(x => x.CODPRESTACION)
+                .Select(x => x.REGIMENPENSION)
+                .FirstOrDefault();
+        }
+
         public string ObtenerCodigoDane(string codDependencia)
         {
             // The join uses the governing department when CODDEPENDENCIAGOBIERNA is set, and the

@@ -134,6 +134,8 @@ namespace FendaNo.Modelo.PE
         public DateTime? FECHAEFECTIVIDAD { get; set; }
         public DateTime? FECHAPRESCRIPCION { get; set; }
         public DateTime? FECHAPOSESION { get; set; }
+        public decimal? DIASCOTIZADOS { get; set; }
+        public string CODDANE { get; set; }
         public string TIPOTRAMITEPENSION { get; set; }
         public string CARGO { get; set; }
         public string GRADOESCALAFON { get; set; }
