@@ -809,7 +809,8 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumPreLiquidacionMotivo
     {
-        SancionMora=1, Recurso=2, FalloSXM=3
+        SancionMora=1, Recurso=2, FalloSXM=3,
+        RecursoReposicion = Recurso // name AuxilioActoPrc uses for the appeal
     }
 
     public enum EnumPresOTAsignacion

@@ -12,9 +12,13 @@ using AuxilioActoDetItem_M = FendaNo.Modelo.PE.TO.AuxilioActoDetItem_M_TO;
 using AuxilioActoEL_M = FendaNo.Modelo.PE.TO.AuxilioActoEL_M_TO;
 using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
 using AuxilioActoItem_M = FendaNo.Modelo.PE.TO.AuxilioActoItem_M_TO;
-using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
+using AuxilioRecurso_MPE = FendaNo.Modelo.PE.AuxilioRecurso_MPE; // the class AuxilioRecurso_M_TO lists
 using AuxilioSolicitanteExterno_MPE = EvbeLio.PE.Modelo.AuxilioSolicitanteExterno_MPE;
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
+using AuxilioActoDet_M = FendaNo.Modelo.PE.TO.AuxilioActoDet_M_TO;
+using AuxilioActo_M = FendaNo.Modelo.PE.TO.AuxilioActo_M_TO;
+using AuxilioRespuesta_MPE = FendaNo.Modelo.PE.TO.AuxilioRespuesta_MPE_TO;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -109,13 +113,13 @@ namespace EvbeLio.PE.Proceso
 
             using (ReportePrc reportePrc = new ReportePrc(Motor))
             {
-                modelo.PeticionArchivo = auxilioActo.CODPETICION.HasValue ? reportePrc.SeleccionarPeticionArchivo(auxilioActo.CODPETICION.Value) : null;
+                modelo.PeticionArchivo = auxilioActo.CODPETICION.HasValue ? PeticionArchivoTO(reportePrc.SeleccionarPeticionArchivo(auxilioActo.CODPETICION.Value)) : null;
             }
             bool noRequiereActo = auxilioDatosGenerales.Auxilio.CODESTADOPRESTACION == (decimal)ProcesoPasoAuxilioEnum.ActoAdministrativo.Id;
             if (!noRequiereActo && !string.IsNullOrWhiteSpace(auxilioActo.NOMBREARCHIVOORIGINAL) && !string.IsNullOrWhiteSpace(auxilioActo.NOMBREARCHIVO) && !string.IsNullOrWhiteSpace(auxilioActo.RUTA))
             {
                 Stream archivo = DescargarDocumento(auxilioActo.CODAUXILIOACTO, out string filename);
-                if (modelo.PeticionArchivo == null) modelo.PeticionArchivo = new PeticionArchivo_M();
+                if (modelo.PeticionArchivo == null) modelo.PeticionArchivo = new FendaNo.Modelo.PE.TO.PeticionArchivo_M_TO();
                 modelo.PeticionArchivo.CODPETICION = auxilioActo.CODPETICION.GetValueOrDefault();
                 modelo.PeticionArchivo.PETICION = auxilioActo.NOMBREARCHIVOORIGINAL.Split('.')[0];
                 modelo.PeticionArchivo.FORMATO = auxilioActo.NOMBREARCHIVOORIGINAL.Split('.')[auxilioActo.NOMBREARCHIVOORIGINAL.Split('.').Length - 1];
@@ -129,7 +133,8 @@ namespace EvbeLio.PE.Proceso
 
             modelo.AuxilioActoDetLista = _auxilioActoBD.SeleccionarAuxilioActoDetLista(codAuxilioActo);
             if (modelo.AuxilioActoDetLista == null || !modelo.AuxilioActoDetLista.Any()) throw new ApplicationException("No fue posible cargar el proceso del acto");
-            modelo.AuxilioActoDetActual = modelo.AuxilioActoDetLista.OrderBy(x => x.AuxilioActoDet.CODAUXILIOACTOFLUJO).LastOrDefault().AuxilioActoDet;
+            var detActual = modelo.AuxilioActoDetLista.OrderBy(x => x.AuxilioActoDet.CODAUXILIOACTOFLUJO).LastOrDefault().AuxilioActoDet; // entity row given as the _TO the model holds
+            modelo.AuxilioActoDetActual = new FendaNo.Modelo.PE.TO.AuxilioActoDet_MPE_TO { CODAUXILIOACTODET = detActual.CODAUXILIOACTODET, CODAUXILIOACTO = detActual.CODAUXILIOACTO, CODAUXILIOACTOFLUJO = detActual.CODAUXILIOACTOFLUJO, ESTADO = detActual.ESTADO, USUARIOASIGNADO = detActual.USUARIOASIGNADO, FECHA = detActual.FECHA, USUARIO = detActual.USUARIO, OBSERVACIONES = detActual.OBSERVACIONES, UTILIZARAAALTER = detActual.UTILIZARAAALTER };
             AuxilioActoFlujo_MPE auxilioActoFlujoActual = modelo.AuxilioActoDetLista.OrderBy(x => x.AuxilioActoDet.CODAUXILIOACTOFLUJO).LastOrDefault().AuxilioActoFlujo;
             AuxilioActoFlujo_MPE auxilioActoFlujoSiguiente = ObtenerPasoSiguiente(auxilioActo.CODPRESTACION, auxilioActoFlujoActual);
             bool esUsuarioValido = modelo.AuxilioActoDetActual.USUARIOASIGNADO == Motor.Certificado.Usuario;
@@ -242,8 +247,9 @@ namespace EvbeLio.PE.Proceso
 
                 try
                 {
-                    modelo.PeticionArchivo = ObtenerDocumentoActoNAS(modelo.CodPrestacion, modelo.CodAuxilioActo, auxilioActo.CODPETICION.GetValueOrDefault());
-                    NotificarActoDocente(auxilioDatosGenerales.Auxilio.CODPRESTACION, modelo.PeticionArchivo);
+                    var documentoActo = ObtenerDocumentoActoNAS(modelo.CodPrestacion, modelo.CodAuxilioActo, auxilioActo.CODPETICION.GetValueOrDefault());
+                    modelo.PeticionArchivo = PeticionArchivoTO(documentoActo);
+                    NotificarActoDocente(auxilioDatosGenerales.Auxilio.CODPRESTACION, documentoActo);
                 }
                 catch (Exception ex)
                 {
@@ -362,6 +368,15 @@ namespace EvbeLio.PE.Proceso
                 throw new ApplicationException("Error consultando el documento en el repositorio: " + ex.Message);
             }
         }
+        /// <summary>
+        /// El archivo de la petición (PeticionArchivo_M que da ReportePrc) como el PeticionArchivo_M_TO que guarda AuxilioActoDet_M
+        /// </summary>
+        private static FendaNo.Modelo.PE.TO.PeticionArchivo_M_TO PeticionArchivoTO(PeticionArchivo_M archivo)
+        {
+            if (archivo == null) return null;
+            return new FendaNo.Modelo.PE.TO.PeticionArchivo_M_TO { CODPETICION = archivo.CODPETICION, PETICION = archivo.PETICION, FORMATO = archivo.FORMATO, NOMBREARCHIVO = archivo.NOMBREARCHIVO, ARCHIVOBYTE = archivo.ARCHIVOBYTE, ESTADO = archivo.ESTADO };
+        }
+
         private PeticionArchivo_M ObtenerDocumentoActoNAS(decimal codPrestacion, decimal codAuxilioActo, decimal codPeticion)
         {
             try

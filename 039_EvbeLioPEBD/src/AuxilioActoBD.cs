@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AuxilioActoDetItem_M = FendaNo.Modelo.PE.TO.AuxilioActoDetItem_M_TO;
 using FendaNo.Modelo.PE;
-using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
+using AuxilioRecurso_MPE = FendaNo.Modelo.PE.AuxilioRecurso_MPE; // the class AuxilioRecurso_M_TO lists
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 using AuxilioActoDet_M = FendaNo.Modelo.PE.TO.AuxilioActoDet_M_TO;
 
@@ -88,6 +88,36 @@ namespace EvbeLio.PE.BD
             return list;
         }
  
+        /// <summary>
+        /// Actos del auxilio con su paso; el estado de cada acto es el de su detalle más reciente y se trae
+        /// su notificación. Con soloPasofinal "S" solo quedan los actos del paso final.
+        /// </summary>
+        public List<FendaNo.Modelo.PE.TO.AuxilioActoItem_M_TO> SeleccionarAuxilioActoLista(decimal codPrestacion, string soloPasofinal = "")
+        {
+            var lista = (from aa in _pensionContexto.AuxilioActo_MPE
+                         join aaf in _pensionContexto.AuxilioActoFlujo_MPE on aa.CODAUXILIOACTOFLUJO equals aaf.CODAUXILIOACTOFLUJO
+                         where aa.CODPRESTACION == codPrestacion
+                         select new FendaNo.Modelo.PE.TO.AuxilioActoItem_M_TO
+                         {
+                             CodAuxilioActo = aa.CODAUXILIOACTO,
+                             AuxilioActo = aa,
+                             EsPasoFinal = aaf.ESPASOFINAL,
+                             Paso = aaf.PASO
+                         }).ToList();
+
+            foreach (var item in lista)
+            {
+                item.EstadoAADet = _pensionContexto.AuxilioActoDet_MPE.Where(x => x.CODAUXILIOACTO == item.CodAuxilioActo).OrderByDescending(x => x.CODAUXILIOACTODET).FirstOrDefault()?.ESTADO;
+                item.ActoNotifAuxilio = _pensionContexto.ActoNotifAuxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODAUXILIOACTO == item.CodAuxilioActo);
+                if (item.ActoNotifAuxilio != null)
+                    item.EstadoNotificacion = _pensionContexto.ActoNotifEstado_MPE.Where(x => x.CODACTONOTIFESTADO == item.ActoNotifAuxilio.CODACTONOTIFESTADO).Select(x => x.ACTONOTIFESTADO).FirstOrDefault();
+            }
+
+            if (soloPasofinal == "S") lista = lista.Where(x => x.EsPasoFinal == "S").ToList();
+
+            return lista;
+        }
+
         public List<AuxilioActoFlujo_MPE> SeleccionarAuxilioActoFlujoLista()
         {
             return _pensionContexto.AuxilioActoFlujo_MPE.ToList();

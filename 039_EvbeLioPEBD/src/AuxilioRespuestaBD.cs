@@ -160,6 +160,17 @@ namespace EvbeLio.PE.BD
             }
         }
 
+        /// <summary>
+        /// Resultado configurado para el subtipo del auxilio y el resultado de su respuesta; null si no tiene respuesta
+        /// </summary>
+        public AuxilioResultado_MPE SeleccionarAuxilioResultado(decimal codPrestacion)
+        {
+            var respuesta = SeleccionarAuxilioRespuesta(codPrestacion);
+            var auxilio = _pensionContexto.Auxilio_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            if (respuesta == null || auxilio == null) return null;
+            return SeleccionarAuxilioResultado(auxilio.CODSUBTIPOPRESTACION, respuesta.CODPRESTACIONRESULTADO);
+        }
+
         public AuxilioResultado_MPE SeleccionarAuxilioResultado(decimal codSubTipoPrestacion, decimal codPrestacionResultado)
         {
             return _pensionContexto.AuxilioResultado_MPE.FirstOrDefault(x => x.CODSUBTIPOPRESTACION == codSubTipoPrestacion && x.CODPRESTACIONRESULTADO == codPrestacionResultado);

@@ -16,5 +16,6 @@ namespace FendaNo.Modelo.PE
         public DateTime? FECHA { get; set; }
         public string USUARIO { get; set; }
         public string OBSERVACIONES { get; set; }
+        public string UTILIZARAAALTER { get; set; }
     }
 }

@@ -17,5 +17,6 @@ namespace FendaNo.Modelo.PE.TO
         public DateTime? FECHA { get; set; }
         public string USUARIO { get; set; }
         public string OBSERVACIONES { get; set; }
+        public string UTILIZARAAALTER { get; set; }
     }
 }

@@ -14,6 +14,7 @@ namespace FendaNo.Modelo.PE.TO
         public string SubTipoPrestacion { get; set; }
         public string Empleado { get; set; }
         public List<AuxilioActoItem_M_TO> AuxilioActoLista { get; set; }
+        public string MostrarAceptaTerminos { get; set; }
     }
 
     /// <summary>
@@ -86,6 +87,7 @@ namespace FendaNo.Modelo.PE.TO
         public bool AsignarAGalbedex { get; set; }
         public bool Firmar { get; set; }
         public bool Continuar { get; set; }
+        public bool PuedeReiniciarPeticion { get; set; }
     }
     #endregion
 }
