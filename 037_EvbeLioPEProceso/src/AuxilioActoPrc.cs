@@ -374,7 +374,7 @@ namespace EvbeLio.PE.Proceso
         private static FendaNo.Modelo.PE.TO.PeticionArchivo_M_TO PeticionArchivoTO(PeticionArchivo_M archivo)
         {
             if (archivo == null) return null;
-            return new FendaNo.Modelo.PE.TO.PeticionArchivo_M_TO { CODPETICION = archivo.CODPETICION, PETICION = archivo.PETICION, FORMATO = archivo.FORMATO, NOMBREARCHIVO = archivo.NOMBREARCHIVO, ARCHIVOBYTE = archivo.ARCHIVOBYTE, ESTADO = archivo.ESTADO };
+            return new FendaNo.Modelo.PE.TO.PeticionArchivo_M_TO { CODPETICION = archivo.CODPETICION, PETICION = archivo.PETICION, FORMATO = archivo.FORMATO, ARCHIVOBYTE = archivo.ARCHIVOBYTE, ESTADO = archivo.ESTADO };
         }
 
         private PeticionArchivo_M ObtenerDocumentoActoNAS(decimal codPrestacion, decimal codAuxilioActo, decimal codPeticion)
