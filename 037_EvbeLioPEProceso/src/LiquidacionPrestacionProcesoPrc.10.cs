@@ -50,7 +50,7 @@ namespace EvbeLio.PE.Proceso
             // mesesAtras months before the liquidation end.
             var fechaIniPeriodo = completarDias ? listaBase.Min(x => x.FechaIni) : ObtenerFechaMesesAtras(fechaInicialEmpleado, mesesAtras);
 
-            var lista = ValorPromedioDias(_codEmpleado, codConcepto, mesesAtras, fechaInicialEmpleado, false, fechaIniPeriodo, diasBasePeriodo, incluirExcluirValoresPeriodoFactor: listaBase, fechaIniIncluirExcluir: fechaIniIncluirExcluir, fechaFinIncluirExcluir: fechaFinIncluirExcluir, incluirExcluir:incluirExcluir);
+            var lista = ValorPromedioDias(_codEmpleado, codConcepto, mesesAtras, fechaInicialEmpleado, false, fechaIniPeriodo, diasBasePeriodo, valorPromedioListaBase: listaBase, fechaIniIncluirExcluir: fechaIniIncluirExcluir, fechaFinIncluirExcluir: fechaFinIncluirExcluir, incluirExcluir:incluirExcluir);
 
             if (lista == null || lista.Any() == false)
                 return ret;
@@ -228,7 +228,7 @@ namespace EvbeLio.PE.Proceso
 
             foreach (var concepto in lista)
             {
-                var listaDet = ValorPromedioDias(_codEmpleado, concepto.CODCONCEPTO, mesesAtras, fechaFin, false, fechaIniBase, incluirExcluirValoresPeriodoFactor: listaBase, ultimoContratoUnificado: true);
+                var listaDet = ValorPromedioDias(_codEmpleado, concepto.CODCONCEPTO, mesesAtras, fechaFin, false, fechaIniBase, valorPromedioListaBase: listaBase);
 
                 if (listaDet == null || listaDet.Any() == false)
                     continue;
@@ -269,7 +269,7 @@ namespace EvbeLio.PE.Proceso
 
             foreach (var concepto in lista)
             {
-                var listaDet = ValorPromedioDias(_codEmpleado, concepto.CODCONCEPTO, mesesAtras, _fechaFinLiquidacion, false, fechaIniPeriodo, diasBasePeriodo, incluirExcluirValoresPeriodoFactor: listaBase, ultimoContratoUnificado: true);
+                var listaDet = ValorPromedioDias(_codEmpleado, concepto.CODCONCEPTO, mesesAtras, _fechaFinLiquidacion, false, fechaIniPeriodo, diasBasePeriodo, valorPromedioListaBase: listaBase);
 
                 if (listaDet == null || listaDet.Any() == false)
                     continue;

@@ -33,7 +33,7 @@ namespace EvbeLio.PE.Proceso
 
             decimal valorIndemnizacion = 0;
 
-            List<HistoriaLabConsolidada_MPP> listaHistoriaLaboral = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null, readUncommited: true);
+            List<HistoriaLabConsolidada_MPP> listaHistoriaLaboral = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null);
 
             // Only null is rejected here. An empty list reaches Min, which throws
             // InvalidOperationException on an empty sequence.
@@ -70,20 +70,19 @@ namespace EvbeLio.PE.Proceso
                     12,
                     new DateTime(keyPeriodo, 12, 31),
                     false,
-                    fechaInicioPeriodo: new DateTime(keyPeriodo, 01, 01),
-                    historiaSalarial: registroHSPeriodo,
-                    divisorFracciones: 1);
+                    fechaIniMinima: new DateTime(keyPeriodo, 01, 01),
+                    valorConceptoListaLocal: registroHSPeriodo);
 
                 // Years with no base-concept values are skipped and add nothing.
                 if (valorConceptoBase == null || !valorConceptoBase.Any()) continue;
 
-                EscribirLog(string.Format("LISTA DEL CONCEPTO BASE ({0}). PERIODO: {1}", codConceptoBase, keyPeriodo), valorConceptoBase, incluirFechaLog: true);
+                EscribirLog(string.Format("LISTA DEL CONCEPTO BASE ({0}). PERIODO: {1}", codConceptoBase, keyPeriodo), valorConceptoBase);
 
                 // These base days drive both the week count and the averaging of the concept
                 // below, so both use the same span.
                 int numeroDias = valorConceptoBase.Sum(x => x.Dias);
 
-                var valorConcepto = ValorPromedioDias(_codEmpleado, codConcepto, 12, new DateTime(keyPeriodo, 12, 31), false, new DateTime(keyPeriodo, 01, 01), numeroDias, registroHSPeriodo, valorConceptoBase, divisorFracciones: 1);
+                var valorConcepto = ValorPromedioDias(_codEmpleado, codConcepto, 12, new DateTime(keyPeriodo, 12, 31), false, new DateTime(keyPeriodo, 01, 01), numeroDias, registroHSPeriodo, valorConceptoBase);
 
                 if (valorConcepto == null || !valorConcepto.Any()) continue;
 
@@ -109,7 +108,7 @@ namespace EvbeLio.PE.Proceso
 
                 valorIndemnizacion += valorPeriodo;
 
-                EscribirLog(string.Format("LISTA DEL CONCEPTO ({0}). PERIODO: {1}. CANTIDAD SEMANAS: {2}. PROMEDIO PERIODO: {3}", codConcepto, keyPeriodo, cantidadSemanas, valorPeriodo), valorConcepto, incluirFechaLog: true);
+                EscribirLog(string.Format("LISTA DEL CONCEPTO ({0}). PERIODO: {1}. CANTIDAD SEMANAS: {2}. PROMEDIO PERIODO: {3}", codConcepto, keyPeriodo, cantidadSemanas, valorPeriodo), valorConcepto);
             }
 
             EscribirLogResultado(valorIndemnizacion);
@@ -126,7 +125,7 @@ namespace EvbeLio.PE.Proceso
 
             decimal valorIndemnizacion = 0;
 
-            List<HistoriaLabConsolidada_MPP> listaHistoriaLaboral = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null, readUncommited: true);
+            List<HistoriaLabConsolidada_MPP> listaHistoriaLaboral = _liquidacionPrestacionProcesoBD.SeleccionarHistoriaLaboral(_codEmpleado, null);
 
             if (listaHistoriaLaboral == null) throw new ApplicationException("No fue posible cargar la información laboral del empleado");
 
@@ -157,13 +156,12 @@ namespace EvbeLio.PE.Proceso
                     12,
                     new DateTime(keyPeriodo, 12, 31),
                     false,
-                    fechaInicioPeriodo: new DateTime(keyPeriodo, 01, 01),
-                    historiaSalarial: registroHSPeriodo,
-                    divisorFracciones: 1);
+                    fechaIniMinima: new DateTime(keyPeriodo, 01, 01),
+                    valorConceptoListaLocal: registroHSPeriodo);
 
                 if (valorConceptoBase == null || !valorConceptoBase.Any()) continue;
 
-                EscribirLog(string.Format("LISTA DEL CONCEPTO BASE ({0}). PERIODO: {1}", codConceptoBase, keyPeriodo), valorConceptoBase, incluirFechaLog: true);
+                EscribirLog(string.Format("LISTA DEL CONCEPTO BASE ({0}). PERIODO: {1}", codConceptoBase, keyPeriodo), valorConceptoBase);
 
                 int numeroDias = valorConceptoBase.Sum(x => x.Dias);
 
@@ -177,7 +175,7 @@ namespace EvbeLio.PE.Proceso
                 {
 
                     //Si el concepto esta vacio del periodo, se salta de ese concepto ya que no genera valor
-                    var valorConcepto = ValorPromedioDias(_codEmpleado, combinacion.CODCONCEPTO, 12, new DateTime(keyPeriodo, 12, 31), false, new DateTime(keyPeriodo, 01, 01), numeroDias, registroHSPeriodo, valorConceptoBase, true, true, divisorFracciones: 1);
+                    var valorConcepto = ValorPromedioDias(_codEmpleado, combinacion.CODCONCEPTO, 12, new DateTime(keyPeriodo, 12, 31), false, new DateTime(keyPeriodo, 01, 01), numeroDias, registroHSPeriodo, valorConceptoBase, true, true);
 
                     if (valorConcepto == null || !valorConcepto.Any()) continue;
 
@@ -198,7 +196,7 @@ namespace EvbeLio.PE.Proceso
 
                     valorIndemnizacion += valorPeriodo;
 
-                    EscribirLog(string.Format("LISTA DEL CONCEPTO ({0}). PERIODO: {1}. CANTIDAD SEMANAS: {2}. PROMEDIO PERIODO: {3}", combinacion.CODCONCEPTO, keyPeriodo, cantidadSemanas, valorPeriodo), valorConcepto, incluirFechaLog: true);
+                    EscribirLog(string.Format("LISTA DEL CONCEPTO ({0}). PERIODO: {1}. CANTIDAD SEMANAS: {2}. PROMEDIO PERIODO: {3}", combinacion.CODCONCEPTO, keyPeriodo, cantidadSemanas, valorPeriodo), valorConcepto);
                 }
             }
 

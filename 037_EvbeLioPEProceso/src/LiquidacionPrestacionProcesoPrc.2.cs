@@ -14,6 +14,7 @@ using System.Linq;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.Particular.PE;
 using PrestacionInformacion_MPE = EvbeLio.PE.Modelo.PrestacionInformacion_MPE;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

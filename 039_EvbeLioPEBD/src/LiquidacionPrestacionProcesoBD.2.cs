@@ -11,7 +11,6 @@ using EVROLIN.HG.BD;
 using EvbeLio.PP.Modelo;
 using FendaNo.Modelo.PE;
 using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
-using PrestacionLiquidacionDet_M = FendaNo.Modelo.PE.TO.PrestacionLiquidacionDet_M_TO;
 
 namespace EvbeLio.PE.BD
 {
@@ -89,14 +88,23 @@ namespace EvbeLio.PE.BD
         }
 
         /// <summary>
-        /// Los detalles de liquidación guardados de la prestación, con el nombre de su factor (PrestacionPensionadoBD).
+        /// Los detalles de liquidación guardados de la prestación, con el nombre de su factor y su tercero (como PrestacionPensionadoBD).
         /// </summary>
-        private List<PrestacionLiquidacionDet_M> SeleccionarLiquidacionDet(decimal codPrestacion)
+        public List<PrestacionLiquidacionDet_M> SeleccionarLiquidacionDet(decimal codPrestacion)
         {
-            using (PrestacionPensionadoBD prestacionPensionadoBD = new PrestacionPensionadoBD(Motor))
-            {
-                return prestacionPensionadoBD.SeleccionarLiquidacionDet(codPrestacion);
-            }
+            return (from pld in _PEPrestacionContexto.PrestacionLiquidacionDet_MPE
+                    join pf in _PEPrestacionContexto.PrestacionFactor_MPE on pld.CODFACTOR equals pf.CODFACTOR
+                    where pld.CODPRESTACION == codPrestacion
+                    select new { pld, pf }).ToList()
+                .Select(x => new PrestacionLiquidacionDet_M
+                {
+                    CODPRESTACION = x.pld.CODPRESTACION,
+                    CODFACTOR = x.pf.CODFACTOR,
+                    FACTOR = x.pf.FACTOR,
+                    VALOR = x.pld.VALOR,
+                    CODTERCERO = x.pld.CODTERCERO,
+                    TERCERO = x.pld.CODTERCERO.ToString()
+                }).ToList();
         }
 
         public List<HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(Decimal codEmpleado, DateTime? fechaDesde = null, Boolean soloVinculacionDetalle = false)

@@ -137,5 +137,66 @@ namespace EvbeLio.PE.BD
             var r = _historiaLabConsolidadaContexto.HistoriaSalConsolidada_MPP.Where(x => x.CODEMPLEADO == codEmpleado && x.CODCONCEPTO == codConcepto && x.FECHAFIN == fecha).ToList();
             return r != null ? r.Sum(x => x.VALOR) : decimal.Zero;
         }
+
+        /// <summary>
+        /// Fecha de retiro confirmada del empleado de la prestación (la de SolicitudPrestacionPensionBD); null si no hay.
+        /// </summary>
+        public DateTime? ObtenerFechaRetiro(decimal codPrestacion)
+        {
+            using (SolicitudPrestacionPensionBD solicitudPrestacionPensionBD = new SolicitudPrestacionPensionBD(Motor))
+            {
+                return solicitudPrestacionPensionBD.ObtenerFechaRetiro(codPrestacion);
+            }
+        }
+    
+
+        /// <summary>
+        /// Ingresos de la pensión en fondos privados (periodos de PENSIONFONDOPRIVADO con su salario) en el formato de la
+        /// historia consolidada: VALOR y BASICO = SALARIO (0 si no hay). Las fechas dejan los periodos que se cruzan con el
+        /// rango (null deja ese lado abierto).
+        /// </summary>
+        public List<HistoriaSalConsolidada_MPP> SeleccionarHistoriaSalarialPrivados(decimal codPrestacion, DateTime? fechaDesde = null, DateTime? fechaHasta = null)
+        {
+            return _PEPrestacionContexto.PensionFondoPrivado_MPE
+                .Where(x => x.CODPRESTACION == codPrestacion &&
+                    (!fechaDesde.HasValue || x.FECHAFIN >= fechaDesde) &&
+                    (!fechaHasta.HasValue || x.FECHAINI <= fechaHasta))
+                .OrderBy(x => x.FECHAINI).ToList()
+                .Select(x => new HistoriaSalConsolidada_MPP
+                {
+                    FECHAINI = x.FECHAINI,
+                    FECHAFIN = x.FECHAFIN,
+                    VALOR = x.SALARIO ?? 0,
+                    BASICO = x.SALARIO ?? 0
+                }).ToList();
+        }
+
+        /// <summary>
+        /// Como SeleccionarHistoriaSalarialPrivados, para otros pensionados (periodos de PRESOTFONDOPRIVADO).
+        /// </summary>
+        public List<HistoriaSalConsolidada_MPP> SeleccionarHistoriaSalarialPrivadosOT(decimal codPrestacion, DateTime? fechaDesde = null, DateTime? fechaHasta = null)
+        {
+            return _PEPrestacionContexto.PresOTFondoPrivado_MPE
+                .Where(x => x.CODPRESTACION == codPrestacion &&
+                    (!fechaDesde.HasValue || x.FECHAFIN >= fechaDesde) &&
+                    (!fechaHasta.HasValue || x.FECHAINI <= fechaHasta))
+                .OrderBy(x => x.FECHAINI).ToList()
+                .Select(x => new HistoriaSalConsolidada_MPP
+                {
+                    FECHAINI = x.FECHAINI,
+                    FECHAFIN = x.FECHAFIN,
+                    VALOR = x.SALARIO ?? 0,
+                    BASICO = x.SALARIO ?? 0
+                }).ToList();
+        }
+    
+
+        /// <summary>
+        /// Meses de IBL de la indemnización para el porcentaje de incapacidad dado; null si el porcentaje no está en la tabla.
+        /// </summary>
+        public IndemnizacionMeses_MPE SeleccionarIndemnizacionMeses(decimal porcentaje)
+        {
+            return _PEPrestacionContexto.IndemnizacionMeses_MPE.FirstOrDefault(x => x.PORCENTAJE == porcentaje);
+        }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
@@ -6,5 +8,7 @@ namespace EvbeLio.PE.Modelo
     public class LiquidacionFactor_MPE
     {
         public decimal CODPRESTACIONECONOMICA { get; set; }
+        public DateTime FECHAINI { get; set; }
+        public DateTime FECHAFIN { get; set; }
     }
 }

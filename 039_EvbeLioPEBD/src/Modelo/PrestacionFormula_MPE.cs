@@ -1,3 +1,5 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
@@ -8,6 +10,16 @@ namespace EvbeLio.PE.Modelo
         public decimal CODTIPOTRAMITE { get; set; }
         public decimal CODTIPOPRESTACIONLIQ { get; set; }
         public decimal CODTIPOPRESTACION { get; set; }
-        public decimal CODFACTOR { get; set; }
+        public string CODFACTOR { get; set; }
+        public string FORMULA { get; set; }
+        public decimal PRIORIDAD { get; set; }
+
+        /// <summary>
+        /// Valor calculado del factor y tercero de la cuota parte: solo en memoria, como en FendaNo PrestacionFormula_MFM.
+        /// </summary>
+        [NotMapped]
+        public decimal VALOR { get; set; }
+        [NotMapped]
+        public decimal? CODTERCERO { get; set; }
     }
 }

@@ -61,5 +61,7 @@ namespace FendaNo.Modelo.PE
         public string CODFACTOR { get; set; }
         public string FACTOR { get; set; }
         public decimal VALOR { get; set; }
+        public decimal? CODTERCERO { get; set; }
+        public string TERCERO { get; set; }
     }
 }
