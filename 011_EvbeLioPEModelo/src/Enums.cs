@@ -257,7 +257,16 @@ namespace EvbeLio.PE.Modelo
         FinalizarPreviamente = 24,
         // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
         Desistida = 25,
-        Expirada = 26
+        Expirada = 26,
+        // nombres con los que los flujos de bono y traslado (BonoPensionalPrc, TrasladoAportePrc y sus actos) mueven un paso:
+        // los mismos estados (el acto de bono avanza con Siguiente y devuelve con Atras en el flujo que atiende GuardarEnviar
+        // y ValidarDocumentosRechazar; el acto de traslado acepta y devuelve en el flujo que atiende Terminado y Rechazado)
+        GuardarEnviar = Siguiente, ValidarDocumentosRechazar = Anterior, Atras = Anterior,
+        Terminado = Finalizado, Aceptacion = Finalizado, Devolucion = Rechazado,
+        // acciones del flujo de bono y de traslado: códigos que ningún archivo muestra, siguientes números libres
+        GuardarDevolver = 30,
+        GalbedexProcesoErrada = 31,
+        Asignar = 32
     }
 
     public enum EnumEstadoPasoConciliacion

@@ -13,10 +13,14 @@ using EVROLIN.HG.Comun;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
-using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using HistoriaLabConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaLabConsolidadaViewModel;
 using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
 using BonoDocumentoObservacion = EvbeLio.PE.Modelo.BonoDocumentoObservacion;
 using DesistimientoBono_M = EvbeLio.PE.Modelo.Desistimiento_M;
+using EnumEstadosPuedeAdjuntar = EvbeLio.PE.Modelo.EnumEstadosPuedeAdjuntar;
+using EnumEstadosPuedeDesistir = EvbeLio.PE.Modelo.EnumEstadosPuedeDesistir;
+using EnumEstadosPuedeGestionar = EvbeLio.PE.Modelo.EnumEstadosPuedeGestionar;
+using EnumProcesoPasoBono = EvbeLio.PE.Modelo.EnumProcesoPasoBono;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -1080,7 +1084,7 @@ namespace EvbeLio.PE.Proceso
             return liquidacionBono;
         }
 
-        public List<FendaNo.Modelo.PE.HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(decimal codEmpleado)
+        public List<EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP> SeleccionarHistoriaLaboral(decimal codEmpleado)
         {
             return _bonoPensionalBD.SeleccionarHistoriaLaboral(codEmpleado);
         }

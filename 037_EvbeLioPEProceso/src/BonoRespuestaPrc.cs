@@ -7,6 +7,11 @@ using EVROLIN.HG.BD;
 using System.Xml.Linq;
 using System.Xml;
 using System.IO;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using PrestacionBono_MPE = EvbeLio.PE.Modelo.PrestacionBono_MPE;
+using BonoAsignacionDet_MPE = EvbeLio.PE.Modelo.BonoAsignacionDet_MPE;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -9,6 +9,8 @@ using System.IO;
 using System.Linq;
 using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using EnumActoNotifEstado = EvbeLio.PE.Modelo.EnumActoNotifEstado;
+using EnumEstadoPrestacionTraslado = EvbeLio.PE.Modelo.EnumEstadoPrestacionTraslado;
 namespace EvbeLio.PE.Proceso
 {
     /// <summary>

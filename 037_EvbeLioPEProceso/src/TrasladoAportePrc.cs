@@ -20,7 +20,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using ProcesoPrc = EvbeLio.CL.Proceso.ProcesoPrc;
 using ProcesoDetPrc = EvbeLio.CL.Proceso.ProcesoLiquidacionDetPrc;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
@@ -28,6 +27,13 @@ using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
 using TrasladoDocumentoObservacion = EvbeLio.PE.Modelo.TrasladoDocumentoObservacion;
 using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using EnumEstadoPrestacionTraslado = EvbeLio.PE.Modelo.EnumEstadoPrestacionTraslado;
+using EnumEstadosPuedeAdjuntarTraslado = EvbeLio.PE.Modelo.EnumEstadosPuedeAdjuntarTraslado;
+using EnumEstadosPuedeDesistirTraslado = EvbeLio.PE.Modelo.EnumEstadosPuedeDesistirTraslado;
+using EnumEstadosPuedeGestionarTraslado = EvbeLio.PE.Modelo.EnumEstadosPuedeGestionarTraslado;
+using EnumProcesoPasoTraslado = EvbeLio.PE.Modelo.EnumProcesoPasoTraslado;
+using EstadoHistoriaLab_MPP = EvbeLio.PP.Modelo.EstadoHistoriaLab_MPP;
 
 namespace EvbeLio.PE.Proceso
 {

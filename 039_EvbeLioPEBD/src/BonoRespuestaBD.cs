@@ -199,5 +199,27 @@ namespace EvbeLio.PE.BD
             _pePrestacionContexto.BonoRecurso_MPE.Add(modelo);
             _pePrestacionContexto.SaveChanges();
         }
+    
+
+        /// <summary>
+        /// El bono con su información y los nombres de su tipo y subtipo (TIPOPRESTACIONBONO); null si la prestación no es un bono.
+        /// </summary>
+        public BonoDatosGenerales_M SeleccionarBonoDatosGenerales(decimal codPrestacion)
+        {
+            return (from pb in _pePrestacionContexto.PrestacionBono_MPE
+                    join pi in _pePrestacionContexto.PrestacionInfo_MPE on pb.CODPRESTACION equals pi.CODPRESTACION
+                    join tb in _pePrestacionContexto.TipoPrestacionBono_TPE on pb.CODTIPOBONO equals tb.CODTIPOPRESTACION into tbs
+                    from tb in tbs.DefaultIfEmpty()
+                    join stb in _pePrestacionContexto.TipoPrestacionBono_TPE on pb.CODSUBTIPOBONO equals stb.CODTIPOPRESTACION into stbs
+                    from stb in stbs.DefaultIfEmpty()
+                    where pb.CODPRESTACION == codPrestacion
+                    select new BonoDatosGenerales_M
+                    {
+                        PrestacionBono = pb,
+                        PrestacionInfo = pi,
+                        TipoBono = tb.TIPOPRESTACION,
+                        SubTipoBono = stb.TIPOPRESTACION
+                    }).FirstOrDefault();
+        }
     }
 }

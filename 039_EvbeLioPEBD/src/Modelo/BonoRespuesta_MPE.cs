@@ -8,6 +8,7 @@ namespace EvbeLio.PE.Modelo
     public class BonoRespuesta_MPE
     {
         public decimal CODPRESTACION { get; set; }
+        public decimal CODRESULTBONOSTRASLADOS { get; set; }
         public DateTime? FECHACREACION { get; set; }
         public DateTime? FECHAMODIFICACION { get; set; }
         public string USUARIOCREACION { get; set; }

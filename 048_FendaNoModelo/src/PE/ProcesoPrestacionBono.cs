@@ -34,6 +34,7 @@ namespace FendaNo.Modelo.PE
         public string UsuarioCrea { get; set; }
         public decimal CodResponsable { get; set; }
         public bool Existe { get; set; }
+        public decimal Orden { get; set; }
     }
 
     public class InformacionGeneralBono

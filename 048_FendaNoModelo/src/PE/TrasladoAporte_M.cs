@@ -120,6 +120,7 @@ namespace FendaNo.Modelo.PE
         /// interchangeable.
         /// </summary>
         public bool Existe { get; set; }
+        public decimal Orden { get; set; }
     }    
 
     public class InformacionGeneralTraslado

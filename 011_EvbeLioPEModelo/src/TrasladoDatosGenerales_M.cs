@@ -1,0 +1,6 @@
+namespace EvbeLio.PE.Modelo
+{
+    public class TrasladoDatosGenerales_M
+    {
+    }
+}
