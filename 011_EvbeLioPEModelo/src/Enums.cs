@@ -268,7 +268,16 @@ namespace EvbeLio.PE.Modelo
         Autorizado = Autorizar, Aplazado = Devuelto, NoAprobado = Rechazado,
         // Pasos de la sanción por mora OT (PreOTSancionMoraPrc): códigos que ningún archivo muestra, siguientes números libres.
         PasoActual = 30,
-        PasoAnterior = 31
+        PasoAnterior = 31,
+        // nombres con los que los flujos de bono y traslado (BonoPensionalPrc, TrasladoAportePrc y sus actos) mueven un paso:
+        // los mismos estados (el acto de bono avanza con Siguiente y devuelve con Atras en el flujo que atiende GuardarEnviar
+        // y ValidarDocumentosRechazar; el acto de traslado acepta y devuelve en el flujo que atiende Terminado y Rechazado)
+        GuardarEnviar = Siguiente, ValidarDocumentosRechazar = Anterior, Atras = Anterior,
+        Terminado = Finalizado, Aceptacion = Finalizado, Devolucion = Rechazado,
+        // acciones del flujo de bono y de traslado: códigos que ningún archivo muestra, siguientes números libres
+        GuardarDevolver = 32,
+        GalbedexProcesoErrada = 33,
+        Asignar = 34
     }
 
     public enum EnumEstadoPasoConciliacion
