@@ -18,7 +18,12 @@ using EvbeLio.PP.Modelo;
 using System.Reflection;
 using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
 using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
-using SituacionLaboral_MPP = FendaNo.Modelo.PE.PEParticular.SituacionLaboral_MPP;
+using SituacionLaboral_MPP = FendaNo.Modelo.PP.TO.SituacionLaboral_MPP_TO;
+using HistoriaLabConsolidada = FendaNo.Modelo.PP.TO.HistoriaLabConsolidada_TO;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
+using CorreoPlantilla_MH = FendaNo.Modelo.PE.CorreoPlantilla_MH;
+using ProcesoCertificacion_MPP = FendaNo.Modelo.PE.ProcesoCertificacion_MPP;
+using EditarViewModel = EvbeLio.PP.Modelo.EditarViewModel;
 
 namespace EvbeLio.PP.Proceso
 {
@@ -271,7 +276,7 @@ namespace EvbeLio.PP.Proceso
                     using (CorreoBD correoBD = new CorreoBD(Motor))
                     {
 
-                        correoBD.InsertarCorreo((decimal)Motor.ValorSecuenciaGlobal("Correo"), email, correoPlantilla.ASUNTO, cuerpo, correoPlantilla.FORMATO);
+                        correoBD.InsertarCorreo((decimal)Motor.ValorSecuenciaGlobal("Correo"), email, correoPlantilla.ASUNTO, cuerpo, correoPlantilla.FORMATO.ToString());
 
                         // Relies on the row inserted just above having the highest sequence for
                         // this address.

@@ -12,7 +12,9 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.AH.BD;
 using System.Data;
-using SituacionLaboral_MPP = FendaNo.Modelo.PE.PEParticular.SituacionLaboral_MPP;
+using SituacionLaboral_MPP = FendaNo.Modelo.PP.TO.SituacionLaboral_MPP_TO;
+using FiltroViewModel = FendaNo.Modelo.PP.TO.FiltroViewModel_TO;
+using PeriodoMes_M = FendaNo.Modelo.PE.PeriodoMes_M;
 
 namespace EvbeLio.PP.Proceso
 {

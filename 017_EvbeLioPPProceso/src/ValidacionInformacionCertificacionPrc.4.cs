@@ -8,6 +8,9 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using InformacionEscalafon = EvbeLio.PE.Modelo.InformacionEscalafon;
+using HistoriaLabConsolidada = FendaNo.Modelo.PP.TO.HistoriaLabConsolidada_TO;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using Certificacion_MPP = FendaNo.Modelo.PE.Certificacion_MPP;
 
 namespace EvbeLio.PP.Proceso
 {

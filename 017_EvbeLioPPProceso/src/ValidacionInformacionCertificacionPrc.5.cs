@@ -6,8 +6,9 @@ using Newtonsoft.Json;
 using EVROLIN.HG.Comun;
 using EvbeLio.PP.BD;
 using HistoriaSalConsolidada = FendaNo.Modelo.PE.HistoriaSalConsolidada;
-using HistoriaSalConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaSalConsolidadaViewModel;
 using PeriodoMes_M = FendaNo.Modelo.PE.PeriodoMes_M;
+using HistoriaLabConsolidada = FendaNo.Modelo.PP.TO.HistoriaLabConsolidada_TO;
+using Mes_M = FendaNo.Modelo.PE.Mes_M;
 
 namespace EvbeLio.PP.Proceso
 {

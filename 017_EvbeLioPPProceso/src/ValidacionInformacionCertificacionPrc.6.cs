@@ -10,6 +10,8 @@ using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using System.IO;
 using Anticipo = FendaNo.Modelo.PE.Anticipo;
+using ValidacionInformacionBD = EvbeLio.PP.BD.ValidacionInformacionBD;
+using Peticion_MPE = FendaNo.Modelo.PE.Peticion_MPE;
 
 namespace EvbeLio.PP.Proceso
 {

@@ -3,7 +3,6 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
-using EvbeLio.PP.Modelo.ParametrosLB;
 
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
@@ -11,7 +10,6 @@ using EVROLIN.HG.Proceso;
 using EvbeLio.FM.Modelo;
 using EvbeLio.GE.Modelo;
 using EvbeLio.HG.Modelo;
-using EvbeLio.PP.Modelo.ParametrosHLToExcel;
 
 using Newtonsoft.Json;
 using System;
@@ -21,6 +19,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
 using FNA_MCL = EvbeLio.CL.Modelo.FNA_MCL;
+using ValidacionInformacionBD = EvbeLio.PP.BD.ValidacionInformacionBD;
 
 namespace EvbeLio.PP.Proceso
 {

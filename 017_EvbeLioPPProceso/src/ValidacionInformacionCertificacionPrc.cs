@@ -10,7 +10,9 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using CertificacionEmpleado_MPP = FendaNo.Modelo.PE.CertificacionEmpleado_MPP;
-using HistoriaSalConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaSalConsolidadaViewModel;
+using FiltroViewModel = FendaNo.Modelo.PP.TO.FiltroViewModel_TO;
+using FiltroRepartoViewModel = FendaNo.Modelo.PP.TO.FiltroRepartoViewModel_TO;
+using ValidacionInformacionBD = EvbeLio.PP.BD.ValidacionInformacionBD;
 
 namespace EvbeLio.PP.Proceso
 {
@@ -88,12 +90,12 @@ namespace EvbeLio.PP.Proceso
             }
         }
 
-        public FiltroViewModel CargarFiltroRespuesta(FiltroViewModel filtro)
+        public EvbeLio.FM.Modelo.FiltroViewModel CargarFiltroRespuesta(EvbeLio.FM.Modelo.FiltroViewModel filtro)
         {
             CertificacionPrc.ValidarPermiso(Motor, "GestionarCertificado", "S");
             using (var certProc = new ProcesoCertificacionPrc(Motor))
             {
-                var filtroViewModel = new FiltroViewModel();
+                var filtroViewModel = new EvbeLio.FM.Modelo.FiltroViewModel();
                 var entidades = certProc.CargarEntidades();
                 // The entity is matched on the current certificate entity's connection code. If
                 // none matches, nothing is loaded.
@@ -124,7 +126,7 @@ namespace EvbeLio.PP.Proceso
                                 Filtro = filtro
                             };
 
-                            var filtroLista = _certificacionPrc.ClienteHttpPrestaciones<List<FiltroItem>, CargarFiltroRespuestaCertRequest>(apiUrl, request, conexion);
+                            var filtroLista = _certificacionPrc.ClienteHttpPrestaciones<List<EvbeLio.FM.Modelo.FiltroItem>, CargarFiltroRespuestaCertRequest>(apiUrl, request, conexion);
                             // Remote items are appended after the local ones. A null or empty
                             // response adds nothing.
                             if (filtroLista != null && filtroLista.Any()) filtroViewModel.FiltroLista.AddRange(filtroLista);
@@ -207,7 +209,7 @@ namespace EvbeLio.PP.Proceso
                     // Releases the turn even when loading fails, so the employee is not left
                     // blocked for the next request. If the entity lookup throws before codEntidad
                     // is assigned, the release runs with 0.
-                    procesoCertificacionPrc.BorrarTurno(codEmpleado, codEntidad, EnumCertificacionControlTipo.HISTORIACONSOLIDADA);
+                    procesoCertificacionPrc.BorrarTurno(codEmpleado, codEntidad, EnumCertificacionControlTipo.CargarHistoriaConsolidada);
                 }
             }
         }
@@ -224,7 +226,7 @@ namespace EvbeLio.PP.Proceso
                 throw new ApplicationException("No se ha configurado la entidad actual. Consulte con su proveedor");
             codEntidad = entidad.CODENTIDAD;
 
-            procesoCertificacionPrc.EsperarTurno(codEmpleado, codEntidad, EnumCertificacionControlTipo.HISTORIACONSOLIDADA);
+            procesoCertificacionPrc.EsperarTurno(codEmpleado, codEntidad, EnumCertificacionControlTipo.CargarHistoriaConsolidada);
         }
 
         /// <summary>

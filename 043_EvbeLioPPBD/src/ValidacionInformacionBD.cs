@@ -736,5 +736,41 @@ namespace EvbeLio.PP.BD
 
             return query;
         }
+    
+
+        /// <summary>
+        /// Anticipos pagados (estado 44) de la información propia, con los tipos de prestación y trámite dados
+        /// </summary>
+        public List<FendaNo.Modelo.PE.Anticipo> SeleccionarAnticipos(decimal codEmpleado, List<decimal> codTipoPrestacionLista, List<decimal> codTipoTramiteLista)
+        {
+            var lista = (from pe in _contextoPE.PrestacionEconomica_MPE
+                         join tp in _contextoPE.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION
+                         where pe.CODEMPLEADO == codEmpleado && pe.CODESTADOPRESTACION == 44m
+                         && codTipoPrestacionLista.Contains(pe.CODTIPOPRESTACION) && codTipoTramiteLista.Contains(pe.CODTIPOTRAMITE)
+                         select new { pe, tp.TIPOPRESTACION }).ToList();
+            return lista.Select(x => new FendaNo.Modelo.PE.Anticipo { PrestacionEconomica_MPE = x.pe, TIPOPRESTACION = x.TIPOPRESTACION }).ToList();
+        }
+
+        /// <summary>
+        /// Anticipos pagados de la información externa: los lee EvbeLio.PE.BD.ValidacionInformacionBD
+        /// </summary>
+        public List<FendaNo.Modelo.PE.Anticipo> SeleccionarAnticiposExternos(decimal codEmpleado, List<decimal> codTipoPrestacionLista, List<decimal> codTipoTramiteLista)
+        {
+            using (var validacionInformacionBD = new EvbeLio.PE.BD.ValidacionInformacionBD(Motor))
+            {
+                return validacionInformacionBD.SeleccionarAnticiposExternos(codEmpleado, codTipoPrestacionLista, codTipoTramiteLista);
+            }
+        }
+
+        /// <summary>
+        /// Indica si la certificación tiene cargados todos los documentos obligatorios (ESOBLIGATORIO = "S")
+        /// </summary>
+        public bool ValidarDocumentosObligatorios(decimal codCertificacion)
+        {
+            using (var certificacionDocumentoBD = new CertificacionDocumentoBD(Motor))
+            {
+                return !certificacionDocumentoBD.CargarDocumentos(codCertificacion).Any(x => x.EsObligatorio == "S" && x.Existe == 0);
+            }
+        }
     }
 }

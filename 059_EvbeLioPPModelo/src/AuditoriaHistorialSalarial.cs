@@ -12,5 +12,6 @@ namespace EvbeLio.PP.Modelo
         public string HISTORIASALARIAL { get; set; }
         public DateTime? FECHAAPROBACION { get; set; }
         public string ACCION { get; set; }
+        public HistoriaSalConsolidada_MPP HISTORIASALARIALMODEL { get; set; }
     }
 }

@@ -16,6 +16,8 @@ namespace EvbeLio.PP.Modelo
         Devuelto_Revision_Externa = 5,
         Modificado = 6,
         Inconsistencias = 7,
-        RespuestaInconsistencias = 8
+        RespuestaInconsistencias = 8,
+        // 017 ValidacionInformacionCertificacionPrc (fila nueva de la consolidación): code shown by no file, next free number
+        Nuevo = 9
     }
 }

@@ -23,6 +23,9 @@ namespace EvbeLio.PP.Modelo
         CON_ALERTA = 11,
         PROV_ERR_TEVA = 12,
         EN_TEVA = 13,
-        PENDIENTE = 14
+        PENDIENTE = 14,
+        // 017 ValidacionInformacionCertificacionPrc (concepto agregado a mano; fila nueva de la consolidación): codes shown by no file, next free numbers
+        Manual = 15,
+        Nuevo = 16
     }
 }

@@ -14,6 +14,9 @@ namespace EvbeLio.PP.Modelo
         Rechazado = 4,
         CerrarSolicitud = 5,
         // 017 ValidarCertificacionEstadoPrc (a disabled certificate's last step made enabled again): code shown by no file, next free number
-        Habilitable = 6
+        Habilitable = 6,
+        // 017 ValidacionInformacionCertificacionPrc (respuesta guardada / certificación aprobada): codes shown by no file, next free numbers
+        Aprobado = 7,
+        Completo = 8
     }
 }

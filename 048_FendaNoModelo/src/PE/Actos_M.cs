@@ -27,6 +27,8 @@ namespace FendaNo.Modelo.PE
         public string Tipo { get; set; }
         public string Estado { get; set; }
         public decimal CodEstadoHistoriaSal { get; set; }
+        public string EstadoTiempo { get; set; }
+        public DateTime? FechaModificacion { get; set; }
         /// <summary>
         /// "N" formats with the current culture's separators and two decimals. For example,
         /// 1234567.5 gives "1,234,567.50" under en-US and "1.234.567,50" under es-CO.

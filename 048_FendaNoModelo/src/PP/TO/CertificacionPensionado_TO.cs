@@ -171,6 +171,7 @@ namespace FendaNo.Modelo.PP.TO
         public string ObservacionSol { get; set; }
         public decimal? CodMotivoHistoriares { get; set; }
         public string Observacionres { get; set; }
+        public string EstadoTiempo { get; set; }
     }
     /// <summary>
     /// Typed counterpart of a labor history row. Its dates are nullable DateTime values, not
