@@ -31,23 +31,23 @@ namespace EvbeLio.PP.Proceso
             // A null model is reported and raised through Validar before any property is read,
             // because every check below dereferences modelo.
             if(modelo == null)
-                Validacion.Agregar("No se ha recibido información.", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.Agregar("No se ha recibido información.", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             Validacion.Validar();
             // "0" counts as no destination chosen, the same as a blank value.
             if (String.IsNullOrWhiteSpace(modelo.CodConexionDestino) || modelo.CodConexionDestino.Equals("0"))
-                Validacion.AgregarRequerido("CodConexionDestino", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("CodConexionDestino", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (modelo.CodPortabilidadMotivo <= 0)
-                Validacion.AgregarRequerido("CodPortabilidadMotivo", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("CodPortabilidadMotivo", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (modelo.CodEmpleado <= 0)
-                Validacion.AgregarRequerido("CodEmpleado", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("CodEmpleado", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (String.IsNullOrWhiteSpace(modelo.Estado))
-                Validacion.AgregarRequerido("Estado", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("Estado", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (String.IsNullOrWhiteSpace(modelo.Usuario))
-                Validacion.AgregarRequerido("Usuario", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("Usuario", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             // Count includes unselected entries. A list whose entries all have EsSeleccionada
             // false passes here, yet Insertar then stores no table rows.
             if(bValidarTablas && (modelo.Tablas == null || modelo.Tablas.Count == 0))
-                Validacion.Agregar("Se debe seleccionar al menos una tabla", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.Agregar("Se debe seleccionar al menos una tabla", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             // All missing fields are collected first and raised together by this single Validar
             // call, not one at a time.
             Validacion.Validar();
@@ -202,18 +202,18 @@ namespace EvbeLio.PP.Proceso
             // Same two-step pattern as ValidarModelo: the null model is raised first so the checks
             // below can read its fields.
             if (modelo == null)
-                Validacion.Agregar("No se ha recibido información.", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.Agregar("No se ha recibido información.", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             Validacion.Validar();
             if (modelo.CODPORTABILIDADSOLICITUD <= 0)
-                Validacion.AgregarRequerido("CODPORTABILIDADSOLICITUD", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("CODPORTABILIDADSOLICITUD", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (String.IsNullOrWhiteSpace(modelo.TABLA))
-                Validacion.AgregarRequerido("TABLA", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("TABLA", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (String.IsNullOrWhiteSpace(modelo.ESTADO))
-                Validacion.AgregarRequerido("ESTADO", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("ESTADO", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (modelo.FECHACREACION <= DateTime.MinValue)
-                Validacion.AgregarRequerido("FECHACREACION", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("FECHACREACION", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             if (modelo.FECHAMODIFICACION <= DateTime.MinValue)
-                Validacion.AgregarRequerido("FECHAMODIFICACION", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                Validacion.AgregarRequerido("FECHAMODIFICACION", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
             Validacion.Validar();
         }
 
@@ -756,7 +756,7 @@ namespace EvbeLio.PP.Proceso
                         consecutivo++;
                         // Teaching rows are keyed only by NUMVINCULACION, so one teaching row per
                         // employment is the rule this check assumes.
-                        if (BD.Seleccionar(new Modelo.Docente_MPP() { NUMVINCULACION = docente.NUMVINCULACION }) == null)
+                        if (BD.SeleccionarDocente(docente.NUMVINCULACION.Value) == null)
                         {
                             try
                             {
@@ -764,7 +764,7 @@ namespace EvbeLio.PP.Proceso
                                 // values. The rest of the Docente_MPP fields are left at their
                                 // defaults, which turns the nullable ones into DBNull.Value here.
                                 BD.Insertar(
-                                    docente.NUMVINCULACION,
+                                    docente.NUMVINCULACION.Value,
                                     docente.CESANTIASPAGADAS == null ? DBNull.Value : (Object)docente.CESANTIASPAGADAS,
                                     string.IsNullOrWhiteSpace(docente.CONPASIVO) ? DBNull.Value : (Object)docente.CONPASIVO,
                                     docente.REGIMENPENSIONES == null ? DBNull.Value : (Object)docente.REGIMENPENSIONES.Value,
@@ -1317,8 +1317,8 @@ namespace EvbeLio.PP.Proceso
         /// Maps the web service's employee type to the local model field by field. There is no null
         /// guard, so callers must pass a non-null response object.
         /// </summary>
-        private FendaNo.Modelo.Particular.FM.Empleado_MPP ConvertirModeloEmpleado(EvbeLio.PP.Proceso.WSPortabilidad.Empleado_MPP ModeloExterno) {
-            FendaNo.Modelo.Particular.FM.Empleado_MPP resultado = new FendaNo.Modelo.Particular.FM.Empleado_MPP();
+        private FendaNo.Modelo.PP.TO.Empleado_MPP_TO ConvertirModeloEmpleado(EvbeLio.PP.Proceso.WSPortabilidad.Empleado_MPP ModeloExterno) {
+            FendaNo.Modelo.PP.TO.Empleado_MPP_TO resultado = new FendaNo.Modelo.PP.TO.Empleado_MPP_TO();
             resultado.CODEMPLEADO = ModeloExterno.CODEMPLEADO;
             resultado.NOMBRE1 = ModeloExterno.NOMBRE1;
             resultado.NOMBRE2 = ModeloExterno.NOMBRE2;
@@ -1466,10 +1466,10 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         private List<FendaNo.Modelo.PE.PEParticular.Docente_MPP> ConvertirModeloDocente(List<EvbeLio.PP.Proceso.WSPortabilidad.Docente_MPP> ModeloDocente)
         {
-            List<Modelo.Docente_MPP> resultado = new List<Modelo.Docente_MPP>();
+            List<FendaNo.Modelo.PE.PEParticular.Docente_MPP> resultado = new List<FendaNo.Modelo.PE.PEParticular.Docente_MPP>();
             foreach (var modelo in ModeloDocente)
             {
-                resultado.Add(new Modelo.Docente_MPP()
+                resultado.Add(new FendaNo.Modelo.PE.PEParticular.Docente_MPP()
                 {
                     NUMVINCULACION = modelo.NUMVINCULACION,
                     CESANTIASPAGADAS = modelo.CESANTIASPAGADAS,
@@ -1650,7 +1650,7 @@ namespace EvbeLio.PP.Proceso
                 resultado = BD.ObtenerVinculaciones(CodEmpleado);
                 // Validar is called after the check, so an empty list never reaches the caller.
                 if (resultado.Count <= 0)
-                    Validacion.Agregar("No se encontraron vinculaciones para el empleado.", excepcionTipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
+                    Validacion.Agregar("No se encontraron vinculaciones para el empleado.", Tipo: EVROLIN.HG.Comun.ExcepcionTipo.Negocio);
                 Validacion.Validar();
             }
             return resultado;

@@ -10,7 +10,7 @@ namespace EvbeLio.PP.Modelo
     public class PortabilidadE
     {
         public decimal CodPortabilidadSolicitud { get; set; }
-        public FendaNo.Modelo.Particular.FM.Empleado_MPP Empleado { get; set; }
+        public FendaNo.Modelo.PP.TO.Empleado_MPP_TO Empleado { get; set; }
         public EvbeLio.FM.Modelo.Direccion_MTH Direccion { get; set; }
         public List<Academica_MPP> Academica { get; set; } = new List<Academica_MPP>();
         public List<Familiar_MPP> Familiar { get; set; } = new List<Familiar_MPP>();

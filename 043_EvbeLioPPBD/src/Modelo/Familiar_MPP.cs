@@ -36,6 +36,10 @@ namespace EvbeLio.PP.Modelo
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public string CONTACTOEMERGENCIA { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string NOMBRE { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DEPTRIBUTARIO { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public decimal? CODTIPODISCAPACIDAD { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public decimal? CODGRADODISCAPACIDAD { get; set; }
