@@ -706,6 +706,101 @@ namespace EvbeLio.PP.BD
                 get { return (DateTime)this[this.tabla.FechaGeneroColumn]; }
                 set { this[this.tabla.FechaGeneroColumn] = value; }
             }
+            // null checks that 055 EmpleadoUC makes before reading these columns
+            public bool IsCodGeneroEmpleadoNull()
+            {
+                return this.IsNull(this.tabla.CodGeneroEmpleadoColumn);
+            }
+
+            public bool IsTelefonoNull()
+            {
+                return this.IsNull(this.tabla.TelefonoColumn);
+            }
+
+            public bool IsCodAccesoGrupoNull()
+            {
+                return this.IsNull(this.tabla.CodAccesoGrupoColumn);
+            }
+
+            public bool IsCodNivelEducacionNull()
+            {
+                return this.IsNull(this.tabla.CodNivelEducacionColumn);
+            }
+
+            public bool IsEMailNull()
+            {
+                return this.IsNull(this.tabla.EMailColumn);
+            }
+
+            public bool IsEMailPersonalNull()
+            {
+                return this.IsNull(this.tabla.EMailPersonalColumn);
+            }
+
+            public bool IsClaveNull()
+            {
+                return this.IsNull(this.tabla.ClaveColumn);
+            }
+
+            public bool IsLibretaNull()
+            {
+                return this.IsNull(this.tabla.LibretaColumn);
+            }
+
+            public bool IsLibretaClaseNull()
+            {
+                return this.IsNull(this.tabla.LibretaClaseColumn);
+            }
+
+            public bool IsDistritoNull()
+            {
+                return this.IsNull(this.tabla.DistritoColumn);
+            }
+
+            public bool IsMovilNull()
+            {
+                return this.IsNull(this.tabla.MovilColumn);
+            }
+
+            public bool IsFechaExpDocumentoNull()
+            {
+                return this.IsNull(this.tabla.FechaExpDocumentoColumn);
+            }
+
+            public bool IscodtipoDiscapacidadNull()
+            {
+                return this.IsNull(this.tabla.codtipoDiscapacidadColumn);
+            }
+
+            public bool IsObservacionNull()
+            {
+                return this.IsNull(this.tabla.ObservacionColumn);
+            }
+
+            public bool IscodSubtipoDiscapacidadNull()
+            {
+                return this.IsNull(this.tabla.codSubtipoDiscapacidadColumn);
+            }
+
+            public bool IsFechaCabezaDeFamiliaNull()
+            {
+                return this.IsNull(this.tabla.FechaCabezaDeFamiliaColumn);
+            }
+
+            public bool IsFechaDiscapacidadNull()
+            {
+                return this.IsNull(this.tabla.FechaDiscapacidadColumn);
+            }
+
+            public bool IsFechaTipoDiscapacidadNull()
+            {
+                return this.IsNull(this.tabla.FechaTipoDiscapacidadColumn);
+            }
+
+            public bool IsFechaGeneroNull()
+            {
+                return this.IsNull(this.tabla.FechaGeneroColumn);
+            }
         }
     }
 }

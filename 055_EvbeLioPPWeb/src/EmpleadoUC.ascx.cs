@@ -1679,7 +1679,7 @@ namespace EvbeLio.PP.Web
         /// <summary>
         /// Carga los datos del empleado en la tabla
         /// </summary>
-        public void CargarDatos(EvbeLio.PP.Modelo.Empleado_MPP Modelo, EvbeLio.HG.Modelo.Direccion_MTH ModeloDireccion)
+        public void CargarDatos(FendaNo.Modelo.PP.TO.Empleado_MPP_TO Modelo, EvbeLio.FM.Modelo.Direccion_MTH ModeloDireccion)
         {
             try
             {

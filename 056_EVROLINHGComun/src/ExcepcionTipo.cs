@@ -73,6 +73,8 @@ namespace EVROLIN.HG.Comun
         AccesoDatos = ERROR,
         Critico = ERROR,
         Fatal = ERROR,
+        // 055 CertificacionController: a validation message shown to the user
+        ValidacionCliente = ADVERTENCIA,
         Delivery = ERROR,
         // a business message that does not stop the screen (055 PensionadoConsultaController)
         NoFatal = ADVERTENCIA,

@@ -13,6 +13,9 @@ namespace EvbeLio.PP.Modelo
         // folder under 054's name, and two history folders (codes guessed, next free)
         Principal = CARPETA_RAIZ,
         HISTORIA_GESTION = 3,
-        HistoriaLaboral = 4
+        HistoriaLaboral = 4,
+        // names under which 055's certification screens (CertificacionBaseController, CertificacionController) read the same folders
+        CERTIFICACION = CARPETA_RAIZ,
+        LABORAL = HistoriaLaboral
     }
 }

@@ -15,6 +15,8 @@ namespace EvbeLio.PP.Modelo
         // libraries of the certification screens of 054: the root under 054's name, and the history library (codes guessed, next free)
         Principal = CARPETA_RAIZ,
         HISTORIA_LABORAL = 3,
-        HL = HISTORIA_LABORAL
+        HL = HISTORIA_LABORAL,
+        // name under which 055's CertificacionController reads the history library
+        LABORAL = HISTORIA_LABORAL
     }
 }

@@ -15,6 +15,11 @@ namespace EvbeLio.PP.Modelo
         LAB = Laboral,
         SAL = Salarial,
         HistoriaLaboral = Laboral,
-        HistoriaSalarial = Salarial
+        HistoriaSalarial = Salarial,
+        // names under which 055's certification screens read them
+        HisLaboral = Laboral,
+        HisSalarial = Salarial,
+        LABORAL = Laboral,
+        SALARIAL = Salarial
     }
 }

@@ -10,6 +10,9 @@ using System.Data;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
+using EVROLIN.HG.Comun;
+using CertificacionDocumento = FendaNo.Modelo.PP.TO.CertificacionDocumento_TO;
+using CertificacionDocumento_MPP = FendaNo.Modelo.PE.CertificacionDocumento_MPP;
 
 namespace EvbeLio.PP.Web.Controllers
 {
@@ -133,7 +136,7 @@ namespace EvbeLio.PP.Web.Controllers
                     // NOMBREORIGINAL as the download name. The content type is taken from the
                     // stored name's extension.
                     var documentoStream = avDocumentoGestionNasPrc.DescargarDocumento(codCertificacion, EnumPPCarpeta.CERTIFICACION, documento.NOMBRE);
-                    var contenType = MimeTypes.GetContentType(documento.NOMBRE);
+                    var contenType = MimeTypesUtil.GetContentType(documento.NOMBRE);
                     return File(documentoStream, contenType, documento.NOMBREORIGINAL);
                 }
             }
@@ -155,7 +158,7 @@ namespace EvbeLio.PP.Web.Controllers
 
                 GestionHistoriaDocumentosNasPrc avDocumentoGestionNasPrc = new GestionHistoriaDocumentosNasPrc();
                 var documentoStream = avDocumentoGestionNasPrc.DescargarDocumento(codHistoriaLaboral, EnumPPCarpeta.CERTIFICACION, nombreArchivo, EnumTipoHistoria.HisLaboral);
-                var contenType = MimeTypes.GetContentType(nombreArchivo);
+                var contenType = MimeTypesUtil.GetContentType(nombreArchivo);
                 return File(documentoStream, contenType, nombreArchivo);
             }
             catch (Exception err)
@@ -174,7 +177,7 @@ namespace EvbeLio.PP.Web.Controllers
 
                 GestionHistoriaDocumentosNasPrc avDocumentoGestionNasPrc = new GestionHistoriaDocumentosNasPrc();
                 var documentoStream = avDocumentoGestionNasPrc.DescargarDocumento(codHistoriaSalarial, EnumPPCarpeta.CERTIFICACION, nombreArchivo, EnumTipoHistoria.HisSalarial);
-                var contenType = MimeTypes.GetContentType(nombreArchivo);
+                var contenType = MimeTypesUtil.GetContentType(nombreArchivo);
                 return File(documentoStream, contenType, nombreArchivo);
             }
             catch (Exception err)

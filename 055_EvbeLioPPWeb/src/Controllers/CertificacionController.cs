@@ -10,6 +10,9 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using EvbeLio.PP.BD;
+using FiltroViewModel = FendaNo.Modelo.PP.TO.FiltroViewModel_TO;
+using FiltroRepartoViewModel = FendaNo.Modelo.PP.TO.FiltroRepartoViewModel_TO;
+using EditarViewModel = EvbeLio.PP.Modelo.EditarViewModel;
 
 namespace EvbeLio.PP.Web.Controllers
 {
@@ -26,7 +29,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -52,7 +55,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -74,7 +77,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -82,11 +85,11 @@ namespace EvbeLio.PP.Web.Controllers
                 MostrarMensajes(ex);
             }
 
-            return View("FiltroRespuesta", new FiltroViewModel());
+            return View("FiltroRespuesta", new EvbeLio.FM.Modelo.FiltroViewModel());
         }
 
         [HttpPost]
-        public ActionResult FiltroRespuesta(FiltroViewModel filtro)
+        public ActionResult FiltroRespuesta(EvbeLio.FM.Modelo.FiltroViewModel filtro)
         {
             try
             {
@@ -99,7 +102,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -129,7 +132,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -171,7 +174,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -261,7 +264,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -282,7 +285,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -306,7 +309,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -883,7 +886,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -927,7 +930,7 @@ namespace EvbeLio.PP.Web.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipo: ExcepcionTipo.ValidacionCliente);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.ValidacionCliente);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
