@@ -1014,7 +1014,7 @@ namespace EvbeLio.PP.Proceso
         /// The second element, named Vinculacion, carries the detail value returned second by
         /// VinculacionActualDet.
         /// </summary>
-        public (decimal numvinculacion, decimal Vinculacion) vinculacionRef(decimal CodEmpleado, string FechaIni)
+        public (decimal NumVinculacionRef, decimal NumVinculacionDetRef) vinculacionRef(decimal CodEmpleado, string FechaIni)
         {
             var (Vinculacion, VinculacionDetvincTemp) = bdVinculacionDet.VinculacionActualDet(CodEmpleado, FechaIni);
             return (Vinculacion, VinculacionDetvincTemp);

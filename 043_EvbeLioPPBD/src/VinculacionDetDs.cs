@@ -163,7 +163,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnaHorasTrab);
                 this.columnaGrado = new DataColumn("Grado", typeof(string));
                 this.Columns.Add(this.columnaGrado);
-                this.columnaGradoEncargo = new DataColumn("GradoEncargo", typeof(decimal));
+                this.columnaGradoEncargo = new DataColumn("GradoEncargo", typeof(string));
                 this.Columns.Add(this.columnaGradoEncargo);
                 this.columnaFechaIniLiq = new DataColumn("FechaIniLiq", typeof(DateTime));
                 this.Columns.Add(this.columnaFechaIniLiq);
@@ -187,7 +187,7 @@ namespace EvbeLio.PP.BD
                 this.Columns.Add(this.columnacodocurrencia);
                 this.columnacodocurrenciaref = new DataColumn("codocurrenciaref", typeof(decimal));
                 this.Columns.Add(this.columnacodocurrenciaref);
-                this.columnaCodPosicion = new DataColumn("CodPosicion", typeof(decimal));
+                this.columnaCodPosicion = new DataColumn("CodPosicion", typeof(string));
                 this.Columns.Add(this.columnaCodPosicion);
             }
 
@@ -745,9 +745,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.GradoColumn] = value; }
             }
 
-            public decimal GradoEncargo
+            public string GradoEncargo
             {
-                get { return (decimal)this[this.tabla.GradoEncargoColumn]; }
+                get { return (string)this[this.tabla.GradoEncargoColumn]; }
                 set { this[this.tabla.GradoEncargoColumn] = value; }
             }
 
@@ -817,9 +817,9 @@ namespace EvbeLio.PP.BD
                 set { this[this.tabla.codocurrenciarefColumn] = value; }
             }
 
-            public decimal CodPosicion
+            public string CodPosicion
             {
-                get { return (decimal)this[this.tabla.CodPosicionColumn]; }
+                get { return (string)this[this.tabla.CodPosicionColumn]; }
                 set { this[this.tabla.CodPosicionColumn] = value; }
             }
 

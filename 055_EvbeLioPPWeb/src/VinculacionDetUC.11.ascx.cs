@@ -3,9 +3,7 @@
 using System;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
-using EVROLIN.HG.Modelo;
 using EOProceso;
-using eeEngine;
 using System.Security.Cryptography;
 using System.Data;
 using System.Web.UI.WebControls;
@@ -281,7 +279,7 @@ namespace EvbeLio.PP.Web
             {
                 if (!dr.IsCodOcurrenciaNull())
                 {
-                    Humano.EO.Proceso.ClasesGeneralesPrc objClasesGenerales = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                    EvbeLio.EO.Proceso.ClasesGeneralesPrc objClasesGenerales = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
                     txtCodOcurrencia.Text = dr.CodOcurrencia.ToString();
                     txtOcurrencia.Text = objClasesGenerales.ValidarOcurrencia(txtCodOcurrencia.Text, "ocurrencia");
                     txtCodOcurrenciaActual.Text = txtCodOcurrencia.Text;
@@ -291,7 +289,7 @@ namespace EvbeLio.PP.Web
                 // the stored code stays out of the form.
                 if (!dr.IsCodOcurrenciaRefNull() && pnlOcurrenciaRef.Visible)
                 {
-                    Humano.EO.Proceso.ClasesGeneralesPrc objClasesGenerales = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                    EvbeLio.EO.Proceso.ClasesGeneralesPrc objClasesGenerales = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
                     txtCodOcurrenciaRef.Text = dr.CodOcurrenciaRef.ToString();
                     txtOcurrenciaRef.Text = objClasesGenerales.ValidarOcurrencia(txtCodOcurrenciaRef.Text, "ocurrencia");
                     txtCodOcurrenciaRefActual.Text = txtCodOcurrenciaRef.Text;
@@ -353,9 +351,9 @@ namespace EvbeLio.PP.Web
             // panel, no check is made and an empty string is returned for txtOcurrencia.
             if (chkAplicaOcurrencia.Checked && !chkHistorico.Checked && !pnlOcurrenciaRef.Visible)
             {
-                Humano.EO.Proceso.ClasesGeneralesPrc clases = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                EvbeLio.EO.Proceso.ClasesGeneralesPrc clases = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
 
-                using (Humano.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new Humano.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
+                using (EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
                 {
                     if (chkAplicaOcurrencia.Checked && isAutoFillOcurrence && sModo.Equals("I") && decimal.Parse(sTipoInsercion) == 0)
                     {
@@ -401,9 +399,9 @@ namespace EvbeLio.PP.Web
             // historical. Callers treat empty as an invalid code.
             if (chkAplicaOcurrencia.Checked && !chkHistorico.Checked)
             {
-                Humano.EO.Proceso.ClasesGeneralesPrc clases = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                EvbeLio.EO.Proceso.ClasesGeneralesPrc clases = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
 
-                using (Humano.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new Humano.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
+                using (EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
                 {
 
                     CodDependencia = clases.ValidarCargoDependenciaAutoDependencia(CodOcurrencia);
@@ -421,9 +419,9 @@ namespace EvbeLio.PP.Web
 
             if (chkAplicaOcurrencia.Checked && !chkHistorico.Checked)
             {
-                Humano.EO.Proceso.ClasesGeneralesPrc clases = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                EvbeLio.EO.Proceso.ClasesGeneralesPrc clases = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
 
-                using (Humano.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new Humano.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
+                using (EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
                 {
                     CodCargoEmpresa = clases.ValidarCargoDependenciaAutoCargoEmpresa(CodOcurrencia);
                 }
@@ -438,9 +436,9 @@ namespace EvbeLio.PP.Web
 
             if (chkAplicaOcurrencia.Checked && !chkHistorico.Checked)
             {
-                Humano.EO.Proceso.ClasesGeneralesPrc clases = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                EvbeLio.EO.Proceso.ClasesGeneralesPrc clases = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
 
-                using (Humano.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new Humano.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
+                using (EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
                 {
                     CodCargoTurno = clases.ValidarCargoDependenciaAutoTurno(CodOcurrencia);
                 }
@@ -455,9 +453,9 @@ namespace EvbeLio.PP.Web
 
             if (chkAplicaOcurrencia.Checked && !chkHistorico.Checked)
             {
-                Humano.EO.Proceso.ClasesGeneralesPrc clases = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                EvbeLio.EO.Proceso.ClasesGeneralesPrc clases = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
 
-                using (Humano.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new Humano.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
+                using (EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
                 {
                     CodTipoPlanta = clases.ValidarCargoDependenciaAutoTipoPlanta(CodOcurrencia);
                 }
@@ -472,9 +470,9 @@ namespace EvbeLio.PP.Web
 
             if (chkAplicaOcurrencia.Checked && !chkHistorico.Checked)
             {
-                Humano.EO.Proceso.ClasesGeneralesPrc clases = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                EvbeLio.EO.Proceso.ClasesGeneralesPrc clases = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
 
-                using (Humano.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new Humano.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
+                using (EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
                 {
                     codGrado = clases.ValidarCargoDependenciaAutoGrado(CodOcurrencia);
                 }
@@ -488,9 +486,9 @@ namespace EvbeLio.PP.Web
 
             if (chkAplicaOcurrencia.Checked && !chkHistorico.Checked && pnlOcurrenciaRef.Visible)
             {
-                Humano.EO.Proceso.ClasesGeneralesPrc clases = new Humano.EO.Proceso.ClasesGeneralesPrc(Motor);
+                EvbeLio.EO.Proceso.ClasesGeneralesPrc clases = new EvbeLio.EO.Proceso.ClasesGeneralesPrc(Motor);
 
-                using (Humano.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new Humano.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
+                using (EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc objCargoDepOcurrencia = new EvbeLio.EO.Proceso.CargoDepOcurrenciaPrc(Motor))
                 {
                     // With the encargo panel visible, the reference is checked against the
                     // encargo's cargo and dependencia. Otherwise only the occurrence itself is
@@ -560,7 +558,7 @@ namespace EvbeLio.PP.Web
                     if (!codOcurrenciaAnterior.Equals(0m)) CodOcurrenciaAnterior = codOcurrenciaAnterior;
                 }
 
-                using (Humano.EO.Proceso.OcurrenciaHistoriaPrc prcOcurrenciaHistoria = new Humano.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
+                using (EvbeLio.EO.Proceso.OcurrenciaHistoriaPrc prcOcurrenciaHistoria = new EvbeLio.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
                 {
                     prcOcurrenciaHistoria.Gestionar(CodOcurrencia, CodOcurrenciaAnterior, codOcurrenciaRefer, numVinculacion, vinculacionDet, codSituacionLaboral, codNivelContratacion, codVinculacionNovedad, fechaIni, fechaFin, false);
                 }
@@ -610,7 +608,7 @@ namespace EvbeLio.PP.Web
                                 // The start date has to be read here, before Borrar below removes
                                 // the VINCULACIONDET_TPP row it comes from.
                                 object fechaini = bdVinculacionDet.ObtenerFechaIni(decimal.Parse(Session["NumVinculacion"].ToString()), decimal.Parse(Session["VinculacionDet"].ToString()));
-                                using (Humano.EO.Proceso.OcurrenciaHistoriaPrc objOcurrenciaHistoria = new Humano.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
+                                using (EvbeLio.EO.Proceso.OcurrenciaHistoriaPrc objOcurrenciaHistoria = new EvbeLio.EO.Proceso.OcurrenciaHistoriaPrc(Motor))
                                 {
                                     objOcurrenciaHistoria.GestionarEliminar(decimal.Parse(Session["NumVinculacion"].ToString()), decimal.Parse(Session["VinculacionDet"].ToString()), fechaini);
                                 }
@@ -621,7 +619,7 @@ namespace EvbeLio.PP.Web
                                 {
                                     using (CaracteristicaOcurrenciaPrc objCaracteristicaOcurrencia = new CaracteristicaOcurrenciaPrc(Motor))
                                     {
-                                        objCaracteristicaOcurrencia.Eliminar(new Humano.EO.Modelo.CaracteristicaOcurrencia_MEO() { FECHAINICIAL = Convert.ToDateTime(fechaini) }, 0, 0);
+                                        objCaracteristicaOcurrencia.Eliminar(new EvbeLio.EO.Modelo.CaracteristicaOcurrencia_MEO() { FECHAINICIAL = Convert.ToDateTime(fechaini) }, 0, 0);
                                     }
                                 }
                             }

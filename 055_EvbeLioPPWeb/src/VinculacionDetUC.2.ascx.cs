@@ -1,6 +1,5 @@
 using ClosedXML.Excel;
 using Newtonsoft.Json;
-using RazorGenerator.Mvc;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
@@ -11,7 +10,6 @@ using EvbeLio.CL.Proceso;
 using EvbeLio.EO.Proceso;
 using EvbeLio.FM.Modelo;
 using EvbeLio.GE.BD;
-using EvbeLio.GE.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.BD;
@@ -25,6 +23,9 @@ using System.Web;
 using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
+using VinculacionLsSel = EvbeLio.PP.BD.VinculacionLsSel;
+using NivelDictaLsSel = EvbeLio.PP.BD.NivelDictaLsSel;
 
 namespace EvbeLio.PP.Web
 {

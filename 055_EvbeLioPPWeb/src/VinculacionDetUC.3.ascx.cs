@@ -5,7 +5,6 @@ using EVROLIN.HG.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.BD;
-using EvbeLio.GE.Proceso;
 using EvbeLio.GE.BD;
 using Newtonsoft.Json.Linq;
 using System.Data;
@@ -420,7 +419,7 @@ namespace EvbeLio.PP.Web
                             false,
                             dFechaIni,
                             decimal.Parse(ddlCodFrecuencia.SelectedValue),
-                            ref dFechaIniValida);
+                            out dFechaIniValida);
 
                         // When the schedule moves the date, the moved date becomes the candidate
                         // and the adjustment alert is queued.

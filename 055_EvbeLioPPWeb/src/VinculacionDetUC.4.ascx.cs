@@ -11,7 +11,6 @@ using EVROLIN.HG;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.GE.Proceso;
 using System.Web;
 using System.Data.SqlClient;
 using EvbeLio.EO.Modelo;
@@ -22,8 +21,9 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.CL.BD;
 using EvbeLio.CL.Proceso;
 using EvbeLio.CL.Modelo;
-using RazorGenerator.Mvc;
 using Newtonsoft.Json;
+using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
+using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
 
 namespace EvbeLio.PP.Web
 {
@@ -506,7 +506,7 @@ namespace EvbeLio.PP.Web
                         {
                             //Se ajusta la fecha de terminacion dependiendo de la fecha inicial  y final de crongrama configurada
                             DateTime dtFechaCronog = new DateTime();
-                            objVinc.ValidarCronograma(sOrigen, chkNoConfirmado.Checked, false, vFecha, decimal.Parse(ddlCodFrecuencia.SelectedValue), ref dtFechaCronog);
+                            objVinc.ValidarCronograma(sOrigen, chkNoConfirmado.Checked, false, vFecha, decimal.Parse(ddlCodFrecuencia.SelectedValue), out dtFechaCronog);
 
                             if (dtFechaCronog != vFecha)
                                 vFecha = dtFechaCronog;

@@ -8,7 +8,6 @@ using EVROLIN.HG.Web;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
-using EvbeLio.GE.Proceso;
 using EvbeLio.GE.BD;
 using EVROLIN.HG.Comun;
 

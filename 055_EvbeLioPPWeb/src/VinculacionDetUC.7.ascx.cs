@@ -508,7 +508,7 @@ namespace EvbeLio.PP.Web
         private void ObligaActosAdministratrivosEtiqueta()
         {
             UtilHGBD NUtilHG = new UtilHGBD(Motor);
-            bool bObligatorio = NUtilHG.EsObligatorio(this.sCodObligatorioActoAdm);
+            bool bObligatorio = NUtilHG.EsObligatorio(sCodObligatorioActoAdm);
             // The CSS class alone decides whether the three administrative-act labels display as
             // mandatory or optional.
             if (bObligatorio)

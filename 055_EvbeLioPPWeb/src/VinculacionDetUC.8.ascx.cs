@@ -2,7 +2,6 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
-using EvbeLio.GE.Proceso;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;

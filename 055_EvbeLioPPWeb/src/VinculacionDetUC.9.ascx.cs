@@ -8,7 +8,6 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
 using EVROLIN.HG.Proceso;
 using EvbeLio.GE.BD;
-using EvbeLio.GE.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
@@ -17,6 +16,7 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.CL.Modelo;
 using Newtonsoft.Json;
 using EvbeLio.EO.Proceso;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.PP.Web
 {
@@ -245,7 +245,7 @@ namespace EvbeLio.PP.Web
                                 throw new ApplicationException("Este tipo de novedad no es válida para ingresarla como reliquidación.");
                             #endregion [Reliquidación - Validar novedad]
                             //VALIDAR CRONOGRAMA SERVICIO DE CIERRE
-                            oPrcVinDetC.ValidarCronograma(sOrigen, chkNoConfirmado.Checked, noconfirmado, Fecha.ParseFecha(txtFechaInicialLiq.Text), decimal.Parse(ddlCodFrecuencia.SelectedValue), ref fechaIniLiqOpt);
+                            oPrcVinDetC.ValidarCronograma(sOrigen, chkNoConfirmado.Checked, noconfirmado, Fecha.ParseFecha(txtFechaInicialLiq.Text), decimal.Parse(ddlCodFrecuencia.SelectedValue), out fechaIniLiqOpt);
 
                             // ValidarCronograma returns through fechaIniLiqOpt the liquidation
                             // start date that the closing schedule accepts. When that differs from
@@ -474,7 +474,7 @@ namespace EvbeLio.PP.Web
                                         txtCodDependencia.Text, chkManejaPuntos.Checked ? "S" : "N", decimal.Parse(ddlCodVinculacionNovedad.SelectedItem.Value), decimal.Parse(ddlCodArea.SelectedItem.Value),
                                         decimal.Parse(txtCodCiudadUbicacionLaboral.Text),
                                         registroConfirmado, numVinculacionReferencias,
-                                        vinculacionReal, vinculacionDetReferencias, codEmpleadoReferencias, codAreaAcadEsqPago,
+                                        vinculacionReal, vinculacionDetReferencias, codAreaAcadEsqPago,
                                         codAreaAcadTecEsqPago, codNivelEducEsqPago, codNivelDictaEsqPago,
                                         decimal.Parse(ddlCodVinculacionTipo.SelectedItem.Value), observacion, codActoAdministrativo, fechaActoAdministrativo, txtnumeroacto,
                                         DateTime.Now, Motor.Certificado.Usuario, decimal.Parse(txtHorasTrab.Text), decimal.Parse(sOrigen), oDetOrigen, oDetOrigen2, ddlGrado.SelectedItem.Value, gradoEnc,
@@ -746,7 +746,7 @@ namespace EvbeLio.PP.Web
                                         txtCodDependencia.Text, chkManejaPuntos.Checked ? "S" : "N", decimal.Parse(ddlCodVinculacionNovedad.SelectedItem.Value), decimal.Parse(ddlCodArea.SelectedItem.Value),
                                         decimal.Parse(txtCodCiudadUbicacionLaboral.Text),
                                         registroConfirmado, numVinculacionReferencias,
-                                        vinculacionReal, vinculacionDetReferencias, codEmpleadoReferencias, codAreaAcadEsqPago,
+                                        vinculacionReal, vinculacionDetReferencias, codAreaAcadEsqPago,
                                         codAreaAcadTecEsqPago, codNivelEducEsqPago, codNivelDictaEsqPago,
                                         decimal.Parse(ddlCodVinculacionTipo.SelectedItem.Value), observacion, codActoAdministrativo, fechaActoAdministrativo, txtnumeroacto,
                                         Fecha.ParseFecha(txtFechaCreacion.Text), Motor.Certificado.Usuario, decimal.Parse(txtHorasTrab.Text), ddlGrado.SelectedItem.Value, gradoEnc,

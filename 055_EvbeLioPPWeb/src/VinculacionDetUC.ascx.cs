@@ -30,7 +30,6 @@ using EvbeLio.TL.Proceso;
 using EvbeLio.TL.Modelo;
 
 using EvbeLio.GE.BD;
-using EvbeLio.GE.Proceso;
 
 using EvbeLio.PP.BD;
 using EvbeLio.PP.Proceso;
