@@ -2,13 +2,10 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using EVROLIN.HG.Comun.Atributos;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.Sesiones;
 using EVROLIN.HG.Web.Controllers;
 using EVROLIN.HG.Web.Helpers;
 using EvbeLio.CL.Proceso;
-using EvbeLio.GE.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.Modelo;
