@@ -17,7 +17,7 @@ namespace FendaNo.BD
         /// Reads from AHContexto. Only the first matching row is used. A null, empty or whitespace
         /// value falls back to valorDefecto.
         /// </summary>
-        public static string LeerConfiguracion2(this Motor motor, string codConfiguracion, string valorDefecto)
+        public static string LeerConfiguracion2(this Motor motor, string codConfiguracion, string valorDefecto = "")
         {
             var valor = motor.AHContexto.Configuracion2_MH.FirstOrDefault(x => x.CODCONFIGURACION == codConfiguracion)?.CONFIGURACION;
             return (!string.IsNullOrWhiteSpace(valor) ? valor : valorDefecto);

@@ -376,7 +376,7 @@ namespace FendaNo.Proceso.FM
                     afiliacionBeneficiario.AffiliateData = InformacionAfiliacion.AgregarAffiliateData(novedadBeneficiario, _aliasNumeroDetPrc);
                     afiliacionBeneficiario.PersonData = InformacionAfiliacion.AgregarPersonData(novedadBeneficiario, _aliasNumeroDetPrc);
                     afiliacionBeneficiario.FilingData = InformacionAfiliacion.AgregarFilingData();
-                    afiliacionBeneficiario.EmploymentRelationshipData = InformacionAfiliacion.AgregarEmploymentRelationshipData(string.Empty);
+                    afiliacionBeneficiario.EmploymentRelationshipData = InformacionAfiliacion.AgregarEmploymentRelationshipData(string.Empty, string.Empty);
                     //Manda la solicitud al servicio
                     respuestaSolicitud = await clienteAfiliacionBeneficiario.AfiliacionMasiva(afiliacionBeneficiario, _clienteHttpConfig.HosvitalUriAfiliacionMasiva, parametros);
                     ejecutoAPI = true;
@@ -464,7 +464,7 @@ namespace FendaNo.Proceso.FM
                     novedadBD.GuardarLog(logServiceCD);
                     break;
 
-                case EnumFMTipoNovedad.Cambio_Tipo_de_Afiliación:
+                case EnumFMTipoNovedad.Cambio_Tipo_Afiliacion:
                     ClienteHosvitalCambioTipoAfiliacion clienteCambioTipoAfiliacion = new ClienteHosvitalCambioTipoAfiliacion(_clienteHttpConfig.HosvitalUrl, _clienteHttpConfig.PollyConfig, "");
                     CambioTipoAfiliacion cambioTipoAfiliacion = CambioTipoAfiliacion.AgregarCambioTipoAfiliacion(novedadBeneficiario, _aliasNumeroDetPrc);
                     respuestaSolicitud = await clienteCambioTipoAfiliacion.NovedadCambioTipoAfiliacion(cambioTipoAfiliacion, _clienteHttpConfig.HosvitalUriCambioTipoAfiliacion, parametros);
@@ -558,7 +558,7 @@ namespace FendaNo.Proceso.FM
             // and that flag reaches the affiliate edit.
             if (actualizarAEstadoAprobadoPorReportar && estadoPaso == EnumEstadoPaso.Aprobado)
             {
-                codEstadoNovedad = (decimal)EnumEstadoNovedad.AprobadaPorReportar;
+                codEstadoNovedad = (decimal)EnumEstadoNovedad.AprobadoPorReportar;
                 esNovedadFutura = true;
             }
 

@@ -56,7 +56,7 @@ namespace FendaNo.Proceso.PE
 					resultado =
 						await ClienteApiDorlenex
 						.ConsumirApi<PrestacionEconomica_MPE, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl, Motor.Settings.ClienteHttpConfig.ApiDorlenexUriSeleccionar,
-						parametros: $"codPrestacionEconomica={codPrestacionEconomica}");
+						cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}");
 
 				}
 			}
@@ -202,7 +202,7 @@ namespace FendaNo.Proceso.PE
 				var modelo =
 					await ClienteApiDorlenex
 					.ConsumirApi<DetalleExpedienteViewModel, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriCargarExpediente, parametros: $"codPrestacionEconomica={codPrestacionEconomica}");
+						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriCargarExpediente, cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}");
 				return modelo;
 			}
 
@@ -565,7 +565,7 @@ namespace FendaNo.Proceso.PE
 				var modelo =
 					await ClienteApiDorlenex
 					.ConsumirApi<PrestacionEncabezado_MPE, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriSeleccionarEncabezado, parametros: $"codPrestacionEconomica={codPrestacionEconomica}");
+						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriSeleccionarEncabezado, cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}");
 				return modelo;
 			}
 			//Se consulta normal cuando la informacion esta en el control
@@ -587,7 +587,7 @@ namespace FendaNo.Proceso.PE
 				var modelo =
 					await ClienteApiDorlenex
 					.ConsumirApi<PrestacionDocumento_MPE, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriCargarDocumento, parametros: $"codPrestacionEconomica={codPrestacionEconomica}&codTipoDocumento={codTipoDocumento}");
+						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriCargarDocumento, cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}&codTipoDocumento={codTipoDocumento}");
 				return modelo;
 			}
 			//Se consulta normal cuando la informacion esta en el control
@@ -615,7 +615,7 @@ namespace FendaNo.Proceso.PE
 				var modelo =
 					await ClienteApiDorlenex
 					.ConsumirApi<PrestacionActo_MPE, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,
-						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriCargarDocumentoActo, parametros: $"codPrestacionEconomica={codPrestacionEconomica}&codPrestacionActo={codPrestacionActo}");
+						Motor.Settings.ClienteHttpConfig.ApiDorlenexUriCargarDocumentoActo, cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}&codPrestacionActo={codPrestacionActo}");
 				return modelo;
 			}
 			//Se consulta normal cuando la informacion esta en el control
@@ -731,7 +731,7 @@ namespace FendaNo.Proceso.PE
 					resultado =
 						await ClienteApiDorlenex
 						.ConsumirApi<Prestacion_MPE, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl, Motor.Settings.ClienteHttpConfig.ApiDorlenexUriSeleccionarPrestacion,
-						parametros: $"codPrestacion={codPrestacion}");
+						cadenaConsulta: $"codPrestacion={codPrestacion}");
 
 				}
 			}
@@ -754,7 +754,7 @@ namespace FendaNo.Proceso.PE
 			{
 				await ClienteApiDorlenex
 					.ConsumirApiConfigurada<ResponseOk_M, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl, "APICES_ACTVALCONF",
-						parametros: $"codPrestacionEconomica={codPrestacionEconomica}&valorConfirmado={valorConfirmado}");
+						cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}&valorConfirmado={valorConfirmado}");
 			}
 			else
 			{
@@ -783,7 +783,7 @@ namespace FendaNo.Proceso.PE
 			{
 				await ClienteApiDorlenex
 					.ConsumirApiConfigurada<ResponseOk_M, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl, "APICES_GENCER",
-						parametros: $"codPrestacionEconomica={codPrestacionEconomica}");
+						cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}");
 			}
 			else
 			{
@@ -823,7 +823,7 @@ namespace FendaNo.Proceso.PE
 				return
 					await ClienteApiDorlenex
 						.ConsumirApiConfigurada<PeticionArchivo_M, string>(MetodosHttpEnum.Get, "", Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl, "APICES_DESCER",
-							parametros: $"codPrestacionEconomica={codPrestacionEconomica}");
+							cadenaConsulta: $"codPrestacionEconomica={codPrestacionEconomica}");
 			}
 			else
 			{

@@ -39,6 +39,17 @@ namespace FendaNo.Modelo.FM
         Retiro_PadreCotizante = 104,
         Reintegro_PadreCotizante = 105,
         CambioTipoAfiliacion_PadreCotizante = 106,
-        CambioPadresCotizantes = 107
+        CambioPadresCotizantes = 107,
+        /// <summary>
+        /// Read by NovedadPrc (changes sent to the insurer); codes in no file: the next numbers past the 25 to 38
+        /// that the EvbeLio FM version of this enum gives to other changes.
+        /// </summary>
+        AfiliacionAdicional = 39,
+        Beneficiario = 40,
+        Reporte_de_No_Afiliacion = 41,
+        ReporteFallecidosProteccionCotizante = 42,
+        Cambio_de_Documento = 43,
+        Protección_al_Cotizante = 44,
+        Protección_por_fallecimiento = 45
     }
 }

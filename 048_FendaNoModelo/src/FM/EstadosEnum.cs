@@ -119,7 +119,12 @@ public enum EnumEstadoPaso
     /// PE version of this enum uses.
     /// </summary>
     Activo = 7,
-    Cerrado = 8
+    Cerrado = 8,
+    /// <summary>
+    /// Aprobado (read by NovedadPrc): the 9 of the PE version of this enum; Incompleto: in no file, the next free number.
+    /// </summary>
+    Aprobado = 9,
+    Incompleto = 10
 }
 
 public enum EnumEstadoTRamite
