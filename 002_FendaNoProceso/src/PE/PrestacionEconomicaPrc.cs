@@ -671,11 +671,11 @@ namespace FendaNo.Proceso.PE
 			};
 			var estadoLista = new List<decimal>()
 			{
-				(decimal) EstadoControlCesantiaEnum.Pagada
+				(decimal) EnumEstadoPrestacion.Pagada
 			};
 			var tipoTramiteLista = new List<decimal>()
 			{
-				(decimal) TipoTramiteEnum.Normal
+				(decimal) EnumTipoTramite.Normal
 			};
 
 			return await _prestacionEconomicaBD.SeleccionarPrestacionLista(codEmpleado, tipoPrestacionLista, estadoLista, tipoTramiteLista);

@@ -167,7 +167,7 @@ namespace FendaNo.Proceso.Particular.PE;
             List<ProcesoPrestacion_MPE> procesoPrestacionLista = await prestacionEconomicaPPrc.SeleccionarProcesoPrestacionListaAsync(codPrestacionEconomica);
             ProcesoPrestacion_MPE procesoPrestacion = procesoPrestacionLista.OrderByDescending(x => x.CODPROCESOPRESTACION).FirstOrDefault();
 
-            decimal codEstadoPrestacion = (decimal)eEstadoPrestacion.ActoAdministrativoAprobado;
+            decimal codEstadoPrestacion = (decimal)FendaNo.Modelo.PE.EnumEstadoPrestacion.ActoAdministrativoAprobado;
 
             ProcesoPrestacion_MPE procesoPrestacionNuevo = 
                 new ProcesoPrestacion_MPE
