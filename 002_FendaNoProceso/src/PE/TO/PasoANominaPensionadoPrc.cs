@@ -2,6 +2,7 @@ using FendaNo.Modelo;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.BD.PE.TO;
+using FendaNo.Proceso.HG.TO;
 
 namespace FendaNo.Proceso.PE.TO {
     /// <summary>
