@@ -36,7 +36,7 @@ namespace EvbeLio.EL
         protected override void OnInit(EventArgs e)
         {
             this.motor = new Motor(
-                certificado: (Certificado)Page.Session["Certificado"]
+                (Certificado)Page.Session["Certificado"]
             );
             this.prcSolicitudViatico = new SolicitudViaticoPrc(this.motor);
             this.prcClasesGenerales = new ClasesGeneralesPrc(this.motor);
@@ -257,12 +257,12 @@ namespace EvbeLio.EL
             bool esRequerido = prcClasesGenerales.Configuracion(Config.GestionarNumeroMemorandoSolViajNavegadorEmpleado, "S").Equals("S");
             if (Validar.EsFecha(txtFechaIni.Text) && esRequerido)
             {
-                UtilHGBD utilHGPrc = new UtilHGBD(motor: motor);
+                UtilHGBD utilHGPrc = new UtilHGBD(motor);
 
                 prcSolicitudViatico.CargarDatosEmpleado(codEmpleado: codEmpleado);
-                int codCalendario = utilHGPrc.CodCalendario(numVinculacion: prcSolicitudViatico.NumVinculacion);
+                int codCalendario = utilHGPrc.CodCalendario(prcSolicitudViatico.NumVinculacion);
 
-                bool validacionSabadoDomingo = utilHGPrc.EsNoHabil(codCalendario: codCalendario, fecha: Fecha.ParseFecha(txtFechaIni.Text));
+                bool validacionSabadoDomingo = utilHGPrc.EsNoHabil(codCalendario, Fecha.ParseFecha(txtFechaIni.Text));
 
                 if (validacionSabadoDomingo)
                 {

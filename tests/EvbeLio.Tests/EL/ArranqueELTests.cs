@@ -30,6 +30,8 @@ namespace EvbeLio.Tests.EL
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
+            sonda = Path.Combine(raiz, "build/EvbeLio.EL/bin/sitio/SondaEL049.aspx");
+            File.WriteAllText(sonda, Sonda);
             inicio.ArgumentList.Add("stubs/HostWeb/bin/Debug/net48/HostWeb.exe");
             inicio.ArgumentList.Add("build/EvbeLio.EL/bin/sitio");
             inicio.ArgumentList.Add(Puerto.ToString());
@@ -48,10 +50,40 @@ namespace EvbeLio.Tests.EL
         {
             if (!proceso.HasExited) proceso.Kill();
             proceso.Dispose();
+            File.Delete(sonda);
         }
+
+        readonly string sonda;
+
+        // Probe page written beside the site's pages for the run. The EL user controls need Default.aspx and a signed-in session,
+        // which need the database; the probe puts in the session the certificate that sign-in would leave (the site's own
+        // settings, employee "Usuario"), adds the control ?uc= to its form as Default.aspx?IdControl= does, and lets the
+        // control run its own Init and Load. It writes the control's type and the control fields its markup leaves null.
+        const string Sonda = @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Load(object s, EventArgs e) {
+  var ajustes = System.Configuration.ConfigurationManager.AppSettings;
+  Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(ajustes[""UsuarioBD""], ajustes[""ClaveBD""], ajustes[""CadenaConexion""],
+    (EVROLIN.HG.BD.EnumProveedorBD)int.Parse(ajustes[""ProveedorBD""]), (EVROLIN.HG.BD.EnumTipoBD)int.Parse(ajustes[""TipoBD""]), ""1"") { Usuario = ""1"" };
+  Session[""Usuario""] = ""1"";
+  var c = LoadControl(Request[""uc""]);
+  string faltan = """";
+  for (var t = c.GetType().BaseType; t != null && t.Namespace != ""System.Web.UI""; t = t.BaseType)
+    foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+      if (typeof(Control).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null) faltan += f.Name + "" "";
+  lblSonda.Text = c.GetType().BaseType.FullName + "":"" + faltan.Trim();
+  form1.Controls.Add(c);
+}
+</script>
+<html><body><form id=""form1"" runat=""server""><asp:Label ID=""lblSonda"" runat=""server"" /></form></body></html>";
     }
 
-    public class ArranqueELTests : IClassFixture<SitioEL>
+    /// <summary>One EL site for every test class that uses it (they share its port).</summary>
+    [CollectionDefinition("SitioEL")]
+    public class ColeccionSitioEL : ICollectionFixture<SitioEL> { }
+
+    [Collection("SitioEL")]
+    public class ArranqueELTests
     {
         readonly SitioEL sitio;
         public ArranqueELTests(SitioEL sitio) { this.sitio = sitio; }
