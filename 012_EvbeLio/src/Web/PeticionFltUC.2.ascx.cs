@@ -281,7 +281,7 @@ namespace EvbeLio.Web
                             {
                                 diccionario.Add("JsonResultado", jsonRecibidoResult);
                             }
-                            estadoPeticionActual = enumPeticionEstado.Aceptada;
+                            estadoPeticionActual = enumPeticionEstado.Terminado;
 
                         }
 

@@ -227,7 +227,7 @@ namespace EvbeLio.Web
                             // The status becomes processed only after EnviarMensaje returns. If it
                             // throws, the catch below shows the error and the request keeps its
                             // previous status.
-                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente.");
+                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente.");
                             Motor.Auditoria.Pista("HG", "IntegracionCERPS", "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Finaliza envio del archivo xml al servicio ServicioAS2");
                             RedireccionDesdeCRUD(null, "Archivo Enviado Correctamente.", "S");
                         }
@@ -256,7 +256,7 @@ namespace EvbeLio.Web
                         {
                             #region RegistrarDiario
 
-                            case IntegracionServiciosPrc.EnumFinanciaNet.RegistrarDiario:
+                            case IntegracionServiciosPrc.EnumFinanciaNet.AplicacionCartera:
                                 #region Consumo de Service
 
                                 {
@@ -339,7 +339,7 @@ namespace EvbeLio.Web
                                         {
                                             // All lines go in a single post, and the returned
                                             // object replaces the request object.
-                                            oIntegracionFinanciaNet_MHG = await oIntegracionServicios.Post(oIntegracionFinanciaNet_MHG, IntegracionServiciosPrc.EnumFinanciaNet.RegistrarDiario);
+                                            oIntegracionFinanciaNet_MHG = await oIntegracionServicios.Post(oIntegracionFinanciaNet_MHG, IntegracionServiciosPrc.EnumFinanciaNet.AplicacionCartera);
 
                                             // A null RespuestaAplicacionCartera throws here, and
                                             // the catch below shows the error without changing the
@@ -370,7 +370,7 @@ namespace EvbeLio.Web
 
                                         if (EnvioCorrecto)
                                         {
-                                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente. (" + CantEmpleados.ToString() + " Empleado(s))");
+                                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente. (" + CantEmpleados.ToString() + " Empleado(s))");
                                             RedireccionDesdeCRUD(null, "Archivo Enviado Correctamente. (" + CantEmpleados.ToString() + " Empleado(s))", "S");
                                         }
                                         else
@@ -518,7 +518,7 @@ namespace EvbeLio.Web
 
                                 if (EnvioCorrecto)
                                 {
-                                    Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente. (" + CantEmpleados2.ToString() + " Empleado(s), " + CantCreditos.ToString() + " Credito(s).)");
+                                    Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente. (" + CantEmpleados2.ToString() + " Empleado(s), " + CantCreditos.ToString() + " Credito(s).)");
                                     RedireccionDesdeCRUD(null, "Archivo Enviado Correctamente. (" + CantEmpleados2.ToString() + " Empleado(s), " + CantCreditos.ToString() + " Credito(s).)", "S");
                                 }
                                 else
@@ -588,7 +588,7 @@ namespace EvbeLio.Web
 
                                 if (EnvioCorrecto)
                                 {
-                                    Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente.");
+                                    Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente.");
                                     RedireccionDesdeCRUD(null, "Archivo Enviado Correctamente.", "S");
                                 }
                                 else
@@ -612,7 +612,7 @@ namespace EvbeLio.Web
                     #region Servicio E/S Dynamics Service Layer
                     // Journal block: all lines become one journal with one entry per line, and
                     // both RegistrarDiario codes take this path.
-                    if (IntegracionServicios.Equals(IntegracionServiciosPrc.EnumIntegracionServicios.Dynamics))
+                    if (IntegracionServicios.Equals(IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionDynamics))
                     {
                         IntegracionDynamics_MHG oIntegracionDynamics_MHG = new IntegracionDynamics_MHG();
                         string line = string.Empty;
@@ -621,8 +621,7 @@ namespace EvbeLio.Web
                         switch (IntegracionDynamics)
                         {
 
-                            case IntegracionServiciosPrc.EnumDynamics.RegistrarDiario:
-                            case IntegracionServiciosPrc.EnumDynamics.RegistrarDiarioTest:
+                            case IntegracionServiciosPrc.EnumDynamics.RegistroDiario:
                                 #region Procesar archivo plano
 
                                 Motor.Auditoria.Pista("HG", IntegracionServicios.GetName(), "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Inicia construcción del archivo xml");
@@ -721,11 +720,11 @@ namespace EvbeLio.Web
                                     {
                                         using (IntegracionServiciosPrc oIntegracionServicios = new IntegracionServiciosPrc(Motor))
                                         {
-                                            oIntegracionDynamics_MHG = await oIntegracionServicios.Post(oIntegracionDynamics_MHG, IntegracionServiciosPrc.EnumDynamics.RegistrarDiario);
+                                            oIntegracionDynamics_MHG = await oIntegracionServicios.Post(oIntegracionDynamics_MHG, IntegracionServiciosPrc.EnumDynamics.RegistroDiario);
                                         }
                                         // The voucher number comes from the service response and
                                         // is stored in the status text.
-                                        Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente. Comprobante No. " + oIntegracionDynamics_MHG.RegistrarDiario.numero + ".");
+                                        Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente. Comprobante No. " + oIntegracionDynamics_MHG.RegistrarDiario.numero + ".");
                                         RedireccionDesdeCRUD(null, "Archivo Enviado Correctamente. Comprobante No. " + oIntegracionDynamics_MHG.RegistrarDiario.numero + ".", "S");
                                     }
                                     else
@@ -753,7 +752,7 @@ namespace EvbeLio.Web
                     // Electronic payroll block. The batch is built and sent only when both
                     // configuration values read here are exactly "1"; any other combination takes
                     // the else branch.
-                    if (IntegracionServicios.Equals(IntegracionServiciosPrc.EnumIntegracionServicios.Dataico))
+                    if (IntegracionServicios.Equals(IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionNominaElectronica))
                     {
                         string EnvioN2 = Motor.LeerConfiguracion(6335, string.Empty);
                         string EnvioN3 = Motor.LeerConfiguracion(6369, string.Empty);
@@ -3128,7 +3127,7 @@ namespace EvbeLio.Web
 
                             // One sequence number is drawn before sending and is used for the log
                             // row whether the send succeeds or fails.
-                            long Secuencia = Motor.SecuenciaCodigo("NominaElectronica_TCL", "codNominaElectronica");
+                            long Secuencia = (long)Motor.SecuenciaCodigo("NominaElectronica_TCL", "codNominaElectronica");
 
                             if (EnvioN2 == "Dataico" || EnvioN2 == "1")
                             {
@@ -3144,7 +3143,7 @@ namespace EvbeLio.Web
                                         // the client token read from configuration.
                                         object oDataicoResponse = await IntegracionServiciosPrc.DataicoPost(Metodo, AuxListadoDataico);
 
-                                        using (Humano.CL.BD.NominaElectronicaBD oNominaElectronicaBD = new Humano.CL.BD.NominaElectronicaBD(Motor))
+                                        using (EvbeLio.CL.BD.NominaElectronicaBD oNominaElectronicaBD = new EvbeLio.CL.BD.NominaElectronicaBD(Motor))
                                         {
                                             var EmpleadosDataico = Newtonsoft.Json.JsonConvert.SerializeObject(ListadoDataico);
                                             // The response is first serialized to JSON text and
@@ -3202,7 +3201,7 @@ namespace EvbeLio.Web
 
                                         // The status becomes processed only after the log row is
                                         // written.
-                                        Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente.");
+                                        Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente.");
                                     }
                                 }
                                 catch (Exception Error)
@@ -3211,7 +3210,7 @@ namespace EvbeLio.Web
                                     // with state Error and an empty job id is saved and the
                                     // request is marked Error.
                                     String DescError = UtilHGPrc.EventoCatch(Motor, Error, "HG", "PeticionFltUC");
-                                    using (Humano.CL.BD.NominaElectronicaBD oNominaElectronicaBD = new Humano.CL.BD.NominaElectronicaBD(Motor))
+                                    using (EvbeLio.CL.BD.NominaElectronicaBD oNominaElectronicaBD = new EvbeLio.CL.BD.NominaElectronicaBD(Motor))
                                     {
                                         var EmpleadosDataico = Newtonsoft.Json.JsonConvert.SerializeObject(ListadoDataico);
                                         var objeto = new Dictionary<string, object>
@@ -3257,7 +3256,7 @@ namespace EvbeLio.Web
                                     EVROLIN.HG.BD.PeticionDs.PeticionDataTable oPeticionDataTable = (EVROLIN.HG.BD.PeticionDs.PeticionDataTable)Bd.DataSourceFiltro;
                                     EVROLIN.HG.BD.PeticionDs.PeticionRow oPeticionRow = oPeticionDataTable[0];
                                     ProcesoEstado.Insertar("Integrador " + oPeticionRow.Peticion, "INTCT", ParamXML);
-                                    EVROLIN.HG.BD.enumPeticionEstado Estado = EVROLIN.HG.BD.enumPeticionEstado.Procesado;
+                                    EVROLIN.HG.BD.enumPeticionEstado Estado = EVROLIN.HG.BD.enumPeticionEstado.Terminado;
                                     Bd.CambiarEstado(Convert.ToInt64(strPeticion), Estado, string.Format("Progreso: {1}% ({0})", "Enviado", "100"));
                                     oPeticionDataTable = null; oPeticionRow = null;
                                 }
@@ -3276,7 +3275,7 @@ namespace EvbeLio.Web
                     #region IntegracionPGP
                     // Each bank passes its own code to Enviar, together with fs, the request id
                     // and the PGP resource folder.
-                    if (BancoIxmetix.Equals(IntegracionServiciosPrc.EnumBancoIxmetix.FileTransferBancoDorlenex))
+                    if (BancoIxmetix.Equals(IntegracionServiciosPrc.EnumBancoIxmetix.ReportBancolombia))
                     {
                         Motor.Auditoria.Pista("HG", BancoIxmetix.GetName(), "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Inicia proceso envio " + " archivo");
                         ReporteAPGPPrc ReporteAPGPPrc = new ReporteAPGPPrc(Motor);
@@ -3287,7 +3286,7 @@ namespace EvbeLio.Web
 
                             // The request is marked processed only after Enviar returns, and its
                             // reply text is appended to the status.
-                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente. " + RespuestaEnvio);
+                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente. " + RespuestaEnvio);
                             Motor.Auditoria.Pista("HG", "ReportBancolombia", "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Finaliza envio del archivo al servicio FTP");
                             btnBuscar_Click(btnBuscar, null);
                         }
@@ -3298,7 +3297,7 @@ namespace EvbeLio.Web
                             Motor.Auditoria.Pista("HG", "ReportBancolombia", "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Error en el envio del archivo archivo al servicio FTP");
                         }
                     }
-                    if (BancoIxmetix.Equals(IntegracionServiciosPrc.EnumBancoIxmetix.FileTransferBBVA))
+                    if (BancoIxmetix.Equals(IntegracionServiciosPrc.EnumBancoIxmetix.ReportBBVA))
                     {
                         Motor.Auditoria.Pista("HG", BancoIxmetix.GetName(), "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Inicia proceso envio " + " archivo");
                         ReporteAPGPPrc ReporteAPGPPrc = new ReporteAPGPPrc(Motor);
@@ -3307,7 +3306,7 @@ namespace EvbeLio.Web
                             Motor.Auditoria.Pista("HG", "ReportBBVA", "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Inicia envio del archivo al servicio FTP");
                             string RespuestaEnvio = ReporteAPGPPrc.Enviar(fs, 10010, Convert.ToDecimal(strPeticion), Server.MapPath("~/Recursos/PGP"));
 
-                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente. " + RespuestaEnvio);
+                            Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente. " + RespuestaEnvio);
                             Motor.Auditoria.Pista("HG", "ReportBBVA", "I", "Peticion=" + Convert.ToInt64(strPeticion) + ", Finaliza envio del archivo al servicio FTP");
                             btnBuscar_Click(btnBuscar, null);
                         }
@@ -3324,7 +3323,7 @@ namespace EvbeLio.Web
 
                     // No status is written in this block. Inicializar receives the request's
                     // parameter XML and id, and Ejecutar receives the file stream.
-                    if (IntegracionServicios.Equals(IntegracionServiciosPrc.EnumIntegracionServicios.SAPB1))
+                    if (IntegracionServicios.Equals(IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionSapB1))
                     {
                         try
                         {
@@ -3589,7 +3588,7 @@ namespace EvbeLio.Web
                             {
                                 string NumeroConsecutivo = grupoComp.Key;
                                 Motor.Auditoria.Pista("HG", "IntegracionTNS", "P", "Peticion=" + strPeticion + ", Tipo=" + NumeroConsecutivo + ", PASO 6: Comprobante");
-                                ObservacionesComprobante = await ProcesarComprobante(BuildPresuXml(grupoComp, encabezadoC), strPeticion, Bd);
+                                ObservacionesComprobante = await Integracion_TNS_Comprobantes(BuildPresuXml(grupoComp, encabezadoC), strPeticion, Bd);
                                 // Here a non-empty return means failure, the opposite of the steps
                                 // above, where an empty id signals it.
                                 if (!string.IsNullOrEmpty(ObservacionesComprobante))
@@ -3607,7 +3606,7 @@ namespace EvbeLio.Web
                             if (!ErrorGeneral)
                             {
                                 string msgSuccess = "Proceso TNS completado exitosamente. ";
-                                Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, msgSuccess);
+                                Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, msgSuccess);
                                 RedireccionDesdeCRUD(null, msgSuccess, "S");
                             }
 
@@ -3658,7 +3657,7 @@ namespace EvbeLio.Web
 
                     // A numeric code in cell 7 always parses, so only the comparison decides. The
                     // returned process code goes into the status text.
-                    if ((IntegracionServiciosPrc.EnumIntegradoAportes)Enum.Parse(typeof(IntegracionServiciosPrc.EnumIntegradoAportes), ((DataGridItem)((Button)sender).Parent.Parent).Cells[7].Text) == IntegracionServiciosPrc.EnumIntegradoAportes.IntegradoAportes)
+                    if ((IntegracionServiciosPrc.EnumIntegradoAportes)Enum.Parse(typeof(IntegracionServiciosPrc.EnumIntegradoAportes), ((DataGridItem)((Button)sender).Parent.Parent).Cells[7].Text) == IntegracionServiciosPrc.EnumIntegradoAportes.RegistroDiario)
                     {
 
                         string peti = ((DataGridItem)((Button)sender).Parent.Parent).Cells[2].Text;
@@ -3667,7 +3666,7 @@ namespace EvbeLio.Web
 
                         string CodProcesoIntegrado = InsertarIntegradoAportes(peti, TipoProceso, tipoConsulta);
 
-                        Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Procesado, "Archivo Enviado Correctamente. CodProceso " + CodProcesoIntegrado);
+                        Bd.CambiarEstado(Convert.ToInt64(strPeticion), EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Enviado Correctamente. CodProceso " + CodProcesoIntegrado);
                         btnBuscar_Click(btnBuscar, null);
                     }
                     #endregion

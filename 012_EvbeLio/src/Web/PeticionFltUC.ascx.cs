@@ -122,7 +122,7 @@ namespace EvbeLio.Web
                     var obj = Convert.ToInt32(e.Item.Cells[7].Text);
                     // This is reset per row so cell 8 only shows this row's integration. The
                     // per-integration enum fields are not reset and keep the last value assigned.
-                    IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.Ninguno;
+                    IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.Ninguna;
                     var PeticionP = new PeticionPrc(Motor);
 
                     var dtServicio = PeticionP.SeleccionarReporte(obj.ToString());
@@ -157,19 +157,19 @@ namespace EvbeLio.Web
                     else if (Enum.IsDefined(typeof(IntegracionServiciosPrc.EnumCERPS), obj) && e.Item.Cells[1].HasControls())
                     {
                         bHabilitaBotonEnviar = true;
-                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.CERPS;
+                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionCERPS;
                         IntegracionCERPS = (IntegracionServiciosPrc.EnumCERPS)Enum.Parse(typeof(IntegracionServiciosPrc.EnumCERPS), obj.ToString());
                     }
                     else if (Enum.IsDefined(typeof(IntegracionServiciosPrc.EnumFinanciaNet), obj) && e.Item.Cells[1].HasControls())
                     {
                         bHabilitaBotonEnviar = true;
-                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.FinanciaNet;
+                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionFinanciaNet;
                         IntegracionFinanciaNet = (IntegracionServiciosPrc.EnumFinanciaNet)Enum.Parse(typeof(IntegracionServiciosPrc.EnumFinanciaNet), obj.ToString());
                     }
                     else if (Enum.IsDefined(typeof(IntegracionServiciosPrc.EnumDynamics), obj) && e.Item.Cells[1].HasControls())
                     {
                         bHabilitaBotonEnviar = true;
-                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.Dynamics;
+                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionDynamics;
                         IntegracionDynamics = (IntegracionServiciosPrc.EnumDynamics)Enum.Parse(typeof(IntegracionServiciosPrc.EnumDynamics), obj.ToString());
                     }
                     else if (Enum.IsDefined(typeof(IntegracionServiciosPrc.EnumNominaElectronica), obj) && e.Item.Cells[1].HasControls())
@@ -185,7 +185,7 @@ namespace EvbeLio.Web
                             bHabilitaBotonActualizar = true;
                         }
                            
-                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.NominaElectronica;
+                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionNominaElectronica;
                         IntegracionNominaElectronica = (IntegracionServiciosPrc.EnumNominaElectronica)Enum.Parse(typeof(IntegracionServiciosPrc.EnumNominaElectronica), obj.ToString());
                     }
                     else if (Enum.IsDefined(typeof(IntegracionServiciosPrc.EnumBancoIxmetix), obj) && e.Item.Cells[1].HasControls())
@@ -195,7 +195,7 @@ namespace EvbeLio.Web
                     }
                     else if (Enum.IsDefined(typeof(IntegracionServiciosPrc.EnumSapB1), obj) && e.Item.Cells[1].HasControls())
                     {
-                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.SapB1;
+                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionSapB1;
                         bHabilitaBotonEnviar = true;
                     }
                     else if(obj.ToString() == "10144" && e.Item.Cells[1].HasControls())
@@ -238,7 +238,7 @@ namespace EvbeLio.Web
                     else if (Enum.IsDefined(typeof(IntegracionServiciosPrc.EnumInterfazTNS), obj) && e.Item.Cells[1].HasControls())
                     {
                         bHabilitaBotonEnviar = true;
-                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.TNS;
+                        IntegracionServicios = IntegracionServiciosPrc.EnumIntegracionServicios.IntegracionTNS;
                         InterfazTNS = (IntegracionServiciosPrc.EnumInterfazTNS)Enum.Parse(typeof(IntegracionServiciosPrc.EnumInterfazTNS), obj.ToString());
                     }
                     

@@ -14,6 +14,16 @@ namespace EvbeLio.Web
 {
     public partial class PeticionFltUC : EVROLIN.HG.Web.IUserControlFiltro
     {
+        /// <summary>
+        /// Arma el contenido de un documento TNS para los Procesar*: la línea de encabezado del archivo y las líneas del grupo,
+        /// en un lector nuevo (ellos saltan la primera línea y toman la cabecera de la segunda).
+        /// </summary>
+        private System.IO.StreamReader BuildPresuXml(IEnumerable<string> Lineas, string Encabezado)
+        {
+            return new System.IO.StreamReader(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(
+                Encabezado + Environment.NewLine + string.Join(Environment.NewLine, Lineas))));
+        }
+
         public async Task<string> Integracion_TNS_Comprobantes(System.IO.StreamReader Contenido, string sPeticion, EVROLIN.HG.BD.PeticionBD bdPeticion)
         {
             //---------------------------------------------------
