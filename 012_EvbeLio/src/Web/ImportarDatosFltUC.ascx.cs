@@ -1373,7 +1373,7 @@ namespace EvbeLio.Web
                                             ddlTabla.SelectedItem.Text, "");
 
 
-                                xmlParametros = Xml.Serializar(oParamImportar);
+                                xmlParametros = EVROLIN.HG.Comun.Xml.Serializar(oParamImportar);
                                 using (PeticionBD odatos = new PeticionBD(Motor))
                                 {
                                     Consecutivo = odatos.Insertar(ddlTabla.SelectedItem.Text, "IMP", xmlParametros,
