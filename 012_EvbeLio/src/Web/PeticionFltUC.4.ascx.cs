@@ -31,7 +31,7 @@ namespace EvbeLio.Web
         /// checks at the end in turn. Because the handler is async void, the hosting page has to
         /// allow asynchronous operations for the awaits below.
         /// </summary>
-        private async void ProcesarPeticion(object sender, EventArgs e)
+        protected async void ProcesarPeticion(object sender, EventArgs e)
         {
             try
             {
