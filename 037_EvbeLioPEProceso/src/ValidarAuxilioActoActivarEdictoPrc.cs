@@ -12,7 +12,8 @@ using EvbeLio.FM.Modelo;
 
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.BD;
-
+using EstadoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPrestacionAuxilioEnum;
+using EnumHelper = FendaNo.Modelo.PE.TO.EnumHelper;
 
 namespace EvbeLio.PE.Proceso
 {

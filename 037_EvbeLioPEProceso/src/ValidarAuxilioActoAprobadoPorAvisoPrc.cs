@@ -6,6 +6,8 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Linq;
+using EstadoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPrestacionAuxilioEnum;
+using EnumHelper = FendaNo.Modelo.PE.TO.EnumHelper;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -45,7 +47,7 @@ namespace EvbeLio.PE.Proceso
                 foreach (var codEntidad in lstEntidadesId)
                 {
                     motorEntidad = UtilHGPrc.ObtenerMotor(
-                        _motor, codEntidad, incluirInfoUsuario: true
+                        _motor, codEntidad
                     );
                     // NOTAA_APAVI_AUX enables this per entity. Any value other than "S", including
                     // an unset key, skips the entity.

@@ -7,6 +7,8 @@ using EvbeLio.PE.Modelo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EstadoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPrestacionAuxilioEnum;
+using EnumHelper = FendaNo.Modelo.PE.TO.EnumHelper;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -48,7 +50,7 @@ namespace EvbeLio.PE.Proceso
                 foreach (var codEntidad in lstEntidadesId)
                 {
                     motorEntidad = UtilHGPrc.ObtenerMotor(
-                        _motor, codEntidad, incluirInfoUsuario: true
+                        _motor, codEntidad
                     );
                     string parametroNotificacionPorAviso = motorEntidad.LeerConfiguracion2(
                         "NOTAA_PAVI_AUX", "N"

@@ -58,7 +58,7 @@ namespace EvbeLio.PE.Proceso
                                 // If AprobarActo throws after this update, the error is logged;
                                 // nothing here reverses the update.
                                 bonoActoALocal.ActualizarNotificacionActoAprobadoPorAviso(item.PrestacionBono.CODPRESTACION, item.ActoNotficacion.CODBONOACTO);
-                                bonoActoALocal.AprobarActo(item.PrestacionBono.CODPRESTACION);
+                                bonoActoALocal.AprobarActo(item.PrestacionBono.CODPRESTACION, item.ActoNotficacion.CODBONOACTO);
                             }
                         }
                         catch (Exception ex)

@@ -57,7 +57,7 @@ namespace EvbeLio.PE.Proceso
                             if (nDias >= tAviso)
                             {
                                 bonoActoPrc.ActualizarNotificacionActoPorAviso(item.PrestacionBono.CODPRESTACION, item.ActoNotficacion.CODBONOACTO);
-                                bonoActoPrc.NotificarActoDocente(item.PrestacionBono.CODPRESTACION);
+                                bonoActoPrc.NotificarActoDocente(item.PrestacionBono.CODPRESTACION, null);
                             }
                         }
                         catch (Exception ex)

@@ -77,7 +77,7 @@ namespace EvbeLio.PE.Proceso
                             {
                                 prestacionAux = prestacionOTBD.SeleccionarPrestacionAux(prestacion.PrestacionOT.CODPRESTACION);
 
-                                prestacionAux.CODESTADOPRESTACION = (decimal)EstadoPrestacionAuxilioEnum.SolicitudFinalizada;
+                                prestacionAux.CODESTADOPRESTACION = (decimal)EstadoPrestacionAuxilioEnum.Finalizada.Id;
                             }
 
                             // The finalized state is set on the loaded record before this call,

@@ -6,6 +6,8 @@ using EvbeLio.HG.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using System;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
+
 namespace EvbeLio.PE.Proceso
 {
     /// <summary>

@@ -7,6 +7,8 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Linq;
+using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
+
 namespace EvbeLio.PE.Proceso
 {
     /// <summary>

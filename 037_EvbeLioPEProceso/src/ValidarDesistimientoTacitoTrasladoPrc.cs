@@ -58,7 +58,7 @@ namespace EvbeLio.PE.Proceso
                             
                             //Obtiene el motor
                             Motor motorEntidad = UtilHGPrc.ObtenerMotor(
-                               _motor, prestacion.CodEntidad, incluirInfoUsuario: true
+                               _motor, prestacion.CodEntidad
                             );
 
                             // This is the employee text for the mail: the code and name joined by

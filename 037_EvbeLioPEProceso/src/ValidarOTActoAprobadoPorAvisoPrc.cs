@@ -58,7 +58,7 @@ namespace EvbeLio.PE.Proceso
                                     presOTActoPrcActivarEditoLocal.ActualizarNotificacionActoAprobadoPorAviso(item.PrestacionOT.CODPRESTACION, item.ActoNotifica.CODPRESOTACTO);
                                     // If approval throws after the update above, the error is
                                     // logged and nothing here reverses the update.
-                                    presOTActoPrcActivarEditoLocal.AprobarActo(item.PrestacionOT.CODPRESTACION);
+                                    presOTActoPrcActivarEditoLocal.AprobarActo(item.PrestacionOT.CODPRESTACION, item.ActoNotifica.CODPRESOTACTO);
                                 }
                             }
                         }

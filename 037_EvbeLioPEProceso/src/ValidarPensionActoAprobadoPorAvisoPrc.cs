@@ -44,7 +44,7 @@ namespace EvbeLio.PE.Proceso
                 foreach (var codEntidad in lstEntidadesId)
                 {
                     motorEntidad = UtilHGPrc.ObtenerMotor(
-                        _motor, codEntidad, incluirInfoUsuario: true
+                        _motor, codEntidad
                     );
                     string parametroNotificacionPorAviso = motorEntidad.LeerConfiguracion2(
                         "NOTAA_APAVI_PEN", "N"

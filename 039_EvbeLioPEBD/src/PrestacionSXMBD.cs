@@ -67,6 +67,23 @@ namespace EvbeLio.PE.BD
 
         #region Métodos Públicos
 
+        /// <summary>
+        /// Solicitudes de sanción por mora (prestaciones OT de tipo EnumTipoPrestacionOT.SancionPorMora) en el estado dado,
+        /// con la entidad de este motor, como PrestacionOTBD.SeleccionarPrestacionOTXEstado las da para la OT.
+        /// </summary>
+        public List<EvbeLio.PE.Modelo.ValidarSolicitudOT_M> SeleccionarPrestacionSXMXEstado(decimal codEstadoPrestacion)
+        {
+            decimal codEntidad;
+            decimal.TryParse(Motor.Certificado.Entidad, out codEntidad);
+            decimal codTipoSancionMora = (decimal)EvbeLio.PE.Modelo.EnumTipoPrestacionOT.SancionPorMora;
+
+            return _contexto.PrestacionOT_VPE.AsNoTracking()
+                .Where(x => x.CODESTADOPRESTACION == codEstadoPrestacion && x.CODTIPOPRESTACION == codTipoSancionMora)
+                .ToList()
+                .Select(x => new EvbeLio.PE.Modelo.ValidarSolicitudOT_M { PrestacionOT = x, CodEntidad = codEntidad })
+                .ToList();
+        }
+
         public List<MotivoNegacionSXM_MPE> ObtenerMotivoNegacionSXM()
         {
             return _contexto.MotivoNegacionSXM_MPE.ToList();
