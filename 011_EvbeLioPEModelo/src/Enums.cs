@@ -260,7 +260,9 @@ namespace EvbeLio.PE.Modelo
         Expirada = 26,
         // Pasos de la sanción por mora OT (PreOTSancionMoraPrc): códigos que ningún archivo muestra, siguientes números libres.
         PasoActual = 27,
-        PasoAnterior = 28
+        PasoAnterior = 28,
+        // Paso de PresOTActoPrc cuando el resultado finaliza la prestación: código que ningún archivo muestra, siguiente número libre.
+        FinalizarTransaccion = 29
     }
 
     public enum EnumEstadoPasoConciliacion

@@ -22,6 +22,8 @@ using PresOTRespuesta_MPE = EvbeLio.PE.Modelo.PresOTRespuesta_MPE;
 using PresOTResultado_MPE = EvbeLio.PE.Modelo.PresOTResultado_MPE;
 using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 using PrestacionOT_VPE = EvbeLio.PE.Modelo.PrestacionOT_VPE;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using EnumPresOTAsignacion = EvbeLio.PE.Modelo.EnumPresOTAsignacion;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -176,7 +178,7 @@ namespace EvbeLio.PE.Proceso
 
             // Once the prestation is PagoAprobado, the stored act file is not fetched.
             // PeticionArchivo stays whatever the report petition returned, or null.
-            bool anteriormenteAprobado = presOTDatosGenerales.PrestacionOT.CODESTADOPRESTACION == (decimal)EnumEstadoPrestacionOT.PagoAprobado;
+            bool anteriormenteAprobado = presOTDatosGenerales.PrestacionOT.CODESTADOPRESTACION == (decimal)EnumEstadoPrestacionOT.AprobadoParaPago;
             if (!anteriormenteAprobado)
             {
                 // All three stored fields must be set before the NAS is read. If any one is blank,
@@ -289,7 +291,7 @@ namespace EvbeLio.PE.Proceso
                 if (pasoSiguiente == null || pasoSiguiente.ASIGNARASUSTANCIADOR == "S")
                 {
                     //buscar usuario sustanciador
-                    PresOTAsignacionDet_MPE presOTAsignacionDet = _presOTRespuestaBD.SeleccionarPresOTAsignacionDet(presOTActo.CODPRESTACION, (decimal)EnumTipoAsignaPresOT.SUSTANCIADOR);
+                    PresOTAsignacionDet_MPE presOTAsignacionDet = _presOTRespuestaBD.SeleccionarPresOTAsignacionDet(presOTActo.CODPRESTACION, (decimal)EnumPresOTAsignacion.Sustanciacion);
                     if (presOTAsignacionDet == null)
                         throw new ApplicationException("No fue posible cargar al usuario sustanciador");
 
@@ -302,7 +304,7 @@ namespace EvbeLio.PE.Proceso
                 else if (pasoSiguiente.PASOFOMAG == "S")
                 {
                     //buscar usuario sustanciador
-                    PresOTAsignacionDet_MPE presOTAsignacionDet = _presOTRespuestaBD.SeleccionarPresOTAsignacionDet(presOTActo.CODPRESTACION, (decimal)EnumTipoAsignaPresOT.SUSTFOMAG);
+                    PresOTAsignacionDet_MPE presOTAsignacionDet = _presOTRespuestaBD.SeleccionarPresOTAsignacionDet(presOTActo.CODPRESTACION, (decimal)EnumPresOTAsignacion.Galbedex);
                     // Loading the assignment list can write here. If no SUSTFOMAG user is
                     // assigned, one is chosen and saved, then read back. If it still cannot be
                     // read, this throws.
@@ -312,9 +314,9 @@ namespace EvbeLio.PE.Proceso
                         using (PrestacionOTPrc prestacionOTPrc = new PrestacionOTPrc(this.Motor))
                         {
                             string usuarioAsignarGALBEDEX = prestacionOTPrc.ObtenerUsuarioAsignarGALBEDEX(presOTActo.CODPRESTACION);
-                            prestacionOTPrc.GuardarAsignacionDte(presOTActo.CODPRESTACION, (decimal)EnumTipoAsignaPresOT.SUSTFOMAG, usuarioAsignarGALBEDEX, this.Motor.Certificado.Usuario);
+                            prestacionOTPrc.GuardarAsignacionDte(presOTActo.CODPRESTACION, (decimal)EnumPresOTAsignacion.Galbedex, usuarioAsignarGALBEDEX, this.Motor.Certificado.Usuario);
                         }
-                        presOTAsignacionDet = _presOTRespuestaBD.SeleccionarPresOTAsignacionDet(presOTActo.CODPRESTACION, (decimal)EnumTipoAsignaPresOT.SUSTFOMAG);
+                        presOTAsignacionDet = _presOTRespuestaBD.SeleccionarPresOTAsignacionDet(presOTActo.CODPRESTACION, (decimal)EnumPresOTAsignacion.Galbedex);
 
                         if (presOTAsignacionDet == null)
                             throw new ApplicationException("No fue posible cargar al usuario sustanciador del GALBEDEX");
@@ -755,7 +757,7 @@ namespace EvbeLio.PE.Proceso
                         if (!codTipoPago.HasValue)
                             throw new ApplicationException("No fue posible cargar el tipo de pago correspondiente a la prestación");
 
-                        if (codTipoPago.Value == (decimal)EnumTipoPagoPrestacionOT.PENDIENTE_PAGO)
+                        if (codTipoPago.Value == (decimal)EnumTipoPagoOT.PasoaNomina)
                         {
                             // PREOT_HABPASPEN defaults to "S". When enabled, payroll runs before
                             // the step moves, so a payroll failure leaves the step unchanged.
@@ -785,7 +787,7 @@ namespace EvbeLio.PE.Proceso
                             }
 
                         }
-                        else if (codTipoPago.Value == (decimal)EnumTipoPagoPrestacionOT.EN_VACACIONES)
+                        else if (codTipoPago.Value == (decimal)EnumTipoPagoOT.PagoUnico)
                         {
                             // Vacation pay advances through MoverASiguientePaso instead of
                             // TransaccionSiguientePaso, with no payroll step.
@@ -804,7 +806,7 @@ namespace EvbeLio.PE.Proceso
             // A missing notification row is ignored rather than raised.
             if (modelo != null)
             {
-                modelo.CODACTONOTIFICAESTADO = (decimal)EnumActoNotificacionEstado.APROBADO;
+                modelo.CODACTONOTIFICAESTADO = (decimal)EvbeLio.PE.Modelo.EnumActoNotifEstado.AAAprobado;
                 if (registrarFHAT) modelo.FECHAHORAACEPTATERMINO = DateTime.Now;
                 _preOTActoBD.ActualizarNotificacionActo(modelo, false);
             }
@@ -822,7 +824,7 @@ namespace EvbeLio.PE.Proceso
             {
                 // The liquidation history is saved before the upload, so the current liquidation
                 // is recorded even if the upload or insert then fails.
-                liqPrc.GuardarLiquidacionHistoria(modelo.CodPrestacion, EnumPreLiquidacionMotivo.REGRESOPASOACOTO);
+                liqPrc.GuardarLiquidacionHistoria(modelo.CodPrestacion, EnumPreLiquidacionMotivo.Recurso);
             }
             string nuevoNombreArchivo = ObtenerNuevoNombreArchivoRecurso(nombreArchivoActual, modelo.CodPresOTActo);
             var pensionArchivoPrc = new PensionDocumentoNasPrc();
@@ -935,7 +937,7 @@ namespace EvbeLio.PE.Proceso
                 if (!val1)
                     throw new ApplicationException($"El estado de la prestación no es valido");
 
-                bool val2 = (decimal)EnumActoNotificacionEstado.PENDIENTE == actoNotif.CodActoNotifEstado;
+                bool val2 = (decimal)EvbeLio.PE.Modelo.EnumActoNotifEstado.AAPorAviso == actoNotif.CodActoNotifEstado;
                 if (!val2)
                     throw new ApplicationException($"El estado de la notificación no es valido");
 
@@ -955,7 +957,7 @@ namespace EvbeLio.PE.Proceso
         private void ActualizarFijarEdicto(decimal codPrestacion, decimal codActo, DateTime fechaFijacion, DateTime fechaDesfijacion)
         {
             var modelo = ObtenerNotificacionActo(codPrestacion, codActo);
-            modelo.CODACTONOTIFICAESTADO = (decimal)EnumActoNotificacionEstado.PUBLICADO;
+            modelo.CODACTONOTIFICAESTADO = (decimal)EvbeLio.PE.Modelo.EnumActoNotifEstado.AAFijacionPorAviso;
             modelo.FECHAFIJACION = fechaFijacion;
             modelo.FECHADESFIJACION = fechaDesfijacion;
             ActualizarNotificacionActo(modelo);
@@ -982,7 +984,7 @@ namespace EvbeLio.PE.Proceso
             if (!val1)
                 throw new ApplicationException($"El estado de la prestación no es valido");
 
-            bool val2 = (decimal)EnumActoNotificacionEstado.PENDIENTE == actoNotif.CodActoNotifEstado;
+            bool val2 = (decimal)EvbeLio.PE.Modelo.EnumActoNotifEstado.AAPorAviso == actoNotif.CodActoNotifEstado;
             if (!val2)
                 throw new ApplicationException($"El estado de la notificación no es valido");
 
@@ -1026,7 +1028,7 @@ namespace EvbeLio.PE.Proceso
             if (!val1)
                 throw new ApplicationException($"El estado de la prestación no es valido");
 
-            bool val2 = (decimal)EnumActoNotificacionEstado.PENDIENTE == actoNotif.CodActoNotifEstado;
+            bool val2 = (decimal)EvbeLio.PE.Modelo.EnumActoNotifEstado.AAPorAviso == actoNotif.CodActoNotifEstado;
             if (!val2)
                 throw new ApplicationException($"El estado de la notificación no es valido");
 
@@ -1065,7 +1067,7 @@ namespace EvbeLio.PE.Proceso
             var modelo = ObtenerNotificacionActo(codPrestacion, codActo);
             // Resetting to PENDIENTE with today's date puts the notification in the state that the
             // edict validations require.
-            modelo.CODACTONOTIFICAESTADO = (decimal)EnumActoNotificacionEstado.PENDIENTE;
+            modelo.CODACTONOTIFICAESTADO = (decimal)EvbeLio.PE.Modelo.EnumActoNotifEstado.AAPorAviso;
             modelo.FECHANOTIFICACION = DateTime.Now;
             ActualizarNotificacionActo(modelo);
         }
@@ -1082,7 +1084,7 @@ namespace EvbeLio.PE.Proceso
         {
             var modelo = ObtenerNotificacionActo(codPrestacion, codActo);
 
-            modelo.CODACTONOTIFICAESTADO = (decimal)EnumActoNotificacionEstado.NOTIFICADO;
+            modelo.CODACTONOTIFICAESTADO = (decimal)EvbeLio.PE.Modelo.EnumActoNotifEstado.AAAprobadoPorAviso;
 
             ActualizarNotificacionActo(modelo);
         }

@@ -460,5 +460,53 @@ namespace EvbeLio.PE.BD
         #endregion
 
         #endregion
+
+        /// <summary>
+        /// Actos de la prestación con su paso de flujo y la aceptación de términos de su notificación; con soloPasoFinal = "S"
+        /// solo los que están en el paso final del flujo.
+        /// </summary>
+        public List<PresOTActoItem_M> SeleccionarPresOTActoLista(decimal codPrestacion, string soloPasoFinal)
+        {
+            var actos = _prOTContexto.PresOTActo_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+            if (!actos.Any()) return new List<PresOTActoItem_M>();
+
+            var flujo = _prOTContexto.PresOTActoFlujo_MPE.ToList();
+            var notificaciones = _prOTContexto.ActoNotificaPresOT_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
+
+            return (from a in actos
+                    join f in flujo on a.CODPRESOTACTOFLUJO equals f.CODPRESOTACTOFLUJO
+                    where soloPasoFinal != "S" || f.ESPASOFINAL == "S"
+                    let n = notificaciones.FirstOrDefault(x => x.CODPRESOTACTO == a.CODPRESOTACTO)
+                    select new PresOTActoItem_M
+                    {
+                        CodPresOTActo = a.CODPRESOTACTO,
+                        PresOTActo = a,
+                        EsPasoFinal = f.ESPASOFINAL,
+                        Paso = f.PASO,
+                        FechaHoraAceptaTerminos = n?.FECHAHORAACEPTATERMINO,
+                        ActoNotifPresOT = n
+                    }).ToList();
+        }
+
+        /// <summary>
+        /// Prestaciones OT en el estado dado cuya notificación del último acto está en el estado de notificación dado
+        /// (códigos de EnumActoNotifEstado), con la entidad de este motor.
+        /// </summary>
+        public List<ValidarSolicitudOT_M> SeleccionarPrestacionOTXNotificacion(decimal codEstadoPrestacion, decimal codEstadoNotificacion)
+        {
+            decimal codEntidad;
+            decimal.TryParse(Motor.Certificado.Entidad, out codEntidad);
+
+            var prestaciones = _prOTContexto.PrestacionOT_VPE.AsNoTracking().Where(x => x.CODESTADOPRESTACION == codEstadoPrestacion).ToList();
+            var codigos = prestaciones.Select(x => x.CODPRESTACION).ToList();
+            var notificaciones = _prOTContexto.ActoNotificaPresOT_MPE.AsNoTracking().Where(x => codigos.Contains(x.CODPRESTACION)).ToList();
+
+            return prestaciones.Select(x => new ValidarSolicitudOT_M
+            {
+                PrestacionOT = x,
+                ActoNotifica = notificaciones.Where(n => n.CODPRESTACION == x.CODPRESTACION).OrderByDescending(n => n.CODPRESOTACTO).FirstOrDefault(),
+                CodEntidad = codEntidad
+            }).Where(x => x.ActoNotifica != null && x.ActoNotifica.CODACTONOTIFICAESTADO == codEstadoNotificacion).ToList();
+        }
     }
 }

@@ -174,6 +174,16 @@ namespace EvbeLio.PE.BD
             return _prOTContexto.PresOTResultado_MPE.FirstOrDefault(x => x.CODTIPOPRESTACION == codTipoPrestacion && x.CODTIPOTRAMITE == codTipoTramite && x.CODPRESTACIONRESULTADO == codPrestacionResultado);
         }
 
+        /// <summary>Resultado de la respuesta registrada de la prestación, según su tipo y trámite; null si no tiene respuesta</summary>
+        public PresOTResultado_MPE SeleccionarPresOTResultado(Decimal codPrestacion)
+        {
+            return (from r in _prOTContexto.PresOTRespuesta_MPE
+                    join p in _prOTContexto.PrestacionOT_VPE on r.CODPRESTACION equals p.CODPRESTACION
+                    join res in _prOTContexto.PresOTResultado_MPE on new { p.CODTIPOPRESTACION, p.CODTIPOTRAMITE, r.CODPRESTACIONRESULTADO } equals new { res.CODTIPOPRESTACION, res.CODTIPOTRAMITE, res.CODPRESTACIONRESULTADO }
+                    where r.CODPRESTACION == codPrestacion
+                    select res).FirstOrDefault();
+        }
+
         public PresOTAsignacionDet_MPE SeleccionarPresOTAsignacionDet(Decimal codPrestacion, Decimal codAsignacion)
         {
             return _prOTContexto.PresOTAsignacionDet_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODASIGNACION == codAsignacion);

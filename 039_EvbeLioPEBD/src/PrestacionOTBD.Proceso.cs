@@ -37,30 +37,13 @@ WHERE V.CODPRESTACION = {Motor.CrearParamEF(lista, codPrestacion)}";
             return _contexto.Database.SqlQuery<InformacionGeneralOT>(sql, lista.ToArray()).FirstOrDefault();
         }
 
-        /// <summary>
-        /// Actos de la prestación con su paso de flujo y la aceptación de términos de su notificación. cadenaConexion
-        /// no se usa: la conexión es la del Motor (el llamador pasa "").
-        /// </summary>
-        public List<PresOTActoItem_M> SeleccionarPresOTActoLista(decimal codPrestacion, string cadenaConexion)
+        /// <summary>Actos de la prestación (PresOTActoBD.SeleccionarPresOTActoLista); soloPasoFinal = "S" deja solo los del paso final</summary>
+        public List<PresOTActoItem_M> SeleccionarPresOTActoLista(decimal codPrestacion, string soloPasoFinal)
         {
-            var actos = _preOTContexto.PresOTActo_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
-            if (!actos.Any()) return new List<PresOTActoItem_M>();
-
-            var flujo = _preOTContexto.PresOTActoFlujo_MPE.ToList();
-            var notificaciones = _preOTContexto.ActoNotificaPresOT_MPE.Where(x => x.CODPRESTACION == codPrestacion).ToList();
-
-            return (from a in actos
-                    join f in flujo on a.CODPRESOTACTOFLUJO equals f.CODPRESOTACTOFLUJO
-                    from n in notificaciones.Where(n => n.CODPRESOTACTO == a.CODPRESOTACTO).DefaultIfEmpty()
-                    select new PresOTActoItem_M
-                    {
-                        CodPresOTActo = a.CODPRESOTACTO,
-                        PresOTActo = a,
-                        EsPasoFinal = f.ESPASOFINAL,
-                        Paso = f.PASO,
-                        FechaHoraAceptaTerminos = n?.FECHAHORAACEPTATERMINO,
-                        ActoNotifPresOT = n
-                    }).ToList();
+            using (PresOTActoBD presOTActoBD = new PresOTActoBD(Motor))
+            {
+                return presOTActoBD.SeleccionarPresOTActoLista(codPrestacion, soloPasoFinal);
+            }
         }
 
         /// <summary>

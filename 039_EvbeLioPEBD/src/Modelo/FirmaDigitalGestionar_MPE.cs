@@ -7,5 +7,6 @@ namespace EvbeLio.PE.Modelo
     {
         public decimal CODPETICION { get; set; }
         public string PASO { get; set; }
+        public string ESTADO { get; set; }
     }
 }
