@@ -80,7 +80,9 @@ namespace EvbeLio.PE.Modelo
     {
         Ninguna=0, Comun=1, Invalidez=2, Fallecido=3, Ajuste=4,
         // names under which 054's pension screens read these same categories (vejez is the common old-age pension)
-        Vejez = Comun, VEJEZ = Comun, INVALIDEZ = Invalidez, FALLECIDO = Fallecido, Muerte = Fallecido
+        Vejez = Comun, VEJEZ = Comun, INVALIDEZ = Invalidez, FALLECIDO = Fallecido, Muerte = Fallecido,
+        // names under which SolicitudPrestacionPensionPrc reads them (jubilación = común, sustitución pensional = fallecido)
+        Jubilado = Comun, SustitucionPensional = Fallecido
     }
 
     public enum EnumCausaFallecimiento
@@ -258,11 +260,26 @@ namespace EvbeLio.PE.Modelo
         // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
         Desistida = 25,
         Expirada = 26,
+        // Pasos del acto de pensión (PensionActoPrc): códigos que ningún archivo muestra, siguientes números libres.
+        PreNominaPensionado = 27,
+        PreEmail = 28,
+        DevolucionActoProceso = 29,
+        // nombres con los que SolicitudPrestacionCesantiasPrc cierra un paso (autorizar, devolver, rechazar): los mismos estados
+        Autorizado = Autorizar, Aplazado = Devuelto, NoAprobado = Rechazado,
         // Pasos de la sanción por mora OT (PreOTSancionMoraPrc): códigos que ningún archivo muestra, siguientes números libres.
-        PasoActual = 27,
-        PasoAnterior = 28,
+        PasoActual = 30,
+        PasoAnterior = 31,
+        // nombres con los que los flujos de bono y traslado (BonoPensionalPrc, TrasladoAportePrc y sus actos) mueven un paso:
+        // los mismos estados (el acto de bono avanza con Siguiente y devuelve con Atras en el flujo que atiende GuardarEnviar
+        // y ValidarDocumentosRechazar; el acto de traslado acepta y devuelve en el flujo que atiende Terminado y Rechazado)
+        GuardarEnviar = Siguiente, ValidarDocumentosRechazar = Anterior, Atras = Anterior,
+        Aceptacion = Finalizado, Devolucion = Rechazado,
+        // acciones del flujo de bono y de traslado: códigos que ningún archivo muestra, siguientes números libres
+        GuardarDevolver = 32,
+        GalbedexProcesoErrada = 33,
+        Asignar = 34,
         // Paso de PresOTActoPrc cuando el resultado finaliza la prestación: código que ningún archivo muestra, siguiente número libre.
-        FinalizarTransaccion = 29
+        FinalizarTransaccion = 35
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -292,7 +309,9 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 3,
         Rechazado = 4,
         Finalizado = 5,
-        Revocado = 6
+        Revocado = 6,
+        // nombres con que PrestacionTutelaPrc abre, aprueba, devuelve y rechaza un paso: los mismos estados
+        EnValidacionDocs = EnProceso, ValidacionDocs = Resuelto, Consulta = Devuelto, DenegadaValidacionDocs = Rechazado
     }
 
     /// <summary>
@@ -526,6 +545,8 @@ namespace EvbeLio.PE.Modelo
         PensionNegadaPorNoObjecion = 40,
         Resuelta = 41,
         EN_RECONOCIMIENTO = 42,
+        // Estado de notificación del acto de pensión (PensionActoPrc): código que ningún archivo muestra, siguiente número libre.
+        PreEmail = 43,
         EN_LIQUIDACION = 7,
     }
 
@@ -814,7 +835,8 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumPreLiquidacionMotivo
     {
-        SancionMora=1, Recurso=2, FalloSXM=3
+        SancionMora=1, Recurso=2, FalloSXM=3,
+        RecursoReposicion = Recurso // name AuxilioActoPrc uses for the appeal
     }
 
     public enum EnumPresOTAsignacion
@@ -1003,7 +1025,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumTipoDescuento
     {
-        CesantiasPignoradas = 40
+        CesantiasPignoradas = 40,
+        // nombre con el que SolicitudPrestacionCesantiasPrc guarda y lee el descuento de cesantías pignoradas
+        Embargo = CesantiasPignoradas
     }
 
     public enum EnumTipoDocumento
@@ -1216,7 +1240,9 @@ namespace EvbeLio.PE.Modelo
     public enum EnumTipoTerminoTutela
     {
         Horas = 1,
-        Dias = 2
+        Dias = 2,
+        // nombres con que PrestacionTutelaPrc ordena los trámites: el término en horas es el urgente
+        URGENTE = Horas, REGULAR = Dias
     }
 
     /// <summary>
@@ -1277,7 +1303,9 @@ namespace EvbeLio.PE.Modelo
         Sustanciacion = 2,  // sustanciador
         Galbedex = 3,  // galbedex
         Tutela = 4,
-        Primo = 5
+        Primo = 5,
+        // nombres con que PrestacionTutelaPrc pide el validador y el sustanciador
+        ASIGNVALDOC = ValidacionDocumentos, ASIGNSUST = Sustanciacion
     }
 
     /// <summary>
