@@ -120,7 +120,7 @@ WHERE V.CODPRESTACION = {Motor.CrearParamEF(lista, codPrestacion)}";
             return q.OrderBy(x => x.OrdenTramite).ThenBy(x => x.FechaSolicitud).ToList();
         }
 
-        /// <summary>Lista del reparto OT: las prestaciones en los estados del reparto, con el usuario de sustanciación y el de documentos</summary>
+        /// <summary>Lista del reparto OT: las prestaciones en los estados del reparto, con el usuario de sustanciación y el de documentos (y si están inactivos)</summary>
         public List<PEFiltroRepartoItem> CargarFiltroReparto(PEFiltroReparto filtro)
         {
             var estados = filtro.ListaEstadoReparto ?? new List<decimal>();
@@ -150,7 +150,9 @@ WHERE V.CODPRESTACION = {Motor.CrearParamEF(lista, codPrestacion)}";
                 TipoTramite = p.TIPOTRAMITE,
                 CodEstadoPrestacion = p.CODESTADOPRESTACION,
                 EstadoPrestacion = p.ESTADO,
-                FechaEstado = p.FECHAESTADO
+                FechaEstado = p.FECHAESTADO,
+                UsuarioAsignadoInactivo = _contexto.Usuario_MH.Where(u => u.USUARIO == p.USUARIOSUSTANCIACION).Select(u => u.INACTIVO).FirstOrDefault(),
+                UsuarioValDocInactivo = _contexto.Usuario_MH.Where(u => u.USUARIO == p.USUARIODOCUMENTOS).Select(u => u.INACTIVO).FirstOrDefault()
             }).ToList();
         }
 
