@@ -273,7 +273,7 @@ namespace EvbeLio.PE.Modelo
         // los mismos estados (el acto de bono avanza con Siguiente y devuelve con Atras en el flujo que atiende GuardarEnviar
         // y ValidarDocumentosRechazar; el acto de traslado acepta y devuelve en el flujo que atiende Terminado y Rechazado)
         GuardarEnviar = Siguiente, ValidarDocumentosRechazar = Anterior, Atras = Anterior,
-        Terminado = Finalizado, Aceptacion = Finalizado, Devolucion = Rechazado,
+        Aceptacion = Finalizado, Devolucion = Rechazado, // Terminado = Finalizado ya está arriba
         // acciones del flujo de bono y de traslado: códigos que ningún archivo muestra, siguientes números libres
         GuardarDevolver = 32,
         GalbedexProcesoErrada = 33,

@@ -604,19 +604,5 @@ namespace EvbeLio.PE.BD
                 UsuarioValDocInactivo = x.u1.INACTIVO
             }).ToList();
         }
-    
-        /// <summary>
-        /// Referencia de nómina (y vinculación) que el paso a nómina deja en el auxilio
-        /// </summary>
-        public void ActualizarReferencia(decimal codPrestacion, string referencia, decimal? numVinculacionRef)
-        {
-            var auxilio = SeleccionarAuxilio(codPrestacion);
-            if (auxilio != null)
-            {
-                auxilio.REFERENCIA = referencia;
-                auxilio.NUMVINCULACIONREF = numVinculacionRef;
-                _contexto.SaveChanges();
-            }
-        }
     }
 }

@@ -15,20 +15,6 @@ namespace EvbeLio.PE.BD
     public partial class PrestacionPensionBD
     {
         /// <summary>
-        /// Referencia de nómina (y vinculación) que el paso a nómina deja en la solicitud de pensión
-        /// </summary>
-        public void ActualizarReferencia(decimal codPrestacion, string referencia, decimal? numVinculacionRef)
-        {
-            var registro = _contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
-            if (registro != null)
-            {
-                registro.REFERENCIA = referencia;
-                registro.NUMVINCULACIONREF = numVinculacionRef;
-                _contexto.SaveChanges();
-            }
-        }
-
-        /// <summary>
         /// Cuotas partes: una fila por fondo de la historia de la solicitud que no está en la lista de fondos privados/Colpensiones,
         /// con sus días, su porcentaje sobre los días de toda la historia y lo registrado de la consulta (estado y fecha de
         /// entrega; sin consulta, el estado queda vacío). El valor no tiene fuente conocida y queda en 0.
