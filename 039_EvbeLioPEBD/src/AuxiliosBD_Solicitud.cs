@@ -604,5 +604,6 @@ namespace EvbeLio.PE.BD
                 UsuarioValDocInactivo = x.u1.INACTIVO
             }).ToList();
         }
+    
     }
 }
