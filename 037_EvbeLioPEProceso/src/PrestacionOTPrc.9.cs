@@ -9,7 +9,7 @@ using PresOTFondoPrivado_MPE = EvbeLio.PE.Modelo.PresOTFondoPrivado_MPE;
 using PrestacionOTRepresenta_MPE = EvbeLio.PE.Modelo.PrestacionOTRepresenta_MPE;
 using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
 using BeneficiarioPrestacion_M = FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO;
-using PensionBeneficiario_M = FendaNo.Modelo.PE.TO.PensionBeneficiario_M_TO;
+using PensionBeneficiario_M = EvbeLio.PE.Modelo.PensionBeneficiario_M; // what SolicitudPrestacionPensionPrc.CargarPensionBeneficiarios gives
 using EstadoPasoAuxilioEnum = FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum;
 using EnumHelper = FendaNo.Modelo.PE.TO.EnumHelper;
 
