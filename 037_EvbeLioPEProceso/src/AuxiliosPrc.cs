@@ -136,10 +136,10 @@ namespace EvbeLio.PE.Proceso
             // A setting of "S" skips this step, and the list is then returned unsorted.
             if (aplicarCriterioUsuario == "S")
                 return lista;
-            var _prc = new PrestacionTutelaBD(Motor); // the query PrestacionTutelaPrc.BuscarTutelaXCodPrestacionSoliciud makes (that class is another version, left out)
+            var _prc = new PrestacionTutelaPrc(Motor);
             lista.ForEach(auxilio =>
             {
-                auxilio.Gestion = _prc.PrestacionXCodPrestacionSolicitud(auxilio.CodPrestacion, "Auxilio") != null ? 1 : 2;
+                auxilio.Gestion = _prc.BuscarTutelaXCodPrestacionSoliciud(auxilio.CodPrestacion, "Auxilio") ? 1 : 2;
                 auxilio.TipoTramite = auxilio.Gestion == 1 ? "Trámite por Tutela" : auxilio.TipoTramite;
             });
             // Sorts tutela cases (Gestion 1) ahead of the rest (Gestion 2), and oldest status date
