@@ -459,7 +459,7 @@ namespace EvbeLio.PE.Proceso
             return false;
         }
 
-        public static string ConfiguracionPrestacionPension(EVROLIN.HG.BD.Motor motor, string configuracionPrestacion, string valorDefecto)
+        public static string ConfiguracionPrestacionPension(EVROLIN.HG.BD.Motor motor, string configuracionPrestacion, string valorDefecto = "")
         {
             using (PrestacionBD _oPrestacionBD = new PrestacionBD(motor))
             {

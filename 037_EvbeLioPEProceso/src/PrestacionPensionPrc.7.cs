@@ -232,7 +232,7 @@ namespace EvbeLio.PE.Proceso
         /// <summary>
         /// Parse una variable de configuración en array de decimales
         /// </summary>
-        public decimal[] ObtenerArrayDecimal(string valor, string valorDefecto)
+        public decimal[] ObtenerArrayDecimal(string valor, string valorDefecto = "")
         {
             var valorConf = ConfiguracionPrestacionPension(Motor, valor, valorDefecto);
 
