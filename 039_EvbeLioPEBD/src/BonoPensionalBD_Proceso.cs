@@ -337,5 +337,17 @@ LEFT JOIN BONODOCUMENTO_TPE BD ON BD.CODTIPODOCUMENTOPRE = TT.CODTIPODOCUMENTOPR
                 BancoLista = cargarBancoLista ? _contexto.Banco_MPE.ToList() : null
             };
         }
+    
+
+        /// <summary>
+        /// Datos del empleado de la vinculación para la vista de tiempos de servicio (los mismos que lee PrestacionPensionBD).
+        /// </summary>
+        public DatosEmpleadoInfo CargarDatosEmpleadoInfoTiemposServicio(decimal numVinculacion)
+        {
+            using (PrestacionPensionBD prestacionPensionBD = new PrestacionPensionBD(Motor))
+            {
+                return prestacionPensionBD.CargarDatosEmpleadoInfoTiemposServicio(numVinculacion);
+            }
+        }
     }
 }

@@ -1,6 +1,0 @@
-namespace EvbeLio.PE.Modelo
-{
-    public class PagoTrasladoItem
-    {
-    }
-}
