@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using ConnectToSharedFolder = EvbeLio.FM.Proceso.ConnectToSharedFolder;
+using ConnectToSharedFolder = EVROLIN.HG.Proceso.ConexionDocumentos;
 using System.Net;
 using System.Configuration;
 using EvbeLio.PE.Modelo;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
-using ConnectToSharedFolder = EvbeLio.FM.Proceso.ConnectToSharedFolder;
+using ConnectToSharedFolder = EVROLIN.HG.Proceso.ConexionDocumentos;
 
 
 
