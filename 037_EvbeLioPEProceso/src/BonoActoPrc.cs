@@ -11,6 +11,9 @@ using System.Linq;
 using EvbeLio.HG.Modelo;
 using FendaNo.Modelo.PE;
 using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
+using BonoActoDet_M = EvbeLio.PE.Modelo.BonoActoDet_M;
+using BonoActo_M = EvbeLio.PE.Modelo.BonoActo_M;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
 
 namespace EvbeLio.PE.Proceso
 {

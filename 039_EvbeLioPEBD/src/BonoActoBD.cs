@@ -13,6 +13,7 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using FendaNo.Modelo.PE;
 using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using BonoActoDet_M = EvbeLio.PE.Modelo.BonoActoDet_M;
 
 
 namespace EvbeLio.PE.BD
@@ -382,5 +383,26 @@ namespace EvbeLio.PE.BD
             _pePrestacionContexto.SaveChanges();
         }
         #endregion
+    
+
+        /// <summary>
+        /// Bonos en el estado dado cuya última notificación de acto está en el estado de notificación dado, con su entidad.
+        /// </summary>
+        public List<ValidarSolicitudBono_M> SeleccionarBonoXNotificacion(decimal codEstadoPrestacion, decimal codEstadoNotificacion)
+        {
+            var bonos = (from pb in _pePrestacionContexto.PrestacionBono_MPE
+                         join p in _pePrestacionContexto.Prestacion_MPE on pb.CODPRESTACION equals p.CODPRESTACION
+                         where pb.CODESTADOPRESTACIONBONO == codEstadoPrestacion
+                         select new { pb, p.CODENTIDAD }).ToList();
+            var codigos = bonos.Select(x => x.pb.CODPRESTACION).ToList();
+            var notificaciones = _pePrestacionContexto.ActoNotifiBono_MPE.Where(x => codigos.Contains(x.CODPRESTACION)).ToList();
+
+            return bonos.Select(x => new ValidarSolicitudBono_M
+            {
+                PrestacionBono = x.pb,
+                ActoNotficacion = notificaciones.Where(n => n.CODPRESTACION == x.pb.CODPRESTACION).OrderByDescending(n => n.CODBONOACTO).FirstOrDefault(),
+                CodEntidad = x.CODENTIDAD
+            }).Where(x => x.ActoNotficacion != null && x.ActoNotficacion.CODACTONOTIFESTADO == codEstadoNotificacion).ToList();
+        }
     }
 }

@@ -221,5 +221,17 @@ namespace EvbeLio.PE.BD
                         SubTipoBono = stb.TIPOPRESTACION
                     }).FirstOrDefault();
         }
+    
+
+        /// <summary>
+        /// El resultado (BONORESULTADO) de la respuesta de la prestación; null si no tiene respuesta o resultado.
+        /// </summary>
+        public BonoResultado_MPE SeleccionarBonoResultado(decimal codPrestacion)
+        {
+            return (from r in _pePrestacionContexto.BonoRespuesta_MPE
+                    join br in _pePrestacionContexto.BonoResultado_MPE on r.CODRESULTBONOSTRASLADOS equals br.CODRESULTBONOSTRASLADOS
+                    where r.CODPRESTACION == codPrestacion
+                    select br).FirstOrDefault();
+        }
     }
 }

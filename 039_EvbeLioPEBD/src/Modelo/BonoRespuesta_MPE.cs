@@ -15,7 +15,7 @@ namespace EvbeLio.PE.Modelo
         public string USUARIOMODIFICACION { get; set; }
         public decimal CODACTOADMINISTRATIVO { get; set; }
         public DateTime? FECHAACTOADMINISTRATIVO { get; set; }
-        public decimal NUMEROACTOADMINISTRATIVO { get; set; }
+        public string NUMEROACTOADMINISTRATIVO { get; set; }
         public string MOTIVOACTOADMINISTRATIVO { get; set; }
     }
 }

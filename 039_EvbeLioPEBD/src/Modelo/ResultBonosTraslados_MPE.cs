@@ -6,5 +6,6 @@ namespace EvbeLio.PE.Modelo
     public class ResultBonosTraslados_MPE
     {
         public decimal CODRESULTBONOSTRASLADOS { get; set; }
+        public string RESULTBONOSTRASLADOS { get; set; }
     }
 }
