@@ -247,7 +247,7 @@ namespace EvbeLio.PE.Modelo
         Autorizar = 16,
         FinalizoIncorrecto = 17,
         // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
-        Aceptar = Aprobado, Aprobar = Aprobado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        Aceptar = Aprobado, Aprobar = Aprobado, Respondido = Resuelto, Terminado = Finalizado, Devuelta = Devuelto, Rechazada = Rechazado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
         // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
         Inicial = 18,
         Negado = 19,
@@ -260,15 +260,24 @@ namespace EvbeLio.PE.Modelo
         // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
         Desistida = 25,
         Expirada = 26,
+        // Pasos del acto de pensión (PensionActoPrc): códigos que ningún archivo muestra, siguientes números libres.
+        PreNominaPensionado = 27,
+        PreEmail = 28,
+        DevolucionActoProceso = 29,
+        // nombres con los que SolicitudPrestacionCesantiasPrc cierra un paso (autorizar, devolver, rechazar): los mismos estados
+        Autorizado = Autorizar, Aplazado = Devuelto, NoAprobado = Rechazado,
+        // Pasos de la sanción por mora OT (PreOTSancionMoraPrc): códigos que ningún archivo muestra, siguientes números libres.
+        PasoActual = 30,
+        PasoAnterior = 31,
         // nombres con los que los flujos de bono y traslado (BonoPensionalPrc, TrasladoAportePrc y sus actos) mueven un paso:
         // los mismos estados (el acto de bono avanza con Siguiente y devuelve con Atras en el flujo que atiende GuardarEnviar
         // y ValidarDocumentosRechazar; el acto de traslado acepta y devuelve en el flujo que atiende Terminado y Rechazado)
         GuardarEnviar = Siguiente, ValidarDocumentosRechazar = Anterior, Atras = Anterior,
-        Terminado = Finalizado, Aceptacion = Finalizado, Devolucion = Rechazado,
+        Aceptacion = Finalizado, Devolucion = Rechazado,
         // acciones del flujo de bono y de traslado: códigos que ningún archivo muestra, siguientes números libres
-        GuardarDevolver = 30,
-        GalbedexProcesoErrada = 31,
-        Asignar = 32
+        GuardarDevolver = 32,
+        GalbedexProcesoErrada = 33,
+        Asignar = 34
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -298,7 +307,9 @@ namespace EvbeLio.PE.Modelo
         Devuelto = 3,
         Rechazado = 4,
         Finalizado = 5,
-        Revocado = 6
+        Revocado = 6,
+        // nombres con que PrestacionTutelaPrc abre, aprueba, devuelve y rechaza un paso: los mismos estados
+        EnValidacionDocs = EnProceso, ValidacionDocs = Resuelto, Consulta = Devuelto, DenegadaValidacionDocs = Rechazado
     }
 
     /// <summary>
@@ -353,6 +364,8 @@ namespace EvbeLio.PE.Modelo
         // states that 054's PrestacionSXM screen reads: three under other names of the same states, three with codes guessed (next free)
         Solicitada = SolicitudPrestacionRealizada, Rechazada = SolicitudRechazada, Devuelta = SolicitudDevueltaParaRevision,
         Anulada = 127, Revocada = 128, DevueltaCDP = 129,
+        // estados OT de la sanción por mora que lee PreOTSancionMoraPrc: códigos que ningún archivo muestra, siguientes números libres
+        EnRevSancionMoraA3 = 130, EnspreA4 = 131,
 
     }
 
@@ -530,6 +543,8 @@ namespace EvbeLio.PE.Modelo
         PensionNegadaPorNoObjecion = 40,
         Resuelta = 41,
         EN_RECONOCIMIENTO = 42,
+        // Estado de notificación del acto de pensión (PensionActoPrc): código que ningún archivo muestra, siguiente número libre.
+        PreEmail = 43,
         EN_LIQUIDACION = 7,
     }
 
@@ -818,7 +833,8 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumPreLiquidacionMotivo
     {
-        SancionMora=1, Recurso=2, FalloSXM=3
+        SancionMora=1, Recurso=2, FalloSXM=3,
+        RecursoReposicion = Recurso // name AuxilioActoPrc uses for the appeal
     }
 
     public enum EnumPresOTAsignacion
@@ -1007,7 +1023,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumTipoDescuento
     {
-        CesantiasPignoradas = 40
+        CesantiasPignoradas = 40,
+        // nombre con el que SolicitudPrestacionCesantiasPrc guarda y lee el descuento de cesantías pignoradas
+        Embargo = CesantiasPignoradas
     }
 
     public enum EnumTipoDocumento
@@ -1220,7 +1238,9 @@ namespace EvbeLio.PE.Modelo
     public enum EnumTipoTerminoTutela
     {
         Horas = 1,
-        Dias = 2
+        Dias = 2,
+        // nombres con que PrestacionTutelaPrc ordena los trámites: el término en horas es el urgente
+        URGENTE = Horas, REGULAR = Dias
     }
 
     /// <summary>
@@ -1281,7 +1301,9 @@ namespace EvbeLio.PE.Modelo
         Sustanciacion = 2,  // sustanciador
         Galbedex = 3,  // galbedex
         Tutela = 4,
-        Primo = 5
+        Primo = 5,
+        // nombres con que PrestacionTutelaPrc pide el validador y el sustanciador
+        ASIGNVALDOC = ValidacionDocumentos, ASIGNSUST = Sustanciacion
     }
 
     /// <summary>
@@ -1389,7 +1411,9 @@ namespace EvbeLio.PE.Modelo
     {
         Ninguno = 0,
         SXM = 1,
-        Fallo = 2
+        Fallo = 2,
+        // filtro de PrestacionPensionFalloPrc: código que ningún archivo muestra, siguiente número libre
+        NoCandidatoENContrato = 3
     }
 
     public enum TramiteManualAccion
