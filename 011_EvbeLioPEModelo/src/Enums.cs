@@ -47,7 +47,9 @@ namespace EvbeLio.PE.Modelo
     {
         AADisponible=1, AAPorAviso=2,
         AAFijacionPorAviso=3,
-        AAAprobadoPorAviso=4, AAAprobado=5
+        AAAprobadoPorAviso=4, AAAprobado=5,
+        // nombres con los que TrasladoActoPrc marca la notificación: los mismos estados que BonoActoPrc escribe en los mismos pasos (2, 4, 3)
+        Notificado = AAPorAviso, NotificadoAviso = AAAprobadoPorAviso, EdictoFijado = AAFijacionPorAviso
     }
 
     /// <summary>
@@ -581,7 +583,14 @@ namespace EvbeLio.PE.Modelo
         SolicitudDesistida = 99,
         Pagado = 28,
         EnEjecucionPago = 29,
-        Desistido = 30
+        Desistido = 30,
+        // estados del flujo de traslado con devolución de aportes (TrasladoAportePrc, TrasladoActoPrc): los mismos estados
+        // bajo otros nombres (radicación 1 y validación 2 como dicen sus comentarios)
+        EnRadicacion = SolicitudTrasladoIniciada, EnValidacion = EnValidaciónDocumental, LiquidarTraslado = EnLiquidacion,
+        Rechazado = SolicitudRechazada, ConfirmarAbono = ConfirmacionPago, TrasladoFinalizado = Finalizada,
+        // los demás estados de ese flujo: códigos que ningún archivo muestra, siguientes números libres
+        DevueltoAporte = 31, DevueltoMinHacienda = 32, RevLiquidacionDev = 33, AprobarNotificarTrasl = 34, AprobarNotificarDev = 35,
+        ReportarDev = 36, DevoluTraslado = 37, DevueltoNotificado = 38, PagoTraslado = 39, AprobarAbonoDev = 40, Notificado = 41, AprobarActo = 42
     }
 
     /// <summary>
@@ -897,7 +906,11 @@ namespace EvbeLio.PE.Modelo
         ConfirmacionPago = 8,
         Marcado = 9,
         GestionPago = 10,
-        Finalizada = 99
+        Finalizada = 99,
+        // pasos del flujo de traslado con devolución de aportes (TrasladoAportePrc): los mismos pasos bajo otros nombres
+        ValidarDocumentos = ValidacionDocumentos, Sustanciar = Sustanciacion, LiquidarTraslado = Liquidacion, ConfirmarAbono = ConfirmacionPago,
+        // los demás pasos de ese flujo: códigos que ningún archivo muestra, siguientes números libres
+        RevisarLiquidacionDevolucion = 11, AprobarNotificar = 12, AbonoReportarTraslado = 13, AcrobarAbonoDevolucion = 14, RevDevoluciones = 15
 
     }
 
@@ -991,7 +1004,11 @@ namespace EvbeLio.PE.Modelo
         ConfirmacionPago = 8,
         Marcado = 9,
         GestionPago = 10,
-        Finalizada = 99
+        Finalizada = 99,
+        // pasos del flujo de traslado con devolución de aportes (TrasladoAportePrc): los mismos pasos bajo otros nombres
+        ValidarDocumentos = ValidacionDocumentos, Sustanciar = Sustanciacion, LiquidarTraslado = Liquidacion, ConfirmarAbono = ConfirmacionPago,
+        // los demás pasos de ese flujo: códigos que ningún archivo muestra, siguientes números libres
+        RevisarLiquidacionDevolucion = 11, AprobarNotificar = 12, AbonoReportarTraslado = 13, AcrobarAbonoDevolucion = 14, RevDevoluciones = 15
 
     }
 

@@ -11,6 +11,9 @@ using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
 using EnumActoNotifEstado = EvbeLio.PE.Modelo.EnumActoNotifEstado;
 using EnumEstadoPrestacionTraslado = EvbeLio.PE.Modelo.EnumEstadoPrestacionTraslado;
+using TrasladoActoDet_M = EvbeLio.PE.Modelo.TrasladoActoDet_M;
+using TrasladoActo_M = EvbeLio.PE.Modelo.TrasladoActo_M;
+using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
 namespace EvbeLio.PE.Proceso
 {
     /// <summary>
@@ -361,15 +364,15 @@ namespace EvbeLio.PE.Proceso
             {
                 SolicitudTraslado_M solicitudTraslado = _trasladoAportesBD.CargarSolicitudTraslado(codPrestacion);
 
-                modeloDatosBasicos.DocenteNombre = (solicitudTraslado.PrestacionInfo.Nombre1 + " " +
-                    solicitudTraslado.PrestacionInfo.Nombre2 + " " + solicitudTraslado.PrestacionInfo.Apellido1 + " " + solicitudTraslado.PrestacionInfo.Apellido2).FormatoTexto();
+                modeloDatosBasicos.DocenteNombre = FormatoTexto_M.FormatoTexto(solicitudTraslado.PrestacionInfo.Nombre1 + " " +
+                    solicitudTraslado.PrestacionInfo.Nombre2 + " " + solicitudTraslado.PrestacionInfo.Apellido1 + " " + solicitudTraslado.PrestacionInfo.Apellido2);
                 modeloDatosBasicos.DocenteTipoDocumento = _trasladoAportesBD.SeleccionarTipoDocumento(solicitudTraslado.PrestacionInfo.CodTipoDocumento).TIPODOCUMENTO;
                 modeloDatosBasicos.DocenteNumDocumento = solicitudTraslado.PrestacionInfo.NumDocumento;
                 modeloDatosBasicos.DocenteTelefono = solicitudTraslado.PrestacionInfo.Telefono;
                 modeloDatosBasicos.DocenteDireccion = solicitudTraslado.PrestacionInfo.Direccion;
                 modeloDatosBasicos.EmailDestino = solicitudTraslado.Traslado.CorreoFondo;
 
-                modeloDatosBasicos.ApoderadoNombre = solicitudTraslado.Traslado.Solicitante.FormatoTexto();
+                modeloDatosBasicos.ApoderadoNombre = FormatoTexto_M.FormatoTexto(solicitudTraslado.Traslado.Solicitante);
                 modeloDatosBasicos.ApoderadoTipoDocumento = _trasladoAportesBD.SeleccionarTipoDocumento(solicitudTraslado.PrestacionInfo.CodTipoDocumento).TIPODOCUMENTO;
                 modeloDatosBasicos.ApoderadoNumDocumento = solicitudTraslado.Traslado.CodSolicitante.ToString();
                 modeloDatosBasicos.ApoderadoTelefono = solicitudTraslado.Traslado.CelularFondo;
@@ -466,7 +469,7 @@ namespace EvbeLio.PE.Proceso
                 // Always closes the current step and never adds an observation. A notification is
                 // added only when the caller asks for one.
                 trasladoAportePrc.TransaccionSiguientePaso(prestacionTraslado, procesoPrestacionActual.CODPROCESOPRESTACIONTRASLADO, estadoPaso,
-                    finalizaPaso: true, insertarObservacion: false, insertarNotificacion: insertarNotificacion, codActo: codActo);
+                    insertarNotificacion: insertarNotificacion, codActo: codActo);
             }
         }
         private void InsertarDocumentoActo(decimal codPrestacion, decimal codTrasladoActo, decimal codPeticion)

@@ -24,7 +24,7 @@ using ProcesoDetPrc = EvbeLio.CL.Proceso.ProcesoLiquidacionDetPrc;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
-using HistoriaLabConsolidadaViewModel = EvbeLio.PE.Modelo.HistoriaLabConsolidadaViewModel;
+using HistoriaLabConsolidadaViewModel = FendaNo.Modelo.PE.HistoriaLabConsolidadaViewModel;
 using TrasladoDocumentoObservacion = EvbeLio.PE.Modelo.TrasladoDocumentoObservacion;
 using DesistimientoTraslado_M = EvbeLio.PE.Modelo.Desistimiento_M;
 using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
@@ -34,6 +34,7 @@ using EnumEstadosPuedeDesistirTraslado = EvbeLio.PE.Modelo.EnumEstadosPuedeDesis
 using EnumEstadosPuedeGestionarTraslado = EvbeLio.PE.Modelo.EnumEstadosPuedeGestionarTraslado;
 using EnumProcesoPasoTraslado = EvbeLio.PE.Modelo.EnumProcesoPasoTraslado;
 using EstadoHistoriaLab_MPP = EvbeLio.PP.Modelo.EstadoHistoriaLab_MPP;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -1213,7 +1214,7 @@ namespace EvbeLio.PE.Proceso
         private List<HistoriaLabConsolidadaViewModel> CargarSituacionesAdministrativasViewModel(decimal codSolicitante, DateTime fechaCorte)
         {
 
-            using (HistoriaLabConsolidadaPrc historiaLab = new PP.Proceso.HistoriaLabConsolidadaPrc(Motor))
+            using (PP.Proceso.HistoriaLabConsolidadaPrc historiaLab = new PP.Proceso.HistoriaLabConsolidadaPrc(Motor))
             {
                 var lista = historiaLab.SeleccionarListaXEmpleado(codSolicitante);
                 var vmLista = new List<HistoriaLabConsolidadaViewModel>();
@@ -1260,7 +1261,7 @@ namespace EvbeLio.PE.Proceso
         /// </summary>
         private List<HistoriaLabConsolidadaViewModel> CargarHistoriaLaboralConsolidadaViewModel(decimal codSolicitante, DateTime fechaCorte)
         {
-            using (HistoriaLabConsolidadaPrc historiaLab = new PP.Proceso.HistoriaLabConsolidadaPrc(Motor))
+            using (PP.Proceso.HistoriaLabConsolidadaPrc historiaLab = new PP.Proceso.HistoriaLabConsolidadaPrc(Motor))
             {
                 var lista = historiaLab.SeleccionarListaXEmpleado(codSolicitante);
                 var vmLista = new List<HistoriaLabConsolidadaViewModel>();

@@ -12,6 +12,9 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

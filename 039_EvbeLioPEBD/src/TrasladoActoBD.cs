@@ -11,6 +11,7 @@ using System.Linq;
 using System.Linq.Dynamic.Core;
 using FendaNo.Modelo.PE;
 using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using TrasladoActoDet_M = EvbeLio.PE.Modelo.TrasladoActoDet_M;
 
 namespace EvbeLio.PE.BD
 {
@@ -441,5 +442,26 @@ namespace EvbeLio.PE.BD
         }
 
         #endregion
+    
+
+        /// <summary>
+        /// Traslados en el estado dado cuya última notificación de acto está en el estado de notificación dado, con su entidad.
+        /// </summary>
+        public List<ValidarSolicitudTraslado_M> SeleccionarTrasladoXNotificacion(decimal codEstadoPrestacion, decimal codEstadoNotificacion)
+        {
+            var traslados = (from pt in _pePrestacionContexto.PrestacionTraslado_MPE
+                             join p in _pePrestacionContexto.Prestacion_MPE on pt.CODPRESTACION equals p.CODPRESTACION
+                             where pt.CODESTADOPRESTACIONTRASLADO == codEstadoPrestacion
+                             select new { pt, p.CODENTIDAD }).ToList();
+            var codigos = traslados.Select(x => x.pt.CODPRESTACION).ToList();
+            var notificaciones = _pePrestacionContexto.ActoNotifiTraslado_MPE.Where(x => codigos.Contains(x.CODPRESTACION)).ToList();
+
+            return traslados.Select(x => new ValidarSolicitudTraslado_M
+            {
+                PrestacionTraslado = x.pt,
+                ActoNotficacion = notificaciones.Where(n => n.CODPRESTACION == x.pt.CODPRESTACION).OrderByDescending(n => n.CODTRASLADOACTO).FirstOrDefault(),
+                CodEntidad = x.CODENTIDAD
+            }).Where(x => x.ActoNotficacion != null && x.ActoNotficacion.CODACTONOTIFESTADO == codEstadoNotificacion).ToList();
+        }
     }
 }

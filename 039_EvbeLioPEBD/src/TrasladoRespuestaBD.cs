@@ -217,5 +217,38 @@ namespace EvbeLio.PE.BD
             _pePrestacionContexto.TrasladoRecurso_MPE.Add(modelo);
             _pePrestacionContexto.SaveChanges();
         }
+    
+
+        /// <summary>
+        /// El traslado con su información y los nombres de su tipo y subtipo (TIPOPRESTACIONTRASLADO); null si la prestación no es un traslado.
+        /// </summary>
+        public TrasladoDatosGenerales_M SeleccionarTrasladoDatosGenerales(decimal codPrestacion)
+        {
+            return (from pt in _pePrestacionContexto.PrestacionTraslado_MPE
+                    join pi in _pePrestacionContexto.PrestacionInfo_MPE on pt.CODPRESTACION equals pi.CODPRESTACION
+                    join tt in _pePrestacionContexto.TipoPrestacionTraslado_TPE on pt.CODTIPOTRASLADO equals tt.CODTIPOPRESTACION into tts
+                    from tt in tts.DefaultIfEmpty()
+                    join stt in _pePrestacionContexto.TipoPrestacionTraslado_TPE on pt.CODSUBTIPOTRASLADO equals stt.CODTIPOPRESTACION into stts
+                    from stt in stts.DefaultIfEmpty()
+                    where pt.CODPRESTACION == codPrestacion
+                    select new TrasladoDatosGenerales_M
+                    {
+                        PrestacionTraslado = pt,
+                        PrestacionInfo = pi,
+                        TipoTraslado = tt.TIPOPRESTACION,
+                        SubTipoTraslado = stt.TIPOPRESTACION
+                    }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// El resultado (TRASLADORESULTADO) de la respuesta de la prestación; null si no tiene respuesta o resultado.
+        /// </summary>
+        public TrasladoResultado_MPE SeleccionarTrasladoResultado(decimal codPrestacion)
+        {
+            return (from r in _pePrestacionContexto.TrasladoRespuesta_MPE
+                    join tr in _pePrestacionContexto.TrasladoResultado_MPE on r.CODRESULTBONOSTRASLADOS equals tr.CODRESULTBONOSTRASLADOS
+                    where r.CODPRESTACION == codPrestacion
+                    select tr).FirstOrDefault();
+        }
     }
 }

@@ -12,5 +12,8 @@ namespace EvbeLio.PE.Modelo
         public string EsPasoFinal { get; set; }
         public string Paso { get; set; }
         public string EstadoAADet { get; set; }
+        public string Estado { get; set; }
+        public string MostrarAprobarActo { get; set; }
+        public string MostrarRecurso { get; set; }
     }
 }

@@ -7,5 +7,9 @@ namespace EvbeLio.PE.Modelo
     {
         public decimal CODTRASLADOACTO { get; set; }
         public decimal CODTRASLADORECURSO { get; set; }
+        public string OBSERVACIONES { get; set; }
+        public string NOMBREARCHIVO { get; set; }
+        public string NOMBREARCHIVOORIGINAL { get; set; }
+        public string RUTA { get; set; }
     }
 }

@@ -6,5 +6,7 @@ namespace EvbeLio.PE.Modelo
     public class TrasladoResultado_MPE
     {
         public decimal CODRESULTBONOSTRASLADOS { get; set; }
+        public decimal? CODREPORTE { get; set; }
+        public string FINALIZAPROCESO { get; set; }
     }
 }

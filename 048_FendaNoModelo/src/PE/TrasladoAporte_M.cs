@@ -183,6 +183,7 @@ namespace FendaNo.Modelo.PE
         public DateTime FechaInicioEmpleado { get; set; }
         public string NombreEntidad { get; set; }
         public decimal? CodEntidad { get; set; }
+        public string DireccionAFP { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Actos de una prestación de traslado (TrasladoActoPrc.CargarTrasladoActo), como BonoActo_M.
+    /// </summary>
+    public class TrasladoActo_M
+    {
+        public decimal CodPrestacion { get; set; }
+        public decimal CodSubTipoPrestacion { get; set; }
+        public string SubTipoPrestacion { get; set; }
+        public string Empleado { get; set; }
+        public List<TrasladoActoItem_M> TrasladoActoLista { get; set; }
+    }
+}
