@@ -11,6 +11,9 @@ namespace EvbeLio.PP.Modelo
         /// </summary>
         Docente = 0,
         Entidad = 1,
-        Origen = 2
+        Origen = 2,
+        // 055 OrigenVinculacionController: the folders of the scanned documents and of the uploads not yet confirmed (the name is the folder); codes guessed, next free
+        FISICOS = 3,
+        TEMPORAL = 4
     }
 }

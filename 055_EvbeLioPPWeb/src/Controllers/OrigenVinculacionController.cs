@@ -6,6 +6,7 @@ using EVROLIN.HG.Web.Controllers;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using System.IO;
+using OrigenVincDocumento_MPP = FendaNo.Modelo.PE.PEParticular.OrigenVincDocumento_MPP;
 
 namespace EvbeLio.PP.Web.Controllers {
 	public class OrigenVinculacionController : HGBaseController {
@@ -43,7 +44,7 @@ namespace EvbeLio.PP.Web.Controllers {
 
 					OrigenVinculacionDocumentosNasPrc prcDocumentosNAS = new OrigenVinculacionDocumentosNasPrc();
 					Stream stream = prcDocumentosNAS.DescargarDocumento(numVinculacion, EnumOrigenPPCarpeta.FISICOS, itemDoc.NOMBRE);
-					string mimeType = MimeTypes.GetContentType(itemDoc.NOMBRE);
+					string mimeType = EVROLIN.HG.Comun.MimeTypesUtil.GetContentType(itemDoc.NOMBRE);
 					return File(stream, mimeType, itemDoc.NOMBREORIGINAL);
 				}
 
@@ -60,7 +61,7 @@ namespace EvbeLio.PP.Web.Controllers {
 			try
 			{
 				if (Request.Files.Count == 0)
-					return Json(new Result<int, string>(0, "No selecciono ningún archivo"));
+					return Json(new ResultadoWeb<int, string>(0, "No selecciono ningún archivo"));
 
 
 				/*Obtiene el nombre del archivo subido, el explorador IE subia todo la ruta, y los otros navegadores solo el nombre del archivo*/
@@ -80,7 +81,7 @@ namespace EvbeLio.PP.Web.Controllers {
 				if (nombreArchivo == "." || nombreArchivo == "..")
 					nombreArchivo = string.Empty;
 				if (string.IsNullOrWhiteSpace(nombreArchivo))
-					return Json(new Result<int, string>(0, "No selecciono ningún archivo"));
+					return Json(new ResultadoWeb<int, string>(0, "No selecciono ningún archivo"));
 
 				using (DocentePrc proceso = new DocentePrc(Motor))
 				{
@@ -92,11 +93,11 @@ namespace EvbeLio.PP.Web.Controllers {
 					prcDocumentosNAS.CargarDocumento(numVinculacion, EnumOrigenPPCarpeta.TEMPORAL, file.InputStream, NuevoNombreArchivo);
 					proceso.InsertarDocumento(numVinculacion, codTipoDocumento, nombreArchivo, NuevoNombreArchivo, EnumOrigenPPCarpeta.TEMPORAL.ToString());
 				}
-				return Json(new Result<int>(1));
+				return Json(new ResultadoWeb<int>(1));
 			}
 			catch (Exception ex)
 			{
-				return Json(new Result<int, string>(0, ex.Message));
+				return Json(new ResultadoWeb<int, string>(0, ex.Message));
 			}
 		}
 		public JsonResult EliminarDocumentoSP(decimal numVinculacion, decimal codTipoDocumento)
@@ -115,12 +116,12 @@ namespace EvbeLio.PP.Web.Controllers {
 					OrigenVinculacionDocumentosNasPrc prcDocumentosNAS = new OrigenVinculacionDocumentosNasPrc();
 					prcDocumentosNAS.EliminarDocumento(numVinculacion, EnumOrigenPPCarpeta.FISICOS, itemDoc.NOMBRE);
 
-					return Json(new Result<int>(1), JsonRequestBehavior.AllowGet);
+					return Json(new ResultadoWeb<int>(1), JsonRequestBehavior.AllowGet);
 				}
 			}
 			catch (Exception ex)
 			{
-				return Json(new Result<int, string>(0, ex.Message), JsonRequestBehavior.AllowGet);
+				return Json(new ResultadoWeb<int, string>(0, ex.Message), JsonRequestBehavior.AllowGet);
 			}
 		}
 		public JsonResult ValidacionOV(decimal codNormaVinculacion, decimal codVinculacionTipo = -1, decimal codRegimenPensiones = 0, decimal codRegimenCesantiasFG = 0, string pasivo = null, decimal codSituadoFiscal = 0) 
@@ -132,13 +133,13 @@ namespace EvbeLio.PP.Web.Controllers {
 					ReglasValidacionOV_MPP itemReglas = proceso.ValidarReglaOV(codNormaVinculacion, codVinculacionTipo, codRegimenPensiones, codRegimenCesantiasFG, pasivo, codSituadoFiscal);
 
 					if (itemReglas != null)
-						return Json(new Result<int>(1), JsonRequestBehavior.AllowGet);
-					return Json(new Result<int>(0), JsonRequestBehavior.AllowGet);
+						return Json(new ResultadoWeb<int>(1), JsonRequestBehavior.AllowGet);
+					return Json(new ResultadoWeb<int>(0), JsonRequestBehavior.AllowGet);
 				}
 			}
 			catch (Exception ex)
 			{
-				return Json(new Result<int, string>(0, ex.Message), JsonRequestBehavior.AllowGet);
+				return Json(new ResultadoWeb<int, string>(0, ex.Message), JsonRequestBehavior.AllowGet);
 			}
 		}
 

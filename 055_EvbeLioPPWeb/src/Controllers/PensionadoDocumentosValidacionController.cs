@@ -6,7 +6,6 @@ using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
-using EvbeLio.GE.Proceso;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
@@ -16,7 +15,7 @@ using System.IO;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
-
+using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
 
 namespace EvbeLio.PP.Web.Controllers
 {
@@ -313,7 +312,7 @@ namespace EvbeLio.PP.Web.Controllers
                 {
                     String descripcion;
                     Stream inputStream = prc.Descargar(codPensionDocumento, out descripcion);
-                    String contentType = MimeTypes.GetContentType(descripcion);
+                    String contentType = MimeTypesUtil.GetContentType(descripcion);
                     // The file result is written only after the action returns, so the stream must
                     // stay readable after the using block.
                     return File(inputStream, contentType, descripcion);

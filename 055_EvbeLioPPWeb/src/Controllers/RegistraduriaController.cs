@@ -1,23 +1,17 @@
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
-using EVROLIN.HG.Comun.Nomina.Miselanea;
-using EVROLIN.HG.Modelo.Mensajes;
 using EVROLIN.HG.Proceso;
-using EVROLIN.HG.Proceso.Nomina.GenerarReporte;
-using EvbeLio.CL.BD.Controles;
 using EvbeLio.CL.Proceso;
 using EvbeLio.GE.BD;
 using EvbeLio.HG.Modelo;
-using EvbeLio.HG.Modelo.Helpers;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Proceso.Nomina;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
 using System.Web.Mvc;
-using static EVROLIN.HG.Comun.Nomina.Miselanea.Enumeradores;
+using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
 
 namespace EvbeLio.PP.Web.Controllers
 {

@@ -1,5 +1,3 @@
-using EVROLIN.HG.Comun.Nomina.Miselanea;
-using EVROLIN.HG.Modelo.Mensajes;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web.Controllers;
 using EvbeLio.PP.Modelo;
@@ -40,7 +38,7 @@ namespace EvbeLio.PP.Web.Controllers
         {
             using (ProcesoEstadoPrc prcProcesoEstado = new ProcesoEstadoPrc(Motor))
             {
-                var lCodProcesoEstado = prcProcesoEstado.Nuevo("Proceso de Reingreso.");
+                var lCodProcesoEstado = prcProcesoEstado.Nuevo("Proceso de Reingreso.", "RI");
 
                 try
                 {
