@@ -3,7 +3,7 @@ namespace EvbeLio.PP.Modelo
     public class DotacionPresupuesto_MVIPP
     {
         public decimal ID { get; set; }
-        public decimal CODPRESUPUESTO { get; set; }
+        public decimal? CODPRESUPUESTO { get; set; }
         public decimal CODELEMENTODOTACION { get; set; }
         public string ELEMENTODOTACION { get; set; }
         public decimal? CANTIDAD { get; set; }
