@@ -12,7 +12,10 @@ namespace EvbeLio.HG.Modelo
         EnProceso=2,
         Rechazado=3,
         Completado=4,
-        Devuelto=5
+        Devuelto=5,
+        // 055 EscalamientoController: "Solicitud" is the move to Solicitado; Nuevo (saved, not yet requested) has no code in any file: next free number
+        Solicitud=Solicitado,
+        Nuevo=6
     }
 
     /// <summary>

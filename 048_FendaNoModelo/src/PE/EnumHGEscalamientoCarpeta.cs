@@ -7,5 +7,7 @@ namespace FendaNo.Modelo.PE
         /// </summary>
         Galbedex = 0,
         Secretaria = 1,
+        // 055 EscalamientoController: the folder of the escalation documents (the name is the folder); code guessed, next free
+        Escalamiento = 2,
     }
 }

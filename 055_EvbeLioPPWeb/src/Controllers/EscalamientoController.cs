@@ -6,8 +6,6 @@ using System.Web;
 using System.Web.Mvc;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.PP.Proceso.Captura;
-using EvbeLio.PP.Proceso.Properties;
 using EVROLIN.HG.BD;
 using EvbeLio.CL.Proceso;
 using EVROLIN.HG.Comun;
@@ -16,7 +14,14 @@ using EVROLIN.HG.Web.Controllers;
 using EvbeLio.EO.Web.Controllers;
 using System.IO;
 using EVROLIN.HG.Proceso.Archivos;
-using EvbeLio.GE.Proceso;
+using EnumMotivoEscalamiento = FendaNo.Modelo.PE.EnumMotivoEscalamiento;
+using NuevoEscalamientoViewModel = FendaNo.Modelo.PE.NuevoEscalamientoViewModel;
+using EditarEscalamientoViewModel = FendaNo.Modelo.PE.EditarEscalamientoViewModel;
+using FiltroEscalamientoViewModel = FendaNo.Modelo.PE.FiltroEscalamientoViewModel;
+using EscalamientonDocumento = FendaNo.Modelo.PE.EscalamientonDocumento;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
+using EnumHGEscalamientoCarpeta = FendaNo.Modelo.PE.EnumHGEscalamientoCarpeta;
 
 namespace EvbeLio.PP.Web.Controllers
 {
@@ -756,7 +761,7 @@ namespace EvbeLio.PP.Web.Controllers
                     var escDocNas = new EscalamientoDocumentoNas();
                     Stream file = escDocNas.DescargarDocumento(codEscalamiento, EnumHGEscalamientoCarpeta.Escalamiento, archivo.NOMBRE);
 
-                    string contentType = MimeTypes.GetContentType(archivo.NOMBRE);
+                    string contentType = MimeTypesUtil.GetContentType(archivo.NOMBRE);
 
                     // The download is offered under the original upload name, while the stored
                     // name is used only to locate the file and pick its content type.
