@@ -83,7 +83,7 @@ namespace EvbeLio.PP.Web
             get
             {
                 if (_VerificacionServicios == null)
-                    _VerificacionServicios = new Humano.GE.Proceso.AcademicaVerificacionPrc(Motor);
+                    _VerificacionServicios = new EvbeLio.GE.Proceso.AcademicaVerificacionPrc(Motor);
                 return _VerificacionServicios;
             }
         }
@@ -94,7 +94,7 @@ namespace EvbeLio.PP.Web
             get
             {
                 if (_VerificaEstadoServicios == null)
-                    _VerificaEstadoServicios = new Humano.GE.Proceso.AcademicaEstadoVerificaPrc(Motor);
+                    _VerificaEstadoServicios = new EvbeLio.GE.Proceso.AcademicaEstadoVerificaPrc(Motor);
                 return _VerificaEstadoServicios;
             }
         }
@@ -124,7 +124,7 @@ namespace EvbeLio.PP.Web
             if (!this.Page.IsPostBack)
             {
                 //AreaConocimiento
-                using (EvbeLio.GE.BD.AreaConocimientoLsSel LSareaConocimiento = new EvbeLio.GE.BD.AreaConocimientoLsSel(this.Motor, false))
+                using (EvbeLio.BS.BD.AreaConocimientoLsSel LSareaConocimiento = new EvbeLio.BS.BD.AreaConocimientoLsSel(this.Motor, false))
                 {
                     LSareaConocimiento.CargarDatos();
                     this.ddlCodAreaConocimiento.DataSource = LSareaConocimiento.DataSource;
@@ -133,7 +133,7 @@ namespace EvbeLio.PP.Web
                     this.ddlCodAreaConocimiento.DataBind();
                 }
 
-                using (Humano.PP.BD.MedidaTiempoLsSel LSMediTiempo = new EvbeLio.PP.BD.MedidaTiempoLsSel(this.Motor, false))
+                using (EvbeLio.PP.BD.MedidaTiempoLsSel LSMediTiempo = new EvbeLio.PP.BD.MedidaTiempoLsSel(this.Motor, false))
                 {
                     LSMediTiempo.CargarDatos();
                     this.ddlCodMedidaTiempo.DataSource = LSMediTiempo.DataSource;

@@ -120,5 +120,96 @@ namespace EvbeLio.GE.BD
             }
             Motor.Auditoria.Pista("GE", "Academica", "I", "CodEmpleado=" + CodEmpleado.ToString() + " Consecutivo=" + Consecutivo.ToString());
         }
+    
+
+        private AcademicaDs.Academica_TPPDataTable dtDatos = new AcademicaDs.Academica_TPPDataTable();
+        private DataTable dtFiltro = new DataTable();
+
+        /// <summary>El estudio que carga Seleccionar(CodEmpleado, Consecutivo)</summary>
+        public DataTable DataSource
+        {
+            get { return dtDatos; }
+        }
+
+        /// <summary>Los estudios del empleado que carga Seleccionar(CodEmpleado)</summary>
+        public DataTable DataSourceFiltro
+        {
+            get { return dtFiltro; }
+        }
+
+        /// <summary>
+        /// Carga en DataSourceFiltro todos los estudios del empleado.
+        /// </summary>
+        public void Seleccionar(decimal CodEmpleado)
+        {
+            dtFiltro.Clear();
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            {
+                dcSel.CommandText = "Select * from Academica_TPP where CodEmpleado=" + Motor.CrearParam(dcSel, "CodEmpleado", CodEmpleado);
+                Motor.CargarDatos(dtFiltro, dcSel);
+            }
+        }
+
+        /// <summary>
+        /// Carga en DataSource el estudio del empleado con ese consecutivo.
+        /// </summary>
+        public void Seleccionar(decimal CodEmpleado, decimal Consecutivo)
+        {
+            dtDatos.Clear();
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            {
+                dcSel.CommandText = "Select CodEmpleado, Consecutivo, FechaIni, CodAreaConocimiento, Programa, CodInstitucion, Institucion, FechaFin, Acreditado, CodModalidadAcademica, "
+                    + "Intensidad, CodMedidaTiempo, CodTipoEstudio, PeriodoAprobado, TarjetaProfesional, CodNivelEducacion, ActaGrado, FechaGrado, Folio, Libro from Academica_TPP where CodEmpleado="
+                    + Motor.CrearParam(dcSel, "CodEmpleado", CodEmpleado) + " and Consecutivo=" + Motor.CrearParam(dcSel, "Consecutivo", Consecutivo);
+                Motor.CargarDatos(dtDatos, dcSel);
+            }
+        }
+
+        /// <summary>
+        /// Actualiza un estudio; los valores opcionales llegan como DBNull.Value.
+        /// </summary>
+        public void Actualizar(decimal CodEmpleado, decimal Consecutivo, object FechaIni, decimal CodAreaConocimiento, string Programa, decimal CodInstitucion, string Institucion,
+            object FechaFin, decimal Acreditado, string CodModalidadAcademica, object Intensidad, object CodMedidaTiempo, string CodTipoEstudio, object PeriodoAprobado,
+            object TarjetaProfesional, object CodNivelEducacion, object ActaGrado, object FechaGrado, object Folio, object Libro)
+        {
+            Motor.Seguridad.Permiso("Academica", "U");
+            using (IDbCommand dcUpd = Motor.CrearCommand(cnBD))
+            {
+                dcUpd.CommandText = "Update Academica_TPP set FechaIni=" + Motor.CrearParam(dcUpd, "FechaIni", FechaIni)
+                    + ", CodAreaConocimiento=" + Motor.CrearParam(dcUpd, "CodAreaConocimiento", CodAreaConocimiento)
+                    + ", Programa=" + Motor.CrearParam(dcUpd, "Programa", Programa)
+                    + ", CodInstitucion=" + Motor.CrearParam(dcUpd, "CodInstitucion", CodInstitucion)
+                    + ", Institucion=" + Motor.CrearParam(dcUpd, "Institucion", Institucion)
+                    + ", FechaFin=" + Motor.CrearParam(dcUpd, "FechaFin", FechaFin)
+                    + ", Acreditado=" + Motor.CrearParam(dcUpd, "Acreditado", Acreditado)
+                    + ", CodModalidadAcademica=" + Motor.CrearParam(dcUpd, "CodModalidadAcademica", CodModalidadAcademica)
+                    + ", Intensidad=" + Motor.CrearParam(dcUpd, "Intensidad", Intensidad)
+                    + ", CodMedidaTiempo=" + Motor.CrearParam(dcUpd, "CodMedidaTiempo", CodMedidaTiempo)
+                    + ", CodTipoEstudio=" + Motor.CrearParam(dcUpd, "CodTipoEstudio", CodTipoEstudio)
+                    + ", PeriodoAprobado=" + Motor.CrearParam(dcUpd, "PeriodoAprobado", PeriodoAprobado)
+                    + ", TarjetaProfesional=" + Motor.CrearParam(dcUpd, "TarjetaProfesional", TarjetaProfesional)
+                    + ", CodNivelEducacion=" + Motor.CrearParam(dcUpd, "CodNivelEducacion", CodNivelEducacion)
+                    + ", ActaGrado=" + Motor.CrearParam(dcUpd, "ActaGrado", ActaGrado)
+                    + ", FechaGrado=" + Motor.CrearParam(dcUpd, "FechaGrado", FechaGrado)
+                    + ", Folio=" + Motor.CrearParam(dcUpd, "Folio", Folio)
+                    + ", Libro=" + Motor.CrearParam(dcUpd, "Libro", Libro)
+                    + " where CodEmpleado=" + Motor.CrearParam(dcUpd, "CodEmpleado", CodEmpleado) + " and Consecutivo=" + Motor.CrearParam(dcUpd, "Consecutivo", Consecutivo);
+                Motor.EjecutarNoQuery(dcUpd);
+            }
+            Motor.Auditoria.Pista("GE", "Academica", "U", "CodEmpleado=" + CodEmpleado.ToString() + " Consecutivo=" + Consecutivo.ToString());
+        }
+
+        /// <summary>
+        /// Deja el nivel de educación del estudio como el del empleado (Empleado_TPP).
+        /// </summary>
+        public void ActualizarNivelEducacionEmpleado(decimal CodEmpleado, decimal CodNivelEducacion)
+        {
+            using (IDbCommand dcUpd = Motor.CrearCommand(cnBD))
+            {
+                dcUpd.CommandText = "Update Empleado_TPP set CodNivelEducacion=" + Motor.CrearParam(dcUpd, "CodNivelEducacion", CodNivelEducacion)
+                    + " where CodEmpleado=" + Motor.CrearParam(dcUpd, "CodEmpleado", CodEmpleado);
+                Motor.EjecutarNoQuery(dcUpd);
+            }
+        }
     }
 }

@@ -49,5 +49,37 @@ namespace EvbeLio.GE.BD
                 return Convert.ToDecimal(Motor.LeerEscalar(dcSel, 0));
             }
         }
+    
+
+        /// <summary>Nombre de la institución (Institucion_TPP), o "" si el codigo no existe</summary>
+        public string ValidaInstitucion(decimal CodInstitucion)
+        {
+            using (IDbCommand dcS = Motor.CrearCommand(cnBD))
+            {
+                dcS.CommandText = "Select Institucion from Institucion_TPP where CodInstitucion=" + Motor.CrearParam(dcS, "CodInstitucion", CodInstitucion);
+                return Motor.LeerEscalar(dcS, "").ToString();
+            }
+        }
+
+        /// <summary>Fecha de nacimiento del empleado (Empleado_TPP)</summary>
+        public object ObtenerFechaNacimiento(decimal CodEmpleado)
+        {
+            using (IDbCommand dcS = Motor.CrearCommand(cnBD))
+            {
+                dcS.CommandText = "Select FechaNacimiento from Empleado_TPP where CodEmpleado=" + Motor.CrearParam(dcS, "CodEmpleado", CodEmpleado);
+                return Motor.LeerEscalar(dcS, DBNull.Value);
+            }
+        }
+
+        /// <summary>Siguiente consecutivo de los estudios del empleado (1 si no tiene)</summary>
+        public decimal CalculaConsecutivoAcademica(decimal CodEmpleado)
+        {
+            using (IDbCommand dcS = Motor.CrearCommand(cnBD))
+            {
+                dcS.CommandText = "Select Max(Consecutivo) from Academica_TPP where CodEmpleado=" + Motor.CrearParam(dcS, "CodEmpleado", CodEmpleado);
+                object maximo = Motor.LeerEscalar(dcS, DBNull.Value);
+                return (maximo == null || maximo == DBNull.Value ? 0 : Convert.ToDecimal(maximo)) + 1;
+            }
+        }
     }
 }
