@@ -119,12 +119,12 @@ namespace FendaNo.BD.FM
             // stored, the new one gets 4.
             var consecutivoObservacion = _FMContexto.NovedadObservacion_MFM
                 .Where(observacion => observacion.CODNOVEDAD == codNovedad)
-                .Max(observacion => (decimal?)observacion.CONSECUTIVO) ?? 0;
+                .Max(observacion => (decimal?)observacion.CODOBSERVACION) ?? 0;
 
             var addedEntity = await _FMContexto.NovedadObservacion_MFM.AddAsync(new NovedadObservacion_MFM
             {
                 CODNOVEDAD = codNovedad,
-                CONSECUTIVO = consecutivoObservacion + 1,
+                CODOBSERVACION = consecutivoObservacion + 1,
                 OBSERVACION = observacion,
                 USUARIO = usuario
             });

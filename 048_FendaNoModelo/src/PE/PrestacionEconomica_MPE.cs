@@ -285,6 +285,11 @@ namespace FendaNo.Modelo.PE
         public string VALORCONFIRMADO { get; set; }
 
         /// <summary>
+        /// Campo CODPETICIONCERTIFICACION
+        /// </summary>
+        public decimal? CODPETICIONCERTIFICACION { get; set; }
+
+        /// <summary>
         /// Campo VALORFINALCONFIRMADO
         /// </summary>
         public decimal? VALORFINALCONFIRMADO { get; set; }
