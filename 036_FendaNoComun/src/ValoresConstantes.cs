@@ -26,7 +26,8 @@ namespace FendaNo.Comun
 
     public enum EnumNovedadCarpeta
     {
-        Docente = 0        
+        Docente = 0,
+        Beneficiario = 1
     }
 
     public enum EnumOrigenVinculacionCarpeta

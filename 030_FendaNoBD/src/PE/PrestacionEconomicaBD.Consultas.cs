@@ -616,5 +616,47 @@ namespace FendaNo.BD.PE
                               Juzgado = t
                           }).ToListAsync();
         }
+        /// <summary>
+        /// Claims of the employee with this document (and, when given, of this claim, state and type), with the names of
+        /// their entity, type and state. The other version's query (MPE_*/mti_empleadoempresa tables) is written over the
+        /// kept PRESTACIONECONOMICA_TPE and its catalogues.
+        /// </summary>
+        public async Task<List<ConsultaPrestacionFiltroItem>> CargarConsultaFiltro(ConsultaPrestacionFiltro_M modelo)
+        {
+            string numeroDocumento = modelo.NumeroIdentificacionEmpleado ?? modelo.NumeroDocumento;
+            var consulta = from pe in _contexto.PrestacionEconomica_MPE
+                           join em in _contexto.Empleado_MPE on pe.CODEMPLEADO equals em.CODEMPLEADO
+                           join en in _contexto.Entidad_MH on pe.CODENTIDAD equals en.CODENTIDAD into ens
+                           from en in ens.DefaultIfEmpty()
+                           join tp in _contexto.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION into tps
+                           from tp in tps.DefaultIfEmpty()
+                           join ep in _contexto.EstadoPrestacion_MPE on pe.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION into eps
+                           from ep in eps.DefaultIfEmpty()
+                           where em.NUMDOCUMENTO == numeroDocumento
+                           select new { pe, em, en, tp, ep };
+
+            if (modelo.CodTipoDocumento.HasValue && modelo.CodTipoDocumento != 0)
+                consulta = consulta.Where(x => x.em.CODTIPODOCUMENTO == modelo.CodTipoDocumento);
+            if (modelo.CodPrestacionEconomica.HasValue && modelo.CodPrestacionEconomica != 0)
+                consulta = consulta.Where(x => x.pe.CODPRESTACIONECONOMICA == modelo.CodPrestacionEconomica);
+            if (modelo.codEstadoPrestacion.HasValue && modelo.codEstadoPrestacion != 0)
+                consulta = consulta.Where(x => x.pe.CODESTADOPRESTACION == modelo.codEstadoPrestacion);
+            if (modelo.CodTipoPrestacion.HasValue && modelo.CodTipoPrestacion != 0)
+                consulta = consulta.Where(x => x.pe.CODTIPOPRESTACION == modelo.CodTipoPrestacion);
+
+            return await consulta.Select(x => new ConsultaPrestacionFiltroItem
+            {
+                CodPrestacionEconomica = x.pe.CODPRESTACIONECONOMICA,
+                Entidad = x.en.ENTIDAD,
+                TipoDocumento = x.em.TIPODOCUMENTO,
+                NumeroDocumento = x.em.NUMDOCUMENTO,
+                Nombres = x.em.NOMBRES + " " + x.em.APELLIDOS,
+                TipoPrestacion = x.tp.TIPOPRESTACION,
+                EstadoPrestacion = x.ep.ESTADOPRESTACION,
+                NumeroRadicado = x.pe.NUMERONURF,
+                FechaRadicado = x.pe.FECHANURF,
+                FechaOrden = x.pe.FECHASOLICITUD ?? DateTime.MinValue
+            }).ToListAsync();
+        }
     }
 }

@@ -13,7 +13,8 @@ namespace FendaNo.Modelo.AH
         Insertar,
         Actualizar,
         Consultar,
-        SinResultados
+        SinResultados,
+        EnMemoria
     }
 
     /// <summary>

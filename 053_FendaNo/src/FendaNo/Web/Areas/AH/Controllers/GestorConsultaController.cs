@@ -60,7 +60,7 @@ namespace FendaNo.Web.Areas.AH.Controllers
             {                       
                 
                 await _gestorConsultaPrc.Insertar(modelo);
-                AgregarMensaje(Modelo.AH.EnumModoMensaje.CrearGuardar);
+                AgregarMensaje(Modelo.AH.EnumModoMensaje.Insertar);
                 return RedirectToAction(nameof(Filtro));
             }
             catch (Exception ex)
@@ -101,7 +101,7 @@ namespace FendaNo.Web.Areas.AH.Controllers
             {
 
                 await _gestorConsultaPrc.Actualizar(modelo);
-                AgregarMensaje(Modelo.AH.EnumModoMensaje.EditarGuardar);
+                AgregarMensaje(Modelo.AH.EnumModoMensaje.Actualizar);
                 return RedirectToAction(nameof(Filtro));
             }
             catch (Exception ex)

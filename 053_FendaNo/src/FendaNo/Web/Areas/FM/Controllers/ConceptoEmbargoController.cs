@@ -118,7 +118,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                     if (conceptoEditar.InsertarEnTodasLasEntidades)
                     {
                         var mensaje = await EmbargoAuxPrc.CrearConceptoEnTodasLasEntidades(conceptoEditar.Concepto);
-                        AgregarMensaje(EnumModoMensaje.Registro.ToString(), mensaje, "");
+                        AgregarMensaje(EnumModoMensaje.Insertar.ToString(), mensaje, "");
                         return RedirectToAction("Filtro");
                     }
 
@@ -129,7 +129,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                     }
 
                     var codConcepto = await EmbargoAuxPrc.CrearConcepto(conceptoEditar.Concepto, conceptoEditar.CodEntidad);
-                    this.AgregarMensaje(EnumModoMensaje.Registro);
+                    this.AgregarMensaje(EnumModoMensaje.Insertar);
                     // The anonymous property names bind to Editar's codConcepto and codEntidad
                     // parameters, which opens the concept that was just created.
                     return RedirectToAction("Editar", new { codConcepto, conceptoEditar.CodEntidad });
@@ -137,7 +137,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 // Any mode other than "I" is treated as an update.
                 await EmbargoAuxPrc.EditarConcepto(conceptoEditar.Concepto, conceptoEditar.CodEntidad);
-                this.AgregarMensaje(EnumModoMensaje.Editar);
+                this.AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 return RedirectToAction("Filtro");
             }

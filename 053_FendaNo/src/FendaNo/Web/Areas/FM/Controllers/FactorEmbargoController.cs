@@ -97,13 +97,13 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 if (factorEditar.Modo == "I")
                 {
                     string codFactor = await EmbargoAuxPrc.CrearFactor(factorEditar.Factor);
-                    AgregarMensaje(EnumModoMensaje.Insercion);
+                    AgregarMensaje(EnumModoMensaje.Insertar);
                     return RedirectToAction("Editar", new { codFactor = codFactor });
                 }
                 else
                 {
                     await EmbargoAuxPrc.EditarFactor(factorEditar.Factor);
-                    AgregarMensaje(EnumModoMensaje.Edicion);
+                    AgregarMensaje(EnumModoMensaje.Actualizar);
                     return RedirectToAction("Filtro");
                 }
             }

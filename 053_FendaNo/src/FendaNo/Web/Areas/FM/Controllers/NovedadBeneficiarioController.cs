@@ -99,7 +99,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                         return RedirectToAction("Afiliacion", new { codNovedad, codEntidad });
                     case EnumFMTipoNovedad.Retiro:
                         return RedirectToAction("Retiro", new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.Actualizar:
+                    case EnumFMTipoNovedad.Actualizacion:
                         return RedirectToAction("Actualizar", new { codNovedad, codEntidad });
                     case EnumFMTipoNovedad.Escolaridad:
                         return RedirectToAction("Escolaridad", new { codNovedad, codEntidad });
@@ -107,11 +107,11 @@ namespace FendaNo.Web.Areas.FM.Controllers
                         return RedirectToAction("TrasladoIPS", new { codNovedad, codEntidad });
                     case EnumFMTipoNovedad.Reintegro:
                         return RedirectToAction("Reintegro", new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.CambioBeneficiarios:
+                    case EnumFMTipoNovedad.Cambio_Beneficiarios_Entre_Cotizantes:
                         return RedirectToAction("CambioBeneficiarios", new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.CambioTipoAfiliacion:
+                    case EnumFMTipoNovedad.Cambio_Tipo_Afiliacion:
                         return RedirectToAction("CambioTipoAfiliacion", new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.TerminacionProteccionLaboral:
+                    case EnumFMTipoNovedad.Terminaicion_Proteccion_Laboral:
                         return RedirectToAction("TerminacionProteccionLaboral", new { codNovedad, codEntidad });
                 }
                
@@ -164,7 +164,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
                 // Afiliacion, Actualizar, CambioBeneficiarios and CambioTipoAfiliacion report
                 // Creacion. The other request types report Modificacion.
-                AgregarMensaje(EnumModoMensaje.Creacion);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception ex)
@@ -206,7 +206,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 //modifica la novedad
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Creacion);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -247,7 +247,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 //modifica la novedad
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Modificacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -292,7 +292,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 //modifica la novedad
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Modificacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -331,7 +331,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 //modifica la novedad
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Modificacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -370,7 +370,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 //modifica la novedad
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Modificacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -409,7 +409,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 //modifica la novedad
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Creacion);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -451,7 +451,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 //modifica la novedad
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Creacion);
+                AgregarMensaje(EnumModoMensaje.Insertar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -488,7 +488,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 await CargarListas();
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;      
                 await _novedadPrc.GuardarNovedadApi(novedadBeneficiario, aprobar, negar);
-                AgregarMensaje(EnumModoMensaje.Modificacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 return RedirectToAction("Filtro");
             }
             catch (Exception x)
@@ -547,7 +547,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 await CargarListas();
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 await _novedadPrc.GuardarNovedadCotizanteProt(novedadBeneficiario);
-                AgregarMensaje(EnumModoMensaje.Modificacion);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 // After a save it redirects to an empty create form, so a browser refresh does not
                 // post the same case again.
                 return RedirectToAction("CrearTerminacionProtLaboral");
@@ -871,7 +871,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 // Only CODNOVEDAD and the chosen user are sent; CODENTIDAD from the form is not
                 // used here.
                 await _novedadPrc.AsignarSustanciadorApiAsync(novedad.CODNOVEDAD, sustanciador);
-                AgregarMensaje(EnumModoMensaje.Creacion);
+                AgregarMensaje(EnumModoMensaje.Insertar);
             }
             catch (Exception x)
             {

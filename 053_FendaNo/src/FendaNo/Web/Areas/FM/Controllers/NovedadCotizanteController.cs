@@ -55,7 +55,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 // with the filter.
                 if (novedadCotizanteFiltro.NovCotizanteLista.Count == 0)
                 {
-                    AgregarMensaje(EnumModoMensaje.NoHayRegistros);
+                    AgregarMensaje(EnumModoMensaje.SinResultados);
                 }
                     
             }
@@ -91,7 +91,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 novedadCotizanteFiltro.NovCotizanteLista = await novedadPPrc.ConsultaNovedadesCotizanteIXDEDOR(novedadCotizanteFiltro);
                 if (novedadCotizanteFiltro.NovCotizanteLista.Count == 0)
                 {
-                    AgregarMensaje(EnumModoMensaje.NoHayRegistros);
+                    AgregarMensaje(EnumModoMensaje.SinResultados);
                 }
             }
             catch (Exception e)

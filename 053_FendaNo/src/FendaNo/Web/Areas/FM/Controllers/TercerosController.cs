@@ -111,7 +111,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 }
 
                 await _tercerosPrc.Editar(modelo, nombreCertificacionBancaria, archivoCertificacionBancaria, nombreOrdenJudicial, archivoOrdenJudicial);
-                AgregarMensaje(modelo.Modo == "I" ? Modelo.AH.EnumModoMensaje.CrearGuardar : Modelo.AH.EnumModoMensaje.EditarGuardar);
+                AgregarMensaje(modelo.Modo == "I" ? Modelo.AH.EnumModoMensaje.Insertar : Modelo.AH.EnumModoMensaje.Actualizar);
                 return RedirectToAction(nameof(Filtro));
             }
             catch (Exception ex)

@@ -89,11 +89,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 if (pagoCesantiaEditar.Modo == "I")
                 {
                     await _pagoCesantiaPrc.GuardarPagoCesantia(pagoCesantiaEditar.PagoCesantia);
-                    AgregarMensaje(Modelo.AH.EnumModoMensaje.CrearGuardar);
+                    AgregarMensaje(Modelo.AH.EnumModoMensaje.Insertar);
                     return RedirectToAction(nameof(Crear));
                 }
                 await _pagoCesantiaPrc.GuardarPagoCesantia(pagoCesantiaEditar.PagoCesantia);
-                AgregarMensaje(Modelo.AH.EnumModoMensaje.EditarGuardar);
+                AgregarMensaje(Modelo.AH.EnumModoMensaje.Actualizar);
                 return RedirectToAction(nameof(Filtro));
             }
             catch (Exception ex)
