@@ -94,12 +94,12 @@ namespace EvbeLio.EL
                                     (" AND (EG.CODEMPLEADOGOBIERNA=" + Motor.Certificado.Usuario + " OR EG.CODEMPLEADOGOBIERNA=(SELECT "
                                             + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? " TOP 1 " : string.Empty)
                                             + " ER.CODEMPLEADO FROM EMPLEADOREEMPLAZO_TPP ER WHERE ER.TIPOPROCESO='T' AND ER.CODEMPLEADOREEMPLAZO=" + Motor.Certificado.Usuario + " "
-                                            + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM=1" : string.Empty) + "))")
+                                            + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM=1" : string.Empty) + "))")
                                     :
                                     (" AND (EG.CODEMPLEADOGOBIERNA2=" + Motor.Certificado.Usuario + " OR EG.CODEMPLEADOGOBIERNA2=(SELECT "
                                             + (Motor.Certificado.ProveedorBD == EnumProveedorBD.SqlServer ? " TOP 1 " : string.Empty)
                                             + " ER.CODEMPLEADO FROM EMPLEADOREEMPLAZO_TPP ER WHERE ER.TIPOPROCESO='T' AND ER.CODEMPLEADOREEMPLAZO2=" + Motor.Certificado.Usuario + " "
-                                            + (Motor.Certificado.ProveedorBD == EnumProveedorBD.Oracle ? " AND ROWNUM=1" : string.Empty) + "))")
+                                            + (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient ? " AND ROWNUM=1" : string.Empty) + "))")
                                     )
                                 + ")", txtCodEmpleado.ClientID, txtEmpleado.ClientID));
                         else
