@@ -84,6 +84,48 @@ namespace EvbeLio.EL.BD
                 return true;
         }
 
+        /// <summary>The subprograms of a programme (SubProgramaPlanSegSal_TSO), read into DataSourceSubprograma.</summary>
+        public void CargarDatosSubprogramas(decimal codPrograma)
+        {
+            dcSel.CommandText =
+                "SELECT codsubprograma, subprograma FROM SubProgramaPlanSegSal_TSO WHERE codprograma = " +
+                Motor.CrearParam(dcSel, "CodPrograma", codPrograma) + " ORDER BY subprograma";
+            Motor.CargarDatos(dsInscripcionActividad.Tables.Contains("Subprograma") ? dsInscripcionActividad.Tables["Subprograma"]
+                : dsInscripcionActividad.Tables.Add("Subprograma"), dcSel);
+        }
+
+        public DataTable DataSourceSubprograma
+        {
+            get
+            {
+                return dsInscripcionActividad.Tables["Subprograma"];
+            }
+        }
+
+        /// <summary>
+        /// Removes the employee's sign-up; a team sign-up (codEquipo not 0) removes the sign-ups of the whole team. The sign-ups
+        /// of ActividadInscripcion_TSO keep no origin, so origen and modalidad only choose the team case through codEquipo.
+        /// </summary>
+        public void Borrar(decimal codActividad, decimal codEmpleado, decimal codEquipo, string origen, string modalidad)
+        {
+            if (codEquipo == 0)
+            {
+                Borrar(codActividad, codEmpleado);
+                return;
+            }
+            dcDel.CommandText =
+                "DELETE FROM ActividadInscripcion_TSO WHERE codactividad = " +
+                Motor.CrearParam(dcDel, "CodActividad", codActividad) +
+                " AND codequipo = " + Motor.CrearParam(dcDel, "CodEquipo", codEquipo);
+            Motor.EjecutarNoQuery(dcDel);
+        }
+
+        /// <summary>Whether the employee is signed up for the activity (ActividadInscripcion_TSO keeps no origin).</summary>
+        public bool EstaInscrito(decimal codActividad, decimal codEmpleado, string origen)
+        {
+            return EstaInscrito(codActividad, codEmpleado);
+        }
+
         public DataTable DataSource
         {
             get

@@ -59,7 +59,7 @@ namespace EvbeLio.EL
                 cmdEliminar = (LinkButton)e.Item.Cells[1].FindControl("cmdInscribir");
 
                 // One lookup per bound row sets the link caption from the current sign-up state.
-                if (prcInscripcionActividad.EstaInscrito(codActividad, codEmpleado))
+                if (prcInscripcionActividad.EstaInscrito(codActividad, codEmpleado, string.Empty))
                     cmdEliminar.Text = "Cancelar";
                 else
                     cmdEliminar.Text = "Inscribir";
@@ -78,8 +78,8 @@ namespace EvbeLio.EL
             {
                 decimal codActividad = decimal.Parse((e.Item.Cells[1].Text));
 
-                if (prcInscripcionActividad.EstaInscrito(codActividad, codEmpleado))
-                    prcInscripcionActividad.Borrar(codActividad, codEmpleado);
+                if (prcInscripcionActividad.EstaInscrito(codActividad, codEmpleado, string.Empty))
+                    prcInscripcionActividad.Borrar(codActividad, codEmpleado, string.Empty, string.Empty);
                 else
                     prcInscripcionActividad.Insertar(codActividad, codEmpleado);
 

@@ -698,7 +698,7 @@ namespace EvbeLio.EL
             int i = 0;
             foreach (PensionadoNomina objNomina in prcEmpleado.CargarListaCodNominasPensionado(codEmpleado))
             {
-                item = new ListItem(objNomina.DESCRIPCION, objNomina.CODNOMINA);
+                item = new ListItem(objNomina.DESCRIPCION, objNomina.CODNOMINA.ToString());
                 ddl.Items.Add(item);
                 i++;
             }
@@ -861,7 +861,7 @@ namespace EvbeLio.EL
                                 }
 
                                 sTipoDato = "";
-                                sParam = (int)dtParametros.FindByCodParametro(decimal.Parse(sCodParam)).Parametros;
+                                sParam = Convert.ToInt32(dtParametros.FindByCodParametro(decimal.Parse(sCodParam)).Parametros);
                                 if ((((int)sParam) & 16) == 16)
                                     sTipoDato = "%";
                                 if (CodReporte == "10612" && sCodParam == "2")
@@ -1146,7 +1146,7 @@ namespace EvbeLio.EL
         {
             decimal iCodEmpleado = Convert.ToDecimal(Session["Usuario"]);
 
-            using (var prcValidacion = new Humano.PP.Proceso.DepuracionPlantaProcesoPrc(Motor, true, iCodEmpleado))
+            using (var prcValidacion = new EvbeLio.PP.Proceso.DepuracionPlantaProcesoPrc(Motor, true, iCodEmpleado))
             {
                 var dsDepuracion = prcValidacion.ObtenerProcesoValidacionIniciado(iCodEmpleado);
 
@@ -1346,7 +1346,7 @@ namespace EvbeLio.EL
                                 {
                                     using (PeticionBD objPeticionBD = new PeticionBD(Motor))
                                     {
-                                        objPeticionBD.CambiarEstadoTipo(Convert.ToInt64(iCodPeticion), EVROLIN.HG.BD.enumPeticionEstado.Pendiente, "Iniciado", "JR");
+                                        objPeticionBD.CambiarEstadoTipo(Convert.ToInt64(iCodPeticion), EVROLIN.HG.BD.enumPeticionEstado.Inicial, "Iniciado", "JR");
                                         CargarPeticiones();
                                     }
                                     break;
