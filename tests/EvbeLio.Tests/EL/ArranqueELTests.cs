@@ -59,9 +59,11 @@ namespace EvbeLio.Tests.EL
         // which need the database; the probe puts in the session the certificate that sign-in would leave (the site's own
         // settings, employee "Usuario"), adds the control ?uc= to its form as Default.aspx?IdControl= does, and lets the
         // control run its own Init and Load. It writes the control's type and the control fields its markup leaves null.
+        // ?vista=path instead compiles a Razor view as MVC would and writes its base page type.
         const string Sonda = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
 protected void Page_Load(object s, EventArgs e) {
+  if (Request[""vista""] != null) { lblSonda.Text = System.Web.Compilation.BuildManager.GetCompiledType(Request[""vista""]).BaseType.Name; return; }
   var ajustes = System.Configuration.ConfigurationManager.AppSettings;
   Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(ajustes[""UsuarioBD""], ajustes[""ClaveBD""], ajustes[""CadenaConexion""],
     (EVROLIN.HG.BD.EnumProveedorBD)int.Parse(ajustes[""ProveedorBD""]), (EVROLIN.HG.BD.EnumTipoBD)int.Parse(ajustes[""TipoBD""]), ""1"") { Usuario = ""1"" };
@@ -115,6 +117,8 @@ protected void Page_Load(object s, EventArgs e) {
         // Work clothing receipt (Dotacion) and the Tramite area's work team (EquipoTrabajo).
         [InlineData("Dotacion/Entrega", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fDotacion%2fEntrega")]
         [InlineData("Tramite/EquipoTrabajo/Consultar", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fTramite%2fEquipoTrabajo%2fConsultar")]
+        // The transfer request (Tramite area's TrasladoController, opened from TramiteFltUC), module EvbeLio.TR.
+        [InlineData("Tramite/Traslado/Crear?TipoTramite=2&Origen=1", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fTramite%2fTraslado%2fCrear%3fTipoTramite%3d2%26Origen%3d1")]
         // Gestion area (working-hours scheduling): the manager's schedule, the employee's own schedule and the absence report,
         // at the addresses the schedule mails of 017's ProgramacionHorasPrc link to.
         [InlineData("Gestion/ProgramacionHoras/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGestion%2fProgramacionHoras%2fFiltro")]

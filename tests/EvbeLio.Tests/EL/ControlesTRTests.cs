@@ -27,5 +27,14 @@ namespace EvbeLio.Tests.EL
             Assert.True(respuesta.StatusCode == HttpStatusCode.OK ? texto.Contains("EvbeLio.EL." + control + ":<") : true, texto);
             Assert.Contains("SNI", texto);
         }
+
+        [Fact]
+        // The transfer request's view (Crear, which Editar renders too) compiles against its model TramiteXTrasladoGeneral.
+        public async Task La_vista_del_traslado_compila_con_su_modelo()
+        {
+            using var cliente = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            string texto = await cliente.GetStringAsync("SondaEL049.aspx?vista=" + Uri.EscapeDataString("~/Areas/Tramite/Views/Traslado/Crear.cshtml"));
+            Assert.Contains("WebViewPage`1", texto);
+        }
     }
 }

@@ -20,8 +20,9 @@ namespace EvbeLio.TR.BD
                 Columns.Add("CODDATODIGITALXTRAMITE", typeof(decimal));
                 Columns.Add("CODTRAMITE", typeof(decimal));
                 Columns.Add("NOMBRE", typeof(string));
-                Columns.Add("EXTENSION", typeof(string));
+                Columns.Add("FORMATO", typeof(string));
                 Columns.Add("ARCHIVO", typeof(byte[]));
+                Columns.Add("ELIMINADO", typeof(string));
             }
 
             public DATODIGITALXTRAMITE_TTRRow NewDATODIGITALXTRAMITE_TTRRow() { return (DATODIGITALXTRAMITE_TTRRow)NewRow(); }
@@ -53,16 +54,22 @@ namespace EvbeLio.TR.BD
                 set { this["NOMBRE"] = value; }
             }
 
-            public string EXTENSION
+            public string FORMATO
             {
-                get { return (string)this["EXTENSION"]; }
-                set { this["EXTENSION"] = value; }
+                get { return (string)this["FORMATO"]; }
+                set { this["FORMATO"] = value; }
             }
 
             public byte[] ARCHIVO
             {
                 get { return (byte[])this["ARCHIVO"]; }
                 set { this["ARCHIVO"] = value; }
+            }
+
+            public string ELIMINADO
+            {
+                get { return (string)this["ELIMINADO"]; }
+                set { this["ELIMINADO"] = value; }
             }
         }
     }

@@ -139,6 +139,49 @@ namespace EvbeLio.TR.Proceso
                 "est1", codTramiteEstado, "est2", codTramiteEstado);
         }
 
+        /// <summary>The employee who filed the request.</summary>
+        public decimal ObtenerEmpleadoXTramite(decimal codTramiteTipo, decimal codTramite)
+        {
+            return Convert.ToDecimal(Escalar("SELECT CODEMPLEADO FROM TRAMITE_TTR WHERE CODTRAMITE = {0} AND CODTRAMITETIPO = {1}", 0m,
+                "codTramite", codTramite, "codTramiteTipo", codTramiteTipo));
+        }
+
+        /// <summary>The request row; ApplicationException when it does not exist.</summary>
+        public TramiteDS.TRAMITE_TTRRow Seleccionar(decimal codTramite)
+        {
+            DataTable tabla = Consultar("SELECT CODTRAMITE, CODTRAMITETIPO, CODEMPLEADO, CODTRAMITEESTADO, CODTRAMITEPASO, FECHACREACION FROM TRAMITE_TTR WHERE CODTRAMITE = {0}",
+                "codTramite", codTramite);
+            if (tabla.Rows.Count == 0)
+                throw new ApplicationException("No se encuentra el trámite " + codTramite);
+            TramiteDS ds = new TramiteDS();
+            ds.TRAMITE_TTR.ImportRow(tabla.Rows[0]);
+            return (TramiteDS.TRAMITE_TTRRow)ds.TRAMITE_TTR.Rows[0];
+        }
+
+        /// <summary>The files of a request (code, name, format), without their content.</summary>
+        public DataTable ObtenerArchivos(decimal codTramite)
+        {
+            return Consultar("SELECT CODDATODIGITALXTRAMITE, NOMBRE, FORMATO FROM DATODIGITALXTRAMITE_TTR WHERE CODTRAMITE = {0} ORDER BY CODDATODIGITALXTRAMITE",
+                "codTramite", codTramite);
+        }
+
+        /// <summary>
+        /// Adds an uploaded file to the transfer being edited; it is kept with the request when the transfer is saved
+        /// (TramiteTrasladoPrc.Insertar / Actualizar). The format is the file's extension; longitud is the file's size; eliminado is
+        /// the file's deleted flag ("N" for a new file).
+        /// </summary>
+        public void CargarArchivos(string nombre, byte[] archivo, int longitud, string formato, string eliminado, ref TramiteXTrasladoGeneral modelo)
+        {
+            if (archivo.Length != longitud)
+                throw new ApplicationException("El archivo " + nombre + " no se cargó completo");
+            DatoDigitalXTramiteDs.DATODIGITALXTRAMITE_TTRRow fila = DatoDigitalXTramitePrc.CrearModelo();
+            fila.NOMBRE = nombre;
+            fila.FORMATO = formato;
+            fila.ARCHIVO = archivo;
+            fila.ELIMINADO = eliminado;
+            modelo.Archivos.Add(fila);
+        }
+
         /// <summary>A filter value: empty, "0" or 0 mean no filter.</summary>
         private static object Nulo(object valor)
         {
