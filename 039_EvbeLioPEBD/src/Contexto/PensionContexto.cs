@@ -12,8 +12,9 @@ using FendaNo.Modelo.Pensionado;
 using PensionAsignacion_MPE = FendaNo.Modelo.PE.TO.PensionAsignacion_MPE_TO;
 using PensionResultadoEntidad_MPE = FendaNo.Modelo.PE.TO.PensionResultadoEntidad_MPE_TO;
 using PensionResultado_MPE = FendaNo.Modelo.PE.TO.PensionResultado_MPE_TO;
+using PensionRespuesta_MPE = FendaNo.Modelo.PE.TO.PensionRespuesta_MPE_TO;
 using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
-using AuxilioRecurso_MPE = EvbeLio.PE.Modelo.AuxilioRecurso_MPE;
+using AuxilioRecurso_MPE = FendaNo.Modelo.PE.AuxilioRecurso_MPE; // the class AuxilioRecurso_M_TO lists
 using Auxilio_MPE = EvbeLio.PE.Modelo.Auxilio_MPE;
 using Empleado_MVPP = EvbeLio.PP.Modelo.Empleado_MVPP;
 using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
