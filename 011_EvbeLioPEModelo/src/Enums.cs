@@ -277,7 +277,9 @@ namespace EvbeLio.PE.Modelo
         // acciones del flujo de bono y de traslado: códigos que ningún archivo muestra, siguientes números libres
         GuardarDevolver = 32,
         GalbedexProcesoErrada = 33,
-        Asignar = 34
+        Asignar = 34,
+        // Paso de PresOTActoPrc cuando el resultado finaliza la prestación: código que ningún archivo muestra, siguiente número libre.
+        FinalizarTransaccion = 35
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -1135,7 +1137,9 @@ namespace EvbeLio.PE.Modelo
 
     public enum EnumTipoPersonaFiltroCertIngRet
     {
-        Docente =1, Pensionado = 2, Representante = 3, BeneficiarioSED = 4
+        Docente =1, Pensionado = 2, Representante = 3, BeneficiarioSED = 4,
+        // nombres con que CertificacionIngRetGalbedexPrc separa las personas: los mismos tipos (el provisional se busca como beneficiario)
+        DocenteNombramiento = Docente, JubiladoDocente = Pensionado, RepresentanteLegalDocente = Representante, DocenteProvisional = BeneficiarioSED
     }
 
     public enum EnumTipoPrestacion
