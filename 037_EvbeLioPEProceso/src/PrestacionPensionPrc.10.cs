@@ -37,7 +37,7 @@ namespace EvbeLio.PE.Proceso {
         /// <param name="fechaHasta">fecha hasta</param>
         /// <returns>Resultado de guardar la historia salarial de cetil</returns>
         public List<CetilHistoriaSalarial_MPP> CargarHistoriaSalarialCetil(decimal codEmpleado, string codFactor = "", DateTime? fechaDesde = null, DateTime? fechaHasta = null) {
-            using (CertificacionCetilPrc prc = new CertificacionCetilPrc(Motor)) { // historia CETIL guardada (ValidacionInformacionCertificacionPrc, otra versión, queda fuera)
+            using (ValidacionInformacionCertificacionPrc prc = new ValidacionInformacionCertificacionPrc(Motor)) {
                 CetilHistorias_M result = prc.ConsultarHistoriaCetil(codEmpleado);
                 // A blank codFactor matches every factor. Either date bound may be left out. A
                 // period is kept when it overlaps the range. For example, with fechaDesde

@@ -362,7 +362,7 @@ namespace EvbeLio.PE.Proceso
         /// <returns>List CetilHistoriaLaboral_MPP</returns>
         public List<CetilHistoriaLaboral_MPP> CargarHistoriaLaboralCetil(decimal codEmpleado)
         {
-            using (var bd = new CertificacionCetilPrc(Motor)) // historia CETIL guardada (ValidacionInformacionCertificacionPrc, otra versión, queda fuera)
+            using (var bd = new ValidacionInformacionCertificacionPrc(Motor))
             {
                 var _cetilHistoria = bd.ConsultarHistoriaCetil(codEmpleado);
                 // A missing certified history comes back as an empty list, so callers need no null
