@@ -269,7 +269,7 @@ namespace EvbeLio.PE.Proceso
                             // day count.
                             if (codFondoColpensionesLista.Contains(modelo.CodFondoPrivado))
                             {
-                                modelo.Dias = DiferenciaSemanas(registro.Semanas); // Semanas se deriva de Dias: siempre tiene valor
+                                modelo.Dias = registro.Dias; // los días guardados son las semanas por siete (GuardarHistoriaFondoPrivado); Semanas se deriva de Dias
                             }
                             else
                             {
