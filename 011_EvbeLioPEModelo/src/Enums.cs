@@ -279,7 +279,9 @@ namespace EvbeLio.PE.Modelo
         // acciones del flujo de bono y de traslado: códigos que ningún archivo muestra, siguientes números libres
         GuardarDevolver = 32,
         GalbedexProcesoErrada = 33,
-        Asignar = 34
+        Asignar = 34,
+        // Paso de PresOTActoPrc cuando el resultado finaliza la prestación: código que ningún archivo muestra, siguiente número libre.
+        FinalizarTransaccion = 35
     }
 
     public enum EnumEstadoPasoConciliacion
