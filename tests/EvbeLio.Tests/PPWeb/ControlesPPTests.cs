@@ -123,6 +123,10 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/DocenteUC.ascx", "EvbeLio.PP.Web.DocenteUC:")]
         // an employment (opened from PP/VinculacionFltUC)
         [InlineData("~/PP/VinculacionUC.ascx", "EvbeLio.PP.Web.VinculacionUC:")]
+        // the employee record, an employment's detail (IdControl=PP/VinculacionDetUC) and a study (linked as GE/AcademicaUC)
+        [InlineData("~/PP/EmpleadoUC.ascx", "EvbeLio.PP.Web.EmpleadoUC:")]
+        [InlineData("~/PP/VinculacionDetUC.ascx", "EvbeLio.PP.Web.VinculacionDetUC:")]
+        [InlineData("~/GE/AcademicaUC.ascx", "EvbeLio.PP.Web.AcademicaUC:")]
         public async Task El_marcado_de_cada_control_PP_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -182,6 +186,19 @@ namespace EvbeLio.Tests.PPWeb
         // overtime schedule authorization
         [InlineData("~/PP/Views/AutorizacionProgramacion/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/AutorizacionProgramacion/VerProgramacion.cshtml", "WebViewPage`1")]
+        // certification review, portability requests, escalations, re-entry, registry, pensioners' documents, employment origin, uniform items and budgets
+        [InlineData("~/PP/Views/Certificacion/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Certificacion/FiltroRespuesta.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Certificacion/FiltroReparto.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Solicitud/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Escalamiento/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Reingreso/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Registraduria/ConsultaIndividual.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/PensionadoDocumentosValidacion/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/OrigenVinculacion/Index.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Elemento/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Presupuesto/Filtro.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Presupuesto/Crear.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
