@@ -72,6 +72,7 @@ namespace EvbeLio.PE.API
             services.AddScoped<IResponseService, ResponseService>();
             services.AddScoped<IExceptionHandler, ExceptionHandler>();
             services.AddScoped<IUtilService, UtilService>();
+            services.AddScoped<ICertificacionService, CertificacionService>();
 
             services.AddControllers();
         }

@@ -28,6 +28,10 @@ namespace EvbeLio.PP.Modelo
         public List<HistoriaLabConsolidada> SituacionesAdministrativas { get; set; }
         public string TextoAutorizaNotificacion { get; set; }
         public bool TieneDocumentoSoporte { get; set; }
+        public bool EsConsulta { get; set; }
+        public bool HabilitarDescargaReporte { get; set; }
+        public bool Descargar { get; set; }
+        public string Archivo { get; set; }
         public CetilHistorias_M CetilHistorias { get; set; }
     }
 }

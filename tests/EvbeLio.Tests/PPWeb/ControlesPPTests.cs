@@ -199,6 +199,9 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/Elemento/Crear.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Presupuesto/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Presupuesto/Crear.cshtml", "WebViewPage`1")]
+        // 054's screens of the certification review that 017 ValidacionInformacionCertificacionPrc serves
+        [InlineData("~/PE/Views/ValidacionInformacionCer/ValidarDatos.cshtml", "WebViewPage`1")]
+        [InlineData("~/PE/Views/ValidacionInformacionPension/ValidarDatos.cshtml", "WebViewPage`1")]
         public async Task Las_vistas_MVC_de_PP_compilan(string vista, string baseEsperada)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));

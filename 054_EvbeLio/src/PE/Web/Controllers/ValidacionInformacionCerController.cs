@@ -14,7 +14,7 @@ using EvbeLio.PP.BD;
 using System.Data.SqlClient;
 using Enumerable = System.Linq.Enumerable;
 using EVROLIN.HG.Comun;
-using ValidacionInformacionViewModel = FendaNo.Modelo.PP.TO.ValidacionInformacionViewModel_TO;
+using ValidacionInformacionViewModel = EvbeLio.PP.Modelo.ValidacionInformacionViewModel;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -9,7 +9,7 @@ using System.Web;
 using System.Web.Compilation;
 using System.Web.Mvc;
 using System.Web.Routing;
-using ValidacionInformacionViewModel = FendaNo.Modelo.PP.TO.ValidacionInformacionViewModel_TO;
+using ValidacionInformacionViewModel = EvbeLio.PP.Modelo.ValidacionInformacionViewModel;
 
 namespace EvbeLio.PE.Web.Controllers
 {
