@@ -15,6 +15,7 @@ using System.Data.SqlClient;
 using Enumerable = System.Linq.Enumerable;
 using EVROLIN.HG.Comun;
 using ValidacionInformacionViewModel = EvbeLio.PP.Modelo.ValidacionInformacionViewModel;
+using HistoriaLabConsolidadaPrc = EvbeLio.PP.Proceso.HistoriaLabConsolidadaPrc;
 
 namespace EvbeLio.PE.Web.Controllers
 {
