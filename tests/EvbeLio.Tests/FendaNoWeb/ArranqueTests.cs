@@ -45,7 +45,13 @@ namespace EvbeLio.Tests.FendaNoWeb
                 Assert.Contains("SQL Server", html);
                 Assert.Contains("name=\"USUARIO\"", html);
 
-                Assert.Equal(500, (int)(await cliente.GetAsync("/Seguridad/Login")).StatusCode);
+                // the GET fails at that read; the error page (/Home/Error, under HomeController's [Authorize]) sends the
+                // anonymous user back to the sign-in page
+                using var sinRedireccion = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(direccion) };
+                var error = await sinRedireccion.GetAsync("/Seguridad/Login");
+                Assert.Equal(302, (int)error.StatusCode);
+                Assert.StartsWith("http://127.0.0.1", error.Headers.Location!.ToString());
+                Assert.Contains("/Seguridad/Login?ReturnUrl=%2FHome%2FError", error.Headers.Location!.ToString());
             }
             finally
             {

@@ -1,0 +1,117 @@
+using System.Net;
+using System.Security.Claims;
+using FendaNo.Web;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Options;
+using Xunit;
+
+namespace EvbeLio.Tests.FendaNoWeb
+{
+    /// <summary>
+    /// One FendaNo.Web host for the rows below. The entry screens of FendaNo.Web, reached by a signed-in user (the sign-in cookie is issued with the app's own
+    /// cookie format; a PermisoIgnorarLista claim with an empty row passes GalbedexAuthorization for every route).
+    /// No database answers at 127.0.0.1: the screens that read it show the program's own message.
+    /// </summary>
+    public sealed class AnfitrionFendaNoWeb : IAsyncLifetime
+    {
+        private IHost _host;
+        public HttpClient Cliente { get; private set; }
+
+        public async Task InitializeAsync()
+        {
+            // the file watchers of the settings and of the views poll instead of taking inotify instances
+            Environment.SetEnvironmentVariable("DOTNET_USE_POLLING_FILE_WATCHER", "true");
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            _host = Program.CreateHostBuilder(new[] { "--contentRoot", Path.Combine(raiz, "053_FendaNo", "src", "FendaNo", "Web"), "--urls", "http://127.0.0.1:0" }).Build();
+            await _host.StartAsync();
+            var direccion = _host.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
+            var opciones = _host.Services.GetRequiredService<IOptionsMonitor<CookieAuthenticationOptions>>().Get(CookieAuthenticationDefaults.AuthenticationScheme);
+            var identidad = new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, "usuario"), new Claim("PermisoIgnorarLista", "[{}]") }, CookieAuthenticationDefaults.AuthenticationScheme);
+            string galleta = opciones.TicketDataFormat.Protect(new AuthenticationTicket(new ClaimsPrincipal(identidad), CookieAuthenticationDefaults.AuthenticationScheme));
+            var cookies = new CookieContainer();
+            cookies.Add(new Uri(direccion), new Cookie(opciones.Cookie.Name ?? ".AspNetCore.Cookies", galleta));
+            Cliente = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(direccion) };
+        }
+
+        public async Task DisposeAsync()
+        {
+            Cliente?.Dispose();
+            await _host.StopAsync();
+            _host.Dispose();
+        }
+    }
+
+    public class ControladoresTests : IClassFixture<AnfitrionFendaNoWeb>
+    {
+        private readonly AnfitrionFendaNoWeb _anfitrion;
+
+        public ControladoresTests(AnfitrionFendaNoWeb anfitrion) => _anfitrion = anfitrion;
+
+        private async Task<(int estado, string html)> Pedir(string ruta)
+        {
+            var respuesta = await _anfitrion.Cliente.GetAsync(ruta);
+            return ((int)respuesta.StatusCode, await respuesta.Content.ReadAsStringAsync());
+        }
+
+        // Screens whose entry reads the database: the first read fails and the page shows the program's own message.
+        [Theory]
+        [InlineData("/")]
+        [InlineData("/AH/GestorConsulta/Filtro")]
+        [InlineData("/AH/Reporte/Filtro")]
+        [InlineData("/FM/Alerta/DetalleAlerta?CodAlerta=1")]
+        [InlineData("/FM/FactorEmbargo/Filtro")]
+        [InlineData("/FM/Interoperacion/RegistraduriaEmpleado")]
+        [InlineData("/FM/NovedadBeneficiario/Filtro")]
+        [InlineData("/FM/NovedadCotizante/Filtro")]
+        [InlineData("/FM/Respuesta/Filtro")]
+        [InlineData("/FM/TablaMaestra/Filtro")]
+        [InlineData("/PE/ConsultaPrestacion/Filtro")]
+        public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
+        {
+            var (estado, html) = await Pedir(ruta);
+            Assert.Equal(200, estado);
+            Assert.Contains("<div class=\"mensaje error\"><strong>Error!</strong>", html);
+            Assert.Contains("SQL Server", html);
+        }
+
+        // Screens that open on an empty form (their search posts back to the same action).
+        [Theory]
+        [InlineData("/AH/GestionDocumento/Index")]
+        [InlineData("/AH/Log/Filtro")]
+        [InlineData("/AH/Peticion/Filtro")]
+        [InlineData("/AH/Proceso/Filtro")]
+        [InlineData("/AH/Usuario/Filtro")]
+        [InlineData("/FM/ConceptoEmbargo/Filtro")]
+        [InlineData("/FM/Consulta/Filtro")]
+        [InlineData("/FM/FNA/Filtro")]
+        [InlineData("/FM/Terceros/Filtro")]
+        [InlineData("/PE/PagoCesantia/Filtro")]
+        [InlineData("/PE/PrestacionFactor/Filtro")]
+        [InlineData("/PE/TasaBancaria/Filtro")]
+        [InlineData("/PE/TasaDTF/Filtro")]
+        [InlineData("/PE/TasaIPC/Filtro")]
+        public async Task Pantalla_sin_lectura_abre_su_formulario(string ruta)
+        {
+            var (estado, html) = await Pedir(ruta);
+            Assert.Equal(200, estado);
+            Assert.Contains("<form method=\"post\"", html);
+            Assert.DoesNotContain("mensaje error", html);
+        }
+
+        // RegistrarUsuario has no catch around its read: the failure goes to the program's error page.
+        [Fact]
+        public async Task RegistrarUsuario_sin_base_va_a_la_pagina_de_error()
+        {
+            var (estado, html) = await Pedir("/PE/UsuarioExterno/RegistrarUsuario?codEntidad=1");
+            Assert.Equal(500, estado);
+            Assert.Contains("<title>Error</title>", html);
+        }
+    }
+}
