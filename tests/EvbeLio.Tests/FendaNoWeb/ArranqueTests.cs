@@ -18,6 +18,8 @@ namespace EvbeLio.Tests.FendaNoWeb
     {
         private static string[] Argumentos(params string[] extra)
         {
+            // the file watchers of the settings and of the views poll instead of taking inotify instances (shared machine)
+            Environment.SetEnvironmentVariable("DOTNET_USE_POLLING_FILE_WATCHER", "true");
             string raiz = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
                 raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
