@@ -42,8 +42,8 @@ namespace FendaNo.Proceso.FM
         /// </summary>
         private async Task<List<PeticionArchivoCert_M>> ObtenerPeticionesConDocumentos()
         {
-            var peticiones = ObtenerPeticionesCertificado(EnumTipoContextoCertIngRet.Docente);
-            var peticionesPensionado = ObtenerPeticionesCertificado(EnumTipoContextoCertIngRet.PensionadoRepresentado);
+            var peticiones = ObtenerPeticionesCertificado(EnumTipoContextoCertIngRet.SED);
+            var peticionesPensionado = ObtenerPeticionesCertificado(EnumTipoContextoCertIngRet.NominaPensionado);
             var peticionesApi = await CargarPeticionesApi();
             if (peticionesPensionado.Count > 0) peticiones.AddRange(peticionesPensionado);
             if (peticionesApi.Count > 0) peticiones.AddRange(peticionesApi);
@@ -193,7 +193,7 @@ namespace FendaNo.Proceso.FM
         private bool ValidarApi(decimal? codEntidad, EnumTipoPersonaFiltroCertIngRet tipoPersona)
         {
             if (tipoPersona == EnumTipoPersonaFiltroCertIngRet.Pensionado ||
-                tipoPersona == EnumTipoPersonaFiltroCertIngRet.ApoderadoPensionado) return false;
+                tipoPersona == EnumTipoPersonaFiltroCertIngRet.Representante) return false;
             var entidades = _certificadoIngRetBD.CargarEntidades();
             var entidad = entidades.FirstOrDefault(x => x.CODENTIDAD == codEntidad);
             if (entidad == null) throw new ApplicationException($"No existe la entidad con código {codEntidad}");
@@ -210,8 +210,8 @@ namespace FendaNo.Proceso.FM
             return tipoPersona switch
             {
                 EnumTipoPersonaFiltroCertIngRet.Docente => ConstruirParametrosDocente(modelo, out peticionTexto),
-                EnumTipoPersonaFiltroCertIngRet.BeneficiariosDocente => ConstruirParametrosBeneficiarioSED(modelo, out peticionTexto),
-                EnumTipoPersonaFiltroCertIngRet.Pensionado or EnumTipoPersonaFiltroCertIngRet.ApoderadoPensionado => ConstruirParametrosPensionadoRepresentante(modelo, out peticionTexto),
+                EnumTipoPersonaFiltroCertIngRet.BeneficiarioSED => ConstruirParametrosBeneficiarioSED(modelo, out peticionTexto),
+                EnumTipoPersonaFiltroCertIngRet.Pensionado or EnumTipoPersonaFiltroCertIngRet.Representante => ConstruirParametrosPensionadoRepresentante(modelo, out peticionTexto),
                 _ => throw new ApplicationException("Seleccione un tipo de persona correctamente")
             };
         }

@@ -43,7 +43,7 @@ namespace FendaNo.Proceso.FM
 
             var response = await EjecutarAccion(
                                 motor: Motor,
-                                solicitud: modeloIn,
+                                modeloIn: modeloIn,
                                 accion: SeleccionarUltimosAfiliados,
                                 metodoHttp: MetodosHttpEnum.Post,
                                 configuracionUri: "API_SINCRAFICONS"

@@ -2,6 +2,8 @@ using FendaNo.BD;
 using FendaNo.BD.PE;
 using FendaNo.Modelo.Particular.FM;
 using FendaNo.Modelo.PE;
+using Ciudad_MH = FendaNo.Modelo.PE.Ciudad_MH;
+using Departamento_MH = FendaNo.Modelo.PE.Departamento_MH;
 
 namespace FendaNo.Proceso.PE
 {

@@ -184,10 +184,10 @@ namespace FendaNo.Proceso.PE
                 case EnumTipoPrestacionConsulta.Auxilio:
                     await ActualizarConsultaPrestacionAuxilio(prestaciones);
                     break;
-                case EnumTipoPrestacionConsulta.OtraTransicion:
+                case EnumTipoPrestacionConsulta.OtrosTramites:
                     await ActualizarConsultaPrestacionOT(prestaciones);
                     break;
-                case EnumTipoPrestacionConsulta.Cesantia:
+                case EnumTipoPrestacionConsulta.Cesantias:
                     await ActualizarConsultaPrestacionCesantias(prestaciones);
                     break;
                 default:
@@ -257,8 +257,8 @@ namespace FendaNo.Proceso.PE
             List<ActualizarConsultaPrestacion> representantesActualizar = await ConsultarRegistraduriaAsync(cedulasRepresentantes);
 
             _registraduriaBD.ActualizarConsultaPrestacion(docentesActualizar);
-            _registraduriaBD.ActualizarBeneficiarioSeleccion(beneficiariosActualizar, EnumTipoPrestacionConsulta.OtraTransicion);
-            _registraduriaBD.ActualizarBeneficiarioSeleccion(representantesActualizar, EnumTipoPrestacionConsulta.OtraTransicion);
+            _registraduriaBD.ActualizarBeneficiarioSeleccion(beneficiariosActualizar, EnumTipoPrestacionConsulta.OtrosTramites);
+            _registraduriaBD.ActualizarBeneficiarioSeleccion(representantesActualizar, EnumTipoPrestacionConsulta.OtrosTramites);
         }
 
         /// <summary>

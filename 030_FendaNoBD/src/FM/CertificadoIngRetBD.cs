@@ -5,6 +5,7 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.Pensionado;
 using FendaNo.Modelo.FM;
 using FendaNo.BD.Contexto;
+using Microsoft.EntityFrameworkCore;
 
 namespace FendaNo.BD.FM
 {
@@ -89,6 +90,24 @@ namespace FendaNo.BD.FM
             var entidades = _contexto.Entidad_MH.ToList();
 
             return entidades;
+        }
+        /// <summary>
+        /// The stored files (PETICIONARCHIVO_TH) of these requests, read on the given entity's connection string.
+        /// </summary>
+        public List<PeticionArchivo_M> CargarPeticionesArchivo(List<decimal> peticiones, string cadenaConexion)
+        {
+            using PEContexto contexto = new PEContexto(this.Motor, cadenaConexion);
+            return (from a in contexto.PeticionArchivo_MPE.AsNoTracking()
+                    join p in contexto.Peticion_MPE.AsNoTracking() on a.CODPETICION equals p.CODPETICION
+                    where peticiones.Contains(a.CODPETICION)
+                    select new PeticionArchivo_M
+                    {
+                        CODPETICION = a.CODPETICION,
+                        PETICION = p.PETICION,
+                        FORMATO = a.FORMATO,
+                        ARCHIVOBYTE = a.ARCHIVO,
+                        ESTADO = p.ESTADO
+                    }).ToList();
         }
     }
 }

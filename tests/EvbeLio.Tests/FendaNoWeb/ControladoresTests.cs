@@ -105,13 +105,26 @@ namespace EvbeLio.Tests.FendaNoWeb
             Assert.DoesNotContain("mensaje error", html);
         }
 
-        // RegistrarUsuario has no catch around its read: the failure goes to the program's error page.
-        [Fact]
-        public async Task RegistrarUsuario_sin_base_va_a_la_pagina_de_error()
+        // Entries with no catch around their first read: the failure goes to the program's error page.
+        [Theory]
+        [InlineData("/FM/CertificadoCesantiaseIntereses/Filtro")]
+        [InlineData("/FM/CertificadoIngRet/Filtro")]
+        [InlineData("/PE/Registraduria/ConsultaIndividual")]
+        [InlineData("/PE/UsuarioExterno/RegistrarUsuario?codEntidad=1")]
+        public async Task Pantalla_sin_captura_va_a_la_pagina_de_error(string ruta)
         {
-            var (estado, html) = await Pedir("/PE/UsuarioExterno/RegistrarUsuario?codEntidad=1");
+            var (estado, html) = await Pedir(ruta);
             Assert.Equal(500, estado);
             Assert.Contains("<title>Error</title>", html);
+        }
+
+        // ValidacionGeneral checks its own role in code (no [Authorize] policy): without it the page says so.
+        [Fact]
+        public async Task ValidacionGeneral_sin_su_rol_muestra_el_aviso_del_programa()
+        {
+            var (estado, html) = await Pedir("/AH/ValidacionGeneral/Validar");
+            Assert.Equal(200, estado);
+            Assert.Contains("No tiene permisos para acceder a esta funcionalidad.", html);
         }
     }
 }
