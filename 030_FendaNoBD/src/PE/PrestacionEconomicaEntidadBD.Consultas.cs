@@ -330,5 +330,22 @@ namespace FendaNo.BD.PE
             // are never persisted by this context.
             return _contexto.ValoresCesantias_MPE.AsNoTracking().Where(x => x.CODEMPLEADO == codEmpleado).ToList();
         }
+        /// <summary>
+        /// Garnishment novelties liquidated in the claim: the liquidation rows with a periodic novelty whose origin is a
+        /// garnishment (CODORIGEN 2, DETORIGEN = CODEMBARGO), with that novelty and garnishment.
+        /// </summary>
+        public async Task<IEnumerable<NovEmbargo_M>> CargarNovEmbargoLiquidadoLista(decimal codPrestacionEconomica)
+        {
+            return await (from l in _contexto.LiquidacionFactorDetalle_MPE
+                          join np in _contexto.NovPeriodica_MFM on l.CODNOVPERIODICA equals (decimal?)np.CODNOVPERIODICA
+                          join e in _contexto.Embargo_MFM on np.DETORIGEN equals (decimal?)e.CODEMBARGO
+                          where l.CODPRESTACIONECONOMICA == codPrestacionEconomica && np.CODORIGEN == 2
+                          select new NovEmbargo_M
+                          {
+                              NovPeriodica = np,
+                              Embargo = e,
+                              NovedadLiquidada = new NovedadLiquidada_M { CodFactor = l.CODFACTOR, Valor = l.VALOR }
+                          }).ToListAsync();
+        }
     }
 }

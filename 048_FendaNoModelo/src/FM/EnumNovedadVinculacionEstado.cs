@@ -9,6 +9,8 @@ namespace FendaNo.Modelo.FM
         NoConfirmado = 1,
         Asignado = 2,
         Rechazado = 3,
-        Confirmado = 4
+        Confirmado = 4,
+        Vigente = 5,
+        Retirado = 6
     }
 }

@@ -141,7 +141,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                     embargoEditar.Embargo.USUARIOMODIFICACION = Motor.Usuario;
                     decimal codEmbargo = await _embargoPrc.CrearEmbargo(embargoEditar.Embargo, embargoEditar);
 
-                    AgregarMensaje(EnumModoMensaje.Insercion);
+                    AgregarMensaje(EnumModoMensaje.Insertar);
                     // Redirecting to Editar with the new code means the next save on that page
                     // goes down the update branch.
                     return RedirectToAction("Editar", new { codEmbargo = codEmbargo });
@@ -152,7 +152,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                     embargoEditar.Embargo.USUARIOMODIFICACION = Motor.Usuario;
                     await _embargoPrc.EditarEmbargo(embargoEditar.Embargo, embargoEditar);
 
-                    AgregarMensaje(EnumModoMensaje.Edicion);
+                    AgregarMensaje(EnumModoMensaje.Actualizar);
                     return RedirectToAction("Filtro");
                 }
             }

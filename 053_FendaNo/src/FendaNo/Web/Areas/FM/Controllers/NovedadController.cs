@@ -161,7 +161,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                     decimal codNovPeriodica = await _novPeriodicaPrc.CrearNovedad(novedadEditar.NovPeriodica, novedadEditar.Valor);
 
-                    AgregarMensaje(EnumModoMensaje.Creado);
+                    AgregarMensaje(EnumModoMensaje.Insertar);
 
                     // A deduction created from a garnishment returns to that garnishment.
                     // Otherwise a blank create form opens for the next one.
@@ -176,7 +176,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 await _novPeriodicaPrc.EditarNovedad(novedadEditar.NovPeriodica, novedadEditar.Valor);
 
-                AgregarMensaje(EnumModoMensaje.Editado);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 // Garnishment deductions return to the garnishment unless they were opened from
                 // the filter.
