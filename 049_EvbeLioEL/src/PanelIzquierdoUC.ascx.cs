@@ -14,6 +14,7 @@ using EvbeLio.CL.BD;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PP.BD;
 using EvbeLio.TR.Proceso;
+using Panel = System.Web.UI.WebControls.Panel;
 
 namespace EvbeLio.EL
 {
@@ -699,7 +700,7 @@ namespace EvbeLio.EL
                     if (vCodVinculacion <= 0 || !vValidarCargo) vMostrarDonacion = "N";
                     else
                     {
-                        using (EVROLIN.HG.BD.EmpleadoAccionBD _empleadoAccion = new EVROLIN.HG.BD.EmpleadoAccionBD(this.obMotor))
+                        using (EVROLIN.HG.Proceso.EmpleadoAccionPrc _empleadoAccion = new EVROLIN.HG.Proceso.EmpleadoAccionPrc(this.obMotor))
                         {
                             EvbeLio.HG.Modelo.EmpleadoAccion_MTH _donacionExitosa =
                                 _empleadoAccion.Seleccionar(new EvbeLio.HG.Modelo.EmpleadoAccion_MTH
@@ -710,7 +711,7 @@ namespace EvbeLio.EL
 
                             // The success mark is added only when the recorded donation date
                             // equals today's server date.
-                            if (_donacionExitosa != null && _donacionExitosa.FECHA.Date == DateTime.Now.Date)
+                            if (_donacionExitosa != null && _donacionExitosa.FECHA?.Date == DateTime.Now.Date)
                                 pnlDonacion.CssClass += " hg-icono-resultado";
                         }
 
