@@ -135,6 +135,21 @@ namespace EvbeLio.TR.Proceso
         /// </summary>
         public void Insertar(ref TramiteXTrasladoGeneral modelo)
         {
+            Motor.BeginTransaction();
+            try
+            {
+                InsertarTraslado(modelo);
+                Motor.CommitTransaction();
+            }
+            catch
+            {
+                Motor.RollbackTransaction();
+                throw;
+            }
+        }
+
+        private void InsertarTraslado(TramiteXTrasladoGeneral modelo)
+        {
             decimal codTramite = Motor.SecuenciaCodigo("TRAMITE_TTR", "CODTRAMITE");
             DateTime ahora = DateTime.Now;
             modelo.Tramite.CodTramite = codTramite;

@@ -157,9 +157,10 @@ namespace EvbeLio.VT.Proceso
             string modoSolicitud, List<decimal> codGastos, string numeroCDP, string numeroMemorando, string codSolicitudViaticoPadre,
             List<OrigenDestino> origenDestino, List<SolicitudTipoViatico> tiposViatico, string observaciones)
         {
-            using (IDbConnection cn = _motor.CrearConnection())
+            _motor.BeginTransaction();
+            try
             {
-                cn.Open();
+                IDbConnection cn = _motor.Transaction.Connection;
                 decimal codSolicitudViatico = _motor.SecuenciaCodigo("SOLICITUDVIATICO_TVT", "CODSOLICITUDVIATICO");
                 Ejecutar(cn, "INSERT INTO SOLICITUDVIATICO_TVT (CODSOLICITUDVIATICO, CODEMPLEADO, CODOBJETOGASTO, OBJETOGASTOOTRO, FECHAINI, FECHAFIN, NUMERODIAS,"
                     + " CODTIPORUBRO, RUTATERRESTRE, VALORDIA, TOTALVIATICO, TIPOSOLICITUD, MODOSOLICITUD, NUMEROCDP, NUMEROMEMORANDO, CODSOLICITUDVIATICOPADRE,"
@@ -175,6 +176,12 @@ namespace EvbeLio.VT.Proceso
                 // The first task of the flow: the request itself, in the hands of the employee who asks.
                 Ejecutar(cn, "INSERT INTO SOLICITUDVIATICOTAREA_TVT (CODSOLICITUDVIATICO, CODPROCESOTAREA, CODEMPLEADORESPONSABLE, ESTADO, FECHA) VALUES ({0}, {1}, {2}, 'P', {3})",
                     "codSolicitudViatico", codSolicitudViatico, "codProcesoTarea", (int)TipoProcesoTarea.Solicitud, "codEmpleado", codEmpleado, "fecha", DateTime.Now);
+                _motor.CommitTransaction();
+            }
+            catch
+            {
+                _motor.RollbackTransaction();
+                throw;
             }
         }
 
@@ -183,9 +190,10 @@ namespace EvbeLio.VT.Proceso
             List<decimal> codGastos, string numeroCDP, string numeroMemorando, List<OrigenDestino> origenDestino,
             List<SolicitudTipoViatico> tiposViatico, string observaciones)
         {
-            using (IDbConnection cn = _motor.CrearConnection())
+            _motor.BeginTransaction();
+            try
             {
-                cn.Open();
+                IDbConnection cn = _motor.Transaction.Connection;
                 Ejecutar(cn, "UPDATE SOLICITUDVIATICO_TVT SET CODOBJETOGASTO = {1}, OBJETOGASTOOTRO = {2}, FECHAINI = {3}, FECHAFIN = {4}, NUMERODIAS = {5},"
                     + " CODTIPORUBRO = {6}, RUTATERRESTRE = {7}, VALORDIA = {8}, TOTALVIATICO = {9}, TIPOSOLICITUD = {10}, NUMEROCDP = {11},"
                     + " NUMEROMEMORANDO = {12}, OBSERVACIONES = {13} WHERE CODSOLICITUDVIATICO = {0}",
@@ -196,6 +204,12 @@ namespace EvbeLio.VT.Proceso
                 foreach (string tabla in new[] { "SOLICITUDVIATICOGASTO_TVT", "SOLICITUDORIGENDESTINO_TVT", "SOLICITUDTIPOVIATICO_TVT" })
                     Ejecutar(cn, "DELETE FROM " + tabla + " WHERE CODSOLICITUDVIATICO = {0}", "codSolicitudViatico", codSolicitudViatico);
                 GuardarDetalle(cn, codSolicitudViatico, codGastos, origenDestino, tiposViatico);
+                _motor.CommitTransaction();
+            }
+            catch
+            {
+                _motor.RollbackTransaction();
+                throw;
             }
         }
 

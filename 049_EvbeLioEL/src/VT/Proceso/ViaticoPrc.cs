@@ -121,9 +121,10 @@ namespace EvbeLio.VT.Proceso
         public void AprobarSolicitudJefeInmediato(decimal codSolicitudViatico, string observaciones, string aprobarRechazar, string codMotivoRechazo, decimal usuario)
         {
             ValidarAccesoTarea(codSolicitudViatico, TipoProcesoTarea.ValidacionSolicitudViaticoRevision, true);
-            using (IDbConnection cn = _motor.CrearConnection())
+            _motor.BeginTransaction();
+            try
             {
-                cn.Open();
+                IDbConnection cn = _motor.Transaction.Connection;
                 using (IDbCommand dc = _motor.CrearCommand(cn))
                 {
                     dc.CommandText = "UPDATE SOLICITUDVIATICOTAREA_TVT SET ESTADO = " + _motor.CrearParam(dc, "estado", aprobarRechazar)
@@ -145,6 +146,12 @@ namespace EvbeLio.VT.Proceso
                             + _motor.CrearParam(dc, "fecha", DateTime.Now) + " FROM SOLICITUDVIATICO_TVT WHERE CODSOLICITUDVIATICO = " + _motor.CrearParam(dc, "codSolicitudViatico", codSolicitudViatico);
                     _motor.EjecutarNoQuery(dc);
                 }
+                _motor.CommitTransaction();
+            }
+            catch
+            {
+                _motor.RollbackTransaction();
+                throw;
             }
         }
     }
