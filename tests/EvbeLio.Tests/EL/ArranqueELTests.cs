@@ -59,7 +59,8 @@ namespace EvbeLio.Tests.EL
         // which need the database; the probe puts in the session the certificate that sign-in would leave (the site's own
         // settings, employee "Usuario"), adds the control ?uc= to its form as Default.aspx?IdControl= does, and lets the
         // control run its own Init and Load. It writes the control's type and the control fields its markup leaves null.
-        // ?vista=path instead compiles a Razor view as MVC would and writes its base page type.
+        // ?campos=1 only loads the control (no Init or Load) for that check. ?vista=path instead compiles a Razor view as MVC
+        // would and writes its base page type.
         const string Sonda = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
 protected void Page_Load(object s, EventArgs e) {
@@ -74,7 +75,7 @@ protected void Page_Load(object s, EventArgs e) {
     foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
       if (typeof(Control).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null) faltan += f.Name + "" "";
   lblSonda.Text = c.GetType().BaseType.FullName + "":"" + faltan.Trim();
-  form1.Controls.Add(c);
+  if (Request[""campos""] == null) form1.Controls.Add(c);
 }
 </script>
 <html><body><form id=""form1"" runat=""server""><asp:Label ID=""lblSonda"" runat=""server"" /></form></body></html>";

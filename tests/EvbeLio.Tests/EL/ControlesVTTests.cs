@@ -1,4 +1,3 @@
-using System.Net;
 using Xunit;
 
 namespace EvbeLio.Tests.EL
@@ -26,8 +25,10 @@ namespace EvbeLio.Tests.EL
             using var cliente = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
             var respuesta = await cliente.GetAsync("SondaEL049.aspx?uc=" + Uri.EscapeDataString("~/" + control + ".ascx") + parametros);
             string texto = await respuesta.Content.ReadAsStringAsync();
-            Assert.True(respuesta.StatusCode == HttpStatusCode.OK ? texto.Contains("EvbeLio.EL." + control + ":<") : true, texto);
             Assert.Contains("SNI", texto);
+            // the markup gives every control field of the code a control (none left null)
+            string campos = await cliente.GetStringAsync("SondaEL049.aspx?campos=1&uc=" + Uri.EscapeDataString("~/" + control + ".ascx"));
+            Assert.Contains("EvbeLio.EL." + control + ":<", campos);
         }
     }
 }
