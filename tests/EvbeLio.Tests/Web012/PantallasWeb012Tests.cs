@@ -21,5 +21,24 @@ namespace EvbeLio.Tests.Web012
             var respuesta = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(control));
             Assert.Equal(esperado, respuesta);
         }
+
+        [Fact]
+        // transfer request edit (Tramite/Traslado/Editar, from TR/TramiteFltUC): the Default route finds 012's TrasladoController, whose
+        // base HGBaseController is [Authorize], so before sign-in forms authentication sends it to Ingresar (an unknown controller
+        // gets no such redirect)
+        public async Task Editar_traslado_sin_ingresar_va_a_Ingresar()
+        {
+            var respuesta = await sitio.Cliente.GetAsync("Tramite/Traslado/Editar?TipoTramite=2&CodTramite=1&Origen=1");
+            Assert.Equal(System.Net.HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.Contains("/Ingresar.aspx?ReturnUrl=%2fTramite%2fTraslado%2fEditar", respuesta.Headers.Location!.ToString());
+        }
+
+        [Fact]
+        // the view Editar renders ("Crear", in ~/Views/Traslado/ of the site) compiles against TramiteXTrasladoGeneral
+        public async Task La_vista_del_traslado_compila_en_el_sitio()
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/Views/Traslado/Crear.cshtml"));
+            Assert.Contains("WebViewPage`1", texto);
+        }
     }
 }
