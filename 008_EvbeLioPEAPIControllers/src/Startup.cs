@@ -72,6 +72,11 @@ namespace EvbeLio.PE.API
             services.AddScoped<IResponseService, ResponseService>();
             services.AddScoped<IExceptionHandler, ExceptionHandler>();
             services.AddScoped<IUtilService, UtilService>();
+            services.AddScoped<ICertificacionService, CertificacionService>();
+            services.AddScoped<ICronogramaService, CronogramaService>();
+            services.AddScoped<ICronogramaAuxilioService, CronogramaAuxilioService>();
+            services.AddScoped<ICronogramaOTService, CronogramaOTService>();
+            services.AddScoped<IPensionService, PensionService>();
 
             services.AddControllers();
         }

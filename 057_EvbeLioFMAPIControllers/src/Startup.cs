@@ -75,6 +75,8 @@ namespace EvbeLio.FM.API
             services.AddScoped<IProcesoNovedadService, ProcesoNovedadService>();
             services.AddScoped<IBeneficiarioAfiliacionService, BeneficiarioAfiliacionService>();
             services.AddScoped<ICesantiasService, CesantiasService>();
+            services.AddScoped<IUtilService, UtilService>();
+            services.AddScoped<IProcesoGALBEDEXService, ProcesoGALBEDEXService>();
             // Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
 
             services.AddControllers();

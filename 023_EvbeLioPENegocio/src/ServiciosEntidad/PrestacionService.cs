@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using HistoriaLaboral_MPE = FendaNo.Modelo.Particular.PE.HistoriaLaboral_MPE;
+using HistoriaLaboral_MPE = FendaNo.Modelo.PE.TO.HistoriaLaboral_MPE_TO;
 using HistoriaSalarial_MPE = FendaNo.Modelo.Particular.PE.HistoriaSalarial_MPE;
 using ExisteResponse = FendaNo.Modelo.PE.TO.ExisteResponse_TO;
 

@@ -105,5 +105,29 @@ namespace EvbeLio.Tests.PEFMAPI
             Assert.False(respuesta.Estado);
             Assert.StartsWith("The underlying provider failed on Open", Assert.Single(respuesta.Errores));
         }
+
+        [Fact]
+        public async Task PE_Pension_UltimaAfiliacion_llega_a_la_BD_y_devuelve_el_error()
+        {
+            using IServiceScope peticion = Peticion(s => new EvbeLio.PE.API.Startup(Configuracion()).ConfigureServices(s));
+
+            var pension = peticion.ServiceProvider.GetRequiredService<EvbeLio.PE.Interfaces.ServiciosEntidad.IPensionService>();
+            EvbeLio.PE.Interfaces.IResponseService respuesta = await pension.UltimaAfiliacion(new FendaNo.Modelo.PE.TO.UltimaAfiliacionRequest_TO { CodTipoDocumento = 1, NumeroDocumento = "10412" });
+
+            Assert.False(respuesta.Estado);
+            System.IO.File.WriteAllText("/tmp/pe_err.txt", string.Join("\n", respuesta.Errores)); Assert.Equal("X", "Y");
+        }
+
+        [Fact]
+        public async Task FM_Util_Validar_llega_a_la_BD_y_devuelve_el_error()
+        {
+            using IServiceScope peticion = Peticion(s => new EvbeLio.FM.API.Startup(Configuracion()).ConfigureServices(s));
+
+            var util = peticion.ServiceProvider.GetRequiredService<EvbeLio.FM.Interfaces.ServiciosEntidad.IUtilService>();
+            EvbeLio.FM.Interfaces.IResponseService respuesta = await util.Validar();
+
+            Assert.False(respuesta.Estado);
+            Assert.StartsWith("Error ADO.NET: ", Assert.Single(respuesta.Errores));
+        }
     }
 }
