@@ -73,6 +73,11 @@ namespace EvbeLio.PE.API
             services.AddScoped<IExceptionHandler, ExceptionHandler>();
             services.AddScoped<IUtilService, UtilService>();
             services.AddScoped<ICertificacionService, CertificacionService>();
+            services.AddScoped<ICronogramaService, CronogramaService>();
+            services.AddScoped<ICronogramaAuxilioService, CronogramaAuxilioService>();
+            services.AddScoped<ICronogramaOTService, CronogramaOTService>();
+            services.AddScoped<IPensionService, PensionService>();
+            services.AddScoped<IPrestacionService, PrestacionService>();
 
             services.AddControllers();
         }
