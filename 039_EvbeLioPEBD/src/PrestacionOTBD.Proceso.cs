@@ -159,6 +159,7 @@ WHERE V.CODPRESTACION = {Motor.CrearParamEF(lista, codPrestacion)}";
         /// <summary>
         /// Cuotas partes de la prestación OT: una fila por fondo de su historia de fondos (sin previos ni fondos
         /// privados), con los días del fondo, su porcentaje sobre el total y el estado de la cuota parte registrada.
+        /// Ninguna tabla conocida da el valor de la cuota: queda en 0, como en PrestacionPensionBD.CargarCuotasPartes.
         /// </summary>
         public List<CuotasPartesInfo> CargarCuotasPartes(decimal codPrestacion, List<decimal> fondosPrivados)
         {
@@ -177,7 +178,7 @@ WHERE V.CODPRESTACION = {Motor.CrearParamEF(lista, codPrestacion)}";
                     Estado = cuota?.ESTADO,
                     FechaEntrega = cuota?.FECHAENTREGA,
                     Dias = dias,
-                    Valor = g.Sum(x => x.Salario ?? 0),
+                    Valor = 0,
                     Porcentaje = totalDias == 0 ? 0 : decimal.Round(dias * 100 / totalDias, 2)
                 };
             }).ToList();
@@ -197,19 +198,13 @@ AND NUMVINCULACION = {Motor.CrearParamEF(lista, numVinculacion)}";
             return _contexto.Database.SqlQuery<DateTime?>(sql, lista.ToArray()).FirstOrDefault();
         }
 
-        /// <summary>Datos del empleado de la vinculación para la vista de tiempos de servicio; null si no existe</summary>
+        /// <summary>Datos del empleado de la vinculación para la vista de tiempos de servicio (los mismos que da PrestacionPensionBD)</summary>
         public DatosEmpleadoInfo CargarDatosEmpleadoInfoTiemposServicio(decimal numVinculacion)
         {
-            var lista = new List<object>();
-            var sql = $@"
-SELECT E.CODEMPLEADO CodEmpleado
-, LTRIM(RTRIM(ISNULL(E.NOMBRE1, '') + ' ' + ISNULL(E.NOMBRE2, '') + ' ' + ISNULL(E.APELLIDO1, '') + ' ' + ISNULL(E.APELLIDO2, ''))) Empleado
-, E.FECHANACIMIENTO FechaNacimiento
-FROM VINCULACION_TPP V
-INNER JOIN EMPLEADO_TPP E ON E.CODEMPLEADO = V.CODEMPLEADO
-WHERE V.NUMVINCULACION = {Motor.CrearParamEF(lista, numVinculacion)}";
-
-            return _contexto.Database.SqlQuery<DatosEmpleadoInfo>(sql, lista.ToArray()).FirstOrDefault();
+            using (PrestacionPensionBD prestacionPensionBD = new PrestacionPensionBD(Motor))
+            {
+                return prestacionPensionBD.CargarDatosEmpleadoInfoTiemposServicio(numVinculacion);
+            }
         }
 
         /// <summary>Registro de la reversión de nómina; null si no existe</summary>
