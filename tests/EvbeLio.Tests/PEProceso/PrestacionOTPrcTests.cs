@@ -11,8 +11,8 @@ namespace EvbeLio.Tests.PEProceso
     /// validation filter, the allotment list, the OT answer and the administrative act. No SQL Server listens on 127.0.0.1,
     /// so each job runs up to its first database call; the checks that come before it are tested on their own. The jobs
     /// that read through PEPrestacionContexto first (step view, late-payment penalty, ruling, request conversion) stop
-    /// earlier under the SQL Server settings: the first commit's InteresesLiquidacion_MCL declares Oracle column types
-    /// (NUMBER) that EF6 cannot map for SQL Server, so they are not run here.
+    /// earlier under the SQL Server settings: the first commit's PrestacionOTBase (PrestacionOTPensionado_MPE) declares
+    /// Oracle column types (NUMBER, DATE) that EF6 cannot map for SQL Server, so they are not run here.
     /// </summary>
     public class PrestacionOTPrcTests
     {
