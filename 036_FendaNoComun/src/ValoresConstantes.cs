@@ -3,7 +3,8 @@ namespace FendaNo.Comun
        public enum EnumIntCesantiasCarpeta
     {
         Galbedex,
-        Entidad
+        Entidad,
+        InteresCesantias
     }
     public enum EnumModoConexion
     {

@@ -190,7 +190,7 @@ namespace FendaNo.Proceso.FM
                     // empty prefix.
                     switch ((EnumTipoCronograma)(int)cronogramaView.CodTipoCronograma)
                     {
-                        case EnumTipoCronograma.PrestacionEconomica:
+                        case EnumTipoCronograma.Prestaciones:
                             switch (cronogramaView.CodTipoPrestacion)
                             {
                                 case 5:
@@ -210,13 +210,13 @@ namespace FendaNo.Proceso.FM
                         case EnumTipoCronograma.InteresesCesantias:
                             tipo = "ICE";//Intereses de cesantias
                             break;
-                        case EnumTipoCronograma.AuxilioSubsidio:
+                        case EnumTipoCronograma.Auxilios:
                             tipo = "AUX";//Auxilios y subsidios
                             break;
-                        case EnumTipoCronograma.NominaPensionados:
+                        case EnumTipoCronograma.Pensionados:
                             tipo = "PEN";//pensionados
                             break;
-                        case EnumTipoCronograma.OrdenesTrabajo:
+                        case EnumTipoCronograma.OtrosTramites:
                             switch (cronogramaView.CodTipoPrestacion)
                             {
                                 case 3:
@@ -236,13 +236,13 @@ namespace FendaNo.Proceso.FM
                                     break;
                             }
                             break;
-                        case EnumTipoCronograma.BonosPensionales:
+                        case EnumTipoCronograma.Bonos:
                             tipo = "BON";//bonos pensionales
                             break;
-                        case EnumTipoCronograma.Tramite:
+                        case EnumTipoCronograma.Traslados:
                             tipo = "TRA";//tramite diario
                             break;
-                        case EnumTipoCronograma.SMMLV:
+                        case EnumTipoCronograma.SancionMora:
                             tipo = "SMF";//smlmv
                             break;
                         default:
@@ -254,20 +254,20 @@ namespace FendaNo.Proceso.FM
                 {
                     Dictionary<(EnumTipoCronograma codTipoCronograma, decimal codTipoPrestacion), string> mapeo = new()
                     {
-                        { (EnumTipoCronograma.PrestacionEconomica, 5), "CD" }, //ceación definitiva
-                        { (EnumTipoCronograma.PrestacionEconomica, 6), "CP" }, //ceación parcial
-                        { (EnumTipoCronograma.PrestacionEconomica, 7), "CDB" }, //ceación beneficiarios
+                        { (EnumTipoCronograma.Prestaciones, 5), "CD" }, //ceación definitiva
+                        { (EnumTipoCronograma.Prestaciones, 6), "CP" }, //ceación parcial
+                        { (EnumTipoCronograma.Prestaciones, 7), "CDB" }, //ceación beneficiarios
                         { (EnumTipoCronograma.InteresesCesantias, 0), "ICE" }, //Intereses de cesantias
-                        { (EnumTipoCronograma.AuxilioSubsidio, 0), "AUX" }, //Auxilios y subsidios
-                        { (EnumTipoCronograma.NominaPensionados, 0), "PEN" }, //pensionados
-                        { (EnumTipoCronograma.OrdenesTrabajo, 3), "OTAUX" }, //orden trabajo auxilios
-                        { (EnumTipoCronograma.OrdenesTrabajo, 4), "OTCD" }, //orden trabajo cesantias parcial definitiva
-                        { (EnumTipoCronograma.OrdenesTrabajo, 5), "OTCP" }, //orden trabajo cesantias parcial
-                        { (EnumTipoCronograma.OrdenesTrabajo, 6), "OTCDB" }, //orden trabajo cesantias beneficiarios
-                        { (EnumTipoCronograma.OrdenesTrabajo, 0), "OT" }, //orden trabajo 
-                        { (EnumTipoCronograma.BonosPensionales, 0), "BON" }, //bonos pensionales
-                        { (EnumTipoCronograma.Tramite, 0), "TRA" }, //tramite diario
-                        { (EnumTipoCronograma.SMMLV, 0), "SMF" }, //smlmv
+                        { (EnumTipoCronograma.Auxilios, 0), "AUX" }, //Auxilios y subsidios
+                        { (EnumTipoCronograma.Pensionados, 0), "PEN" }, //pensionados
+                        { (EnumTipoCronograma.OtrosTramites, 3), "OTAUX" }, //orden trabajo auxilios
+                        { (EnumTipoCronograma.OtrosTramites, 4), "OTCD" }, //orden trabajo cesantias parcial definitiva
+                        { (EnumTipoCronograma.OtrosTramites, 5), "OTCP" }, //orden trabajo cesantias parcial
+                        { (EnumTipoCronograma.OtrosTramites, 6), "OTCDB" }, //orden trabajo cesantias beneficiarios
+                        { (EnumTipoCronograma.OtrosTramites, 0), "OT" }, //orden trabajo 
+                        { (EnumTipoCronograma.Bonos, 0), "BON" }, //bonos pensionales
+                        { (EnumTipoCronograma.Traslados, 0), "TRA" }, //tramite diario
+                        { (EnumTipoCronograma.SancionMora, 0), "SMF" }, //smlmv
                     };
 
                     // A null CodTipoPrestacion becomes 0, so single-type schedules such as ICE or
@@ -314,7 +314,7 @@ namespace FendaNo.Proceso.FM
 
             // Reversal is limited to PrestacionEconomica schedules. Every other schedule type
             // throws before any data is touched.
-            if (cronograma.CODTIPOCRONOGRAMA != (decimal)EnumTipoCronograma.PrestacionEconomica)
+            if (cronograma.CODTIPOCRONOGRAMA != (decimal)EnumTipoCronograma.Prestaciones)
             {
                 throw new ApplicationException("No puede ejecutar esta acción para un cronograma que no sea de cesantías");
             }
@@ -343,13 +343,11 @@ namespace FendaNo.Proceso.FM
                     _cronogramaBD.ReversarPagoPrestacion(codCronograma, false);
                     await ClienteApiDorlenex.ConsumirApiConfigurada<ResponseOk_M, ReversarCronogramaRequest>
                     (
-                        metodo: Comun.Enums.MetodosHttpEnum.Post,
-                        request: new ReversarCronogramaRequest { CodCronogramaTexto = codCronogramaTexto },
+                        method: Comun.Enums.MetodosHttpEnum.Post,
+                        solicitud: new ReversarCronogramaRequest { CodCronogramaTexto = codCronogramaTexto },
                         motor: Motor,
-                        nombreUrlApi: Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,//nombre en appsettings.json Home
-                        nombreMetodoConfigurado: "APICES_REVCRO",//nombre en archivo de configuración para controlar el nombre de los métodos que se llaman en la bd 
-                        controlador: null,//no enviar el parametro porque tenemos más de un controlador de tipo PrestacionEconomicaApiDorlenexController...
-                        estructuraMetodo: string.Empty//no enviar el parametro porque en configuración ya viene en completo API_M/Atencion/AreasCompatibles?codArea={codArea}
+                        url: Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,//nombre en appsettings.json Home
+                        configuracion: "APICES_REVCRO"//nombre en archivo de configuración para controlar el nombre de los métodos que se llaman en la bd 
                     );
                 }
                 catch (Exception ex)
@@ -501,17 +499,15 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<ResponseOk_M, RequestAsignarCronogramaIntCes>
                     (
-                        metodo: Comun.Enums.MetodosHttpEnum.Post,
-                        request: new RequestAsignarCronogramaIntCes
+                        method: Comun.Enums.MetodosHttpEnum.Post,
+                        solicitud: new RequestAsignarCronogramaIntCes
                         {
                             Lista = listaDorlenex,
                             CodEntidad = entidad.CODENTIDAD,
                         },
                         motor: Motor,
-                        nombreUrlApi: Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,//nombre en appsettings.json Home
-                        nombreMetodoConfigurado: "FMCES_REMOVERCRONOGRAMAINTCES",//nombre en archivo de configuración para controlar el nombre de los métodos que se llaman en la bd 
-                        controlador: null,//no enviar el parametro porque tenemos más de un controlador de tipo PrestacionEconomicaApiDorlenexController...
-                        estructuraMetodo: string.Empty//no enviar el parametro porque en configuración ya viene en completo API_M/Atencion/AreasCompatibles?codArea={codArea}
+                        url: Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,//nombre en appsettings.json Home
+                        configuracion: "FMCES_REMOVERCRONOGRAMAINTCES"//nombre en archivo de configuración para controlar el nombre de los métodos que se llaman en la bd 
                     );
                 }
                 catch (Exception ex)
@@ -566,18 +562,16 @@ namespace FendaNo.Proceso.FM
                 {
                     await ClienteApiDorlenex.ConsumirApiConfigurada<ResponseOk_M, RequestAsignarCronogramaIntCes>
                     (
-                        metodo: Comun.Enums.MetodosHttpEnum.Post,
-                        request: new RequestAsignarCronogramaIntCes
+                        method: Comun.Enums.MetodosHttpEnum.Post,
+                        solicitud: new RequestAsignarCronogramaIntCes
                         {
                             CodCronogramaTexto = codCronogramaTexto,
                             Lista = listaDorlenex,
                             CodEntidad = entidad.CODENTIDAD,
                         },
                         motor: Motor,
-                        nombreUrlApi: Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,//nombre en appsettings.json Home
-                        nombreMetodoConfigurado: "FMCES_ASIGCRONOGRAMAINTCES",//nombre en archivo de configuración para controlar el nombre de los métodos que se llaman en la bd 
-                        controlador: null,//no enviar el parametro porque tenemos más de un controlador de tipo PrestacionEconomicaApiDorlenexController...
-                        estructuraMetodo: string.Empty//no enviar el parametro porque en configuración ya viene en completo API_M/Atencion/AreasCompatibles?codArea={codArea}
+                        url: Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl,//nombre en appsettings.json Home
+                        configuracion: "FMCES_ASIGCRONOGRAMAINTCES"//nombre en archivo de configuración para controlar el nombre de los métodos que se llaman en la bd 
                     );
                 }
                 catch (Exception ex)

@@ -21,7 +21,8 @@ public enum EnumEstadoAsignado
     Devuelto,
     RechazoCronograma,
     RechazoBancario,
-    ProcesoFallecido
+    ProcesoFallecido,
+    Pendiente
 }
 
 public enum EnumEstadoCronogramaFM

@@ -67,6 +67,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/AH/Reporte/Filtro")]
         [InlineData("/FM/Alerta/DetalleAlerta?CodAlerta=1")]
         [InlineData("/FM/FactorEmbargo/Filtro")]
+        [InlineData("/FM/IntCesantias/AplicarCronogramaIntCesantias")]
         [InlineData("/FM/Interoperacion/RegistraduriaEmpleado")]
         [InlineData("/FM/NovedadBeneficiario/Filtro")]
         [InlineData("/FM/NovedadCotizante/Filtro")]
