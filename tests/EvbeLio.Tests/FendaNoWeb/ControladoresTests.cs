@@ -94,6 +94,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/Embargo/Filtro")]
         [InlineData("/FM/FNA/Filtro")]
         [InlineData("/FM/Novedad/Filtro")]
+        [InlineData("/FM/Reporte/NominaPrestaciones")]
         [InlineData("/FM/Terceros/Filtro")]
         [InlineData("/PE/PagoCesantia/Filtro")]
         [InlineData("/PE/PrestacionFactor/Filtro")]
