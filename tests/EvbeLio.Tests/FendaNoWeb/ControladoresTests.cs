@@ -96,6 +96,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/Novedad/Filtro")]
         [InlineData("/FM/Reporte/NominaPrestaciones")]
         [InlineData("/FM/Terceros/Filtro")]
+        [InlineData("/PE/Anticipo/Filtro")]
         [InlineData("/PE/PagoCesantia/Filtro")]
         [InlineData("/PE/PrestacionFactor/Filtro")]
         [InlineData("/PE/TasaBancaria/Filtro")]

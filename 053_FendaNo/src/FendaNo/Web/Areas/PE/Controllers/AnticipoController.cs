@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Routing;
+using MotivoDesistimiento_MPE = FendaNo.Modelo.PE.TO.MotivoDesistimiento_MPE_TO;
 
 namespace FendaNo.Web.Areas.PE.Controllers
 {
@@ -84,13 +85,13 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 if (anticipoEditar.Modo == "I")
                 {
                     await _anticipoPrc.GuardarAnticipo(anticipoEditar);
-                    AgregarMensaje(EnumModoMensaje.Creado);
+                    AgregarMensaje(EnumModoMensaje.Insertar);
                     return RedirectToAction("Crear");
                 }
                 else
                 {
                     await _anticipoPrc.EditarAnticipo(anticipoEditar);
-                    AgregarMensaje(EnumModoMensaje.Editado);
+                    AgregarMensaje(EnumModoMensaje.Actualizar);
                     return RedirectToAction("Filtro");
                 }
             }
