@@ -2,7 +2,6 @@ using FendaNo.BD;
 using FendaNo.Web.Controllers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using static FendaNo.Modelo.PE.Autonomo_MPE;
 using FendaNo.Web.Models;
 using FendaNo.Proceso.PE;
 using FendaNo.Modelo.PE;
@@ -116,7 +115,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
                 //LLAMAR A INSERTAR
                 _prestacionFormulaPrc.Insertar(modelo);
-                AgregarMensaje(EnumModoMensaje.RegistroIngresado);
+                AgregarMensaje(EnumModoMensaje.Insertar);
 
                 //VOLVER A CREAR XQ SE HA REGISTRADO CORRECTAMENTE
                 return RedirectToAction("Crear", new { IDMM = TempData["IDMM"], Modo = "I" });
@@ -179,7 +178,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
                 //LLAMAR A ACUTAIZAR
                 _prestacionFormulaPrc.Actualizar(modelo);
-                AgregarMensaje(EnumModoMensaje.RegistroActualizado);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 //VOLVER NUEVAMENTE AL FILTRO
                 return RedirectToAction("Filtro", new { IDMM = TempData["IDMM"], Modo = "I" });
