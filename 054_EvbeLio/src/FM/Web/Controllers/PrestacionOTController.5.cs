@@ -13,7 +13,7 @@ using EvbeLio.HG.BD;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
-using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.TO.HistoriaFondoPrivado_M_TO;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
 
 namespace EvbeLio.FM.Web.Controllers
 {
@@ -68,7 +68,7 @@ namespace EvbeLio.FM.Web.Controllers
                             }
 
                             semanasTotales += (hist.Dias / 7);
-                            hist.Semanas = decimal.Round((hist.Dias / 7), 2);
+                            // the kept HistoriaFondoPrivado_M derives Semanas from Dias (Round(Dias / 7, 2)): hist.Semanas = decimal.Round((hist.Dias / 7), 2);
                         }
                     }
                 }

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Web.Mvc;
 using FiltroPensionViewModel = FendaNo.Modelo.PE.FiltroPensionViewModel;
-using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.TO.HistoriaFondoPrivado_M_TO;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
 using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
 using PensionSustitucion = FendaNo.Modelo.PE.TO.PensionSustitucion_TO;
 using PrestacionInfo_MPE = FendaNo.Modelo.PE.PrestacionInfo_MPE;
@@ -235,7 +235,7 @@ namespace EvbeLio.FM.Web.Controllers
 
                     if (!string.IsNullOrEmpty(editar))
                     {
-                        prc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, equipoValidacionDocumental: true);
+                        prc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, esEditar: true);
                         Mensajes.AgregarExitoso("U");
                         MostrarMensajes(Mensajes);
                         return Redirect(Request.UrlReferrer.ToString());
@@ -340,7 +340,7 @@ namespace EvbeLio.FM.Web.Controllers
 
                     if (!string.IsNullOrEmpty(editar))
                     {
-                        prc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, equipoValidacionDocumental: true);
+                        prc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, esEditar: true);
                         Mensajes.AgregarExitoso("U");
                         MostrarMensajes(Mensajes);
                         return Redirect(Request.UrlReferrer.ToString());
@@ -424,7 +424,7 @@ namespace EvbeLio.FM.Web.Controllers
 
                     if (!string.IsNullOrEmpty(editar))
                     {
-                        prc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, equipoValidacionDocumental: true);
+                        prc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, esEditar: true);
                         Mensajes.AgregarExitoso("U");
                         MostrarMensajes(Mensajes);
                         return Redirect(Request.UrlReferrer.ToString());
@@ -1014,11 +1014,11 @@ namespace EvbeLio.FM.Web.Controllers
                             foreach (var item in lista)
                             {
                                 if (codFondColpensiones.Contains(item.CodFondoPrivado))
-                                    totalSemanas += item.Semanas ?? 0;
+                                    totalSemanas += item.Semanas;
                                 else
                                 {
                                     totalSemanas += (item.Dias / 7);
-                                    item.Semanas = Math.Round(item.Dias / 7, 2);
+                                    // the kept HistoriaFondoPrivado_M derives Semanas from Dias (Round(Dias / 7, 2)): item.Semanas = Math.Round(item.Dias / 7, 2);
                                 }
                             }
                             prc.ActualizarPensionDiasFondosPrivados(codPrestacion, totalDias);

@@ -8,13 +8,13 @@ using EvbeLio.PE.BD;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PP.Modelo;
-using AuxilioActoDet_M = FendaNo.Modelo.PE.AuxilioActoDet_M;
-using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using AuxilioActoDet_M = FendaNo.Modelo.PE.TO.AuxilioActoDet_M_TO;
+using ActoNotif_M = FendaNo.Modelo.PE.ActoNotif_M;
 using AuxilioActoEL_M = FendaNo.Modelo.PE.TO.AuxilioActoEL_M_TO;
-using AuxilioActo_M = FendaNo.Modelo.PE.AuxilioActo_M;
+using AuxilioActo_M = FendaNo.Modelo.PE.TO.AuxilioActo_M_TO;
 using AuxilioRecurso_M = FendaNo.Modelo.PE.TO.AuxilioRecurso_M_TO;
 using MimeTypes = FendaNo.Comun.MimeTypes;
-using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
+using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
 
 namespace EvbeLio.PE.Web.Controllers
 {

@@ -5,9 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using BonoActoDet_M = FendaNo.Modelo.PE.BonoActoDet_M;
+using BonoActoDet_M = EvbeLio.PE.Modelo.BonoActoDet_M;
 using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
-using BonoActo_M = FendaNo.Modelo.PE.BonoActo_M;
+using BonoActo_M = EvbeLio.PE.Modelo.BonoActo_M;
 using MimeTypes = FendaNo.Comun.MimeTypes;
 
 namespace EvbeLio.PE.Web.Controllers

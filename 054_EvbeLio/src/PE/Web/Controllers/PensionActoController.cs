@@ -11,13 +11,13 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
 using EvbeLio.PE.BD;
-using PensionActoDet_M = FendaNo.Modelo.PE.PensionActoDet_M;
-using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
+using PensionActoDet_M = FendaNo.Modelo.PE.TO.PensionActoDet_M_TO;
+using ActoNotif_M = FendaNo.Modelo.PE.ActoNotif_M;
 using MimeTypes = FendaNo.Comun.MimeTypes;
 using PensionActoEL_M = FendaNo.Modelo.PE.TO.PensionActoEL_M_TO;
-using PensionActo_M = FendaNo.Modelo.PE.PensionActo_M;
+using PensionActo_M = FendaNo.Modelo.PE.TO.PensionActo_M_TO;
 using PensionRecurso_M = FendaNo.Modelo.PE.TO.PensionRecurso_M_TO;
-using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
+using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
 
 namespace EvbeLio.PE.Web.Controllers
 {

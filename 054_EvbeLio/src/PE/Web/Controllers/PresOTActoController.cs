@@ -17,7 +17,7 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
 using MimeTypes = FendaNo.Comun.MimeTypes;
-using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
+using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
 
 
 namespace EvbeLio.PE.Web.Controllers

@@ -820,7 +820,7 @@ namespace EvbeLio.PE.Web.Controllers
 
                             var prestacion = provider.SeleccionarPrestacionPen(codPrestacion);
                             //Cargamos el calculo de dias de los fondo privados
-                            var fondosLstNorm = provider.CargarHistoriaFondosNormalizadas(fondos, prestacion.FECHASTATUS ?? prestacion.FECHASOLICITUD ?? DateTime.Now);
+                            var fondosLstNorm = provider.CargarHistoriaFondosNormalizadas(fondos, prestacion.FECHASTATUS ?? prestacion.FECHASOLICITUD);
 
                             totalSemanas = fondosLstNorm.Sum(a => a.Dias);
 

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Web.Mvc;
 using EVROLIN.HG.Web;
 using EvbeLio.PP.Modelo;
-using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.TO.HistoriaFondoPrivado_M_TO;
+using HistoriaFondoPrivado_M = FendaNo.Modelo.PE.HistoriaFondoPrivado_M;
 using MotivoInvalidez = FendaNo.Modelo.PE.TO.MotivoInvalidez_TO;
 
 namespace EvbeLio.PE.Web.Controllers
@@ -686,7 +686,7 @@ namespace EvbeLio.PE.Web.Controllers
                             else
                             {
                                 totalSemanasPrivados += fondoPensiones.Dias / 7;
-                                fondoPensiones.Semanas = decimal.Round(fondoPensiones.Dias / 7, 2);
+                                // the kept HistoriaFondoPrivado_M derives Semanas from Dias (Round(Dias / 7, 2)): fondoPensiones.Semanas = decimal.Round(fondoPensiones.Dias / 7, 2);
                             }
                         }
                         prestacionPrc.ActualizarPensionDiasFondosPrivados(codPrestacion, totalDiasPrivados);

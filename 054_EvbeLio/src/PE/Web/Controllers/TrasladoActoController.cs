@@ -1,7 +1,7 @@
 using ActoNotif_M = FendaNo.Modelo.PE.TO.ActoNotif_M_TO;
 using MimeTypes = FendaNo.Comun.MimeTypes;
 using TrasladoActo_M = FendaNo.Modelo.PE.TrasladoActo_M;
-using Usuario_MH = FendaNo.Modelo.AH.Usuario_MH;
+using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
 namespace EvbeLio.PE.Web.Controllers
 {
     using System;
@@ -11,7 +11,7 @@ namespace EvbeLio.PE.Web.Controllers
     using EVROLIN.HG.Comun;
 
     using EvbeLio.PE.Modelo;
-    using TrasladoActoDet_M = FendaNo.Modelo.PE.TrasladoActoDet_M;    
+    using TrasladoActoDet_M = EvbeLio.PE.Modelo.TrasladoActoDet_M;    
     using EvbeLio.PE.Proceso;
     
     public class TrasladoActoController : PEBaseController

@@ -1,6 +1,6 @@
 using EvbeLio.PE.Modelo;
 using TrasladoAporteFiltroViewModel = FendaNo.Modelo.PE.TrasladoAporteFiltroViewModel;
-using TrasladoDocumentoObservacion = FendaNo.Modelo.PE.TrasladoDocumentoObservacion;
+using TrasladoDocumentoObservacion = EvbeLio.PE.Modelo.TrasladoDocumentoObservacion;
 using EvbeLio.PE.Proceso;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Web;
