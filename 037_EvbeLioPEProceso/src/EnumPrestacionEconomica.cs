@@ -10,7 +10,9 @@ namespace EvbeLio.PE.Proceso
     public enum EnumMetodoCalculo
     {
         Ultimo_Salario = 1,
-        Promedio_Anualidad = 2
+        Promedio_Anualidad = 2,
+        MesesIguales = 3,
+        AñosIguales = 4
     }
 
     /// <summary>

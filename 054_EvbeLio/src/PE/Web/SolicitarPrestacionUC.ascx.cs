@@ -114,8 +114,8 @@ namespace EvbeLio.PE.Web
             btnCiudad.Attributes.Add("onclick", EVROLIN.HG.Web.BuscarJs.BuscarCiudadIl("", txtCodCiudad.ClientID, txtCiudad.ClientID));
 
             // Cargar configuraciones iniciales
-            cargueManualCamposSolicitud = prcClasesGenerales.Configuracion(Proceso.Config.GestionarSolicitudCargueManualCampos, "S").Equals("S");
-            obligatoriosCamposNURF = prcClasesGenerales.Configuracion(Proceso.Config.GestionarSolicitudObligatoriosCamposNURF, "S").Equals("S");
+            cargueManualCamposSolicitud = prcClasesGenerales.Configuracion(Proceso.Config.CargueManualCamposSolicitud, "S").Equals("S");
+            obligatoriosCamposNURF = prcClasesGenerales.Configuracion(Proceso.Config.ObligatoriosCamposNURF, "S").Equals("S");
 
             inArchivo.Accept = motor.LeerConfiguracionPrincipal(22, ".txt,.csv,.xls");
             NomAnexo.Value = "0";
@@ -411,14 +411,14 @@ namespace EvbeLio.PE.Web
             TipoSolicitanteEnum tipoSolicitante = (TipoSolicitanteEnum)Convert.ToInt32(ddlTipoSolicitante.SelectedValue);
             switch (tipoSolicitante)
             {
-                case TipoSolicitanteEnum.AFILIADO:
+                case TipoSolicitanteEnum.Afiliado:
                     if (!Validar.EsNumero(txtCodSolicitante.Text) || string.IsNullOrEmpty(txtSolicitante.Text.Trim()))
                         throw new ApplicationException("El afiliado no es válido.");                    
                     break;
-                case TipoSolicitanteEnum.BENEFICIARIO:
+                case TipoSolicitanteEnum.Familiar:
                     prcClasesGenerales.ValidarFamiliar(txtCodEmpleado.Text, txtCodSolicitante.Text); 
                     break;
-                case TipoSolicitanteEnum.TERCERO:
+                case TipoSolicitanteEnum.Tercero:
                     if (!Validar.EsNumero(txtCodSolicitante.Text) || string.IsNullOrEmpty(txtSolicitante.Text.Trim()))
                         throw new ApplicationException("El tercero no es válido.");
                     if (!Validar.EsNumero(ddlTipoTercero.SelectedValue))
@@ -472,7 +472,7 @@ namespace EvbeLio.PE.Web
                 TipoSolicitanteEnum tipoSolicitante = (TipoSolicitanteEnum)Convert.ToInt32(codTipoSolicitante);
                 switch (tipoSolicitante)
                 {
-                    case TipoSolicitanteEnum.AFILIADO:
+                    case TipoSolicitanteEnum.Afiliado:
                         if (!String.IsNullOrEmpty(txtCodEmpleado.Text))
                         {
                             txtCodSolicitante.Text = txtCodEmpleado.Text;
@@ -482,7 +482,7 @@ namespace EvbeLio.PE.Web
                         ddlLugarNotificacion.SelectedValue = 1.ToString();
                         CargarDatosNotificacionEmpleado();
                         break;
-                    case TipoSolicitanteEnum.BENEFICIARIO:
+                    case TipoSolicitanteEnum.Familiar:
                         if (!String.IsNullOrEmpty(txtCodEmpleado.Text))
                         {
                             txtCodSolicitante.ReadOnly = false;
@@ -494,7 +494,7 @@ namespace EvbeLio.PE.Web
                         ddlLugarNotificacion.SelectedValue = 1.ToString();
                         CargarDatosNotificacionFamiliar();
                         break;
-                    case TipoSolicitanteEnum.TERCERO:
+                    case TipoSolicitanteEnum.Tercero:
                         txtCodSolicitante.ReadOnly = false;
                         btnSolicitante.Enabled = false;
                         txtSolicitante.ReadOnly = false;
@@ -1044,8 +1044,8 @@ namespace EvbeLio.PE.Web
                 if (Validar.EsNumero(ddlLugarNotificacion.SelectedValue) && Validar.EsNumero(ddlTipoSolicitante.SelectedValue) && ddlLugarNotificacion.SelectedValue == 1.ToString())
                 {
                     TipoSolicitanteEnum tipoSolicitante = (TipoSolicitanteEnum)Convert.ToInt32(ddlTipoSolicitante.SelectedValue);
-                    if (tipoSolicitante == TipoSolicitanteEnum.AFILIADO) CargarDatosNotificacionEmpleado();
-                    else if (tipoSolicitante == TipoSolicitanteEnum.BENEFICIARIO) CargarDatosNotificacionFamiliar();
+                    if (tipoSolicitante == TipoSolicitanteEnum.Afiliado) CargarDatosNotificacionEmpleado();
+                    else if (tipoSolicitante == TipoSolicitanteEnum.Familiar) CargarDatosNotificacionFamiliar();
                     else LimpiarDatosNotificacion();
                 }
                 else LimpiarDatosNotificacion();

@@ -170,9 +170,9 @@ namespace EvbeLio.PE.Web
         /// </summary>
         private void HabilitarPaneles(SolicitarPrestacionPrc prcSolicitarPrestacion)
         {
-            pnlFechaCorte.Visible = prcClasesGenerales.AplicaPanel(prcSolicitarPrestacion.CodTipoPrestacion, Proceso.Panel.FechaCorte);
-            pnlEdadFechaStatus.Visible = prcClasesGenerales.AplicaPanel(prcSolicitarPrestacion.CodTipoPrestacion, Proceso.Panel.EdadFechaStatus);
-            pnlTotalSemanas.Visible = prcClasesGenerales.AplicaPanel(prcSolicitarPrestacion.CodTipoPrestacion, Proceso.Panel.TotalSemanasTiempoServicio);
+            pnlFechaCorte.Visible = prcClasesGenerales.AplicaPanel(prcSolicitarPrestacion.CodTipoPrestacion, Proceso.Panel.Fecha_Corte);
+            pnlEdadFechaStatus.Visible = prcClasesGenerales.AplicaPanel(prcSolicitarPrestacion.CodTipoPrestacion, Proceso.Panel.Edad_Fecha_Status);
+            pnlTotalSemanas.Visible = prcClasesGenerales.AplicaPanel(prcSolicitarPrestacion.CodTipoPrestacion, Proceso.Panel.Total_Semanas);
         }
 
         /// <summary>
@@ -328,9 +328,9 @@ namespace EvbeLio.PE.Web
                     tiempoPrc.CalcularTiempos(lista,
                         txtFechaCorte.Text,
                         txtAjusteDias.Text,
-                        out tiempoTotal,
-                        out tiempoAusencias,
-                        out tiempoServicio);
+                        ref tiempoTotal,
+                        ref tiempoAusencias,
+                        ref tiempoServicio);
                     txtTiempoTotal.Text = tiempoTotal.ToString();
                     txtTiempoAusencias.Text = tiempoAusencias.ToString();
                     txtTiempoServicio.Text = tiempoServicio.ToString();
@@ -355,7 +355,7 @@ namespace EvbeLio.PE.Web
             if (pnlFechaCorte.Visible && !Validar.EsFecha(txtFechaCorte.Text)) throw new ApplicationException("La fecha de corte no es válida.");
             if (pnlEdadFechaStatus.Visible && !Validar.EsFecha(txtFechaStatus.Text)) throw new ApplicationException("La fecha de status no es válida.");
             // The minimum is 20 years unless configured otherwise.
-            decimal minimoTiempoServicio = Convert.ToDecimal(prcClasesGenerales.Configuracion(Config.PE_MinimoTiempoServicio, "20"));
+            decimal minimoTiempoServicio = Convert.ToDecimal(prcClasesGenerales.Configuracion(Config.TiempoLaborMinimoPension, "20"));
             // Compared against truncated years, so 19.9 years fails a minimum of 20. It applies
             // only when the total weeks panel is shown.
             if (pnlTotalSemanas.Visible && Convert.ToDecimal(txtTotalAnios.Text) < minimoTiempoServicio) throw new ApplicationException("El funcionario no cuenta con el tiempo mínimo requerido para solicitar la prestación.");
