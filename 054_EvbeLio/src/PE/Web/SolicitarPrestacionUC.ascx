@@ -55,4 +55,6 @@
 <asp:Button ID="btnGuardar" runat="server" OnClick="btnGuardar_Click" />
 <asp:TextBox ID="txtIDTipoSolicitanteTercero" runat="server" />
 <asp:TextBox ID="txtIDLugarNotificacionOtro" runat="server" />
+<input type="hidden" id="NomAnexo" runat="server" />
+<input type="file" id="inArchivo" runat="server" />
 <asp:Label ID="lblMensajes" runat="server" />

@@ -1,0 +1,82 @@
+using System;
+using System.Net;
+using System.Threading.Tasks;
+using EvbeLio.Tests.HGWeb;
+using Xunit;
+
+namespace EvbeLio.Tests.PEWeb
+{
+    [Collection("SitioHG")]
+    public class PantallasPETests
+    {
+        readonly SitioHG sitio;
+        public PantallasPETests(SitioHG sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // economic-benefit claims (IdControl=PE/<class>): request filter and entry, benefit formulas, liquidation and its
+        // factors, historical payrolls, loss of capacity, service time, and the widgets of EvbeLio.PE.Web.cs
+        [InlineData("~/PE/SolicitarPrestacionFltUC.ascx", "EvbeLio.PE.Web.SolicitarPrestacionFltUC:")]
+        [InlineData("~/PE/SolicitarPrestacionUC.ascx", "EvbeLio.PE.Web.SolicitarPrestacionUC:")]
+        [InlineData("~/PE/FormulaPrestacionFltUC.ascx", "EvbeLio.PE.Web.FormulaPrestacionFltUC:")]
+        [InlineData("~/PE/FormulaPrestacionUC.ascx", "EvbeLio.PE.Web.FormulaPrestacionUC:")]
+        // (its ucOpcionesFiltro is a private field that nothing uses: no markup can fill it)
+        [InlineData("~/PE/GestionarLiquidarPrestacionFltUC.ascx", "EvbeLio.PE.Web.GestionarLiquidarPrestacionFltUC:ucOpcionesFiltro")]
+        [InlineData("~/PE/LiquidacionPrestacionUC.ascx", "EvbeLio.PE.Web.LiquidacionPrestacionUC:")]
+        [InlineData("~/PE/LiquidacionFactorUC.ascx", "EvbeLio.PE.Web.LiquidacionFactorUC:")]
+        [InlineData("~/PE/NominasHistoricasFltUC.ascx", "EvbeLio.PE.Web.NominasHistoricasFltUC:")]
+        [InlineData("~/PE/PorcentajePerdidaUC.ascx", "EvbeLio.PE.Web.PorcentajePerdidaUC:")]
+        [InlineData("~/PE/TiempoServicioUC.ascx", "EvbeLio.PE.Web.TiempoServicioUC:")]
+        [InlineData("~/PE/EncabezadoPrestacionUC.ascx", "EvbeLio.PE.Web.EncabezadoPrestacionUC:")]
+        [InlineData("~/PE/BeneficiarioPrestacionUC.ascx", "EvbeLio.PE.Web.BeneficiarioPrestacionUC:")]
+        [InlineData("~/PE/DescuentosPrestacionUC.ascx", "EvbeLio.PE.Web.DescuentosPrestacionUC:")]
+        [InlineData("~/PE/EvolucionPrestacionUC.ascx", "EvbeLio.PE.Web.EvolucionPrestacionUC:")]
+        public async Task El_marcado_de_cada_control_PE_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
+            Assert.Equal(esperado, texto);
+        }
+
+        [Theory]
+        // entry screens of the severance, pension, other-procedure, aid, bond, transfer, court-claim and formula jobs;
+        // FM's other procedures and pension document check
+        [InlineData("~/PE/Views/ProcesoPrestacion/FiltroEmpleado.cshtml")]
+        [InlineData("~/PE/Views/ProcesoPrestacionPension/FiltroEmpleado.cshtml")]
+        [InlineData("~/PE/Views/PrestacionPension/Filtro.cshtml")]
+        [InlineData("~/PE/Views/PrestacionOtrosTramites/Filtro.cshtml")]
+        [InlineData("~/PE/Views/SolicitudAuxilio/FiltroEmpleado.cshtml")]
+        [InlineData("~/PE/Views/PrestacionAuxilio/Filtro.cshtml")]
+        [InlineData("~/PE/Views/BonoPensional/Filtro.cshtml")]
+        [InlineData("~/PE/Views/TrasladoAporte/Filtro.cshtml")]
+        [InlineData("~/PE/Views/Tutela/Filtro.cshtml")]
+        [InlineData("~/PE/Views/PrestacionFormula/Filtro.cshtml")]
+        [InlineData("~/FM/Views/PrestacionOT/Filtro.cshtml")]
+        [InlineData("~/FM/Views/ValidacionPensionDocumental/Filtro.cshtml")]
+        public async Task Las_vistas_de_entrada_PE_compilan_como_vistas_MVC(string vista)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
+            Assert.Equal("WebViewPage`1", texto);
+        }
+
+        [Theory]
+        // the controllers on PEBaseController / PrestacionBaseController / PrestacionPensionBaseController / AuxiliosBaseController
+        // are routed and send their screens to the sign-in page before anything else
+        [InlineData("PE/ProcesoPrestacion/FiltroEmpleado")]
+        [InlineData("PE/ProcesoPrestacionPension/FiltroEmpleado")]
+        [InlineData("PE/PrestacionPension/Filtro")]
+        [InlineData("PE/PrestacionOtrosTramites/Filtro")]
+        [InlineData("PE/SolicitudAuxilio/FiltroEmpleado")]
+        [InlineData("PE/PrestacionAuxilio/Filtro")]
+        [InlineData("PE/BonoPensional/Filtro")]
+        [InlineData("PE/TrasladoAporte/Filtro")]
+        [InlineData("PE/Tutela/Filtro")]
+        [InlineData("PE/PrestacionFormula/Filtro")]
+        [InlineData("FM/PrestacionOT/Filtro")]
+        [InlineData("FM/ValidacionPensionDocumental/Filtro")]
+        public async Task Las_pantallas_MVC_de_PE_piden_el_ingreso(string url)
+        {
+            var respuesta = await sitio.Cliente.GetAsync(url);
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2f" + url.Replace("/", "%2f"), respuesta.Headers.Location!.ToString());
+        }
+    }
+}
