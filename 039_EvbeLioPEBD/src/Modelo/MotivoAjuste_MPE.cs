@@ -6,5 +6,6 @@ namespace EvbeLio.PE.Modelo
     public class MotivoAjuste_MPE
     {
         public decimal CODMOTIVOAJUSTE { get; set; }
+        public string MOTIVOAJUSTE { get; set; }
     }
 }
