@@ -1,0 +1,51 @@
+using System.Net;
+using Xunit;
+
+namespace EvbeLio.Tests.EL
+{
+    /// <summary>
+    /// The benefit screens joined after the 037 cycle closed: Auxilios, Certificacion's severance certificates and the
+    /// GALBEDEX benefit, bond, transfer, ruling, adjustment and act screens (HGBaseController, [Authorize]), and the
+    /// external users' self-registration (UsuarioExternoController, [AllowAnonymous]).
+    /// </summary>
+    [Collection("SitioEL")]
+    public class PrestacionesELTests
+    {
+        readonly SitioEL sitio;
+        public PrestacionesELTests(SitioEL sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // Each area route reaches its controller's entry action; with no sign-in forms authentication sends to Ingresar.aspx.
+        [InlineData("Auxilios/SolicitudAuxilio/Filtro")]
+        [InlineData("Auxilios/AuxilioActo/Consultar?codPrestacion=1")]
+        [InlineData("Certificacion/ProcesoCertificacion/Filtro")]
+        [InlineData("GALBEDEX/ProcesoPrestacion/Filtro")]
+        [InlineData("GALBEDEX/BonoPensional/Filtro")]
+        [InlineData("GALBEDEX/TrasladoAporte/Filtro")]
+        [InlineData("GALBEDEX/GestionarAjuste/Editar?codProcesoPrestacion=1")]
+        [InlineData("GALBEDEX/GestionarFallo/Editar?codProcesoPrestacion=1")]
+        [InlineData("GALBEDEX/PensionActo/Consultar?codPrestacion=1")]
+        [InlineData("GALBEDEX/PresOTActo/Consultar?codPrestacion=1")]
+        public async Task Las_pantallas_de_prestaciones_llevan_a_su_controlador(string url)
+        {
+            var respuesta = await sitio.Cliente.GetAsync(url);
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=" + WebUtility.UrlEncode("/" + url).Replace("%2F", "%2f").Replace("%3F", "%3f").Replace("%3D", "%3d"),
+                respuesta.Headers.Location!.ToString());
+        }
+
+        [Fact]
+        // RegistrarUsuario -> CrearConexion, whose first database call (the entity's central connection lookup) fails
+        // here: the action answers with its own JSON error (Resultado "0").
+        public async Task El_registro_de_usuario_externo_responde_su_propio_error_sin_base()
+        {
+            var respuesta = await sitio.Cliente.PostAsync("UsuarioExterno/RegistrarUsuario", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["Entidad"] = "1",
+                ["NumeroDocumento"] = "123"
+            }));
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            Assert.Contains("\"Resultado\":\"0\"", await respuesta.Content.ReadAsStringAsync());
+        }
+    }
+}
