@@ -10,6 +10,11 @@ using System.IO;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using PrestacionDocumento_MPE = FendaNo.Modelo.PE.PEParticular.PrestacionDocumento_MPE;
+using PrestacionObservacion_MPE = FendaNo.Modelo.PE.PrestacionObservacion_MPE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
 
 namespace EvbeLio.FM.Web.Controllers
 {
