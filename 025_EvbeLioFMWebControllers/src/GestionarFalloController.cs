@@ -12,6 +12,11 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using GestionarFalloViewModel = FendaNo.Modelo.PE.TO.GestionarFalloViewModel_TO;
+using PrestacionDocumentoFallo_MPE = FendaNo.Modelo.PE.TO.PrestacionDocumentoFallo_MPE_TO;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using TipoFallo_MPE = FendaNo.Modelo.PE.TO.TipoFallo_MPE_TO;
+using TipoSolicitante_MPE = FendaNo.Modelo.PE.TipoSolicitante_MPE;
+using MimeTypes = FendaNo.Comun.MimeTypes;
 
 namespace EvbeLio.FM.Web.Controllers
 {

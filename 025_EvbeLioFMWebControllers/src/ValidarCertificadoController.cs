@@ -6,6 +6,7 @@ using EVROLIN.HG.Comun;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.FM.Proceso;
+using GestionarHistoriaLabViewModel = EvbeLio.PP.Modelo.GestionarHistoriaLabViewModel;
 
 namespace EvbeLio.FM.Web.Controllers
 {
