@@ -460,7 +460,7 @@ namespace EvbeLio.FM.Proceso
         {
             this.Motor.Seguridad.Permiso("ValidacionGeneral", "E");
 
-            EvbeLio.PE.Modelo.Entidad_MH entidad;
+            EvbeLio.PP.Modelo.Entidad_MH entidad;
             using (PrestacionEconomicaPrc prestacionEconomicaPrc = new PrestacionEconomicaPrc(this.Motor))
             {
                 var entidadBDLista = prestacionEconomicaPrc.SeleccionarEntidadLista();
