@@ -14,5 +14,7 @@ namespace EvbeLio.FM.Modelo
         public string UsuarioAsignado { get; set; }
         public decimal? Estado { get; set; }
         public List<EmbargoFiltroItem> ResultadoFiltro { get; set; }
+        public string EsBDFOMAG { get; set; }
+        public bool EsEsquemaPensionados { get; set; }
     }
 }

@@ -13,6 +13,10 @@ using EstadoPrestacion_MPE = FendaNo.Modelo.PE.EstadoPrestacion_MPE;
 using ProcesoAccion_MPE = FendaNo.Modelo.Particular.PE.ProcesoAccion_MPE;
 using ProcesoPaso_MPE = FendaNo.Modelo.PE.ProcesoPaso_MPE;
 using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using TipoPrestacion_MPE = FendaNo.Modelo.PE.TipoPrestacion_MPE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using ValidacionInformacionPrc = EvbeLio.PE.Proceso.ValidacionInformacionPrc;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -13,7 +13,7 @@ using EvbeLio.PP.Proceso;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Web;
 using EmbargoEditar = FendaNo.Modelo.FM.EmbargoEditar;
-using EmbargoFiltro = FendaNo.Modelo.FM.EmbargoFiltro;
+using DocumentoEmbargo_M = FendaNo.Modelo.FM.DocumentoEmbargo_M;
 
 /// <summary>
 /// Controller de la pantalla <see cref="EvbeLio.FM.Web.Views.Embargo.Filtro"/> y Editar

@@ -274,9 +274,11 @@ namespace EvbeLio.FM.Web.Controllers
             FMListaPrc proceso = new FMListaPrc(Motor);
             return proceso.ObtenerLista<T>();
         }
-        protected IEnumerable<SelectListItem> CargarSelectList<T>(IEnumerable<T> lista, string valueField, string textField, bool agregarItemSeleccionar = false, bool agregarItemTodo = false, bool agregarItemNinguno = false) where T : class
+        protected IEnumerable<SelectListItem> CargarSelectList<T>(IEnumerable<T> lista, string valueField, string textField, bool agregarItemSeleccionar = false, bool agregarItemTodo = false, bool agregarItemNinguno = false, bool ordenarPorDescripcion = false) where T : class
         {
             SelectList selectList = new SelectList(lista, valueField, textField);
+            if (ordenarPorDescripcion)
+                return CargarSelectList(selectList.OrderBy(x => x.Text).ToList(), agregarItemSeleccionar, agregarItemTodo, agregarItemNinguno);
             return CargarSelectList(selectList, agregarItemSeleccionar, agregarItemTodo, agregarItemNinguno);
         }
         private IEnumerable<SelectListItem> CargarSelectList(IEnumerable<SelectListItem> selectList, bool agregarItemSeleccionar = false, bool agregarItemTodo = false, bool agregarItemNinguno = false)
