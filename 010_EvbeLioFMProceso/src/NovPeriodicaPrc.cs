@@ -441,7 +441,8 @@ namespace EvbeLio.FM.Proceso
                             PensionadoInfo = new FendaNo.Modelo.FM.PensionadoInfo_M()
                             {
                                 NumVinculacion = item.NumVinculacion, CodEmpleado = item.CodEmpleado, CodTipoPrestacion = item.CodTipoPrestacion, TipoPrestacion = item.TipoPrestacion,
-                                FechaIngresoEmpresa = item.FechaIngresoEmpresa, CodVinculacionEstado = item.CodVinculacionEstado, VinculacionEstado = item.VinculacionEstado
+                                FechaIngresoEmpresa = item.FechaIngresoEmpresa, CodVinculacionEstado = item.CodVinculacionEstado, VinculacionEstado = item.VinculacionEstado,
+                                TipoDocumento = item.TipoDocumento, NumDocumento = item.NumDocumento, CodPrestacion = item.CodPrestacion, NombreCompleto = item.NombreCompleto
                             },
                             Asociada = novVinculacionPensionLista.Exists(x => x.NUMVINCULACIONPENSION == item.NumVinculacion)
                         };

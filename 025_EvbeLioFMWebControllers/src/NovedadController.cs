@@ -13,6 +13,9 @@ using EvbeLio.PE.Web;
 using NovedadCrear = FendaNo.Modelo.FM.NovedadCrear;
 using NovedadEditar = FendaNo.Modelo.FM.NovedadEditar;
 using NovedadFiltro = FendaNo.Modelo.FM.NovedadFiltro;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using NovPeriodica_MFM = FendaNo.Modelo.FM.NovPeriodica_MFM;
+using VinculacionPension_M = FendaNo.Modelo.FM.VinculacionPension_M;
 
 namespace EvbeLio.FM.Web.Controllers
 {

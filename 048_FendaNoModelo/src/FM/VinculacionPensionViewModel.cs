@@ -15,6 +15,10 @@ namespace FendaNo.Modelo.FM
         public DateTime FechaIngresoEmpresa { get; set; }
         public decimal CodVinculacionEstado { get; set; }
         public string VinculacionEstado { get; set; }
+        public string TipoDocumento { get; set; }
+        public string NumDocumento { get; set; }
+        public decimal CodPrestacion { get; set; }
+        public string NombreCompleto { get; set; }
     }
 
     /// <summary>
