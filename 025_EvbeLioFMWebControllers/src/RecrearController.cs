@@ -7,6 +7,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
+using EstadoPrestacion_MPE = FendaNo.Modelo.PE.EstadoPrestacion_MPE;
+using ProcesoAccion_MPE = FendaNo.Modelo.Particular.PE.ProcesoAccion_MPE;
+using ProcesoPaso_MPE = FendaNo.Modelo.PE.ProcesoPaso_MPE;
+using EstadoPaso_MPE = FendaNo.Modelo.PE.TO.EstadoPaso_MPE_TO;
 
 
 namespace EvbeLio.FM.Web.Controllers

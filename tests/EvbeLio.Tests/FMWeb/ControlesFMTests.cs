@@ -1,0 +1,43 @@
+using System.Net;
+using EvbeLio.Tests.HGWeb;
+using Xunit;
+
+namespace EvbeLio.Tests.FMWeb
+{
+    /// <summary>
+    /// The FM MVC screens (025, on FMBaseController) through the site, with the HG fixture's host and probe page.
+    /// </summary>
+    [Collection("SitioHG")]
+    public class ControlesFMTests
+    {
+        readonly SitioHG sitio;
+        public ControlesFMTests(SitioHG sitio) { this.sitio = sitio; }
+
+        [Theory]
+        // the entry screen of each FM controller in the build (views under ~/FM/Views, MotorVistasPersonalizado)
+        [InlineData("~/FM/Views/Embargo/Filtro.cshtml")]
+        [InlineData("~/FM/Views/Novedad/Filtro.cshtml")]
+        [InlineData("~/FM/Views/GestionarFallo/Consultar.cshtml")]
+        [InlineData("~/FM/Views/ValidarCertificado/Filtro.cshtml")]
+        [InlineData("~/FM/Views/ValidacionGeneral/Validar.cshtml")]
+        public async Task Las_vistas_de_entrada_FM_compilan(string vista)
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
+            Assert.Equal("WebViewPage`1", texto);
+        }
+
+        [Theory]
+        [InlineData("FM/Embargo/Filtro")]
+        [InlineData("FM/Novedad/Filtro")]
+        [InlineData("FM/GestionarFallo/Consultar")]
+        [InlineData("FM/ValidarCertificado/Filtro")]
+        [InlineData("FM/ValidacionGeneral/Validar")]
+        public async Task Las_rutas_FM_llegan_al_controlador(string ruta)
+        {
+            // FMBaseController is an HGBaseController: it asks for the sign-in before anything else
+            var respuesta = await sitio.Cliente.GetAsync(ruta);
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2f" + ruta.Replace("/", "%2f"), respuesta.Headers.Location!.ToString());
+        }
+    }
+}
