@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using EvbeLio.PE.Modelo;
-using HistoriaLabConsolidada_MPP = FendaNo.Modelo.PE.HistoriaLabConsolidada_MPP;
-using Empleado = FendaNo.Modelo.PE.Empleado;
+using HistoriaLabConsolidada_MPP = EvbeLio.PP.Modelo.HistoriaLabConsolidada_MPP;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
 using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 using Anticipo = FendaNo.Modelo.PE.Anticipo;
 using PrestacionAsignacion_MPE = FendaNo.Modelo.PE.PrestacionAsignacion_MPE;

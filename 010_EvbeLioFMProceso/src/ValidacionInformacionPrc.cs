@@ -10,6 +10,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using PrestacionAsignacion_MPE = FendaNo.Modelo.PE.PrestacionAsignacion_MPE;
+using EnumEstadoPaso = EvbeLio.PE.Modelo.EnumEstadoPaso;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using CoordinarPrestacion = FendaNo.Modelo.PE.TO.CoordinarPrestacion_TO;
 namespace EvbeLio.FM.Proceso
 {
     /// <summary>

@@ -892,7 +892,9 @@ namespace EvbeLio.PE.Modelo
         SolicitarPrestacion = 3,
         ValidarDocumentos = 4,
         ValidarPrestacion = 6,
-        ProcesoFinalizado = 10
+        ProcesoFinalizado = 10,
+        // paso del empleado que lee 010 ValidacionInformacionPrc.Cargar: el 1, como en la otra version (002 FM/TO: CODPROCESOPASO == 1)
+        Empleado = 1
     }
 
     

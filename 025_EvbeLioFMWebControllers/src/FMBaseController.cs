@@ -15,6 +15,7 @@ using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
 using PrestacionDocumento_MPE = FendaNo.Modelo.PE.PEParticular.PrestacionDocumento_MPE;
 using PrestacionObservacion_MPE = FendaNo.Modelo.PE.PrestacionObservacion_MPE;
 using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using ValidacionInformacionPrc = EvbeLio.FM.Proceso.ValidacionInformacionPrc;
 
 namespace EvbeLio.FM.Web.Controllers
 {

@@ -9,6 +9,13 @@ using EVROLIN.HG.BD;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Modelo;
 using EVROLIN.HG.Proceso;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using PrestacionOtroDocumentoViewModel = FendaNo.Modelo.PE.TO.PrestacionOtroDocumentoViewModel_TO;
+using PrestacionOtroDocumento_MPE = FendaNo.Modelo.Particular.PE.PrestacionOtroDocumento_MPE;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using GestionarHistoriaLabViewModel = EvbeLio.PP.Modelo.GestionarHistoriaLabViewModel;
+using EstadoHistoriaLab_MPP = EvbeLio.PP.Modelo.EstadoHistoriaLab_MPP;
+using MotivoHistoriaLab_MPP = EvbeLio.PP.Modelo.MotivoHistoriaLab_MPP;
 
 namespace EvbeLio.FM.Web.Controllers
 {

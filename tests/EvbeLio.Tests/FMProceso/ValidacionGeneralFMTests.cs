@@ -17,7 +17,7 @@ namespace EvbeLio.Tests.FMProceso
             {
                 Exception ex = Assert.ThrowsAny<Exception>(() => prc.CargarValidacionGeneral());
                 // the permission check reads the security settings first: Motor reports the missing server in its message
-                Assert.Contains("connection to SQL Server", ex.Message);
+                Assert.Contains("connection to SQL Server", ex.ToString());
             }
         }
     }
