@@ -10,6 +10,12 @@ using System.IO;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using MimeTypes = FendaNo.Comun.MimeTypes;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using PrestacionDocumento_MPE = FendaNo.Modelo.PE.PEParticular.PrestacionDocumento_MPE;
+using PrestacionObservacion_MPE = FendaNo.Modelo.PE.PrestacionObservacion_MPE;
+using Inconsistencia_MPE = FendaNo.Modelo.PE.TO.Inconsistencia_MPE_TO;
+using ValidacionInformacionPrc = EvbeLio.FM.Proceso.ValidacionInformacionPrc;
 
 namespace EvbeLio.FM.Web.Controllers
 {
@@ -269,9 +275,11 @@ namespace EvbeLio.FM.Web.Controllers
             FMListaPrc proceso = new FMListaPrc(Motor);
             return proceso.ObtenerLista<T>();
         }
-        protected IEnumerable<SelectListItem> CargarSelectList<T>(IEnumerable<T> lista, string valueField, string textField, bool agregarItemSeleccionar = false, bool agregarItemTodo = false, bool agregarItemNinguno = false) where T : class
+        protected IEnumerable<SelectListItem> CargarSelectList<T>(IEnumerable<T> lista, string valueField, string textField, bool agregarItemSeleccionar = false, bool agregarItemTodo = false, bool agregarItemNinguno = false, bool ordenarPorDescripcion = false) where T : class
         {
             SelectList selectList = new SelectList(lista, valueField, textField);
+            if (ordenarPorDescripcion)
+                return CargarSelectList(selectList.OrderBy(x => x.Text).ToList(), agregarItemSeleccionar, agregarItemTodo, agregarItemNinguno);
             return CargarSelectList(selectList, agregarItemSeleccionar, agregarItemTodo, agregarItemNinguno);
         }
         private IEnumerable<SelectListItem> CargarSelectList(IEnumerable<SelectListItem> selectList, bool agregarItemSeleccionar = false, bool agregarItemTodo = false, bool agregarItemNinguno = false)
