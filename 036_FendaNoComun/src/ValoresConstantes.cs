@@ -33,7 +33,8 @@ namespace FendaNo.Comun
 
     public enum EnumOrigenVinculacionCarpeta
     {
-        Origen = 0
+        Origen = 0,
+        Documento = 1
     }
     
     /// <summary>

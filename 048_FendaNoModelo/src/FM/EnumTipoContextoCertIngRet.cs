@@ -9,6 +9,7 @@ namespace FendaNo.Modelo.FM
         /// Two contexts, 1 and 2; a default 0 maps to neither.
         /// </summary>
         NominaPensionado = 1,
-        SED = 2
+        SED = 2,
+        Entidad = 3
     }
 }

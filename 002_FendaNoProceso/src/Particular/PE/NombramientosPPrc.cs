@@ -29,7 +29,7 @@ namespace FendaNo.Proceso.Particular.PE
         /// The connection is resolved synchronously here, so construction throws
         /// ApplicationException when the entity or its connection record is missing.
         /// </summary>
-        public NombramientosPPrc(Motor motor, decimal codEntidad, object obj)
+        public NombramientosPPrc(Motor motor, decimal codEntidad, object obj = null)
             : base(motor)
         {
             string cadenaConexion = Conexion.ObtenerCadenaConexionXEntidad(motor, codEntidad);

@@ -18,7 +18,7 @@ namespace FendaNo.BD.Particular.PE
     /// Owns the context passed in and disposes it, so callers must not reuse that context after
     /// disposing this object.
     /// </summary>
-    public class NombramientosPBD : BaseBD, IDisposable
+    public partial class NombramientosPBD : BaseBD, IDisposable
     {
         bool _disposed = false;
 
