@@ -46,7 +46,8 @@ namespace FendaNo.Comun
         Entidad,
         CuotaParte,
         CuotaParteOT,
-        ReversoNomina
+        ReversoNomina,
+        Finaliza
     }
 
     public enum EnumPESharepointCarpeta

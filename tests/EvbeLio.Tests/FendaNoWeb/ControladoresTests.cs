@@ -74,6 +74,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/Respuesta/Filtro")]
         [InlineData("/FM/TablaMaestra/Filtro")]
         [InlineData("/PE/PrestacionFormula/Filtro")]
+        [InlineData("/PE/Certificacion/Filtro")]
         [InlineData("/PE/ConsultaPrestacion/Filtro")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {

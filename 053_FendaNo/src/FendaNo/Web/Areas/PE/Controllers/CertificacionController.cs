@@ -15,6 +15,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using MotivoCertificacion_MPP = FendaNo.Modelo.PP.TO.MotivoCertificacion_MPP_TO;
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
 
 namespace FendaNo.Web.Areas.PE.Controllers
 {
