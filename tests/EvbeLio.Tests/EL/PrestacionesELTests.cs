@@ -26,6 +26,10 @@ namespace EvbeLio.Tests.EL
         [InlineData("GALBEDEX/GestionarFallo/Editar?codProcesoPrestacion=1")]
         [InlineData("GALBEDEX/PensionActo/Consultar?codPrestacion=1")]
         [InlineData("GALBEDEX/PresOTActo/Consultar?codPrestacion=1")]
+        // the Tramite area's JSON helpers of the severance and family-group requests (module EvbeLio.TL)
+        [InlineData("Tramite/Cesantias/ObtenerInformacionCesantiasAcumuladas?codEmpleado=1")]
+        [InlineData("Tramite/FondoEmpleado/ObtenerFondoPorEmpleadoYTipoFondo?codEmpleado=1&tipoFondo=9")]
+        [InlineData("Tramite/InformacionBancaria/ObtenerInformacionBancariaPorEmpleado?codEmpleado=1")]
         public async Task Las_pantallas_de_prestaciones_llevan_a_su_controlador(string url)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

@@ -1,6 +1,5 @@
 using EvbeLio.TL.Modelo;
 using EvbeLio.TL.Proceso;
-using EvbeLio.VT.Web.Controllers;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
