@@ -26,6 +26,11 @@ namespace EvbeLio.Tests.EL
         [InlineData("GALBEDEX/GestionarFallo/Editar?codProcesoPrestacion=1")]
         [InlineData("GALBEDEX/PensionActo/Consultar?codPrestacion=1")]
         [InlineData("GALBEDEX/PresOTActo/Consultar?codPrestacion=1")]
+        // pensioners' screens over 054's PrestacionPensionBaseController: income/withholding and severance certificates,
+        // periodic documents
+        [InlineData("GALBEDEX/CertificadoIngRet/Filtro")]
+        [InlineData("GALBEDEX/CertificadoCesantiaseIntereses/Filtro")]
+        [InlineData("GALBEDEX/PensionDocumentos/Filtro")]
         // the Tramite area's JSON helpers of the severance and family-group requests (module EvbeLio.TL)
         [InlineData("Tramite/Cesantias/ObtenerInformacionCesantiasAcumuladas?codEmpleado=1")]
         [InlineData("Tramite/FondoEmpleado/ObtenerFondoPorEmpleadoYTipoFondo?codEmpleado=1&tipoFondo=9")]

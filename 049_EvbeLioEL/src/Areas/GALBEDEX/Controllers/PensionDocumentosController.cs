@@ -10,6 +10,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 
 using MimeTypes = FendaNo.Comun.MimeTypes;
+using ClasesGeneralesPrc = EvbeLio.PP.Proceso.ClasesGeneralesPrc;
 using EvbeLio.PE.Web.Controllers;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
