@@ -8,6 +8,7 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 using System;
 using System.Collections.Generic;
+using Empleado_MPP = FendaNo.Modelo.Particular.FM.Empleado_MPP;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -50,7 +51,7 @@ namespace EvbeLio.FM.Proceso
         {
             try
             {
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando proceso consulta FNA...");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando proceso consulta FNA...");
                 // Recreated on the entity engine, so employee data and the report request come
                 // from that entity's database.
                 _certCesatniasIntPrc = new CertCesantiaseInteresesPrc(_motorInterno);
@@ -68,7 +69,7 @@ namespace EvbeLio.FM.Proceso
                 interesesCesantiasPrc.CargarInteresesFNADet(empleado.CODTIPODOCUMENTO, Convert.ToDecimal(empleado.NUMDOCUMENTO), null); 
 
 
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando proceso de generación de archivo...");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando proceso de generación de archivo...");
                 // CCI_CODREP must be set and parse as a decimal, or the request ends in ERROR.
                 string strCodrepCierteCesantiaseIntereses = _motorInterno.LeerConfiguracion2("CCI_CODREP", "");
                 if (string.IsNullOrWhiteSpace(strCodrepCierteCesantiaseIntereses) || !decimal.TryParse(strCodrepCierteCesantiaseIntereses, out decimal codrepCierteCesantiaseIntereses))
@@ -80,19 +81,19 @@ namespace EvbeLio.FM.Proceso
                 _peticionBD.ActualizarParamXML(_codPeticion, peticion.Peticion.PARAMXML);
                 _peticionBD.ActualizarCodigoConexion(_codPeticion, peticion.Peticion.CODCONEXION);
                 _peticionBD.ActualizarPeticionTipo(_codPeticion, "JR");
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.PENDIENTE, "Generando archivo de certificado...");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Inicial, "Generando archivo de certificado...");
             }
             catch (ApplicationException ex)
             {
                 // Application errors are stored as their message. Other errors are logged and
                 // summarized first.
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 string mensaje = UtilHGPrc.ObtenerCadenaMensajeException(ex);
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, mensaje);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, mensaje);
             }
         }
 

@@ -8,6 +8,7 @@ using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 using System;
 using System.Collections.Generic;
+using Empleado_MPP = FendaNo.Modelo.Pensionado.Empleado_MPP;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -86,7 +87,7 @@ namespace EvbeLio.FM.Proceso
         {
             try
             {
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando proceso de consolidación de datos...");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando proceso de consolidación de datos...");
                 // Recreated on the engine chosen in Inicializar so consolidation and the report
                 // read the person's schema.
                 _certificadoIngRetPrc = new CertificacionIngRetGalbedexPrc(_motorInterno);
@@ -94,7 +95,7 @@ namespace EvbeLio.FM.Proceso
                 // person stops the job before consolidation.
                 CertificadoIngRetPeticionViewModel modeloFiltro = GenerarModeloFiltro();
                 _certificadoIngRetPrc.IniciarProcesoConsolidacionCertificado(modeloFiltro);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ENPROCESO, "Iniciando proceso de generación de archivo...");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando proceso de generación de archivo...");
                 string strCodrepCertCrt = _motorInterno.LeerConfiguracion2("CIR_CODREP", "");
                 if (string.IsNullOrWhiteSpace(strCodrepCertCrt) || !decimal.TryParse(strCodrepCertCrt, out decimal codrepCertCrt))
                     throw new ApplicationException("Debe configurar el código de reporte para el reporte de certificados CONFIGURACION2_TH: 'CIR_CODREP'");
@@ -107,17 +108,17 @@ namespace EvbeLio.FM.Proceso
                 // A separate report request is inserted, and this request ends EXITO quoting its
                 // number.
                 decimal codPeticion = _certificadoIngRetPrc.InsertarPeticion(peticion);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.EXITO, $"Se ha generado el archivo de certificados con numero de petición: {codPeticion}");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, $"Se ha generado el archivo de certificados con numero de petición: {codPeticion}");
             }
             catch (ApplicationException ex)
             {
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception ex)
             {
                 string mensaje = UtilHGPrc.ObtenerCadenaMensajeException(ex);
                 UtilHG.EventoCatch(ex);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.ERROR, mensaje);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, mensaje);
             }
         }
 
@@ -135,7 +136,7 @@ namespace EvbeLio.FM.Proceso
                 case 1:
                     modeloFiltro = new CertificadoIngRetPeticionViewModel()
                     {
-                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.EMPLEADO,
+                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.Docente,
                         CodEmpleado = _codEmpleado,
                         Vigencia = _vigencia,
                     };
@@ -143,7 +144,7 @@ namespace EvbeLio.FM.Proceso
                 case 2:
                     modeloFiltro = new CertificadoIngRetPeticionViewModel()
                     {
-                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.PENSIONADO,
+                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.Pensionado,
                         NumeroDocumento = _numeroDocumento,
                         CodTipoDocumento = _codTipoDocumento,
                         Vigencia = _vigencia,
@@ -152,7 +153,7 @@ namespace EvbeLio.FM.Proceso
                 case 3:
                     modeloFiltro = new CertificadoIngRetPeticionViewModel()
                     {
-                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.USUARIO_EXTERNO,
+                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.Representante,
                         Vigencia = _vigencia,
                         UsuarioExterno = new UsuarioExterno_M()
                         {
@@ -167,7 +168,7 @@ namespace EvbeLio.FM.Proceso
                 case 4:
                     modeloFiltro = new CertificadoIngRetPeticionViewModel()
                     {
-                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.PENSIONADO_USUARIO_EXTERNO,
+                        TipoPersona = EnumTipoPersonaFiltroCertIngRet.BeneficiarioSED,
                         Vigencia = _vigencia,
                         UsuarioExterno = new UsuarioExterno_M()
                         {
