@@ -13,6 +13,7 @@ using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using System.Net.Http;
 using Newtonsoft.Json;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -84,7 +85,7 @@ namespace EvbeLio.FM.Proceso
 
             _peticionBD = new PeticionBD(Motor);
             // The request is marked as running before any work starts.
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
             // The first parameter is the schedule code and must be a string, or the cast throws.
             _codCronogramaTexto = (string)parametros.ValorParametro(0);
         }
@@ -171,26 +172,26 @@ namespace EvbeLio.FM.Proceso
                 //Insertar el archivo en Archivo                
                 _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "json", null);
                 //Cambiar el estado
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (ApplicationException ex)
             {
                 // Messages from ApplicationException are stored as they are. Other exceptions
                 // store their full ToString text below.
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Errada, ex.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, ex.Message);
             }
             catch (Exception e)
             {
                 try
                 {
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Errada, e.ToString());
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, e.ToString());
                 }
                 catch (Exception ex)
                 {
                     // If saving the full error text fails, the original exception is logged and
                     // only the two short messages are stored.
                     UtilHG.EventoCatch(e);
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Errada,
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error,
                         e.Message + ". Guardando error: " + ex.Message);
                 }
             }

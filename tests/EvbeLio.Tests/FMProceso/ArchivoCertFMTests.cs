@@ -8,7 +8,7 @@ using static EvbeLio.Tests.SinServidor;
 namespace EvbeLio.Tests.FMProceso
 {
     /// <summary>
-    /// 010: the certificate file jobs that the EP runs for an AFM request (PeticionFM.Clase). No SQL Server listens on 127.0.0.1.
+    /// 010: the certificate and bond payment file jobs that the EP runs for an AFM request (PeticionFM.Clase). No SQL Server listens on 127.0.0.1.
     /// </summary>
     public class ArchivoCertFMTests
     {
@@ -34,6 +34,14 @@ namespace EvbeLio.Tests.FMProceso
         {
             var prc = new ArchivoCertCesantiasIntPrc(NuevoMotor());
             Exception ex = Assert.ThrowsAny<Exception>(() => prc.Inicializar(1, Parametros("1", "7"), false, false));
+            Assert.Contains("SQL Server", ex.ToString());
+        }
+
+        [Fact]
+        public void Archivo_de_pago_de_bonos_llega_a_la_BD()
+        {
+            // the general schema's Motor is read from the database before the request is marked as running
+            Exception ex = Assert.ThrowsAny<Exception>(() => new PagoBonoArchivoPrc(NuevoMotor()).Inicializar(1, Parametros("1"), false, false));
             Assert.Contains("SQL Server", ex.ToString());
         }
     }
