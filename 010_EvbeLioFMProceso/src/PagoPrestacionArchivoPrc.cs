@@ -25,7 +25,7 @@ namespace EvbeLio.FM.Proceso
     /// </summary>
     public class PagoPrestacionArchivoPrc
         : EVROLIN.HG.BD.BaseBD
-        , EvbeLio.FM.Modelo.IArchivoFM
+        , IArchivoFM
     {
         #region Constructor
 
