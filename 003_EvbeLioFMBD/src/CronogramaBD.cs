@@ -6,6 +6,7 @@ using EvbeLio.FM.Modelo;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 using PagoPensionadoCooperativa_MFM = FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM;
 using PagoPensionadoEmbargo_MFM = FendaNo.Modelo.FM.PagoPensionadoEmbargo_MFM;
+using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
 
 namespace EvbeLio.FM.BD
 {
@@ -222,5 +223,27 @@ namespace EvbeLio.FM.BD
         }
 
         #endregion
+
+        /// <summary>
+        /// Benefit payments marked for removal (R): FendaNo's PagoPrc.RemoverPagoPrestacion marks them before it queues
+        /// RemoverPagoPrestacionPrc, which reads them here.
+        /// </summary>
+        public List<PagoPrestacion_MFM> CargarRemoverPagoPrestacionLista()
+        {
+            return _FMContexto.PagoPrestacion_MFM.Where(x => x.ESTADO == "R").ToList();
+        }
+
+        /// <summary>
+        /// Takes the benefit out of its schedule: its PAGOPRESTACION_TFM row is deleted.
+        /// </summary>
+        public void EliminarAsignarPagoPrestacion(decimal codPrestacionEconomica)
+        {
+            var pago = _FMContexto.PagoPrestacion_MFM.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica);
+            if (pago != null)
+            {
+                _FMContexto.PagoPrestacion_MFM.Remove(pago);
+                _FMContexto.SaveChanges();
+            }
+        }
     }
 }

@@ -8,6 +8,9 @@ using EvbeLio.FM.Modelo;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using RemoverPagoPrestacionRequest = FendaNo.Modelo.PE.TO.RemoverPagoPrestacionRequest_TO;
+using RemoverPagoPrestacionResponse = FendaNo.Modelo.PE.TO.RemoverPagoPrestacionResponse_TO;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -153,7 +156,7 @@ namespace EvbeLio.FM.Proceso
                                 catch (Exception ex)
                                 {
                                     var mensaje = UtilHGPrc.ObtenerCadenaMensajeException(ex);
-                                    prestacionEconomicaPrc.ActualizarRespuestaPago(registroHabilitado.CODPRESTACIONECONOMICA, mensaje);
+                                    prestacionEconomicaPrc.ActualizarRespuestaPago(registroHabilitado.CODPRESTACIONECONOMICA, mensaje, null);
                                     registrosFallidos++;
                                 }
                             }
