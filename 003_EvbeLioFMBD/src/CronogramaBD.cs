@@ -7,6 +7,7 @@ using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 using PagoPensionadoCooperativa_MFM = FendaNo.Modelo.FM.PagoPensionadoCooperativa_MFM;
 using PagoPensionadoEmbargo_MFM = FendaNo.Modelo.FM.PagoPensionadoEmbargo_MFM;
 using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
+using PagoPresOT_MFM = FendaNo.Modelo.FM.PagoPresOT_MFM;
 
 namespace EvbeLio.FM.BD
 {
@@ -242,6 +243,27 @@ namespace EvbeLio.FM.BD
             if (pago != null)
             {
                 _FMContexto.PagoPrestacion_MFM.Remove(pago);
+                _FMContexto.SaveChanges();
+            }
+        }
+
+        /// <summary>
+        /// Other-procedure payments marked for removal (R): FendaNo's PagoPrc marks them before it queues RemoverPagoOTPrc.
+        /// </summary>
+        public List<PagoPresOT_MFM> CargarRemoverPagoOTLista()
+        {
+            return _FMContexto.PagoPresOT_MFM.Where(x => x.ESTADO == "R").ToList();
+        }
+
+        /// <summary>
+        /// Takes the beneficiary's payment out of its schedule: its PAGOPRESOT_TFM row is deleted.
+        /// </summary>
+        public void EliminarAsignarPagoOT(decimal codPrestacion, decimal codBeneficiarioOT)
+        {
+            var pago = _FMContexto.PagoPresOT_MFM.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODBENEFICIARIOOT == codBeneficiarioOT);
+            if (pago != null)
+            {
+                _FMContexto.PagoPresOT_MFM.Remove(pago);
                 _FMContexto.SaveChanges();
             }
         }

@@ -7,6 +7,9 @@ using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Modelo;
+using PagoPresOT_MFM = FendaNo.Modelo.FM.PagoPresOT_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -8,8 +8,8 @@ using static EvbeLio.Tests.SinServidor;
 namespace EvbeLio.Tests.FMProceso
 {
     /// <summary>
-    /// 010: removal of benefit payments from their schedule, run by the EP for a PFM request (ProcesoFM.Clase
-    /// "RemoverPagoPrestacionPrc", no parameters). No SQL Server listens on 127.0.0.1.
+    /// 010: removal of benefit and other-procedure payments from their schedule, run by the EP for a PFM request (ProcesoFM.Clase
+    /// "RemoverPagoPrestacionPrc" / "RemoverPagoOTPrc"). No SQL Server listens on 127.0.0.1.
     /// </summary>
     public class RemoverPagoPrestacionFMTests
     {
@@ -18,6 +18,20 @@ namespace EvbeLio.Tests.FMProceso
         {
             var prc = new RemoverPagoPrestacionPrc(NuevoMotor());
             prc.Inicializar(1, new List<ProcesoFMParametro>());
+            Exception ex = Assert.ThrowsAny<Exception>(() => prc.Ejecutar());
+            Assert.Contains("SQL Server", ex.ToString());
+        }
+
+        [Fact]
+        public void RemoverPagoOT_llega_a_la_BD()
+        {
+            // parameters as FendaNo's PagoPrc queues them: position 0 the schedule, 1 the user
+            var prc = new RemoverPagoOTPrc(NuevoMotor());
+            prc.Inicializar(1, new List<ProcesoFMParametro>
+            {
+                new ProcesoFMParametro { Posicion = 0, Tipo = "C", Valor = "202403AB1" },
+                new ProcesoFMParametro { Posicion = 1, Tipo = "C", Valor = "humano" }
+            });
             Exception ex = Assert.ThrowsAny<Exception>(() => prc.Ejecutar());
             Assert.Contains("SQL Server", ex.ToString());
         }
