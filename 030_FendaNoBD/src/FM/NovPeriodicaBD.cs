@@ -104,9 +104,11 @@ namespace FendaNo.BD.FM
             // Keeps one row per affiliate: the row whose entering user has the latest
             // FECHAAUTORIZACION. Rows with no matching user have a null date and sort last in that
             // group.
-            var lista = consulta.GroupBy(x => x.AfiliadoCodigo).Select(g => g.OrderByDescending(n => n.FechaAutoriazacion).FirstOrDefault());
+            // EF Core 3+ can't translate this per-group pick (older EF Core ran it on the client): the joined rows are
+            // read first and grouped here.
+            var lista = (await consulta.ToListAsync()).GroupBy(x => x.AfiliadoCodigo).Select(g => g.OrderByDescending(n => n.FechaAutoriazacion).FirstOrDefault());
 
-            return await lista.OrderByDescending(x => x.FechaAutoriazacion).ToListAsync();
+            return lista.OrderByDescending(x => x.FechaAutoriazacion).ToList();
         }
 
         public async Task<decimal> CrearNovedad(NovPeriodica_MFM novedad)

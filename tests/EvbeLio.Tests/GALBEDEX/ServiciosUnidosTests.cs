@@ -6,6 +6,8 @@ using FendaNo.BD;
 using FendaNo.BD.Contexto;
 using FendaNo.Comun;
 using FendaNo.Modelo.AH;
+using FendaNo.Modelo.FM;
+using FendaNo.Modelo.Particular.FM;
 using FendaNo.Modelo.PE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
@@ -40,14 +42,23 @@ namespace EvbeLio.Tests.GALBEDEX
         [Theory]
         [InlineData("CertificadoIngRet/V1/CargarPeticiones")]
         [InlineData("BeneficiarioNovedad/FitroNombramientos")]
+        [InlineData("ProcesoNovedad/SeleccionarProcesoNovedad")]
+        [InlineData("Cronograma/Filtro")]
+        [InlineData("Novedad/Filtro")]
         public async Task Sin_base_de_datos_responde_400_con_el_error_del_servidor(string accion)
         {
             var manejador = new ExceptionHandler(new LogService());
             var respuesta = new ResponseService();
-            ActionResult resultado = accion.StartsWith("CertificadoIngRet")
-                ? await new CertificadoIngRetController(new CertificadoIngRetService(MotorSinBD(), respuesta, manejador)).ObtenerPeticiones()
-                : await new BeneficiarioNovedadController(new BeneficiarioNovedadService(MotorSinBD(), respuesta, manejador))
-                    .FitroNombramientos(new NombramientosFiltroViewModel { CodEmpleado = 1 });
+            ActionResult resultado = accion switch
+            {
+                "CertificadoIngRet/V1/CargarPeticiones" => await new CertificadoIngRetController(new CertificadoIngRetService(MotorSinBD(), respuesta, manejador)).ObtenerPeticiones(),
+                "BeneficiarioNovedad/FitroNombramientos" => await new BeneficiarioNovedadController(new BeneficiarioNovedadService(MotorSinBD(), respuesta, manejador))
+                    .FitroNombramientos(new NombramientosFiltroViewModel { CodEmpleado = 1 }),
+                "ProcesoNovedad/SeleccionarProcesoNovedad" => await new ProcesoNovedadController(new ProcesoNovedadService(MotorSinBD(), respuesta, manejador))
+                    .SeleccionarProcesoNovedad(new SeleccionarProcesoNovedadRequest()),
+                "Cronograma/Filtro" => await new CronogramaController(new CronogramaService(MotorSinBD(), respuesta, manejador)).Filtro(new AplicarCronogramaFiltro()),
+                _ => await new NovedadController(new NovedadService(MotorSinBD(), respuesta, manejador)).Filtro(new NovedadFiltro())
+            };
             Assert.IsType<BadRequestObjectResult>(resultado);
             Assert.False(respuesta.Estado);
             Assert.Contains("SQL Server", Assert.Single(respuesta.Errores));
