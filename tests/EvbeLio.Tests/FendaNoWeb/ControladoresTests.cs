@@ -73,6 +73,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/NovedadCotizante/Filtro")]
         [InlineData("/FM/Respuesta/Filtro")]
         [InlineData("/FM/TablaMaestra/Filtro")]
+        [InlineData("/PE/PrestacionFormula/Filtro")]
         [InlineData("/PE/ConsultaPrestacion/Filtro")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
@@ -96,6 +97,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/Novedad/Filtro")]
         [InlineData("/FM/Reporte/NominaPrestaciones")]
         [InlineData("/FM/Terceros/Filtro")]
+        [InlineData("/PE/Anticipo/Filtro")]
         [InlineData("/PE/PagoCesantia/Filtro")]
         [InlineData("/PE/PrestacionFactor/Filtro")]
         [InlineData("/PE/TasaBancaria/Filtro")]
