@@ -249,7 +249,7 @@ namespace EvbeLio.PE.Modelo
         Autorizar = 16,
         FinalizoIncorrecto = 17,
         // names under which 054's pension, SXM and FM/PrestacionOT screens close a step: the same states
-        Aceptar = Aprobado, Aprobar = Aprobado, Respondido = Resuelto, Terminado = Finalizado, Devuelta = Devuelto, Rechazada = Rechazado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado,
+        Aceptar = Aprobado, Aprobar = Aprobado, Respondido = Resuelto, Terminado = Finalizado, Devuelta = Devuelto, Rechazada = Rechazado, CompletarFase = Finalizado, Completado = Finalizado, Devolver = Devuelto, Rechazar = Rechazado, Correcciones = Devuelto,
         // Pasos del flujo de pensión de ProcesoPrestacionPensionPrc: códigos que ningún archivo muestra, siguientes números libres.
         Inicial = 18,
         Negado = 19,
@@ -1341,7 +1341,9 @@ namespace EvbeLio.PE.Modelo
     {
         Pension = 1,
         Auxilios = 2,
-        OT = 3
+        OT = 3,
+        // configuración general de SancionMoraPrc: código que ningún archivo muestra, siguiente número libre
+        General = 4
     }
 
     public enum FactorManualTipoAgrupacion
@@ -1436,7 +1438,9 @@ namespace EvbeLio.PE.Modelo
         SXM = 1,
         Fallo = 2,
         // filtro de PrestacionPensionFalloPrc: código que ningún archivo muestra, siguiente número libre
-        NoCandidatoENContrato = 3
+        NoCandidatoENContrato = 3,
+        // filtro de SancionMoraPrc (trámites de otra fecha): código que ningún archivo muestra, siguiente número libre
+        DiferenteFecha = 4
     }
 
     public enum TramiteManualAccion

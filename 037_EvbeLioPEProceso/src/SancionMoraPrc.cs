@@ -37,6 +37,13 @@ using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
 using ModeloEnvioCorreo = FendaNo.Modelo.PE.TO.ModeloEnvioCorreo_TO;
 using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
 using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
+using ProcesoPasoOTMD = FendaNo.Modelo.PE.TO.ProcesoPasoOTMD_TO;
+using Mensaje_MPE = FendaNo.Modelo.FM.Mensaje_MPE;
+using TipoPrestacionOT_MPE = EvbeLio.PE.Modelo.TipoPrestacionOT_MPE;
+using EstadoPrestacionOT_MPE = EvbeLio.PE.Modelo.EstadoPrestacionOT_MPE;
+using HistoriaLaboralPreViewModel = EvbeLio.PE.Modelo.HistoriaLaboralPreViewModel;
+using RespuestaRegistraduria_M = FendaNo.Modelo.PE.RespuestaRegistraduria_M;
+using Empleado_MPP = FendaNo.Modelo.Pensionado.Empleado_MPP;
 
 #endregion
 
@@ -170,7 +177,7 @@ namespace EvbeLio.PE.Proceso
         private Stream CargarArchivoLegis(string codLegis)
         {
             SancionMoraNasPrc sancionMoraNasPrc = new SancionMoraNasPrc();
-            return sancionMoraNasPrc.DescargarDocumento(codLegis);
+            return sancionMoraNasPrc.DescargarDocumento(codLegis, EvbeLio.PE.Modelo.EnumPEConciliacionCarpeta.Legis);
         }
 
         private List<TipoCasoXModelo_MPE> CargarTiposXModeloFC()
@@ -360,7 +367,7 @@ namespace EvbeLio.PE.Proceso
             if (Motor.LeerConfiguracion(6450, "N") != "S")
                 throw new ApplicationException("Esta deshabilitada la opción de crear un nuevo proceso");
 
-            bool existeEnCurso = _sxmBD.ExisteSolicitudPrestacionEnCurso(crearViewModel.CodEmpleado, crearViewModel.CodTipoPrestacionPadre, crearViewModel.CodTipoPrestacion, crearViewModel.CodTipoTramite);
+            bool existeEnCurso = _prestacionOTBD.ExisteSolicitudPrestacionEnCurso(crearViewModel.CodEmpleado, crearViewModel.CodTipoPrestacionPadre, crearViewModel.CodTipoPrestacion, crearViewModel.CodTipoTramite);
             if (existeEnCurso)
                 throw new ApplicationException("El empleado ya tiene en curso una solicitud de este tipo");
         }
@@ -1294,9 +1301,9 @@ namespace EvbeLio.PE.Proceso
             }
         }
 
-        public DatosEmpleadoSXM SeleccionarEmpleadoOT(decimal codPrestacion)
+        public DatosEmpleadoOT SeleccionarEmpleadoOT(decimal codPrestacion)
         {
-            return _sxmBD.SeleccionarEmpleadoOT(codPrestacion);
+            return _prestacionOTBD.SeleccionarEmpleadoOT(codPrestacion);
         }
 
         public void ValidarAprobacion(decimal codPrestacion)
@@ -1517,7 +1524,7 @@ namespace EvbeLio.PE.Proceso
             }
         }
 
-        public FendaNo.Modelo.PE.TO.Usuario_MH_TO UsuariosSED(string usuario)
+        public EvbeLio.FM.Modelo.Usuario_MH UsuariosSED(string usuario)
         {
             using (AuxiliosPrc auxiliosPrc = new AuxiliosPrc(Motor))
             {
@@ -1546,7 +1553,7 @@ namespace EvbeLio.PE.Proceso
                                 RespuestaRegistraduria = new RespuestaRegistraduria_M(),
                                 Estado = docenteFallecido ? "Fallecido" : "Vivo",
                                 DocenteFallecido = docenteFallecido,
-                                FechaDefuncion = registro.FECHADEFUNCION?.ToString("dd/MM/yyyy")
+                                FechaDefuncion = registro.FECHADEFUNCION
                             };
                         }
 
@@ -1568,10 +1575,10 @@ namespace EvbeLio.PE.Proceso
 
                     return new DatosEmpleadoRegSXM()
                     {
-                        RespuestaRegistraduria = datosEmpleado,
+                        RespuestaRegistraduria = Newtonsoft.Json.JsonConvert.DeserializeObject<RespuestaRegistraduria_M>(Newtonsoft.Json.JsonConvert.SerializeObject(datosEmpleado)),
                         Estado = docenteFallecido ? "Fallecido" : "Vivo",
                         DocenteFallecido = docenteFallecido,
-                        FechaDefuncion = string.IsNullOrWhiteSpace(datosEmpleado.FechaDefuncion) ? null : DateTime.ParseExact(datosEmpleado.FechaDefuncion, "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy")
+                        FechaDefuncion = string.IsNullOrWhiteSpace(datosEmpleado.FechaDefuncion) ? null : DateTime.ParseExact(datosEmpleado.FechaDefuncion, "dd/MM/yyyy", CultureInfo.InvariantCulture)
                     };
                 }
             }
@@ -1687,7 +1694,7 @@ namespace EvbeLio.PE.Proceso
             using (CorreoPrc correoPrc = new CorreoPrc(Motor))
             using (CorreoBD correoBD = new CorreoBD(Motor))
             {
-                correoBD.InsertarCorreo(Motor.ValorSecuenciaGlobal("Correo"), correo.Para, correo.Asunto, correo.Mensaje);
+                correoBD.InsertarCorreo(Motor.ValorSecuenciaGlobal("Correo"), correo.Para, correo.Asunto, correo.Mensaje, "H");
                 correoPrc.Enviar(correoPrc.ObtenerMaximaSecuenciaCorreo(correo.Para));
                 if (!string.IsNullOrWhiteSpace(correoPrc.MensajeError))
                     throw new ApplicationException(correoPrc.MensajeError);

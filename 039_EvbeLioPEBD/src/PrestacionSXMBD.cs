@@ -178,6 +178,94 @@ namespace EvbeLio.PE.BD
             _contexto.SaveChanges();
         }
 
+        /// <summary>
+        /// Existe otra solicitud de sanción por mora del empleado con el mismo radicado de referencia (distinta de codPrestacion).
+        /// </summary>
+        public bool ValidarExiteRadicadoRefSXM(decimal codEmpleado, string numRadicado, decimal codPrestacion)
+        {
+            decimal codTipoSancionMora = (decimal)EvbeLio.PE.Modelo.EnumTipoPrestacionOT.SancionPorMora;
+            return _contexto.PrestacionOT_VPE.Any(x => x.CODEMPLEADO == codEmpleado && x.CODTIPOPRESTACION == codTipoSancionMora
+                && x.NUMERORADICADOREF == numRadicado && x.CODPRESTACION != codPrestacion);
+        }
+
+        /// <summary>
+        /// Documentos obligatorios de la solicitud, como PrestacionOTBD.ValidarDocumentos; docConyugue no filtra: la configuración
+        /// de documentos OT (PRESTACIONOTCONFIGDOC_TPE) no tiene columna que distinga el documento del cónyuge.
+        /// </summary>
+        public bool ValidarDocumentos(decimal codPrestacion, decimal codTipoPrestacionPadre, decimal codTipoPrestacion, decimal codTipoTramite, bool tramiteAntiguo, bool docConyugue)
+        {
+            using (PrestacionOTBD prestacionOTBD = new PrestacionOTBD(Motor))
+                return prestacionOTBD.ValidarDocumentos(codPrestacion, codTipoPrestacionPadre, codTipoPrestacion, codTipoTramite, tramiteAntiguo);
+        }
+
+        /// <summary>
+        /// Lista del filtro de validación de sanción por mora: el filtro OT de PrestacionOTBD.CargarFiltro, solo con las solicitudes SXM.
+        /// </summary>
+        public List<EvbeLio.PE.Modelo.FiltroOTItem> CargarFiltro(PrestacionSXMFiltroViewModel filtro, bool validarUsuario, List<decimal> estadosValidos)
+        {
+            decimal codTipoSancionMora = (decimal)EvbeLio.PE.Modelo.EnumTipoPrestacionOT.SancionPorMora;
+            using (PrestacionOTBD prestacionOTBD = new PrestacionOTBD(Motor))
+                return prestacionOTBD.CargarFiltro(filtro, validarUsuario, estadosValidos).Where(x => x.CodSubTipoPrestacion == codTipoSancionMora).ToList();
+        }
+
+        /// <summary>
+        /// Embargos del afiliado con ese número de documento (EMBARGO_TFM y AFILIADO_TFM), con su aplicación cuando la hay.
+        /// </summary>
+        public List<InformacionEmbargosSXM> ObtenerEmbargosXNumDocumento(string numDocumento)
+        {
+            return (from e in _contextoPE.Embargo_MFM
+                    join af in _contextoPE.Afiliado_MFM on e.CODAFILIADO equals af.CODAFILIADO
+                    join ea in _contextoPE.EmbargoAplica_MFM on e.CODEMBARGO equals ea.CODEMBARGO into aplicas
+                    from ea in aplicas.DefaultIfEmpty()
+                    where af.NUMERODOCUMENTO == numDocumento
+                    select new { e, ea }).ToList()
+                    .Select(x => new InformacionEmbargosSXM { Embargo = x.e, EmbargoAplica = x.ea }).ToList();
+        }
+
+        /// <summary>
+        /// La prestación económica de referencia (cesantía reconocida) con su pago; la fecha de solicitud sirve de fecha de radicado,
+        /// PRESTACIONECONOMICA_TPE no guarda número ni fecha de radicado. null si no existe.
+        /// </summary>
+        public PrestacionPrescripcionSXM ObtenerPrestacionEconomicaREF(decimal codPrestacionEconomica)
+        {
+            return (from pe in _contextoPE.PrestacionEconomica_MPE
+                    join tp in _contextoPE.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION into tps
+                    from tp in tps.DefaultIfEmpty()
+                    join tt in _contextoPE.TipoTramite_MPE on pe.CODTIPOTRAMITE equals tt.CODTIPOTRAMITE into tts
+                    from tt in tts.DefaultIfEmpty()
+                    join ep in _contextoPE.EstadoPrestacion_MPE on pe.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION into eps
+                    from ep in eps.DefaultIfEmpty()
+                    where pe.CODPRESTACIONECONOMICA == codPrestacionEconomica
+                    select new PrestacionPrescripcionSXM
+                    {
+                        CodPrestacion = pe.CODPRESTACIONECONOMICA,
+                        TipoPrestacion = tp.TIPOPRESTACION,
+                        TipoTramite = tt.TIPOTRAMITE,
+                        EstadoPrestacion = ep.ESTADOPRESTACION,
+                        FechaSolicitud = pe.FECHASOLICITUD,
+                        FechaRadicado = pe.FECHASOLICITUD,
+                        FechaPago = pe.FECHAPAGO,
+                        ValorPago = pe.VALORPAGO
+                    }).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Solicitudes OT de cesantías (PRESTACIONOTCES) que toman esa prestación como referencia, con su radicado y pago.
+        /// </summary>
+        public List<PrestacionPrescripcionSXM> ObtenerPrestacionSXMCesREF(decimal codPrestacionRef)
+        {
+            return _contexto.PrestacionOTCes_MPE.Where(x => x.CODPRESTACIONREF == codPrestacionRef)
+                .Select(x => new PrestacionPrescripcionSXM
+                {
+                    CodPrestacion = x.CODPRESTACION,
+                    FechaSolicitud = x.FECHASOLICITUD,
+                    NumeroRadicado = x.NUMERORADICADO,
+                    FechaRadicado = x.FECHARADICADO,
+                    FechaPago = x.FECHAPAGO,
+                    ValorPago = x.VALORPAGO
+                }).ToList();
+        }
+
         public List<ObservacionEmbargoSXM_MPE> SeleccionarObsEmbargoLista(decimal codPrestacion)
         {
             return _contexto.ObservacionEmbargoSXM_MPE

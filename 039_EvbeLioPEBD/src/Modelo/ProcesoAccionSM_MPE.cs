@@ -8,5 +8,9 @@ namespace EvbeLio.PE.Modelo
         public decimal CODPROCESOPASOSTE { get; set; }
         public decimal CODESTADOPASOSTE { get; set; }
         public decimal CODESTADOPRESTACIONSTE { get; set; }
+        // columnas del paso, estado de prestación y estado de paso de origen que SancionMoraPrc lee y filtra (supuestas)
+        public decimal CODPROCESOPASO { get; set; }
+        public decimal CODESTADOPRESTACION { get; set; }
+        public decimal CODESTADOPASO { get; set; }
     }
 }
