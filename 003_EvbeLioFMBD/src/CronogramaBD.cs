@@ -8,6 +8,7 @@ using PagoPensionadoCooperativa_MFM = FendaNo.Modelo.FM.PagoPensionadoCooperativ
 using PagoPensionadoEmbargo_MFM = FendaNo.Modelo.FM.PagoPensionadoEmbargo_MFM;
 using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
 using PagoPresOT_MFM = FendaNo.Modelo.FM.PagoPresOT_MFM;
+using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
 
 namespace EvbeLio.FM.BD
 {
@@ -264,6 +265,27 @@ namespace EvbeLio.FM.BD
             if (pago != null)
             {
                 _FMContexto.PagoPresOT_MFM.Remove(pago);
+                _FMContexto.SaveChanges();
+            }
+        }
+
+        /// <summary>
+        /// Aid payments marked for removal (R), read by RemoverPagoAuxiliosPrc as the benefit and OT ones are.
+        /// </summary>
+        public List<PagoAuxilios_MFM> CargarParaRemoverPagoAuxiliosLista()
+        {
+            return _FMContexto.PagoAuxilios_MFM.Where(x => x.ESTADO == "R").ToList();
+        }
+
+        /// <summary>
+        /// Takes the aid beneficiary's payment out of its schedule: its PAGOAUXILIOS_TFM row is deleted.
+        /// </summary>
+        public void EliminarAsignacionPagoAuxilios(decimal codPrestacion, decimal codAuxilioBeneficiario)
+        {
+            var pago = _FMContexto.PagoAuxilios_MFM.FirstOrDefault(x => x.CODPRESTACION == codPrestacion && x.CODAUXILIOBENEFICIARIO == codAuxilioBeneficiario);
+            if (pago != null)
+            {
+                _FMContexto.PagoAuxilios_MFM.Remove(pago);
                 _FMContexto.SaveChanges();
             }
         }

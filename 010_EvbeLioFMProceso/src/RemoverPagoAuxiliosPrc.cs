@@ -7,6 +7,9 @@ using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PE.Modelo;
+using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -8,8 +8,8 @@ using static EvbeLio.Tests.SinServidor;
 namespace EvbeLio.Tests.FMProceso
 {
     /// <summary>
-    /// 010: removal of benefit and other-procedure payments from their schedule, run by the EP for a PFM request (ProcesoFM.Clase
-    /// "RemoverPagoPrestacionPrc" / "RemoverPagoOTPrc"). No SQL Server listens on 127.0.0.1.
+    /// 010: removal of benefit, other-procedure and aid payments from their schedule, run by the EP for a PFM request (ProcesoFM.Clase
+    /// "RemoverPagoPrestacionPrc" / "RemoverPagoOTPrc" / "RemoverPagoAuxiliosPrc"). No SQL Server listens on 127.0.0.1.
     /// </summary>
     public class RemoverPagoPrestacionFMTests
     {
@@ -32,6 +32,15 @@ namespace EvbeLio.Tests.FMProceso
                 new ProcesoFMParametro { Posicion = 0, Tipo = "C", Valor = "202403AB1" },
                 new ProcesoFMParametro { Posicion = 1, Tipo = "C", Valor = "humano" }
             });
+            Exception ex = Assert.ThrowsAny<Exception>(() => prc.Ejecutar());
+            Assert.Contains("SQL Server", ex.ToString());
+        }
+
+        [Fact]
+        public void RemoverPagoAuxilios_llega_a_la_BD()
+        {
+            var prc = new RemoverPagoAuxiliosPrc(NuevoMotor());
+            prc.Inicializar(1, new List<ProcesoFMParametro>());
             Exception ex = Assert.ThrowsAny<Exception>(() => prc.Ejecutar());
             Assert.Contains("SQL Server", ex.ToString());
         }

@@ -1,0 +1,11 @@
+namespace EvbeLio.PE.Modelo
+{
+    /// <summary>
+    /// Respuesta del API de prestaciones a una peticion de pago de auxilios (RemoverPagoAuxiliosPrc), como las demas
+    /// respuestas de pago: solo el mensaje.
+    /// </summary>
+    public class ActualizarMensajePagoAuxilioResponse
+    {
+        public string Mensaje { get; set; }
+    }
+}
