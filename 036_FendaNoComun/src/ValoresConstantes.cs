@@ -33,7 +33,8 @@ namespace FendaNo.Comun
 
     public enum EnumOrigenVinculacionCarpeta
     {
-        Origen = 0
+        Origen = 0,
+        Documento = 1
     }
     
     /// <summary>
@@ -46,7 +47,8 @@ namespace FendaNo.Comun
         Entidad,
         CuotaParte,
         CuotaParteOT,
-        ReversoNomina
+        ReversoNomina,
+        Finaliza
     }
 
     public enum EnumPESharepointCarpeta
