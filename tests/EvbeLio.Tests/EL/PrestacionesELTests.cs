@@ -27,10 +27,12 @@ namespace EvbeLio.Tests.EL
         [InlineData("GALBEDEX/PensionActo/Consultar?codPrestacion=1")]
         [InlineData("GALBEDEX/PresOTActo/Consultar?codPrestacion=1")]
         // pensioners' screens over 054's PrestacionPensionBaseController: income/withholding and severance certificates,
-        // periodic documents
+        // periodic documents, the pension requests hub and pension claims from a court ruling
         [InlineData("GALBEDEX/CertificadoIngRet/Filtro")]
         [InlineData("GALBEDEX/CertificadoCesantiaseIntereses/Filtro")]
         [InlineData("GALBEDEX/PensionDocumentos/Filtro")]
+        [InlineData("GALBEDEX/ProcesoPrestacionPension/Filtro")]
+        [InlineData("GALBEDEX/PrestacionPensionFallo/Filtro")]
         // the Tramite area's JSON helpers of the severance and family-group requests (module EvbeLio.TL)
         [InlineData("Tramite/Cesantias/ObtenerInformacionCesantiasAcumuladas?codEmpleado=1")]
         [InlineData("Tramite/FondoEmpleado/ObtenerFondoPorEmpleadoYTipoFondo?codEmpleado=1&tipoFondo=9")]

@@ -40,6 +40,9 @@ namespace FendaNo.Modelo.PE.TO
 		public string NumeroDocumento { get; set; }
 		public string RadicadoPorOficio { get; set; }
 		public string RadicadoPorOficioNit { get; set; }
+		public string RadicadoPor { get; set; }
+		public string RadicadoPorNit { get; set; }
+		public bool EsFallo { get; set; }
 	}
 
 	public class ProcesoPrestacionPensionViewModel_TO

@@ -1,10 +1,8 @@
 using AjaxControlToolkit;
 using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
-using EvbeLio.EL.Web.Models;
 using EvbeLio.HG.Modelo;
 using EvbeLio.PE.Modelo;
-using EvbeLio.PE.Modelo.Constantes;
 using EvbeLio.PE.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.VT.Proceso;
@@ -14,6 +12,9 @@ using System.Linq;
 using System.Web.Mvc;
 
 using EvbeLio.PE.Web.Controllers;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionPensionFalloController : PrestacionPensionBaseController

@@ -10,6 +10,10 @@ using EvbeLio.PE.Web.Controllers;
 using CrearPensionViewModel = FendaNo.Modelo.PE.TO.CrearPensionViewModel_TO;
 using DesistirPensionViewModel = FendaNo.Modelo.PE.TO.DesistirPensionViewModel_TO;
 using ProcesoPrestacionPensionFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionFiltroViewModel_TO;
+using ProcesoPrestacionPensionViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionPensionViewModel_TO;
+using ProcesoPrestacionPension = FendaNo.Modelo.PE.TO.ProcesoPrestacionPension_TO;
+using TipoTramitePension_MPE = FendaNo.Modelo.PE.TipoTramitePension_MPE;
+using TipoPension_MPE = FendaNo.Modelo.PE.TipoPension_MPE;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class ProcesoPrestacionPensionController : PrestacionPensionBaseController
@@ -259,7 +263,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     CodEmpleado = filtro.CodEmpleado,
                 };
-                filtroPpfVm = procesoPrePrc.CargarProcesoPrestacionFiltro(filtroPpfVm);
+                filtroPpfVm = procesoPrePrc.CargarProcesoPrestacionFiltro(filtroPpfVm, null);
                 var fallos = filtroPpfVm.Procesos.Select(f => new ProcesoPrestacionPension()
                 {
                     CodPrestacion = f.CodPrestacion,
