@@ -157,7 +157,7 @@ namespace EvbeLio.PE.Web.Controllers
 
                 configValidarTramite = Motor.LeerConfiguracion2("PRESXM_REQLIQ", "N");
                 solicitud.EncenderCamposCes = Motor.LeerConfiguracion2("PRESXMHABCAMP", "N") == "S";
-                listaTT = PrestacionPrc.ObtenerListaDecimalConfig(Motor, "PRESXM_HABLIQ_TT");
+                listaTT = PrestacionPrc.ObtenerListaDecimalConfig(Motor, "PRESXM_HABLIQ_TT", "0");
                 ViewBag.HabilitarActualizarLiquidar = configValidarTramite == "S" && listaTT.Contains(solicitud.CodTipoTramite);
 
                 if (!string.IsNullOrEmpty(solicitud.DatosRegistraduria.MensajeError))
@@ -520,12 +520,12 @@ namespace EvbeLio.PE.Web.Controllers
 
                     if (!string.IsNullOrEmpty(aceptar))
                     {
-                        ss.MoverASiguientePaso(codPrestacion, EnumEstadoPaso.CompletarFase, false, false, cierreVoluntario: cierreVoluntario);
+                        ss.MoverASiguientePaso(codPrestacion, EnumEstadoPaso.CompletarFase, false, false, soloSED: cierreVoluntario);
                         Mensajes.AgregarExitoso("U");
                     }
                     else if (!string.IsNullOrEmpty(devolver))
                     {
-                        ss.MoverASiguientePaso(codPrestacion, EnumEstadoPaso.Devolver, false, false, observacion: historiasalarialOTlistas.Observacion, cierreVoluntario: cierreVoluntario);
+                        ss.MoverASiguientePaso(codPrestacion, EnumEstadoPaso.Devolver, false, false, observacion: historiasalarialOTlistas.Observacion, soloSED: cierreVoluntario);
                         Mensajes.AgregarExitoso("U");
                     }
                     else
