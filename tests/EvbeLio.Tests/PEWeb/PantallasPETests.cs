@@ -49,6 +49,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("~/PE/Views/TrasladoAporte/Filtro.cshtml")]
         [InlineData("~/PE/Views/Tutela/Filtro.cshtml")]
         [InlineData("~/PE/Views/PrestacionFormula/Filtro.cshtml")]
+        [InlineData("~/PE/Views/PrestacionSXM/Filtro.cshtml")]
         [InlineData("~/FM/Views/PrestacionOT/Filtro.cshtml")]
         [InlineData("~/FM/Views/ValidacionPensionDocumental/Filtro.cshtml")]
         public async Task Las_vistas_de_entrada_PE_compilan_como_vistas_MVC(string vista)
@@ -70,6 +71,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/TrasladoAporte/Filtro")]
         [InlineData("PE/Tutela/Filtro")]
         [InlineData("PE/PrestacionFormula/Filtro")]
+        [InlineData("PE/PrestacionSXM/Filtro")]
         [InlineData("FM/PrestacionOT/Filtro")]
         [InlineData("FM/ValidacionPensionDocumental/Filtro")]
         public async Task Las_pantallas_MVC_de_PE_piden_el_ingreso(string url)
