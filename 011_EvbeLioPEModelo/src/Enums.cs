@@ -40,7 +40,9 @@ namespace EvbeLio.PE.Modelo
         // actions of 054's PrestacionPensionados screen; codes guessed (next free)
         ActualizarSolicitud = 7, ActualizarSolicitudYAprobarSolicitud = 8, ActualizarSolicitudYDevolver = 9,
         ActualizarLiquidacionYCalcular = 10, ActualizarLiquidacionYObtenerCapital = 11, ActualizarLiquidacionYAprobarLiquidacion = 12,
-        ActualizarLiquidacionYDevolver = 13
+        ActualizarLiquidacionYDevolver = 13,
+        // nombres de PrestacionPensionadoPrc para las mismas acciones (cargar capital, calcular la liquidación, guardar solo los datos)
+        CalcularCapital = CargarCapital, Liquidar = Calcular, Borrador = GuardarDatos
     }
 
     public enum EnumActoNotifEstado
@@ -281,7 +283,10 @@ namespace EvbeLio.PE.Modelo
         GalbedexProcesoErrada = 33,
         Asignar = 34,
         // Paso de PresOTActoPrc cuando el resultado finaliza la prestación: código que ningún archivo muestra, siguiente número libre.
-        FinalizarTransaccion = 35
+        FinalizarTransaccion = 35,
+        // PrestacionPensionadoPrc: regresar es volver al paso anterior (el mismo estado); Documento, que ningún archivo muestra, el siguiente número libre
+        RegresarAnterior = Anterior,
+        Documento = 36
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -491,7 +496,9 @@ namespace EvbeLio.PE.Modelo
         RadicadaOT = 136,
         RechazadaPreOT = 137,
         RegistroNominasOT = 138,
-        ValidacionNominaDevueltaOT = 139
+        ValidacionNominaDevueltaOT = 139,
+        // nombres con los que PrestacionPensionadoPrc lee los estados de desistimiento y rechazo: los mismos estados
+        Desistido = SolicitudDesistida, Rechazado = SolicitudRechazada
     }
 
     /// <summary>
@@ -1039,7 +1046,11 @@ namespace EvbeLio.PE.Modelo
         // names under which 054's PrestacionPensionados reads these same conditions
         SoloMesadasOrdinarias = MesadasOrdinarias,
         SoloMesadasAdicionales = MesadasAdicionales,
-        TodasLasMesadas = Todas
+        TodasLasMesadas = Todas,
+        // condiciones del fallo de devolución de PrestacionPensionadoPrc: códigos que ningún archivo muestra, siguientes números libres
+        Colocar35OrdinarioDeberaColocar40 = 4,
+        Colocar35AdicionalYalComoEstaColocando = 5,
+        SumatoriaOrdinarioYAdicional = 6
     }
 
     public enum EnumTipoDescuento
@@ -1150,7 +1161,9 @@ namespace EvbeLio.PE.Modelo
         PensionPensionadoRetirado = 1,
         PensionInvalidez = 2,
         PensionPensionadoFallecido = 3,
-        PensionSustitucionPensional = 4
+        PensionSustitucionPensional = 4,
+        // nombres de PrestacionPensionadoPrc para la pensión (PEN) y la sustitución (FAL/SUS): los mismos tipos
+        Pension = PensionPensionadoActivo, Sustitucion = PensionSustitucionPensional
 
     }
 
@@ -1293,7 +1306,9 @@ namespace EvbeLio.PE.Modelo
         FalloSancionPorMora = 8,
         Otros = 9,
         FalloDevolucionAportes = 90,
-        FalloMesada14 = 91
+        FalloMesada14 = 91,
+        // nombres de PrestacionPensionadoPrc para los mismos trámites (fallo de mesada 14, orden judicial de devolución de aportes)
+        Mesada14 = FalloMesada14, OrdenJudicial = FalloDevolucionAportes
     }
 
     public enum EnumTipoTramitePension

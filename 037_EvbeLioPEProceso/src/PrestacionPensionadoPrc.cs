@@ -20,6 +20,7 @@ using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
 using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
 using ProcesoAccionOT_M = FendaNo.Modelo.PE.TO.ProcesoAccionOT_M_TO;
 using Usuario_MH = EvbeLio.FM.Modelo.Usuario_MH;
+using Mensaje_MPE = FendaNo.Modelo.FM.Mensaje_MPE;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -305,7 +306,7 @@ namespace EvbeLio.PE.Proceso
                 throw new ApplicationException("El empleado ya tiene en curso una solicitud de este tipo");
         }
 
-        private Empleado_MPP ObtenerDatosEmpleado(decimal codEmpleado)
+        private FendaNo.Modelo.Particular.FM.Empleado_MPP ObtenerDatosEmpleado(decimal codEmpleado)
         {
             using (var empleadoPrc = new EmpleadoPrc(Motor))
             {

@@ -15,7 +15,7 @@ using FendaNo.Modelo.Pensionado;
 using Pension_MPP = EvbeLio.PP.Modelo.Pension_MPP;
 using VinculacionDet_MPP = EvbeLio.PP.Modelo.VinculacionDet_MPP;
 using Vinculacion_MPP = EvbeLio.PP.Modelo.Vinculacion_MPP;
-using PrestacionLiquidacionDet_M = FendaNo.Modelo.PE.TO.PrestacionLiquidacionDet_M_TO;
+using PrestacionLiquidacionDet_M = FendaNo.Modelo.PE.PrestacionLiquidacionDet_M;
 
 namespace EvbeLio.PE.BD
 {
@@ -285,6 +285,167 @@ namespace EvbeLio.PE.BD
         }
 
         #region Capital
+
+        /// <summary>
+        /// Prestaciones OT de pensionados (PRESTACIONOTPENSIONADO) con su último paso y estado; cada filtro filtra solo cuando viene.
+        /// </summary>
+        private IQueryable<PrestacionPensionadoItemConsulta> ConsultarPrestacionPensionado()
+        {
+            return from p in _contextoPrestacion.PrestacionOT_VPE
+                   join pp in _contextoPrestacion.PrestacionOTPensionado_MPE on p.CODPRESTACION equals pp.CODPRESTACION
+                   join pr in _contextoPrestacion.ProcesoPrestacionOT_MPE on p.CODPRESTACION equals pr.CODPRESTACION
+                   where pr.CODPROCESOPRESTACION == _contextoPrestacion.ProcesoPrestacionOT_MPE.Where(x => x.CODPRESTACION == p.CODPRESTACION).Max(x => x.CODPROCESOPRESTACION)
+                   join pa in _contextoPrestacion.ProcesoPasoOT_MPE on pr.CODPROCESOPASO equals pa.CODPROCESOPASO into pasos
+                   from pa in pasos.DefaultIfEmpty()
+                   join es in _contextoPrestacion.EstadoPrestacionOT_MPE on p.CODESTADOPRESTACION equals es.CODESTADOPRESTACION into estados
+                   from es in estados.DefaultIfEmpty()
+                   join em in _contextoPrestacion.Empleado_MPP on p.CODEMPLEADO equals em.CODEMPLEADO into empleados
+                   from em in empleados.DefaultIfEmpty()
+                   select new PrestacionPensionadoItemConsulta { P = p, NumVinculacion = pp.NUMVINCULACION, Proceso = pr, Paso = pa.PROCESOPASO, Estado = es.ESTADOPRESTACION,
+                       NumDocumento = em.NUMDOCUMENTO, Nombre1 = em.NOMBRE1, Nombre2 = em.NOMBRE2, Apellido1 = em.APELLIDO1, Apellido2 = em.APELLIDO2 };
+        }
+
+        private class PrestacionPensionadoItemConsulta
+        {
+            public EvbeLio.PE.Modelo.PrestacionOT_VPE P { get; set; }
+            public decimal? NumVinculacion { get; set; }
+            public ProcesoPrestacionOT_MPE Proceso { get; set; }
+            public string Paso { get; set; }
+            public string Estado { get; set; }
+            public string NumDocumento { get; set; }
+            public string Nombre1 { get; set; }
+            public string Nombre2 { get; set; }
+            public string Apellido1 { get; set; }
+            public string Apellido2 { get; set; }
+        }
+
+        private static List<PrestacionPensionadoItem_M> ArmarPrestacionPensionado(IQueryable<PrestacionPensionadoItemConsulta> consulta)
+        {
+            return consulta.ToList().Select(x => new PrestacionPensionadoItem_M
+            {
+                CodPrestacion = x.P.CODPRESTACION,
+                TipoPrestacion = x.P.TIPOPRESTACION,
+                SubTipoPrestacion = x.P.PRESTACION,
+                TipoTramite = x.P.TIPOTRAMITE,
+                PasoActual = x.Paso,
+                Estado = x.Estado,
+                CodProceso = x.Proceso.CODPROCESOPRESTACION,
+                CodEmpleado = x.P.CODEMPLEADO,
+                Empleado = string.Join(" ", new[] { x.Nombre1, x.Nombre2, x.Apellido1, x.Apellido2 }.Where(n => !string.IsNullOrWhiteSpace(n))),
+                CodEstadoPrestacion = x.P.CODESTADOPRESTACION,
+                CodSolicitante = x.P.CODSOLICITANTE,
+                CodTipoSolicitante = x.P.CODTIPOSOLICITANTE,
+                Solicitante = x.P.SOLICITANTE,
+                NumeroRadicado = x.P.NUMERORADICADO
+            }).ToList();
+        }
+
+        public List<PrestacionPensionadoItem_M> SeleccionarPrestacionPensionado(decimal? codEmpleado, decimal? codTipoPrestacionPadre, decimal? codTipoPrestacion,
+            decimal? codTipoTramite, decimal? numVinculacion, string numeroDocumento, decimal? codMotivoAcceso)
+        {
+            var consulta = ConsultarPrestacionPensionado();
+            if (codEmpleado.HasValue) consulta = consulta.Where(x => x.P.CODEMPLEADO == codEmpleado.Value);
+            if (codTipoPrestacionPadre.HasValue) consulta = consulta.Where(x => x.P.CODTIPOPRESTACIONPADRE == codTipoPrestacionPadre.Value);
+            if (codTipoPrestacion.HasValue) consulta = consulta.Where(x => x.P.CODTIPOPRESTACION == codTipoPrestacion.Value);
+            if (codTipoTramite.HasValue) consulta = consulta.Where(x => x.P.CODTIPOTRAMITE == codTipoTramite.Value);
+            if (numVinculacion.HasValue) consulta = consulta.Where(x => x.NumVinculacion == numVinculacion.Value);
+            if (!string.IsNullOrWhiteSpace(numeroDocumento)) consulta = consulta.Where(x => x.NumDocumento == numeroDocumento);
+            return ArmarPrestacionPensionado(consulta);
+        }
+
+        /// <summary>
+        /// Lista del filtro de gestión: las prestaciones en los estados permitidos (una lista vacía no filtra) y los filtros que vienen.
+        /// esNomina no restringe más la consulta.
+        /// </summary>
+        public List<PrestacionPensionadoItem_M> CargarFiltro(PrestacionPensionadoFiltroViewModel filtro, bool esNomina, List<decimal> estadosPermitidos)
+        {
+            var consulta = ConsultarPrestacionPensionado();
+            if (estadosPermitidos != null && estadosPermitidos.Any()) consulta = consulta.Where(x => estadosPermitidos.Contains(x.P.CODESTADOPRESTACION));
+            if (filtro.CodEstadoPrestacion.HasValue) consulta = consulta.Where(x => x.P.CODESTADOPRESTACION == filtro.CodEstadoPrestacion.Value);
+            if (filtro.CodTipoPrestacion.HasValue) consulta = consulta.Where(x => x.P.CODTIPOPRESTACION == filtro.CodTipoPrestacion.Value);
+            if (filtro.CodTipoTramite.HasValue) consulta = consulta.Where(x => x.P.CODTIPOTRAMITE == filtro.CodTipoTramite.Value);
+            if (filtro.CodTipoSolicitante.HasValue) consulta = consulta.Where(x => x.P.CODTIPOSOLICITANTE == filtro.CodTipoSolicitante.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.NumeroDocumento)) consulta = consulta.Where(x => x.NumDocumento == filtro.NumeroDocumento);
+            if (!string.IsNullOrWhiteSpace(filtro.NumeroRadicacion)) consulta = consulta.Where(x => x.P.NUMERORADICADO == filtro.NumeroRadicacion);
+            return ArmarPrestacionPensionado(consulta);
+        }
+
+        /// <summary>
+        /// Prestaciones reconocidas del empleado (pensiones de sus vinculaciones de pensionado) de los tipos dados, con su acto;
+        /// el código es "tipo-vinculación", el enlace que el filtro separa.
+        /// </summary>
+        public IEnumerable<TipoPrestacionReconocidaItem> SeleccionarListaTipoPrestacionReconocida(List<decimal> filtroTipoPrestacion, decimal codEmpleado)
+        {
+            return (from pe in _contexto.Pensionado_MPP
+                    join p in _contexto.Pension_MPP on pe.CODPENSION equals p.CODPENSION
+                    join tp in _contexto.TipoPrestacion_MPP on p.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION into tipos
+                    from tp in tipos.DefaultIfEmpty()
+                    where pe.CODEMPLEADO == codEmpleado && filtroTipoPrestacion.Contains(p.CODTIPOPRESTACION)
+                    select new { p.CODTIPOPRESTACION, pe.NUMVINCULACION, tp.TIPOPRESTACION, p.FECHARESOLUCION, p.NUMERORESOLUCION }).ToList()
+                    .Select(x => new TipoPrestacionReconocidaItem
+                    {
+                        CodTipoPrestacion = x.CODTIPOPRESTACION + "-" + x.NUMVINCULACION,
+                        TipoPrestacion = x.TIPOPRESTACION,
+                        FechaAA = x.FECHARESOLUCION ?? DateTime.MinValue,
+                        NumeroAA = x.NUMERORESOLUCION
+                    }).ToList();
+        }
+
+        /// <summary>
+        /// Verdadero si el empleado tiene una prestación OT del mismo tipo padre, tipo y trámite en un estado que no es final.
+        /// </summary>
+        public bool ExisteSolicitudPrestacionEnCurso(decimal codEmpleado, decimal codTipoPrestacionPadre, decimal codTipoPrestacion, decimal codTipoTramite)
+        {
+            return (from p in _contextoPrestacion.PrestacionOT_VPE
+                    join e in _contextoPrestacion.EstadoPrestacionOT_MPE on p.CODESTADOPRESTACION equals e.CODESTADOPRESTACION
+                    where p.CODEMPLEADO == codEmpleado && p.CODTIPOPRESTACIONPADRE == codTipoPrestacionPadre
+                          && p.CODTIPOPRESTACION == codTipoPrestacion && p.CODTIPOTRAMITE == codTipoTramite && e.ESESTADOFINAL != "S"
+                    select p.CODPRESTACION).Any();
+        }
+
+        /// <summary>
+        /// Cuenta bancaria vigente (sin fecha fin) de la vinculación, con banco, sucursal y tipo de cuenta; null si no tiene.
+        /// </summary>
+        public InformacionBancariaOT SeleccionarCuentaBancaria(decimal numVinculacion)
+        {
+            return (from c in _contexto.CuentaBancaria_MPP
+                    join b in _contexto.Banco_MH on c.CODBANCO equals b.CODBANCO into bancos
+                    from b in bancos.DefaultIfEmpty()
+                    join s in _contexto.BancoSucursal_MH on c.CODBANCOSUCURSAL equals s.CODBANCOSUCURSAL into sucursales
+                    from s in sucursales.DefaultIfEmpty()
+                    join t in _contexto.CuentaTipo_MH on c.CODCUENTATIPO equals t.CODCUENTATIPO into tipos
+                    from t in tipos.DefaultIfEmpty()
+                    where c.NUMVINCULACION == numVinculacion && c.FECHAFIN == null
+                    orderby c.FECHAINI descending
+                    select new InformacionBancariaOT { Banco = b.BANCO, Sucursal = s.BANCOSUCURSAL, NumeroCuenta = c.NUMCUENTA, TipoCuenta = t.CUENTATIPO })
+                    .FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Datos del pensionado de la prestación OT (vinculación, nombres, documento, tipo de prestación y trámite); null si no existe.
+        /// </summary>
+        public DatosPensionadoPrestacion SeleccionarDatosPensionadoPrestacion(decimal codPrestacion)
+        {
+            return (from p in _contextoPrestacion.PrestacionOT_VPE
+                    join pp in _contextoPrestacion.PrestacionOTPensionado_MPE on p.CODPRESTACION equals pp.CODPRESTACION
+                    join em in _contextoPrestacion.Empleado_MPP on p.CODEMPLEADO equals em.CODEMPLEADO
+                    join td in _contextoPrestacion.TipoDocumento_MPP on em.CODTIPODOCUMENTO equals td.CODTIPODOCUMENTO into tipos
+                    from td in tipos.DefaultIfEmpty()
+                    where p.CODPRESTACION == codPrestacion
+                    select new DatosPensionadoPrestacion
+                    {
+                        NumVinculacion = pp.NUMVINCULACION ?? 0,
+                        Nombre1 = em.NOMBRE1,
+                        Nombre2 = em.NOMBRE2,
+                        Apellido1 = em.APELLIDO1,
+                        Apellido2 = em.APELLIDO2,
+                        TipoPrestacion = p.TIPOPRESTACION,
+                        TipoTramite = p.TIPOTRAMITE,
+                        TipoDocumento = td.TIPODOCUMENTO,
+                        CodTipoDocumento = em.CODTIPODOCUMENTO,
+                        NumeroDocumento = em.NUMDOCUMENTO
+                    }).FirstOrDefault();
+        }
 
         public List<PrestacionFalloCapital_MPE> SeleccionarFalloCapital(decimal codPrestacion, decimal numVinculacion)
         {

@@ -8,19 +8,26 @@ using static EvbeLio.Tests.SinServidor;
 namespace EvbeLio.Tests.PEProceso
 {
     /// <summary>
-    /// 037 late-payment sanction (SXM) jobs: the allotment list of PE/PrestacionSXM (054) and the automatic tacit-withdrawal
-    /// process that EvbeLio.EP loads by class name. No SQL Server listens on 127.0.0.1: the allotment reads the permission
+    /// 037 late-payment sanction (SXM) and pensioner claim jobs: the allotment list of PE/PrestacionSXM and the claim filter of
+    /// PE/PrestacionPensionados (054), and the automatic tacit-withdrawal process that EvbeLio.EP loads by class name. No SQL Server listens on 127.0.0.1: the allotment reads the permission
     /// first and stops at the server; the automatic process reads through PEPrestacionContexto first, whose models carry
     /// Oracle column types (NUMBER), so on the SQL Server settings it stops at the model.
     /// </summary>
     public class SancionMoraPrcTests
     {
-        [Fact]
-        public void Reparto_SXM_llega_a_la_BD()
+        [Theory]
+        [InlineData("RepartoSXM")]
+        [InlineData("FiltroPensionados")]
+        public void Trabajo_llega_a_la_BD(string trabajo)
         {
-            using (var prc = new SancionMoraPrc(NuevoMotor()))
+            using (var sxm = new SancionMoraPrc(NuevoMotor()))
+            using (var pensionados = new PrestacionPensionadoPrc(NuevoMotor()))
             {
-                Exception ex = Assert.ThrowsAny<Exception>(() => prc.CargarFiltroReparto(new PEFiltroReparto()));
+                Exception ex = Assert.ThrowsAny<Exception>(() =>
+                {
+                    if (trabajo == "RepartoSXM") sxm.CargarFiltroReparto(new PEFiltroReparto());
+                    else pensionados.CargarFiltroNomina(new PrestacionPensionadoFiltroViewModel());
+                });
                 bool sinServidor = false;
                 for (Exception e = ex; e != null; e = e.InnerException)
                     sinServidor |= (e is SocketException s && s.SocketErrorCode == SocketError.ConnectionRefused) || e is System.Data.SqlClient.SqlException

@@ -50,6 +50,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("~/PE/Views/Tutela/Filtro.cshtml")]
         [InlineData("~/PE/Views/PrestacionFormula/Filtro.cshtml")]
         [InlineData("~/PE/Views/PrestacionSXM/Filtro.cshtml")]
+        [InlineData("~/PE/Views/PrestacionPensionados/Filtro.cshtml")]
         [InlineData("~/FM/Views/PrestacionOT/Filtro.cshtml")]
         [InlineData("~/FM/Views/ValidacionPensionDocumental/Filtro.cshtml")]
         public async Task Las_vistas_de_entrada_PE_compilan_como_vistas_MVC(string vista)
@@ -72,6 +73,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/Tutela/Filtro")]
         [InlineData("PE/PrestacionFormula/Filtro")]
         [InlineData("PE/PrestacionSXM/Filtro")]
+        [InlineData("PE/PrestacionPensionados/Filtro")]
         [InlineData("FM/PrestacionOT/Filtro")]
         [InlineData("FM/ValidacionPensionDocumental/Filtro")]
         public async Task Las_pantallas_MVC_de_PE_piden_el_ingreso(string url)
