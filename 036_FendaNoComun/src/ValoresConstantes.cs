@@ -47,7 +47,8 @@ namespace FendaNo.Comun
         Entidad,
         CuotaParte,
         CuotaParteOT,
-        ReversoNomina
+        ReversoNomina,
+        Finaliza
     }
 
     public enum EnumPESharepointCarpeta
