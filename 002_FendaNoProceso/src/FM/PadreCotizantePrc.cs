@@ -282,7 +282,7 @@ namespace FendaNo.Proceso.FM
                 // plus one when the current action is itself a return. A first return yields 1 and
                 // passes. A second return at the same step yields 2 and throws before anything is
                 // written.
-                decimal devueltasAfiliacion = await ContarNovedadesDevueltasAsync(procesoNovedadLista, EnumPadreCotizanteEstadoPaso.Devuelta, novedad.ACCION, procesoNovedad.CODPROCESOPASO);
+                decimal devueltasAfiliacion = await ContarNovedadesDevueltasAsync(procesoNovedadLista, EnumPadreCotizanteEstadoPaso.Devuelto, novedad.ACCION, procesoNovedad.CODPROCESOPASO);
                 if (devueltasAfiliacion > 1)
                 {
                     throw new ApplicationException("Una novedad solo puede ser devuelta en una ocasión, si la novedad no cumple con algún requerimiento proceda a rechazar");
@@ -548,7 +548,7 @@ namespace FendaNo.Proceso.FM
                     };
                 }
 
-                decimal devueltas = await ContarNovedadesDevueltasAsync(procesoNovedadLista, EnumPadreCotizanteEstadoPaso.Devuelta, novedad.ACCION, procesoNovedad.CODPROCESOPASO);
+                decimal devueltas = await ContarNovedadesDevueltasAsync(procesoNovedadLista, EnumPadreCotizanteEstadoPaso.Devuelto, novedad.ACCION, procesoNovedad.CODPROCESOPASO);
                 if (devueltas > 1)
                     throw new ApplicationException("Una novedad solo puede ser devuelta en una ocasión, si la novedad no cumple con algún requerimiento proceda a rechazar");
             }
@@ -668,7 +668,7 @@ namespace FendaNo.Proceso.FM
                 codEstadoNovedad = procesoAccion.CODESTADONOVEDAD;
                 if (procesoAccion.CODPROCESOPASOSIGUIENTE.HasValue) nuevoProcesoNovedad = new ProcesoNovedad_MFM { CODNOVEDAD = novedad.Novedad.CODNOVEDAD, CODPROCESOPASO = procesoAccion.CODPROCESOPASOSIGUIENTE.Value, CODESTADOPASO = procesoAccion.CODESTADOPASOSIGUIENTE.Value };
 
-                decimal devueltasAfiliacion = await ContarNovedadesDevueltasAsync(procesoNovedadLista, EnumPadreCotizanteEstadoPaso.Devuelta, novedad.ACCION, procesoNovedad.CODPROCESOPASO);
+                decimal devueltasAfiliacion = await ContarNovedadesDevueltasAsync(procesoNovedadLista, EnumPadreCotizanteEstadoPaso.Devuelto, novedad.ACCION, procesoNovedad.CODPROCESOPASO);
                 if (devueltasAfiliacion > 1)
                 {
                     throw new ApplicationException("Una novedad solo puede ser devuelta en una ocasión, si la novedad no cumple con algún requerimiento proceda a rechazar");
@@ -865,7 +865,7 @@ namespace FendaNo.Proceso.FM
                     afiliacionInfo.AffiliateData = InformacionAfiliacion.AgregarAffiliateData(novedad, _aliasNumeroDetPrc);
                     afiliacionInfo.PersonData = InformacionAfiliacion.AgregarPersonData(novedad, _aliasNumeroDetPrc);
                     afiliacionInfo.FilingData = InformacionAfiliacion.AgregarFilingData();
-                    afiliacionInfo.EmploymentRelationshipData = InformacionAfiliacion.AgregarEmploymentRelationshipData(string.Empty);
+                    afiliacionInfo.EmploymentRelationshipData = InformacionAfiliacion.AgregarEmploymentRelationshipData(string.Empty, string.Empty);
 
                     // Llamar a servicio 
                     respuestaSolicitud = await clienteHosvital.AfiliacionMasiva(afiliacionInfo, _clienteHttpConfig.HosvitalUriAfiliacionMasiva, parametros);

@@ -12,7 +12,7 @@ namespace FendaNo.BD.Contexto
     /// Maps each fund record type to its table or view and key. Construction and the remaining
     /// configuration come from DbContextoBase.
     /// </summary>
-    public class FMContexto : DbContextoBase
+    public partial class FMContexto : DbContextoBase
     {
         /// <summary>
         /// Used when options are supplied by dependency injection. auditoriaInfo is passed through

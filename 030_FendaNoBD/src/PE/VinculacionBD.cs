@@ -5,6 +5,8 @@ using FendaNo.BD.Contexto;
 using FendaNo.Comun;
 using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE.PEParticular;
+using FendaNo.BD.FM;
+using Microsoft.EntityFrameworkCore;
 
 namespace FendaNo.BD.PE
 {
@@ -84,6 +86,32 @@ namespace FendaNo.BD.PE
                 _PEparticularContexto.NovPeriodica_MCL.Add(novedad);
                 _PEparticularContexto.SaveChanges();
 
+            }
+        }
+            /// <summary>
+        /// Monthly payments kept in the entity's own database (MENSUALIDADPAGO_TFM there), narrowed like the main
+        /// list of PadreCotizanteBD.CargarFiltroPagoMensualPrincipal2.
+        /// </summary>
+        public List<PadreCotizanteFiltroPagoMensualItem> CargarFiltroPadreCotizantePagoMensualAlterno(PadreCotizanteFiltroPagoMensual filtro, string cadenaConexionParticular)
+        {
+            using (var _PEparticularContexto = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
+            {
+                return PadreCotizanteBD.FiltrarPagoMensual(_PEparticularContexto.MensualidadPago_MFM, filtro).ToList()
+                    .Select(x => PadreCotizanteBD.ItemPagoMensual(x, false)).ToList();
+            }
+        }
+
+        /// <summary>
+        /// The latest payment of the request for the parent's document in the entity's own database; null when none.
+        /// </summary>
+        public async Task<PadreCotizantePagoMensualDetalle> CargarPagoMensualDetalle(decimal codEntidad, decimal codNovedad, string numeroDocumento, string cadenaConexionParticular)
+        {
+            using (var _PEparticularContexto = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
+            {
+                MensualidadPago_MFM pago = await _PEparticularContexto.MensualidadPago_MFM
+                    .Where(x => x.CODENTIDAD == codEntidad && x.CODNOVEDAD == codNovedad && x.NUMERODOCUMENTOPADRECOT == numeroDocumento)
+                    .OrderByDescending(x => x.CONSECUTIVO).FirstOrDefaultAsync();
+                return pago == null ? null : PadreCotizanteBD.DetallePagoMensual(pago, false);
             }
         }
     }

@@ -50,6 +50,16 @@ namespace FendaNo.Modelo.FM
         ReporteFallecidosProteccionCotizante = 42,
         Cambio_de_Documento = 43,
         Protección_al_Cotizante = 44,
-        Protección_por_fallecimiento = 45
+        Protección_por_fallecimiento = 45,
+        /// <summary>
+        /// Parent-cotizante changes PadreCotizantePrc sends to the insurer; codes in no file: the next free numbers.
+        /// </summary>
+        DESIGNANDOBENEFICIARIO = 46,
+        ACTUALIZACIONDATOS = 47,
+        RETIROBENEFICIARIO = 48,
+        REINTEGROBENEFICIARIO = 49,
+        TRASLADOIPS = 50,
+        CAMBIODOCUMENTO = 51,
+        CAMBIOTIPOBENEFICIARIO = 52
     }
 }

@@ -84,6 +84,7 @@ namespace FendaNo.Modelo.FM
         public bool MOSTRARDATOS { get; set; }
         public string MOTIVODEVOLUCION { get; set; }
         public string MOTIVORECHAZO { get; set; }
+        public string USUARIO { get; set; }
         public string NOMBRE1 { get; set; }
         public string NOMBRE2 { get; set; }
         public decimal? NUEVOCODTIPOAFILIADO { get; set; }

@@ -45,6 +45,7 @@ namespace EvbeLio.Tests.GALBEDEX
         [InlineData("ProcesoNovedad/SeleccionarProcesoNovedad")]
         [InlineData("Cronograma/Filtro")]
         [InlineData("Novedad/Filtro")]
+        [InlineData("PadreCotizanteNovedad/Filtro")]
         public async Task Sin_base_de_datos_responde_400_con_el_error_del_servidor(string accion)
         {
             var manejador = new ExceptionHandler(new LogService());
@@ -56,6 +57,8 @@ namespace EvbeLio.Tests.GALBEDEX
                     .FitroNombramientos(new NombramientosFiltroViewModel { CodEmpleado = 1 }),
                 "ProcesoNovedad/SeleccionarProcesoNovedad" => await new ProcesoNovedadController(new ProcesoNovedadService(MotorSinBD(), respuesta, manejador))
                     .SeleccionarProcesoNovedad(new SeleccionarProcesoNovedadRequest()),
+                "PadreCotizanteNovedad/Filtro" => await new PadreCotizanteNovedadController(new PadreCotizanteNovedadService(MotorSinBD(), respuesta, manejador))
+                    .Filtro(new PadreCotizanteFiltro()),
                 "Cronograma/Filtro" => await new CronogramaController(new CronogramaService(MotorSinBD(), respuesta, manejador)).Filtro(new AplicarCronogramaFiltro()),
                 _ => await new NovedadController(new NovedadService(MotorSinBD(), respuesta, manejador)).Filtro(new NovedadFiltro())
             };
