@@ -210,5 +210,110 @@ namespace FendaNo.BD.PE
                               Entidad = x.Max((PrestacionEconomica_MFM y) => y.ENTIDAD)
                           }).ToListAsync();
         }
+    
+
+        // from PrestacionEconomicaBD.2.cs (Motor.CadenaConexionAplicacion, held by no file, read as CadenaConexionGeneral)
+        /// <summary>
+        /// Métodos para la carga del filtro del radicado y la prestación
+        /// </summary>
+        /// <param name="filtro"></param>
+        /// <returns></returns
+        public async Task<List<AuxiliosPagoFiltroItem>> CargarFiltroAuxiliosPagoAsync(AuxiliosPagoFiltroViewModel filtro)
+        {
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            {
+                List<AuxiliosPagoFiltroItem> lista = new List<AuxiliosPagoFiltroItem>();
+
+                await conexion.OpenAsync();
+
+                using (SqlCommand comando = new SqlCommand("[SP_FILTRO_MPE_RADICADO_AUXILIOS]", conexion))
+                {
+                    // A timeout of 0 makes the command wait without limit for the procedure to
+                    // finish.
+                    comando.CommandTimeout = 0;
+                    comando.CommandType = CommandType.StoredProcedure;
+                    // Unlike the distribution filters, nothing here is coalesced. A null filter
+                    // value is treated by SqlClient as not supplied, and the procedure's default
+                    // applies.
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.String,
+                        ParameterName = "@RADICADO",
+                        Value = filtro.Radicado
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Decimal,
+                        ParameterName = "@CODPRESTACION",
+                        Value = filtro.CodPrestacion
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Decimal,
+                        ParameterName = "@CODTIPOTRAMITE",
+                        Value = filtro.CodTipoTramite
+                    });
+
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Decimal,
+                        ParameterName = "@CODESTADOPRESTACION",
+                        Value = filtro.CodEstadoPrestacion
+                    });
+
+                    // The session user is always sent. The two flags below decide whether rows of
+                    // other users or only unassigned rows come back.
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.String,
+                        ParameterName = "@USUARIO_SESION",
+                        Value = this.Motor.Usuario
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Boolean,
+                        ParameterName = "@TODOS_USUARIOS",
+                        Value = filtro.TodosUsuarios
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Boolean,
+                        ParameterName = "@SOLO_SIN_ASIGNAR",
+                        Value = filtro.SinAsignar
+                    });
+
+                    SqlDataReader dr = comando.ExecuteReader();
+
+                    while (await dr.ReadAsync())
+                    {
+                        lista.Add(new AuxiliosPagoFiltroItem()
+                        {
+                            NumeroRadicado = Convert.ToString(dr["NUMERORADICADO"]),
+                            CodPrestacion = Convert.ToDecimal(dr["CODPRESTACION"]),
+                            EstadoPrestacion = Convert.ToString(dr["ESTADOPRESTACION"]),
+                            FechaRadicado = Convert.ToDateTime(dr["FECHARADICADO"]),
+                            TipoDocumentoHumano = Convert.ToString(dr["TIPODOCUMENTOHUMANO"]),
+                            NumeroDocumentoHumano = Convert.ToString(dr["NUMERODOCUMENTOHUMANO"]),
+                            NombreHumano = Convert.ToString(dr["NOMBREHUMANO"]),
+                            CodAuxilioAsignacion = Convert.ToDecimal(dr["CODPRESASIGNACION"])
+                        });
+                    }
+
+                    // Closing the reader releases the connection for reuse. If reading throws,
+                    // disposing the connection at the end of the using block closes it as well.
+                    if (!dr.IsClosed)
+                    {
+                        dr.Close();
+                    }
+                }
+
+                return lista;
+            }
+        }
     }
 }
