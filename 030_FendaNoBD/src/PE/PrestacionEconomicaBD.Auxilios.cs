@@ -10,13 +10,19 @@ using FendaNo.Modelo.PE.PEParticular;
 using Microsoft.EntityFrameworkCore;
 using System.Data;
 using System.Data.SqlClient;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FendaNo.BD.PE
 {
     /// <summary>
     /// What PrestacionAuxilioPrc (002) calls on PrestacionEconomicaBD and only the other-version pieces held
-    /// (PrestacionEconomicaBD.cs, .2, .4, .7 stay out of the build): each method is taken from the piece named above
-    /// it, over the kept model and the PE/FM contexts.
+    /// (PrestacionEconomicaBD.cs, .2, .4, .5, .7 stay out of the build): each method is taken from the piece named above
+    /// it, over the kept model and the PE/FM contexts. Still missing (other version: columns no kept entity maps, or held by
+    /// no file): ActualizarUsuarioAsignado, ObtenerasignacionAuxLista, SeleccionarAuxilioBeneficiario, CargarObservaciones,
+    /// SeleccionarAuxilioResultadoAsync, ObtenerUsuarioRepartoAux, UsuarioSED, CargarEncabezadoAsync, CargarPrestacionReconocida,
+    /// CargarFiltroRespuestaAuxiliosAsync, SeleccionarAuxilioRespuestaAsync, ListaPrestacionTiempoAuxilio, BuscarDocumento,
+    /// CargarDocumentosAuxilio, SeleccionarAliasNumeroDet, SeleccionarDocAuxCriterio, SeleccionarTdocTauxCriterios,
+    /// ActualizarDocumentoCriterioAuxilio, ActualizarDocumentoEsValidoAuxilio.
     /// </summary>
     public partial class PrestacionEconomicaBD : BaseBD
     {
@@ -314,6 +320,314 @@ namespace FendaNo.BD.PE
 
                 return lista;
             }
+        }
+
+        // from PrestacionEconomicaBD.2.cs
+        /// <summary>
+        /// Método para insertar una observación prestación
+        /// </summary>
+        /// <param name="modelo"></param>
+        /// <returns></returns>
+        public async Task InsertarObservacionPE(ObservacionPE modelo)
+        {
+            PrestacionObs_MPE observacion = new PrestacionObs_MPE()
+            {
+                CODPRESTACIONOBS = await ObtenerConsecutivoObservacionPE(),
+                CODPRESTACION = modelo.CodPrestacion,
+                OBSERVACION = modelo.Observacion,
+                FECHA = DateTime.Now,
+                USUARIO = Motor.Usuario
+            };
+
+            await _contexto.PrestacionObs_MPE.AddAsync(observacion);
+            await _contexto.SaveChangesAsync();
+        }
+
+        // from PrestacionEconomicaBD.2.cs
+        /// <summary>
+        /// Método para insertar una observación
+        /// </summary>
+        /// <param name="modelo"></param>
+        /// <returns></returns>
+        public async Task InsertarObservaciones(ObservacionDocumento modelo)
+        {
+            PrestacionDocObs_MPE observacion = new PrestacionDocObs_MPE()
+            {
+                CODPRESTACIONDOCOBS = await ObtenerConsecutivoObservacion(),
+                CODPRESTACION = modelo.CodPrestacion,
+                CODTIPODOCUMENTOPRE = modelo.CodTipoDocumento,
+                OBSERVACIONES = modelo.Observacion,
+                FECHA = DateTime.Now,
+                USUARIO = Motor.Usuario
+            };
+
+            await _contexto.PrestacionDocObs_MPE.AddAsync(observacion);
+            await _contexto.SaveChangesAsync();
+        }
+
+        // from PrestacionEconomicaBD.2.cs
+        /// <summary>
+        /// Método para la carga de la información de la solicitud de auxilio
+        /// </summary>
+        /// <param name="codPrestacion"></param>
+        /// <returns></returns>
+        public async Task<SolicitudAuxilio_M> CargarSolicitudAuxilio(decimal codPrestacion, string cadenaConexionParticular)
+        {
+            // A null connection string returns a model with every field at its default, without
+            // opening any Oracle connection. The caller cannot tell this apart from a request that
+            // produced no rows.
+            if (cadenaConexionParticular is null) return new SolicitudAuxilio_M();
+
+            SolicitudAuxilio_M solicitudAuxilio = new SolicitudAuxilio_M();
+
+            try
+            {
+                OracleConnection oradb = new OracleConnection(cadenaConexionParticular);
+                //se utilizan comandos Oracle para generar conexión con la BD
+
+                oradb.Open();
+                await using var consulta = oradb.CreateCommand();
+                // The procedure runs first on the same open connection that the SELECT below uses.
+                // Both commands receive the same request number, so keep them on one connection
+                // and in this order.
+                string sql = "Begin " +
+                            "Step2(:codPrestacion,'1'); " +
+                            "END;";
+                consulta.CommandText = sql;
+                // The request code is bound as text through decimal.ToString, which keeps the
+                // scale and uses the current culture. For example, 1500m becomes "1500", 1500.0m
+                // becomes "1500.0", and 1500.5m becomes "1500,5" under a culture that uses a comma
+                // as the decimal separator.
+                consulta.Parameters.Add(new OracleParameter("codPrestacion", codPrestacion.ToString()));
+
+                await consulta.ExecuteNonQueryAsync();
+
+
+                 // Only rows for this request with ID equal to 1 are read.
+                 string sqlC = "SELECT* FROM SVRE_TEMPO " +
+                               "WHERE SOLICITUD = :solicitud " +
+                               "AND ID = 1";
+                await using var command = oradb.CreateCommand();
+                command.CommandText = sqlC;
+                command.Parameters.Add(new OracleParameter("solicitud", codPrestacion.ToString()));
+
+                await using var reader = await command.ExecuteReaderAsync();
+                // Columns are read by position, so the column order of SVRE_TEMPO is part of this
+                // mapping, and positions 0, 4 and 20 are not read. If several rows match, each one
+                // overwrites the previous values and the last row read wins. If no row matches,
+                // the model keeps its defaults.
+                while (await reader.ReadAsync())
+                {
+                    // ToDecimal and ToDateTime throw on a database null, which sends the whole
+                    // call to the catch below. ToString turns a null into an empty string instead.
+                    solicitudAuxilio.CODARCHIVO = Convert.ToDecimal(reader[1]);
+                    solicitudAuxilio.FORMULARIO = Convert.ToString(reader[2]);
+                    solicitudAuxilio.OPCIONTRAMite = Convert.ToString(reader[3]);
+                    solicitudAuxilio.RAD2 = Convert.ToString(reader[5]);
+                    solicitudAuxilio.SOLICITUD = Convert.ToDecimal(reader[6]);
+                    solicitudAuxilio.TIPOTramitE = Convert.ToString(reader[7]);
+                    solicitudAuxilio.RAD = Convert.ToString(reader[8]);
+                    solicitudAuxilio.CLASETramitE = Convert.ToString(reader[9]);
+                    solicitudAuxilio.GENEROTRAMITE = Convert.ToString(reader[10]);
+                    solicitudAuxilio.ORIGENTRAMITE = Convert.ToString(reader[11]);
+                    solicitudAuxilio.DESCRIPCIONTRAMITE = Convert.ToString(reader[12]);
+                    solicitudAuxilio.OBSTramitE = Convert.ToString(reader[13]);
+                    solicitudAuxilio.DIRECCIONNOTIficacion = Convert.ToString(reader[14]);
+                    solicitudAuxilio.TIPODOCUMENTO = Convert.ToDecimal(reader[15]);
+                    solicitudAuxilio.NroDOCUMENTO = Convert.ToString(reader[16]);
+
+                    solicitudAuxilio.ENVIOALEJADO = Convert.ToString(reader[17]);
+                    solicitudAuxilio.DETALLEENVIOALEJADO = Convert.ToString(reader[18]);
+                    solicitudAuxilio.PRESTACION = Convert.ToString(reader[19]);
+                    solicitudAuxilio.ESTADOCIVIL = Convert.ToString(reader[21]);
+                    solicitudAuxilio.NACIONALIDAD = Convert.ToString(reader[22]);
+                    solicitudAuxilio.DEPARTAMENTONOTIFICACION = Convert.ToString(reader[23]);
+                    solicitudAuxilio.MUNICIPIONOTIFICACION = Convert.ToString(reader[24]);
+                    solicitudAuxilio.DEPARTAMENTOEXPEDICIONHUMANO = Convert.ToString(reader[25]);
+                    solicitudAuxilio.CIUDADDISTRITOEXPEDICIONHUMANO = Convert.ToString(reader[26]);
+                    solicitudAuxilio.FECHANACIMIENTO = Convert.ToDateTime(reader[27]);
+                    solicitudAuxilio.FECHAEXPEDICION = Convert.ToDateTime(reader[28]);
+                    solicitudAuxilio.DEPARTAMENTOSIGLA = Convert.ToString(reader[29]);
+                    solicitudAuxilio.MUNICIPIODISTRITONOTIFICA = Convert.ToString(reader[30]);
+                    solicitudAuxilio.DOMICILIO = Convert.ToString(reader[31]);
+                    solicitudAuxilio.FACTORRH = Convert.ToString(reader[32]);
+                    solicitudAuxilio.DEPARTAMENTO = Convert.ToString(reader[33]);
+                    solicitudAuxilio.MUNICIPIO = Convert.ToString(reader[34]);
+                    solicitudAuxilio.NOMBRE_DEPARTAMENTO = Convert.ToString(reader[35]);
+                    solicitudAuxilio.NOMBRE_MUNICIPIO = Convert.ToString(reader[36]);
+                    solicitudAuxilio.SEGUNDO_NOMBREASE = Convert.ToString(reader[37]);
+                    solicitudAuxilio.SEGUNDO_APELLIDOASE = Convert.ToString(reader[38]);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Any failure is turned into a model whose PRESTACION holds "error - " followed by
+                // the exception message, and every other field is left at its default. This covers
+                // opening the connection, the procedure call and a null in a column read with
+                // ToDecimal or ToDateTime. This method does not throw, so callers must inspect
+                // PRESTACION to tell a failure from real data.
+                return new SolicitudAuxilio_M { PRESTACION = $"error - {ex.Message}" };
+            }
+
+            return solicitudAuxilio;
+        }
+
+        // from PrestacionEconomicaBD.2.cs (Motor.CadenaConexionAplicacion, held by no file, read as CadenaConexionGeneral)
+        /// <summary>
+        /// Métodos para la carga del filtro del radicado y la prestación
+        /// </summary>
+        /// <param name="filtro"></param>
+        /// <returns></returns
+        public async Task<List<PEFiltroRepartoItem>> CargarFiltroRepartoAuxiliosAsync(PEFiltroReparto filtro)
+        {
+            using (SqlConnection conexion = new SqlConnection(this.Motor.CadenaConexionGeneral))
+            {
+                List<PEFiltroRepartoItem> lista = new List<PEFiltroRepartoItem>();
+
+                await conexion.OpenAsync();
+
+                using (SqlCommand comando = new SqlCommand("[SP_FILTRO_MPE_RADICADO_REPARTO_AUXILIOS]", conexion))
+                {
+                    comando.CommandTimeout = 0;
+                    comando.CommandType = CommandType.StoredProcedure;
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.String,
+                        ParameterName = "@RADICADO",
+                        Value = filtro.Radicado
+                    });
+
+                    // Null codes are sent as 0 and a null assigned user as an empty string, so the
+                    // procedure always receives a value. What 0 selects is decided by the
+                    // procedure.
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Decimal,
+                        ParameterName = "@CODPRESTACION",
+                        Value = filtro.CodPrestacion ?? 0
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Decimal,
+                        ParameterName = "@CODTIPOTRAMITE",
+                        Value = filtro.CodTipoTramite ?? 0
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Decimal,
+                        ParameterName = "@CODESTADOPRESTACION",
+                        Value = filtro.CodEstadoPrestacion ?? 0
+                    });
+
+                    // The dates are not coalesced. SqlClient treats a null Value as a parameter
+                    // not supplied, so the procedure's default for that parameter applies.
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Date,
+                        ParameterName = "@FECHAASIGNACIONDESDE",
+                        Value = filtro.FechaAsignacionDesde
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Date,
+                        ParameterName = "@FECHAASIGNACIONHASTA",
+                        Value = filtro.FechaAsignacionHasta
+                    });
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.String,
+                        ParameterName = "@USUARIO_ASIGNADO",
+                        Value = filtro.UsuarioAsignado ?? ""
+                    });
+
+
+                    comando.Parameters.Add(new SqlParameter()
+                    {
+                        DbType = DbType.Decimal,
+                        ParameterName = "@CODESTADOPRESTDOC",
+                        Value = filtro.EstadoPrestadoDoc ?? 0
+                    });
+
+                    SqlDataReader dr = comando.ExecuteReader();
+
+                    while (await dr.ReadAsync())
+                    {
+                        lista.Add(new PEFiltroRepartoItem()
+                        {
+                            NumeroRadicado = Convert.ToString(dr["NUMERORADICADO"]),
+                            CodPrestacion = Convert.ToDecimal(dr["CODPRESTACION"]),
+                            EstadoPrestacion = Convert.ToString(dr["ESTADOPRESTACION"]),
+                            FechaRadicado = Convert.ToDateTime(dr["FECHARADICADO"]),
+                            TipoDocumentoHumano = Convert.ToString(dr["TIPODOCUMENTOHUMANO"]),
+                            NumeroDocumentoHumano = Convert.ToString(dr["NUMERODOCUMENTOHUMANO"]),
+                            NombreHumano = Convert.ToString(dr["NOMBREHUMANO"]),
+                            CodAuxilioAsignacion = Convert.ToDecimal(dr["CODPRESASIGNACION"]),
+                            UsuarioAsignado = Convert.ToString(dr["USUARIO"]),
+                            FechaAsignacion = Convert.ToDateTime(dr["FECHAASIGNACION"]),
+                            FechaLimite = dr["FECHAVENCIMIENTO"] is DBNull ? null : Convert.ToDateTime(dr["FECHAVENCIMIENTO"]),
+                            EstadoPrestacionDocumento = Convert.ToInt32(dr["ESTADOPRESTACIONDOCUMENTO"]),
+                            DescripcionEstadoDocumento = Convert.ToString(dr["DESCRIPCIONESTADO"])
+                        });
+                    }
+
+                    // Closing the reader before leaving the using block frees the connection.
+                    // Disposing the connection would also close it.
+                    await dr.CloseAsync();
+                }
+
+                return lista;
+            }
+        }
+
+        // from PrestacionEconomicaBD.2.cs
+        /// <summary>
+        /// Método para obtener el consecutivo de una nueva observación
+        /// </summary>
+        /// <returns></returns>
+        private async Task<decimal> ObtenerConsecutivoObservacion()
+        {
+            decimal consecutivo = default(decimal);
+
+            // The existence check comes first because MaxAsync over an empty table throws rather
+            // than returning zero.
+            bool registroExistente = await _contexto.PrestacionDocObs_MPE.AnyAsync();
+
+            if (registroExistente)
+            {
+                consecutivo = await _contexto.PrestacionDocObs_MPE.MaxAsync(x => x.CODPRESTACIONDOCOBS);
+            }
+
+
+            // The new key is the current maximum plus one. On an empty table this gives 1, and if
+            // the highest existing key is 41 the next is 42. The key is computed before the row is
+            // added, so it does not include the row being inserted.
+            return consecutivo + 1;
+        }
+
+        // from PrestacionEconomicaBD.2.cs
+        /// <summary>
+        /// Método para obtener el consecutivo de una nueva observación prestación
+        /// </summary>
+        /// <returns></returns>
+        private async Task<decimal> ObtenerConsecutivoObservacionPE()
+        {
+            decimal consecutivo = default(decimal);
+
+            bool registroExistente = await _contexto.PrestacionObs_MPE.AnyAsync();
+
+            if (registroExistente)
+            {
+                consecutivo = await _contexto.PrestacionObs_MPE.MaxAsync(x => x.CODPRESTACIONOBS);
+            }
+
+
+            // Same rule as the document observations, applied to the prestación observation table:
+            // 0 on an empty table gives 1, and maximum 41 gives 42.
+            return consecutivo + 1;
         }
     }
 }
