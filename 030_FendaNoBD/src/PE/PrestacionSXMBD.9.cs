@@ -63,7 +63,7 @@ namespace FendaNo.BD.PE
         {
             // Loads every row for the procedure type, then checks in memory; false when none
             // match.
-            List<TipoOTXTipoTramite_MPE> lstTipo = await _contexto.TipoOTXTipoTramite_MPE.Where(x => x.CODTIPO_TRAMITE == codTipoTramite).ToListAsync();
+            List<TipoOTXTipoTramite_MPE> lstTipo = await _contexto.TipoOTXTipoTramite_MPE.Where(x => x.CODTIPOTRAMITE == codTipoTramite).ToListAsync();
             var existe = lstTipo.Any(x => x.CODTIPOPRESTACION == codTipoPrestacion);
             return existe;
         }

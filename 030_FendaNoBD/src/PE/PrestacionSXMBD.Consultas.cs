@@ -1,0 +1,153 @@
+using FendaNo.BD.Contexto;
+using FendaNo.Modelo.PE;
+using Microsoft.EntityFrameworkCore;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace FendaNo.BD.PE
+{
+    /// <summary>
+    /// Members of PrestacionSXMBD that the kept PrestacionSXMPrc calls, over the kept model (PEContexto).
+    /// PrestacionSXMBD.cs (another version: Oracle procedures, another filter model) stays out of the build;
+    /// each member here follows the logic of its namesake there.
+    /// </summary>
+    public partial class PrestacionSXMBD : BaseBD
+    {
+        private readonly PEContexto _contexto;
+
+        public PrestacionSXMBD(Motor motor) : base(motor)
+        {
+            _contexto = motor.PEContexto;
+        }
+
+        public async Task<PrestacionOT_VPE> SeleccionarPrestacionOT(decimal codPrestacion)
+        {
+            return await _contexto.PrestacionOT_VPE.SingleOrDefaultAsync(x => x.CODPRESTACION.Equals(codPrestacion));
+        }
+
+        public async Task<PrestacionOTPen_MPE> SeleccionarPrestacionOTPen(decimal codPrestacion)
+        {
+            return await _contexto.PrestacionOTPen_MPE.SingleOrDefaultAsync(x => x.CODPRESTACION.Equals(codPrestacion));
+        }
+
+        public async Task<PrestacionOTAux_MPE> SeleccionarPrestacionOTAux(decimal codPrestacion)
+        {
+            return await _contexto.PrestacionOTAux_MPE.SingleOrDefaultAsync(x => x.CODPRESTACION.Equals(codPrestacion));
+        }
+
+        public async Task<PrestacionOTCes_MPE> SeleccionarPrestacionOTCes(decimal codPrestacion)
+        {
+            return await _contexto.PrestacionOTCes_MPE.SingleOrDefaultAsync(x => x.CODPRESTACION.Equals(codPrestacion));
+        }
+
+        public async Task<List<ProcesoPrestacionOT_MPE>> SeleccionarProcesoPaso(decimal codPrestacion)
+        {
+            return await _contexto.ProcesoPrestacionOT_MPE
+                .Where(x => x.CODPRESTACION.Equals(codPrestacion))
+                .ToListAsync();
+        }
+
+        public async Task<ProcesoPrestacionOT_MPE> SeleccionarProcesoPrestacionOT(decimal codProcesoPrestacion)
+        {
+            return await _contexto.ProcesoPrestacionOT_MPE.SingleOrDefaultAsync(x => x.CODPROCESOPRESTACION.Equals(codProcesoPrestacion));
+        }
+
+        public PrestacionOTRepresenta_MPE ObtenerRepresentanteLegal(decimal codPrestacion)
+        {
+            return _contexto.PrestacionOTRepresenta_MPE.FirstOrDefault(x => x.CODPRESTACION.Equals(codPrestacion));
+        }
+
+        public List<FactorManualRef_M> SeleccionarFactorManualRefLista(decimal codPrestacion)
+        {
+            return _contexto.FactorManualRef_MPE
+                .Join(_contexto.PrestacionFactor_MPE,
+                    fm => fm.CODFACTOR,
+                    f => f.CODFACTOR,
+                    (fm, f) => new { fm, f })
+                .Where(x => x.fm.CODPRESTACION == codPrestacion)
+                .Select(x => new FactorManualRef_M
+                {
+                    CodPrestacion = x.fm.CODPRESTACION,
+                    CodFactor = x.fm.CODFACTOR,
+                    Factor = x.f.FACTOR,
+                    Valor = x.fm.VALOR
+                })
+                .ToList();
+        }
+
+        public async Task<List<LogProcesoOT_MPE>> SeleccionarLogProceso(decimal codPrestacion)
+        {
+            return await _contexto.LogProcesoOT_MPE
+                .Where(x => x.CODPRESTACION.Equals(codPrestacion))
+                .OrderBy(x => x.CODPROCESOPRESTACION)
+                .ToListAsync();
+        }
+
+        public async Task<Prestacion_MPE> SeleccionarPrestacion(decimal codPrestacion)
+        {
+            return await _contexto.Prestacion_MPE.SingleOrDefaultAsync(x => x.CODPRESTACION.Equals(codPrestacion));
+        }
+
+        public async Task<List<PresOTTipoCes_TPE>> ObtenerListaTipoCesantia()
+        {
+            return await _contexto.PresOTTipoCes_TPE.ToListAsync();
+        }
+
+        public async Task<List<PresOTCesMotivo_TPE>> ObtenerListaMotivoCesantia()
+        {
+            return await _contexto.PresOTCesMotivo_TPE.ToListAsync();
+        }
+
+        public async Task<PrestacionLiquidacion_MPE> SeleccionarLiquidacionItemActual(decimal codPrestacion)
+        {
+            return await _contexto.PrestacionLiquidacion_MPE
+                .FirstOrDefaultAsync(x => x.CODPRESTACION.Equals(codPrestacion));
+        }
+
+        public async Task<List<PrestacionLiquidacionDet_MPE>> SeleccionarLiquidacionDetActual(decimal codPrestacion, List<string> codFactorLista)
+        {
+            return await _contexto.PrestacionLiquidacionDet_MPE
+                .Where(x => x.CODPRESTACION.Equals(codPrestacion) && codFactorLista.Contains(x.CODFACTOR))
+                .ToListAsync();
+        }
+
+        public async Task<PreLiquidacion_H_MPE> SeleccionarLiquidacionItemAnterior(decimal codPrestacion)
+        {
+            var consecutivo = await UltimoConsecutivoLiquidacion(codPrestacion);
+
+            return await _contexto.PreLiquidacion_H_MPE
+                .Where(l => l.CODPRESTACION == codPrestacion && l.CONSECUTIVO == consecutivo)
+                .FirstOrDefaultAsync();
+        }
+
+        public async Task<List<PrestacionLiquidacionDet_MPE>> SeleccionarLiquidacionDetAnterior(decimal codPrestacion, List<string> codFactorLista)
+        {
+            var consecutivo = await UltimoConsecutivoLiquidacion(codPrestacion);
+
+            return await _contexto.PreLiquidacionDet_H_MPE
+                .Where(d => d.CODPRESTACION == codPrestacion && d.CONSECUTIVO == consecutivo && codFactorLista.Contains(d.CODFACTOR))
+                .Select(d => new PrestacionLiquidacionDet_MPE
+                {
+                    CODPRESTACION = d.CODPRESTACION,
+                    CODFACTOR = d.CODFACTOR,
+                    VALOR = d.VALOR,
+                    CODTERCERO = d.CODTERCERO
+                })
+                .ToListAsync();
+        }
+
+        /// <summary>
+        /// Highest consecutive of the benefit's liquidation history; 0 when it has none.
+        /// </summary>
+        public async Task<decimal> UltimoConsecutivoLiquidacion(decimal codPrestacion)
+        {
+            var ultimo = await _contexto.PreLiquidacion_H_MPE
+                .Where(x => x.CODPRESTACION == codPrestacion)
+                .Select(x => (decimal?)x.CONSECUTIVO)
+                .MaxAsync();
+
+            return ultimo ?? 0;
+        }
+    }
+}
