@@ -1,6 +1,10 @@
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
+using FendaNo.Modelo.AH;
+using FendaNo.Modelo.Particular.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -148,6 +152,132 @@ namespace FendaNo.BD.PE
                 .MaxAsync();
 
             return ultimo ?? 0;
+        }
+
+        public ProcesoLiqGalbedex_M SeleccionarProcesoLiqGalbedex(decimal codPrestacion)
+        {
+            return _contexto.PrestacionOTCes_MPE
+                .Join(_contexto.Proceso_MH, pot => pot.CODPROCESOLIQFOMAG, p => p.CODPROCESO, (pot, p) => new { pot, p })
+                .Where(h => h.pot.CODPRESTACION == codPrestacion && h.pot.CODPROCESOLIQFOMAG != null)
+                .Select(h => new ProcesoLiqGalbedex_M
+                {
+                    CodProceso = h.p.CODPROCESO,
+                    Estado = h.p.ESTADO,
+                    EstadoDescripcion = h.p.ESTADODESCRIPCION
+                })
+                .FirstOrDefault();
+        }
+
+        public ProcesoLiqSXM_M SeleccionarProcesoLiqSXM(decimal codPrestacion)
+        {
+            return _contexto.PrestacionOTCes_MPE
+                .Join(_contexto.Proceso_MH, f => f.CODPROCESOLIQFOMAG, p => p.CODPROCESO, (f, p) => new { f, p })
+                .Where(h => h.f.CODPRESTACION == codPrestacion && h.f.CODPROCESOLIQFOMAG != null)
+                .Select(h => new ProcesoLiqSXM_M
+                {
+                    CodProceso = h.p.CODPROCESO,
+                    Estado = h.p.ESTADO,
+                    EstadoDescripcion = h.p.ESTADODESCRIPCION
+                })
+                .FirstOrDefault();
+        }
+
+        public async Task ActualizarProceso(decimal codPrestacion, decimal codProceso)
+        {
+            var modelo = await SeleccionarPrestacionOTCes(codPrestacion);
+            modelo.CODPROCESOLIQFOMAG = codProceso;
+            _contexto.SaveChanges();
+        }
+
+        public async Task<List<Banco_MH>> CargarBancos(string cadenaConexion)
+        {
+            await using var contexto = new PEParticularContexto(cadenaConexion, Motor.Settings);
+
+            return await contexto.Banco_MH
+                .ToListAsync();
+        }
+
+        /// <summary>
+        /// The kept detail row has no CODDETALLE, so the rows come in the order the database gives.
+        /// </summary>
+        public async Task<List<PrestacionLiquidacionDet_MPE>> SeleccionarLiquidacionDet(decimal codPrestacion)
+        {
+            return await _contexto.PrestacionLiquidacionDet_MPE
+                .Where(x => x.CODPRESTACION == codPrestacion)
+                .ToListAsync();
+        }
+
+        public PrestacionDocOT_MPE BuscarDocumento(decimal codPrestacion, decimal codTipoDocumento)
+        {
+            return _contexto.PrestacionDocOT_MPE
+                .FirstOrDefault(x => x.CODPRESTACION == codPrestacion
+                                     && x.CODTIPODOCUMENTOPRE == codTipoDocumento);
+        }
+
+        /// <summary>
+        /// Last appointment of the employee in the entity's own database, by its end date.
+        /// </summary>
+        public async Task<VinculacionDet_MPP> ObtenerUltimaVinculacionDocente(decimal codEmpleado, string cadenaConexionParticular)
+        {
+            using var contexto = new PEParticularContexto(cadenaConexionParticular, Motor.Settings);
+
+            return await contexto.VinculacionDet_MPP
+                .Where(x => x.CODEMPLEADO == codEmpleado)
+                .OrderByDescending(x => x.FECHAFIN)
+                .FirstOrDefaultAsync();
+        }
+
+        public async Task<List<ProcesoPrestacion_MPE>> ObtenerProcesoPrestacionXCod(decimal codPrestacion, string cadenaConexionParticular)
+        {
+            using var contexto = new PEParticularContexto(cadenaConexionParticular, Motor.Settings);
+
+            return await contexto.ProcesoPrestacion_MPE
+                .Where(x => x.CODPRESTACIONECONOMICA == codPrestacion)
+                .ToListAsync();
+        }
+
+        /// <summary>
+        /// Ruling of the claim, or null when it has none.
+        /// </summary>
+        public async Task<PrestacionOTFallo_M> SeleccionarOTFallo(decimal codPrestacion)
+        {
+            var fallo = await _contexto.PrestacionOTFallo_MPE.SingleOrDefaultAsync(x => x.CODPRESTACION.Equals(codPrestacion));
+            return fallo == null ? null : new PrestacionOTFallo_M { PrestacionOTFallo = fallo };
+        }
+
+        public async Task<List<ObservacionEmbargoSXM_MPE>> CargarObservacionesEmbargo(decimal codPrestacion)
+        {
+            if (codPrestacion <= 0)
+                return new List<ObservacionEmbargoSXM_MPE>();
+
+            return await _contexto.ObservacionEmbargoSXM_MPE
+                .Where(e => e.CODPRESTACIONECONOMICA == codPrestacion)
+                .OrderByDescending(e => e.FECHA)
+                .ToListAsync();
+        }
+
+        public async Task InsertarObservacionEmbargo(ObservacionEmbargoVM modelo)
+        {
+            var observacion = new ObservacionEmbargoSXM_MPE
+            {
+                CODOBSERVACION = await ObtenerConsecutivoObsEmbargo(modelo.CODPRESTACIONECONOMICA),
+                CODPRESTACIONECONOMICA = modelo.CODPRESTACIONECONOMICA,
+                OBSERVACION = modelo.OBSERVACION,
+                FECHA = DateTime.Now,
+                USUARIO = Motor.Usuario
+            };
+
+            await _contexto.ObservacionEmbargoSXM_MPE.AddAsync(observacion);
+            await _contexto.SaveChangesAsync();
+        }
+
+        private async Task<decimal> ObtenerConsecutivoObsEmbargo(decimal codPrestacion)
+        {
+            var maximo = await _contexto.ObservacionEmbargoSXM_MPE
+                .Where(x => x.CODPRESTACIONECONOMICA == codPrestacion)
+                .MaxAsync(x => (decimal?)x.CODOBSERVACION) ?? 0;
+
+            return maximo + 1;
         }
     }
 }
