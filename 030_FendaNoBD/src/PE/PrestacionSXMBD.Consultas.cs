@@ -1,11 +1,14 @@
+using Dapper;
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
+using Oracle.ManagedDataAccess.Client;
 using FendaNo.Modelo.AH;
 using FendaNo.Modelo.Particular.PE;
 using FendaNo.Modelo.PE.PEParticular;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -278,6 +281,104 @@ namespace FendaNo.BD.PE
                 .MaxAsync(x => (decimal?)x.CODOBSERVACION) ?? 0;
 
             return maximo + 1;
+        }
+
+        public async Task<bool> ValidarCertificacionReq(decimal codTipoPrestacion, decimal codTipoTramite)
+        {
+            var sql = "SELECT PE.NBU.EDADCERTIFICACIONREQ(:pCodTipoPrestacion, :pCodTipoTramite) AS RESULTADO FROM DUAL";
+
+            var valor = (await _contexto.Database.GetDbConnection().QueryAsync<decimal>(sql, new { pCodTipoPrestacion = codTipoPrestacion, pCodTipoTramite = codTipoTramite })).FirstOrDefault();
+            return valor != 0;
+        }
+
+        public async Task<string> TipoPresXCodTipoPrestacion(decimal codTipoPrestacion)
+        {
+            var consulta = @"SELECT TIPOSIMULACION FROM PRESTTIPOTRAMITE_MPE WHERE CODTIPOPRESTACION = :codigoPrestacion";
+            var resultado = await _contexto.Database.GetDbConnection().QueryAsync<string>(consulta, new { codigoPrestacion = codTipoPrestacion });
+            return resultado.FirstOrDefault();
+        }
+
+        public async Task<PrestacionPrevias_VPE> ObtenerDatosSolicitudPrestacion(decimal codPrestacionRef, string tipo)
+        {
+            var query = "SELECT * FROM PRESTACIONPREVIAS_VPE WHERE ID = :codPrestacionRef AND TIPO = :tipo";
+
+            return await _contexto.Database.GetDbConnection().QueryFirstOrDefaultAsync<PrestacionPrevias_VPE>(query, new { codPrestacionRef, tipo });
+        }
+
+        public async Task<string> SelecionarUsuarioAsignado(decimal codPrestacion)
+        {
+            var sql = @"SELECT PE.NBU.USUARIOASIGNADOPRESTACION(:codPrestacion) FROM DUAL";
+
+            return await _contexto.Database.GetDbConnection().QueryFirstAsync<string>(sql, new { codPrestacion });
+        }
+
+        /// <summary>
+        /// origen is not read by the query, as in the first version of this member.
+        /// </summary>
+        public async Task<PensionSustitucion_MPE> ObtenerSustitucion(decimal codPrestacion, string origen)
+        {
+            var sql = @"
+              SELECT ID_PRESTACION ID,  PORCENTAJE, DEVENGUE
+              FROM PEREQSUS
+              WHERE ID_PRESTACION = :pcodPrestacion";
+
+            return await _contexto.Database.GetDbConnection().QueryFirstOrDefaultAsync<PensionSustitucion_MPE>(sql, new { pcodPrestacion = codPrestacion });
+        }
+
+        public async Task<PensionSustitucion_MPE> ObtenerSustitucion(decimal codPrestacionRef)
+        {
+            var sql = @"
+              SELECT ID_PRESTACION ID,  PORCENTAJE, DEVENGUE
+              FROM PEREQSUS
+              WHERE ID_PRESTACION = :pcodPrestacionRef";
+
+            return await _contexto.Database.GetDbConnection().QueryFirstOrDefaultAsync<PensionSustitucion_MPE>(sql, new { pcodPrestacionRef = codPrestacionRef });
+        }
+
+        public async Task<List<PrestacionOTMotivo_VPE>> ObtenerListaMotivo(decimal codTipoPrestacionPadre, decimal codTipoPrestacion, decimal codTipoTramite)
+        {
+            var query = "SELECT * FROM PRESTACIONOTMOTIVO_VPE WHERE CODTIPOPRESTACIONPADRE = :codTipoPrestacionPadre AND CODTIPOPRESTACION = :codTipoPrestacion AND CODTIPOTRAMITE = :codTipoTramite";
+
+            return (await _contexto.Database.GetDbConnection().QueryAsync<PrestacionOTMotivo_VPE>(query, new { codTipoPrestacionPadre, codTipoPrestacion, codTipoTramite })).ToList();
+        }
+
+        public async Task<List<LiquidacionOTViewModel>> ObtenerLiquidacion(decimal codPrestacion)
+        {
+            return await LeerCursor<LiquidacionOTViewModel>(_contexto, "SP_OBTENERLIQUIDACIONOTV", "pcodPrestacion", codPrestacion, "pcursor");
+        }
+
+        public async Task<List<LiquidacionOTViewModel>> ObtenerLiquidacionRef(string cadenaConexionParticular, decimal codPrestacion)
+        {
+            await using var contexto = new PEParticularContexto(cadenaConexionParticular, Motor.Settings);
+            return await LeerCursor<LiquidacionOTViewModel>(contexto, "SP_OBTENERLIQUIDACIONOTV", "pcodPrestacion", codPrestacion, "pcursor");
+        }
+
+        public async Task<List<PrestacionOTBeneficiario_L>> CargarBeneficiarios(decimal codPrestacion)
+        {
+            return await LeerCursor<PrestacionOTBeneficiario_L>(_contexto, "SP_LISTARBENEFICIARIOSOTV", "p_codPrestacion", codPrestacion, "p_cursor");
+        }
+
+        /// <summary>
+        /// Runs an Oracle procedure that takes the claim code and returns its rows in an output cursor.
+        /// </summary>
+        private static async Task<List<T>> LeerCursor<T>(DbContext contexto, string procedimiento, string parametroPrestacion, decimal codPrestacion, string parametroCursor)
+        {
+            var conexion = contexto.Database.GetDbConnection();
+            using var comando = conexion.CreateCommand();
+            comando.CommandText = procedimiento;
+            comando.CommandType = CommandType.StoredProcedure;
+            comando.Parameters.Add(new OracleParameter(parametroPrestacion, OracleDbType.Decimal, codPrestacion, ParameterDirection.Input));
+            comando.Parameters.Add(new OracleParameter(parametroCursor, OracleDbType.RefCursor, ParameterDirection.Output));
+            await contexto.Database.OpenConnectionAsync();
+            try
+            {
+                using var lector = await comando.ExecuteReaderAsync();
+                return lector.Parse<T>().ToList();
+            }
+            finally
+            {
+                await contexto.Database.CloseConnectionAsync();
+            }
         }
     }
 }
