@@ -22,10 +22,12 @@ namespace FendaNo.BD.PE
     public partial class PrestacionSXMBD : BaseBD
     {
         private readonly PEContexto _contexto;
+        private readonly FMContexto _FMContexto;
 
         public PrestacionSXMBD(Motor motor) : base(motor)
         {
             _contexto = motor.PEContexto;
+            _FMContexto = motor.FMContexto;
         }
 
         public async Task<PrestacionOT_VPE> SeleccionarPrestacionOT(decimal codPrestacion)
@@ -379,6 +381,49 @@ namespace FendaNo.BD.PE
             {
                 await contexto.Database.CloseConnectionAsync();
             }
+        }
+
+        /// <summary>
+        /// Active user of the role with the fewest claims in the valid states assigned to them (PresOTAsignacionDet_MPE);
+        /// Usuario is null when the role has no active user. codAsignacion is not read, as in the first version of this member.
+        /// </summary>
+        public UsuarioAsignaVM ObtenerUsuarioAsignarGALBEDEX(string rol, List<decimal> estadosValidos, decimal codAsignacion)
+        {
+            var usuariosConEstado = _FMContexto.RolUsuario_MH.Join(_FMContexto.Usuario_MH, ru => ru.USUARIO, u => u.USUARIO, (ru, u) => new { ru, u })
+                .Where(h => h.ru.ROL.ToUpper() == rol.ToUpper() && h.u.INACTIVO == "N").Select(h => h.ru.USUARIO)
+                .Distinct().ToList();
+
+            var usuario = usuariosConEstado
+                .Select(usuario => new
+                {
+                    Usuario = usuario,
+                    Cantidad = _contexto.PresOTAsignacionDet_MPE
+                        .Join(_contexto.PrestacionOT_VPE, a => a.CODPRESTACION, p => p.CODPRESTACION, (a, p) => new { a, p })
+                        .Where(h => h.a.USUARIO == usuario && estadosValidos.Contains(h.p.CODESTADOPRESTACION))
+                        .Count()
+                })
+                .OrderBy(x => x.Cantidad)
+                .Select(x => x.Usuario)
+                .FirstOrDefault();
+
+            return new UsuarioAsignaVM
+            {
+                Usuario = usuario
+            };
+        }
+
+        /// <summary>
+        /// Garnishments of the member with that document number, with their application when there is one.
+        /// </summary>
+        public List<InformacionEmbargosSXM> ObtenerEmbargosXNumDocumento(string numDocumento)
+        {
+            return (from e in _FMContexto.Embargo_MFM
+                    join af in _FMContexto.Afiliado_MFM on e.CODAFILIADO equals af.CODAFILIADO
+                    join ea in _FMContexto.EmbargoAplica_MFM on e.CODEMBARGO equals ea.CODEMBARGO into aplicas
+                    from ea in aplicas.DefaultIfEmpty()
+                    where af.NUMERODOCUMENTO == numDocumento
+                    select new { e, ea }).ToList()
+                    .Select(x => new InformacionEmbargosSXM { Embargo = x.e, EmbargoAplica = x.ea }).ToList();
         }
     }
 }
