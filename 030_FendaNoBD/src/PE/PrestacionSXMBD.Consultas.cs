@@ -425,5 +425,31 @@ namespace FendaNo.BD.PE
                     select new { e, ea }).ToList()
                     .Select(x => new InformacionEmbargosSXM { Embargo = x.e, EmbargoAplica = x.ea }).ToList();
         }
+
+        /// <summary>
+        /// Liquidation detail of the claim with the factor name and, when the row has a third party, its name.
+        /// </summary>
+        public List<LiquidacionSXMViewModel> SeleccionarLiquidacionSXM(decimal codPrestacion)
+        {
+            var detalle = (from l in _contexto.PrestacionLiquidacionDet_MPE
+                           join f in _contexto.PrestacionFactor_MPE on l.CODFACTOR equals f.CODFACTOR into factores
+                           from f in factores.DefaultIfEmpty()
+                           where l.CODPRESTACION == codPrestacion
+                           select new LiquidacionSXMViewModel
+                           {
+                               CodPrestacion = l.CODPRESTACION,
+                               CodFactor = l.CODFACTOR,
+                               Factor = f.FACTOR,
+                               Valor = l.VALOR,
+                               CodTercero = l.CODTERCERO
+                           }).ToList();
+
+            var codTerceros = detalle.Where(x => x.CodTercero.HasValue).Select(x => x.CodTercero.Value).Distinct().ToList();
+            var terceros = _FMContexto.Terceros_MFM.Where(t => codTerceros.Contains(t.CODTERCERO)).ToDictionary(t => t.CODTERCERO, t => t.TERCERO);
+            foreach (var item in detalle.Where(x => x.CodTercero.HasValue && terceros.ContainsKey(x.CodTercero.Value)))
+                item.Tercero = terceros[item.CodTercero.Value];
+
+            return detalle;
+        }
     }
 }
