@@ -64,7 +64,7 @@ namespace FendaNo.Proceso.FM
                 // its connection string is empty, so one bad group aborts the whole load.
                 var cadenaConexion = ObtenerCadenaConexion(Motor, entidad.CODENTIDAD);
                 var codigosPeticion = grupo.Select(p => p.CodPeticion).ToList();
-                var archivos = _certCesantiaseInteresesBD.CargarPeticionesArchivo(codigosPeticion, cadenaConexion);
+                var archivos = new CertificadoIngRetBD(Motor).CargarPeticionesArchivo(codigosPeticion, cadenaConexion);
                 archivosPeticiones.AddRange(archivos);
             }
 

@@ -80,23 +80,5 @@ namespace FendaNo.BD.FM
             // Without AsNoTracking, the shared context tracks the loaded entities.
             return this._contexto.Entidad_MH.ToList<Entidad_MH>();
         }
-        /// <summary>
-        /// The stored files (PETICIONARCHIVO_TH) of these requests, read on the given entity's connection string.
-        /// </summary>
-        public List<PeticionArchivo_M> CargarPeticionesArchivo(List<decimal> peticiones, string cadenaConexion)
-        {
-            using PEContexto contexto = new PEContexto(this.Motor, cadenaConexion);
-            return (from a in contexto.PeticionArchivo_MPE.AsNoTracking()
-                    join p in contexto.Peticion_MPE.AsNoTracking() on a.CODPETICION equals p.CODPETICION
-                    where peticiones.Contains(a.CODPETICION)
-                    select new PeticionArchivo_M
-                    {
-                        CODPETICION = a.CODPETICION,
-                        PETICION = p.PETICION,
-                        FORMATO = a.FORMATO,
-                        ARCHIVOBYTE = a.ARCHIVO,
-                        ESTADO = p.ESTADO
-                    }).ToList();
-        }
     }
 }

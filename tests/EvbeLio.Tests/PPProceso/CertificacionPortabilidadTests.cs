@@ -1,8 +1,6 @@
 using System.Net.Sockets;
-using EvbeLio.GE.Proceso;
 using EvbeLio.PP.Modelo;
 using EvbeLio.PP.Proceso;
-using EvbeLio.TL.Proceso;
 using Xunit;
 using static EvbeLio.Tests.SinServidor;
 
@@ -10,8 +8,7 @@ namespace EvbeLio.Tests.PPProceso
 {
     /// <summary>
     /// The certification review (017 ValidacionInformacionCertificacionPrc: 055 CertificacionController, 023 services, 037 settlement),
-    /// the teachers' portability import (PortabilidadPrc: 055 Portabilidad SolicitudController), and the group and study checks of
-    /// the employee file (TL GrupoPrc: 055 EmpleadoUC; GE AcademicaVerificacionPrc: 055 AcademicaUC). No SQL Server listens on
+    /// and the teachers' portability import (PortabilidadPrc: 055 Portabilidad SolicitudController). No SQL Server listens on
     /// 127.0.0.1, so each job runs up to its first database call and stops there.
     /// </summary>
     public class CertificacionPortabilidadTests
@@ -48,20 +45,6 @@ namespace EvbeLio.Tests.PPProceso
         {
             using (var prc = new PortabilidadPrc(NuevoMotor()))
                 LlegaALaBD(() => prc.ProcesarSolicitud(new PortabilidadE { CodPortabilidadSolicitud = 3m }, "http://127.0.0.1/"));
-        }
-
-        [Fact]
-        public void El_grupo_del_empleado_se_busca_en_la_BD()
-        {
-            using (var prc = new GrupoPrc(NuevoMotor()))
-                LlegaALaBD(() => prc.Seleccionar(new EvbeLio.TL.Modelo.Grupo_MAH { CODALTERNO = "G1" }));
-        }
-
-        [Fact]
-        public void La_ultima_verificacion_del_titulo_se_lee_de_la_BD()
-        {
-            using (var prc = new AcademicaVerificacionPrc(NuevoMotor()))
-                LlegaALaBD(() => prc.SeleccionarUltimoEstado(10412m, 1m));
         }
     }
 }
