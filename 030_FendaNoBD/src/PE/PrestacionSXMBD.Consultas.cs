@@ -451,5 +451,52 @@ namespace FendaNo.BD.PE
 
             return detalle;
         }
+
+        /// <summary>
+        /// Documents configured for the parent benefit type, benefit type and procedure (the given ones, or the claim's),
+        /// with the loaded file (Existe 1) or not (Existe 0) and the criteria of every phase with what the claim meets.
+        /// </summary>
+        public List<PrestacionDocumentoOT> CargarDocumentos(decimal codPrestacion, decimal? codTipoPrestacionPadre, decimal? codTipoPrestacion, decimal? codTipoTramite)
+        {
+            var prestacion = _contexto.PrestacionOT_VPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            decimal tipoPadre = codTipoPrestacionPadre ?? prestacion?.CODTIPOPRESTACIONPADRE ?? 0;
+            decimal tipoPrestacion = codTipoPrestacion ?? prestacion?.CODTIPOPRESTACION ?? 0;
+            decimal tipoTramite = codTipoTramite ?? prestacion?.CODTIPOTRAMITE ?? 0;
+
+            var lista = (from cf in _contexto.PrestacionOTConfigDoc_MPE
+                         join td in _contexto.TipoDocumentoPre_MPE on cf.CODTIPODOCUMENTOPRE equals td.CODTIPODOCUMENTOPRE
+                         join pd in _contexto.PrestacionDocOT_MPE.Where(x => x.CODPRESTACION == codPrestacion) on cf.CODTIPODOCUMENTOPRE equals pd.CODTIPODOCUMENTOPRE into documentos
+                         from pd in documentos.DefaultIfEmpty()
+                         where cf.CODTIPOPRESTACIONPADRE == tipoPadre && cf.CODTIPOPRESTACION == tipoPrestacion && cf.CODTIPOTRAMITE == tipoTramite
+                         select new { cf, td, pd }).ToList();
+
+            return lista.Select(x => new PrestacionDocumentoOT
+            {
+                CodPrestacion = codPrestacion,
+                CodTipoPrestacion = tipoPrestacion,
+                CodTipoTramite = tipoTramite,
+                CodTipoDocumento = x.cf.CODTIPODOCUMENTOPRE,
+                TipoDocumento = x.td.TIPODOCUMENTOPRE,
+                EsObligatorio = x.cf.ESOBLIGATORIO,
+                NombreOriginal = x.pd?.NOMBREORIGINAL,
+                Ruta = x.pd?.RUTA,
+                EsValido = x.pd?.ESVALIDO,
+                Existe = x.pd != null ? 1 : 0,
+                Observaciones = x.td.OBSERVACIONES,
+                CodPrestacionOTConfig = x.cf.CODPRESTACIONOTCONFIG,
+                Criterios = (from c in _contexto.CriterioDocOT_MPE
+                             join cd in _contexto.CriterioDocumento_MPE on c.CODCRITERIODOCUMENTO equals cd.CODCRITERIODOCUMENTO
+                             where c.CODPRESTACIONOTCONFIG == x.cf.CODPRESTACIONOTCONFIG
+                             select new CriterioDocumento_M
+                             {
+                                 CodPrestacion = codPrestacion,
+                                 CodTipoDocumento = x.cf.CODTIPODOCUMENTOPRE,
+                                 CodCriterio = cd.CODCRITERIODOCUMENTO,
+                                 Criterio = cd.CRITERIODOCUMENTO,
+                                 Fase = c.FASE,
+                                 Cumple = _contexto.PresDocOTCriterio_MPE.Where(y => y.CODPRESTACION == codPrestacion && y.CODTIPODOCUMENTOPRE == x.cf.CODTIPODOCUMENTOPRE && y.CODCRITERIODOCUMENTO == cd.CODCRITERIODOCUMENTO && y.FASE == c.FASE).Select(y => y.CUMPLE).FirstOrDefault()
+                             }).ToList()
+            }).ToList();
+        }
     }
 }
