@@ -1339,7 +1339,7 @@ namespace FendaNo.Proceso.PE
                 PROCESO = $"LiquidarSXM({codPrestacion:#0}, {codEntidad:#0})",
                 PARAMXML = JsonConvert.SerializeObject(procesoFM)
             };
-            ProcesoPrc procesoPrc = new ProcesoPrc(Motor);
+            AH.ProcesoPrc procesoPrc = new AH.ProcesoPrc(Motor);
             decimal codProceso = await procesoPrc.InsertarPFM(proceso);
             await _prestacionSXMBD.ActualizarProceso(codPrestacion, codProceso);
         }
