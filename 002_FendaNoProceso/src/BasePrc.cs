@@ -2,6 +2,7 @@ using FendaNo.BD;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace FendaNo.Proceso
@@ -34,6 +35,14 @@ namespace FendaNo.Proceso
         public async Task<Entidad_MH> SeleccionarEntidadQueUsaAPI()
         {
             return await Motor.PEContexto.Entidad_MH.FirstOrDefaultAsync(x => x.USARAPI == "S");
+        }
+
+        /// <summary>
+        /// Nombre extendido de la ciudad (CIUDADEXT de CiudadColombia_VPP: "ciudad / departamento"), o null.
+        /// </summary>
+        public string SeleccionarCiudadExtPorCodigo(decimal codCiudad)
+        {
+            return Motor.PEContexto.CiudadColombia_VPP.Where(x => x.CODCIUDAD == codCiudad).Select(x => x.CIUDADEXT).FirstOrDefault();
         }
     }
 }
