@@ -125,7 +125,11 @@ public enum EnumEstadoPaso
     /// Aprobado (read by NovedadPrc): the 9 of the PE version of this enum; Incompleto: in no file, the next free number.
     /// </summary>
     Aprobado = 9,
-    Incompleto = 10
+    Incompleto = 10,
+    /// <summary>
+    /// Descartado (read by PrestacionSXMPrc.GestionarLiquidacion): in no file, the next free number.
+    /// </summary>
+    Descartado = 11
 }
 
 public enum EnumEstadoTRamite
