@@ -3,8 +3,9 @@ using Xunit;
 namespace EvbeLio.Tests.EL
 {
     /// <summary>
-    /// Other screens of the employee portal (Default.aspx?IdControl=X), loaded through the probe page of SitioEL with a
-    /// signed-in session: each runs its own Init and Load up to its first database call, which fails here.
+    /// The user controls of the employee portal (Default.aspx?IdControl=X), loaded through the probe page of SitioEL with a
+    /// signed-in session: each one's markup gives every control its code declares, and the screen runs its own Init and
+    /// Load up to its first database call, which fails here.
     /// </summary>
     [Collection("SitioEL")]
     public class ControlesELTests
@@ -14,12 +15,22 @@ namespace EvbeLio.Tests.EL
 
         [Theory]
         // report requests (with the PIN of paid reports, EvbeLio.FD) and sign-up for health and safety activities
-        [InlineData("SolicitarReporteUC")] [InlineData("InscripcionActividadUC")]
-        public async Task Cada_pantalla_llega_a_su_primera_consulta(string control)
+        [InlineData("SolicitarReporteUC", "")] [InlineData("InscripcionActividadUC", "")]
+        // the benefit request's progress, the benefit requests filter and the side menu of Default.aspx
+        [InlineData("EvolucionPrestacionELUC", "")] [InlineData("PrestacionEconomicaELFltUC", "")] [InlineData("PanelIzquierdoUC", "")]
+        // requests (module EvbeLio.TR): the request types menu, the employee's own requests, the head's validation list and a request's history
+        [InlineData("TramiteUC", "")] [InlineData("TramiteFltUC", "")] [InlineData("TramiteValidaFltUC", "")]
+        [InlineData("TramiteEvolucionUC", "&CodTramite=1&TipoTramite=2")]
+        // travel allowances (module EvbeLio.VT): the employee's own requests, a new request, a change (addition) and legalisation
+        [InlineData("SolicitudViaticoFltUC", "")] [InlineData("SolicitudViaticoUC", "&Modo=I")] [InlineData("ModificarViaticoUC", "&CodSolicitudViatico=1")]
+        [InlineData("LegalizacionViaticoELUC", "&CodSolicitudViatico=1")]
+        // the approver's list, the read-only view of a request (with SolicitudViaticoVerUC inside) and the immediate superior's approval
+        [InlineData("ViaticoFltELUC", "")] [InlineData("VerViaticoELUC", "&CodSolicitudViatico=1")] [InlineData("AprobarViaticoELUC", "&CodSolicitudViatico=1")]
+        public async Task Cada_pantalla_llega_a_su_primera_consulta(string control, string parametros)
         {
             // no cookies: the probe's signed-in session must not reach the other tests of the site
             using var cliente = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
-            var respuesta = await cliente.GetAsync("SondaEL049.aspx?uc=" + Uri.EscapeDataString("~/" + control + ".ascx"));
+            var respuesta = await cliente.GetAsync("SondaEL049.aspx?uc=" + Uri.EscapeDataString("~/" + control + ".ascx") + parametros);
             string texto = await respuesta.Content.ReadAsStringAsync();
             Assert.Contains("SNI", texto);
             // the markup gives every control field of the code a control (none left null)

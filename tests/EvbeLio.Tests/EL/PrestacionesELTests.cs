@@ -58,18 +58,5 @@ namespace EvbeLio.Tests.EL
             Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
             Assert.Contains("\"Resultado\":\"0\"", await respuesta.Content.ReadAsStringAsync());
         }
-
-        [Theory]
-        // the benefit request's progress, the benefit requests filter and the side menu of Default.aspx, loaded through the
-        // probe page of SitioEL with a signed-in session: each runs its own Init and Load up to its first database call
-        [InlineData("EvolucionPrestacionELUC")] [InlineData("PrestacionEconomicaELFltUC")] [InlineData("PanelIzquierdoUC")]
-        public async Task Cada_control_de_prestaciones_llega_a_su_primera_consulta(string control)
-        {
-            using var cliente = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
-            string texto = await (await cliente.GetAsync("SondaEL049.aspx?uc=" + Uri.EscapeDataString("~/" + control + ".ascx"))).Content.ReadAsStringAsync();
-            Assert.Contains("SNI", texto);
-            string campos = await cliente.GetStringAsync("SondaEL049.aspx?campos=1&uc=" + Uri.EscapeDataString("~/" + control + ".ascx"));
-            Assert.Contains("EvbeLio.EL." + control + ":<", campos);
-        }
     }
 }
