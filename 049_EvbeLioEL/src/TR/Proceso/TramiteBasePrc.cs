@@ -20,12 +20,13 @@ namespace EvbeLio.TR.Proceso
             AccesoAFinalizacion = accesoAFinalizacion;
         }
 
-        private IDbCommand Comando(IDbConnection cn, string sql, object[] parametros)
+        /// <summary>A command on the connection whose SQL takes the name/value pairs as parameters ({0}, {1}...); the VT processes use it too.</summary>
+        internal static IDbCommand Comando(Motor motor, IDbConnection cn, string sql, object[] parametros)
         {
-            IDbCommand dc = Motor.CrearCommand(cn);
+            IDbCommand dc = motor.CrearCommand(cn);
             object[] nombres = new object[parametros.Length / 2];
             for (int i = 0; i < parametros.Length; i += 2)
-                nombres[i / 2] = Motor.CrearParam(dc, (string)parametros[i], parametros[i + 1] ?? DBNull.Value);
+                nombres[i / 2] = motor.CrearParam(dc, (string)parametros[i], parametros[i + 1] ?? DBNull.Value);
             dc.CommandText = string.Format(sql, nombres);
             return dc;
         }
@@ -33,21 +34,21 @@ namespace EvbeLio.TR.Proceso
         protected DataTable Consultar(string sql, params object[] parametros)
         {
             using (IDbConnection cn = Motor.CrearConnection())
-            using (IDbCommand dc = Comando(cn, sql, parametros))
+            using (IDbCommand dc = Comando(Motor, cn, sql, parametros))
                 return Motor.CargarDatos(dc);
         }
 
         protected object Escalar(string sql, object valorDefecto, params object[] parametros)
         {
             using (IDbConnection cn = Motor.CrearConnection())
-            using (IDbCommand dc = Comando(cn, sql, parametros))
+            using (IDbCommand dc = Comando(Motor, cn, sql, parametros))
                 return Motor.LeerEscalar(dc, valorDefecto);
         }
 
         protected int Ejecutar(string sql, params object[] parametros)
         {
             using (IDbConnection cn = Motor.CrearConnection())
-            using (IDbCommand dc = Comando(cn, sql, parametros))
+            using (IDbCommand dc = Comando(Motor, cn, sql, parametros))
                 return Motor.EjecutarNoQuery(dc);
         }
 

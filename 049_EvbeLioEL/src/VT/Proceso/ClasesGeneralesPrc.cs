@@ -172,14 +172,8 @@ namespace EvbeLio.VT.Proceso
         {
             LsSel ls = new LsSel(_motor);
             using (IDbConnection cn = _motor.CrearConnection())
-            using (IDbCommand dc = _motor.CrearCommand(cn))
-            {
-                object[] nombres = new object[parametros.Length / 2];
-                for (int i = 0; i < parametros.Length; i += 2)
-                    nombres[i / 2] = _motor.CrearParam(dc, (string)parametros[i], parametros[i + 1]);
-                dc.CommandText = string.Format(sql, nombres);
+            using (IDbCommand dc = EvbeLio.TR.Proceso.TramiteBasePrc.Comando(_motor, cn, sql, parametros))
                 _motor.CargarDatos(ls.DataSource, dc);
-            }
             if (ls.DataSource.Columns.Count == 0)
             {
                 ls.DataSource.Columns.Add("Codigo", typeof(string));

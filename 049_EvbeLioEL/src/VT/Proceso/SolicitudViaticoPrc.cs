@@ -27,12 +27,8 @@ namespace EvbeLio.VT.Proceso
         private DataTable Consultar(string sql, params object[] parametros)
         {
             using (IDbConnection cn = _motor.CrearConnection())
-            using (IDbCommand dc = _motor.CrearCommand(cn))
+            using (IDbCommand dc = EvbeLio.TR.Proceso.TramiteBasePrc.Comando(_motor, cn, sql, parametros))
             {
-                object[] nombres = new object[parametros.Length / 2];
-                for (int i = 0; i < parametros.Length; i += 2)
-                    nombres[i / 2] = _motor.CrearParam(dc, (string)parametros[i], parametros[i + 1] ?? DBNull.Value);
-                dc.CommandText = string.Format(sql, nombres);
                 return _motor.CargarDatos(dc);
             }
         }
@@ -40,24 +36,16 @@ namespace EvbeLio.VT.Proceso
         private object Escalar(string sql, object valorDefecto, params object[] parametros)
         {
             using (IDbConnection cn = _motor.CrearConnection())
-            using (IDbCommand dc = _motor.CrearCommand(cn))
+            using (IDbCommand dc = EvbeLio.TR.Proceso.TramiteBasePrc.Comando(_motor, cn, sql, parametros))
             {
-                object[] nombres = new object[parametros.Length / 2];
-                for (int i = 0; i < parametros.Length; i += 2)
-                    nombres[i / 2] = _motor.CrearParam(dc, (string)parametros[i], parametros[i + 1] ?? DBNull.Value);
-                dc.CommandText = string.Format(sql, nombres);
                 return _motor.LeerEscalar(dc, valorDefecto);
             }
         }
 
         private void Ejecutar(IDbConnection cn, string sql, params object[] parametros)
         {
-            using (IDbCommand dc = _motor.CrearCommand(cn))
+            using (IDbCommand dc = EvbeLio.TR.Proceso.TramiteBasePrc.Comando(_motor, cn, sql, parametros))
             {
-                object[] nombres = new object[parametros.Length / 2];
-                for (int i = 0; i < parametros.Length; i += 2)
-                    nombres[i / 2] = _motor.CrearParam(dc, (string)parametros[i], parametros[i + 1] ?? DBNull.Value);
-                dc.CommandText = string.Format(sql, nombres);
                 _motor.EjecutarNoQuery(dc);
             }
         }
