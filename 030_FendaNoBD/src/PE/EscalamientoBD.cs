@@ -155,87 +155,50 @@ namespace FendaNo.BD.PE
 
         public async Task<List<FiltroItemEsc>> CargarFiltroEscalamiento(FiltroEscalamientoViewModel filtro, List<decimal> estadosValidos)
         {
-            // CODAREA is a comma-separated list of area codes, e.g. "3,7" gives [3, 7]. An empty
-            // or non-numeric piece makes decimal.Parse throw, and parsing follows the current
-            // culture.
-            var areasFiltro = string.IsNullOrEmpty(filtro.CODAREA) ? new List<decimal>() : filtro.CODAREA.Split(',').Select(x => decimal.Parse(x)).ToList();
+            // (kept model: the cases in the given states, any state when the list is empty, narrowed by each filter code
+            // that is set, with the codes resolved to their names; the reference lives in the origin row)
+            bool todosLosEstados = estadosValidos.Count == 0;
+            decimal? codEntidad = filtro.CodEntidadActual, codEstado = filtro.CodEstado, codEscalamiento = filtro.CodEscalamiento,
+                codAreaSolicitud = filtro.CodAreaSolicitud, codSubArea = filtro.CodSubAreaSolicitud, codMotivo = filtro.CodMotivo;
 
-            // These are inner joins, so a case lacking an origin, origin type, escalation type,
-            // state or entity row never appears in the result.
-            var query = (from es in _contexto.Escalamiento_MTH
-                         join oe in _contexto.OrigenEscalamiento_MTH on es.CODESCALAMIENTO equals oe.CODESCALAMIENTO
-                         join toe in _contexto.TipoOrigenEscalamiento_MTH on oe.CODTIPOORIGEN equals toe.CODTIPOORIGENESC
-                         join tm in _contexto.TipoEscalamiento_MTH on toe.CODTIPOESC equals tm.CODTIPOESC
-                         join ea in _contexto.EstadoEscalamiento_MTH on es.CODESTADOESC equals ea.CODESTADOESC
-                         join ee in _contexto.EscalamientoEntidad_MTH on es.CODENTIDADESC equals ee.CODENTIDAD
-                         select new
-                         {
-                             // reincidente turns any stored value other than "N", null included,
-                             // into "S".
-                             code = es.CODESCALAMIENTO,
-                             numeroEscalamiento = es.NUMESCALAMIENTO,
-                             tipoEscalamiento = tm.TIPOESCALAMIENTO,
-                             tipoOrigen = toe.TIPOORIGEN,
-                             area = es.AREAORIGEN,
-                             estado = ea.ESTADO,
-                             fecha = es.FECHACREACION,
-                             cobertura = "PENDIENTE",
-                             comunicacion = es.RESPONSABLECOMUNICACION,
-                             canal = es.CANALREPORTE,
-                             fechaLimite = es.FECHALIMITE,
-                             tipoTramite = "PENDIENTE",
-                             tipoPrestacion = "PENDIENTE",
-                             entidadEsc = ee.ENTIDAD,
-                             reincidente = es.REINCIDENTE == "N" ? "N" : "S",
-                             codEstado=ea.CODESTADOESC
-                         });
-
-            // A filter field left null or empty switches its condition off. Both date bounds are
-            // exclusive.
-            var sqlQuery = query
-                .Where(row => (
-                    !filtro.NUMESCALAMIENTO.HasValue || row.numeroEscalamiento == filtro.NUMESCALAMIENTO
-                ) && (
-                    !filtro.CODTIPOESC.HasValue || row.tipoEscalamiento == filtro.CODTIPOESC
-                ) && (
-                    !filtro.CODTIPOORIGENESC.HasValue || row.tipoOrigen == filtro.CODTIPOORIGENESC
-                ) && (
-                    string.IsNullOrEmpty(filtro.CODAREA) || areasFiltro.Contains(row.area)
-                ) && (
-                    !filtro.CODESTADOESC.HasValue || row.estado == filtro.CODESTADOESC
-                ) && (
-                    !filtro.REINCIDENTE.HasValue || row.reincidente == filtro.REINCIDENTE
-                ) && (
-                    !filtro.CODENTIDADESC.HasValue || row.entidadEsc == filtro.CODENTIDADESC
-                ) && (
-                     !filtro.FECHAINICIO.HasValue || row.fecha > filtro.FECHAINICIO
-                ) && (
-                     !filtro.FECHAFIN.HasValue || row.fecha < filtro.FECHAFIN
-                ));
-            // The rows are fetched first, and the lookup helpers below then run in memory for each
-            // row.
-            var lista = await sqlQuery.ToListAsync();
-            // x.fecha.Value throws if a matched case has no creation date.
-            var result = lista.Select(x => new FiltroItemEsc
-            {
-                numeroEscalamiento = (decimal)x.numeroEscalamiento,
-                tipoEscalamiento = ObtenerTipoEscalamiento(x.tipoEscalamiento),
-                tipoOrigen = ObtenerTipoOrigen(x.tipoOrigen),
-                area = ObtenerArea(x.area),
-                estadoEscalamiento = ObtenerEstado(x.estado),
-                fecha = x.fecha.Value,
-                cobertura = x.cobertura,
-                comunicacion = x.comunicacion,
-                canal = x.canal,
-                fechaLimite = x.fechaLimite,
-                tipoTramite = ObtenerTramite(x.tipoTramite),
-                tipoPrestacion=ObtenerPrestacion(x.tipoPrestacion),
-                entidadEsc = ObtenerEntidad(x.entidadEsc),
-                reincidente = x.reincidente,
-                codEscalamiento = x.code,
-                codEstado=x.codEstado
-            }).ToList();
-            return result;
+            var query = from es in _contexto.Escalamiento_MTH
+                        join oe in _contexto.OrigenEscalamiento_MTH on es.CODESCALAMIENTO equals oe.CODESCALAMIENTO
+                        join toe in _contexto.TipoOrigenEscalamiento_MTH on oe.CODTIPOORIGEN equals toe.CODTIPOORIGENESC
+                        join en in _contexto.Entidad_MH on es.CODENTIDAD equals en.CODENTIDAD
+                        join asol in _contexto.AreaEscalamiento_MTH on es.CODAREASOLICITUD equals asol.CODAREAESC
+                        join aesc in _contexto.AreaEscalamiento_MTH on es.CODAREAESCALADO equals aesc.CODAREAESC
+                        join sa in _contexto.SubAreaEscalamiento_MTH on es.CODSUBAREAESC equals sa.CODSUBAREA
+                        join tt in _contexto.TipoTramiteEscalamiento_MTH on es.CODTIPOTRAMITEESC equals tt.CODTIPOTRAMITEESC
+                        join me in _contexto.MotivoEscalamiento_MTH on es.CODMOTIVOESC equals me.CODMOTIVOESC
+                        join ee in _contexto.EstadoEscalamiento_MTH on es.CODESTADOESC equals ee.CODESTADOESC
+                        where (todosLosEstados || estadosValidos.Contains(es.CODESTADOESC))
+                            && (codEntidad == null || es.CODENTIDAD == codEntidad)
+                            && (codEstado == null || es.CODESTADOESC == codEstado)
+                            && (codEscalamiento == null || es.CODESCALAMIENTO == codEscalamiento)
+                            && (codAreaSolicitud == null || es.CODAREASOLICITUD == codAreaSolicitud)
+                            && (codSubArea == null || es.CODSUBAREAESC == codSubArea)
+                            && (codMotivo == null || es.CODMOTIVOESC == codMotivo)
+                        orderby es.CODESCALAMIENTO descending
+                        select new FiltroItemEsc
+                        {
+                            CodEscalamiento = es.CODESCALAMIENTO,
+                            Entidad = en.ENTIDAD,
+                            AreaSolicitud = asol.AREA,
+                            AreaEscalado = aesc.AREA,
+                            SubAreaEscalado = sa.SUBAREA,
+                            TipoTramite = tt.TIPOTRAMITE,
+                            MotivoEsc = me.MOTIVOESCALAMIENTO,
+                            Estado = ee.ESTADOESCALAMIENTO,
+                            TipoOrigen = toe.TIPOORIGEN,
+                            Observaciones = es.OBSERVACIONES,
+                            UsuarioCreacion = es.USUARIOCREACION,
+                            UsuarioRespuesta = es.USUARIORESPUESTA,
+                            FechaCreacion = es.FECHACREACION,
+                            FechaRespuesta = es.FECHARESPUESTA,
+                            Referencia = oe.REFERENCIA,
+                            EntidadCreacion = es.ENTIDADCREACION
+                        };
+            return await query.ToListAsync();
         }
 
         public async Task ActualizarAjustesGestionEscalamiento(decimal codEscalamiento, string modeloSerializado)
@@ -259,96 +222,58 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<EditarEscalamientoViewModel> CargarModeloEditarEscalamiento(decimal codEscalamiento)
         {
-            // FECHAREPORTE falls back to the current time when it is empty.
-            EditarEscalamientoViewModel escalamiento = await _contexto.Escalamiento_MTH
-                .Join(_contexto.OrigenEscalamiento_MTH,
-                es => es.CODESCALAMIENTO,
-                oe => oe.CODESCALAMIENTO,
-                (es, oe) => new { es, oe })
-                .Join(_contexto.TipoOrigenEscalamiento_MTH,
-                x => x.oe.CODTIPOORIGEN,
-                toe => toe.CODTIPOORIGENESC,
-                (x, toe) => new { x.es, x.oe, toe })
-                .Join(_contexto.Departamento_MTH,
-                x => x.es.CODDEPARTAMENTO,
-                d => d.CODDEPARTAMENTO,
-                (x, d) => new { x.es, x.oe, x.toe, d })
-                .Join(_contexto.Municipio_MTH,
-                x => x.es.CODMUNICIPIO,
-                m => m.CODMUNICIPIO,
-                (x, m) => new { x.es, x.oe, x.toe, x.d, m })
-                .Where(x => x.es.CODESCALAMIENTO == codEscalamiento).Select(x => new EditarEscalamientoViewModel()
-                {
-                    CODESCALAMIENTO = x.es.CODESCALAMIENTO,
-                    NUMESCALAMIENTO = x.es.NUMESCALAMIENTO,
-                    CODTIPOESC = x.es.CODTIPOESC,
-                    FECHAREPORTE = x.es.FECHAREPORTE ?? DateTime.Now,
-                    CODENTIDADESC = x.es.CODENTIDADESC,
-                    CODTIPOIDENTIFICACION = x.es.CODTIPOIDENTIFICACION,
-                    NUMIDENTIFICACION = x.es.NUMIDENTIFICACION,
-                    FECHANACIMIENTO = x.es.FECHANACIMIENTO,
-                    NOMBRE = x.es.NOMBRE,
-                    CODZONAUBICACION = x.es.CODZONAUBICACION,
-                    CODDEPARTAMENTO = x.es.CODDEPARTAMENTO,
-                    CODMUNICIPIO = x.es.CODMUNICIPIO,
-                    DIRECCION = x.es.DIRECCION,
-                    TELEFONO = x.es.TELEFONO,
-                    EMAIL = x.es.EMAIL,
-                    VINCULADOLABORALMENTE = x.es.VINCULADOLABORALMENTE,
-                    CODENTIDADLABORA = x.es.CODENTIDADLABORA,
-                    CODTIPOORIGEN = x.oe.CODTIPOORIGEN,
-                    USUARIORESPONSABLE = x.es.USUARIORESPONSABLE,
-                    CODAREAESC = x.es.CODAREAESC,
-                    CODSUBAREAESC = x.es.CODSUBAREAESC,
-                    CODMOTIVOESC = x.es.CODMOTIVOESC,
-                    REFERENCIA = x.es.REFERENCIA,
-                    FECHALIMITE = x.es.FECHALIMITE,
-                    RESPONSABLECOMUNICACION = x.es.RESPONSABLECOMUNICACION,
-                    CANALREPORTE = x.es.CANALREPORTE,
-                    OBSERVACIONES = x.es.OBSERVACIONES,
-                    NUMDERECHODEPETICION = x.es.NUMDERECHODEPETICION,
-                    MODELODETALLE = x.es.MODELODETALLE,
-                    CODESTADOESC = x.es.CODESTADOESC,
-                    ACCION = x.es.ACCION,
-                    MOTIVOEXTENSION = x.es.MOTIVOEXTENSION,
-                    NUMEXTENSIONDIAS = x.es.NUMEXTENSIONDIAS,
-                    FECHAEXTENSION = x.es.FECHAEXTENSION,
-                    USUARIORESPUESTA = x.es.USUARIORESPUESTA,
-                    LOGAJUSTES = x.es.LOGAJUSTES,
-                    OBSERVACIONESGESTION = x.es.OBSERVACIONESGESTION,
-                    FECHARESPUESTA = x.es.FECHARESPUESTA,
-                    CODTIPOORIGENESC = x.oe.CODTIPOORIGENESC,
-                    CODORIGENESC = x.oe.CODORIGENESC,
-                    CORREOR = x.es.CORREOR,
-                    TELEFONOR = x.es.TELEFONOR,
-                    TIPOPARENTESCO = x.es.TIPOPARENTESCO,
-                    DIRECCIONR = x.es.DIRECCIONR,
-                    CODDEPARTAMENTOR = x.es.CODDEPARTAMENTOR,
-                    CODMUNICIPIOR = x.es.CODMUNICIPIOR,
-                    NOMBRER = x.es.NOMBRER,
-                    CODTIPOIDENTIFICACIONR = x.es.CODTIPOIDENTIFICACIONR,
-                    NUMIDENTIFICACIONR = x.es.NUMIDENTIFICACIONR,
-                    Modeloorigen = x.oe.MODELODETALLE,
-                    Nombredepartamento = x.d.NOMBREDEPARTAMENTO,
-                    Nombremunicipio = x.m.NOMBREMUNICIPIO,
-                    OBSERVACIONESTRANSFERENCIA = x.oe.OBSERVACIONES,
-                    ENTIDADCREACION = x.es.ENTIDADCREACION,
-                }).OrderByDescending(x => x.CODESCALAMIENTO).FirstOrDefaultAsync();
-            // Descriptions are resolved in memory by the lookup helpers after the query has run.
-            escalamiento.TIPOORIGENESC = ObtenerTipoOrigen(escalamiento.CODTIPOORIGENESC);
-            escalamiento.TIPOORIGEN = ObtenerTipoOrigen(escalamiento.CODTIPOORIGEN);
-            escalamiento.TIPOESC = ObtenerTipoEscalamiento(escalamiento.CODTIPOESC.Value);
-            escalamiento.DESCTIPOIDENTIFICACION = LogicaNegocio.ObtenerDescTipoIdentificacion(escalamiento.CODTIPOIDENTIFICACION);
-            escalamiento.Nombreentidad = escalamiento.CODENTIDADESC == null ? null : ObtenerEntidad(escalamiento.CODENTIDADESC);
-            escalamiento.ZONAUBICARCION = LogicaNegocio.ObtenerZona(escalamiento.CODZONAUBICACION);
-            escalamiento.AREAESC = ObtenerArea(escalamiento.CODAREAESC);
-            escalamiento.SUBAREAESC = ObtenerSubArea(escalamiento.CODSUBAREAESC);
-            escalamiento.MOTIVOESC = ObtenerMotivo(escalamiento.CODMOTIVOESC);
-            // ESCORIGEN is always "N" on this path.
-            escalamiento.ESCORIGEN = "N";
-            // The ESFIN flag of the case's state decides whether ESESTADODEFINITIVO is "S" or "N".
-            escalamiento.ESESTADODEFINITIVO = (bool)ObtenerEstado(escalamiento.CODESTADOESC).ESFIN ? "S" : "N";
-            return escalamiento;
+            // (kept model: the case with its names and codes for the edit screen; null when no case has that code)
+            var lista = await ConsultaEditarEscalamiento(_contexto.Escalamiento_MTH.Where(x => x.CODESCALAMIENTO == codEscalamiento));
+            return lista.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The cases of the query with their origin, entity, areas, sub-area, procedure, reason, type and state, as the
+        /// edit screen shows them. The inner joins drop a case lacking any of them.
+        /// </summary>
+        private async Task<List<EditarEscalamientoViewModel>> ConsultaEditarEscalamiento(IQueryable<Escalamiento_MTH> escalamientos)
+        {
+            var query = from es in escalamientos
+                        join oe in _contexto.OrigenEscalamiento_MTH on es.CODESCALAMIENTO equals oe.CODESCALAMIENTO
+                        join en in _contexto.Entidad_MH on es.CODENTIDAD equals en.CODENTIDAD
+                        join asol in _contexto.AreaEscalamiento_MTH on es.CODAREASOLICITUD equals asol.CODAREAESC
+                        join aesc in _contexto.AreaEscalamiento_MTH on es.CODAREAESCALADO equals aesc.CODAREAESC
+                        join sa in _contexto.SubAreaEscalamiento_MTH on es.CODSUBAREAESC equals sa.CODSUBAREA
+                        join tt in _contexto.TipoTramiteEscalamiento_MTH on es.CODTIPOTRAMITEESC equals tt.CODTIPOTRAMITEESC
+                        join me in _contexto.MotivoEscalamiento_MTH on es.CODMOTIVOESC equals me.CODMOTIVOESC
+                        join ee in _contexto.EstadoEscalamiento_MTH on es.CODESTADOESC equals ee.CODESTADOESC
+                        join te in _contexto.TipoEscalamiento_MTH on es.CODTIPOESC equals te.CODTIPOESC
+                        orderby es.CODESCALAMIENTO descending
+                        select new EditarEscalamientoViewModel
+                        {
+                            CodEscalamiento = es.CODESCALAMIENTO,
+                            Entidad = en.ENTIDAD,
+                            AreaSolicitud = asol.AREA,
+                            AreaEscalado = aesc.AREA,
+                            SubAreaEscalado = sa.SUBAREA,
+                            MotivoEsc = me.MOTIVOESCALAMIENTO,
+                            TipoTramite = tt.TIPOTRAMITE,
+                            TipoEscalamiento = te.TIPOESCALAMIENTO,
+                            EstadoEsc = ee.ESTADOESCALAMIENTO,
+                            CodAreaEscalado = es.CODAREAESCALADO,
+                            CodAreaSolicitud = es.CODAREASOLICITUD,
+                            CodSubAreaEscalado = es.CODSUBAREAESC,
+                            CodTipoOrigen = oe.CODTIPOORIGEN,
+                            CodTipoEscalamiento = es.CODTIPOESC,
+                            CodEstadoEscalamiento = es.CODESTADOESC,
+                            CodTipoTramite = es.CODTIPOTRAMITEESC,
+                            CodMotivo = es.CODMOTIVOESC,
+                            UsuarioRespuesta = es.USUARIORESPUESTA,
+                            UsuarioCreacion = es.USUARIOCREACION,
+                            Observaciones = es.OBSERVACIONES,
+                            FechaCreacion = es.FECHACREACION,
+                            FechaRespuesta = es.FECHARESPUESTA,
+                            Referencias = oe.REFERENCIA,
+                            ModeloAjuste = es.LOGAJUSTES,
+                            CodEntidad = es.CODENTIDAD,
+                            EntidadCreacion = es.ENTIDADCREACION
+                        };
+            return await query.ToListAsync();
         }
 
         public async Task<List<TipoEscalamiento_MTH>> CargarListaTipoEscalamiento()
@@ -475,45 +400,9 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<decimal?> TieneProcesoEscalamientoAsync(string referencia, decimal codTipoOrigen, string[] estadosBloqueo, string esAutomatico)
         {
-            // This query is never run by itself. It is embedded as a subquery in both lookups
-            // below.
-            var query = _contexto.Escalamiento_MTH
-            .Where(e =>
-                e.REFERENCIA == referencia &&
-                e.CODENTIDADESC == 1 &&
-                e.FECHACREACION > DateTime.Now.AddDays(-(double)LogicaNegocio.ObtenerFrecuenciaDiasTopeEscalamientoCovid()) &&
-                e.ESAUTOMATICO != esAutomatico);
-
-            // States are compared as text, so estadosBloqueo must hold codes written the way
-            // CODESTADOESC.ToString() formats them.
-            var tieneEscalamientoValido = await _contexto.OrigenEscalamiento_MTH
-                .Join(
-                    _contexto.TipoOrigenEscalamiento_MTH,
-                    oe => oe.CODTIPOORIGEN,
-                    toe => toe.CODTIPOORIGENESC,
-                    (oe, toe) => new { oe, toe }
-                )
-                .Where(x => x.toe.TIPOORIGEN.Equals(codTipoOrigen) &&
-                            query.Any(e => e.CODESCALAMIENTO == x.oe.CODESCALAMIENTO && !estadosBloqueo.Contains(e.CODESTADOESC.ToString())))
-                .AnyAsync();
-
-            // Zero is returned as soon as a matching case exists.
-            if (tieneEscalamientoValido)
-                return Decimal.Zero;
-
-            var res = await _contexto.OrigenEscalamiento_MTH
-                .Join(
-                    _contexto.TipoOrigenEscalamiento_MTH,
-                    oe => oe.CODTIPOORIGEN,
-                    toe => toe.CODTIPOORIGENESC,
-                    (oe, toe) => new { oe, toe }
-                )
-                .Where(x => x.toe.TIPOORIGEN.Equals(codTipoOrigen) &&
-                            query.Any(e => e.CODESCALAMIENTO == x.oe.CODESCALAMIENTO && !estadosBloqueo.Contains(e.CODESTADOESC.ToString())))
-                .Select(x => x.oe.CODESCALAMIENTO) // Selecciona solo los códigos de escalamiento
-                .FirstOrDefaultAsync(); // Devuelve el primer código de escalamiento si existe
-
-            return res;
+            // (kept model: the reference and its origin type live in the origin row; a null or empty esAutomatico matches
+            // both manual and automatic cases; null when no case outside the blocking states matches)
+            return await TieneProcesoEscalamientoAsync(referencia, (decimal?)codTipoOrigen, estadosBloqueo, esAutomatico);
         }
 
 
@@ -522,38 +411,21 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<decimal?> TieneProcesoEscalamientoAsync(string referencia, string[] estadosBloqueo, string esAutomatico)
         {
-            var query = _contexto.Escalamiento_MTH
-            .Where(e =>
-                e.REFERENCIA == referencia &&
-                e.CODENTIDADESC == 1 &&
-                e.FECHACREACION > DateTime.Now.AddDays(-(double)LogicaNegocio.ObtenerFrecuenciaDiasTopeEscalamientoCovid()) &&
-                e.ESAUTOMATICO != esAutomatico);
+            return await TieneProcesoEscalamientoAsync(referencia, (decimal?)null, estadosBloqueo, esAutomatico);
+        }
 
-            var tieneEscalamientoValido = await _contexto.OrigenEscalamiento_MTH
-                .Join(
-                    _contexto.TipoOrigenEscalamiento_MTH,
-                    oe => oe.CODTIPOORIGEN,
-                    toe => toe.CODTIPOORIGENESC,
-                    (oe, toe) => new { oe, toe }
-                )
-                .Where(x => query.Any(e => e.CODESCALAMIENTO == x.oe.CODESCALAMIENTO && !estadosBloqueo.Contains(e.CODESTADOESC.ToString())))
-                .AnyAsync();
-
-            if (tieneEscalamientoValido)
-                return Decimal.Zero;
-
-            var res = await _contexto.OrigenEscalamiento_MTH
-                .Join(
-                    _contexto.TipoOrigenEscalamiento_MTH,
-                    oe => oe.CODTIPOORIGEN,
-                    toe => toe.CODTIPOORIGENESC,
-                    (oe, toe) => new { oe, toe }
-                )
-                .Where(x => query.Any(e => e.CODESCALAMIENTO == x.oe.CODESCALAMIENTO && !estadosBloqueo.Contains(e.CODESTADOESC.ToString())))
-                .Select(x => x.oe.CODESCALAMIENTO) // Selecciona solo los códigos de escalamiento
-                .FirstOrDefaultAsync(); // Devuelve el primer código de escalamiento si existe
-
-            return res;
+        private async Task<decimal?> TieneProcesoEscalamientoAsync(string referencia, decimal? codTipoOrigen, string[] estadosBloqueo, string esAutomatico)
+        {
+            var estados = (estadosBloqueo ?? new string[0]).Select(x => x.Trim()).ToList();
+            var candidatos = await (from es in _contexto.Escalamiento_MTH
+                                    join oe in _contexto.OrigenEscalamiento_MTH on es.CODESCALAMIENTO equals oe.CODESCALAMIENTO
+                                    where oe.REFERENCIA == referencia
+                                        && (codTipoOrigen == null || oe.CODTIPOORIGEN == codTipoOrigen)
+                                        && (string.IsNullOrEmpty(esAutomatico) || es.ESAUTOMATICO == esAutomatico)
+                                    select new { es.CODESCALAMIENTO, es.CODESTADOESC }).ToListAsync();
+            // States are compared as text, as the blocking list arrives from the settings.
+            var escalamiento = candidatos.FirstOrDefault(x => !estados.Contains(x.CODESTADOESC.ToString("#0")));
+            return escalamiento?.CODESCALAMIENTO;
         }
 
         /// <summary>
@@ -563,84 +435,14 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<List<EditarEscalamientoViewModel>> TieneProcesoEscalamientoSancionMora(string referencia, decimal codTipoOrigen)
         {
-            return await _contexto.Escalamiento_MTH
-                .Join(_contexto.OrigenEscalamiento_MTH,
-                es => es.CODESCALAMIENTO,
-                oe => oe.CODESCALAMIENTO,
-                (es, oe) => new { es, oe })
-                .Join(_contexto.TipoOrigenEscalamiento_MTH,
-                x => x.oe.CODTIPOORIGEN,
-                toe => toe.CODTIPOORIGENESC,
-                (x, toe) => new { x.es, x.oe, toe })
-                .Join(_contexto.Departamento_MTH,
-                x => x.es.CODDEPARTAMENTO,
-                d => d.CODDEPARTAMENTO,
-                (x, d) => new { x.es, x.oe, x.toe, d })
-                .Join(_contexto.Municipio_MTH,
-                x => x.es.CODMUNICIPIO,
-                m => m.CODMUNICIPIO,
-                (x, m) => new { x.es, x.oe, x.toe, x.d, m })
-                .Where(x => x.es.REFERENCIA == referencia &&
-                x.es.CODTIPOORIGEN == codTipoOrigen &&
-                x.es.CODENTIDADESC == 1 &&
-                x.es.FECHACREACION > DateTime.Now.AddDays(-30))
-                .Select(x => new EditarEscalamientoViewModel()
-                {
-                    CODESCALAMIENTO = x.es.CODESCALAMIENTO,
-                    NUMESCALAMIENTO = x.es.NUMESCALAMIENTO,
-                    CODTIPOESC = x.es.CODTIPOESC,
-                    FECHAREPORTE = x.es.FECHAREPORTE ?? DateTime.Now,
-                    CODENTIDADESC = x.es.CODENTIDADESC,
-                    CODTIPOIDENTIFICACION = x.es.CODTIPOIDENTIFICACION,
-                    NUMIDENTIFICACION = x.es.NUMIDENTIFICACION,
-                    FECHANACIMIENTO = x.es.FECHANACIMIENTO,
-                    NOMBRE = x.es.NOMBRE,
-                    CODZONAUBICACION = x.es.CODZONAUBICACION,
-                    CODDEPARTAMENTO = x.es.CODDEPARTAMENTO,
-                    CODMUNICIPIO = x.es.CODMUNICIPIO,
-                    DIRECCION = x.es.DIRECCION,
-                    TELEFONO = x.es.TELEFONO,
-                    EMAIL = x.es.EMAIL,
-                    VINCULADOLABORALMENTE = x.es.VINCULADOLABORALMENTE,
-                    CODENTIDADLABORA = x.es.CODENTIDADLABORA,
-                    CODTIPOORIGEN = x.oe.CODTIPOORIGEN,
-                    USUARIORESPONSABLE = x.es.USUARIORESPONSABLE,
-                    CODAREAESC = x.es.CODAREAESC,
-                    CODSUBAREAESC = x.es.CODSUBAREAESC,
-                    CODMOTIVOESC = x.es.CODMOTIVOESC,
-                    REFERENCIA = x.es.REFERENCIA,
-                    FECHALIMITE = x.es.FECHALIMITE,
-                    RESPONSABLECOMUNICACION = x.es.RESPONSABLECOMUNICACION,
-                    CANALREPORTE = x.es.CANALREPORTE,
-                    OBSERVACIONES = x.es.OBSERVACIONES,
-                    NUMDERECHODEPETICION = x.es.NUMDERECHODEPETICION,
-                    MODELODETALLE = x.es.MODELODETALLE,
-                    CODESTADOESC = x.es.CODESTADOESC,
-                    ACCION = x.es.ACCION,
-                    MOTIVOEXTENSION = x.es.MOTIVOEXTENSION,
-                    NUMEXTENSIONDIAS = x.es.NUMEXTENSIONDIAS,
-                    FECHAEXTENSION = x.es.FECHAEXTENSION,
-                    USUARIORESPUESTA = x.es.USUARIORESPUESTA,
-                    LOGAJUSTES = x.es.LOGAJUSTES,
-                    OBSERVACIONESGESTION = x.es.OBSERVACIONESGESTION,
-                    FECHARESPUESTA = x.es.FECHARESPUESTA,
-                    CODTIPOORIGENESC = x.oe.CODTIPOORIGENESC,
-                    CODORIGENESC = x.oe.CODORIGENESC,
-                    CORREOR = x.es.CORREOR,
-                    TELEFONOR = x.es.TELEFONOR,
-                    TIPOPARENTESCO = x.es.TIPOPARENTESCO,
-                    DIRECCIONR = x.es.DIRECCIONR,
-                    CODDEPARTAMENTOR = x.es.CODDEPARTAMENTOR,
-                    CODMUNICIPIOR = x.es.CODMUNICIPIOR,
-                    NOMBRER = x.es.NOMBRER,
-                    CODTIPOIDENTIFICACIONR = x.es.CODTIPOIDENTIFICACIONR,
-                    NUMIDENTIFICACIONR = x.es.NUMIDENTIFICACIONR,
-                    Modeloorigen=x.oe.MODELODETALLE,
-                    Nombredepartamento=x.d.NOMBREDEPARTAMENTO,
-                    Nombremunicipio=x.m.NOMBREMUNICIPIO,
-                    OBSERVACIONESTRANSFERENCIA = x.oe.OBSERVACIONES,
-                    ENTIDADCREACION=x.es.ENTIDADCREACION,
-                }).ToListAsync();
+            // (kept model: the cases of that origin type and reference created in the last 30 days, as the edit screen
+            // shows them)
+            var desde = DateTime.Now.AddDays(-30);
+            var escalamientos = from es in _contexto.Escalamiento_MTH
+                                join oe in _contexto.OrigenEscalamiento_MTH on es.CODESCALAMIENTO equals oe.CODESCALAMIENTO
+                                where oe.REFERENCIA == referencia && oe.CODTIPOORIGEN == codTipoOrigen && es.FECHACREACION > desde
+                                select es;
+            return await ConsultaEditarEscalamiento(escalamientos);
         }
 
         /// <summary>
@@ -728,28 +530,11 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<bool> PuedeGestionarEscalamiento(decimal codEscalamiento, string usuario)
         {
-            var query = _contexto.AreaXFuncionario_MTH
-                .Join(
-                    _contexto.EscalamientoArea_MTH,
-                    axe => axe.CODARESALAMIENTO,
-                    ea => ea.CODAREAESC,
-                    (axe, ea) => new { axe, ea }
-                )
-                .Where(x => x.axe.USUARIO.ToUpper().Equals(usuario));
-
-            var valido = await query.Join(
-                    _contexto.Escalamiento_MTH,
-                    combined => new { A = combined.ea.CODAREAESC },
-                    e => new { A = e.CODAREAESC },
-                    (combined, e) => new { combined.axe, combined.ea, e }
-                )
-                .Where(x =>
-                     x.e.CODESCALAMIENTO == codEscalamiento
-                )
-                .FirstOrDefaultAsync();
-
-            return valido != null;
-
+            // (kept model: the case's assignment names the user who manages it; an unassigned case may be managed by anyone)
+            var asignacion = await _contexto.EscalamientoAsignacion_MTH.FirstOrDefaultAsync(x => x.CODESCALAMIENTO == codEscalamiento);
+            if (asignacion == null)
+                return true;
+            return asignacion.USUARIO.ToUpper().Equals(usuario);
         }
 
         /// <summary>
@@ -776,105 +561,13 @@ namespace FendaNo.BD.PE
 
         public async Task<string> BuscarUsuarioGalbedexAsignar(string rol, List<decimal> estadosValidos)
         {
-            // The inner join to Escalamiento_MTH limits the rows to some staff. Only staff who
-            // already hold at least one case that is in a valid state, has entity 1 and was
-            // created inside the configured day window produce rows, so only they can be picked.
-            decimal frecuenciaTope = LogicaNegocio.ObtenerFrecuenciaDiasTopeEscalamientoCovid();
-            var query = from ru in _contextoAH.RolXUsuario_MH
-                                // JOIN TROLxUSUARIO_TH to TEscalamiento_TH
-                        join es in _contexto.Escalamiento_MTH on ru.USUARIO equals es.USUARIORESPONSABLE
-                        // JOIN TUsuario_TH con ru.USUARIO
-                        join usr in _contextoAH.Usuario_MH on ru.USUARIO equals usr.USUARIO
-
-                        // JOIN TROLxOBJETO_TH con ru.IDROL
-                        join ro in _contextoAH.RolXObjeto_MH on ru.IDROL equals ro.IDROL
-
-                        // JOIN Objeto_TH con ro.IDOBJETO
-                        join obj in _contextoAH.Objeto_MH on ro.IDOBJETO equals obj.IDOBJETO
-
-                        // JOIN PermisoObjeto_TH con ro.IDOBJETO
-                        join po in _contextoAH.Permisoobjeto_MH on ro.IDOBJETO equals po.IDOBJETO
-
-                        // JOIN TROLxPERMISO_TH con po.IDPERMISO
-                        join rp in _contextoAH.RolXPermiso_MH on po.IDPERMISO equals rp.IDPERMISO
-                        where obj.NOMBRE == "PE_2_1_Gestion_Escalamiento" && rp.PERMISO == "C"
-
-                        //Obtener la frecuencia máaxima de los escalamientos asignados
-                        where estadosValidos.Contains(es.CODESTADOESC.Value)
-                        && es.CODENTIDADESC == 1
-                         && es.FECHACREACION > DateTime.Now.AddDays(-(double)frecuenciaTope)
-
-                        select new
-            {
-                USUARIO = ru.USUARIO,
-                ROL = ru.IDROL,
-                fechacreacion=es.FECHACREACION,
-                estado=es.CODESTADOESC
-            };
-
-            // When nobody with the management permission qualifies, the query is replaced by a
-            // fallback that also requires ru.IDROL to equal rol. Count runs as its own synchronous
-            // round trip.
-            if (query.Count() == 0)
-            {            
-                query = from ru in _contextoAH.RolXUsuario_MH
-                        // JOIN TROLxOBJETO_TH to TROLxUSUARIO_TH
-                        join es in _contexto.Escalamiento_MTH on ru.USUARIO equals es.USUARIORESPONSABLE
-                        join ro1 in _contextoAH.RolXObjeto_MH on ru.IDROL equals ro1.IDROL
-
-                        // JOIN TROLxOBJETO_TH to TOBJETO_TH
-                        join obj1 in _contextoAH.Objeto_MH on ro1.IDOBJETO equals obj1.IDOBJETO
-
-                        // JOIN TPERMISOOBJETO_TH to TOBJETO_TH
-                        join po in _contextoAH.Permisoobjeto_MH on obj1.IDOBJETO equals po.IDOBJETO
-
-                        // JOIN TROLxPERMISO_TH to TPERMISOOBJETO_TH  
-                        join rp in _contextoAH.RolXPermiso_MH on po.IDPERMISO equals rp.IDPERMISO
-
-                        // JOIN TRolxObjeto_TH to TOBJETO_TH 
-                        join ro2 in _contextoAH.RolXObjeto_MH on ru.IDROL equals ro2.IDROL
-
-                        // JOIN TObjeto_TH to TROLxOBJETO_TH
-                        join obj2 in _contextoAH.Objeto_MH on ro2.IDOBJETO equals obj2.IDOBJETO
-
-                        // JOIN TPermisoObjeto_TH to TROLxOBJETO_TH
-                        join po2 in _contextoAH.Permisoobjeto_MH on obj2.IDOBJETO equals po2.IDOBJETO
-
-                        // JOIN TROLxPermiso_TH to TPERMISOOBJETO_TH  
-                        join rp2 in _contextoAH.RolXPermiso_MH on po2.IDPERMISO equals rp2.IDPERMISO
-                            //filtros
-                        where obj1.NOMBRE == "PE_2_1_Pago_Automatico_Incapacidades" && rp.PERMISO == "C"
-                           && obj1.NOMBRE == "PE_2_1_Mora_Empleador_Fidelidad" && rp.PERMISO == "C"
-                           && obj2.NOMBRE == "PE_2_1_Gestion_Escalamiento" && rp2.PERMISO == "C"
-                           && ru.IDROL == rol
-
-                        //Obtener la frecuencia máaxima de los escalamientos asignados
-                        where estadosValidos.Contains(es.CODESTADOESC.Value)
-                        && es.CODENTIDADESC == 1
-                         && es.FECHACREACION > DateTime.Now.AddDays(-(double)frecuenciaTope)
-
-                        select new
-                        {
-                            USUARIO = ru.USUARIO,
-                            ROL = ru.IDROL,
-                            fechacreacion=es.FECHACREACION,
-                            estado=es.CODESTADOESC
-                        };
-            }
-            //Obtener los usuarios con funcionalidades
-            var usuarios_funcionalidades = await query.Distinct().ToListAsync();
-
-            // Calcular la carga de trabajo de usuarios para mostrar en escalamiento 
-            var cargaTrabajoUsuarios = usuarios_funcionalidades.GroupBy(x =>
-            new { x.USUARIO, x.estado }).Select(g =>
-            new { g.Key.USUARIO, g.Key.estado, Puntaje = g.Count() * LogicaNegocio.ObtenerPesoEscalamiento(g.Key.estado) }).OrderBy(g => g.Puntaje).ToList();
-            // Distinct removes the repeats produced by the permission joins, comparing rows on
-            // user, role, creation time and state. Each group is then one user in one state,
-            // scored as its row count times that state's weight, e.g. 3 rows in a state of weight
-            // 2 score 6. The user of the lowest-scoring single group is returned, or null when no
-            // rows remain.
-            return cargaTrabajoUsuarios.FirstOrDefault()?.USUARIO;
-            
+            // (kept model: the active users holding the role)
+            var rolMayuscula = rol.ToUpperInvariant();
+            var usuarios = await (from ru in _contextoAH.RolUsuario_MH
+                                  join u in _contextoAH.Usuario_MH on ru.USUARIO equals u.USUARIO
+                                  where ru.ROL.ToUpper() == rolMayuscula && u.INACTIVO == "N"
+                                  select ru.USUARIO).Distinct().ToListAsync();
+            return await UsuarioMenorCarga(usuarios, estadosValidos);
         }
 
         /// <summary>
@@ -884,95 +577,59 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<string> ObtenerUsuarioAsignar(string objeto, string permiso, List<decimal> estadosValidos)
         {
-            decimal frecuenciaTope = LogicaNegocio.ObtenerFrecuenciaDiasTopeEscalamientoCovid();
-            var query = from ru in _contextoAH.RolXUsuario_MH
+            // (kept model: the active users whose roles grant the permission on the object)
+            var objetoMayuscula = (objeto ?? "").ToUpperInvariant();
+            var usuarios = await (from ao in _contextoAH.AccionObjeto_MH
+                                  join ra in _contextoAH.RolAccion_MH on ao.CODACCION equals ra.CODACCION
+                                  join ru in _contextoAH.RolUsuario_MH on ra.ROL equals ru.ROL
+                                  join u in _contextoAH.Usuario_MH on ru.USUARIO equals u.USUARIO
+                                  where ao.OBJETO.ToUpper() == objetoMayuscula && ao.PERMISO == permiso && u.INACTIVO == "N"
+                                  select ru.USUARIO).Distinct().ToListAsync();
+            return await UsuarioMenorCarga(usuarios, estadosValidos);
+        }
 
-                        // JOIN TROLxUSUARIO_TH to TEscalamiento_TH
-                        join es in _contexto.Escalamiento_MTH on ru.USUARIO equals es.USUARIORESPONSABLE
+        /// <summary>
+        /// Workload order: users whose assigned cases are under ESC_FRETOP (default 10) come first, then the one with the
+        /// fewest cases in the valid states. Null when there is no candidate.
+        /// </summary>
+        private async Task<string> UsuarioMenorCarga(List<string> usuarios, List<decimal> estadosValidos)
+        {
+            if (usuarios.Count == 0)
+                return null;
+            var cantidadEscalamientosPermitidos = Convert.ToDecimal(Motor.LeerConfiguracion2("ESC_FRETOP", "10"));
+            var asignados = await (from ea in _contexto.EscalamientoAsignacion_MTH
+                                   join es in _contexto.Escalamiento_MTH on ea.CODESCALAMIENTO equals es.CODESCALAMIENTO
+                                   where usuarios.Contains(ea.USUARIO)
+                                   select new { ea.USUARIO, es.CODESTADOESC }).ToListAsync();
+            return usuarios
+                .Select(u => new
+                {
+                    Usuario = u,
+                    Total = asignados.Count(a => a.USUARIO == u),
+                    Ocupadas = asignados.Count(a => a.USUARIO == u && estadosValidos.Contains(a.CODESTADOESC))
+                })
+                .OrderBy(x => x.Total < cantidadEscalamientosPermitidos ? 1 : 2)
+                .ThenBy(x => x.Ocupadas)
+                .First().Usuario;
+        }
 
-                        // JOIN TUsuario_TH con ru.USUARIO
-                        join usr in _contextoAH.Usuario_MH on ru.USUARIO equals usr.USUARIO
-
-                        // JOIN TROLxOBJETO_TH con ru.IDROL
-                        join ro in _contextoAH.RolXObjeto_MH on ru.IDROL equals ro.IDROL
-
-                        // JOIN Objeto_TH con ro.IDOBJETO
-                        join obj in _contextoAH.Objeto_MH on ro.IDOBJETO equals obj.IDOBJETO
-
-                        // JOIN PermisoObjeto_TH con ro.IDOBJETO
-                        join po in _contextoAH.Permisoobjeto_MH on ro.IDOBJETO equals po.IDOBJETO
-
-                        // JOIN TROLxPERMISO_TH con po.IDPERMISO
-                        join rp in _contextoAH.RolXPermiso_MH on po.IDPERMISO equals rp.IDPERMISO
-                        where obj.NOMBRE == objeto && rp.PERMISO == permiso
-
-                        //Obtener la frecuencia máaxima de los escalamientos asignados
-                        where estadosValidos.Contains(es.CODESTADOESC.Value) && es.CODENTIDADESC == 1
-                        && (es.FECHACREACION > DateTime.Now.AddDays(-(double)frecuenciaTope))
-
-                        select new
-                        {
-                            USUARIO = ru.USUARIO,
-                            ROL = ru.IDROL,
-                            fechacreacion = es.FECHACREACION,
-                            estado = es.CODESTADOESC
-                        };
-
-            // This count is a separate synchronous round trip. With no rows, the fallback below
-            // replaces the query.
-            if (query.Count() == 0)
+        /// <summary>
+        /// The answer document of a case: the one of document type 7, which the edit screen uploads as the answer (as
+        /// EVROLIN.HG.BD.EscalamientoDocumentosBD reads it). Null when none was uploaded.
+        /// </summary>
+        public EscalamientonDocumento CargarDocumentoRespuesta(decimal codEscalamiento)
+        {
+            var documento = _contexto.EscalamientoDocumento_MTH.FirstOrDefault(x => x.CODESCALAMIENTO == codEscalamiento && x.CODTIPODOCUMENTO == 7);
+            if (documento == null) return null;
+            return new EscalamientonDocumento
             {
-                query = from ru in _contextoAH.RolXUsuario_MH
-
-                            // JOIN TROLxOBJETO_TH to TROLxUSUARIO_TH
-                        join es in _contexto.Escalamiento_MTH on ru.USUARIO equals es.USUARIORESPONSABLE
-                        join ro1 in _contextoAH.RolXObjeto_MH on ru.IDROL equals ro1.IDROL
-
-                        // JOIN TROLxOBJETO_TH to TOBJETO_TH
-                        join obj1 in _contextoAH.Objeto_MH on ro1.IDOBJETO equals obj1.IDOBJETO
-
-                        // JOIN TPERMISOOBJETO_TH to TOBJETO_TH
-                        join po in _contextoAH.Permisoobjeto_MH on obj1.IDOBJETO equals po.IDOBJETO
-
-                        // JOIN TROLxPERMISO_TH to TPERMISOOBJETO_TH  
-                        join rp in _contextoAH.RolXPermiso_MH on po.IDPERMISO equals rp.IDPERMISO
-
-                        // JOIN TRolxObjeto_TH to TOBJETO_TH 
-                        join ro2 in _contextoAH.RolXObjeto_MH on ru.IDROL equals ro2.IDROL
-
-                        // JOIN TObjeto_TH to TROLxOBJETO_TH
-                        join obj2 in _contextoAH.Objeto_MH on ro2.IDOBJETO equals obj2.IDOBJETO
-
-                        // JOIN TPermisoObjeto_TH to TROLxOBJETO_TH
-                        join po2 in _contextoAH.Permisoobjeto_MH on obj2.IDOBJETO equals po2.IDOBJETO
-
-                        // JOIN TROLxPermiso_TH to TPERMISOOBJETO_TH  
-                        join rp2 in _contextoAH.RolXPermiso_MH on po2.IDPERMISO equals rp2.IDPERMISO
-                            //filtros
-                        where
-                           obj2.NOMBRE == "PE_2_1_Gestion_Escalamiento" && rp2.PERMISO == "C"
-
-                        //Obtener la frecuencia máaxima de los escalamientos asignados
-                        where estadosValidos.Contains(es.CODESTADOESC.Value) && es.CODENTIDADESC == 1
-                        && es.FECHACREACION > DateTime.Now.AddDays(-(double)frecuenciaTope)
-
-                        select new
-                        {
-                            USUARIO = ru.USUARIO,
-                            ROL = ru.IDROL,
-                            fechacreacion = es.FECHACREACION,
-                            estado = es.CODESTADOESC
-                        };
-            }
-            //Obtener los usuarios con funcionalidades
-            var usuarios_funcionalidades = await query.Distinct().ToListAsync();
-
-            // Scoring is per user and state, as in BuscarUsuarioGalbedexAsignar, so the lowest
-            // single group wins rather than the lowest total per user.
-            var cargaTrabajoUsuarios = usuarios_funcionalidades.GroupBy(x =>
-            new { x.USUARIO, x.estado }).Select(g =>
-            new { g.Key.USUARIO, g.Key.estado, Puntaje = g.Count() * LogicaNegocio.ObtenerPesoEscalamiento(g.Key.estado) }).OrderBy(g => g.Puntaje).ToList();
-            return cargaTrabajoUsuarios.FirstOrDefault()?.USUARIO;
+                CodEscalamiento = documento.CODESCALAMIENTO,
+                CodTipoDocumento = documento.CODTIPODOCUMENTO,
+                NombreOriginal = documento.NOMBREORIGINAL,
+                Ruta = documento.RUTA,
+                EsValido = documento.ESVALIDO,
+                Existe = 1
+            };
         }
 
     }

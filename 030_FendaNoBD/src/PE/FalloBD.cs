@@ -116,9 +116,12 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<List<Anticipo>> CargarCesantiasEmpleado(decimal codEmpleado)
         {
-            return await _contexto.Anticipo
-                .Where(x => x.CODEMPLEADO == codEmpleado && x.TIPOSOLICITUD == "C")
+            // "C" (cesantías) requests: the kept model has no Anticipo view; the severance types are those of EnumTipoPrestacion.
+            var tiposCesantias = Enum.GetValues(typeof(EnumTipoPrestacion)).Cast<EnumTipoPrestacion>().Select(x => (decimal)x).ToList();
+            var lista = await _contexto.PrestacionEconomica_MPE
+                .Where(x => x.CODEMPLEADO == codEmpleado && tiposCesantias.Contains(x.CODTIPOPRESTACION))
                 .ToListAsync();
+            return lista.Select(x => new Anticipo { PrestacionEconomica_MPE = x }).ToList();
         }
 
         public async Task<FalloLiquidacionViewModel> CargarDatosLiquidacion(decimal codEmpleado, decimal codFallo, string cadenaConexion)

@@ -596,75 +596,28 @@ namespace FendaNo.BD.PE
             var prestaciones = _contexto.PrestacionTutela_MPE
                 .Where(x => x.CODESTADOPRESTACION == 5M)
                 .Join(_contexto.EstadoPrestacionTutela_MPE, x => x.CODESTADOPRESTACION, y => y.CODESTADOPRESTACION, (x, y) => new { x, y })
-                .Join(_contexto.TipoInstanciaTutela_MPE, x => x.x.INSTANCIA, y => y.CODTIPOINSTANCIA, (x, y) => new { x, y })
-                .Join(_contexto.TipoTerminoTutela_MPE, x => x.x.x.TERMINO, y => y.CODTIPOTERMINO, (x, y) => new { x, y })
-                .Join(_contexto.JuzgadoTutela_MPE, x => x.x.x.x.JUZGADO, y => y.CODJUZGADO, (x, y) => new { x, y });
+                .Join(_contexto.TipoInstanciaTutela_MPE, x => x.x.CODTIPOINSTANCIA, y => y.CODTIPOINSTANCIA, (x, y) => new { x, y })
+                .Join(_contexto.TipoTerminoTutela_MPE, x => x.x.x.CODTIPOTERMINO, y => y.CODTIPOTERMINO, (x, y) => new { x, y })
+                .Join(_contexto.JuzgadoTutela_MPE, x => x.x.x.x.CODJUZGADO, y => y.CODJUZGADO, (x, y) => new { x, y });
 
             // Each Join wraps the previous pair. x.x.x.x.x is the case row, x.x.x.x.y its state,
             // x.x.x.y the instance, x.x.y the term and x.y the court.
+            // (kept model: the list item carries the case, its catalogues and its assignee; the party/ruling columns of
+            // another version's case view are not in PrestacionTutela_MPE)
             List<TutelaItemFiltro> lista = await prestaciones.Select(x => new TutelaItemFiltro
             {
                 CodPrestacion = x.x.x.x.x.CODPRESTACION,
-                Ficha = x.x.x.x.x.FICHA,
-                TipoDocumento = x.x.x.x.x.TIPODOCUMENTO,
-                NumeroDocumento = x.x.x.x.x.NUMERODOCUMENTO,
-                NombreCompleto = x.x.x.x.x.NOMBRECOMPLETO,
-                FechaPrestacion = x.x.x.x.x.FECHAESTADO,
-                EstadoSolicitud = x.x.x.x.x.ESTADO,
-                FechaNotTutela = x.x.x.x.x.FECHANOTTUTELA,
-                Accionado = x.x.x.x.x.ACCIONADO,
-                Accionante = x.x.x.x.x.ACCIONANTE,
-                Asunto = x.x.x.x.x.ASUNTO,
-                RadicadoTutela = x.x.x.x.x.RADICADOTUTELA,
-                FechaVencimiento = x.x.x.x.x.FECHAVENCIMIENTO,
-                Apoderado = x.x.x.x.x.APODERADO,
-                FallaTutela = x.x.x.x.x.FALLATUTELA,
-                FechaTramite = x.x.x.x.x.FECHAESTADO,
+                CodEmpleado = x.x.x.x.x.CODEMPLEADO,
+                CodEstadoTramite = x.x.x.x.x.CODESTADOPRESTACION,
+                CodTipoTermino = x.x.x.x.x.CODTIPOTERMINO,
                 FechaRadicado = x.x.x.x.x.FECHARADICADO,
                 NumeroRadicado = x.x.x.x.x.NUMERORADICADO,
-                FechaNotificacion = x.x.x.x.x.FECHANOTIFICACION,
-                NoAutoAutDes = x.x.x.x.x.NOAUTOAUTDES,
-                FechaDesacato = x.x.x.x.x.FECHADESACATO,
-                FechaCumplido = x.x.x.x.x.FECHACUMPLIDO,
-                FechaSancionDigitada = x.x.x.x.x.FECHASANCION,
-                NumeroOrdenPago = x.x.x.x.x.NUMEROORDENPAGO,
-                CodEstadoSolicitud = x.x.x.x.x.CODESTADOPRESTACION,
-                Responsable = x.x.x.x.x.RESPONSABLE,
-                DoctorResponsable = x.x.x.x.x.DOCTORASIGNADO,
-                NombreCausa = x.x.x.x.x.NOMBRECAUSA,
                 TipoPrestacion = x.x.x.x.x.TIPOPRESTACION,
-                CodPrestacionOrigen = x.x.x.x.x.CODPRESTACIONSOLICITUD,
                 UsuarioAsignado = x.x.x.x.x.USUARIOASIGNADO,
-                UsuarioRegistra = x.x.x.x.x.USUARIOREGISTRA,
-                Descripcion = x.x.x.x.x.DESCRIPCION,
-                CorreoElectronico = x.x.x.x.x.CORREOELECTRONICO,
-                ClaveTributaria = x.x.x.x.x.CLAVETRIBUTARIA,
-                Perfil = x.x.x.x.x.PERFIL,
-                Instancia = x.x.x.y.INSTANCIA,
-                Termino = x.x.y.TERMINO,
+                Instancia = x.x.x.y.TIPOINSTANCIA,
+                Termino = x.x.y.TIPOTERMINO,
                 Juzgado = x.y.JUZGADO,
-                FechaAudiencia = x.x.x.x.x.FECHAAUDIENCIA,
-                Estado = x.x.x.x.y.ESTADO,
-                ObservacionesFigura = (x.x.x.x.x.APROBACIONJURIDICA == "S" || x.x.x.x.x.APROBACIONJURIDICA == "N") && !string.IsNullOrWhiteSpace(x.x.x.x.x.OBSERVACIONFIGURAJURIDICA)
-                                            ? x.x.x.x.x.OBSERVACIONFIGURAJURIDICA
-                                            : x.x.x.x.x.OBSERVACIONFIGURAJURIDICA2,
-                CodFigura = (x.x.x.x.x.APROBACIONJURIDICA == "S" || x.x.x.x.x.APROBACIONJURIDICA == "N") && x.x.x.x.x.CODFIGURAJURIDICA != null
-                                            ? x.x.x.x.x.CODFIGURAJURIDICA
-                                            : x.x.x.x.x.CODFIGURAJURIDICA2,
-                ResponsablePago = x.x.x.x.x.RESPONSABLEPAGO,
-                NitIps = x.x.x.x.x.NITIPS,
-                FallaSentencia = x.x.x.x.x.FALLASENTENCIA,
-                FechaAuto = x.x.x.x.x.FECHAAUTO,
-                FechaCaducidad = x.x.x.x.x.FECHACADCIDAD,
-                FechaLiquidacion = x.x.x.x.x.FECHALIQUIDACION,
-                ValorLiquidacion = x.x.x.x.x.VALORLIQUIDACION,
-                FechaRecurso = x.x.x.x.x.FECHARECURSO,
-                CodPrestacionSolicitud = x.x.x.x.x.CODPRESTACIONSOLICITUD,
-                RadicadoEntrada = x.x.x.x.x.RADICADOENTRADA,
-                FechaRadicadoEntrada = x.x.x.x.x.FECHARADENTRADA,
-                EsExcel = x.x.x.x.x.TIPOSOLICITUD == "2" ? true : false,
-                NombreOrigenSoporte = x.x.x.x.x.NOMBREORIGENSOPORTE,
-                UsuarioDocPersonal = x.x.x.x.x.USUARIODOCPERSONAL
+                Estado = x.x.x.x.y.ESTADOPRESTACION
             }).OrderByDescending(X => X.CodPrestacion).ToListAsync();
 
             // The list is already sorted by CodPrestacion, newest first. This step fills the

@@ -9,7 +9,12 @@ namespace FendaNo.Modelo.PE
 
         Sustanciacion = 2,
 
-        Galbedex = 3
+        Galbedex = 3,
+
+        // Filing (step 3) and appeal (step 4) assignments: the numbers 011's EnumTutelaAsignacion gives these steps (Tutela, Primo).
+        Radicado = 4,
+
+        InterposicionRecurso = 5
     }
 
 }
