@@ -18,7 +18,7 @@ namespace FendaNo.BD.PE
     /// goes through PEContexto, except choosing a user to assign, which queries the FM connection
     /// through Dapper.
     /// </summary>
-    public class TutelaBD : BaseBD
+    public partial class TutelaBD : BaseBD
     {
         private readonly PEContexto _contexto;
 

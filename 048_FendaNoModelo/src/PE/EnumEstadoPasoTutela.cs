@@ -10,6 +10,10 @@ namespace FendaNo.Modelo.PE
         Devuelto = 3,
         Rechazado = 4,
         Finalizado = 5,
-        Revocado = 6
+        Revocado = 6,
+        // names 002 PrestacionTutelaPrc gives a step that opens (Radicado) and one that is approved: the same states
+        // (as 011's EnumEstadoPasoTutela names them EnValidacionDocs and ValidacionDocs)
+        Radicado = EnProceso,
+        Aprobado = Resuelto
     }
 }

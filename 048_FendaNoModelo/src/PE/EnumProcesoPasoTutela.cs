@@ -13,6 +13,15 @@ namespace FendaNo.Modelo.PE
 
         ValidacionFinalizada = 4,
 
-        Finalizar = 5
+        Finalizar = 5,
+
+        // names 002 PrestacionTutelaPrc gives the steps it walks (Radicado -> Validador -> Sustanciador -> Responder -> 5)
+        Radicado = Solicitud,
+
+        Validador = ValidarDocumentos,
+
+        Sustanciador = ValidarPrestacion,
+
+        Responder = ValidacionFinalizada
     }
 }

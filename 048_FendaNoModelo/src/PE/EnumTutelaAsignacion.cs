@@ -14,7 +14,12 @@ namespace FendaNo.Modelo.PE
         // Filing (step 3) and appeal (step 4) assignments: the numbers 011's EnumTutelaAsignacion gives these steps (Tutela, Primo).
         Radicado = 4,
 
-        InterposicionRecurso = 5
+        InterposicionRecurso = 5,
+
+        // names 002 PrestacionTutelaPrc asks the validator and the reviewer by (011 calls them ASIGNVALDOC, ASIGNSUST)
+        Validador = ValidacionDocumentos,
+
+        Sustanciador = Sustanciacion
     }
 
 }
