@@ -12,7 +12,7 @@ using Microsoft.EntityFrameworkCore.Storage;
 
 namespace FendaNo.BD.PE
 {
-    public class PrestacionAuxilioBD : BaseBD
+    public partial class PrestacionAuxilioBD : BaseBD
     {
         private readonly PEContexto _contexto;
         public PrestacionAuxilioBD(Motor motor) : base(motor)

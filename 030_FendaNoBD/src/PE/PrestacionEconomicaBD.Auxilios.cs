@@ -17,12 +17,7 @@ namespace FendaNo.BD.PE
     /// <summary>
     /// What PrestacionAuxilioPrc (002) calls on PrestacionEconomicaBD and only the other-version pieces held
     /// (PrestacionEconomicaBD.cs, .2, .4, .5, .7 stay out of the build): each method is taken from the piece named above
-    /// it, over the kept model and the PE/FM contexts. Still missing (other version: columns no kept entity maps, or held by
-    /// no file): ActualizarUsuarioAsignado, ObtenerasignacionAuxLista, SeleccionarAuxilioBeneficiario, CargarObservaciones,
-    /// SeleccionarAuxilioResultadoAsync, ObtenerUsuarioRepartoAux, UsuarioSED, CargarEncabezadoAsync, CargarPrestacionReconocida,
-    /// CargarFiltroRespuestaAuxiliosAsync, SeleccionarAuxilioRespuestaAsync, ListaPrestacionTiempoAuxilio, BuscarDocumento,
-    /// CargarDocumentosAuxilio, SeleccionarAliasNumeroDet, SeleccionarDocAuxCriterio, SeleccionarTdocTauxCriterios,
-    /// ActualizarDocumentoCriterioAuxilio, ActualizarDocumentoEsValidoAuxilio.
+    /// it, over the kept model and the PE/FM contexts. The other members it calls are in PrestacionEconomicaBD.Escalamiento.cs.
     /// </summary>
     public partial class PrestacionEconomicaBD : BaseBD
     {

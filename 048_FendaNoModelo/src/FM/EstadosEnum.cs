@@ -129,7 +129,12 @@ public enum EnumEstadoPaso
     /// <summary>
     /// Descartado (read by PrestacionSXMPrc.GestionarLiquidacion): in no file, the next free number.
     /// </summary>
-    Descartado = 11
+    Descartado = 11,
+    /// <summary>
+    /// Revision (read by PrestacionAuxilioPrc.EditarRespuesta for a GALBEDEX answer that is not an acceptance): in no
+    /// file, the next free number.
+    /// </summary>
+    Revision = 12
 }
 
 public enum EnumEstadoTRamite

@@ -37,5 +37,18 @@ namespace FendaNo.Modelo.PE
         CargarPrestacionReconocida = 15,
 
         SeleccionarAuxilioRecurso = 16,
+
+        // names 002 PrestacionAuxilioPrc asks the same methods by
+        CargarDocumentosAuxilios = CargarDocumentosAuxilio,
+
+        BuscarDocumentoAuxilio = BuscarDocumento,
+
+        GuardarDocumentoCriterioAuxilio = GuardarDocumentoCriterio,
+
+        GestionarSolicitudYLiquidacionAuxilio = GestionarSolicitudYLiquidacion,
+
+        GestionarActoAdministrativoAuxilio = GestionarActoAdministrativo,
+
+        ObtenerNotificacionActoAuxilio = ObtenerNotificacionActo,
     }
 }
