@@ -22,6 +22,30 @@ namespace FendaNo.BD.FM
             _contexto = motor.PEContexto;
         }
 
+        /// <summary>
+        /// Fallos to put on a payment schedule: those apt to pay (CODESTADOFALLO 12) and those already on one (13, as
+        /// AsignarCronogramaFallo leaves them). Estado is SinConfigurar without a schedule, else the payment state written
+        /// on assignment. Each filter value that is set narrows the list.
+        /// </summary>
+        public async Task<List<CronogramaItemFallo_M>> CargarFiltro(CronogramaFiltroFallo_M modelo)
+        {
+            var lista = await _contexto.Fallo_MPE
+                .Where(x => (x.CODESTADOFALLO == 12 || x.CODESTADOFALLO == 13)
+                    && (string.IsNullOrEmpty(modelo.CodCronogramaFiltro) || x.CODCRONOGRAMAPAGO == modelo.CodCronogramaFiltro)
+                    && (!modelo.CodEmpleado.HasValue || x.CODEMPLEADO == modelo.CodEmpleado))
+                .OrderBy(x => x.CODPRESTACION)
+                .Select(x => new CronogramaItemFallo_M
+                {
+                    CodPrestacion = x.CODPRESTACION,
+                    CodEmpleado = x.CODEMPLEADO ?? 0,
+                    Empleado = x.NOMBREDEMANDANTE,
+                    Cronograma = x.CODCRONOGRAMAPAGO,
+                    Estado = string.IsNullOrEmpty(x.CODCRONOGRAMAPAGO) ? EnumEstadoEnCronogramaFallo.SinConfigurar.ToString() : x.ESTADOPAGO,
+                    SubTipoPrestacion = x.TIPOSUBCATEGORIA
+                }).ToListAsync();
+            return string.IsNullOrEmpty(modelo.Estado) ? lista : lista.Where(x => x.Estado == modelo.Estado).ToList();
+        }
+
         public async Task AsignarCronogramaFallo(CronogramaItemSeleccionadoFallo_M cronogramaItemSeleccionado, string codCronogramaTexto)
         {
             var prestacion = await _contexto.Fallo_MPE.
