@@ -11,7 +11,7 @@ namespace FendaNo.BD.PE
     /// Data access for conciliation cases. The methods that write several tables open their own
     /// transaction on the PE context.
     /// </summary>
-    public class ConciliacionBD : BaseBD
+    public partial class ConciliacionBD : BaseBD
     {
         private readonly BD.Contexto.PEContexto _contexto;
         private readonly BD.Contexto.AHContexto _contextoAH;

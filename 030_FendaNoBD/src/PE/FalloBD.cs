@@ -18,7 +18,7 @@ namespace FendaNo.BD.PE
     /// which is shared by the Motor, and opens other contexts or Dapper connections from connection
     /// strings when needed.
     /// </summary>
-    public class FalloBD : BaseBD
+    public partial class FalloBD : BaseBD
     {
         private readonly PEContexto _contexto;
         private readonly AHContexto _contextoAH;

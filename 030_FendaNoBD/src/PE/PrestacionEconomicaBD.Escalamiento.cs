@@ -39,6 +39,22 @@ namespace FendaNo.BD.PE
             }
         }
 
+        /// <summary>
+        /// Historia de pasos del fallo (vista LOGPROCESOFALLO), en el orden en que ocurrieron.
+        /// </summary>
+        public List<LogProcesoFallo_MPE> SeleccionarLogProcesoFallo(decimal codPrestacion)
+        {
+            return _contexto.LogProcesoFallo_MPE.Where(x => x.CODPRESTACION == codPrestacion).OrderBy(x => x.FECHA).ToList();
+        }
+
+        /// <summary>
+        /// Historia de pasos de la conciliación (vista LOGPROCESOCONCILIACION), en el orden en que ocurrieron.
+        /// </summary>
+        public List<LogProcesoConciliacion_MPE> SeleccionarLogProcesoConciliacion(decimal codPrestacion)
+        {
+            return _contexto.LogProcesoConciliacion_MPE.Where(x => x.CODCONCILIACION == codPrestacion).OrderBy(x => x.FECHA).ToList();
+        }
+
         #region Documentos del auxilio
 
         /// <summary>
