@@ -50,5 +50,28 @@ namespace FendaNo.Modelo.PE
         GestionarActoAdministrativoAuxilio = GestionarActoAdministrativo,
 
         ObtenerNotificacionActoAuxilio = ObtenerNotificacionActo,
+
+        // names 061 ExpedienteService dispatches the same methods by
+        GuardarDocumentoCriterioAux = GuardarDocumentoCriterio,
+
+        GestionarSolicitudYLiquidacionAux = GestionarSolicitudYLiquidacion,
+
+        BuscarDocumentoAux = BuscarDocumento,
+
+        GestionarActoAdministrativoAux = GestionarActoAdministrativo,
+
+        CargarObservacionesAux = CargarObservaciones,
+
+        InsertarObservacionesAux = InsertarObservaciones,
+
+        CargarFiltroRepartoAux = CargarFiltroReparto,
+
+        ActualizarUsuarioAsignadoAux = ActualizarUsuarioAsignadoAuxilio,
+
+        ObtenerNotificacionActoAux = ObtenerNotificacionActo,
+
+        CargarObservacionPEAux = CargarObservacionPE,
+
+        InsertarObservacionPEAux = InsertarObservacionPE,
     }
 }
