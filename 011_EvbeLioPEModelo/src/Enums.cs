@@ -286,7 +286,14 @@ namespace EvbeLio.PE.Modelo
         FinalizarTransaccion = 35,
         // PrestacionPensionadoPrc: regresar es volver al paso anterior (el mismo estado); Documento, que ningún archivo muestra, el siguiente número libre
         RegresarAnterior = Anterior,
-        Documento = 36
+        Documento = 36,
+        // Pasos del acto de cesantías (PrestacionActoPrc): códigos que ningún archivo muestra, siguientes números libres;
+        // RespuestaPrestacionPrc cierra el paso de respuesta con COMPLETADO, el mismo estado que Completado
+        Correcto = 37,
+        Incorrecto = 38,
+        CambiarEstadoPrestacionRechazada = 39,
+        CambiarEstadoPrestacionDevuelta = 40,
+        COMPLETADO = Finalizado
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -375,6 +382,13 @@ namespace EvbeLio.PE.Modelo
         Anulada = 127, Revocada = 128, DevueltaCDP = 129,
         // estados OT de la sanción por mora que lee PreOTSancionMoraPrc: códigos que ningún archivo muestra, siguientes números libres
         EnRevSancionMoraA3 = 130, EnspreA4 = 131,
+        // estados del flujo anterior de respuesta y acto de cesantías (RespuestaPrestacionPrc, PrestacionActoPrc): los de pago
+        // son los mismos que los nombrados arriba (ObtenerResultadoDallara da sus textos); los demás, códigos que ningún
+        // archivo muestra, siguientes números libres (132 es EnumEstadoPrestacionCambio.AprobadaParcialmente)
+        APROBADA = Aprobado_Secretaria, ENVIADA_PAGO = En_Proceso_De_Pago_GALBEDEX, PAGADA = Pagado_GALBEDEX,
+        POR_RESPONDER = 133, POR_CORRECCION_SECRETARIA = 134, POR_CORRECCION_GALBEDEX = 135, Respondida = 136, Enviada = 137,
+        // estado que busca el proceso automático de acto disponible (ActoDisponiblePrc): el mismo que Notificacion
+        Notificado = Notificacion,
 
     }
 
@@ -613,7 +627,9 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoTacito = 5,
-        CerrarSolicitud = 6
+        CerrarSolicitud = 6,
+        // ActoDisponiblePrc: código que ningún archivo muestra, siguiente número libre
+        AntesTermino = 7
     }
 
     public enum EnumEstadoTiempoBono
@@ -1098,7 +1114,9 @@ namespace EvbeLio.PE.Modelo
         Electronica = 1,
         PorAviso = 2,
         // notificación del acto dentro del EL (PrestacionActoController)
-        Interna = 3
+        Interna = 3,
+        // notificación automática del acto disponible (ActoDisponiblePrc): código que ningún archivo muestra, siguiente número libre
+        PendienteNotificacion = 4
     }
 
     public enum EnumTipoOTFallo

@@ -29,7 +29,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         // Claims are grouped by connection so each client database gets one motor
                         // and one PrestacionActoPrc for all its claims.
-                        var listaConexiones = prestacionesAcompletar.Select(x => x.CodConexion).Distinct();
+                        var listaConexiones = prestacionesAcompletar.Select(x => x.CODCONEXION).Distinct();
                         foreach (var conexionItem in listaConexiones)
                         {
                             var motorNov = EVROLIN.HG.Proceso.UtilHGPrc.ObtenerMotor(_motor, conexionItem);
@@ -39,13 +39,13 @@ namespace EvbeLio.PE.Proceso
 
                             using (PrestacionActoPrc prctAct = new PrestacionActoPrc(motorNov))
                             {
-                                foreach (var prestacionItem in prestacionesAcompletar.Where(x => x.CodConexion == conexionItem))
+                                foreach (var prestacionItem in prestacionesAcompletar.Where(x => x.CODCONEXION == conexionItem))
                                 {
                                     // A failure on one claim becomes a note on that claim and does
                                     // not stop the remaining claims.
                                     try
                                     {
-                                        List<PrestacionActo_MPE> actos = prctAct.SeleccionarLista(prestacionItem.CodPrestacionEconomica);
+                                        List<PrestacionActo_MPE> actos = prctAct.SeleccionarLista(prestacionItem.CODPRESTACIONECONOMICA);
                                         if (actos == null || !actos.Any())
                                             throw new ApplicationException("No se encontro informacion del acto de la prestación");
 
@@ -61,7 +61,7 @@ namespace EvbeLio.PE.Proceso
                                         var mensaje = EVROLIN.HG.Proceso.UtilHGPrc.ObtenerCadenaMensajeException(ex);
                                         // The note is written through prct on the base motor, not
                                         // through the per-connection motor.
-                                        prct.InsertarPrestacionObservacion(prestacionItem.CodPrestacionEconomica, "Proceso Automático Acto Disponible: " + mensaje);
+                                        prct.InsertarPrestacionObservacion(prestacionItem.CODPRESTACIONECONOMICA, "Proceso Automático Acto Disponible: " + mensaje);
                                     }
                                 }
                             }

@@ -20,6 +20,8 @@ using PrestacionPeticionViewModel = FendaNo.Modelo.PE.TO.PrestacionPeticionViewM
 using PrestacionRecursoViewModel = FendaNo.Modelo.PE.TO.PrestacionRecursoViewModel_TO;
 using PrestacionRecurso_MPE = FendaNo.Modelo.PE.TO.PrestacionRecurso_MPE_TO;
 using ProcesoActo_MPE = FendaNo.Modelo.PE.TO.ProcesoActo_MPE_TO;
+using EnumEstadoPrestacion = EvbeLio.PE.Modelo.EnumEstadoPrestacion;
+using Empleado = EvbeLio.PP.Modelo.Empleado;
 
 namespace EvbeLio.PE.Proceso
 {
@@ -222,7 +224,7 @@ namespace EvbeLio.PE.Proceso
                                 throw new ApplicationException("No se puede eliminar un acto administrativo aprobado o rechazado");
 
                             // Actualiza Estado Prestacion Respuesta
-                            var respuestaPrestacion = respuestaPrestacionPrc.Seleccionar(prestacionActo.CODPRESTACIONECONOMICA);
+                            respuestaPrestacionPrc.Seleccionar(prestacionActo.CODPRESTACIONECONOMICA);
 
                             // Se actualiza directamente para no revertir paso de digitación
                             respuestaPrestacionPrc.ActualizarEstado(prestacionActo.CODPRESTACIONECONOMICA, respuestaPrestacionPrc.CodResultadoSecretaria);
@@ -237,7 +239,7 @@ namespace EvbeLio.PE.Proceso
                                 // Actualizar Proceso Prestacion con Fecha Nula
                                 procesoPrestacion = procesoPrestacionPrc.SeleccionarProcesoPrestacion(prestacionActo.CODPRESTACIONECONOMICA).
                                     OrderBy(x => x.CODPROCESOPRESTACION).LastOrDefault();
-                                procesoPrestacionPrc.Actualizar(procesoPrestacion.CODPROCESOPRESTACION, null);
+                                procesoPrestacionPrc.Actualizar(procesoPrestacion.CODPROCESOPRESTACION, null, null);
                             }
 
                             prestacionActoBD.Eliminar(codPrestacionActo);
@@ -277,9 +279,16 @@ namespace EvbeLio.PE.Proceso
                     // Prestación Actoes
                     PrestacionActoEditarViewModel prestacionActoEditar = new PrestacionActoEditarViewModel();
                     prestacionActoEditar.CodPrestacionEconomica = codPrestacionEconomica;
-                    prestacionActoEditar.PrestacionActoLista = prestacionActoBD.CargarPrestacionActoLista(codPrestacionEconomica);
+                    prestacionActoEditar.PrestacionActoLista = prestacionActoBD.CargarPrestacionActoLista(codPrestacionEconomica).Select(a => new FendaNo.Modelo.PE.TO.PrestacionActo_MPE_TO
+                    {
+                        CODPRESTACIONACTO = a.CODPRESTACIONACTO, CODPRESTACIONECONOMICA = a.CODPRESTACIONECONOMICA, PRESTACIONACTO = a.PRESTACIONACTO, NUMEROACTO = a.NUMEROACTO,
+                        CODESTADOACTO = a.CODESTADOACTO, NOMBRE = a.NOMBRE, NOMBREORIGINAL = a.NOMBREORIGINAL, RUTA = a.RUTA, CODPETICION = a.CODPETICION
+                    }).ToList();
                     prestacionActoEditar.PrestacionActoPeticion = prestacionActoBD.CargarPrestacionActoPeticionLista(codPrestacionEconomica);
-                    prestacionActoEditar.EstadoActoLista = prestacionActoBD.CargarEstadoActoLista();
+                    prestacionActoEditar.EstadoActoLista = prestacionActoBD.CargarEstadoActoLista().Select(a => new FendaNo.Modelo.PE.TO.EstadoActo_MPE_TO
+                    {
+                        CODESTADOACTO = a.CODESTADOACTO, ESTADOACTO = a.ESTADOACTO, LISTAR = a.LISTAR
+                    }).ToList();
 
                     return prestacionActoEditar;
                 }
@@ -397,8 +406,8 @@ namespace EvbeLio.PE.Proceso
                             // Busqueda Acto
                             PrestacionPeticionViewModel prestacionPeticionViewModel = new PrestacionPeticionViewModel();
                             var prestacionActo = prestacionActoBD.Seleccionar(codPrestacionActo);
-                            prestacionPeticionViewModel.CodPeticion = prestacionActo.CODPETICION.Value;
-                            PeticionArchivo_M archivo = reportePrc.SeleccionarPeticionArchivo(prestacionActo.CODPETICION.Value);
+                            prestacionPeticionViewModel.CodPeticion = prestacionActo.CODPETICION;
+                            PeticionArchivo_M archivo = reportePrc.SeleccionarPeticionArchivo(prestacionActo.CODPETICION);
                             if (archivo != null)
                             {
                                 prestacionPeticionViewModel.Peticion = archivo.PETICION;
@@ -629,7 +638,7 @@ namespace EvbeLio.PE.Proceso
                 }
 
                 PrestacionActo_MPE prestacionActo = this.Seleccionar(codPrestacionActo);
-                Peticion_MPE peticion = reportePrc.SeleccionarPeticion(prestacionActo.CODPETICION.Value);
+                Peticion_MPE peticion = reportePrc.SeleccionarPeticion(prestacionActo.CODPETICION);
 
                 // Requiere Firma a Si
                 reportePrc.ActualizarRequiereFirma(peticion.CODREPORTE.Value, "S");

@@ -9,6 +9,11 @@ using EvbeLio.PE.Modelo;
 using EVROLIN.HG.BD;
 using System.Data;
 using EVROLIN.HG.Comun;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
+using Reporte_MPE = FendaNo.Modelo.PE.TO.Reporte_MPE_TO;
+using ParametroReporte_M = FendaNo.Modelo.PE.PEParticular.ParametroReporte_M;
+using PrestacionActo_MPE = FendaNo.Modelo.PE.PEParticular.PrestacionActo_MPE;
+using ProcesoActo_MPE = FendaNo.Modelo.PE.TO.ProcesoActo_MPE_TO;
 
 namespace EvbeLio.PE.Proceso
 {

@@ -14,7 +14,7 @@ using RespuestaPrestacion_MPE = EvbeLio.PE.Modelo.RespuestaPrestacion_MPE;
 
 namespace EvbeLio.PE.BD
 {
-    public class PrestacionActoBD:BaseBD
+    public partial class PrestacionActoBD:BaseBD
     {
         private BDContextoPrestacionesEconomicas _contexto;
 

@@ -133,6 +133,15 @@ namespace EvbeLio.PP.Modelo
             CODEMPLEADO = e.CODEMPLEADO, NOMBRES = e.NOMBRES, APELLIDOS = e.APELLIDOS, TIPODOCUMENTO = e.TIPODOCUMENTO,
             NUMDOCUMENTO = e.NUMDOCUMENTO, EMAIL = e.EMAIL, MOVIL = e.MOVIL, CODTIPODOCUMENTO = e.CODTIPODOCUMENTO
         };
+
+        /// <summary>
+        /// El mismo empleado como lo guardan los modelos TO (PrestacionRecursoViewModel_TO).
+        /// </summary>
+        public static implicit operator FendaNo.Modelo.PE.TO.Empleado_TO(Empleado e) => e == null ? null : new FendaNo.Modelo.PE.TO.Empleado_TO
+        {
+            CODEMPLEADO = e.CODEMPLEADO, NOMBRES = e.NOMBRES, APELLIDOS = e.APELLIDOS, TIPODOCUMENTO = e.TIPODOCUMENTO,
+            NUMDOCUMENTO = e.NUMDOCUMENTO, EMAIL = e.EMAIL, MOVIL = e.MOVIL, CODTIPODOCUMENTO = e.CODTIPODOCUMENTO
+        };
     }
 
     /// <summary>

@@ -8,5 +8,7 @@ namespace EvbeLio.PE.Modelo
         public decimal CODPETICION { get; set; }
         public string PASO { get; set; }
         public string ESTADO { get; set; }
+        /// <summary>Fecha de la firma: la lee PrestacionActoPrc como fecha del acto administrativo.</summary>
+        public System.DateTime? FECHAMODIFICACION { get; set; }
     }
 }

@@ -8,5 +8,8 @@ namespace EvbeLio.PE.Modelo
         public decimal CODPASOACTO { get; set; }
         public string ACTIVO { get; set; }
         public decimal ORDEN { get; set; }
+        /// <summary>Rol que atiende el paso y si el paso pasa a firma digital ("S"/"N"): columnas que lee PrestacionActoPrc.</summary>
+        public string ROL { get; set; }
+        public string PASAAFIRMA { get; set; }
     }
 }

@@ -22,5 +22,7 @@ namespace FendaNo.Modelo.PE.TO
 		public bool PasaAFirma { get; set; }
 		public bool EsProcesoFirma { get; set; }
 		public bool TieneFirma { get; set; }
+		public string PeticionEstado { get; set; }
+		public bool PuedeReiniciarPeticion { get; set; }
 	}
 }
