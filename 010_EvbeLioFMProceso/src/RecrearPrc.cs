@@ -233,7 +233,7 @@ namespace EvbeLio.FM.Proceso
         public void RecrearHistoria(RecrearHistoria_M modelo)
         {
             //Se recrea la historia
-            using (ValidacionInformacionPrc ValidacionInformacionPrc = new ValidacionInformacionPrc(Motor))
+            using (EvbeLio.PE.Proceso.ValidacionInformacionPrc ValidacionInformacionPrc = new EvbeLio.PE.Proceso.ValidacionInformacionPrc(Motor))
             {
                 ValidacionInformacionPrc.RecargarHistoria(modelo.CodPrestacionEconomica);
             }
