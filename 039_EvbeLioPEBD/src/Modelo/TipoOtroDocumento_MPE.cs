@@ -6,5 +6,7 @@ namespace EvbeLio.PE.Modelo
     public class TipoOtroDocumento_MPE
     {
         public decimal CODTIPOOTRODOCUMENTO { get; set; }
+        /// <summary>Nombre del tipo: la lista de tipos de PrestacionActoController lo muestra.</summary>
+        public string TIPOOTRODOCUMENTO { get; set; }
     }
 }

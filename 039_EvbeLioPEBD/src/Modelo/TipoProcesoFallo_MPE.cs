@@ -7,5 +7,7 @@ namespace EvbeLio.PE.Modelo
     {
         public decimal CODTIPOPROCESOFALLO { get; set; }
         public decimal CODTIPOPROCESOFALLOPADRE { get; set; }
+        /// <summary>Nombre del tipo: las listas de tipo y subtipo de LiquidarFalloController lo muestran.</summary>
+        public string TIPOPROCESOFALLO { get; set; }
     }
 }
