@@ -26,6 +26,9 @@ namespace EvbeLio.Tests.EL
         [InlineData("GALBEDEX/GestionarFallo/Editar?codProcesoPrestacion=1")]
         [InlineData("GALBEDEX/PensionActo/Consultar?codPrestacion=1")]
         [InlineData("GALBEDEX/PresOTActo/Consultar?codPrestacion=1")]
+        // the severance act and labour-history screens of the older act flow (037 PrestacionActoPrc)
+        [InlineData("GALBEDEX/PrestacionActo/ConsultarXPrestacion?codPrestacionEconomica=1")]
+        [InlineData("GALBEDEX/ValidacionInformacion/HistoriaLaboral?codProcesoPrestacion=1")]
         // pensioners' screens over 054's PrestacionPensionBaseController: income/withholding and severance certificates,
         // periodic documents, the pension requests hub and pension claims from a court ruling
         [InlineData("GALBEDEX/CertificadoIngRet/Filtro")]

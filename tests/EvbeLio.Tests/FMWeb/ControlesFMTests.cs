@@ -21,6 +21,7 @@ namespace EvbeLio.Tests.FMWeb
         [InlineData("~/FM/Views/ValidarCertificado/Filtro.cshtml")]
         [InlineData("~/FM/Views/ValidacionGeneral/Validar.cshtml")]
         [InlineData("~/FM/Views/ValidacionInformacion/Filtro.cshtml")]
+        [InlineData("~/FM/Views/Recrear/Recrear.cshtml")]
         public async Task Las_vistas_de_entrada_FM_compilan(string vista)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
@@ -34,6 +35,7 @@ namespace EvbeLio.Tests.FMWeb
         [InlineData("FM/ValidarCertificado/Filtro")]
         [InlineData("FM/ValidacionGeneral/Validar")]
         [InlineData("FM/ValidacionInformacion/Filtro")]
+        [InlineData("FM/Recrear/Recrear")]
         public async Task Las_rutas_FM_llegan_al_controlador(string ruta)
         {
             // FMBaseController is an HGBaseController: it asks for the sign-in before anything else

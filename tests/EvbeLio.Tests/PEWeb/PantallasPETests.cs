@@ -30,6 +30,10 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("~/PE/BeneficiarioPrestacionUC.ascx", "EvbeLio.PE.Web.BeneficiarioPrestacionUC:")]
         [InlineData("~/PE/DescuentosPrestacionUC.ascx", "EvbeLio.PE.Web.DescuentosPrestacionUC:")]
         [InlineData("~/PE/EvolucionPrestacionUC.ascx", "EvbeLio.PE.Web.EvolucionPrestacionUC:")]
+        // the older severance response flow: manage the claim, the response filter and the response (RespuestaPrestacionPrc)
+        [InlineData("~/PE/GestionarPrestacionUC.ascx", "EvbeLio.PE.Web.GestionarPrestacionUC:")]
+        [InlineData("~/PE/RespuestaPrestacionFltUC.ascx", "EvbeLio.PE.Web.RespuestaPrestacionFltUC:")]
+        [InlineData("~/PE/RespuestaPrestacionUC.ascx", "EvbeLio.PE.Web.RespuestaPrestacionUC:")]
         public async Task El_marcado_de_cada_control_PE_compila_y_trae_los_controles_de_su_codigo(string uc, string esperado)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString(uc));
@@ -53,6 +57,10 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("~/PE/Views/PrestacionPensionados/Filtro.cshtml")]
         [InlineData("~/FM/Views/PrestacionOT/Filtro.cshtml")]
         [InlineData("~/FM/Views/ValidacionPensionDocumental/Filtro.cshtml")]
+        // the severance act, ruling settlement and labour-history screens of the older act flow (PrestacionActoPrc)
+        [InlineData("~/PE/Views/PrestacionActo/Editar.cshtml")]
+        [InlineData("~/PE/Views/LiquidarFallo/Editar.cshtml")]
+        [InlineData("~/PE/Views/ValidacionInformacionEl/HistoriaLaboral.cshtml")]
         public async Task Las_vistas_de_entrada_PE_compilan_como_vistas_MVC(string vista)
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista));
@@ -76,6 +84,9 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/PrestacionPensionados/Filtro")]
         [InlineData("FM/PrestacionOT/Filtro")]
         [InlineData("FM/ValidacionPensionDocumental/Filtro")]
+        [InlineData("PE/PrestacionActo/Editar")]
+        [InlineData("PE/LiquidarFallo/Editar")]
+        [InlineData("PE/ValidacionInformacionEl/HistoriaLaboral")]
         public async Task Las_pantallas_MVC_de_PE_piden_el_ingreso(string url)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);
