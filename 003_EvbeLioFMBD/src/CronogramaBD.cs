@@ -17,7 +17,7 @@ namespace EvbeLio.FM.BD
     /// (CRONOGRAMADET_TFM), its file requests (CRONOGRAMAARCHIVODET_TFM), the payment types, and the garnishment and
     /// cooperative payments of pensioners assigned to it. Selection by text code follows FendaNo.BD.FM.CronogramaBD.
     /// </summary>
-    public class CronogramaBD : EVROLIN.HG.BD.BaseBD
+    public partial class CronogramaBD : EVROLIN.HG.BD.BaseBD
     {
         private FMContexto _FMContexto;
 

@@ -8,6 +8,9 @@ using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -8,6 +8,10 @@ using EvbeLio.PE.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using PagoPresOT_MFM = FendaNo.Modelo.FM.PagoPresOT_MFM;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -118,7 +122,7 @@ namespace EvbeLio.FM.Proceso
                         entidad = _prestacionEconomicaPrc.SeleccionarEntidadLista().FirstOrDefault(x => x.CODENTIDAD == codEntidad);
                         if (entidad != null && entidad.USARAPI == "S")
                         {
-                            EvbeLio.PE.Modelo.Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
+                            Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
                             if (conexion != null)
                             {
                                 foreach (PagoPresOT_MFM prestacionSeleccionada in prestacionLista.Where(x => x.CODENTIDAD == codEntidad))

@@ -10,6 +10,13 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
+using AsignarPagoPrestacionRequest = FendaNo.Modelo.PE.TO.AsignarPagoPrestacionRequest_TO;
+using AsignarPagoPrestacionResponse = FendaNo.Modelo.PE.TO.AsignarPagoPrestacionResponse_TO;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -116,7 +123,7 @@ namespace EvbeLio.FM.Proceso
                         // through its own database.
                         if (entidad != null && entidad.USARAPI == "S")
                         {
-                            EvbeLio.PE.Modelo.Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
+                            Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
                             if (conexion != null)
                             {
                                 foreach (PagoPrestacion_MFM prestacionSeleccionada in prestacionLista.Where(x => x.CODENTIDAD == codEntidad))
@@ -250,7 +257,7 @@ namespace EvbeLio.FM.Proceso
                     string Codconexion = Motor.LeerEscalar(string.Format("SELECT CODCONEXION FROM ENTIDAD_TH WHERE CODENTIDAD = {0}", codEntidad), "").ToString();
                     if (string.IsNullOrWhiteSpace(Codconexion))
                         throw new ApplicationException(string.Format("No existe la entidad con identificador {0}", codEntidad));
-                    EvbeLio.FM.Modelo.Conexion_MH conexion = conexionBD.Seleccionar(Codconexion);
+                    Conexion_MH conexion = conexionBD.Seleccionar(Codconexion);
                     string codSistemaBD = "<CODIGO_SISTEMA_BD>";
                     string usuarioBD = conexion.USUARIOBD;
                     string clave = conexion.CLAVEBD;

@@ -14,6 +14,11 @@ using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using EvbeLio.PE.Proceso;
 using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using PagoPrestacionRequest = FendaNo.Modelo.PE.TO.PagoPrestacionRequest_TO;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 
 
 namespace EvbeLio.FM.Proceso
@@ -249,7 +254,7 @@ namespace EvbeLio.FM.Proceso
         /// for paid answers and 45 for returned ones. Pending, unknown and error answers send no
         /// status and no date.
         /// </summary>
-        private void ActualizarRespuestaPago(decimal codPrestacionEconomica, string mensaje, PE.Modelo.Conexion_MH conexion, decimal? codEstadoPrestacion = null, DateTime? fechaPago = null)
+        private void ActualizarRespuestaPago(decimal codPrestacionEconomica, string mensaje, Conexion_MH conexion, decimal? codEstadoPrestacion = null, DateTime? fechaPago = null)
         {
             #region ActualizarRespuestaPagoRequest
 
@@ -272,7 +277,7 @@ namespace EvbeLio.FM.Proceso
         /// CODBENEFICIARIOSOLICITUD in the CodPrestacionEconomica field. No status code is sent at
         /// this level.
         /// </summary>
-        private void ActualizarRespuestaPagoBeneficiario(decimal codPrestacionEconomica, string mensaje, PE.Modelo.Conexion_MH conexion, DateTime? fechaPago = null)
+        private void ActualizarRespuestaPagoBeneficiario(decimal codPrestacionEconomica, string mensaje, Conexion_MH conexion, DateTime? fechaPago = null)
         {
             #region ActualizarRespuestaPagoRequest
 
@@ -313,7 +318,7 @@ namespace EvbeLio.FM.Proceso
                 {
                     #region Proceso remoto
 
-                    PE.Modelo.Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
+                    Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
                     // Without a connection record, this entity's items are not processed, not
                     // counted in cont and not reported. Progress for later items still divides by
                     // the full list size.
@@ -725,7 +730,7 @@ namespace EvbeLio.FM.Proceso
                     // A null or blank scalar result is taken to mean the entity does not exist.
                     if (string.IsNullOrWhiteSpace(codConexion)) throw new ApplicationException(string.Format("No existe la entidad con identificador {0}", codEntidad));
 
-                    FM.Modelo.Conexion_MH conexion = conexionBD.Seleccionar(codConexion);
+                    Conexion_MH conexion = conexionBD.Seleccionar(codConexion);
 
                     string PassPhrase = "PASSPHRASE_PLACEHOLDER";
                     string Usuario = conexion.USUARIOBD;

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -59,7 +61,7 @@ namespace EvbeLio.FM.Proceso
             _archivoBase = archivoBase;
 
             _peticionBD = new PeticionBD(Motor);
-              _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Ejecucion, "Iniciando...");
+              _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             // The first parameter must be the schedule code as a string.
             _codCronogramaTexto = (string)parametros.ValorParametro(0);

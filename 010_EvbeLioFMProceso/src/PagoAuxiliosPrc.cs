@@ -13,6 +13,8 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 using PagoAuxilios_MFM = FendaNo.Modelo.FM.PagoAuxilios_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -16,6 +16,9 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 
 namespace EvbeLio.FM.Proceso
 {

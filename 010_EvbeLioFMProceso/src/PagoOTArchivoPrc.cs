@@ -3,13 +3,12 @@ using EVROLIN.HG.BD;
 using EVROLIN.HG.Comun;
 using EVROLIN.HG.Proceso;
 using EVROLIN.HG.Proceso.ClienteHttp;
-using EVROLIN.HG.Proceso.Util;
 using EvbeLio.FM.BD;
 using EvbeLio.FM.Modelo;
 using EvbeLio.PE.Modelo.PeopleSoft;
 using EvbeLio.PE.Proceso;
-using EvbeLio.PE.Proceso.Util;
 using System;
+using Humano = EvbeLio;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -80,7 +79,7 @@ namespace EvbeLio.FM.Proceso
             _peticionBD = new PeticionBD(Motor);
             // The request is marked Procesando before parameter 0 is read, so a failure reading it
             // leaves the request in that state.
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Proceso, "Iniciando...");
 
             _codCronogramaTexto = (string)parametros.ValorParametro(0);
         }

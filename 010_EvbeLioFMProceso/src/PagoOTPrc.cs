@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using Humano = EvbeLio;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -497,7 +498,7 @@ namespace EvbeLio.FM.Proceso
                     {
                         foreach (var prestacionItem in prestacionLista.Where(x => x.CODENTIDAD == codEntidad))
                         {
-                            var prestacionOTItem = _prestacionOTPrc.GestionarRevesarPagoOT(prestacionItem.CODPRESTACION, _usuarioGALBEDEX);
+                            _prestacionOTPrc.GestionarRevesarPagoOT(prestacionItem.CODPRESTACION, _usuarioGALBEDEX);
                         }
                     }
                 }

@@ -15,6 +15,11 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using PagoPrestacionRequest = FendaNo.Modelo.PE.TO.PagoPrestacionRequest_TO;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -70,7 +75,7 @@ namespace EvbeLio.FM.Proceso
             _cterEspeciales = cterEspeciales;
             _archivoBase = archivoBase;
             _peticionBD = new EVROLIN.HG.BD.PeticionBD(Motor);
-            _peticionBD.CambiarEstado(_codPeticion, EVROLIN.HG.BD.enumPeticionEstado.Ejecucion, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, EVROLIN.HG.BD.enumPeticionEstado.Proceso, "Iniciando...");
             _codCronogramaTexto = (string)parametros.ValorParametro(0);
         }
 
@@ -140,7 +145,7 @@ namespace EvbeLio.FM.Proceso
                 _herramientasReportes.TerminarGeneracionArchivo();
                 _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "json");
 
-                _peticionBD.CambiarEstado(_codPeticion, EVROLIN.HG.BD.enumPeticionEstado.Finalizada, "Archivo Terminado");
+                _peticionBD.CambiarEstado(_codPeticion, EVROLIN.HG.BD.enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (System.ApplicationException exc)
             {
@@ -282,7 +287,7 @@ namespace EvbeLio.FM.Proceso
                 // so its benefits add no lines and no error.
                 if (entidad != null && entidad.USARAPI == "S")
                 {
-                    EvbeLio.PE.Modelo.Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
+                    Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
                     if (conexion != null)
                     {
                         // The bank list is reset per entity, so bank codes always come from the
@@ -297,7 +302,7 @@ namespace EvbeLio.FM.Proceso
                                 ActualizarRespuesta = false,
                                 CargarBancoLista = _bancoLista == null
                             };
-                            pagoPrestacionItem = _prestacionEconomicaPrc.ClienteHttpPrestaciones<EvbeLio.FM.Modelo.PagoPrestacionItem, EvbeLio.PE.Modelo.PagoPrestacionRequest>(uri, request, conexion);
+                            pagoPrestacionItem = _prestacionEconomicaPrc.ClienteHttpPrestaciones<EvbeLio.FM.Modelo.PagoPrestacionItem, PagoPrestacionRequest>(uri, request, conexion);
                             // This must run before ConstruirDetallePagoPrestacion, because
                             // ObtenerCodSuperBancaria reads _bancoLista.
                             if (_bancoLista == null) _bancoLista = pagoPrestacionItem.BancoLista;
@@ -535,7 +540,7 @@ namespace EvbeLio.FM.Proceso
                     string codConexion = Motor.LeerEscalar($@"SELECT CODCONEXION FROM ENTIDAD_TH WHERE CODENTIDAD = {codEntidad}", "").ToString();
                     if (string.IsNullOrWhiteSpace(codConexion)) throw new ApplicationException(string.Format("No existe la entidad con identificador {0}", codEntidad));
 
-                    EvbeLio.FM.Modelo.Conexion_MH conexion = conexionBD.Seleccionar(codConexion);
+                    Conexion_MH conexion = conexionBD.Seleccionar(codConexion);
                     string semilla = "<SEMILLA_CIFRADO>";
                     string usuarioBD = conexion.USUARIOBD;
                     string clave = conexion.CLAVEBD;

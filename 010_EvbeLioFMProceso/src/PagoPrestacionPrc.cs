@@ -16,6 +16,9 @@ using EvbeLio.CL.Proceso;
 using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
 using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
 using PagoPrestacion_MFM = FendaNo.Modelo.FM.PagoPrestacion_MFM;
+using Entidad_MH = EvbeLio.PP.Modelo.Entidad_MH;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using PagoPrestacionRequest = FendaNo.Modelo.PE.TO.PagoPrestacionRequest_TO;
 
 namespace EvbeLio.FM.Proceso
 {

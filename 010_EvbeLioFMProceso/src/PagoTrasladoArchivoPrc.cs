@@ -13,6 +13,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -92,7 +94,7 @@ namespace EvbeLio.FM.Proceso
             // The request is marked Inicializada before the schedule code is read. The first
             // parameter must be a string or null, otherwise the cast throws after the state has
             // changed.
-            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Inicializada, "Iniciando...");
+            _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Inicial, "Iniciando...");
 
             _codCronogramaTexto = (string)parametros.ValorParametro(0);
         }
@@ -177,12 +179,12 @@ namespace EvbeLio.FM.Proceso
                 _herramientasReportes.EscribirLinea(texto, true, false, 0);
                 _herramientasReportes.TerminarGeneracionArchivo();
                 _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "json", null);
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminada, "Archivo Terminado");
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
             }
             catch (ApplicationException exception)
             {
                 // ApplicationException messages are meant for the user and are stored as they are.
-                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.CanceladaConError, exception.Message);
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, exception.Message);
             }
             catch (Exception exception)
             {
@@ -191,12 +193,12 @@ namespace EvbeLio.FM.Proceso
                     // Any other exception is stored in full, stack trace included. If that save
                     // fails, the error is logged and a shorter message naming both failures is
                     // saved instead.
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.CanceladaConError, exception.ToString());
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, exception.ToString());
                 }
                 catch (Exception eUA)
                 {
                     UtilHG.EventoCatch(exception);
-                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.CanceladaConError, exception.Message + ". Guardando error: " + eUA.Message);
+                    _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Error, exception.Message + ". Guardando error: " + eUA.Message);
                 }
             }
         }
@@ -346,9 +348,7 @@ namespace EvbeLio.FM.Proceso
                 {
                     foreach (TrasladoPago trasladoPago in prestacionLista.Where(x => x.CodEntidad == codEntidad))
                     {
-                        // Each TrasladoPago must convert to CrearTrasladoAporteVM, or the cast
-                        // throws.
-                        pagoTrasladoItem = trasladoPrc.SeleccionarPagoTraslado(((CrearTrasladoAporteVM)trasladoPago).CodPrestacion, _bancoLista == null);
+                        pagoTrasladoItem = trasladoPrc.SeleccionarPagoTraslado(trasladoPago.CodPrestacion, _bancoLista == null);
 
                         if (_bancoLista == null)
                             _bancoLista = pagoTrasladoItem.BancoLista;

@@ -16,6 +16,9 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Cronograma_MFM = FendaNo.Modelo.FM.Cronograma_MFM;
+using Conexion_MH = EvbeLio.HG.Modelo.Conexion_MH;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
 
 namespace EvbeLio.FM.Proceso
 {
@@ -101,7 +104,7 @@ namespace EvbeLio.FM.Proceso
                 _procesoEstadoPrc!.EstadoSet(_codProceso, "P", $"{_mensajeGeneral}.", 0, false);
                 
                 // 2 - Consultar y validar el cronograma
-                Modelo.Cronograma_MFM? cronograma = _cronogramaBD!.Seleccionar(_codCronogramaTexto);
+                Cronograma_MFM? cronograma = _cronogramaBD!.Seleccionar(_codCronogramaTexto);
 
                 if (cronograma == null)
                     throw new ApplicationException($"No se encontro el cronograma {_codCronogramaTexto}");
@@ -383,7 +386,7 @@ namespace EvbeLio.FM.Proceso
                     if (string.IsNullOrWhiteSpace(codConexionEntidad))
                         throw new ApplicationException($"No existe la entidad con identificador {codEntidad}");
 
-                    Modelo.Conexion_MH? conexion = conexionBD.Seleccionar(codConexionEntidad);
+                    Conexion_MH? conexion = conexionBD.Seleccionar(codConexionEntidad);
 
                     if (conexion == null)
                         throw new ApplicationException($"No fue posible cargar la conexión de la entidad {codEntidad}");
@@ -617,7 +620,7 @@ namespace EvbeLio.FM.Proceso
 
                 using (ConexionBD conexionBD = new ConexionBD(Motor))
                 {
-                    Modelo.Conexion_MH? conexion = conexionBD.Seleccionar(conexionGeneral);
+                    Conexion_MH? conexion = conexionBD.Seleccionar(conexionGeneral);
 
                     if(conexion == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema general");
@@ -681,7 +684,7 @@ namespace EvbeLio.FM.Proceso
 
                 using (ConexionBD conexionBD = new ConexionBD(motor))
                 {
-                    Modelo.Conexion_MH? conexion = conexionBD.Seleccionar(conexionGeneral);
+                    Conexion_MH? conexion = conexionBD.Seleccionar(conexionGeneral);
 
                     if (conexion == null)
                         throw new ApplicationException("No fue posible cargar la conexión del esquema general");

@@ -375,6 +375,8 @@ namespace EvbeLio.PE.Modelo
         Anulada = 127, Revocada = 128, DevueltaCDP = 129,
         // estados OT de la sanción por mora que lee PreOTSancionMoraPrc: códigos que ningún archivo muestra, siguientes números libres
         EnRevSancionMoraA3 = 130, EnspreA4 = 131,
+        // state a benefit goes back to when its payment is reversed (PagoPrestacionPrc), as FendaNo's CronogramaBD.Reversar sets 40
+        PendientePago = EnCronogramaPago,
 
     }
 
@@ -412,7 +414,9 @@ namespace EvbeLio.PE.Modelo
         PagoRechazado = 27,
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
-        SolicitudDesistida = 99
+        SolicitudDesistida = 99,
+        // name PagoBonoPrc gives the bonds approved for payment
+        AprobadaFondo = AprobadaPago
 
     }
 
@@ -1196,7 +1200,15 @@ namespace EvbeLio.PE.Modelo
         CesantiasParcialesLeyMIF = 42,
         CesantiasParcialesMejorasVivienda = 43,
         // tipo de PrestacionOTPrc.13: código supuesto (siguiente libre)
-        Sustitucion = 44
+        Sustitucion = 44,
+        // benefit types of the 010 payment processes (PagoPrestacionPrc, PagoPrestacionArchivoPrc, ConsultarPagoPrestacionPrc):
+        // codes guessed (next free); AuxiliarFunerario is PagoPrestacionPrc's name for AuxilioFunerario
+        EDUCACIONSUPERIOR = 45, SEGUNDALENGUA = 46, ECONOMICAEDUCACIONFORMAL = 47, TODALAICONDICIONADA = 48,
+        BENEFICIOECONOMICOEDUCACIONFORMAL = 49, INHUMACIONEXHUMACION = 50, DIGNIDADHUMANA = 51,
+        SubsidioMortuoria = 52, ReconocimientoDocente = 53, EInscripcion60 = 54, EInscripcion65 = 55, EInscripcion70 = 56,
+        EInscripcion75 = 57, EInscripcionPA = 58, AuxilioFunerario = 59, AuxiliarFunerario = AuxilioFunerario,
+        VejezODeInvalidezPorRiesgoComun = 60, SubsidioCesantiaPaz = 61, CuotaMonetariaVivienda = 62, CuotaMonetariaSalud = 63,
+        CuotaMonetariaRecreacion = 64, CuotaMonetariaEducativa = 65
     }
 
     public enum EnumTipoPrestacionLiq

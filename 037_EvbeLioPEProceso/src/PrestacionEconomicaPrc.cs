@@ -1200,7 +1200,7 @@ namespace EvbeLio.PE.Proceso
             _prestacionEconomicaBD.ActualizarValorIntereses(codPrestacionEconomica, valorIntereses);
         }
 
-        public void ActualizarRespuestaPago(decimal codPrestacionEconomica, string respuesta, decimal? codEstado, DateTime? fechaPago = null)
+        public void ActualizarRespuestaPago(decimal codPrestacionEconomica, string respuesta, decimal? codEstado = null, DateTime? fechaPago = null)
         {
             _prestacionEconomicaBD.ActualizarRespuestaPago(codPrestacionEconomica, respuesta, codEstado, fechaPago);
         }

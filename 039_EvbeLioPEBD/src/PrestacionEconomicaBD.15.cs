@@ -123,14 +123,30 @@ namespace EvbeLio.PE.BD
         }
 
         /// <summary>
-        /// Prestación de un cronograma de pago con su información; null si no existe.
+        /// Prestación de un cronograma de pago con su información; null si no existe. Trae además la cuenta bancaria
+        /// de la solicitud (del empleado), los beneficiarios de la solicitud, el usuario externo que la solicitó
+        /// (un solicitante externo guarda su número de documento en CODSOLICITANTE, ver ProcesoPrestacionPrc) y los
+        /// bancos solo si se piden.
         /// </summary>
         public PagoPrestacionItem SeleccionarPagoPrestacion(decimal codPrestacionEconomica, bool cargarBancoLista)
         {
-            return (from pe in _contexto.PrestacionEconomica_MPE
+            var item = (from pe in _contexto.PrestacionEconomica_MPE
                     join pi in _contexto.PrestacionInformacion_MPE on pe.CODPRESTACIONECONOMICA equals pi.CODPRESTACIONECONOMICA
                     where pe.CODPRESTACIONECONOMICA == codPrestacionEconomica
                     select new PagoPrestacionItem { PrestacionEconomica_MPE = pe, PrestacionInformacion_MPE = pi }).FirstOrDefault();
+            if (item == null)
+                return null;
+
+            decimal codEmpleado = item.PrestacionEconomica_MPE.CODEMPLEADO;
+            item.InformacionBancariaSolicitud_MPE = _contexto.InformacionBancariaSolicitud_MPE.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica && x.CODEMPLEADO == codEmpleado);
+            item.BeneficiarioEducacionLista = _contexto.BeneficiarioEducacion.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).OrderBy(x => x.CODBENEFICIARIOSOLICITUD).ToList();
+            if (item.PrestacionEconomica_MPE.CODTIPOSOLICITANTE != 1)
+            {
+                string numeroDocumento = item.PrestacionEconomica_MPE.CODSOLICITANTE.ToString("#0");
+                item.UsuarioExterno_MPE = _contexto.UsuarioExterno_MPE.FirstOrDefault(x => x.NUMERODOCUMENTO == numeroDocumento);
+            }
+            item.BancoLista = cargarBancoLista ? _contexto.Banco_MPE.ToList() : null;
+            return item;
         }
 
         /// <summary>
