@@ -17,7 +17,7 @@ namespace EvbeLio.FM.BD
     /// (LIQUIDACIONBASEPROCESO_TCL). States move A (assigned) to R (reported) and back, or are
     /// cleared to null on removal.
     /// </summary>
-    public class CronogramaPensionadoBD : EVROLIN.HG.BD.BaseBD
+    public partial class CronogramaPensionadoBD : EVROLIN.HG.BD.BaseBD
     {
         private PensionadoContexto _pensionadoContexto;
 

@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace EvbeLio.FM.BD
 {
-    public class SancionMoraBD : BaseBD
+    public partial class SancionMoraBD : BaseBD
     {
         FMContexto _contexto;
 

@@ -13,6 +13,8 @@ using EvbeLio.PP.Proceso;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ConexionBD = EvbeLio.FM.BD.ConexionBD;
+using Log_M = FendaNo.Modelo.PE.TO.Log_M_TO;
 
 namespace EvbeLio.FM.Proceso
 {

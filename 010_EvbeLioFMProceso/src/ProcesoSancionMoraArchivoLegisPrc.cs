@@ -10,6 +10,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UsuarioAsignar_M = FendaNo.Modelo.PE.UsuarioAsignar_M;
+using Conciliacion_MPE = FendaNo.Modelo.PE.Conciliacion_MPE;
+using Prestacion_MPE = FendaNo.Modelo.PE.Prestacion_MPE;
+using PrestacionOTCes_MPE = FendaNo.Modelo.PE.PrestacionOTCes_MPE;
+using ProcesoConciliacion_MPE = FendaNo.Modelo.PE.ProcesoConciliacion_MPE;
+using ProcesoFallo_MPE = FendaNo.Modelo.PE.ProcesoFallo_MPE;
+using ProcesoPasoConciliacion_MPE = FendaNo.Modelo.PE.ProcesoPasoConciliacion_MPE;
+using ProcesoPasoFallo_MPE = FendaNo.Modelo.PE.ProcesoPasoFallo_MPE;
 
 namespace EvbeLio.FM.Proceso
 {

@@ -132,9 +132,9 @@ namespace EvbeLio.PE.BD
 
         /// <summary>
         /// Guarda la liquidación actual y su detalle en la historia con el siguiente consecutivo de la prestación.
-        /// Sin liquidación actual no guarda nada.
+        /// Sin liquidación actual no guarda nada. Devuelve el consecutivo de la historia (FM LiquidarFalloPrc la borra si el cálculo falla).
         /// </summary>
-        public void GuardarLiquidacionHistoria(decimal codPrestacion, PrestacionLiquidacion_MPE liquidacion, List<PrestacionLiquidacionDet_MPE> liquidacionLista, decimal codMotivo)
+        public decimal GuardarLiquidacionHistoria(decimal codPrestacion, PrestacionLiquidacion_MPE liquidacion, List<PrestacionLiquidacionDet_MPE> liquidacionLista, decimal codMotivo)
         {
             decimal consecutivo = 1;
             if (_PEPrestacionContexto.PreLiquidacion_H_MPE.Any(x => x.CODPRESTACION == codPrestacion))
@@ -160,6 +160,7 @@ namespace EvbeLio.PE.BD
                     }
                 }
             }
+            return consecutivo;
         }
 
         /// <summary>
