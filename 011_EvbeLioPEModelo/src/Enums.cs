@@ -1288,7 +1288,9 @@ namespace EvbeLio.PE.Modelo
         Fallo = 2,
         SancionMora = 3,
         Ajuste = 5,
-        UsoAdministrador = 6
+        UsoAdministrador = 6,
+        // trámite que lee FM ValidacionDocumentalController (025): código supuesto (siguiente libre)
+        CrearSolicitud = 7
     }
 
     /// <summary>

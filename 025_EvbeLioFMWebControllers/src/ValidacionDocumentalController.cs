@@ -16,6 +16,9 @@ using EvbeLio.PE.Proceso;
 
 using EVROLIN.HG.BD;
 using System.Data;
+using BeneficiarioPrestacion_M = FendaNo.Modelo.PE.TO.BeneficiarioPrestacion_M_TO;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using PrestacionEconomica_MPE = FendaNo.Modelo.PE.PrestacionEconomica_MPE;
 
 namespace EvbeLio.FM.Web.Controllers
 {
@@ -59,7 +62,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
             catch (ApplicationException Aex)
             {
-                Mensajes.Agregar(Aex.Message, null, HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(Aex.Message, null, ExcepcionTipo.Informacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -104,8 +107,8 @@ namespace EvbeLio.FM.Web.Controllers
 
                     switch (tipoPrestacion)
                     {
-                        case EnumTipoPrestacion.CesantiaDefinitiva:
-                        case EnumTipoPrestacion.CesantiaDefinitivaRetiro:
+                        case EnumTipoPrestacion.CesantiasDefinitivas:
+                        case EnumTipoPrestacion.CesantiasPagoDirectoTrabajador:
                             return RedirectToAction("SolicitudCesantiasDefinitivas", new
                             {
                                 codProcesoPrestacion,
@@ -113,10 +116,10 @@ namespace EvbeLio.FM.Web.Controllers
                                 OP
                             });
 
-                        case EnumTipoPrestacion.CesantiaParcialadquisicióndevivienda:
-                        case EnumTipoPrestacion.CesantiaParcialConstruccionAmpliacionRemodelacionVivienda:
-                        case EnumTipoPrestacion.CesantiaParcialLiberacionGravamenHipotecario:
-                        case EnumTipoPrestacion.CesantiaParcialMejoraViviendaAmpliacionPisosReparaciones:
+                        case EnumTipoPrestacion.CesantiasParcialesVivienda:
+                        case EnumTipoPrestacion.CesantiasParcialesConstruccion:
+                        case EnumTipoPrestacion.CesantiasParcialesLiberacionGravamen:
+                        case EnumTipoPrestacion.CesantiasParcialesMejorasVivienda:
                             return RedirectToAction("SolicitudCesantiasParcialesVivienda", new
                             {
                                 codProcesoPrestacion,
@@ -124,7 +127,7 @@ namespace EvbeLio.FM.Web.Controllers
                                 OP
                             });
 
-                        case EnumTipoPrestacion.CesantiaParcialEducacion:
+                        case EnumTipoPrestacion.CesantiasParcialesEducacion:
                             return RedirectToAction("SolicitudCesantiasParcialesEducacion", new
                             {
                                 codProcesoPrestacion,
@@ -175,8 +178,8 @@ namespace EvbeLio.FM.Web.Controllers
                     switch (tipoPrestacion)
                     {
                         // Cesantías definitivas
-                        case EnumTipoPrestacion.CesantiaDefinitiva:
-                        case EnumTipoPrestacion.CesantiaDefinitivaRetiro:
+                        case EnumTipoPrestacion.CesantiasDefinitivas:
+                        case EnumTipoPrestacion.CesantiasPagoDirectoTrabajador:
                             return RedirectToAction("SolicitudCesantiasDefinitivas", new
                             {
                                 codProcesoPrestacion,
@@ -185,10 +188,10 @@ namespace EvbeLio.FM.Web.Controllers
                             });
 
                         // Cesantías Parciales Vivienda
-                        case EnumTipoPrestacion.CesantiaParcialadquisicióndevivienda:
-                        case EnumTipoPrestacion.CesantiaParcialConstruccionAmpliacionRemodelacionVivienda:
-                        case EnumTipoPrestacion.CesantiaParcialLiberacionGravamenHipotecario:
-                        case EnumTipoPrestacion.CesantiaParcialMejoraViviendaAmpliacionPisosReparaciones:
+                        case EnumTipoPrestacion.CesantiasParcialesVivienda:
+                        case EnumTipoPrestacion.CesantiasParcialesConstruccion:
+                        case EnumTipoPrestacion.CesantiasParcialesLiberacionGravamen:
+                        case EnumTipoPrestacion.CesantiasParcialesMejorasVivienda:
                             return RedirectToAction("SolicitudCesantiasParcialesVivienda", new
                             {
                                 codProcesoPrestacion,
@@ -197,7 +200,7 @@ namespace EvbeLio.FM.Web.Controllers
                             });
 
                         // Cesantías Parciales Educación
-                        case EnumTipoPrestacion.CesantiaParcialEducacion:
+                        case EnumTipoPrestacion.CesantiasParcialesEducacion:
                             return RedirectToAction("SolicitudCesantiasParcialesEducacion", new
                             {
                                 codProcesoPrestacion,
@@ -255,7 +258,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
             catch (ApplicationException Aex)
             {
-                Mensajes.Agregar(Aex.Message, null, HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(Aex.Message, null, ExcepcionTipo.Informacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -287,7 +290,7 @@ namespace EvbeLio.FM.Web.Controllers
                     if (!String.IsNullOrEmpty(aceptar) || !String.IsNullOrEmpty(devolver))
                     {
                         // CHWSOL: En Solicitud Web
-                        PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWSOL");
+                        PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWSOL", true);
                     }
                     else if (!String.IsNullOrEmpty(editar) || !String.IsNullOrEmpty(aprobar) || !String.IsNullOrEmpty(rechazar))
                     {
@@ -301,7 +304,7 @@ namespace EvbeLio.FM.Web.Controllers
                                 if (prestacionEconomica_MPE.CODESTADOPRESTACION != (decimal)EnumPrestacionEconomicaEstado.Desistir)
                                 {
                                     // CHWAPR: En Aprobación de Solicitud en CHW
-                                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWAPR");
+                                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWAPR", true);
                                 }
                                 else
                                 {
@@ -361,7 +364,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
             catch (ApplicationException Aex)
             {
-                Mensajes.Agregar(Aex.Message, null, HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(Aex.Message, null, ExcepcionTipo.Informacion);
                 MostrarMensajes(Mensajes);
 
                 if (solicitudPrestacionCesantias.ESEDITAR)
@@ -430,7 +433,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
             catch (ApplicationException Aex)
             {
-                Mensajes.Agregar(Aex.Message, null, HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(Aex.Message, null, ExcepcionTipo.Informacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -471,7 +474,7 @@ namespace EvbeLio.FM.Web.Controllers
                 using (SolicitudPrestacionCesantiasPrc solicitudPrestacionCesantiasPrc = new SolicitudPrestacionCesantiasPrc(Motor))
                 {
                     // CHWAPR: En Aprobación de Solicitud en CHW
-                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiarioEducacion.CODPRESTACIONECONOMICA, "ACCHWAPR");
+                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiarioEducacion.CODPRESTACIONECONOMICA, "ACCHWAPR", true);
 
                     solicitudPrestacionCesantiasPrc.GuardarBeneficiarioEducacion(beneficiarioEducacion);
                 }
@@ -548,7 +551,7 @@ namespace EvbeLio.FM.Web.Controllers
                     if (!String.IsNullOrEmpty(aceptar) || !String.IsNullOrEmpty(devolver))
                     {
                         // CHWSOL: En Solicitud Web
-                        PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWSOL");
+                        PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWSOL", true);
                     }
                     else if (!String.IsNullOrEmpty(editar) || !String.IsNullOrEmpty(aprobar) || !String.IsNullOrEmpty(rechazar))
                     {
@@ -562,7 +565,7 @@ namespace EvbeLio.FM.Web.Controllers
                                 if (prestacionEconomica_MPE.CODESTADOPRESTACION != (decimal)EnumPrestacionEconomicaEstado.Desistir)
                                 {
                                     // CHWAPR: En Aprobación de Solicitud en CHW
-                                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWAPR");
+                                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWAPR", true);
                                 }
                                 else
                                 {
@@ -622,7 +625,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
             catch (ApplicationException Aex)
             {
-                Mensajes.Agregar(Aex.Message, null, HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(Aex.Message, null, ExcepcionTipo.Informacion);
                 MostrarMensajes(Mensajes);
 
                 if (solicitudPrestacionCesantias.ESEDITAR)
@@ -691,7 +694,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
             catch (ApplicationException Aex)
             {
-                Mensajes.Agregar(Aex.Message, null, HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(Aex.Message, null, ExcepcionTipo.Informacion);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
@@ -720,7 +723,7 @@ namespace EvbeLio.FM.Web.Controllers
                     if (!String.IsNullOrEmpty(aceptar) || !String.IsNullOrEmpty(devolver))
                     {
                         // CHWSOL: En Solicitud Web
-                        PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWSOL");
+                        PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWSOL", true);
                     }
                     else if (!String.IsNullOrEmpty(editar) || !String.IsNullOrEmpty(aprobar) || !String.IsNullOrEmpty(rechazar))
                     {
@@ -734,7 +737,7 @@ namespace EvbeLio.FM.Web.Controllers
                                 if(prestacionEconomica_MPE.CODESTADOPRESTACION != (decimal)EnumPrestacionEconomicaEstado.Desistir)
                                 {
                                     // CHWAPR: En Aprobación de Solicitud en CHW
-                                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWAPR");
+                                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, "ACCHWAPR", true);
                                 }
                                 else
                                 {
@@ -794,7 +797,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
             catch (ApplicationException Aex)
             {
-                Mensajes.Agregar(Aex.Message, null, HG.Comun.ExcepcionTipo.Informacion);
+                Mensajes.Agregar(Aex.Message, null, ExcepcionTipo.Informacion);
                 MostrarMensajes(Mensajes);
 
                 if (solicitudPrestacionCesantias.ESEDITAR)
@@ -942,7 +945,7 @@ namespace EvbeLio.FM.Web.Controllers
             {
                 LsSel lsSel;
 
-                if(codTipoPrestacion != 0 && codTipoPrestacion == (decimal)EnumTipoPrestacion.CesantiaDefinitiva)
+                if(codTipoPrestacion != 0 && codTipoPrestacion == (decimal)EnumTipoPrestacion.CesantiasDefinitivas)
                     lsSel = clasesGeneralesPrc.CargarListaTipoParentescoCesantiasDefinitivas(agregarItemSeleccionar);
                 else
                     lsSel = clasesGeneralesPrc.CargarListaTipoParentesco(agregarItemSeleccionar);
@@ -1005,7 +1008,7 @@ namespace EvbeLio.FM.Web.Controllers
                     if (beneficiario == null)
                         throw new ApplicationException(String.Format("No se encontró el beneficiario con código {0}", codBeneficiarioSolicitud));
                     // CHWAPR: En Aprobación de Solicitud en CHW
-                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiario.CODPRESTACIONECONOMICA, "ACCHWAPR");
+                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiario.CODPRESTACIONECONOMICA, "ACCHWAPR", true);
 
                     solicitudPrestacionCesantiasPrc.EliminarBeneficiarioEducacion(codBeneficiarioSolicitud);
                 }
@@ -1106,7 +1109,7 @@ namespace EvbeLio.FM.Web.Controllers
                     if (beneficiario == null)
                         throw new ApplicationException(String.Format("No se encontró el beneficiario con código {0}", codBeneficiarioSolicitud));
                     // CHWAPR: En Aprobación de Solicitud en CHW
-                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiario.CODPRESTACIONECONOMICA, "ACCHWAPR");
+                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiario.CODPRESTACIONECONOMICA, "ACCHWAPR", true);
 
                     prestacionEconomicaPrc.ActualizarPorcentaje(codBeneficiarioSolicitud, porcentaje);
 
@@ -1310,7 +1313,7 @@ namespace EvbeLio.FM.Web.Controllers
                     if (beneficiario == null)
                         throw new ApplicationException(String.Format("No se encontró el beneficiario con código {0}", codBeneficiarioSolicitud));
                     // CHWAPR: En Aprobación de Solicitud en CHW
-                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiario.CODPRESTACIONECONOMICA, "ACCHWAPR");
+                    PrestacionEconomicaPrc.ValidarEstadoEfecto(this.Motor, beneficiario.CODPRESTACIONECONOMICA, "ACCHWAPR", true);
 
                     solicitudPrestacionCesantiasPrc.ActualizarSuspendido(codBeneficiarioSolicitud, suspendido);
                     return Json(new

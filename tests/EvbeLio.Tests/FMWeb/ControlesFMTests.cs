@@ -19,6 +19,7 @@ namespace EvbeLio.Tests.FMWeb
         [InlineData("~/FM/Views/Novedad/Filtro.cshtml")]
         [InlineData("~/FM/Views/GestionarFallo/Consultar.cshtml")]
         [InlineData("~/FM/Views/ValidarCertificado/Filtro.cshtml")]
+        [InlineData("~/FM/Views/ValidacionDocumental/Filtro.cshtml")]
         [InlineData("~/FM/Views/ValidacionGeneral/Validar.cshtml")]
         [InlineData("~/FM/Views/ValidacionInformacion/Filtro.cshtml")]
         public async Task Las_vistas_de_entrada_FM_compilan(string vista)
@@ -32,6 +33,7 @@ namespace EvbeLio.Tests.FMWeb
         [InlineData("FM/Novedad/Filtro")]
         [InlineData("FM/GestionarFallo/Consultar")]
         [InlineData("FM/ValidarCertificado/Filtro")]
+        [InlineData("FM/ValidacionDocumental/Filtro")]
         [InlineData("FM/ValidacionGeneral/Validar")]
         [InlineData("FM/ValidacionInformacion/Filtro")]
         public async Task Las_rutas_FM_llegan_al_controlador(string ruta)
