@@ -8,7 +8,7 @@ using static EvbeLio.Tests.SinServidor;
 namespace EvbeLio.Tests.FMProceso
 {
     /// <summary>
-    /// 010: the certificate and bond payment file jobs that the EP runs for an AFM request (PeticionFM.Clase). No SQL Server listens on 127.0.0.1.
+    /// 010: the certificate, bond payment and severance-interest payment file jobs that the EP runs for an AFM request (PeticionFM.Clase). No SQL Server listens on 127.0.0.1.
     /// </summary>
     public class ArchivoCertFMTests
     {
@@ -42,6 +42,19 @@ namespace EvbeLio.Tests.FMProceso
         {
             // the general schema's Motor is read from the database before the request is marked as running
             Exception ex = Assert.ThrowsAny<Exception>(() => new PagoBonoArchivoPrc(NuevoMotor()).Inicializar(1, Parametros("1"), false, false));
+            Assert.Contains("SQL Server", ex.ToString());
+        }
+
+        [Fact]
+        public void Archivo_de_pago_de_intereses_de_cesantias_llega_a_la_BD()
+        {
+            // as FendaNo's ReportePrc queues it: schedule text code and the first consecutive; the request is marked as running first
+            var parametros = new List<PeticionFMParametro>
+            {
+                new PeticionFMParametro { Posicion = 0, Tipo = "C", Valor = "202412A" },
+                new PeticionFMParametro { Posicion = 1, Tipo = "N", Valor = "1" }
+            };
+            Exception ex = Assert.ThrowsAny<Exception>(() => new PagoIntCesantiasArchivoPrc(NuevoMotor()).Inicializar(1, parametros, true, false));
             Assert.Contains("SQL Server", ex.ToString());
         }
     }

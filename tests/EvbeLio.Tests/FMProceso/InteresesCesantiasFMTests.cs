@@ -31,6 +31,7 @@ namespace EvbeLio.Tests.FMProceso
             yield return new object[] { "LiquidarSaldoIntCesantiaPrc", new[] { "N:2024", "N:1", "N:10412", "C:false" } };
             yield return new object[] { "RemoverIntCesantiasPrc", new[] { "N:2024", "C:1" } };
             yield return new object[] { "ConsultarIntCesantiasPrc", new[] { "C:202412A", "F:20241231" } };
+            yield return new object[] { "ReportarIntCesantiasPrc", new[] { "C:202412A" } };
         }
 
         [Theory]
