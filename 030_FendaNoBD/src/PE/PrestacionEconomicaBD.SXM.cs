@@ -1,0 +1,96 @@
+using FendaNo.BD.Contexto;
+using FendaNo.Modelo.PE;
+using FendaNo.Modelo.PE.PEParticular;
+using Microsoft.EntityFrameworkCore;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace FendaNo.BD.PE
+{
+    /// <summary>
+    /// Members of PrestacionEconomicaBD that the kept PrestacionSXMPrc calls, over the kept model (their namesakes in
+    /// PrestacionEconomicaBD.5.cs/.7.cs are of another version and stay out of the build).
+    /// </summary>
+    public partial class PrestacionEconomicaBD
+    {
+        public List<EstadoHistoriaLab_MPP> SeleccionarEstadoLista()
+        {
+            return _contexto.EstadoHistoriaLab_MPP.ToList();
+        }
+
+        /// <summary>
+        /// With no fechaDesde every period of the employee is returned. An open period (FECHAFIN
+        /// null) counts as ending now.
+        /// </summary>
+        public List<HistoriaLabConsolidada_MPP> SeleccionarListaXEmpleado(decimal codEmpleado, DateTime? fechaDesde = null)
+        {
+            return _contexto.HistoriaLabConsolidada_MPP
+                    .Where(x => x.CODEMPLEADO == codEmpleado &&
+                    (!fechaDesde.HasValue || (x.FECHAFIN ?? DateTime.Now) > fechaDesde.Value)).ToList();
+        }
+
+        public PrestacionInfo_MPE SeleccionarPrestacionInfo(decimal codPrestacion)
+        {
+            return _contexto.PrestacionInfo_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+        }
+
+        /// <summary>
+        /// The entries (CODENTRADA -> CODSALIDA) of the number alias; empty when it has none.
+        /// </summary>
+        public Dictionary<string, string> SeleccionarAliasNumeroDiccionario(string codAliasNumero)
+        {
+            return Motor.LeerAliasNumeroDet(codAliasNumero);
+        }
+
+        /// <summary>
+        /// Reads the setting on the client's own connection; valorDefecto when no row exists or its value is null.
+        /// </summary>
+        public string SeleccionarConfiguracion2(string cadenaConexionParticular, string codConfiguracion, string valorDefecto)
+        {
+            using (PEParticularContexto contexto = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
+            {
+                var configuracion = contexto.Configuracion2_MH
+                                            .Where(x => x.CODCONFIGURACION == codConfiguracion)
+                                            .FirstOrDefault();
+                return configuracion?.CONFIGURACION ?? valorDefecto;
+            }
+        }
+
+        /// <summary>
+        /// Non-working days of the calendar between both dates (UtilBD's count); FechaIni must have a value.
+        /// </summary>
+        public async Task<decimal> DiasNoHabilesAsync(decimal CodCalendario, DateTime? FechaIni, DateTime FechaFin)
+        {
+            return await new UtilBD(Motor).DiasNoHabilesAsync(CodCalendario, FechaIni.Value, FechaFin);
+        }
+
+        /// <summary>
+        /// The reference benefit (the recognised severance) with its payment; the request date stands for the filing
+        /// date, PRESTACIONECONOMICA keeps no filing number or date. null when it does not exist.
+        /// </summary>
+        public async Task<PrestacionPrescripcionSXM> ObtenerPrestacionEconomicaREF(decimal codPrestacionEconomica)
+        {
+            return await (from pe in _contexto.PrestacionEconomica_MPE
+                          join tp in _contexto.TipoPrestacion_MPE on pe.CODTIPOPRESTACION equals tp.CODTIPOPRESTACION into tps
+                          from tp in tps.DefaultIfEmpty()
+                          join tt in _contexto.TipoTramite_MPE on pe.CODTIPOTRAMITE equals tt.CODTIPOTRAMITE into tts
+                          from tt in tts.DefaultIfEmpty()
+                          join ep in _contexto.EstadoPrestacion_MPE on pe.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION into eps
+                          from ep in eps.DefaultIfEmpty()
+                          where pe.CODPRESTACIONECONOMICA == codPrestacionEconomica
+                          select new PrestacionPrescripcionSXM
+                          {
+                              CodPrestacion = pe.CODPRESTACIONECONOMICA,
+                              TipoPrestacion = tp.TIPOPRESTACION,
+                              TipoTramite = tt.TIPOTRAMITE,
+                              EstadoPrestacion = ep.ESTADOPRESTACION,
+                              FechaSolicitud = pe.FECHASOLICITUD,
+                              FechaRadicado = pe.FECHASOLICITUD,
+                              FechaPago = pe.FECHAPAGO,
+                              ValorPago = pe.VALORPAGO
+                          }).FirstOrDefaultAsync();
+        }
+    }
+}
