@@ -1,4 +1,3 @@
-using Dapper;
 using FendaNo.BD.Contexto;
 using FendaNo.Modelo.PE;
 using Microsoft.EntityFrameworkCore;
@@ -63,8 +62,10 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<PensionadoOTDatos> ObtenerPensionadoSXMDatos(decimal identificador)
         {
-            var sql = "SELECT P.NUMERORADICACIONFER AS NumeroRadicado, P.NUMERORESOLUCION AS NumeroActo FROM PENSION_TPP P WHERE P.IDENTIFICADOR = :identificador";
-            return await Motor.PensionadoContexto.Database.GetDbConnection().QueryFirstOrDefaultAsync<PensionadoOTDatos>(sql, new { identificador });
+            return await Motor.PensionadoContexto.Pension_MPP
+                .Where(x => x.IDENTIFICADOR == identificador)
+                .Select(x => new PensionadoOTDatos { NumeroRadicado = x.NUMERORADICACIONFER, NumeroActo = x.NUMERORESOLUCION })
+                .FirstOrDefaultAsync();
         }
 
         /// <summary>
