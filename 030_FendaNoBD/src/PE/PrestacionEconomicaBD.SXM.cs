@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace FendaNo.BD.PE
 {
     /// <summary>
-    /// Members of PrestacionEconomicaBD that the kept PrestacionSXMPrc calls, over the kept model (their namesakes in
+    /// Members of PrestacionEconomicaBD that the kept PrestacionSXMPrc calls (SeleccionarConfiguracion2 is in PrestacionEconomicaBD.Escalamiento.cs), over the kept model (their namesakes in
     /// PrestacionEconomicaBD.5.cs/.7.cs are of another version and stay out of the build).
     /// </summary>
     public partial class PrestacionEconomicaBD
@@ -42,20 +42,6 @@ namespace FendaNo.BD.PE
         public Dictionary<string, string> SeleccionarAliasNumeroDiccionario(string codAliasNumero)
         {
             return Motor.LeerAliasNumeroDet(codAliasNumero);
-        }
-
-        /// <summary>
-        /// Reads the setting on the client's own connection; valorDefecto when no row exists or its value is null.
-        /// </summary>
-        public string SeleccionarConfiguracion2(string cadenaConexionParticular, string codConfiguracion, string valorDefecto)
-        {
-            using (PEParticularContexto contexto = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
-            {
-                var configuracion = contexto.Configuracion2_MH
-                                            .Where(x => x.CODCONFIGURACION == codConfiguracion)
-                                            .FirstOrDefault();
-                return configuracion?.CONFIGURACION ?? valorDefecto;
-            }
         }
 
         /// <summary>
