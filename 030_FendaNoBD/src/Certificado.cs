@@ -25,6 +25,14 @@ namespace FendaNo.BD
         private decimal dCodEmpresa;
 
         /// <summary>
+        /// With the connection data and the entity, no machine nor IPs (as ValidacionInformacionCertificacionPrc builds one per entity).
+        /// </summary>
+        public Certificado(string UsuarioBD, string ClaveBD, string ConexionBD, Comun.EnumProveedorBD ProveedorBD, EnumTipoBD TipoBD, string Entidad)
+            : this(UsuarioBD, ClaveBD, ConexionBD, ProveedorBD, TipoBD, Entidad, string.Empty, string.Empty, string.Empty)
+        {
+        }
+
+        /// <summary>
         /// Leaves sSeguridadIntegrada null, so CadenaConexion embeds the user id and password.
         /// CodEmpresa defaults to 1.
         /// </summary>

@@ -7,5 +7,7 @@ namespace FendaNo.Modelo.PE
     {
         Liquidado = 1,
         Confirmado = 2,
+        // TO PrestacionEconomicaPrc.SaldoFNA: code shown by no file, next free number
+        Anulado = 3,
     }
 }

@@ -23,6 +23,11 @@ namespace FendaNo.Modelo.PE
         /// <summary>
         /// Cuando el tramite es el de Fallo - Valor Ajuste Anualidad
         /// </summary>
-        Ajuste = 5
+        Ajuste = 5,
+
+        /// <summary>
+        /// Tramite de radicación (TO PrestacionEconomicaPrc): code shown by no file, the free number 4
+        /// </summary>
+        Radicacion = 4
     }
 }

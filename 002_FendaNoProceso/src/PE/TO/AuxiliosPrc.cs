@@ -19,11 +19,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using CausaRetiroVinculacionEnum_MPP = FendaNo.Modelo.PE.TO.EnumCausaRetiro_TO;
 
 
 
 namespace FendaNo.Proceso.PE.TO
 {
+    // the step rows the BD returns (FendaNo.Modelo.PE), not the first-commit holder of the same name in FendaNo.Proceso.PE
+    using ProcesoPasoAuxilio_MPE = FendaNo.Modelo.PE.ProcesoPasoAuxilio_MPE;
     /// <summary>
     /// Opens, validates and advances benefit-assistance requests. Each operation resolves the
     /// employee's entity database from the latest link before touching entity data.

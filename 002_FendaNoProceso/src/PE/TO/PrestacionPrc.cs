@@ -177,7 +177,7 @@ public class PrestacionPrc : BasePrc
             SEMANASCOTIZADAS = semanas,
             DIASCOTIZADOS = dias,
             DIASAUS = diasaus,
-            CODESTADOPRESTACIONPENSION = (decimal)Enumerado_TO.EnumEstadoPrestacionPensionable_TO.Borrador,
+            CODESTADOPRESTACIONPENSION = (decimal)EnumEstadoPrestacionPensionable_TO.Borrador,
             CODCERTIFICACION = codCertificacion,
             FECHAESTADO = DateTime.Today,
             CODSOLICITANTE = codSolicitante,
@@ -191,8 +191,8 @@ public class PrestacionPrc : BasePrc
         var procesoPrestacionPension = new ProcesoPrestacionPension_MPE
         {
             CODPROCESOPASOPENSION = codProcesoPasoInicial,
-            CODESTADOPASO = (decimal)Enumerado_TO.EnumEstadoPaso_TO.Iniciado,
-            CODESTADOPRESTACIONPENSION = (decimal)Enumerado_TO.EnumEstadoPrestacionPensionable_TO.Borrador,
+            CODESTADOPASO = (decimal)EnumEstadoPaso_TO.Iniciado,
+            CODESTADOPRESTACIONPENSION = (decimal)EnumEstadoPrestacionPensionable_TO.Borrador,
         };
 
         return _prestacionBD.CrearPrestacionPension(prestacionPension, prestacionInfo, prestacionPensionCrear, procesoPrestacionPension, cadenaConexion);
@@ -293,7 +293,7 @@ public class PrestacionPrc : BasePrc
             {
                 CODPRESTACION = prestacionPesion.CODPRESTACION,
                 CODPROCESOPASOPENSION = procesoAccion.CODPROCESOPASOSIGUIENTE.Value,
-                CODESTADOPASO = (decimal)Enumerado_TO.EnumEstadoPaso_TO.Iniciado,
+                CODESTADOPASO = (decimal)EnumEstadoPaso_TO.Iniciado,
                 CODESTADOPRESTACIONPENSION = prestacionPesion.CODESTADOPRESTACIONPENSION
             };
 

@@ -15,6 +15,8 @@ using FendaNo.Modelo.PP.TO;
 using FendaNo.Proceso.Email;
 using FendaNo.Proceso.HG.TO;
 using HistoriaLaboral_TO = FendaNo.Modelo.PE.TO.HistoriaLaboral_TO;
+using PrestacionEconomicaPrcBD_TO = FendaNo.BD.PE.TO.PrestacionEconomicaBD_TO;
+using Fecha = FendaNo.Comun.HG.TO.Fecha_TO;
 
 namespace FendaNo.Proceso.PE.TO
 {

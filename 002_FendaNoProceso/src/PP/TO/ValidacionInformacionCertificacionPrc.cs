@@ -261,7 +261,7 @@ namespace FendaNo.Proceso.PP.TO
                 usuarioBD = conexion.USUARIOBD;
                 // Connection passwords are stored encrypted and decrypted for each connection
                 // before the Motor is built.
-                claveBD = FendaNo.BD.FM.SeguridadBD.Desencriptar(conexion.CLAVEBD, key);
+                claveBD = new FendaNo.BD.HG.TO.SeguridadBD_TO(Motor).Desencriptar(conexion.CLAVEBD, key);
 
                 // This entity connection string differs from the CADENACONEXION used to open
                 // motorEntidad. It is passed to the history query as a separate argument.
@@ -290,7 +290,7 @@ namespace FendaNo.Proceso.PP.TO
 
                         if (ausenciasInternas != null && ausenciasInternas.Any())
                             hist.DIASAUSENCIAS = (decimal)ausenciasInternas
-                                                        .Select(x => HG.TO.Comun.Fecha.DiferenciaDias(x.FECHAINI.Value, x.FECHAFIN.GetValueOrDefault(fechaFinVinculacion)))
+                                                        .Select(x => FendaNo.Comun.HG.TO.Fecha_TO.DiferenciaDias(x.FECHAINI.Value, x.FECHAFIN.GetValueOrDefault(fechaFinVinculacion)))
                                                         .Sum();
                     }
                 }
@@ -439,7 +439,7 @@ namespace FendaNo.Proceso.PP.TO
                     continue;
 
                 usuarioBD = conexion.USUARIOBD;
-                claveBD = FendaNo.BD.FM.SeguridadBD.Desencriptar(conexion.CLAVEBD, key);
+                claveBD = new FendaNo.BD.HG.TO.SeguridadBD_TO(Motor).Desencriptar(conexion.CLAVEBD, key);
 
                 cadenaConexion = conexion.CADENACONEXION;
                 tipoBD = Convert.ToInt32(conexion.TIPOBD);
@@ -675,7 +675,7 @@ namespace FendaNo.Proceso.PP.TO
             foreach (var item in historiaSalarialAux.OrderByDescending(x => x.FECHAFIN))
             {
                 fecha = item.FECHAFIN;
-                diasCuenta += HG.TO.Comun.Fecha.DiferenciaDias(item.FECHAINI, item.FECHAFIN);
+                diasCuenta += FendaNo.Comun.HG.TO.Fecha_TO.DiferenciaDias(item.FECHAINI, item.FECHAFIN);
                 if (diasCuenta >= diasCorte)
                     break;
             }
@@ -837,7 +837,7 @@ namespace FendaNo.Proceso.PP.TO
                 string key = "<CLAVE_CIFRADO>";
                 string usuarioBD = conexionGeneral.USUARIOBD;
                 string claveBD = conexionGeneral.CLAVEBD;
-                claveBD = FendaNo.BD.FM.SeguridadBD.Desencriptar(claveBD, key);
+                claveBD = new FendaNo.BD.HG.TO.SeguridadBD_TO(Motor).Desencriptar(claveBD, key);
 
                 string cadenaConexion = conexionGeneral.CADENACONEXION;
                 int tipoBD = Convert.ToInt32(conexionGeneral.TIPOBD);

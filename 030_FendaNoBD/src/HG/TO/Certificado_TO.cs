@@ -23,6 +23,14 @@ namespace FendaNo.BD.HG.TO
         private string sConexionBD = "";
         private string sDSN = "";
 
+        /// <summary>
+        /// Con los datos de conexión y la entidad, sin máquina ni IPs (como lo crea PrestacionPrc para el esquema de pensionados).
+        /// </summary>
+        public Certificado_TO(string UsuarioBD, string ClaveBD, string ConexionBD, EnumProveedorBD_TO ProveedorBD, EnumTipoBD_TO TipoBD, string Entidad)
+            : this(UsuarioBD, ClaveBD, ConexionBD, ProveedorBD, TipoBD, Entidad, string.Empty, string.Empty, string.Empty)
+        {
+        }
+
         public Certificado_TO(string UsuarioBD, string ClaveBD, string ConexionBD, EnumProveedorBD_TO ProveedorBD, EnumTipoBD_TO TipoBD, string Entidad, string Maquina, string IPMaquina, string IPSalida, decimal CodEmpresa = 1)
         {
             sUsuarioBD = UsuarioBD;

@@ -13,5 +13,13 @@ namespace FendaNo.Modelo.PE.TO
         PensionadoOTDatos = 6,
         PensionadoReconocidas = 7,
         PensionadoOTDatosXRadicado = 8,
+        // names under which the TO PrestacionPrc.AccionEsquemaPensionados switch reads the same 8 actions, in the same order
+        BasicoVinculacionDet = UltimaVinculacionDetXCodEmpleado,
+        BasicoVinculacionDetDocumento = UltimaVinculacionDet,
+        BasicoOTDatos = BasicoFecha,
+        PensionadoTipoPension = Pensionado,
+        PensionSustitucionPrevia = SustitucionPrevia,
+        PensionadoOTDatosListaPorDocumento = PensionadoReconocidas,
+        PensionadoOTDatosPorRadicado = PensionadoOTDatosXRadicado,
     }
 }

@@ -8,6 +8,8 @@ namespace FendaNo.Modelo.PE.TO
         Comun = 1,
         Invalidez = 2,
         Fallecido = 3,
-        Ajuste = 4
+        Ajuste = 4,
+        // TO SolicitudPrestacionPensionPrc: the teacher's own (common) pension, as EvbeLio.PE.Modelo.EnumCategoriaPension reads Jubilado
+        Docente = Comun
     }
 }

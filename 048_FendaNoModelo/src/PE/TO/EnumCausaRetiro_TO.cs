@@ -11,6 +11,10 @@ namespace FendaNo.Modelo.PE.TO
         Insubsistencia = 3,
         Historico = 8,
         Fallecimiento = 5,
+        /// <summary>
+        /// Name under which the TO AuxiliosPrc reads the same cause (CausaRetiroVinculacionEnum_MPP).
+        /// </summary>
+        POR_FALLECIMIENTO = Fallecimiento,
         TerminacionProvisionalidad = 6,
         DestitucionporSancion = 7,
         RetiroForzosoEdad = 4,

@@ -223,7 +223,9 @@ namespace FendaNo.Modelo.PE.TO
     public enum EnumPreLiquidacionMotivo_TO
     {
         SancionMora = 1,
-        Recurso = 2
+        Recurso = 2,
+        // name AuxilioActoPrc uses for the appeal (EvbeLio.PE.Modelo.EnumPreLiquidacionMotivo.RecursoReposicion): the same motive
+        PresentacionRecurso = Recurso
     }
 
     public enum EnumPresOTAsignacion_TO

@@ -12,7 +12,11 @@ namespace FendaNo.Modelo.PP.TO
         Devuelto_Revision_Externa = 5,
         Modificado = 6,
         Inconsistencias = 7,
-        RespuestaInconsistencias = 8
+        RespuestaInconsistencias = 8,
+        // TO ValidacionInformacionPrc (row pending review; the code EvbeLio.PE.Modelo.EnumEstadoHistoriaLab gives Pendiente) and
+        // TO ValidacionInformacionCertificacionPrc (row in force): Vigente shown by no file, next free number
+        Pendiente = 9,
+        Vigente = 10
     }
     public enum EnumEstadoHistoriaSal_TO
     {
@@ -23,7 +27,9 @@ namespace FendaNo.Modelo.PP.TO
         Devuelto_Revision_Externa = 5,
         Modificado = 6,
         Inconsistencias = 7,
-        RespuestaInconsistencias = 8
+        RespuestaInconsistencias = 8,
+        // TO ValidacionInformacionCertificacionPrc (row in force): code shown by no file, next free number
+        Vigente = 9
     }
 
     public enum EnumEstadoInternoCertificacion_TO
@@ -40,7 +46,9 @@ namespace FendaNo.Modelo.PP.TO
         Resuelto = 2,
         Devuelto = 3,
         Rechazado = 4,
-        CerrarSolicitud = 5
+        CerrarSolicitud = 5,
+        // TO ValidacionInformacionCertificacionPrc (certification completed): code shown by no file, next free number
+        Completado = 6
     }
 
     public enum EnumEstadoPensionado_TO
