@@ -113,7 +113,7 @@ namespace FendaNo.BD
         /// <param name="codEntrada"> el valor de entrada del código del alias númerico </param>
         /// <param name="valorDefecto"> el valor por defecto si el codigo de entrada no se encuentra</param>
         /// <returns></returns>
-        public static string LeerAliasNumero_TO(this Motor motor, string codAliasNumero, string codEntrada, string valorDefecto)
+        public static string LeerAliasNumero_TO(this Motor motor, string codAliasNumero, string codEntrada, string valorDefecto = null)
         {
             var aliasNumero = motor.HGContexto_TO.AliasNumeroDet_MH.FirstOrDefault(x => x.CODALIASNUMERO == codAliasNumero && x.CODENTRADA == codEntrada);
             return (aliasNumero == null ? valorDefecto : aliasNumero.CODSALIDA);

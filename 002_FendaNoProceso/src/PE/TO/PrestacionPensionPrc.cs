@@ -1211,7 +1211,7 @@ namespace FendaNo.Proceso.PE.TO
                 var prestacionEncabezado = SeleccionarPrestacionInfo(codPrestacion);
 
                 var solicitudPrestacionPensionPrc = new SolicitudPrestacionPensionPrc(Motor);
-                var estado = solicitudPrestacionPensionPrc.ObtenerFechaStatus(prestacion.CODTIPOPENSION, prestacionEncabezado.CODEMPLEADO, prestacion.CODPRESTACION, prestacion.FECHADICTAMEN, prestacion.FECHADECESO, prestacion.FECHAESTRUCTURACION.Value);
+                var estado = solicitudPrestacionPensionPrc.ObtenerFechaStatus(prestacion.CODTIPOPENSION, prestacionEncabezado.CODEMPLEADO, prestacion.CODPRESTACION, prestacion.FECHADICTAMEN, prestacion.FECHADECESO, prestacion.FECHAESTRUCTURACION.Value, ObtenerCadenaConexion(Motor, ObtenerUltimaEntidad(new List<decimal> { prestacionEncabezado.CODEMPLEADO })));
                 var efectividad = solicitudPrestacionPensionPrc.ObtenerFechaEfictividad(prestacion.CODPRESTACION, prestacion.CODTIPOPENSION, estado, "");
                 var prescripcion = solicitudPrestacionPensionPrc.ObtenerFechaPrescripcion(prestacionEncabezado.CODEMPLEADO, efectividad);
                 // When a prescription date exists, it replaces the effectiveness date.

@@ -244,7 +244,7 @@ namespace FendaNo.Proceso.PE.TO
 
                 var fechaStatus = ObtenerFechaStatus(solicitudPrestacionPension, cadenaConexion);
 
-                var totalDiasCotizado = _prestacionPensionPrc.ObtenerDiasTotal(codEmpleado, solicitudPrestacionPension.CodPrestacion, null, false, ddl_DiasCotizado: true, editarObs: true, fechaStatus);
+                var totalDiasCotizado = _prestacionPensionPrc.ObtenerDiasTotal(codEmpleado, solicitudPrestacionPension.CodPrestacion, null, false, true, true, fechaStatus);
                 // Weeks are days divided by 7, rounded to two places with banker's rounding.
                 // Example: 7305 days gives 1043.5714, stored as 1043.57.
                 solicitudPrestacionPension.TotalSemanasCotizadas = decimal.Round(totalDiasCotizado / 7m, 2);
@@ -547,7 +547,7 @@ namespace FendaNo.Proceso.PE.TO
 
             var fechaStatus = ObtenerFechaStatus(solicitudPrestacionPension, cadenaConexion);
 
-            var totalDiasCotizado = _prestacionPensionPrc.ObtenerDiasTotal(codEmpleado, solicitudPrestacionPension.CodPrestacion, null, false, ddl_DiasCotizado: true, editarObs: true, fechaStatus);
+            var totalDiasCotizado = _prestacionPensionPrc.ObtenerDiasTotal(codEmpleado, solicitudPrestacionPension.CodPrestacion, null, false, true, true, fechaStatus);
             solicitudPrestacionPension.TotalSemanasCotizadas = decimal.Round(totalDiasCotizado / 7m, 2);
             solicitudPrestacionPension.DiasCotizado = totalDiasCotizado;
             solicitudPrestacionPension.Empleado.DIASCOTIZADOS = totalDiasCotizado;
@@ -680,7 +680,7 @@ namespace FendaNo.Proceso.PE.TO
 
                 // Saves the request and marks the current workflow step complete, passing the
                 // category flags and the role resolved above.
-                _prestacionPrc.TransaccionSiguientePaso(mpprestacionPension, solicitudPrestacionPension.CodProcesoPrestacionPension, EnumEstadoPaso_TO.Completo, editandoPension: true, esDocentePublico, esDocenteFallecido, esDocenteInvalidez, rol: rol);
+                _prestacionPrc.TransaccionSiguientePaso(mpprestacionPension, solicitudPrestacionPension.CodProcesoPrestacionPension, EnumEstadoPaso_TO.Completo, true, esDocentePublico, esDocenteFallecido, esDocenteInvalidez, rol: rol);
             }
         }
 

@@ -15,7 +15,7 @@ namespace FendaNo.BD.PE.TO
    /// <summary>
    /// Reads the acts of an aid process and reads and stores the appeals filed against them.
    /// </summary>
-   public class AuxilioActoBD_TO:BaseBD
+   public partial class AuxilioActoBD_TO:BaseBD
     {
         private readonly BD.Contexto.PEContexto _peContexto;
 

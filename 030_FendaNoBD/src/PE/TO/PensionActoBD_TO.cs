@@ -10,7 +10,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace FendaNo.BD.PE.TO
 {
-    public class PensionActoBD_TO : BaseBD
+    public partial class PensionActoBD_TO : BaseBD
     {
         private readonly PensionContexto_TO _pensionContexto;
         private readonly PEContexto _peContexto;

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace FendaNo.BD.PE.TO
 {
-    public class PensionRespuestaBD_TO : BaseBD
+    public partial class PensionRespuestaBD_TO : BaseBD
     {
         private readonly PensionContexto_TO _pensionContexto;
         private readonly PEContexto _peContexto;

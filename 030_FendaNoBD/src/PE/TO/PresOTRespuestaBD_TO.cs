@@ -10,7 +10,7 @@ namespace FendaNo.BD.PE.TO
     /// <summary>
     /// The pre-OT and PE contexts come from the Motor and are not created or disposed here.
     /// </summary>
-    public class PresOTRespuestaBD_TO : BaseBD
+    public partial class PresOTRespuestaBD_TO : BaseBD
     {
         private readonly PreOTContexto_TO _prOTContexto;
 

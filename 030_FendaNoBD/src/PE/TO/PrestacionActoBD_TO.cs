@@ -14,7 +14,7 @@ using Oracle.ManagedDataAccess.Client;
 
 namespace FendaNo.BD.PE.TO
 {
-    public class PrestacionActoBD_TO : BaseBD
+    public partial class PrestacionActoBD_TO : BaseBD
     {
 
         private readonly IDbConnection _dbConnection;

@@ -17,7 +17,7 @@ namespace FendaNo.BD.PE.TO
     /// Data access for claim documents. _contexto and _dbConnection serve the TO claims,
     /// _peContexto serves pensions, so each document family must be saved through its own context.
     /// </summary>
-    public class PrestacionDocumentoBD_TO : BaseBD
+    public partial class PrestacionDocumentoBD_TO : BaseBD
     {
         #region Constructores
 

@@ -26,7 +26,7 @@ namespace FendaNo.BD.PE.TO
     /// short-lived PEParticularContexto instances built per call from a connection string, and
     /// Dapper queries over Oracle connections.
     /// </summary>
-    public class PrestacionEconomicaBD_TO : BaseBD
+    public partial class PrestacionEconomicaBD_TO : BaseBD
     {
 
         private readonly BDContextoPrestacionesEconomicas_TO _contexto;

@@ -15,7 +15,7 @@ using FendaNo.Modelo.PE.TO;
 
 namespace FendaNo.BD.PE.TO
 {
-    public class ProcesoPrestacionBD_TO : BaseBD
+    public partial class ProcesoPrestacionBD_TO : BaseBD
     {
         #region F.I.S.T
 

@@ -7,7 +7,7 @@ using FendaNo.Modelo.PE.TO;
 
 namespace FendaNo.BD.PE.TO
 {
-    public class ProcesoPrestacionPensionBD_TO : BaseBD
+    public partial class ProcesoPrestacionPensionBD_TO : BaseBD
     {
         private readonly Contexto.TO.PEPrestacionContexto_TO _contexto;
         private readonly Contexto.PEContexto _peContexto;

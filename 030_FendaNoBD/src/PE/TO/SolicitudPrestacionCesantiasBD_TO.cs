@@ -14,7 +14,7 @@ namespace FendaNo.BD.PE.TO
     /// Data access for severance-withdrawal requests. It reads and writes the bank, discount,
     /// housing, third-party and education-beneficiary rows of a request.
     /// </summary>
-    public class SolicitudPrestacionCesantiasBD_TO : BaseBD
+    public partial class SolicitudPrestacionCesantiasBD_TO : BaseBD
     {
         /// <summary>
         /// The shared contexts come from Motor and live as long as this object. The per-call

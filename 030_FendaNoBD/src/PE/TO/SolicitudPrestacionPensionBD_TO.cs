@@ -19,7 +19,7 @@ namespace FendaNo.BD.PE.TO
     /// Benefit-request data access that mixes the shared contexts with per-call contexts built from
     /// a connection string.
     /// </summary>
-    public class SolicitudPrestacionPensionBD_TO : BaseBD
+    public partial class SolicitudPrestacionPensionBD_TO : BaseBD
     {
         private readonly PEPrestacionContexto_TO _contexto;
         private readonly PEContexto _peContexto;

@@ -11,7 +11,7 @@ namespace FendaNo.BD.PE.TO
     using System.Collections.Generic;
     using System.Linq;
 
-    public class ValidacionInformacionBD_TO : BaseBD
+    public partial class ValidacionInformacionBD_TO : BaseBD
     {
         /// <summary>
         /// The four contexts come from Motor and are shared across calls. They are not disposed

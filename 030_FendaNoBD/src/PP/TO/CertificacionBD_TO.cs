@@ -16,7 +16,7 @@ using System.Text.RegularExpressions;
 
 namespace FendaNo.BD.PP.TO
 {
-    public class CertificacionBD_TO : BaseBD
+    public partial class CertificacionBD_TO : BaseBD
     {
         private readonly FendaNo.BD.Contexto.TO.BDContextoCertificacion_TO _contexto;
         private readonly FendaNo.BD.Contexto.TO.PPContexto_TO _contextoExterna;

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace FendaNo.BD.PP.TO
 {
-    public class PensionadoConsultaBD_TO : BaseBD
+    public partial class PensionadoConsultaBD_TO : BaseBD
     {
         private Contexto.TO.NominaPensionadoContexto_TO _contexto;
         private Contexto.TO.FMContexto_TO _fmContexto;

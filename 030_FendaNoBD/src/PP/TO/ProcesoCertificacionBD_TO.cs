@@ -14,7 +14,7 @@ using AliasNumeroDet_MH_TO = FendaNo.Modelo.PE.TO.AliasNumeroDet_MH_TO;
 
 namespace FendaNo.BD.PP.TO
 {
-    public class ProcesoCertificacionBD_TO : BaseBD
+    public partial class ProcesoCertificacionBD_TO : BaseBD
     {
         BDContextoCertificacion_TO _contexto;
         PPContexto_TO _contextoExterno;
