@@ -680,7 +680,7 @@ namespace FendaNo.Proceso.PE.TO
 
                 // Saves the request and marks the current workflow step complete, passing the
                 // category flags and the role resolved above.
-                _prestacionPrc.TransaccionSiguientePaso(mpprestacionPension, solicitudPrestacionPension.CodProcesoPrestacionPension, EnumEstadoPaso_TO.Completo, true, esDocentePublico, esDocenteFallecido, esDocenteInvalidez, rol: rol);
+                _prestacionPrc.TransaccionSiguientePaso(mpprestacionPension, solicitudPrestacionPension.CodProcesoPrestacionPension, EnumEstadoPaso_TO.Completo, true, esDocentePublico, esDocenteFallecido, esDocenteInvalidez);
             }
         }
 

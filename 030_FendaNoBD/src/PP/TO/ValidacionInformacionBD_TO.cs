@@ -14,7 +14,7 @@ using System.Linq;
 
 namespace FendaNo.BD.PP.TO
 {
-	public class ValidacionInformacionBD_TO : BaseBD
+	public partial class ValidacionInformacionBD_TO : BaseBD
 	{
 		private FendaNo.BD.Contexto.TO.PPContexto_TO _contextoExterna;
 		private FendaNo.BD.Contexto.TO.BDContextoCertificacion_TO _contexto;
