@@ -28,7 +28,9 @@ namespace FendaNo.Comun
     public enum EnumNovedadCarpeta
     {
         Docente = 0,
-        Beneficiario = 1
+        Beneficiario = 1,
+        // folder of the parent-cotizante documents (FM PadreCotizanteController); read by name, number the next free one
+        PadreCotizante = 2
     }
 
     public enum EnumOrigenVinculacionCarpeta
@@ -48,7 +50,10 @@ namespace FendaNo.Comun
         CuotaParte,
         CuotaParteOT,
         ReversoNomina,
-        Finaliza
+        Finaliza,
+        // folders of PE ExpedienteController's documents and acts; read by name, numbers the next free ones
+        General = 6,
+        Acto = 7
     }
 
     public enum EnumPESharepointCarpeta
@@ -56,7 +61,9 @@ namespace FendaNo.Comun
         Docente,
         Entidad,
         CuotaParte,
-        ReversoNomina
+        ReversoNomina,
+        // RUTA that FM PadreCotizanteController stores with a document (by name); number the next free one
+        Empleado = 4
     }
 
    /// <summary>

@@ -81,7 +81,13 @@ public enum EnumEstadoEnCronogramaTraslado
     /// Compared by name in CronogramaTrasladoPrc; the numbers are the next free ones.
     /// </summary>
     Contratado = 4,
-    Contratado_unidad = 5
+    Contratado_unidad = 5,
+    /// <summary>
+    /// The filter states of PE CronogramaTrasladoController, read by name as EnumEstadoEnCronogramaFallo's; the numbers are the next free ones.
+    /// </summary>
+    SIN_GENERAR = 6,
+    GENERADA = 7,
+    RESUELTA = 8
 }
 
 public enum EnumEstadoNovedad

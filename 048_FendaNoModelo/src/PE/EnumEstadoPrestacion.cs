@@ -59,6 +59,11 @@ namespace FendaNo.Modelo.PE
         /// <summary>
         /// #51885 - Cuando se niega el pago
         /// </summary>
-        SustanciacionRechazoPagoSolicitante = 48
+        SustanciacionRechazoPagoSolicitante = 48,
+
+        /// <summary>
+        /// PE ExpedienteController offers the states above this one; code in no file: the next free number.
+        /// </summary>
+        CuentaLiquidada = 49
     }
 }

@@ -12,6 +12,13 @@ namespace FendaNo.Modelo.PE
         CesantiasParcialesConstruccion = 31,
         CesantiasParcialesRemodelacion = 32,
         CesantiasParcialesLiberacionGravamen = 33,
-        CesantiasParcialesEducacion = 34
+        CesantiasParcialesEducacion = 34,
+        /// <summary>
+        /// Parent types whose children PE ExpedienteController offers; codes in no file: the next numbers past
+        /// the 35 to 44 that the EvbeLio PE version of this enum gives to other types.
+        /// </summary>
+        Licencia = 45,
+        InvalidezVejez = 46,
+        Sustitutas = 47
     }
 }

@@ -8,6 +8,10 @@ namespace FendaNo.Modelo.PE
         /// <summary>
         /// Cesantias is 4 here but 3 in EnumPrestaciones.
         /// </summary>
-        Cesantias = 4
+        Cesantias = 4,
+        /// <summary>
+        /// One-time registry consultation (PE ExpedienteController); code in no file: the next free number.
+        /// </summary>
+        UnicaVez = 5
     }
 }

@@ -76,6 +76,8 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/PrestacionFormula/Filtro")]
         [InlineData("/PE/Certificacion/Filtro")]
         [InlineData("/PE/ConsultaPrestacion/Filtro")]
+        [InlineData("/FM/PadreCotizante/Filtro")]
+        [InlineData("/FM/Afiliacion/Filtro")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
@@ -104,11 +106,13 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/TasaBancaria/Filtro")]
         [InlineData("/PE/TasaDTF/Filtro")]
         [InlineData("/PE/TasaIPC/Filtro")]
+        [InlineData("/FM/ReporteRUAF/AfiliacionPensiones")]
+        [InlineData("/PE/CronogramaTraslado/Filtro")]
         public async Task Pantalla_sin_lectura_abre_su_formulario(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
             Assert.Equal(200, estado);
-            Assert.Contains("<form method=\"post\"", html);
+            Assert.Matches("<form [^>]*method=\"post\"", html);
             Assert.DoesNotContain("mensaje error", html);
         }
 
@@ -118,6 +122,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/CertificadoIngRet/Filtro")]
         [InlineData("/PE/Registraduria/ConsultaIndividual")]
         [InlineData("/PE/UsuarioExterno/RegistrarUsuario?codEntidad=1")]
+        [InlineData("/PE/Expediente/Filtro")]
         public async Task Pantalla_sin_captura_va_a_la_pagina_de_error(string ruta)
         {
             var (estado, html) = await Pedir(ruta);

@@ -11,7 +11,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System;
 using System.Threading.Tasks;
-using EnumCargue = FendaNo.Comun.EnumCargue;
 
 namespace FendaNo.Web.Areas.FM.Controllers
 {
@@ -120,7 +119,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 // still returned to the view.
                 if (afiliadoCotizanteFiltro.AfiliadoCotizanteLista.Count == 0)
                 {
-                    AgregarMensaje(EnumModoMensaje.Advertencia);
+                    AgregarMensaje(EnumModoMensaje.SinResultados);
                 }
 
             }

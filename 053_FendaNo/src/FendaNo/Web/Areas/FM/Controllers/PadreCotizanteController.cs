@@ -93,17 +93,17 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 {
                     case EnumFMTipoNovedad.Afiliacion:
                         return RedirectToAction(nameof(Afiliacion), new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.PadreCotizanteRetiro:
+                    case EnumFMTipoNovedad.Retiro_PadreCotizante:
                         return RedirectToAction(nameof(Retiro), new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.PadreCotizanteActualiza:
+                    case EnumFMTipoNovedad.Actualizar_PadreCotizante:
                         return RedirectToAction(nameof(Actualizar), new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.PadreCotizanteTrasladoIPS:
+                    case EnumFMTipoNovedad.TrasladoIPS_PadreCotizante:
                         return RedirectToAction(nameof(TrasladoIPS), new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.PadreCotizanteReintegro:
+                    case EnumFMTipoNovedad.Reintegro_PadreCotizante:
                         return RedirectToAction(nameof(Reintegro), new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.PadreCotizanteCambioPadresCotiz:
+                    case EnumFMTipoNovedad.CambioPadresCotizantes:
                         return RedirectToAction(nameof(CambioPadresCotizantes), new { codNovedad, codEntidad });
-                    case EnumFMTipoNovedad.PadreCotizanteCambioTipoAfiliacion:
+                    case EnumFMTipoNovedad.CambioTipoAfiliacion_PadreCotizante:
                         return RedirectToAction(nameof(CambioTipoAfiliacion), new { codNovedad, codEntidad });
                 }
             }
@@ -154,7 +154,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
 
                 novedad = await _padreCotizantePrc.GuardarNovedadApi(modelo, modelo.Novedad.CODENTIDAD);
-                AgregarMensaje(EnumModoMensaje.Correcto);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 if (novedad.FASE != 4)
                 {
@@ -238,7 +238,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 await _padreCotizantePrc.GuardarNovedadActDatosApi(modelo, modelo.Novedad.CODENTIDAD);
 
-                AgregarMensaje(EnumModoMensaje.Correcto);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 return RedirectToAction(nameof(Filtro));
 
@@ -296,7 +296,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 var novedad = await _padreCotizantePrc.GuardarNovedadApi(modelo, modelo.Novedad.CODENTIDAD);
 
-                AgregarMensaje(EnumModoMensaje.Correcto);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 if (novedad.FASE != 4)
                 {
@@ -357,7 +357,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
                 var novedad = await _padreCotizantePrc.GuardarNovedadApi(modelo, modelo.Novedad.CODENTIDAD);
 
-                AgregarMensaje(EnumModoMensaje.Correcto);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 if (novedad.FASE != 4)
                 {
@@ -413,7 +413,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
 
                 novedad = await _padreCotizantePrc.GuardarNovedadApi(modelo, modelo.Novedad.CODENTIDAD);
-                AgregarMensaje(EnumModoMensaje.Correcto);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 if (novedad.FASE != 4)
                 {
@@ -472,7 +472,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 ViewData["repoDocumentos"] = Motor.Settings.RepoDocumentos;
 
                 novedad = await _padreCotizantePrc.GuardarNovedadApi(modelo, modelo.Novedad.CODENTIDAD);
-                AgregarMensaje(EnumModoMensaje.Correcto);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 if (novedad.FASE != 4)
                 {
@@ -534,7 +534,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 novedad = await _padreCotizantePrc.GuardarNovedadApi(modelo, modelo.Novedad.CODENTIDAD);
 
-                AgregarMensaje(EnumModoMensaje.Correcto);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
 
                 if (novedad.FASE != 4)
                 {
