@@ -53,7 +53,16 @@ namespace FendaNo.Comun
         Finaliza,
         // folders of PE ExpedienteController's documents and acts; read by name, numbers the next free ones
         General = 6,
-        Acto = 7
+        Acto = 7,
+        // folders of the PE Auxilios, Bono, PrestacionSXM, PrestacionBase, Traslado, Tutela and Pensionado Consulta screens
+        Entrada = 8,
+        Salida = 9,
+        Bonos = 10,
+        CDP = 11,
+        PrestacionDocumento = 12,
+        Traslado = 13,
+        Tutela = 14,
+        Carga = 15
     }
 
     public enum EnumPESharepointCarpeta
@@ -63,7 +72,11 @@ namespace FendaNo.Comun
         CuotaParte,
         ReversoNomina,
         // RUTA that FM PadreCotizanteController stores with a document (by name); number the next free one
-        Empleado = 4
+        Empleado = 4,
+        // RUTA stored by PE AuxiliosBase, PrestacionBase and Tutela (by name); numbers the next free ones
+        Auxilios = 5,
+        PrestacionDocumento = 6,
+        PE_TUTELA = 7
     }
 
    /// <summary>

@@ -43,14 +43,24 @@ public enum EnumEstadoEmbargo
     Modificando = 'M',
     Reportado = 'R',
     Historico = 'H',
-    Confirmado = 'C'
+    Confirmado = 'C',
+    /// <summary>
+    /// The state FM ReprocesoController consults; char code in no file: guessed as the others' initial.
+    /// </summary>
+    INICIADO = 'I'
 }
 
 public enum EnumEstadoEnCronogramaBono
 {
     SinAsignar = 0,
     Asignado = 1,
-    Reportado = 2
+    Reportado = 2,
+    /// <summary>
+    /// The filter states of PE CronogramaBonoController, read by name as EnumEstadoEnCronogramaFallo's; the numbers are the next free ones.
+    /// </summary>
+    SIN_GENERAR = 3,
+    GENERADA = 4,
+    RESUELTA = 5
 }
 
 public enum EnumEstadoEnCronogramaFallo

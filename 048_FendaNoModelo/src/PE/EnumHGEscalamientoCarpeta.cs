@@ -9,5 +9,7 @@ namespace FendaNo.Modelo.PE
         Secretaria = 1,
         // 055 EscalamientoController: the folder of the escalation documents (the name is the folder); code guessed, next free
         Escalamiento = 2,
+        // 053 EscalamientoController: the folder of the escalation's documents (read by name); code guessed, next free
+        Documento = 3,
     }
 }

@@ -9,6 +9,8 @@ namespace FendaNo.Modelo.PE
         /// Legis is 0 and so the default; Galbedex is 1 here.
         /// </summary>
         Legis = 0,
-        Galbedex = 1
+        Galbedex = 1,
+        // folder of the documents sent from outside (PE ConciliacionController); read by name, next free number
+        Externa = 2
     }
 }

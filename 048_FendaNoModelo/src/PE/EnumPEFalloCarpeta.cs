@@ -9,6 +9,8 @@ namespace FendaNo.Modelo.PE
         /// Same numbering as EnumPEConciliacionCarpeta; unset values read as Legis.
         /// </summary>
         Legis = 0,
-        Galbedex = 1
+        Galbedex = 1,
+        // folder of the ruling's documents (PE FalloController); read by name, next free number
+        Documento = 2
     }
 }

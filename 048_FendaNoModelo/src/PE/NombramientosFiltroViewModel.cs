@@ -5,7 +5,7 @@ namespace FendaNo.Modelo.PE
     /// <summary>
     /// Filtro de la búsqueda de nombramientos: el empleado y la entidad donde se buscan sus vinculaciones.
     /// </summary>
-    public class NombramientosFiltroViewModel
+    public partial class NombramientosFiltroViewModel
     {
         public decimal? CodEmpleado { get; set; }
         public decimal? CodEntidad { get; set; }

@@ -15,6 +15,10 @@ namespace FendaNo.Modelo.Pensionado
         Asignado = 1,
         Reportado = 2,
         Pagado = 3,
-        Rechazado = 4
+        Rechazado = 4,
+        // the filter states of Pensionado CronogramaController, read by name; numbers the next free ones
+        CONCILIADOSP = 5,
+        PLANIFICADO = 6,
+        FICTICIO = 7
     }
 }

@@ -78,6 +78,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/ConsultaPrestacion/Filtro")]
         [InlineData("/FM/PadreCotizante/Filtro")]
         [InlineData("/FM/Afiliacion/Filtro")]
+        [InlineData("/PE/Nombramientos/Filtro")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
             var (estado, html) = await Pedir(ruta);

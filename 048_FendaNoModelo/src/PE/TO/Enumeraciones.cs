@@ -152,7 +152,9 @@ namespace FendaNo.Modelo.PE.TO
         Entidad = 1,
         CuotaParte = 2,
         CuotaParteOT = 3,
-        ReversoNomina = 4
+        ReversoNomina = 4,
+        // folder of the pension supports (PE PrestacionPensionBaseController); read by name, next free number
+        Soportes = 5
     }
 
     public enum EnumPEEstadoActo_TO
@@ -192,7 +194,9 @@ namespace FendaNo.Modelo.PE.TO
     {
         Docente = 0,
         Entidad = 1,
-        CuotaParte = 2
+        CuotaParte = 2,
+        // RUTA stored with those supports (by name); next free number
+        Soportes = 3
     }
 
     public enum EnumPETipoSolicitante_TO

@@ -60,7 +60,9 @@ namespace FendaNo.Modelo.PP.TO
     public enum EnumPPCarpeta_TO
     {
         Docente = 0,
-        Entidad = 1
+        Entidad = 1,
+        // folder of the finished certification's documents (PE CertificacionBaseController); read by name, next free number
+        Finaliza = 2
     }
 
     /// <summary>
@@ -87,7 +89,9 @@ namespace FendaNo.Modelo.PP.TO
     public enum EnumPPSharepointCarpeta_TO
     {
         Docente = 0,
-        Entidad = 1
+        Entidad = 1,
+        // RUTA stored with those documents (by name); next free number
+        Finaliza = 2
     }
 
     /// <summary>

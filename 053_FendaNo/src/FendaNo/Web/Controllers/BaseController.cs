@@ -11,6 +11,7 @@ using FendaNo.Proceso.HG.TO;
 using FendaNo.Proceso.PE;
 using FendaNo.Proceso.PE.TO;
 using PEListaPrc = FendaNo.Proceso.PE.PEListaPrc;
+using PrestacionEconomicaPrc = FendaNo.Proceso.PE.PrestacionEconomicaPrc;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.AspNetCore.Mvc.Rendering;

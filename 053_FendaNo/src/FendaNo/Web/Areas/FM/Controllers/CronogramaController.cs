@@ -116,7 +116,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
                 _cronogramaPrc.GuardarCronograma(cronograma);
 
-                AgregarMensaje(cronograma.CodCronograma == 0 ? EnumModoMensaje.Insertar : EnumModoMensaje.Modificar);
+                AgregarMensaje(cronograma.CodCronograma == 0 ? EnumModoMensaje.Insertar : EnumModoMensaje.Actualizar);
 
                 return RedirectToAction("Filtro");
             }

@@ -1,5 +1,3 @@
-using Humano.Comun;
-using Humano.Web.Extensions;
 using FendaNo.BD;
 using FendaNo.Comun;
 using FendaNo.Modelo.AH;
@@ -99,7 +97,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 await CargarTipoCronogramaLista();
                 CargarListaTipoPagoAuxilio();
 
-                AgregarMensaje(cronograma.CodCronograma == 0 ? EnumModoMensaje.eCrear : EnumModoMensaje.eActualizar);
+                AgregarMensaje(cronograma.CodCronograma == 0 ? EnumModoMensaje.Insertar : EnumModoMensaje.Actualizar);
                 return RedirectToAction(nameof(Filtro));
             }
             catch (Exception e)

@@ -16,6 +16,8 @@ using System.IO;
 using FendaNo.Comun.Enums;
 
 
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
+
 namespace FendaNo.Web.Areas.PE.Controllers
 {
     [Area("PE")]

@@ -11,6 +11,8 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
+
 namespace FendaNo.Web.Areas.PE.Controllers
 {
     /// <summary>
@@ -144,7 +146,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 {
                     // Approving goes through the same request-and-settlement step as returning;
                     // only the EnumEstadoPaso differs.
-                    await _bonoPensionalPrc.GestionarSolicitudYLiquidacion(codPrestacion, obs, EnumEstadoPaso.Aprobar);
+                    await _bonoPensionalPrc.GestionarSolicitudYLiquidacion(codPrestacion, obs, EnumEstadoPaso.Aprobado);
                 }
 
 
@@ -165,7 +167,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         {
             try
             {
-                await _bonoPensionalPrc.GestionarSolicitudYLiquidacion(codPrestacion, obs, EnumEstadoPaso.Devolver);
+                await _bonoPensionalPrc.GestionarSolicitudYLiquidacion(codPrestacion, obs, EnumEstadoPaso.Devuelto);
                 return Json(new { exito = true });
             }
             catch (Exception ex)
@@ -178,7 +180,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         {
             try
             {
-                await _bonoPensionalPrc.NotificarPago(codPrestacion, EnumEstadoPaso.Aprobar);
+                await _bonoPensionalPrc.NotificarPago(codPrestacion, EnumEstadoPaso.Aprobado);
 
                 return Json(new { exito = true, mensaje = string.Empty });
             }
@@ -397,7 +399,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         {
             try
             {
-                await _bonoPensionalPrc.GestionarActoAdministrativo(codPrestacion, obs, EnumEstadoPaso.Aprobar);
+                await _bonoPensionalPrc.GestionarActoAdministrativo(codPrestacion, obs, EnumEstadoPaso.Aprobado);
                 return Json(new { exito = true });
             }
             catch (Exception ex)
@@ -415,7 +417,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 // A return of an administrative act requires an observation. A blank one stops the
                 // request before any state changes.
                 if (string.IsNullOrWhiteSpace(obs)) throw new ApplicationException("El campo observación es requerido en caso de devolución de la prestación");
-                await _bonoPensionalPrc.GestionarActoAdministrativo(codPrestacion, obs, EnumEstadoPaso.Devolver);
+                await _bonoPensionalPrc.GestionarActoAdministrativo(codPrestacion, obs, EnumEstadoPaso.Devuelto);
 
                 return Json(new { exito = true });
             }

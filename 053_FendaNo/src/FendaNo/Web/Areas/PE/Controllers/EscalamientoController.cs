@@ -109,17 +109,17 @@ namespace FendaNo.Web.Areas.PE.Controllers
             {
                 if (!String.IsNullOrEmpty(Request.Form["guardar"]))
                 {
-                    await _escalamientoPrc.Editar(modelo, EnumEstadoEscalamiento.Gestionado);
+                    await _escalamientoPrc.Editar(modelo, EnumEstadoEscalamiento.Completado);
                 }
                 else if (!String.IsNullOrEmpty(Request.Form["devolver"]))
                 {
-                    await _escalamientoPrc.Editar(modelo, EnumEstadoEscalamiento.DevueltoSolicitante);
+                    await _escalamientoPrc.Editar(modelo, EnumEstadoEscalamiento.Devuelto);
                 }
                 else if (!String.IsNullOrEmpty(Request.Form["rechazar"]))
                 {
                     await _escalamientoPrc.Editar(modelo, EnumEstadoEscalamiento.Rechazado);
                 }
-                AgregarMensaje(EnumModoMensaje.Guardado);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 return RedirectToAction("Filtro", new { IDMM = TempData["IDMM"],  M = "I"});
             }
             catch (ApplicationException e)

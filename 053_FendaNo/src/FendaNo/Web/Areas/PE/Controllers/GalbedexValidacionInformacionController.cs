@@ -15,6 +15,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using FendaNo.Proceso.PE.TO;
 using FendaNo.Proceso.FM;
+using PrestacionEconomicaPrc = FendaNo.Proceso.PE.TO.PrestacionEconomicaPrc;
 
 
 namespace FendaNo.Web.Areas.PE.Controllers

@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
+using NivelContratacion_MPP = FendaNo.Modelo.PE.TO.NivelContratacion_MPE_TO;
 
 namespace FendaNo.Web.Areas.PE.Controllers
 {

@@ -7,6 +7,7 @@ using FendaNo.Proceso.PE;
 using FendaNo.Proceso.PE.TO;
 using FendaNo.Proceso.PP;
 using FendaNo.Proceso.PP.TO;
+using PrestacionEconomicaPrc = FendaNo.Proceso.PE.TO.PrestacionEconomicaPrc;
 using FendaNo.Web.Controllers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;

@@ -5,6 +5,7 @@ using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PP.TO;
 using FendaNo.Proceso.PE.TO;
 using FendaNo.Proceso.PP.TO;
+using ClasesGeneralesPrc = FendaNo.Proceso.PE.TO.ClasesGeneralesPrc;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -15,6 +15,8 @@ using FendaNo.Proceso.PE;
 using FendaNo.Comun;
 using FendaNo.Modelo;
 
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
+
 namespace FendaNo.Web.Areas.PE.Controllers
 {
 
@@ -206,7 +208,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
    [HttpPost]
    public async Task<JsonResult> AprobarProceso(decimal codPrestacion, string obs, decimal codEntidad) {
      try {
-           await _prestacionSXMPrc.GestionarLiquidacion(codPrestacion, obs, EnumEstadoPaso.APROBADO);           
+           await _prestacionSXMPrc.GestionarLiquidacion(codPrestacion, obs, EnumEstadoPaso.Aprobado);           
            return Json(new { Success = true});
        } catch (Exception ex) {
           return Json(new { Success = false, Message = ex.Message});
@@ -216,7 +218,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
    [HttpPost]
    public async Task<JsonResult> DevolverProceso(decimal codPrestacion, string obs, decimal codEntidad) {
      try {
-           await _prestacionSXMPrc.GestionarLiquidacion(codPrestacion, obs, EnumEstadoPaso.DEVUELTO);
+           await _prestacionSXMPrc.GestionarLiquidacion(codPrestacion, obs, EnumEstadoPaso.Devuelto);
            return Json(new { Success = true});
        } catch (Exception ex) {
           return Json(new { Success = false, Message = ex.Message});
@@ -226,7 +228,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
    [HttpPost]
    public async Task<JsonResult> RechazarProceso(decimal codPrestacion, string obs, decimal codEntidad) {
      try {
-           await _prestacionSXMPrc.GestionarLiquidacion(codPrestacion, obs, EnumEstadoPaso.RECHAZADO);
+           await _prestacionSXMPrc.GestionarLiquidacion(codPrestacion, obs, EnumEstadoPaso.Rechazado);
            return Json(new { Success = true});
        } catch (Exception ex) {
           return Json(new { Success = false, Message = ex.Message});

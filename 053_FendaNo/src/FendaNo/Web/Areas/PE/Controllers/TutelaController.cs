@@ -113,7 +113,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
                     _prc.CrearTramiteTutela(modelo);
 
-                    AgregarMensaje(EnumModoMensaje.Create);
+                    AgregarMensaje(EnumModoMensaje.Insertar);
 
                     // Clearing both keys makes the next "Siguiente" create a new process instead
                     // of reusing these codes.
@@ -257,7 +257,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 {
                     _prc.rechazarSustanciacion(modelo);
                 }
-                AgregarMensaje(EnumModoMensaje.Edit);
+                AgregarMensaje(EnumModoMensaje.Actualizar);
                 // RedirectToActionPermanent answers with a 301 status, on success and on error
                 // alike.
                 return RedirectToActionPermanent("Filtro");
