@@ -13,6 +13,8 @@ namespace FendaNo.BD.PP.TO
         /// </summary>
         public string BuscarUsuarioAsignar(string objeto, string permiso)
         {
+            // parameter marker of the provider the settings choose (Oracle ":", SQL Server "@")
+            string p = Motor.Settings.ProveedorBD == (int)Comun.EnumProveedorBD.Oracle ? ":" : "@";
             string sql = @"SELECT T.USUARIO FROM (
                     SELECT RU.USUARIO, SUM(CASE WHEN P.CODPENSION IS NOT NULL THEN 1 ELSE 0 END) CANTIDAD
                     FROM (
@@ -21,8 +23,8 @@ namespace FendaNo.BD.PP.TO
                         INNER JOIN ROLACCION_TH RA ON AO.CODACCION = RA.CODACCION
                         INNER JOIN ROLUSUARIO_TH RU ON RU.ROL = RA.ROL
                         INNER JOIN USUARIO_TH U ON U.USUARIO = RU.USUARIO
-                        WHERE UPPER(AO.OBJETO) = UPPER(:objeto)
-                        AND AO.PERMISO = :permiso
+                        WHERE UPPER(AO.OBJETO) = UPPER(" + p + @"objeto)
+                        AND AO.PERMISO = " + p + @"permiso
                         AND U.INACTIVO = 'N'
                     ) RU
                     LEFT JOIN VINCULACION_TPP V ON V.CODVINCULACIONESTADO = 4
