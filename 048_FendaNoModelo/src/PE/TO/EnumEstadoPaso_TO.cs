@@ -11,11 +11,11 @@ namespace FendaNo.Modelo.PE.TO
         Rechazado = 4,
         Finalizado = 5,
         Revocado = 6,
-        // codes of the same steps in EvbeLio.PE.Modelo.EnumEstadoPaso (Aprobado, Siguiente, RevalidarHistoriaLaboral, Autorizar)
+        // codes of the same states in EvbeLio.PE.Modelo.EnumEstadoPaso (Aprobado 9, Siguiente 12)
         Aprobado = 9,
         Siguiente = 12,
         // names under which the TO processes close a step: the same states (as EvbeLio.PE.Modelo.EnumEstadoPaso names them);
-        // EnEdicion is the new step's first state (the EvbeLio twin writes 1), Verificado the cesantías authorisation (Autorizar = 16),
+        // EnEdicion and Iniciado are a new step's first state (the EvbeLio twin writes 1), Verificado the cesantías authorisation (Autorizar = 16),
         // DevueltoPorEmpleado the work-history revalidation (RevalidarHistoriaLaboral = 15), Completo the pension claim's approval
         Aprobar = Aprobado, Rechazar = Rechazado, Devolver = Devuelto, EnEdicion = EnProceso, Completo = Aprobado, Iniciado = EnProceso,
         DevueltoPorEmpleado = 15, Verificado = 16,
