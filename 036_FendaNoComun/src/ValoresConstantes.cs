@@ -62,7 +62,11 @@ namespace FendaNo.Comun
         PrestacionDocumento = 12,
         Traslado = 13,
         Tutela = 14,
-        Carga = 15
+        Carga = 15,
+        // folders of the PE Pension screen
+        Documentos = 16,
+        Notificaciones = 17,
+        CuotasPartes = 18
     }
 
     public enum EnumPESharepointCarpeta

@@ -154,7 +154,9 @@ namespace FendaNo.Modelo.PE.TO
         CuotaParteOT = 3,
         ReversoNomina = 4,
         // folder of the pension supports (PE PrestacionPensionBaseController); read by name, next free number
-        Soportes = 5
+        Soportes = 5,
+        // folder of the payroll-reversal documents (PE PensionController); read by name, next free number
+        DocumentosReversoNomina = 6
     }
 
     public enum EnumPEEstadoActo_TO

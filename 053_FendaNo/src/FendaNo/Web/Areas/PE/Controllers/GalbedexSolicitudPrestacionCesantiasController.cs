@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Parentesco_MPP = FendaNo.Modelo.PP.TO.Parentesco_MPP_TO;
 
 namespace FendaNo.Web.Areas.PE.Controllers
 {
@@ -45,15 +46,15 @@ namespace FendaNo.Web.Areas.PE.Controllers
 			string OP = _seguridadBD.Encriptar_TO("EDITAR");
 			switch (enumTipoPrestacion)
 			{
-				case EnumTipoPrestacion_TO.CESANTIAS_DEFINITIVAS_TRABAJADOR:
-				case EnumTipoPrestacion_TO.CESANTIAS_DEFINITIVAS_BENEFICIARIOS_INVALIDEZ:
+				case EnumTipoPrestacion_TO.CesantiasDefinitivas:
+				case EnumTipoPrestacion_TO.CesantiasDefinitivasBeneficiarios:
 					return RedirectToAction(nameof(SolicitudCesantiasDefinitivas), new { codProcesoPrestacion, OP });
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_ADQUISICION:
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_REPARACION:
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_MEJORA:
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_PAGO_PASIVO:
+				case EnumTipoPrestacion_TO.CesantiasParcialesVivienda:
+				case EnumTipoPrestacion_TO.CesantiasParcialesRemodelacion:
+				case EnumTipoPrestacion_TO.CesantiasParcialesConstruccion:
+				case EnumTipoPrestacion_TO.CesantiasParcialesLiberacionGravamen:
 					return RedirectToAction(nameof(SolicitudCesantiasParcialesVivienda), new { codProcesoPrestacion, OP });
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_EDUCACION:
+				case EnumTipoPrestacion_TO.CesantiasParcialesEducacion:
 					return RedirectToAction(nameof(SolicitudCesantiasParcialesEducacion), new { codProcesoPrestacion, OP });
 				default:
 					throw new NotImplementedException();
@@ -80,15 +81,15 @@ namespace FendaNo.Web.Areas.PE.Controllers
 			TempData[ClaveCadenaConexion(codProcesoPrestacion)] = cadenaConexion;
 			switch (enumTipoPrestacion)
 			{
-				case EnumTipoPrestacion_TO.CESANTIAS_DEFINITIVAS_TRABAJADOR:
-				case EnumTipoPrestacion_TO.CESANTIAS_DEFINITIVAS_BENEFICIARIOS_INVALIDEZ:
+				case EnumTipoPrestacion_TO.CesantiasDefinitivas:
+				case EnumTipoPrestacion_TO.CesantiasDefinitivasBeneficiarios:
 					return RedirectToAction(nameof(SolicitudCesantiasDefinitivas), new { codProcesoPrestacion, OP });
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_ADQUISICION:
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_REPARACION:
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_MEJORA:
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_VIVIENDA_PAGO_PASIVO:
+				case EnumTipoPrestacion_TO.CesantiasParcialesVivienda:
+				case EnumTipoPrestacion_TO.CesantiasParcialesRemodelacion:
+				case EnumTipoPrestacion_TO.CesantiasParcialesConstruccion:
+				case EnumTipoPrestacion_TO.CesantiasParcialesLiberacionGravamen:
 					return RedirectToAction(nameof(SolicitudCesantiasParcialesVivienda), new { codProcesoPrestacion, OP });
-				case EnumTipoPrestacion_TO.CESANTIAS_PARCIALES_EDUCACION:
+				case EnumTipoPrestacion_TO.CesantiasParcialesEducacion:
 					return RedirectToAction(nameof(SolicitudCesantiasParcialesEducacion), new { codProcesoPrestacion, OP });
 				default:
 					throw new NotImplementedException();
@@ -340,7 +341,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
 		private async Task CargarListaTipoParentesco(decimal codTipoPrestacion)
 		{
-			if (codTipoPrestacion != 0 && codTipoPrestacion == (decimal)EnumTipoPrestacion_TO.CESANTIAS_DEFINITIVAS_BENEFICIARIOS_INVALIDEZ)
+			if (codTipoPrestacion != 0 && codTipoPrestacion == (decimal)EnumTipoPrestacion_TO.CesantiasDefinitivasBeneficiarios)
 			{
 				IEnumerable<Parentesco_MPP> lsSel = null;
 				lsSel = await _clasesGeneralesPrc.CargarListaTipoParentescoCesantiasDefinitivas();
@@ -356,7 +357,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
 		private async Task CargarListaCiudad()
 		{
-			IEnumerable<Modelo.Particular.FM.Ciudad_MH> lsSel = null;
+			IEnumerable<Modelo.PE.Ciudad_MH> lsSel = null;
 			lsSel = await _clasesGeneralesPrc.CargarListaCiudad(false, false, false);
 			ViewData["ListaCiudad"] = new SelectList(lsSel, "CODCIUDAD", "CIUDAD");
 		}

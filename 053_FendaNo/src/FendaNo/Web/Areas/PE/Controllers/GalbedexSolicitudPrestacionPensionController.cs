@@ -64,13 +64,13 @@ namespace FendaNo.Web.Areas.PE.Controllers
             // handled cases throws NotSupportedException, which is not caught here.
             switch ((EnumCategoriaPension_TO)(int)tipoPension.CODCATEGORIAPENSION)
             {
-                case EnumCategoriaPension_TO.SOBREVIVIENTE:
+                case EnumCategoriaPension_TO.Comun:
                     return RedirectToAction(nameof(SolicitudPension), new { codProcesoPension, OP = editando });
-                case EnumCategoriaPension_TO.FALLECIDO:
+                case EnumCategoriaPension_TO.Fallecido:
                     return RedirectToAction(nameof(SolicitudPensionFallecido), new { codProcesoPension, OP = editando });
-                case EnumCategoriaPension_TO.INVALIDO:
+                case EnumCategoriaPension_TO.Invalidez:
                     return RedirectToAction(nameof(SolicitudPensionInvalidez), new { codProcesoPension, OP = editando });
-                case EnumCategoriaPension_TO.AJUSTES:
+                case EnumCategoriaPension_TO.Ajuste:
                     return RedirectToAction("SolicitudPensionAjuste", new { codProcesoPension, OP = editando });
                 default:
                     throw new NotSupportedException();
@@ -91,13 +91,13 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
             switch ((EnumCategoriaPension_TO)(int)tipoPension.CODCATEGORIAPENSION)
             {
-                case EnumCategoriaPension_TO.SOBREVIVIENTE:
+                case EnumCategoriaPension_TO.Comun:
                     return RedirectToAction(nameof(SolicitudPension), new { codProcesoPension = lastCodProceso, OP = consultando });
-                case EnumCategoriaPension_TO.FALLECIDO:
+                case EnumCategoriaPension_TO.Fallecido:
                     return RedirectToAction(nameof(SolicitudPensionFallecido), new { codProcesoPension = lastCodProceso, OP = consultando });
-                case EnumCategoriaPension_TO.INVALIDO:
+                case EnumCategoriaPension_TO.Invalidez:
                     return RedirectToAction(nameof(SolicitudPensionInvalidez), new { codProcesoPension = lastCodProceso, OP = consultando });
-                case EnumCategoriaPension_TO.AJUSTES:
+                case EnumCategoriaPension_TO.Ajuste:
                     return RedirectToAction("SolicitudPensionAjuste", new { codProcesoPension = lastCodProceso, OP = consultando });
                 default:
                     throw new NotSupportedException();
@@ -190,7 +190,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 // Only the deceased claim screen loads the private fund list, in both GET and
                 // POST.
                 await CargarListaFondoPrivado();
-                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.FALLECIDO);
+                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.Fallecido);
                 solicitudPrestacionPensionViewModel = _solicitudPrestacionPensionPrc.CargarSolicitudPensionFallecido(codProcesoPension);
                 solicitudPrestacionPensionViewModel.EsEditar = _seguridadBD.Encriptar_TO("EDITAR") == OP;
             }
@@ -212,7 +212,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             {
                 await CargarListas();
                 await CargarListaFondoPrivado();
-                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.FALLECIDO);
+                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.Fallecido);
                 if (!string.IsNullOrWhiteSpace(definir))
                 {
                     _solicitudPrestacionPensionPrc.CargarSolicitudPension(solicitudPrestacionPension);
@@ -256,7 +256,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             try
             {
                 await CargarListas();
-                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.INVALIDO);
+                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.Invalidez);
                 solicitudPrestacionPensionViewModel = _solicitudPrestacionPensionPrc.CargarSolicitudPensionInvalidez(codProcesoPension);
                 solicitudPrestacionPensionViewModel.EsEditar = _seguridadBD.Encriptar_TO("EDITAR") == OP;
             }
@@ -277,7 +277,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             try
             {
                 await CargarListas();
-                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.INVALIDO);
+                await CargarListaTipoPension((decimal)EnumCategoriaPension_TO.Invalidez);
                 if (!string.IsNullOrWhiteSpace(definir))
                 {
                     _solicitudPrestacionPensionPrc.CargarSolicitudPension(solicitudPrestacionPension);

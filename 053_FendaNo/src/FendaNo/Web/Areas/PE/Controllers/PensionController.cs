@@ -10,6 +10,8 @@ using FendaNo.Web.Controllers;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
+
 namespace FendaNo.Web.Areas.PE.Controllers
 {
     [Area("PE")]
@@ -138,7 +140,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                     bool itemsCumplen = documentos.Any()&&documentos.All(x => x.EsValido != null && x.Criterios.All(a => a.Cumple != null));
                     if (!itemsCumplen) throw new ApplicationException("Es necesario aprobar todos los criterios de los documentos para continuar con el proceso.");
                 }
-                await _prestacionPensionPrc.GestionarSolicitudYLiquidacionApi(codPrestacion, obs, EnumEstadoPaso.Aprobar,codEntidad);
+                await _prestacionPensionPrc.GestionarSolicitudYLiquidacionApi(codPrestacion, obs, EnumEstadoPaso.Aprobado,codEntidad);
 
                 return Json(new { success = true });
             }
@@ -164,7 +166,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                     bool itemsCumplen = documentos.Any() && documentos.All(x => x.EsValido != null && x.Criterios.All(a => a.Cumple != null));
                     if (!itemsCumplen) throw new ApplicationException("Es necesario calificar todos los criterios de los documentos para continuar con el proceso.");
                 }
-                await _prestacionPensionPrc.GestionarSolicitudYLiquidacionApi(codPrestacion, obs, EnumEstadoPaso.Devolver,codEntidad);
+                await _prestacionPensionPrc.GestionarSolicitudYLiquidacionApi(codPrestacion, obs, EnumEstadoPaso.Devuelto,codEntidad);
 
                 return Json(new { success = true });
             }
@@ -234,7 +236,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 bool itemsCumplen = documentos.Any() && documentos.All(x => x.EsValido != null && x.Criterios.All(a => a.Cumple != null));
                 if (!itemsCumplen) throw new ApplicationException("Es necesario aprobar todos los criterios de los documentos para continuar con el proceso.");
 
-                await _prestacionPensionPrc.GestionarActoAdministrativoApi(codPrestacion, obs, EnumEstadoPaso.Aprobar,codEntidad);
+                await _prestacionPensionPrc.GestionarActoAdministrativoApi(codPrestacion, obs, EnumEstadoPaso.Aprobado,codEntidad);
                 return Json(new { success = true });
             }
             catch(Exception ex)
@@ -255,7 +257,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
                 if (string.IsNullOrWhiteSpace(obs)) throw new ApplicationException("El campo observación es requerido en caso de devolución de la prestación");
 
-                await _prestacionPensionPrc.GestionarActoAdministrativoApi(codPrestacion, obs, EnumEstadoPaso.Devolver,codEntidad);
+                await _prestacionPensionPrc.GestionarActoAdministrativoApi(codPrestacion, obs, EnumEstadoPaso.Devuelto,codEntidad);
 
                 return Json(new { success = true });
             }
