@@ -45,5 +45,8 @@ namespace EvbeLio.PE.Modelo
 
         public string TIPOPRE
         { get; set; }
+
+        public Nullable<bool> ESPENSIONADO
+        { get; set; }
     }
 }

@@ -33,6 +33,8 @@ namespace EvbeLio.Tests.EL
         [InlineData("GALBEDEX/PensionDocumentos/Filtro")]
         [InlineData("GALBEDEX/ProcesoPrestacionPension/Filtro")]
         [InlineData("GALBEDEX/PrestacionPensionFallo/Filtro")]
+        // benefits requested by pensioners (PrestacionPensionado)
+        [InlineData("GALBEDEX/PrestacionPensionado/Filtro")]
         // the Tramite area's JSON helpers of the severance and family-group requests (module EvbeLio.TL)
         [InlineData("Tramite/Cesantias/ObtenerInformacionCesantiasAcumuladas?codEmpleado=1")]
         [InlineData("Tramite/FondoEmpleado/ObtenerFondoPorEmpleadoYTipoFondo?codEmpleado=1&tipoFondo=9")]

@@ -12,10 +12,19 @@ using System.Web.Mvc;
 
 using EvbeLio.PE.Web.Controllers;
 using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionPensionadoController : PrestacionPensionBaseController
     {
+        /// <summary>
+        /// La solicitud en curso, cuyo tipo de trámite decide si la lista de tipos de prestación es la de pagos a nómina
+        /// o la de pensionados; sin solicitud (CodTipoTramite 0) es la de pensionados.
+        /// </summary>
+        public SolicitudPrestacionPensionadoViewModel SolicitudPrestacion { get; set; } = new SolicitudPrestacionPensionadoViewModel();
+
         #region Filtro
 
         [HttpGet]
