@@ -35,6 +35,8 @@ namespace EvbeLio.Tests.EL
         [InlineData("GALBEDEX/PrestacionPensionFallo/Filtro")]
         // benefits requested by pensioners (PrestacionPensionado)
         [InlineData("GALBEDEX/PrestacionPensionado/Filtro")]
+        // claims for the late-payment sanction on severance (PrestacionSXM)
+        [InlineData("GALBEDEX/PrestacionSXM/Filtro")]
         // the Tramite area's JSON helpers of the severance and family-group requests (module EvbeLio.TL)
         [InlineData("Tramite/Cesantias/ObtenerInformacionCesantiasAcumuladas?codEmpleado=1")]
         [InlineData("Tramite/FondoEmpleado/ObtenerFondoPorEmpleadoYTipoFondo?codEmpleado=1&tipoFondo=9")]

@@ -20,6 +20,11 @@ using EvbeLio.PE.Web.Controllers;
 using DesistirOTViewModel = FendaNo.Modelo.PE.TO.DesistirOTViewModel_TO;
 using CrearOTViewModel = FendaNo.Modelo.PE.TO.CrearOTViewModel_TO;
 using ProcesoOTFiltroViewModel = FendaNo.Modelo.PE.TO.ProcesoOTFiltroViewModel_TO;
+using ProcesoPrestacionOTViewModel = FendaNo.Modelo.PE.TO.ProcesoPrestacionOTViewModel_TO;
+using TipoOTXTipoTramite_MPE = FendaNo.Modelo.PE.TipoOTXTipoTramite_MPE;
+using TipoTramiteOT_MPE = FendaNo.Modelo.PE.TipoTramiteOT_MPE;
+using ClasesGeneralesPrc = EvbeLio.PE.Proceso.ClasesGeneralesPrc;
+using LsSel = EVROLIN.HG.BD.LsSel;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     public class PrestacionSXMController : PrestacionPensionBaseController
