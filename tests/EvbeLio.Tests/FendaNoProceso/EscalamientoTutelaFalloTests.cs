@@ -49,13 +49,17 @@ namespace EvbeLio.Tests.FendaNoProceso
             Assert.Contains("no contiene la información necesaria", ex.Message);
         }
 
-        // Each job reaches its first database call: the tutela filter reads its settings, the ruling's severance list,
-        // the escalation lookup and the ruling schedule read their tables.
+        // Each job reaches its first database call: the tutela filter reads its settings; the ruling's severance list, the
+        // escalation lookup, the ruling schedule, the tutela distribution list and the ruling/conciliation reparto read
+        // their tables.
         [Theory]
         [InlineData("Tutela/CargarFiltroLista")]
         [InlineData("Fallo/CargarCesantiasEmpleado")]
         [InlineData("Escalamiento/TieneProcesoEscalamientoPrestacion")]
         [InlineData("CronogramaFallo/CargarFiltro")]
+        [InlineData("Tutela/CargarFiltroRepartoTutela")]
+        [InlineData("Fallo/ObtenerUsuariosValidacionDocumentos")]
+        [InlineData("Conciliacion/ObtenerUsuariosValidacionDocumentos")]
         public async Task Llega_a_la_base_de_datos(string trabajo)
         {
             var motor = MotorSinBD();
@@ -64,6 +68,9 @@ namespace EvbeLio.Tests.FendaNoProceso
                 "Tutela/CargarFiltroLista" => () => new PrestacionTutelaPrc(motor).CargarFiltroListaAsync(new TutelaFiltroViewModel()),
                 "Fallo/CargarCesantiasEmpleado" => () => new FendaNo.BD.PE.FalloBD(motor).CargarCesantiasEmpleado(5m),
                 "Escalamiento/TieneProcesoEscalamientoPrestacion" => () => new EscalamientoPrc(motor).TieneProcesoEscalamientoPrestacion(5m),
+                "Tutela/CargarFiltroRepartoTutela" => () => new PrestacionTutelaPrc(motor).CargarFiltroRepartoTutelaAsync(new TutelaFiltroViewModel()),
+                "Fallo/ObtenerUsuariosValidacionDocumentos" => () => Task.Run(() => new FalloPrc(motor).ObtenerUsuariosValidacionDocumentos("ValidadorDocFallo")),
+                "Conciliacion/ObtenerUsuariosValidacionDocumentos" => () => Task.Run(() => new ConciliacionPrc(motor).ObtenerUsuariosValidacionDocumentos("ValidadorDocConci")),
                 _ => () => new CronogramaFalloPrc(motor).CargarFiltro(new FendaNo.Modelo.FM.CronogramaFiltroFallo_M())
             };
             var ex = await Assert.ThrowsAnyAsync<Exception>(llamada);
