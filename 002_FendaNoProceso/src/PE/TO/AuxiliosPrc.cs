@@ -38,7 +38,7 @@ namespace FendaNo.Proceso.PE.TO
         private readonly PrestacionEconomicaPrc _prestacionEconomicaPrc;
         private readonly ValidacionInformacionPrc _validacionInformacionPrc;
         private readonly AuxilioActoPrc _auxilioActoPrc;
-        private readonly EscalamientoPrc _escalamientoPrc;
+        private readonly FendaNo.Proceso.HG.TO.EscalamientoPrc _escalamientoPrc;
         private readonly AuxilioRespuestaPrc _auxilioRespuestaPrc;
         private readonly ProcesoPrestacionPrc _procesoPrestacionPrc;
 
@@ -49,7 +49,7 @@ namespace FendaNo.Proceso.PE.TO
             _prestacionEconomicaPrc = new PrestacionEconomicaPrc(motor);
             _validacionInformacionPrc = new ValidacionInformacionPrc(motor);
             _auxilioActoPrc = new AuxilioActoPrc(motor);
-            _escalamientoPrc = new EscalamientoPrc(motor);
+            _escalamientoPrc = new FendaNo.Proceso.HG.TO.EscalamientoPrc(motor);
             _auxilioRespuestaPrc = new AuxilioRespuestaPrc(motor);
             _procesoPrestacionPrc = new ProcesoPrestacionPrc(motor);
         }

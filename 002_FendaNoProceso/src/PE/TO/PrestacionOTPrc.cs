@@ -35,7 +35,7 @@ namespace FendaNo.Proceso.PE.TO
         private readonly ProcesoPrestacionBD_TO _procesoPrestacionBD;
         private readonly PEListaPrc _pEListaPrc;
         private readonly CertificacionPrc _certificacionPrc;
-        private readonly EscalamientoPrc _escalamientoPrc;
+        private readonly FendaNo.Proceso.HG.TO.EscalamientoPrc _escalamientoPrc;
         private readonly HistoriaLabConsolidadaPrc _historiaLabConsolidadaPrc;
         private readonly AuxiliosPrc _auxiliosPrc;
         private readonly AuxiliosBD_TO _auxiliosBD;
@@ -55,7 +55,7 @@ namespace FendaNo.Proceso.PE.TO
             _procesoPrestacionBD = new ProcesoPrestacionBD_TO(motor);
             _pEListaPrc = new PEListaPrc(motor);
             _certificacionPrc = new CertificacionPrc(motor);
-            _escalamientoPrc = new EscalamientoPrc(motor);
+            _escalamientoPrc = new FendaNo.Proceso.HG.TO.EscalamientoPrc(motor);
             _historiaLabConsolidadaPrc = new HistoriaLabConsolidadaPrc(motor);
             _auxiliosPrc = new AuxiliosPrc(motor);
             _auxiliosBD = new AuxiliosBD_TO(motor);
