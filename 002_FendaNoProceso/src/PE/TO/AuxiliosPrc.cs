@@ -25,8 +25,6 @@ using CausaRetiroVinculacionEnum_MPP = FendaNo.Modelo.PE.TO.EnumCausaRetiro_TO;
 
 namespace FendaNo.Proceso.PE.TO
 {
-    // the TO escalation process (bool TieneProcesoEscalamientoPrestacion), not FendaNo.Proceso.PE.EscalamientoPrc
-    using EscalamientoPrc = FendaNo.Proceso.HG.TO.EscalamientoPrc;
     // the step rows the BD returns (FendaNo.Modelo.PE), not the first-commit holder of the same name in FendaNo.Proceso.PE
     using ProcesoPasoAuxilio_MPE = FendaNo.Modelo.PE.ProcesoPasoAuxilio_MPE;
     /// <summary>

@@ -20,8 +20,6 @@ using Newtonsoft.Json;
 
 namespace FendaNo.Proceso.PE.TO
 {
-    // the TO escalation process (bool TieneProcesoEscalamientoPrestacion), not FendaNo.Proceso.PE.EscalamientoPrc
-    using EscalamientoPrc = FendaNo.Proceso.HG.TO.EscalamientoPrc;
     public partial class PrestacionOTPrc : BasePrc
     {
         private readonly PrestacionOTBD_TO _prestacionOTBD;
