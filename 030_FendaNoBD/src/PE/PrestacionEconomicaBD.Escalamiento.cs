@@ -309,8 +309,8 @@ namespace FendaNo.BD.PE
         }
 
         /// <summary>
-        /// Auxilios por responder: the filter's state, entity, subtype, procedure, employee and request dates, each only
-        /// when set.
+        /// Auxilios por responder: the filter's state, entity, subtype, procedure, employee, request dates, document number
+        /// and names, each only when set (an empty filter lists every auxilio).
         /// </summary>
         public async Task<List<RespuestaAuxiliosFiltroItem>> CargarFiltroRespuestaAuxiliosAsync(RespuestaAuxiliosFiltroViewModel filtro)
         {
@@ -320,7 +320,11 @@ namespace FendaNo.BD.PE
                           join tp in _contexto.TipoPrestacionAuxilio_MPE on a.CODSUBTIPOPRESTACION equals tp.CODTIPOPRESTACION
                           join tt in _contexto.TipoTramiteAuxilio_MPE on a.CODTIPOTRAMITE equals tt.CODTIPOTRAMITE
                           join ep in _contexto.EstadoPrestacionAuxilio_MPE on a.CODESTADOPRESTACION equals ep.CODESTADOPRESTACION
-                          where a.CODESTADOPRESTACION == filtro.CodEstadoPrestacion
+                          where (filtro.CodEstadoPrestacion == 0 || a.CODESTADOPRESTACION == filtro.CodEstadoPrestacion)
+                              && (string.IsNullOrEmpty(filtro.NroIdentificacion) || pi.NUMDOCUMENTO.Contains(filtro.NroIdentificacion))
+                              && (string.IsNullOrEmpty(filtro.PrimerApellido) || pi.APELLIDO1.Contains(filtro.PrimerApellido))
+                              && (string.IsNullOrEmpty(filtro.SegundoApellido) || pi.APELLIDO2.Contains(filtro.SegundoApellido))
+                              && (string.IsNullOrEmpty(filtro.Nombre) || (pi.NOMBRE1 + " " + pi.NOMBRE2).Contains(filtro.Nombre))
                               && (!filtro.CodEntidad.HasValue || p.CODENTIDAD == filtro.CodEntidad)
                               && (!filtro.CodSubtipoPrestacion.HasValue || a.CODSUBTIPOPRESTACION == filtro.CodSubtipoPrestacion)
                               && (!filtro.CodTipoTramite.HasValue || a.CODTIPOTRAMITE == filtro.CodTipoTramite)
