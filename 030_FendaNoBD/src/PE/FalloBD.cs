@@ -116,8 +116,9 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<List<Anticipo>> CargarCesantiasEmpleado(decimal codEmpleado)
         {
-            // "C" (cesantías) requests: the kept model has no Anticipo view; the severance types are those of EnumTipoPrestacion.
-            var tiposCesantias = Enum.GetValues(typeof(EnumTipoPrestacion)).Cast<EnumTipoPrestacion>().Select(x => (decimal)x).ToList();
+            // "C" (cesantías) requests: the kept model has no Anticipo view; the severance types are the Cesantias* of EnumTipoPrestacion.
+            var tiposCesantias = Enum.GetValues(typeof(EnumTipoPrestacion)).Cast<EnumTipoPrestacion>()
+                .Where(x => x.ToString().StartsWith("Cesantias")).Select(x => (decimal)x).ToList();
             var lista = await _contexto.PrestacionEconomica_MPE
                 .Where(x => x.CODEMPLEADO == codEmpleado && tiposCesantias.Contains(x.CODTIPOPRESTACION))
                 .ToListAsync();
