@@ -215,11 +215,6 @@ namespace FendaNo.BD.PE
             return await _contexto.Entidad_MH.ToListAsync();
         }
 
-        /// <summary>
-        /// The inner joins to origin, department and municipality mean a case missing any of them
-        /// yields no row. codEscalamiento must name a case that has these rows, a type and a state,
-        /// because the lookups below read them directly.
-        /// </summary>
         public async Task<EditarEscalamientoViewModel> CargarModeloEditarEscalamiento(decimal codEscalamiento)
         {
             // (kept model: the case with its names and codes for the edit screen; null when no case has that code)
@@ -395,9 +390,6 @@ namespace FendaNo.BD.PE
             return await _contexto.EstadoEscalamiento_MTH.ToListAsync();
         }
 
-        /// <summary>
-        /// Looks for a case that matches all of these:
-        /// </summary>
         public async Task<decimal?> TieneProcesoEscalamientoAsync(string referencia, decimal codTipoOrigen, string[] estadosBloqueo, string esAutomatico)
         {
             // (kept model: the reference and its origin type live in the origin row; a null or empty esAutomatico matches
@@ -428,11 +420,6 @@ namespace FendaNo.BD.PE
             return escalamiento?.CODESCALAMIENTO;
         }
 
-        /// <summary>
-        /// Unlike TieneProcesoEscalamientoAsync, the window here is a fixed 30 days and the origin
-        /// type is read from the case row itself. The inner joins to department and municipality
-        /// drop cases that lack them.
-        /// </summary>
         public async Task<List<EditarEscalamientoViewModel>> TieneProcesoEscalamientoSancionMora(string referencia, decimal codTipoOrigen)
         {
             // (kept model: the cases of that origin type and reference created in the last 30 days, as the edit screen
@@ -525,8 +512,7 @@ namespace FendaNo.BD.PE
         }
 
         /// <summary>
-        /// True when the user belongs to the area the case is assigned to. The stored user name is
-        /// upper-cased before the comparison, so usuario must arrive in upper case to match.
+        /// The stored user name is upper-cased before the comparison, so usuario must arrive in upper case to match.
         /// </summary>
         public async Task<bool> PuedeGestionarEscalamiento(decimal codEscalamiento, string usuario)
         {
@@ -570,11 +556,6 @@ namespace FendaNo.BD.PE
             return await UsuarioMenorCarga(usuarios, estadosValidos);
         }
 
-        /// <summary>
-        /// This does the same selection as BuscarUsuarioGalbedexAsignar, except that the first
-        /// attempt uses the caller's objeto and permiso. The fallback requires only the management
-        /// permission, with no role filter.
-        /// </summary>
         public async Task<string> ObtenerUsuarioAsignar(string objeto, string permiso, List<decimal> estadosValidos)
         {
             // (kept model: the active users whose roles grant the permission on the object)
