@@ -10,7 +10,9 @@ namespace FendaNo.Modelo.PE
         /// </summary>
         Legis = 0,
         Galbedex = 1,
-        // folder of the documents sent from outside (PE ConciliacionController); read by name, next free number
-        Externa = 2
+        // folders 002 ProcesoConciliacionPrc (sanction sheets) and 053 ConciliacionController name: the member's name is
+        // the folder's; the numbers are the next free ones
+        PlanillaSanciones = 2,
+        Externa = 3
     }
 }
