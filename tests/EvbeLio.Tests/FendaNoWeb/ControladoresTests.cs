@@ -79,6 +79,17 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/PadreCotizante/Filtro")]
         [InlineData("/FM/Afiliacion/Filtro")]
         [InlineData("/PE/Nombramientos/Filtro")]
+        [InlineData("/PE/AuxilioActo/Consultar?codPrestacion=1")]
+        [InlineData("/PE/GalbedexGestionarFallo/Consultar?codPrestacionEconomica=1")]
+        [InlineData("/PE/GalbedexValidacionInformacion/HistoriaLaboral?codProcesoPrestacion=1&codPrestacion=1")]
+        [InlineData("/PE/PensionActo/Consultar?codPrestacion=1")]
+        [InlineData("/PE/PresOTActo/Consultar?codPrestacion=1")]
+        [InlineData("/PE/PrestacionAuxilio/Filtro")]
+        [InlineData("/PE/PrestacionCertificacion/Filtro")]
+        [InlineData("/PE/PrestacionCesantias/Filtro")]
+        [InlineData("/PE/PrestacionPension/Filtro")]
+        [InlineData("/PE/RespuestaAuxilios/Filtro")]
+        [InlineData("/PE/ValidacionInformacion/ValidarDatos?codProcesoCertificacion=1")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
@@ -109,6 +120,9 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/TasaIPC/Filtro")]
         [InlineData("/FM/ReporteRUAF/AfiliacionPensiones")]
         [InlineData("/PE/CronogramaTraslado/Filtro")]
+        [InlineData("/PE/Conciliacion/Filtro")]
+        [InlineData("/PE/CronogramaFallo/Filtro")]
+        [InlineData("/PE/Fallo/Filtro")]
         public async Task Pantalla_sin_lectura_abre_su_formulario(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
@@ -124,6 +138,12 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/Registraduria/ConsultaIndividual")]
         [InlineData("/PE/UsuarioExterno/RegistrarUsuario?codEntidad=1")]
         [InlineData("/PE/Expediente/Filtro")]
+        [InlineData("/PE/Auxilios/Filtro")]
+        [InlineData("/PE/Escalamiento/Filtro")]
+        [InlineData("/PE/Tutela/Filtro")]
+        [InlineData("/PE/GalbedexPrestacionActo/Consultar?codProcesoPrestacion=1")]
+        [InlineData("/PE/GalbedexSolicitudPrestacionCesantias/SolicitudCesantias?codProcesoPrestacion=1")]
+        [InlineData("/PE/GalbedexSolicitudPrestacionPension/SolicitudPensionIndex?codProcesoPension=1")]
         public async Task Pantalla_sin_captura_va_a_la_pagina_de_error(string ruta)
         {
             var (estado, html) = await Pedir(ruta);

@@ -153,7 +153,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 else if (!string.IsNullOrWhiteSpace(aceptar))
                 {
                     _solicitudPrestacionPensionPrc.CargarSolicitudPension(solicitudPrestacionPension);
-                    _solicitudPrestacionPensionPrc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, crearCuenta: false);
+                    _solicitudPrestacionPensionPrc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension);
 
                     // On a successful save the client is sent to the claim's process list with a
                     // permanent (301) redirect, so reloading does not post the form again.
@@ -226,7 +226,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 else if (!string.IsNullOrWhiteSpace(aceptar))
                 {
                     _solicitudPrestacionPensionPrc.CargarSolicitudPension(solicitudPrestacionPension);
-                    _solicitudPrestacionPensionPrc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, crearCuenta: false);
+                    _solicitudPrestacionPensionPrc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension);
 
                     return RedirectToActionPermanent("ProcesoPrestacionPension",
                         "ProcesoPrestacionPension",
@@ -291,7 +291,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 else if (!string.IsNullOrWhiteSpace(aceptar))
                 {
                     _solicitudPrestacionPensionPrc.CargarSolicitudPension(solicitudPrestacionPension);
-                    _solicitudPrestacionPensionPrc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension, crearCuenta: false);
+                    _solicitudPrestacionPensionPrc.GuardarSolicitudPrestacionPension(solicitudPrestacionPension);
 
                     return RedirectToActionPermanent("ProcesoPrestacionPension",
                         "PrestacionPension",
@@ -551,7 +551,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 var prestacion = _prestacionPensionPrc.SeleccionarPrestacionPension(modelo.CodPrestacion);
 
                 // The pension is not recalculated when a period is saved.
-                _prestacionPensionPrc.GuardarHistoriaFondoPrivado(modelo, prestacion.FECHACORTE, prestacion.CODTIPOPENSION, volverCalcular: false);
+                _prestacionPensionPrc.GuardarHistoriaFondoPrivado(modelo, prestacion.FECHACORTE, prestacion.CODTIPOPENSION, recalcularFechaStatus: false);
 
                 return Json(new { Resultado = 1 });
             }

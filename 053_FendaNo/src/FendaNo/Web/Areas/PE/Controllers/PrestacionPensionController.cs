@@ -119,7 +119,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                     }
 
                     var codPrestacion = _procesoPrestacionPensionPrc.CrearProcesoPrestacion(crearViewModel, 
-                                                                                            usuarioExternoOrigen: usuarioExternoOrigen);
+                                                                                            usuarioExterno: usuarioExternoOrigen);
                     return RedirectToActionPermanent("ProcesoPrestacionPension", new { codPrestacion });
                 }
             }
