@@ -66,7 +66,10 @@ namespace FendaNo.Comun
         // folders of the PE Pension screen
         Documentos = 16,
         Notificaciones = 17,
-        CuotasPartes = 18
+        CuotasPartes = 18,
+        // folders of the PE PrestacionOT screen
+        ActoAdm = 19,
+        PensionProyecto = 20
     }
 
     public enum EnumPESharepointCarpeta

@@ -12,6 +12,10 @@ namespace FendaNo.Modelo.PE
         /// <summary>
         /// One-time registry consultation (PE ExpedienteController); code in no file: the next free number.
         /// </summary>
-        UnicaVez = 5
+        UnicaVez = 5,
+        /// <summary>
+        /// Registry consultation of OT cases (PE PrestacionOTController); code in no file: the next free number.
+        /// </summary>
+        RegistraduriaOT = 6
     }
 }

@@ -13,7 +13,7 @@ namespace FendaNo.Proceso.HG.TO
     /// Reads and writes documents under the NAS root _servidor. Every path is checked to stay
     /// inside that root.
     /// </summary>
-    public class RepositorioNASPrc : BasePrc
+    public partial class RepositorioNASPrc : BasePrc
     {
         private readonly string _servidor;
         private readonly NetworkCredential _credenciales;

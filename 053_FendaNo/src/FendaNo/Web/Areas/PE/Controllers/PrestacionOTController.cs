@@ -21,6 +21,8 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
+using RepositorioNAS = FendaNo.Proceso.HG.TO.RepositorioNASPrc;
+
 namespace FendaNo.Web.Areas.PE.Controllers
 {
     /// <summary>
