@@ -286,7 +286,14 @@ namespace EvbeLio.PE.Modelo
         FinalizarTransaccion = 35,
         // PrestacionPensionadoPrc: regresar es volver al paso anterior (el mismo estado); Documento, que ningún archivo muestra, el siguiente número libre
         RegresarAnterior = Anterior,
-        Documento = 36
+        Documento = 36,
+        // Pasos del acto de cesantías (PrestacionActoPrc): códigos que ningún archivo muestra, siguientes números libres;
+        // RespuestaPrestacionPrc cierra el paso de respuesta con COMPLETADO, el mismo estado que Completado
+        Correcto = 37,
+        Incorrecto = 38,
+        CambiarEstadoPrestacionRechazada = 39,
+        CambiarEstadoPrestacionDevuelta = 40,
+        COMPLETADO = Finalizado
     }
 
     public enum EnumEstadoPasoConciliacion
@@ -375,6 +382,15 @@ namespace EvbeLio.PE.Modelo
         Anulada = 127, Revocada = 128, DevueltaCDP = 129,
         // estados OT de la sanción por mora que lee PreOTSancionMoraPrc: códigos que ningún archivo muestra, siguientes números libres
         EnRevSancionMoraA3 = 130, EnspreA4 = 131,
+        // estados del flujo anterior de respuesta y acto de cesantías (RespuestaPrestacionPrc, PrestacionActoPrc): los de pago
+        // son los mismos que los nombrados arriba (ObtenerResultadoDallara da sus textos); los demás, códigos que ningún
+        // archivo muestra, siguientes números libres (132 es EnumEstadoPrestacionCambio.AprobadaParcialmente)
+        APROBADA = Aprobado_Secretaria, ENVIADA_PAGO = En_Proceso_De_Pago_GALBEDEX, PAGADA = Pagado_GALBEDEX,
+        POR_RESPONDER = 133, POR_CORRECCION_SECRETARIA = 134, POR_CORRECCION_GALBEDEX = 135, Respondida = 136, Enviada = 137,
+        // estado que busca el proceso automático de acto disponible (ActoDisponiblePrc): el mismo que Notificacion
+        Notificado = Notificacion,
+        // state a benefit goes back to when its payment is reversed (PagoPrestacionPrc), as FendaNo's CronogramaBD.Reversar sets 40
+        PendientePago = EnCronogramaPago,
 
     }
 
@@ -412,7 +428,9 @@ namespace EvbeLio.PE.Modelo
         PagoRechazado = 27,
         FinalizadaVencimientoTerminos = 97,
         SolicitudRechazada = 98,
-        SolicitudDesistida = 99
+        SolicitudDesistida = 99,
+        // name PagoBonoPrc gives the bonds approved for payment
+        AprobadaFondo = AprobadaPago
 
     }
 
@@ -613,7 +631,9 @@ namespace EvbeLio.PE.Modelo
         Vencida = 3,
         VencidaProcesarAutomaticamente = 4,
         DesistimientoTacito = 5,
-        CerrarSolicitud = 6
+        CerrarSolicitud = 6,
+        // ActoDisponiblePrc: código que ningún archivo muestra, siguiente número libre
+        AntesTermino = 7
     }
 
     public enum EnumEstadoTiempoBono
@@ -1098,7 +1118,9 @@ namespace EvbeLio.PE.Modelo
         Electronica = 1,
         PorAviso = 2,
         // notificación del acto dentro del EL (PrestacionActoController)
-        Interna = 3
+        Interna = 3,
+        // notificación automática del acto disponible (ActoDisponiblePrc): código que ningún archivo muestra, siguiente número libre
+        PendienteNotificacion = 4
     }
 
     public enum EnumTipoOTFallo
@@ -1196,7 +1218,15 @@ namespace EvbeLio.PE.Modelo
         CesantiasParcialesLeyMIF = 42,
         CesantiasParcialesMejorasVivienda = 43,
         // tipo de PrestacionOTPrc.13: código supuesto (siguiente libre)
-        Sustitucion = 44
+        Sustitucion = 44,
+        // benefit types of the 010 payment processes (PagoPrestacionPrc, PagoPrestacionArchivoPrc, ConsultarPagoPrestacionPrc):
+        // codes guessed (next free); AuxiliarFunerario is PagoPrestacionPrc's name for AuxilioFunerario
+        EDUCACIONSUPERIOR = 45, SEGUNDALENGUA = 46, ECONOMICAEDUCACIONFORMAL = 47, TODALAICONDICIONADA = 48,
+        BENEFICIOECONOMICOEDUCACIONFORMAL = 49, INHUMACIONEXHUMACION = 50, DIGNIDADHUMANA = 51,
+        SubsidioMortuoria = 52, ReconocimientoDocente = 53, EInscripcion60 = 54, EInscripcion65 = 55, EInscripcion70 = 56,
+        EInscripcion75 = 57, EInscripcionPA = 58, AuxilioFunerario = 59, AuxiliarFunerario = AuxilioFunerario,
+        VejezODeInvalidezPorRiesgoComun = 60, SubsidioCesantiaPaz = 61, CuotaMonetariaVivienda = 62, CuotaMonetariaSalud = 63,
+        CuotaMonetariaRecreacion = 64, CuotaMonetariaEducativa = 65
     }
 
     public enum EnumTipoPrestacionLiq
@@ -1288,7 +1318,9 @@ namespace EvbeLio.PE.Modelo
         Fallo = 2,
         SancionMora = 3,
         Ajuste = 5,
-        UsoAdministrador = 6
+        UsoAdministrador = 6,
+        // trámite que lee FM ValidacionDocumentalController (025): código supuesto (siguiente libre)
+        CrearSolicitud = 7
     }
 
     /// <summary>
