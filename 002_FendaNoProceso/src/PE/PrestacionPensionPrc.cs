@@ -1007,7 +1007,7 @@ namespace FendaNo.Proceso.PE
             if (usarApi)
             {
                 await PensionApi(
-                  EnumPensionApiMetodo.InsertarObservacione,
+                  EnumPensionApiMetodo.InsertarObservaciones,
                   new PrestacionPensionApiRequest()
                   {
                       InsertarObservacionesRequest = new InsertarObservacionesRequest()
@@ -1837,7 +1837,7 @@ namespace FendaNo.Proceso.PE
 
                 usuarioBD = _conexion.USUARIOBD;
                 claveBD = _conexion.CLAVEBD;
-                claveBD = FendaNo.BD.FM.SeguridadBD.Desencriptar(claveBD, clave);
+                claveBD = new FendaNo.BD.HG.TO.SeguridadBD_TO(motor).Desencriptar(claveBD, clave);
                 cadenaConexion = _conexion.CADENACONEXION;
                 // TIPOBD and PROVEEDORBD are stored as numbers and cast straight to the enums.
                 _tipoBD = (FendaNo.BD.EnumTipoBD)Convert.ToInt32(_conexion.TIPOBD);
