@@ -754,7 +754,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApi(codPrestacion, codEntidad, usar: true);
             if (usarApi)
             {
-                var response = await PresOTApi(EnumPresOTApiMetodo.CargarDocumentosOT, new PresOTApiRequest()
+                var response = await PresOTApi(EnumPresOTApiMetodo.CargarDocumentos, new PresOTApiRequest()
                 {
                     CargarDocumentosOTRequest = new CargarDocumentosOTRequest()
                     {
@@ -935,7 +935,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApi(codPrestacion, codEntidad, usar: true);
             if (usarApi)
             {
-                var response = await PresOTApi(EnumPresOTApiMetodo.CargarDocumentosOT, new PresOTApiRequest()
+                var response = await PresOTApi(EnumPresOTApiMetodo.CargarDocumentos, new PresOTApiRequest()
                 {
                     CargarDocumentosOTRequest = new CargarDocumentosOTRequest()
                     {
@@ -1163,7 +1163,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApi(codPrestacion, codEntidad, usar: true);
             if (usarApi)
             {
-                var response = await PresOTApi(EnumPresOTApiMetodo.SeleccionarOTActo, new PresOTApiRequest()
+                var response = await PresOTApi(EnumPresOTApiMetodo.SeleccionarActo, new PresOTApiRequest()
                 {
                     SeleccionarOTActoRequest = new SeleccionarOTActoRequest
                     {
@@ -1257,7 +1257,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApi(codPrestacion, codEntidad, usar: true);
             if (usarApi)
             {
-                var response = await PresOTApi(EnumPresOTApiMetodo.ObtenerNotificacionActoOT, new PresOTApiRequest()
+                var response = await PresOTApi(EnumPresOTApiMetodo.ObtenerNotificacionActo, new PresOTApiRequest()
                 {
                     ObtenerNotificacionActoOTRequest = new ObtenerNotificacionActoOTRequest
                     {
@@ -1302,7 +1302,7 @@ namespace FendaNo.Proceso.PE
             var usarApi = await UsarApiFiltro(usar: true);
             if (usarApi)
             {
-                var response = await PresOTApi(EnumPresOTApiMetodo.CargarFiltroRepartoOT, new PresOTApiRequest()
+                var response = await PresOTApi(EnumPresOTApiMetodo.CargarFiltroReparto, new PresOTApiRequest()
                 {
                     CargarFiltroRepartoOTRequest= new CargarFiltroRepartoOTRequest
                     {
@@ -1420,7 +1420,7 @@ namespace FendaNo.Proceso.PE
             bool usarApi = await UsarApi(codPrestacion, codEntidad, usar: true);
             if (usarApi)
             {
-                var response = await PresOTApi(EnumPresOTApiMetodo.ActualizarUsuarioAsignadoOT, new PresOTApiRequest()
+                var response = await PresOTApi(EnumPresOTApiMetodo.ActualizarUsuarioAsignado, new PresOTApiRequest()
                 {
                     ActualizarUsuarioAsignadoOTRequest = new ActualizarUsuarioAsignadoOTRequest
                     {
@@ -1778,7 +1778,7 @@ namespace FendaNo.Proceso.PE
                 string claveLlave = "CLAVE_LLAVE_PLACEHOLDER";
                 string usuariobd = conexion.USUARIOBD;
                 string clavebd = conexion.CLAVEBD;
-                clavebd = SeguridadBD.Desencriptar(clavebd, claveLlave);
+                clavebd = new FendaNo.BD.HG.TO.SeguridadBD_TO(motor).Desencriptar(clavebd, claveLlave);
                 string cadenaconexion = conexion.CADENACONEXION;
                 int tipobd = Convert.ToInt32(conexion.TIPOBD);
                 int proveedorbd = Convert.ToInt32(conexion.PROVEEDORBD);
@@ -1813,7 +1813,7 @@ namespace FendaNo.Proceso.PE
                 string claveLlave = "CLAVE_LLAVE_PLACEHOLDER";
                 string usuariobd = conexion.USUARIOBD;
                 string clavebd = conexion.CLAVEBD;
-                clavebd = SeguridadBD.Desencriptar(clavebd, claveLlave);
+                clavebd = new FendaNo.BD.HG.TO.SeguridadBD_TO(motor).Desencriptar(clavebd, claveLlave);
                 string cadenaconexion = conexion.CADENACONEXION;
                 int tipobd = Convert.ToInt32(conexion.TIPOBD);
                 int proveedorbd = Convert.ToInt32(conexion.PROVEEDORBD);

@@ -78,5 +78,53 @@ namespace FendaNo.BD.PE
                               ValorPago = pe.VALORPAGO
                           }).FirstOrDefaultAsync();
         }
+            /// <summary>
+        /// Assignments of the OT claim (PRESOTASIGNACIONDET), newest first.
+        /// </summary>
+        public async Task<List<PresOTAsignacionDet_MPE>> ObtenerasignacionOTLista(decimal codPrestacion)
+        {
+            return await _contexto.PresOTAsignacionDet_MPE.Where(x => x.CODPRESTACION == codPrestacion)
+                .OrderByDescending(x => x.FECHA).ToListAsync();
+        }
+
+        /// <summary>
+        /// Reparto: of the active users allowed on the object (accionObjeto) in the entity's database, the one holding the
+        /// fewest OT claims in that assignment; null when nobody is allowed.
+        /// </summary>
+        public async Task<string> ObtenerUsuarioRepartoOT(string accionObjeto, decimal codAsignacion, string cadenaConexionParticular, bool validarExistenciaUsuario = false)
+        {
+            List<string> usuarios;
+            using (PEParticularContexto contextoParticular = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
+            {
+                usuarios = await contextoParticular.UsuarioXObjeto_VPE
+                    .Where(x => x.OBJETO == accionObjeto && x.INACTIVO != "S")
+                    .Select(x => x.USUARIO).Distinct().ToListAsync();
+            }
+            if (usuarios.Count == 0)
+                return null;
+
+            var cargas = await _contexto.PresOTAsignacionDet_MPE
+                .Where(x => x.CODASIGNACION == codAsignacion && usuarios.Contains(x.USUARIO))
+                .GroupBy(x => x.USUARIO).Select(g => new { Usuario = g.Key, Cantidad = g.Count() }).ToListAsync();
+            return usuarios.OrderBy(u => cargas.FirstOrDefault(c => c.Usuario == u)?.Cantidad ?? 0).First();
+        }
+
+        /// <summary>
+        /// Saves the changes made to the tracked assignment, in a transaction.
+        /// </summary>
+        public async Task ActualizarOTAsignacion(PresOTAsignacionDet_MPE modelo)
+        {
+            using var transaccion = await _contexto.Database.BeginTransactionAsync();
+            try
+            {
+                await _contexto.SaveChangesAsync();
+                await transaccion.CommitAsync();
+            }
+            catch (Exception)
+            {
+                await transaccion.RollbackAsync();
+                throw;
+            }
+        }
     }
 }
