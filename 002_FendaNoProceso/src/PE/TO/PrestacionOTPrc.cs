@@ -20,6 +20,7 @@ using Newtonsoft.Json;
 
 namespace FendaNo.Proceso.PE.TO
 {
+    using EscalamientoPrc = FendaNo.Proceso.HG.TO.EscalamientoPrc; // the TO escalation process, not FendaNo.Proceso.PE.EscalamientoPrc
     public partial class PrestacionOTPrc : BasePrc
     {
         private readonly PrestacionOTBD_TO _prestacionOTBD;
