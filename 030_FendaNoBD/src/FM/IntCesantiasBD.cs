@@ -13,7 +13,7 @@ namespace FendaNo.BD.FM
     /// with their observations, documents, novelties and process log, for IntCesantiasPrc. Written on the
     /// FendaNo Motor after the logic of EvbeLio.CL.BD.InteresesCesantiasBD (part 035).
     /// </summary>
-    public class IntCesantiasBD : BaseBD
+    public partial class IntCesantiasBD : BaseBD
     {
         private readonly FMContexto _contexto;
 
