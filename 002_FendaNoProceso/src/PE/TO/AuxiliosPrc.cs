@@ -25,7 +25,6 @@ using CausaRetiroVinculacionEnum_MPP = FendaNo.Modelo.PE.TO.EnumCausaRetiro_TO;
 
 namespace FendaNo.Proceso.PE.TO
 {
-    using EscalamientoPrc = FendaNo.Proceso.HG.TO.EscalamientoPrc; // the TO escalation process, not FendaNo.Proceso.PE.EscalamientoPrc
     // the step rows the BD returns (FendaNo.Modelo.PE), not the first-commit holder of the same name in FendaNo.Proceso.PE
     using ProcesoPasoAuxilio_MPE = FendaNo.Modelo.PE.ProcesoPasoAuxilio_MPE;
     /// <summary>
@@ -39,7 +38,7 @@ namespace FendaNo.Proceso.PE.TO
         private readonly PrestacionEconomicaPrc _prestacionEconomicaPrc;
         private readonly ValidacionInformacionPrc _validacionInformacionPrc;
         private readonly AuxilioActoPrc _auxilioActoPrc;
-        private readonly EscalamientoPrc _escalamientoPrc;
+        private readonly FendaNo.Proceso.HG.TO.EscalamientoPrc _escalamientoPrc;
         private readonly AuxilioRespuestaPrc _auxilioRespuestaPrc;
         private readonly ProcesoPrestacionPrc _procesoPrestacionPrc;
 
@@ -50,7 +49,7 @@ namespace FendaNo.Proceso.PE.TO
             _prestacionEconomicaPrc = new PrestacionEconomicaPrc(motor);
             _validacionInformacionPrc = new ValidacionInformacionPrc(motor);
             _auxilioActoPrc = new AuxilioActoPrc(motor);
-            _escalamientoPrc = new EscalamientoPrc(motor);
+            _escalamientoPrc = new FendaNo.Proceso.HG.TO.EscalamientoPrc(motor);
             _auxilioRespuestaPrc = new AuxilioRespuestaPrc(motor);
             _procesoPrestacionPrc = new ProcesoPrestacionPrc(motor);
         }
