@@ -6,7 +6,7 @@ namespace FendaNo.Modelo.PE
     /// Filtro de las prestaciones OT por responder: estado, rango de fechas, tipo, entidad y los datos de la
     /// solicitud, con la paginación del resultado.
     /// </summary>
-    public class RespuestaOTFiltroViewModel
+    public partial class RespuestaOTFiltroViewModel
     {
         public decimal? Estado { get; set; }
         public DateTime? FechaDesde { get; set; }
