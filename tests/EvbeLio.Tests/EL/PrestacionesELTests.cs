@@ -50,6 +50,16 @@ namespace EvbeLio.Tests.EL
         }
 
         [Fact]
+        // GALBEDEX DocumentoSPController (Web API, api/{controller}): Get -> 037's DocumentoSPPrc.CargarDocumentoSP, whose
+        // first call to the document library (SharePoint, a server that can't be had) fails; Web API answers its 500.
+        public async Task El_documento_de_la_biblioteca_llega_a_la_biblioteca_ausente()
+        {
+            var respuesta = await sitio.Cliente.GetAsync("api/DocumentoSP?codigo=1&ruta=Docente&archivoNombre=acto.pdf");
+            Assert.Equal(HttpStatusCode.InternalServerError, respuesta.StatusCode);
+            Assert.Contains("No SharePoint server is available", await respuesta.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         // RegistrarUsuario -> CrearConexion, whose first database call (the entity's central connection lookup) fails
         // here: the action answers with its own JSON error (Resultado "0").
         public async Task El_registro_de_usuario_externo_responde_su_propio_error_sin_base()
