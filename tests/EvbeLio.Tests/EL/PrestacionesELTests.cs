@@ -41,6 +41,8 @@ namespace EvbeLio.Tests.EL
         [InlineData("Tramite/Cesantias/ObtenerInformacionCesantiasAcumuladas?codEmpleado=1")]
         [InlineData("Tramite/FondoEmpleado/ObtenerFondoPorEmpleadoYTipoFondo?codEmpleado=1&tipoFondo=9")]
         [InlineData("Tramite/InformacionBancaria/ObtenerInformacionBancariaPorEmpleado?codEmpleado=1")]
+        // a manager reviews the subordinates' requests (GestionDePersonal, module EvbeLio.TL)
+        [InlineData("Tramite/GestionDePersonal/Filtro")]
         public async Task Las_pantallas_de_prestaciones_llevan_a_su_controlador(string url)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

@@ -53,7 +53,7 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
             }
             catch (ApplicationException ex)
             {
-                Mensajes.Agregar(ex.Message, tipoMensaje: ExcepcionTipo.Info);
+                Mensajes.Agregar(ex.Message, Tipo: ExcepcionTipo.Info);
                 MostrarMensajes(Mensajes);
             }
             catch (Exception ex)
