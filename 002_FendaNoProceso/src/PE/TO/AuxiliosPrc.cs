@@ -19,11 +19,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using CausaRetiroVinculacionEnum_MPP = FendaNo.Modelo.PE.TO.EnumCausaRetiro_TO;
 
 
 
 namespace FendaNo.Proceso.PE.TO
 {
+    // the step rows the BD returns (FendaNo.Modelo.PE), not the first-commit holder of the same name in FendaNo.Proceso.PE
+    using ProcesoPasoAuxilio_MPE = FendaNo.Modelo.PE.ProcesoPasoAuxilio_MPE;
     /// <summary>
     /// Opens, validates and advances benefit-assistance requests. Each operation resolves the
     /// employee's entity database from the latest link before touching entity data.
@@ -35,7 +38,7 @@ namespace FendaNo.Proceso.PE.TO
         private readonly PrestacionEconomicaPrc _prestacionEconomicaPrc;
         private readonly ValidacionInformacionPrc _validacionInformacionPrc;
         private readonly AuxilioActoPrc _auxilioActoPrc;
-        private readonly EscalamientoPrc _escalamientoPrc;
+        private readonly FendaNo.Proceso.HG.TO.EscalamientoPrc _escalamientoPrc;
         private readonly AuxilioRespuestaPrc _auxilioRespuestaPrc;
         private readonly ProcesoPrestacionPrc _procesoPrestacionPrc;
 
@@ -46,7 +49,7 @@ namespace FendaNo.Proceso.PE.TO
             _prestacionEconomicaPrc = new PrestacionEconomicaPrc(motor);
             _validacionInformacionPrc = new ValidacionInformacionPrc(motor);
             _auxilioActoPrc = new AuxilioActoPrc(motor);
-            _escalamientoPrc = new EscalamientoPrc(motor);
+            _escalamientoPrc = new FendaNo.Proceso.HG.TO.EscalamientoPrc(motor);
             _auxilioRespuestaPrc = new AuxilioRespuestaPrc(motor);
             _procesoPrestacionPrc = new ProcesoPrestacionPrc(motor);
         }

@@ -152,7 +152,11 @@ namespace FendaNo.Modelo.PE.TO
         Entidad = 1,
         CuotaParte = 2,
         CuotaParteOT = 3,
-        ReversoNomina = 4
+        ReversoNomina = 4,
+        // folder of the pension supports (PE PrestacionPensionBaseController); read by name, next free number
+        Soportes = 5,
+        // folder of the payroll-reversal documents (PE PensionController); read by name, next free number
+        DocumentosReversoNomina = 6
     }
 
     public enum EnumPEEstadoActo_TO
@@ -192,7 +196,9 @@ namespace FendaNo.Modelo.PE.TO
     {
         Docente = 0,
         Entidad = 1,
-        CuotaParte = 2
+        CuotaParte = 2,
+        // RUTA stored with those supports (by name); next free number
+        Soportes = 3
     }
 
     public enum EnumPETipoSolicitante_TO
@@ -223,7 +229,9 @@ namespace FendaNo.Modelo.PE.TO
     public enum EnumPreLiquidacionMotivo_TO
     {
         SancionMora = 1,
-        Recurso = 2
+        Recurso = 2,
+        // name AuxilioActoPrc uses for the appeal (EvbeLio.PE.Modelo.EnumPreLiquidacionMotivo.RecursoReposicion): the same motive
+        PresentacionRecurso = Recurso
     }
 
     public enum EnumPresOTAsignacion_TO
