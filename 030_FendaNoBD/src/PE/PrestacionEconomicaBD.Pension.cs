@@ -20,8 +20,8 @@ namespace FendaNo.BD.PE
     {
         #region Filtro y expediente de pensión
         /// <summary>
-        /// Pension claims of PRESTACIONPENSIONGALBEDEX_VPE matching the filter. A coordinator (validarUsuario) sees the
-        /// claims in the valid states; other users see their own claims outside them.
+        /// Pension claims of PRESTACIONPENSIONGALBEDEX_VPE matching the filter. A coordinator (validarUsuario) keeps the
+        /// claims in the valid states, other users those outside them (the rule of PrestacionSXMBD.CargarFiltroSXM).
         /// </summary>
         public async Task<IList<FiltroPensionReverso>> CargarFiltroPension(FiltroPensionViewModel filtro, bool validarUsuario, List<decimal> estadosValidos)
         {
@@ -38,7 +38,7 @@ namespace FendaNo.BD.PE
             if (validarUsuario)
                 consulta = consulta.Where(x => estadosValidos.Contains(x.CODESTADOPRESTACIONPENSION));
             else
-                consulta = consulta.Where(x => !estadosValidos.Contains(x.CODESTADOPRESTACIONPENSION) && x.USUARIO == filtro.Usuario);
+                consulta = consulta.Where(x => !estadosValidos.Contains(x.CODESTADOPRESTACIONPENSION));
 
             var lista = await consulta.ToListAsync();
             return lista.Select(x => new FiltroPensionReverso { PrestacionPension = x }).ToList();

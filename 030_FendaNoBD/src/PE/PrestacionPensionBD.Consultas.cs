@@ -227,7 +227,8 @@ namespace FendaNo.BD.PE
         }
 
         /// <summary>
-        /// The employee's consolidated salary history, leaving out the initial history rows.
+        /// The employee's consolidated salary history (the kept HistoriaSalConsolidada_MPP has no ESHISTORIAINICIAL column, by
+        /// which the other version left the initial history rows out).
         /// </summary>
         public async Task<List<HistoriaSalConsolidada_MPP>> SeleccionarListaXEmpleado(decimal codEmpleado)
         {
