@@ -47,7 +47,12 @@ public enum EnumEstadoEmbargo
     /// <summary>
     /// The state FM ReprocesoController consults; char code in no file: guessed as the others' initial.
     /// </summary>
-    INICIADO = 'I'
+    INICIADO = 'I',
+    /// <summary>
+    /// The state ReprocesoPrc.ConsultarReproceso filters on by default; char code in no file: guessed as 'E', the mark
+    /// ReprocesoPrc gives the rejected rows of a bank file ('A' paid, 'E' rejected).
+    /// </summary>
+    Rechazado = 'E'
 }
 
 public enum EnumEstadoEnCronogramaBono
