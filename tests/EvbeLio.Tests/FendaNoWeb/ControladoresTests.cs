@@ -90,6 +90,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/PrestacionPension/Filtro")]
         [InlineData("/PE/RespuestaAuxilios/Filtro")]
         [InlineData("/PE/ValidacionInformacion/ValidarDatos?codProcesoCertificacion=1")]
+        [InlineData("/PE/PrestacionOtrosTramites/Filtro")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
             var (estado, html) = await Pedir(ruta);

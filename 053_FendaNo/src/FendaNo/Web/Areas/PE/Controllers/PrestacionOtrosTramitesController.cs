@@ -19,6 +19,9 @@ using OServ = Oracle.EntityFrameworkCore;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Modelo.PE;
 using System.Linq.Expressions;
+using MotivoDesistimiento_MPE = FendaNo.Modelo.PE.TO.MotivoDesistimiento_MPE_TO;
+using ParentescoRepresentante_MPE = FendaNo.Modelo.PE.TO.ParentescoRepresentante_MPE_TO;
+using EnumMotivoAcceso_TO = FendaNo.Modelo.HG.TO.EnumMotivoAcceso_TO;
 
 namespace FendaNo.Web.Areas.PE.Controllers
 {
@@ -599,7 +602,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             {
                 CargarListaFondoPrivado();
 
-                var codFondoPrivadoNoVálidos = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO");
+                var codFondoPrivadoNoVálidos = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
                 var codRegimenNoValidos = _prestacionPensionPrc.ObtenerArrayDecimal("LEY33DE1985", "202");
                 if (codFondoPrivadoNoVálidos.Contains(modelo.CodFondoPrivado) && CodRegimenPension.HasValue && codRegimenNoValidos.Contains(CodRegimenPension.Value))
                     throw new System.ApplicationException("Fondo no válido.");
@@ -640,8 +643,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 if (lstHistoria.Any())
                 {
                     var codRegimenNoValidos = _prestacionPensionPrc.ObtenerArrayDecimal("LEY33DE1985", "202");
-                    var fondosprivados = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO");
-                    var codFodosPensiones = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES").Split(',').ToList();
+                    var fondosprivados = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
+                    var codFodosPensiones = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
                     var listaFondos = codFodosPensiones.Select(x => System.Convert.ToDecimal(x));
                     if (CodRegimenPension.HasValue && codRegimenNoValidos.Contains(CodRegimenPension.Value))
                         lstHistoria = lstHistoria.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));
