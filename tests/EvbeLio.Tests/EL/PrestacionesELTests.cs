@@ -44,12 +44,24 @@ namespace EvbeLio.Tests.EL
         [InlineData("Tramite/Cesantias/ObtenerInformacionCesantiasAcumuladas?codEmpleado=1")]
         [InlineData("Tramite/FondoEmpleado/ObtenerFondoPorEmpleadoYTipoFondo?codEmpleado=1&tipoFondo=9")]
         [InlineData("Tramite/InformacionBancaria/ObtenerInformacionBancariaPorEmpleado?codEmpleado=1")]
+        // a manager reviews the subordinates' requests (GestionDePersonal, module EvbeLio.TL)
+        [InlineData("Tramite/GestionDePersonal/Filtro")]
         public async Task Las_pantallas_de_prestaciones_llevan_a_su_controlador(string url)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);
             Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
             Assert.EndsWith("/Ingresar.aspx?ReturnUrl=" + WebUtility.UrlEncode("/" + url).Replace("%2F", "%2f").Replace("%3F", "%3f").Replace("%3D", "%3d"),
                 respuesta.Headers.Location!.ToString());
+        }
+
+        [Fact]
+        // GALBEDEX DocumentoSPController (Web API, api/{controller}): Get -> 037's DocumentoSPPrc.CargarDocumentoSP, whose
+        // first call to the document library (SharePoint, a server that can't be had) fails; Web API answers its 500.
+        public async Task El_documento_de_la_biblioteca_llega_a_la_biblioteca_ausente()
+        {
+            var respuesta = await sitio.Cliente.GetAsync("api/DocumentoSP?codigo=1&ruta=Docente&archivoNombre=acto.pdf");
+            Assert.Equal(HttpStatusCode.InternalServerError, respuesta.StatusCode);
+            Assert.Contains("No SharePoint server is available", await respuesta.Content.ReadAsStringAsync());
         }
 
         [Fact]
