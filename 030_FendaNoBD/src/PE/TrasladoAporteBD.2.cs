@@ -133,7 +133,7 @@ namespace FendaNo.BD.PE
         public async Task<List<ProcesoPrestacionTraslado_MPE>> SeleccionarProcesoPrestacion(decimal codPrestacion)
         {
             // Oldest first, so the last element is the most recently entered stage.
-            List<ProcesoPrestacionTraslado_MPE> listado = await _contexto.ProcesoPrestacionTraslado_MPE.Where(x => x.CODPRESTACION == codPrestacion).OrderBy(x => x.FECHAINGRESO).ToListAsync();
+            List<ProcesoPrestacionTraslado_MPE> listado = await _contexto.ProcesoPrestacionTraslado_MPE.Where(x => x.CODPRESTACION == codPrestacion).OrderBy(x => x.FECHA).ToListAsync();
             return listado;
         }
 
@@ -169,7 +169,7 @@ namespace FendaNo.BD.PE
             if(procesoPrestacion != null)
             {
                 procesoPrestacion.CODESTADOPASO = codEstadoPaso;
-                procesoPrestacion.FECHAPROCESO = DateTime.Now;
+                procesoPrestacion.FECHAMODIFICACION = DateTime.Now;
                 _contexto.ProcesoPrestacionTraslado_MPE.Update(procesoPrestacion);
                 await _contexto.SaveChangesAsync();
             }
@@ -183,7 +183,7 @@ namespace FendaNo.BD.PE
                 CODPROCESOPASOTRASLADO = codProcesoPaso,
                 CODESTADOPRESTACIONTRASLADO = codEstadoPrestacion,
                 CODESTADOPASO = 34,
-                FECHAINGRESO = DateTime.Now
+                FECHA = DateTime.Now
             };
             _contexto.ProcesoPrestacionTraslado_MPE.Add(nuevoProceso);
             await _contexto.SaveChangesAsync();
@@ -194,13 +194,13 @@ namespace FendaNo.BD.PE
             // A null or empty observation is skipped, so a move may log nothing.
             if (!String.IsNullOrEmpty(obs))
             {
-                ObservacionPrestacionTraslado_MPE observacion = new ObservacionPrestacionTraslado_MPE()
+                PrestacionObs_MPE observacion = new PrestacionObs_MPE()
                 {
                     CODPRESTACION = codPrestacion,
-                    FECHAOBSERVACION = DateTime.Now,
+                    FECHA = DateTime.Now,
                     OBSERVACION = obs
                 };
-                _contexto.ObservacionPrestacionTraslado_MPE.Add(observacion);
+                _contexto.PrestacionObs_MPE.Add(observacion);
                 await _contexto.SaveChangesAsync();
             }
         }

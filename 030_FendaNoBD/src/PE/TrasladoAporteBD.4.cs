@@ -112,16 +112,15 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task<List<HistoriaFondoPrivado_M>> ConsultarHistoriaFondoPrivado(decimal codPrestacion, DateTime? fechaDesde = null)
         {
-            var consulta = _contexto.HistoriaFondoPrivado_M.AsQueryable();
-
-            consulta = consulta.Where(x => x.CODPRESTACION == codPrestacion);
-
-            if (fechaDesde.HasValue)
-                consulta = consulta.Where(x => x.FECHA >= fechaDesde);
-
-            var historia = await consulta.OrderBy(x => x.FECHA).ToListAsync();
-
-            return historia;
+            // other version: a HistoriaFondoPrivado_M set (CODPRESTACION, FECHA) no kept context has; the kept history is
+            // PENSIONFONDOPRIVADO, read by ObtenerHistoriaFondo_PrivadoPorCodPrestacion (.5).
+            return await ObtenerHistoriaFondo_PrivadoPorCodPrestacion(codPrestacion, fechaDesde);
+            //var consulta = _contexto.HistoriaFondoPrivado_M.AsQueryable();
+            //consulta = consulta.Where(x => x.CODPRESTACION == codPrestacion);
+            //if (fechaDesde.HasValue)
+            //    consulta = consulta.Where(x => x.FECHA >= fechaDesde);
+            //var historia = await consulta.OrderBy(x => x.FECHA).ToListAsync();
+            //return historia;
         }
 
         #endregion

@@ -96,12 +96,12 @@ namespace FendaNo.BD.PE
             // This takes the affiliation with the latest FECHAREGISTRO. codEntidad is matched
             // against CODENTIDADESTADOCIVIL.
             var resultado = await _contexto.AfiliacionFondo_MFM
-                .Where(x => x.CODENTIDADESTADOCIVIL == codEntidad &&
+                .Where(x => x.CODENTIDAD == codEntidad &&
                      x.CODEMPLEADO == codEmpleado &&
-                     x.CODVINCULACION == numVinculacion)
-                    .OrderByDescending(x => x.FECHAREGISTRO)
+                     x.NUMVINCULACION == numVinculacion)
+                    .OrderByDescending(x => x.FECHAAFILIACION)
                                     .FirstOrDefaultAsync();
-            return resultado.FECHAREGISTRO;
+            return resultado.FECHAAFILIACION;
         }
     }
 }

@@ -154,11 +154,9 @@ namespace FendaNo.BD.PE
         {
             // Matches through the assignment's claim and returns the first hit, or null.
             TrasladoAsignacionDet_MPE? detalle = await _contexto.TrasladoAsignacionDet_MPE
-                .Include(x => x.TrasladoAsignacion)
-                .ThenInclude(x => x.Prestacion)
                 .Where(x =>
-                    x.TrasladoAsignacion.Prestacion.CODPRESTACION == codPrestacion &&
-                    x.CODBONOASIGNACION == codBonoAsignacion)
+                    x.CODPRESTACION == codPrestacion &&
+                    x.CODTRASLADOASIGNACION == codBonoAsignacion)
                 .FirstOrDefaultAsync();
 
             return detalle;

@@ -150,7 +150,13 @@ public enum EnumEstadoPaso
     /// Revision (read by PrestacionAuxilioPrc.EditarRespuesta for a GALBEDEX answer that is not an acceptance): in no
     /// file, the next free number.
     /// </summary>
-    Revision = 12
+    Revision = 12,
+    /// <summary>
+    /// Aprobar/Devolver (read by TrasladoAportePrc): the step states its caller (053 TrasladoController) passes when
+    /// approving (Resuelto) and returning (Devuelto).
+    /// </summary>
+    Aprobar = Resuelto,
+    Devolver = Devuelto
 }
 
 public enum EnumEstadoTRamite

@@ -15,6 +15,12 @@ namespace FendaNo.Modelo.PE
         Marcado = 9,
         GestionPago = 10,
         //Proceso cerrado por algun motivo
-        Finalizada = 99
+        Finalizada = 99,
+        /// <summary>
+        /// Pasos a los que TrasladoAportePrc mueve el traslado: DTHFPLiquidacio es el paso de liquidación;
+        /// DTHFSubsanarSolici (solicitud devuelta para subsanar), en ningún archivo: el siguiente número libre.
+        /// </summary>
+        DTHFPLiquidacio = Liquidacion,
+        DTHFSubsanarSolici = 11
     }
 }
