@@ -60,7 +60,14 @@ public enum EnumEstadoEnCronogramaBono
     /// </summary>
     SIN_GENERAR = 3,
     GENERADA = 4,
-    RESUELTA = 5
+    RESUELTA = 5,
+    /// <summary>
+    /// Read only by name (CronogramaBonoPrc, CronogramaBonoBD: stored in ESTADOPAGO, compared as text), as in
+    /// EnumEstadoEnCronogramaFallo; the numbers are the next free ones.
+    /// </summary>
+    SinConfigurar = 6,
+    ConCronograma = 7,
+    Confirmado = 8
 }
 
 public enum EnumEstadoEnCronogramaFallo
