@@ -1,0 +1,66 @@
+using FendaNo.BD;
+using FendaNo.Modelo.PE;
+using FendaNo.Proceso.FM;
+using FendaNo.Proceso.PE;
+using Xunit;
+
+namespace EvbeLio.Tests.FendaNoProceso
+{
+    public class BonoPensionalTests
+    {
+        private static DateTime F(string fecha) => DateTime.Parse(fecha, System.Globalization.CultureInfo.InvariantCulture);
+
+        // Tiempos de servicio del bono: los periodos que se cruzan con uno anterior empiezan el día siguiente a su fin; el que
+        // queda dentro de otro no suma; un periodo abierto termina en la fecha fin de la prestación.
+        [Theory]
+        [InlineData("2020-02-01", "2020-05-31", "2020-04-01", "2020-05-31")]
+        [InlineData("2020-02-01", "2020-03-15", null, null)]
+        [InlineData("2020-05-01", null, "2020-05-01", "2020-06-30")]
+        public void Normaliza_los_periodos_que_se_cruzan(string ini, string fin, string iniEsperado, string finEsperado)
+        {
+            var prc = new BonoPensionalPrc(new Motor());
+            var lista = new List<HistoriaLabConsolidada_MPP>
+            {
+                new HistoriaLabConsolidada_MPP { CODHISTORIALABCONSOLIDADA = 1, FECHAINI = F("2020-01-01"), FECHAFIN = F("2020-03-31") },
+                new HistoriaLabConsolidada_MPP { CODHISTORIALABCONSOLIDADA = 2, FECHAINI = F(ini), FECHAFIN = fin == null ? null : F(fin) }
+            };
+
+            var normalizada = prc.CargarHistoriaLabNormalizada(lista, F("2020-06-30"));
+
+            var segundo = normalizada.Where(x => x.CODHISTORIALABCONSOLIDADA == 2).ToList();
+            if (iniEsperado == null)
+                Assert.Empty(segundo);
+            else
+            {
+                Assert.Equal(F(iniEsperado), Assert.Single(segundo).FECHAINI);
+                Assert.Equal(F(finEsperado), segundo[0].FECHAFIN);
+            }
+        }
+
+        // Cronograma de bonos: asignar toma sólo los items "prestacion-estado-empleado" SinConfigurar o ConCronograma y
+        // remover sólo ConCronograma; los demás se saltan antes de ir a la base.
+        [Theory]
+        [InlineData(true, "10-Confirmado-20")]
+        [InlineData(false, "10-SinConfigurar-20")]
+        public async Task Cronograma_omite_los_items_de_otro_estado_sin_ir_a_la_base(bool asignar, string item)
+        {
+            var prc = new CronogramaBonoPrc(new Motor());
+            if (asignar)
+                await prc.AsignarCronogramaEmpleado("CR-1", new[] { item });
+            else
+                await prc.RemoverCronogramaEmpleado(new[] { item });
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task Cronograma_item_mal_formado_falla(bool asignar)
+        {
+            var prc = new CronogramaBonoPrc(new Motor());
+            var ex = await Assert.ThrowsAsync<ApplicationException>(() => asignar
+                ? prc.AsignarCronogramaEmpleado("CR-1", new[] { "10-20" })
+                : prc.RemoverCronogramaEmpleado(new[] { "10-ConCronograma-20-30" }));
+            Assert.Contains("no contiene la información necesaria", ex.Message);
+        }
+    }
+}
