@@ -108,44 +108,35 @@ namespace FendaNo.BD.PE
         }
 
         /// <summary>
-        /// Bandeja de reparto: los bonos de la entidad (y del empleado) filtrados, con el usuario asignado a cada uno.
+        /// Bandeja de reparto: los bonos de la vista de bonos en el GALBEDEX (PRESTACIONBONOFOMAG_VPE), como
+        /// BonoPensionalBD.4.ObtenerBonosFiltro, con la entidad de la prestación; filtra por entidad y empleado.
         /// </summary>
         public async Task<List<BonosFiltroItem>> CargarFiltroRepartoBonoAsync(BonoRepartoFiltroViewModel filtro)
         {
-            var consulta = from pb in _contexto.PrestacionBono_MPE
-                           join p in _contexto.Prestacion_MPE on pb.CODPRESTACION equals p.CODPRESTACION
-                           where pb.CODESTADOPRESTACIONBONO != 1
-                           select new { pb, p.CODENTIDAD };
-            if (filtro.CodEntidad != null)
+            var consulta = from v in _contexto.PrestacionBonoGalbedex_VPE
+                           join p in _contexto.Prestacion_MPE on v.CODPRESTACION equals p.CODPRESTACION
+                           select new { v, p.CODENTIDAD };
+            if (filtro.CodEntidad.HasValue)
                 consulta = consulta.Where(x => x.CODENTIDAD == filtro.CodEntidad);
-            if (filtro.CodEmpleado != null)
-                consulta = consulta.Where(x => x.pb.CODEMPLEADO == filtro.CodEmpleado);
+            if (filtro.CodEmpleado.HasValue)
+                consulta = consulta.Where(x => x.v.CODEMPLEADO == filtro.CodEmpleado);
 
-            return await (from x in consulta
-                          join tb in _contexto.TipoPrestacionBono_TPE on x.pb.CODTIPOBONO equals tb.CODTIPOPRESTACION into tbs
-                          from tb in tbs.DefaultIfEmpty()
-                          join stb in _contexto.TipoPrestacionBono_TPE on x.pb.CODSUBTIPOBONO equals stb.CODTIPOPRESTACION into stbs
-                          from stb in stbs.DefaultIfEmpty()
-                          join tt in _contexto.TipoTramiteBono_TPE on x.pb.CODTIPOTRAMITEBONO equals tt.CODTIPOTRAMITE into tts
-                          from tt in tts.DefaultIfEmpty()
-                          join e in _contexto.EstadoPrestacionBono_MPE on x.pb.CODESTADOPRESTACIONBONO equals e.CODESTADOPRESTACIONBONO into es
-                          from e in es.DefaultIfEmpty()
-                          orderby x.pb.CODPRESTACION
-                          select new BonosFiltroItem
-                          {
-                              CodPrestacion = x.pb.CODPRESTACION,
-                              CodEmpleado = x.pb.CODEMPLEADO,
-                              Empleado = x.pb.EMPLEADO,
-                              CodSolicitante = x.pb.CODSOLICITANTE,
-                              Solicitante = x.pb.SOLICITANTE,
-                              TipoBono = tb.TIPOPRESTACION,
-                              SubTipoBono = stb.TIPOPRESTACION,
-                              TipoTramite = tt.TIPOTRAMITE,
-                              CodEstadoPrestacion = x.pb.CODESTADOPRESTACIONBONO,
-                              EstadoPrestacion = e.ESTADOPRESTACIONBONO,
-                              UsuarioAsignado = x.pb.USUARIOASIGNADO,
-                              CodEntidad = x.CODENTIDAD
-                          }).ToListAsync();
+            return await consulta.Select(x => new BonosFiltroItem
+            {
+                CodPrestacion = x.v.CODPRESTACION,
+                CodEmpleado = x.v.CODEMPLEADO,
+                Empleado = x.v.EMPLEADO,
+                CodSolicitante = x.v.CODSOLICITANTE,
+                Solicitante = x.v.SOLICITANTE,
+                TipoBono = x.v.TIPOBONO,
+                SubTipoBono = x.v.SUBTIPOBONO,
+                TipoTramite = x.v.TIPOTRAMITEBONO,
+                CodEstadoPrestacion = x.v.CODESTADOPRESTACIONBONO,
+                EstadoPrestacion = x.v.ESTADOPRESTACIONBONO,
+                Termino = x.v.TERMINOS,
+                UsuarioAsignado = x.v.USUARIOFOMAG,
+                CodEntidad = x.CODENTIDAD
+            }).ToListAsync();
         }
 
         #endregion
