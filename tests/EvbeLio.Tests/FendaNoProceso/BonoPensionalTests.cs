@@ -1,4 +1,7 @@
 using FendaNo.BD;
+using FendaNo.BD.Contexto;
+using FendaNo.Comun;
+using FendaNo.Modelo.FM;
 using FendaNo.Modelo.PE;
 using FendaNo.Proceso.FM;
 using FendaNo.Proceso.PE;
@@ -61,6 +64,29 @@ namespace EvbeLio.Tests.FendaNoProceso
                 ? prc.AsignarCronogramaEmpleado("CR-1", new[] { "10-20" })
                 : prc.RemoverCronogramaEmpleado(new[] { "10-ConCronograma-20-30" }));
             Assert.Contains("no contiene la información necesaria", ex.Message);
+        }
+
+        // Los filtros de las pantallas de bonos (bandeja, reparto, cronograma) se traducen y llegan a la base, donde no hay
+        // servidor: la consulta falla al conectar, no al traducirse.
+        [Theory]
+        [InlineData("Filtro")]
+        [InlineData("Reparto")]
+        [InlineData("Cronograma")]
+        public async Task Los_filtros_de_bonos_llegan_a_la_base(string filtro)
+        {
+            var certificado = new Certificado("usuario", "clave", "127.0.0.1", EnumProveedorBD.SQLServer, EnumTipoBD.SqlServer, "1", "maquina", "127.0.0.1", "127.0.0.1");
+            var motor = new Motor(certificado) { Settings = new Settings_M { ProveedorBD = 1 }, Usuario = "usuario" };
+            motor.PEContexto = new PEContexto(motor, "Data Source=127.0.0.1,1;Connect Timeout=1;User Id=u;Password=p");
+
+            Func<Task> consulta = filtro switch
+            {
+                "Filtro" => () => new BonoPensionalPrc(motor).CargarFiltroAsync(new BonoPensionalFiltroViewModel { CodEntidad = 1 }),
+                "Reparto" => () => new BonoPensionalPrc(motor).CargarFiltroRepartoBonoAsync(new BonoRepartoFiltroViewModel { CodEmpleado = 2 }),
+                _ => () => new CronogramaBonoPrc(motor).CargarFiltro(new CronogramaFiltroBono_M { CodCronogramaFiltro = "CR-1" })
+            };
+
+            var ex = await Assert.ThrowsAnyAsync<Exception>(consulta);
+            Assert.IsAssignableFrom<System.Data.Common.DbException>(ex);
         }
     }
 }
