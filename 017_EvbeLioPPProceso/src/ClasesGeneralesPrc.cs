@@ -751,5 +751,50 @@ namespace EvbeLio.PP.Proceso {
             // Only the exact value "S" counts as enabled; null or any other value gives false.
             return "S".Equals(Motor.LeerConfiguracion2("CONFIG6424", "CODCONFIGURACION"));
         }
+
+        // Listas y descripciones de los trámites del empleado (049 TramiteELController): motivo de solicitud de cesantías,
+        // diagnóstico de la incapacidad, entidad y fondo de salud, banco y fondo.
+
+        public EVROLIN.HG.BD.LsSel CargarListaMotivo(bool agregarItemTodo = false, bool agregarItemSeleccionar = false, bool agregarItemNinguno = false) {
+            var lista = new ListasPP(Motor, "MotivoSolicitud_TPE", "CodMotivoSolicitud", "MotivoSolicitud");
+            return ConfigurarLista(lista, agregarItemTodo, agregarItemSeleccionar, agregarItemNinguno);
+        }
+
+        /// <summary>Descripción de una columna de una fila por su código (parámetro); "" si no existe.</summary>
+        private string DescripcionPorCodigo(string tabla, string columnaCodigo, string columnaDescripcion, object codigo) {
+            using (System.Data.IDbConnection cnBD = Motor.CrearConnection())
+            using (System.Data.IDbCommand dc = Motor.CrearCommand(cnBD)) {
+                dc.CommandText = "SELECT " + columnaDescripcion + " FROM " + tabla + " WHERE " + columnaCodigo + " = " + Motor.CrearParam(dc, columnaCodigo, codigo);
+                object valor = Motor.LeerEscalar(dc, "");
+                return valor == null || valor == DBNull.Value ? "" : valor.ToString();
+            }
+        }
+
+        public string ValidarDiagnostico(string codigo) {
+            return DescripcionPorCodigo("DIAGNOSTICOTIPO_TCL", "CODDIAGNOSTICOTIPO", "DIAGNOSTICOTIPO", codigo);
+        }
+
+        /// <summary>El fondo de salud (CODFONDO) al que pertenece la entidad de salud; "" si no tiene.</summary>
+        public string ValidarEntidadSalud(string codEntidadSalud) {
+            if (string.IsNullOrWhiteSpace(codEntidadSalud))
+                return "";
+            return DescripcionPorCodigo("ENTIDADSALUD_TSS", "CODENTIDADSALUD", "CODFONDO", codEntidadSalud);
+        }
+
+        public string ObtenerEntidadSaludPorCodigo(decimal codigo) {
+            return DescripcionPorCodigo("ENTIDADSALUD_TSS", "CODENTIDADSALUD", "ENTIDADSALUD", codigo);
+        }
+
+        public string ObtenerFondoSaludPorCodigo(decimal codigo) {
+            return DescripcionPorCodigo("FONDOEMPRESA_TPP", "CODFONDO", "FONDO", codigo);
+        }
+
+        public string ObtenerBancoPorCodigo(decimal codigo) {
+            return DescripcionPorCodigo("BANCO_TH", "CODBANCO", "BANCO", codigo);
+        }
+
+        public string ObtenerFondoPorCodigo(decimal codigo) {
+            return DescripcionPorCodigo("FONDOEMPRESA_TPP", "CODFONDO", "FONDO", codigo);
+        }
     }
 }

@@ -46,6 +46,8 @@ namespace EvbeLio.Tests.EL
         [InlineData("Tramite/InformacionBancaria/ObtenerInformacionBancariaPorEmpleado?codEmpleado=1")]
         // a manager reviews the subordinates' requests (GestionDePersonal, module EvbeLio.TL)
         [InlineData("Tramite/GestionDePersonal/Filtro")]
+        // the employee's own requests: list, start (TramiteEL, module EvbeLio.TL)
+        [InlineData("Tramite/TramiteEL/Filtro")]
         public async Task Las_pantallas_de_prestaciones_llevan_a_su_controlador(string url)
         {
             var respuesta = await sitio.Cliente.GetAsync(url);

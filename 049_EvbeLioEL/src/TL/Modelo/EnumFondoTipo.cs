@@ -9,6 +9,8 @@ namespace EvbeLio.TL.Modelo
     {
         Administradora = 1,
         FondoPension = 2,
-        FondoCesantias = 9
+        FondoCesantias = 9,
+        // ARL (riesgos laborales) de TramitePrc.ObtenerCargarARL: código supuesto, el siguiente libre
+        ARL = 3
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Threading.Tasks;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
@@ -43,6 +45,19 @@ namespace EvbeLio.TL.Proceso
                     CODCIUDAD = Convert.ToDecimal(fila["CODCIUDAD"]),
                     CODBANCOSUCURSAL = fila["CODBANCOSUCURSAL"] == DBNull.Value ? (decimal?)null : Convert.ToDecimal(fila["CODBANCOSUCURSAL"])
                 });
+            }
+        }
+
+        /// <summary>
+        /// Código y nombre de los tipos de cuenta (CUENTATIPO_TPP), por nombre.
+        /// </summary>
+        public Dictionary<string, string> ObtenerTodosLosTiposCuentas()
+        {
+            using (IDbConnection cnBD = Motor.CrearConnection())
+            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            {
+                dcSel.CommandText = "SELECT CODCUENTATIPO, CUENTATIPO FROM CUENTATIPO_TPP ORDER BY CUENTATIPO";
+                return Motor.CargarDatos(dcSel).Rows.Cast<DataRow>().ToDictionary(fila => fila["CODCUENTATIPO"].ToString(), fila => fila["CUENTATIPO"].ToString());
             }
         }
     }

@@ -17,6 +17,7 @@ using EvbeLio.PP.Proceso;
 using EvbeLio.TL.Modelo;
 using EvbeLio.TL.Proceso;
 using EvbeLio.TL.Web;
+using InformacionBancariaPrc = EvbeLio.TL.Proceso.InformacionBancariaPrc;
 
 namespace EvbeLio.EL.Areas.Tramite.Controllers
 {
