@@ -124,6 +124,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/Conciliacion/Filtro")]
         [InlineData("/PE/CronogramaFallo/Filtro")]
         [InlineData("/PE/Fallo/Filtro")]
+        [InlineData("/PE/TramiteManual/CargarArchivoProcesoMasivo")]
         public async Task Pantalla_sin_lectura_abre_su_formulario(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
@@ -145,6 +146,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/GalbedexPrestacionActo/Consultar?codProcesoPrestacion=1")]
         [InlineData("/PE/GalbedexSolicitudPrestacionCesantias/SolicitudCesantias?codProcesoPrestacion=1")]
         [InlineData("/PE/GalbedexSolicitudPrestacionPension/SolicitudPensionIndex?codProcesoPension=1")]
+        [InlineData("/PE/Traslado/Filtro")]
         public async Task Pantalla_sin_captura_va_a_la_pagina_de_error(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
