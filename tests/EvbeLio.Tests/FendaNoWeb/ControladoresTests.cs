@@ -125,6 +125,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/CronogramaFallo/Filtro")]
         [InlineData("/PE/Fallo/Filtro")]
         [InlineData("/PE/TramiteManual/CargarArchivoProcesoMasivo")]
+        [InlineData("/PE/CronogramaBono/Filtro")]
         public async Task Pantalla_sin_lectura_abre_su_formulario(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
@@ -147,6 +148,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/GalbedexSolicitudPrestacionCesantias/SolicitudCesantias?codProcesoPrestacion=1")]
         [InlineData("/PE/GalbedexSolicitudPrestacionPension/SolicitudPensionIndex?codProcesoPension=1")]
         [InlineData("/PE/Traslado/Filtro")]
+        [InlineData("/PE/Bono/Filtro")]
         public async Task Pantalla_sin_captura_va_a_la_pagina_de_error(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
