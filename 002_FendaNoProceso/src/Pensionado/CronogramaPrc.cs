@@ -128,7 +128,7 @@ namespace FendaNo.Proceso.Pensionado
             ProcesoFM procesoFM = new ProcesoFM()
             {
                 Parametros = parametros,
-                Clase = nameof(AsignacionPagoPensionadoPrc)
+                Clase = "AsignacionPagoPensionadoPrc" // job class of 010 EvbeLio.FM.Proceso (net48), run by name
             };
 
             // PROCESO is the readable label of the job; PARAMXML holds the JSON of procesoFM.
@@ -209,7 +209,7 @@ namespace FendaNo.Proceso.Pensionado
             ProcesoFM procesoFM = new ProcesoFM()
             {
                 Parametros = parametros,
-                Clase = nameof(RemoverPagoPensionadoPrc)
+                Clase = "RemoverPagoPensionadoPrc" // job class of 010 EvbeLio.FM.Proceso (net48), run by name
             };
 
             Proceso_MH proceso = new Proceso_MH
@@ -237,7 +237,7 @@ namespace FendaNo.Proceso.Pensionado
             ProcesoFM procesoFM = new ProcesoFM()
             {
                 Parametros = parametros,
-                Clase = nameof(PagoPensionadoPrc)
+                Clase = "PagoPensionadoPrc" // job class of 010 EvbeLio.FM.Proceso (net48), run by name
             };
 
             Proceso_MH proceso = new Proceso_MH
@@ -297,7 +297,7 @@ namespace FendaNo.Proceso.Pensionado
             ProcesoFM procesoFM = new ProcesoFM()
             {
                 Parametros = parametros,
-                Clase = nameof(AsignacionPagoPensionadoEmbargoPrc)
+                Clase = "AsignacionPagoPensionadoEmbargoPrc" // job class of 010 EvbeLio.FM.Proceso (net48), run by name
             };
 
             Proceso_MH proceso = new Proceso_MH
@@ -360,7 +360,7 @@ namespace FendaNo.Proceso.Pensionado
             ProcesoFM procesoFM = new ProcesoFM()
             {
                 Parametros = parametros,
-                Clase = nameof(AsignacionPagoPensionadoCooperativaPrc)
+                Clase = "AsignacionPagoPensionadoCooperativaPrc" // job class of 010 EvbeLio.FM.Proceso (net48), run by name
             };
 
             Proceso_MH proceso = new Proceso_MH

@@ -37,9 +37,9 @@ namespace FendaNo.BD.Pensionado
             var lstItems = from liq in _pensionadoContexto.LiquidacionBaseProceso_MCL
                          where (
                                    (
-                                     (string.IsNullOrWhiteSpace(modelo.codNomina) || liq.CODNOMINA == modelo.codNomina)
+                                     (string.IsNullOrWhiteSpace(modelo.CodNomina) || liq.CODNOMINA == modelo.CodNomina)
                                      && (modelo.NumVinculacion == 0 || liq.NUMVINCULACION == modelo.NumVinculacion)
-                                     && (modelo.codbanco == 0 || liq.CODBANCO == modelo.codbanco)
+                                     && (modelo.CodBanco == 0 || liq.CODBANCO == modelo.CodBanco)
                                      && (modelo.CodProceso == 0 || liq.CODPROCESO == modelo.CodProceso)
                                      && liq.ESTADO == EnumLiquidacionTipoNomina.PENSIONADO.ToString()
                                      && (string.IsNullOrWhiteSpace(modelo.CodCedula) || liq.NUMERODOCUMENTO == modelo.CodCedula)

@@ -52,7 +52,9 @@ public enum EnumEstadoEmbargo
     /// The state ReprocesoPrc.ConsultarReproceso filters on by default; char code in no file: guessed as 'E', the mark
     /// ReprocesoPrc gives the rejected rows of a bank file ('A' paid, 'E' rejected).
     /// </summary>
-    Rechazado = 'E'
+    Rechazado = 'E',
+    // payment reprocess (002 ReprocesoPrc): rejected embargo payment approved again, waiting for a new schedule (letter guessed)
+    EnReproceso = 'N'
 }
 
 public enum EnumEstadoEnCronogramaBono

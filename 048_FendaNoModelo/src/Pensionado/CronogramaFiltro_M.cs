@@ -7,7 +7,7 @@ namespace FendaNo.Modelo.Pensionado
     /// Filter for the payment-schedule screen. CodCronogramaFiltro and CodNomina select the rows,
     /// the *Asignar fields hold the values to assign, and FiltroLista holds the rows found.
     /// </summary>
-    public class CronogramaFiltro_M
+    public partial class CronogramaFiltro_M
     {
         public string CodCronogramaFiltro { get; set; }
         public string CodNomina { get; set; }
@@ -30,7 +30,7 @@ namespace FendaNo.Modelo.Pensionado
         /// </summary>
         public string EsFallecidoRegistraduria { get; set; }
     }    
-    public class CronogramaItem_M
+    public partial class CronogramaItem_M
     {
         public string CodNomina { get; set; }
         public decimal CodProceso { get; set; }

@@ -19,6 +19,13 @@ namespace FendaNo.Modelo.Pensionado
         // the filter states of Pensionado CronogramaController, read by name; numbers the next free ones
         CONCILIADOSP = 5,
         PLANIFICADO = 6,
-        FICTICIO = 7
+        FICTICIO = 7,
+        // states of the payment reprocess (002 ReprocesoPrc), read by name; numbers the next free ones (guessed)
+        EnReporceso = 8,
+        PendienteRevision = 9,
+        // states read by name in 002 Pensionado/CronogramaPrc and 030 Pensionado/CronogramaBD; numbers the next free ones (guessed)
+        CON_DICTAMEN = 10,
+        EN_CRONOGRAMA = 11,
+        CRONOGRAMAASIGNADO = 12
     }
 }

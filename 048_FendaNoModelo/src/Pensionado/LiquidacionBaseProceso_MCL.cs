@@ -5,7 +5,7 @@ namespace FendaNo.Modelo.Pensionado
     /// <summary>
     /// Modelo vista
     /// </summary>
-    public class LiquidacionBaseProceso_MCL
+    public partial class LiquidacionBaseProceso_MCL
     {
         /// <summary>
         /// Columna de la vista
