@@ -22,5 +22,22 @@ namespace FendaNo.Modelo.PE
         ActualizarUsuarioAsignado = 11,
 
         ObtenerNotificacionActo = 12,
+
+        // names 061 ExpedienteService dispatches the same methods by
+        GuardarDocumentoOTCriterio = GuardarDocumentoCriterio,
+
+        CargarDocumentosOT = CargarDocumentos,
+
+        GestionarSolicitudYLiquidacionOT = GestionarSolicitudYLiquidacion,
+
+        GestionarActoAdministrativoOT = GestionarActoAdministrativo,
+
+        SeleccionarOTActo = SeleccionarActo,
+
+        CargarFiltroRepartoOT = CargarFiltroReparto,
+
+        ActualizarUsuarioAsignadoOT = ActualizarUsuarioAsignado,
+
+        ObtenerNotificacionActoOT = ObtenerNotificacionActo,
     }
 }
