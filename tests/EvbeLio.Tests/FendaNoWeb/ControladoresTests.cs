@@ -91,6 +91,11 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/RespuestaAuxilios/Filtro")]
         [InlineData("/PE/ValidacionInformacion/ValidarDatos?codProcesoCertificacion=1")]
         [InlineData("/PE/PrestacionOtrosTramites/Filtro")]
+        [InlineData("/FM/Cronograma/Filtro")]
+        [InlineData("/FM/CronogramaOT/Filtro")]
+        [InlineData("/PE/AuxiliosPago/Filtro")]
+        [InlineData("/PE/RespuestaOT/Filtro")]
+        [InlineData("/Pensionado/Cronograma/Filtro")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
@@ -126,6 +131,8 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/Fallo/Filtro")]
         [InlineData("/PE/TramiteManual/CargarArchivoProcesoMasivo")]
         [InlineData("/PE/CronogramaBono/Filtro")]
+        [InlineData("/FM/Pago/EjecutarPago")]
+        [InlineData("/FM/Reproceso/Filtro")]
         public async Task Pantalla_sin_lectura_abre_su_formulario(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
@@ -149,6 +156,9 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/GalbedexSolicitudPrestacionPension/SolicitudPensionIndex?codProcesoPension=1")]
         [InlineData("/PE/Traslado/Filtro")]
         [InlineData("/PE/Bono/Filtro")]
+        [InlineData("/PE/Pension/Filtro")]
+        [InlineData("/PE/PrestacionOT/Filtro")]
+        [InlineData("/PE/PrestacionSXM/Filtro")]
         public async Task Pantalla_sin_captura_va_a_la_pagina_de_error(string ruta)
         {
             var (estado, html) = await Pedir(ruta);

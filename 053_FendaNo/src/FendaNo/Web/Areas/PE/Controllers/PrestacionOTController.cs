@@ -389,7 +389,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
                 // Documents are reloaded after saving, so the answer reflects what was persisted
                 // and not what the client sent.
-                var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad);
+                var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad, null, null, null);
                 documentos = documentos.Where(x => x.CodPrestacion.Equals(codPrestacion) && x.CodTipoDocumento.Equals(codTipoDocumento)).ToList();
                 // True only when every criterion of this document is "S". An empty criteria list
                 // also gives true.
@@ -415,7 +415,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 var validarDocumentos = Motor.LeerConfiguracion2("OT_APRLIQ_VALDOC", "S");
                 if (validarDocumentos == "S")
                 {
-                    var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad);
+                    var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad, null, null, null);
                     documentos = documentos.Where(x => x.CodPrestacion.Equals(codPrestacion)).ToList();
                     // Approval needs at least one document. Each document must have EsValido set
                     // and every criterion answered; the answer may be either "S" or "N", it only
@@ -442,7 +442,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 var validarDocumentos = Motor.LeerConfiguracion2("OT_DEVLIQ_VALDOC", "S");
                 if (validarDocumentos == "S")
                 {
-                    var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad);
+                    var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad, null, null, null);
                     documentos = documentos.Where(x => x.CodPrestacion.Equals(codPrestacion)).ToList();
                     var itemsCumplen = documentos.Any() && documentos.All(x => x.EsValido != null && x.Criterios.All(a => a.Cumple != null));
                     if (!itemsCumplen) throw new ApplicationException("Es necesario aprobar todos los criterios de los documentos para continuar con el proceso.");
@@ -467,7 +467,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             {
                 // Administrative acts have no configuration switch, so the document check always
                 // runs here.
-                var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad);
+                var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad, null, null, null);
                 documentos = documentos.Where(x => x.CodPrestacion.Equals(codPrestacion)).ToList();
                 var itemsCumplen = documentos.Any() && documentos.All(x => x.EsValido != null && x.Criterios.All(a => a.Cumple != null));
                 if (!itemsCumplen) throw new ApplicationException("Es necesario aprobar todos los criterios de los documentos para continuar con el proceso.");
@@ -485,7 +485,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         {
             try
             {
-                var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad);
+                var documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad, null, null, null);
                 documentos = documentos.Where(x => x.CodPrestacion.Equals(codPrestacion)).ToList();
                 var itemsCumplen = documentos.Any() && documentos.All(x => x.EsValido != null && x.Criterios.All(a => a.Cumple != null));
                 if (!itemsCumplen) throw new ApplicationException("Es necesario aprobar todos los criterios de los documentos para continuar con el proceso.");

@@ -194,7 +194,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
     try {
       PrestacionOTPrc _prestacionOTPrc = new PrestacionOTPrc(Motor);
       await _prestacionOTPrc.GuardarDocumentoCriterioApi(codPrestacion, codTipoDocumento, codCriterio, fase, valor ? "S" : "N", codEntidad); 
-       List<PrestacionDocumentoOT> documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad); 
+       List<PrestacionDocumentoOT> documentos = await _prestacionOTPrc.CargarDocumentosOTApi(codPrestacion, codEntidad, null, null, null); 
        bool todosCumplen = documentos.All(x => x.EsValido.Equals("S"));
        documentos = documentos.Where(x => x.CodPrestacion.Equals(codPrestacion) && x.CodTipoDocumento.Equals(codTipoDocumento)).ToList(); 
        bool itemsCumplen = documentos.All(x => x.Criterios.All(a => a.Cumple != null && a.Cumple.Equals("S") ));
