@@ -67,7 +67,14 @@ public enum EnumEstadoEnCronogramaBono
     /// </summary>
     SIN_GENERAR = 3,
     GENERADA = 4,
-    RESUELTA = 5
+    RESUELTA = 5,
+    /// <summary>
+    /// Read only by name (CronogramaBonoPrc, CronogramaBonoBD: stored in ESTADOPAGO, compared as text), as in
+    /// EnumEstadoEnCronogramaFallo; the numbers are the next free ones.
+    /// </summary>
+    SinConfigurar = 6,
+    ConCronograma = 7,
+    Confirmado = 8
 }
 
 public enum EnumEstadoEnCronogramaFallo
@@ -157,7 +164,13 @@ public enum EnumEstadoPaso
     /// Revision (read by PrestacionAuxilioPrc.EditarRespuesta for a GALBEDEX answer that is not an acceptance): in no
     /// file, the next free number.
     /// </summary>
-    Revision = 12
+    Revision = 12,
+    /// <summary>
+    /// Aprobar/Devolver (read by TrasladoAportePrc): the step states its caller (053 TrasladoController) passes when
+    /// approving (Resuelto) and returning (Devuelto).
+    /// </summary>
+    Aprobar = Resuelto,
+    Devolver = Devuelto
 }
 
 public enum EnumEstadoTRamite
