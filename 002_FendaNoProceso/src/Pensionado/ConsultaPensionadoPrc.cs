@@ -2,6 +2,7 @@ using FendaNo.Comun.Enums;
 using FendaNo.Modelo.PE;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Proceso.PE;
+using FasesEnum = FendaNo.Modelo.PE.FasesEnum;
 
 
 namespace FendaNo.Proceso.Pensionado;
