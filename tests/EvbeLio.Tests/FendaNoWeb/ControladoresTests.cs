@@ -96,6 +96,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/AuxiliosPago/Filtro")]
         [InlineData("/PE/RespuestaOT/Filtro")]
         [InlineData("/Pensionado/Cronograma/Filtro")]
+        [InlineData("/Pensionado/Consulta/Filtro")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
