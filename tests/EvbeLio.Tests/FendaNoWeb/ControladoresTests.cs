@@ -97,6 +97,8 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/RespuestaOT/Filtro")]
         [InlineData("/Pensionado/Cronograma/Filtro")]
         [InlineData("/Pensionado/Consulta/Filtro")]
+        [InlineData("/Pensionado/Consulta/Pension?codPrestacion=1&codEmpleado=1")]
+        [InlineData("/Pensionado/Consulta/Auxilio?codPrestacion=1&codEmpleado=1")]
         public async Task Pantalla_que_lee_la_base_muestra_el_mensaje_del_programa(string ruta)
         {
             var (estado, html) = await Pedir(ruta);
