@@ -438,6 +438,58 @@ namespace FendaNo.BD.FM
             }
         }
 
+        /// <summary>
+        /// Devuelve la fila rechazada a la secretaría (SED): el detalle queda en "S" con la observación.
+        /// </summary>
+        public void DevolverSed(ReprocesoDevolucionSed devolucion)
+        {
+            Devolver(devolucion, "S");
+        }
 
+        /// <summary>
+        /// Devuelve la fila rechazada al solicitante: el detalle queda en "D" con la observación.
+        /// </summary>
+        public void DevolverSolicitante(ReprocesoDevolucionSed devolucion)
+        {
+            Devolver(devolucion, "D");
+        }
+
+        private void Devolver(ReprocesoDevolucionSed devolucion, string estado)
+        {
+            var detalle = obtenerReprocesoDet(devolucion.CodReprocesoDet);
+            detalle.ESTADO = estado;
+            _FMContexto.SaveChanges();
+            var prestacion = Seleccionar(detalle.CODPRESTACION);
+            if (prestacion != null)
+            {
+                prestacion.OBSERVACIONES = devolucion.Observacion;
+                _PEContexto.SaveChanges();
+            }
+        }
+
+        /// <summary>
+        /// The item of one reprocess detail row, as the five Reproceso*BD classes build it; each hands in its own beneficiary.
+        /// </summary>
+        protected ReprocesoItem CrearReprocesoItem(ReprocesoCronogramaDet_MFM detalle, ReprocesoCronograma_MFM reproceso, string codCronogramaTexto, AuxilioBeneficiario_M beneficiario)
+        {
+            return new ReprocesoItem
+            {
+                CodReproceso = detalle.CODREPROCESOCRONOGRAMA,
+                CodReprocesoDet = detalle.CODREPROCESOCRONOGRAMADET,
+                CodTipoCronograma = reproceso.CODTIPOCRONOGRAMA,
+                NumDocumentoBeneficiario = detalle.NUMERODOCUMENTO,
+                NumCuenta = detalle.NUMEROCUENTA,
+                TipoCuenta = detalle.TIPOCUENTA?.ToString(),
+                ValorGiro = detalle.VALOR.ToString(),
+                Estado = detalle.ESTADO,
+                Concepto = detalle.CONCEPTO,
+                CausaRechazo = detalle.CAUSARECHAZO,
+                FechaPago = detalle.FECHAPROCESO,
+                CronogramaTexo = codCronogramaTexto,
+                ReprocesoCronogramaDet = detalle,
+                ReprocesoCronograma = reproceso,
+                Beneficiario = beneficiario
+            };
+        }
     }
 }

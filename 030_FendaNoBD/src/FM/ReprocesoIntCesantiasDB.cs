@@ -178,25 +178,6 @@ namespace FendaNo.BD.FM
         }
 
         private ReprocesoItem CrearItem(ReprocesoCronogramaDet_MFM detalle, ReprocesoCronograma_MFM reproceso, string codCronogramaTexto)
-        {
-            return new ReprocesoItem
-            {
-                CodReproceso = detalle.CODREPROCESOCRONOGRAMA,
-                CodReprocesoDet = detalle.CODREPROCESOCRONOGRAMADET,
-                CodTipoCronograma = reproceso.CODTIPOCRONOGRAMA,
-                NumDocumentoBeneficiario = detalle.NUMERODOCUMENTO,
-                NumCuenta = detalle.NUMEROCUENTA,
-                TipoCuenta = detalle.TIPOCUENTA?.ToString(),
-                ValorGiro = detalle.VALOR.ToString(),
-                Estado = detalle.ESTADO,
-                Concepto = detalle.CONCEPTO,
-                CausaRechazo = detalle.CAUSARECHAZO,
-                FechaPago = detalle.FECHAPROCESO,
-                CronogramaTexo = codCronogramaTexto,
-                ReprocesoCronogramaDet = detalle,
-                ReprocesoCronograma = reproceso,
-                Beneficiario = CargaBeneficiario(detalle.CODREPROCESOCRONOGRAMADET, true)
-            };
-        }
+            => CrearReprocesoItem(detalle, reproceso, codCronogramaTexto, CargaBeneficiario(detalle.CODREPROCESOCRONOGRAMADET, true));
     }
 }

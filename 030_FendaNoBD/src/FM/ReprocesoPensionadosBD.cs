@@ -348,25 +348,6 @@ namespace FendaNo.BD.FM
         }
 
         private ReprocesoItem CrearItem(ReprocesoCronogramaDet_MFM detalle, ReprocesoCronograma_MFM reproceso, string codCronogramaTexto, bool embargo)
-        {
-            return new ReprocesoItem
-            {
-                CodReproceso = detalle.CODREPROCESOCRONOGRAMA,
-                CodReprocesoDet = detalle.CODREPROCESOCRONOGRAMADET,
-                CodTipoCronograma = reproceso.CODTIPOCRONOGRAMA,
-                NumDocumentoBeneficiario = detalle.NUMERODOCUMENTO,
-                NumCuenta = detalle.NUMEROCUENTA,
-                TipoCuenta = detalle.TIPOCUENTA?.ToString(),
-                ValorGiro = detalle.VALOR.ToString(),
-                Estado = detalle.ESTADO,
-                Concepto = detalle.CONCEPTO,
-                CausaRechazo = detalle.CAUSARECHAZO,
-                FechaPago = detalle.FECHAPROCESO,
-                CronogramaTexo = codCronogramaTexto,
-                ReprocesoCronogramaDet = detalle,
-                ReprocesoCronograma = reproceso,
-                Beneficiario = embargo ? CargaBeneficiarioEmbargo(detalle.CODREPROCESOCRONOGRAMADET) : CargaBeneficiario(detalle.CODREPROCESOCRONOGRAMADET)
-            };
-        }
+            => CrearReprocesoItem(detalle, reproceso, codCronogramaTexto, embargo ? CargaBeneficiarioEmbargo(detalle.CODREPROCESOCRONOGRAMADET) : CargaBeneficiario(detalle.CODREPROCESOCRONOGRAMADET));
     }
 }
