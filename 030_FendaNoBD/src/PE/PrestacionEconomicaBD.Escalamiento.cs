@@ -220,7 +220,16 @@ namespace FendaNo.BD.PE
         /// Reparto: of the active users allowed on the object (accionObjeto) in the entity's database, the one holding the
         /// fewest auxilios in that assignment; null when nobody is allowed.
         /// </summary>
-        public async Task<string> ObtenerUsuarioRepartoAux(string accionObjeto, decimal codAsignacion, string cadenaConexionParticular, bool validarExistenciaUsuario = false)
+        public Task<string> ObtenerUsuarioRepartoAux(string accionObjeto, decimal codAsignacion, string cadenaConexionParticular, bool validarExistenciaUsuario = false)
+            => ObtenerUsuarioMenosCargado(accionObjeto, cadenaConexionParticular, usuarios => _contexto.AuxilioAsignacionDet_MPE
+                .Where(x => x.CODAUXILIOASIGNACION == codAsignacion && usuarios.Contains(x.USUARIO)).Select(x => x.USUARIO));
+
+        /// <summary>
+        /// Of the active users allowed on the object (accionObjeto) in the entity's database, the one that appears least in
+        /// the assignment rows the caller names (asignados: the user of each row, for the allowed users); null when nobody is
+        /// allowed. The three reparto methods of this class differ only in those rows.
+        /// </summary>
+        private async Task<string> ObtenerUsuarioMenosCargado(string accionObjeto, string cadenaConexionParticular, Func<List<string>, IQueryable<string>> asignados)
         {
             List<string> usuarios;
             using (PEParticularContexto contextoParticular = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
@@ -232,9 +241,8 @@ namespace FendaNo.BD.PE
             if (usuarios.Count == 0)
                 return null;
 
-            var cargas = await _contexto.AuxilioAsignacionDet_MPE
-                .Where(x => x.CODAUXILIOASIGNACION == codAsignacion && usuarios.Contains(x.USUARIO))
-                .GroupBy(x => x.USUARIO).Select(g => new { Usuario = g.Key, Cantidad = g.Count() }).ToListAsync();
+            var cargas = await asignados(usuarios)
+                .GroupBy(x => x).Select(g => new { Usuario = g.Key, Cantidad = g.Count() }).ToListAsync();
             return usuarios.OrderBy(u => cargas.FirstOrDefault(c => c.Usuario == u)?.Cantidad ?? 0).First();
         }
 

@@ -295,23 +295,9 @@ namespace FendaNo.BD.PE
         /// Reparto: of the active users allowed on the object (accionObjeto) in the entity's database, the one holding the
         /// fewest pension claims in that assignment; null when nobody is allowed.
         /// </summary>
-        public async Task<string> ObtenerUsuarioRepartoPen(string accionObjeto, decimal codAsignacion, string cadenaConexionParticular, bool validarExistenciaUsuario = false)
-        {
-            List<string> usuarios;
-            using (PEParticularContexto contextoParticular = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
-            {
-                usuarios = await contextoParticular.UsuarioXObjeto_VPE
-                    .Where(x => x.OBJETO == accionObjeto && x.INACTIVO != "S")
-                    .Select(x => x.USUARIO).Distinct().ToListAsync();
-            }
-            if (usuarios.Count == 0)
-                return null;
-
-            var cargas = await _contexto.PensionAsignacionDet_MPE
-                .Where(x => x.CODPENSIONASIGNACION == codAsignacion && usuarios.Contains(x.USUARIO))
-                .GroupBy(x => x.USUARIO).Select(g => new { Usuario = g.Key, Cantidad = g.Count() }).ToListAsync();
-            return usuarios.OrderBy(u => cargas.FirstOrDefault(c => c.Usuario == u)?.Cantidad ?? 0).First();
-        }
+        public Task<string> ObtenerUsuarioRepartoPen(string accionObjeto, decimal codAsignacion, string cadenaConexionParticular, bool validarExistenciaUsuario = false)
+            => ObtenerUsuarioMenosCargado(accionObjeto, cadenaConexionParticular, usuarios => _contexto.PensionAsignacionDet_MPE
+                .Where(x => x.CODPENSIONASIGNACION == codAsignacion && usuarios.Contains(x.USUARIO)).Select(x => x.USUARIO));
 
         /// <summary>
         /// Reparto list of the pension claims: each claim with its assignment (codigo 3, documents) and assigned user,

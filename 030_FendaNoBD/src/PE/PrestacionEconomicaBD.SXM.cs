@@ -91,23 +91,9 @@ namespace FendaNo.BD.PE
         /// Reparto: of the active users allowed on the object (accionObjeto) in the entity's database, the one holding the
         /// fewest OT claims in that assignment; null when nobody is allowed.
         /// </summary>
-        public async Task<string> ObtenerUsuarioRepartoOT(string accionObjeto, decimal codAsignacion, string cadenaConexionParticular, bool validarExistenciaUsuario = false)
-        {
-            List<string> usuarios;
-            using (PEParticularContexto contextoParticular = new PEParticularContexto(cadenaConexionParticular, Motor.Settings))
-            {
-                usuarios = await contextoParticular.UsuarioXObjeto_VPE
-                    .Where(x => x.OBJETO == accionObjeto && x.INACTIVO != "S")
-                    .Select(x => x.USUARIO).Distinct().ToListAsync();
-            }
-            if (usuarios.Count == 0)
-                return null;
-
-            var cargas = await _contexto.PresOTAsignacionDet_MPE
-                .Where(x => x.CODASIGNACION == codAsignacion && usuarios.Contains(x.USUARIO))
-                .GroupBy(x => x.USUARIO).Select(g => new { Usuario = g.Key, Cantidad = g.Count() }).ToListAsync();
-            return usuarios.OrderBy(u => cargas.FirstOrDefault(c => c.Usuario == u)?.Cantidad ?? 0).First();
-        }
+        public Task<string> ObtenerUsuarioRepartoOT(string accionObjeto, decimal codAsignacion, string cadenaConexionParticular, bool validarExistenciaUsuario = false)
+            => ObtenerUsuarioMenosCargado(accionObjeto, cadenaConexionParticular, usuarios => _contexto.PresOTAsignacionDet_MPE
+                .Where(x => x.CODASIGNACION == codAsignacion && usuarios.Contains(x.USUARIO)).Select(x => x.USUARIO));
 
         /// <summary>
         /// Saves the changes made to the tracked assignment, in a transaction.
