@@ -19,6 +19,8 @@ namespace FendaNo.BD.PE
     {
         private PrestacionSXMBD _prestacionSXMBD;
         private PrestacionSXMBD PrestacionSXM => _prestacionSXMBD ??= new PrestacionSXMBD(Motor);
+        private PrestacionPensionBD _prestacionPensionBD;
+        private PrestacionPensionBD PrestacionPension => _prestacionPensionBD ??= new PrestacionPensionBD(Motor);
 
         #region Prestación, proceso y liquidación (comunes con PrestacionSXMBD)
         public async Task<IList<FiltroPensionOTReverso>> CargarFiltroOT(FiltroOTViewModel filtro, bool esCoordinador, List<decimal> estadosValidos) => await PrestacionSXM.CargarFiltroSXM(filtro, esCoordinador, estadosValidos);
@@ -416,29 +418,15 @@ namespace FendaNo.BD.PE
         #endregion
 
         #region Reverso de nómina
-        public async Task<ReversarNomina_MPP> ObtenerInfoRevesoNomina(decimal codReversoNomina)
-        {
-            return await _contexto.ReversarNomina_MPP.FirstOrDefaultAsync(x => x.CODREVERSONOMINA == codReversoNomina);
-        }
+        // The reversal requests are read as PrestacionPensionBD reads them (same tables).
+        public Task<ReversarNomina_MPP> ObtenerInfoRevesoNomina(decimal codReversoNomina)
+            => PrestacionPension.ObtenerInfoRevesoNomina(codReversoNomina);
 
-        public async Task<ReversarNominaDoc_MPP> ObtenerDocReversoNomina(decimal codReversoNomina)
-        {
-            return await _contexto.ReversarNominaDoc_MPP.FirstOrDefaultAsync(x => x.CODREVERSONOMINA == codReversoNomina);
-        }
+        public Task<ReversarNominaDoc_MPP> ObtenerDocReversoNomina(decimal codReversoNomina)
+            => PrestacionPension.ObtenerDocReversoNomina(codReversoNomina);
 
-        public async Task<List<ObservacionReversarNomina>> CargarListaObservacionPrestacion(decimal codPrestacion)
-        {
-            return await _contexto.ReversarNomina_MPP
-                .Where(x => x.CODPRESTACION == codPrestacion)
-                .OrderByDescending(x => x.CODREVERSONOMINA)
-                .Select(x => new ObservacionReversarNomina
-                {
-                    CODREVERSONOMINA = x.CODREVERSONOMINA,
-                    CODPRESTACION = x.CODPRESTACION,
-                    OBSERVACION = x.OBSERVACION,
-                    DOCUMENTO = _contexto.ReversarNominaDoc_MPP.Any(d => d.CODREVERSONOMINA == x.CODREVERSONOMINA)
-                }).ToListAsync();
-        }
+        public Task<List<ObservacionReversarNomina>> CargarListaObservacionPrestacion(decimal codPrestacion)
+            => PrestacionPension.CargarListaObservacionPrestacion(codPrestacion);
 
         /// <summary>
         /// Registers a new reversal request that copies claim, pensioner, link and employee from an existing one. Returns
@@ -514,7 +502,7 @@ namespace FendaNo.BD.PE
         /// </summary>
         public void GuardarDocReversoNom(decimal codReversoNomina, string nombre, string nombreOriginal, string ruta)
         {
-            new PrestacionPensionBD(Motor).GuardarDocReversoNom(codReversoNomina, nombre, nombreOriginal, ruta);
+            PrestacionPension.GuardarDocReversoNom(codReversoNomina, nombre, nombreOriginal, ruta);
         }
         #endregion
     }
