@@ -755,9 +755,9 @@ namespace EvbeLio.PP.Proceso {
         // Listas y descripciones de los trámites del empleado (049 TramiteELController): motivo de solicitud de cesantías,
         // diagnóstico de la incapacidad, entidad y fondo de salud, banco y fondo.
 
+        // The PE list of the same table (037's ClasesGeneralesPrc) serves it.
         public EVROLIN.HG.BD.LsSel CargarListaMotivo(bool agregarItemTodo = false, bool agregarItemSeleccionar = false, bool agregarItemNinguno = false) {
-            var lista = new ListasPP(Motor, "MotivoSolicitud_TPE", "CodMotivoSolicitud", "MotivoSolicitud");
-            return ConfigurarLista(lista, agregarItemTodo, agregarItemSeleccionar, agregarItemNinguno);
+            return new EvbeLio.PE.Proceso.ClasesGeneralesPrc(Motor).CargarListaMotivo(agregarItemTodo, agregarItemSeleccionar, agregarItemNinguno);
         }
 
         /// <summary>Descripción de una columna de una fila por su código (parámetro); "" si no existe.</summary>
@@ -794,7 +794,7 @@ namespace EvbeLio.PP.Proceso {
         }
 
         public string ObtenerFondoPorCodigo(decimal codigo) {
-            return DescripcionPorCodigo("FONDOEMPRESA_TPP", "CODFONDO", "FONDO", codigo);
+            return ObtenerFondoSaludPorCodigo(codigo);
         }
     }
 }
