@@ -77,7 +77,6 @@ namespace EvbeLio.FM.API
             services.AddScoped<ICesantiasService, CesantiasService>();
             services.AddScoped<IUtilService, UtilService>();
             services.AddScoped<IProcesoGALBEDEXService, ProcesoGALBEDEXService>();
-            // Util y ProcesoGALBEDEX: sus servicios (019) aún no compilan (ver build/partes/019.props).
 
             services.AddControllers();
         }

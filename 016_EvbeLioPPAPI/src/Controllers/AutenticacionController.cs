@@ -60,7 +60,7 @@ namespace EvbeLio.PP.API.Controllers
                 var claims = new Claim[] {
                     new Claim("sub", _configuration["Jwt:Subject"]),
                     new Claim("jti", Guid.NewGuid().ToString()),
-                    new Claim("iat", issuedAt.ToUniversalTime().ToString(), ClaimValueTypes.Integer64),
+                    new Claim("iat", new DateTimeOffset(issuedAt).ToUnixTimeSeconds().ToString(), ClaimValueTypes.Integer64),
                     new Claim("CodConexion", param.CodigoConexion),
                     new Claim("Usuario", param.Usuario)
                 };
@@ -98,7 +98,7 @@ namespace EvbeLio.PP.API.Controllers
                 var claims = new Claim[] {
                     new Claim("sub", _configuration["Jwt:Subject"]),
                     new Claim("jti", Guid.NewGuid().ToString()),
-                    new Claim("iat", issuedAt.ToUniversalTime().ToString(), ClaimValueTypes.Integer64),
+                    new Claim("iat", new DateTimeOffset(issuedAt).ToUnixTimeSeconds().ToString(), ClaimValueTypes.Integer64),
                     new Claim("CadenaConexion", _configuration["Test:CadenaConexion"]),
                     new Claim("UsuarioBD", _configuration["Test:UsuarioBD"]),
                     new Claim("ClaveBD", _configuration["Test:ClaveBD"]),

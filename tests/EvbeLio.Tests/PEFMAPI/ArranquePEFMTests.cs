@@ -1,6 +1,13 @@
+using System.Net;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Security.Claims;
+using System.Text;
+using System.Text.Json;
 using EVROLIN.HG.BD;
+using EVROLIN.HG.Proceso.ClienteHttp;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -129,6 +136,63 @@ namespace EvbeLio.Tests.PEFMAPI
 
             Assert.False(respuesta.Estado);
             Assert.StartsWith("Error ADO.NET: ", Assert.Single(respuesta.Errores));
+        }
+
+        // The API as its Program starts it, on a free port of 127.0.0.1: it signs in with the body that its clients send
+        // (ClienteApiGALBEDEX.ObtenerTokenFM, PrestacionEconomicaPrc.ObtenerToken) and posts each route with that token.
+        private static async Task<List<(HttpStatusCode estado, string cuerpo)>> ConSuToken(IWebHostBuilder programa, params string[] rutas)
+        {
+            Environment.SetEnvironmentVariable("DOTNET_USE_POLLING_FILE_WATCHER", "true");
+            IWebHost host = programa.UseUrls("http://127.0.0.1:0")
+                .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
+                {
+                    ["Jwt:Key"] = "clave-de-prueba-de-al-menos-32-caracteres", ["Jwt:Expired"] = "60", ["SeguridadIntegrada"] = "N"
+                }))
+                .Build();
+            await host.StartAsync();
+            try
+            {
+                using var cliente = new HttpClient { BaseAddress = new Uri(host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First()) };
+                var entrada = new GenerarTokenEntradaFM { CadenaConexion = Cadena, UsuarioBD = "humano", ClaveBD = "", ProveedorBD = "1", TipoBD = "1", Usuario = "humano", Entidad = "1" };
+                HttpResponseMessage ingreso = await cliente.PostAsync("/api/Autenticacion/V1/GenerarToken", new StringContent(JsonSerializer.Serialize(entrada), Encoding.UTF8, "application/json"));
+                JsonElement token = JsonDocument.Parse(await ingreso.Content.ReadAsStringAsync()).RootElement;
+                Assert.Equal(3600, token.GetProperty("expires_in").GetInt32());
+
+                cliente.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token.GetProperty("access_token").GetString());
+                var respuestas = new List<(HttpStatusCode, string)>();
+                foreach (string ruta in rutas)
+                {
+                    HttpResponseMessage respuesta = await cliente.PostAsync(ruta, new StringContent("{}", Encoding.UTF8, "application/json"));
+                    respuestas.Add((respuesta.StatusCode, await respuesta.Content.ReadAsStringAsync()));
+                }
+                return respuestas;
+            }
+            finally
+            {
+                await host.StopAsync();
+            }
+        }
+
+        [Fact]
+        public async Task PE_el_token_de_su_ingreso_lleva_el_cronograma_a_la_BD()
+        {
+            var (estado, cuerpo) = Assert.Single(await ConSuToken(EvbeLio.PE.API.Program.CreateWebHostBuilder(new string[0]), "/api/Cronograma/V1/AsignarPagoPrestacion"));
+
+            Assert.Equal(HttpStatusCode.BadRequest, estado);
+            Assert.Contains("Could not open a connection to SQL Server", cuerpo);
+        }
+
+        [Fact]
+        public async Task FM_el_token_de_su_ingreso_lleva_ProcesoGALBEDEX_a_la_BD()
+        {
+            var respuestas = await ConSuToken(EvbeLio.FM.API.Program.CreateWebHostBuilder(new string[0]),
+                "/api/ProcesoGALBEDEX/V1/InicializarConsultaArchivo", "/api/ProcesoGALBEDEX/V1/SincronizarDatosAccion");
+
+            Assert.All(respuestas, r =>
+            {
+                Assert.Equal(HttpStatusCode.BadRequest, r.estado);
+                Assert.Contains("Could not open a connection to SQL Server", r.cuerpo);
+            });
         }
     }
 }

@@ -30,12 +30,11 @@ namespace EvbeLio.Tests.PPAPI
             return r;
         }
 
-        [Fact]
-        public async Task El_programa_arranca_lista_sus_rutas_en_Swagger_y_entrega_token()
+        private static IWebHost Programa()
         {
             // appsettings.json is watched by polling: the shared machine may have no inotify instance left.
             Environment.SetEnvironmentVariable("DOTNET_USE_POLLING_FILE_WATCHER", "true");
-            IWebHost host = Program.CreateWebHostBuilder(new string[0])
+            return Program.CreateWebHostBuilder(new string[0])
                 .UseUrls("http://127.0.0.1:0")
                 .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
                 {
@@ -47,6 +46,12 @@ namespace EvbeLio.Tests.PPAPI
                     ["Swagger:Carpeta"] = "", ["Swagger:Title"] = "Humano PP", ["Swagger:Version"] = "v1",
                 }))
                 .Build();
+        }
+
+        [Fact]
+        public async Task El_programa_arranca_lista_sus_rutas_en_Swagger_y_entrega_token()
+        {
+            IWebHost host = Programa();
             await host.StartAsync();
             try
             {
@@ -61,6 +66,31 @@ namespace EvbeLio.Tests.PPAPI
                 HttpResponseMessage token = await cliente.PostAsync("/api/Autenticacion/V1/GenerarToken", new StringContent("{}", Encoding.UTF8, "application/json"));
                 Assert.Equal(HttpStatusCode.OK, token.StatusCode);
                 Assert.Contains("\"token\":\"ey", await token.Content.ReadAsStringAsync());
+            }
+            finally
+            {
+                await host.StopAsync();
+            }
+        }
+
+        // The token of GenerarToken passes the program's own authentication ("iat" in Unix seconds): the call goes on
+        // to the HumanoDbContext, which wants the CodConexion claim that only GenerarTokenUsuario writes (a 500).
+        [Fact]
+        public async Task El_token_de_GenerarToken_pasa_la_autenticacion_del_programa()
+        {
+            IWebHost host = Programa();
+            await host.StartAsync();
+            try
+            {
+                using var cliente = new HttpClient { BaseAddress = new Uri(host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First()) };
+                HttpResponseMessage token = await cliente.PostAsync("/api/Autenticacion/V1/GenerarToken", new StringContent("{}", Encoding.UTF8, "application/json"));
+                string valor = System.Text.Json.JsonDocument.Parse(await token.Content.ReadAsStringAsync()).RootElement.GetProperty("token").GetString();
+
+                var peticion = new HttpRequestMessage(HttpMethod.Get, "/api/Cargo/V1/Obtener/7");
+                peticion.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", valor);
+                HttpResponseMessage cargo = await cliente.SendAsync(peticion);
+
+                Assert.Equal(HttpStatusCode.InternalServerError, cargo.StatusCode);
             }
             finally
             {
