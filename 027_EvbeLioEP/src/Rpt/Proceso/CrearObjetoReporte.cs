@@ -9,7 +9,8 @@ namespace EvbeLio.Rpt.Proceso
     /// <summary>
     /// Crea por nombre la clase de un reporte (EspacioNombres + "." + Tipo, p.ej. EvbeLio.Rpt.CL.SabanaNominaV3)
     /// con su constructor (Motor). Busca primero el ensamblado EspacioNombres.dll junto al ejecutable,
-    /// como el cargador de FM, y si no esta, en los ensamblados ya cargados (la libreria EvbeLio).
+    /// como el cargador de FM, y si no esta, en los ensamblados ya cargados (la libreria EvbeLio). Crea igual los procesos
+    /// de importacion (IArchivoImportacion) que ImportarDatosPrc lee de ProcesoGrupoEnsambladoDet_TH.
     /// </summary>
     public class CrearObjetoReporte : BasePrc
     {
@@ -26,6 +27,11 @@ namespace EvbeLio.Rpt.Proceso
         public IArchivosPLanosGestorConsulta ObtenerInstanciaDinamicaGestor(string EspacioNombres, string Tipo, Motor MotorBD)
         {
             return (IArchivosPLanosGestorConsulta)CrearInstancia(EspacioNombres, Tipo, MotorBD);
+        }
+
+        public IArchivoImportacion ObtenerInstanciaImportacion(string EspacioNombres, string Tipo, Motor MotorBD)
+        {
+            return (IArchivoImportacion)CrearInstancia(EspacioNombres, Tipo, MotorBD);
         }
 
         private static object CrearInstancia(string EspacioNombres, string Tipo, Motor MotorBD)
