@@ -125,6 +125,13 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("Gestion/ProgramacionHoras/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGestion%2fProgramacionHoras%2fFiltro")]
         [InlineData("Gestion/ProgramacionHorasDet/MiProgramacionHoras", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGestion%2fProgramacionHorasDet%2fMiProgramacionHoras")]
         [InlineData("Gestion/ReporteNovedad/Filtro", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fGestion%2fReporteNovedad%2fFiltro")]
+        // The WebForms shell Default.aspx (the name the code asks for; Mono's file names are case-sensitive), alone and with a
+        // screen (?IdControl=): with no signed-in employee its OnInit signs out and sends to the sign-in page.
+        [InlineData("Default.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
+        [InlineData("Default.aspx?IdControl=TramiteFltUC", HttpStatusCode.Found, "/Ingresar.aspx")]
+        // BonoPensional's and TrasladoAporte's certificate consult, Certificacion/ValidacionInformacion, reaches 054's
+        // ValidacionInformacionCerController through the Certificacion area's route.
+        [InlineData("Certificacion/ValidacionInformacion/Consultar?codProcesoCertificacion=1", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fCertificacion%2fValidacionInformacion%2fConsultar%3fcodProcesoCertificacion%3d1")]
         // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]

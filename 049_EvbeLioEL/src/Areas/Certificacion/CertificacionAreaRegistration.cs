@@ -17,6 +17,14 @@ namespace EvbeLio.EL.Areas.Certificacion
 
         public override void RegisterArea(AreaRegistrationContext context) 
         {
+            // Certificacion/ValidacionInformacion (BonoPensional's and TrasladoAporte's certificate consult) is EvbeLio.PE.Web's
+            // ValidacionInformacionCerController (Consultar?codProcesoCertificacion).
+            context.MapRoute(
+                "Certificacion_ValidacionInformacion",
+                "Certificacion/ValidacionInformacion/{action}/{id}",
+                new { controller = "ValidacionInformacionCer", action = "Index", id = UrlParameter.Optional },
+                new[] { "EvbeLio.PE.Web.Controllers" }
+            );
             // Controller is required. Action defaults to Index and id may be left out.
             context.MapRoute(
                 "Certificacion_default",
