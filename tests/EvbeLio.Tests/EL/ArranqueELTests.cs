@@ -59,7 +59,8 @@ namespace EvbeLio.Tests.EL
         // which need the database; the probe puts in the session the certificate that sign-in would leave (the site's own
         // settings, employee "Usuario"), adds the control ?uc= to its form as Default.aspx?IdControl= does, and lets the
         // control run its own Init and Load. It writes the control's type and the control fields its markup leaves null.
-        // ?campos=1 only loads the control (no Init or Load) for that check. ?vista=path instead compiles a Razor view as MVC
+        // ?campos=1 only loads the control (no Init or Load) for that check. ?ingreso=1 only leaves that session and the
+        // forms sign-in cookie, so the MVC screens run their actions. ?vista=path instead compiles a Razor view as MVC
         // would and writes its base page type.
         const string Sonda = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
@@ -69,6 +70,7 @@ protected void Page_Load(object s, EventArgs e) {
   Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(ajustes[""UsuarioBD""], ajustes[""ClaveBD""], ajustes[""CadenaConexion""],
     (EVROLIN.HG.BD.EnumProveedorBD)int.Parse(ajustes[""ProveedorBD""]), (EVROLIN.HG.BD.EnumTipoBD)int.Parse(ajustes[""TipoBD""]), ""1"") { Usuario = ""1"" };
   Session[""Usuario""] = ""1"";
+  if (Request[""ingreso""] != null) { System.Web.Security.FormsAuthentication.SetAuthCookie(""1"", false); return; }
   var c = LoadControl(Request[""uc""]);
   string faltan = """";
   for (var t = c.GetType().BaseType; t != null && t.Namespace != ""System.Web.UI""; t = t.BaseType)
@@ -129,9 +131,6 @@ protected void Page_Load(object s, EventArgs e) {
         // screen (?IdControl=): with no signed-in employee its OnInit signs out and sends to the sign-in page.
         [InlineData("Default.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
         [InlineData("Default.aspx?IdControl=TramiteFltUC", HttpStatusCode.Found, "/Ingresar.aspx")]
-        // BonoPensional's and TrasladoAporte's certificate consult, Certificacion/ValidacionInformacion, reaches 054's
-        // ValidacionInformacionCerController through the Certificacion area's route.
-        [InlineData("Certificacion/ValidacionInformacion/Consultar?codProcesoCertificacion=1", HttpStatusCode.Found, "/Ingresar.aspx?ReturnUrl=%2fCertificacion%2fValidacionInformacion%2fConsultar%3fcodProcesoCertificacion%3d1")]
         // WebForms pages: the payslip (ComprobantePago) and the report download (ReporteVer) check the session in their
         // Init and, with no signed-in employee, sign out and send to Ingresar.aspx.
         [InlineData("ComprobantePago.aspx", HttpStatusCode.Found, "/Ingresar.aspx")]
@@ -147,6 +146,23 @@ protected void Page_Load(object s, EventArgs e) {
                 Assert.EndsWith(texto, respuesta.Headers.Location!.ToString());
             else
                 Assert.Contains(texto, await respuesta.Content.ReadAsStringAsync());
+        }
+
+        [Theory]
+        // Views that the EL site takes from other parts, signed in through the probe: HGBaseController's shared partials (058)
+        // OpcionesFIltro and Buscar from ~/Views/Shared, for a root controller and for areas without their own, and
+        // Certificacion/ValidacionInformacion (BonoPensional's and TrasladoAporte's certificate consult), routed to 054's
+        // ValidacionInformacionCerController with its ValidarDatos view. Each action catches the missing database and renders.
+        [InlineData("Peticion/OpcionesFiltro")]
+        [InlineData("GALBEDEX/PrestacionActo/OpcionesFiltro")]
+        [InlineData("Auxilios/SolicitudAuxilio/BuscarEmpleado")]
+        [InlineData("Certificacion/ValidacionInformacion/Consultar?codProcesoCertificacion=1")]
+        public async Task Las_vistas_de_otras_partes_se_hallan_con_sesion(string url)
+        {
+            using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            await cliente.GetStringAsync("SondaEL049.aspx?ingreso=1");
+            var respuesta = await cliente.GetAsync(url);
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
         }
 
         [Fact]
