@@ -5,8 +5,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
 using EVROLIN.HG.BD;
+using EVROLIN.HG.Comun;
 using SLayerClient;
-using SLayerClient.Models;
+using EvbeLio.CL.Modelo;
 
 namespace EVROLIN.HG.Proceso
 {
@@ -47,7 +48,7 @@ namespace EVROLIN.HG.Proceso
             // The parameter at index 1 selects draft mode. Its digits are kept and must equal "1"
             // exactly, so "S-1" sends a draft and "10" does not.
             SEND_DRAFT = Regex.Replace(this.ResultadoParametro(1).ToString(), "[^0-9]", "").Equals("1");
-            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Procesando, "Iniciando...");
+            bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
         }
 
 

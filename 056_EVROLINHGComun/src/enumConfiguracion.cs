@@ -128,5 +128,15 @@ namespace EVROLIN.HG.Comun
         /// The highest code, well above every grouped range.
         /// </summary>
         enum9999=9999
+        ,
+        // The SAP Business One Service Layer settings that 047's IntegracionSAPB1 reads (company database, user,
+        // password, server address). No file gives their codes: guesses, the next free after 9485.
+        ServiceLayer_CompanyDB = 9486
+        ,
+        ServiceLayer_UserName = 9487
+        ,
+        ServiceLayer_Password = 9488
+        ,
+        ServiceLayer_Servidor = 9489
     }
 }
