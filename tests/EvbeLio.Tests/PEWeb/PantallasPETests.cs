@@ -67,6 +67,15 @@ namespace EvbeLio.Tests.PEWeb
             Assert.Equal("WebViewPage`1", texto);
         }
 
+        [Fact]
+        // a screen of the pension claim's own actions: the settlement that PrestacionPensionController.LiquidacionPension opens
+        // and takes back with its calculate / assign / accept / reject / return buttons
+        public async Task La_liquidacion_de_pension_compila_como_vista_MVC()
+        {
+            var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/PE/Views/PrestacionPension/LiquidacionPension.cshtml"));
+            Assert.Equal("WebViewPage`1", texto);
+        }
+
         [Theory]
         // the controllers on PEBaseController / PrestacionBaseController / PrestacionPensionBaseController / AuxiliosBaseController
         // are routed and send their screens to the sign-in page before anything else
