@@ -271,6 +271,8 @@ protected void Page_Load(object s, EventArgs e) {
         // HGBaseController's partials for every module's screens, and the HG controllers' entry views
         [InlineData("~/Views/Shared/Buscar.cshtml", "WebViewPage`1")]
         [InlineData("~/Views/Shared/MensajeValidacion.cshtml", "WebViewPage`1")]
+        // HGBaseController.OpcionesFiltro asks every controller's partial "OpcionesFIltro" (name as written: Mono is case-sensitive)
+        [InlineData("~/Views/Shared/OpcionesFIltro.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Procesos/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/ProcesoContinuo/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/HG/Views/Notas/Index.cshtml", "WebViewPage`1")]
@@ -289,6 +291,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/Areas/HG/Views/EditorConsultas/TablaRelacion.cshtml", "WebViewPage`1")]
         // 060's CargoMatrizController.Crear (CL/CargoMatriz/Crear)
         [InlineData("~/CL/Views/CargoMatriz/Crear.cshtml", "WebViewPage`1")]
+        [InlineData("~/CL/Views/CargoMatriz/Edit.cshtml", "WebViewPage`1")]
         // 060's payroll projection screens (CL/ProyeccionNomina/Index, CL/ProyeccionDefinir/Filtro, ...)
         [InlineData("~/CL/Views/ProyeccionConsulta/Index.cshtml", "WebViewPage`1")]
         [InlineData("~/CL/Views/ProyeccionConsulta/Filtro.cshtml", "WebViewPage`1")]
