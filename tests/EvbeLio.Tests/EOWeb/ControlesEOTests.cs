@@ -80,6 +80,8 @@ namespace EvbeLio.Tests.EOWeb
         [Theory]
         // the partial TrasladoOcurrencia/CargoOcurrencia gives: the posts and occurrences of a unit
         [InlineData("~/EO/Views/TrasladoOcurrencia/_CargoOcurrencia.cshtml")]
+        // Estructura/OcurrenciaParcial: one occurrence of a post, posted to GuardarOcurrencia
+        [InlineData("~/EO/Views/Estructura/_Ocurrencia.cshtml")]
         public async Task Las_vistas_parciales_de_EO_compilan(string vista)
         {
             Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));

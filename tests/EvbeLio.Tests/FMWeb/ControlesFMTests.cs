@@ -30,6 +30,15 @@ namespace EvbeLio.Tests.FMWeb
         }
 
         [Theory]
+        // the screens and partials the FM controllers open from their entries: a garnishment, and FMBaseController's claim documents
+        [InlineData("~/FM/Views/Embargo/Editar.cshtml")]
+        [InlineData("~/PE/Views/Shared/_PrestacionDocumentos.cshtml")]
+        public async Task Las_vistas_que_abren_las_pantallas_FM_compilan(string vista)
+        {
+            Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));
+        }
+
+        [Theory]
         [InlineData("FM/Embargo/Filtro")]
         [InlineData("FM/Novedad/Filtro")]
         [InlineData("FM/GestionarFallo/Consultar")]

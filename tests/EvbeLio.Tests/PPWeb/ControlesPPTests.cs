@@ -98,6 +98,8 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/DocenteFltUC.ascx", "EvbeLio.PP.Web.DocenteFltUC:_filtroEstandarUC")]
         // staff-plant purge: process filter, units per process, inconsistencies review, an employee's inconsistencies and validation
         [InlineData("~/PP/DepuracionPlantaFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaFltUC:")]
+        // the same filter under the name DepuracionPlantaCrearProcesoUC opens once the purge starts
+        [InlineData("~/PP/DepuracionPlantaFlUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaFltUC:")]
         [InlineData("~/PP/DepuracionPlantaDependenciasPorProcesoFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaDependenciasPorProcesoFltUC:")]
         [InlineData("~/PP/DepuracionPlantaRevisarInconsistenciasFltUC.ascx", "EvbeLio.PP.Web.DepuracionPlantaRevisarInconsistenciasFltUC:")]
         [InlineData("~/PP/DepuracionPlantaInconsistenciasPorEmpleado2UC.ascx", "EvbeLio.PP.Web.DepuracionPlantaInconsistenciasPorEmpleado2UC:")]
@@ -190,6 +192,7 @@ namespace EvbeLio.Tests.PPWeb
         [InlineData("~/PP/Views/Certificacion/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Certificacion/FiltroRespuesta.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Certificacion/FiltroReparto.cshtml", "WebViewPage`1")]
+        [InlineData("~/PP/Views/Certificacion/Editar.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Solicitud/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Escalamiento/Filtro.cshtml", "WebViewPage`1")]
         [InlineData("~/PP/Views/Reingreso/Filtro.cshtml", "WebViewPage`1")]
