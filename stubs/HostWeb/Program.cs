@@ -50,21 +50,24 @@ namespace HostWeb
         // Set when ASP.NET has finished the request (async handlers such as MVC's end after ProcessRequest returns).
         public readonly System.Threading.ManualResetEvent Terminada = new System.Threading.ManualResetEvent(false);
 
+        // The site's IIS folder was /Humano (055's Nombramientos and Encargo controllers redirect to /Humano/Default.aspx): /Humano/ serves the same site.
+        static string Ruta(HttpListenerContext c) { string r = c.Request.Url.AbsolutePath; return r.StartsWith("/Humano/") ? r.Substring(7) : r; }
+
         public Peticion(HttpListenerContext contexto)
-            : base(contexto.Request.Url.AbsolutePath.TrimStart('/'), contexto.Request.Url.Query.TrimStart('?'), new StringWriter())
+            : base(Ruta(contexto).TrimStart('/'), contexto.Request.Url.Query.TrimStart('?'), new StringWriter())
         {
             this.contexto = contexto;
         }
 
         // SimpleWorkerRequest takes what follows the first '/' of the page as path info, so pages in subfolders (CL/, PP/, ...)
         // were not found: the whole path is the file path here.
-        public override string GetUriPath() { return contexto.Request.Url.AbsolutePath; }
-        public override string GetFilePath() { return contexto.Request.Url.AbsolutePath; }
+        public override string GetUriPath() { return Ruta(contexto); }
+        public override string GetFilePath() { return Ruta(contexto); }
         public override string GetPathInfo() { return ""; }
         public override string GetRawUrl() { return contexto.Request.RawUrl; }
         public override string GetFilePathTranslated()
         {
-            string relativa = Uri.UnescapeDataString(contexto.Request.Url.AbsolutePath.TrimStart('/')).Replace('/', Path.DirectorySeparatorChar);
+            string relativa = Uri.UnescapeDataString(Ruta(contexto).TrimStart('/')).Replace('/', Path.DirectorySeparatorChar);
             return Path.Combine(HttpRuntime.AppDomainAppPath, relativa);
         }
 

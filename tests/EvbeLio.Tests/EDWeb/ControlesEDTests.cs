@@ -27,6 +27,8 @@ namespace EvbeLio.Tests.EDWeb
         [InlineData("EvaluacionModeloFltUC")] [InlineData("EvaluacionModeloUC", "ModeloEvaluacionUC")] [InlineData("EvaluacionModeloAtributoUC")]
         [InlineData("EvaluacionEmpleado2FltUC")] [InlineData("EvaluacionEmpleado2UC")]
         [InlineData("EvaluacionEmpleadoAdministrativoFltUC")] [InlineData("EvaluacionEmpleadoAdministrativoUC")] [InlineData("IndicadorValorAgregadoUC")]
+        // the name EvaluacionEmpleadoAdministrativoFltUC opens
+        [InlineData("EvaluacionEmpleadoAdministrativo", "EvaluacionEmpleadoAdministrativoUC")]
         [InlineData("CalificacionEvaluacionDetUC")] [InlineData("EvaluacionCambioMasivoEvaluadorUC")] [InlineData("EvaluacionEmpleadoActualizacionUC")]
         public async Task Cada_pantalla_ED_carga_con_los_controles_de_su_codigo(string control, string? clase = null)
         {

@@ -37,11 +37,14 @@ namespace EvbeLio.Tests.Web012
             Assert.Equal("{\"data\":\"0\"}", await respuesta.Content.ReadAsStringAsync());
         }
 
-        [Fact]
-        public async Task La_pagina_principal_sin_sesion_lleva_a_Ingresar()
+        [Theory]
+        [InlineData("Default.aspx?IdControl=Inicio")]
+        // 055's Nombramientos/Encargo redirect to the site's IIS folder /Humano/: the host serves the site there too
+        [InlineData("Humano/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionUC&Modo=I")]
+        public async Task La_pagina_principal_sin_sesion_lleva_a_Ingresar(string url)
         {
             // Humano_Init (Default.aspx): no Session["Certificado"] -> sign out and go to the sign-in page.
-            var respuesta = await sitio.Cliente.GetAsync("Default.aspx?IdControl=Inicio");
+            var respuesta = await sitio.Cliente.GetAsync(url);
             Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
             Assert.EndsWith("/Ingresar.aspx", respuesta.Headers.Location!.ToString());
         }
