@@ -30,6 +30,7 @@ namespace EvbeLio.PE.API.Controllers
             try
             {
                 DateTime issuedAt = System.DateTime.UtcNow;
+                TimeSpan duracion = TimeSpan.FromMinutes(Convert.ToDouble(_configuration["Jwt:Expired"]));
 
                 var claims = new Claim[] {
                     new Claim("jti", Guid.NewGuid().ToString()),
@@ -46,7 +47,7 @@ namespace EvbeLio.PE.API.Controllers
                 var token = new JwtSecurityToken(
                     claims: claims,
                     notBefore: issuedAt,
-                    expires: issuedAt.Add(TimeSpan.FromMinutes(Convert.ToDouble(_configuration["Jwt:Expired"]))),
+                    expires: issuedAt.Add(duracion),
                     signingCredentials: new SigningCredentials(
                         new SymmetricSecurityKey(System.Text.Encoding.ASCII.GetBytes(_configuration["Jwt:Key"])),
                         SecurityAlgorithms.HmacSha256)
@@ -54,7 +55,7 @@ namespace EvbeLio.PE.API.Controllers
 
                 var tokenString = new JwtSecurityTokenHandler().WriteToken(token);
 
-                return Ok(new { access_token = tokenString, expires_in = (int)TimeSpan.FromMinutes(Convert.ToDouble(_configuration["Jwt:Expired"])).TotalSeconds });
+                return Ok(new { access_token = tokenString, expires_in = (int)duracion.TotalSeconds });
             }
             catch (Exception ex)
             {
