@@ -1,20 +1,12 @@
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.AspNetCore.Mvc.Filters;
 
 namespace EvbeLio.PP.API
 {
     /// <summary>
-    /// Filtro de los controladores: un cuerpo que no pasa la validación del modelo recibe un 400
-    /// con el detalle del ModelState, sin llegar a la acción.
+    /// Marca de los controladores del API: los parámetros complejos se leen del cuerpo y un modelo que
+    /// no pasa la validación recibe un 400 automático antes de llegar a la acción.
     /// </summary>
-    public class ApdaldaRellerAttribute : ActionFilterAttribute
+    public class ApdaldaRellerAttribute : ApiControllerAttribute
     {
-        public override void OnActionExecuting(ActionExecutingContext context)
-        {
-            if (!context.ModelState.IsValid)
-            {
-                context.Result = new BadRequestObjectResult(context.ModelState);
-            }
-        }
     }
 }

@@ -98,6 +98,30 @@ namespace EvbeLio.Tests.PPAPI
             }
         }
 
+        // GenerarTokenUsuario reads its ConexionModel from a JSON body (the [ApdaldaReller] mark is [ApiController]): the
+        // configured keys reach the connection check (the missing database), wrong keys are refused before it.
+        [Fact]
+        public async Task GenerarTokenUsuario_lee_el_cuerpo_JSON_y_valida_las_claves()
+        {
+            IWebHost host = Programa();
+            await host.StartAsync();
+            try
+            {
+                var configuracion = (IConfiguration)host.Services.GetService(typeof(IConfiguration));
+                using var cliente = new HttpClient { BaseAddress = new Uri(host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First()) };
+                async Task<string> Ingresar(string clave) => await (await cliente.PostAsync("/api/Autenticacion/V1/GenerarTokenUsuario",
+                    new StringContent(System.Text.Json.JsonSerializer.Serialize(new { CodigoConexion = "1", Usuario = "ana.perez", Clave = "x", Key = clave, ApiKey = configuracion["Jwt:ApiKey"] }),
+                        Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync();
+
+                Assert.Contains("No se pudo conectar con base de datos principal", await Ingresar(configuracion["Jwt:Key"]));
+                Assert.Contains("Incorrecto KEY/APIKEY", await Ingresar("otra"));
+            }
+            finally
+            {
+                await host.StopAsync();
+            }
+        }
+
         // Presupuesto/Obtener: success with rows is 200, success with none is "not found", a failure is a 400 with the errors.
         [Theory]
         [InlineData(true, 1, 200)]

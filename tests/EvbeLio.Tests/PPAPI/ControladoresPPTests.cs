@@ -3,11 +3,7 @@ using EvbeLio.PP.API;
 using EvbeLio.PP.API.Controllers;
 using EvbeLio.PP.Interfaces;
 using EvbeLio.PP.Recursos;
-using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.AspNetCore.Mvc.Abstractions;
-using Microsoft.AspNetCore.Mvc.Filters;
-using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.Configuration;
 using Xunit;
 
@@ -97,19 +93,6 @@ namespace EvbeLio.Tests.PPAPI
 
             Assert.Equal(mensaje, salida.Value.GetType().GetProperty("Mensaje").GetValue(salida.Value));
             Assert.Equal(activo, control.Llamados.Contains("LGGenerarcionTokenSingleSignOnAplicacion"));
-        }
-
-        [Fact]
-        public void ApdaldaReller_un_modelo_invalido_recibe_400_antes_de_la_accion()
-        {
-            var contexto = new ActionExecutingContext(
-                new ActionContext(new DefaultHttpContext(), new RouteData(), new ActionDescriptor()),
-                new List<IFilterMetadata>(), new Dictionary<string, object>(), null);
-            contexto.ModelState.AddModelError("Codigo", "requerido");
-
-            new ApdaldaRellerAttribute().OnActionExecuting(contexto);
-
-            Assert.IsType<BadRequestObjectResult>(contexto.Result);
         }
 
         [Theory]
