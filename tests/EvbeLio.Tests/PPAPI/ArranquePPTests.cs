@@ -38,11 +38,13 @@ namespace EvbeLio.Tests.PPAPI
                 .UseUrls("http://127.0.0.1:0")
                 .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
                 {
-                    ["Jwt:Key"] = "clave-de-prueba-del-api-pp-de-al-menos-32-caracteres",
+                    ["Jwt:Key"] = "clave-de-prueba-del-api-pp-de-al-menos-32-caracteres", ["Jwt:ApiKey"] = "apikey-de-prueba-del-api-pp",
                     ["Jwt:SecretPassword"] = "clave-de-prueba-del-api-pp-de-al-menos-32-caracteres",
                     ["Jwt:Subject"] = "HumanoPP", ["Jwt:Issuer"] = "http://127.0.0.1", ["Jwt:Audience"] = "http://127.0.0.1", ["Jwt:Expired"] = "60",
                     ["Test:CadenaConexion"] = "Data Source=127.0.0.1,1433;Connect Timeout=3", ["Test:UsuarioBD"] = "humano", ["Test:ClaveBD"] = "",
                     ["Test:ProveedorBD"] = "1", ["Test:TipoBD"] = "1", ["Test:Entidad"] = "1", ["Test:CodEmpresa"] = "1",
+                    ["HumanoConfig:CadenaConexion"] = "Data Source=127.0.0.1,1433;Connect Timeout=3", ["HumanoConfig:UsuarioBD"] = "humano", ["HumanoConfig:ClaveBD"] = "",
+                    ["HumanoConfig:ProveedorBD"] = "1", ["HumanoConfig:TipoBD"] = "1",
                     ["Swagger:Carpeta"] = "", ["Swagger:Title"] = "Humano PP", ["Swagger:Version"] = "v1",
                 }))
                 .Build();
