@@ -123,10 +123,7 @@ namespace FendaNo.BD.FM
                 _PEContexto.SaveChanges();
             }
 
-            detalle.CODBANCO = modelo.CodBanco;
-            detalle.NUMEROCUENTA = modelo.NumeroCuenta;
-            detalle.TIPOCUENTA = string.IsNullOrEmpty(modelo.CodCuentaTipo) ? detalle.TIPOCUENTA : decimal.Parse(modelo.CodCuentaTipo);
-            _FMContexto.SaveChanges();
+            ActualizarDetalle(detalle, modelo);
         }
 
         /// <summary>

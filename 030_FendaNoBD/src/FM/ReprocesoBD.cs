@@ -468,6 +468,17 @@ namespace FendaNo.BD.FM
         }
 
         /// <summary>
+        /// Saves the corrected payment data (bank, account and account type) on the reprocess detail row.
+        /// </summary>
+        protected void ActualizarDetalle(ReprocesoCronogramaDet_MFM detalle, AuxilioBeneficiario_M modelo)
+        {
+            detalle.CODBANCO = modelo.CodBanco;
+            detalle.NUMEROCUENTA = modelo.NumeroCuenta;
+            detalle.TIPOCUENTA = string.IsNullOrEmpty(modelo.CodCuentaTipo) ? detalle.TIPOCUENTA : decimal.Parse(modelo.CodCuentaTipo);
+            _FMContexto.SaveChanges();
+        }
+
+        /// <summary>
         /// The item of one reprocess detail row, as the five Reproceso*BD classes build it; each hands in its own beneficiary.
         /// </summary>
         protected ReprocesoItem CrearReprocesoItem(ReprocesoCronogramaDet_MFM detalle, ReprocesoCronograma_MFM reproceso, string codCronogramaTexto, AuxilioBeneficiario_M beneficiario)

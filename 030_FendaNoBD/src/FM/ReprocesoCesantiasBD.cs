@@ -92,10 +92,7 @@ namespace FendaNo.BD.FM
         public void actualizarBeneficiario(AuxilioBeneficiario_M modelo)
         {
             var detalle = obtenerReprocesoDet(modelo.CodReprocesoDet);
-            detalle.CODBANCO = modelo.CodBanco;
-            detalle.NUMEROCUENTA = modelo.NumeroCuenta;
-            detalle.TIPOCUENTA = string.IsNullOrEmpty(modelo.CodCuentaTipo) ? detalle.TIPOCUENTA : decimal.Parse(modelo.CodCuentaTipo);
-            _FMContexto.SaveChanges();
+            ActualizarDetalle(detalle, modelo);
         }
 
         /// <summary>

@@ -95,10 +95,7 @@ namespace FendaNo.BD.FM
                 asignado.NUMCUENTA = modelo.NumeroCuenta;
                 asignado.CODCUENTATIPO = modelo.CodCuentaTipo;
             }
-            detalle.CODBANCO = modelo.CodBanco;
-            detalle.NUMEROCUENTA = modelo.NumeroCuenta;
-            detalle.TIPOCUENTA = string.IsNullOrEmpty(modelo.CodCuentaTipo) ? detalle.TIPOCUENTA : decimal.Parse(modelo.CodCuentaTipo);
-            _FMContexto.SaveChanges();
+            ActualizarDetalle(detalle, modelo);
         }
 
         /// <summary>

@@ -339,14 +339,6 @@ namespace FendaNo.BD.FM
             return _FMContexto.PagoPensionadoEmbargo_MFM.FirstOrDefault(x => x.NUMERODOCUMENTO == numeroDocumento);
         }
 
-        private void ActualizarDetalle(ReprocesoCronogramaDet_MFM detalle, AuxilioBeneficiario_M modelo)
-        {
-            detalle.CODBANCO = modelo.CodBanco;
-            detalle.NUMEROCUENTA = modelo.NumeroCuenta;
-            detalle.TIPOCUENTA = string.IsNullOrEmpty(modelo.CodCuentaTipo) ? detalle.TIPOCUENTA : decimal.Parse(modelo.CodCuentaTipo);
-            _FMContexto.SaveChanges();
-        }
-
         private ReprocesoItem CrearItem(ReprocesoCronogramaDet_MFM detalle, ReprocesoCronograma_MFM reproceso, string codCronogramaTexto, bool embargo)
             => CrearReprocesoItem(detalle, reproceso, codCronogramaTexto, embargo ? CargaBeneficiarioEmbargo(detalle.CODREPROCESOCRONOGRAMADET) : CargaBeneficiario(detalle.CODREPROCESOCRONOGRAMADET));
     }
