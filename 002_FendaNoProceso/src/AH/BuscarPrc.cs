@@ -310,7 +310,7 @@ public class BuscarPrc : BasePrc
                 CODTIPODOCUMENTO = decimal.Parse(x["CODTIPODOCUMENTO"].ToString()),
                 DESCTIPODOCUMENTO = x["TIPODOCUMENTO"].ToString(),
                 NUMERODOCUMENTO = x["NUMERODOCUMENTO"].ToString(),
-                CODEMPLEADO = decimal.Parse(x["NUMERODOCUMENTO"].ToString()),
+                CODEMPLEADO = decimal.Parse(x["CODAFILIADO"].ToString()),
                 NOMBRECOMPLETO = x["EMPLEADO"].ToString()
             }).FirstOrDefault();
 
