@@ -7,6 +7,7 @@ using FendaNo.Proceso.Particular;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace FendaNo.Proceso.AH
@@ -95,7 +96,7 @@ namespace FendaNo.Proceso.AH
 
         private string ValidarConsulta(string consulta)
         {
-            string consultaMayuscula = consulta.ToUpperInvariant();
+            string consultaMayuscula = Regex.Replace(consulta.ToUpperInvariant(), @"\s", " ");
 
             if (consultaMayuscula.Contains("INSERT ") ||
                 consultaMayuscula.Contains("UPDATE ") ||
@@ -103,7 +104,10 @@ namespace FendaNo.Proceso.AH
                 consultaMayuscula.Contains("CREATE ") ||
                 consultaMayuscula.Contains("DROP ") ||
                 consultaMayuscula.Contains("ALTER ") ||
-                consultaMayuscula.Contains("EXEC "))
+                consultaMayuscula.Contains("EXEC ") ||
+                consultaMayuscula.Contains("EXECUTE ") ||
+                consultaMayuscula.Contains("TRUNCATE ") ||
+                consultaMayuscula.Contains("MERGE "))
             {
                 throw new ApplicationException("No es posible crear la consulta. Se encontraron palabras reservadas que no son admitidas");
             }
