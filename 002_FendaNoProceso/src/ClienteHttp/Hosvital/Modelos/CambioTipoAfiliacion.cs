@@ -64,7 +64,7 @@ public class CambioTipoAfiliacion
             NewAffiliateType = int.Parse(novedadBeneficiario.NUEVOCODTIPOAFILIACION.ToString()),
             DocumentTypeCotCode = int.Parse(aliasNumeroDetPrc.Homologar("HOSTIPDOC", novedadBeneficiario.CODTIPODOCUMENTOREF.ToString())),
             DocumentNumberCotCode = novedadBeneficiario.NUMERODOCUMENTOREF.ToString(),
-            RelationshipCode = novedadBeneficiario.CODPARENTESCO.Value > 0 ? (int)novedadBeneficiario.CODPARENTESCO.Value : 0,
+            RelationshipCode = novedadBeneficiario.CODPARENTESCO.HasValue && novedadBeneficiario.CODPARENTESCO.Value > 0 ? (int)novedadBeneficiario.CODPARENTESCO.Value : 0,
             JudicialOrder = novedadBeneficiario.FALLOJUDICIAL,
             FolioNumber = novedadBeneficiario.FALLOJUDICIAL == "S" ? novedadBeneficiario.NUMEROFALLO : string.Empty,
             EmmisionDate = novedadBeneficiario.FALLOJUDICIAL == "S" ? novedadBeneficiario.FECHAFALLO.Value.ToString("dd/MM/yyyy") : string.Empty,
