@@ -106,6 +106,7 @@ namespace FendaNo.Proceso.Email
         private void ConfigurarMimeMessage(MimeMessage email, MailRequest mailRequest)
         {
             email.Sender = MailboxAddress.Parse(_mailSettings!.Mail);
+            email.From.Add(new MailboxAddress(_mailSettings.DisplayName, _mailSettings.Mail));
             email.To.Add(MailboxAddress.Parse(mailRequest.ToEmail));
             email.Subject = mailRequest.Subject;
 
