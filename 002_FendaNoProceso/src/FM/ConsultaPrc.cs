@@ -135,6 +135,8 @@ namespace FendaNo.Proceso.FM
 
             foreach (ConsultaParametro item in modelo.ParametroLista)
             {
+                if (item.EsOculto) item.Valor = item.ValorDefecto;
+
                 if (string.IsNullOrWhiteSpace(item.Valor))
                     throw new ApplicationException("El valor del parametro " + item.Parametro + " es requerido");
 
