@@ -529,7 +529,7 @@ namespace FendaNo.Proceso.FM
         /// <returns></returns>
         public void RemoverCronogramaIntCesantias(List<IntCesantiasSeleccionado> lista)
         {
-            _cronogramaBD.RemoverCronogramaIntCesantiasAsync(lista);
+            _cronogramaBD.RemoverCronogramaIntCesantiasAsync(lista).GetAwaiter().GetResult();
         }
 
         public async Task MarcarParaLiquidarIntCesantiasAsync(List<IntCesantiasSeleccionado> lista)
@@ -590,7 +590,7 @@ namespace FendaNo.Proceso.FM
         /// <returns></returns>
         public void MarcarParaAsignarIntCesantias(string codCronogramaTexto, List<IntCesantiasSeleccionado> lista)
         {
-            _cronogramaBD.MarcarParaAsignarIntCesantiasAsync(codCronogramaTexto, lista);
+            _cronogramaBD.MarcarParaAsignarIntCesantiasAsync(codCronogramaTexto, lista).GetAwaiter().GetResult();
         }
 
         /// <summary>

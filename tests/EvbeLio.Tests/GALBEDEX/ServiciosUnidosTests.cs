@@ -44,6 +44,8 @@ namespace EvbeLio.Tests.GALBEDEX
         [InlineData("BeneficiarioNovedad/FitroNombramientos")]
         [InlineData("ProcesoNovedad/SeleccionarProcesoNovedad")]
         [InlineData("Cronograma/Filtro")]
+        [InlineData("Cronograma/AsignarCronogramaIntCes")]
+        [InlineData("Cronograma/RemoverCronogramaIntCes")]
         [InlineData("Novedad/Filtro")]
         [InlineData("PadreCotizanteNovedad/Filtro")]
         public async Task Sin_base_de_datos_responde_400_con_el_error_del_servidor(string accion)
@@ -60,6 +62,10 @@ namespace EvbeLio.Tests.GALBEDEX
                 "PadreCotizanteNovedad/Filtro" => await new PadreCotizanteNovedadController(new PadreCotizanteNovedadService(MotorSinBD(), respuesta, manejador))
                     .Filtro(new PadreCotizanteFiltro()),
                 "Cronograma/Filtro" => await new CronogramaController(new CronogramaService(MotorSinBD(), respuesta, manejador)).Filtro(new AplicarCronogramaFiltro()),
+                "Cronograma/AsignarCronogramaIntCes" => await new CronogramaController(new CronogramaService(MotorSinBD(), respuesta, manejador))
+                    .AsignarCronogramaIntCes(new RequestAsignarCronogramaIntCes { CodCronogramaTexto = "1", Lista = [new IntCesantiasSeleccionado { CodEntidad = 1, CodAsignado = 1 }] }),
+                "Cronograma/RemoverCronogramaIntCes" => await new CronogramaController(new CronogramaService(MotorSinBD(), respuesta, manejador))
+                    .RemoverCronogramaIntCes(new RequestAsignarCronogramaIntCes { Lista = [new IntCesantiasSeleccionado { CodEntidad = 1, CodAsignado = 1 }] }),
                 _ => await new NovedadController(new NovedadService(MotorSinBD(), respuesta, manejador)).Filtro(new NovedadFiltro())
             };
             Assert.IsType<BadRequestObjectResult>(resultado);
