@@ -263,11 +263,14 @@ namespace FendaNo.Proceso.FM
             }
 
             //calculo de intereses a anticipos: 
-            var InteresesFNA = await ObtenerInteresesFNAAsync(asignado.CODTIPODOCUMENTO, Convert.ToDecimal(asignado.NUMERODOCUMENTO), asignado.FECHA.Year);
-            modelo.AnticiposFNA = InteresesFNA.AnticiposFNA;
-            modelo.ValoresReportadosFNA = InteresesFNA.ValoresReportadosFNA;
-            modelo.SaldoTotalFNA = InteresesFNA.SaldoTotalFNA;
-            modelo.ValoresFNA = InteresesFNA.ListaValoresIntereses;
+            if (Util.ValidarNumero(asignado.NUMERODOCUMENTO))
+            {
+                var InteresesFNA = await ObtenerInteresesFNAAsync(asignado.CODTIPODOCUMENTO, Convert.ToDecimal(asignado.NUMERODOCUMENTO), asignado.FECHA.Year);
+                modelo.AnticiposFNA = InteresesFNA.AnticiposFNA;
+                modelo.ValoresReportadosFNA = InteresesFNA.ValoresReportadosFNA;
+                modelo.SaldoTotalFNA = InteresesFNA.SaldoTotalFNA;
+                modelo.ValoresFNA = InteresesFNA.ListaValoresIntereses;
+            }
 
             modelo.EmbargosLista = await prestacionEconomicaPrc.ObtenerEmbargosXNumDocumento(asignado.NUMERODOCUMENTO);
             return modelo;
@@ -557,10 +560,10 @@ namespace FendaNo.Proceso.FM
                 };
                 respuestaLocal.ListaValoresIntereses.Add(valoresInteresesFNA_);
 
-                // Walks one year at a time from the earliest period. It stops when periodo equals
+                // Walks one year at a time from the earliest period. It stops when periodo reaches
                 // anioActual, when saldo is exactly zero, or right after recording a negative
                 // saldo.
-                while (periodo != anioActual)
+                while (periodo < anioActual)
                 {
                     periodo++;
                     // Per-year values default to zero. A year with no matching row, or a listaFNA

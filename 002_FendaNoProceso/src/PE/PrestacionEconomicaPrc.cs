@@ -388,24 +388,25 @@ namespace FendaNo.Proceso.PE
 				var interesesCesantiasPrc = new FM.IntCesantiasPrc(Motor);
 				//Cesantías FNA -------- 
 				var empleado = await prestacionEconomicaEntidadPrc.ObtenerDatosEmpleado(prestacionEconomica.CODEMPLEADO);
-				// NUMDOCUMENTO must parse as a decimal, otherwise decimal.Parse throws and the
-				// expedition fails to load.
-				var InteresesFNA = await interesesCesantiasPrc.ObtenerInteresesFNAAsync(empleado.CODTIPODOCUMENTO, decimal.Parse(empleado.NUMDOCUMENTO));
-				detalleExpediente.HistoriaPrestacion.AnticiposFNA = InteresesFNA.AnticiposFNA;
-				detalleExpediente.HistoriaPrestacion.ValoresReportadosFNA = InteresesFNA.ValoresReportadosFNA;
-				detalleExpediente.HistoriaPrestacion.SaldoTotalFNA = InteresesFNA.SaldoTotalFNA;
-
-				var valores = InteresesFNA.ListaValoresIntereses.Select(v => new ValorInteresFNA_M
+				if (Utilidades.ValidarNumero(empleado.NUMDOCUMENTO))
 				{
-					Periodo = v.Periodo,
-					ValorFNA = v.ValorFNA,
-					ValorInteres = v.ValorInteres,
-					AnticipoPeriodo = v.AnticipoPeriodo,
-					PrestacionAnticipo = v.PrestacionAnticipo
+					var InteresesFNA = await interesesCesantiasPrc.ObtenerInteresesFNAAsync(empleado.CODTIPODOCUMENTO, decimal.Parse(empleado.NUMDOCUMENTO));
+					detalleExpediente.HistoriaPrestacion.AnticiposFNA = InteresesFNA.AnticiposFNA;
+					detalleExpediente.HistoriaPrestacion.ValoresReportadosFNA = InteresesFNA.ValoresReportadosFNA;
+					detalleExpediente.HistoriaPrestacion.SaldoTotalFNA = InteresesFNA.SaldoTotalFNA;
 
-				}).ToList();
+					var valores = InteresesFNA.ListaValoresIntereses.Select(v => new ValorInteresFNA_M
+					{
+						Periodo = v.Periodo,
+						ValorFNA = v.ValorFNA,
+						ValorInteres = v.ValorInteres,
+						AnticipoPeriodo = v.AnticipoPeriodo,
+						PrestacionAnticipo = v.PrestacionAnticipo
 
-				detalleExpediente.HistoriaPrestacion.ValoresFNA = valores;
+					}).ToList();
+
+					detalleExpediente.HistoriaPrestacion.ValoresFNA = valores;
+				}
 			}
 
 			// Cargar anticipos
