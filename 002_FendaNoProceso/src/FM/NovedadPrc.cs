@@ -243,7 +243,7 @@ namespace FendaNo.Proceso.FM
             return novedadBeneficiario;
         }
 
-        public async void CargarDocumentos(NovedadBeneficiarioViewModel novedadBeneficiario)
+        public async Task CargarDocumentos(NovedadBeneficiarioViewModel novedadBeneficiario)
         {
             novedadBeneficiario.DOCUMENTO.NovedadDocumentoLista = await _novedadDocumentoPrc.SeleccionarNovedadDocumentoListaAsync(novedadBeneficiario.CODNOVEDAD, null);
 
@@ -579,9 +579,9 @@ namespace FendaNo.Proceso.FM
             await novedadPPrc.ActualizarEstadoProcesoNovedadAsync(codProcesoNovedad, codEstadoPaso);
 
             // A type 21 request has a paired request for the new contributor, which receives the
-            // same next step. This relies on nuevoProcesoNovedad being set, so the step action
-            // must name a following step whenever such a pair exists.
-            if (novedadNuevoCotizante != null)
+            // same next step. The paired step is added only when the step action names a
+            // following step.
+            if (novedadNuevoCotizante != null && nuevoProcesoNovedad != null)
             {
                 // CUANDO SE APRUEBA LA NOVEDAD DE  CAMBIO DE DOCUMENTO DEL TITULAR   LA PRIMERA VEZ OCURRE ESTO: INSERTA DOS  PROCESOS  NOVEDAD  PARA CADA BENEFICIARIO   (TITULAR Y COTIZANTE)
                 ProcesoNovedad_MFM nuevoProcesoNovedadNuevoCot = new ProcesoNovedad_MFM() { CODNOVEDAD = novedadNuevoCotizante.CODNOVEDAD, CODPROCESOPASO = nuevoProcesoNovedad.CODPROCESOPASO, CODESTADOPASO = 1 };
