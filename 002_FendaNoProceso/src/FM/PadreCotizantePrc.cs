@@ -70,7 +70,7 @@ namespace FendaNo.Proceso.FM
             // Obtenemos los datos del filtro de pensionados
             string codConexionPens = Motor.LeerConfiguracion2("ENTPENFOMG", "");
 
-            List<PadreCotizanteFiltroItem> filtroNovedadPen;
+            List<PadreCotizanteFiltroItem> filtroNovedadPen = null;
             if (!string.IsNullOrWhiteSpace(codConexionPens))
             {
                 string cadenaConexionPensionados = Particular.Conexion.ObtenerCadenaConexionXConexion(Motor, codConexionPens);
@@ -79,6 +79,9 @@ namespace FendaNo.Proceso.FM
             }
 
             filtro.FiltroLista = await _padreCotizanteBD.CargarFiltroAsync(filtro, usuarioAsignado);
+
+            if (filtroNovedadPen != null && filtroNovedadPen.Any())
+                filtro.FiltroLista.AddRange(filtroNovedadPen);
 
             if (resultadoApi != null && resultadoApi.Any())
                 filtro.FiltroLista.AddRange(resultadoApi);
@@ -313,7 +316,7 @@ namespace FendaNo.Proceso.FM
                     // Reaching step 105 or 125 with resulting state 112 turns the returned model
                     // into phase 4 with the payment form prefilled, so the caller receives it in
                     // the same response.
-                    if ((procesoAccion.CODPROCESOPASOSIGUIENTE.Value == 105 || procesoAccion.CODPROCESOPASOSIGUIENTE.Value == 125) && codEstadoNovedad == 112)
+                    if ((procesoAccion?.CODPROCESOPASOSIGUIENTE == 105 || procesoAccion?.CODPROCESOPASOSIGUIENTE == 125) && codEstadoNovedad == 112)
                     {
                         novedad.FASE = 4;
                         novedad.MensualidadPago = InformacionMensualidadPago(novedadActual);
@@ -1210,7 +1213,7 @@ namespace FendaNo.Proceso.FM
                 CODTIPODOCUMENTOCOT = novedadPC.MensualidadPago.CodTipoDocumentoCot,
                 FECHAPAGO = novedadPC.MensualidadPago.FechaPAgo,
                 NUMERODOCUMENTOCOT = novedadPC.MensualidadPago.NumeroDocumentoCot,
-                CODTIPODOCUMENTOPADRECOT = novedadPC.MensualidadPago.CodTipoDocumentoCot,
+                CODTIPODOCUMENTOPADRECOT = novedadPC.MensualidadPago.CodTipoDocumentoPadreCot,
                 NUMERODOCUMENTOPADRECOT = novedadPC.MensualidadPago.NumeroDocumentoPadreCot,
                 CONSECUTIVO = novedadPC.MensualidadPago.Consecutivo,
                 NOMBREPADRECOTIZANTE = novedadPC.MensualidadPago.NombrePadreCotizante.Trim(),
