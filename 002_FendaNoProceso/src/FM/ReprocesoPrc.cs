@@ -1159,11 +1159,6 @@ public class ReprocesoPrc : BasePrc
             var reprocesoDetItem =
                 _reprocesoBD.obtenerReprocesoDet(Convert.ToDecimal(prestacion));
 
-            validacionAsignado.Add(reprocesoDetItem.CODPRESTACION + "*" +
-                                   (reprocesoDetItem.CODBENEFICIARIO == 0
-                                       ? -1
-                                       : reprocesoDetItem.CODBENEFICIARIO));
-
             string separador = "*";
             switch (cronograma.CODTIPOCRONOGRAMA)
             {
