@@ -77,8 +77,10 @@ namespace FendaNo.Proceso.FM
                         if (codAfiliadoTemp != response[esquema].CodAfiliado)
                         {
                             if (codAfiliadoTemp < response[esquema].CodAfiliado)
-                            { modelo.CodAfiliado = response[esquema].CodAfiliado; }
-                            codAfiliadoTemp = response[esquema].CodAfiliado;
+                            {
+                                modelo.CodAfiliado = response[esquema].CodAfiliado;
+                                codAfiliadoTemp = response[esquema].CodAfiliado;
+                            }
                         }
 
                     }
