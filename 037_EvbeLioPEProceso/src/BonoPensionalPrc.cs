@@ -1095,7 +1095,7 @@ namespace EvbeLio.PE.Proceso
             IEnumerable<LiqVinculacionPreDet> liqVinculacionPreDet;
             var historiaLaboral = SeleccionarHistoriaLaboral(codEmpleado);
             var mesesIni = 24;
-            var fechaFin = historiaLaboral.Max(x => x.FECHAFIN) ?? fechaCorte;
+            var fechaFin = historiaLaboral.Any(x => x.FECHAFIN == null) ? fechaCorte : historiaLaboral.Max(x => x.FECHAFIN) ?? fechaCorte;
             var fechaIni = fechaFin.AddMonths(Convert.ToInt32(mesesIni * -1)).AddDays(1);
 
             if (historiaLaboral == null || !historiaLaboral.Any(x => x.ESNOVEDADVINCULACION == "N"

@@ -184,7 +184,7 @@ namespace EvbeLio.PE.Proceso
                     List<Certificacion_MPP> certificaciones = certificacionPrc.SeleccionarXEmpleado(codEmpleado);
 
                     //Consultando la fecha de creación del certificado
-                    DateTime fechaCreacion = (bono) ? entradaVigenciaEntidad : certificaciones.LastOrDefault().FECHACREACION;
+                    DateTime? fechaCreacion = (bono) ? entradaVigenciaEntidad : certificaciones.LastOrDefault()?.FECHACREACION;
 
                     //Consultando la historia laboral de la persona teniendo en cuenta que debe ser novedad de vinculación como se indica en los requerimientos
                     List<HistoriaLabConsolidada_MPP> historialConsolidado = historiaPrc.SeleccionarListaXEmpleado(codEmpleado)
@@ -241,7 +241,7 @@ namespace EvbeLio.PE.Proceso
                     List<Certificacion_MPP> certificaciones = certificacionPrc.SeleccionarXEmpleado(codEmpleado);
 
                     //Consultando la fecha de creación del certificado
-                    DateTime fechaCreacion = certificaciones.LastOrDefault().FECHACREACION;
+                    DateTime? fechaCreacion = certificaciones.LastOrDefault()?.FECHACREACION;
 
                     //Consultando la historia laboral de la persona teniendo en cuenta que debe ser novedad de vinculación como se indica en los requerimientos
                     List<HistoriaLabConsolidada_MPP> historialConsolidado = historiaPrc.SeleccionarListaXEmpleado(codEmpleado)
@@ -311,7 +311,7 @@ namespace EvbeLio.PE.Proceso
                     List<Certificacion_MPP> certificaciones = certificacionPrc.SeleccionarXEmpleado(codEmpleado);
 
                     //Consultando la fecha de creación del certificado
-                    DateTime fechaCreacion = certificaciones.LastOrDefault().FECHACREACION;
+                    DateTime? fechaCreacion = certificaciones.LastOrDefault()?.FECHACREACION;
 
 
                     //Consultando la historia laboral de la persona teniendo en cuenta que debe ser novedad de vinculación como se indica en los requerimientos

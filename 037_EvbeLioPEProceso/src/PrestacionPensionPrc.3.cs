@@ -33,7 +33,7 @@ namespace EvbeLio.PE.Proceso
                 {
                     var certificacionesMPP = certificacionPrc.SeleccionarXEmpleado(codEmpleado);
                     // Takes the last certification in the order the selection returns.
-                    var fechaCertificacion = certificacionesMPP.LastOrDefault().FECHACREACION;
+                    var fechaCertificacion = certificacionesMPP.LastOrDefault()?.FECHACREACION;
 
                     var listaPlanilla = planillaPrc.SeleccionarListaXEmpleado(codEmpleado).FindAll(x => x.ESNOVEDADVINCULACION == "S");
                     var listaPlanillaElegibles = planillaPrc.CargarHistoriaLabNormalizada(listaPlanilla, fechaCertificacion);

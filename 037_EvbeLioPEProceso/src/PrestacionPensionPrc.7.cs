@@ -144,9 +144,9 @@ namespace EvbeLio.PE.Proceso
 
             decimal mesesBasico = Convert.ToDecimal(ConfiguracionPrestacionPension(Motor, "MESESBASIPRO", "12"));
 
-            // Max skips null end dates, so one open-ended record does not make this fechaCorte.
-            // fechaCorte is used only when no record has an end date.
-            DateTime fechaFin = historiaLab.Max(x => x.FECHAFIN) ?? fechaCorte;
+            // Open-ended records run to fechaCorte, so fechaFin is fechaCorte when any record is
+            // open or none has an end date, and otherwise the latest end date.
+            DateTime fechaFin = historiaLab.Any(x => x.FECHAFIN == null) ? fechaCorte : historiaLab.Max(x => x.FECHAFIN) ?? fechaCorte;
 
             // For example, 12 months ending 2023-12-31 give a window starting 2023-01-01.
             DateTime fechaIni = fechaFin.AddMonths(Convert.ToInt32(mesesBasico * -1)).AddDays(1);

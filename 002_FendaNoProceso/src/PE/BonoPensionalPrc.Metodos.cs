@@ -95,16 +95,15 @@ namespace FendaNo.Proceso.PE
 
             modelo.TiempoServicioDiasSE = diasCotizadosTotal[0];
             modelo.TiempoAusenciaDiasSE = diasCotizadosTotal[1];
-            // Casting days to int before dividing by 7 makes this integer division, so 100 days
-            // gives 14 weeks, not 14.29, and the rounding has no decimals to keep.
-            modelo.TiempoServicioSemanasSE = Decimal.Round((decimal)((int)modelo.TiempoServicioDiasSE / 7), 2);
-            modelo.TiempoAusenciaSemanasSE = Decimal.Round((decimal)((int)modelo.TiempoAusenciaDiasSE / 7), 2);
+            // Dividing by 7m keeps the fraction, so 100 days gives 14.29 weeks.
+            modelo.TiempoServicioSemanasSE = Decimal.Round((decimal)((int)modelo.TiempoServicioDiasSE / 7m), 2);
+            modelo.TiempoAusenciaSemanasSE = Decimal.Round((decimal)((int)modelo.TiempoAusenciaDiasSE / 7m), 2);
             // Total days count service days only; absence days are reported separately and are not
             // subtracted.
             modelo.TiempoTotalDiasSE = diasCotizadosTotal[0];
-            modelo.TiempoTotalSemanasSE = Decimal.Round((decimal)((int)modelo.TiempoTotalDiasSE / 7), 2);
+            modelo.TiempoTotalSemanasSE = Decimal.Round((decimal)((int)modelo.TiempoTotalDiasSE / 7m), 2);
             modelo.TiempoServicioTotalDias = diasCotizadosTotal[0];
-            modelo.TiempoServicioTotalSemanas = Decimal.Round((decimal)((int)modelo.TiempoServicioTotalDias / 7), 2);
+            modelo.TiempoServicioTotalSemanas = Decimal.Round((decimal)((int)modelo.TiempoServicioTotalDias / 7m), 2);
             modelo.PuedeRecargarTiempos = true;
             return modelo;
 
@@ -141,7 +140,7 @@ namespace FendaNo.Proceso.PE
                                 PosesionNumero = x.POSESIONNUMERO,
                                 Estado = estados.FirstOrDefault(y => y.CODESTADOHISTORIALAB == x.CODESTADOHISTORIALAB)?.ESTADOHISTORIALAB,
                                 Dias = (decimal)Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte),
-                                Semanas = Decimal.Round((decimal)(Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7), 2),
+                                Semanas = Decimal.Round((decimal)(Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7m), 2),
                                 DiasAusencia = x.DIASAUSENCIAS.GetValueOrDefault(),
                                 FechaAfiliacion = FechaAfiliacionFondo(x.CODENTIDAD, x.CODEMPLEADO, x.NUMVINCULACION).Result
                             }).ToList();
@@ -196,7 +195,7 @@ namespace FendaNo.Proceso.PE
 
                 modelo.DiasCotizadas = modelo.Entidades.Sum(x => x.Dias);
                 // Here the int cast comes first and the division is decimal, so 100 days gives
-                // 14.29 weeks, unlike the service-time totals.
+                // 14.29 weeks, as in the service-time totals.
                 modelo.SemanasCotizadas = Decimal.Round((decimal)(int)modelo.Entidades.Sum(x => x.Dias) / 7, 2);
 
             };
@@ -241,10 +240,9 @@ namespace FendaNo.Proceso.PE
             int diasOcupados = 0;
             int diasAusencias = 0;
             var certificacionPensiones = _certificacionPrc.SeleccionarXEmpleado(codEmpleado);
-            // Requires at least one certification for the employee, because LastOrDefault on an
-            // empty result gives null and this access throws. The creation date of the last one
-            // caps every period end.
-            var certificacionPensionesAcepta = certificacionPensiones.LastOrDefault().FECHACREACION;
+            // With no certification for the employee no cap applies. Otherwise the creation date
+            // of the last one caps every period end.
+            var certificacionPensionesAcepta = certificacionPensiones.LastOrDefault()?.FECHACREACION;
 
             //busca esos ultimos datos de Tiempos
             List<HistoriaLabConsolidada_MPP> historiaLabLista = this.SeleccionarListaXEmpleado(codEmpleado).FindAll(x => x.ESNOVEDADVINCULACION == "S");
@@ -303,19 +301,18 @@ namespace FendaNo.Proceso.PE
                         // adds nothing.
                         fechaInicioAhistorial = (fechaInicioAhistorial >= itemFil.FECHAINI ? (itemFil.FECHAFIN ?? fechaFinPrestacion ?? DateTime.Today).AddDays(1) : fechaInicioAhistorial);
                         fechaFinAhistorial = (fechaFinAhistorial > itemFil.FECHAFIN ? fechaFinAhistorial : itemFil.FECHAINI.AddDays(-1));
-                        if (fechaInicioAhistorial <= fechaFinAhistorial)
+                    }
+                    if (fechaInicioAhistorial <= fechaFinAhistorial)
+                    {
+                        HistoriaLabConsolidada_MPP modelo = new HistoriaLabConsolidada_MPP
                         {
-                            HistoriaLabConsolidada_MPP modelo = new HistoriaLabConsolidada_MPP
-                            {
-                                CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
-                                FECHAINI = fechaInicioAhistorial,
-                                FECHAFIN = fechaFinAhistorial,
-                                DIASAUSENCIAS = item.DIASAUSENCIAS,
-                            };
+                            CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
+                            FECHAINI = fechaInicioAhistorial,
+                            FECHAFIN = fechaFinAhistorial,
+                            DIASAUSENCIAS = item.DIASAUSENCIAS,
+                        };
 
-                            normalizadaLista.Add(modelo);
-                        }
-
+                        normalizadaLista.Add(modelo);
                     }
                 }
                 else
@@ -443,9 +440,9 @@ namespace FendaNo.Proceso.PE
 
             var historiaLabLista = SeleccionarHistoriaLaboral(codEmpleado);
             var meses = 24;
-            // Max over nullable dates skips open periods, so the window ends at the latest closed
-            // end. fechaCorte is used only when no period has an end.
-            var fechaFin = historiaLabLista.Max(x => x.FECHAFIN) ?? fechaCorte;
+            // Open periods run to fechaCorte, so the window ends at fechaCorte when any period is
+            // open or none has an end, and otherwise at the latest closed end.
+            var fechaFin = historiaLabLista.Any(x => x.FECHAFIN == null) ? fechaCorte : historiaLabLista.Max(x => x.FECHAFIN) ?? fechaCorte;
             // Builds a 24-month window including both ends. When it ends on the last day of a
             // month, it starts on the first day of the month 23 months before.
             var fechaIni = fechaFin.AddMonths(meses * -1).AddDays(1);

@@ -40,6 +40,22 @@ namespace EvbeLio.Tests.FendaNoProceso
             }
         }
 
+        // Un periodo que se cruza con dos ya tomados queda en un solo tramo, después del último.
+        [Fact]
+        public void Un_periodo_que_cruza_dos_anteriores_queda_en_un_solo_tramo()
+        {
+            var prc = new BonoPensionalPrc(new Motor());
+            var lista = new List<HistoriaLabConsolidada_MPP>
+            {
+                new HistoriaLabConsolidada_MPP { CODHISTORIALABCONSOLIDADA = 1, FECHAINI = F("2020-01-01"), FECHAFIN = F("2020-03-31") },
+                new HistoriaLabConsolidada_MPP { CODHISTORIALABCONSOLIDADA = 2, FECHAINI = F("2020-02-01"), FECHAFIN = F("2020-04-30") },
+                new HistoriaLabConsolidada_MPP { CODHISTORIALABCONSOLIDADA = 3, FECHAINI = F("2020-03-01"), FECHAFIN = F("2020-06-30") }
+            };
+
+            var tercero = Assert.Single(prc.CargarHistoriaLabNormalizada(lista, F("2020-06-30")), x => x.CODHISTORIALABCONSOLIDADA == 3);
+            Assert.Equal((F("2020-05-01"), F("2020-06-30")), (tercero.FECHAINI, tercero.FECHAFIN!.Value));
+        }
+
         // Cronograma de bonos: asignar toma sólo los items "prestacion-estado-empleado" SinConfigurar o ConCronograma y
         // remover sólo ConCronograma; los demás se saltan antes de ir a la base.
         [Theory]
