@@ -79,7 +79,7 @@ namespace FendaNo.Proceso.PE
                     // The certifier fields hold '|'-separated values. The labour field keeps the
                     // text before the first '|'.
                     item.UsuarioCertificadorLab = item.UsuarioCertificadorLab?.Split('|')[0] ?? string.Empty;
-                    item.UsuarioCertificadorSal = item.UsuarioCertificadorSal?.Split('|')[1] ?? string.Empty;
+                    item.UsuarioCertificadorSal = item.UsuarioCertificadorSal?.Split('|').ElementAtOrDefault(1) ?? string.Empty;
 
                     var enTerminos = tiempoLista.FirstOrDefault(x => x.CODESTADOTIEMPO == (decimal)EstadoTiempoCertificacionEnum.EnTerminos.Id &&  x.FECHATIEMPOXESTADO != null);
                     var porVencer = tiempoLista.FirstOrDefault(x => x.CODESTADOTIEMPO == (decimal)EstadoTiempoCertificacionEnum.PorVencer.Id && x.FECHATIEMPOXESTADO != null);
@@ -94,15 +94,13 @@ namespace FendaNo.Proceso.PE
                         DateTime vencidaFecha = vencida.FECHATIEMPOXESTADO.Value.Date;
 
                         // Example with dates on the 10th, 15th and 20th. Today the 8th gives
-                        // EnTerminos, the 12th gives PorVencer, the 21st gives Vencida. The 17th
-                        // or the 20th falls between the PorVencer and Vencida dates and gives no
-                        // status.
+                        // EnTerminos, the 12th to the 20th give PorVencer, the 21st gives Vencida.
                         if (hoy <= enTerminosFecha)
                         {
                             item.Terminos = enTerminos.ESTADOTIEMPO;
                             item.FechaVencimiento = enTerminos.FECHATIEMPOXESTADO;
                         }
-                        else if (hoy > enTerminosFecha && hoy <= porVencerFecha)
+                        else if (hoy > enTerminosFecha && (hoy <= porVencerFecha || hoy <= vencidaFecha))
                         {
                             item.Terminos = porVencer.ESTADOTIEMPO;
                             item.FechaVencimiento = porVencer.FECHATIEMPOXESTADO;
