@@ -192,13 +192,13 @@ namespace FendaNo.Proceso.PE
         /// The configuration key is chosen by the caller. The check runs only when that key reads
         /// "S", and the error message includes the blocking request's number.
         /// </summary>
-        public async void ValidarProcesoActivo(string configuracion, decimal codPrestacion)
+        public void ValidarProcesoActivo(string configuracion, decimal codPrestacion)
         {
             var activo = Motor.LeerConfiguracion2(configuracion, "N") == "S";
             if (activo)
             {
                 var mensajeError = Motor.LeerAliasNumeroDet("ESCALAMIENTOCONF", "BLOQMENSAJEESC", "Configurar mensaje [BLOQMENSAJEESC]");
-                var tieneProcesoEscalamiento = await TieneProcesoEscalamientoPrestacion(codPrestacion);
+                var tieneProcesoEscalamiento = TieneProcesoEscalamientoPrestacion(codPrestacion).GetAwaiter().GetResult();
 
                 if (tieneProcesoEscalamiento != null)
                     throw new ApplicationException($"{mensajeError} Número escalamiento: {tieneProcesoEscalamiento.Value}");
@@ -374,10 +374,10 @@ namespace FendaNo.Proceso.PE
 
 
 
-        public async void ActualizarAjustesGestionEscalamiento(decimal codEscalamiento, ModeloReferenciaAjustable modelo)
+        public void ActualizarAjustesGestionEscalamiento(decimal codEscalamiento, ModeloReferenciaAjustable modelo)
         {
             string modeloSerializado = JsonConvert.SerializeObject(modelo);
-            await _escalamientoBD.ActualizarAjustesGestionEscalamiento(codEscalamiento, modeloSerializado);
+            _escalamientoBD.ActualizarAjustesGestionEscalamiento(codEscalamiento, modeloSerializado).GetAwaiter().GetResult();
         }
 
         public IEscalamientoReferenciable CargarModeloReferencias(EditarEscalamientoViewModel modelo)
