@@ -812,6 +812,11 @@ namespace EvbeLio.PE.Proceso
                             return iRet;
                         }
                         sBuffer = sBuffer + S1 + " ";
+                        if (stk.Count == 0)
+                        {
+                            m_sErrMsg = "Caracter no valido";
+                            return iRet;
+                        }
                         S1 = (string)stk.Pop();
                     }
                     stateMachine = EnumState.OPERATOR;

@@ -612,6 +612,11 @@ namespace EvbeLio.PE.Proceso
                             return i;
                         }
                         sBuffer = sBuffer + s + " ";
+                        if (stkStack.Count == 0)
+                        {
+                            m_sErrMsg = "Caracter no valido";
+                            return i;
+                        }
                         s = (string)stkStack.Pop();
                     }
                     nEstado = EnumState.OPERATOR;

@@ -857,6 +857,11 @@ namespace EvbeLio.CL.Proceso
                             return i;
                         }
                         sBuffer += s + " ";
+                        if (stk.Count == 0)
+                        {
+                            m_sErrMsg = "Caracter no valido";
+                            return i;
+                        }
                         s = (string)stk.Pop();
                     }
                     iState = EnumState.OPERATOR;

@@ -567,6 +567,11 @@ namespace EvbeLio.CL.Proceso
                         }
 
                         sBuffer = sBuffer + sItem + " ";
+                        if (st.Count == 0)
+                        {
+                            m_sErrMsg = "Caracter no valido";
+                            return (i);
+                        }
                         sItem = (String)st.Pop();
                     }
 

@@ -835,6 +835,11 @@ namespace EVROLIN.HG.Proceso
 						}
 							
 						sBuffer = sBuffer + symbol + " ";
+						if(s.Count == 0)
+						{
+							m_sErrMsg = "Caracter no valido";
+							goto exitpoint;
+						}
 						symbol = (string)s.Pop();
 					}
 					nCurrState = EnumState.OPERATOR;

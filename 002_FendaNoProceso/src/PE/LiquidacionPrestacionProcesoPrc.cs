@@ -333,6 +333,11 @@ namespace FendaNo.Proceso.PE
                         }
 
                         sBuffer += token + " ";
+                        if (stack.Count == 0)
+                        {
+                            m_sErrMsg = "Caracter no valido";
+                            return i;
+                        }
                         token = (string)stack.Pop();
                     }
 

@@ -19,6 +19,7 @@ namespace EvbeLio.Tests.PEProceso
         [InlineData("SALARIO 30", "Se espera operador")]
         [InlineData("SALARIO * )", "Se espera operando")]
         [InlineData("1.2.3", "Operando contiene múltiples puntos decimales")]
+        [InlineData("SALARIO * 1,5", "Caracter no valido")]
         public void Una_formula_mal_escrita_se_rechaza_con_su_motivo(string formula, string motivo)
         {
             using (var prc = new PrestacionFormulaPrc(SinServidor.NuevoMotor()))
