@@ -316,14 +316,14 @@ namespace EvbeLio.PE.Proceso
                         var venc = vencida.FECHATIEMPOXESTADO.Value.Date;
 
                         // Today up to the in-terms date is "en términos", then up to the due-soon
-                        // date is "por vencer", and after the overdue date it is "vencida". A day
-                        // after the due-soon date but not yet past the overdue date gets no term.
+                        // date, or up to the overdue date when that is later, is "por vencer", and
+                        // after the overdue date it is "vencida".
                         if (hoy <= eTermionos)
                         {
                             item.Termino = enTerminos.ESTADOTIEMPO;
                             item.CodTermino = enTerminos.CODESTADOTIEMPO;
                         }
-                        else if (hoy > eTermionos && hoy <= pVencer)
+                        else if (hoy > eTermionos && (hoy <= pVencer || hoy <= venc))
                         {
                             item.Termino = porVencer.ESTADOTIEMPO;
                             item.CodTermino = porVencer.CODESTADOTIEMPO;

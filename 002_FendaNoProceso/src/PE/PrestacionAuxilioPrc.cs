@@ -468,14 +468,13 @@ public class PrestacionAuxilioPrc:BasePrc
                     DateTime vencidaFecha = vencida.FECHATIEMPOXESTADO.Value.Date;
 
                     // If the three dates fall on days 10, 15 and 20 of one month: day 10 is en
-                    // términos, day 12 is por vencer, day 21 is vencida. Days 16 to 20 match no
-                    // branch and end up empty.
+                    // términos, days 12 to 20 are por vencer, day 21 is vencida.
                     if (hoy <= enTerminosFecha)
                     {
                         item.Termino = enTerminos.ESTADOTIEMPO;
                         item.CodTermino = enTerminos.CODESTADOTIEMPO;
                     }
-                    else if (hoy > enTerminosFecha && hoy <= porVencerFecha)
+                    else if (hoy > enTerminosFecha && (hoy <= porVencerFecha || hoy <= vencidaFecha))
                     {
                         item.Termino = porVencer.ESTADOTIEMPO;
                         item.CodTermino = porVencer.CODESTADOTIEMPO;
@@ -882,7 +881,7 @@ public class PrestacionAuxilioPrc:BasePrc
             string usuarioAsignar = null;
             // A flow step may name an earlier step whose assigned user should receive the acto.
             // When it does not, or that user is blank, the sustanciación assignment below is used.
-            if (pasoSiguiente.ASIGNARUSUARIOPASO != null)
+            if (pasoSiguiente?.ASIGNARUSUARIOPASO != null)
             {
                 AuxilioActoDet_M pasoUsuarioAsignar = auxilioActo.AuxilioActoDetLista.FirstOrDefault(x => x.AuxilioActoDet.CODAUXILIOACTOFLUJO == pasoSiguiente.ASIGNARUSUARIOPASO.Value);
                 usuarioAsignar = pasoUsuarioAsignar?.AuxilioActoDet?.USUARIOASIGNADO;
