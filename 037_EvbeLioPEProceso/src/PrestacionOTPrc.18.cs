@@ -425,10 +425,9 @@ namespace EvbeLio.PE.Proceso
                 model.TiempoAusenciaDiasSE = (prestacionPen?.DIASAUS ?? prestacion?.DIASAUS ?? 0);
                 // The cast to int makes this an integer division, so the decimal.Round has nothing
                 // to round. For example, 1000 quoted days gives 142 weeks, not 142.86. Service
-                // days also include DIASAUS, but these weeks count only DIASCOTIZADOS. With 1000
-                // quoted and 20 absent days: 1020 service days, 1000 total days, and 142 - 2 = 140
-                // total weeks.
-                model.TiempoServicioSemanasSE = decimal.Round((decimal)((int)(prestacionPen?.DIASCOTIZADOS ?? prestacion?.DIASCOTIZADOS ?? 0) / 7), 2);
+                // weeks, like service days, include DIASAUS. With 1000 quoted and 20 absent days:
+                // 1020 service days, 1000 total days, and 145 - 2 = 143 total weeks.
+                model.TiempoServicioSemanasSE = decimal.Round((decimal)((int)model.TiempoServicioDiasSE / 7), 2);
                 model.TiempoAusenciaSemanasSE = decimal.Round((decimal)((int)model.TiempoAusenciaDiasSE / 7), 2);
                 model.TiempoTotalDiasSE = model.TiempoServicioDiasSE - model.TiempoAusenciaDiasSE;
                 model.TiempoTotalSemanasSE = model.TiempoServicioSemanasSE - model.TiempoAusenciaSemanasSE;

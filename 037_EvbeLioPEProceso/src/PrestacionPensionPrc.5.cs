@@ -523,9 +523,8 @@ namespace EvbeLio.PE.Proceso
                 // then zero.
                 modelo.TiempoServicioDiasSE = (prestacionOT?.DIASCOTIZADOS ?? prestacionpension?.DIASCOTIZADOS ?? 0) + (prestacionOT?.DIASAUS ?? prestacionpension?.DIASAUS ?? 0);
                 modelo.TiempoAusenciaDiasSE = prestacionOT?.DIASAUS ?? prestacionpension?.DIASAUS ?? 0;
-                // Service weeks here come from contributed days alone, without the absences that
-                // the service days on the line above include.
-                modelo.TiempoServicioSemanasSE = decimal.Round((int)(prestacionOT?.DIASCOTIZADOS ?? prestacionpension?.DIASCOTIZADOS ?? 0) / 7, 2);
+                // Service weeks come from the service days above, absences included.
+                modelo.TiempoServicioSemanasSE = decimal.Round((int)modelo.TiempoServicioDiasSE / 7, 2);
                 modelo.TiempoAusenciaSemanasSE = decimal.Round((int)modelo.TiempoAusenciaDiasSE / 7, 2);
                 // Service minus absence leaves the contributed days, so the total equals the
                 // contributed days chosen above.

@@ -306,9 +306,8 @@ namespace FendaNo.Proceso.PE
         {
             HistoriaPensionSalarialListas historiaSalarialListas = new();
             var prestacionPensionPrc = new PrestacionPensionPrc(Motor);
-            historiaSalarialListas.HistoriaSalarialLista = await prestacionPensionPrc.SeleccionarListaXEmpleadoSal(codPrestacion);
-
             Prestacion_MPE prestacion = await SeleccionarPrestacion(codPrestacion);
+            historiaSalarialListas.HistoriaSalarialLista = await prestacionPensionPrc.SeleccionarListaXEmpleadoSal(prestacion.CODEMPLEADO);
             PrestacionOTPen_MPE prestacionOTPen = await SeleccionarPrestacionOTPen(codPrestacion);
             // The pension OT record is dereferenced here, so it must exist for this prestación.
             PrestacionPension_MPE pension = await prestacionPensionPrc.SeleccionarPrestacionPension(prestacionOTPen.CODPRESTACIONREF.GetValueOrDefault());
@@ -500,7 +499,7 @@ namespace FendaNo.Proceso.PE
                 modelo.TiempoAusenciaDiasSE = prestacionOTPen?.DIASAUS ?? prestacionPension?.DIASAUS ?? 0;
                 // Weeks truncate to whole days through the Int32 cast, then divide by 7 and round
                 // to 2 places. Example: 10.8 days becomes 10, giving 1.43 weeks.
-                modelo.TiempoServicioSemanasSE = Decimal.Round((Decimal)(Int32)(prestacionOTPen?.DIASCOTIZADOS ?? prestacionPension?.DIASCOTIZADOS ?? 0) / 7, 2);
+                modelo.TiempoServicioSemanasSE = Decimal.Round((Decimal)(Int32)modelo.TiempoServicioDiasSE / 7, 2);
                 modelo.TiempoAusenciaSemanasSE = Decimal.Round((Decimal)(Int32)modelo.TiempoAusenciaDiasSE / 7, 2);
                 modelo.TiempoTotalDiasSE = modelo.TiempoServicioDiasSE - modelo.TiempoAusenciaDiasSE;
                 modelo.TiempoTotalSemanasSE = modelo.TiempoServicioSemanasSE - modelo.TiempoAusenciaSemanasSE;
@@ -663,7 +662,7 @@ namespace FendaNo.Proceso.PE
                     PosesionNumero = x.POSESIONNUMERO,
                     Estado = estados.FirstOrDefault(y => y.CODESTADOHISTORIALAB == x.CODESTADOHISTORIALAB)?.ESTADOHISTORIALAB,
                     Dias = Comun.Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte),
-                    Semanas = decimal.Round(Comun.Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7, 2),
+                    Semanas = decimal.Round(Comun.Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7m, 2),
                     DiasAusencia = x.DIASAUSENCIAS.GetValueOrDefault(),
                     FechaAfiliacion = FechaAfiliacionFondo(x.CODENTIDAD, x.CODEMPLEADO, x.NUMVINCULACION).Result
                 }).ToList();
@@ -1985,7 +1984,7 @@ namespace FendaNo.Proceso.PE
                 await ClienteApiDorlenex.ConsumirApiConfigurada<RespuestaEditarResponse,decimal>(MetodosHttpEnum.Post, codprestacion, Motor, Motor.Settings.ClienteHttpConfig.ApiDorlenexUrl, "PEOTAPI_RTADEVL");
             }
             else
-                await DevolverRespuestaOTAsync(codprestacion);
+                await DevolverRespuestaOTAsync(codprestacion, observa, resultado);
         }
 
         /// <summary>
