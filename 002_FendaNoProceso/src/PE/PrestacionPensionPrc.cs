@@ -497,7 +497,7 @@ namespace FendaNo.Proceso.PE
                         PosesionNumero = (x.POSESIONNUMERO),
                         Estado = estados.FirstOrDefault(y => y.CODESTADOHISTORIALAB == x.CODESTADOHISTORIALAB)?.ESTADOHISTORIALAB,
                         Dias = FendaNo.Comun.Util.DiferenciaDias(x.FECHAINI, (x.FECHAFIN).GetValueOrDefault(fechaCorte)),
-                        Semanas = decimal.Round((decimal)(FendaNo.Comun.Util.DiferenciaDias(x.FECHAINI, (x.FECHAFIN).GetValueOrDefault(fechaCorte)) / 7), 2),
+                        Semanas = decimal.Round((decimal)(FendaNo.Comun.Util.DiferenciaDias(x.FECHAINI, (x.FECHAFIN).GetValueOrDefault(fechaCorte)) / 7m), 2),
                         DiasAusencia = x.DIASAUSENCIAS.GetValueOrDefault(),
                         FechaAfiliacion = FechaAfiliacionFondo(x.CODENTIDAD, x.CODEMPLEADO, x.NUMVINCULACION).Result,
                     }).ToList();
@@ -731,14 +731,13 @@ namespace FendaNo.Proceso.PE
             // 7300 total days.
             modelo.TiempoServicioDiasSE = prestacionPension.DIASCOTIZADOS.GetValueOrDefault() + prestacionPension.DIASAUS.GetValueOrDefault();
             modelo.TiempoAusenciaDiasSE = prestacionPension.DIASAUS.GetValueOrDefault();
-            // The division here is between integers before the cast, so weeks are whole numbers:
-            // 7300 days give 1042 and 100 days give 14. Service weeks come from DIASCOTIZADOS
-            // alone.
-            modelo.TiempoServicioSemanasSE = decimal.Round((decimal)((int)prestacionPension.DIASCOTIZADOS.GetValueOrDefault() / 7), 2);
-            modelo.TiempoAusenciaSemanasSE = decimal.Round((decimal)((int)modelo.TiempoAusenciaDiasSE / 7), 2);
+            // Dividing by 7m keeps two decimals: 7300 days give 1042.86 and 100 days give 14.29.
+            // Service weeks come from the service days, absences included.
+            modelo.TiempoServicioSemanasSE = decimal.Round((decimal)((int)modelo.TiempoServicioDiasSE / 7m), 2);
+            modelo.TiempoAusenciaSemanasSE = decimal.Round((decimal)((int)modelo.TiempoAusenciaDiasSE / 7m), 2);
             modelo.TiempoTotalDiasSE = modelo.TiempoServicioDiasSE - modelo.TiempoAusenciaDiasSE;
             modelo.TiempoTotalSemanasSE = modelo.TiempoServicioSemanasSE - modelo.TiempoAusenciaSemanasSE;
-            modelo.TiempoServicioTotalSemanas = decimal.Round((decimal)((int)prestacionPension.DIASCOTIZADOSTOTAL.GetValueOrDefault() / 7), 2);
+            modelo.TiempoServicioTotalSemanas = decimal.Round((decimal)((int)prestacionPension.DIASCOTIZADOSTOTAL.GetValueOrDefault() / 7m), 2);
             modelo.TiempoServicioTotalDias = prestacionPension.DIASCOTIZADOSTOTAL.GetValueOrDefault();
             #endregion
             return modelo;
@@ -1128,8 +1127,8 @@ namespace FendaNo.Proceso.PE
         private async Task<HistoriaPensionSalarialListas> ObtenerHistoriaSalarialListas(decimal codPrestacion)
         {
             HistoriaPensionSalarialListas historiaSalarialListas = new HistoriaPensionSalarialListas();
-            historiaSalarialListas.HistoriaSalarialLista = await SeleccionarListaXEmpleadoSal(codPrestacion);
             Prestacion_MPE prestacion = await SeleccionarPrestacion(codPrestacion);
+            historiaSalarialListas.HistoriaSalarialLista = await SeleccionarListaXEmpleadoSal(prestacion.CODEMPLEADO);
             PrestacionPension_MPE prestacionPension = await SeleccionarPrestacionPension(codPrestacion);
             if (prestacionPension.ESSOLICITUDSUSTITUCION == "S" || prestacionPension.ESSOLICITUDMESADAHEREDEROS == "S") return historiaSalarialListas;
             if (DateTime.MinValue != prestacionPension.FECHACORTE)
@@ -1143,7 +1142,7 @@ namespace FendaNo.Proceso.PE
         /// <summary>
         /// Returns the basic salary and the salary rows inside the averaging window. The window is
         /// MESESBASIPRO months long (12 when the alias is blank) and ends at the latest FECHAFIN
-        /// among the novelties. If every FECHAFIN is null, it ends at fechaCorte instead. At least
+        /// among the novelties. If any FECHAFIN is null, it ends at fechaCorte instead. At least
         /// one non-retirement row must overlap the window, because LastOrDefault and Average both
         /// need a row.
         /// </summary>
@@ -1153,7 +1152,7 @@ namespace FendaNo.Proceso.PE
             IEnumerable<Modelo.PE.LiqVinculacionPreDet> LiqVinculacionDetLista;
             var novedadLista = SeleccionarListaXEmpleado(codEmpleado);
             decimal periodoSalario = !string.IsNullOrWhiteSpace(Motor.LeerAliasNumeroDet("PREPENCONF", "MESESBASIPRO", "")) ? Convert.ToDecimal(Motor.LeerAliasNumeroDet("PREPENCONF", "MESESBASIPRO", "")) : 12;
-            var fechaFin = novedadLista.Max(x => x.FECHAFIN).GetValueOrDefault(fechaCorte);
+            var fechaFin = novedadLista.Any(x => x.FECHAFIN == null) ? fechaCorte : novedadLista.Max(x => x.FECHAFIN).GetValueOrDefault(fechaCorte);
             // Example: an end of 2023-06-30 with 12 months gives a start of 2022-06-30 plus one
             // day, which is 2022-07-01. Both ends are inclusive.
             DateTime fechaIni = fechaFin.AddMonths(Convert.ToInt32(periodoSalario * -1)).AddDays(1);
@@ -1267,14 +1266,14 @@ namespace FendaNo.Proceso.PE
                 string cadenaConexion = Particular.Conexion.ObtenerCadenaConexionXNuevaPrestacion(Motor, codPrestacion);
                 var pensionActoFlujoLista = prestacionBD.SeleccionarPensionActoFlujoLista(cadenaConexion);
                 var pasoActual = pensionActoFlujoLista.FirstOrDefault(x => x.CODPENSIONACTOFLUJO == pensionActo.PensionActo.CODPENSIONACTOFLUJO);
-                // Approval expects the flow to have a step with a higher ORDENPASO than the
-                // current one. The next step is the lowest such ORDENPASO.
+                // The next step is the lowest ORDENPASO above the current one; on the last step
+                // there is none.
                 var pasoSiguiente = pensionActoFlujoLista.OrderBy(x => x.ORDENPASO).Where(x => x.ORDENPASO > pasoActual.ORDENPASO)?.FirstOrDefault();
                 string usuarioAsignar = null;
                 // When the next step names ASIGNARUSUARIOPASO, the act goes to the user who was
                 // assigned on that earlier step. Otherwise it goes to the assignment-2 user of the
                 // prestación, and if there is none this throws.
-                if (pasoSiguiente.ASIGNARUSUARIOPASO != null)
+                if (pasoSiguiente?.ASIGNARUSUARIOPASO != null)
                 {
                     PensionActoDet_M pasoUsuarioAsignar = pensionActo.PensionActoDetLista.FirstOrDefault(x => x.PensionActoDet.CODPENSIONACTOFLUJO == pasoSiguiente.ASIGNARUSUARIOPASO.Value);
                     usuarioAsignar = pasoUsuarioAsignar?.PensionActoDet?.USUARIOASIGNADO;
