@@ -1912,7 +1912,7 @@ namespace EvbeLio.PE.Proceso
                 escenario.DiasPagoSED = escenario.ValorTotalAPagar == 0 ? 0 : Math.Max(0, diasSolRadicado - CalcularFechaYTotalDiasHabiles(infoSXMCes.FechaRadicado.Value, 25).Item2);
                 escenario.DiasPagoGALBEDEX = escenario.ValorTotalAPagar == 0 ? 0 : Math.Max(0, diasMoraCredito - CalcularFechaYTotalDiasHabiles(fechaTermina.Value.AddDays(1), 45).Item2);
             }
-            else if (respuesta.FECHAACTOADMINISTRATIVO <= plazoPago || respuesta.FECHANOTIFICACION <= plazoResolver)
+            else if (respuesta.FECHAACTOADMINISTRATIVO <= plazoPago && respuesta.FECHANOTIFICACION <= plazoResolver)
             {
                 diasEscenario1y2 = CalcularFechaFinal(respuesta.FECHANOTIFICACION, 56);
                 escenario.EscenarioNo = "Escenario 3,4 y 5";

@@ -450,7 +450,7 @@ namespace FendaNo.Proceso.PE
                         PosesionNumero= x.POSESIONNUMERO,
                         Estado = estados.FirstOrDefault(y => y.CODESTADOHISTORIALAB == x.CODESTADOHISTORIALAB)?.ESTADOHISTORIALAB,
                         Dias = Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte),
-                        Semanas = (decimal)Math.Round((decimal)(Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7), 2),
+                        Semanas = (decimal)Math.Round((decimal)(Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7m), 2),
                         DiasAusencia = x.DIASAUSENCIAS ?? 0,
                         FechaAfiliacion = FechaAfiliacionFondo(x.CODENTIDAD, x.CODEMPLEADO, x.NUMVINCULACION).Result
                     };
@@ -650,9 +650,8 @@ namespace FendaNo.Proceso.PE
         {
             var historiaSalarialListas = new Modelo.PE.HistoriaPensionSalarialListas();
             PrestacionPensionPrc prestacionPensionPrc = new PrestacionPensionPrc(Motor);
-            historiaSalarialListas.HistoriaSalarialLista = await prestacionPensionPrc.SeleccionarListaXEmpleadoSal(codPrestacion);
-
             var prestacion = await SeleccionarPrestacion(codPrestacion);
+            historiaSalarialListas.HistoriaSalarialLista = await prestacionPensionPrc.SeleccionarListaXEmpleadoSal(prestacion.CODEMPLEADO);
             var prestacionOTPen = await SeleccionarPrestacionOTPen(codPrestacion);
             var pension = await prestacionPensionPrc.SeleccionarPrestacionPension(prestacionOTPen.CODPRESTACIONREF.GetValueOrDefault());
             // Without a reference pension, or for a substitution request ("S"), only the salary
@@ -923,7 +922,7 @@ namespace FendaNo.Proceso.PE
                 // after the send. Every scenario uses this same rule.
                 escenarioModel.DiasPagoGALBEDEX = escenarioModel.ValorTotalAPagar == 0 ? 0 : Math.Max(0, tiempoGALBEDEXPago - (decimal)(CalcularFechaYTotalDiasHabiles(fechaEnvioGalbedex.Value.AddDays(1), 45).TotalHabiles));
             }
-            else if (respuesta.FECHAACTOADMINISTRATIVO <= fechaValidarRadicado || respuesta.FECHANOTIFICACION <= fechaValidarAA)
+            else if (respuesta.FECHAACTOADMINISTRATIVO <= fechaValidarRadicado && respuesta.FECHANOTIFICACION <= fechaValidarAA)
             {
                 // Mora counts from notification plus 56 business days.
                 var fechaCausacion = CalcularFechaFinal(respuesta.FECHANOTIFICACION, 56);
