@@ -88,16 +88,16 @@ namespace FendaNo.Proceso.PE
         /// Files a newly created tutela, assigns a validator and advances it past the Radicado
         /// step.
         /// </summary>
-        public async void CrearTramiteTutela(SolicitudTutelaViewModel modelo)
+        public async Task CrearTramiteTutela(SolicitudTutelaViewModel modelo)
         {
             PrestacionTutela_MPE tramiteTutela = await Seleccionar(modelo.CodPrestacionTutela.Value);
-            RadicarYAsignarTramite(tramiteTutela, modelo.FechaRadicado);
+            await RadicarYAsignarTramite(tramiteTutela, modelo.FechaRadicado);
             // The filing number and validator are set on tramiteTutela, and the transition is told
             // to update filing and assignment.
-            TransaccionSiguientePaso(tramiteTutela, modelo.CodProceso.Value, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: true, actualizarEstadoPrestacion: true, modeloActualizar: modelo);
+            await TransaccionSiguientePaso(tramiteTutela, modelo.CodProceso.Value, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: true, actualizarEstadoPrestacion: true, modeloActualizar: modelo);
         }
 
-        private async void RadicarYAsignarTramite(PrestacionTutela_MPE tramiteTutela, DateTime? fechaRadicado)
+        private async Task RadicarYAsignarTramite(PrestacionTutela_MPE tramiteTutela, DateTime? fechaRadicado)
         {
             tramiteTutela.NUMERORADICADO = await ObtenerNumeroRadicado(tramiteTutela.CODPRESTACION);
             tramiteTutela.FECHARADICADO = fechaRadicado;
@@ -164,7 +164,7 @@ namespace FendaNo.Proceso.PE
             return await OrdenarListaFiltroAsync(lista);
         }
 
-        public async void AprobarValidacionDocumentos(SolicitudTutela_M modelo)
+        public async Task AprobarValidacionDocumentos(SolicitudTutela_M modelo)
         {
             //Selecciona datos del tramite y proceso
             PrestacionTutela_MPE tramite = await _prestacionTutelaBD.SeleccionarPrestacion(modelo.tramiteTutela.CodTramiteTutela);
@@ -174,7 +174,7 @@ namespace FendaNo.Proceso.PE
             //Actualiza el usuario sustanciador
             tramite.USUARIOASIGNADO = await ObtenerUsuarioAsignar(EnumTutelaAsignacion.Sustanciador);
             //Realiza a transaccion
-            TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: true, actualizarEstadoPrestacion: true);
+            await TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: true, actualizarEstadoPrestacion: true);
         }
 
         public SolicitudTutela_M CargarValidacionDocumentos(decimal codTutela)
@@ -224,41 +224,41 @@ namespace FendaNo.Proceso.PE
             return modelo;
         }
 
-        public async void AprobarSustanciacion(SolicitudTutela_M modelo)
+        public async Task AprobarSustanciacion(SolicitudTutela_M modelo)
         {
             //Selecciona datos del tramite y proceso
             PrestacionTutela_MPE tramite = await _prestacionTutelaBD.SeleccionarPrestacion(modelo.tramiteTutela.CodTramiteTutela);
             ProcesoPrestacionTutela_MPE proceso = (await _prestacionTutelaBD.SeleccionarProcesosPrestacion(tramite.CODPRESTACION)).OrderBy(x => x.FECHACREACION).LastOrDefault();
             //Realiza a transaccion
-            TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
+            await TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
         }
 
-        public async void AprobarFinalizacion(SolicitudTutela_M modelo)
+        public async Task AprobarFinalizacion(SolicitudTutela_M modelo)
         {
             //Selecciona datos del tramite y proceso
             PrestacionTutela_MPE tramite = await _prestacionTutelaBD.SeleccionarPrestacion(modelo.tramiteTutela.CodTramiteTutela);
             ProcesoPrestacionTutela_MPE proceso = (await _prestacionTutelaBD.SeleccionarProcesosPrestacion(tramite.CODPRESTACION)).OrderBy(x => x.FECHACREACION).LastOrDefault();
             // Copied before the transition so it is saved with the prestación.
             tramite.OBSERVACIONRESPUESTA = modelo.tramiteTutela.ObservacionRespuesta;
-            TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
+            await TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Aprobado, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
         }
 
-        public async void devolverSustanciacion(SolicitudTutela_M modelo)
+        public async Task devolverSustanciacion(SolicitudTutela_M modelo)
         {
             //Selecciona datos del tramite y proceso
             PrestacionTutela_MPE tramite = await _prestacionTutelaBD.SeleccionarPrestacion(modelo.tramiteTutela.CodTramiteTutela);
             ProcesoPrestacionTutela_MPE proceso = (await _prestacionTutelaBD.SeleccionarProcesosPrestacion(tramite.CODPRESTACION)).OrderBy(x => x.FECHACREACION).LastOrDefault();
             //Realiza a transaccion
-            TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Devuelto, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
+            await TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Devuelto, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
         }
 
-        public async void rechazarSustanciacion(SolicitudTutela_M modelo)
+        public async Task rechazarSustanciacion(SolicitudTutela_M modelo)
         {
             //Selecciona datos del tramite y proceso
             PrestacionTutela_MPE tramite = await _prestacionTutelaBD.SeleccionarPrestacion(modelo.tramiteTutela.CodTramiteTutela);
             ProcesoPrestacionTutela_MPE proceso = (await _prestacionTutelaBD.SeleccionarProcesosPrestacion(tramite.CODPRESTACION)).OrderBy(x => x.FECHACREACION).LastOrDefault();
             //Realiza a transaccion
-            TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Rechazado, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
+            await TransaccionSiguientePaso(tramite, proceso.CODPROCESO, EnumEstadoPasoTutela.Rechazado, actualizarRadicadoYAsignacion: false, actualizarEstadoPrestacion: true);
         }
 
         public async Task<List<TutelaItemFiltro>> OrdenarListaFiltroAsync(IList<TutelaItemFiltro> lista)
@@ -304,7 +304,7 @@ namespace FendaNo.Proceso.PE
         /// Moves a tutela to the next step given the outcome of its current process, writing the
         /// prestación, the current process and the new process in one BD call.
         /// </summary>
-        public async void TransaccionSiguientePaso(PrestacionTutela_MPE tramiteTutela, decimal codProcesoPrestacionTutela, EnumEstadoPasoTutela estadoPaso, bool actualizarRadicadoYAsignacion = false, bool actualizarEstadoPrestacion = false, SolicitudTutelaViewModel modeloActualizar = null)
+        public async Task TransaccionSiguientePaso(PrestacionTutela_MPE tramiteTutela, decimal codProcesoPrestacionTutela, EnumEstadoPasoTutela estadoPaso, bool actualizarRadicadoYAsignacion = false, bool actualizarEstadoPrestacion = false, SolicitudTutelaViewModel modeloActualizar = null)
         {
             ProcesoPrestacionTutela_MPE procesoTutelaNuevo = null;
             decimal codEstadoPaso = (decimal)estadoPaso;
@@ -515,7 +515,7 @@ namespace FendaNo.Proceso.PE
         {
             _prestacionTutelaBD.EliminarDocumento(codTramite, codTipoDocumento);
             # region Limpiar Criterios Eliminados
-            LimpiarCriteriosEliminar(codTramite, codTipoDocumento);
+            LimpiarCriteriosEliminar(codTramite, codTipoDocumento).GetAwaiter().GetResult();
             #endregion
         }
 
@@ -658,7 +658,7 @@ namespace FendaNo.Proceso.PE
         }
 
         #region Metodos Privados
-        private async void LimpiarCriteriosEliminar(decimal codTramite, decimal codTipoDocumento)
+        private async Task LimpiarCriteriosEliminar(decimal codTramite, decimal codTipoDocumento)
         {
             // si esta en devuelta limpiar los criterios
             PrestacionTutela_MPE tutela = await _prestacionTutelaBD.SeleccionarPrestacion(codTramite);

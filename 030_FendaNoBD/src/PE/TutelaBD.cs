@@ -275,9 +275,9 @@ namespace FendaNo.BD.PE
 
         #region Transaccion
 
-        private async void ActualizarEstadoProcesoTutela(decimal codProcesoPrestacionTutela, decimal codEstadoPaso)
+        private void ActualizarEstadoProcesoTutela(decimal codProcesoPrestacionTutela, decimal codEstadoPaso)
         {
-            ProcesoPrestacionTutela_MPE procesoprestacion = await SeleccionarProceso(codProcesoPrestacionTutela);
+            ProcesoPrestacionTutela_MPE procesoprestacion = SeleccionarProceso(codProcesoPrestacionTutela).GetAwaiter().GetResult();
             procesoprestacion.CODESTADOPASO = codEstadoPaso;
             procesoprestacion.FECHAMODIFICACION = DateTime.Now;
             procesoprestacion.USUARIOMODIFICACION = Motor.Usuario;
@@ -285,9 +285,9 @@ namespace FendaNo.BD.PE
             _contexto.SaveChanges();
         }
 
-        private async void ActualizarRadicadoYAsignacion(PrestacionTutela_MPE tramiteTutela, decimal codEstadoPaso)
+        private void ActualizarRadicadoYAsignacion(PrestacionTutela_MPE tramiteTutela, decimal codEstadoPaso)
         {
-            PrestacionTutela_MPE modelo = await SeleccionarPrestacion(tramiteTutela.CODPRESTACION);
+            PrestacionTutela_MPE modelo = SeleccionarPrestacion(tramiteTutela.CODPRESTACION).GetAwaiter().GetResult();
             modelo.NUMERORADICADO = tramiteTutela.NUMERORADICADO;
             modelo.FECHARADICADO = tramiteTutela.FECHARADICADO;
             modelo.USUARIOASIGNADO = tramiteTutela.USUARIOASIGNADO;

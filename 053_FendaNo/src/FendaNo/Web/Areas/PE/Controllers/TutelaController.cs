@@ -111,7 +111,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                         throw new ApplicationException("Por favor seleccione una fecha de radicado antes de continuar.");
                     }
 
-                    _prc.CrearTramiteTutela(modelo);
+                    await _prc.CrearTramiteTutela(modelo);
 
                     AgregarMensaje(EnumModoMensaje.Insertar);
 
@@ -231,7 +231,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         }
 
         [HttpPost]
-        public ActionResult Editar(SolicitudTutela_M modelo)
+        public async Task<ActionResult> Editar(SolicitudTutela_M modelo)
         {
             try
             {
@@ -239,23 +239,23 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 // performs none but still adds the edit message and redirects.
                 if (modelo.Respuesta == "aprobarValidacionDoc")
                 {
-                    _prc.AprobarValidacionDocumentos(modelo);
+                    await _prc.AprobarValidacionDocumentos(modelo);
                 }
                 if (modelo.Respuesta == "aprobarSustanciacion")
                 {
-                    _prc.AprobarSustanciacion(modelo);
+                    await _prc.AprobarSustanciacion(modelo);
                 }
                 if (modelo.Respuesta == "finalizar")
                 {
-                    _prc.AprobarFinalizacion(modelo);
+                    await _prc.AprobarFinalizacion(modelo);
                 }
                 if(modelo.Respuesta == "devolverSustanciacion")
                 {
-                    _prc.devolverSustanciacion(modelo);
+                    await _prc.devolverSustanciacion(modelo);
                 }
                 if (modelo.Respuesta == "cerrarTramite")
                 {
-                    _prc.rechazarSustanciacion(modelo);
+                    await _prc.rechazarSustanciacion(modelo);
                 }
                 AgregarMensaje(EnumModoMensaje.Actualizar);
                 // RedirectToActionPermanent answers with a 301 status, on success and on error
