@@ -371,7 +371,15 @@ namespace FendaNo.Proceso.PE
                                 }
                                 else
                                 {
-                                    propiedadModelo.SetValue(modelo, valor);
+                                    Type tipoDestino = Nullable.GetUnderlyingType(propiedadModelo.PropertyType) ?? propiedadModelo.PropertyType;
+                                    if (tipoDestino == typeof(string))
+                                    {
+                                        propiedadModelo.SetValue(modelo, valor.ToString());
+                                    }
+                                    else if (!string.IsNullOrEmpty(valor.ToString()))
+                                    {
+                                        propiedadModelo.SetValue(modelo, Convert.ChangeType(valor.ToString(), tipoDestino));
+                                    }
                                 }
                             }
                         }
