@@ -675,7 +675,7 @@ namespace FendaNo.Proceso.PE.TO
 
             var solicitud = _auxiliosBD.CargarSolicitudAuxilio(codPrestacion, cadenaConexion);
             solicitud.Suspendido = EsSuspendido(codPrestacion);
-            solicitud.EsOrdenValido = EsOrdenValido(codPrestacion, cadenaConexion);
+            solicitud.EsOrdenValido = EsOrdenValido(codPrestacion, codEntidad, cadenaConexion);
             solicitud.AuxilioRespuesta = _auxilioRespuestaPrc.SeleccionarAuxilioRespuesta(codPrestacion);
             solicitud.TextoAutorizaNotificacion = _prestacionPrc.ObtenerMensaje("PREAUXAEMN", cadenaConexion);
             var lista = _prestacionPrc.SeleccionarObservacionLista(codPrestacion);
@@ -705,14 +705,15 @@ namespace FendaNo.Proceso.PE.TO
             return _escalamientoPrc.TieneProcesoEscalamientoPrestacion(codPrestacion) ? "S" : "N";
         }
 
-        private bool EsOrdenValido(decimal codPrestacion, string cadenaConexion)
+        private bool EsOrdenValido(decimal codPrestacion, decimal codEntidad, string cadenaConexion)
         {
             _prestacionEconomicaPrc.ValidarPermiso(Motor, AuxilioAsignacionEnum_TO.GestionarAuxilios.Nombre, "S");
             var validarOrden = CargarDatosAlias("PREAUXCONF", "PREAUXHAORGE", cadenaConexion) == "S";
             if (validarOrden)
             {
+                // The order is that of the request's entity, whatever the employee.
                 var modelo = new AuxilioFiltroViewModel_TO();
-                CargarFiltro(modelo);
+                modelo.FiltroLista = _auxiliosBD.CargarFiltro(modelo, codEntidad, cadenaConexion);
 
                 if (modelo.FiltroLista.Any())
                 {
@@ -840,7 +841,7 @@ namespace FendaNo.Proceso.PE.TO
                 // notification is caught, so it does not undo or fail the request update.
                 try
                 {
-                    EnviarCorreo(modelo.Prestacion.CodPrestacion, modelo.SolicitanteExterno.Email);
+                    EnviarCorreo(modelo.Prestacion.CodPrestacion, modelo.SolicitanteExterno?.Email);
                 }
                 catch (Exception)
                 {
