@@ -89,7 +89,10 @@ namespace FendaNo.Proceso.PE.TO
         {
             var lst = await _listasBD.ObtenerListaPEPrestacionAsync<TipoDocumento_MPP>();
 
-            lst.Where(q => q.CODTIPODOCUMENTO.CompareTo(tipoValidoLista) == 0);
+            // tipoValidoLista holds the valid codes separated by commas; an empty list leaves every type.
+            var tiposValidos = (tipoValidoLista ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(decimal.Parse).ToList();
+            if (tiposValidos.Any())
+                lst = lst.Where(q => tiposValidos.Contains(q.CODTIPODOCUMENTO));
             lst = lst.OrderBy(o => o.CODTIPODOCUMENTO);
             return lst;
         }
@@ -302,7 +305,7 @@ namespace FendaNo.Proceso.PE.TO
             var lst = await _listasBD.ObtenerListaPEPrestacionAsync<TipoPrestacion_MPE>();
             lst = lst.Where(w => w.CODTIPOPRESTACION == codTipoPrestacion);
 
-            return lst.FirstOrDefault().CODTIPOPRESTACION;
+            return lst.FirstOrDefault()?.CODTIPOPRESTACIONPADRE ?? -1;
         }
 
         /// <summary>
