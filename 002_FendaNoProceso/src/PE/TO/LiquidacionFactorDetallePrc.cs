@@ -16,9 +16,12 @@ namespace FendaNo.Proceso.PE.TO
 
         /// <summary>
         /// Filled on the first call and reused by later calls on the same instance. Later calls
-        /// never reload it, whatever claim or date range they pass.
+        /// reload it when they pass a different claim or date range.
         /// </summary>
         List<LiqVinculacionDet_TO> _liqVinculacionDetLista;
+        decimal _codPrestacionEconomicaCargada;
+        DateTime _fechaIniCargada;
+        DateTime _fechaFinCargada;
 
         #endregion Globales
 
@@ -56,7 +59,8 @@ namespace FendaNo.Proceso.PE.TO
             // The job history is read from the database of the employee's last employing entity.
             var cadenaConexion = procesoPrestacionPrc.ObtenerCadenaConexion(Motor, codEntidad);
 
-            if (_liqVinculacionDetLista == null || !_liqVinculacionDetLista.Any())
+            if (_liqVinculacionDetLista == null || !_liqVinculacionDetLista.Any()
+                || _codPrestacionEconomicaCargada != codPrestacionEconomica || _fechaIniCargada != fechaIni || _fechaFinCargada != fechaFin)
             {
                 var lstHistoriaLab = prestacionEconomicaPrc.SeleccionarHistoriaLaboral(codPrestacionEconomica, cadenaConexion);
 
@@ -74,6 +78,9 @@ namespace FendaNo.Proceso.PE.TO
                     BASICO = x.BASICO ?? 0,
                     BASICOENCARGO = x.BASICOENCARGO,
                 }).ToList();
+                _codPrestacionEconomicaCargada = codPrestacionEconomica;
+                _fechaIniCargada = fechaIni;
+                _fechaFinCargada = fechaFin;
             }
 
             // Example: fechaFin 31 March gives a window starting 1 January.
