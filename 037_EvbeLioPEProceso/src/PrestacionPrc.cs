@@ -87,7 +87,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         List<Certificacion_MPP> certificaciones = certificacionPrc.SeleccionarXEmpleado(codEmpleado.Value);
                         // esta certificacion corresponde a la cetil
-                        Certificacion_MPP certificacion = certificaciones.LastOrDefault();
+                        Certificacion_MPP certificacion = certificaciones.LastOrDefault(x => x.CODESTADOCERTIFICACION == 2);
                         // A la prestacion se le asigna por defecto la cetil que se encuentra vigente
                         codCertificacion = certificacion.CODCERTIFICACION;
                         // La fecha de corte de la prestación debe ser igual a la fecha de la CETIL que se esta utilizando para radicar la solicitud

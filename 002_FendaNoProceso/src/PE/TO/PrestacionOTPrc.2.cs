@@ -35,10 +35,9 @@ namespace FendaNo.Proceso.PE.TO
                 if (!certificaciones.Any(x => x.CODESTADOCERTIFICACION == 2))
                     throw new ApplicationException(_prestacionPrc.ObtenerMensaje("PECERFIN"));
 
-                // This takes the last certificate in list order, whatever its state. The check
-                // above only requires that some certificate in state 2 exists, not that this one
-                // is in state 2.
-                var certificado = certificaciones.LastOrDefault();
+                // This takes the last certificate in list order among those in state 2, the state
+                // required by the check above.
+                var certificado = certificaciones.LastOrDefault(x => x.CODESTADOCERTIFICACION == 2);
                 codCertificacion = certificado.CODCERTIFICACION;
             }
 

@@ -133,7 +133,7 @@ public class PrestacionPrc : BasePrc
 
             // Seleccion certificacion
             var listaCertificacion = _certificacionPrc.SeleccionarXEmpleado(codEmpleado.Value);
-            var certificacion = listaCertificacion.LastOrDefault();
+            var certificacion = listaCertificacion.LastOrDefault(x => x.CODESTADOCERTIFICACION == 2);
             codCertificacion = certificacion.CODCERTIFICACION;
             fechaCorte = certificacion.FECHACREACION;
         }
