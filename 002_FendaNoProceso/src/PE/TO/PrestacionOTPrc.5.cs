@@ -225,6 +225,7 @@ namespace FendaNo.Proceso.PE.TO
                 // Two periods overlap when each one starts on or before the other ends. Touching
                 // on a single day counts as an overlap.
                 var fraccionesSimultaneas = historiaSED.Where(x => x.FECHAINI <= itemOtros.FECHAFIN && x.FECHAFIN >= itemOtros.FECHAINI);
+                int diasDivididosAcumulados = 0;
                 foreach (var itemSed in fraccionesSimultaneas.OrderBy(x => x.FECHAINI))
                 {
                     // This only throws when a period with no CodPensionFondoPrivado actually
@@ -266,11 +267,12 @@ namespace FendaNo.Proceso.PE.TO
                     // Both operands are int, so odd totals are truncated. For example, 45 shared
                     // days gives 22 divided days.
                     var diasDivididos = System.Convert.ToInt32(diasCompartidos / 2);
+                    diasDivididosAcumulados += diasDivididos;
 
                     // With actualizarTiempos false the split is only computed and logged, and
                     // nothing is written.
                     if (actualizarTiempos)
-                        _prestacionOTBD.ActualizarPensionFondoDiasDivididos(itemOtros.CodPensionFondoPrivado.Value, diasDivididos);
+                        _prestacionOTBD.ActualizarPensionFondoDiasDivididos(itemOtros.CodPensionFondoPrivado.Value, diasDivididosAcumulados);
 
                     if (generarLog) _sw.WriteLine($"DETALLE - FECHAINI: {fechaini:yyyy-MM-dd}, FECHAFIN: {fechafin: yyyy-MM-dd}, DIAS: { diasCompartidos}, DIAS DIVIDIDOS: {diasDivididos}");
                 }

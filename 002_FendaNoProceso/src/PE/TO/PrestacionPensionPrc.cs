@@ -1009,6 +1009,7 @@ namespace FendaNo.Proceso.PE.TO
 
                 var lista = historiaSED.Where(x => x.FECHAINI <= itemOtros.FECHAFIN &&
                                 x.FECHAFIN >= itemOtros.FECHAINI);
+                int diasDivididosAcumulados = 0;
 
                 foreach (var itemSED in lista.OrderBy(x => x.FECHAINI))
                 {
@@ -1048,9 +1049,10 @@ namespace FendaNo.Proceso.PE.TO
 
                     // Integer halving drops the odd day, so 61 days gives 30.
                     var diasDivididos = Convert.ToInt32(dias / 2);
+                    diasDivididosAcumulados += diasDivididos;
 
                     if (actualizarTiempos)
-                        _prestacionPensionBD.ActualizarPensionFondoDiasDivididos(itemOtros.CodPensionFondoPrivado.Value, diasDivididos);
+                        _prestacionPensionBD.ActualizarPensionFondoDiasDivididos(itemOtros.CodPensionFondoPrivado.Value, diasDivididosAcumulados);
 
                     if (generarLog)
                         _sw.WriteLine($"DETALLE - FECHAINI: {itemFechaIni:yyyy-MM-dd}, FECHAFIN: {itemFechaFin: yyyy-MM-dd}, DIAS: {dias}, DIAS DIVIDIDOS: {diasDivididos}");
