@@ -134,12 +134,13 @@ namespace FendaNo.Proceso.PE.TO
             var prestacionOT = SeleccionarPrestacionOT(prestacion.CODPRESTACION);
 
             var datosPensionadoOT = new PensionadoOTDatos_TO();
-            var prestacionPens = new PrestacionPension_MPE_TO();
+            PrestacionPension_MPE prestacionPens = null;
 
             if (prestacionOT.CODPRESTACIONREF == null || prestacionOT.CODPRESTACIONREF == 0) return;
+            prestacionPens = _prestacionPensionPrc.SeleccionarPrestacionPension((decimal)prestacionOT.CODPRESTACIONREF);
 
-            if (prestacionPens.NUMVINCULACIONREF != null) datosPensionadoOT = ConsultarPensionadosOT((decimal)prestacionPens.NUMVINCULACIONREF);
-            if (prestacionPens.NUMVINCULACIONREF == null && !string.IsNullOrWhiteSpace(prestacionPens.NUMERORADICADO)) datosPensionadoOT = ConsultarPensionadosOT(prestacionPens.NUMERORADICADO);
+            if (prestacionPens?.NUMVINCULACIONREF != null) datosPensionadoOT = ConsultarPensionadosOT((decimal)prestacionPens.NUMVINCULACIONREF);
+            if (prestacionPens?.NUMVINCULACIONREF == null && !string.IsNullOrWhiteSpace(prestacionPens?.NUMERORADICADO)) datosPensionadoOT = ConsultarPensionadosOT(prestacionPens.NUMERORADICADO);
             // Pensioner data wins over stored pension values. Current and reference dates start
             // from the same source, but only the current ones are overridden below.
             dataCalculo.FechaStatus = datosPensionadoOT?.FechaStatus ?? prestacionPens?.FECHASTATUS;
@@ -184,6 +185,7 @@ namespace FendaNo.Proceso.PE.TO
             {
                 fechaPrescripcion = DateTime.Today;
             }
+            dataCalculo.FechaPrescripcion = ObtenerFechaPrescripcionOT(prestacionOT, fechaPrescripcion.Value);
             dataCalculo.FechaEfectividad = dataCalculo.FechaPrescripcion ?? dataCalculo.FechaEfectividad;
 
             // Mesada values and reference ids are set only when pensioner data was found.
@@ -209,7 +211,7 @@ namespace FendaNo.Proceso.PE.TO
         /// request 2 years ago moves the limit to 5 years ago, and a further request 4 years ago
         /// moves it to 7.
         /// </summary>
-        private DateTime? ObtenerFechaPrescripcionOT(PrestacionOT_VPE_TO prestacionOT, DateTime fechaDefinida)
+        private DateTime? ObtenerFechaPrescripcionOT(PrestacionOT_VPE prestacionOT, DateTime fechaDefinida)
         {
             var prestacionPension =
                 _prestacionPensionPrc.SeleccionarPrestacionPension(prestacionOT.CODPRESTACIONREF.GetValueOrDefault());
