@@ -1,7 +1,11 @@
 using System.Globalization;
 using FendaNo.BD;
+using FendaNo.BD.Contexto;
+using FendaNo.Comun;
+using FendaNo.Modelo.AH;
 using FendaNo.Modelo.PE.TO;
 using FendaNo.Proceso.PE.TO;
+using Microsoft.EntityFrameworkCore;
 using Xunit;
 
 namespace EvbeLio.Tests.FendaNoProceso
@@ -14,7 +18,6 @@ namespace EvbeLio.Tests.FendaNoProceso
         [InlineData(2, EnumEstadoPaso_TO.Aprobar, 3, 3)]
         [InlineData(3, EnumEstadoPaso_TO.Devolver, 5, 22)]
         [InlineData(8, EnumEstadoPaso_TO.Rechazar, 4, 14)]
-        [InlineData(7, EnumEstadoPaso_TO.Aprobar, 99, 19)]
         public void Flujo_OT_siguiente_paso(int paso, EnumEstadoPaso_TO estado, int pasoSiguiente, int estadoPrestacion)
         {
             var accion = new PrestacionOTPrc(new Motor()).SeleccionarProcesoAccion(1, paso, estado);
@@ -23,12 +26,31 @@ namespace EvbeLio.Tests.FendaNoProceso
         }
 
         [Theory]
-        [InlineData(1, EnumEstadoPaso_TO.Aprobar)]
         [InlineData(10, EnumEstadoPaso_TO.Rechazar)]
         public void Flujo_OT_escenario_no_contemplado_falla(int paso, EnumEstadoPaso_TO estado)
         {
             var ex = Assert.Throws<ApplicationException>(() => new PrestacionOTPrc(new Motor()).SeleccionarProcesoAccion(1, paso, estado));
             Assert.Contains("no esta contemplado en el flujo", ex.Message);
+        }
+
+        // Step 1 and step 7 approvals route on the request's own status and payment type, so they read the request
+        // before deciding; without a server on 127.0.0.1 they stop at that query.
+        [Theory]
+        [InlineData(1, EnumEstadoPaso_TO.Aprobar)]
+        [InlineData(7, EnumEstadoPaso_TO.Aprobar)]
+        public void Flujo_OT_lee_la_solicitud_antes_de_decidir(int paso, EnumEstadoPaso_TO estado)
+        {
+            const string cadena = "Server=127.0.0.1,1433;Database=HUMANOPE;User Id=humano;Password=humano;TrustServerCertificate=True;Connect Timeout=1";
+            var settings = new Settings_M { ProveedorBD = 1 };
+            var auditoria = new AuditoriaInfo_M { Usuario = "humano", CadenaConexion = "", Settings = settings };
+            var motor = new Motor
+            {
+                PEContexto = new PEContexto(new DbContextOptionsBuilder<PEContexto>().UseSqlServer(cadena).Options, auditoria),
+                Settings = settings
+            };
+
+            var ex = Assert.ThrowsAny<Exception>(() => new PrestacionOTPrc(motor).SeleccionarProcesoAccion(1, paso, estado));
+            Assert.Contains("SQL Server", ex.ToString());
         }
 
         // A beneficiary's age (PrestacionEconomicaPrc.CalcularEdad): text that is no date gives no age; a birth date in the

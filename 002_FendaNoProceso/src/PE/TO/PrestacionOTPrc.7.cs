@@ -183,7 +183,8 @@ namespace FendaNo.Proceso.PE.TO
 
         public ProcesoAccionOT_M_TO SeleccionarProcesoAccion(decimal codPrestacion, decimal codProcesoPaso, EnumEstadoPaso_TO estadoPaso)
         {
-            PrestacionOT_VPE_TO prestacion = new PrestacionOT_VPE_TO();
+            // Only steps 1, 4, 5 and 7 route on the request itself, so only they read it.
+            PrestacionOT_VPE prestacion = new[] { 1m, 4m, 5m, 7m }.Contains(codProcesoPaso) ? SeleccionarPrestacionOT(codPrestacion) : null;
             // Step 1 approval branches on the current status. Statuses 1 and 4 go to step 2,
             // status 5 skips to step 3, and any other status falls through to the exception at the
             // end.
