@@ -46,7 +46,9 @@ namespace EvbeLio.PE.Proceso
                 PrestacionInfo_MPE prestacionInfo = SeleccionarPrestacionInfo(solicitudPrestacionPension.CodPrestacion);
                 PrestacionPension_MPE prestacionPensionB = SeleccionarPrestacionPension(solicitudPrestacionPension.CodPrestacion);
                 FendaNo.Modelo.Pensionado.Empleado_MPP empleado = _prestacionPensionBD.SeleccionarEmpleado(prestacion.CODEMPLEADO);
-                Vinculacion_MPP ultimaVinculacion = _prestacionPensionBD.SeleccionarVinculacion(solicitudPrestacionPension.Empleado.CODEMPLEADO);
+                Vinculacion_MPP ultimaVinculacion;
+                using (var vinculacionPrc = new EvbeLio.PP.Proceso.VinculacionPrc(Motor))
+                    ultimaVinculacion = vinculacionPrc.SeleccionarVinculacionLista(solicitudPrestacionPension.Empleado.CODEMPLEADO, true)?.OrderBy(x => x.FECHAINGRESOEMPRESA).LastOrDefault();
                 FM.Modelo.Afiliado_MFM ultimaAfiliacion = SeleccionarUltimaAfiliacionApi(prestacionInfo.CODTIPODOCUMENTO, prestacionInfo.NUMDOCUMENTO);
                 // With no affiliation found, the type is 0.
                 decimal codTipoAfiliado = ultimaAfiliacion?.CODTIPOAFILIADO ?? 0;

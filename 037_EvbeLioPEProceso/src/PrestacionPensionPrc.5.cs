@@ -208,7 +208,7 @@ namespace EvbeLio.PE.Proceso
                     if (prestacion.CODREGIMENPENSION != null && codRegLey33de1985.Contains(prestacion.CODREGIMENPENSION.Value))
                     {
                         var nuevaLista = new List<HistoriaFondoPrivado_M>();
-                        nuevaLista.AddRange(listaFondosprivados.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado)));
+                        nuevaLista.AddRange(listaFondosprivados.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado) && !codFondoColpensionesLista.Contains(x.CodFondoPrivado)));
 
                         if (contarColpenPublico.Value)
                             nuevaLista.AddRange(listaFondosprivados.FindAll(x => (codFondoColpensionesLista.Contains(x.CodFondoPrivado))));

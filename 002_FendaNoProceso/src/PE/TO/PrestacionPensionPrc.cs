@@ -249,7 +249,7 @@ namespace FendaNo.Proceso.PE.TO
             var certificacion = _certificacionPrc.SeleccionarXEmpleado(codEmpleado);
             // The creation date of the last certificate sets the revision date used to normalize
             // the history.
-            var fechaUltimaRevision = certificacion.LastOrDefault().FECHACREACION;
+            var fechaUltimaRevision = certificacion.LastOrDefault()?.FECHACREACION;
 
             // HISTORIA LABORAL PARA CALCULAR SEMANAS COTIZADAS
             var listaHistoriaCompleta = _historiaLabConsolidadaPrc.SeleccionarListaXEmpleado(codEmpleado)
@@ -388,7 +388,8 @@ namespace FendaNo.Proceso.PE.TO
             var pensionPrestacion = SeleccionarPrestacionPension(solicitudPrestacionPension.CodPrestacion);
             var empleado = _prestacionPensionBD.SeleccionarEmpleado(prestacion.CODEMPLEADO, cadenaConexion);
 
-            var vinculacion = _prestacionPensionBD.SeleccionarVinculacion(solicitudPrestacionPension.Empleado.CODEMPLEADO, cadenaConexion);
+            var vinculacionUltima = _auxiliosBD.SeleccionarVinculacionLista(solicitudPrestacionPension.Empleado.CODEMPLEADO, cadenaConexion)?.OrderBy(x => x.FECHAINGRESOEMPRESA).LastOrDefault();
+            var vinculacion = vinculacionUltima == null ? null : _prestacionPensionBD.SeleccionarVinculacion(vinculacionUltima.NUMVINCULACION, cadenaConexion);
 
             var afiliado = SeleccionarUltimaAfiliacionApi(datosPrestacion.CODTIPODOCUMENTO, datosPrestacion.NUMDOCUMENTO);
             // 0 stands for no affiliation found, which never satisfies the ESPENSIONADO condition.
@@ -791,14 +792,13 @@ namespace FendaNo.Proceso.PE.TO
                 var regimenpensionesAfecta = ObtenerArrayDecimal("LEY33DE1985", "202"); // Regímenes que solo cuentan a partir del 31 de mayo de 1994
                 var fondosprivados = ObtenerArrayDecimal("CODFONPRIVADO", ""); // fondos que no aplican el cruce con colpensiones
 
-                // For the regimes in LEY33DE1985, all funds that are not in CODFONPRIVADO are
-                // kept, and Colpensiones rows are added again when contarColpenPublico is set. A
-                // repeated row fully overlaps its twin, and normalization below drops the second
-                // copy.
+                // For the regimes in LEY33DE1985, funds that are neither in CODFONPRIVADO nor
+                // Colpensiones are kept, and Colpensiones rows are added when contarColpenPublico
+                // is set.
                 if (datosPrestacion.CODREGIMENPENSION.HasValue && regimenpensionesAfecta.Contains(datosPrestacion.CODREGIMENPENSION.Value))
                 {
                     var listaNuevo = new List<HistoriaFondoPrivado_M_TO>();
-                    listaNuevo.AddRange(listaPrivados.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado)));
+                    listaNuevo.AddRange(listaPrivados.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado) && !codFondoColpensionesLista.Contains(x.CodFondoPrivado)));
 
                     if (contarColpenPublico.Value)
                         listaNuevo.AddRange(listaPrivados.FindAll(x => codFondoColpensionesLista.Contains(x.CodFondoPrivado)));
@@ -1136,7 +1136,7 @@ namespace FendaNo.Proceso.PE.TO
                 var rangoFinal = System.Convert.ToDecimal(rangoedad.Split('-')[1]);
 
                 // This throws when the age falls within the range built from the two numbers.
-                if (Enumerable.Contains(Enumerable.Range((int)rangoInicial, (int)rangoFinal), (int)edad))
+                if ((int)edad >= (int)rangoInicial && (int)edad <= (int)rangoFinal)
                     throw new ApplicationException(mensaje);
             }
 
