@@ -338,9 +338,9 @@ namespace FendaNo.Proceso.PE.TO
             {
                 // Obtener cantidad de semanas y dias cotizados con las fechas predeterminadas en el método.
                 crearViewModel.DiasCotizados = _prestacionPensionPrc.CalcularDiasCotizados(crearViewModel.CodEmpleado.Value);
-                // The days are cast to int and divided by 7 as integers, so 100 days give 14
-                // weeks, and the rounding never keeps a fraction.
-                crearViewModel.SemanasCotizadas = decimal.Round(((int)crearViewModel.DiasCotizados / 7),2);
+                // The days are divided by 7 and rounded to two decimals, so 100 days give 14.29
+                // weeks.
+                crearViewModel.SemanasCotizadas = decimal.Round(((decimal)crearViewModel.DiasCotizados / 7),2);
             }
             crearViewModel.EsUsuarioExterno = usuarioExterno != null;
             // Always reset to false here. The user sets it again on the form, and it decides
