@@ -644,15 +644,14 @@ namespace EvbeLio.PE.Proceso
                             diferenciaEdad = diferenciaEdad > 0 ? diferenciaEdad *= -1 : diferenciaEdad;
                         }
 
-                        // A rule fails whenever its value is greater than the computed difference;
-                        // the sign of the rule only picks the message. A rule of -15 fails only
-                        // for a difference below -15, such as -20.
-                        if (beneficiarioRegla.DIFERENCIAEDAD.Value < 0 && beneficiarioRegla.DIFERENCIAEDAD.Value > diferenciaEdad)
+                        // A negative rule asks the employee to be that many years older: a rule of
+                        // -15 fails for a difference below 15, such as 10.
+                        if (beneficiarioRegla.DIFERENCIAEDAD.Value < 0 && Math.Abs(beneficiarioRegla.DIFERENCIAEDAD.Value) > diferenciaEdad)
                             throw new ApplicationException(string.Format("El docente debe ser por lo menos {0} años mayor que el beneficiario", Math.Abs(beneficiarioRegla.DIFERENCIAEDAD.Value)));
 
-                        // A non-negative rule such as 18 passes with a difference of 25 and fails
-                        // with 10.
-                        if (beneficiarioRegla.DIFERENCIAEDAD.Value >= 0 && beneficiarioRegla.DIFERENCIAEDAD.Value > diferenciaEdad)
+                        // A non-negative rule asks the beneficiary to be that many years older: a
+                        // rule of 5 passes with a difference of -10 and fails with 25.
+                        if (beneficiarioRegla.DIFERENCIAEDAD.Value >= 0 && beneficiarioRegla.DIFERENCIAEDAD.Value > -diferenciaEdad)
                             throw new ApplicationException(string.Format("El beneficiario debe ser por lo menos {0} años mayor que el docente", Math.Abs(beneficiarioRegla.DIFERENCIAEDAD.Value)));
 
                     }

@@ -199,7 +199,7 @@ namespace FendaNo.Proceso.PE.TO
 
             // Upsert: this inserts when the prestación has no bank row for this employee, and
             // updates the row otherwise.
-            InformacionBancariaSolicitud_MPE informacionBancariaSolicitudExistente = _solicitudPrestacionCesantiasBD.ObtenerInformacionBancariaSolicitud(solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, solicitudPrestacionCesantias.CODEMPLEADO, "");
+            InformacionBancariaSolicitud_MPE informacionBancariaSolicitudExistente = _solicitudPrestacionCesantiasBD.ObtenerInformacionBancariaSolicitud(solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, solicitudPrestacionCesantias.CODEMPLEADO, cadenaConexion);
             if (informacionBancariaSolicitudExistente == null)
             {
                 _solicitudPrestacionCesantiasBD.InsertarInformacionBancariaSolicitud(informacionBancariaSolicitud, cadenaConexion);
@@ -222,7 +222,7 @@ namespace FendaNo.Proceso.PE.TO
                     CODBANCO = solicitudPrestacionCesantias.InformacionCesantiasPignoradas.CODBANCO
                 };
 
-                DescuentoPrestacion_MPE descuentoPrestacionExistente = _solicitudPrestacionCesantiasBD.ObtenerDescuentoPrestacion(solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, 40, "");
+                DescuentoPrestacion_MPE descuentoPrestacionExistente = _solicitudPrestacionCesantiasBD.ObtenerDescuentoPrestacion(solicitudPrestacionCesantias.CODPRESTACIONECONOMICA, 40, cadenaConexion);
                 if (descuentoPrestacionExistente == null)
                 {
                     _solicitudPrestacionCesantiasBD.InsertarDescuentoPrestacion(descuentoPrestacion, cadenaConexion);
@@ -368,9 +368,9 @@ namespace FendaNo.Proceso.PE.TO
                             if (diferenciaEdad > 0)
                                 diferenciaEdad *= -1;
                         }
-                        if (beneficiarioRegla.DIFERENCIAEDAD.Value < 0 && beneficiarioRegla.DIFERENCIAEDAD.Value > diferenciaEdad)
+                        if (beneficiarioRegla.DIFERENCIAEDAD.Value < 0 && Math.Abs(beneficiarioRegla.DIFERENCIAEDAD.Value) > diferenciaEdad)
                             throw new ApplicationException($"El docente debe ser por lo menos {Math.Abs(beneficiarioRegla.DIFERENCIAEDAD.Value)} años mayor que el beneficiario");
-                        if (beneficiarioRegla.DIFERENCIAEDAD.Value >= 0 && beneficiarioRegla.DIFERENCIAEDAD.Value > diferenciaEdad)
+                        if (beneficiarioRegla.DIFERENCIAEDAD.Value >= 0 && beneficiarioRegla.DIFERENCIAEDAD.Value > -diferenciaEdad)
                             throw new ApplicationException($"El beneficiario debe ser por lo menos {Math.Abs(beneficiarioRegla.DIFERENCIAEDAD.Value)} años mayor que el docente");
                     }
                 }
