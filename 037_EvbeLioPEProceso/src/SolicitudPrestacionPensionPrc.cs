@@ -152,7 +152,7 @@ namespace EvbeLio.PE.Proceso
                     solicitudPrestacionPension.Empleado.CODDANE = ObtenerCodigoDane(prestacionInfo.CODDEPENDENCIA);
                     solicitudPrestacionPension.CodSubTipoPension = prestacionPension.CODSUBTIPOPENSION;
                     solicitudPrestacionPension.SubTipoPension =
-                        prestacionPrc.SeleccionarSubTipoPension(prestacionPension.CODTIPOPENSION)?.SUBTIPOPENSION;
+                        prestacionPension.CODSUBTIPOPENSION.HasValue ? prestacionPrc.SeleccionarSubTipoPension(prestacionPension.CODSUBTIPOPENSION.Value)?.SUBTIPOPENSION : null;
                     // Types 7 and 17 get an empty record when none is stored, so the view never
                     // receives null for these sections.
                     if (solicitudPrestacionPension.CodTipoPension == 7)
@@ -331,7 +331,7 @@ namespace EvbeLio.PE.Proceso
                     solicitudPrestacionPension.Empleado.CODDANE = ObtenerCodigoDane(prestacionInfo.CODDEPENDENCIA);
                     solicitudPrestacionPension.CodSubTipoPension = prestacionPension.CODSUBTIPOPENSION;
                     solicitudPrestacionPension.SubTipoPension =
-                        prestacionPrc.SeleccionarSubTipoPension(prestacionPension.CODTIPOPENSION)?.SUBTIPOPENSION;
+                        prestacionPension.CODSUBTIPOPENSION.HasValue ? prestacionPrc.SeleccionarSubTipoPension(prestacionPension.CODSUBTIPOPENSION.Value)?.SUBTIPOPENSION : null;
                     solicitudPrestacionPension.Suspendido = prestacionPension.SUSPENDIDO;
                     //Se agrega variable para indicar si el tipo de pension es desconocido
                     solicitudPrestacionPension.EsTipoPensionDesconocido =
@@ -603,7 +603,7 @@ namespace EvbeLio.PE.Proceso
                     solicitudPrestacionPension.Empleado.CODDANE = ObtenerCodigoDane(prestacionInfo.CODDEPENDENCIA);
                     solicitudPrestacionPension.CodSubTipoPension = prestacionPension.CODSUBTIPOPENSION;
                     solicitudPrestacionPension.SubTipoPension =
-                        prestacionPrc.SeleccionarSubTipoPension(prestacionPension.CODTIPOPENSION)?.SUBTIPOPENSION;
+                        prestacionPension.CODSUBTIPOPENSION.HasValue ? prestacionPrc.SeleccionarSubTipoPension(prestacionPension.CODSUBTIPOPENSION.Value)?.SUBTIPOPENSION : null;
                     solicitudPrestacionPension.Suspendido = prestacionPension.SUSPENDIDO;
                     //Se agrega variable para indicar si el tipo de pension es desconocido
                     solicitudPrestacionPension.EsTipoPensionDesconocido =

@@ -102,7 +102,7 @@ namespace FendaNo.Proceso.PE.TO
             result.Empleado.CODDANE = ObtenerCodigoDane(mpinf.CODDEPENDENCIA, cadenaConexion);
 
             result.CodSubTipoPension = mprestacionPension.CODSUBTIPOPENSION;
-            result.SubTipoPension = _prestacionPensionPrc.SeleccionarSubTipoPension(mprestacionPension.CODTIPOPENSION)?.SUBTIPOPENSION;
+            result.SubTipoPension = mprestacionPension.CODSUBTIPOPENSION.HasValue ? _prestacionPensionPrc.SeleccionarSubTipoPension(mprestacionPension.CODSUBTIPOPENSION.Value)?.SUBTIPOPENSION : null;
 
             // Only type 7 carries substitution data. An empty object stands in when none is
             // stored, so the view never receives null for it.
@@ -885,7 +885,7 @@ namespace FendaNo.Proceso.PE.TO
             result.Empleado.CODDANE = ObtenerCodigoDane(mpinf.CODDEPENDENCIA, cadenaConexion);
 
             result.CodSubTipoPension = mprestacionPension.CODSUBTIPOPENSION;
-            result.SubTipoPension = _prestacionPensionPrc.SeleccionarSubTipoPension(mprestacionPension.CODTIPOPENSION)?.SUBTIPOPENSION;
+            result.SubTipoPension = mprestacionPension.CODSUBTIPOPENSION.HasValue ? _prestacionPensionPrc.SeleccionarSubTipoPension(mprestacionPension.CODSUBTIPOPENSION.Value)?.SUBTIPOPENSION : null;
             result.Suspendido = mprestacionPension.SUSPENDIDO;
 
             //PENIEXT
@@ -963,7 +963,7 @@ namespace FendaNo.Proceso.PE.TO
             result.Empleado.CODDANE = ObtenerCodigoDane(mpinf.CODDEPENDENCIA, cadenaConexion);
 
             result.CodSubTipoPension = mprestacionPension.CODSUBTIPOPENSION;
-            result.SubTipoPension = _prestacionPensionPrc.SeleccionarSubTipoPension(mprestacionPension.CODTIPOPENSION)?.SUBTIPOPENSION;
+            result.SubTipoPension = mprestacionPension.CODSUBTIPOPENSION.HasValue ? _prestacionPensionPrc.SeleccionarSubTipoPension(mprestacionPension.CODSUBTIPOPENSION.Value)?.SUBTIPOPENSION : null;
             result.Suspendido = mprestacionPension.SUSPENDIDO;
 
             //PENIEXT
