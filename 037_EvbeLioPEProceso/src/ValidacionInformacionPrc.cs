@@ -559,18 +559,17 @@ namespace EvbeLio.PE.Proceso
                         // start date.
                         foreach (var historia in lista.Where(x => x.ESNOVEDADVINCULACION == "S" && x.NUMVINCULACION != null && x.FECHAINI != null))
                         {
-                            // The cut-off moves back to a link's earlier end date. Because
-                            // fechaFin is not reset, the moved value also applies to every later
-                            // row and entity in this call.
+                            // The cut-off for this link is the earlier of its end date and fechaFin.
+                            var fechaFinVinculacion = fechaFin;
                             if (historia.FECHAFIN != null && historia.FECHAFIN.Value < fechaFin)
                             {
-                                fechaFin = historia.FECHAFIN.Value;
+                                fechaFinVinculacion = historia.FECHAFIN.Value;
                             }
-                            var detalleAusencias = prestacionEconomicaBD.CargarVinculacionDetAusencia(historia.NUMVINCULACION.Value, historia.FECHAINI.Value, fechaFin, vacacionTipoEntidad);
+                            var detalleAusencias = prestacionEconomicaBD.CargarVinculacionDetAusencia(historia.NUMVINCULACION.Value, historia.FECHAINI.Value, fechaFinVinculacion, vacacionTipoEntidad);
                             if (detalleAusencias != null && detalleAusencias.Any())
                             {
                                 // An absence with no end date counts up to the cut-off.
-                                historia.DIASAUSENCIAS = detalleAusencias.Sum(x => Fecha.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaFin));
+                                historia.DIASAUSENCIAS = detalleAusencias.Sum(x => Fecha.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaFinVinculacion));
                             }
                         }
                     }

@@ -582,18 +582,18 @@ namespace FendaNo.Proceso.PE.TO
                     // computed. Other rows keep the DIASAUSENCIAS value they were loaded with.
                     foreach (var historiaLaboral in historiaLaborales.Where(x => x.ESNOVEDADVINCULACION == "S" && x.NUMVINCULACION.HasValue && x.FECHAINI.HasValue))
                     {
-                        // fechaFin is narrowed in place and never restored. An earlier linkage end
-                        // date therefore also caps the absence window for every later row and
-                        // every later entity in this loop.
+                        // The absence window for this row ends at the earlier of its linkage end
+                        // date and fechaFin.
+                        var fechaFinVinculacion = fechaFin;
                         if (historiaLaboral.FECHAFIN.HasValue && historiaLaboral.FECHAFIN.Value < fechaFin)
-                            fechaFin = historiaLaboral.FECHAFIN.Value;
+                            fechaFinVinculacion = historiaLaboral.FECHAFIN.Value;
                         var ausencia = prestacionEconomicaPrc.CargarVinculacionDetAusencia(historiaLaboral.NUMVINCULACION.Value,
-                            historiaLaboral.FECHAINI.Value, fechaFin, diasAusenciasMaximo, cadConexion);
+                            historiaLaboral.FECHAINI.Value, fechaFinVinculacion, diasAusenciasMaximo, cadConexion);
 
                         if (ausencia != null && ausencia.Any())
                         {
-                            // An absence with no end date is counted up to the current fechaFin.
-                            historiaLaboral.DIASAUSENCIAS = ausencia.Sum(x => Fecha.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaFin));
+                            // An absence with no end date is counted up to the end of this row's window.
+                            historiaLaboral.DIASAUSENCIAS = ausencia.Sum(x => Fecha.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaFinVinculacion));
                         }
                     }
 
