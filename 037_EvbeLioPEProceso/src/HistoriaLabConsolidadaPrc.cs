@@ -137,25 +137,24 @@ namespace EvbeLio.PE.Proceso
                         // 2011-06-30 is kept, giving 2011-01-01..2011-06-30.
                         FECHAFIN = FECHAFIN > itemFecha.FECHAFIN
                          ? FECHAFIN : itemFecha.FECHAINI.AddDays(-1);
+                    }
 
-                        // A period fully covered by an accepted one ends with start after end and
-                        // adds nothing. With several overlaps, one piece per overlap may be added,
-                        // each using the running bounds.
-                        if (FECHAINI <= FECHAFIN)
+                    // A period fully covered by accepted ones ends with start after end and adds
+                    // nothing. With several overlaps, the running bounds give a single piece.
+                    if (FECHAINI <= FECHAFIN)
+                    {
+                        HistoriaLabConsolidada_MPP modelo = new HistoriaLabConsolidada_MPP
                         {
-                            HistoriaLabConsolidada_MPP modelo = new HistoriaLabConsolidada_MPP
-                            {
-                                CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
-                                FECHAINI = FECHAINI,
-                                FECHAFIN = FECHAFIN,
-                                DIASAUSENCIAS = item.DIASAUSENCIAS,
-                                EsFondoPrivado = item.EsFondoPrivado,
-                                CodPensionFondoPrivado = item.CodFondoPrivado,
-                                CodFondoPrivado = item.CodFondoPrivado,
-                                Semanas = item.Semanas
-                            };
-                            listaFinal.Add(modelo);
-                        }
+                            CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
+                            FECHAINI = FECHAINI,
+                            FECHAFIN = FECHAFIN,
+                            DIASAUSENCIAS = item.DIASAUSENCIAS,
+                            EsFondoPrivado = item.EsFondoPrivado,
+                            CodPensionFondoPrivado = item.CodFondoPrivado,
+                            CodFondoPrivado = item.CodFondoPrivado,
+                            Semanas = item.Semanas
+                        };
+                        listaFinal.Add(modelo);
                     }
                 }
                 else

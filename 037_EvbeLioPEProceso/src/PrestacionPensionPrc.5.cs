@@ -442,17 +442,16 @@ namespace EvbeLio.PE.Proceso
             //SLTM-2357 SE modifica para totales de tiempo del servicio pensionados.
             modelo.TiempoServicioDiasSE = prestacionpension.DIASCOTIZADOS.GetValueOrDefault() + prestacionpension.DIASAUS.GetValueOrDefault();
             modelo.TiempoAusenciaDiasSE = prestacionpension.DIASAUS.GetValueOrDefault();
-            // The int cast makes this an integer division, so the rounding receives a whole number
-            // and the weeks come out whole: 3650 days gives 521, not 521.43.
-            modelo.TiempoServicioSemanasSE = Decimal.Round((int)modelo.TiempoServicioDiasSE / 7, 2);
-            modelo.TiempoAusenciaSemanasSE = Decimal.Round((int)modelo.TiempoAusenciaDiasSE / 7, 2);
+            // Dividing by 7m keeps two decimals: 3650 days give 521.43 weeks.
+            modelo.TiempoServicioSemanasSE = Decimal.Round((int)modelo.TiempoServicioDiasSE / 7m, 2);
+            modelo.TiempoAusenciaSemanasSE = Decimal.Round((int)modelo.TiempoAusenciaDiasSE / 7m, 2);
             modelo.TiempoTotalDiasSE = prestacionpension.DIASCOTIZADOS.GetValueOrDefault();
-            modelo.TiempoTotalSemanasSE = Decimal.Round((int)modelo.TiempoTotalDiasSE / 7, 2);
+            modelo.TiempoTotalSemanasSE = Decimal.Round((int)modelo.TiempoTotalDiasSE / 7m, 2);
 
             // DIASCOTIZADOSTOTAL must be set on the request, because .Value throws when it is
             // null.
             modelo.TiempoServicioTotalDias = prestacionpension.DIASCOTIZADOSTOTAL.Value;
-            modelo.TiempoServicioTotalSemanas = Decimal.Round((int)modelo.TiempoServicioTotalDias / 7, 2);
+            modelo.TiempoServicioTotalSemanas = Decimal.Round((int)modelo.TiempoServicioTotalDias / 7m, 2);
 
             //SLTM-2618 - Los usuarios que solo tenga el permiso FiltroVerificarDocumento, deben ver habilitado los botones del modal de tiempos de servicio
             bool puedeEditarLabo = false;
@@ -524,14 +523,14 @@ namespace EvbeLio.PE.Proceso
                 modelo.TiempoServicioDiasSE = (prestacionOT?.DIASCOTIZADOS ?? prestacionpension?.DIASCOTIZADOS ?? 0) + (prestacionOT?.DIASAUS ?? prestacionpension?.DIASAUS ?? 0);
                 modelo.TiempoAusenciaDiasSE = prestacionOT?.DIASAUS ?? prestacionpension?.DIASAUS ?? 0;
                 // Service weeks come from the service days above, absences included.
-                modelo.TiempoServicioSemanasSE = decimal.Round((int)modelo.TiempoServicioDiasSE / 7, 2);
-                modelo.TiempoAusenciaSemanasSE = decimal.Round((int)modelo.TiempoAusenciaDiasSE / 7, 2);
+                modelo.TiempoServicioSemanasSE = decimal.Round((int)modelo.TiempoServicioDiasSE / 7m, 2);
+                modelo.TiempoAusenciaSemanasSE = decimal.Round((int)modelo.TiempoAusenciaDiasSE / 7m, 2);
                 // Service minus absence leaves the contributed days, so the total equals the
                 // contributed days chosen above.
                 modelo.TiempoTotalDiasSE = modelo.TiempoServicioDiasSE - modelo.TiempoAusenciaDiasSE;
                 modelo.TiempoTotalSemanasSE = modelo.TiempoServicioSemanasSE - modelo.TiempoAusenciaSemanasSE;
 
-                modelo.TiempoServicioTotalSemanas = decimal.Round((int)(prestacionOT?.DIASCOTIZADOSTOTAL ?? prestacionpension?.DIASCOTIZADOSTOTAL ?? 0) / 7, 2);
+                modelo.TiempoServicioTotalSemanas = decimal.Round((int)(prestacionOT?.DIASCOTIZADOSTOTAL ?? prestacionpension?.DIASCOTIZADOSTOTAL ?? 0) / 7m, 2);
                 modelo.TiempoServicioTotalDias = prestacionOT.DIASCOTIZADOSTOTAL ?? prestacionpension?.DIASCOTIZADOSTOTAL ?? 0;
 
                 // Procedure type 1 marks the case as a ruling.

@@ -414,16 +414,16 @@ namespace EvbeLio.PE.Proceso
 
                         // calcular FECHAFIN
                         FECHAFIN = FECHAFIN > item2.FECHAFIN ? FECHAFIN : item2.FECHAINI.AddDays(-1);
+                    }
 
-                        if (FECHAINI <= FECHAFIN)
+                    if (FECHAINI <= FECHAFIN)
+                    {
+                        CetilHistoriaLaboral_MPP historia = new CetilHistoriaLaboral_MPP
                         {
-                            CetilHistoriaLaboral_MPP historia = new CetilHistoriaLaboral_MPP
-                            {
-                                FECHAINI = FECHAINI,
-                                FECHAFIN = FECHAFIN
-                            };
-                            nuevaLista.Add(historia);
-                        }
+                            FECHAINI = FECHAINI,
+                            FECHAFIN = FECHAFIN
+                        };
+                        nuevaLista.Add(historia);
                     }
                 }
                 else

@@ -1046,14 +1046,13 @@ namespace EvbeLio.PE.Proceso
             // service-total figures both take element 0.
             vm.TiempoServicioDiasSE = calculo[0];
             vm.TiempoAusenciaDiasSE = calculo[1];
-            // The days are divided first and the quotient is then truncated to int, so 3650 days
-            // give 521 weeks.
-            vm.TiempoServicioSemanasSE = decimal.Round(((int)(vm.TiempoServicioDiasSE / 7)), 2);
-            vm.TiempoAusenciaSemanasSE = decimal.Round(((int)(vm.TiempoAusenciaDiasSE / 7)), 2);
+            // The weeks keep two decimals, so 3650 days give 521.43 weeks.
+            vm.TiempoServicioSemanasSE = decimal.Round(vm.TiempoServicioDiasSE / 7, 2);
+            vm.TiempoAusenciaSemanasSE = decimal.Round(vm.TiempoAusenciaDiasSE / 7, 2);
             vm.TiempoTotalDiasSE = calculo[0];
-            vm.TiempoTotalSemanasSE = decimal.Round(((int)(vm.TiempoTotalDiasSE / 7)), 2);
+            vm.TiempoTotalSemanasSE = decimal.Round(vm.TiempoTotalDiasSE / 7, 2);
             vm.TiempoServicioTotalDias = calculo[0];
-            vm.TiempoServicioTotalSemanas = decimal.Round(((int)(vm.TiempoServicioTotalDias / 7)), 2);
+            vm.TiempoServicioTotalSemanas = decimal.Round(vm.TiempoServicioTotalDias / 7, 2);
             vm.PuedeRecargarTiempos = true;
 
             var vmBasicoPromedio = ObtenerBasicoPromedio(traslado.CodEmpleado, DateTime.Now, traslado.FechaEntradaVigenciaEntidad);
@@ -1076,10 +1075,10 @@ namespace EvbeLio.PE.Proceso
         public Tuple<decimal, IEnumerable<LiqVinculacionTrasladoPreDet>> ObtenerBasicoPromedio(decimal codEmpleado, DateTime fechaCorte, DateTime fechaEntradaVigencia)
         {
             var historiaLab = SeleccionarHistoriaLaboral(codEmpleado);
-            // Max over nullable dates skips nulls. If every FECHAFIN is null, or the list is
-            // empty, fechaFin becomes fechaCorte. Novelty rows are included in this maximum as
-            // well.
-            DateTime fechaFin = historiaLab.Max(x => x.FECHAFIN) ?? fechaCorte;
+            // Open rows run to fechaCorte, so fechaFin is fechaCorte when any FECHAFIN is null or
+            // the list is empty, and otherwise the latest FECHAFIN. Novelty rows are included in
+            // this maximum as well.
+            DateTime fechaFin = historiaLab.Any(x => x.FECHAFIN == null) ? fechaCorte : historiaLab.Max(x => x.FECHAFIN) ?? fechaCorte;
 
             DateTime fechaIni = fechaEntradaVigencia;
 
@@ -1127,10 +1126,11 @@ namespace EvbeLio.PE.Proceso
                 foreach (var fecha in fechasMes)
                 {
                     // Only the first month of a period starts on FECHAINI; later months start on
-                    // day 1. fechaF is always the last day of the month, including in the period's
-                    // final month, so that row runs past a mid-month FECHAFIN.
+                    // day 1. fechaF is the last day of the month, but never past the period's end.
                     fechaI = esAdicion ? fechaBase : new DateTime(fecha.Year, fecha.Month, 1);
                     fechaF = new DateTime(fechaI.Year, fechaI.Month, 1).AddMonths(1).AddDays(-1);
+                    if (fechaF > fechaFinMes)
+                        fechaF = fechaFinMes;
                     diasCalculo = fechaF.Day - fechaI.Day + 1;
                     var porcentajeAporte = ConsultarPorcentajeAporte(mes.NUMVINCULACION, mes.VINCULACIONDET, fechaI, fechaF);
                     var factor = ObtenerIPC(fechaF, true);
@@ -1139,7 +1139,7 @@ namespace EvbeLio.PE.Proceso
                     {
                         CODENTIDAD = mes.CODENTIDAD,
                         NOMBRENTIDAD = nombreEntidadAportes,
-                        DIAS = diasCalculo <= 30 && fechaI.Month != 2 ? diasCalculo : 30,
+                        DIAS = diasCalculo <= 30 && (fechaI.Month != 2 || diasCalculo < DateTime.DaysInMonth(fechaI.Year, 2)) ? diasCalculo : 30,
                         FECHAINI = fechaI,
                         FECHAFIN = fechaF,
                         BASICO = mes.BASICO,

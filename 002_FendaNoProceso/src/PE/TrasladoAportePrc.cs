@@ -39,7 +39,7 @@ public class TrasladoAportePrc : BasePrc
     public async Task<bool> EsCoordinador()
     {
         var usuarioBD = new FendaNo.BD.AH.UsuarioBD(Motor);
-        return await usuarioBD.TieneRol(Motor.Usuario, "CoordinarBonosFM");
+        return await usuarioBD.TieneRol(Motor.Usuario, "CoordinarTrasladoFM");
     }
 
     public async Task<SolicitudTraslado_M> CargarSolicitudTrasladoAsync(decimal codPrestacion)
@@ -81,15 +81,14 @@ public class TrasladoAportePrc : BasePrc
         // Index 0 holds service days and index 1 holds absence days.
         modelo.TiempoServicioDiasSE = diasCotizadosTotal[0];
         modelo.TiempoAusenciaDiasSE = diasCotizadosTotal[1];
-        // This division is between integers, so weeks are whole numbers. Example: 100 days give
-        // 14.
-        modelo.TiempoServicioSemanasSE = decimal.Round((int)modelo.TiempoServicioDiasSE / 7, 2);
-        modelo.TiempoAusenciaSemanasSE = decimal.Round(Convert.ToInt32(modelo.TiempoAusenciaDiasSE) / 7, 2);
+        // Dividing by 7m keeps the fraction. Example: 100 days give 14.29.
+        modelo.TiempoServicioSemanasSE = decimal.Round((int)modelo.TiempoServicioDiasSE / 7m, 2);
+        modelo.TiempoAusenciaSemanasSE = decimal.Round(Convert.ToInt32(modelo.TiempoAusenciaDiasSE) / 7m, 2);
         modelo.TiempoTotalDiasSE = diasCotizadosTotal[0];
-        modelo.TiempoTotalSemanasSE = decimal.Round(Convert.ToInt32(modelo.TiempoTotalDiasSE) / 7, 2);
+        modelo.TiempoTotalSemanasSE = decimal.Round(Convert.ToInt32(modelo.TiempoTotalDiasSE) / 7m, 2);
 
         modelo.TiempoServicioTotalDias = diasCotizadosTotal[0];
-        modelo.TiempoServicioTotalSemanas = decimal.Round(Convert.ToInt32(modelo.TiempoServicioTotalDias) / 7, 2);
+        modelo.TiempoServicioTotalSemanas = decimal.Round(Convert.ToInt32(modelo.TiempoServicioTotalDias) / 7m, 2);
         modelo.PuedeRecargarTiempos = true;
         // The cut date is the current time, so open records and the capitalization factor change
         // from one day to the next.
@@ -130,7 +129,7 @@ public class TrasladoAportePrc : BasePrc
                             PosesionNumero = x.POSESIONNUMERO,
                             Estado = estados.FirstOrDefault(y => y.CODESTADOHISTORIALAB == x.CODESTADOHISTORIALAB)?.ESTADOHISTORIALAB,
                             Dias = (decimal)FendaNo.Comun.Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte),
-                            Semanas = decimal.Round((decimal)(FendaNo.Comun.Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7), 2),
+                            Semanas = decimal.Round((decimal)(FendaNo.Comun.Util.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaCorte) / 7m), 2),
                             DiasAusencia = x.DIASAUSENCIAS ?? 0,
                             FechaAfiliacion = FechaAfiliacionFondo((decimal)x.CODENTIDAD, (decimal)x.CODEMPLEADO, (decimal)x.NUMVINCULACION).Result,
                         }).ToList();
@@ -220,7 +219,7 @@ public class TrasladoAportePrc : BasePrc
         int diasAusenciasTotal = 0;
         var certificaciones = _certificacionPrc.SeleccionarXEmpleado(codEmpleado);
         // This date caps open and later-ending periods in the normalization below.
-        var fechaMaxCertificacion = certificaciones.LastOrDefault().FECHACREACION;
+        var fechaMaxCertificacion = certificaciones.LastOrDefault()?.FECHACREACION;
         var historiaLabLista = SeleccionarListaXEmpleado(codEmpleado).FindAll(x => x.ESNOVEDADVINCULACION == "S");
         var historiaLabLista_L = CargarHistoriaLabNormalizada(historiaLabLista, fechaMaxCertificacion);
 
@@ -266,22 +265,22 @@ public class TrasladoAportePrc : BasePrc
                     // Jan–31 Mar and new 15 Mar–30 Jun give 1 Apr–30 Jun.
                     FECHAINI = FECHAINI < itemR.FECHAINI ? FECHAINI : (DateTime)(itemR.FECHAFIN ?? fechaFinPrestacion ?? DateTime.Today).AddDays(1);
                     FECHAFIN = FECHAFIN > itemR.FECHAFIN ? FECHAFIN : itemR.FECHAINI.AddDays(-1);
-                    // A range lying wholly inside a kept one ends up with its start after its end
-                    // and is dropped. For example, new 1 Feb–28 Feb against kept 1 Jan–31 Mar
-                    // becomes 1 Apr to 31 Dec of the prior year. With several overlaps, the bounds
-                    // carry over from one kept range to the next, and each surviving result is
-                    // added as its own piece.
-                    if (FECHAINI <= FECHAFIN)
+                }
+                // A range lying wholly inside a kept one ends up with its start after its end
+                // and is dropped. For example, new 1 Feb–28 Feb against kept 1 Jan–31 Mar
+                // becomes 1 Apr to 31 Dec of the prior year. With several overlaps, the bounds
+                // carry over from one kept range to the next, and the surviving result is
+                // added once as a single piece.
+                if (FECHAINI <= FECHAFIN)
+                {
+                    var detTemp = new HistoriaLabConsolidada_MPP
                     {
-                        var detTemp = new HistoriaLabConsolidada_MPP
-                        {
-                            CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
-                            FECHAINI = FECHAINI,
-                            FECHAFIN = FECHAFIN,
-                            DIASAUSENCIAS = item.DIASAUSENCIAS,
-                        };
-                        listaNormalizada.Add(detTemp);
-                    }
+                        CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
+                        FECHAINI = FECHAINI,
+                        FECHAFIN = FECHAFIN,
+                        DIASAUSENCIAS = item.DIASAUSENCIAS,
+                    };
+                    listaNormalizada.Add(detTemp);
                 }
             }
             else
@@ -396,9 +395,9 @@ public class TrasladoAportePrc : BasePrc
         IEnumerable<LiqVinculacionTrasladoPreDet> headerVinculDet;
         var historiaLaboral = SeleccionarHistoriaLaboral(codEmpleado);
         var cantidadMesesPlanta = 24;
-        // Max over a nullable date ignores nulls. If every record is open, or the list is empty,
-        // the window ends at fechaCorte.
-        var fechaFin = historiaLaboral.Max(x => x.FECHAFIN).GetValueOrDefault(fechaCorte);
+        // Open records run to fechaCorte, so the window ends at fechaCorte when any record is
+        // open or the list is empty, and otherwise at the latest closed end.
+        var fechaFin = historiaLaboral.Any(x => x.FECHAFIN == null) ? fechaCorte : historiaLaboral.Max(x => x.FECHAFIN).GetValueOrDefault(fechaCorte);
         var fechaIni = fechaEntradaVigencia;
         // Fails when no record with ESNOVEDADVINCULACION "N" overlaps the window from the entry
         // date to the latest end date.
@@ -448,16 +447,19 @@ public class TrasladoAportePrc : BasePrc
             foreach (var mes in mesesEnRango)
             {
                 // Only the first month starts on the record's own start day. Later months start on
-                // day 1. Every month, including the last one, runs to its last calendar day.
+                // day 1. Every month runs to its last calendar day, except that no month runs past
+                // the record's end date.
                 fechaInicioMes = esPrimerRegistro ? fechaBase : new DateTime(mes.Year, mes.Month, 1);
                 fechaFinMes = new DateTime(fechaInicioMes.Year, fechaInicioMes.Month, 1).AddMonths(1).AddDays(-1);
+                if (fechaFinMes > fechaFinMesTemp)
+                    fechaFinMes = fechaFinMesTemp;
                 dias = (fechaFinMes.Day - fechaInicioMes.Day) + 1;
 
                 var historiaLaboralDetalleNormalizada = new LiqVinculacionTrasladoPreDet
                 {
                     CODENTIDAD = item.CODENTIDAD,
                     NOMBRENTIDAD = entidadTemp,
-                    DIAS = dias <= 30 && fechaInicioMes.Month != 2 ? dias : 30,
+                    DIAS = dias <= 30 && (fechaInicioMes.Month != 2 || dias < DateTime.DaysInMonth(fechaInicioMes.Year, 2)) ? dias : 30,
                     FECHAINI = fechaInicioMes,
                     FECHAFIN = fechaFinMes,
                     BASICO = item.BASICO,

@@ -150,24 +150,24 @@ namespace FendaNo.Proceso.PE.TO
                         // moves to 1 Apr, the end is untouched, and 1 Apr–30 Jun is added.
                         FECHAINI = FECHAINI >= hlTraslape.FECHAINI ? (hlTraslape.FECHAFIN ?? fechaFinPrestacion ?? DateTime.Today).AddDays(1) : FECHAINI;
                         FECHAFIN = FECHAFIN <= hlTraslape.FECHAFIN ? hlTraslape.FECHAINI.AddDays(-1) : FECHAFIN;
+                    }
 
-                        // An item that lies wholly inside a kept period ends with its start after
-                        // its end, and nothing is added for it.
-                        if (FECHAINI <= FECHAFIN)
+                    // An item that lies wholly inside kept periods ends with its start after its
+                    // end, and nothing is added for it. Otherwise it is added once.
+                    if (FECHAINI <= FECHAFIN)
+                    {
+                        var hl = new HistoriaLabConsolidada_MPP
                         {
-                            var hl = new HistoriaLabConsolidada_MPP
-                            {
-                                CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
-                                FECHAINI = FECHAINI,
-                                FECHAFIN = FECHAFIN,
-                                DIASAUSENCIAS = item.DIASAUSENCIAS,
-                                EsFondoPrivado = item.EsFondoPrivado,
-                                CodPensionFondoPrivado = item.CodFondoPrivado,
-                                CodFondoPrivado = item.CodFondoPrivado,
-                                Semanas = item.Semanas
-                            };
-                            listaNueva.Add(hl);
-                        }
+                            CODHISTORIALABCONSOLIDADA = item.CODHISTORIALABCONSOLIDADA,
+                            FECHAINI = FECHAINI,
+                            FECHAFIN = FECHAFIN,
+                            DIASAUSENCIAS = item.DIASAUSENCIAS,
+                            EsFondoPrivado = item.EsFondoPrivado,
+                            CodPensionFondoPrivado = item.CodFondoPrivado,
+                            CodFondoPrivado = item.CodFondoPrivado,
+                            Semanas = item.Semanas
+                        };
+                        listaNueva.Add(hl);
                     }
                 }
                 else

@@ -1344,16 +1344,16 @@ namespace FendaNo.Proceso.PE.TO
                     {
                         FECHAINI = FECHAINI < cruce.FECHAINI ? FECHAINI : (cruce.FECHAFIN ?? fechaCorte).AddDays(1);
                         FECHAFIN = FECHAFIN > (cruce.FECHAFIN ?? fechaCorte) ? FECHAFIN : cruce.FECHAINI.AddDays(-1);
-                        if (FECHAINI <= FECHAFIN)
+                    }
+                    if (FECHAINI <= FECHAFIN)
+                    {
+                        var itemNormalizado = new CetilHistoriaLaboral_MPP_TO
                         {
-                            var itemNormalizado = new CetilHistoriaLaboral_MPP_TO
-                            {
-                                FECHAINI = FECHAINI,
-                                FECHAFIN = FECHAFIN
-                            };
+                            FECHAINI = FECHAINI,
+                            FECHAFIN = FECHAFIN
+                        };
 
-                            listaNormalizada.Add(itemNormalizado);
-                        }
+                        listaNormalizada.Add(itemNormalizado);
                     }
                 }
                 else
