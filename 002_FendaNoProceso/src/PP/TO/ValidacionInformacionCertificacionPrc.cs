@@ -109,8 +109,7 @@ namespace FendaNo.Proceso.PP.TO
             modelo.HistoriaLabConsolidada = ObtenerModeloHistoriaLaboralConsolidadaViewModel(modelo.CodEmpleado);
             modelo.SituacionesAdministrativas = ObtenerModeloVinculacionesViewModel(modelo.CodEmpleado);
             modelo.HistoriaSalConsolidadaViewModel = ObtenerModeloHistoriaSalConsolidadaViewModel(modelo.CodEmpleado, null);
-            var _procesoCetil = new CertificacionCetilPrc(Motor);
-            modelo.CetilHistorias = _procesoCetil.ConsultarHistoriaCetil(modelo.CodEmpleado);
+            modelo.CetilHistorias = ConsultarHistoriaCetil(modelo.CodEmpleado);
             modelo.Empleado = empleado;
             modelo.SituacionLaboral = ObtenerSituacionLaboralInfo(certificacion.CODEMPLEADO, cadenaConexion);
             // This reads the same CERCONF/HABCARDOC setting that makes ValidarSolicitud require
