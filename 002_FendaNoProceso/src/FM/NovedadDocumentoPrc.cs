@@ -364,7 +364,7 @@ namespace FendaNo.Proceso.FM
             var urlBase = Motor.Settings.ClienteHttpConfig.HumanoELUrl;
             // tipoDocumento=N marks the request as a novelty document for the DocumentoSP
             // endpoint.
-            var urlApi = $"{urlBase}api/DocumentoSP?codigo={codNovedad}&ruta={novedadDocumento.RUTA}&archivoNombre={novedadDocumento.NOMBRE}&tipoDocumento=N";
+            var urlApi = $"{urlBase}api/DocumentoSP?codigo={codNovedad}&ruta={Uri.EscapeDataString(novedadDocumento.RUTA ?? string.Empty)}&archivoNombre={Uri.EscapeDataString(novedadDocumento.NOMBRE ?? string.Empty)}&tipoDocumento=N";
             var result = await httpClient.GetAsync(urlApi);
 
             // A non-success status is raised as ApplicationException carrying only the reason

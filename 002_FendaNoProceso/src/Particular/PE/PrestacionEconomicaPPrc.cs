@@ -73,7 +73,7 @@ namespace FendaNo.Proceso.Particular.PE;
             using (var httpClient = new HttpClient())
             {
                 string urlBase = Motor.Settings.ClienteHttpConfig.HumanoELUrl;
-                string urlApi = $"{urlBase}api/DocumentoSP?codigo={codPrestacionEconomica}&ruta={prestacionDocumento.RUTA}&archivoNombre={prestacionDocumento.NOMBRE}&tipoDocumento=P";
+                string urlApi = $"{urlBase}api/DocumentoSP?codigo={codPrestacionEconomica}&ruta={Uri.EscapeDataString(prestacionDocumento.RUTA ?? string.Empty)}&archivoNombre={Uri.EscapeDataString(prestacionDocumento.NOMBRE ?? string.Empty)}&tipoDocumento=P";
 
                 HttpResponseMessage response = await httpClient.GetAsync(urlApi);
                 if (response.IsSuccessStatusCode)
@@ -97,7 +97,7 @@ namespace FendaNo.Proceso.Particular.PE;
             using (var httpClient = new HttpClient())
             {
                 string urlBase = Motor.Settings.ClienteHttpConfig.HumanoELUrl;
-                string urlApi = $"{urlBase}api/DocumentoSP?codigo={prestacionActo.CODPRESTACIONECONOMICA}&ruta={prestacionActo.RUTA}&archivoNombre={prestacionActo.NOMBRE}&tipoDocumento=P";
+                string urlApi = $"{urlBase}api/DocumentoSP?codigo={prestacionActo.CODPRESTACIONECONOMICA}&ruta={Uri.EscapeDataString(prestacionActo.RUTA ?? string.Empty)}&archivoNombre={Uri.EscapeDataString(prestacionActo.NOMBRE ?? string.Empty)}&tipoDocumento=P";
 
                 HttpResponseMessage response = await httpClient.GetAsync(urlApi);
                 if (response.IsSuccessStatusCode)
@@ -121,7 +121,7 @@ namespace FendaNo.Proceso.Particular.PE;
             using (var httpClient = new HttpClient())
             {
                 string urlBase = Motor.Settings.ClienteHttpConfig.HumanoELUrl;
-                string urlApi = $"{urlBase}api/DocumentoSP?codigo={codPrestacionEconomica}&ruta={ruta}&archivoNombre={nombre}&tipoDocumento=P";
+                string urlApi = $"{urlBase}api/DocumentoSP?codigo={codPrestacionEconomica}&ruta={Uri.EscapeDataString(ruta ?? string.Empty)}&archivoNombre={Uri.EscapeDataString(nombre ?? string.Empty)}&tipoDocumento=P";
 
                 HttpResponseMessage response = await httpClient.GetAsync(urlApi);
                 if (response.IsSuccessStatusCode)
