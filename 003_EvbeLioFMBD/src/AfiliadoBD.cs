@@ -309,7 +309,7 @@ namespace EvbeLio.FM.BD
                 // This returns true only when the first active row for that document hangs under a
                 // contributor whose document text differs from codEmpleado. A dependent held under
                 // the same employee yields false.
-                if (cotizante.NUMERODOCUMENTO != codEmpleado.ToString()) { return true; }
+                if (cotizante != null && cotizante.NUMERODOCUMENTO != codEmpleado.ToString()) { return true; }
             }
             return false;
 
