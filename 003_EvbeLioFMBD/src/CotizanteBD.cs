@@ -299,30 +299,26 @@ namespace EvbeLio.FM.BD
         /// <summary>
         /// The steps run in this order: copy the request fields, set the optional state, close the
         /// current step with codEstadoPaso, add the optional next step, edit the optional
-        /// affiliate, and update the employee data. Only ActualizarEstado and
-        /// InsertarProcesoNovedad use dbContext and its transaction; the other steps save through
-        /// _contexto.
+        /// affiliate, and update the employee data. All steps save through _contexto inside its
+        /// transaction.
         /// </summary>
         public void TransaccionSiguientePaso(decimal codProcesoNovedad, decimal codEstadoPaso, ProcesoNovedad_MFM procesoNovedadNuevo, Novedad_MFM novedad, decimal? codEstadoNovedad, Afiliado_MFM afiliado = null,Direccion_MTH direccionEmpleado = null, RespuestaConsultaAfiliado respuestaHosvital = null)
         {
-            using (var dbContext = new FMContexto(Motor))
+            using (DbContextTransaction transaccion = _contexto.Database.BeginTransaction())
             {
-                using (DbContextTransaction transaccion = dbContext.Database.BeginTransaction())
-                {
-                    ActualizarNovedad(novedad);
-                    if(codEstadoNovedad.HasValue)
-                        ActualizarEstado(dbContext, novedad.CODNOVEDAD, codEstadoNovedad.Value);
-                    ActualizarEstadoProcesoNovedad(codProcesoNovedad, codEstadoPaso);
-                    
-                    if(procesoNovedadNuevo != null)
-                        InsertarProcesoNovedad(procesoNovedadNuevo, dbContext);
-                    if(afiliado != null)
-                        EditarAfiliado(afiliado, respuestaHosvital);
-                    // This always runs. A null direccionEmpleado is accepted only when the stored
-                    // employee has no address row.
-                    ActualizarInfEmpleado(novedad,direccionEmpleado);
-                    transaccion.Commit();
-                }
+                ActualizarNovedad(novedad);
+                if(codEstadoNovedad.HasValue)
+                    ActualizarEstado(_contexto, novedad.CODNOVEDAD, codEstadoNovedad.Value);
+                ActualizarEstadoProcesoNovedad(codProcesoNovedad, codEstadoPaso);
+                
+                if(procesoNovedadNuevo != null)
+                    InsertarProcesoNovedad(procesoNovedadNuevo, _contexto);
+                if(afiliado != null)
+                    EditarAfiliado(afiliado, respuestaHosvital);
+                // This always runs. A null direccionEmpleado is accepted only when the stored
+                // employee has no address row.
+                ActualizarInfEmpleado(novedad,direccionEmpleado);
+                transaccion.Commit();
             }
         }
 
@@ -498,7 +494,8 @@ namespace EvbeLio.FM.BD
         /// <summary>
         /// Throws when the document has no active affiliation, unless a reply with StatusCode "1"
         /// is given. When a reply is given and no record exists at all, active or not, a new active
-        /// record is created. Otherwise the active record is updated.
+        /// record is created. Otherwise the active record is updated; if only an inactive record
+        /// exists, it is made active and updated.
         /// </summary>
         public void EditarAfiliado(Afiliado_MFM afiliado, RespuestaConsultaAfiliado respuestaHosvital = null)
         {
@@ -523,7 +520,11 @@ namespace EvbeLio.FM.BD
             }
             else
             {
-                
+                if (editado == null)
+                {
+                    editado = afiliadoActual;
+                    editado.ACTIVO = "1";
+                }
                 editado.FECHANACIMIENTO = afiliado.FECHANACIMIENTO;
                 editado.CODCIUDADNACIMIENTO = afiliado.CODCIUDADNACIMIENTO;
                 editado.CODPARENTESCO = afiliado.CODPARENTESCO;
