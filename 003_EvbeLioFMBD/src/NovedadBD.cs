@@ -280,8 +280,8 @@ namespace EvbeLio.FM.BD
             {
                 Novedad_MFM novedadABorrar = null;
                 novedadABorrar = SeleccionarNovedadCAmbioBeneficiario(novedad.NUEVONUMERODOCUMENTO, novedad.NUEVOCODTIPODOCUMENTO ?? 1, novedad.NUMERODOCUMENTO, novedad.CODTIPODOCUMENTO);
-                novedadABorrar.CODESTADONOVEDAD = (decimal)EstadoNovedad.Aceptada;
-                contexto.SaveChanges();
+                novedadABorrar.CODESTADONOVEDAD = (decimal)EstadoNovedad.Eliminada;
+                _contexto.SaveChanges();
             }
         }
 
@@ -400,7 +400,7 @@ namespace EvbeLio.FM.BD
             using (var contexto = new FMContexto(Motor))
             using (var contextoTransaction = contexto.Database.BeginTransaction())
             {
-                this.ActualizarNovedad(novedad);
+                this.Actualizar(novedad, contexto);
                 if(codEstadoNovedad.HasValue)
                     this.ActualizarEstado(contexto, novedad.CODNOVEDAD, codEstadoNovedad.Value);
                 this.ActualizarEstadoProcesoNovedad(codProcesoNovedad, codEstadoPaso, contexto);
@@ -604,7 +604,7 @@ namespace EvbeLio.FM.BD
                     _contexto.Afiliado_MFM.Add(afiliado);
                     _contexto.SaveChanges();  
                 }
-                else
+                else if (docente != null)
                 {
                     // Labor-protection fields are taken from the request only for protection
                     // causes; otherwise the stored values stay.
