@@ -283,7 +283,7 @@ namespace EvbeLio.FM.BD
         public ProcesoAccion_MFM SeleccionarProcesoAccion(decimal codProcesoPaso, decimal codEstadoNovedad, decimal codEstadoPaso)
         {
             return _contexto.ProcesoAccion_MFM.FirstOrDefault(x => x.CODPROCESOPASO == codProcesoPaso
-                                                                     && x.CODPROCESOPASO == codEstadoNovedad
+                                                                     && x.CODESTADONOVEDAD == codEstadoNovedad
                                                                      && x.CODESTADOPASO == codEstadoPaso);
         }
         /// <summary>
@@ -399,7 +399,7 @@ namespace EvbeLio.FM.BD
             if(novedad.CODESTADONOVEDAD == 107 && novedad.FALLOJUDICIAL != "S")
                 novedad.ORDENPRIORIDAD = 2;
 
-            if (novedad.CODTIPONOVEDAD == 107 && fase == 1 && (novedad.CODESTADONOVEDAD != 107 || novedad.CODESTADONOVEDAD != 108))//CAMBIO DE BENEFICIARIO
+            if (novedad.CODTIPONOVEDAD == 107 && fase == 1 && (novedad.CODESTADONOVEDAD != 107 && novedad.CODESTADONOVEDAD != 108))//CAMBIO DE BENEFICIARIO
             {
                 CrearNovedadCambioPadreCotizante(novedad, _contexto);
             }
