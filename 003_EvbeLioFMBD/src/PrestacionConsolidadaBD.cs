@@ -43,7 +43,7 @@ namespace EvbeLio.FM.BD
 
         public void ActualizarEstado(PrestacionConsolidada_MFM modelo)
         {
-            _contexto.PrestacionConsolidada_MFM.Add(modelo);
+            _contexto.Entry(modelo).State = EntityState.Modified;
             _contexto.SaveChanges();
         }
     }
