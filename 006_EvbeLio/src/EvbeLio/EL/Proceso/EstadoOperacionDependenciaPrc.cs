@@ -93,7 +93,7 @@ namespace EvbeLio.EL.Proceso
             CodEmpleado = bdEstadoOperacionDependencia.Rector(CodDependencia);
             if (CodEmpleado != -1)
                 return CodEmpleado;
-            CodEmpleado = Decimal.Parse(Motor.LeerConfiguracion(1002, "-1M"));
+            CodEmpleado = Decimal.Parse(Motor.LeerConfiguracion(1002, "-1"));
             return CodEmpleado;
         }
         /// <summary>
