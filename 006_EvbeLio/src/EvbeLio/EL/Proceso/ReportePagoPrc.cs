@@ -205,7 +205,7 @@ namespace EvbeLio.EL.Proceso
                         VerificarPagosSoapClient wsPasarelaVerificar = new VerificarPagosSoapClient("VerificarPagosSoap");
                         for (int i = 0; i < lstDatPeticionpago.Count; i++)
                         {
-                            if (lstDatPeticionpago[0].IsTRANSACCIONNull())
+                            if (lstDatPeticionpago[i].IsTRANSACCIONNull())
                                 continue;
 
                             int iResultado = 0;
