@@ -876,9 +876,9 @@ namespace EvbeLio.SS.Proceso
             #endregion
 
             #region Valida el estado
-            // Column 17 is read only when the line has exactly 18 fields. With 19 fields, or with
-            // any value other than uppercase H, R or N, the state is R.
-            if (xSplit.Length == 18 && !string.IsNullOrWhiteSpace(xSplit[17].ToString()) && (xSplit[17].ToString().Equals("H") || xSplit[17].ToString().Equals("R") || xSplit[17].ToString().Equals("N")))
+            // Column 17 is read when the line has 18 or more fields. With any value other than
+            // uppercase H, R or N, the state is R.
+            if (xSplit.Length >= 18 && !string.IsNullOrWhiteSpace(xSplit[17].ToString()) && (xSplit[17].ToString().Equals("H") || xSplit[17].ToString().Equals("R") || xSplit[17].ToString().Equals("N")))
                 oEstado = xSplit[17].ToString();
             else
                 oEstado = "R";
