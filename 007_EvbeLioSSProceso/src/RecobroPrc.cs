@@ -100,10 +100,12 @@ namespace EvbeLio.SS.Proceso
             var recobroDatos = await _recobroBD.ObtenerAusenciaValor(numVinculacion, secuenciaAusencia);
             if (recobroDatos != null)
             {
-                // Only the three payroll fields survive this replacement, so when this branch runs
-                // Recobro reads false and ValorPagadoFondo reads null.
+                // The payroll fields come from the stored values, while the recovery flag and the
+                // fund-paid value are carried over from the stored recovery record.
                 ausencia.AusenciaRecobro = new AusenciaRecobro_MSS
                 {
+                    RECOBRO = ausencia.AusenciaRecobro?.RECOBRO,
+                    VALORPAGADOFONDO = ausencia.AusenciaRecobro?.VALORPAGADOFONDO ?? 0,
                     DIASINCAPACIDADNOMINA = recobroDatos.DiasIncapacidadNomina,
                     DIASPENDIENTESNOMINA = recobroDatos.DiasPendientesNomina,
                     VALORLIQUIDADONOMINA = recobroDatos.ValorLiquidadoNomina
