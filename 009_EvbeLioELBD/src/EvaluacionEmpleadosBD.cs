@@ -361,6 +361,7 @@ namespace EvbeLio.EL.BD
             string colVals = " Codevaluacion=" + Codevaluacion.ToString() + " CodEvaluador=" + CodEvaluador.ToString() + " Codempleado=" + Codempleado.ToString();
 
             this.dcSel.CommandText = commandText;
+            this.daDatos = Motor.CrearDataAdapter(this.dcSel);
 
 
             this.Motor.CargarDatos(this.dsDatos, this.daDatos, "Datos");
@@ -383,6 +384,7 @@ namespace EvbeLio.EL.BD
 
             this.dcSel.Parameters.Clear();
             this.dcSel.CommandText = str;
+            this.daDatos = Motor.CrearDataAdapter(this.dcSel);
 
             this.Motor.CargarDatos(this.dsDatos, this.daDatos, "Datos");
             this.Motor.Auditoria.Pista(decimal.Zero, "EL", "evaluacionempleado2_ved", "S", colVals);
@@ -1131,6 +1133,7 @@ namespace EvbeLio.EL.BD
 
             // Ejecutamos
             dcSel.CommandText = CommandText;
+            daDatos = Motor.CrearDataAdapter(dcSel);
 
             Motor.CargarDatos(dsDatos, daDatos, "Datos");
         }
