@@ -373,7 +373,7 @@ namespace EvbeLio.EL.BD
                                   " FROM ParticipanteG_TBS " +
                                   " WHERE CODACTIVIDAD=" + CodActividad +
                                   " AND CODEMPLEADO =" + CodEmpleado;
-            salida = (decimal)Motor.LeerEscalar(strSQLEquipo, 0);
+            salida = Convert.ToDecimal(Motor.LeerEscalar(strSQLEquipo, 0));
             return salida;
         }
 
@@ -405,7 +405,7 @@ namespace EvbeLio.EL.BD
             string strSQLCategoria = "SELECT CodProgramaTipo FROM "
                                      + " ACTIVIDADG_TBS "
                                      + " WHERE CodActividad=" + CodActividad;
-            salida = (decimal)Motor.LeerEscalar(strSQLCategoria, "");
+            salida = Convert.ToDecimal(Motor.LeerEscalar(strSQLCategoria, 0));
             return salida;
         }
 
@@ -415,7 +415,7 @@ namespace EvbeLio.EL.BD
             string strSQLCategoria = "SELECT CodPlanBienestar FROM "
                                      + " ACTIVIDADG_TBS "
                                      + " WHERE CodActividad=" + CodActividad;
-            salida = (decimal)Motor.LeerEscalar(strSQLCategoria, "");
+            salida = Convert.ToDecimal(Motor.LeerEscalar(strSQLCategoria, 0));
             return salida;
         }
 
