@@ -127,7 +127,7 @@ namespace EvbeLio.EL.BD
 
             // Parametriza y asigna el comando para seleccionar registros.
             dcSel.CommandText =
-                "Select CodIncentivo,CodPrograma,CodDefinirIncentivo,FechaPostulacion,Categoria,CodServidorPostulado,CodCargoPostulado,CodDependenciaPostulado,CodServidorPostulante,CodCargoPostulante,CodDependenciaPostulante,CumplimientoRequisitos,Estado,Obs,CodCargoEmpresaProv,CodDependenciaPostulante from INSCRIBIRINCENTIVO_TBS  " +
+                "Select CodIncentivo,CodPrograma,CodDefinirIncentivo,FechaPostulacion,Categoria,CodServidorPostulado,CodCargoPostulado,CodDependenciaPostulado,CodServidorPostulante,CodCargoPostulante,CodDependenciaPostulante,CumplimientoRequisitos,Estado,Obs,CodCargoEmpresaProv,CodDependenciaProv from INSCRIBIRINCENTIVO_TBS  " +
                 "where CodIncentivo=" + Motor.CrearParam(dcSel, "CodIncentivo");
         
         }
@@ -366,8 +366,8 @@ namespace EvbeLio.EL.BD
 
             string sql = "SELECT CodPrograma FROM DEFINIRINCENTIVO_TBS WHERE codDefinirIncentivo = " + codDefIncentivo.ToString();
 
-            // The cast unboxes directly, so the provider must return CodPrograma as decimal.
-            CodPrograma = (decimal)Motor.LeerEscalar(sql, 0);
+            // Convert.ToDecimal accepts both the decimal CodPrograma and the integer default.
+            CodPrograma = Convert.ToDecimal(Motor.LeerEscalar(sql, 0));
 
             return CodPrograma;
         }
@@ -401,8 +401,8 @@ namespace EvbeLio.EL.BD
 
             string sql = "SELECT CodIncentivo FROM INSCRIBIRINCENTIVO_TBS WHERE codDefinirIncentivo = " + codDefIncentivo.ToString() + " AND codServidorPostulado = " + codServPostulado.ToString();
 
-            // The cast unboxes directly, so the provider must return CodIncentivo as decimal.
-            CodigoIncentivo = (decimal)Motor.LeerEscalar(sql, 0);
+            // Convert.ToDecimal accepts both the decimal CodIncentivo and the integer default.
+            CodigoIncentivo = Convert.ToDecimal(Motor.LeerEscalar(sql, 0));
 
             return CodigoIncentivo;
         }
@@ -468,11 +468,13 @@ namespace EvbeLio.EL.BD
             // because the indexer finds no DetallePostulado table.
             if (NumVinculaciones == 1)
             {
+                // The command already holds the codEmpleado parameter of the first count.
                 dcSelDatos.CommandText =
                                        " SELECT COUNT(*) " +
                                        " FROM VINCULACIONDET_TPP V " +
                                        " WHERE V.TIPOREG = 2 " +
-                                       " AND V.CODSITUACIONLABORAL in (2,5) ";
+                                       " AND V.CODSITUACIONLABORAL in (2,5) " +
+                                       " AND V.CODEMPLEADO = " + Motor.NombreParam("codEmpleado");
 
                 int NumVinculacion = (int)Motor.LeerEscalar(dcSelDatos, 0);
 
@@ -753,7 +755,7 @@ namespace EvbeLio.EL.BD
         public IDbCommand CargarFiltro(string codIncentivo)
         {
 
-            using (IDbCommand cmCommand = Motor.CrearCommand(cnBD))
+            IDbCommand cmCommand = Motor.CrearCommand(cnBD);
             {
                 // An empty or whitespace code adds nothing and leaves the command text empty. The
                 // condition starts with AND, so it can only follow an existing WHERE clause.
@@ -767,7 +769,7 @@ namespace EvbeLio.EL.BD
 
         public IDbCommand CargarGrid(decimal codIncentivo, decimal codInscripcion)
         {
-            using (IDbCommand cmCommand = Motor.CrearCommand(cnBD))
+            IDbCommand cmCommand = Motor.CrearCommand(cnBD);
             {
 
                 // Zero or negative codes add no condition. For example, codIncentivo 7 and

@@ -473,9 +473,8 @@ namespace EvbeLio.PP.Proceso
             string sql = "";
             sql = "SELECT VinculacionDet FROM VinculacionDet_TPP " +
                   "WHERE NumVinculacion = " + Motor.Sql.Numero(NumVinculacion) + " AND TipoReg = 2";
-            // The query reads the TipoReg 2 detail and falls back to 0 when no row exists. The
-            // result must come back as a boxed decimal for the cast to succeed.
-            return (decimal)Motor.LeerEscalar(sql, 0);
+            // The query reads the TipoReg 2 detail and falls back to 0 when no row exists.
+            return Convert.ToDecimal(Motor.LeerEscalar(sql, 0));
         }
 
         /// <summary>

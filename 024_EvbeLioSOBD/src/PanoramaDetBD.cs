@@ -187,12 +187,12 @@ namespace EvbeLio.SO.BD
 
 		/// <summary>
 		/// Reads the worker count from the survey header, with 1 passed as the fallback value to
-		/// LeerEscalar. The result is unboxed directly to decimal.
+		/// LeerEscalar, so a missing header or a null count gives 1.
 		/// </summary>
 		public decimal TrabajadoresPanorama(decimal CodPanorama)
 		{
 			string strQry = "Select NumeroTrabajadores From Panorama_TSS Where CodPanorama=" + Motor.Sql.Numero(CodPanorama);
-			decimal dTrabajadores = (decimal)Motor.LeerEscalar(strQry, 1);
+			decimal dTrabajadores = System.Convert.ToDecimal(Motor.LeerEscalar(strQry, 1));
 			return dTrabajadores;
 		}
 

@@ -531,9 +531,7 @@ namespace EvbeLio.ED.BD
                 Motor.ValorParam(dcSelect, "CodEvaluacion", CodEvaluacion.ToString());
                 Motor.ValorParam(dcSelect, "CodEmpleado", CodEmpleado.ToString());
                 Motor.ValorParam(dcSelect, "CodAtributoTipo", CodAtributoTipo.ToString());
-                // The cast unboxes, so the scalar must come back as a boxed decimal; any other
-                // numeric type throws InvalidCastException.
-                return (decimal)Motor.LeerEscalar(dcSelect, "0");
+                return Convert.ToDecimal(Motor.LeerEscalar(dcSelect, 0));
             }
         }
     }

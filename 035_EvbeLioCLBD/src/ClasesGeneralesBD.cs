@@ -442,7 +442,7 @@ namespace EvbeLio.CL.BD
             EVROLIN.HG.Comun.UtilHG UtilHG = new EVROLIN.HG.Comun.UtilHG();
             Consulta = "Select case when CodVinculacionNovedad is null then 0 else CodVinculacionNovedad end from VinculacionDet_TPP " +
                     "Where NumVinculacion=" + NumVinculacion.ToString() + " and FechaIni<=" + Motor.Sql.Fecha(FechaFin) + " and (FechaFin>= " + Motor.Sql.Fecha(FechaIni) + " or FechaFin is null)";
-            Registros = (decimal)Motor.LeerEscalar(Consulta, 0);
+            Registros = Convert.ToDecimal(Motor.LeerEscalar(Consulta, 0));
             return Registros;
         }
 

@@ -80,7 +80,7 @@ namespace EvbeLio.CL.BD
         {
             IDbCommand ln_Comando = Motor.CrearCommand(cnBD);
             ln_Comando.CommandText = " Select " + ValidarCampo(campo) + " from sentencia_tcl where codsentencia=" + CodSentencia.ToString();
-            decimal lvalor = (decimal)Motor.LeerEscalar(ln_Comando, 0);
+            decimal lvalor = Convert.ToDecimal(Motor.LeerEscalar(ln_Comando, 0));
 
             return lvalor;
         }
@@ -97,7 +97,7 @@ namespace EvbeLio.CL.BD
         {
             IDbCommand ln_Comando = Motor.CrearCommand(cnBD);
             ln_Comando.CommandText = " Select codempleado from vinculacion_tpp v, sentencia_tcl s where v.numvinculacion= s.numvinculacion And s.codsentencia=" + CodSentencia.ToString() + " And s.numvinculacion=" + NumVinculacion.ToString();
-            decimal lvalor = (decimal)Motor.LeerEscalar(ln_Comando, 0);
+            decimal lvalor = Convert.ToDecimal(Motor.LeerEscalar(ln_Comando, 0));
             return lvalor;
         }
 
@@ -308,7 +308,7 @@ namespace EvbeLio.CL.BD
             using (IDbCommand ln_Comando = Motor.CrearCommand(ln_Conexion))
             {
                 ln_Comando.CommandText = "SELECT CodEmpleado FROM Vinculacion_TPP WHERE NumVinculacion =" + Motor.CrearParam(ln_Comando, "NumVinculacion", NumVinculacion);
-                return (decimal)Motor.LeerEscalar(ln_Comando, 0);
+                return Convert.ToDecimal(Motor.LeerEscalar(ln_Comando, 0));
             }
         }
 

@@ -253,9 +253,8 @@ namespace EvbeLio.CL.BD
 
             sSql = "Select CodProceso from ProcesoLiquidacionDet_TCL where CodNomina=" + Motor.Sql.Cadena(CodNomina) +
                 " and CodProcesoLiquidacionDet=" + CodProcesoLiquidacionDet.ToString();
-            // CodProceso comes back boxed as decimal, so it is unboxed as decimal before narrowing
-            // to int and then to the enum.
-            eRetorno = (enumProcesoL)(int)((decimal)Motor.LeerEscalar(sSql, enumProcesoL.ND));
+            // CodProceso is converted to decimal before narrowing to int and then to the enum.
+            eRetorno = (enumProcesoL)(int)Convert.ToDecimal(Motor.LeerEscalar(sSql, enumProcesoL.ND));
             return eRetorno;
 
         }

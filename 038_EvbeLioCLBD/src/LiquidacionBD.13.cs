@@ -19,9 +19,7 @@ namespace EvbeLio.CL.BD
             {
                 dbCommand.CommandText = "SELECT CodEmpleado FROM Vinculacion_TPP WHERE NumVinculacion = " + Motor.CrearParam(dbCommand, "NumVinculacion", NumVinculacion);
 
-                // This is an unboxing cast, so the scalar must come back boxed as decimal; any
-                // other numeric box throws InvalidCastException.
-                return (decimal)Motor.LeerEscalar(dbCommand, 0);
+                return Convert.ToDecimal(Motor.LeerEscalar(dbCommand, 0));
             }
         }
         public decimal ObtenerCodCausante(decimal NumVinculacion)

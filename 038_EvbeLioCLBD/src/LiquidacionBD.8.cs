@@ -203,7 +203,7 @@ namespace EvbeLio.CL.BD
                 "    and EMB.Estado = 'S' " +
                 "    and NP.Estado = 'S' " +
                 "    and LQ.CodNomina = (select max(codnomina) from " + _tablaLiquidacion + @" where numvinculacion =" + dNumVinculacion.ToString() + ")";
-            decimal dValor = (decimal)Motor.LeerEscalar(strSql, 0);
+            decimal dValor = Convert.ToDecimal(Motor.LeerEscalar(strSql, 0));
             return dValor;
         }
 

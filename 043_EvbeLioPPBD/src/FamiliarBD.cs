@@ -332,8 +332,7 @@ namespace EvbeLio.PP.BD
 							WHERE
 							   E.CODEMPLEADO =" + codEmpleado.ToString();
 
-            // The (decimal) cast unboxes, so it succeeds only when the scalar is a boxed decimal.
-            decimal Result = (decimal)Motor.LeerEscalar(SeleccionarSalario,0);
+            decimal Result = Convert.ToDecimal(Motor.LeerEscalar(SeleccionarSalario,0));
             return Result;
         }
 
@@ -386,7 +385,7 @@ namespace EvbeLio.PP.BD
             // Counts the employee's relatives only. TotalFamilia adds one for the employee.
             string SeleccionarSalario = @"SELECT count(*) FROM familiar_tpp WHERE codempleado = " + codEmpleado.ToString();
 
-            decimal Result = (decimal)Motor.LeerEscalar(SeleccionarSalario, 0);
+            decimal Result = Convert.ToDecimal(Motor.LeerEscalar(SeleccionarSalario, 0));
             return Result;
         }
         public decimal CantidadNucleoFamiliarPrepagada(decimal codEmpleado)
@@ -395,7 +394,7 @@ namespace EvbeLio.PP.BD
             // Counts only relatives flagged 'S' for prepaid medicine benefits.
             string SeleccionarSalario = @"SELECT count(*) FROM familiar_tpp WHERE beneficiosprepagada = 'S' and codempleado = " + codEmpleado.ToString();
 
-             return  (decimal)Motor.LeerEscalar(SeleccionarSalario, 0);
+             return  Convert.ToDecimal(Motor.LeerEscalar(SeleccionarSalario, 0));
            
         }
         public bool BuscarHijos(string codEmpleado)
@@ -464,7 +463,7 @@ namespace EvbeLio.PP.BD
 							codparentesco IN (9,10)
 						and CODEMPLEADO =" + Motor.CrearParam(Comando, "CodEmpleado", codEmpleado);
                 Comando.CommandText = Query;
-                ExisteHijo = (decimal)Motor.LeerEscalar(Comando, 0);
+                ExisteHijo = Convert.ToDecimal(Motor.LeerEscalar(Comando, 0));
             }
             return ExisteHijo;
 

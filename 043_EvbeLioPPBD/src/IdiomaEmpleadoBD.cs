@@ -322,11 +322,11 @@ namespace EvbeLio.PP.BD
 
             string sql1 = "Select PorcInferior from IdiomaNivel_TPP where CodIdiomaNivel"
                 + "='" + CodIdiomaNivel.ToString() + "'";
-            PorcentajeIni = (decimal)Motor.LeerEscalar(sql1, "");
+            PorcentajeIni = Convert.ToDecimal(Motor.LeerEscalar(sql1, 0));
 
             sql1 = "Select PorcSuperior from IdiomaNivel_TPP where CodIdiomaNivel"
                 + "='" + CodIdiomaNivel.ToString() + "'";
-            PorcentajeFin = (decimal)Motor.LeerEscalar(sql1, "");
+            PorcentajeFin = Convert.ToDecimal(Motor.LeerEscalar(sql1, 0));
 
             // Midpoint of the level's range, truncated by the int cast: PorcInferior 40 and
             // PorcSuperior 59 give 99 / 2 = 49.5, returned as 49.
@@ -347,7 +347,7 @@ namespace EvbeLio.PP.BD
             Porcentaje.ToString() + "' And " +
             "PorcSuperior >= '" +
             Porcentaje.ToString() + "'";
-            decimal Nivel = (decimal)Motor.LeerEscalar(sql2, "");
+            decimal Nivel = Convert.ToDecimal(Motor.LeerEscalar(sql2, 0));
 
             return Nivel;
         }

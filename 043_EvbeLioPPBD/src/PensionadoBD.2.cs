@@ -110,7 +110,7 @@ namespace EvbeLio.PP.BD
             // FECHAINI falls in that same year.
             strSql = " SELECT VALOR FROM VARIABLEESQUEMA_TCL WHERE CODVARIABLE=" + Motor.Sql.Cadena(IncrementoTipo) +
             " AND " + Motor.Sql.ConvCharConFormato("FECHAINI", "YYYY") + " = " + Motor.Sql.ConvChar(año.ToString());
-            a = (decimal)Motor.LeerEscalar(strSql, 0);
+            a = Convert.ToDecimal(Motor.LeerEscalar(strSql, 0));
             return a;
         }
         public DataTable SeleccionarPorcentaje(DateTime FechaIni, string IncrementoTipo)

@@ -63,7 +63,7 @@ namespace EVROLIN.HG.BD {
 			cm = Motor.CrearCommand(cnn);
 			cm.CommandText = "Select CodReporte from Peticion_TH where CodPeticion="  + Motor.CrearParam(cm,"CodPeticion");
 			Motor.ValorParam(cm,"CodPeticion",codPeticion);
-			Lista = (decimal)Motor.LeerEscalar(cm,0);
+			Lista = Convert.ToDecimal(Motor.LeerEscalar(cm,0));
 			cm.Dispose();
 			cnn.Dispose();
 			return Lista;

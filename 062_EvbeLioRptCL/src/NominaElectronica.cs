@@ -2672,7 +2672,7 @@ namespace EvbeLio.Rpt.CL
                     Motor.ValorParam(dbCommand, "GrupoProcedencia", grupoProcedencia);
 
                     dbCommand.CommandTimeout = 2000;
-                    cantidad = (decimal)Motor.LeerEscalar(dbCommand, 0);
+                    cantidad = Convert.ToDecimal(Motor.LeerEscalar(dbCommand, 0));
                     dbCommand.Dispose();
                 }
             }
@@ -2700,7 +2700,7 @@ namespace EvbeLio.Rpt.CL
 
                     Motor.ValorParam(dbCommand, "CodEmpleado", dCodEmpleado);
                     dbCommand.CommandTimeout = 1000;
-                    cantidad = (decimal)Motor.LeerEscalar(dbCommand, 0);
+                    cantidad = Convert.ToDecimal(Motor.LeerEscalar(dbCommand, 0));
                     dbCommand.Dispose();
                 }
             }

@@ -214,10 +214,10 @@ namespace EvbeLio.EO.BD
                 cm.CommandText = "Select " + campo + " From Establecimientoeducativo_Teo Where CodDependencia=" + Motor.CrearParam(cm, "CODDEPENDENCIA", coddependencia);
                 try
                 {
-                    // The unbox succeeds only when the column comes back as a decimal. A missing
-                    // row (default ""), a null or any other type lands in the catch and yields 0,
-                    // so this 0 cannot be told apart from a stored zero.
-                    fecha = (decimal)Motor.LeerEscalar(cm, "");
+                    // A missing row or a null gives the default 0, and a value that cannot be
+                    // converted lands in the catch and also yields 0, so this 0 cannot be told
+                    // apart from a stored zero.
+                    fecha = Convert.ToDecimal(Motor.LeerEscalar(cm, 0));
                 }
                 catch (Exception)
                 {
