@@ -72,20 +72,20 @@ namespace EvbeLio.EL.BD
             DateTime FechaInscripcion, string NombreInscrito,object CodResultado,
             object Obs,string Estado)
         {
-            // This string is built before the insert and calls ToString on every argument. A null
-            // NumDocInscrito, Relacion, NombreInscrito, Estado, CodConvenio, CodResultado or Obs
+            // This string is built before the insert from every argument. A null
+            // NumDocInscrito, Relacion, NombreInscrito or Estado
             // throws NullReferenceException before anything is written.
             string pista =
                 " CodPrograma=" + CodPrograma.ToString()
                 + " NumDocInscrito=" + NumDocInscrito.ToString()
-                + " CodConvenio=" + CodConvenio.ToString()
+                + " CodConvenio=" + Convert.ToString(CodConvenio)
                 + " TipoDoc=" + TipoDoc.ToString()
                 + " CodEmpleado=" + CodEmpleado.ToString()
                 + " Relacion=" + Relacion.ToString()
                 + " FechaInscripcion=" + FechaInscripcion.ToString()
                 + " NombreInscrito=" + NombreInscrito.ToString()
-                + " CodResultado=" + CodResultado.ToString()
-                + " Obs=" + Obs.ToString()
+                + " CodResultado=" + Convert.ToString(CodResultado)
+                + " Obs=" + Convert.ToString(Obs)
                 + " Estado=" + Estado.ToString();
             Motor.ValorParam(dcIns, "CodPrograma", CodPrograma);
             Motor.ValorParam(dcIns, "NumDocInscrito", NumDocInscrito);
