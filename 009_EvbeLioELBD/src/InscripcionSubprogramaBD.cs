@@ -260,8 +260,9 @@ namespace EvbeLio.EL.BD
         public bool ControlInscrito(string CodPrograma,string CodSubPrograma,string NumDocInscrito)
         {
             dcSelDatos.CommandText =
-                " Select count(*)Inscritos from InscripcionPrograma_TBS " +
+                " Select count(*)Inscritos from Inscripcion_TBS " +
                 " Where CodPrograma = " + Motor.CrearParam(dcSelDatos, "CodPrograma", CodPrograma)
+                + " And CodSubPrograma = " + Motor.CrearParam(dcSelDatos, "CodSubPrograma", CodSubPrograma)
                 + " And NumDocInscrito=" + Motor.CrearParam(dcSelDatos, "NumDocInscrito", NumDocInscrito);
 
             decimal Inscritos = decimal.Parse(Motor.LeerEscalar(dcSelDatos, 0).ToString());
