@@ -33,7 +33,7 @@ namespace EvbeLio.EL.BD
             {
                 // ROWNUM < 2 returns at most one row, even when the employee has several type-2
                 // linkage records.
-                dcSel.CommandText = "SELECT VD.CODCARGOEMPRESA FROM EMPLEADO_TPP EP INNER JOIN VINCULACIONDET_TPP VD ON EP.CODEMPLEADO = VD.CODEMPLEADO WHERE EP.CODEMPLEADO = " + Motor.CrearParam(dcSel, "CODEMPLEADO", sCodEmpleado) + " AND VD.TIPOREG = 2 AND EP.ACTIVO = 'S' AND ROWNUM < 2 ORDER BY FECHAFIN DESC";
+                dcSel.CommandText = "SELECT RC.CODCARGOEMPRESA FROM ( SELECT VD.CODCARGOEMPRESA FROM EMPLEADO_TPP EP INNER JOIN VINCULACIONDET_TPP VD ON EP.CODEMPLEADO = VD.CODEMPLEADO WHERE EP.CODEMPLEADO = " + Motor.CrearParam(dcSel, "CODEMPLEADO", sCodEmpleado) + " AND VD.TIPOREG = 2 AND EP.ACTIVO = 'S' ORDER BY FECHAFIN DESC) RC WHERE ROWNUM < 2";
 
                 Motor.CargarDatos(dtDatos, dcSel);
 
@@ -126,9 +126,9 @@ namespace EvbeLio.EL.BD
             using (cnBD = Motor.CrearConnection())
             using (dcSel = Motor.CrearCommand(cnBD))
             {
-                // RE.FILA <= 1 returns at most one row. The table is empty when no process has the
+                // ROWNUM <= 1 returns at most one row. The table is empty when no process has the
                 // given state.
-                dcSel.CommandText = "select RE.FECHAINI FROM ( select f.FECHAINI, rownum AS FILA from procesoliquidacion_tcl p, procesoliquidaciondet_tcl pd, frecuencia_tcl f where p.codnomina = pd.codnomina and pd.codfrecuencia = F.CODFRECUENCIA and p.estado = " + Motor.CrearParam(dcSel, "sEstado", sEstado) + " and pd.codproceso = '1' ORDER BY f.FECHAINI desc) RE WHERE RE.FILA <= 1";
+                dcSel.CommandText = "select RE.FECHAINI FROM ( select f.FECHAINI from procesoliquidacion_tcl p, procesoliquidaciondet_tcl pd, frecuencia_tcl f where p.codnomina = pd.codnomina and pd.codfrecuencia = F.CODFRECUENCIA and p.estado = " + Motor.CrearParam(dcSel, "sEstado", sEstado) + " and pd.codproceso = '1' ORDER BY f.FECHAINI desc) RE WHERE ROWNUM <= 1";
                 Motor.CargarDatos(dtDatos, dcSel);
 
                 Motor.Auditoria.Pista(sAplicacion, sModulo, "S", Motor.Auditoria.SerializarJson(dtDatos));
