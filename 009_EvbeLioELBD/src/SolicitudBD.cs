@@ -113,7 +113,7 @@ namespace EvbeLio.EL.BD
                 // request of the employee.
                 if (CodSolicitud != 0) Condicion = " And sl.CodSolicitud = " + Motor.CrearParam(cm, "CodSolicitud", CodSolicitud);
                 if (CodSolicitud != 0 && CodSolicitudTipo != 0) Condicion = Condicion + " And sl.CodSolicitudTipo = " + Motor.CrearParam(cm, "CodSolicitudTipo", CodSolicitudTipo);
-                if (CodSolicitudTipo != 0) Condicion = Condicion + " And sl.CodSolicitudTipo = " + Motor.CrearParam(cm, "CodSolicitudTipo", CodSolicitudTipo);
+                if (CodSolicitud == 0 && CodSolicitudTipo != 0) Condicion = Condicion + " And sl.CodSolicitudTipo = " + Motor.CrearParam(cm, "CodSolicitudTipo", CodSolicitudTipo);
                 if (Condicion != "") cm.CommandText = cm.CommandText + Condicion;
                 // Requests are returned in ascending request code order.
                 cm.CommandText = cm.CommandText + " order by sl.CodSolicitud asc";
