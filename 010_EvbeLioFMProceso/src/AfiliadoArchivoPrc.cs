@@ -123,7 +123,6 @@ namespace EvbeLio.FM.Proceso
                             AND (
                              (T.FECHAINI BETWEEN   {_motorEntidad.Sql.Fecha(_fechaIni)} And {_motorEntidad.Sql.Fecha(_fechaFin)}) OR (T.FECHAINI < {_motorEntidad.Sql.Fecha(_fechaFin)} AND T.FechaCreacion BETWEEN  {_motorEntidad.Sql.Fecha(_fechaIni)} And ({_motorEntidad.Sql.Fecha(_fechaFin)}+1))
                             )
-)
                             ORDER BY Apellido1, Apellido2, Nombre1, Nombre2";
                         }
                         else
@@ -141,7 +140,6 @@ namespace EvbeLio.FM.Proceso
                             AND (
                              (T.FECHAINI BETWEEN   {_motorEntidad.Sql.Fecha(_fechaIni)} And {_motorEntidad.Sql.Fecha(_fechaFin)}) OR (T.FECHAINI < {_motorEntidad.Sql.Fecha(_fechaFin)} AND T.FechaCreacion BETWEEN  {_motorEntidad.Sql.Fecha(_fechaIni)} And ({_motorEntidad.Sql.Fecha(_fechaFin)}+1))
                             )
-)
                             ORDER BY Apellido1, Apellido2, Nombre1, Nombre2";
                         }
 
