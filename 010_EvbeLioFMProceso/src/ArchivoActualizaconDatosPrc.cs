@@ -87,8 +87,8 @@ namespace EvbeLio.FM.Proceso
                     foreach (var item in entidades)
                     {
                         motorEmpleador = Conexion(item);
-                        // Conexion returns null on any failure, so an entity without a usable
-                        // connection is skipped silently.
+                        // Conexion throws on any failure, so the export stops with an error.
+                        // A null engine is skipped.
                         if (motorEmpleador == null)
                         {
                             continue;
@@ -102,9 +102,8 @@ namespace EvbeLio.FM.Proceso
                                 // engine's Sql helper so the literal matches that database's
                                 // dialect.
                                 command.CommandText = "Select * from ArchivoActualizaconDatos where fechaBusqueda <=  " + motorEmpleador.Sql.Fecha(_fechaFin) + " and fechaBusqueda >=  " + motorEmpleador.Sql.Fecha(_fechaIni);
-                                // An error while reading one entity's rows is dropped, and the
-                                // loop continues with the next entity. Lines already written stay
-                                // in the file.
+                                // An error while reading one entity's rows stops the export, and
+                                // the request ends in ERROR.
                                 try
                                 {
                                     using (IDataReader reader = command.ExecuteReader())
@@ -161,13 +160,14 @@ namespace EvbeLio.FM.Proceso
                                 }
                                 catch (Exception ex)
                                 {
+                                    throw;
                                 }
                             }
                         }
                     }
 
                     // The file is closed and stored only after all entities are processed. The
-                    // request ends EXITO even when some entities were skipped.
+                    // request ends EXITO only when every entity was read.
                     _herramientasReportes.TerminarGeneracionArchivo();
                     _herramientasReportes.InsertarArchivoPlano(_archivoBase, _codPeticion, "TXT", null);
                     _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "Archivo Terminado");
@@ -225,7 +225,7 @@ namespace EvbeLio.FM.Proceso
                 string cadenaConexion =
                     Motor.LeerEscalar("SELECT CADENACONEXION FROM CONEXION_TH WHERE CODCONEXION = '" + codCon + "'", "").ToString();
                 // TIPOBD and PROVEEDORBD are stored as integers and cast straight to their enums.
-                // A non-numeric value throws and gives null.
+                // A non-numeric value throws.
                 int tipoBdConexion = Convert.ToInt32(
                     Motor.LeerEscalar("SELECT TIPOBD FROM CONEXION_TH WHERE CODCONEXION = '" + codCon + "'", "").ToString());
                 int proveedorConexion = Convert.ToInt32(
@@ -241,7 +241,7 @@ namespace EvbeLio.FM.Proceso
             }
             catch (Exception ex)
             {
-                return null;
+                throw;
             }
         }
     }
