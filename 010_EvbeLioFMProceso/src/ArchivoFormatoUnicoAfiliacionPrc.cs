@@ -217,7 +217,7 @@ namespace EvbeLio.FM.Proceso
                             query.Append("NOMBRAMIENTOFECHA AS \"Fecha de decreto o resolución de nombramiento\",");
                             query.Append("POSESIONFECHA AS \"Fecha de posesión\",");
                             query.Append("GRADO AS \"Grado en el escalafón\",");
-                            query.Append("CESANTIASPAGADAS AS \"Cesantías parciales pagadas antes de la afiliaciónCesantías parciales pagadas antes de la  afiliación\",");
+                            query.Append("CESANTIASPAGADAS AS \"Cesantías parciales pagadas antes de la afiliación\",");
                             query.Append("CONPASIVO AS \"Con pasivo / sin pasivo\",");
                             query.Append("RGCESANTIAS AS \"Régimen de cesantías\",");
                             query.Append("REGIMENPENSIONES AS \"Régimen de pensiones\"");
