@@ -163,7 +163,7 @@ namespace EvbeLio.FM.Proceso
                     {
                         var paramCon = _prestacionEconomicaPrc.SeleccionarConexion(entidadMH.CODCONEXION);
                         // Without a connection, this entity's items are not sent and are counted
-                        // as neither successful nor failed.
+                        // as failed.
                         if (paramCon != null)
                         {
 
@@ -217,11 +217,24 @@ namespace EvbeLio.FM.Proceso
 
                                     // The failure text goes back to the entity through the message
                                     // API, using the same connection as the assignment call.
-                                    _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarMensajePagoAuxilioResponse, ActualizarMensajePagoAuxilioRequest>(urlAPIMensaje, requestMensajeria, paramCon);
+                                    try
+                                    {
+                                        _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarMensajePagoAuxilioResponse, ActualizarMensajePagoAuxilioRequest>(urlAPIMensaje, requestMensajeria, paramCon);
+                                    }
+                                    catch (Exception excMensaje)
+                                    {
+                                        UtilHG.EventoCatch(excMensaje);
+                                    }
                                     iError++;
                                 }
                                 //Termina try - cath para la prestacion
                             }
+                        }
+                        else
+                        {
+                            int sinConexion = listPrestaciones.Count(x => x.CODENTIDAD == codEntidadAux);
+                            iProcesado += sinConexion;
+                            iError += sinConexion;
                         }
                     }
                     else

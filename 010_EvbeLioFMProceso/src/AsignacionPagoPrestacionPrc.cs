@@ -159,10 +159,16 @@ namespace EvbeLio.FM.Proceso
                                             Mensaje = mensajeError,
                                             Tipo = "P"
                                         };
-                                        // The failure report is itself an HTTP call outside any
-                                        // try. If it throws, the whole run ends through the outer
-                                        // handlers and the remaining items are not processed.
-                                        _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarRespuestaPagoResponse, ActualizarRespuestaPagoRequest>(rutaAPIActualizarRespuestaPago, actualizarRespuestaPagoRequest, conexion);
+                                        // The failure report is itself an HTTP call. If it throws,
+                                        // the error is logged and the run goes on with the next item.
+                                        try
+                                        {
+                                            _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarRespuestaPagoResponse, ActualizarRespuestaPagoRequest>(rutaAPIActualizarRespuestaPago, actualizarRespuestaPagoRequest, conexion);
+                                        }
+                                        catch (Exception excMensaje)
+                                        {
+                                            UtilHG.EventoCatch(excMensaje);
+                                        }
                                         registrosError++;
                                     }
                                 }

@@ -120,12 +120,19 @@ namespace EvbeLio.FM.Proceso
                                 catch (Exception ex)
                                 {
                                     // If reporting the message through the second service also
-                                    // throws, the exception reaches the outer catch and ends the
-                                    // whole job with "E".
+                                    // throws, the error is logged and the job goes on with the
+                                    // next item.
                                     string csMensajeErr = UtilHGPrc.ObtenerCadenaMensajeException(ex);
 
                                     EvbeLio.PE.Modelo.ActualizarMensajePagoAuxilioRequest auxJSON = new ActualizarMensajePagoAuxilioRequest() { CodPrestacion = c.CODPRESTACION, CodAuxilioBeneficiario = c.CODAUXILIOBENEFICIARIO, Mensaje = csMensajeErr };
-                                    var resultado = _prestacionEconomicaPrc.ClienteHttpPrestaciones<EvbeLio.PE.Modelo.ActualizarMensajePagoAuxilioResponse, EvbeLio.PE.Modelo.ActualizarMensajePagoAuxilioRequest>(apiUrlMensajePago, auxJSON, conexion);
+                                    try
+                                    {
+                                        var resultado = _prestacionEconomicaPrc.ClienteHttpPrestaciones<EvbeLio.PE.Modelo.ActualizarMensajePagoAuxilioResponse, EvbeLio.PE.Modelo.ActualizarMensajePagoAuxilioRequest>(apiUrlMensajePago, auxJSON, conexion);
+                                    }
+                                    catch (Exception excMensaje)
+                                    {
+                                        EVROLIN.HG.Comun.UtilHG.EventoCatch(excMensaje);
+                                    }
 
                                     qko = qko + 1;
                                 }

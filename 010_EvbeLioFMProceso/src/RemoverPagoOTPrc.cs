@@ -122,9 +122,16 @@ namespace EvbeLio.FM.Proceso
                                     // The failure report carries only the benefit code, the
                                     // message and Tipo "P", with no beneficiary code.
                                     ActualizarRespuestaPagoOTRequest auxJSON = new ActualizarRespuestaPagoOTRequest() { CodPrestacion = c.CODPRESTACION, Mensaje = csMensajeErr, Tipo = "P" };
-                                    // If this report call throws, the outer catch ends the whole
-                                    // job with "E".
-                                    var resultado = _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarRespuestaPagoOTResponse, ActualizarRespuestaPagoOTRequest>(apiUrlMensajePago, auxJSON, conexion);
+                                    // If this report call throws, the error is logged and the
+                                    // job goes on with the next item.
+                                    try
+                                    {
+                                        var resultado = _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarRespuestaPagoOTResponse, ActualizarRespuestaPagoOTRequest>(apiUrlMensajePago, auxJSON, conexion);
+                                    }
+                                    catch (Exception excMensaje)
+                                    {
+                                        EVROLIN.HG.Comun.UtilHG.EventoCatch(excMensaje);
+                                    }
 
                                     qko = qko + 1;
                                 }

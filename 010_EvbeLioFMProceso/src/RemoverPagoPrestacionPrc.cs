@@ -119,10 +119,16 @@ namespace EvbeLio.FM.Proceso
                                         Mensaje = mensaje,
                                         Tipo = "P"
                                     };
-                                    // If this report itself throws, the exception leaves the
-                                    // per-record catch, and the outer catch ends the whole run
-                                    // with "E".
-                                    _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarRespuestaPagoResponse, ActualizarRespuestaPagoRequest>(uriActualizarRespuestaPago, actualizarRespuestaPagoRequest, conexion);
+                                    // If this report itself throws, the error is logged and the
+                                    // run goes on with the next record.
+                                    try
+                                    {
+                                        _prestacionEconomicaPrc.ClienteHttpPrestaciones<ActualizarRespuestaPagoResponse, ActualizarRespuestaPagoRequest>(uriActualizarRespuestaPago, actualizarRespuestaPagoRequest, conexion);
+                                    }
+                                    catch (Exception excMensaje)
+                                    {
+                                        EVROLIN.HG.Comun.UtilHG.EventoCatch(excMensaje);
+                                    }
                                     registrosFallidos++;
                                 }
                             }
