@@ -163,6 +163,18 @@ namespace EvbeLio.FM.Proceso
                                     }
                                 }
                             }
+                            else
+                            {
+                                using (PrestacionOTPrc prestacionOTPrc = new PrestacionOTPrc(Motor))
+                                {
+                                    foreach (PagoPresOT_MFM prestacionSeleccionada in prestacionLista.Where(x => x.CODENTIDAD == codEntidad))
+                                    {
+                                        registro++;
+                                        prestacionOTPrc.ActualizarMensajePago(prestacionSeleccionada.CODPRESTACION, "No se encontró la conexión de la entidad " + codEntidad);
+                                        registrosError++;
+                                    }
+                                }
+                            }
                         }
                         else
                         {

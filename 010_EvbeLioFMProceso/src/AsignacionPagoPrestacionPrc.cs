@@ -173,6 +173,12 @@ namespace EvbeLio.FM.Proceso
                                     }
                                 }
                             }
+                            else
+                            {
+                                int sinConexion = prestacionLista.Count(x => x.CODENTIDAD == codEntidad);
+                                registro += sinConexion;
+                                registrosError += sinConexion;
+                            }
                         }
                         else
                         {

@@ -94,8 +94,7 @@ namespace EvbeLio.FM.Proceso
                     if (entidad != null && entidad.USARAPI == "S")
                     {
                         Conexion_MH conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
-                        // With no connection, this entity's items are skipped without counting in
-                        // qok or qko and without advancing i.
+                        // With no connection, this entity's items are skipped and counted in qko.
                         if (conexion != null)
                         {
                             foreach (PagoPresOT_MFM c in lista.Where(x => x.CODENTIDAD == codEntidad))
@@ -136,6 +135,12 @@ namespace EvbeLio.FM.Proceso
                                     qko = qko + 1;
                                 }
                             }
+                        }
+                        else
+                        {
+                            int sinConexion = lista.Count(x => x.CODENTIDAD == codEntidad);
+                            i += sinConexion;
+                            qko += sinConexion;
                         }
                     }
                     else

@@ -77,8 +77,8 @@ namespace EvbeLio.FM.Proceso
                     if (entidad != null && entidad.USARAPI == "S")
                     {
                         var conexion = _prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
-                        // Without a connection, this entity's records are not sent. They count as
-                        // neither successful nor failed, and registro does not advance for them.
+                        // Without a connection, this entity's records are not sent and count as
+                        // failed.
                         if (conexion != null)
                         {
                             foreach (var registroHabilitadoApi in prestacionesHabilitadas.Where(x => x.CODENTIDAD == codEntidad))
@@ -132,6 +132,12 @@ namespace EvbeLio.FM.Proceso
                                     registrosFallidos++;
                                 }
                             }
+                        }
+                        else
+                        {
+                            int sinConexion = prestacionesHabilitadas.Count(x => x.CODENTIDAD == codEntidad);
+                            registro += sinConexion;
+                            registrosFallidos += sinConexion;
                         }
                     }
                     else
