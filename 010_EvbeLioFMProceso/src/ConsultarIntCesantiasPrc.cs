@@ -219,7 +219,7 @@ namespace EvbeLio.FM.Proceso
             int registrosRespuestaDesconocida = 0;
             int registrosError = 0;
 
-            if (entidadAPI == null)
+            if (totalRegistros > 0)
             {
                 foreach (var item in asignadoLista.Where(x => x.CODENTIDAD != (entidadAPI?.CODENTIDAD ?? 0)))
                 {
