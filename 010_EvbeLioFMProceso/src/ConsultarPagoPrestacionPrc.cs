@@ -417,7 +417,8 @@ namespace EvbeLio.FM.Proceso
 
                                             // The two flags set the benefit-level outcome.
                                             // seModificoPrestacion is cleared by a beneficiary
-                                            // that is not found, returned, pending or unknown.
+                                            // that is not found, returned, pending, unknown or
+                                            // that raises an exception.
                                             // seTerminoPrestacion is cleared by pending, unknown
                                             // or an exception. Both still true gives status 44.
                                             // Only not-found or returned gives 45. Anything else
@@ -486,6 +487,7 @@ namespace EvbeLio.FM.Proceso
                                                     ActualizarRespuestaPagoBeneficiario(beneficiario.CODBENEFICIARIOSOLICITUD, mensaje, conexion);
 
                                                     cantErrores++;
+                                                    seModificoPrestacion = false;
                                                     seTerminoPrestacion = false;
                                                 }
                                             }
@@ -667,6 +669,7 @@ namespace EvbeLio.FM.Proceso
                                                     prestacionEconomicaPrc.ActualizarRespuestaPagoBeneficiario(beneficiario.CODBENEFICIARIOSOLICITUD, mensaje);
 
                                                     cantErrores++;
+                                                    seModificoPrestacion = false;
                                                     seTerminoPrestacion = false;
                                                 }
                                             }
