@@ -583,7 +583,7 @@ namespace EvbeLio.FM.Proceso
         public void TransaccionSiguientePaso(decimal codNovedad, decimal codProcesoNovedad, EnumEstadoPasoCotizante estadoPaso, Novedad_MFM novedad, Afiliado_MFM afiliado = null, Direccion_MTH direccionEmpleado = null, RespuestaConsultaAfiliado respuestaHosvital = null)
         {
             // Looks up the action configured for the current step and its outcome. If that action
-            // names a next step, a new step row is created with step state 51 and the request
+            // names a next step, a new step row is created with step state 50 and the request
             // state becomes 202. Otherwise no row is created and the request state is passed as
             // null. The current step is always closed with 51, whatever estadoPaso holds.
             using (ProcesoNovedadPrc procesoNovedadPrc = new ProcesoNovedadPrc(Motor))
@@ -601,7 +601,7 @@ namespace EvbeLio.FM.Proceso
                     {
                         CODNOVEDAD = codNovedad,
                         CODPROCESOPASO = procesoAccionAutorizacion.CODPROCESOPASOSIGUIENTE.Value,
-                        CODESTADOPASO = 51
+                        CODESTADOPASO = 50
                     };
                 }
                 // The close, the optional new step, and the request, member, address and response
