@@ -89,9 +89,9 @@ namespace EvbeLio.FM.Proceso
 
                 List<Entidad_MH> entidades = _embargoArchivoBD.CargarEntidadeLista(this._codCronogramaTexto);
 
-                // A null entity list returns before any file is written or any state changes, so
-                // the request keeps the "Iniciando..." status.
-                if (entidades == null) return;
+                // A null entity list is treated as empty, so the file still gets the no-results
+                // line and the request reaches its final state.
+                if (entidades == null) entidades = new List<Entidad_MH>();
 
                 List<Conexion_MH> entidadesConexiones;
 
