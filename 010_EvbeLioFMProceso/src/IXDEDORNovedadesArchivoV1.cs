@@ -170,6 +170,7 @@ namespace EvbeLio.FM.Proceso
                           + " And vd.NumVinculacion=v.NumVinculacion "
                           + " AND AliasNumero_FRH('IXDEDOR_DESQU', CAST(vd.CodEsquema AS VARCHAR2(3))) = '1' "
                           + " And ep.CodEmpresa=1 "
+                          + (_codEmpleado != 0 ? " And e.CodEmpleado=" + motorOrigen.CrearParam(command, "CodEmpleado", _codEmpleado) + " " : "")
                           + " AND vd.TipoReg IN (1, 2) "
                           + " AND (fn.Origen NOT IN (6) OR fn.Origen IS NULL) "
                           + " And vd.FechaIni is not null "
