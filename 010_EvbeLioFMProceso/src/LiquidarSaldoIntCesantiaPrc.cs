@@ -247,7 +247,13 @@ namespace EvbeLio.FM.Proceso
                             else
                             {
                                 List<AsignadoIntCesantias_MFM> lCanditos = liqSaldoInteresesPrc.ObtenerCandidatosAsync(asignado.CODENTIDAD, asignado.CODEMPLEADO, fechaFallecimiento.Value, false, true).Result;
-                                asignado = lCanditos?.FirstOrDefault();
+                                AsignadoIntCesantias_MFM candidatoAnio = lCanditos?.FirstOrDefault();
+                                if (candidatoAnio == null)
+                                {
+                                    fechaFallecimiento = fechaFallecimiento.Value.AddYears(1);
+                                    continue;
+                                }
+                                asignado = candidatoAnio;
                             }
                             // The date is moved to 31 December of the year being computed before
                             // the interest is calculated.
@@ -365,6 +371,7 @@ namespace EvbeLio.FM.Proceso
                 Registraduria_MH registroPensionado = registServicio.SeleccionarRegistroPensionado(candidato.NUMERODOCUMENTO);
                 candidato.FECHADEFUNCION = registroPensionado?.FECHADEFUNCION;
                 interesBD.ActualizarAsignadoFallecidoGalbedex(candidato);
+                asignado.FECHADEFUNCION = candidato.FECHADEFUNCION;
 
                 List<BeneficiarioEducacion> lBeneficiariosGALBEDEX = liqSaldoInteresesPrc.ObtenerBeneficiarios(asignado.CODPRESTACIONEPAGO.Value);
                 bool ExisteBenInvalidos = lBeneficiariosGALBEDEX.Any(b => !b.PORCENTAJE.HasValue);
@@ -429,7 +436,13 @@ namespace EvbeLio.FM.Proceso
                             else
                             {
                                 List<AsignadoIntCesantias_MFM> lCanditos = liqSaldoInteresesPrc.ObtenerCandidatosAsync(asignado.CODENTIDAD, asignado.CODEMPLEADO, fechaFallecimiento.Value, false, true).Result;
-                                asignado = lCanditos?.FirstOrDefault();
+                                AsignadoIntCesantias_MFM candidatoAnio = lCanditos?.FirstOrDefault();
+                                if (candidatoAnio == null)
+                                {
+                                    fechaFallecimiento = fechaFallecimiento.Value.AddYears(1);
+                                    continue;
+                                }
+                                asignado = candidatoAnio;
                             }
                             asignado.FECHA = new DateTime(fechaFallecimiento.Value.Year, 12, 31);
 
