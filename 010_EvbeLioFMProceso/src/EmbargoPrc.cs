@@ -134,7 +134,7 @@ namespace EvbeLio.FM.Proceso
             EvbeLio.FM.Modelo.Afiliado_M afiliado;
             using (var novprc = new NovPeriodicaPrc(Motor))
             {
-                afiliado = novprc.SeleccionarAfiliado(res.Embargo.CODAFILIADO, null);
+                afiliado = novprc.SeleccionarAfiliadoAPI(res.Embargo.CODAFILIADO);
                 // A missing afiliado aborts the load rather than returning an empty filter text.
                 if (afiliado == null) throw new System.ApplicationException(string.Format("No se encontro el afiliado con identificador {0}", res.Embargo.CODAFILIADO));
                 res.AfiliadoFiltro = afiliado.DOCUMENTOYNOMBRE;

@@ -208,9 +208,9 @@ namespace EvbeLio.FM.Proceso
             {
                 throw new ApplicationException($"No se encontro la novedad con identificador {codNovPeriodica}");
             }
-            // The affiliate is read through SeleccionarAfiliado with this Motor, not through the
-            // multi-environment path used for the novedad itself.
-            var afiliado = this.SeleccionarAfiliado(modelo.NovPeriodica.CODAFILIADO)
+            // The affiliate is read through the same multi-environment path used for the novedad
+            // itself.
+            var afiliado = this.SeleccionarAfiliadoAPI(modelo.NovPeriodica.CODAFILIADO)
                 ?? throw new ApplicationException($"No se encontro el afiliado con identificador {modelo.NovPeriodica.CODAFILIADO}");
             modelo.AfiliadoFiltro = afiliado.DOCUMENTOYNOMBRE;
 

@@ -84,7 +84,7 @@ namespace EvbeLio.FM.Web.Controllers
                     };
                     using (NovPeriodicaPrc objAfiliadoPrc = new NovPeriodicaPrc(Motor))
                     {
-                        Afiliado_M objAfiliado = objAfiliadoPrc.SeleccionarAfiliado(novPeriodica.CodAfiliado);
+                        Afiliado_M objAfiliado = objAfiliadoPrc.SeleccionarAfiliadoAPI(novPeriodica.CodAfiliado);
                         pNovedad.AfiliadoFiltro = objAfiliado?.DOCUMENTOYNOMBRE;
                     }
                 }
