@@ -222,7 +222,8 @@ namespace EvbeLio.FM.Proceso
                 {
                     // Es finalizada en general
                     estado = 2;
-                    procesoNovedad.CODESTADOPASO = 2;
+                    if (procesoNovedad != null)
+                        procesoNovedad.CODESTADOPASO = 2;
                 }
                 // codEstado is sent to close the current step, and estado, possibly null, is sent
                 // as the new state of the request. NovedadBD performs both changes together with
