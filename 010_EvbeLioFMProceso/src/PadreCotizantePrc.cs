@@ -879,10 +879,11 @@ namespace EvbeLio.FM.Proceso
                     }
 
                 }
-                // Reintegro, reactivación and retiro, and any request with parentesco Hermano,
-                // require the contributor to already have active beneficiaries. For a traslado
-                // with Hermano, it is the new contributor's list that is checked.
-                if (codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.ReintegroPC || codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.ReactivacionPC || codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.RetiroPC || codParentesco== (decimal)Modelo.EnumParentesco.Hermano)
+                // Reintegro that keeps the PadreCotizante type, reactivación and retiro, and any
+                // request with parentesco Hermano, require the contributor to already have active
+                // beneficiaries. For a traslado with Hermano, it is the new contributor's list
+                // that is checked.
+                if ((codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.ReintegroPC && (nuevoCodTipoAfiliado == null || nuevoCodTipoAfiliado == (decimal)Modelo.EnumFMTipoAfiliado.PadreCotizante)) || codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.ReactivacionPC || codTipoNovedad == (decimal)Modelo.EnumTipoNovedad.RetiroPC || codParentesco== (decimal)Modelo.EnumParentesco.Hermano)
                 {
                     List<Modelo.Afiliado_MFM> afiliadosPadre = null;
                     // nuevoNumDoc must have a value on the traslado path; .Value throws otherwise.
