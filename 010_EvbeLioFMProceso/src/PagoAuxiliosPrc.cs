@@ -118,7 +118,9 @@ namespace EvbeLio.FM.Proceso
                 if (response.ETY_COMPROBANTES_AP_RS.ESTADO == "0")
                 {
                     _procesoEstadoPrc.EstadoSet(_codProceso, "P", _mensajeGeneral +". Finalizando proceso.", 99);
-                    // Runs only after the external service has accepted the report.
+                    // Runs only after the external service has accepted the report. The list is
+                    // cleared so that an error from here on does not reverse recorded payments.
+                    asignadoLista = null;
                     _cronogramaBD.ActualizarAsignarPagoAuxilios(this._codCronogramaTexto, "P", "C", _usuario);
                     _cronogramaBD.ActualizarCronogramaFechaReportado(this._codCronogramaTexto, cronogramaFecha);
                     _procesoEstadoPrc.EstadoSet(_codProceso, "T", $" Proceso Terminado. Se procesaron { this._totalRegistros } prestaciones correspondientes al cronograma { this._codCronogramaTexto }. Respuesta: {response.ETY_COMPROBANTES_AP_RS.ESTADO } - Correcta la transacción.", 100);

@@ -148,6 +148,9 @@ namespace EvbeLio.FM.Proceso
                 if (respuesta.ETY_COMPROBANTES_AP_RS.ESTADO == "0")
                 {
                     _procesoEstadoPrc.EstadoSet(_codProceso, EnumProcesoEstadoFM.P.ToString(), _mensajeGeneral + ". Finalizando proceso.", 99);
+                    // The list is cleared so that an error from here on does not reverse the
+                    // payments the external service accepted.
+                    prestacionLista = null;
                     _cronogramaBD.ActualizarCronogramaFechaReportado(_codCronogramaTexto, cronogramaFecha);
 
                     _procesoEstadoPrc.EstadoSet(_codProceso, EnumProcesoEstadoFM.T.ToString(), $" Proceso Terminado. Se procesaron {_totalRegistros} prestaciones correspondientes al cronograma {_codCronogramaTexto}. Respuesta: {respuesta.ETY_COMPROBANTES_AP_RS.ESTADO} - Correcta la transacción.", 100);

@@ -148,6 +148,9 @@ namespace EvbeLio.FM.Proceso
                 if (respuesta.ETY_COMPROBANTES_AP_RS.ESTADO == "0")
                 {
                     _procesoEstadoPrc.EstadoSet(_codProceso, "P", _mensajeGeneral + ". Finalizando proceso.", 99, false);
+                    // The list is cleared so that an error from here on does not reverse the
+                    // payments the external service accepted.
+                    prestacionLista = null;
                     _cronogramaBD.ActualizarCronogramaFechaReportado(_codCronogramaTexto, cronogramaFecha);
                     _procesoEstadoPrc.EstadoSet(_codProceso, "T", string.Format(" Proceso Terminado. Se procesaron {0} prestaciones correspondientes al cronograma {1}. Respuesta: {2} - Correcta la transacción.", _totalRegistros, _codCronogramaTexto, respuesta.ETY_COMPROBANTES_AP_RS.ESTADO), 100, false);
                 }

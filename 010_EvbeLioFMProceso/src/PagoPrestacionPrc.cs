@@ -187,6 +187,9 @@ namespace EvbeLio.FM.Proceso
                 if (respuesta.ETY_COMPROBANTES_AP_RS.ESTADO == "0")
                 {
                     _procesoEstadoPrc.EstadoSet(_codProceso, "P", _mensajeGeneral + ". Finalizando proceso.", 99M, false);
+                    // The list is cleared so that an error from here on does not reverse the
+                    // payments the external service accepted.
+                    prestacionLista = null;
                     _cronogramaBD.ActualizarAsignarPagoPrestacion(_codCronogramaTexto, "P", "C");
 
                     // grabar la fecha de reportado
