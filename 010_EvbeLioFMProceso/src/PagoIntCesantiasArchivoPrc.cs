@@ -153,7 +153,7 @@ namespace EvbeLio.FM.Proceso
 
             bool esarchivo1 = false;
             // The loop ends at the first empty batch. A start beyond the end of the list writes no
-            // file and leaves the request in Procesando.
+            // file and the request is closed after the loop.
             while (true)
             {
                 var lstASintToma = lstAsignadosInteresesC.Skip(registrosTomar).Take(cantidadRegistros).ToList();
@@ -186,6 +186,10 @@ namespace EvbeLio.FM.Proceso
                 }
                 esarchivo1 = true;
                 registrosTomar = registrosTomar + cantidadRegistros;
+            }
+            if (!esarchivo1)
+            {
+                _peticionBD.CambiarEstado(_codPeticion, enumPeticionEstado.Terminado, "No hay registros para el consecutivo " + _consecutivoDesde + " del cronograma " + _codCronogramaTexto + ". Reporte Terminado.");
             }
         }
 
