@@ -152,7 +152,9 @@ namespace EvbeLio.FM.Proceso
                 {
                     _procesoEstadoPrc.EstadoSet(_codProceso, "P", _mensajeGeneral + ". Finalizando proceso.", 99);
                     // On acceptance, the items are updated with the codes "P" and "C" and the
-                    // reported date is stored, before the final status.
+                    // reported date is stored, before the final status. The list is cleared first
+                    // so that an error from here on reverses nothing already accepted.
+                    prestacionLista = null;
                     _cronogramaBD.ActualizarAsignarPagoOT(this._codCronogramaTexto, "P", "C");
                     _cronogramaBD.ActualizarCronogramaFechaReportado(this._codCronogramaTexto, cronogramaFecha);
                     _procesoEstadoPrc.EstadoSet(_codProceso, "T", string.Format(" Proceso Terminado. Se procesaron {0} prestaciones correspondientes al cronograma {1}. Respuesta: {2} - Correcta la transacción.", _totalRegistros, _codCronogramaTexto, respuestaPagoPrestacion.ETY_COMPROBANTES_AP_RS.ESTADO), 100);
@@ -267,6 +269,9 @@ namespace EvbeLio.FM.Proceso
             if (aliasLista != null && aliasLista.Any()) _aliasLista.AddRange(aliasLista);
 
             aliasLista = aliasNumeroDetPrc.SeleccionarLista(codAliasNumeroTipCue);
+            if (aliasLista != null && aliasLista.Any()) _aliasLista.AddRange(aliasLista);
+
+            aliasLista = aliasNumeroDetPrc.SeleccionarLista("PAGPENCAM");
             if (aliasLista != null && aliasLista.Any()) _aliasLista.AddRange(aliasLista);
 
             ConstruirCabecera(pagoPrestacion, cronogramaFecha);
