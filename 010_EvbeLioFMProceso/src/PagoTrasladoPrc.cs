@@ -147,6 +147,9 @@ namespace EvbeLio.FM.Proceso
                 if (respuestaPS.ETY_COMPROBANTES_AP_RS.ESTADO == "0")
                 {
                     _procesoEstadoPrc.EstadoSet(_codProceso, "P", $"{_mensajeGeneral}. Finalizando proceso.", 99, false);
+                    // The list is cleared so that an error from here on does not reverse the
+                    // payments the external service accepted.
+                    prestacionLista = null;
                     _cronogramaBD!.ActualizarCronogramaFechaReportado(_codCronogramaTexto, cronogramaFecha);
                     _procesoEstadoPrc.EstadoSet(_codProceso, "T", $" Proceso Terminado. Se procesaron {_totalRegistros} prestaciones correspondientes al cronograma {_codCronogramaTexto}. Respuesta: {respuestaPS.ETY_COMPROBANTES_AP_RS.ESTADO} - Correcta la transacción.", 100, false);
                 }
@@ -535,7 +538,7 @@ namespace EvbeLio.FM.Proceso
 
             foreach (decimal? codEntidad in prestacionLista.Select(x => x.CodEntidad).Distinct())
             {
-                motorEntidad = ObtenerMotorGeneral();
+                motorEntidad = ObtenerMotorEntidad(codEntidad!.Value);
 
                 using (TrasladoAportePrc trasladoPrc = new TrasladoAportePrc(motorEntidad))
                 {
