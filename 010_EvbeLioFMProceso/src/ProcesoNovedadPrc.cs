@@ -233,10 +233,10 @@ namespace EvbeLio.FM.Proceso
             ProcesoNovedad_MFM ultimoPasoExistente = procesoNovedadPasosExistentes.LastOrDefault();
 
             //[PasosPendientes]
-            if (procesoPasos.Any(x => x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
+            if (procesoPasos.Any(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
             {
                 foreach (var item in procesoPasos
-                    .Where(x => x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO)
+                    .Where(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO)
                     .OrderBy(x => x.ORDEN))
                 {
                     procesoPasosMD.Add(new ProcesoPasoMD
