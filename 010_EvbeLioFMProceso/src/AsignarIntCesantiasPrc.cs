@@ -118,8 +118,9 @@ namespace EvbeLio.FM.Proceso
                 List<Entidad_MH> entidadLista = _interesesCesantiasBD.SeleccionarEntidadLista();
                 List<Conexion_MH> conexionLista = _interesesCesantiasBD.SeleccionarConexionLista();
 
-                // Only the first entity marked USARAPI = "S" is sent to the remote service. If no
-                // connection matches its CODCONEXION, the remote step is skipped without an error.
+                // Only the first entity marked USARAPI = "S" is sent to the remote service, and on
+                // the entity path only when it is one of the listed entities. If no connection
+                // matches its CODCONEXION, the remote step is skipped without an error.
                 Entidad_MH entidadExterna = entidadLista.FirstOrDefault(x => x.USARAPI == "S");
 
                 if (_tipo == "PER")
@@ -217,7 +218,7 @@ namespace EvbeLio.FM.Proceso
                         ProcesarAsignadoLista(motorEntidad, asignadoLista, false);
                     }
 
-                    if (entidadExterna != null)
+                    if (entidadExterna != null && entidadArreglo.Any(c => Convert.ToDecimal(c) == Convert.ToDecimal(entidadExterna.CODENTIDAD)))
                     {
                         Conexion_MH conexion = conexionLista.Where(x => x.CODCONEXION == entidadExterna.CODCONEXION).FirstOrDefault();
 

@@ -110,7 +110,7 @@ namespace EvbeLio.FM.Proceso
                 //INVOCAR MÉTODO API ENTIDAD
 
                 // obtenemos la entidad 0469: USARAPI que define si se consume el ws o no
-                var entidadExterna = vEntidadPrc.FirstOrDefault(x => x.USARAPI == "S");
+                var entidadExterna = vEntidadPrc.FirstOrDefault(x => x.USARAPI == "S" && vEntidadLista.Any(c => Convert.ToDecimal(c) == Convert.ToDecimal(x.CODENTIDAD)));
                 // obtenemos la conexion de la entidad
                 if (entidadExterna != null)
                 {
