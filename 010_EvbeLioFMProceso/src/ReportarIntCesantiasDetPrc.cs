@@ -287,6 +287,7 @@ namespace EvbeLio.FM.Proceso
             List<Entidad_MH> entidadExternaLista = _interesesCesantiasBD.SeleccionarEntidadLista();
             List<Conexion_MH> conexionLista = _interesesCesantiasBD.SeleccionarConexionLista();
             Conexion_MH conexionExterna;
+            List<KeyValuePair<AsignadoIntCesantias_MFM, Conexion_MH>> marcasExternas = new List<KeyValuePair<AsignadoIntCesantias_MFM, Conexion_MH>>();
             // Records are handled entity by entity, so the detail lines are grouped by entity
             // rather than following the input order.
             foreach (decimal codEntidad in asignadoLista.Select(x => x.CODENTIDAD).Distinct())
@@ -323,14 +324,9 @@ namespace EvbeLio.FM.Proceso
                             }
                         }
 
-                        // Si no es reporte y es una entidad externa, se actualiza el estado en la entidad externa
+                        // Si no es reporte y es una entidad externa, se registra para actualizar el estado en la entidad externa al final
                         if (!_esReporte)
-                        {
-                            string direccionActualizarEstado = Motor.LeerConfiguracion2EF("FMCES_ACTUALIZARESTADOINTCES", "");
-                            // For API entities the reported state is set remotely; the local
-                            // ActualizarAsignadoReportado is not called for them.
-                            AsignadoIntCesantias_MFM resultado = _interesesCesantiasPrc.ClienteHttpCesantias<AsignadoIntCesantias_MFM, AsignadoIntCesantias_MFM>(direccionActualizarEstado, asignado, conexionExterna);
-                        }
+                            marcasExternas.Add(new KeyValuePair<AsignadoIntCesantias_MFM, Conexion_MH>(asignado, conexionExterna));
 
                         // Construir los pagos de prestación
                         PrestacionEconomicaPrc prestacionEconomicaEntidad = new PrestacionEconomicaPrc(Motor);
@@ -370,6 +366,13 @@ namespace EvbeLio.FM.Proceso
                         ConstruirDetallePagoPrestacion(asignado, pagoIntCesantias, prestacionEconomicaEntidad);
                     }
                 }
+            }
+            // For API entities the reported state is set remotely once every detail line is built;
+            // the local ActualizarAsignadoReportado is not called for them.
+            foreach (KeyValuePair<AsignadoIntCesantias_MFM, Conexion_MH> marca in marcasExternas)
+            {
+                string direccionActualizarEstado = Motor.LeerConfiguracion2EF("FMCES_ACTUALIZARESTADOINTCES", "");
+                AsignadoIntCesantias_MFM resultado = _interesesCesantiasPrc.ClienteHttpCesantias<AsignadoIntCesantias_MFM, AsignadoIntCesantias_MFM>(direccionActualizarEstado, marca.Key, marca.Value);
             }
             // Se actualiza el valor total en las cabeceras
             pagoIntCesantias.GROSS_AMT = _total.ToString();
