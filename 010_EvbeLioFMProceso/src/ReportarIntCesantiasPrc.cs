@@ -221,9 +221,8 @@ namespace EvbeLio.FM.Proceso
                         try
                         {
                             ReversarDetallePagos(asignadosLista, numVinculacionIni, numVinculacionFin);
-                            // Process steps are removed for the whole list, while the reversal
-                            // covers only this batch's range.
-                            ElimitarProcesoPaso(asignadosLista);
+                            // Process steps are removed only for this batch, like the reversal.
+                            ElimitarProcesoPaso(asignadosPaginados);
                         }
                         catch (Exception ex1)
                         {
