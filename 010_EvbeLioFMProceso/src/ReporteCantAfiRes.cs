@@ -193,6 +193,7 @@ namespace EvbeLio.FM.Proceso
                                     }
                                     catch (Exception)
                                     {
+                                        throw;
                                     }
                                 }
                             }
