@@ -147,9 +147,11 @@ namespace EvbeLio.FM.Proceso
 
                     foreach (decimal codENT in entidadesConsultar)
                     {
-                        // Conexion returns null on any failure. That entity is then skipped
-                        // without any mark in the file.
+                        // Conexion returns null on any failure. The report then ends with an
+                        // error.
                         mtrEncabezado = Conexion(codENT);
+                        if (mtrEncabezado == null)
+                            throw new ApplicationException($"No se pudo establecer la conexión de la entidad {codENT}");
                         if(mtrEncabezado != null)
                         {
                             // The field is overwritten for each entity, so the finally block only
@@ -216,8 +218,9 @@ namespace EvbeLio.FM.Proceso
                                             }
                                         }
                                     }
-                                    catch (Exception)
+                                    catch (Exception ex)
                                     {
+                                        throw new ApplicationException($"Error consultando la entidad {codENT}: " + ex.Message);
                                     }
                                 }
                             }
@@ -288,9 +291,10 @@ namespace EvbeLio.FM.Proceso
                 mtrEncabezado.Certificado.Usuario = Motor.Certificado.Usuario;
                 return mtrEncabezado;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Every failure ends here, so callers must check for null.
+                UtilHG.EventoCatch(ex);
                 return null;
             }
         }
