@@ -25,7 +25,7 @@ namespace EvbeLio.PE.Modelo
         public string Factor
         { get; set; }
 
-        [RegularExpression(@"^\d{0,22}$", ErrorMessage = "Valor no es válido")]
+        [RegularExpression(@"^\d{0,22}([.,]\d+)?$", ErrorMessage = "Valor no es válido")]
         public decimal Valor
         { get; set; }
     }
