@@ -19,7 +19,7 @@ namespace EvbeLio.PE.Modelo
         {
             return new[]
             {
-                HumanoEL, HumanoWeb
+                HumanoEL, HumanoWeb, FendaNo, HumanoProcesoContinuo
             };
         }
 
