@@ -23,7 +23,7 @@ namespace EvbeLio.PE.Modelo
         public string CODFACTOR
         { get; set; }
 
-        [RegularExpression(@"^\d{0,22}$", ErrorMessage = "Valor no es válido")]
+        [RegularExpression(@"^\d{0,22}([.,]\d*)?$", ErrorMessage = "Valor no es válido")]
         public decimal VALOR
         { get; set; }
 
@@ -73,7 +73,7 @@ namespace EvbeLio.PE.Modelo
         public string APLICARPORCENTAJE
         { get; set; }
 
-        [RegularExpression(@"^\d{0,22}$", ErrorMessage = "Porcentaje no es válido")]
+        [RegularExpression(@"^\d{0,22}([.,]\d*)?$", ErrorMessage = "Porcentaje no es válido")]
         public Nullable<decimal> PORCENTAJE
         { get; set; }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using EVROLIN.HG.BD;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PE.Proceso;
@@ -116,6 +117,17 @@ namespace EvbeLio.Tests.PE
         {
             var ex = Assert.IsType<InvalidOperationException>(Ejecutar(trabajo));
             Assert.Contains("'NUMBER'", ex.Message);
+        }
+
+        // The context validates the manual factor before saving it (InsertarFactorManual): a value and a percentage
+        // with decimals are valid.
+        [Fact]
+        public void El_factor_manual_con_decimales_es_valido()
+        {
+            var factor = new EvbeLio.PE.Modelo.PrestacionFactorManual_MPE { CODPRESTACION = 5m, CODFACTOR = "F1", VALOR = 1250.75m, PORCENTAJE = 12.5m };
+            var errores = new List<ValidationResult>();
+            Assert.True(Validator.TryValidateObject(factor, new ValidationContext(factor), errores, true),
+                string.Join(", ", errores.Select(e => e.ErrorMessage)));
         }
     }
 }
