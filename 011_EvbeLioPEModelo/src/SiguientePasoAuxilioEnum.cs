@@ -223,8 +223,8 @@ namespace EvbeLio.PE.Modelo
           (decimal)ProcesoPasoAuxilioEnum.Liquidacion.Id,
           (decimal)EstadoPrestacionAuxilioEnum.Liquidacion.Id,
           (decimal)EstadoPasoAuxilioEnum.Resuelto.Id,
-          (decimal)ProcesoPasoAuxilioEnum.Respuesta.Id,
-          (decimal)EstadoPrestacionAuxilioEnum.RespuestaAuxilio.Id,
+          (decimal)ProcesoPasoAuxilioEnum.ValidacionLiquidacion.Id,
+          (decimal)EstadoPrestacionAuxilioEnum.ValidacionLiquidacion.Id,
           "N",
           (decimal)AuxilioAsignacionEnum.ValidacionLiquidacion.Id);
 

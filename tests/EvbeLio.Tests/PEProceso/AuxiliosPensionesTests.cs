@@ -67,5 +67,15 @@ namespace EvbeLio.Tests.PEProceso
                 Assert.Equal("La fecha de nacimiento no puede ser mayor", ex.Message);
             }
         }
+
+        // The aid flow table: a settlement resolved in Liquidacion goes on to its validation, not to the answer.
+        [Fact]
+        public void La_liquidacion_resuelta_pasa_a_su_validacion()
+        {
+            var siguiente = EvbeLio.PE.Modelo.SiguientePasoAuxilioEnum.Filtro(FendaNo.Modelo.PE.ProcesoPasoAuxilioEnum.Liquidacion.Id,
+                FendaNo.Modelo.PE.EstadoPrestacionAuxilioEnum.Liquidacion.Id, FendaNo.Modelo.PE.TO.EstadoPasoAuxilioEnum.Resuelto.Id);
+            Assert.Equal((decimal)FendaNo.Modelo.PE.ProcesoPasoAuxilioEnum.ValidacionLiquidacion.Id, siguiente.CodProcesoPasoNuevo);
+            Assert.Equal((decimal)FendaNo.Modelo.PE.EstadoPrestacionAuxilioEnum.ValidacionLiquidacion.Id, siguiente.CodEstadoPrestacionNuevo);
+        }
     }
 }
