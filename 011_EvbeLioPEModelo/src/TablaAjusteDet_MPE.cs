@@ -23,7 +23,7 @@ namespace EvbeLio.PE.Modelo
         public decimal MES
         { get; set; }
 
-        [RegularExpression(@"^\d{0,22}$", ErrorMessage = "Factor no es válido")]
+        [RegularExpression(@"^\d{0,22}([.,]\d+)?$", ErrorMessage = "Factor no es válido")]
         public decimal FACTOR
         { get; set; }
     }
