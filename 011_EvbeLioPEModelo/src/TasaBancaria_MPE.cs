@@ -22,11 +22,11 @@ namespace EvbeLio.PE.Modelo
         public Nullable<DateTime> FECHAFIN
         { get; set; }
 
-        [RegularExpression(@"^\d{0,22}$", ErrorMessage = "TasaMensual no es válido")]
+        [RegularExpression(@"^\d{0,22}([.,]\d+)?$", ErrorMessage = "TasaMensual no es válido")]
         public decimal TASA
         { get; set; }
 
-        [RegularExpression(@"^\d{0,22}$", ErrorMessage = "TasaCorriente no es válido")]
+        [RegularExpression(@"^\d{0,22}([.,]\d+)?$", ErrorMessage = "TasaCorriente no es válido")]
         public decimal TASACORRIENTE
         { get; set; }
     }
