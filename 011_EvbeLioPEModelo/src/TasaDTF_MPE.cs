@@ -24,7 +24,7 @@ namespace EvbeLio.PE.Modelo
         public Nullable<DateTime> FECHAFIN
         { get; set; }
 
-        [RegularExpression(@"^\d{0,22}$", ErrorMessage = "Tasa no es válido")]
+        [RegularExpression(@"^\d{0,22}([.,]\d+)?$", ErrorMessage = "Tasa no es válido")]
         public decimal TASA
         { get; set; }
     }
