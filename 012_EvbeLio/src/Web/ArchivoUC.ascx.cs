@@ -80,7 +80,7 @@ namespace EvbeLio.Web
 
                 string extension = System.IO.Path.GetExtension(inFile.PostedFile.FileName);
 
-                if (!inFile.Accept.Contains(extension))
+                if (extension == "" || !inFile.Accept.Split(',').Any(a => a.Trim().Equals(extension, StringComparison.OrdinalIgnoreCase)))
                     {
                     //Si la extension del archivo no esta permitida
                     wrkMensaje = "Error: la extension del archivo no esta permitida.";

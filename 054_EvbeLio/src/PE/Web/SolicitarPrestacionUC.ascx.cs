@@ -918,7 +918,7 @@ namespace EvbeLio.PE.Web
 
             //Obtener extensión del archivo
             string extensionArchivo = Path.GetExtension(inArchivo.PostedFile.FileName);
-            if (!inArchivo.Accept.Contains(extensionArchivo))
+            if (extensionArchivo == "" || !inArchivo.Accept.Split(',').Any(a => a.Trim().Equals(extensionArchivo, StringComparison.OrdinalIgnoreCase)))
                 throw new ApplicationException("La extensión del archivo no esta permitida.");
 
             //Obtener el nombre del archivo
