@@ -46,7 +46,7 @@ namespace EvbeLio.Web
                     if (WrkSplitStr[WrkSplitStr.Length - 1].ToUpper() != "PDF") wrkCadena = "attachment; ";
 
                     // Especificar que siempre quiere recibir este archivo como un fichero adjunto y especificar que se el nombre del archivo
-                    Response.AddHeader("Content-Disposition", wrkCadena + " filename=\"" + archivo + "\"");
+                    Response.AddHeader("Content-Disposition", wrkCadena + " filename=\"" + System.IO.Path.GetFileName(Fila["ArchivoNombre"].ToString()) + "\"");
 
                     // Especificar el tipo de contenido
                     Response.ContentType = ContentTypeSegunFormato(WrkSplitStr[WrkSplitStr.Length - 1].ToString()); ;

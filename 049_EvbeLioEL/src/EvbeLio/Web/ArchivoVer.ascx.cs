@@ -36,7 +36,7 @@ namespace EvbeLio.Web
                     String[] arrArchivos = sNombreArchivo.Split(new char[] { '.' });
                     if (arrArchivos[arrArchivos.Length - 1].ToUpper() != "PDF")
                         sDescarga = "attachment; ";
-                    Response.AddHeader("Content-Disposition", sDescarga + "filename=" + sNombreArchivo);
+                    Response.AddHeader("Content-Disposition", sDescarga + "filename=" + Path.GetFileName(dr["ArchivoNombre"].ToString()));
                     //asignar el tipo de recurso
                     Response.ContentType = ContentTypeSegunFormato(arrArchivos[arrArchivos.Length - 1].ToString());
                     //Utiliza OutputStream(secuencia de salida) para escribir datos de saldida del archivo
