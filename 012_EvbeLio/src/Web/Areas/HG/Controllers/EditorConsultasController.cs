@@ -142,14 +142,14 @@ namespace EvbeLio.Web.Areas.HG.Controllers
 
 				if (ConsultaSql.ToUpper().Contains("FROM"))
 				{
-					_TextoSelect = ConsultaSql.ToUpper().Split(new string[] { "FROM" }, StringSplitOptions.None)[0];
-					_TextoFrom = "FROM" + ConsultaSql.ToUpper().Split(new string[] { "FROM" }, StringSplitOptions.None)[1];
+					_TextoSelect = DividirSql(ConsultaSql, "FROM")[0];
+					_TextoFrom = "FROM" + DividirSql(ConsultaSql, "FROM")[1];
 				}
 
 				if (_TextoFrom.ToUpper().Contains("WHERE"))
 				{
-					_TextoWhere = "WHERE" + _TextoFrom.ToUpper().Split(new string[] { "WHERE" }, StringSplitOptions.None)[1];
-					_TextoFrom = _TextoFrom.ToUpper().Split(new string[] { "WHERE" }, StringSplitOptions.None)[0];
+					_TextoWhere = "WHERE" + DividirSql(_TextoFrom, "WHERE")[1];
+					_TextoFrom = DividirSql(_TextoFrom, "WHERE")[0];
 				}
 
 				if (!String.IsNullOrEmpty(_TextoWhere))
@@ -165,14 +165,14 @@ namespace EvbeLio.Web.Areas.HG.Controllers
 				{
 					if (!String.IsNullOrEmpty(_TextoWhere))
 					{
-						_TextoWhere = _textoTmp.ToUpper().Split(new string[] { "GROUP" }, StringSplitOptions.None)[0];
+						_TextoWhere = DividirSql(_textoTmp, "GROUP")[0];
 					}
 					else
 					{
-						_TextoFrom = _textoTmp.ToUpper().Split(new string[] { "GROUP" }, StringSplitOptions.None)[0];
+						_TextoFrom = DividirSql(_textoTmp, "GROUP")[0];
 					}
 					
-					_TextoGroupBy = "GROUP" + _textoTmp.ToUpper().Split(new string[] { "GROUP" }, StringSplitOptions.None)[1];
+					_TextoGroupBy = "GROUP" + DividirSql(_textoTmp, "GROUP")[1];
 				}
 
 				if (!String.IsNullOrEmpty(_TextoGroupBy))
@@ -192,17 +192,17 @@ namespace EvbeLio.Web.Areas.HG.Controllers
 				{
 					if (!String.IsNullOrEmpty(_TextoGroupBy))
 					{
-						_TextoGroupBy = _textoTmp.ToUpper().Split(new string[] { "ORDER" }, StringSplitOptions.None)[0];
+						_TextoGroupBy = DividirSql(_textoTmp, "ORDER")[0];
 					}
 					else if (!String.IsNullOrEmpty(_TextoWhere))
 					{
-						_TextoWhere = _textoTmp.ToUpper().Split(new string[] { "ORDER" }, StringSplitOptions.None)[0];
+						_TextoWhere = DividirSql(_textoTmp, "ORDER")[0];
 					}
 					else
 					{
-						_TextoFrom = _textoTmp.ToUpper().Split(new string[] { "ORDER" }, StringSplitOptions.None)[0];
+						_TextoFrom = DividirSql(_textoTmp, "ORDER")[0];
 					}
-					_TextoOrderBy = "ORDER" + _textoTmp.ToUpper().Split(new string[] { "ORDER" }, StringSplitOptions.None)[1];
+					_TextoOrderBy = "ORDER" + DividirSql(_textoTmp, "ORDER")[1];
 				}
 				try
 				{
@@ -228,6 +228,12 @@ namespace EvbeLio.Web.Areas.HG.Controllers
 				MostrarMensajes(Mensajes);
 			}
 			return RedirectToAction("Crear", new { IDMM = Request.Params["IDMM"], CodModulo = "AH" });
+		}
+
+		private static string[] DividirSql(string texto, string palabra)
+		{
+			int _pos = texto.IndexOf(palabra, StringComparison.OrdinalIgnoreCase);
+			return new string[] { texto.Substring(0, _pos), texto.Substring(_pos + palabra.Length) };
 		}
 		#endregion
 
@@ -267,7 +273,7 @@ namespace EvbeLio.Web.Areas.HG.Controllers
 				MostrarMensajes(Mensajes);
 				return RedirectToAction("Filtro", "EditorConsultas", new { IDMM = Request.Params["IDMM"] });
 			}
-			return Json(new { operacion = "1" });
+			return Json(new { operacion = (iTipo == (int)(ExcepcionTipo.Info)) ? "1" : "0", mensaje = sMensaje });
 		}
 		#endregion
 
