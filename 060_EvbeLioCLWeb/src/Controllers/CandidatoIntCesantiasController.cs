@@ -121,7 +121,7 @@ namespace EvbeLio.CL.Web.Controllers
 
                 Mensajes.Agregar(string.Format("Se inicio satisfactoriamente el proceso {0}", codigoProceso));
                 MostrarMensajes(Mensajes);
-                Response.Redirect("~/Default.aspx?IdControl=HG/ProcesoEstadoUC&IDMM=PR&Modo=I");
+                return Redirect("~/Default.aspx?IdControl=HG/ProcesoEstadoUC&IDMM=PR&Modo=I");
 
             }
             catch (Exception e)

@@ -233,9 +233,9 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
                     ModeloTraslado = PTraslado.CargarDatosGeneralesTraslado(decimal.Parse(ModeloTraslado.TrasladoInfo.CodEmpleado.ToString()));
                     PTraslado.CargarDatosTraslado(CodTramite, ref ModeloTraslado, Origen);
                     if (long.Parse(Origen).Equals(1))
-                        Response.Redirect("~/Default.aspx?IdControl=TramiteFltUC");
+                        return Redirect("~/Default.aspx?IdControl=TramiteFltUC");
                     else
-                        Response.Redirect("~/Default.aspx?IdControl=TramiteValidaFltUC");
+                        return Redirect("~/Default.aspx?IdControl=TramiteValidaFltUC");
                 }
             }
             catch (Exception ex)

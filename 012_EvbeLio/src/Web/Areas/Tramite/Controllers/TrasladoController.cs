@@ -102,7 +102,7 @@ namespace EvbeLio.Web.Areas.Tramite.Controllers
                     decimal CodTramite = ModeloTraslado.TrasladoInfo.CodTramite;
                     ModeloTraslado = Prc.CargarDatosGeneralesTraslado(decimal.Parse(ModeloTraslado.TrasladoInfo.CodEmpleado.ToString()));
                     Prc.CargarDatosTraslado(CodTramite, ref ModeloTraslado, Origen);
-                    Response.Redirect("~/Default.aspx?IdMenu=TR&IdControl=TR/TramiteFltUC&IDMM=TRVT");
+                    return Redirect("~/Default.aspx?IdMenu=TR&IdControl=TR/TramiteFltUC&IDMM=TRVT");
                 }
             }
             catch (Exception Ex)
