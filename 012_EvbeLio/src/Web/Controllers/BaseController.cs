@@ -59,7 +59,10 @@ namespace EvbeLio.Web.Controllers
             base.OnException(filterContext);
             // Exceptions already marked handled keep their own result.
             if (!filterContext.ExceptionHandled)
+            {
                 filterContext.Result = new RedirectResult("~/Default.aspx");
+                filterContext.ExceptionHandled = true;
+            }
         }
 
 
