@@ -17,7 +17,7 @@ namespace EvbeLio.Web
     public class Global : System.Web.HttpApplication
     {
 
-        private ILog oLog;
+        private ILog oLog = LogManager.GetLogger("EvbeLio");
 
 
         public Global()
