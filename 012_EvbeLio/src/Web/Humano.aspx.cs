@@ -227,7 +227,7 @@ namespace EvbeLio.Web
             else if (IdControl.ToUpper().EndsWith("UC"))
             {
                 sIdUC = IdControl;
-                sIdFilUC = Regex.Replace(IdControl, "UC", "FltUC", RegexOptions.IgnoreCase);
+                sIdFilUC = Regex.Replace(IdControl, "UC$", "FltUC", RegexOptions.IgnoreCase);
             }
             else
             {
