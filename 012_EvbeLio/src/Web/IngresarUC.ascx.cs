@@ -660,6 +660,19 @@ namespace EvbeLio.Web
                 }
                 else
                 {
+                    string sCambiarLdap = "N";
+                    string sEstadoLdap = "A";
+                    object oFechaCambioLdap = System.DBNull.Value;
+                    object oUltimoAccesoLdap = System.DBNull.Value;
+                    decimal dContFallidosLdap = 0;
+                    using (UsuarioBD oUsuario = new UsuarioBD(Motor))
+                    {
+                        oUsuario.DatosUsuario(txtUsuario.Text, ref sCambiarLdap, ref oFechaCambioLdap, ref oUltimoAccesoLdap, ref sEstadoLdap, ref dContFallidosLdap);
+                    }
+                    if (sEstadoLdap == "B")
+                    {
+                        throw new System.ApplicationException("Usuario Bloqueado, comuniquese con el Administrador del Sistema");
+                    }
                     Certificado.Usuario = sUsuario;
                     var jsonUser = Motor.Auditoria.SerializarObjetoJson(new { Usuario = sUsuario });
                     Motor.Auditoria.Pista("HG", "IniciarSesion", "S", jsonUser);
