@@ -185,7 +185,7 @@ namespace EvbeLio.Web
                     decimal dNoVinculado = 0; // Variables donde guardaremos la cantidad de Códigos No Vinculados
 
                     //Obtenemos la ruta externa del archivo
-                    string sFile = Server.MapPath("Archivos") + System.IO.Path.DirectorySeparatorChar + System.DateTime.Now.ToString("yyyyMMhhmmss") + Motor.Certificado.Entidad + "_" + inFile.PostedFile.FileName.Substring(i1);
+                    string sFile = Server.MapPath("Archivos") + System.IO.Path.DirectorySeparatorChar + System.DateTime.Now.ToString("yyyyMMhhmmss") + Motor.Certificado.Entidad + "_" + inFile.PostedFile.FileName.Substring(i1) + ".txt";
 
 
                     // An empty label is stored as a database null rather than an empty string.
@@ -194,8 +194,8 @@ namespace EvbeLio.Web
                         dEtiqueta = txtEtiqueta.Text;
 
 
-                    // The upload is written under Archivos as time stamp, entity, "_" and the
-                    // client file name, then read back line by line.
+                    // The upload is written under Archivos as time stamp, entity, "_", the
+                    // client file name and ".txt", then read back line by line.
                     using (ListaDetBD ListaDetBD = new ListaDetBD(Motor))
                     {
 
