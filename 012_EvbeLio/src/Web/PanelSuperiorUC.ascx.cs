@@ -100,7 +100,7 @@ namespace EvbeLio.Web
                     else if (sIdControl.ToUpper().EndsWith("UC"))
                     {//Se ha indicado el ID control del Nuevo
                         sIdControlNuevo = sIdControl;                        
-                        sIdControlFiltro = Regex.Replace(sIdControl, "UC", "FltUC", RegexOptions.IgnoreCase);
+                        sIdControlFiltro = Regex.Replace(sIdControl, "UC$", "FltUC", RegexOptions.IgnoreCase);
                     }else
 	                {
                         sIdControlNuevo = sIdControl;                        
