@@ -152,7 +152,7 @@ namespace EvbeLio.Web
                 {
                     string respuesta = await prcIntegracionTNS.PostTNS<EgresoGiroTNS_MHG>(modelEgreso, HG.Modelo.EnumTNS.Parametro, "v2/Recibo/CrearEgresoGiro");
 
-                    string numeroEgreso = modelEgreso.numero;
+                    string numeroEgreso = respuesta;
                     Motor.Auditoria.Pista("HG", "IntegracionTNS-EgresoGiro", "P", "Peticion=" + sPeticion + ", Egreso/Giro creado: " + numeroEgreso);
 
                     return numeroEgreso;
