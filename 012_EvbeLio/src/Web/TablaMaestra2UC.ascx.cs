@@ -445,7 +445,7 @@ namespace EvbeLio.Web
                         {
                             string sValor = drDataset.ItemArray[iCol].ToString();
 
-                            if (blnEsHTML && txtColumna.ID.Equals("txtColumna_ESHTML") && (string.IsNullOrWhiteSpace(sValor) || sValor.Equals("N")))
+                            if (blnEsHTML && txtColumna != null && txtColumna.ID.Equals("txtColumna_ESHTML") && (string.IsNullOrWhiteSpace(sValor) || sValor.Equals("N")))
                             {
                                 blnEsHTML = false;
                                 txtHtmlEditorClientId = string.Empty;
@@ -569,7 +569,7 @@ namespace EvbeLio.Web
             arrayCodigoLista = CodigoLista.Split('|');
             arrayDescripcionLista = DescripcionLista.Split('|');
 
-            for (i = 0; i < arrayCodigoLista.GetUpperBound(0); i++)
+            for (i = 0; i <= arrayCodigoLista.GetUpperBound(0) && i < arrayDescripcionLista.Length; i++)
             {
                 if (arrayDescripcionLista[i].Trim() != "")
                 {
@@ -834,8 +834,10 @@ namespace EvbeLio.Web
                                 Control c4 = (Control)c3;
 
                                 //Se trata de un control autogenerado
-                                if (c3 is Panel && c4.Controls.Count > 0 && c4.Controls[0].Controls.Count > 0)
-                                    c4 = (Control)c4.Controls[0].Controls[0].Controls[1];
+                                if (c3 is Panel && c4.Controls.Count >= 2 && c4.Controls[1].Controls.Count > 0)
+                                    c4 = (Control)c4.Controls[1].Controls[0];
+                                if (c4 is Panel)
+                                    continue;
                                 
                                 string r = c4.ID.Split('_')[0];
 
