@@ -63,15 +63,15 @@ namespace EvbeLio.Web
             }
             else
             {
-                // The column text boxes are built dynamically, so they must be recreated with the
-                // same IDs on every postback. Only then do the posted edits reach them before the
-                // click handlers call GuardarActual.
-                CargarColumnas(true);
                 // Unless txtReg is a number from 1 to dvDatos.Count, it is reset to the first
                 // record, so handlers can parse it and index the view.
                 if (!Validar.EsNumero(txtReg.Text)) UbicarAPrimerRegistro();
                 if ((int.Parse(txtReg.Text) > 0) == false) UbicarAPrimerRegistro();
                 if (int.Parse(txtReg.Text) > dvDatos.Count) UbicarAPrimerRegistro();
+                // The column text boxes are built dynamically, so they must be recreated with the
+                // same IDs on every postback. Only then do the posted edits reach them before the
+                // click handlers call GuardarActual.
+                CargarColumnas(true);
             }
         }
 
@@ -270,6 +270,7 @@ namespace EvbeLio.Web
         {
             try
             {
+                GuardarActual();
 
                 //Agregar un registro
                 DataRow drnuevo = bdTablaMaestra.dsMaestra.Tables[0].NewRow();
@@ -403,7 +404,10 @@ namespace EvbeLio.Web
                             {
                                 sPropiedad = ctr.ID.Split('_')[1];
                                 txt = (TextBox)ctr;
-                                valores[index] = txt.Text;
+                                if (txt.Text.Length == 0 && dr.Table.Columns[index].DataType != typeof(string))
+                                    valores[index] = DBNull.Value;
+                                else
+                                    valores[index] = txt.Text;
                                 index++;
                             }
                         }
