@@ -160,6 +160,10 @@ namespace EvbeLio.Web
             {
                 lblMensaje.Text = "Valor para filtro no valido";
             }
+            else if (ddlColumnas.SelectedItem == null)
+            {
+                lblMensaje.Text = "Seleccione una columna para el filtro";
+            }
             else
             {
                 Condicion = ddlColumnas.SelectedItem.Text + " " + ddlOperador.SelectedValue;
@@ -180,6 +184,8 @@ namespace EvbeLio.Web
                             break;
                         case "DECIMAL" :
                         case "INTEGER" :
+                        case "INT32" :
+                        case "INT64" :
                         case "LONG" :
                         case "DOUBLE" :
                             if (!Validar.EsNumero(txtValor.Text))
