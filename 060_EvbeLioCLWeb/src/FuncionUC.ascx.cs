@@ -247,6 +247,8 @@ namespace EvbeLio.CL.Web {
                                 break;
                             case "DECIMAL":
                             case "INTEGER":
+                            case "INT32":
+                            case "INT64":
                             case "LONG":
                             case "DOUBLE":
                                 sCadCab = "N";
@@ -292,6 +294,8 @@ namespace EvbeLio.CL.Web {
                     break;
                 case "DECIMAL":
                 case "INTEGER":
+                case "INT32":
+                case "INT64":
                 case "LONG":
                 case "DOUBLE":
                     this.sTipoCampo = "N";

@@ -114,6 +114,11 @@ namespace EvbeLio.Web
             }
             else
             {
+                if (ddlColumnas.SelectedItem == null)
+                {
+                    lblMensaje.Text = "Seleccione una tabla";
+                    return ;
+                }
                 Condicion = ddlColumnas.SelectedItem.Text + " " + ddlOperador.SelectedValue;
 
                 if (bValor)
@@ -132,6 +137,8 @@ namespace EvbeLio.Web
                             break;
                         case "DECIMAL" :
                         case "INTEGER" :
+                        case "INT32" :
+                        case "INT64" :
                         case "LONG" :
                         case "DOUBLE" :
                             if (!Validar.EsNumero(txtValor.Text))
