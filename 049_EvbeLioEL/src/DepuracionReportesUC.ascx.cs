@@ -424,7 +424,7 @@ namespace EvbeLio.EL
             string[] lsCodigoLista = CodigoLista.Split('|');
             string[] lsDescripcionListas = DescripcionLista.Split('|');
             //carga
-            for (i = 0; i < lsCodigoLista.GetUpperBound(0); i++)
+            for (i = 0; i <= lsCodigoLista.GetUpperBound(0) && i < lsDescripcionListas.Length; i++)
             {
                 if (lsDescripcionListas[i].Trim() != "")
                 {
@@ -501,7 +501,7 @@ namespace EvbeLio.EL
                                 if ((iParam & 16) == 16)
                                     P = "%";
 
-                                Campo += String.Format("<Param><Cod>{0}</Cod><Valor>{1}</Valor><TipoDato>{2}</TipoDato></Param>", CodParam, strText + P, TipoDato);
+                                Campo += String.Format("<Param><Cod>{0}</Cod><Valor>{1}</Valor><TipoDato>{2}</TipoDato></Param>", CodParam, System.Security.SecurityElement.Escape(strText + P), TipoDato);
                                 Nombre += strText + ",";
                             }
                         }

@@ -777,7 +777,7 @@ namespace EvbeLio.EL
             ListItem li;
             string[] codigos = CodigoLista.Split('|');
             string[] descripciones = DescripcionLista.Split('|');
-            for (i = 0; i < codigos.GetUpperBound(0); i++)
+            for (i = 0; i <= codigos.GetUpperBound(0) && i < descripciones.Length; i++)
             {
                 if (descripciones[i].Trim() != "")
                 {
@@ -877,13 +877,13 @@ namespace EvbeLio.EL
                                         sValorBDAnterior = sValorBDAnterior + ValorCodNomina(sValor);
                                         sValor = sValorBDAnterior;
 
-                                        sParametros = sParametros + String.Format(@"<Param><Cod>{0}</Cod><Valor>{1}</Valor><TipoDato>{2}</TipoDato></Param>", sCodParam, sValor + sTipoDato, TipoDato);
+                                        sParametros = sParametros + String.Format(@"<Param><Cod>{0}</Cod><Valor>{1}</Valor><TipoDato>{2}</TipoDato></Param>", sCodParam, System.Security.SecurityElement.Escape(sValor + sTipoDato), TipoDato);
                                         condicion = condicion + sValor + ",";
                                     }
                                 }
                                 else
                                 {
-                                    sParametros = sParametros + String.Format(@"<Param><Cod>{0}</Cod><Valor>{1}</Valor><TipoDato>{2}</TipoDato></Param>", sCodParam, sValor + sTipoDato, TipoDato);
+                                    sParametros = sParametros + String.Format(@"<Param><Cod>{0}</Cod><Valor>{1}</Valor><TipoDato>{2}</TipoDato></Param>", sCodParam, System.Security.SecurityElement.Escape(sValor + sTipoDato), TipoDato);
                                     condicion = condicion + sValor + ",";
                                 }
                             }

@@ -240,7 +240,7 @@ namespace EVROLIN.HG.Web
             string[] sCodigoLista = CodigoLista.Split('|');
             string[] sDescripcionLista = DescripcionLista.Split('|');
             ListItem item;
-            for (n = 0; n < sCodigoLista.GetUpperBound(0); n++)
+            for (n = 0; n <= sCodigoLista.GetUpperBound(0) && n < sDescripcionLista.Length; n++)
             {
                 if (sDescripcionLista[n].Trim() != "")
                 {

@@ -1213,7 +1213,7 @@ namespace EVROLIN.HG.Web
             string[] VectorCodigos = CodigoLista.Split('|');
             string[] VectorDescripciones = DescripcionLista.Split('|');
 
-            for (i = 0; i < VectorCodigos.GetUpperBound(0); i++)
+            for (i = 0; i <= VectorCodigos.GetUpperBound(0) && i < VectorDescripciones.Length; i++)
             {
                 if (VectorDescripciones[i].Trim() != "")
                 {
@@ -1231,7 +1231,7 @@ namespace EVROLIN.HG.Web
             string[] VectorCodigos = CodigoLista.Split('|');
             string[] VectorDescripciones = DescripcionLista.Split('|');
 
-            for (i = 0; i < VectorCodigos.GetUpperBound(0); i++)
+            for (i = 0; i <= VectorCodigos.GetUpperBound(0) && i < VectorDescripciones.Length; i++)
             {
                 if (VectorDescripciones[i].Trim() != "")
                 {

@@ -346,7 +346,7 @@ namespace EvbeLio.Web
             ListItem LI;
             string[] aC = CodigoLista.Split('|');
             string[] aD = DescripcionLista.Split('|');
-            for (i = 0; i < aC.GetUpperBound(0); i++)
+            for (i = 0; i <= aC.GetUpperBound(0) && i < aD.Length; i++)
             {
                 if (aD[i].Trim() != "")
                 {
@@ -387,7 +387,7 @@ namespace EvbeLio.Web
                     {
                         Control controlInterno3 = controlInterno2;
                         if (controlInterno2 is Panel && controlInterno2.Controls.Count > 0 && controlInterno2.Controls[0].Controls.Count > 0)
-                            controlInterno3 = controlInterno2.Controls[0].Controls[0].Controls[1];
+                            controlInterno3 = controlInterno2.Controls[0].Controls[0];
 
                         if (controlInterno3.ID.IndexOf('_') < 0)
                             continue;
@@ -429,7 +429,7 @@ namespace EvbeLio.Web
 
                            if (!string.IsNullOrWhiteSpace(returns))
                            {
-                                break;
+                                return returns;
                            }
                         }
                     }//for
@@ -554,7 +554,7 @@ namespace EvbeLio.Web
                                 }
 
                                 lpatrones.Add(sCod);
-                                sParametros += "<Param><Cod>" + sCod + "</Cod><Valor>" + sParam + iJiji + "</Valor><TipoDato>" + sCategoriaParam + "</TipoDato></Param>";
+                                sParametros += "<Param><Cod>" + sCod + "</Cod><Valor>" + System.Security.SecurityElement.Escape(sParam + iJiji) + "</Valor><TipoDato>" + sCategoriaParam + "</TipoDato></Param>";
                                 sQueryString += sParam + ",";
                             }
 
