@@ -1229,7 +1229,7 @@ namespace EvbeLio.ED.Proceso
 
             if (lista.Count > 0)
             {
-                Dictionary<string, object> motivoCambio = lista.FirstOrDefault(x => x["Detalle"].ToString().Contains($"\"CodAtributoTipo\":{codAtributoTipo}"));
+                Dictionary<string, object> motivoCambio = lista.FirstOrDefault(x => Newtonsoft.Json.JsonConvert.DeserializeObject<DetalleCambioAtributoTipo>(x["Detalle"].ToString())?.CodAtributoTipo == codAtributoTipo);
                 if (motivoCambio != null)
                 {
                     DetalleCambioAtributoTipo detalleCambioAtributoTipoViejo = Newtonsoft.Json.JsonConvert.DeserializeObject<DetalleCambioAtributoTipo>(motivoCambio["DetalleAnterior"].ToString());
