@@ -218,9 +218,17 @@ namespace EvbeLio.ED.Proceso
             // evaluator change are written in one transaction. This keeps the history consistent
             // with the stored evaluator.
             Motor.BeginTransaction();
-            _evaluacionEmpleado2Prc.InsertarMotivoCambio(codEvaluacion, codEmpleado, secuencia, codMotivoCambio, DateTime.Now, detalleActual, detalleAnterior);
-            _evaluacionAdmProvisionalBD.ActualizarEvaluador(codEvaluacion, codEmpleado, secuencia, Convert.ToDecimal(codEvaluador), DateTime.Now);
-            Motor.CommitTransaction();
+            try
+            {
+                _evaluacionEmpleado2Prc.InsertarMotivoCambio(codEvaluacion, codEmpleado, secuencia, codMotivoCambio, DateTime.Now, detalleActual, detalleAnterior);
+                _evaluacionAdmProvisionalBD.ActualizarEvaluador(codEvaluacion, codEmpleado, secuencia, Convert.ToDecimal(codEvaluador), DateTime.Now);
+                Motor.CommitTransaction();
+            }
+            catch
+            {
+                Motor.RollbackTransaction();
+                throw;
+            }
         }
 
         /// <summary>
@@ -694,10 +702,12 @@ namespace EvbeLio.ED.Proceso
         public EmpleadoInformacionLaboral CargarInformacionLaboral(decimal codEvaluacion, decimal codEmpleado)
         {
             var codEvaluacionMotivo = 0;
-            // Both criteria reads share codEvaluacionMotivo by ref, so afterwards it holds
-            // whatever the second read left in it.
+            var codEvaluacionMotivoSecundario = 0;
+            // Each criteria read returns its own motive, and the motive of the set that supplies
+            // the first row is kept.
             var dtPrincipal = CargarInformacionEvaluados(codEvaluacion, ref codEvaluacionMotivo, codEmpleado);
-            var dtSecundario = CargarInformacionEvaluadosTemporalesyProvisionales(codEvaluacion, ref codEvaluacionMotivo, codEmpleado);
+            var dtSecundario = CargarInformacionEvaluadosTemporalesyProvisionales(codEvaluacion, ref codEvaluacionMotivoSecundario, codEmpleado);
+            if (dtPrincipal.Rows.Count == 0) codEvaluacionMotivo = codEvaluacionMotivoSecundario;
             // The two result sets are merged and only the first row is used. An empty merge means
             // the employee meets neither set of criteria.
             dtPrincipal.Merge(dtSecundario);
