@@ -217,7 +217,7 @@ namespace EvbeLio.ED.Proceso
       compromisosGerencialesViewModel.CumplimientoConAdicional = calificacionEvaluacion.CalificacionAdicional;
       compromisosGerencialesViewModel.TotalComunes = calificacionEvaluacion.CalificacionConsolidada2;
       compromisosGerencialesViewModel.TotalGerenciales = calificacionEvaluacion.CalificacionConsolidada1;
-      compromisosGerencialesViewModel.Total = (compromisosGerencialesViewModel.TotalComunes + compromisosGerencialesViewModel.TotalGerenciales + calificacionEvaluacion.CalificacionAdicional).GetValueOrDefault();
+      compromisosGerencialesViewModel.Total = (compromisosGerencialesViewModel.TotalComunes + compromisosGerencialesViewModel.TotalGerenciales + (calificacionEvaluacion.CalificacionAdicional ?? 0)).GetValueOrDefault();
       compromisosGerencialesViewModel.Escala = _evaluacionEmpleado3Prc.ObtenerEscala(_evaluacionEmpleado3Prc.CodEvaluacionClaseGerentes, _evaluacionEmpleado3Prc.CodEvaluacionTipoGerentes, compromisosGerencialesViewModel.Total.Value);
       return compromisosGerencialesViewModel;
     }
@@ -407,6 +407,14 @@ namespace EvbeLio.ED.Proceso
         throw new ApplicationException("Tiene que ser el evaluador asignado para poder calificar este proceso");
       evaluacionGerenteAtributo.CodEmpleadoRol = evaluador.CODEMPLEADOROL;
       evaluacionGerenteAtributo.CodEvaluacionEmpleadoRol = evaluador.CODEVALUACIONEMPLEADOROL;
+      compromisosGerencialesViewModel.CodAtributoPorcentajeAdicional = _evaluacionEmpleado3Prc.CodAtributoPorcentajeAdicional;
+      var atributoConcertado = CargarEvaluacionGerenteAtributosGerenciales(evaluacionGerenteAtributo.CodEvaluacion, evaluacionGerenteAtributo.CodEmpleado, evaluacionGerenteAtributo.Secuencia, 1, evaluador.CODEMPLEADOROL, true, evaluacionGerenteAtributo.CodAtributo).FirstOrDefault();
+      if (atributoConcertado == null)
+        throw new ApplicationException("No se encontro la información del atributo seleccionado");
+      evaluacionGerenteAtributo.Peso = atributoConcertado.Peso;
+      evaluacionGerenteAtributo.CalificacionProgramada1 = atributoConcertado.CalificacionProgramada1;
+      evaluacionGerenteAtributo.CalificacionProgramada2 = atributoConcertado.CalificacionProgramada2;
+      evaluacionGerenteAtributo.CodEvaluacionEstado = atributoConcertado.CodEvaluacionEstado;
 
       if (evaluacionGerenteAtributo.CodAtributo == compromisosGerencialesViewModel.CodAtributoPorcentajeAdicional)
       {
@@ -498,6 +506,14 @@ namespace EvbeLio.ED.Proceso
       if (!EsFormalizada(evaluacionGerenteAtributo.CodEvaluacionEstado))
         throw new ApplicationException("No se puede calificar un proceso que no se ha formalizado");
 
+      var evaluadorActual = _evaluacionEmpleado3Prc.SeleccionarEmpleadoRol(evaluacionGerenteAtributo.CodEvaluacion, evaluacionGerenteAtributo.CodEmpleado, evaluacionGerenteAtributo.Secuencia).FirstOrDefault(x => x.CODEMPLEADOROL == Convert.ToDecimal(Motor.Certificado.Usuario));
+      if (evaluadorActual == null)
+        throw new ApplicationException("Debe tener ser evaluador, par o subalterno para poder calificar los compromisos comunes del gerente");
+      evaluacionGerenteAtributo.CodEvaluacionEmpleadoRol = evaluadorActual.CODEVALUACIONEMPLEADOROL;
+      evaluacionGerenteAtributo.CodEvaluacionRol = evaluadorActual.CODEVALUACIONROL;
+      evaluacionGerenteAtributo.CodEmpleadoRol = evaluadorActual.CODEMPLEADOROL;
+      compromisosComunesViewModel.EsEvaluador = Convert.ToInt32(evaluadorActual.CODEVALUACIONROL == 1);
+
       if (compromisosComunesViewModel.EvaCalEmpRolConductaLista.EstaVacia())
         throw new ApplicationException("No se encuentran las conductas");
       foreach (var item in compromisosComunesViewModel.EvaCalEmpRolConductaLista)
@@ -530,7 +546,7 @@ namespace EvbeLio.ED.Proceso
 
       var totalEvaluador = SeleccionarEvaCalEmpleadoRol(evaluacionGerenteAtributo.CodEvaluacion, evaluacionGerenteAtributo.CodEmpleado, evaluacionGerenteAtributo.Secuencia, 1, true).Where(x => x.CODATRIBUTO == evaluacionGerenteAtributo.CodAtributo && x.CODEVALUACIONEMPLEADOROL != evaluacionGerenteAtributo.CodEvaluacionEmpleadoRol).Sum(x => x.CALIFICACION2);
       var totalPar = SeleccionarEvaCalEmpleadoRol(evaluacionGerenteAtributo.CodEvaluacion, evaluacionGerenteAtributo.CodEmpleado, evaluacionGerenteAtributo.Secuencia, 3, true).Where(x => x.CODATRIBUTO == evaluacionGerenteAtributo.CodAtributo && x.CODEVALUACIONEMPLEADOROL != evaluacionGerenteAtributo.CodEvaluacionEmpleadoRol).Sum(x => x.CALIFICACION2);
-      var totalSubalternos = SeleccionarEvaCalEmpleadoRol(evaluacionGerenteAtributo.CodEvaluacion, evaluacionGerenteAtributo.CodEmpleado, evaluacionGerenteAtributo.Secuencia, 2, true).Where(x => x.CODATRIBUTO == evaluacionGerenteAtributo.CodAtributo && x.CODEVALUACIONEMPLEADOROL != evaluacionGerenteAtributo.CodEvaluacionEmpleadoRol).Average(x => x.CALIFICACION2);
+      var totalSubalternos = SeleccionarEvaCalEmpleadoRol(evaluacionGerenteAtributo.CodEvaluacion, evaluacionGerenteAtributo.CodEmpleado, evaluacionGerenteAtributo.Secuencia, 2, true).Where(x => x.CODATRIBUTO == evaluacionGerenteAtributo.CodAtributo && x.CODEVALUACIONEMPLEADOROL != evaluacionGerenteAtributo.CodEvaluacionEmpleadoRol).Sum(x => x.CALIFICACION2);
       var totalActores = totalEvaluador.GetValueOrDefault() + totalPar.GetValueOrDefault() + totalSubalternos.GetValueOrDefault() + totalActor;
       var evaCalAtributo = _evaluacionConcertarPrc.SeleccionarEvaCalAtributo(evaluacionGerenteAtributo.CodEvaluacion, evaluacionGerenteAtributo.CodEmpleado, evaluacionGerenteAtributo.Secuencia, evaluacionGerenteAtributo.CodAtributo, false);
       if (evaCalAtributo == null)
