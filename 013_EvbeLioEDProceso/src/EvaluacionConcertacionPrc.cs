@@ -698,9 +698,9 @@ namespace EvbeLio.ED.Proceso
             bool huboCambios = HayCambiosLaborales(actual.CompromisosLaborales, compromisosLaborales)
                             || HayCambiosComportamentales(actual.CompetenciasComportamentales, competenciasComportamentales);
 
+            ValidarCambiosCompetenciasConEvidencia(codEvaluacion, codEmpleado, secuencia, competenciasComportamentales);
             PersistirCompromisosLaborales(codEvaluacion, codEmpleado, secuencia, codConcertacion, compromisosLaborales);
-            // The competency evidence check runs inside this call, after the labor rows above have
-            // already been written.
+            // The competency evidence check also runs above, before the labor rows are written.
             PersistirCompetenciasComportamentales(codEvaluacion, codEmpleado, secuencia, codConcertacion, competenciasComportamentales);
 
             if (huboCambios)
@@ -742,6 +742,7 @@ namespace EvbeLio.ED.Proceso
             bool huboCambios = HayCambiosLaborales(actual.CompromisosLaborales, compromisosLaborales)
                             || HayCambiosComportamentales(actual.CompetenciasComportamentales, competenciasComportamentales);
 
+            ValidarCambiosCompetenciasConEvidencia(actual.Cabecera.CodEvaluacion, actual.Cabecera.CodEmpleado, actual.Cabecera.Secuencia, competenciasComportamentales);
             PersistirCompromisosLaborales(
                 actual.Cabecera.CodEvaluacion,
                 actual.Cabecera.CodEmpleado,
