@@ -213,9 +213,10 @@ namespace EvbeLio.ED.Proceso
                     var calificacionAdiaccional = calificacion.CalificacionAdicional;
 
                     // The total adds both consolidated scores and the additional score using
-                    // nullable arithmetic. If any one of them is null, the sum is null and is
-                    // shown as 0. Example: 40 + 45 + 5 gives 90, but 40 + 45 + null gives 0.
-                    var calificacion1 = calificacionGerenciales3 + calificacionAdiaccional;
+                    // nullable arithmetic. A null additional score counts as 0. If either
+                    // consolidated score is null, the sum is null and is shown as 0. Example:
+                    // 40 + 45 + 5 gives 90, and 40 + 45 + null gives 85.
+                    var calificacion1 = calificacionGerenciales3 + (calificacionAdiaccional ?? 0);
                     var calificacionTotal = calificacion1 ?? 0;
 
                     // These component figures come from their own queries on cPrc. The total and
@@ -496,11 +497,13 @@ namespace EvbeLio.ED.Proceso
             var subalternosRegistrados = evaluacionEmpleadoRol.Where(x => x.CODEVALUACIONROL == (int)EvaluacionRol.Subalterno).ToList();
 
             // The subordinates have changed when exactly one side is empty, or when some current
-            // subordinate is missing from the active registered ones.
+            // subordinate is missing from the active registered ones, or some active registered
+            // one is no longer a current subordinate.
             if ((subalternosNuevoList.EstaVacia() && !subalternosRegistrados.EstaVacia())
                 || (!subalternosNuevoList.EstaVacia() && subalternosRegistrados.EstaVacia())
                 || (!subalternosRegistrados.EstaVacia() && !subalternosNuevoList.EstaVacia()
-                        && subalternosNuevoList.Any(x => !subalternosRegistrados.Select(y => y.CODEMPLEADOROL).Contains(x.CodEmpleado))))
+                        && (subalternosNuevoList.Any(x => !subalternosRegistrados.Select(y => y.CODEMPLEADOROL).Contains(x.CodEmpleado))
+                            || subalternosRegistrados.Any(y => !subalternosNuevoList.Select(x => x.CodEmpleado).Contains(y.CODEMPLEADOROL)))))
                 cambioSubalternos = true;
 
             DetalleCambioRol detalleDo = new DetalleCambioRol();
