@@ -304,6 +304,8 @@ namespace EvbeLio.ED.Proceso
 
                     if (dtEmpleadosEva.Rows[iFilaActual]["Dependencia"] != DBNull.Value)
                         sCodDependencia = dtEmpleadosEva.Rows[iFilaActual]["Dependencia"].ToString();
+                    else
+                        sCodDependencia = "";
                     oFechaFinPeriodo = (DateTime)(dtEmpleadosEva.Rows[iFilaActual]["fechafin"]);
 
                     if (CodEvaluacionClase == 1)
@@ -350,6 +352,7 @@ namespace EvbeLio.ED.Proceso
                     }
 
 
+                    iNivel = -1;
                     try
                     {
                         // Any level failure (no levels, ambiguous field, unmapped value) is
