@@ -30,14 +30,15 @@ namespace EvbeLio.SS.Modelo
         
 
         /// <summary>
-        /// This copies field by field. Documentos is shared by reference, so adding to or removing
-        /// from it through either object shows in both.
+        /// This copies field by field. Documentos and RecobroPagos are shared by reference, so adding
+        /// to or removing from them through either object shows in both.
         /// </summary>
         public RecobroEvolucionModelView(RecobroEvolucionModelView model)
         {
             SecuenciaAusencia = model.SecuenciaAusencia;
             SecuenciaEvolucion = model.SecuenciaEvolucion;
             Documentos = model.Documentos;
+            RecobroPagos = model.RecobroPagos;
             CodEstadoRecobro = model.CodEstadoRecobro;
             CodEstadoRecobroTipo = model.CodEstadoRecobroTipo;
             EstadoRecobro = model.EstadoRecobro;
