@@ -66,7 +66,7 @@ namespace EvbeLio.EO.Web {
     protected void Page_Load(object sender, EventArgs e) {
 
       try {
-        if (IsPostBack && Request.Form["__RequestVerificationToken"] != null) {
+        if (IsPostBack) {
           System.Web.Helpers.AntiForgery.Validate();
         }
       } catch (System.Web.Mvc.HttpAntiForgeryException) {
@@ -543,6 +543,8 @@ namespace EvbeLio.EO.Web {
 
 
               if (((CheckBox)dgAtributosAsignados.Items[j].FindControl("chkAtributoAsignado")).Checked) {
+                oFechaActoAdm = DBNull.Value;
+                oObjActo = DBNull.Value;
                 if (txtFechaFin.Text != "" && Validar.EsFecha(txtFechaFin.Text)) {
                   oFechaFinal = Fecha.ParseFecha(txtFechaFin.Text);
                 }
@@ -651,6 +653,7 @@ namespace EvbeLio.EO.Web {
             for (int i = 0; i < dgAtributo.Items.Count; i++)
             {
               decimal iCodAtributo = decimal.Parse(dgAtributo.Items[i].Cells[0].Text);
+              oFechaInicial = DBNull.Value;
               if (((CheckBox)dgAtributo.Items[i].FindControl("chkActualizar")).Checked) {
 
                 // Tomando cada uno de los atributos del DataGrid de Atributos Disponibles.
