@@ -64,7 +64,7 @@ namespace EvbeLio.EO.Web
             // ESTO PERMITE ENVIAR LOS PARÁMETROS DE VALIDACIÓN
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }
@@ -101,7 +101,7 @@ namespace EvbeLio.EO.Web
             {
                 //--eo_atbtoempreocrgo_fl.para buscar el codigo del cargo empresa
                 this.btnCodigoCargo.Attributes.Add("onclick", Web.BuscarEOJs.BuscarCodigoCargoEmpresaIl(" CodCargo=" + this.sCargo, this.txtCodigoCargo.ClientID, this.txtDescripcion.ClientID));
-                this.lblTituloForma.Text = "Asignacion de Atributos a Cargo Empresa de Cargo: " + this.sCargo;
+                this.lblTituloForma.Text = "Asignacion de Atributos a Cargo Empresa de Cargo: " + HttpUtility.HtmlEncode(this.sCargo);
                 this.lblCargo.Text = "Cargo Empresa";
                 this.lblNivel.Visible = true;
                 this.ddlCargoEmpresaNivel.Visible = true;
@@ -559,6 +559,9 @@ namespace EvbeLio.EO.Web
                                     throw new ApplicationException("Secuencia del atributo NO valida");
 
                                 iSecuencia = decimal.Parse(dgAtributosAsignados.Items[i].Cells[9].Text);
+                                iFechaActoCierre = System.DBNull.Value;
+                                sNumeroActoCierre = System.DBNull.Value;
+                                sObjActo1 = System.DBNull.Value;
 
 
 
@@ -614,6 +617,9 @@ namespace EvbeLio.EO.Web
 
                             if (((CheckBox)dgAtributosAsignados.Items[i].FindControl("chkAtributoAsignado")).Checked)
                             {
+                                iFechaActoCierre = System.DBNull.Value;
+                                sNumeroActoCierre = System.DBNull.Value;
+                                sObjActo1 = System.DBNull.Value;
                                 if (txtFechaIni.Text != "" && Validar.EsFecha(txtFechaIni.Text))
                                 {
                                     iFechaActualizacion = Fecha.ParseFecha(txtFechaIni.Text);
@@ -778,6 +784,7 @@ namespace EvbeLio.EO.Web
                                 if (((CheckBox)dgAtributo.Items[iContador].FindControl("chkActualizar")).Checked)
                                 {
                                     #region Con Actualizacion
+                                    iFechaActoAdmin = System.DBNull.Value;
                                     txtFechaIni = (TextBox)dgAtributo.Items[iContador].FindControl("txtFechaIni");
                                     txtFechaAdmin2 = (TextBox)dgAtributo.Items[iContador].FindControl("txtFechaActoAdmin2");
                                     txtNumActoAdmin2 = (TextBox)dgAtributo.Items[iContador].FindControl("txtNumActoAdmin2");
@@ -818,7 +825,7 @@ namespace EvbeLio.EO.Web
 
                                     iSecuencia = Motor.SecuenciaCodigo("AtributoCargo_TEO", "CodAtributo", "Secuencia", iCodAtributo, this.CondicionManualCargo());
                                     this.iVerificaIngreso = 1;
-                                    oAtributoCargoBD.Insertar(iCodAtributo, this.txtCodigoCargo.Text, this.ddlManualCargo.SelectedItem.Value, iSecuencia, Convert.ToDecimal(this.txtPeso.Text), System.DBNull.Value, sCodActoAdmin, iFechaActoAdmin, sNumeroActoAdmin, sObjeto);
+                                    oAtributoCargoBD.Insertar(iCodAtributo, this.txtCodigoCargo.Text, this.ddlManualCargo.SelectedItem.Value, iSecuencia, Convert.ToDecimal(this.txtPeso.Text), System.DBNull.Value, System.DBNull.Value, System.DBNull.Value, System.DBNull.Value, System.DBNull.Value);
                                     this.CargarAtributosGuardados();
                                     #endregion
                                 }
@@ -836,6 +843,7 @@ namespace EvbeLio.EO.Web
                                 if (((CheckBox)dgAtributo.Items[iContador].FindControl("chkActualizar")).Checked)
                                 {
                                     #region Con Actualizacion
+                                    sObjeto = System.DBNull.Value;
 
                                     txtFechaIni = (TextBox)dgAtributo.Items[iContador].FindControl("txtFechaIni");
                                     txtFechaAdmin2 = (TextBox)dgAtributo.Items[iContador].FindControl("txtFechaActoAdmin2");
@@ -884,7 +892,7 @@ namespace EvbeLio.EO.Web
                                     #region Sin Actualizacion
 
                                     iSecuencia = Motor.SecuenciaCodigo("AtributoCargoEmpresa_TEO", "CodAtributo", "Secuencia", iCodAtributo, this.CondicionManualCargo());
-                                    oAtributoCargoBD.InsertarACE(iCodAtributo, this.txtCodigoCargo.Text, iSecuencia, this.ddlManualCargo.SelectedItem.Value, Convert.ToDecimal(this.txtPeso.Text), Convert.ToDecimal(this.ddlCargoEmpresaNivel.SelectedValue), iFechaInicial, sCodActoAdmin, iFechaActoAdmin, sNumeroActoAdmin, sObjeto);
+                                    oAtributoCargoBD.InsertarACE(iCodAtributo, this.txtCodigoCargo.Text, iSecuencia, this.ddlManualCargo.SelectedItem.Value, Convert.ToDecimal(this.txtPeso.Text), Convert.ToDecimal(this.ddlCargoEmpresaNivel.SelectedValue), System.DBNull.Value, System.DBNull.Value, System.DBNull.Value, System.DBNull.Value, System.DBNull.Value);
                                     this.iVerificaIngreso = 1;
                                     this.Session["Mensaje"] = new Mensaje("Atributos en Cargos", "I");
                                     this.CargarAtributosGuardados();
