@@ -549,6 +549,7 @@ namespace EvbeLio.EO.Web.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult GuardarOcurrencia(Ocurrencia model)
         {
             try
@@ -598,6 +599,7 @@ namespace EvbeLio.EO.Web.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult GuardarOcurrenciaExistente(OcurrenciaExistentes model)
         {
             try
