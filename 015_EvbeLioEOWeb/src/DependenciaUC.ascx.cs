@@ -44,7 +44,7 @@ namespace EvbeLio.EO.Web {
         protected Panel pnlCodigoPadre;
         string sCodEstructura;
         bool bActivarArbol;
-        static bool eraActiva;
+        bool eraActiva;
 
         #region Eventos
 
@@ -52,9 +52,9 @@ namespace EvbeLio.EO.Web {
         {
             try
             {
-                // Antiforgery is validated only on postbacks that carry the token field; a failed
-                // check sets the message and rethrows, so the request still ends in error.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Antiforgery is validated on every postback; a failed check sets the message and
+                // rethrows, so the request still ends in error.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }
@@ -192,7 +192,10 @@ namespace EvbeLio.EO.Web {
                 // combined with ValidaVinculacionDependenciasActivas returning true, blocks the
                 // update.
                 eraActiva = chkEsActiva.Checked;
+                this.ViewState["EraActiva"] = eraActiva;
             }
+            else if (this.ViewState["EraActiva"] != null)
+                eraActiva = (bool)this.ViewState["EraActiva"];
 
             // Postbacks may arrive without Nivel or EsTotal in the query string; the values saved
             // in ViewState by CargarDependencia are used instead.
