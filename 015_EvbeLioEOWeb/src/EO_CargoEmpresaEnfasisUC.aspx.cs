@@ -44,9 +44,9 @@ namespace EvbeLio.EO.Web
         {
             try
             {
-                // Only postbacks that carry the anti-forgery field are validated. A first load, or
-                // a post without the field, is not checked here.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Every postback is validated against the anti-forgery token. A first load is not
+                // checked here.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }
