@@ -116,7 +116,7 @@ namespace EvbeLio.EO.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

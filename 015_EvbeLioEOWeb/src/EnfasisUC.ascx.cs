@@ -34,7 +34,7 @@ namespace EvbeLio.EO.Web
             try
             {
                 // Validamos el token anti-forgery si es un POST
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

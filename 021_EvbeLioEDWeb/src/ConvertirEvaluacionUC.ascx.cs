@@ -38,9 +38,9 @@ namespace EvbeLio.ED.Web
             // Validar token
             try
             {
-                // The token is checked only on postbacks that actually post one. On failure the
-                // message is set and the exception is rethrown, so the request still fails.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // The token is checked on every postback. On failure the message is set and the
+                // exception is rethrown, so the request still fails.
+                if (IsPostBack)
                     AntiForgery.Validate();
             }
             catch (HttpAntiForgeryException)

@@ -126,10 +126,7 @@ namespace EvbeLio.ED.Web
             {
                 if (IsPostBack)
                 {
-                    if (Request.Form["__RequestVerificationToken"] != null)
-                    {
-                        AntiForgery.Validate();
-                    }
+                    AntiForgery.Validate();
                 }
             }
             catch (HttpAntiForgeryException)

@@ -42,10 +42,7 @@ namespace EvbeLio.ED.Web
             {
                 if (IsPostBack)
                 {
-                    if (Request.Form["__RequestVerificationToken"] != null)
-                    {
-                        System.Web.Helpers.AntiForgery.Validate();
-                    }
+                    System.Web.Helpers.AntiForgery.Validate();
                 }
             }
             catch (System.Web.Mvc.HttpAntiForgeryException)

@@ -56,7 +56,7 @@ namespace EvbeLio.ED.Web
             // Validación de seguridad de solicitudes
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

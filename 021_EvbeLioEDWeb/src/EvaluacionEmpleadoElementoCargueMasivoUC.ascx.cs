@@ -65,8 +65,7 @@ namespace EvbeLio.ED.Web
         {
             try
             {
-                if (IsPostBack &&
-                   Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

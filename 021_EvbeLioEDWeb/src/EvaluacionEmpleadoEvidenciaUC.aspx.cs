@@ -49,7 +49,7 @@ namespace EvbeLio.ED.Web
 		{
 			try
 			{
-				if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+				if (IsPostBack)
 				{System.Web.Helpers.AntiForgery.Validate();}
 			}
 			catch (System.Web.Mvc.HttpAntiForgeryException)

@@ -44,7 +44,7 @@ namespace EvbeLio.ED.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     AntiForgery.Validate();
                 }

@@ -45,9 +45,8 @@ namespace EvbeLio.ED.Web
         {
             try
             {
-                // Anti-forgery validation runs only on postbacks whose form includes the token
-                // field.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Anti-forgery validation runs on every postback.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate(); 
                 }

@@ -36,9 +36,9 @@ namespace EvbeLio.SS.Web
     {
       try
       {
-        // The anti-forgery check runs only on postbacks whose form carries the token field. A
-        // failure sets the message and is rethrown, so the request still fails.
-        if (this.IsPostBack && this.Request.Form["__RequestVerificationToken"] != null)
+        // The anti-forgery check runs on every postback. A failure sets the message and is
+        // rethrown, so the request still fails.
+        if (this.IsPostBack)
         {
           System.Web.Helpers.AntiForgery.Validate();
         }

@@ -121,7 +121,7 @@ namespace EvbeLio.SS.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

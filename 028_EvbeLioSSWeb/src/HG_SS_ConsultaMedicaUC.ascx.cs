@@ -47,7 +47,7 @@ namespace EvbeLio.SS.Web
             try
             {
                 // Valida los tokens de anti falsificación
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -45,7 +45,7 @@ namespace EvbeLio.PP.Web
             // Lógica de AntiForgeryToken
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -36,7 +36,7 @@ namespace EvbeLio.PP.Web
             // Validación de tokens antiforgery para el postback
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

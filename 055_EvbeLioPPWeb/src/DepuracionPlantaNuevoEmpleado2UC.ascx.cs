@@ -58,9 +58,8 @@ namespace EvbeLio.PP.Web
         {
             try
             {
-                // The token is validated only when the form posts one. A postback without the
-                // field skips the check.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // The token is validated on every postback.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

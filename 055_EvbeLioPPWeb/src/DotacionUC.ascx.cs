@@ -48,11 +48,11 @@ namespace EvbeLio.PP.Web
         /// <param name="e">Parametro:Argumento del Evento</param>
         private void Page_Load(object sender, EventArgs e)
         {
-            // Postbacks that carry the anti-forgery field are validated first. A failed check sets
-            // the message and then rethrows, so nothing else in Page_Load runs for that request.
+            // Every postback is validated for the anti-forgery token first. A failed check sets the
+            // message and then rethrows, so nothing else in Page_Load runs for that request.
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     AntiForgery.Validate();
                 }

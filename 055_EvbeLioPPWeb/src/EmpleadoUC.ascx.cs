@@ -151,10 +151,7 @@ namespace EvbeLio.PP.Web
                 if (IsPostBack)
                 {
                     // Validacion de AntiForgeryToken para llamadas posteriores (AJAX y normales)
-                    if (Request.Form["__RequestVerificationToken"] != null)
-                    {
-                        AntiForgery.Validate();
-                    }
+                    AntiForgery.Validate();
                 }
             }
             catch (HttpAntiForgeryException)

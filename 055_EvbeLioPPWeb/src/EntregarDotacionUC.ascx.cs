@@ -29,10 +29,10 @@ namespace EvbeLio.PP.Web
 
         private void Page_Load(object sender, EventArgs e)
         {
-            // Validar anti-forgery cuando el formulario trae el token
+            // Validar anti-forgery en cada postback
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     AntiForgery.Validate();
                 }

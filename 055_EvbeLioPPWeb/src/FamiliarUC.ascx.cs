@@ -126,9 +126,8 @@ namespace EvbeLio.PP.Web
             #region [Anti-XSRF: validar solo cuando hay POST con formulario]
             try
             {
-                // Validation runs only on postbacks that post the __RequestVerificationToken
-                // field.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Validation runs on every postback.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -46,9 +46,9 @@ namespace EvbeLio.PP.Web
         {
             try
             {
-                // The token is validated only on postbacks that carry it. On failure a message is
-                // set and the exception is rethrown, so the page does not process the request.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // The token is validated on every postback. On failure a message is set and the
+                // exception is rethrown, so the page does not process the request.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -69,10 +69,10 @@ namespace EvbeLio.PP.Web
         {
             try
             {
-                // The anti-forgery check runs only when the posted form carries a token. On
-                // failure the message is set and the exception is rethrown, so nothing after this
-                // point in Load runs for that request.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // The anti-forgery check runs on every postback. On failure the message is set and
+                // the exception is rethrown, so nothing after this point in Load runs for that
+                // request.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

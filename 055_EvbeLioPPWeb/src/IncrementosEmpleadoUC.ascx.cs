@@ -65,9 +65,9 @@ namespace EvbeLio.PP.Web
             try
             {
 
-                // Validation runs only on postbacks that carry the anti-forgery field. On failure
-                // the message is set and the exception is still rethrown.
-                if (Page.IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Validation runs on every postback. On failure the message is set and the
+                // exception is still rethrown.
+                if (Page.IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -59,10 +59,7 @@ namespace EvbeLio.PP.Web
             {
                 if (IsPostBack)
                 {
-                    if (Request.Form["__RequestVerificationToken"] != null)
-                    {
-                        System.Web.Helpers.AntiForgery.Validate();
-                    }
+                    System.Web.Helpers.AntiForgery.Validate();
                 }
             }
             catch (System.Web.Mvc.HttpAntiForgeryException)

@@ -54,10 +54,7 @@ namespace EvbeLio.PP.Web
             {
                 if (IsPostBack)
                 {
-                    if (Request.Form["__RequestVerificationToken"] != null)
-                    {
-                        System.Web.Helpers.AntiForgery.Validate();
-                    }
+                    System.Web.Helpers.AntiForgery.Validate();
                 }
             }
             catch (System.Web.Mvc.HttpAntiForgeryException)

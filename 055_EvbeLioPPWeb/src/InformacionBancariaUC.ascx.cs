@@ -47,9 +47,9 @@ namespace EvbeLio.PP.Web
         {
             try
             {
-                // The anti-forgery token is checked only on postbacks that carry the token field.
-                // A failed check sets the message and rethrows, so the page does no further work.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // The anti-forgery token is checked on every postback. A failed check sets the
+                // message and rethrows, so the page does no further work.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

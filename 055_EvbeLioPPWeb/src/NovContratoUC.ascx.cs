@@ -27,7 +27,7 @@ namespace EvbeLio.PP.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                     System.Web.Helpers.AntiForgery.Validate();
             }
             catch (System.Web.Mvc.HttpAntiForgeryException ex)

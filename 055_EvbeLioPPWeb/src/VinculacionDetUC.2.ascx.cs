@@ -41,11 +41,8 @@ namespace EvbeLio.PP.Web
             {
                 if (IsPostBack)
                 {
-                    if (Request.Form["__RequestVerificationToken"] != null)
-                    {
-                        //ValidateRequestHeader
-                        System.Web.Helpers.AntiForgery.Validate();
-                    }
+                    //ValidateRequestHeader
+                    System.Web.Helpers.AntiForgery.Validate();
                 }
             }
             catch (System.Web.Mvc.HttpAntiForgeryException)

@@ -73,7 +73,7 @@ namespace EVROLIN.HG.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     AntiForgery.Validate();
                 }

@@ -25,9 +25,9 @@ namespace EvbeLio.CL.Web
             //Valida la validacion antiforgery para evitar CSRF. Se realiza en try catch para manejar la excepcion en caso que se presente
             try
             {
-                // Validation runs only on postbacks that post the token field. A failed check is
-                // rethrown, so the request fails instead of going on.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Validation runs on every postback. A failed check is rethrown, so the request
+                // fails instead of going on.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -66,9 +66,8 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                // The anti-forgery token is checked only on postbacks whose form carries the token
-                // field.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // The anti-forgery token is checked on every postback.
+                if (IsPostBack)
                 {
                     AntiForgery.Validate();
                 }

@@ -24,7 +24,7 @@ namespace EvbeLio.CL.Web
             // Protección CSRF: validar token en POST
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -45,7 +45,7 @@ namespace EvbeLio.CL.Web {
         private void Page_Load(object sender, System.EventArgs e) {
             //Validamos la llave generada para prevenir CSRF
             try {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null) {
+                if (IsPostBack) {
                     AntiForgery.Validate();
                 }
             } catch (HttpAntiForgeryException) {

@@ -57,9 +57,9 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                // The anti-forgery check runs only on postbacks that carry the token field. A
-                // first GET has nothing to validate.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null) System.Web.Helpers.AntiForgery.Validate();
+                // The anti-forgery check runs on every postback. A first GET has nothing to
+                // validate.
+                if (IsPostBack) System.Web.Helpers.AntiForgery.Validate();
             }
             catch (System.Web.Mvc.HttpAntiForgeryException)
             {

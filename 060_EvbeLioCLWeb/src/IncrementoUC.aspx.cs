@@ -35,8 +35,8 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                // Validación CSRF en POST (opcional pero recomendado)
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Validación CSRF en POST
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -43,7 +43,7 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                     System.Web.Helpers.AntiForgery.Validate();
             }
             catch (System.Web.Mvc.HttpAntiForgeryException)

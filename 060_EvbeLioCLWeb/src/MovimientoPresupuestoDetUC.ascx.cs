@@ -44,14 +44,14 @@ namespace EvbeLio.CL.Web
         string sCodMovimientoPresupuesto;
 
         /// <summary>
-        /// Antiforgery validation runs only on postbacks that carry a token field. On failure the
-        /// message is set and the exception is rethrown, so the rest of the request does not run.
+        /// Every postback is checked for the antiforgery token. On failure the message is set and
+        /// the exception is rethrown, so the rest of the request does not run.
         /// </summary>
         private void Page_Load(object sender, EventArgs e)
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -104,7 +104,7 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     AntiForgery.Validate();
                 }

@@ -91,7 +91,7 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                if (this.IsPostBack && this.Request.Form["__RequestVerificationToken"] != null)
+                if (this.IsPostBack)
                     System.Web.Helpers.AntiForgery.Validate();
             }
             catch (System.Web.Mvc.HttpAntiForgeryException)

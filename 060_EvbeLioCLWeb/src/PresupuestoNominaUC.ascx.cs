@@ -31,7 +31,7 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     // Esto fallará si el token no coincide con el enviado en la página
                     System.Web.Helpers.AntiForgery.Validate();

@@ -48,10 +48,7 @@ namespace EvbeLio.CL.Web
             {
                 if (IsPostBack)
                 {
-                    if (Request.Form["__RequestVerificationToken"]!=null)
-                    {
-                        AntiForgery.Validate();
-                    }
+                    AntiForgery.Validate();
                 }
             }
             catch (HttpAntiForgeryException)

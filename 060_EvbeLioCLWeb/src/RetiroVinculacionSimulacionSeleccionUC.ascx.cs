@@ -37,7 +37,7 @@ namespace EvbeLio.CL.Web
             {
                 // On a failed check the message is set and the exception is rethrown, so the rest
                 // of the load does not run.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     AntiForgery.Validate();
                 }

@@ -37,7 +37,7 @@ namespace EvbeLio.CL.Web
             {
                 // A rejected token sets the message and rethrows, so the rest of the load never
                 // runs.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

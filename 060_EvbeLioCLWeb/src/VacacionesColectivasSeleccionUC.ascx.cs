@@ -36,9 +36,8 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                // Anti-forgery validation runs only on postbacks that carry the token field. A
-                // postback without the field skips validation.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Every postback is checked for the anti-forgery token.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -9,6 +9,7 @@
 </head>
 <body>
     <form id="frmHumano" runat="server">
+        <%= System.Web.Helpers.AntiForgery.GetHtml() %>
         <span id="PageTitle" runat="server"></span>
         <asp:Image ID="imgLogo" runat="server" />
         <div id="hgMenuSuperiorCalendario" runat="server">

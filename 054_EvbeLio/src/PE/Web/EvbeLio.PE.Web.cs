@@ -210,7 +210,7 @@ namespace EvbeLio.PE.Web {
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     global::System.Web.Helpers.AntiForgery.Validate();
                 }
@@ -660,7 +660,7 @@ namespace EvbeLio.PE.Web {
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     global::System.Web.Helpers.AntiForgery.Validate();
                 }
@@ -1033,7 +1033,7 @@ namespace EvbeLio.PE.Web {
         {
             try
             {
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                if (IsPostBack)
                 {
                     global::System.Web.Helpers.AntiForgery.Validate();
                 }

@@ -90,10 +90,9 @@ namespace EvbeLio.PE.Web
         {
             try
             {
-                // Validation runs only on postbacks that carry the token field. An invalid or
-                // expired token sets the message and rethrows, so nothing below runs for that
-                // request.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // Validation runs on every postback. An invalid, expired or missing token sets the
+                // message and rethrows, so nothing below runs for that request.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }

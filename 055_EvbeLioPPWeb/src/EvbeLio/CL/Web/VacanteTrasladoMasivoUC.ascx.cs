@@ -53,9 +53,8 @@ namespace EvbeLio.CL.Web
         {
             try
             {
-                // The anti-forgery check runs only on postbacks whose form carries the token
-                // field.
-                if (IsPostBack && Request.Form["__RequestVerificationToken"] != null)
+                // The anti-forgery check runs on every postback.
+                if (IsPostBack)
                 {
                     System.Web.Helpers.AntiForgery.Validate();
                 }
