@@ -104,6 +104,8 @@ namespace EvbeLio.EO.Web
             // The record key comes from the query string on every request, including postbacks and
             // Eliminar.
             sIdentificador = Request["CodDependencia"];
+            if (this.Page.IsPostBack && ViewState["EraDificilAcceso"] != null)
+                EraDificilAcceso = (bool)ViewState["EraDificilAcceso"];
 
             // Lists and record fields are filled only on the first request. Postbacks keep the
             // user's edits and the bound items.
@@ -145,7 +147,7 @@ namespace EvbeLio.EO.Web
                             ddlTipoDependencia.SelectedValue = EstablecimientoBD.ObtenerCampo("TIPO", sIdentificador);
                         }
 
-                        this.txtCodCiudad.Text = EstablecimientoBD.ObtenerCampoDecimal("CODCIUDAD", sIdentificador).ToString();
+                        this.txtCodCiudad.Text = EstablecimientoBD.ObtenerCampoDecimal("CODCIUDAD", sIdentificador) == 0 ? "" : EstablecimientoBD.ObtenerCampoDecimal("CODCIUDAD", sIdentificador).ToString();
                         if (this.txtCodCiudad.Text != "")
                         {
                             using (ClasesGeneralesBD ClaseGeneralesBD = new ClasesGeneralesBD(Motor))
@@ -162,6 +164,7 @@ namespace EvbeLio.EO.Web
                             {
                                 this.chkDificilAcceso.Checked = true;
                                 EraDificilAcceso = true;
+                                ViewState["EraDificilAcceso"] = true;
                                 this.txtFechaInicial.Text = EstablecimientoBD.ObtenerCampoFecha("FECHAINI", sIdentificador).ToShortDateString();
                                 this.txtFechaFinal.Text = EstablecimientoBD.ObtenerCampoFecha("FECHAFIN", sIdentificador).ToShortDateString();
                                 this.ddlCategoria.SelectedValue = EstablecimientoBD.ObtenerCampo("CATEGORIA", sIdentificador);
@@ -170,6 +173,7 @@ namespace EvbeLio.EO.Web
                             {
                                 this.chkDificilAcceso.Checked = false;
                                 EraDificilAcceso = false;
+                                ViewState["EraDificilAcceso"] = false;
                             }
                         }
                         
@@ -291,11 +295,11 @@ namespace EvbeLio.EO.Web
         }
 
         /// <summary>
-        /// Whether the loaded record was hard-to-reach ("S"). It is set only in Page_Load on the
-        /// first request, and being static it still holds that value when later postback handlers
+        /// Whether the loaded record was hard-to-reach ("S"). It is set in Page_Load on the
+        /// first request and kept in ViewState, so later postback handlers of the same page
         /// read it to choose which save path and which field layout apply.
         /// </summary>
-        protected static bool EraDificilAcceso;
+        protected bool EraDificilAcceso;
         private Motor Motor;
 
         protected void EstablecimientoEducativoUC_Init(object sender, EventArgs e)
