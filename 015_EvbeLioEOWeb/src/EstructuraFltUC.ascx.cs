@@ -66,6 +66,8 @@ namespace EvbeLio.EO.Web
 
 			int vPosNombreEstructura = FiltroEstandarUC1.ObtenerPosicionCamposReservados("DEPENDENCIA");
 			string sNomEstructura = gridViewRow.Cells[vPosNombreEstructura].Text;
+			if (sNomEstructura == "&nbsp;") sNomEstructura = string.Empty;
+			sNomEstructura = System.Web.HttpUtility.UrlEncode(System.Web.HttpUtility.HtmlDecode(sNomEstructura));
 
 			//Realliza la navegacion
 			try
