@@ -270,7 +270,7 @@ namespace EvbeLio.EO.Web
             if (bEsObligatorio && txtCodAlterno.Text == "")
                 Msject = "Se requiere " + lblCodAlterno.Text ;
             
-            if (Validar.EsFecha(txtFechaFinal.Text))
+            if (Validar.EsFecha(txtFechaFinal.Text) && Validar.EsFecha(txtFechaInicial.Text))
             {
                 if (DateTime.Parse(txtFechaFinal.Text) < DateTime.Parse(txtFechaInicial.Text))
                     Msject = "La Fecha Final no puede ser menor a la Fecha Inicial";
