@@ -515,7 +515,7 @@ namespace EvbeLio.EO.Web
                 if (cargueDependenciasusuario)
                 {
                     Session["Navegar"] = new EVROLIN.HG.Web.Navegar(EVROLIN.HG.Web.enumModoNavegar.Especifico, "Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=I&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
-                    Response.Redirect("Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=U&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
+                    Response.Redirect("Default.aspx?IdMenu=EOESFE&IdControl=EO/Estructura2UC&Modo=I&CodCarga=" + sCodEstructura + "&NomCarga=" + sNombre + "&Nivel=1&EsTotal=" + sCodEstructura);
                 }
                 else
                 {
