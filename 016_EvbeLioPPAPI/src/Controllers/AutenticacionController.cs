@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
@@ -89,6 +90,7 @@ namespace EvbeLio.PP.API.Controllers
         }
 
         [HttpPost("V1/GenerarToken")]
+        [Authorize(AuthenticationSchemes = "Bearer")]
         public ActionResult GenerarToken()
         {
             try

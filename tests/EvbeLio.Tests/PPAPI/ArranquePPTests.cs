@@ -30,6 +30,21 @@ namespace EvbeLio.Tests.PPAPI
             return r;
         }
 
+        // A token of this API as GenerarTokenUsuario signs it (Jwt:SecretPassword of Programa), for the calls that want a caller.
+        private static string TokenDeUsuario() => new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler().WriteToken(
+            new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(claims: new[] { new System.Security.Claims.Claim("Usuario", "ana.perez") },
+                expires: DateTime.UtcNow.AddMinutes(5), signingCredentials: new Microsoft.IdentityModel.Tokens.SigningCredentials(
+                    new Microsoft.IdentityModel.Tokens.SymmetricSecurityKey(Encoding.UTF8.GetBytes("clave-de-prueba-del-api-pp-de-al-menos-32-caracteres")),
+                    Microsoft.IdentityModel.Tokens.SecurityAlgorithms.HmacSha256)));
+
+        private static HttpRequestMessage PedirToken(string portador)
+        {
+            var peticion = new HttpRequestMessage(HttpMethod.Post, "/api/Autenticacion/V1/GenerarToken") { Content = new StringContent("{}", Encoding.UTF8, "application/json") };
+            if (portador != null)
+                peticion.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", portador);
+            return peticion;
+        }
+
         private static IWebHost Programa()
         {
             // appsettings.json is watched by polling: the shared machine may have no inotify instance left.
@@ -65,7 +80,9 @@ namespace EvbeLio.Tests.PPAPI
                 Assert.Contains("/api/VinculacionTramite/V1/InsertarTramite", swagger);
                 Assert.Contains("/api/Presupuesto/V1/Obtener/{id}", swagger);
 
-                HttpResponseMessage token = await cliente.PostAsync("/api/Autenticacion/V1/GenerarToken", new StringContent("{}", Encoding.UTF8, "application/json"));
+                // the token with the Test connection's claims goes only to a caller that sends a token of this API
+                Assert.Equal(HttpStatusCode.Unauthorized, (await cliente.SendAsync(PedirToken(null))).StatusCode);
+                HttpResponseMessage token = await cliente.SendAsync(PedirToken(TokenDeUsuario()));
                 Assert.Equal(HttpStatusCode.OK, token.StatusCode);
                 Assert.Contains("\"token\":\"ey", await token.Content.ReadAsStringAsync());
             }
@@ -85,7 +102,7 @@ namespace EvbeLio.Tests.PPAPI
             try
             {
                 using var cliente = new HttpClient { BaseAddress = new Uri(host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First()) };
-                HttpResponseMessage token = await cliente.PostAsync("/api/Autenticacion/V1/GenerarToken", new StringContent("{}", Encoding.UTF8, "application/json"));
+                HttpResponseMessage token = await cliente.SendAsync(PedirToken(TokenDeUsuario()));
                 string valor = System.Text.Json.JsonDocument.Parse(await token.Content.ReadAsStringAsync()).RootElement.GetProperty("token").GetString();
 
                 var peticion = new HttpRequestMessage(HttpMethod.Get, "/api/Cargo/V1/Obtener/7");
