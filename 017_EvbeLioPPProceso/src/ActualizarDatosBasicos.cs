@@ -116,7 +116,7 @@ namespace EvbeLio.PP.Proceso
                 MilitaryCard = claseLibretaMilitar,
                 //HOSTIPDIS
                 DisabilityType = novedad.CODTIPODISCAPACIDAD.GetValueOrDefault() <= 0 ? "101" : aliasNumeroDetPrc.Homologar("HOSTIPDIS", novedad.CODTIPODISCAPACIDAD.Value.ToString()),
-                DegreeDisability = novedad.CODTIPODISCAPACIDAD == noValidaGradoDiscapacidad ? null : aliasNumeroDetPrc.Homologar("HOSTIPDIS", novedad.CODGRADODISCAPACIDAD.ToString()),
+                DegreeDisability = novedad.CODTIPODISCAPACIDAD == noValidaGradoDiscapacidad ? null : aliasNumeroDetPrc.Homologar("HOSGRADIS", novedad.CODGRADODISCAPACIDAD.ToString()),
                 Relationship = string.Empty,
 
             };
