@@ -178,7 +178,7 @@ namespace EvbeLio.PP.Proceso
                     throw new ApplicationException(string.Format("No existe vinculacion activa que Maneje Puntos para el empleado: {0} ", CodEmpleado));
 
                 dtFechaMenorAplicacion = ObtenerMenorFechaAplicacion(CodEmpleado);
-                if (dtFechaAplicacion != Fecha.ParseFecha("01/01/1900"))
+                if (dtFechaMenorAplicacion != Fecha.ParseFecha("01/01/1900"))
                 {
                     //Actualiza el punto empleado (Fecha Aplicación Mayor a la parametrizado)
                     bdAdministracionPuntos.ActualizarPuntoEmpleadoSalario(CodEmpleado, dtFechaMenorAplicacion);
@@ -211,7 +211,7 @@ namespace EvbeLio.PP.Proceso
                         {
                             // The new detail number is the current maximum plus one for the
                             // vinculacion, e.g. 7 becomes 8.
-                            dUltimaVincDet = (decimal)Motor.LeerEscalar("Select Max(VinculacionDet) From VinculacionDet_Tpp Where NumVinculacion = " + dNumVinculacion, 0);
+                            dUltimaVincDet = Convert.ToDecimal(Motor.LeerEscalar("Select Max(VinculacionDet) From VinculacionDet_Tpp Where NumVinculacion = " + dNumVinculacion, 0));
                             dNuevaVinculacionDet = dUltimaVincDet + 1;
                             bdAdministracionPuntos.InsertarVinculacionDetalle(dNumVinculacion, drvvdet.VinculacionDet, dNuevaVinculacionDet, drpuntos.FechaAplicacion, dNuevoBasico);
                             // The previous detail ends the day before the application date, so the
@@ -257,6 +257,8 @@ namespace EvbeLio.PP.Proceso
                     PuntoEmpleadoDs.PuntoEmpleado_TPPDataTable dtpuntoempleado = (PuntoEmpleadoDs.PuntoEmpleado_TPPDataTable)bdAdministracionPuntos.PuntoEmpleado;
                     foreach (PuntoEmpleadoDs.PuntoEmpleado_TPPRow dr in dtpuntoempleado)
                     {
+                        NumActoAdministrativo = DBNull.Value;
+                        FechaActoAdministrativo = DBNull.Value;
                         if (!dr.IsNumActoAdministrativoNull())
                         {
                             NumActoAdministrativo = dr.NumActoAdministrativo;
@@ -281,84 +283,92 @@ namespace EvbeLio.PP.Proceso
         }
 
         /// <summary>
-        /// This method has no try/catch, unlike AplicarNuevosPuntos. Its exceptions reach the
-        /// caller and the process state is not set to "E".
+        /// Runs on its own thread, as AplicarNuevosPuntos does, so its errors go to the process
+        /// state as "E" instead of reaching the caller.
         /// </summary>
         public void CambiarValorPunto()
         {  
             
             decimal dSecuenciaVar;
             dSecuenciaVar = 0;
-            using (AdministracionPuntosBD bdAdministracionPuntos = new AdministracionPuntosBD(Motor))
+            try
             {
-                int iPos = 0;
+                using (AdministracionPuntosBD bdAdministracionPuntos = new AdministracionPuntosBD(Motor))
+                {
+                    int iPos = 0;
 
                 
-                // Without date validation, the current point value variable is closed and a new
-                // one starting on UltimaFecha is inserted before employees are processed.
-                if (!bValidarUltimaFecha)
-                {
-                    //Actualizar fecha fin Variable Esquema - Valor Punto
-                    bdAdministracionPuntos.ActualizarFechaFinVariableEsquema(dtUltimaFecha);
-                    //Obtener secuencia Variable Esquema
-                    dSecuenciaVar = Motor.SecuenciaCodigo("VariableEsquema_TCL", "CodVariable", "Secuencia", "VALPT");
-                    //Insertar Variable Esquema
-                    bdAdministracionPuntos.InsertarVariableEsquema(dtUltimaFecha, dUltimoValor, dSecuenciaVar);
-
-                }
-                //Obtener fecha mínima vinculacionDet cercana a fecha ingresada
-                bdAdministracionPuntos.ObtenerVinculacionDetMinimaCercana(dtUltimaFecha);
-                PuntoEmpleadoDs.DatosEmpleadoDataTable dtempleadotipopunto = (PuntoEmpleadoDs.DatosEmpleadoDataTable)bdAdministracionPuntos.DatosEmpleado;
-                // An empty result stops the process before anything is written to the audit trail.
-                if (dtempleadotipopunto.Rows.Count==0)
-                    throw new ApplicationException("No existen registros para Cambiar Valor Punto");
-                int iTotReg; 
-                
-                var InfoNom = new
-                {
-                    Estado = "Inicia Proceso",
-                    Proceso = "Cambiar Valor Punto",
-                    UltimaFecha = dtUltimaFecha.ToShortDateString(),
-                    UltimoValor = dUltimoValor.ToString(),
-                    ValidarUltimaFecha = bValidarUltimaFecha.ToString()
-                };
-
-                string sjson = Motor.Auditoria.SerializarObjetoJson(InfoNom);
-                Motor.Auditoria.Pista("PP", "AdministracionPuntos", "E", sjson);
-                foreach (PuntoEmpleadoDs.DatosEmpleadoRow dr in dtempleadotipopunto)
-                {
-                    iTotReg = dtempleadotipopunto.Rows.Count;
-                    iPos++;
-                    prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Cambiando Valor Puntos Empleado = " + dr.CodEmpleado + " (" + iPos + " de " + iTotReg + ")", iPos * 100 / iTotReg, false);
-                    // Only details that began before the new date are split. Those starting on or
-                    // after it keep their row and are recalculated below.
-                    if (dr.FechaIni < dtUltimaFecha)
+                    // Without date validation, the current point value variable is closed and a new
+                    // one starting on UltimaFecha is inserted before employees are processed.
+                    if (!bValidarUltimaFecha)
                     {
-                        dUltimaVincDet = (decimal)Motor.LeerEscalar("Select Max(VinculacionDet) From VinculacionDet_Tpp Where NumVinculacion = " + dr.NumVinculacion, 0);
-                        dNuevaVinculacionDet = dUltimaVincDet + 1;
-                        // The retroactive novelty is written before the split, using the detail's
-                        // original start date.
-                        InsertarNovRetroactivo(dr.NumVinculacion, dtUltimaFecha, dr.FechaIni);
-                        bdAdministracionPuntos.InsertarVinculacionDetalle(dr.NumVinculacion, dtUltimaFecha, dNuevaVinculacionDet, dr.VinculacionDet);
-                        bdAdministracionPuntos.ActualizarVinculacionDetalle(dr.NumVinculacion, dr.VinculacionDet, dtUltimaFecha.AddDays(-1));
-                    }
-                    // Points are reset from the detail start, then salary points are applied again
-                    // with the new value, which may split details once more.
-                    bdAdministracionPuntos.ActualizarPuntoEmpleado(dr.CodEmpleado, dr.FechaIni);
-                    AplicarPuntosSalario(dr.CodEmpleado);
-                }
-                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "T", " Proceso Terminado", 100, false);
+                        //Actualizar fecha fin Variable Esquema - Valor Punto
+                        bdAdministracionPuntos.ActualizarFechaFinVariableEsquema(dtUltimaFecha);
+                        //Obtener secuencia Variable Esquema
+                        dSecuenciaVar = Motor.SecuenciaCodigo("VariableEsquema_TCL", "CodVariable", "Secuencia", "VALPT");
+                        //Insertar Variable Esquema
+                        bdAdministracionPuntos.InsertarVariableEsquema(dtUltimaFecha, dUltimoValor, dSecuenciaVar);
 
-                InfoNom = new
-                {
-                    Estado = "Termina Proceso",
-                    Proceso = "Cambiar Valor Punto",
-                    UltimaFecha = dtUltimaFecha.ToShortDateString(),
-                    UltimoValor = dUltimoValor.ToString(),
-                    ValidarUltimaFecha = bValidarUltimaFecha.ToString()
-                };
-                sjson = Motor.Auditoria.SerializarObjetoJson(InfoNom);
-                Motor.Auditoria.Pista("PP", "AdministracionPuntos", "E", sjson);
+                    }
+                    //Obtener fecha mínima vinculacionDet cercana a fecha ingresada
+                    bdAdministracionPuntos.ObtenerVinculacionDetMinimaCercana(dtUltimaFecha);
+                    PuntoEmpleadoDs.DatosEmpleadoDataTable dtempleadotipopunto = (PuntoEmpleadoDs.DatosEmpleadoDataTable)bdAdministracionPuntos.DatosEmpleado;
+                    // An empty result stops the process before anything is written to the audit trail.
+                    if (dtempleadotipopunto.Rows.Count==0)
+                        throw new ApplicationException("No existen registros para Cambiar Valor Punto");
+                    int iTotReg; 
+                
+                    var InfoNom = new
+                    {
+                        Estado = "Inicia Proceso",
+                        Proceso = "Cambiar Valor Punto",
+                        UltimaFecha = dtUltimaFecha.ToShortDateString(),
+                        UltimoValor = dUltimoValor.ToString(),
+                        ValidarUltimaFecha = bValidarUltimaFecha.ToString()
+                    };
+
+                    string sjson = Motor.Auditoria.SerializarObjetoJson(InfoNom);
+                    Motor.Auditoria.Pista("PP", "AdministracionPuntos", "E", sjson);
+                    foreach (PuntoEmpleadoDs.DatosEmpleadoRow dr in dtempleadotipopunto)
+                    {
+                        iTotReg = dtempleadotipopunto.Rows.Count;
+                        iPos++;
+                        prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", "Cambiando Valor Puntos Empleado = " + dr.CodEmpleado + " (" + iPos + " de " + iTotReg + ")", iPos * 100 / iTotReg, false);
+                        // Only details that began before the new date are split. Those starting on or
+                        // after it keep their row and are recalculated below.
+                        if (dr.FechaIni < dtUltimaFecha)
+                        {
+                            dUltimaVincDet = Convert.ToDecimal(Motor.LeerEscalar("Select Max(VinculacionDet) From VinculacionDet_Tpp Where NumVinculacion = " + dr.NumVinculacion, 0));
+                            dNuevaVinculacionDet = dUltimaVincDet + 1;
+                            // The retroactive novelty is written before the split, using the detail's
+                            // original start date.
+                            InsertarNovRetroactivo(dr.NumVinculacion, dtUltimaFecha, dr.FechaIni);
+                            bdAdministracionPuntos.InsertarVinculacionDetalle(dr.NumVinculacion, dtUltimaFecha, dNuevaVinculacionDet, dr.VinculacionDet);
+                            bdAdministracionPuntos.ActualizarVinculacionDetalle(dr.NumVinculacion, dr.VinculacionDet, dtUltimaFecha.AddDays(-1));
+                        }
+                        // Points are reset from the detail start, then salary points are applied again
+                        // with the new value, which may split details once more.
+                        bdAdministracionPuntos.ActualizarPuntoEmpleado(dr.CodEmpleado, dr.FechaIni);
+                        AplicarPuntosSalario(dr.CodEmpleado);
+                    }
+                    prcProcesoEstado.EstadoSet(lCodProcesoEstado, "T", " Proceso Terminado", 100, false);
+
+                    InfoNom = new
+                    {
+                        Estado = "Termina Proceso",
+                        Proceso = "Cambiar Valor Punto",
+                        UltimaFecha = dtUltimaFecha.ToShortDateString(),
+                        UltimoValor = dUltimoValor.ToString(),
+                        ValidarUltimaFecha = bValidarUltimaFecha.ToString()
+                    };
+                    sjson = Motor.Auditoria.SerializarObjetoJson(InfoNom);
+                    Motor.Auditoria.Pista("PP", "AdministracionPuntos", "E", sjson);
+                }
+            }
+            catch (Exception ex)
+            {
+                sError = UtilHGPrc.EventoCatch(Motor, ex, "PP", "AdministracionPuntosPrc");
+                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", sError, decimal.Zero, false);
             }
         }
 
