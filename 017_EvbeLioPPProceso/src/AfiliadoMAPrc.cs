@@ -83,15 +83,15 @@ namespace EvbeLio.PP.Proceso
             System.Threading.Tasks.Task.Run(async () =>
             {
                 // With no query string, modeloIn is sent as the body to the URI read from
-                // configuration. With one, the body is an empty string and configuracionUri is
-                // passed as given.
+                // configuration. With one, the body is an empty string and the same URI read from
+                // configuration is used.
                 if (string.IsNullOrWhiteSpace(cadenaConsulta))
                 {
                     await EVROLIN.HG.Proceso.ClienteHttp.ClienteApiGALBEDEX.ConsumirApiFM<string, T2>(motor, conexion, metodoHttp, modeloIn, apiDorlenexUrl, apiUri, null, cadenaConsulta);
                 }
                 else 
                 {
-                    await EVROLIN.HG.Proceso.ClienteHttp.ClienteApiGALBEDEX.ConsumirApiFM<T2, string>(motor, conexion, metodoHttp, "", apiDorlenexUrl, configuracionUri, null, cadenaConsulta);
+                    await EVROLIN.HG.Proceso.ClienteHttp.ClienteApiGALBEDEX.ConsumirApiFM<T2, string>(motor, conexion, metodoHttp, "", apiDorlenexUrl, apiUri, null, cadenaConsulta);
                 }
             }).GetAwaiter().GetResult();
         }
