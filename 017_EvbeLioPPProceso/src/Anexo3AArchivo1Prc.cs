@@ -89,76 +89,84 @@ namespace EvbeLio.PP.Proceso
             {
                 case "I": //Insertar
                     Motor.BeginTransaction();
-                    var accion = string.Empty;
-                    var documento = string.Empty;
-                    var parametros = new Dictionary<int, KeyValuePair<string, object>>();
-                    for (j = 0; j < values.Length; j++)
-                    {
-                        // NUMERODOCUMENTO is captured as columns are walked. Columns before it are
-                        // validated with an empty document number.
-                        var columna = EstructuraXML.SelectNodes("Columna")[j];
-                        if (columna.Attributes["name"].InnerText.Equals("ACCION"))
-                            accion = values[j].ToString();
-                        else if (columna.Attributes["name"].InnerText.Equals("NUMERODOCUMENTO"))
-                            documento = values[j].ToString();
-                        objValores[j] = validar.ValidarxEstrucXML2(oParamProcesar.EstructuraXML, j, values[j].ToString(), documento);
-                        parametros.Add(j, new KeyValuePair<string, object>(columna.Attributes["name"].InnerText, objValores[j]));
-                    }
-
                     try
                     {
-                        // A failure from the rule set is rethrown with the document number
-                        // appended.
-                        prcValidarArchivo.ValidarReglas("MENANE1ARC1", parametros);
-                    }
-                    catch (Exception exc)
-                    {
-                        throw new ApplicationException(exc.Message + ". Numero de documento: " + documento);
-                    }
+                        var accion = string.Empty;
+                        var documento = string.Empty;
+                        var parametros = new Dictionary<int, KeyValuePair<string, object>>();
+                        for (j = 0; j < values.Length; j++)
+                        {
+                            // NUMERODOCUMENTO is captured as columns are walked. Columns before it are
+                            // validated with an empty document number.
+                            var columna = EstructuraXML.SelectNodes("Columna")[j];
+                            if (columna.Attributes["name"].InnerText.Equals("ACCION"))
+                                accion = values[j].ToString();
+                            else if (columna.Attributes["name"].InnerText.Equals("NUMERODOCUMENTO"))
+                                documento = values[j].ToString();
+                            objValores[j] = validar.ValidarxEstrucXML2(oParamProcesar.EstructuraXML, j, values[j].ToString(), documento);
+                            parametros.Add(j, new KeyValuePair<string, object>(columna.Attributes["name"].InnerText, objValores[j]));
+                        }
 
-                    // Column 1 must be exactly four characters long.
-                    if (!parametros[1].Value.ToString().Length.Equals(4))
-                        throw new ApplicationException("El valor no es válido. Columna: " + parametros[1].Key + ". Numero de documento: " + documento);
+                        try
+                        {
+                            // A failure from the rule set is rethrown with the document number
+                            // appended.
+                            prcValidarArchivo.ValidarReglas("MENANE1ARC1", parametros);
+                        }
+                        catch (Exception exc)
+                        {
+                            throw new ApplicationException(exc.Message + ". Numero de documento: " + documento);
+                        }
 
-                    // Column 14 is optional; when present, it must be an e-mail address.
-                    if (parametros[14].Value != DBNull.Value)
-                    {
-                        if (!Validar.EsEmail(parametros[14].Value.ToString()))
-                            throw new ApplicationException("El valor no es válido. Columna: " + parametros[14].Key + ". Numero de documento: " + documento);
-                    }
+                        // Column 1 must be exactly four characters long.
+                        if (!parametros[1].Value.ToString().Length.Equals(4))
+                            throw new ApplicationException("El valor no es válido. Columna: " + parametros[1].Key + ". Numero de documento: " + documento);
 
-                    // A value of "0" means no code was given and skips the lookup. Type 1 is used
-                    // for the establishment and type 4 for the sede.
-                    if (!parametros[23].Value.ToString().Equals("0"))
-                    {
-                        if (!ValidarDane(1, parametros[23].Value.ToString()))
-                            throw new ApplicationException("El código DANE del establecimiento educativo no es válido. Columna: " + parametros[23].Key + ". Numero de documento: " + documento);
-                    }
+                        // Column 14 is optional; when present, it must be an e-mail address.
+                        if (parametros[14].Value != DBNull.Value)
+                        {
+                            if (!Validar.EsEmail(parametros[14].Value.ToString()))
+                                throw new ApplicationException("El valor no es válido. Columna: " + parametros[14].Key + ". Numero de documento: " + documento);
+                        }
 
-                    if (!parametros[24].Value.ToString().Equals("0"))
-                    {
-                        if (!ValidarDane(4, parametros[24].Value.ToString()))
-                            throw new ApplicationException("El código DANE de la sede no es válido. Columna: " + parametros[24].Key + ". Numero de documento: " + documento);
-                    }
+                        // A value of "0" means no code was given and skips the lookup. Type 1 is used
+                        // for the establishment and type 4 for the sede.
+                        if (!parametros[23].Value.ToString().Equals("0"))
+                        {
+                            if (!ValidarDane(1, parametros[23].Value.ToString()))
+                                throw new ApplicationException("El código DANE del establecimiento educativo no es válido. Columna: " + parametros[23].Key + ". Numero de documento: " + documento);
+                        }
 
-                    // Column 0 is left out, so datos[k] holds column k+1. Insertar and Actualizar
-                    // index this shifted array.
-                    var datos = parametros.AsEnumerable().Where(p => p.Key > 0).Select(p => p.Value.Value).ToArray();
+                        if (!parametros[24].Value.ToString().Equals("0"))
+                        {
+                            if (!ValidarDane(4, parametros[24].Value.ToString()))
+                                throw new ApplicationException("El código DANE de la sede no es válido. Columna: " + parametros[24].Key + ". Numero de documento: " + documento);
+                        }
 
-                    // A row action other than "I" or "U" writes nothing, yet the transaction is
-                    // still committed.
-                    if (accion.Equals("I"))
-                    {
-                        Insertar(datos, ValidarSeguridadInsertar);
-                        ValidarSeguridadInsertar = false;
+                        // Column 0 is left out, so datos[k] holds column k+1. Insertar and Actualizar
+                        // index this shifted array.
+                        var datos = parametros.AsEnumerable().Where(p => p.Key > 0).Select(p => p.Value.Value).ToArray();
+
+                        // A row action other than "I" or "U" writes nothing, yet the transaction is
+                        // still committed.
+                        if (accion.Equals("I"))
+                        {
+                            Insertar(datos, ValidarSeguridadInsertar);
+                            ValidarSeguridadInsertar = false;
+                        }
+                        else if (accion.Equals("U"))
+                        {
+                            Actualizar(datos, ValidarSeguridadActualizar);
+                            ValidarSeguridadActualizar = false;
+                        }
+                        // The commit is reached only when every check above passes.
+                        Motor.CommitTransaction();
                     }
-                    else if (accion.Equals("U"))
+                    catch
                     {
-                        Actualizar(datos, ValidarSeguridadActualizar);
-                        ValidarSeguridadActualizar = false;
+                        Motor.RollbackTransaction();
+                        throw;
                     }
-                    // The commit is reached only when every check above passes.
-                    Motor.CommitTransaction();
                     break;
             }
         }
