@@ -85,87 +85,95 @@ namespace EvbeLio.PP.Proceso
                     {
                         // The commit below is reached only if every check and the write succeed.
                         this.Motor.BeginTransaction();
-                        string aplica = string.Empty;
-                        string numDoc = string.Empty;
-                        Dictionary<int, KeyValuePair<string, object>> valoresColumnas = new Dictionary<int, KeyValuePair<string, object>>();
-
-                        for (i = 0; i < regCampos.Length; i++)
-                        {
-                            var columna = estructura.SelectNodes("Columna")[i];
-                            // The ACCION column of the row, not pp.Accion, decides between insert
-                            // and update.
-                            if (columna.Attributes["name"].InnerText.Equals("ACCION"))
-                                aplica = regCampos[i].ToString();
-                            else if (columna.Attributes["name"].InnerText.Equals("NUMERODOCUMENTO"))
-                                numDoc = regCampos[i].ToString();
-
-                            // numDoc stays empty for every column that comes before
-                            // NUMERODOCUMENTO in the layout.
-                            valores[i] = this.validar.ValidarxEstrucXML2(pp.EstructuraXML, i, regCampos[i].ToString(), numDoc);
-                            // Keys are column positions. The checks below read fixed positions 1,
-                            // 14, 26 and 28, so the layout must keep those columns there or the
-                            // lookup throws KeyNotFoundException.
-                            valoresColumnas.Add(i, new KeyValuePair<string, object>(columna.Attributes["name"].InnerText, valores[i]));
-                        }
-
                         try
                         {
-                            this.prcValidarArchivo.ValidarReglas("MENANE1ARC2", valoresColumnas);
+                            string aplica = string.Empty;
+                            string numDoc = string.Empty;
+                            Dictionary<int, KeyValuePair<string, object>> valoresColumnas = new Dictionary<int, KeyValuePair<string, object>>();
+
+                            for (i = 0; i < regCampos.Length; i++)
+                            {
+                                var columna = estructura.SelectNodes("Columna")[i];
+                                // The ACCION column of the row, not pp.Accion, decides between insert
+                                // and update.
+                                if (columna.Attributes["name"].InnerText.Equals("ACCION"))
+                                    aplica = regCampos[i].ToString();
+                                else if (columna.Attributes["name"].InnerText.Equals("NUMERODOCUMENTO"))
+                                    numDoc = regCampos[i].ToString();
+
+                                // numDoc stays empty for every column that comes before
+                                // NUMERODOCUMENTO in the layout.
+                                valores[i] = this.validar.ValidarxEstrucXML2(pp.EstructuraXML, i, regCampos[i].ToString(), numDoc);
+                                // Keys are column positions. The checks below read fixed positions 1,
+                                // 14, 26 and 28, so the layout must keep those columns there or the
+                                // lookup throws KeyNotFoundException.
+                                valoresColumnas.Add(i, new KeyValuePair<string, object>(columna.Attributes["name"].InnerText, valores[i]));
+                            }
+
+                            try
+                            {
+                                this.prcValidarArchivo.ValidarReglas("MENANE1ARC2", valoresColumnas);
+                            }
+                            catch (Exception ex)
+                            {
+                                // Rule failures are rethrown with the document number appended so the
+                                // failing row can be found.
+                                throw new ApplicationException(ex.Message + ". Numero de documento: " + numDoc);
+                            }
+
+                            //Validar FORMATO EMAIL
+                            if (valoresColumnas[14].Value != DBNull.Value)
+                            {
+                                // An empty email (DBNull) is allowed. Any other value must be a valid
+                                // address.
+                                if (!Validar.EsEmail(valoresColumnas[14].Value.ToString()))
+                                    throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[14].Key + ". Numero de documento: " + numDoc);
+                            }
+
+                            // Verificar Codigo DANE
+                            if (!valoresColumnas[1].Value.ToString().Length.Equals(4))
+                                throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[1].Key + ". Numero de documento: " + numDoc);
+
+                            // Verificar Codigo Dane Empr Oficial
+                            if (!valoresColumnas[26].Value.ToString().Equals("0"))
+                            {
+                                // A value of 0 skips the lookup. Any other code must exist for
+                                // dependency type 1.
+                                if (!ValidarDane(1, valoresColumnas[26].Value.ToString()))
+                                    throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[26].Key + ". Numero de documento: " + numDoc);
+                            }
+
+                            // Verificar Codigo Denominacion
+                            if (!ValidarCodigoDenominacion(valoresColumnas[28].Value.ToString()))
+                                throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[28].Key + ". Numero de documento: " + numDoc);
+
+
+                            // Position 0 is left out, so dataArray[k] holds the column at position
+                            // k+1.
+                            var dataArray = valoresColumnas
+                                                .AsEnumerable()
+                                                .Where(p => p.Key > 0)
+                                                .Select(p => p.Value.Value)
+                                                .ToArray();
+
+                            if (aplica.Equals("I"))
+                            {
+                                this.Insertar(dataArray, this.ValidarSeguridadInsertar);
+                                this.ValidarSeguridadInsertar = false;
+                            }
+                            else if (aplica.Equals("U"))
+                            {
+                                this.Actualizar(dataArray, this.ValidarSeguridadActualizar);
+                                this.ValidarSeguridadActualizar = false;
+                            }
+
+                            this.Motor.CommitTransaction();
                         }
-                        catch (Exception ex)
+                        catch
                         {
-                            // Rule failures are rethrown with the document number appended so the
-                            // failing row can be found.
-                            throw new ApplicationException(ex.Message + ". Numero de documento: " + numDoc);
+                            this.Motor.RollbackTransaction();
+                            throw;
                         }
-
-                        //Validar FORMATO EMAIL
-                        if (valoresColumnas[14].Value != DBNull.Value)
-                        {
-                            // An empty email (DBNull) is allowed. Any other value must be a valid
-                            // address.
-                            if (!Validar.EsEmail(valoresColumnas[14].Value.ToString()))
-                                throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[14].Key + ". Numero de documento: " + numDoc);
-                        }
-
-                        // Verificar Codigo DANE
-                        if (!valoresColumnas[1].Value.ToString().Length.Equals(4))
-                            throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[1].Key + ". Numero de documento: " + numDoc);
-
-                        // Verificar Codigo Dane Empr Oficial
-                        if (!valoresColumnas[26].Value.ToString().Equals("0"))
-                        {
-                            // A value of 0 skips the lookup. Any other code must exist for
-                            // dependency type 1.
-                            if (!ValidarDane(1, valoresColumnas[26].Value.ToString()))
-                                throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[26].Key + ". Numero de documento: " + numDoc);
-                        }
-
-                        // Verificar Codigo Denominacion
-                        if (!ValidarCodigoDenominacion(valoresColumnas[28].Value.ToString()))
-                            throw new ApplicationException("El valor no es válido. Columna: " + valoresColumnas[28].Key + ". Numero de documento: " + numDoc);
-
-
-                        // Position 0 is left out, so dataArray[k] holds the column at position
-                        // k+1.
-                        var dataArray = valoresColumnas
-                                            .AsEnumerable()
-                                            .Where(p => p.Key > 0)
-                                            .Select(p => p.Value.Value)
-                                            .ToArray();
-
-                        if (aplica.Equals("I"))
-                        {
-                            this.Insertar(dataArray, this.ValidarSeguridadInsertar);
-                            this.ValidarSeguridadInsertar = false;
-                        }
-                        else if (aplica.Equals("U"))
-                        {
-                            this.Actualizar(dataArray, this.ValidarSeguridadActualizar);
-                            this.ValidarSeguridadActualizar = false;
-                        }
-
-                        this.Motor.CommitTransaction();
                         break;
                     }
                 default:
