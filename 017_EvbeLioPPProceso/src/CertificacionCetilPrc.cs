@@ -286,7 +286,11 @@ namespace EvbeLio.PP.Proceso
                 }
                 finally
                 {
-                    if (client.State != CommunicationState.Closed)
+                    if (client.State == CommunicationState.Faulted)
+                    {
+                        client.Abort();
+                    }
+                    else if (client.State != CommunicationState.Closed)
                     {
                         client.Close();
                     }
@@ -341,7 +345,11 @@ namespace EvbeLio.PP.Proceso
                 }
                 finally
                 {
-                    if (client.State != CommunicationState.Closed)
+                    if (client.State == CommunicationState.Faulted)
+                    {
+                        client.Abort();
+                    }
+                    else if (client.State != CommunicationState.Closed)
                     {
                         client.Close();
                     }
@@ -392,7 +400,11 @@ namespace EvbeLio.PP.Proceso
                 }
                 finally
                 {
-                    if (client.State != CommunicationState.Closed)
+                    if (client.State == CommunicationState.Faulted)
+                    {
+                        client.Abort();
+                    }
+                    else if (client.State != CommunicationState.Closed)
                     {
                         client.Close();
                     }
@@ -679,7 +691,9 @@ namespace EvbeLio.PP.Proceso
                 }
                 finally
                 {
-                    if (client.State != CommunicationState.Closed)
+                    if (client.State == CommunicationState.Faulted)
+                        client.Abort();
+                    else if (client.State != CommunicationState.Closed)
                         client.Close();
                 }
 
