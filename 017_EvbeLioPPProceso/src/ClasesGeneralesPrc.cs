@@ -288,11 +288,11 @@ namespace EvbeLio.PP.Proceso {
         }
 
         public string ValidarUsuario(string valor, bool validarExistencia = false) {
-            return ValidarDescripcion("USUARIO_TH", "USUARIO", valor, "DESCRIPCIONUSUARIO", esNumero: false, "usuario", "");
+            return ValidarDescripcion("USUARIO_TH", "USUARIO", valor, "DESCRIPCIONUSUARIO", esNumero: false, "usuario", "", validarExistencia);
         }
 
         public string ValidarEntidadSaludPensionado(string valor, bool validarExistencia = false) {
-            return ValidarDescripcion("ENTIDADSALUDPENSIONADO_TPP", "CODENTIDADSALUDPENSIONADO", valor, "UT", esNumero: false, "usuario", "");
+            return ValidarDescripcion("ENTIDADSALUDPENSIONADO_TPP", "CODENTIDADSALUDPENSIONADO", valor, "UT", esNumero: false, "usuario", "", validarExistencia);
         }
 
         public decimal? ValidarEntidadSaludPensionadoMasivo(string valor, bool validarExistencia = false) {
@@ -308,7 +308,7 @@ namespace EvbeLio.PP.Proceso {
         }
 
         public string ValidarDiagnosticoPensionado(string valor, bool validarExistencia = false) {
-            return ValidarDescripcion("DIAGNOSTICOPENSIONADO_VPP", "CODDIAGNOSTICOPENSIONADO", valor, "CODIGODIAGNOSTICO", esNumero: false, "usuario", "");
+            return ValidarDescripcion("DIAGNOSTICOPENSIONADO_VPP", "CODDIAGNOSTICOPENSIONADO", valor, "CODIGODIAGNOSTICO", esNumero: false, "usuario", "", validarExistencia);
         }
 
         public decimal ObtenerCodEmpleado(decimal numVinculacion) {
