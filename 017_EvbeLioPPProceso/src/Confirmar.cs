@@ -289,7 +289,7 @@ namespace EvbeLio.PP.Proceso
                             if (drDato.IsCodCentroCostoEncargoNull()) valorCodCentroCostoEncargo = DBNull.Value; else valorCodCentroCostoEncargo = drDato.CodCentroCostoEncargo;
                             if (drDato.IsCodOcurrenciaNull()) valorCodOcurrencia = DBNull.Value; else valorCodOcurrencia = drDato.CodOcurrencia;
                             if (drDato.IsCodOcurrenciaRefNull()) valorCodOcurrenciaRef = DBNull.Value; else valorCodOcurrenciaRef = drDato.CodOcurrenciaRef;
-                            if (drDato.IsCodPosicionNull()) valorCodPosicion = DBNull.Value; else valorCodPosicion = drDato.CodOcurrenciaRef;
+                            if (drDato.IsCodPosicionNull()) valorCodPosicion = DBNull.Value; else valorCodPosicion = drDato.CodPosicion;
                             // The arguments are positional and must follow the callee's parameter
                             // order. The inline labels only name each position.
                             prcIncrementoRetroactivo.IniciarValoresRetroActivos( //El de la derecha es el real, necesitada en el constructor, el de al lado solo para identificar
