@@ -188,7 +188,7 @@ namespace EvbeLio.PP.Proceso
                 FECHAINI = cuentaBancaria.FechaIni.Value,
                 FECHAFIN = cuentaBancaria.FechaFin,
                 OBSERVACIONES = cuentaBancaria.Observaciones,
-                CODESTADOCUENTABANCARIA = 1
+                CODESTADOCUENTABANCARIA = cuentaBancaria.CodEstadoCuentaBancaria ?? 1
             };
             _cuentaBancariaBd.ActualizarCuentaBancaria(entidadDB);
         }
