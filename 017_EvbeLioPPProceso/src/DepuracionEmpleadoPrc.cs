@@ -925,7 +925,7 @@ namespace EvbeLio.PP.Proceso
             // lists at least one relationship code.
             if (esPasoFamiliar)
             {
-                var codParentescosObligatorios = Motor.LeerConfiguracion(6174, string.Empty).Split(',').ToList();
+                var codParentescosObligatorios = Motor.LeerConfiguracion(6174, string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
                 var parentescosObligatorios = ObtenerParentescosObligatorios(codParentescosObligatorios);
 
@@ -1104,10 +1104,9 @@ namespace EvbeLio.PP.Proceso
             }
             else
             {
-                // Current values are read by the line's consecutive, while the record passed to
-                // Actualizar is the one given by the reference consecutive. Valor falls back to
-                // these values only on "U".
-                _valoresFamiliar = _bdDepuracionEmpleado.ObtenerValoresFamiliar(codEmpleado, consecutivo);
+                // Current values are read from the record given by the reference consecutive, the
+                // same record passed to Actualizar. Valor falls back to these values only on "U".
+                _valoresFamiliar = _bdDepuracionEmpleado.ObtenerValoresFamiliar(codEmpleado, Convert.ToDecimal(consecutivoRef));
                 _familiarPrc.Actualizar(codEmpleado.ToString(), consecutivoRef.ToString(), Valor("NUMDOC"), Valor("CODTIPODOCUMENTO"), Valor("FECHANACIMIENTO"), Valor("SUBSIDIO"), Valor("DEPENDENCIA"), Valor("CODPARENTESCO"), Valor("CODCIUDADNACIMIENTO"), Valor("TELEFONO"), Valor("DIRECCION"), Valor("GRUPOSANGUINEO"), Valor("CODCIUDADRESIDENCIA"), Valor("EMAIL"), Valor("NOMBRE1"), Valor("NOMBRE2"), Valor("APELLIDO1"), Valor("APELLIDO2"), Valor("CODCONCEPTOUPC"), Valor("CONTACTOEMERGENCIA"), Valor("DEPTRIBUTARIO"));
             }
         }
