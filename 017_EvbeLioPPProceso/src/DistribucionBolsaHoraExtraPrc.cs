@@ -10,6 +10,7 @@ using EvbeLio.HG.BD;
 using EvbeLio.PE.BD;
 using EvbeLio.PP.Modelo;
 using System.Data.SqlTypes;
+using System.Text.RegularExpressions;
 using EvbeLio.FM.BD;
 using ClasesGeneralesBD = EvbeLio.PP.BD.ClasesGeneralesBD;
 
@@ -235,13 +236,13 @@ namespace EvbeLio.PP.Proceso
                                     var _vinculacionDetActual = (EvbeLio.PP.BD.VinculacionDetDs.VinculacionDet_TPPRow)_vincDetBDActualAnterior.DataSource.Rows[0];
                                     if (_vinculacionDetActual.TipoReg == 1 || _vinculacionDetActual.TipoReg == 2)
                                     {
-                                        if (_vinculacionDetActual.FechaFin != null)
+                                        if (!_vinculacionDetActual.IsFechaFinNull())
                                         {
                                             string cod_vacaciones = Motor.LeerConfiguracion(6467, "0").ToString();
-                                            // This is a substring test on the raw setting text,
-                                            // not a list lookup, so novedad code 2 also matches a
-                                            // setting that contains 12.
-                                            if (cod_vacaciones.Contains(_vinculacionDet.CodVinculacionNovedad.ToString()))
+                                            // The novedad code must appear in the raw setting text
+                                            // as a whole number, so novedad code 2 does not match
+                                            // a setting that contains only 12.
+                                            if (Regex.IsMatch(cod_vacaciones, @"(?<!\d)" + Regex.Escape(_vinculacionDet.CodVinculacionNovedad.ToString()) + @"(?!\d)"))
                                             {
                                                 decimal DiasHorasDisctribucion = 0;
                                                 using (var distHorasExtrasbd = new DistribucionBolsaHoraExtraBD(Motor))
