@@ -55,6 +55,7 @@ namespace EvbeLio.PP.Proceso
 
         public CentroCostoSecundario_MPP Actualizar(CentroCostoSecundario_MPP Modelo)
         {
+            ValidarModelo(Modelo);
             using (DistribucionCentrosCostoBD objBD = new DistribucionCentrosCostoBD(Motor))
             {
                 objBD.Actualizar(Modelo);
