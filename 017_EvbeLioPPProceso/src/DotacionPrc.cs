@@ -135,8 +135,8 @@ namespace EvbeLio.PP.Proceso
         /// <summary>
         /// Saves the element list of one delivery period. Elements already in the period but absent
         /// from the new list count as removed, and a removal is refused while employee detail rows
-        /// still reference that element. A null list does nothing. An empty list skips the check
-        /// and passes an empty period code to db.Actualizar.
+        /// still reference that element. A null list does nothing. An empty list takes the period
+        /// code from CodDotacionEntrega, and with no code given nothing is checked.
         /// </summary>
         public List<ElementoDotacionEntrega_MPP> Actualizar(List<ElementoDotacionEntrega_MPP> Modelo, string CodDotacionEntrega = "")
         {
@@ -145,7 +145,7 @@ namespace EvbeLio.PP.Proceso
             {
                 using (DotacionBD db = new DotacionBD(Motor))
                 {
-                    if (Modelo != null && Modelo.Count > 0)
+                    if (Modelo != null && (Modelo.Count > 0 || !string.IsNullOrWhiteSpace(CodDotacionEntrega)))
                     {
                         if ((Modelo.Count).Equals(0) && !string.IsNullOrWhiteSpace(CodDotacionEntrega))
                         {
@@ -560,6 +560,8 @@ namespace EvbeLio.PP.Proceso
             {
                 this.Validacion.AgregarRequerido("TALLA");
             }
+
+            this.Validacion.Validar();
         }
 
         /// <summary>
