@@ -165,6 +165,16 @@ namespace EvbeLio.PP.Proceso
 
                         }
 
+                        // Columns 28 to 35 are optional as well. A row with fewer than 36 fields is
+                        // padded with DBNull up to column 35.
+                        if (broken2.Length < 36)
+                        {
+                            var tamanoOriginal = broken2.Length;
+                            Array.Resize(ref broken2, 36);
+                            for (var i = tamanoOriginal; i < broken2.Length; i++)
+                                broken2[i] = DBNull.Value;
+                        }
+
                         object codEmpleado = null;
 
                         // The employee code comes from column 29 only when the row has more than
