@@ -73,7 +73,10 @@ namespace EvbeLio.PP.Proceso
                 // marked "H", the historic state offered in ListaEstado.
                 objHor.FECHAFIN = Modelo.FECHAINI.AddDays(-1);
                 objHor.ESTADO = "H";
-                Actualizar(objHor);
+                using (HorarioNormativoBD objBDHor = new HorarioNormativoBD(Motor))
+                {
+                    objBDHor.Actualizar(objHor);
+                }
             }
             using (HorarioNormativoBD objBD = new HorarioNormativoBD(Motor))
             {                
