@@ -264,13 +264,18 @@ namespace EvbeLio.PP.Proceso
             // open is validated and saved when the counter reaches 49.
             if (ContadoLineas.Equals(UltimaLinea - 1))
             {
+                // A family closed by this same row keeps its result, and the open family is
+                // validated starting from an empty message.
+                string sMensajeCierre = sMensajev;
+                sMensajev = string.Empty;
                 ValidaInformacion(Numerofamilia, true);
+                // The last family's titular is looked up among its own rows, as for a closed
+                // family.
+                decimal titularUltimaFamilia = ModeloLista.Where(x => x.PARENTESCO.Contains(titularHomo) && x.NUMEROFAMILIA.Equals(Numerofamilia)).Select(x => x.NUMDOCUMENTO).FirstOrDefault();
                 if (ModeloListaTemporal.Count() > 0 && string.IsNullOrWhiteSpace(sMensajev))
                 {
                     foreach (var item in ModeloListaTemporal)
                     {
-                        // For the last family the titular document comes from dTitularGeneral
-                        // instead.
                         BDColsanitas.Insertar(new Colsanitas_MPP
                         {
                             APELLIDOS = item.APELLIDOS,
@@ -286,7 +291,7 @@ namespace EvbeLio.PP.Proceso
                             PARENTESCO = item.PARENTESCO,
                             TIPODOCUMENTO = item.TIPODOCUMENTO,
                             TOTALUSUARIO = item.TOTALUSUARIO,
-                            NUMDOCUMENTOTITULAR = dTitularGeneral,
+                            NUMDOCUMENTOTITULAR = titularUltimaFamilia,
                             PERIODOINICIAL = item.PERIODOINICIAL,
                             PERIODOFINAL = item.PERIODOFINAL,
                             PORCBENEMPLEADO = item.PORCBENEMPLEADO,
@@ -299,6 +304,7 @@ namespace EvbeLio.PP.Proceso
                     }
                     sMensajev = "Familia " + Numerofamilia.ToString() + " importada correctamente.";
                 }
+                sMensajev = string.Join("\n", new[] { sMensajeCierre, sMensajev }.Where(m => !string.IsNullOrWhiteSpace(m)));
             }
             // Every call ends here with an exception: the family result text when there is one,
             // otherwise an empty message. This is how a row's outcome reaches the caller, and a
