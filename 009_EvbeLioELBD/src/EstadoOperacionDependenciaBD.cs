@@ -469,24 +469,20 @@ namespace EvbeLio.EL.BD
         /// </summary>
         public void CargarDatosUsuario(decimal CodEmpleado, String EmpleadoTipo, ref String Empleado, ref String Cargo)
         {
+            // A rector's name and position come from the links, as CargarDatosUsuarioRector reads them.
+            if (EmpleadoTipo == "R")
+            {
+                CargarDatosUsuarioRector(CodEmpleado, ref Empleado, ref Cargo);
+                return;
+            }
             using (IDbCommand dcSql = Motor.CrearCommand(cnBD))
             {
-                if (EmpleadoTipo == "R")
-                    dcSql.CommandText =
-                      "Select e.nombres || e.apellidos Empleado , c.Cargo from Empleado_vipp e,Vinculacion_TPP v, VinculacionDet_TPP vd,Cargo_tpp c, cargoempresa_tpp ce " +
-                            " where e.CodEmpleado = v.CodEmpleado " +
-                            " And vd.Numvinculacion =  v.NumVinculacion " +
-                            " And vd.CodCargoempresa = ce.codcargoempresa " +
-                            " And c.codcargo = ce.codcargo " +
-                            " And TipoReg = 2 " +
-                            " And vd.CodEmpleado = " + Motor.CrearParam(dcSql, "CodEmpleado", CodEmpleado);
-                else
-                    dcSql.CommandText =
-                      " Select e.nombres || e.apellidos Empleado ,it.infoadicionaltipo cargo from Empleado_vipp e,infoadicional_tpp ia, infoadicionaltipo_tpp it " +
-                          " where e.codempleado = ia.codempleado " +
-                          " and it.codinfoadicionaltipo = ia.codinfoadicionaltipo" +
-                          " And it.codinfoadicionaltipo ='ESSEC'" +
-                          " And e.CodEmpleado = " + Motor.CrearParam(dcSql, "CodEmpleado", CodEmpleado);
+                dcSql.CommandText =
+                  " Select e.nombres || e.apellidos Empleado ,it.infoadicionaltipo cargo from Empleado_vipp e,infoadicional_tpp ia, infoadicionaltipo_tpp it " +
+                      " where e.codempleado = ia.codempleado " +
+                      " and it.codinfoadicionaltipo = ia.codinfoadicionaltipo" +
+                      " And it.codinfoadicionaltipo ='ESSEC'" +
+                      " And e.CodEmpleado = " + Motor.CrearParam(dcSql, "CodEmpleado", CodEmpleado);
                 IDataReader dr;
                 try
                 {
