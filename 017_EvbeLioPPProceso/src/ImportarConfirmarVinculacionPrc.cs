@@ -118,15 +118,15 @@ namespace EvbeLio.PP.Proceso
                     }
 
 
-                    // Work continues for state 4, or whenever the detail is still not confirmed.
+                    // When the link exists, work continues for state 4, or whenever the detail is still not confirmed.
                     // Otherwise the else branch reports which lookup failed.
-                    if ((Modelo != null && Modelo.CODVINCULACIONESTADO.Equals(4m)) || !bdVinculacionDet.VerificaNoConfirmado(Convert.ToDecimal(aExistenciarypo[1])))
+                    if (Modelo != null && (Modelo.CODVINCULACIONESTADO.Equals(4m) || !bdVinculacionDet.VerificaNoConfirmado(Convert.ToDecimal(aExistenciarypo[1]))))
                     {
                         // A missing entry date arrives as DBNull, whose ToString is empty, so the
                         // date-order checks are skipped.
                         if (aExistenciarypo[2].ToString() != string.Empty)
                         {
-                            if (Convert.ToDateTime(aExistenciarypo[4]) > Convert.ToDateTime(aExistenciarypo[2]))
+                            if (aExistenciarypo[4] != DBNull.Value && Convert.ToDateTime(aExistenciarypo[4]) > Convert.ToDateTime(aExistenciarypo[2]))
                                 throw new System.ApplicationException(String.Format("La fecha de posesión [{0}] no puede ser mayor a la fecha de ingreso a empresa [{1}] .",
                                 aExistenciarypo[4], aExistenciarypo[2]));
 
@@ -199,9 +199,9 @@ namespace EvbeLio.PP.Proceso
             {
                 using (VinculacionPrc VincPrc = new VinculacionPrc(Motor))
                 {
-                    // The payroll date is recalculated only when setting 6095 is "S", in any case.
+                    // The payroll date is recalculated only when setting 6095 is "S" and an entry date is present.
                     // The default is "N".
-                    if (Motor.LeerConfiguracion(6095, "N").Equals("S", StringComparison.OrdinalIgnoreCase))
+                    if (Motor.LeerConfiguracion(6095, "N").Equals("S", StringComparison.OrdinalIgnoreCase) && FechaIngresoEmpresa != DBNull.Value)
                     {
                         string sFecha = "";
                         // Substring(0, 10) needs the entry date's text to be at least 10
