@@ -396,7 +396,7 @@ namespace EvbeLio.PP.Proceso
                                         {
                                             if (Cronograma.ExisteActivo(6))
                                             {
-                                                VinculacionDet.ActualizarCamposDependenciaoCentroCosto(dNumVinculacion, dVinculacionDet, oCodDependencia, oCodDependenciaEncargo, oCodCentroCosto, oCodDependenciaEncargo);
+                                                VinculacionDet.ActualizarCamposDependenciaoCentroCosto(dNumVinculacion, dVinculacionDet, oCodDependencia, oCodDependenciaEncargo, oCodCentroCosto, oCentroCostoEncargo);
                                             }
                                             else
                                             {
@@ -469,7 +469,7 @@ namespace EvbeLio.PP.Proceso
                                         foreach (VinculacionDetDs.VinculacionDet_TPPRow row in DatosVinculacionDetDataTable.Rows)
                                         {
                                             if (ValidarQueAlMenosCambieUnaColumna(row))
-                                                VinculacionDet.ActualizarCamposDependenciaoCentroCosto(dNumVinculacion, row.VinculacionDet, oCodDependencia, oCodDependenciaEncargo, oCodCentroCosto, oCodDependenciaEncargo);
+                                                VinculacionDet.ActualizarCamposDependenciaoCentroCosto(dNumVinculacion, row.VinculacionDet, oCodDependencia, oCodDependenciaEncargo, oCodCentroCosto, oCentroCostoEncargo);
                                         }
                                     }
                                     else
@@ -513,7 +513,7 @@ namespace EvbeLio.PP.Proceso
                                     foreach (VinculacionDetDs.VinculacionDet_TPPRow row in DatosVinculacionDetDataTable.Rows)
                                     {
                                         if (ValidarQueAlMenosCambieUnaColumna(row))
-                                            VinculacionDet.ActualizarCamposDependenciaoCentroCosto(dNumVinculacion, row.VinculacionDet, oCodDependencia, oCodDependenciaEncargo, oCodCentroCosto, oCodDependenciaEncargo);
+                                            VinculacionDet.ActualizarCamposDependenciaoCentroCosto(dNumVinculacion, row.VinculacionDet, oCodDependencia, oCodDependenciaEncargo, oCodCentroCosto, oCentroCostoEncargo);
                                     }
                                 }
                             }
