@@ -275,9 +275,9 @@ namespace EvbeLio.PP.Proceso
                 object sIndCargo        = !string.IsNullOrEmpty(arrDatos[22].ToString()) ? (object)arrDatos[22] : DBNull.Value;
                 object sCodUnidSal      = !string.IsNullOrEmpty(arrDatos[23].ToString()) ? (object)arrDatos[23] : DBNull.Value;
                 object sFecValidSal     = !string.IsNullOrEmpty(arrDatos[24].ToString()) ? (object)arrDatos[24] : DBNull.Value;
-                object sNumMesesSal     = !string.IsNullOrEmpty(arrDatos[24].ToString()) ? (object)arrDatos[25] : DBNull.Value;
-                object sValIngBruto     = !string.IsNullOrEmpty(arrDatos[25].ToString()) ? (object)arrDatos[26] : DBNull.Value;
-                object sIndLiquidar     = !string.IsNullOrEmpty(arrDatos[24].ToString()) ? (object)arrDatos[27] : DBNull.Value;
+                object sNumMesesSal     = !string.IsNullOrEmpty(arrDatos[25].ToString()) ? (object)arrDatos[25] : DBNull.Value;
+                object sValIngBruto     = !string.IsNullOrEmpty(arrDatos[26].ToString()) ? (object)arrDatos[26] : DBNull.Value;
+                object sIndLiquidar     = !string.IsNullOrEmpty(arrDatos[27].ToString()) ? (object)arrDatos[27] : DBNull.Value;
 
                 //Llamar al proceso de la normalizacion del archivo
                 try
