@@ -1587,7 +1587,7 @@ DateTime FechaRetroActivo)
                                     }
                                 }
 
-                                if (bFechaAjustada)
+                                if (bFechaAjustada && !_VinculacionDetBD.ExisteFechaIniliq(NumVinculacion, NuevaVinculacionDet, dtFechaIniLiq.AddDays(-1).ToShortDateString()))
                                     dtFechaIniLiq = dtFechaIniLiq.AddDays(-1);
 
                                 // The date is kept as short-date text and parsed again when the
