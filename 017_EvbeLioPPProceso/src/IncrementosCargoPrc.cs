@@ -688,7 +688,7 @@ namespace EvbeLio.PP.Proceso
 				else if (TipoIncremento == "A")
 				{
 					oBasico = ProcesosBD.ObtenerBasicoEmpleado(NumVinculacion, FechaIncremento);
-					oBasico = decimal.Round(oBasico + Valor / MetodoRedondeo, 0) * MetodoRedondeo;
+					oBasico = decimal.Round((oBasico + Valor) / MetodoRedondeo, 0) * MetodoRedondeo;
 				}
 				else if (TipoIncremento == "S")
 					oBasico = Valor;
@@ -837,7 +837,7 @@ namespace EvbeLio.PP.Proceso
 									: (oValorActualComp / 100) * (PensionadoBD.SeleccionaPorcentajeActual(new DateTime(FechaIncremento.Year, 1, 1),
 									PensionadoBD.SeleccionarIncrementoTipoVariable("PORCVARIABLEINCRE", "I"))) + oValorActualComp);
 								oValorIncremento = ProcesosBD.VariableEsquemaValor(oCodCampo, new DateTime(FechaIncremento.Year, 1, 1), new DateTime(FechaIncremento.Year, 12, 31));
-								oValorIncremento = decimal.Round(oValorIncremento - oValorActualComp / MetodoRedondeo, 0) * MetodoRedondeo;
+								oValorIncremento = decimal.Round((oValorIncremento - oValorActualComp) / MetodoRedondeo, 0) * MetodoRedondeo;
 								oPorcentaje = (oValorIncremento - oBasico) / oBasico * 100;
 							}
 						}
@@ -1356,10 +1356,10 @@ namespace EvbeLio.PP.Proceso
 								System.DBNull.Value)
 							{
 								DateTime FechaPago = (DateTime)ProcesosBD.ObtenerMaxFechaPago(dNumVinculacionAnt, "1, 4");
-								ProcesosBD.BorrarNovIncrementoRetro(rVincDet.NumVinculacion, dtFechaIncremento, "P");
+								ProcesosBD.BorrarNovIncrementoRetro(dNumVinculacionAnt, dtFechaIncremento, "P");
 								decimal dNumListado = Motor.SecuenciaCodigo("NovRetroActivo_TCL",
-									"NumVinculacion", "SecuenciaNovRetroActivo", rVincDet.NumVinculacion.ToString());
-								ProcesosBD.InsertarNovIncrementoRetro(rVincDet.NumVinculacion, dNumListado, 
+									"NumVinculacion", "SecuenciaNovRetroActivo", dNumVinculacionAnt.ToString());
+								ProcesosBD.InsertarNovIncrementoRetro(dNumVinculacionAnt, dNumListado, 
 									dtFechaIncremento, FechaPago, System.DBNull.Value, 
 									dCodActoAdministrativo, dtFechaActoAdministrativo, sNumeroActoAdministrativo, "P");
 							}
