@@ -203,7 +203,7 @@ namespace EvbeLio.PP.Proceso
                 // type 2 pensioner whose configured novedad is type 2 and whose vinculación
                 // already holds a retiro causal, meaning any value above -1, is treated as a
                 // retiro with that causal.
-                if (entidadGALBEDEX == entidad && pensionado.CODPENSIONADOTIPO == 2 && configuracionGalbedex.CODTIPONOVEDAD == 2 && vinculacion.CODCAUSARETIRO > BRA)
+                if (entidadGALBEDEX == entidad && pensionado != null && pensionado.CODPENSIONADOTIPO == 2 && configuracionGalbedex.CODTIPONOVEDAD == 2 && vinculacion.CODCAUSARETIRO > BRA)
                 {
                     causalRetiro = (decimal)vinculacion.CODCAUSARETIRO!;
                     esRetiro = true;
@@ -302,7 +302,7 @@ namespace EvbeLio.PP.Proceso
                     configuracionGalbedex.CODTIPONOVEDAD = 6;
                 else
                 {
-                    if (pensionado != null && respuestaConsulta != null && respuestaConsulta.AffiliationTypeCode == EnumFMTipoAfiliado.Beneficiario.ToString() && respuestaConsulta.StatusCode == "1" && valoresCvlTempSoyPenNoAplicaReService.Contains(vinculacionDet.CODNIVELCONTRATACION))
+                    if (pensionado != null && respuestaConsulta != null && Convert.ToDecimal(respuestaConsulta.AffiliationTypeCode) == (int)EnumFMTipoAfiliado.Beneficiario && respuestaConsulta.StatusCode == "1" && valoresCvlTempSoyPenNoAplicaReService.Contains(vinculacionDet.CODNIVELCONTRATACION))
                         configuracionGalbedex.CODTIPONOVEDAD = 22;
                 }
 
