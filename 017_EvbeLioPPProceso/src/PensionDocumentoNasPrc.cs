@@ -34,7 +34,7 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         private string ValidarCarpeta(string ruta)
         {
-            string rutaConServidor = Path.Combine(_servidor, ruta);
+            string rutaConServidor = CombinarDentroDe(_servidor, ruta);
             using (new ConnectToSharedFolder(_servidor, _credenciales))
             {
                 var existe = Directory.Exists(rutaConServidor);
@@ -43,12 +43,26 @@ namespace EvbeLio.PP.Proceso
             return rutaConServidor;
         }
 
+        /// <summary>
+        /// Combines carpeta and parte, and throws when the result lies outside carpeta.
+        /// </summary>
+        private static string CombinarDentroDe(string carpeta, string parte)
+        {
+            string combinada = Path.Combine(carpeta, parte);
+            string raiz = Path.GetFullPath(carpeta).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            string completa = Path.GetFullPath(combinada).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            if (!string.Equals(completa, raiz, System.StringComparison.OrdinalIgnoreCase)
+                && !completa.StartsWith(raiz + Path.DirectorySeparatorChar, System.StringComparison.OrdinalIgnoreCase))
+                throw new System.ArgumentException("La ruta queda fuera de la carpeta permitida.", "parte");
+            return combinada;
+        }
+
         public void CargarDocumento(string ruta, Stream file, string nombreArchivo)
         {
             string rutaConNombre = ValidarCarpeta(ruta);
             using (new ConnectToSharedFolder(_servidor, _credenciales))
             {
-                rutaConNombre = Path.Combine(rutaConNombre, nombreArchivo);
+                rutaConNombre = CombinarDentroDe(rutaConNombre, nombreArchivo);
                 // FileMode.Create overwrites an existing file. Copying starts at the stream's
                 // current position, so the caller must rewind it first.
                 using (FileStream outputFileStream = new FileStream(rutaConNombre, FileMode.Create))
@@ -68,7 +82,7 @@ namespace EvbeLio.PP.Proceso
             MemoryStream documento = new MemoryStream();
             using (new ConnectToSharedFolder(_servidor, _credenciales))
             {
-                rutaConNombre = Path.Combine(rutaConNombre, nombreArchivo);
+                rutaConNombre = CombinarDentroDe(rutaConNombre, nombreArchivo);
                 using (FileStream origen = File.OpenRead(rutaConNombre))
                 {
                     byte[] bytes = new byte[1024];
@@ -90,7 +104,7 @@ namespace EvbeLio.PP.Proceso
             string rutaConNombre = ValidarCarpeta(ruta);
             using (new ConnectToSharedFolder(_servidor, _credenciales))
             {
-                rutaConNombre = Path.Combine(rutaConNombre, nombreArchivo);
+                rutaConNombre = CombinarDentroDe(rutaConNombre, nombreArchivo);
                 // A missing file is not an error.
                 if (File.Exists(rutaConNombre)) File.Delete(rutaConNombre);
             }
@@ -101,7 +115,7 @@ namespace EvbeLio.PP.Proceso
             string rutaConNombre = ValidarCarpeta(ruta);
             using (new ConnectToSharedFolder(_servidor, _credenciales))
             {
-                rutaConNombre = Path.Combine(rutaConNombre, nombreArchivo);
+                rutaConNombre = CombinarDentroDe(rutaConNombre, nombreArchivo);
                 return File.Exists(rutaConNombre);
             }
         }
@@ -111,7 +125,7 @@ namespace EvbeLio.PP.Proceso
             string rutaConNombre = ValidarCarpeta(rutaActual);
             using (new ConnectToSharedFolder(_servidor, _credenciales))
             {
-                rutaConNombre = Path.Combine(rutaConNombre, nombreArchivoActual);
+                rutaConNombre = CombinarDentroDe(rutaConNombre, nombreArchivoActual);
                 // A missing source copies nothing and raises no error. An existing target name is
                 // overwritten.
                 if (File.Exists(rutaConNombre))
