@@ -238,6 +238,9 @@ namespace EvbeLio.PP.Proceso
                 PensionDocumento_H_MPP pensionDocumentoHist = CopiarAModeloHistorico(pensionDocumento, codEstadoRespuesta);
                 
                 pensionDocumentoHist.CODPENSIONDOCUMENTO_H = consecutivoHistorico;
+                pensionDocumentoHist.NOMBRE = docActual.NOMBRE;
+                pensionDocumentoHist.NOMBREORIGINAL = docActual.NOMBREORIGINAL;
+                pensionDocumentoHist.RUTA = docActual.RUTA;
 
                 pensionDocumentoBD.Actualizar(pensionDocumento, pensionDocumentoHist);
             };
@@ -475,7 +478,7 @@ namespace EvbeLio.PP.Proceso
                 // Se valida en caso de que sea RELACIÓN DE INVALIDEZ y esté aprobado
                 bool esCambioRangoPorcentaje = false;
                 if(pensionDocumento.CODPENSIONTIPODOCUMENTO == 4 && codEstado == 2)
-                    esCambioRangoPorcentaje = !ValidacionPorcentajeInvalidez(pensionDocumento.CODPENSIONDOCUMENTO, codVinculacion, pensionDocumento.FECHA);
+                    esCambioRangoPorcentaje = ValidacionPorcentajeInvalidez(pensionDocumento.CODPENSIONDOCUMENTO, codVinculacion, pensionDocumento.FECHA);
 
                 // Actualiza el estado del documento
                 pensionDocumentoBD.ActualizarEstado(codPensionDocumento, codEstado, observacionDevolucion, codVinculacion, esCambioRangoPorcentaje);
