@@ -214,6 +214,10 @@ namespace EvbeLio.PP.Proceso
                 decimal sumaActual = 0;
                 foreach (var beneficiario in beneficiariosConNovedades)
                 {
+                    if (beneficiario.EsSuspendido)
+                    {
+                        continue;
+                    }
                     if (beneficiario.NumVinculacion == modelo.NumVinculacion)
                     {
                         sumaActual += modelo.PorcentajeAcrecentar ?? 0;
