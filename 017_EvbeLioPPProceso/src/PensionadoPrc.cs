@@ -1261,7 +1261,8 @@ namespace EvbeLio.PP.Proceso
                                     // For type "M", the gross mesada of each later date is the
                                     // table value itself, not a percentage of the previous one.
                                     // The shared portion is subtracted from it.
-                                    mesadaNeta = ValorPorFecha(filasPorcentaje, fechaAumento) - valorCompartido;
+                                    mesadaCalculada = ValorPorFecha(filasPorcentaje, fechaAumento);
+                                    mesadaNeta = mesadaCalculada - valorCompartido;
                                     diferencia = (mesadaNeta.Equals(decimal.Zero) ? mesadaCalculada : mesadaNeta) - (mesadaNetaAnterior.Equals(decimal.Zero) ? mesadaAnterior : mesadaNetaAnterior);
                                     porcentaje = (mesadaCalculada - mesadaAnterior) / mesadaAnterior * 100;
                                     RegistrarAumento(FechaIni, fechaAumento, decimal.Parse(mesadaNetaAnterior.ToString("0")), decimal.Parse(mesadaNeta.ToString("0")), porcentaje, diferencia);
@@ -2043,7 +2044,7 @@ namespace EvbeLio.PP.Proceso
             if (string.IsNullOrWhiteSpace(usuarioAsignado))
                 throw new ApplicationException("Error asignando usuario a la prestación. No existen usuarios asignados al objeto " + objeto + ", permiso " + permiso + ".");
 
-            ps.ActualizarUsuarioSustanciacion(codPrestacion, modeloAsig.CODPENSIONASIGNACION, motorGeneral, usuarioAsignado);
+            ps.ActualizarUsuarioSustanciacion(codPrestacion, 2, motorGeneral, usuarioAsignado);
 
             return usuarioAsignado;
         }
