@@ -206,11 +206,11 @@ namespace EvbeLio.PP.Proceso
             ProcesoCertificacion_MPP ultimoPasoExistente = procesoCertificacionExistentes.OrderBy(x => x.CODPROCESOCERTIFICACION).LastOrDefault();
 
             // Se complementan los pasos
-            if (procesoPasosExistentes.Any(x => x.CODPROCESOPASOCERT > ultimoPasoExistente.CODPROCESOPASOCERT))
+            if (procesoPasosExistentes.Any(x => ultimoPasoExistente == null || x.CODPROCESOPASOCERT > ultimoPasoExistente.CODPROCESOPASOCERT))
             {
                 // Steps still to come are those whose code is greater than the last recorded
-                // step's code. This relies on step codes growing along ORDEN.
-                foreach (ProcesoPasoCert_MPP item in procesoPasosExistentes.Where(x => x.CODPROCESOPASOCERT > ultimoPasoExistente.CODPROCESOPASOCERT).OrderBy(x => x.ORDEN))
+                // step's code, or every step when none is recorded yet. This relies on step codes growing along ORDEN.
+                foreach (ProcesoPasoCert_MPP item in procesoPasosExistentes.Where(x => ultimoPasoExistente == null || x.CODPROCESOPASOCERT > ultimoPasoExistente.CODPROCESOPASOCERT).OrderBy(x => x.ORDEN))
                 {
                     procesoPasos.Add(new ProcesoPasoMD
                     {
