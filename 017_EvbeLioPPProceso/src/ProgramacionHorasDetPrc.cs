@@ -654,10 +654,12 @@ namespace EvbeLio.PP.Proceso
                     {
                         decimal horasRegistradasMes = bdProg.SeleccionarHorasMes(detalleProgramacionHora.NUMVINCULACION, item.Anio, item.Mes);
 
-                        // The requested HORAS is added to the hours already stored in each month,
-                        // and the sum is compared with the day-type monthly limit.
-                        if ((horasRegistradasMes + detalleProgramacionHora.HORAS) > jornadaLaboralMensualDiurna.HORAS
-                            || (decimal)item.HorasDiurnas > jornadaLaboralMensualDiurna.HORAS)
+                        // Each month's day and night hours are added to the hours already stored
+                        // in that month, and each sum is compared with its monthly limit.
+                        if ((horasRegistradasMes + (decimal)item.HorasDiurnas) > jornadaLaboralMensualDiurna.HORAS
+                            || (decimal)item.HorasDiurnas > jornadaLaboralMensualDiurna.HORAS
+                            || (horasRegistradasMes + (decimal)item.HorasNocturnas) > jornadaLaboralMensualNocturna.HORAS
+                            || (decimal)item.HorasNocturnas > jornadaLaboralMensualNocturna.HORAS)
                         {
                             throw new ApplicationException("Número de horas a registrar excede el límite permitido para el mes.");
                         }
@@ -777,7 +779,7 @@ namespace EvbeLio.PP.Proceso
                 CalendarWeekRule cwr = ci.DateTimeFormat.CalendarWeekRule;
                 DayOfWeek fdow = ci.DateTimeFormat.FirstDayOfWeek;
                 // These week numbers follow the current culture's week rule and first day. The
-                // prior weekly hours below are read only for the start date's year, month and
+                // prior weekly hours are read again below for each week group's year, month and
                 // week.
                 int semanaInicio = cal.GetWeekOfYear(Convert.ToDateTime(detalleProgramacionHora.FECHAINICAL), cwr, fdow);
                 int semanaFin = cal.GetWeekOfYear(Convert.ToDateTime(detalleProgramacionHora.FECHAFINCAL), cwr, fdow);
@@ -925,6 +927,10 @@ namespace EvbeLio.PP.Proceso
 
                     foreach (var item in resultados2)
                     {
+                        horasRegistradasSemanalesDiurnas = bdProg.SeleccionarHorasSemana(item.Anio, detalleProgramacionHora.NUMVINCULACION,
+                                                                             item.Mes, item.NumeroSemana, 1);
+                        horasRegistradasSemanalesNocturnas = bdProg.SeleccionarHorasSemana(item.Anio, detalleProgramacionHora.NUMVINCULACION,
+                                                                             item.Mes, item.NumeroSemana, 2);
                         if (item.HorasDiurnas > 0)
                         {
                             //VALIDA LIMITES MENSUALES EN SI NO EXISTE DATOS EN LA PARAMETRIZACION DE JORNADA LABORAL SEMANAL
@@ -948,10 +954,10 @@ namespace EvbeLio.PP.Proceso
                             //VALIDA LIMITES SEMANALES SOLO SI EXISTE VALORES PARA SEMANA EN JORNADA LABORAL
                             if (jornadaLaboralSemanalDiurna != null && jornadaLaboralSemanalNocturna != null)
                             {
-                                // HORAS here is whatever the previous insertion left: the input
-                                // value on the first pass, then 0 or an unplaced remainder.
+                                // The group's day hours are checked alone and together with the
+                                // stored hours of its week.
                                 if (((decimal)item.HorasDiurnas + horasRegistradasSemanalesDiurnas) > jornadaLaboralSemanalDiurna.HORAS
-                                    || detalleProgramacionHora.HORAS > jornadaLaboralSemanalDiurna.HORAS)
+                                    || (decimal)item.HorasDiurnas > jornadaLaboralSemanalDiurna.HORAS)
                                 {
                                     throw new ApplicationException("Número de horas diurnas a registrar excede el límite permitido para la semana.");
                                 }
@@ -979,13 +985,13 @@ namespace EvbeLio.PP.Proceso
                                     throw new ApplicationException("Número de horas a registrar excede el límite permitido para el mes.");
                                 }
 
-                                detalleProgramacionHora.CODJORNADALABORAL = jornadaLaboralMensualDiurna.CODJORNADALABORAL;
+                                detalleProgramacionHora.CODJORNADALABORAL = jornadaLaboralMensualNocturna.CODJORNADALABORAL;
                             }
 
                             if (jornadaLaboralSemanalDiurna != null && jornadaLaboralSemanalNocturna != null)
                             {
                                 if (((decimal)item.HorasNocturnas + horasRegistradasSemanalesNocturnas) > jornadaLaboralSemanalNocturna.HORAS
-                                    || detalleProgramacionHora.HORAS > (decimal)item.HorasNocturnas)
+                                    || (decimal)item.HorasNocturnas > jornadaLaboralSemanalNocturna.HORAS)
                                 {
                                     throw new ApplicationException("Número de horas nocturnas a registrar excede el límite permitido para la semana.");
                                 }
@@ -1392,7 +1398,7 @@ namespace EvbeLio.PP.Proceso
                                         // DayOfWeek of the step start alone decides Sunday. A step
                                         // from 23:00 Saturday runs into Sunday but counts as
                                         // Saturday.
-                                        if (currentDateTime.DayOfWeek == DayOfWeek.Sunday)
+                                        if (currentDateTime.DayOfWeek == DayOfWeek.Sunday || esFechaNoHabil)
                                         {
                                             // A Sunday night step after the exit counts in two
                                             // buckets: the one stored under subtype 38 and the one
@@ -1411,9 +1417,9 @@ namespace EvbeLio.PP.Proceso
                                     }
                                     else
                                     {
-                                        if (currentDateTime.DayOfWeek == DayOfWeek.Sunday)
+                                        if (currentDateTime.DayOfWeek == DayOfWeek.Sunday || esFechaNoHabil)
                                         {
-                                            // A Sunday day step after the exit goes to the bucket
+                                            // A Sunday or holiday day step after the exit goes to the bucket
                                             // stored under subtype 37.
                                             horaTrabajadaDiurnaInhabil += (nextHour - currentDateTime);
                                         }
@@ -1429,10 +1435,10 @@ namespace EvbeLio.PP.Proceso
                                 {
                                     if (esNocturna)
                                     {
-                                        // Inside the normal shift, Sunday night steps go to
-                                        // subtype 39 only and weekday night steps to subtype 36
+                                        // Inside the normal shift, Sunday or holiday night steps go to
+                                        // subtype 39 only and other night steps to subtype 36
                                         // only.
-                                        if (currentDateTime.DayOfWeek == DayOfWeek.Sunday)
+                                        if (currentDateTime.DayOfWeek == DayOfWeek.Sunday || esFechaNoHabil)
                                         {
                                             horaTrabajadaRecargoInhabil += (nextHour - currentDateTime);
                                         }
@@ -1803,7 +1809,7 @@ namespace EvbeLio.PP.Proceso
                                 if (esNocturna)
                                 {
                                     // Si el día es domingo, es una hora inhábil
-                                    if (currentDateTime.DayOfWeek == DayOfWeek.Sunday)
+                                    if (currentDateTime.DayOfWeek == DayOfWeek.Sunday || esFechaNoHabil)
                                     {
                                         // Sunday night after the exit: counted under both subtype
                                         // 38 and subtype 39.
@@ -1823,7 +1829,7 @@ namespace EvbeLio.PP.Proceso
                                 {
 
                                     // Si el día es domingo, es una hora diurna inhábil
-                                    if (currentDateTime.DayOfWeek == DayOfWeek.Sunday)
+                                    if (currentDateTime.DayOfWeek == DayOfWeek.Sunday || esFechaNoHabil)
                                     {
                                         horaTrabajadaDiurnaInhabil += (nextHour - currentDateTime);
                                     }
@@ -1838,10 +1844,10 @@ namespace EvbeLio.PP.Proceso
                                 if (esNocturna)
                                 {
                                     // Si el día es domingo, es una hora inhábil
-                                    if (currentDateTime.DayOfWeek == DayOfWeek.Sunday)
+                                    if (currentDateTime.DayOfWeek == DayOfWeek.Sunday || esFechaNoHabil)
                                     {
                                         // Inside the shift only night steps count, as surcharge:
-                                        // subtype 39 on Sunday and 36 otherwise.
+                                        // subtype 39 on Sunday or a holiday and 36 otherwise.
                                         horaTrabajadaRecargoInhabil += (nextHour - currentDateTime);
                                     }
                                     else // Si no, es una hora nocturna hábil
@@ -2262,10 +2268,10 @@ namespace EvbeLio.PP.Proceso
 
                 if (minutosReconocidosConfig == 1)
                 {
-                    // Hours is the 0 to 23 component of the span. Example: 7 h 40 min becomes 7,
-                    // and a group of 25.5 h keeps only 1.
-                    res.HorasDiurnas = tsDiurnas.Hours;
-                    res.HorasNocturnas = tsNocturnas.Hours;
+                    // Only whole hours of the span are kept. Example: 7 h 40 min becomes 7,
+                    // and a group of 25.5 h keeps 25.
+                    res.HorasDiurnas = Math.Floor(tsDiurnas.TotalHours);
+                    res.HorasNocturnas = Math.Floor(tsNocturnas.TotalHours);
                 }
                 else if (minutosReconocidosConfig == 3)
                 {
@@ -2281,8 +2287,8 @@ namespace EvbeLio.PP.Proceso
                         minutosNocturnosReconocidos = bdPrg.ObtenerMinutosReconocidos(tsNocturnas.Minutes);
                     }
 
-                    res.HorasDiurnas = new TimeSpan(tsDiurnas.Hours, (int)minutosDiurnosReconocidos, 0).TotalHours;
-                    res.HorasNocturnas = new TimeSpan(tsNocturnas.Hours, (int)minutosNocturnosReconocidos, 0).TotalHours;
+                    res.HorasDiurnas = new TimeSpan((int)tsDiurnas.TotalHours, (int)minutosDiurnosReconocidos, 0).TotalHours;
+                    res.HorasNocturnas = new TimeSpan((int)tsNocturnas.TotalHours, (int)minutosNocturnosReconocidos, 0).TotalHours;
                 }
 
                 resultadoFinal.Add(res);
