@@ -399,8 +399,8 @@ namespace EvbeLio.PP.Proceso
                 decimal codUsuario = decimal.Parse(Motor.Certificado.Usuario);
                 string valorDato = Motor.LeerConfiguracion(6500, "N");
                 string urlFullCertificate = "";
-                // With setting 6500 = "S", the link host comes from setting 1300 instead of the
-                // UrlBaseHumanoEL application setting.
+                // With setting 6500 = "S", the link is the host of setting 1300, when it holds
+                // one, instead of the UrlBaseHumanoEL login page.
                 if (valorDato.Equals("S"))
                 {
                     string valorUrlCertificate = Motor.LeerConfiguracion(1300, "");
@@ -411,14 +411,14 @@ namespace EvbeLio.PP.Proceso
 
                     string[] urlserver_1 = urlactive_1.Split('/');
 
-                    urlFullCertificate = urlserver_1[0] + "//" + urlserver_1[2];
+                    urlFullCertificate = urlserver_1.Length > 2 ? urlserver_1[0] + "//" + urlserver_1[2] : ObtenerUrlBase() + "/Ingresar.aspx?Ent=" + Motor.Certificado.Entidad;
 
 
                 }
                 else
                 {
-                    // This base already opens the query string with "?Ent=", which is why
-                    // ReturnUrl is appended with '&'.
+                    // This base already opens the query string with "?Ent=", so ReturnUrl is
+                    // appended with '&'; a bare host gets it with '?'.
                     urlFullCertificate = ObtenerUrlBase() + "/Ingresar.aspx?Ent=" + Motor.Certificado.Entidad;
                 }
 
@@ -432,7 +432,7 @@ namespace EvbeLio.PP.Proceso
 
                     sAsunto = sAsunto.Replace("<sCodEmpleado>", datosEnvio.CODEMPLEADO.ToString());
 
-                    sCuerpo = sCuerpo.Replace("<sURL>", urlFullCertificate + "&ReturnUrl=/Gestion/ProgramacionHoras/Filtro");
+                    sCuerpo = sCuerpo.Replace("<sURL>", urlFullCertificate + (urlFullCertificate.Contains("?") ? "&" : "?") + "ReturnUrl=/Gestion/ProgramacionHoras/Filtro");
                     sCuerpo = sCuerpo.Replace("<sNombreEmpleado>", datosEnvio.EMPLEADO);
                     sCuerpo = sCuerpo.Replace("<sCodEmpleadoResponsable>", datosEnvio.CODEMPLEADORESPONSABLE.ToString());
                     sCuerpo = sCuerpo.Replace("<sNombreEmpleadoResponsable>", datosEnvio.EMPLEADORESPONSABLE);
@@ -448,7 +448,7 @@ namespace EvbeLio.PP.Proceso
                     sFormato = Motor.LeerEscalar("FORMATO", "CORREOPLANTILLA_TH", "CODCORREOPLANTILLA = 'PPPROGH'", "").ToString();
 
                     sAsunto = sAsunto.Replace("<sCodEmpleado>", datosEnvio.CODEMPLEADO.ToString());
-                    sCuerpo = sCuerpo.Replace("<sURL>", urlFullCertificate + "&ReturnUrl=/Gestion/ProgramacionHorasDet/MiProgramacionHoras");
+                    sCuerpo = sCuerpo.Replace("<sURL>", urlFullCertificate + (urlFullCertificate.Contains("?") ? "&" : "?") + "ReturnUrl=/Gestion/ProgramacionHorasDet/MiProgramacionHoras");
                     sCuerpo = sCuerpo.Replace("<sNombreEmpleado>", datosEnvio.EMPLEADO);
 
 
@@ -497,7 +497,7 @@ namespace EvbeLio.PP.Proceso
 
                     string[] urlserver_1 = urlactive_1.Split('/');
 
-                    urlFullCertificate = urlserver_1[0] + "//" + urlserver_1[2];
+                    urlFullCertificate = urlserver_1.Length > 2 ? urlserver_1[0] + "//" + urlserver_1[2] : ObtenerUrlBase() + "/Ingresar.aspx?Ent=" + Motor.Certificado.Entidad;
 
 
                 }
@@ -514,7 +514,7 @@ namespace EvbeLio.PP.Proceso
 
                     sAsunto = sAsunto.Replace("<sCodEmpleado>", datosEnvio.CODEMPLEADO.ToString());
 
-                    sCuerpo = sCuerpo.Replace("<sURL>", urlFullCertificate + "&ReturnUrl=/Gestion/ProgramacionHoras/Filtro");
+                    sCuerpo = sCuerpo.Replace("<sURL>", urlFullCertificate + (urlFullCertificate.Contains("?") ? "&" : "?") + "ReturnUrl=/Gestion/ProgramacionHoras/Filtro");
                     sCuerpo = sCuerpo.Replace("<sNombreEmpleado>", datosEnvio.EMPLEADO);
                     sCuerpo = sCuerpo.Replace("<sCodEmpleadoResponsable>", datosEnvio.CODEMPLEADORESPONSABLE.ToString());
                     sCuerpo = sCuerpo.Replace("<sNombreEmpleadoResponsable>", datosEnvio.EMPLEADORESPONSABLE);
@@ -667,10 +667,10 @@ namespace EvbeLio.PP.Proceso
         #region Notificaciones
 
         /// <summary>
-        /// Aprobar and Rechazar do not wait for this method. Any action other than "Aprobar" or
+        /// Aprobar and Rechazar wait for this method to finish. Any action other than "Aprobar" or
         /// "Rechazar" leaves notice code 0 and an empty state text.
         /// </summary>
-        private async void EnviarNotificacionAutorizacion(ProgramacionHorasFiltro Modelo, string accion)
+        private void EnviarNotificacionAutorizacion(ProgramacionHorasFiltro Modelo, string accion)
         {
             using (var prcNotificacion = new NotificacionPrc(Motor))
             {
@@ -695,7 +695,7 @@ namespace EvbeLio.PP.Proceso
 
                 string Descripcion = String.Format("La programación de horas, código {0} {1}", Modelo.CODPROGRAMACION, estado);
                 // The responsible code is passed in both employee positions.
-                await prcNotificacion.NotificacionInsertar(Modelo.CODEMPLEADORESPONSABLE.Value, Modelo.CODEMPLEADORESPONSABLE.Value, codNotificacion, 1, Descripcion, detOrigen, url);
+                Task.Run(() => prcNotificacion.NotificacionInsertar(Modelo.CODEMPLEADORESPONSABLE.Value, Modelo.CODEMPLEADORESPONSABLE.Value, codNotificacion, 1, Descripcion, detOrigen, url)).GetAwaiter().GetResult();
             }
         }
 
@@ -1257,7 +1257,7 @@ namespace EvbeLio.PP.Proceso
 
                 if (modeloCarceles != null)
                 {
-                    if (valorJornadaEspecial.Equals("S") && listaHorasDistribuidas.Sum(x => x.HorasDiurnas) > 0 && (modeloEmpleado.CODDEPENDENCIA == modeloCarceles.ELEMENTO || modeloEmpleado.CODENCARGO == modeloCarceles.ELEMENTO))
+                    if (valorJornadaEspecial.Equals("S") && listaHorasDistribuidas.Sum(x => x.HorasDiurnas) > 0 && (objEmpleadoReprogramado.CODDEPENDENCIA == modeloCarceles.ELEMENTO || objEmpleadoReprogramado.CODENCARGO == modeloCarceles.ELEMENTO))
                         throw new ApplicationException("Empleado con dependencia jornada especial, no es posible registrar horas diurnas.");
                 }
 
