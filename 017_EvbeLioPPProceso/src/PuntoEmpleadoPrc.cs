@@ -46,12 +46,12 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public void Insertar(decimal CodEmpleado, decimal CodSubCategoriaPunto, DateTime FechaAsignacion, object FechaAplicacion, object Puntos, object Descripcion, object Pendiente, object FechaActoAdministrativo, object NumActoAdministrativo, object CodConcepto, object TipoPunto, object PuntoTotal, object CodActoAdministrativo)
         {
-            bdPuntoEmpleado.Insertar(CodEmpleado, CodSubCategoriaPunto, FechaAsignacion, FechaAplicacion, Puntos, Descripcion, "S", FechaActoAdministrativo, NumActoAdministrativo, CodConcepto, TipoPunto, PuntoTotal, CodActoAdministrativo);
+            bdPuntoEmpleado.Insertar(CodEmpleado, CodSubCategoriaPunto, FechaAsignacion, FechaAplicacion, Puntos, Descripcion, Pendiente, FechaActoAdministrativo, NumActoAdministrativo, CodConcepto, TipoPunto, PuntoTotal, CodActoAdministrativo);
         }
 
         public void Actualizar(decimal CodEmpleado, decimal CodSubCategoriaPunto, DateTime FechaAsignacion, object FechaAplicacion, object Puntos, object Descripcion, object Pendiente, object FechaActoAdministrativo, object NumActoAdministrativo, object CodConcepto, object TipoPunto, object PuntoTotal, object CodActoAdministrativo)
         {
-            bdPuntoEmpleado.Actualizar(CodEmpleado, CodSubCategoriaPunto, FechaAsignacion, FechaAplicacion, Puntos, Descripcion, "S", FechaActoAdministrativo, NumActoAdministrativo, CodConcepto, TipoPunto, PuntoTotal, CodActoAdministrativo);
+            bdPuntoEmpleado.Actualizar(CodEmpleado, CodSubCategoriaPunto, FechaAsignacion, FechaAplicacion, Puntos, Descripcion, Pendiente, FechaActoAdministrativo, NumActoAdministrativo, CodConcepto, TipoPunto, PuntoTotal, CodActoAdministrativo);
         }
 
         /// <summary>
