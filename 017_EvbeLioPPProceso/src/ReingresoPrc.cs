@@ -276,10 +276,10 @@ namespace EvbeLio.PP.Proceso
             // The retirement cause is copied only when a new fixed-term end date is set. Otherwise
             // both date and cause go blank, so the former record's retirement is not carried over.
             fCodCausaRetiro = string.IsNullOrEmpty(FechaRetiro) ? "" : !Convert.IsDBNull(drDato["CodCausaRetiro"]) ? drDato.CodCausaRetiro.ToString() : "";
-            fRetiroCodActoAdministrativo = !Convert.IsDBNull(drDato["RetiroCodActoAdministrativo"]) ? drDato.RetiroCodActoAdministrativo.ToString() : "";
-            fRetiroFechaActoAdministrativo = !Convert.IsDBNull(drDato["RetiroFechaActoAdministrativo"]) ? drDato.RetiroFechaActoAdministrativo.ToShortDateString() : "";
-            fRetiroNumeroActoAdministrativo = !Convert.IsDBNull(drDato["RetiroNumeroActoAdministrativo"]) ? drDato.RetiroNumeroActoAdministrativo.ToString() : "";
-            fRetiroConfirmado = !Convert.IsDBNull(drDato["RetiroConfirmado"]) ? drDato.RetiroConfirmado.ToString() : "";
+            fRetiroCodActoAdministrativo = string.IsNullOrEmpty(FechaRetiro) ? "" : !Convert.IsDBNull(drDato["RetiroCodActoAdministrativo"]) ? drDato.RetiroCodActoAdministrativo.ToString() : "";
+            fRetiroFechaActoAdministrativo = string.IsNullOrEmpty(FechaRetiro) ? "" : !Convert.IsDBNull(drDato["RetiroFechaActoAdministrativo"]) ? drDato.RetiroFechaActoAdministrativo.ToShortDateString() : "";
+            fRetiroNumeroActoAdministrativo = string.IsNullOrEmpty(FechaRetiro) ? "" : !Convert.IsDBNull(drDato["RetiroNumeroActoAdministrativo"]) ? drDato.RetiroNumeroActoAdministrativo.ToString() : "";
+            fRetiroConfirmado = string.IsNullOrEmpty(FechaRetiro) ? "" : !Convert.IsDBNull(drDato["RetiroConfirmado"]) ? drDato.RetiroConfirmado.ToString() : "";
             fCodContinuidadMotivo = !Convert.IsDBNull(drDato["CodContinuidadMotivo"]) ? drDato.CodContinuidadMotivo.ToString() : "";
             fCodEmpresaContinuidad = !Convert.IsDBNull(drDato["CodEmpresaContinuidad"]) ? drDato.CodEmpresaContinuidad.ToString() : "";
             fCodVinculacionCategoria = !Convert.IsDBNull(drDato["CodVinculacionCategoria"]) ? drDato.CodVinculacionCategoria.ToString() : "";
