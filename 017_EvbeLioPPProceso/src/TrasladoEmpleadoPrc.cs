@@ -420,10 +420,10 @@ namespace EvbeLio.PP.Proceso
 
             CargoDepOcurrenciaHistoria_MEO VacanteCreada = null;
 
-            // The novelty code comes from the alias keyed by SELECCION. It is parsed only when the
-            // employee's detail is built. If the empty default comes back, that decimal.Parse
-            // throws after the holder's move has already been written.
+            // The novelty code comes from the alias keyed by SELECCION. It is parsed here, before
+            // anything is written, so an empty default throws before the holder's move.
             string CodVinculacionNovedad = Motor.LeerAliasNumero("TRASLANOVVINCU", Modelo.SELECCION, string.Empty);
+            decimal CodNovedadEmpleado = decimal.Parse(CodVinculacionNovedad);
 
             string CodEstadoOcurrencia = Motor.LeerAliasNumero("TRASLAESTADOCU", Modelo.CODNIVELCONTRATACION.ToString(), string.Empty);
             decimal MaxVigencia = 0;
@@ -773,7 +773,7 @@ namespace EvbeLio.PP.Proceso
                     VinculacionDetPPCloneP.DETORIGEN = null;
                     VinculacionDetPPCloneP.ORIGEN = 1;
                     VinculacionDetPPCloneP.USUARIO = Motor.Certificado.Usuario;
-                    VinculacionDetPPCloneP.CODVINCULACIONNOVEDAD = decimal.Parse(CodVinculacionNovedad);
+                    VinculacionDetPPCloneP.CODVINCULACIONNOVEDAD = CodNovedadEmpleado;
                     VinculacionDetPPCloneP.CODSITUACIONLABORAL = 1;
 
                     DatosTraslado.IniciarTransaccionVacante(VinculacionDetPPCloneP);
@@ -828,6 +828,7 @@ namespace EvbeLio.PP.Proceso
             CargoDepOcurrenciaHistoria_MEO VacanteCreadaN = null;
 
             string CodVinculacionNovedad = Motor.LeerAliasNumero("TRASLANOVVINCU", Modelo.SELECCION, string.Empty);
+            decimal CodNovedadEmpleado = decimal.Parse(CodVinculacionNovedad);
 
             string CodEstadoOcurrencia = Motor.LeerAliasNumero("TRASLAESTADOCU", Modelo.CODNIVELCONTRATACION.ToString(), string.Empty);
             decimal MaxVigencia = 0;
@@ -1344,7 +1345,7 @@ namespace EvbeLio.PP.Proceso
                     VinculacionDetPPCloneR.DETORIGEN = null;
                     VinculacionDetPPCloneR.ORIGEN = 1;
                     VinculacionDetPPCloneR.USUARIO = Motor.Certificado.Usuario;
-                    VinculacionDetPPCloneR.CODVINCULACIONNOVEDAD = decimal.Parse(CodVinculacionNovedad);
+                    VinculacionDetPPCloneR.CODVINCULACIONNOVEDAD = CodNovedadEmpleado;
                     VinculacionDetPPCloneR.CODSITUACIONLABORAL = 1;
 
                     DatosTraslado.IniciarTransaccionVacante(VinculacionDetPPCloneR);
