@@ -43,8 +43,8 @@ namespace EvbeLio.PP.Proceso
         }
         /// <summary>
         /// CityOfResidence gets one leading zero when the residence code has fewer than five
-        /// digits, so 5001 becomes "05001". WorkCity takes the same residence code unpadded, which
-        /// means the two fields differ for four-digit codes: "05001" against "5001".
+        /// digits, so 5001 becomes "05001". WorkCity takes the same padded value, so both fields
+        /// read "05001" for four-digit codes.
         /// </summary>
         public static TrasladoIPS AgregarTrasladoIPS( Novedad_M novedad, decimal codTipoAfiliado,
                                                                 AliasNumeroDetPrc aliasNumeroDetPrc)
@@ -57,7 +57,7 @@ namespace EvbeLio.PP.Proceso
             trasladoIPS.AffiliateDocumentType = aliasNumeroDetPrc.Homologar("HOSTIPDOC", novedad.CODTIPODOCUMENTO.ToString());          
             trasladoIPS.CityOfResidence = novedad.CODCIUDADRESIDENCIA.ToString().Length >= 5 ? novedad.CODCIUDADRESIDENCIA.ToString() : "0" + novedad.CODCIUDADRESIDENCIA.ToString();
             trasladoIPS.ResidenceAdress = novedad.DIRECCION;
-            trasladoIPS.WorkCity = novedad.CODCIUDADRESIDENCIA.ToString();
+            trasladoIPS.WorkCity = trasladoIPS.CityOfResidence;
             return trasladoIPS;
         }
 
@@ -76,7 +76,7 @@ namespace EvbeLio.PP.Proceso
             trasladoIPS.AffiliateDocumentType = aliasNumeroDetPrc.Homologar("HOSTIPDOC", novedad.CODTIPODOCUMENTO.ToString());
             trasladoIPS.CityOfResidence = novedad.CODCIUDADRESIDENCIA.ToString().Length >= 5 ? novedad.CODCIUDADRESIDENCIA.ToString() : "0" + novedad.CODCIUDADRESIDENCIA.ToString();
             trasladoIPS.ResidenceAdress = novedad.DIRECCION;
-            trasladoIPS.WorkCity = novedad.CODCIUDADRESIDENCIA.ToString();
+            trasladoIPS.WorkCity = trasladoIPS.CityOfResidence;
             return trasladoIPS;
         }
     }
