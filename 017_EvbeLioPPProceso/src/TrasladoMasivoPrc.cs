@@ -218,7 +218,7 @@ namespace EvbeLio.PP.Proceso
                             object aCodNivelEducacion; if (rowDet.IsCodNivelEducacionNull()) { aCodNivelEducacion = DBNull.Value; } else { aCodNivelEducacion = rowDet.CodNivelEducacion; }
                             object aCodEncargo; if (rowDet.IsCodEncargoNull()) { aCodEncargo = DBNull.Value; } else { aCodEncargo = rowDet.CodEncargo; }
                             object aRefNumVinculacion; if (rowDet.IsRefNumVinculacionNull()) { aRefNumVinculacion = DBNull.Value; } else { aRefNumVinculacion = rowDet.RefNumVinculacion; }
-                            object aRefVinculacionDet; if (rowDet.IsRefVinculacionDetNull()) { aRefVinculacionDet = DBNull.Value; } else { aRefVinculacionDet = rowDet.RefNumVinculacion; }
+                            object aRefVinculacionDet; if (rowDet.IsRefVinculacionDetNull()) { aRefVinculacionDet = DBNull.Value; } else { aRefVinculacionDet = rowDet.RefVinculacionDet; }
                             object aGradoEncargo; if (rowDet.IsGradoEncargoNull()) { aGradoEncargo = DBNull.Value; } else { aGradoEncargo = rowDet.GradoEncargo; }
 
                             // The new detail number is computed inside this row's transaction,
