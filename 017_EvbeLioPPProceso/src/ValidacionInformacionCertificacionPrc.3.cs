@@ -342,20 +342,21 @@ namespace EvbeLio.PP.Proceso
                         // number and a start date.
                         foreach (var hLab in vHistoriaLaboralList.Where(x => x.ESNOVEDADVINCULACION == "S" && x.NUMVINCULACION.HasValue && x.FECHAINI.HasValue))
                         {
-                            // fechaFin only ever moves earlier, and the narrowed value carries
-                            // over to later links and to later entities in the outer loop, since
-                            // the parameter itself is reassigned.
+                            // The cut-off for each link is fechaFin, moved earlier to the link's
+                            // own end date when that comes first; it does not carry over to
+                            // later links or entities.
+                            var vFechaFinVinculacion = fechaFin;
                             if (hLab.FECHAFIN.HasValue && hLab.FECHAFIN.Value < fechaFin)
-                                fechaFin = hLab.FECHAFIN.Value;
+                                vFechaFinVinculacion = hLab.FECHAFIN.Value;
 
-                            var vDetAusencias = certificacionBD.CargarVinculacionDetAusencia(hLab.NUMVINCULACION.Value, hLab.FECHAINI.Value, fechaFin, situacionLaboralUsar);
+                            var vDetAusencias = certificacionBD.CargarVinculacionDetAusencia(hLab.NUMVINCULACION.Value, hLab.FECHAINI.Value, vFechaFinVinculacion, situacionLaboralUsar);
 
                             if (vDetAusencias != null && vDetAusencias.Any())
                             {
-                                // An absence with no end date is counted up to the current
-                                // fechaFin. The day counts of all absences in the link are summed
+                                // An absence with no end date is counted up to the link's
+                                // cut-off. The day counts of all absences in the link are summed
                                 // into DIASAUSENCIAS.
-                                hLab.DIASAUSENCIAS = vDetAusencias.Select(x => Fecha.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? fechaFin))
+                                hLab.DIASAUSENCIAS = vDetAusencias.Select(x => Fecha.DiferenciaDias(x.FECHAINI, x.FECHAFIN ?? vFechaFinVinculacion))
                                                                   .Sum();
                             }
                         }
