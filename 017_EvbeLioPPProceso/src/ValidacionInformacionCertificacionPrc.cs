@@ -315,7 +315,7 @@ namespace EvbeLio.PP.Proceso
                     var empleadoInfo = new CertificacionEmpleado_MPP()
                     {
                         CODTIPODOCUMENTO = valempleado.CODTIPODOCUMENTO,
-                        NUMERODOCUMENTO = numeroDocumento.ToString(),
+                        NUMERODOCUMENTO = valempleado.NUMDOCUMENTO,
                         NOMBRES = valempleado.NOMBRES,
                         APELLIDOS = valempleado.APELLIDOS,
                         TIPODOCUMENTO = valempleado.TIPODOCUMENTO,

@@ -121,7 +121,7 @@ namespace FendaNo.Proceso.PP.TO
         }
 
         /// <summary>
-        /// Receives the employee code, which is stored as text in NUMERODOCUMENTO.
+        /// Receives the employee code; NUMERODOCUMENTO takes the employee's document number.
         /// </summary>
         private void RecargarEmpleadoCertificacion(decimal numeroDocumento, decimal codCertificado, string cadenaConexion)
         {
@@ -129,7 +129,7 @@ namespace FendaNo.Proceso.PP.TO
             var certificacionEmpleado = new CertificacionEmpleado_MPP()
             {
                 CODTIPODOCUMENTO = empleado.CODTIPODOCUMENTO,
-                NUMERODOCUMENTO = numeroDocumento.ToString(),
+                NUMERODOCUMENTO = empleado.NUMDOCUMENTO,
                 NOMBRES = empleado.NOMBRES,
                 APELLIDOS = empleado.APELLIDOS,
                 TIPODOCUMENTO = empleado.TIPODOCUMENTO,
