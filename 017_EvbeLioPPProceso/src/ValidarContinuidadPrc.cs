@@ -152,9 +152,14 @@ namespace EvbeLio.PP.Proceso
                     cont++;
                 }
 
-                // Only a chain whose last appointment has ended counts as continuity; the
-                // appointment ending last is returned with the first possession date.
-                result = (datosVinculacion.RETIROFECHA != null) ? datosVinculacion : null;
+                // Only a chain whose last appointment has ended, and whose retirement limit is not
+                // earlier than the new start date, counts as continuity; the appointment ending
+                // last is returned with the first possession date.
+                result = (datosVinculacion.RETIROFECHA == null)
+                    ? null
+                    : ((fechaIngreso) > new UtilHGBD(this.Motor).SumaDiasHabiles(1, Fecha.ParseFecha(datosVinculacion.RETIROFECHA.Value.ToShortDateString()), 15))
+                    ? null
+                        : datosVinculacion;
             }
             else if (listaVinculaciones.Count == 1)
             {
