@@ -13,9 +13,9 @@ namespace EvbeLio.PP.Proceso
 {
     /// <summary>
     /// Imports one staff-file line per call as an extension of the employee's current employment.
-    /// Most values are instance fields, and each `o*` field starts as DBNull. The fill-ins below
-    /// copy a stored value only while the field is still DBNull, so on a reused instance a value
-    /// set by an earlier line is kept instead of being read again.
+    /// Most values are instance fields, and each `o*` field starts as DBNull. The fields read by
+    /// the fill-ins below are reset to DBNull for each line, and a fill-in copies a stored value
+    /// only while its field is still DBNull.
     /// </summary>
     public class VinculacionDetActualPrc : BasePrc, IArchivoImportacion
     {
@@ -213,6 +213,11 @@ namespace EvbeLio.PP.Proceso
 
                         // Each block fills a field from the stored employment only if it is still
                         // DBNull. Many of these values are replaced again before the insert.
+                        oCodContinuidadMotivo = oCodEmpresaContinuidad = oContinuidadEmpresa = oContinuidadFecha = oNombramientoCodActoAdmin =
+                            oNombramientoFecha = oNombramientoNumero = oPosesionCodActoAdministrativo = oPosesionFecha = oPosesionNumero =
+                            oRetiroCodActoAdministrativo = oRetiroConfirmado = oRetiroFechaActoAdministrativo = oRetiroFechaLiq = oRetiroFecha =
+                            oRetiroNumeroActoAdministrativo = DBNull.Value;
+
                         if (oCodContinuidadMotivo == DBNull.Value)
                             if (!drDatosVinculacion.IsCodContinuidadMotivoNull())
                                 oCodContinuidadMotivo = drDatosVinculacion.CodContinuidadMotivo;
@@ -313,6 +318,11 @@ namespace EvbeLio.PP.Proceso
                         daVinculacionDet.Seleccionar(dNumVinculacion, dVinculacionDet);
                         VinculacionDetDs.VinculacionDet_TPPDataTable dtVinculacionDet = (VinculacionDetDs.VinculacionDet_TPPDataTable)daVinculacionDet.DataSource;
                         VinculacionDetDs.VinculacionDet_TPPRow drDatosVinculacionDet = (VinculacionDetDs.VinculacionDet_TPPRow)dtVinculacionDet.Rows[0];
+
+                        oBasicoEncargo = oCodAreaEducativa = oCodAreaEducativaTecnica = oCodEncargo = oCodNivelDicta = oCodSucursal =
+                            oFechaActoAdministrativo = oFechaFinLiq = oFechaIniLiq = oFechaIni = oFechaLiqRetroActivo = oGradoEncargo = oObs =
+                            oRefNumVinculacion = oRefVinculacionDet = oCodNivelEducacion = oCodOcurrencia = oCodOcurrenciaRef = oCodVinculacionTipo =
+                            oRealVinculacionDet = oCodCentroCostoEncargo = oCodDependenciaEncargo = oOtraAreaEducativaTecnica = oManejaPuntos = DBNull.Value;
 
                         if (oBasicoEncargo == DBNull.Value)
                             if (!drDatosVinculacionDet.IsBasicoEncargoNull())
