@@ -1346,10 +1346,9 @@ namespace EvbeLio.PP.Proceso
                                             , string CodOcurrenciaRef, bool EsProrroga = false, string FechaFinal = null)
         {
             bool EsOcurrenciaNovedad;
-            // Contains is a substring test on the configured text, not a list lookup. A code of
-            // "1" also matches a list such as "12,13". A null CodVinculacionNovedad throws
-            // ArgumentNullException.
-            EsOcurrenciaNovedad = Motor.LeerConfiguracion(8117, "0").Contains(CodVinculacionNovedad);
+            // The configured text is a comma-separated list and each trimmed entry is compared
+            // whole, so a code of "1" does not match a list such as "12,13".
+            EsOcurrenciaNovedad = Motor.LeerConfiguracion(8117, "0").Split(',').Select(s => s.Trim()).Contains(CodVinculacionNovedad);
 
             using (CaracteristicaOcurrenciaPrc OPCaracteristicaOcurrencia = new CaracteristicaOcurrenciaPrc(Motor))
             {
