@@ -2340,7 +2340,7 @@ namespace EvbeLio.PP.Proceso
                                       Fila1.Continuidad,
                                       Fila1.IsContinuidadEmpresaNull() ? DBNull.Value : (object)Fila1.ContinuidadEmpresa,
                                       Fila1.IsContinuidadFechaNull() ? DBNull.Value : (object)Fila1.ContinuidadFecha,
-                                      oRetiroFecha,
+                                      dtRetiroFecha,
                                       dtRetiroFechaLiq,
                                       oRetiroCodActoAdmin,
                                       oRetiroFechaActoAdmin,
