@@ -25,7 +25,8 @@ namespace EvbeLio.CL.Proceso
         public BorrarLiquidacionPrc(Motor MotorPrc) :
             base(MotorPrc)
         {
-            var task = IniciarConfiguraciones();
+            var task = Task.Run(() => IniciarConfiguraciones());
+            task.GetAwaiter().GetResult();
             prcProcesoEstado = new ProcesoEstadoPrc(MotorPrc);
             prcEvaluadorPro = new EvaluadorProPrc(
                 Motor,
