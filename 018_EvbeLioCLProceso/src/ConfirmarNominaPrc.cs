@@ -243,6 +243,8 @@ namespace EvbeLio.CL.Proceso
             }
 
             dtFechaIniVigenciaAnterior = bdCerrarVigenciaBeneficio.FechaInicialVigenciaActiva(dtFechaPagoNomina);
+            dCodVigenciaActiva = 0;
+            bdCerrarVigenciaBeneficio.TablaDatosEmpleado.Clear();
             // A result of 01/01/1900 means no active benefit period for the payment date. In that
             // case nothing is loaded.
             if (!dtFechaIniVigenciaAnterior.Equals(EVROLIN.HG.Comun.Fecha.ParseFecha("01/01/1900")))
