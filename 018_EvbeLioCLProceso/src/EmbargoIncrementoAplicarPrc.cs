@@ -25,7 +25,7 @@ namespace EvbeLio.CL.Proceso
             EmbargoBD bd = new EmbargoBD(this.Motor);
             return bd.CargarFiltro(
                 NumVinculacion,
-                string.Empty,
+                NumEmbargo,
                 FechaInicial,
                 FechaFinal,
                 CodTerceroJuzgado,
