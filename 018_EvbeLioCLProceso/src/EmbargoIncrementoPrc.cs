@@ -132,6 +132,7 @@ namespace EvbeLio.CL.Proceso
                                             // skipped and nothing is written for it.
                                             if (dtFechaLiqIni != dtFechaLiqFin)
                                             {
+                                                drIncrementoApl = null;
                                                 continue;
                                             }
                                             else
@@ -159,7 +160,8 @@ namespace EvbeLio.CL.Proceso
                                     {
                                         case "N":
                                             // dValorTipoIncremento is declared outside the loop.
-                                            // It changes only when ValidarValorNovedad assigns it.
+                                            // It is reset to 0 before ValidarValorNovedad assigns it.
+                                            dValorTipoIncremento = 0;
                                             ValidarValorNovedad(dtNovEmbargos[x], ref dValorTipoIncremento);
                                             if (dtNovEmbargos[x].TipoValorIncremento.Equals("Porcentual", StringComparison.OrdinalIgnoreCase))
                                             {
@@ -170,7 +172,7 @@ namespace EvbeLio.CL.Proceso
                                             }
                                             else
                                             {
-                                                dValor += dtNovEmbargos[x].ValorNovedadIncremento;
+                                                dValor += dValorTipoIncremento;
                                             }
                                             break;
                                         case "A":
@@ -184,7 +186,7 @@ namespace EvbeLio.CL.Proceso
                                             ValorDefinido = Math.Abs(dtNovEmbargos[x].ValorIncremento - (dtNovEmbargos[x].IsValorBaseIncrementoNull() ? 0 : dtNovEmbargos[x].ValorBaseIncremento));
                                             if (dtNovEmbargos[x].TipoValorIncremento.Equals("Porcentual", StringComparison.OrdinalIgnoreCase))
                                             {
-                                                dValor *= decimal.Round(ValorDefinido < 1 ? ValorDefinido : ValorDefinido / 100);
+                                                dValor = decimal.Round(dValor + ((dValor) * ((ValorDefinido < 1) ? ValorDefinido : ValorDefinido / 100)));
                                             }
                                             else
                                             {
@@ -201,7 +203,7 @@ namespace EvbeLio.CL.Proceso
 
                                             if (dtNovEmbargos[x].TipoValorIncremento.Equals("Porcentual", StringComparison.OrdinalIgnoreCase))
                                             {
-                                                dValor *= decimal.Round(ValorDefinido < 1 ? ValorDefinido : ValorDefinido / 100);
+                                                dValor = decimal.Round(dValor + ((dValor) * ((ValorDefinido < 1) ? ValorDefinido : ValorDefinido / 100)));
                                             }
                                             else
                                             {
@@ -267,7 +269,7 @@ namespace EvbeLio.CL.Proceso
                                         if (dtNovEmbargos[x].TipoValorIncremento.Equals("Porcentual", StringComparison.OrdinalIgnoreCase))
                                             dValor = decimal.Round(dValor + ((dValor) * ((dValorIncremento < 1) ? dValorIncremento : dValorIncremento / 100)));
                                         else
-                                            dValor += dtNovEmbargos[x].ValorIncremento;
+                                            dValor += dValorIncremento;
                                     }
 
                                     //Generador para Novedad Periódica                                   
