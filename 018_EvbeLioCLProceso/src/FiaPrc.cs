@@ -152,17 +152,17 @@ namespace EvbeLio.CL.Proceso
 
 
         /// <summary>
-        /// The tables are only assigned during Generar, so both cleanup steps expect Generar to
-        /// have run.
+        /// The tables are only assigned during Generar, so they may still be null when this
+        /// runs.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
-                bdFia.Dispose();
-                dtTarifaArp.Dispose();
-                dtAfiliacionModo.Dispose();
-                dtNivCont.Dispose();
+                bdFia?.Dispose();
+                dtTarifaArp?.Dispose();
+                dtAfiliacionModo?.Dispose();
+                dtNivCont?.Dispose();
             }
             bdFia = null;
             dtTarifaArp = null;
@@ -726,6 +726,10 @@ namespace EvbeLio.CL.Proceso
                 // always that next month's last day.
                 dFechaIniSigMes = dFechaFin.AddMonths(1);
                 dFechaFinSigMes = dFechaIni.AddMonths(2).AddDays(-1);
+                DateTime dFechaIniPeriodo = dFechaIni;
+                DateTime dFechaFinPeriodo = dFechaFin;
+                DateTime dFechaIniSigMesPeriodo = dFechaIniSigMes;
+                DateTime dFechaFinSigMesPeriodo = dFechaFinSigMes;
                 
 
                 sPeriodo = Periodo;
@@ -810,7 +814,7 @@ namespace EvbeLio.CL.Proceso
                     
                     CodModoParam = CodModo;
                     
-                    bdFia.CargarEmpleado(Modo, GrupoEsquema, dFechaIni, dFechaFin, CodModoParam, BaseGrupo, iCodPlanillaTipo, sPeriodo,sPeriodoProceso,bPlanillaAdicional, GrupoProcedencia, oSecFormularioRef);
+                    bdFia.CargarEmpleado(Modo, GrupoEsquema, dFechaIniPeriodo, dFechaFinPeriodo, CodModoParam, BaseGrupo, iCodPlanillaTipo, sPeriodo,sPeriodoProceso,bPlanillaAdicional, GrupoProcedencia, oSecFormularioRef);
                     tabEmpleado = bdFia.dsFia.Empleado;
                     // The header is written before any employee so that detail rows can refer to
                     // it. Its second period is the next month, except for planilla 4, which
@@ -837,12 +841,19 @@ namespace EvbeLio.CL.Proceso
                         if (!er.IsRetiroFechaNull())
                         {
                             // A retirement date replaces the month window with that single day.
-                            // These are fields, so every later read of dFechaIni and dFechaFin
-                            // sees the new values.
+                            // These are fields, so the next employee without one restores the
+                            // month window.
                             dFechaIni = Convert.ToDateTime(er.RetiroFecha);
                             dFechaFin = Convert.ToDateTime(er.RetiroFecha);
                             dFechaIniSigMes = dFechaFin.AddMonths(1);
                             dFechaFinSigMes = dFechaIni.AddMonths(2).AddDays(-1);
+                        }
+                        else
+                        {
+                            dFechaIni = dFechaIniPeriodo;
+                            dFechaFin = dFechaFinPeriodo;
+                            dFechaIniSigMes = dFechaIniSigMesPeriodo;
+                            dFechaFinSigMes = dFechaFinSigMesPeriodo;
                         }
 
                         vAvance = String.Format("Generando Proceso de Fia {0} de {1}, Empleado {2}, Vinculacion {3}, VinculacionDet {4}  ModoTipo {5}", lSecDetalle, iNumRegistros, er.CodEmpleado, vNumVinculacionTmp, er.VinculacionDet, r.Codigo);
@@ -895,9 +906,9 @@ namespace EvbeLio.CL.Proceso
                                     iFondoEps += 1;
                                     // The EPS net is V1 + V2 - V3 - V4: 1000, 200, 50 and 30 give
                                     // 1120. The form-wide vTotalFSS is passed with each EPS entry
-                                    // and added to TotalSLRT each time.
+                                    // and added to TotalSLRT once, with the first EPS entry.
                                     bdFia.insertarDatosFiaTotalEps_TCL(sPeriodo, iSecFormulario, decimal.Parse(res.CodTercero), iFondoEps, res.V1, res.V2, "", res.V3, "", res.V4, (res.V1 + res.V2 - res.V3 - res.V4), 0, 0, 0, res.V1, res.V2, "", 0, 0, (res.V1 - res.V3 - res.V4), res.V2, (res.V1 + res.V2 - res.V3 - res.V4), decimal.Parse(vTotalFSS.ToString()), res.Contador);
-                                    TotalSLRT = (TotalSLRT + (res.V1 + res.V2 - res.V3 - res.V4) + decimal.Parse(vTotalFSS.ToString()));
+                                    TotalSLRT = (TotalSLRT + (res.V1 + res.V2 - res.V3 - res.V4) + (iFondoEps == 1 ? decimal.Parse(vTotalFSS.ToString()) : 0));
                                     break;
                                 case "Arp":
                                     iFondoArp = (iFondoArp + 1);
@@ -1663,7 +1674,7 @@ namespace EvbeLio.CL.Proceso
                     AgregarResumen("Eps", vTerEps.ToString(), dAOS + dASSLN + dAPSIncap + dAESIncap + dAPSLicMP + dAESLicMP + dAPSVac + dAESVac + dAESLR + dAPSLR, dUPC, dVIG, dMAT, 0);
             }
 
-            dAOR = ValorCero("AOR");
+            dAOR = (BaseGrupo == 2 ? 0 : ValorCero("AOR"));
             decimal dVIR = ValorCero("VIR");
             if (!(BaseGrupo == 2))
             {

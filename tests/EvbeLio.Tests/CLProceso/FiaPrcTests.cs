@@ -21,6 +21,13 @@ namespace EvbeLio.Tests.CLProceso
         private static void Campo(FiaPrc prc, string nombre, object valor) =>
             typeof(FiaPrc).GetField(nombre, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(prc, valor);
 
+        [Fact]
+        public void Dispose_sin_Generar_no_falla()
+        {
+            // The EP job disposes the instance also when Generar stopped before loading the tables.
+            new FiaPrc(SinServidor.NuevoMotor()).Dispose();
+        }
+
         [Theory]
         [InlineData("202403", "202404")]
         [InlineData("202412", "202501")]  // December rolls to January of the next year
