@@ -477,7 +477,7 @@ namespace EvbeLio.CL.Proceso
             // becomes "0000012345", which is 12345. A trimmed value shorter than two characters
             // makes Substring throw.
             decimal vconsumo = sLinea.Substring(136, 15).Trim().ToString().Equals("00")? decimal.Parse("0.0") : decimal.Parse(sLinea.Substring(136, 15).Trim().ToString().Substring(0, sLinea.Substring(136, 15).Trim().Length - 2)).Equals(0) ? decimal.Parse("0.0") : decimal.Parse(sLinea.Substring(136, 15).Trim().ToString().Substring(0, sLinea.Substring(136, 15).Trim().Length - 2));
-            decimal vreconexion = sLinea.Substring(150, 15).Trim().ToString().Equals("00") ? decimal.Parse("0.0") : decimal.Parse(sLinea.Substring(150, 15).Trim().ToString().Substring(0, sLinea.Substring(150, 15).Trim().Length - 2)).Equals(0) ? decimal.Parse("0.0") : decimal.Parse(sLinea.Substring(150, 15).Trim().ToString().Substring(0, sLinea.Substring(150, 15).Trim().Length - 2));
+            decimal vreconexion = sLinea.Substring(151, 15).Trim().ToString().Equals("00") ? decimal.Parse("0.0") : decimal.Parse(sLinea.Substring(151, 15).Trim().ToString().Substring(0, sLinea.Substring(151, 15).Trim().Length - 2)).Equals(0) ? decimal.Parse("0.0") : decimal.Parse(sLinea.Substring(151, 15).Trim().ToString().Substring(0, sLinea.Substring(151, 15).Trim().Length - 2));
             decimal vacompon = decimal.Parse(sLinea.Substring(166, 9));
             // These fields are not trimmed before dropping the last two characters. decimal.Parse
             // accepts leading and trailing spaces, so a right-aligned value still parses. For
@@ -491,7 +491,7 @@ namespace EvbeLio.CL.Proceso
             // Here an all-blank field is treated as zero instead of throwing. A trimmed value of
             // exactly two characters also becomes zero, because dropping two characters leaves an
             // empty string.
-            decimal pagoaproxi = sLinea.Substring(250, 15).ToString().Trim().Substring(0, sLinea.Substring(250, 15).ToString().Trim().Length - 2).Equals("") ? decimal.Zero : decimal.Parse(sLinea.Substring(250, 15).ToString().Trim().Substring(0, sLinea.Substring(250, 15).ToString().Trim().Length - 2));
+            decimal pagoaproxi = sLinea.Substring(250, 15).ToString().Trim().Length < 2 || sLinea.Substring(250, 15).ToString().Trim().Substring(0, sLinea.Substring(250, 15).ToString().Trim().Length - 2).Equals("") ? decimal.Zero : decimal.Parse(sLinea.Substring(250, 15).ToString().Trim().Substring(0, sLinea.Substring(250, 15).ToString().Trim().Length - 2));
             decimal codconcepto = decimal.Parse(sLinea.Substring(265, 3).ToString());
             string     fechapago = sLinea.Substring(268, 8).ToString();
             string     diasmora = sLinea.Substring(276, 4).ToString();
@@ -1334,7 +1334,15 @@ namespace EvbeLio.CL.Proceso
 
                     bool lineaProcesada;
 
-                    lineaProcesada = bProcesarLineaNovOcasionalArchivo(sLinea);
+                    try
+                    {
+                        lineaProcesada = bProcesarLineaNovOcasionalArchivo(sLinea);
+                    }
+                    catch (Exception ex)
+                    {
+                        sRespuesta = ex.Message;
+                        lineaProcesada = false;
+                    }
 
                     if (lineaProcesada)
                         iExitosa = iExitosa + 1;
@@ -2041,6 +2049,21 @@ namespace EvbeLio.CL.Proceso
                                     }
                                 }
 
+                                using (NovPeriodicaPrc oNovPeriodicaPrcCrono = new NovPeriodicaPrc(Motor))
+                                {
+                                    DateTime dFechaCorteCrono;
+                                    // The schedule is checked with the line's start date,
+                                    // while the new novelty below starts at the frequency
+                                    // start. The line passes only when the schedule's cutoff
+                                    // equals that start date exactly.
+                                    oNovPeriodicaPrcCrono.ValidarCronograma("R", dNumVinculacion, dFechaInicial, out dFechaCorteCrono);
+                                    if (dFechaCorteCrono != dFechaInicial)
+                                    {
+                                        sRespuesta = sMensajeError + "No hay un cronograma vigente para este tipo de novedad. Fecha inicial invalida. Debe ingresar una fecha igual o mayor a " + dFechaCorteCrono.ToShortDateString();
+                                        return false;
+                                    }
+                                }
+
                                 // An update is done as close plus insert. The existing novelty
                                 // ends the day before the current frequency start, and a new one
                                 // with the new value starts on that frequency start. Both steps
@@ -2065,17 +2088,6 @@ namespace EvbeLio.CL.Proceso
                                         {
                                             dFechaPago = DateTime.Now;
 
-                                        }
-                                        DateTime dFechaCorte;
-                                        // The schedule is checked with the line's start date,
-                                        // while the new novelty below starts at the frequency
-                                        // start. The line passes only when the schedule's cutoff
-                                        // equals that start date exactly.
-                                        oNovPeriodicaPrc.ValidarCronograma("R", dNumVinculacion, dFechaInicial, out dFechaCorte);
-                                        if (dFechaCorte != dFechaInicial)
-                                        {
-                                            sRespuesta = sMensajeError + "No hay un cronograma vigente para este tipo de novedad. Fecha inicial invalida. Debe ingresar una fecha igual o mayor a " + dFechaCorte.ToShortDateString();
-                                            return false;
                                         }
                                         dSecuenciaNovPeriodica = oNovPeriodicaPrc.Insertar(dNumVinculacion, sConcepto, (System.DateTime)dFechaInicioFrecuenciaAux,
                                             dFechaFinal, dValor, 6, dProceso, dValorTotal, dValorAcumulado, "R"
@@ -2774,6 +2786,17 @@ namespace EvbeLio.CL.Proceso
                                     }
                                 }
 
+                                using (NovPeriodicaPrc oNovPeriodicaPrcCrono = new NovPeriodicaPrc(Motor))
+                                {
+                                    DateTime dFechaCorteCrono;
+                                    oNovPeriodicaPrcCrono.ValidarCronograma("R", dNumVinculacion, dFechaInicial, out dFechaCorteCrono);
+                                    if (dFechaCorteCrono != dFechaInicial)
+                                    {
+                                        sRespuesta = sMensajeError + "No hay un cronograma vigente para este tipo de novedad. Fecha inicial invalida. Debe ingresar una fecha igual o mayor a " + dFechaCorteCrono.ToShortDateString();
+                                        return false;
+                                    }
+                                }
+
                                 oNovPeriodica.Cerrar(dNumVinculacion, sConcepto, nove_0.SecuenciaNovPeriodica,
                                     ((DateTime)dFechaInicioFrecuenciaAux).AddDays(-1), sObservaciones);
 
@@ -2792,13 +2815,6 @@ namespace EvbeLio.CL.Proceso
                                         {
                                             dFechaPago = DateTime.Now;
 
-                                        }
-                                        DateTime dFechaCorte;
-                                        oNovPeriodicaPrc.ValidarCronograma("R", dNumVinculacion, dFechaInicial, out dFechaCorte);
-                                        if (dFechaCorte != dFechaInicial)
-                                        {
-                                            sRespuesta = sMensajeError + "No hay un cronograma vigente para este tipo de novedad. Fecha inicial invalida. Debe ingresar una fecha igual o mayor a " + dFechaCorte.ToShortDateString();
-                                            return false;
                                         }
                                         dSecuenciaNovPeriodica = oNovPeriodicaPrc.Insertar(dNumVinculacion, sConcepto, (System.DateTime)dFechaInicioFrecuenciaAux,
                                             dFechaFinal, dValor, 6, dProceso, dValorTotal, dValorAcumulado, "R"
