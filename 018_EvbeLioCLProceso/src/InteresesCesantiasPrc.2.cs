@@ -54,7 +54,7 @@ namespace EvbeLio.CL.Proceso
                 model.ListaValoresIntereses.Add(temp);
                 // Steps one year at a time until the cut-off year. It also stops early when the
                 // balance reaches zero or goes negative.
-                while (anioActual != periodo)
+                while (periodo < anioActual)
                 {
                     decimal saldo = 0, prestacionEconomica = 0;
                     decimal? prestacion = 0;
@@ -154,9 +154,9 @@ namespace EvbeLio.CL.Proceso
                 if (ultimo != null && ultimo.PERIODO.HasValue)
                 {
                     decimal periodo = ultimo.PERIODO.Value;
-                    // A starting record without VALORTRANSFERIDO throws here, while
-                    // ObtenerInteresesFNA treats it as 0.
-                    saldoAcumulado = ultimo.VALORTRANSFERIDO.Value;
+                    // A starting record without VALORTRANSFERIDO is treated as 0, as in
+                    // ObtenerInteresesFNA.
+                    saldoAcumulado = ultimo.VALORTRANSFERIDO ?? 0;
                     decimal intereses = 0;
 
                     if (ultimo.ANTICIPOSFNA != null)
@@ -167,7 +167,7 @@ namespace EvbeLio.CL.Proceso
                     ValoresInteresesFNA_M temp = new ValoresInteresesFNA_M { ValorFNA = saldoAcumulado, ValorInteres = 0, Periodo = periodo, AnticipoPeriodo = ultimo.ANTICIPOSFNA ?? 0, PrestacionAnticipo = 0 };
                     model.ListaValoresIntereses.Add(temp);
 
-                    while (anioActual != periodo)
+                    while (periodo < anioActual)
                     {
                         decimal saldo = 0, prestacionEconomica = 0;
                         decimal? prestacion = 0;

@@ -128,7 +128,7 @@ namespace FendaNo.Proceso.FM
             if (valoresFNA is not null && valoresFNA.PERIODO.HasValue)
             {
                 var periodo = valoresFNA.PERIODO.Value;
-                valorFNA = valoresFNA.VALORTRANSFERIDO!.Value;
+                valorFNA = valoresFNA.VALORTRANSFERIDO ?? 0;
 
                 if (valoresFNA.ANTICIPOSFNA.HasValue)
                     valorFNA -= valoresFNA.ANTICIPOSFNA.Value;
@@ -143,7 +143,7 @@ namespace FendaNo.Proceso.FM
                 };
                 valoresIntereses.ListaValoresIntereses.Add(primerElemento);
 
-                while (modelo.anioActual != periodo)
+                while (periodo < modelo.anioActual)
                 {
                     periodo++;
 
