@@ -263,6 +263,8 @@ namespace EvbeLio.CL.Proceso
             {
                 // Batch data is loaded inside the producer, so loading batch n+1 overlaps with
                 // processing batch n.
+                try
+                {
                 for (int lote = 0; lote < totalLotes; lote++)
                 {
                     var empleadosLote = empleados.Skip(lote * tamañoLote).Take(tamañoLote).ToList();
@@ -285,7 +287,14 @@ namespace EvbeLio.CL.Proceso
 
                 // Completing the writer ends the consumer's WaitToReadAsync loop once the last
                 // batch is read.
-                channel.Writer.Complete();
+                channel.Writer.TryComplete();
+                }
+                catch (Exception ex)
+                {
+                    // A writer the consumer already completed carries the consumer's error,
+                    // which is the one reported.
+                    if (channel.Writer.TryComplete(ex)) throw;
+                }
             });
 
             // Consumidor
@@ -310,6 +319,11 @@ namespace EvbeLio.CL.Proceso
                             {
                                 candidatos.AddRange(candidatosLote);
                             }
+                        }
+                        catch (Exception ex)
+                        {
+                            channel.Writer.TryComplete(ex);
+                            throw;
                         }
                         finally
                         {
