@@ -101,7 +101,8 @@ namespace EvbeLio.CL.Proceso
 
                         #region Base de Datos del Empleado
                         foreach (var item in entidadesRationales.ToList()
-                            .Where(x => x.USARAPI != "S" && x.IGNORARALCONSOLIDAR != "S"))
+                            .Where(x => x.USARAPI != "S" && x.IGNORARALCONSOLIDAR != "S"
+                                && (ConfigurationManager.AppSettings["UsaBDFOMAG"] == "S" || x.CODENTIDAD == codEntidad)))
                             {
                                 //Info Entidad
                                 var conexion = conexiones.FirstOrDefault(x => x.CODCONEXION == item.CODCONEXION && x.ACTIVA == "S");
@@ -149,13 +150,13 @@ namespace EvbeLio.CL.Proceso
                             .Where(x => x.USARAPI == "S").ToList();
                             string usarBDGalbedex = ConfigurationManager.AppSettings["UsaBDFOMAG"];
                             // When the setting is anything other than "S", including absent, the
-                            // API path is used instead for the database-backed, non-excluded
-                            // entities other than `codEntidad`. These entities are then queried
-                            // twice, once above and once here.
+                            // API path is also used for the database-backed, non-excluded
+                            // entities other than `codEntidad`, which the database loop above
+                            // skips in that case.
                             if (usarBDGalbedex != "S")
                             {
-                                entidadesSindicadas = entidadesEmpleadoInfo
-                                    .Where(x => x.USARAPI != "S" && x.IGNORARALCONSOLIDAR != "S" && x.CODENTIDAD != codEntidad).ToList();
+                                entidadesSindicadas.AddRange(entidadesEmpleadoInfo
+                                    .Where(x => x.USARAPI != "S" && x.IGNORARALCONSOLIDAR != "S" && x.CODENTIDAD != codEntidad));
                             }
 
                         if (entidadesSindicadas != null && entidadesSindicadas.Any())
