@@ -131,7 +131,7 @@ namespace EvbeLio.CL.Proceso
             }
 
             //Procesamiento de novedades liquidadas
-            embargoDescuentoLista = embargoDescuentoLista.Where(x => x.DescuentosEmbargos.CODASIGNADO != modelo.CODASIGNADO && x.DescuentosEmbargos.CODENTIDAD != modelo.CODENTIDAD).ToList();
+            embargoDescuentoLista = embargoDescuentoLista.Where(x => x.DescuentosEmbargos.CODASIGNADO != modelo.CODASIGNADO || x.DescuentosEmbargos.CODENTIDAD != modelo.CODENTIDAD).ToList();
             AplicarDesembargos(embargoDescuentoLista, false);
 
             //Procesamiento de descuento por embargo
