@@ -353,7 +353,13 @@ namespace EvbeLio.CL.Proceso
                     }
                     else
                     {
-                        asignado = interesesCesantiasPrc.ObtenerCandidatosAsync(asignado.CODENTIDAD, asignado.CODEMPLEADO, fechaConsulta, false).Result?.FirstOrDefault();
+                        var candidato = interesesCesantiasPrc.ObtenerCandidatosAsync(asignado.CODENTIDAD, asignado.CODEMPLEADO, fechaConsulta, false).Result?.FirstOrDefault();
+                        if (candidato == null)
+                        {
+                            fechaConsulta = fechaConsulta.AddYears(1);
+                            continue;
+                        }
+                        asignado = candidato;
                     }
 
                     pagoIntCes = pagos.Where(r => r.PERIODO == fechaConsulta.Year && r.CODTIPOVALORCESANTIA == (int)PAGOINTCESENUM.INTERESESCESANTIAS).FirstOrDefault();
