@@ -142,6 +142,10 @@ namespace EvbeLio.CL.Proceso
 
     
             bdNovIncapacidad.Actualizar(NumVinculacion, Secuencia, CodConcepto, FechaIni, CodDiagnosticoTipo, NumeroDias, Estado, CodActoAdministrativo, ActoAdministrativoFecha, ActoAdministrativoNumero, FechaLiquidacion);
+            const int T_REF_NOVTIPO = 4;
+            if (dr.CodConcepto != CodConcepto)
+                using (NovOcasionalPrc NovOcasionalPrc = new NovOcasionalPrc(Motor))
+                    NovOcasionalPrc.BorrarNovedadesOrigen(NumVinculacion, dr.CodConcepto, T_REF_NOVTIPO, Secuencia);
             FraccionarNovedad(NumVinculacion, CodConcepto, FechaLiquidacion, FechaIni, NumeroDias, Secuencia,"R");
         }
 
