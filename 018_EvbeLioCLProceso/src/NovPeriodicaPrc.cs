@@ -856,6 +856,8 @@ namespace EvbeLio.CL.Proceso
         {
             string estado = bdNovPeriodica.Estado(NumVinculacion, CodConcepto, SecuenciaNovPeriodica);
             DateTime fechaIni = bdNovPeriodica.ObtenerFechaIni(NumVinculacion, CodConcepto, SecuenciaNovPeriodica);
+            if (!(estado.Equals("A")) && (!estado.Equals("H")))
+                VerificarCronograma(estado, NumVinculacion, fechaIni, false);
             bdNovPeriodica.Borrar(NumVinculacion, CodConcepto, SecuenciaNovPeriodica);
         }
 
