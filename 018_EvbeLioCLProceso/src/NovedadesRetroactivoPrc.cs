@@ -110,8 +110,8 @@ namespace EvbeLio.CL.Proceso
               oValorCampo[i] = Herramientas.ValidarxEstrucXML2(Param.EstructuraXML, i, sValoresCampos[i].ToString(), "");
             }
 
-            // The batch action must be "I" for the line to be processed. "U" is accepted but does
-            // nothing, and any other value throws.
+            // The batch action must be "I" or "U" for the line to be processed, and any other
+            // value throws.
             switch (Param.Accion)
            {
                 case "I":
@@ -119,6 +119,7 @@ namespace EvbeLio.CL.Proceso
                break;
 
                case "U":
+                    ProcesarLinea(oValorCampo, Param.Accion);
                     break;
                     default:
                         throw new ApplicationException("La accion (I o U) no es válido");
