@@ -910,7 +910,7 @@ namespace EvbeLio.CL.Proceso
                     MENSAJE = ex.Message
                 });
                 GuardarMensajesError();
-                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", $"Proyeccion Liquidada {ModeloInicialThread.SELECCION}({Inicio} de {CargoLista.Count()}). Errores={Errores.Count} Guardando Errores", Math.Min(100, ((Inicio + 1) * 100) / Math.Max(1, CargoLista.Count())));
+                prcProcesoEstado.EstadoSet(lCodProcesoEstado, "P", $"Proyeccion Liquidada {ModeloInicialThread.SELECCION}({Inicio} de {(CargoLista?.Count() ?? 0)}). Errores={Errores.Count} Guardando Errores", Math.Min(100, ((Inicio + 1) * 100) / Math.Max(1, (CargoLista?.Count() ?? 0))));
                 prcProcesoEstado.EstadoSet(lCodProcesoEstado, "E", "Terminado", 100);
                 progreso = 100;
                 reportarProgreso(progreso);
