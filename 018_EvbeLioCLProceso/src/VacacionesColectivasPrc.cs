@@ -852,7 +852,7 @@ namespace EvbeLio.CL.Proceso
                             if (bdVacaColectivas.VacacionesColectivasEnProceso(NumVinculacion, CodVacacionesColectivas))
                                 throw new ApplicationException("El " + UtilHG.LeerAppSettings("EtiquetaEmpleado", "Empleado") + " ya cuenta con un registro de vacaciones colectivas en estado P (Proceso)");
 
-                            if (bdVacaColectivas.VacacionesColectivasEnProceso(NumVinculacion, CodVacacionesColectivas))
+                            if (bdVacaColectivas.VacacionesColectivasEnIniciado(NumVinculacion, CodVacacionesColectivas))
                                 throw new ApplicationException("El " + UtilHG.LeerAppSettings("EtiquetaEmpleado", "Empleado") + " ya cuenta con un registro de vacaciones colectivas en estado I (Iniciado)");
                         }
 
