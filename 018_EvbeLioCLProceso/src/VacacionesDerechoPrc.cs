@@ -197,6 +197,9 @@ namespace EvbeLio.CL.Proceso
                     // Fields keep their values between calls on the same instance, so the day type
                     // is reset for each line.
                     sDiasTipo = "D";
+                    oCodActoAdministrativo = DBNull.Value;
+                    oActoAdministrativoFecha = DBNull.Value;
+                    oActoAdministrativoNumero = DBNull.Value;
 
                     if (CodEmpleado.ToString() == string.Empty || CodEmpleado == DBNull.Value)
                         throw new ApplicationException("El codigo de Empleado no es valido.");
