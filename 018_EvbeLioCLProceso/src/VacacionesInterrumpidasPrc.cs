@@ -310,7 +310,10 @@ namespace EvbeLio.CL.Proceso
                                                         {
                                                             DiferenciaDias = (int)Fecha.DateDiff("D", FechainiAus, FechafinAus) + 1;
                                                             if (EntereDiasVacAus + utilHGBD.DiferenciaDiasHabiles(1, FechainiAus, FechafinAus)  > DiasHabilesAusencia)
+                                                            {
                                                                 NuevosDias = DiasHabilesAusencia - EntereDiasVacAus;
+                                                                EntereDiasVacAus = EntereDiasVacAus + NuevosDias;
+                                                            }
                                                             else
                                                             {
                                                                 NuevosDias = utilHGBD.DiferenciaDiasHabiles(1, FechainiAus, FechafinAus);
@@ -830,7 +833,7 @@ public List<VacacionesTomadasE> cargartomarvacaciones(DateTime FechaIniOcurrenci
         if (!Validar.EsNumero(Modelo.NUMVINCULACION.ToString()))
             Validacion.Agregar("El número de " + UtilHG.LeerAppSettings("EtiquetaEmpleado", "Empleado") + " no es válido", null, EVROLIN.HG.Comun.ExcepcionTipo.Negocio, null);
 
-        if (Modelo.CODVACACIONESMOTIVO == 0 || Modelo.CODAUSENCIASUBTIPO > 0 || Modelo.CODAUSENCIASUBTIPO != null)
+        if (Modelo.CODVACACIONESMOTIVO == 0 || (Ausencias && (Modelo.CODAUSENCIASUBTIPO > 0 || Modelo.CODAUSENCIASUBTIPO != null)))
             Modelo.CODVACACIONESMOTIVO = null;
 
         if (Modelo.CODACTOADMINISTRATIVO == 0)
