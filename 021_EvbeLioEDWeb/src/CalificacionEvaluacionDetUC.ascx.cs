@@ -62,7 +62,7 @@ public partial class CalificacionEvaluacionDetUC : System.Web.UI.UserControl
     {    
         this.txtCodEmpleado.TextChanged += new System.EventHandler(this.txtCodEmpleado_TextChanged);
         this.ddlCodEvaluacion.SelectedIndexChanged += new System.EventHandler(this.ddlCodEvaluacion_SelectedIndexChanged);
-        this.ddlCodCalificacion.SelectedIndexChanged += new System.EventHandler(this.ddlCodEvaluacion_SelectedIndexChanged);
+        this.ddlCodCalificacion.SelectedIndexChanged += new System.EventHandler(this.ddlCodCalificacion_SelectedIndexChanged);
         this.btnAceptar.Click += new System.EventHandler(this.btnAceptar_Click);
         this.Load += new System.EventHandler(this.Page_Load);
         this.Init += new System.EventHandler(this.CalificacionEvaluacionDetUC_Init);
@@ -180,7 +180,9 @@ public partial class CalificacionEvaluacionDetUC : System.Web.UI.UserControl
                 // If the code is not in the list, FindByValue returns null, IndexOf returns -1,
                 // and the selection is cleared.
                 ddlCodEvaluacion.SelectedIndex = ddlCodEvaluacion.Items.IndexOf(ddlCodEvaluacion.Items.FindByValue(dCodEvaluacion.ToString()));
+                CargaCalificaciones();
                 ddlCodCalificacion.SelectedIndex = ddlCodCalificacion.Items.IndexOf(ddlCodCalificacion.Items.FindByValue(dCodCalificacion.ToString()));
+                CargaIndicadores();
 
                 // The keys are locked in edit mode so the record being edited cannot change.
                 txtCodEmpleado.ReadOnly = true;
@@ -272,12 +274,16 @@ public partial class CalificacionEvaluacionDetUC : System.Web.UI.UserControl
     }
     
     /// <summary>
-    /// This handler also serves ddlCodCalificacion, so changing the calificacion reloads both the
-    /// calificacion list and the indicator grid.
+    /// Changing the evaluation reloads both the calificacion list and the indicator grid.
     /// </summary>
     private void ddlCodEvaluacion_SelectedIndexChanged(object sender, System.EventArgs e)
     {
         CargaCalificaciones();
+        CargaIndicadores();
+    }
+
+    private void ddlCodCalificacion_SelectedIndexChanged(object sender, System.EventArgs e)
+    {
         CargaIndicadores();
     }
     
@@ -318,7 +324,8 @@ public partial class CalificacionEvaluacionDetUC : System.Web.UI.UserControl
             }
             // Saved values are applied only after every row's level list is bound, because
             // ActualizaGrid selects levels by value.
-            CargarCalificados(decimal.Parse(txtCodEmpleado.Text), decimal.Parse(ddlCodEvaluacion.SelectedItem.Value), decimal.Parse(ddlCodCalificacion.SelectedItem.Value));
+            if (ddlCodCalificacion.Items.Count != 0)
+                CargarCalificados(decimal.Parse(txtCodEmpleado.Text), decimal.Parse(ddlCodEvaluacion.SelectedItem.Value), decimal.Parse(ddlCodCalificacion.SelectedItem.Value));
         }
      }
 
