@@ -233,6 +233,7 @@ namespace EvbeLio.ED.Web.Controllers
 
         #region Eliminar
 
+        [HttpPost]
         public ActionResult Eliminar(decimal codEvaluacion, decimal codEmpleado, decimal secuencia)
         {
             bool columnasConsultadas = string.Compare(Request.QueryString["HGA"], "C", true) == 0;

@@ -182,6 +182,7 @@ namespace EvbeLio.ED.Web.Areas.EvaluacionDesempeno.Controllers
             return View(evaluacionEmpleado3ViewModel);
         }
 
+        [HttpPost]
         public ActionResult Eliminar(decimal codEvaluacion, decimal codEmpleado, decimal secuencia)
         {
             var eliminadoOk = string.Compare(Request.QueryString["HGA"], "C", true) == 0;
