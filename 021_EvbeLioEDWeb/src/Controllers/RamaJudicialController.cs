@@ -371,6 +371,7 @@ namespace EvbeLio.ED.Web.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult Eliminar(decimal codEvaluacion, decimal codEmpleado, decimal secuencia)
         {
             bool esUpdate = string.Compare(Request.QueryString["HGA"], "C", true) == 0;
