@@ -586,6 +586,7 @@ namespace EvbeLio.ED.Web {
 		private void InitializeComponent() {    
 			this.ddlCodEvaluacion.SelectedIndexChanged += new System.EventHandler(this.ddlCodEvaluacion_SelectedIndexChanged);
 			this.btnAceptar.Click += new System.EventHandler(this.btnAceptar_Click);
+			this.Init += new System.EventHandler(this.EvaluacionEmpleado2UC_Init);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

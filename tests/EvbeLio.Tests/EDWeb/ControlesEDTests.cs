@@ -36,6 +36,25 @@ namespace EvbeLio.Tests.EDWeb
             Assert.Equal("EvbeLio.ED.Web." + (clase ?? control) + ":", texto);
         }
 
+        [Fact]
+        // EvaluacionAdministrativos builds in its Init handler the Motor that every list, lookup and save of the screen uses
+        public async Task EvaluacionAdministrativos_crea_su_motor_al_iniciarse()
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln"))) raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaED021.aspx");
+            File.WriteAllText(sonda, @"<%@ Page Language=""C#"" %><script runat=""server"">
+protected void Page_Init(object s, EventArgs e) {
+  Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(""u"", ""p"", ""Data Source=127.0.0.1"", EVROLIN.HG.BD.EnumProveedorBD.SqlClient, EVROLIN.HG.BD.EnumTipoBD.SqlServer, ""humano"", ""localhost"", null, ""127.0.0.1"", ""127.0.0.1"");
+  var c = LoadControl(""~/ED/EvaluacionAdministrativos.ascx"");
+  Controls.Add(c);
+  Response.Write(c.GetType().BaseType.GetField(""Motor"", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(c) != null);
+  Controls.Remove(c);
+}</script>");
+            try { Assert.Equal("True", await sitio.Cliente.GetStringAsync("SondaED021.aspx")); }
+            finally { File.Delete(sonda); }
+        }
+
         [Theory]
         // menu entries ED/<controller>/Filtro: the entry view compiles where MotorVistasPersonalizado looks (~/ED/Views/{controller}/,
         // ~/ED/Areas/EvaluacionDesempeno/Views/{controller}/), and 012's Default route reaches the controller, which as an
