@@ -657,14 +657,14 @@ namespace EvbeLio.ED.Web
             iAnio = new DateTime();
 
             //Obtenemos el valor de la fecha y el año
-            if (!String.IsNullOrEmpty(txtFechaIni.Text))
+            if (!String.IsNullOrEmpty(txtFechaIni.Text) && Validar.EsFecha(txtFechaIni.Text))
             {
                 iAnio = DateTime.Parse(txtFechaIni.Text);
             }
 
             if (ddlEvaluacionClase.SelectedValue.ToString() == "1" && iAnio.Year >= 2017)
             {
-                if (ddlCodEvaluacionTipo.SelectedItem.Text != "(todo)")
+                if (ddlCodEvaluacionTipo.SelectedItem.Text != "(todo)" && ddlCodEvaluacionTipo.SelectedItem.Text.Trim() != "Semestral" && ddlCodEvaluacionTipo.SelectedItem.Text != "Periodo de Prueba")
                 {
 
                     DateTime dFecha_fin;
@@ -672,9 +672,10 @@ namespace EvbeLio.ED.Web
 
 
 
-                    // For class "1", the end is SumaDias30 of 360 from the start and the closing
-                    // is SumaDias30 of 375. Both overwrite whatever dates are already in the
-                    // boxes.
+                    // For class "1" types other than "Semestral" and "Periodo de Prueba" (their
+                    // 180-day end comes from AsigaFechaFinSemestral), the end is SumaDias30 of 360
+                    // from the start and the closing is SumaDias30 of 375. Both overwrite
+                    // whatever dates are already in the boxes.
                     dFecha_fin = Fecha.SumaDias30(iAnio, 360);
                     dFecha_cierre = Fecha.SumaDias30(iAnio, 375);
                     txtFechaFin.Text = dFecha_fin.ToShortDateString();
