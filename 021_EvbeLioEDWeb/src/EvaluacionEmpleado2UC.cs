@@ -472,8 +472,7 @@ namespace EvbeLio.ED.Web {
                                 ddlOrigen.SelectedIndex = ddlOrigen.Items.IndexOf(ddlOrigen.Items.
                                     FindByValue(registro.CodEvaluacionOrigen.ToString()));
                             else
-                                ddlOrigen.SelectedIndex = ddlOrigen.Items.IndexOf(ddlOrigen.Items.
-                                        FindByValue(registro.CodEvaluacionOrigen.ToString()));
+                                ddlOrigen.ClearSelection();
                             // A stored origin other than "1" reloads the reference list and shows
                             // it read-only, because ddlCauReferencia is disabled below.
                             if (ddlOrigen.SelectedValue != "1")
@@ -601,11 +600,22 @@ namespace EvbeLio.ED.Web {
                 }
             }
             // The bond is found by cut-off date, so employee, supervisor and evaluator are looked
-            // up again whenever it changes. Exceptions from these calls are not caught in this
-            // handler.
-            BuscarVinculacion(1);
-            BuscarVinculacion(2);
-            BuscarVinculacion(3);
+            // up again whenever it changes. Exceptions from these calls are shown in the message
+            // label.
+            try
+            {
+                BuscarVinculacion(1);
+                BuscarVinculacion(2);
+                BuscarVinculacion(3);
+            }
+            catch (ApplicationException an)
+            {
+                lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, an, "ED", "EvaluacionEmpleado2UC");
+            }
+            catch (Exception ex)
+            {
+                lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, ex, "ED", "EvaluacionEmpleado2UC");
+            }
         } // fin txtFechaCorte_TextChanged
 
         private void txtCodEmpleado_TextChanged(object sender, System.EventArgs e) {
@@ -1227,6 +1237,7 @@ namespace EvbeLio.ED.Web {
             // A single space is stored when the text is empty.
             string PlanMejoramiento = " ";
             string Obs = " ";
+            try {
             if (txtCodEvaluacion.Text == "") throw (new ApplicationException("Debe escoger una Evaluación"));
             else if (txtFechaIni.Text == "" || !Validar.EsFecha(txtFechaIni.Text))
                 throw (new ApplicationException("La Fecha Inicial no es válida"));
@@ -1241,7 +1252,6 @@ namespace EvbeLio.ED.Web {
                     ValidacionFechas(DateTime.Parse(txtFechaIni.Text), 
                         DateTime.Parse(txtFechaFin.Text));
             }
-            try {
 				// Any text left in lblMensajes blocks the save. ValidacionFechas, called just
 				// above, writes one when the period is under 30 days, so a 25-day period is
 				// refused here with that same text.
@@ -1742,7 +1752,7 @@ namespace EvbeLio.ED.Web {
                 }
             }
 
-            txtPlanMejoramiento.Text = string.Empty;
+            if (sModo != "U") txtPlanMejoramiento.Text = string.Empty;
             pnlPlanMejoramiento.Visible = hfEsDocentesAnual.Value != "1";
             pnlPorcentajeAnterior.Visible = hfEsDocentesAnual.Value != "1";
             pnlPorcentaje.Visible = hfEsDocentesAnual.Value == "1";
