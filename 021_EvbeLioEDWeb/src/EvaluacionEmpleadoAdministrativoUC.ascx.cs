@@ -891,7 +891,7 @@ namespace EvbeLio.ED.Web
                                             }
                                             else //evaluación de periodo probatorio.
                                             {
-                                                dClaseMotivo = decimal.Parse(Motor.LeerConfiguracion(1078, ""));
+                                                dClaseMotivo = decimal.Parse(cod_codigo);
                                                 if (dCodEsquema == decimal.Parse(cod_codigo) && dCodNivelContratacion == 4)
                                                 {
                                                     txtVinculacionDet.Text = dVinculacionDet.ToString();
@@ -1401,7 +1401,8 @@ namespace EvbeLio.ED.Web
             {
                 if (ValidacionFechas(DateTime.Parse(txtFechaIni.Text), DateTime.Parse(txtFechaFin.Text)))
                 {
-                    int calificacion = int.Parse(txtCalificacionControlInterno.Text);
+                    decimal dCalificacionCI = decimal.Parse(txtCalificacionControlInterno.Text);
+                    int calificacion = (int)(dCalificacionCI < 0 ? Math.Floor(dCalificacionCI) : Math.Ceiling(dCalificacionCI));
                     if (ValidaCalificacion(calificacion))
                     {
                         decimal dCalificacionEvaluacion;
@@ -1955,16 +1956,16 @@ namespace EvbeLio.ED.Web
                 iAnoFechaUltEval = sFechaUltimaEval.Year;
                 iMesFechaUltEval = sFechaUltimaEval.Month;
 
-                //si el año de evaluación es posterior al de la última evaluación
+                //si ha pasado más de un año desde el de la última evaluación
                 iAnosEvaluacion = objFechaInicial.Year - sFechaUltimaEval.Year;
-                if (iAnosEvaluacion > 0)
+                if (iAnosEvaluacion > 1)
                 {
                     return true;
                 }
                 else
                 {
-                    //si no hay avance de año, se calcula el número de meses
-                    iMesesEvaluacion = objFechaInicial.Month - sFechaUltimaEval.Month;
+                    //en otro caso, se calcula el número de meses transcurridos
+                    iMesesEvaluacion = iAnosEvaluacion * 12 + objFechaInicial.Month - sFechaUltimaEval.Month;
                     if (iMesesEvaluacion > 3)
                     {
                         return true;
