@@ -248,7 +248,7 @@ namespace EvbeLio.ED.Web
             {
                 using (EvaluacionBD oEv = new EvaluacionBD(Motor))
                 {
-                    if(!oEv.ValidaFechaBetweenEvaluacion(decimal.Parse(ddlCodEvaluacion.SelectedItem.Value),txtFechaLimite.Text))
+                    if(sError == "" && !oEv.ValidaFechaBetweenEvaluacion(decimal.Parse(ddlCodEvaluacion.SelectedItem.Value),txtFechaLimite.Text))
                         sError = "La fecha limite debe estar entre las fechas de la Evaluacion";
 
 
@@ -312,6 +312,7 @@ namespace EvbeLio.ED.Web
 
                 }
 
+                if (sError == "")
                 using (EvaluacionEmpleado2BD oev = new EvaluacionEmpleado2BD(Motor))
                 {
                     string Fecha = oev.GetFechaIni(decimal.Parse(ddlCodEvaluacion.SelectedItem.Value), decimal.Parse(txtCodEmpleado.Text), decimal.Parse(txtSecuencia.Text));
