@@ -1284,7 +1284,7 @@ namespace EvbeLio.ED.Web
 
             // An empty start leaves the default date of year 1. That falls to the last branch and
             // checks the box.
-            if (!string.IsNullOrEmpty(txtFechaIni.Text))
+            if (!string.IsNullOrEmpty(txtFechaIni.Text) && Validar.EsFecha(txtFechaIni.Text))
             {
                 FechaInicio = DateTime.Parse(txtFechaIni.Text);
             }
