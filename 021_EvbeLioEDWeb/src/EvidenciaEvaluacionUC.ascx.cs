@@ -233,8 +233,8 @@ namespace EvbeLio.ED.Web
         /// </summary>
         private void CargarAtributosCalificados(decimal dCodEvaluacion, decimal dCodEmpleado)
         {
-            if (ddlCodEvaluacion.Items.Count == 0)
-                if (txtCodEmpleado.Text != "" && txtEmpleado.Text == "")
+            if (ddlCodEvaluacion.Items.Count != 0)
+                if (txtCodEmpleado.Text != "" && txtEmpleado.Text != "")
                 {
                     AtributoEvidenciaLsSel objAtributoEvidenciaLsSel = new AtributoEvidenciaLsSel(Motor, false);
                     objAtributoEvidenciaLsSel.Condicion = "CodEvaluacion=" + decimal.Parse(dCodEvaluacion.ToString()).ToString() + " and CodEmpleado=" + decimal.Parse(dCodEmpleado.ToString()).ToString();
