@@ -136,7 +136,7 @@ namespace EvbeLio.ED.Web
                         sCod = txtCodPadre.Text + txtCodIndicador.Text;
                         // A checked group box is stored as EsGrupo "N", unchecked as "S".
                         // IndicadorFltUC relies on "N" before allowing children.
-                        objIndicadorBD.Insertar(sCod, txtIndicador.Text, ddlCodMetodoCalificacion.SelectedItem.Value, oCodPadre, decimal.Parse(txtPorcentaje.Text), decimal.Parse(txtNivel.Text), (chkEsGrupo.Checked == true ? "N" : "S"), 3);
+                        objIndicadorBD.Insertar(sCod, txtIndicador.Text, ddlCodMetodoCalificacion.SelectedItem.Value, oCodPadre, decimal.Parse(txtPorcentaje.Text), decimal.Parse(txtNivel.Text), (chkEsGrupo.Checked == true ? "N" : "S"), int.Parse(ddlCodArbolFormato.SelectedItem.Value));
                         Response.Redirect(EVROLIN.HG.Web.NavegarControl.Ejecutar(this, "Indicador", sModo));
                     }
                     else if (sModo == "U")
