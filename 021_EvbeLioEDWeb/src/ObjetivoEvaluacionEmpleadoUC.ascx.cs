@@ -223,7 +223,7 @@ namespace EvbeLio.ED.Web
                 oObjetivoEvaluacionEmpleado.InsertarHistorico(dCodEmpleado,
                                                                     dCodEvaluacion,
                                                                     dCodObjetivo,
-                                                                    DateTime.Parse(txtFechaConcertacion.Text), 
+                                                                    DateTime.Parse(txtFechaCambio.Text), 
                                                                     decimal.Parse(row.Meta), 
                                                                     row.FechaMeta,  
                                                                     row.PesoPorcentual); 
