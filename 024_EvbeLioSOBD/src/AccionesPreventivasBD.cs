@@ -281,7 +281,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public IDbCommand CargarFiltro(object Proceso, object TipoAccion, object Fuente, object CodEmpresa)
         {
-            using(IDbCommand cmmFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand cmmFiltro = Motor.CrearCommand(cnBD);
             {
 
                 if (Proceso.ToString() != "")
