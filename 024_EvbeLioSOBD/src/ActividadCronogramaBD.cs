@@ -67,7 +67,7 @@ namespace EvbeLio.SO.BD
 		public IDbCommand CargarFiltro(object codPlanSegSalTrabajo, object codPrograma, object codSubPrograma, object codActividad, object CodEmpresa)
 		{
 			Motor.Seguridad.Permiso("ActividadCronograma", "S");
-			using (IDbCommand cmd = Motor.CrearCommand(cnBD))
+			IDbCommand cmd = Motor.CrearCommand(cnBD);
 			{
 				// DBNull.ToString() returns an empty string, so both an empty string and
 				// DBNull.Value skip this condition. The next two checks behave the same way.
