@@ -315,7 +315,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio)
         {
-            using (IDbCommand dc = Motor.CrearCommand(cnBD))
+            IDbCommand dc = Motor.CrearCommand(cnBD);
             {
                 if (CodSeccional.ToString() != "")
                     dc.CommandText = dc.CommandText + " AND CodSeccional = " + Motor.CrearParam(dc, "CodSeccional", CodSeccional.ToString());
