@@ -157,7 +157,7 @@ namespace EvbeLio.SO.BD {
 		public IDbCommand CargarFiltro(object CodAreaTrabajo, object CodCentroTrabajo, string EsGrupo)
 		{
 			IDbCommand dcSelFiltro;
-			using (dcSelFiltro = Motor.CrearCommand(cnBD))
+			dcSelFiltro = Motor.CrearCommand(cnBD);
 			{
 				if (CodAreaTrabajo.ToString() != "")
 					dcSelFiltro.CommandText=dcSelFiltro.CommandText + " AND CODAREATRABAJO =" + Motor.CrearParam(dcSelFiltro, "CODAREATRABAJO", CodAreaTrabajo);
