@@ -126,7 +126,7 @@ namespace EvbeLio.SO.BD
 		dcDel.CommandText = "Delete from BASEENFERMEDADLABORAL_TSS " +
 			" where CODREGISTRO=" + Motor.CrearParam(dcDel,"CODREGISTRO");
 
-		dcSel.CommandText = "Select CodRegistro, Seccional, NumeroSiniestro, CodEmpleado, Ciudad, Edificio, DiagnosticoAccidente, ParteCuerpo, FechaEstructuracion, FechaDictamenFirme, EntidadDictamen, PCLFirme, CalificadorPCL, FechaPCLFirme, OrigenEPS, FechaEstructuracionEPS, PorcentajePCLEPS, FechaEPS, SoporteMinTrabajo, OrigenAFP, FechaEstructuracionAFP, PorcentajePCLAFP, FechaAFP, OrigenARL, FechaEstructuracionARL, PorcentajePCLARL, FechaARL, OrigenJRCI, FechaEstructuracionJRCI, PorcentajePCLJRCI, FechaJRCI, OrigenJNCI, FechaEstructuracionJNCI, PorcentajePCLJNCI, FechaJNCI, CalificacionDefinitivaOrigen, PorcentajePCLDefinitiva, EnfermedadHeredada, ARLCalifico, ReportadaMintrabajo, FechaInvestigacionRama, Observacion, Estrato from BASEENFERMEDADLABORAL_TSS " +
+		dcSel.CommandText = "Select CodRegistro, Seccional, NumeroSiniestro, CodEmpleado, Ciudad, Edificio, DiagnosticoAccidente, ParteCuerpo, FechaEstructuracion, FechaDictamenFirme, EntidadDictamen, PCLFirme, CalificadorPCL, FechaPCLFirme, OrigenEPS, FechaEstructuracionEPS, PorcentajePCLEPS, FechaEPS, SoporteMinTrabajo, OrigenAFP, FechaEstructuracionAFP, PorcentajePCLAFP, FechaAFP, OrigenARL, FechaEstructuracionARL, PorcentajePCLARL, FechaARL, OrigenJRCI, FechaEstructuracionJRCI, PorcentajePCLJRCI, FechaJRCI, OrigenJNCI, FechaEstructuracionJNCI, PorcentajePCLJNCI, FechaJNCI, CalificacionDefinitivaOrigen, PorcentajePCLDefinitiva, EnfermedadHeredada, ARLCalifico, ReportadaMintrabajo, FechaInvestigacionRama, Observacion, Estrato, Antiguedad, TipoContrato from BASEENFERMEDADLABORAL_TSS " +
 			" where CODREGISTRO=" + Motor.CrearParam(dcSel,"CODREGISTRO");
 		
 	}
@@ -406,7 +406,7 @@ namespace EvbeLio.SO.BD
 	/// </summary>
 	public IDbCommand CargarFiltro(object CodEmpleado ,object CodSeccional)
 	{
-		using(IDbCommand dcSelTotal = Motor.CrearCommand(cnBD))
+		IDbCommand dcSelTotal = Motor.CrearCommand(cnBD);
 		{ 
 		if (CodEmpleado.ToString() != "")
 		{
