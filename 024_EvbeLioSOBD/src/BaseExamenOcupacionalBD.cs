@@ -429,7 +429,7 @@ namespace EvbeLio.SO.BD
 
     public System.Data.IDbCommand CargarFiltro( object CodEmpleado, object CodSeccional)
     {
-       using (System.Data.IDbCommand dtbCommand = Motor.CrearCommand(cnBD))
+       System.Data.IDbCommand dtbCommand = Motor.CrearCommand(cnBD);
        {
         // An empty string, or DBNull, whose ToString is empty, leaves the employee condition out.
         // A null argument throws here.
