@@ -188,7 +188,7 @@ namespace EvbeLio.SO.BD
         {
             // Only the optional name condition is built here, starting with " AND ", so the caller
             // must append it after an existing where clause.
-            using (IDbCommand dc = Motor.CrearCommand(cnBD))
+            IDbCommand dc = Motor.CrearCommand(cnBD);
                 {
                     // CentroTrabajo must not be null because ToString is called on it. Empty text
                     // adds no condition.
