@@ -237,7 +237,7 @@ namespace EvbeLio.SO.BD
         public DateTime ValidaEmpleadoFechaNcimiento(decimal CodEmpleado)
         {
             string sql = "select fechanacimiento from empleado_tpp where CodEmpleado=" + CodEmpleado.ToString();
-            DateTime Empleado = Convert.ToDateTime(Motor.LeerEscalar(sql, ""));
+            DateTime Empleado = Convert.ToDateTime(Motor.LeerEscalar(sql, null));
             return Empleado;
         }
 
