@@ -260,7 +260,7 @@ namespace EvbeLio.SO.BD
         {
             // Builds only condition text, each part starting with " AND "; no SELECT or FROM is
             // added. Blank or whitespace-only arguments are skipped, unlike in CargarFiltro.
-            using (IDbCommand dcSelect = Motor.CrearCommand(cnBD))
+            IDbCommand dcSelect = Motor.CrearCommand(cnBD);
             {
                 if (!string.IsNullOrWhiteSpace(ComiteParitario.ToString()))
                     dcSelect.CommandText = dcSelect.CommandText + " AND " + Motor.Sql.DividirParaLike(ComiteParitario.ToString(), "ComiteParitario");
@@ -273,7 +273,7 @@ namespace EvbeLio.SO.BD
                     dcSelect.CommandText = dcSelect.CommandText + " AND FECHAFIN = " + Motor.CrearParam(dcSelect, "FECHAFIN", EVROLIN.HG.Comun.Fecha.ParseFecha(FechaFin.ToString()));
 
                 if (!string.IsNullOrWhiteSpace(Registro.ToString()))
-                    dcSelect.CommandText = dcSelect.CommandText + " AND  Registro = " + Motor.CrearParam(dcSelect, "REGISTRO", Motor.Sql.Cadena(Registro.ToString()));
+                    dcSelect.CommandText = dcSelect.CommandText + " AND  Registro = " + Motor.CrearParam(dcSelect, "REGISTRO", Registro.ToString());
 
                 if (!string.IsNullOrWhiteSpace(Estado.ToString()))
                     dcSelect.CommandText = dcSelect.CommandText + " AND ESTADO = " + Motor.CrearParam(dcSelect, "ESTADO", Estado.ToString());

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Runtime.CompilerServices;
 using EvbeLio.SO.BD;
 using Xunit;
@@ -39,6 +40,20 @@ namespace EvbeLio.Tests.SOBD
                 : () => SinMotor<ResultadoInspeccionBD>().ObtenerCuantificacionRiesgoColumna(1, campo);
 
             Assert.Throws<ArgumentException>(leer);
+        }
+    }
+
+    // Commands built on a Motor for SQL Server at 127.0.0.1 (nothing listens there).
+    public class ComandosSOTests
+    {
+        [Fact]
+        public void Filtro_de_comite_pasa_el_registro_sin_comillas()
+        {
+            using (var bd = new ComiteParitarioBD(SinServidor.NuevoMotor()))
+            {
+                IDbCommand dc = bd.CargarGrid("", "", "", "R-12", "", "");
+                Assert.Equal("R-12", ((IDataParameter)dc.Parameters[0]).Value);
+            }
         }
     }
 }
