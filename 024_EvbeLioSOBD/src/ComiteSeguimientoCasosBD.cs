@@ -328,7 +328,7 @@ namespace EvbeLio.SO.BD
 		}
 
         public IDbCommand CargarFiltro(object CodComite, object Queja, object Ciudad, object CodEmpresa) {
-            using (IDbCommand dc = Motor.CrearCommand(cnBD))
+            IDbCommand dc = Motor.CrearCommand(cnBD);
             {
                 // An empty value adds no condition. Each condition that is added starts with " AND
                 // ". CodEmpresa is compared for equality, while the other three go through
