@@ -95,8 +95,8 @@ namespace EvbeLio.SO.BD
 			string valoresAuditoria = " CodComiteParitario=" + CodComiteParitario + " CodCentroTrabajo=" + CodCentroTrabajo;
 			Motor.Seguridad.Permiso("ComiteXCentro", "U");
 
-			Motor.ValorParam(dcIns, "CodCentroTrabajo", CodCentroTrabajo);
-			Motor.ValorParam(dcIns, "CodComiteParitario", CodComiteParitario);
+			Motor.ValorParam(dcUpd, "CodCentroTrabajo", CodCentroTrabajo);
+			Motor.ValorParam(dcUpd, "CodComiteParitario", CodComiteParitario);
 
 			Motor.EjecutarNoQuery(dcUpd);
 			Motor.Auditoria.Pista("SS", "ComiteXCentro", "U", valoresAuditoria);
@@ -149,7 +149,7 @@ namespace EvbeLio.SO.BD
 
 		public IDbCommand CargarGrid(object CodCentroTrabajo, object CodComiteParitario)
 		{
-			using (IDbCommand dc = Motor.CrearCommand(cnBD))
+			IDbCommand dc = Motor.CrearCommand(cnBD);
 			{
 				// Blank or whitespace-only values add no condition.
 				if (!string.IsNullOrWhiteSpace(CodComiteParitario.ToString()))
