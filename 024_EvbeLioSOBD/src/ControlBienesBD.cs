@@ -402,7 +402,7 @@ public void Borrar(
 	 object CodElemento,//Código del Elemento.
 	 object CodEmpresa )//Código de la empresa  
    {
-		using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+		IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
 		{			
 			// An argument whose text is empty adds no condition. A non-empty one appends " AND "
 			// plus the condition DividirParaLike builds for it.
