@@ -160,7 +160,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltro(Object CodOpcion,Object Tipo)
 		{
-			  using (IDbCommand dbCommand = Motor.CrearCommand(cnBD))
+			  IDbCommand dbCommand = Motor.CrearCommand(cnBD);
 			{
 			    // An empty CodOpcion adds no condition. Each condition starts with " AND", so the
 			    // text is a fragment and never a complete statement.
