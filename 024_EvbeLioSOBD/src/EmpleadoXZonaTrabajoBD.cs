@@ -69,7 +69,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public IDbCommand CargarFiltro(object codEmpleado, object codZona)
         {
-            using (IDbCommand dcFiltro = this.Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltro = this.Motor.CrearCommand(cnBD);
             {
                 this.Motor.Seguridad.Permiso("EmpleadoXZonaTrabajo", "S");
 
