@@ -340,6 +340,7 @@ namespace EvbeLio.SO.BD
             // CLASIFICACIONPELIGROSTIPO_TSS. The LEFT JOINs keep actions with no matching
             // classification. COALESCE then turns the missing VALOR into empty text rather than
             // null, so PELIGRO and DESCPELIGRO are never null.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT t1.CODACCION, t1.TIPOACCION, t1.FUENTE, t1.FECHAREGISTRO, t1.FECHAMODIFICACION, t1.ESTADO, COALESCE(t2.VALOR, '') PELIGRO, COALESCE(T3.VALOR,'') DESCPELIGRO, t1.TIPOINTERNO from  ACCIONESPREVENTIVAS_TSS t1
 				LEFT JOIN CLASIFICACIONPELIGROSTIPO_TSS t2 ON (COALESCE(t1.CODCLASIFICACION,'') = CAST(t2.CODCLASIFICACION AS VARCHAR(10)))
 				LEFT JOIN CLASIFICACIONPELIGROSTIPO_TSS t3 ON (COALESCE(t1.DESCRIPCIONPELIGRO,'') = CAST(t3.CODCLASIFICACION AS VARCHAR(10)))
@@ -372,6 +373,7 @@ namespace EvbeLio.SO.BD
             // Unlike CargarListaFuncionalides, this query has no classification joins. The table
             // it fills lacks the PELIGRO and DESCPELIGRO columns, so consumers of
             // DataSourceACPMFuncionalidad must not depend on them after this call.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT t1.CODACCION, t1.TIPOACCION, t1.FUENTE, t1.FECHAREGISTRO, t1.FECHAMODIFICACION, t1.ESTADO, t1.TIPOINTERNO from  ACCIONESPREVENTIVAS_TSS t1
                 where t1.IDINTERNO = " + Motor.CrearParam(dcSelFechas, "IDINTERNO", oCodGrupo) + " ";
             // Here the umbrella value expands to four subtypes, adding

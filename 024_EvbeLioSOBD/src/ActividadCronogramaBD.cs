@@ -43,6 +43,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("ActividadCronograma","S");
 			
+			dcSel.Parameters.Clear();
 			dcSel.CommandText = "SELECT codactividad, codplansegsaltrabajo, codsubprograma, codprograma, "
 				+ "actividad, codestadoactividad, costos, metodologia, ejecutante, eventosprogramados, "
                 + "poblacion, indicador, observaciones, nombreejecutante FROM ActividadCronograma_TSO" 
@@ -112,6 +113,7 @@ namespace EvbeLio.SO.BD
 				Motor.BeginTransaction();
 				Motor.Seguridad.Permiso("ActividadCronograma","I");
 				
+				dcIns.Parameters.Clear();
 				dcIns.CommandText = "INSERT INTO ActividadCronograma_TSO (codactividad, codplansegsaltrabajo, codsubprograma, codprograma, "
 					+ "actividad, codestadoactividad, costos, metodologia, ejecutante, eventosprogramados, "
                     + "poblacion, indicador, observaciones, nombreejecutante,seccional) VALUES ("
@@ -159,6 +161,7 @@ namespace EvbeLio.SO.BD
 				Motor.BeginTransaction();
 				Motor.Seguridad.Permiso("ActividadCronogramaEvento","I");
 				
+				dcIns.Parameters.Clear();
 				dcIns.CommandText = "INSERT INTO ActividadCronogramaEvento_TSO (codEvento, codactividad, fechainicio, fechafin, "
 				+ "intensidadhoraria, personasprogramadas, personasasistentes, codsoporte,seccional) VALUES ("
 				+ Motor.CrearParam(dcIns, "codEvento", codEvento) + ", "
@@ -199,6 +202,7 @@ namespace EvbeLio.SO.BD
 	
 				// Plan, program, subprogram and seccional are not in the SET list, so they keep
 				// the values given at insert.
+				dcUpd.Parameters.Clear();
 				dcUpd.CommandText = "UPDATE ActividadCronograma_TSO SET actividad = " + Motor.CrearParam(dcUpd, "Actividad", actividad) + ", " 
 					+ " codestadoactividad = " + Motor.CrearParam(dcUpd, "CodEstadoActividad", codEstadoActividad) + ", " 
 					+ " costos = " + Motor.CrearParam(dcUpd, "Costos", costos) + ", " 
@@ -238,6 +242,7 @@ namespace EvbeLio.SO.BD
 				
 				// The owning activity and seccional of an event are not in the SET list, so they
 				// keep the values given at insert.
+				dcUpd.Parameters.Clear();
 				dcUpd.CommandText = "UPDATE ActividadCronogramaEvento_TSO SET FechaInicio = " + Motor.CrearParam(dcUpd, "FechaInicio", FechaInicio) + ", " 
 					+ " FechaFin = " + Motor.CrearParam(dcUpd, "FechaFin", FechaFin) + ", " 
 					+ " IntensidadHoraria = " + Motor.CrearParam(dcUpd, "IntensidadHoraria", IntensidadHoraria) + ", " 
@@ -271,6 +276,7 @@ namespace EvbeLio.SO.BD
 		/// </summary>
 		public string ActualizarMateriales(decimal codActividad, Dictionary<decimal, string> materiales)
 		{
+			dcDelMaterial.Parameters.Clear();
 			dcDelMaterial.CommandText = "DELETE FROM MaterialXActividad_TSO WHERE codactividad = " 
 				+ Motor.CrearParam(dcDelMaterial, "CodActividad", codActividad);
 			Motor.EjecutarNoQuery(dcDelMaterial);
@@ -316,6 +322,7 @@ namespace EvbeLio.SO.BD
 
 				Motor.Seguridad.Permiso("ActividadCronograma","D");
 				
+				dcDel.Parameters.Clear();
 				dcDel.CommandText = "DELETE FROM ActividadCronograma_TSO WHERE codactividad = " 
 					+ Motor.CrearParam(dcDel, "CodActividad", codActividad);
 					
@@ -344,6 +351,7 @@ namespace EvbeLio.SO.BD
 				Motor.BeginTransaction();
 				Motor.Seguridad.Permiso("ActividadCronogramaEvento","D");
 				
+				dcDel.Parameters.Clear();
 				dcDel.CommandText = "DELETE FROM ActividadCronogramaEvento_TSO WHERE CodEvento = " 
 					+ Motor.CrearParam(dcDel, "CodEvento", codEvento);
 					

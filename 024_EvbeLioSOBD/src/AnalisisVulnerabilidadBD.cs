@@ -347,6 +347,7 @@ namespace EvbeLio.SO.BD
 
             // oCodigoLista goes into CODANALISIS, which is the key of the owning analysis.
             // oCodigoRegistro is the threat's own code.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO ANVULNERABILIDADAMEN_TSS (CODREGISTRO, CODANALISIS, AMENAZA, SUBTIPO, INTERNO, DESCRIPCION, CALIFICACION) " +
             " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODANALISIS", oCodigoLista) + 
            ", " + Motor.CrearParam(dcInsDatos, "AMENAZA", oAmenaza) + ", " + Motor.CrearParam(dcInsDatos, "SUBTIPO", oSubtipo) +
@@ -371,6 +372,7 @@ namespace EvbeLio.SO.BD
 
             // The threats are filtered by the analysis code (CODANALISIS). The threat's own
             // CODREGISTRO is not used here.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODREGISTRO, CODANALISIS, AMENAZA, SUBTIPO, INTERNO, DESCRIPCION, CALIFICACION" +
                                               "\r\n\t\t\t\tfrom  ANVULNERABILIDADAMEN_TSS" +
                                               "\r\n                where CODANALISIS = " + Motor.CrearParam(dcSelFechas, "CODANALISIS", oCodigoLista);
@@ -391,6 +393,7 @@ namespace EvbeLio.SO.BD
 
             // The row is deleted by the threat's own CODREGISTRO, so only that one threat is
             // removed.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM ANVULNERABILIDADAMEN_TSS " +
                                      " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodAmenaza);       
             Motor.EjecutarNoQuery(dcInsDatos);
@@ -466,6 +469,7 @@ namespace EvbeLio.SO.BD
 
             // GENERAACCION and TIPOREGISTRO are stored together with the grade. TIPOREGISTRO is
             // the value that CargarAmenazaAdicional and the summary filter on.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO ANVULNERABILIDADAMEN2_TSS (CODREGISTRO, CODANALISIS, TIPO, PUNTOEVALUAR, RESPUESTA, CALIFICACION, OBSERVACION, RECOMENDACION, TIPOREGISTRO, GENERAACCION) " +
             " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODANALISIS", oCodigoLista) +
            ", " + Motor.CrearParam(dcInsDatos, "TIPO", oTipo) + ", " + Motor.CrearParam(dcInsDatos, "PUNTOEVALUAR", oPuntoEvaluar) + ", " + Motor.CrearParam(dcInsDatos, "RESPUESTA", oRespuesta) +
@@ -491,6 +495,7 @@ namespace EvbeLio.SO.BD
             // The LEFT JOINs keep rows whose TIPO or PUNTOEVALUAR has no parameter row. Those rows
             // show a NULL label. The TIPO and PUNTOEVALUAR columns carry the parameter VALOR text,
             // not the stored codes.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT DISTINCT t1.CODREGISTRO, t1.CODANALISIS, t2.VALOR TIPO, t3.VALOR PUNTOEVALUAR, t1.RESPUESTA, t1.CALIFICACION, t1.OBSERVACION, t1.RECOMENDACION, t1.TIPOREGISTRO, t1.GENERAACCION" +
                                               "\r\n\t\t\t\tfrom  ANVULNERABILIDADAMEN2_TSS t1 LEFT JOIN ANVULNERABILIDADPARAMETRO_TSS t2 ON (t1.TIPO = t2.CODREGISTRO) LEFT JOIN ANVULNERABILIDADPARAMETRO_TSS t3 ON (t1.PUNTOEVALUAR = t3.CODREGISTRO)" +
                                               "\r\n                where t1.TIPOREGISTRO = " + Motor.CrearParam(dcSelFechas, "TIPOREGISTRO", TipoRegistro) + " AND t1.CODANALISIS = " + Motor.CrearParam(dcSelFechas, "CODANALISIS", oCodigoLista);
@@ -513,6 +518,7 @@ namespace EvbeLio.SO.BD
                 // is 'Media', and above 2 up to 3 is 'Baja'. A sum below 0 or above 3 leaves
                 // Calculo NULL. For example, averages 0.5, 0.3 and 0.4 add up to 1.2, which gives
                 // 'Media'.
+                dcSelFechas.Parameters.Clear();
                 dcSelFechas.CommandText = "select 'Promedio '" + Motor.Sql.Concat() + " t1.VALOR Etiqueta, AVG(CAST(CALIFICACION AS DECIMAL(10,1))) Promedio, '' Calculo from ANVULNERABILIDADAMEN2_TSS t " +
                                             "\r\n\t\t\t\t\t\t\t\t\t\tINNER JOIN ANVULNERABILIDADPARAMETRO_TSS t1 ON (t.TIPO = t1.CODREGISTRO)" +
                                             "\r\n\t\t\t\t\t\t\t\t\t\tWHERE TIPOREGISTRO = " + Motor.CrearParam(dcSelFechas, "TIPOREGISTRO", TipoRegistro) + " AND t.CODANALISIS = " + Motor.CrearParam(dcSelFechas, "CODANALISIS", oCodigoLista) + " GROUP BY t1.VALOR" +
@@ -530,6 +536,7 @@ namespace EvbeLio.SO.BD
                 // second. SUBSTR(value,0,1) is read by Oracle as position 1. Each grade has its
                 // group separator replaced by its decimal separator before the cast. With ",." the
                 // grade "2.5" becomes "2,5" and casts to 2.5.
+                dcSelFechas.Parameters.Clear();
                 dcSelFechas.CommandText = "SELECT \r\n    'Promedio ' || t1.VALOR AS Etiqueta,  \r\n     TO_CHAR(AVG(CAST(REPLACE(CALIFICACION, (SELECT SUBSTR(value,2,1) FROM nls_session_parameters WHERE parameter = 'NLS_NUMERIC_CHARACTERS'),  (SELECT SUBSTR(value,0,1) FROM nls_session_parameters WHERE parameter = 'NLS_NUMERIC_CHARACTERS')) AS DECIMAL(10, 1))), '0.9') AS Promedio,\r\n    '' AS Calculo \r\nFROM \r\n    ANVULNERABILIDADAMEN2_TSS t \r\n    INNER JOIN ANVULNERABILIDADPARAMETRO_TSS t1 ON (t.TIPO = t1.CODREGISTRO)\r\nWHERE \r\n    t.TIPOREGISTRO = " + Motor.CrearParam(dcSelFechas, "TIPOREGISTRO", TipoRegistro) + " \r\n" +
                     "\r\n\tAND t.CODANALISIS = " + Motor.CrearParam(dcSelFechas, "CODANALISIS", oCodigoLista) + " \r\n" +
                     "GROUP BY \r\n    t1.VALOR\r\n\r\nUNION ALL\r\n\r\nSELECT \r\n    'SUMA TOTAL PROMEDIOS' AS Etiqueta, \r\n" +
@@ -563,6 +570,7 @@ namespace EvbeLio.SO.BD
 
             // The row is deleted by its own CODREGISTRO, so only that one evaluated point is
             // removed.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM ANVULNERABILIDADAMEN2_TSS " +
                                      " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodAmenaza);
             Motor.EjecutarNoQuery(dcInsDatos);

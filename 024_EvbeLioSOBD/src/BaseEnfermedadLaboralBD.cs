@@ -444,6 +444,7 @@ namespace EvbeLio.SO.BD
 			// dcInsDatos is shared with EliminarDiagnostico, and its text is replaced on every
 			// call. The statement it holds is always the one from the latest call, so the two
 			// methods must not run interleaved on one instance.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO BASEENFERMEDADLABORALDIAG_TSS (CODREGISTRO, CODBASEENFERMEDAD, CODCIE10, DESCCIE10, GRUPOCIE10, PARTECUERPO) " +
 				" VALUES (" +
 				Motor.CrearParam(dcInsDatos,"CODREGISTRO", oCodigoRegistro) +  ", " +
@@ -467,6 +468,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("BASEENFERMEDADLABORALDIAG_TSS", "S");
 			// The aliases descripcion and grupo rename DESCCIE10 and GRUPOCIE10 in the loaded
 			// table, so readers of DataSourceDiagnostico must use the alias names.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = @"SELECT t1.CODREGISTRO, t1.CODBASEENFERMEDAD, t1.CODCIE10, t1.DESCCIE10 descripcion, t1.GRUPOCIE10 grupo, t1.PARTECUERPO from  BASEENFERMEDADLABORALDIAG_TSS  t1 
                 where CODBASEENFERMEDAD = " + Motor.CrearParam(dcSelFechas,"CODBASEENFERMEDAD", oCodGrupo);
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "BASEENFERMEDADLABORALDIAG_TSS");
@@ -484,6 +486,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarDiagnostico(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("BASEENFERMEDADLABORALDIAG_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM BASEENFERMEDADLABORALDIAG_TSS  " +
 									" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos,"CODREGISTRO", oCodRegistro);
 			Motor.EjecutarNoQuery(dcInsDatos);

@@ -124,6 +124,7 @@ namespace EvbeLio.SO.BD
     public void InsertarAntecedente(object oCodigoRegistro, object oCodCondicion, object oAntecedente)
     {
       Motor.Seguridad.Permiso("CONDICIONSALUDANTECEDENTE_TSS", "I");
+      dcInsDatos.Parameters.Clear();
       dcInsDatos.CommandText = "INSERT INTO CONDICIONSALUDANTECEDENTE_TSS(CODREGISTRO, CODCONDICION, ANTECEDENTE) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " +
         Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodCondicion) + ", " +
@@ -140,6 +141,7 @@ namespace EvbeLio.SO.BD
     public void InsertarDiagnostico(object oCodigoRegistro, object oCodCondicion, object oCie10)
     {
       Motor.Seguridad.Permiso("CONDICIONESSALUDDX_TSS ", "I");
+      dcInsDatos.Parameters.Clear();
       dcInsDatos.CommandText = "INSERT INTO CONDICIONESSALUDDX_TSS (CODREGISTRO, CODCONDICION, CODCIE10) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " +
         Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodCondicion) + ", " +
@@ -156,6 +158,7 @@ namespace EvbeLio.SO.BD
     public void InsertarRecomendacion(object oCodigoRegistro, object oCodCondicion, object oRecomendacion)
     {
       Motor.Seguridad.Permiso("CONDICIONESSALUDRECO_TSS ", "I");
+      dcInsDatos.Parameters.Clear();
       dcInsDatos.CommandText = "INSERT INTO CONDICIONESSALUDRECO_TSS (CODREGISTRO, CODCONDICION, RECOMENDACION) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " +
         Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodCondicion) + ", " +
@@ -475,6 +478,7 @@ namespace EvbeLio.SO.BD
     public void CargarAntecedente(decimal oCodCondicion)
     {
       Motor.Seguridad.Permiso("CONDICIONESSALUDANTECEDENTE_TSS", "S");
+      dcSelFechas.Parameters.Clear();
       dcSelFechas.CommandText = "SELECT CODREGISTRO, CODCONDICION, ANTECEDENTE from  CONDICIONSALUDANTECEDENTE_TSS t1  \r\n" +
                 "                where CODCONDICION = " + Motor.CrearParam(dcSelFechas, "CODCONDICION", oCodCondicion);
 
@@ -497,6 +501,7 @@ namespace EvbeLio.SO.BD
       Motor.Seguridad.Permiso("CONDICIONESSALUDDX_TSS", "S");
       // The LEFT JOIN keeps diagnosis rows whose CODCIE10 has no match in DIAGNOSTICOTIPO_TCL. For
       // those rows DESCRIPCION comes back as DBNull, so readers of the column must handle it.
+      dcSelFechas.Parameters.Clear();
       dcSelFechas.CommandText = "SELECT t1.CODREGISTRO, t1.CODCONDICION, t1.CODCIE10, t2.DIAGNOSTICOTIPO DESCRIPCION from  CONDICIONESSALUDDX_TSS t1 " + 
         " LEFT JOIN DIAGNOSTICOTIPO_TCL t2 ON (t1.CODCIE10 = t2.CODDIAGNOSTICOTIPO)\r\n" +
                 "                where CODCONDICION = " + Motor.CrearParam(dcSelFechas, "CODCONDICION", oCodCondicion);
@@ -518,6 +523,7 @@ namespace EvbeLio.SO.BD
     public void CargarRecomendacion(decimal oCodCondicion)
     {
       Motor.Seguridad.Permiso("CONDICIONESSALUDRECO_TSS", "S");
+      dcSelFechas.Parameters.Clear();
       dcSelFechas.CommandText = "SELECT CODREGISTRO, CODCONDICION, RECOMENDACION from  CONDICIONESSALUDRECO_TSS  t1  \r\n" +
                 "                where CODCONDICION = " + Motor.CrearParam(dcSelFechas, "CODCONDICION", oCodCondicion);
 
@@ -543,6 +549,7 @@ namespace EvbeLio.SO.BD
     public void EliminarAntecedente(object oCodRegistro)
     {
       Motor.Seguridad.Permiso("CONDICIONSALUDANTECEDENTE_TSS", "D");
+      dcInsDatos.Parameters.Clear();
       dcInsDatos.CommandText = "DELETE FROM CONDICIONSALUDANTECEDENTE_TSS WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 
       // The audit entry follows the delete and is written even when no row matched.
@@ -558,6 +565,7 @@ namespace EvbeLio.SO.BD
     public void EliminarDiagnostico(object oCodRegistro)
     {
       Motor.Seguridad.Permiso("CONDICIONESSALUDDX_TSS ", "D");
+      dcInsDatos.Parameters.Clear();
       dcInsDatos.CommandText = "DELETE FROM CONDICIONESSALUDDX_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 
       Motor.EjecutarNoQuery(dcInsDatos);
@@ -572,6 +580,7 @@ namespace EvbeLio.SO.BD
     public void EliminarRecomendacion(object oCodRegistro)
     {
       Motor.Seguridad.Permiso("CONDICIONESSALUDRECO_TSS ", "D");
+      dcInsDatos.Parameters.Clear();
       dcInsDatos.CommandText = "DELETE FROM CONDICIONESSALUDRECO_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 
       Motor.EjecutarNoQuery(dcInsDatos);

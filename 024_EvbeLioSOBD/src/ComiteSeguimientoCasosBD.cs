@@ -167,6 +167,7 @@ namespace EvbeLio.SO.BD
                 // insert that throws leaves no audit entry.
                 Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSPRE_TSS ", "I");
 
+                dcInsDatos.Parameters.Clear();
                 dcInsDatos.CommandText = "INSERT INTO COMITESEGUIMIENTOCASOSPRE_TSS (CODPERSONA, CODSEGUIMIENTO, DOCUMENTO, NOMBRE, " +
                 "SEXO, CARGO, DESPACHO, EDAD)  VALUES (" +
                 Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodPersona) + ", " +
@@ -191,6 +192,7 @@ namespace EvbeLio.SO.BD
             {
                 Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSIMP_TSS ", "I");
 
+                dcInsDatos.Parameters.Clear();
                 dcInsDatos.CommandText = "INSERT INTO COMITESEGUIMIENTOCASOSIMP_TSS (CODPERSONA, CODSEGUIMIENTO, DOCUMENTO, NOMBRE, " +
                 "SEXO, CARGO, DESPACHO, EDAD)  VALUES (" +
                 Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodPersona) + ", " +
@@ -217,6 +219,7 @@ namespace EvbeLio.SO.BD
         public void InsertarConducta(object oCodigo, object oCodSeguimiento, object oCodConducta) {
             Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSCON_TSS ", "I");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO COMITESEGUIMIENTOCASOSCON_TSS (CODIGO, CODSEGUIMIENTO, CODCONDUCTA)  VALUES (" +
             Motor.CrearParam(dcInsDatos, "CODIGO", oCodigo) + ", " +
             Motor.CrearParam(dcInsDatos, "CODSEGUIMIENTO", oCodSeguimiento) + ", " +
@@ -376,6 +379,7 @@ namespace EvbeLio.SO.BD
             if (Tipo == "Presenta")
             {
                 Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSPRE_TSS", "S");
+                dcSelFechas.Parameters.Clear();
                 dcSelFechas.CommandText =
                 "SELECT CODPERSONA, CODSEGUIMIENTO, DOCUMENTO, NOMBRE, SEXO, CARGO, DESPACHO, EDAD "  +
                 " from "+
@@ -388,6 +392,7 @@ namespace EvbeLio.SO.BD
             else if (Tipo == "Implica")
             {
                 Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSIMP_TSS", "S");
+                dcSelFechas.Parameters.Clear();
                 dcSelFechas.CommandText =
                 "SELECT CODPERSONA, CODSEGUIMIENTO, DOCUMENTO, NOMBRE, SEXO, CARGO, DESPACHO, EDAD " +
                 " from " +
@@ -406,6 +411,7 @@ namespace EvbeLio.SO.BD
         public void CargarConducta(string oCodSeguimiento)
         {
             Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSCON_TSS", "S");
+            dcSelCC.Parameters.Clear();
             dcSelCC.CommandText =
             "SELECT CODIGO, TIPO, CONDUCTA " +
             " from " +
@@ -434,6 +440,7 @@ namespace EvbeLio.SO.BD
 		{
             Motor.Seguridad.Permiso("NORMOGRAMAFECHA_TSS ", "D");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM NORMOGRAMAFECHA_TSS " +
             " WHERE CODFECHA = " + Motor.CrearParam(dcInsDatos, "CODFECHA", oCodFecha);
             Motor.EjecutarNoQuery(dcInsDatos);
@@ -453,6 +460,7 @@ namespace EvbeLio.SO.BD
             {
                 Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSPRE_TSS ", "D");
 
+                dcInsDatos.Parameters.Clear();
                 dcInsDatos.CommandText = "DELETE FROM COMITESEGUIMIENTOCASOSPRE_TSS " +
                 " WHERE CODPERSONA = " + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodServidor);
                 Motor.EjecutarNoQuery(dcInsDatos);
@@ -464,6 +472,7 @@ namespace EvbeLio.SO.BD
             {
                 Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSIMP_TSS ", "D");
 
+                dcInsDatos.Parameters.Clear();
                 dcInsDatos.CommandText = "DELETE FROM COMITESEGUIMIENTOCASOSIMP_TSS " +
                 " WHERE CODPERSONA = " + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodServidor);
                 Motor.EjecutarNoQuery(dcInsDatos);
@@ -481,6 +490,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("COMITESEGUIMIENTOCASOSCON_TSS ", "D");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM COMITESEGUIMIENTOCASOSCON_TSS " +
             " WHERE CODIGO = " + Motor.CrearParam(dcInsDatos, "CODIGO", oCodConducta);
             Motor.EjecutarNoQuery(dcInsDatos);

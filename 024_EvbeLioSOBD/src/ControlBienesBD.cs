@@ -209,6 +209,7 @@ namespace EvbeLio.SO.BD
     Motor.Seguridad.Permiso("ADQUISICIONBIENESPELIGRO_TSS ", "I");
     // The text and parameters are rebuilt on every call on the shared dcInsDatos, which
     // BorrarPeligro also rewrites.
+    dcInsDatos.Parameters.Clear();
     dcInsDatos.CommandText = "INSERT INTO ADQUISICIONBIENESPELIGRO_TSS "
         + "(CODPELIGRO, CODCONTROL, CODCLASIFICACION, CODDESCRIPCION, CODDESCRIPCION2) "
         + " VALUES "
@@ -230,6 +231,7 @@ public void BorrarPeligro(
 )
 {
     Motor.Seguridad.Permiso("ADQUISICIONBIENESPELIGRO_TSS ", "D");
+    dcInsDatos.Parameters.Clear();
     dcInsDatos.CommandText = "DELETE FROM ADQUISICIONBIENESPELIGRO_TSS "
         + "WHERE CODPELIGRO = " + Motor.CrearParam(dcInsDatos, "CODDETALLE", CODPELIGRO) ;
     Motor.EjecutarNoQuery(dcInsDatos);
@@ -246,6 +248,7 @@ Motor.Seguridad.Permiso("ADQUISICIONBIENESPELIGRO_TSS","S");
 // The same type table is joined three times under separate aliases, once per code column. LEFT
 // JOIN keeps a hazard whose code has no type row, with a null VALOR. GROUP BY over every selected
 // column collapses identical rows, so two stored rows with the same five codes come back as one.
+dcSelFechas.Parameters.Clear();
 dcSelFechas.CommandText = "SELECT t1.CODPELIGRO, t1.CODCLASIFICACION, t2.VALOR CLASIFICACION, t1.CODDESCRIPCION, t3.VALOR DESCRIPCION, t1.CODDESCRIPCION2, t4.VALOR DESCRIPCION2  \r\n\t\t\t\tfrom " +
 " ADQUISICIONBIENESPELIGRO_TSS  t1 LEFT JOIN CLASIFICACIONPELIGROSTIPO_TSS t2 ON t1.CODCLASIFICACION = t2.CODCLASIFICACION \r\n\t\t\t\tLEFT JOIN CLASIFICACIONPELIGROSTIPO_TSS t3 ON t1.CODDESCRIPCION = t3.CODCLASIFICACION \r\n\t\t\t\tLEFT JOIN CLASIFICACIONPELIGROSTIPO_TSS t4 ON t1.CODDESCRIPCION2 = t4.CODCLASIFICACION " +
 "\r\n                WHERE  t1.CODCONTROL = " + Motor.CrearParam(dcSelFechas,"CODCONTROL", oCodControl) + "\r\n\t\t\t\tGROUP BY \r\n\t\t\t\tT1.CODPELIGRO,\r\n                T1.CODCLASIFICACION, \r\n\t\t\t\tT2.VALOR , \r\n\t\t\t\tT1.CODDESCRIPCION, \r\n\t\t\t\tT3.VALOR , \r\n\t\t\t\tT1.CODDESCRIPCION2,\r\n\t\t\t\tT4.VALOR " ;

@@ -31,6 +31,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("DatoDigitalXActividad", "S");
 
+            dcSel.Parameters.Clear();
             dcSel.CommandText = "SELECT dda.codactividad, dd.coddatodigital, dd.datodigital, dda.folio, dda.formato " +
                   "FROM DatoDigitalXActividad_TSO dda, DatoDigital_TPP dd " +
                   "WHERE dd.coddatodigital = dda.coddatodigital " +
@@ -43,6 +44,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("DatoDigitalXActividad", "I");
 
+            dcIns.Parameters.Clear();
             dcIns.CommandText =
                   "INSERT INTO DatoDigitalXActividad_TSO " +
                   "(codactividad, coddatodigital, folio, archivo, kbytes, formato) " +
@@ -70,6 +72,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("DatoDigitalXActividad", "D");
 
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM DatoDigitalXActividad_TSO " +
                                 "WHERE codactividad = " + Motor.CrearParam(dcDel, "CodActividad", codActividad) +
                                 " AND coddatodigital = " + Motor.CrearParam(dcDel, "CodDatoDigital", codDatoDigital) +

@@ -47,6 +47,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public void InsertarDiagnostico(object oCODEVALUACION, DateTime oFECHAGESTION ,object oNIT, object oUSUARIO, object oFECHAVIGENCIA)
 		{
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO DIAGNOSTICOEVALUACION_TSS (CODEVALUACION, FECHAGESTION, NIT,USUARIO) VALUES (" + Motor.CrearParam(dcIns, "CODEVALUACION", oCODEVALUACION) + ", " + Motor.CrearParam(dcIns, "FECHAGESTION", oFECHAGESTION) + ", " + Motor.CrearParam(dcIns, "NIT", oNIT) + ", " + Motor.CrearParam(dcIns, "USUARIO", oUSUARIO) + ") ";
             Motor.EjecutarNoQuery(dcIns);
 
@@ -62,6 +63,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public void ActualizarDiagnostico(object oCODEVALUACION, DateTime oFECHAGESTION, object oNIT, object oUSUARIO)
         {
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "UPDATE DIAGNOSTICOEVALUACION_TSS SET FECHAGESTION = " + Motor.CrearParam(dcIns, "FECHAGESTION", oFECHAGESTION) + ", NIT = " + Motor.CrearParam(dcIns, "NIT", oNIT) + ", USUARIO = " + Motor.CrearParam(dcIns, "USUARIO", oUSUARIO) + " WHERE CODEVALUACION = " + Motor.CrearParam(dcIns, "CODEVALUACION", oCODEVALUACION);
             Motor.EjecutarNoQuery(dcIns);
 
@@ -74,6 +76,7 @@ namespace EvbeLio.SO.BD
         {
             // The permission is checked before any SQL, so a refused caller writes nothing.
             Motor.Seguridad.Permiso("EvaluacionValoracionRiesgo", "I");
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO DIAGNOSTICORESPUESTA_TSS (CODRESPUESTA, CODITEM,CODUSUARIO,CODEVALUACION,VALORRESPUESTA,OBSERVACION,SOPORTE) VALUES (" + Motor.CrearParam(dcIns, "CODRESPUESTA", oCODRESPUESTA) + "," + Motor.CrearParam(dcIns, "CODITEM", oCODITEM) + "," + Motor.CrearParam(dcIns, "CODUSUARIO", oCODUSUARIO) + ", " + Motor.CrearParam(dcIns, "CODEVALUACION", oCODEVALUACION) + ", " + Motor.CrearParam(dcIns, "VALORRESPUESTA", oVALORRESPUESTA) + ", " + Motor.CrearParam(dcIns, "OBSERVACION", oOBSERVACION) + ", " + Motor.CrearParam(dcIns, "SOPORTE", oSOPORTE) + ") ";
             Motor.EjecutarNoQuery(dcIns);
             string Objeto = String.Format(" CODITEM={0} CODUSUARIO={1}  CODEVALUACION{2} CODEVALUACION{3}", oCODITEM.ToString(), oCODUSUARIO.ToString(), oCODEVALUACION.ToString(), oVALORRESPUESTA.ToString());
@@ -83,7 +86,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltro(object oNit)
         {
-            using (IDbCommand dc = Motor.CrearCommand(cnBD))
+            IDbCommand dc = Motor.CrearCommand(cnBD);
             {
                 // An empty NIT adds no condition.
                 if (oNit.ToString() != "")
@@ -100,6 +103,7 @@ namespace EvbeLio.SO.BD
         public void Seleccionar(object codEvaluacion)
 		{
             Motor.Seguridad.Permiso("EvaluacionValoracionRiesgo", "S");
+            dcSel.Parameters.Clear();
             dcSel.CommandText = "SELECT CODEVALUACION, FECHAGESTION, NIT, FECHAVIGENCIA FROM DiagnosticoEvaluacion_tss WHERE " + "CODEVALUACION = " + Motor.CrearParam(dcSel, "CODEVALUACION", codEvaluacion);
             Motor.CargarDatos(dsEvaluacionEstandares, daDatos, "DiagnosticoEvaluacion_tss");
             string Objeto = String.Format(" CODEVALUACION={0}", codEvaluacion.ToString());
@@ -113,6 +117,7 @@ namespace EvbeLio.SO.BD
         public void Insertar(decimal codValoracionRiesgo, decimal codNivelDeficiencia, decimal codNivelExposicion, decimal codNivelConsecuencia)
 		{
 			Motor.Seguridad.Permiso("EvaluacionValoracionRiesgo", "I");
+			dcIns.Parameters.Clear();
 			dcIns.CommandText = "INSERT INTO EvaluacionValoracionRiesgo_TSO " + "(codvaloracionriesgo, codniveldeficiencia, codnivelexposicion, codnivelconsecuencia) " +
 				"VALUES (" + Motor.CrearParam(dcIns, "CodValoracionRiesgo", codValoracionRiesgo) + ", " + Motor.CrearParam(dcIns, "CodNivelDeficiencia", codNivelDeficiencia) + ", " + Motor.CrearParam(dcIns, "CodNivelExposicion", codNivelExposicion) + ", " + Motor.CrearParam(dcIns, "CodNivelConsecuencia", codNivelConsecuencia) + ")";
 			Motor.EjecutarNoQuery(dcIns);
@@ -124,6 +129,7 @@ namespace EvbeLio.SO.BD
 		public void Actualizar(decimal codValoracionRiesgo, decimal codNivelDeficiencia, decimal codNivelExposicion, decimal codNivelConsecuencia)
 		{
 			Motor.Seguridad.Permiso("EvaluacionValoracionRiesgo", "U");
+			dcUpd.Parameters.Clear();
 			dcUpd.CommandText = "UPDATE EvaluacionValoracionRiesgo_TSO SET " + "codniveldeficiencia = " + Motor.CrearParam(dcUpd, "CodNivelDeficiencia", codNivelDeficiencia) + ", " + " codnivelexposicion = " + Motor.CrearParam(dcUpd, "CodNivelExposicion", codNivelExposicion) + ", " + " codnivelconsecuencia = " + Motor.CrearParam(dcUpd, "CodNivelConsecuencia", codNivelConsecuencia) + " " + "WHERE codvaloracionriesgo = " + Motor.CrearParam(dcUpd, "CodValoracionRiesgo", codValoracionRiesgo);
 			Motor.EjecutarNoQuery(dcUpd);
 			string Objeto = String.Format(" CodValoracionRiesgo={0} CodNivelDeficiencia={1} CodNivelExposicion={2} CodNivelConsecuencia{3}", codValoracionRiesgo.ToString(), codNivelDeficiencia.ToString(), codNivelExposicion.ToString(), codNivelConsecuencia.ToString());
@@ -138,6 +144,7 @@ namespace EvbeLio.SO.BD
         public void Eliminar(decimal CodEvaluacion)
         {
             Motor.Seguridad.Permiso("DIAGNOSTICOEVALUACION_TSS", "D");
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM diagnosticorespuesta_tss WHERE CODEVALUACION = " + Motor.CrearParam(dcDel, "CODEVALUACION", CodEvaluacion);
             Motor.EjecutarNoQuery(dcDel);
             // The command and the parameter name are reused for the second statement. Clearing
@@ -201,11 +208,13 @@ namespace EvbeLio.SO.BD
             {
                 // This must run before the update below. In the opposite order, the record just
                 // set to 3 would be moved to 5 as well.
+                dcUpdverificacionHistorico.Parameters.Clear();
                 dcUpdverificacionHistorico.CommandText = "UPDATE DIAGNOSTICOEVALUACION_TSS SET ESTADO = 5  WHERE  ESTADO = 3 AND NIT IN (SELECT NIT FROM DIAGNOSTICOEVALUACION_TSS WHERE CODEVALUACION =" + Motor.CrearParam(dcUpdverificacionHistorico, "CODEVALUACION", oCodVerificar) + ")";
                 Motor.EjecutarNoQuery(dcUpdverificacionHistorico);
             }
             // oFechaVigencia must convert with Convert.ToDateTime. A string that is not a date
             // throws FormatException before anything is updated.
+            dcUpdverificacion.Parameters.Clear();
             dcUpdverificacion.CommandText = "UPDATE DIAGNOSTICOEVALUACION_TSS SET ESTADO =" + Motor.CrearParam(dcUpdverificacion, "ESTADO", oEstado) + ",FECHAVERIFICA =" + Motor.CrearParam(dcUpdverificacion, "FECHAVERIFICA", (DateTime)Convert.ToDateTime(pFecha)) + ",USUARIOVERIFICA =" + Motor.CrearParam(dcUpdverificacion, "CODUSUARIO", oUsuario) + ",FECHAVIGENCIA =" + Motor.CrearParam(dcUpdverificacion, "FECHAVIGENCIA", (DateTime)Convert.ToDateTime(oFechaVigencia)) + " WHERE  CODEVALUACION =" + Motor.CrearParam(dcUpdverificacion, "CODEVALUACION", oCodVerificar);
 
             Motor.EjecutarNoQuery(dcUpdverificacion);

@@ -59,6 +59,7 @@ namespace EvbeLio.SO.BD
             object oESTADO = "1";
             // Permission is checked before the command is built or run.
             Motor.Seguridad.Permiso("GESTIONCAMBIOINFO_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO GESTIONCAMBIOINFO_TSS " +
                                  "(CODGESTION,FECHAVIGENCIA,FECHA,CODEMPLEADO,NOMBRES,CODCIUDAD,CODSECCIONAL,CODCARGO,CODSEDE,OTRASEDE,DESCRIPCIONCAMBIO,ANALISISRIESGO,RECOMENDACIONES,USUARIO,ESTADO) " +
                                  " VALUES (" + Motor.CrearParam(dcInsDatos, "CODGESTION", oCODGESTION) + ", " +
@@ -95,6 +96,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("GESTIONCAMBIOINFO_TSS ", "U");
             // ESTADO is left out, so an update never revives a record that Borrar set to 0.
             // CODGESTION is only the key and cannot be changed here.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE GESTIONCAMBIOINFO_TSS SET " +
                                     "FECHAVIGENCIA = " + Motor.CrearParam(dcInsDatos, "FECHAVIGENCIA", Convert.ToDateTime(oFECHAVIGENCIA)) + ", " +
                                     "FECHA=" + Motor.CrearParam(dcInsDatos, "FECHA", Convert.ToDateTime(oFECHA)) + "," +
@@ -125,6 +127,7 @@ namespace EvbeLio.SO.BD
         {
             object oESTADO = "1";
             Motor.Seguridad.Permiso("GESTIONCAMBIOIMPACTO_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO GESTIONCAMBIOIMPACTO_TSS " +
                                  "(CODIMPACTO,IMPACTO,OTRO,ANALISIS,CODGESTION,USUARIO,ESTADO) " +
                                  " VALUES (" + Motor.CrearParam(dcInsDatos, "CODIMPACTO", oCODIMPACTO) + ", " +
@@ -146,6 +149,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("GESTIONCAMBIOIMPACTO_TSS ", "U");
             // CODGESTION is not touched, so an impact stays with the change it was created under.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE GESTIONCAMBIOIMPACTO_TSS SET " +
                                     "IMPACTO = " + Motor.CrearParam(dcInsDatos, "IMPACTO", oIMPACTO) + ", " +
                                     "OTRO = " + Motor.CrearParam(dcInsDatos, "OTRO", oOTRO) + ", " +
@@ -166,6 +170,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("GESTIONCAMBIOIMPACTO_TSS ", "D");
             // Soft delete: the row stays in the table, and list loads skip it because they filter
             // on ESTADO = 1.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE GESTIONCAMBIOIMPACTO_TSS SET " +
                                     "ESTADO = 0 " +
                                     " WHERE CODIMPACTO = " + Motor.CrearParam(dcInsDatos, "CODIMPACTO", oCODIMPACTO);
@@ -182,6 +187,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("GESTIONCAMBIOACTIVIDAD_TSS ", "D");
             // Soft delete: the row stays in the table, and CargarActividad skips it.
             // CargarActividadSola still returns it.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE GESTIONCAMBIOACTIVIDAD_TSS SET " +
                                     "ESTADO = 0 " +
                                     " WHERE CODACTIVIDAD = " + Motor.CrearParam(dcInsDatos, "CODACTIVIDAD", oCODACTIVIDAD);
@@ -199,6 +205,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("GESTIONCAMBIOINFO_TSS", "D");
             // Soft delete of the header row only. Its impacts and activities keep ESTADO 1 and
             // still come back from CargarImpacto and CargarActividad for this code.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE GESTIONCAMBIOINFO_TSS SET " +
                                        "ESTADO = 0 " +
                                        " WHERE CODGESTION = " + Motor.CrearParam(dcInsDatos, "CODGESTION", oCODGESTION);
@@ -220,6 +227,7 @@ namespace EvbeLio.SO.BD
             // them the other way round. The values below follow the column list, so keep the two
             // in step when adding a column. Dates go in as given, without the Convert.ToDateTime
             // used in InsertarDatos.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO GESTIONCAMBIOACTIVIDAD_TSS  " +
                                  "(CODACTIVIDAD,ACTIVIDAD,IDENTIFICACION,NOMBRE,COMUNICAR,FECHAEJECUCION,FECHACUMPLIMIENTO,CAMBIOS,ESTADO,USUARIO,CODGESTION, CARGO, OBSERVACION) " +
                                  " VALUES (" + Motor.CrearParam(dcInsDatos, "CODACTIVIDAD", oCODACTIVIDAD) + ", " +
@@ -251,6 +259,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("GESTIONCAMBIOACTIVIDAD_TSS  ", "U");
             // ESTADO is written back as 1, so saving an activity reactivates it even if
             // EliminarActividad had set it to 0.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE GESTIONCAMBIOACTIVIDAD_TSS  SET " +
                                     "ACTIVIDAD = " + Motor.CrearParam(dcInsDatos, "ACTIVIDAD", oACTIVIDAD) + ", " +
                                     "IDENTIFICACION = " + Motor.CrearParam(dcInsDatos, "IDENTIFICACION", oIDENTIFICACION) + "," +
@@ -290,6 +299,7 @@ namespace EvbeLio.SO.BD
             // IMPACTO code 1 shows the free-text OTRO in place of a label, codes 2 to 5 map to
             // fixed labels, and any other code comes back as NULL. Only active rows (ESTADO = 1)
             // of the given change are read.
+            dcSelImpacto.Parameters.Clear();
             dcSelImpacto.CommandText = "SELECT CODIMPACTO, CASE IMPACTO WHEN 1 THEN OTRO WHEN 2 THEN 'Peligros y/o Riesgos' WHEN 3 THEN 'Requisitos Legales' WHEN 4 THEN 'Sistema de Gestión' WHEN 5 THEN 'Procedimientos o Instrucciones de Trabajo' END as IMPACTO, OTRO, ANALISIS, CODGESTION, USUARIO, ESTADO " +
                 " from  GESTIONCAMBIOIMPACTO_TSS  t1  \r\n                where CODGESTION = " + Motor.CrearParam(dcSelImpacto, "CODGESTION", oCODGESTION) + 
                 " and ESTADO = " + Motor.CrearParam(dcSelImpacto, "ESTADO", 1);
@@ -302,6 +312,7 @@ namespace EvbeLio.SO.BD
             // Unlike CargarImpacto, this keeps IMPACTO as the raw code and does not filter on
             // ESTADO, so a soft-deleted impact still loads. Both methods fill the same
             // GESTIONCAMBIOIMPACTO_TSS table.
+            dcSelImpacto.Parameters.Clear();
             dcSelImpacto.CommandText = "SELECT CODIMPACTO, IMPACTO, OTRO, ANALISIS, CODGESTION, USUARIO, ESTADO " +
                 " from  GESTIONCAMBIOIMPACTO_TSS  t1  \r\n                where CODIMPACTO = " + Motor.CrearParam(dcSelImpacto, "CODIMPACTO", oCODIMPACTO);
             Motor.CargarDatos(dsGestionCambio, daImpacto, "GESTIONCAMBIOIMPACTO_TSS");
@@ -323,6 +334,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("GESTIONCAMBIOACTIVIDAD_TSS", "S");
             // CAMBIOS 0 becomes an empty string, 1 becomes 'Si', 2 becomes 'No', and anything else
             // becomes NULL. Only active activities of the given change are read.
+            dcSelImpacto.Parameters.Clear();
             dcSelImpacto.CommandText = "SELECT CODACTIVIDAD,ACTIVIDAD,IDENTIFICACION,NOMBRE,COMUNICAR,FECHAEJECUCION,FECHACUMPLIMIENTO,CASE CAMBIOS WHEN 0 THEN '' WHEN 1 THEN 'Si' WHEN 2 THEN 'No' END AS CAMBIOS,ESTADO,USUARIO,CODGESTION, CARGO, OBSERVACION " +
                 "from  GESTIONCAMBIOACTIVIDAD_TSS  t1 \r\n                where CODGESTION = " + Motor.CrearParam(dcSelImpacto, "CODGESTION", oCODGESTION) +
                 " and ESTADO = " + Motor.CrearParam(dcSelImpacto, "ESTADO", 1);
@@ -334,6 +346,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("GESTIONCAMBIOACTIVIDAD_TSS", "S");
             // CAMBIOS comes back as the stored code and ESTADO is not filtered, so soft-deleted
             // activities are found too.
+            dcSelImpacto.Parameters.Clear();
             dcSelImpacto.CommandText = "SELECT CODACTIVIDAD,ACTIVIDAD,IDENTIFICACION,NOMBRE,COMUNICAR,FECHAEJECUCION,FECHACUMPLIMIENTO,CAMBIOS, ESTADO,USUARIO,CODGESTION, CARGO, OBSERVACION " +
                 " from  GESTIONCAMBIOACTIVIDAD_TSS  t1 \r\n                where CODACTIVIDAD = " + Motor.CrearParam(dcSelImpacto, "CODACTIVIDAD", oCodActividad);
             Motor.CargarDatos(dsGestionCambio, daImpacto, "GESTIONCAMBIOACTIVIDAD_TSS");
@@ -354,6 +367,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("GESTIONCAMBIOINFO_TSS", "S");
             // There is no ESTADO filter, so a record set to 0 by Borrar still loads here.
+            dcSelGestion.Parameters.Clear();
             dcSelGestion.CommandText = "SELECT  \r\n                        CODGESTION,\r\n                        FECHAVIGENCIA,\r\n                        FECHA,\r\n                        CODEMPLEADO,\r\n                        NOMBRES,\r\n                        CODCIUDAD,\r\n                        CODSECCIONAL,\r\n                        CODCARGO,\r\n                        CODSEDE,\r\n                        OTRASEDE,\r\n                        DESCRIPCIONCAMBIO,\r\n                        ANALISISRIESGO,\r\n                        RECOMENDACIONES FROM  GESTIONCAMBIOINFO_TSS WHERE CODGESTION = " + Motor.CrearParam(dcSelGestion, "CODGESTION", oCodMatriz);
             Motor.CargarDatos(dsGestionCambio, daGestion, "GESTIONCAMBIOINFO_TSS");
             string oCampos = String.Format("CODGESTION={0}", oCodMatriz.ToString());

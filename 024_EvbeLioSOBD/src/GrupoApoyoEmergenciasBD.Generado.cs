@@ -154,6 +154,7 @@ namespace EvbeLio.SO.BD {
 			// Permission is checked before the command is built or run. The audit entry is written
 			// only after the insert returns, so an insert that throws leaves no trail.
 			Motor.Seguridad.Permiso("GRUPOAPEMERGRUPCIV_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO GRUPOAPEMERGRUPCIV_TSS (CODREGISTRO, CODGRUPOAPOYO, AGRUPACION, FECHAINGRESO, FECHARETIRO) "
 				+" VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro)
 				+ ", " + Motor.CrearParam(dcInsDatos, "CODGRUPOAPOYO", oCodigoGrupo)
@@ -181,6 +182,7 @@ namespace EvbeLio.SO.BD {
 			// Same order as InsertarAgrupacion: permission, insert, then an audit entry with all
 			// four values.
 			Motor.Seguridad.Permiso("GRUPOAPEMERDOTACION_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO GRUPOAPEMERDOTACION_TSS (CODREGISTRO, CODGRUPOAPOYO, ELEMENTO, ADICIONAL) "
 				+" VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro)
 				+ ", " + Motor.CrearParam(dcInsDatos, "CODGRUPOAPOYO", oCodigoGrupo)
@@ -205,6 +207,7 @@ namespace EvbeLio.SO.BD {
 			// Shares dcInsDatos with the equipment and history methods, so the text set here
 			// replaces theirs.
 			Motor.Seguridad.Permiso("GRUPOAPEMERRESPO_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO GRUPOAPEMERRESPO_TSS (CODREGISTRO, CODGRUPOAPOYO, ELEMENTO, ADICIONAL) "
 				+" VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro)
 				+ ", " + Motor.CrearParam(dcInsDatos, "CODGRUPOAPOYO", oCodigoGrupo)

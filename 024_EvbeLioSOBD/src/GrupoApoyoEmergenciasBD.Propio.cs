@@ -143,6 +143,7 @@ namespace EvbeLio.SO.BD {
 		// The three Cargar methods share dcSelFechas and daDatosFecha. Each call replaces the
 		// command text and fills its own table in dsPrincipal, so the calls must run one after
 		// another, not in parallel. Rows are chosen by CODGRUPOAPOYO, not by CODREGISTRO.
+		dcSelFechas.Parameters.Clear();
 		dcSelFechas.CommandText = "SELECT CODREGISTRO, CODGRUPOAPOYO, AGRUPACION, FECHAINGRESO, FECHARETIRO from " +
 			" GRUPOAPEMERGRUPCIV_TSS " + @" t1  
                 where CODGRUPOAPOYO = " + Motor.CrearParam(dcSelFechas, "CODGRUPOAPOYO", oCodGrupo);
@@ -166,6 +167,7 @@ namespace EvbeLio.SO.BD {
 		Motor.Seguridad.Permiso("GRUPOAPEMERDOTACION_TSS", "S");
 
 		// A NULL ADICIONAL comes back as a single space, so the loaded column never holds DBNull.
+		dcSelFechas.Parameters.Clear();
 		dcSelFechas.CommandText = "SELECT CODREGISTRO, CODGRUPOAPOYO, ELEMENTO, CASE WHEN ADICIONAL IS NULL THEN ' ' ELSE ADICIONAL END ADICIONAL from " +
 			" GRUPOAPEMERDOTACION_TSS " + @" t1  
                 where CODGRUPOAPOYO = " + Motor.CrearParam(dcSelFechas, "CODGRUPOAPOYO", oCodGrupo);
@@ -188,6 +190,7 @@ namespace EvbeLio.SO.BD {
 		Motor.Seguridad.Permiso("GRUPOAPEMERRESPO_TSS", "S");
 
 		// Same NULL-to-space mapping as CargarDotacion.
+		dcSelFechas.Parameters.Clear();
 		dcSelFechas.CommandText = "SELECT CODREGISTRO, CODGRUPOAPOYO, ELEMENTO, CASE WHEN ADICIONAL IS NULL THEN ' ' ELSE ADICIONAL END ADICIONAL from " +
 			" GRUPOAPEMERRESPO_TSS " + @" t1  
                 where CODGRUPOAPOYO = " + Motor.CrearParam(dcSelFechas, "CODGRUPOAPOYO", oCodGrupo);
@@ -212,6 +215,7 @@ namespace EvbeLio.SO.BD {
 		Motor.Seguridad.Permiso("GRUPOAPEMERGRUPCIV_TSS ", "D");
 		// The WHERE clause uses only CODREGISTRO, so every history row of that registro is
 		// removed, across all groups.
+		dcInsDatos.Parameters.Clear();
 		dcInsDatos.CommandText = "DELETE FROM GRUPOAPEMERGRUPCIV_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 		Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -228,6 +232,7 @@ namespace EvbeLio.SO.BD {
 		Motor.Seguridad.Permiso("GRUPOAPEMERDOTACION_TSS ", "D");
 		// Like EliminarAgrupacion, this removes every equipment row with that CODREGISTRO,
 		// whatever its group.
+		dcInsDatos.Parameters.Clear();
 		dcInsDatos.CommandText = "DELETE FROM GRUPOAPEMERDOTACION_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 		Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -243,6 +248,7 @@ namespace EvbeLio.SO.BD {
 
 		Motor.Seguridad.Permiso("GRUPOAPEMERRESPO_TSS ", "D");
 		// Removes every duty row with that CODREGISTRO, whatever its group.
+		dcInsDatos.Parameters.Clear();
 		dcInsDatos.CommandText = "DELETE FROM GRUPOAPEMERRESPO_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 		Motor.EjecutarNoQuery(dcInsDatos);
 

@@ -31,6 +31,7 @@ namespace EvbeLio.SO.BD
 			// right.
 			Motor.Seguridad.Permiso("ActividadXZona", "I");
 
+			dcIns.Parameters.Clear();
 			dcIns.CommandText = "INSERT INTO ActividadXZona_TSO (codactividad, codzona, actividad)" +
 										" VALUES (" + Motor.CrearParam(dcIns, "CodActividad", codActividad) + ", " + 
 										Motor.CrearParam(dcIns, "CodZona", codZona) + ", " + 

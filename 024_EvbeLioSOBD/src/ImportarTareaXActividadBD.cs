@@ -27,6 +27,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("TareaXActividad", "I");
 
+			dcIns.Parameters.Clear();
 			dcIns.CommandText = "INSERT INTO TareaXActividad_TSO (codtarea, tarea)" +
 										" VALUES (" + Motor.CrearParam(dcIns, "CodTarea", codTarea) + ", " + 
 										Motor.CrearParam(dcIns, "Tarea", tarea) + ")";

@@ -43,6 +43,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("IncidenteLaboral", "S");
 			
+			dcSel.Parameters.Clear();
 			dcSel.CommandText = "SELECT codincidentelaboral, codcentrotrabajo, codzona, codtipoevento, fechaincidente" +
 					", codempleado, fechafallecimiento, diasincapacidad, diasperdidos, codtipoenfermedad" +
 					" FROM IncidenteLaboral_TSO" +
@@ -84,6 +85,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("IncidenteLaboral", "I");
 			
+			dcIns.Parameters.Clear();
 			dcIns.CommandText = "INSERT INTO IncidenteLaboral_TSO (codincidentelaboral, codcentrotrabajo, codzona, codtipoevento" +
 				", fechaincidente, codempleado, fechafallecimiento, diasincapacidad, diasperdidos, codtipoenfermedad)" +
 				" VALUES (" + 
@@ -112,6 +114,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("IncidenteLaboral", "U");
 			  
+			dcUpd.Parameters.Clear();
 			dcUpd.CommandText = "UPDATE IncidenteLaboral_TSO" +
 				" SET codcentrotrabajo = " + Motor.CrearParam(dcUpd, "CodCentroTrabajo", codCentroTrabajo) + 
 				",  codzona = " + Motor.CrearParam(dcUpd, "CodZona", codZona) + 
@@ -162,6 +165,7 @@ namespace EvbeLio.SO.BD
 				}
 				
 				// Eliminar el incidente.
+				dcDel.Parameters.Clear();
 				dcDel.CommandText = "DELETE FROM IncidenteLaboral_TSO WHERE codincidentelaboral = " + Motor.CrearParam(dcDel, "CodIncidenteLaboral", codIncidenteLaboral);
 				Motor.EjecutarNoQuery(dcDel);
 				

@@ -111,6 +111,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("INDICADORESTRATEGICOMETA_TSS ", "I");
 
             //Sql Insert
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INDICADORESTRATEGICOMETA_TSS (CODREGISTRO, CODINDICADOR, PERIODO, META, RESULTADO) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " +
                   Motor.CrearParam(dcInsDatos, "CODINDICADOR", oCodigoGrupo) + ", " +
@@ -139,6 +140,7 @@ namespace EvbeLio.SO.BD
 
             // The row is matched by the meta's own CODREGISTRO. CODINDICADOR is not part of the
             // update, so a meta stays tied to the same indicator.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE INDICADORESTRATEGICOMETA_TSS SET PERIODO = " + Motor.CrearParam(dcInsDatos, "PERIODO", oPeriodo) +
                 ", META = " + Motor.CrearParam(dcInsDatos, "META", oMeta) +
                 ", RESULTADO = " + Motor.CrearParam(dcInsDatos, "RESULTADO", oResultado) +
@@ -162,6 +164,7 @@ namespace EvbeLio.SO.BD
             // dcSelFechas is shared with CargarMetaUnica and CargarCargo, and daDatosFecha wraps
             // that command. The fill below runs whichever text was set last, so the text must be
             // set right before each fill.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODREGISTRO, CODINDICADOR, PERIODO, META, RESULTADO from " +
                 " INDICADORESTRATEGICOMETA_TSS t1" +
                 " where CODINDICADOR = " + Motor.CrearParam(dcSelFechas, "CODINDICADOR", oCodGrupo);
@@ -179,6 +182,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("INDICADORESTRATEGICOMETA_TSS", "S");
 
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODREGISTRO, CODINDICADOR, PERIODO, META, RESULTADO from " +
                 " INDICADORESTRATEGICOMETA_TSS t1" +
                 " where CODREGISTRO = " + Motor.CrearParam(dcSelFechas, "CODREGISTRO", oCodMeta);
@@ -204,6 +208,7 @@ namespace EvbeLio.SO.BD
 
             // The delete is keyed on the meta's CODREGISTRO, so it removes a single meta, not
             // every meta of the indicator.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INDICADORESTRATEGICOMETA_TSS " +
                 " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 
@@ -225,6 +230,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("INDICADORESTRATEGICOCARGO_TSS ", "I");
 
             //Sql Insert
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INDICADORESTRATEGICOCARGO_TSS (CODREGISTRO, CODINDICADOR, CODCARGO, CARGO) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " +
                   Motor.CrearParam(dcInsDatos, "CODINDICADOR", oCodigoGrupo) + ", " +
@@ -250,6 +256,7 @@ namespace EvbeLio.SO.BD
 
             // This reuses dcSelFechas and daDatosFecha, but it fills its own table name, so
             // loading cargos does not touch the metas table.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODREGISTRO, CODINDICADOR, CODCARGO, CARGO from " +
                 " INDICADORESTRATEGICOCARGO_TSS t1" +
                 " where CODINDICADOR = " + Motor.CrearParam(dcSelFechas, "CODINDICADOR", oCodGrupo);
@@ -271,6 +278,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("INDICADORESTRATEGICOCARGO_TSS ", "D");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INDICADORESTRATEGICOCARGO_TSS " +
                 " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 

@@ -118,6 +118,7 @@ namespace EvbeLio.SO.BD
         public void InsertarMeta(object oCodigoRegistro, object oCodigoGrupo, object oPeriodo, object oMeta, object oResultado)
         {
             Motor.Seguridad.Permiso("INDICADORSALUDMETA_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INDICADORSALUDMETA_TSS (CODREGISTRO, CODINDICADOR, PERIODO, META, RESULTADO) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINDICADOR", oCodigoGrupo) +
                 ", " + Motor.CrearParam(dcInsDatos, "PERIODO", oPeriodo) + ", " + Motor.CrearParam(dcInsDatos, "META", oMeta) + ", " + Motor.CrearParam(dcInsDatos, "RESULTADO", oResultado) + ")";
@@ -130,6 +131,7 @@ namespace EvbeLio.SO.BD
         public void CargarMetas(decimal oCodGrupo)
         {
             Motor.Seguridad.Permiso("INDICADORSALUDMETA_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINDICADOR, PERIODO, META, RESULTADO from  INDICADORSALUDMETA_TSS t1
                 where CODINDICADOR = " + Motor.CrearParam(dcSelFechas, "CODINDICADOR", oCodGrupo);
             // The rows come back in ascending PERIODO order, which keeps each indicator's targets
@@ -143,6 +145,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("INDICADORSALUDMETA_TSS ", "U");
             // CODINDICADOR is not in the SET list, so a target row always stays with the indicator
             // it was inserted under.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "UPDATE INDICADORSALUDMETA_TSS SET PERIODO = " + Motor.CrearParam(dcInsDatos, "PERIODO", oPeriodo) + ", META = " + Motor.CrearParam(dcInsDatos, "META", oMeta)
                 + ", RESULTADO = "+ Motor.CrearParam(dcInsDatos, "RESULTADO", oResultado) + " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
@@ -158,6 +161,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("INDICADORSALUDMETA_TSS", "S");
             // This fills the same INDICADORSALUDMETA_TSS table as CargarMetas, so DataSourceMeta
             // shows whichever of the two loaded last.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINDICADOR, PERIODO, META, RESULTADO from  INDICADORSALUDMETA_TSS t1
                 where CODREGISTRO = " + Motor.CrearParam(dcSelFechas, "CODREGISTRO", oCodMeta);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INDICADORSALUDMETA_TSS");
@@ -174,6 +178,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("INDICADORSALUDMETA_TSS ", "D");
             // Only the target row with this CODREGISTRO is deleted. The indicator and its other
             // targets stay untouched.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INDICADORSALUDMETA_TSS " +
                 " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
@@ -183,6 +188,7 @@ namespace EvbeLio.SO.BD
         public void InsertarCargo(object oCodigoRegistro, object oCodigoGrupo, object oCodCargo, object oCargo)
         {
             Motor.Seguridad.Permiso("INDICADORSALUDCARGO_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INDICADORSALUDCARGO_TSS (CODREGISTRO, CODINDICADOR, CODCARGO, CARGO) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINDICADOR", oCodigoGrupo) +
                 ", " + Motor.CrearParam(dcInsDatos, "CODCARGO", oCodCargo) + ", " + Motor.CrearParam(dcInsDatos, "CARGO", oCargo) + ")";
@@ -199,6 +205,7 @@ namespace EvbeLio.SO.BD
             // This reuses dcSelFechas and daDatosFecha, the same command and adapter as the target
             // loads. The adapter runs whichever CommandText was set last, so each load must set
             // its query right before CargarDatos.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINDICADOR, CODCARGO, CARGO from  INDICADORSALUDCARGO_TSS t1
                 where CODINDICADOR = " + Motor.CrearParam(dcSelFechas, "CODINDICADOR", oCodGrupo);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INDICADORSALUDCARGO_TSS");
@@ -213,6 +220,7 @@ namespace EvbeLio.SO.BD
         public void EliminarCargo(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INDICADORSALUDCARGO_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INDICADORSALUDCARGO_TSS " +
                 " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);

@@ -234,6 +234,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADCONDICION_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECSEGURIDADCONDICION_TSS (CODCONDICION, CODINSPECCION, CODASPECTO, CODDETALLEASPECTO, APLICA, ESTADO, HALLAZGO) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodigoRegistro) +
         ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion) +
@@ -257,6 +258,7 @@ namespace EvbeLio.SO.BD
         Motor.Seguridad.Permiso("INSPECSEGURIDADCONDICION_TSS", "S");
         // The type table is joined twice, once for the aspect and once for its detail. Both joins
         // are LEFT, so rows whose codes have no type entry still load, with null names.
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT t1.CODCONDICION, t1.CODINSPECCION, t1.CODASPECTO, t2.valor aspectoinspeccionar, t1.CODDETALLEASPECTO, t3.valor detalleaspecto, t1.APLICA, t1.ESTADO, t1.HALLAZGO" +
                 " from  INSPECSEGURIDADCONDICION_TSS t1" +
                 " LEFT JOIN INSPECCIONSEGURIDADTIPO_TSS t2 ON (t1.CODASPECTO = t2.CODREGISTRO)" +
@@ -275,6 +277,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADCONDICION_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECSEGURIDADCONDICION_TSS  WHERE CODCONDICION = " + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -287,6 +290,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADEPP_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECCIONSEGURIDADEPP_TSS (CODCONDICION, CODINSPECCION, CODASPECTO, CODDETALLEASPECTO, ESTADO, HALLAZGO) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodigoRegistro) +
         ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion) +
@@ -307,6 +311,7 @@ namespace EvbeLio.SO.BD
     public void CargarEPP(decimal oCodigoLista)
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADEPP_TSS", "S");
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT t1.CODCONDICION, t1.CODINSPECCION, t1.CODASPECTO, t2.valor aspectoinspeccionar, t1.CODDETALLEASPECTO, t3.valor detalleaspecto, t1.ESTADO, t1.HALLAZGO" +
                 " from  INSPECCIONSEGURIDADEPP_TSS t1" +
                 " LEFT JOIN INSPECCIONSEGURIDADTIPO_TSS t2 ON (t1.CODASPECTO = t2.CODREGISTRO)" +
@@ -324,6 +329,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADEPP_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECCIONSEGURIDADEPP_TSS  WHERE CODCONDICION = " + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -340,6 +346,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADEXTINTOR_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECSEGURIDADEXTINTOR_TSS (CODCONDICION, CODINSPECCION, Tipo, Ubicacion, Capacidad, FechaRecarga, Manometro, " +
         "Pasador, Manguera, Boquilla, Manija, Cilindro, Pintura, Senalizacion, Acceso, Visibilidad, Hallazgo) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodigoRegistro) +
@@ -370,6 +377,7 @@ namespace EvbeLio.SO.BD
     public void CargarExtintor(decimal oCodigoLista)
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADEXTINTOR_TSS", "S");
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT CODCONDICION, CODINSPECCION, Tipo, Ubicacion, Capacidad, FechaRecarga, Manometro, Pasador, Manguera, Boquilla, Manija, Cilindro, Pintura, Senalizacion, Acceso, Visibilidad, Hallazgo" +
                 " from  INSPECSEGURIDADEXTINTOR_TSS" +
                 " where CODINSPECCION = " + Motor.CrearParam(dcSelFechas, "CODINSPECCION", oCodigoLista);
@@ -383,6 +391,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADEXTINTOR_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECSEGURIDADEXTINTOR_TSS  WHERE CODCONDICION = " + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -399,6 +408,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDAGABINETE_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECCIONSEGURIDAGABINETE_TSS (CODCONDICION, CODINSPECCION, Ubicacion, Extintor, Puerta, Ventanilla, Valvula, Soporte, Llave, Hacha, Manguera, Boquilla, Senalizacion, Hallazgo) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodigoRegistro) +
         ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion) +
@@ -424,6 +434,7 @@ namespace EvbeLio.SO.BD
     public void CargarGabinete(decimal oCodigoLista)
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDAGABINETE_TSS", "S");
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT CODCONDICION, CODINSPECCION, Ubicacion, Extintor, Puerta, Ventanilla, Valvula, Soporte, Llave, Hacha, Manguera, Boquilla, Senalizacion, Hallazgo" +
                 " from  INSPECCIONSEGURIDAGABINETE_TSS" +
                 " where CODINSPECCION = " + Motor.CrearParam(dcSelFechas, "CODINSPECCION", oCodigoLista);
@@ -437,6 +448,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDAGABINETE_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECCIONSEGURIDAGABINETE_TSS  WHERE CODCONDICION = " + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -451,6 +463,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADCAMILLA_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECCIONSEGURIDADCAMILLA_TSS (CODCONDICION, CODINSPECCION, CODASPECTO, CODDETALLEASPECTO, APLICA, ESTADO, HALLAZGO) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodigoRegistro) +
         ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion) +
@@ -469,6 +482,7 @@ namespace EvbeLio.SO.BD
     public void CargarCamilla(decimal oCodigoLista)
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADCAMILLA_TSS", "S");
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT t1.CODCONDICION, t1.CODINSPECCION, t1.CODASPECTO, t2.valor aspectoinspeccionar, t1.CODDETALLEASPECTO, t3.valor detalleaspecto, t1.APLICA, t1.ESTADO, t1.HALLAZGO" +
                 " from  INSPECCIONSEGURIDADCAMILLA_TSS t1" +
                 " LEFT JOIN INSPECCIONSEGURIDADTIPO_TSS t2 ON (t1.CODASPECTO = t2.CODREGISTRO)" +
@@ -486,6 +500,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADCAMILLA_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECCIONSEGURIDADCAMILLA_TSS  WHERE CODCONDICION = " + Motor.CrearParam(dcInsDatos, "CODCONDICION", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -501,6 +516,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADREALIZA_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECCIONSEGURIDADREALIZA_TSS (CODPERSONA, CODINSPECCION, IDENTIFICACION, NOMBRE, CARGO) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodigoRegistro) +
         ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion) +
@@ -516,6 +532,7 @@ namespace EvbeLio.SO.BD
     public void CargarPersonaRealiza(decimal oCodigoLista)
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADREALIZA_TSS", "S");
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT CODPERSONA, CODINSPECCION, IDENTIFICACION, NOMBRE, CARGO" +
                 " from  INSPECCIONSEGURIDADREALIZA_TSS" +
                 " where CODINSPECCION = " + Motor.CrearParam(dcSelFechas, "CODINSPECCION", oCodigoLista);
@@ -534,6 +551,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADREALIZA_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECCIONSEGURIDADREALIZA_TSS  WHERE CODPERSONA = " + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -545,6 +563,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADCOPASST_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECCIONSEGURIDADCOPASST_TSS (CODPERSONA, CODINSPECCION, IDENTIFICACION, NOMBRE, CARGO) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodigoRegistro) +
         ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion) +
@@ -560,6 +579,7 @@ namespace EvbeLio.SO.BD
     public void CargarPersonaCopasst(decimal oCodigoLista)
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADCOPASST_TSS", "S");
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT CODPERSONA, CODINSPECCION, IDENTIFICACION, NOMBRE, CARGO" +
                 " from  INSPECCIONSEGURIDADCOPASST_TSS" +
                 " where CODINSPECCION = " + Motor.CrearParam(dcSelFechas, "CODINSPECCION", oCodigoLista);
@@ -575,6 +595,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADCOPASST_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECCIONSEGURIDADCOPASST_TSS  WHERE CODPERSONA = " + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -586,6 +607,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADBRIGADA_TSS ", "I");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECCIONSEGURIDADBRIGADA_TSS (CODPERSONA, CODINSPECCION, IDENTIFICACION, NOMBRE, CARGO) " +
         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodigoRegistro) +
         ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion) +
@@ -601,6 +623,7 @@ namespace EvbeLio.SO.BD
     public void CargarPersonaBrigada(decimal oCodigoLista)
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADBRIGADA_TSS", "S");
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT CODPERSONA, CODINSPECCION, IDENTIFICACION, NOMBRE, CARGO" +
                 " from  INSPECCIONSEGURIDADBRIGADA_TSS" +
                 " where CODINSPECCION = " + Motor.CrearParam(dcSelFechas, "CODINSPECCION", oCodigoLista);
@@ -616,6 +639,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECCIONSEGURIDADBRIGADA_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECCIONSEGURIDADBRIGADA_TSS  WHERE CODPERSONA = " + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodAmenaza);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -649,6 +673,7 @@ namespace EvbeLio.SO.BD
 
         // Every new item starts with ESTADOINTERNO = 1, the only value
         // CargarElementoBotiquinGeneral lists. The audit text leaves this constant out.
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "INSERT INTO INSPECSEGURIDADBOTIQUIN_TSS (CODBOTIQUIN, CODINSPECCION, TIPO, UBICACION, CODELEMENTO, UNIDAD, CANTREQUERIDA, ESTADO, CANTIDAD, FECHAVENCIMIENTO, ESTADOINTERNO)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODBOTIQUIN", oCodigoRegistro)
         + ", " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoInspeccion)
         + ", " + Motor.CrearParam(dcInsDatos, "TIPO", oTipo)
@@ -678,6 +703,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADBOTIQUIN_TSS ", "U");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "UPDATE INSPECSEGURIDADBOTIQUIN_TSS SET ESTADOINTERNO = " + Motor.CrearParam(dcInsDatos, "ESTADOINTERNO", oEstadoInterno)
         + " WHERE TIPO = " + Motor.CrearParam(dcInsDatos, "TIPO", oTipo)
         + " AND CODINSPECCION = " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodigoGrupo)
@@ -698,6 +724,7 @@ namespace EvbeLio.SO.BD
         // t2 is the element detail row named by CODELEMENTO, and its own CODELEMENTO leads to t3
         // for the ELEMENTO name. Both joins are LEFT, so an item whose detail or element row is
         // missing still appears, with ELEMENTO null.
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT t1.CODBOTIQUIN, t1.CODINSPECCION, t1.TIPO, t1.UBICACION, t1.CODELEMENTO, t3.ELEMENTO, t1.UNIDAD, t1.CANTREQUERIDA, t1.ESTADO, t1.CANTIDAD, t1.FECHAVENCIMIENTO" +
                 " from  INSPECSEGURIDADBOTIQUIN_TSS t1" +
                 " LEFT JOIN INSPECCIONBOTIQUINELEDET_TSS t2 ON (t1.CODELEMENTO = t2.CODREGISTRO)" +
@@ -720,6 +747,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADBOTIQUIN_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECSEGURIDADBOTIQUIN_TSS  WHERE CODBOTIQUIN = " + Motor.CrearParam(dcInsDatos, "CODBOTIQUIN", oCodBotiquin);
         Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -735,6 +763,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADBOTIQUIN_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECSEGURIDADBOTIQUIN_TSS  WHERE CODINSPECCION = " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodInspeccion) +
             " AND TIPO = " + Motor.CrearParam(dcInsDatos, "TIPO", oTipoBotiquin) +
             " AND UBICACION = " + Motor.CrearParam(dcInsDatos, "UBICACION", oUbicacion) +
@@ -750,6 +779,7 @@ namespace EvbeLio.SO.BD
         Motor.Seguridad.Permiso("INSPECSEGURIDADBOTIQUIN_TSS", "S");
         // Returns one row per distinct kit. Ten items spread over two TIPO/UBICACION pairs of the
         // same inspection give two rows. Only rows with ESTADOINTERNO = 1 count.
+        dcSelFechas.Parameters.Clear();
         dcSelFechas.CommandText = "SELECT t1.CODINSPECCION, t1.TIPO, t1.UBICACION" +
                 " from  INSPECSEGURIDADBOTIQUIN_TSS t1" +
                 " where ESTADOINTERNO = 1" +
@@ -773,6 +803,7 @@ namespace EvbeLio.SO.BD
     {
         Motor.Seguridad.Permiso("INSPECSEGURIDADBOTIQUIN_TSS ", "D");
 
+        dcInsDatos.Parameters.Clear();
         dcInsDatos.CommandText = "DELETE FROM INSPECSEGURIDADBOTIQUIN_TSS  WHERE CODINSPECCION = " + Motor.CrearParam(dcInsDatos, "CODINSPECCION", oCodGrupo) + " AND TIPO = " + Motor.CrearParam(dcInsDatos, "TIPO", oTipo) + " AND UBICACION = " + Motor.CrearParam(dcInsDatos, "UBICACION", oUbicacion);
         Motor.EjecutarNoQuery(dcInsDatos);
 

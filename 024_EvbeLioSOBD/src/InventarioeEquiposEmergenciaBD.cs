@@ -94,6 +94,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("INVENTARIOEQEMERGENCIADET_TSS ", "I");
 			// dcInsDatos is shared with EliminarElemento, so its text and parameters are built
 			// again on every call.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO INVENTARIOEQEMERGENCIADET_TSS (CODELEMENTO, CODINVENTARIO, ELEMENTO, ADICIONAL1, ADICIONAL2, CANTIDAD, UBICACION, OBSERVACION)  " +
 								"VALUES (" + Motor.CrearParam(dcInsDatos, "CODELEMENTO", oCodigoRegistro) +
 								", " + Motor.CrearParam(dcInsDatos, "CODINVENTARIO", oCodInventario) +
@@ -205,6 +206,7 @@ namespace EvbeLio.SO.BD
 		public void CargarElementos(Decimal oCodInventario)
 		{
 			Motor.Seguridad.Permiso("INVENTARIOEQEMERGENCIADET_TSS", "S");
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODELEMENTO, ELEMENTO, ADICIONAL1, ADICIONAL2, CANTIDAD, UBICACION, OBSERVACION from  INVENTARIOEQEMERGENCIADET_TSS\r\n\t\t\t\t\t\t\t\t\t\twhere CODINVENTARIO = " + Motor.CrearParam(dcSelFechas, "CODINVENTARIO", oCodInventario);
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "INVENTARIOEQEMERGENCIADET_TSS");
 		}
@@ -220,6 +222,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarElemento(Object oCodElemento)
 		{
 			Motor.Seguridad.Permiso("INVENTARIOEQEMERGENCIADET_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM INVENTARIOEQEMERGENCIADET_TSS  WHERE CODELEMENTO = " + Motor.CrearParam(dcInsDatos, "CODELEMENTO", oCodElemento);
 			Motor.EjecutarNoQuery(dcInsDatos);
 			String sValores = String.Format("CODELEMENTO={0}", oCodElemento.ToString());

@@ -140,6 +140,7 @@ namespace EvbeLio.SO.BD
             // The permission check comes first, so the insert runs only after the check has
             // returned.
             Motor.Seguridad.Permiso("INVENFERMEDADLABDIAG_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABDIAG_TSS (CODREGISTRO, CODINVESTIGACION, FECHA, CODCIE10, CODPARTEAFECTADA, CODREGISTROMEDICO, NOMBREMEDICO, ESENFERMEDADINC, NUMEROINCAP, DIASINCAP)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "FECHA", oFecha) + ", " + Motor.CrearParam(dcInsDatos, "CODCIE10", oCodCie10) + "," + Motor.CrearParam(dcInsDatos, "CODPARTEAFECTADA", ParteAfectada) + ", " + Motor.CrearParam(dcInsDatos, "CODREGISTROMEDICO", RegMedico) + ", " + Motor.CrearParam(dcInsDatos, "NOMBREMEDICO", NomMedico) + ", " + Motor.CrearParam(dcInsDatos, "ESENFERMEDADINC", EnfermedadGenIncap) + ", " + Motor.CrearParam(dcInsDatos, "NUMEROINCAP", NumeroIncap) + ", " + Motor.CrearParam(dcInsDatos, "DIASINCAP", DiasIncap) + ") ";
             Motor.EjecutarNoQuery(dcInsDatos);
             // This runs after the insert succeeds; if EjecutarNoQuery throws, no audit entry is
@@ -156,6 +157,7 @@ namespace EvbeLio.SO.BD
         public void InsertarMonitoreo(object oCodigoRegistro, object oCodigoGrupo, object oCodCie10, object MonitoreoTipo, object MonitoreoObs, DateTime oFecha)
         {
             Motor.Seguridad.Permiso("INVMONITOREOREALIZADO_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVMONITOREOREALIZADO_TSS (CODREGISTRO, CODINVESTIGACION, CodigoCIIU, MONITOREOTIPO, MONITOREOOBS, FECHAMONITOREO)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "CodigoCIIU", oCodCie10) + ", " + Motor.CrearParam(dcInsDatos, "MONITOREOTIPO", MonitoreoTipo)  + "," + Motor.CrearParam(dcInsDatos, "MONITOREOOBS", MonitoreoObs) + "," + Motor.CrearParam(dcInsDatos, "FECHAMONITOREO", oFecha) + ") ";
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = String.Format("CODREGISTRO={0},CODINVESTIGACION={1},CodigoCIIU={2},MONITOREOTIPO={3}, MONITOREOOBS={4}, FECHAMONITOREO={5}", oCodigoRegistro.ToString(), oCodigoGrupo.ToString(), oCodCie10.ToString(), MonitoreoTipo.ToString(), MonitoreoObs.ToString(), oFecha.ToString());
@@ -174,6 +176,7 @@ namespace EvbeLio.SO.BD
             // whose CODPARTEAFECTADA has no row there is left out of the result. The aliases
             // (descripcion, ParteCuerpo, RegistroMedico and the rest) are the column names that
             // users of DataSourceDiagnostico see.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT t1.CODREGISTRO, t1.CODINVESTIGACION, t1.FECHA, t1.CODCIE10, t2.DIAGNOSTICOTIPO descripcion, t3.PARTEAFECTADA ParteCuerpo, t1.CODREGISTROMEDICO RegistroMedico, t1.NOMBREMEDICO NombreMedico, t1.ESENFERMEDADINC EsEnfermedad, t1.NUMEROINCAP NumeroIncap, t1.DIASINCAP DIASINCAP  from  INVENFERMEDADLABDIAG_TSS  t1 LEFT JOIN DIAGNOSTICOTIPO_TCL t2 ON (t1.CODCIE10 = t2.CODDIAGNOSTICOTIPO) INNER JOIN INVENFERMEDADLABPARAFECT_TSS T3 ON T3.CODPARTEAFECTADA = T1.CODPARTEAFECTADA
                 where CODINVESTIGACION = " + Motor.CrearParam(dcSelFechas, "CODINVESTIGACION", oCodGrupo);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INVENFERMEDADLABDIAG_TSS");
@@ -186,6 +189,7 @@ namespace EvbeLio.SO.BD
             // MONITOREOTIPO_TSS. The GROUP BY covers every selected column, so rows that repeat
             // the same values appear once. The accented alias Cúal is the column name that users
             // of DataSourceMonitoreo receive.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT t1.CODREGISTRO CODREGISTRO, t2.MONITOREO  Monitoreo, t1.MONITOREOOBS Cúal, t1.FECHAMONITOREO Fecha 
                                         from  INVMONITOREOREALIZADO_TSS  t1 
                                         INNER JOIN MONITOREOTIPO_TSS T2 ON T2.MONITOREOTIPO = t1.MONITOREOTIPO
@@ -206,6 +210,7 @@ namespace EvbeLio.SO.BD
             // with no recommendations still gives one row, with a null Recomendaciones. The rows
             // are stored under CONDICIONESSALUDRECO_TSS although the query reads from
             // CONDICIONESSALUD_TSS.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT T1.TIPOEXAMEN TipoExamen, T1.FECHAREALIZACIONEXAMEN FechaExamen, T2.RECOMENDACION Recomendaciones from  CONDICIONESSALUD_TSS  t1 
                                     LEFT JOIN CONDICIONESSALUDRECO_TSS T2 ON T2.CODCONDICION = T1.CODREGISTRO
                 where T1.CODEMPLEADO = " + Motor.CrearParam(dcSelFechas, "CodEmpleado", CodEmpleado);
@@ -247,6 +252,7 @@ namespace EvbeLio.SO.BD
         public void EliminarDiagnostico(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABDIAG_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABDIAG_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());
@@ -256,6 +262,7 @@ namespace EvbeLio.SO.BD
         public void EliminarMonitoreo(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVMONITOREOREALIZADO_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVMONITOREOREALIZADO_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());
@@ -270,6 +277,7 @@ namespace EvbeLio.SO.BD
         public void InsertarPeligro(Object oCodigoRegistro, Object oCodigoGrupo, Object oCodClasificacion, Object oCodDescripcion, Object oCodAdicional, Object oParteAfectada)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALPEL_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABORALPEL_TSS (CODREGISTRO, CODINVESTIGACION, CODCLASIFICACION, CODDESCRIPCION, CODADICIONAL, PARTEAFECTADA)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "CODCLASIFICACION", oCodClasificacion) + ", " + Motor.CrearParam(dcInsDatos, "CODDESCRIPCION", oCodDescripcion) + ", " + Motor.CrearParam(dcInsDatos, "CODADICIONAL", oCodAdicional) + ", " + Motor.CrearParam(dcInsDatos, "PARTEAFECTADA", oParteAfectada) + ")";
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = String.Format("CODREGISTRO={0},CODINVESTIGACION={1},CODCLASIFICACION={2},CODDESCRIPCION={3},CODADICIONAL={4},PARTEAFECTADA={5}", oCodigoRegistro.ToString(), oCodigoGrupo.ToString(), oCodClasificacion.ToString(), oCodDescripcion.ToString(), oCodAdicional.ToString(), oParteAfectada.ToString());
@@ -285,6 +293,7 @@ namespace EvbeLio.SO.BD
             // codes have no catalog entry still loads, with the matching text column null. A blank
             // additional code is compared as '0', and the catalog code is converted to character
             // so both sides of that comparison are text.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT t1.CODREGISTRO, t1.CODINVESTIGACION, t1.CODCLASIFICACION, t2.VALOR PELIGRO, t1.CODDESCRIPCION, t3.VALOR DESCRIPCION, t1.CODADICIONAL, t4.VALOR ADICIONAL, t1.PARTEAFECTADA from  INVENFERMEDADLABORALPEL_TSS  t1
 										LEFT JOIN CLASIFICACIONPELIGROSTIPO_TSS t2 ON t1.CODCLASIFICACION = t2.CODCLASIFICACION 
 										LEFT JOIN CLASIFICACIONPELIGROSTIPO_TSS t3 ON t1.CODDESCRIPCION = t3.CODCLASIFICACION 
@@ -304,6 +313,7 @@ namespace EvbeLio.SO.BD
         public void EliminarPeligro(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALPEL_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABORALPEL_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());
@@ -317,6 +327,7 @@ namespace EvbeLio.SO.BD
             // Returns the start and end dates of each period the employee held this position in
             // the dependency given as CodDespacho. Rows come earliest first, so the first row is
             // the oldest period. The three codes are bound as strings.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT FECHAINI, FECHAFIN from  VINCULACIONDET_VIPP
                 where CODEMPLEADO = " + Motor.CrearParam(dcSelFechas, "CODEMPLEADO", CodEmpleado) + " AND CODCARGO = " + Motor.CrearParam(dcSelFechas, "CODCARGO", CodCargo) + " AND CODDEPENDENCIA = " + Motor.CrearParam(dcSelFechas, "CODDEPENDENCIA", CodDespacho) + " ORDER BY FECHAINI ASC";
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "VINCULACIONDET_VIPP");
@@ -338,6 +349,7 @@ namespace EvbeLio.SO.BD
         public void InsertarAntecedenteAnterior(object oCodigoRegistro, object oCodigoGrupo, object oEmpresa, object oCargo, object oTiempoAno, object oTiempoMes, object oBiologico, object oFisico, object oQuimico, object oPsicosocial, object oBiomecanico, object oCondicionSeguridad, object oFenomenoNatural)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALANTPRE_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABORALANTPRE_TSS (CODREGISTRO, CODINVESTIGACION, EMPRESA, CARGO, TIEMPOANO, TIEMPOMES, BIOLOGICO, FISICO, QUIMICO, PSICOSOCIAL, BIOMECANICO, CONDICIONSEGURIDAD, FENOMENONATURAL)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "EMPRESA", oEmpresa) + ", " + Motor.CrearParam(dcInsDatos, "CARGO", oCargo) + ", " + Motor.CrearParam(dcInsDatos, "TIEMPOANO", oTiempoAno) + ", " + Motor.CrearParam(dcInsDatos, "TIEMPOMES", oTiempoMes) + ", " + Motor.CrearParam(dcInsDatos, "BIOLOGICO", oBiologico) + ", " + Motor.CrearParam(dcInsDatos, "FISICO", oFisico) + ", " + Motor.CrearParam(dcInsDatos, "QUIMICO", oQuimico) + ", " + Motor.CrearParam(dcInsDatos, "PSICOSOCIAL", oPsicosocial) + ", " + Motor.CrearParam(dcInsDatos, "BIOMECANICO", oBiomecanico) + ", " + Motor.CrearParam(dcInsDatos, "CONDICIONSEGURIDAD", oCondicionSeguridad) + ", " + Motor.CrearParam(dcInsDatos, "FENOMENONATURAL", oFenomenoNatural) + ")";
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = String.Format("CODREGISTRO={0},CODINVESTIGACION={1},EMPRESA={2},CARGO={3},TIEMPOANO={4},TIEMPOMES={5},BIOLOGICO={6},FISICO={7},QUIMICO={8},PSICOSOCIAL={9},BIOMECANICO={10},CONDICIONSEGURIDAD={11},FENOMENONATURAL={12}", oCodigoRegistro.ToString(), oCodigoGrupo.ToString(), oEmpresa.ToString(), oCargo.ToString(), oTiempoAno.ToString(), oTiempoMes.ToString(), oBiologico.ToString(), oFisico.ToString(), oQuimico.ToString(), oPsicosocial.ToString(), oBiomecanico.ToString(), oCondicionSeguridad.ToString(), oFenomenoNatural.ToString());
@@ -351,6 +363,7 @@ namespace EvbeLio.SO.BD
         public void CargarAntecedenteAnterior(decimal oCodGrupo)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALANTPRE_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINVESTIGACION, EMPRESA, CARGO, TIEMPOANO, TIEMPOMES, BIOLOGICO, FISICO, QUIMICO, PSICOSOCIAL, BIOMECANICO, CONDICIONSEGURIDAD, FENOMENONATURAL from  INVENFERMEDADLABORALANTPRE_TSS  t1
                 where CODINVESTIGACION = " + Motor.CrearParam(dcSelFechas, "CODINVESTIGACION", oCodGrupo);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INVENFERMEDADLABORALANTPRE_TSS");
@@ -382,6 +395,7 @@ namespace EvbeLio.SO.BD
         public void EliminarAntecedenteAnterior(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALANTPRE_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABORALANTPRE_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());
@@ -392,6 +406,7 @@ namespace EvbeLio.SO.BD
         public void InsertarAntecedenteRama(object oCodigoRegistro, object oCodigoGrupo, object oDespacho, object oCargo, object oTiempoAno, object oTiempoMes, object oBiologico, object oFisico, object oQuimico, object oPsicosocial, object oBiomecanico, object oCondicionSeguridad, object oFenomenoNatural)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALANTRAM_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABORALANTRAM_TSS (CODREGISTRO, CODINVESTIGACION, DESPACHO, CARGO, TIEMPOANO, TIEMPOMES, BIOLOGICO, FISICO, QUIMICO, PSICOSOCIAL, BIOMECANICO, CONDICIONSEGURIDAD, FENOMENONATURAL)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "DESPACHO", oDespacho) + ", " + Motor.CrearParam(dcInsDatos, "CARGO", oCargo) + ", " + Motor.CrearParam(dcInsDatos, "TIEMPOANO", oTiempoAno) + ", " + Motor.CrearParam(dcInsDatos, "TIEMPOMES", oTiempoMes) + ", " + Motor.CrearParam(dcInsDatos, "BIOLOGICO", oBiologico) + ", " + Motor.CrearParam(dcInsDatos, "FISICO", oFisico) + ", " + Motor.CrearParam(dcInsDatos, "QUIMICO", oQuimico) + ", " + Motor.CrearParam(dcInsDatos, "PSICOSOCIAL", oPsicosocial) + ", " + Motor.CrearParam(dcInsDatos, "BIOMECANICO", oBiomecanico) + ", " + Motor.CrearParam(dcInsDatos, "CONDICIONSEGURIDAD", oCondicionSeguridad) + ", " + Motor.CrearParam(dcInsDatos, "FENOMENONATURAL", oFenomenoNatural) + ")";
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = String.Format("CODREGISTRO={0},CODINVESTIGACION={1},DESPACHO={2},CARGO={3},TIEMPOANO={4},TIEMPOMES={5},BIOLOGICO={6},FISICO={7},QUIMICO={8},PSICOSOCIAL={9},BIOMECANICO={10},CONDICIONSEGURIDAD={11},FENOMENONATURAL={12}", oCodigoRegistro.ToString(), oCodigoGrupo.ToString(), oDespacho.ToString(), oCargo.ToString(), oTiempoAno.ToString(), oTiempoMes.ToString(), oBiologico.ToString(), oFisico.ToString(), oQuimico.ToString(), oPsicosocial.ToString(), oBiomecanico.ToString(), oCondicionSeguridad.ToString(), oFenomenoNatural.ToString());
@@ -405,6 +420,7 @@ namespace EvbeLio.SO.BD
         public void CargarAntecedenteRama(decimal oCodGrupo)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALANTRAM_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINVESTIGACION, DESPACHO, CARGO, TIEMPOANO, TIEMPOMES, BIOLOGICO, FISICO, QUIMICO, PSICOSOCIAL, BIOMECANICO, CONDICIONSEGURIDAD, FENOMENONATURAL from  INVENFERMEDADLABORALANTRAM_TSS  t1
                 where CODINVESTIGACION = " + Motor.CrearParam(dcSelFechas, "CODINVESTIGACION", oCodGrupo);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INVENFERMEDADLABORALANTRAM_TSS");
@@ -421,6 +437,7 @@ namespace EvbeLio.SO.BD
         public void EliminarAntecedenteRama(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALANTRAM_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABORALANTRAM_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());
@@ -441,6 +458,7 @@ namespace EvbeLio.SO.BD
         public void InsertarPorque(object oCodigoRegistro, object oCodigoGrupo, object oProblema, object oPorque1, object oPorque2, object oPorque3, object oPorque4, object oPorque5, object oCausa)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALPORQUE_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABORALPORQUE_TSS (CODREGISTRO, CODINVESTIGACION, PROBLEMA, PORQUE1, PORQUE2, PORQUE3, PORQUE4, PORQUE5, CAUSAL)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "PROBLEMA", oProblema) + ", " + Motor.CrearParam(dcInsDatos, "PORQUE1", oPorque1) + ", " + Motor.CrearParam(dcInsDatos, "PORQUE2", oPorque2) + ", " + Motor.CrearParam(dcInsDatos, "PORQUE3", oPorque3) + ", " + Motor.CrearParam(dcInsDatos, "PORQUE4", oPorque4) + ", " + Motor.CrearParam(dcInsDatos, "PORQUE5", oPorque5) + ", " + Motor.CrearParam(dcInsDatos, "CAUSAL", oCausa) + ")";
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = String.Format("CODREGISTRO={0},CODINVESTIGACION={1},PROBLEMA={2},PORQUE1={3},PORQUE2={4},PORQUE3={5},PORQUE4={6},PORQUE5={7},CAUSAL={8}", oCodigoRegistro.ToString(), oCodigoGrupo.ToString(), oProblema.ToString(), oPorque1.ToString(), oPorque2.ToString(), oPorque3.ToString(), oPorque4.ToString(), oPorque5.ToString(), oCausa.ToString());
@@ -450,6 +468,7 @@ namespace EvbeLio.SO.BD
         public void CargarPorque(decimal oCodGrupo)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALPORQUE_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINVESTIGACION, PROBLEMA, PORQUE1, PORQUE2, PORQUE3, PORQUE4, PORQUE5, CAUSAL from  INVENFERMEDADLABORALPORQUE_TSS  t1
                 where CODINVESTIGACION = " + Motor.CrearParam(dcSelFechas, "CODINVESTIGACION", oCodGrupo);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INVENFERMEDADLABORALPORQUE_TSS");
@@ -515,6 +534,7 @@ namespace EvbeLio.SO.BD
         public void CargarDocumento(decimal oCodigoLista)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALMEDARC_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODINVESTIGACION, CODSOPORTE, NOMBREDOC
 				from  INVENFERMEDADLABORALMEDARC_TSS				
                 where CODINVESTIGACION = " + Motor.CrearParam(dcSelFechas, "CODINVESTIGACION", oCodigoLista);
@@ -526,6 +546,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALMEDARC_TSS ", "D");
             // Unlike the other delete methods, this one filters on CODINVESTIGACION. A single call
             // removes every document attached to that investigation, not just one document.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABORALMEDARC_TSS  WHERE CODINVESTIGACION = " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODINVESTIGACION={0}", oCodRegistro.ToString());
@@ -551,6 +572,7 @@ namespace EvbeLio.SO.BD
         public void EliminarPorque(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALPORQUE_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABORALPORQUE_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());
@@ -566,6 +588,7 @@ namespace EvbeLio.SO.BD
         public void InsertarMedida(object oCodigoRegistro, object oCodigoGrupo, object oControl, object oControlNuevo, object oEliminacion, object oSustitucion, object oIngenieria, object oAdministrativo, object oEPP, object oFechaImplementacion, object oIdentificacionResponsable, object oNombreResponsable, object oFechaVerificacion, object oIdentificacionVerificacion, object oNombreVerificacion, Object EmpleadoRecibe, Object Tematica, Object Fecha)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALMED_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABORALMED_TSS (CODREGISTRO, CODINVESTIGACION, CONTROL, CONTROLNUEVO, ELIMINACION, SUSTITUCION, INGENIERIA, ADMINISTRATIVO, EPP, FECHAIMPLEMENTACION, IDENTIFICACIONRESPONSABLE, NOMBRERESPONSABLE, FECHAVERIFICACION, IDENTIFICACIONVERIFICACION, NOMBREVERIFICACION, EMPLEADOACC, EMPLETEMATICA, EMPLEFECHAMED)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "CONTROL", oControl) + ", " + Motor.CrearParam(dcInsDatos, "CONTROLNUEVO", oControlNuevo) + ", " + Motor.CrearParam(dcInsDatos, "ELIMINACION", oEliminacion) + ", " + Motor.CrearParam(dcInsDatos, "SUSTITUCION", oSustitucion) + ", " + Motor.CrearParam(dcInsDatos, "INGENIERIA", oIngenieria) + ", " + Motor.CrearParam(dcInsDatos, "ADMINISTRATIVO", oAdministrativo) + ", " + Motor.CrearParam(dcInsDatos, "EPP", oEPP) + ", " + Motor.CrearParam(dcInsDatos, "FECHAIMPLEMENTACION", oFechaImplementacion) + ", " + Motor.CrearParam(dcInsDatos, "IDENTIFICACIONRESPONSABLE", oIdentificacionResponsable) + ", " + Motor.CrearParam(dcInsDatos, "NOMBRERESPONSABLE", oNombreResponsable) + ", " + Motor.CrearParam(dcInsDatos, "FECHAVERIFICACION", oFechaVerificacion) + ", " + Motor.CrearParam(dcInsDatos, "IDENTIFICACIONVERIFICACION", oIdentificacionVerificacion) + ", " + Motor.CrearParam(dcInsDatos, "NOMBREVERIFICACION", oNombreVerificacion) + "," + Motor.CrearParam(dcInsDatos, "EMPLEADOACC", EmpleadoRecibe) + "," + Motor.CrearParam(dcInsDatos, "EMPLETEMATICA", Tematica) + "," + Motor.CrearParam(dcInsDatos, "EMPLEFECHAMED", Fecha) + ")";
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = String.Format("CODREGISTRO={0},CODINVESTIGACION={1},CONTROL={2},CONTROLNUEVO={3},ELIMINACION={4},SUSTITUCION={5},INGENIERIA={6},ADMINISTRATIVO={7},FECHAIMPLEMENTACION={8},IDENTIFICACIONRESPONSABLE={9}, FECHAVERIFICACION={10}, IDENTIFICACIONVERIFICACION={11}, ", oCodigoRegistro.ToString(), oCodigoGrupo.ToString(), oControl.ToString(), oControlNuevo.ToString(), oEliminacion.ToString(), oSustitucion.ToString(), oIngenieria.ToString(), oAdministrativo.ToString(), oFechaImplementacion.ToString(), oIdentificacionResponsable.ToString(), oFechaVerificacion.ToString(), oIdentificacionVerificacion.ToString());
@@ -578,6 +601,7 @@ namespace EvbeLio.SO.BD
             // The CODINVESTIGACION column is filled from the parameter named CODINFRAESTRUCTURA,
             // which carries CodInfraestructura. FECHACARGA is taken from the clock at the moment
             // of the call.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABORALMEDARC_TSS (CODREGISTRO, CODINVESTIGACION, FECHACARGA, CODSOPORTE, NOMBREDOC)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINFRAESTRUCTURA", CodInfraestructura) + ", " + Motor.CrearParam(dcInsDatos, "FECHACARGA", DateTime.Now) + ", " + Motor.CrearParam(dcInsDatos, "CODSOPORTE", CodSoporte) + ", " + Motor.CrearParam(dcInsDatos, "NOMBREDOC", NombreDoc) + " )";
             Motor.EjecutarNoQuery(dcInsDatos);
             // DateTime.Now is read a second time here, so the time in the audit entry can differ
@@ -594,6 +618,7 @@ namespace EvbeLio.SO.BD
         public void CargarMedida(decimal oCodGrupo)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALMED_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINVESTIGACION, CONTROL, CONTROLNUEVO, ELIMINACION, SUSTITUCION, INGENIERIA, ADMINISTRATIVO, EPP, FECHAIMPLEMENTACION, IDENTIFICACIONRESPONSABLE, NOMBRERESPONSABLE, FECHAVERIFICACION, IDENTIFICACIONVERIFICACION, NOMBREVERIFICACION, EMPLEADOACC, EMPLETEMATICA, EMPLEFECHAMED from  INVENFERMEDADLABORALMED_TSS  t1
                 where CODINVESTIGACION = " + Motor.CrearParam(dcSelFechas, "CODINVESTIGACION", oCodGrupo);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INVENFERMEDADLABORALMED_TSS");
@@ -610,6 +635,7 @@ namespace EvbeLio.SO.BD
         public void EliminarMedida(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALMED_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABORALMED_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());
@@ -622,6 +648,7 @@ namespace EvbeLio.SO.BD
         public void InsertarInvestigador(object oCodigoRegistro, object oCodigoGrupo, object oIdentificacion, object oNombre, object oCargo, object oProfesion, object oLicencia, object oFecha)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALINV_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO INVENFERMEDADLABORALINV_TSS (CODREGISTRO, CODINVESTIGACION, IDENTIFICACION, NOMBRE, CARGO, PROFESION, LICENCIA, FECHA)  VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINVESTIGACION", oCodigoGrupo) + ", " + Motor.CrearParam(dcInsDatos, "IDENTIFICACION", oIdentificacion) + ", " + Motor.CrearParam(dcInsDatos, "NOMBRE", oNombre) + ", " + Motor.CrearParam(dcInsDatos, "CARGO", oCargo) + ", " + Motor.CrearParam(dcInsDatos, "PROFESION", oProfesion) + ", " + Motor.CrearParam(dcInsDatos, "LICENCIA", oLicencia) + ", " + Motor.CrearParam(dcInsDatos, "FECHA", oFecha) + ")";
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = String.Format("CODREGISTRO={0},CODINVESTIGACION={1},IDENTIFICACION={2},NOMBRE={3},CARGO={4},PROFESION={5},LICENCIA={6},FECHA={7}", oCodigoRegistro.ToString(), oCodigoGrupo.ToString(), oIdentificacion.ToString(), oNombre.ToString(), oCargo.ToString(), oProfesion.ToString(), oLicencia.ToString(), oFecha.ToString());
@@ -631,6 +658,7 @@ namespace EvbeLio.SO.BD
         public void CargarInvestigador(decimal oCodGrupo)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALINV_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODINVESTIGACION, IDENTIFICACION, NOMBRE, CARGO, PROFESION, LICENCIA, FECHA from  INVENFERMEDADLABORALINV_TSS t1
                 where CODINVESTIGACION = " + Motor.CrearParam(dcSelFechas, "CODINVESTIGACION", oCodGrupo);
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "INVENFERMEDADLABORALINV_TSS");
@@ -647,6 +675,7 @@ namespace EvbeLio.SO.BD
         public void EliminarInvestigador(Object oCodRegistro)
         {
             Motor.Seguridad.Permiso("INVENFERMEDADLABORALINV_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM INVENFERMEDADLABORALINV_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             String oValor = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());

@@ -764,6 +764,7 @@ namespace EvbeLio.SO.BD
 
             // oCodigoRegistro becomes the threat's own key, CODAMENAZA. oCodigoLista links the
             // threat to its checklist through CODLISTACHEQUEO. Both are supplied by the caller.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO LISTACHEQUEOEMERGAMENAZA_TSS " +
                     "(CODAMENAZA, " +
                     "CODLISTACHEQUEO, " +
@@ -809,6 +810,7 @@ namespace EvbeLio.SO.BD
 			// The SQL text is rebuilt on every call because dcSelFechas also serves
 			// CargarBrigadista. It filters by both the internal type and the list code, so rows of
 			// another type for the same list are not loaded.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODAMENAZA, CODLISTACHEQUEO, TIPO, SUBTIPO, HACECUANTO, CUALAMENAZA, COMITELOCAL, CUALCOMITE, TIPOINTERNO\r\n"+				"from  LISTACHEQUEOEMERGAMENAZA_TSS\r\n                where TIPOINTERNO = " +
                 Motor.CrearParam(dcSelFechas,"TIPOINTERNO", TipoInterno) +
                 " AND CODLISTACHEQUEO = " + Motor.CrearParam(dcSelFechas, "CODLISTACHEQUEO", oCodigoLista);
@@ -843,6 +845,7 @@ namespace EvbeLio.SO.BD
 
             // The threat is removed by its own code only, not by checklist. The same CODAMENAZA
             // value used at insert time must be passed in.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM " + "LISTACHEQUEOEMERGAMENAZA_TSS " + " WHERE " + "CODAMENAZA" + " = " + Motor.CrearParam(dcInsDatos, "CODAMENAZA", oCodAmenaza);
 
             // The trail is formatted after the delete has run, so oCodAmenaza must be non-null.
@@ -862,6 +865,7 @@ namespace EvbeLio.SO.BD
 
             // oCodigoRegistro becomes CODBRIGADISTA, the brigade member's own key. oCodigoLista
             // ties the member to its checklist.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO LISTACHEQUEOEMERGBRIGA_TSS " +
                     "(CODBRIGADISTA, " +
                     "CODLISTACHEQUEO, " +
@@ -896,6 +900,7 @@ namespace EvbeLio.SO.BD
 
             // dcSelFechas is reused here with new text, so this load and CargarAmenaza must not
             // overlap on the same instance.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODBRIGADISTA, CODLISTACHEQUEO, IDENTIFICACION, NOMBRE, CARGO\r\n" + "from  LISTACHEQUEOEMERGBRIGA_TSS\r\n                where CODLISTACHEQUEO = " +
                 Motor.CrearParam(dcSelFechas, "CODLISTACHEQUEO", oCodigoLista);
 
@@ -928,6 +933,7 @@ namespace EvbeLio.SO.BD
 
             // The member is removed by CODBRIGADISTA alone. The checklist it belongs to is not
             // part of the condition.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM " + "LISTACHEQUEOEMERGBRIGA_TSS " + " WHERE " + "CODBRIGADISTA" + " = " +
                 Motor.CrearParam(dcInsDatos, "CODBRIGADISTA", oCodBrigadista);
 

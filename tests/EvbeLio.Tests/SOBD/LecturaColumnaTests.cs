@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using EvbeLio.SO.BD;
 using Xunit;
@@ -53,6 +54,19 @@ namespace EvbeLio.Tests.SOBD
             {
                 IDbCommand dc = bd.CargarGrid("", "", "", "R-12", "", "");
                 Assert.Equal("R-12", ((IDataParameter)dc.Parameters[0]).Value);
+            }
+        }
+
+        [Fact]
+        public void Guardar_y_actualizar_el_diagnostico_no_repite_parametros()
+        {
+            using (var bd = new EvaluacionEstandaresBD(SinServidor.NuevoMotor()))
+            {
+                Assert.ThrowsAny<Exception>(() => bd.InsertarDiagnostico(1m, DateTime.Today, "900", "U", DateTime.Today));
+                Assert.ThrowsAny<Exception>(() => bd.ActualizarDiagnostico(1m, DateTime.Today, "900", "U"));
+                var dcIns = (IDbCommand)typeof(EvaluacionEstandaresBD)
+                    .GetField("dcIns", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bd);
+                Assert.Equal(4, dcIns.Parameters.Count);
             }
         }
     }
