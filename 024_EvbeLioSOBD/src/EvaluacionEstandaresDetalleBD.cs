@@ -39,6 +39,8 @@ namespace EvbeLio.SO.BD
         public void InsertarItem( object oCODRESPUESTA,  object oCODITEM, object oCODUSUARIO, object oCODEVALUACION, 
                                     object oVALORRESPUESTA, object oOBSERVACION, object oSOPORTE)
         {
+            Motor.Seguridad.Permiso("EvaluacionValoracionRiesgo", "I");
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO DIAGNOSTICORESPUESTA_TSS (CODRESPUESTA, CODITEM,CODUSUARIO,CODEVALUACION,VALORRESPUESTA,OBSERVACION,SOPORTE) VALUES ("
                                 + Motor.CrearParam(dcIns, "CODRESPUESTA", oCODRESPUESTA) + ","
                                 + Motor.CrearParam(dcIns, "CODITEM", oCODITEM) + ","
@@ -54,7 +56,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltro(object oNit)
         {
-            using (IDbCommand dc = Motor.CrearCommand(cnBD))
+            IDbCommand dc = Motor.CrearCommand(cnBD);
             {
                 // An empty value adds no condition. Here the LIKE split applies to CODEVALUACION,
                 // not to NIT.
@@ -72,6 +74,7 @@ namespace EvbeLio.SO.BD
         public void Seleccionar(object codEvaluacion)
 		{
             Motor.Seguridad.Permiso("DIAGNOSTICORESPUESTA_TSS", "S");
+            dcSel.Parameters.Clear();
             dcSel.CommandText = "SELECT CODITEM, CODUSUARIO, CODEVALUACION, VALORRESPUESTA, OBSERVACION, SOPORTE FROM DIAGNOSTICORESPUESTA_TSS WHERE " + "CODEVALUACION = " + Motor.CrearParam(dcSel, "CODEVALUACION", codEvaluacion);
             Motor.CargarDatos(dsEvaluacionEstandares, daDatos, "DIAGNOSTICORESPUESTA_TSS");
             string Objeto = String.Format(" CODEVALUACION={0}", codEvaluacion.ToString());
@@ -86,6 +89,7 @@ namespace EvbeLio.SO.BD
         public void Eliminar(decimal codValoracionRiesgo)
         {
             Motor.Seguridad.Permiso("EvaluacionValoracionRiesgo", "D");
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM EvaluacionValoracionRiesgo_TSO WHERE codvaloracionriesgo = " + Motor.CrearParam(dcDel, "CodValoracionRiesgo", codValoracionRiesgo);
             Motor.EjecutarNoQuery(dcDel);
             string Objeto = String.Format(" CodValoracionRiesgo={0}", codValoracionRiesgo.ToString());
