@@ -377,7 +377,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltro(object oIdentificacion, object oCiudad, object oSeccional, object oEdificio)
         {
-            using (IDbCommand command = Motor.CrearCommand(cnBD))
+            IDbCommand command = Motor.CrearCommand(cnBD);
             {
                 // An empty filter is skipped. Each non-empty filter adds " AND ...", so the text
                 // is a fragment that must follow an existing WHERE condition. With no filters it
