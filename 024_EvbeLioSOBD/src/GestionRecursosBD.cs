@@ -93,7 +93,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("GESTIONRECURSOS_TSS ", "I");
 			
-			this.dcInsDatos.CommandText = "INSERT INTO GESTIONRECURSOS_TSS (CODFECHA, CODDOCUMENTO, FECHA) " + " VALUES (" + Motor.CrearParam(this.dcInsDatos, "CODFECHA", oCODFECHA) + ", " + Motor.CrearParam(this.dcInsDatos, "CODDOCUMENTO", oCODDOCUMENTO) + ", " + Motor.CrearParam(this.dcInsDatos, "FECHA", Convert.ToDateTime(oFECHA)) + ")";
+			this.dcInsDatos.CommandText = "INSERT INTO NORMOGRAMAFECHA_TSS (CODFECHA, CODDOCUMENTO, FECHA) " + " VALUES (" + Motor.CrearParam(this.dcInsDatos, "CODFECHA", oCODFECHA) + ", " + Motor.CrearParam(this.dcInsDatos, "CODDOCUMENTO", oCODDOCUMENTO) + ", " + Motor.CrearParam(this.dcInsDatos, "FECHA", Convert.ToDateTime(oFECHA)) + ")";
 			Motor.EjecutarNoQuery(this.dcInsDatos);
 			
 			// The trail is built only after the insert has run. A null argument throws here with
@@ -221,7 +221,7 @@ namespace EvbeLio.SO.BD
 		{
 			IDbCommand dcFiltro;
 
-			using (dcFiltro = Motor.CrearCommand(this.cnBD))
+			dcFiltro = Motor.CrearCommand(this.cnBD);
 			{
 				// The condition is added only when CodPlan renders as non-empty text. A null
 				// CodPlan throws here. The leading " AND " expects the text to follow an existing
