@@ -102,7 +102,7 @@ namespace EvbeLio.SO.BD {
 	/// <returns>Comando con las condiciones del filtro</returns>
         public IDbCommand CargarFiltro(object CodEmpleado, object CodSeccional)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            IDbCommand dcSel = Motor.CrearCommand(cnBD);
             {
                 // An empty value adds no condition, and this includes DBNull.Value, whose ToString
                 // is empty. Each condition begins with AND, so the text only works appended after
