@@ -62,7 +62,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("IncidenteLaboral", "S");
 			
-			using(IDbCommand dc = Motor.CrearCommand(cnBD))
+			IDbCommand dc = Motor.CrearCommand(cnBD);
 			{
 				if (codCentroTrabajo != DBNull.Value) 
 					dc.CommandText += " AND CODCENTROTRABAJO = " + Motor.CrearParam(dc, "CodCentroTrabajo", codCentroTrabajo);
