@@ -143,7 +143,7 @@ namespace EvbeLio.SO.BD
 		/// </summary>
 		public IDbCommand CargarFiltro(object Indicador,object Objetivo)
 		{
-			using(IDbCommand dcSelFiltro=Motor.CrearCommand(this.cnBD))
+			IDbCommand dcSelFiltro=Motor.CrearCommand(this.cnBD);
 			{
 				if(Objetivo.ToString()!="") dcSelFiltro.CommandText=dcSelFiltro.CommandText + " AND " + Motor.Sql.DividirParaLike(Objetivo.ToString(),"CODOBJETIVO",dcSelFiltro);
 				if(Indicador.ToString()!="") dcSelFiltro.CommandText=dcSelFiltro.CommandText + " AND " + Motor.Sql.DividirParaLike(Indicador.ToString(),"CODINDICADOR",dcSelFiltro);				
