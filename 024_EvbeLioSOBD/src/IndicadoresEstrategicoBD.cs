@@ -446,7 +446,7 @@ namespace EvbeLio.SO.BD
             // stays empty.
             IDbCommand dcFiltro;
 
-            using (dcFiltro = Motor.CrearCommand(cnBD))
+            dcFiltro = Motor.CrearCommand(cnBD);
             {
                 // An empty string skips that criterion. A null argument throws at ToString. For
                 // example, with only TipoIndicador and CodEmpresa given, the text is " AND <like
