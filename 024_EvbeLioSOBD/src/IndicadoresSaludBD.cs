@@ -300,7 +300,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public IDbCommand CargarFiltro(object Anno, object TipoIndicador, object NombreIndicador, object CodEmpresa)
         {
-            using (IDbCommand Consulta = Motor.CrearCommand(cnBD))
+            IDbCommand Consulta = Motor.CrearCommand(cnBD);
             {
                 if (Anno.ToString() != "") Consulta.CommandText = Consulta.CommandText + " AND " + Motor.Sql.DividirParaLike(Anno.ToString(), "ANNO", Consulta);
                 if (TipoIndicador.ToString() != "") Consulta.CommandText = Consulta.CommandText + " AND " + Motor.Sql.DividirParaLike(TipoIndicador.ToString(), "TipoIndicador", Consulta);
