@@ -205,7 +205,7 @@ namespace EvbeLio.SO.BD
     /// </summary>
     public IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio)
     {
-        using (IDbCommand command = Motor.CrearCommand(cnBD))
+        IDbCommand command = Motor.CrearCommand(cnBD);
         {
             if (CodSeccional.ToString() != "")
                 command.CommandText += " AND CODEMPRESA = " + Motor.CrearParam(command, "CODEMPRESA", CodSeccional.ToString());
