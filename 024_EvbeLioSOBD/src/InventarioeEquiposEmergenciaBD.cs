@@ -170,7 +170,7 @@ namespace EvbeLio.SO.BD
 
 		public IDbCommand CargarFiltro(Object CodSeccional, Object CodCiudad, Object CodEdificio)
 		{
-			using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+			IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
 			{
 				// Empty values add no condition. Each condition starts with " AND ".
 				if (CodSeccional.ToString() != "")
