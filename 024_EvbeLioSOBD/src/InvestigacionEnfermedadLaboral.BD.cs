@@ -478,7 +478,7 @@ namespace EvbeLio.SO.BD
         {
             
             // Sums the calendar days of every absence with this incapacity number for the
-            // employee, plus the days of the extensions chained to each absence. The inner query
+            // employee (when one is given), plus the days of the extensions chained to each absence. The inner query
             // groups by absence sequence, so each inner row is one absence. DIAS1 is that
             // absence's own days. DIAS2 is the total of the rows whose PRORROGASECUENCIA points at
             // that absence's SECUENCIAAUSENCIA for the same employee. For example, an absence of
@@ -495,7 +495,7 @@ namespace EvbeLio.SO.BD
 			        CASE WHEN 1 = 1 THEN " + Motor.Sql.ConvChar(@"(cast((SELECT " + Motor.Sql.SiNulo("(SUM(AU2.DIASCALENDARIO))", "0") + " FROM AUSENCIA_TSS AU2 WHERE AU2.PRORROGASECUENCIA = AU.SECUENCIAAUSENCIA AND AU2.CODEMPLEADO = AU.CODEMPLEADO)AS INT))") + "  ELSE " + Motor.Sql.ConvChar("0") + @" END DIAS2
 			        from  AUSENCIA_TSS AU 
 			        where AU.NUMEROINCAPACIDAD =" + CodIncap.ToString() + @"
-			        AND AU.CODEMPLEADO = " + (CodEmpleado != null ? Motor.Sql.Cadena(CodEmpleado.ToString()) : null) + @"
+			        " + (CodEmpleado != null ? "AND AU.CODEMPLEADO = " + Motor.Sql.Cadena(CodEmpleado.ToString()) : "") + @"
 			        GROUP BY AU.SECUENCIAAUSENCIA, AU.CODEMPLEADO) A";
 
             // The total is returned as text, so callers that need a number have to parse it.
@@ -887,7 +887,7 @@ namespace EvbeLio.SO.BD
             // existing WHERE clause. A blank CodEmpleado or CodSeccional adds no condition, and
             // with both blank the text stays empty. Both arguments must be non-null because
             // ToString is called on them. CodSeccional is compared with CODEMPRESA.
-            using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
             {
                 if (CodEmpleado.ToString() != "")
                     dcFiltro.CommandText += " AND " + Motor.Sql.DividirParaLike(CodEmpleado.ToString(), "CODEMPLEADO", dcFiltro);
