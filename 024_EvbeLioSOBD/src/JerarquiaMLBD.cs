@@ -135,7 +135,7 @@ namespace EvbeLio.SO.BD
        
         public IDbCommand CargarFiltro(object Jerarquia)
         {
-            using(IDbCommand dc = Motor.CrearCommand(cnBD))
+            IDbCommand dc = Motor.CrearCommand(cnBD);
 			    {
 			    if (Jerarquia.ToString() != "")
 				    dc.CommandText = dc.CommandText + " AND " + Motor.Sql.DividirParaLike(Jerarquia.ToString(), "Jerarquia", dc);
