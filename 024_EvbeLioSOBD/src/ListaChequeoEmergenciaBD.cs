@@ -697,7 +697,7 @@ namespace EvbeLio.SO.BD
 		/// </summary>
 		public System.Data.IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio)
 		{
-			using (IDbCommand dcCargar = Motor.CrearCommand(cnBD))
+			IDbCommand dcCargar = Motor.CrearCommand(cnBD);
 			{
 
 				// Every argument must be non-null, because ToString is called on it. An argument
