@@ -15,7 +15,7 @@ namespace EvbeLio.SO.BD
 		private MatrizMLDs dsMatriz;
 		/// <summary>
 		/// All commands are created on the single connection cnBD, so they share it and are
-		/// released together in Dispose. dcUpd, dcSelGeneral and dcUpdHistorico get their statement
+		/// released together in Dispose. dcSelGeneral and dcUpdHistorico get their statement
 		/// text inside the methods that use them.
 		/// </summary>
 		private IDbCommand dcIns, dcInsMatriz, dcUpd, dcUpdHistorico, dcDel, dcDelMatriz, dcSel, dcSelGeneral, dcSelFiltro;
@@ -134,13 +134,13 @@ namespace EvbeLio.SO.BD
 			Motor.Auditoria.Pista("SO", "MatrizML", "I", sAuditoria);
 
             //Actualizo la fecha de actualizacion de la matriz inicial
-            dcUpd.Parameters.Clear();
+            dcUpdHistorico.Parameters.Clear();
             // After a norm is inserted, the matrix version it belongs to (CodmatrizInicial) gets
             // FECHAACTUALIZACION set to the application clock. The parameters are cleared first
-            // because this replaces dcUpd's text and its parameter list.
-            dcUpd.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET FECHAACTUALIZACION =" + Motor.CrearParam(dcUpd, "FECHAACTUALIZACION", DateTime.Now) +
-                    " WHERE  CODMATRIZ =" + Motor.CrearParam(dcUpd, "CODMATRIZ", CodmatrizInicial);
-            Motor.EjecutarNoQuery(dcUpd);
+            // because this replaces dcUpdHistorico's text and its parameter list.
+            dcUpdHistorico.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET FECHAACTUALIZACION =" + Motor.CrearParam(dcUpdHistorico, "FECHAACTUALIZACION", DateTime.Now) +
+                    " WHERE  CODMATRIZ =" + Motor.CrearParam(dcUpdHistorico, "CODMATRIZ", CodmatrizInicial);
+            Motor.EjecutarNoQuery(dcUpdHistorico);
 
 		}
 
@@ -197,10 +197,10 @@ namespace EvbeLio.SO.BD
             Motor.Auditoria.Pista( "SO", "MatrizML", "U", sAuditoria );
 
             //Actualizo la fecha de actualizacion de la matriz inicial
-            dcUpd.Parameters.Clear();
-            dcUpd.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET FECHAACTUALIZACION =" + Motor.CrearParam(dcUpd, "FECHAACTUALIZACION", DateTime.Now) +
-                    " WHERE  CODMATRIZ =" + Motor.CrearParam(dcUpd, "CODMATRIZ", CodMatriz);
-            Motor.EjecutarNoQuery(dcUpd);
+            dcUpdHistorico.Parameters.Clear();
+            dcUpdHistorico.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET FECHAACTUALIZACION =" + Motor.CrearParam(dcUpdHistorico, "FECHAACTUALIZACION", DateTime.Now) +
+                    " WHERE  CODMATRIZ = (SELECT CODMATRIZINICIAL FROM MatrizML_TSS WHERE CodMatriz =" + Motor.CrearParam(dcUpdHistorico, "CODMATRIZ", CodMatriz) + ")";
+            Motor.EjecutarNoQuery(dcUpdHistorico);
 
 		}
 		/// <summary>
@@ -275,7 +275,7 @@ namespace EvbeLio.SO.BD
         public IDbCommand CargarFiltro(object Tema, object Jerarquia, object Matriz, object CodMatrizInicial)
         {   
            //se carga el command
-            using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 // The text starts empty and each non-empty filter adds a fragment beginning with "
                 // AND ", so the result has to be appended to a query that already has a WHERE
@@ -318,7 +318,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltroMatriz(object CodEmpresa)
         { 
-            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            IDbCommand dcSel = Motor.CrearCommand(cnBD);
             {
                 return dcSel;
             }
@@ -361,22 +361,23 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("MATRIZMLINICIAL_TSS ", "U");
             if (oEstado == "2")
             {
-                // Every row of the whole table that is in state 2 moves to 4, with no company
-                // filter. This has to run before this matrix is set to 2, or it would be moved to
-                // 4 as well. After the call, at most this matrix holds state 2.
-                dcUpdHistorico.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET ESTADO = 4  WHERE  ESTADO = 2";
+                // Every row of this matrix's company that is in state 2 moves to 4. This has to
+                // run before this matrix is set to 2, or it would be moved to 4 as well. After the
+                // call, at most this matrix holds state 2 within its company.
+                dcUpdHistorico.Parameters.Clear();
+                dcUpdHistorico.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET ESTADO = 4  WHERE  ESTADO = 2 AND CODEMPRESA = (SELECT CODEMPRESA FROM MATRIZMLINICIAL_TSS WHERE CODMATRIZ =" + Motor.CrearParam(dcUpdHistorico, "CODMATRIZ", oCodMatriz) + ")";
                 Motor.EjecutarNoQuery(dcUpdHistorico);
             }
 
 
-            dcUpd.Parameters.Clear();
+            dcUpdHistorico.Parameters.Clear();
             // The parameter named CODUSUARIO is bound to the USUARIOAPROBACION column.
-            dcUpd.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET ESTADO =" + Motor.CrearParam(dcUpd, "ESTADO", oEstado) +
-                                                    ",FECHAVERIFICA =" + Motor.CrearParam(dcUpd, "FECHAVERIFICA", Convert.ToDateTime(oFecha)) +
-                                                    ",USUARIOAPROBACION =" + Motor.CrearParam(dcUpd, "CODUSUARIO", oUsuario) +
-                                                    ",FECHAVIGENCIA =" + Motor.CrearParam(dcUpd, "FECHAVIGENCIA", Convert.ToDateTime(oFechaVigencia)) +
-                               " WHERE  CODMATRIZ =" + Motor.CrearParam(dcUpd, "CODMATRIZ", oCodMatriz);
-            Motor.EjecutarNoQuery(dcUpd);
+            dcUpdHistorico.CommandText = "UPDATE MATRIZMLINICIAL_TSS SET ESTADO =" + Motor.CrearParam(dcUpdHistorico, "ESTADO", oEstado) +
+                                                    ",FECHAVERIFICA =" + Motor.CrearParam(dcUpdHistorico, "FECHAVERIFICA", Convert.ToDateTime(oFecha)) +
+                                                    ",USUARIOAPROBACION =" + Motor.CrearParam(dcUpdHistorico, "CODUSUARIO", oUsuario) +
+                                                    ",FECHAVIGENCIA =" + Motor.CrearParam(dcUpdHistorico, "FECHAVIGENCIA", Convert.ToDateTime(oFechaVigencia)) +
+                               " WHERE  CODMATRIZ =" + Motor.CrearParam(dcUpdHistorico, "CODMATRIZ", oCodMatriz);
+            Motor.EjecutarNoQuery(dcUpdHistorico);
 
             // oEstado and oUsuario must not be null here. By this point both updates have already
             // run, so a throw leaves them applied with no audit entry.
