@@ -205,7 +205,7 @@ namespace EvbeLio.SO.BD
 
 		public IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio)
 		{
-			using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+			IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
 			{
 				// An argument whose text is empty adds no condition. CodSeccional is compared
 				// against CODEMPRESA.
@@ -246,8 +246,9 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("MATRIZPELIGROSPERSONA_TSS ", "I");
 
 			// This command is shared by the person and hazard insert and delete methods. Each call
-			// replaces its CommandText before executing. oCodigoRegistro fills CODPERSONA and
+			// replaces its parameters and CommandText before executing. oCodigoRegistro fills CODPERSONA and
 			// oCodigoLista fills CODMATRIZ.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO MATRIZPELIGROSPERSONA_TSS (CODPERSONA, CODMATRIZ, IDENTIFICACION, NOMBRE, CARGO) " +
 				" VALUES (" +
 				Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodigoRegistro) + ", " +
@@ -274,6 +275,7 @@ namespace EvbeLio.SO.BD
 			// CargarPeligro rewrites this same command before its own load, and both loads go
 			// through daDatosFecha. The CommandText set just before CargarDatos therefore decides
 			// the query, and the table name passed decides which DataTable is filled.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = @"SELECT CODPERSONA, CODMATRIZ, IDENTIFICACION, NOMBRE, CARGO
 				from  MATRIZPELIGROSPERSONA_TSS
                 where CODMATRIZ = " + Motor.CrearParam(dcSelFechas, "CODMATRIZ", oCodigoLista);
@@ -293,6 +295,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("MATRIZPELIGROSPERSONA_TSS ", "D");
 
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM MATRIZPELIGROSPERSONA_TSS " +
 				" WHERE CODPERSONA = " + Motor.CrearParam(dcInsDatos, "CODPERSONA", oCodPersona);
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -305,6 +308,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("MATRIZPELIGROSDETA_TSS ", "I");
 
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO MATRIZPELIGROSDETA_TSS (CODPELIGRO, CODMATRIZ," +
 										" CLASIFICACIONPELIGRO, DESCRIPCIONPELIGRO, " +
 										" DESCRIPCIONPELIGRO2, DETALLESITUACION, TIPOACTIVIDAD, " +
@@ -356,6 +360,7 @@ namespace EvbeLio.SO.BD
 			// Every join is a LEFT JOIN, so a detail row with no matching classification or area
 			// still comes back. Its VALOR columns and AREA are then null. AREA is read from the
 			// area table (t5), not from the detail row.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = @"SELECT t1.CODPELIGRO, t1.CODMATRIZ, t1.CLASIFICACIONPELIGRO, t2.VALOR VALORCLASIFICACIONPELIGRO, t1.DESCRIPCIONPELIGRO,  t3.VALOR VALORDESCRIPCIONPELIGRO, t1.DESCRIPCIONPELIGRO2,  t4.VALOR VALORDESCRIPCIONPELIGRO2, t1.DETALLESITUACION, t1.TIPOACTIVIDAD, t5.AREA, 
 										t1.PISO, t1.SERVIDORESEXPUESTOS, t1.CONTRATISTASEXPUESTOS, t1.VALORNIVELEXPOSICION, t1.NIVELEXPOSICION, t1.FUENTE, t1.MEDIO, t1.INDIVIDUO, t1.CONSECUENCIAEXPOSICION, 
 										t1.PROBABILIDADOCURRENCIA, t1.NIVELRIESGO, t1.ELIMINACION, t1.SUSTITUCION, t1.CONTROLESINGENIERIA, t1.CONTROLESADMINISTRATIVOS, t1.ELEMENTOSPROTECCION, t1.GENERAACCION, t1.GENERACAMBIOACTIVIDAD
@@ -381,6 +386,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("MATRIZPELIGROSDETA_TSS ", "D");
 
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM MATRIZPELIGROSDETA_TSS " +
 				" WHERE CODPELIGRO = " + Motor.CrearParam(dcInsDatos, "CODPELIGRO", oCodPeligro);
 			Motor.EjecutarNoQuery(dcInsDatos);
