@@ -266,7 +266,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltro(object oNit)
         {
-            using (IDbCommand dcMatrizRol = Motor.CrearCommand(cnBD))
+            IDbCommand dcMatrizRol = Motor.CrearCommand(cnBD);
             {
                 if (oNit.ToString() != "")
                     dcMatrizRol.CommandText += " AND " + Motor.Sql.DividirParaLike(oNit.ToString(), "NIT", dcMatrizRol) + " order by 1 desc";
