@@ -135,7 +135,7 @@ namespace EvbeLio.SO.BD
              Object Rol)
         {
             
-            using (System.Data.IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            System.Data.IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 // Each clause starts with " AND " so it can follow an existing condition; an empty
                 // value adds no clause, and a null argument throws.
@@ -148,7 +148,7 @@ namespace EvbeLio.SO.BD
              Object Conformacion)
         {
             
-            using (System.Data.IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            System.Data.IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 if (Conformacion.ToString() != "") dcSelFiltro.CommandText = dcSelFiltro.CommandText + " AND CONFORMACION = " + Motor.CrearParam(dcSelFiltro, "CONFORMACION", Conformacion.ToString());
                 return dcSelFiltro;
@@ -160,7 +160,7 @@ namespace EvbeLio.SO.BD
 , Object Responsabilidad)
         {
             
-            using (System.Data.IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            System.Data.IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 // The Responsabilidad clause is appended before the CODROL clause, so the
                 // parameter order follows that sequence.
