@@ -21,7 +21,7 @@ namespace EvbeLio.SO.BD
 		/// </summary>
 		public IDbCommand CargarFiltro(object Indicador, object Objetivo, object Meta)
 		{
-				using(IDbCommand dcAux = Motor.CrearCommand(cnBD))
+				IDbCommand dcAux = Motor.CrearCommand(cnBD);
 				{
 					if (Objetivo.ToString()!="")
 					dcAux.CommandText = dcAux.CommandText +
