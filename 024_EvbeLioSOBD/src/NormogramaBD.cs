@@ -304,7 +304,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltro(Object CodDocumento, Object TipoProceso, Object TipoDocumento, Object Estado, Object Acceso)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            IDbCommand dcSel = Motor.CrearCommand(cnBD);
             {
 
                 // An argument whose text is empty adds no condition for that field. Only non-empty
