@@ -230,41 +230,60 @@ namespace EvbeLio.SO.BD
             Object Fecha = System.DateTime.Now.ToString("yyyy-MM-dd");
             Motor.Seguridad.Permiso("MATRIZOBJETIVOGO_TSS ", "U");
             
-            // Approving (state "2") first moves every row already in state 2 to state 4, so only
-            // this matrix ends up in state 2. Running this after the update below would also move
-            // the matrix just approved.
-            if (oEstado =="2")
+            // The archive step and the update commit together, so a failure leaves the
+            // approved matrix as it was. A caller's own transaction is left to the caller.
+            bool bTransaccionPropia = !Motor.TransaccionActiva;
+            if (bTransaccionPropia)
+                Motor.BeginTransaction();
+            try
             {
-                dcUpdHistorico.CommandText = "UPDATE MATRIZOBJETIVOGO_TSS SET ESTADO = 4 " +
-                " WHERE  ESTADO = 2";
-                Motor.EjecutarNoQuery (dcUpdHistorico);
+                // Approving (state "2") first moves every row of the same company already in state 2
+                // to state 4, so only this matrix of its company ends up in state 2. Running this after
+                // the update below would also move the matrix just approved.
+                if (oEstado =="2")
+                {
+                    dcUpdHistorico.Parameters.Clear();
+                    dcUpdHistorico.CommandText = "UPDATE MATRIZOBJETIVOGO_TSS SET ESTADO = 4 " +
+                    " WHERE  ESTADO = 2 AND CODEMPRESA = (SELECT CODEMPRESA FROM MATRIZOBJETIVOGO_TSS WHERE CODMATRIZ = " +
+                    Motor.CrearParam(dcUpdHistorico, "CODMATRIZ", oCodMatriz) + ")";
+                    Motor.EjecutarNoQuery (dcUpdHistorico);
+                }
+
+
+                // The text and parameters are built on a new command on every call, so the shared
+                // objective update command keeps its own statement.
+                IDbCommand dcUpdMatriz = Motor.CrearCommand(cnBD);
+                // Convert.ToDateTime throws on a null or unparseable oFechaVigencia before anything is
+                // written. The state-4 move above is then rolled back with it.
+                dcUpdMatriz.CommandText =
+                     "UPDATE MATRIZOBJETIVOGO_TSS SET ESTADO =" + Motor.CrearParam(dcUpdMatriz, "ESTADO", oEstado)+
+                     ",FECHAVERIFICA =" + Motor.CrearParam(dcUpdMatriz, "FECHAVERIFICA", Convert.ToDateTime (Fecha))+
+                     ",USUARIOAPROBACION =" +Motor.CrearParam (dcUpdMatriz, "CODUSUARIO", oUsuario)+
+                     ",FECHAVIGENCIA =" + Motor.CrearParam(dcUpdMatriz, "FECHAVIGENCIA", Convert.ToDateTime (oFechaVigencia))+ 
+                     " WHERE  CODMATRIZ =" + Motor.CrearParam(dcUpdMatriz, "CODMATRIZ",oCodMatriz);
+                Motor.EjecutarNoQuery(dcUpdMatriz);
+                dcUpdMatriz.Dispose();
+                // Audit text is built only after the update succeeds. A null oUsuario throws here,
+                // and the changes above are rolled back.
+                string sValores = string.Format("ESTADO ={0}, CODUSUARIO={1}, CODMATRIZ={2}", 
+                    oEstado.ToString(), oUsuario.ToString(), oCodMatriz.ToString());
+                Motor.Auditoria.Pista("SO", "MATRIZOBJETIVOGO_TSS ", "U", sValores);
+                if (bTransaccionPropia)
+                    Motor.CommitTransaction();
             }
-
-
-            // The text and parameters are rebuilt on every call. Clearing first keeps CrearParam
-            // from adding parameters on top of those from an earlier call.
-            dcUpd.Parameters.Clear();
-            // Convert.ToDateTime throws on a null or unparseable oFechaVigencia before anything is
-            // written. The state-4 move above has already run by then.
-            dcUpd.CommandText =
-                 "UPDATE MATRIZOBJETIVOGO_TSS SET ESTADO =" + Motor.CrearParam(dcUpd, "ESTADO", oEstado)+
-                 ",FECHAVERIFICA =" + Motor.CrearParam(dcUpd, "FECHAVERIFICA", Convert.ToDateTime (Fecha))+
-                 ",USUARIOAPROBACION =" +Motor.CrearParam (dcUpd, "CODUSUARIO", oUsuario)+
-                 ",FECHAVIGENCIA =" + Motor.CrearParam(dcUpd, "FECHAVIGENCIA", Convert.ToDateTime (oFechaVigencia))+ 
-                 " WHERE  CODMATRIZ =" + Motor.CrearParam(dcUpd, "CODMATRIZ",oCodMatriz);
-            Motor.EjecutarNoQuery(dcUpd);
-            // Audit text is built only after the update succeeds. A null oUsuario throws here,
-            // after the row has changed.
-            string sValores = string.Format("ESTADO ={0}, CODUSUARIO={1}, CODMATRIZ={2}", 
-                oEstado.ToString(), oUsuario.ToString(), oCodMatriz.ToString());
-            Motor.Auditoria.Pista("SO", "MATRIZOBJETIVOGO_TSS ", "U", sValores);
+            catch
+            {
+                if (bTransaccionPropia && Motor.TransaccionActiva)
+                    Motor.RollbackTransaction();
+                throw;
+            }
         }
 
 
 
         public IDbCommand CargarFiltro (object   Objetivo, object CodMatriz)
         {
-            using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 // Only non-empty arguments add a condition, and each condition is joined with AND.
                 if (Objetivo.ToString() != "") dcSelFiltro.CommandText = dcSelFiltro.CommandText + " AND " +
@@ -279,7 +298,7 @@ namespace EvbeLio.SO.BD
    
         public IDbCommand CargarFiltroMatriz(decimal CodEmpresa)
         {
-            using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
 
                 return dcSelFiltro;
