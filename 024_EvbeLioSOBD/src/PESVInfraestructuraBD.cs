@@ -663,7 +663,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
 		/// condition. Any null argument throws on ToString.
 		/// </summary>
 		public IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio, object Eliminados) {
-			using (IDbCommand dcIDTabla = Motor.CrearCommand(cnBD)) {
+			IDbCommand dcIDTabla = Motor.CrearCommand(cnBD); {
 				#region "Filtro"
 				// Empresa
 				if (CodSeccional.ToString() != "")
@@ -763,7 +763,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
                                      " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             string sComando = String.Format("CODREGISTRO={0}", oCodRegistro.ToString());
-            Motor.Auditoria.Pista("SO", "PESVINFRAESTRUCTURAARC_TSS ", "D", sComando);
+            Motor.Auditoria.Pista("SO", "PESVINFRAESTRUCTURAACC_TSS ", "D", sComando);
         }
 		#endregion		
 		/// <summary>
