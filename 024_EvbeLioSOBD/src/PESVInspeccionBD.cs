@@ -461,7 +461,7 @@ namespace EvbeLio.SO.BD
             // Each clause is prefixed with " AND ", so the command text always starts with " AND "
             // and is a condition fragment rather than a full statement. With both filters empty
             // and Eliminados "No", the text is just " AND ACTIVO = 1".
-            using (IDbCommand dcCom = Motor.CrearCommand(cnBD))
+            IDbCommand dcCom = Motor.CrearCommand(cnBD);
             {
                 // All three arguments must be non-null, because ToString is called on each and a
                 // null reference throws here. Pass an empty string to skip the plate or company
