@@ -345,7 +345,7 @@ namespace EvbeLio.SO.BD
 		/// </summary>
 		public IDbCommand CargarFiltro(object Placa, object Marca, object Clase, object CodEmpresa, object Eliminados)
 		{
-			using (IDbCommand cm = Motor.CrearCommand(cnBD))
+			IDbCommand cm = Motor.CrearCommand(cnBD);
 			{
 				// DividirParaLike builds the Placa condition and adds its parameters to cm, so the
 				// parameters and the text stay on the same command.
@@ -637,7 +637,7 @@ namespace EvbeLio.SO.BD
 		/// </summary>
 		public void CargarTecnomecanica(decimal oCodigoLista)
 		{
-			Motor.Seguridad.Permiso("PESVVEHICULOSOAT_TSS", "S");
+			Motor.Seguridad.Permiso("PESVVEHICULOTECNO_TSS", "S");
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODVEHICULO, NUMERO, EXPEDICION, VENCIMIENTO\r\n\t\t\t\tfrom  PESVVEHICULOTECNO_TSS \r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOTECNO_TSS");
