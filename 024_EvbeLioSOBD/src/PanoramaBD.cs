@@ -163,7 +163,7 @@ namespace EvbeLio.SO.BD
 		/// </summary>
 		public IDbCommand CargarFiltro(object CodPanorama, object Panorama, object FechaIni, object FechaFin, object Estado)
 		{
-			using (var cmdFiltro = Motor.CrearCommand(cnBD))
+			var cmdFiltro = Motor.CrearCommand(cnBD);
 			{
 				if (CodPanorama.ToString() != "")
 					cmdFiltro.CommandText += " AND CODPANORAMA = " + Motor.CrearParam(cmdFiltro, "CODPANORAMA", CodPanorama);
@@ -220,15 +220,16 @@ namespace EvbeLio.SO.BD
 					if (!drSelPano.IsDBNull(1))
 						fechaFinPanoActual = drSelPano.GetDateTime(1);
 
-					// fechaFin is only replaced while it is DBNull. The substitute computed from
-					// the first stored row therefore stays in force for all later rows.
-					if (fechaFin == DBNull.Value)
-						fechaFin = fechaIni <= fechaInicioPanoActual ? fechaInicioPanoActual.AddDays(1) : fechaIni.AddDays(1);
+					// A DBNull fechaFin is replaced by a substitute computed afresh for each
+					// stored row.
+					object fechaFinNuevo = fechaFin;
+					if (fechaFinNuevo == DBNull.Value)
+						fechaFinNuevo = fechaIni <= fechaInicioPanoActual ? fechaInicioPanoActual.AddDays(1) : fechaIni.AddDays(1);
 
 					// The two tests together cover any overlap of closed ranges. This one checks
 					// whether the stored start falls inside the new range, and the next one checks
 					// whether the new start falls inside the stored range.
-					if (fechaIni <= fechaInicioPanoActual & (DateTime)fechaFin >= fechaInicioPanoActual)
+					if (fechaIni <= fechaInicioPanoActual & (DateTime)fechaFinNuevo >= fechaInicioPanoActual)
 						return true;
 
 					if ((fechaInicioPanoActual <= fechaIni & fechaFinPanoActual >= fechaIni))
