@@ -251,11 +251,11 @@ namespace EvbeLio.SO.BD
 	/// </summary>
 	public class PanoramaDetLsSel : LsSel
 	{
-		public PanoramaDetLsSel(Motor MotorBD, decimal CodPanorama, decimal CodAreaTrabajo, decimal CodFuenteRiesgo, decimal CodFactorRiesgo)
+		public PanoramaDetLsSel(Motor MotorBD, decimal CodPanorama, string CodAreaTrabajo, decimal CodFuenteRiesgo, decimal CodFactorRiesgo)
 			: base(MotorBD, "PanoramaDet_TSS", "CodPanoramaDet", "CodPanoramaDet", false)
 		{
 			base.AgregarItemTodo = false;
-			string strCondicion = "CodPanorama =" + CodPanorama.ToString() + " and CodAreaTrabajo=" + CodAreaTrabajo + " and  CodFuenteRiesgo=" + CodFuenteRiesgo + " and  CodFactorRiesgo=" + CodFactorRiesgo;
+			string strCondicion = "CodPanorama =" + CodPanorama.ToString() + " and CodAreaTrabajo=" + MotorBD.Sql.Cadena(CodAreaTrabajo.ToString()) + " and  CodFuenteRiesgo=" + CodFuenteRiesgo + " and  CodFactorRiesgo=" + CodFactorRiesgo;
 			base.Condicion = strCondicion;
 		}
 
