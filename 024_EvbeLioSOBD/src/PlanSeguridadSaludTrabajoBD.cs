@@ -85,7 +85,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "S");
 
-            using (IDbCommand dcFlt = Motor.CrearCommand(cnBD))
+            IDbCommand dcFlt = Motor.CrearCommand(cnBD);
             {
                 // DBNull.Value means no plan filter. Any other value adds the condition with a
                 // leading AND.
@@ -253,7 +253,7 @@ namespace EvbeLio.SO.BD
 
         public IDbCommand CargarFiltroActividad( object CodPrograma, object CodSubPrograma)
         {
-            using (IDbCommand dcFlt = Motor.CrearCommand(cnBD))
+            IDbCommand dcFlt = Motor.CrearCommand(cnBD);
             {
                 // Each filter is appended with a leading AND, so the query it is joined to must
                 // already end in a WHERE clause. An empty value adds no condition. Both arguments
