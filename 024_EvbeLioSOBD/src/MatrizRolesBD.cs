@@ -70,6 +70,7 @@ namespace EvbeLio.SO.BD
         public void CargarMatriz(string oCodMatriz)
         {
             Motor.Seguridad.Permiso("MATRIZROLESREGISTRO_TSS", "S");
+            dcSelMatriz.Parameters.Clear();
             dcSelMatriz.CommandText = "select CODREGISTRO, (SELECT NIT FROM matrizroles_tss WHERE codmatriz = t1.CODMATRIZ) NIT, " +
                 "CODITEMROL CODITEMROL1, CODITEMCONFORMACION CODITEMCONFORMACION1, CODITEMRESPONSABILIDAD CODITEMRESPONSABILIDAD1, " +
                 "(select item from matrizrolesitem_tss where codmatrizitem = t1.CODITEMROL ) CODITEMROL," +
@@ -106,6 +107,7 @@ namespace EvbeLio.SO.BD
             object oFechaRegistra = DateTime.Now.ToString("yyyy-MM-dd");
             object oEstado = "1";
             Motor.Seguridad.Permiso("MATRIZROLES_TSS ", "I");
+            dcInsMatriz.Parameters.Clear();
             dcInsMatriz.CommandText = "INSERT INTO MATRIZROLES_TSS (nit,CODUSUARIO,ESTADO,CODMATRIZ,FECHAREGISTRA,CODREGISTRO, CODEMPRESA) VALUES (" + Motor.CrearParam(dcInsMatriz, "Nit", oNit)
                 + ", " + Motor.CrearParam(dcInsMatriz, "CODUSUARIO", oCodUsuario) + "," + Motor.CrearParam(dcInsMatriz, "ESTADO", oEstado) + "," + Motor.CrearParam(dcInsMatriz, "CODMATRIZ", oCodMatriz) + "," + Motor.CrearParam(dcInsMatriz, "FECHAREGISTRA", Convert.ToDateTime(oFechaRegistra))
                 + "," + Motor.CrearParam(dcInsMatriz, "CODREGISTRO", oCodRegistro) + "," + Motor.CrearParam(dcInsMatriz, "CODEMPRESA", CodEmpresa) + ")";
@@ -125,6 +127,7 @@ namespace EvbeLio.SO.BD
         {
             int vCodItem = 0;
             Motor.Seguridad.Permiso("MATRIZROLESREGISTRO_TSS ", "S");
+            dcSelDetalle.Parameters.Clear();
             dcSelDetalle.CommandText = "SELECT 1 FROM  MATRIZROLESREGISTRO_TSS WHERE CODMATRIZ = " + Motor.CrearParam(dcSelDetalle, "CODMATRIZ", oCodMatriz) + " AND CODITEMROL = " + Motor.CrearParam(dcSelDetalle, "CODITEMROL", oItemRol) + " AND CODITEMCONFORMACION = " + Motor.CrearParam(dcSelDetalle, "CODITEMCONFORMACION", oItemconformacion) + " AND CODITEMRESPONSABILIDAD = " + Motor.CrearParam(dcSelDetalle, "CODITEMRESPONSABILIDAD", oItemResponsabilidad);
             vCodItem = Convert.ToInt32(Motor.LeerEscalar(dcSelDetalle, 0));
 
@@ -143,6 +146,7 @@ namespace EvbeLio.SO.BD
             object oFechaRegistra = DateTime.Now.ToString("yyyy-MM-dd");
             object oEstado = "1";
             Motor.Seguridad.Permiso("MATRIZROLESREGISTRO_TSS ", "I");
+            dcInsDetalle.Parameters.Clear();
             dcInsDetalle.CommandText = "INSERT INTO MATRIZROLESREGISTRO_TSS (CODREGISTRO,CODMATRIZ,CODITEMROL,CODITEMCONFORMACION,CODITEMRESPONSABILIDAD,ESTADO,FECHAREGISTRA) VALUES (" + Motor.CrearParam(dcInsDetalle, "CODREGISTRO", oCodRegistro)
                 + ", " + Motor.CrearParam(dcInsDetalle, "CODMATRIZ", oCodMatriz) + "," + Motor.CrearParam(dcInsDetalle, "CODITEMROL", oItemRol) + "," + Motor.CrearParam(dcInsDetalle, "CODITEMCONFORMACION", oItemconformacion) + "," + Motor.CrearParam(dcInsDetalle, "CODITEMRESPONSABILIDAD", oItemResponsabilidad) + "," + Motor.CrearParam(dcInsDetalle, "ESTADO", oEstado) + "," + Motor.CrearParam(dcInsDetalle, "FECHAREGISTRA", Convert.ToDateTime(oFechaRegistra))
                 + ")";
@@ -169,12 +173,14 @@ namespace EvbeLio.SO.BD
             {
                 // Moves every header already at state 3 for the same NIT to state 5. This leaves
                 // the updated row as the only one at state 3 for that NIT.
+                dcUpdverificacionHistorico.Parameters.Clear();
                 dcUpdverificacionHistorico.CommandText = "UPDATE MATRIZROLES_TSS SET ESTADO =5  WHERE  ESTADO = 3 " +
                     "AND NIT IN (SELECT NIT FROM MATRIZROLES_TSS WHERE CODREGISTRO =" + Motor.CrearParam(dcUpdverificacionHistorico, "CODREGISTRO", oCodMatriz) + ")";
 
                 Motor.EjecutarNoQuery(dcUpdverificacionHistorico);
             }
 
+            dcUpdverificacion.Parameters.Clear();
             dcUpdverificacion.CommandText = "UPDATE MATRIZROLES_TSS SET ESTADO =" + Motor.CrearParam(dcUpdverificacion, "ESTADO", oEstado) + ",FECHAVERIFICA =" + Motor.CrearParam(dcUpdverificacion, "FECHAVERIFICA", Convert.ToDateTime(oFechaVerifica)) + ",USUARIOVERIFICA =" + Motor.CrearParam(dcUpdverificacion, "CODUSUARIO", oUsuario) + ",FECHAVIGENCIA =" + Motor.CrearParam(dcUpdverificacion, "FECHAVIGENCIA", Convert.ToDateTime(oFechaVigencia)) + " WHERE  CODREGISTRO =" + Motor.CrearParam(dcUpdverificacion, "CODREGISTRO", oCodMatriz);
 
             Motor.EjecutarNoQuery(dcUpdverificacion);
@@ -191,6 +197,7 @@ namespace EvbeLio.SO.BD
         {
             object oFechaRegistra = DateTime.Now.ToString("yyyy-MM-dd");
             Motor.Seguridad.Permiso("MATRIZROLESREGISTRO_TSS", "D");
+            dcUpdDetalle.Parameters.Clear();
             dcUpdDetalle.CommandText = "DELETE FROM MATRIZROLESREGISTRO_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcUpdDetalle, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcUpdDetalle);
 
@@ -227,6 +234,7 @@ namespace EvbeLio.SO.BD
         {
             object oFechaRegistra = DateTime.Now.ToString("yyyy-MM-dd");
             Motor.Seguridad.Permiso("MATRIZROLES_TSS", "D");
+            dcUpdDetalle.Parameters.Clear();
             dcUpdDetalle.CommandText = "DELETE FROM MATRIZROLES_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcUpdDetalle, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcUpdDetalle);
 
@@ -240,6 +248,7 @@ namespace EvbeLio.SO.BD
         public void CargarRegistro(string oCodMatriz)
         {
             Motor.Seguridad.Permiso("MATRIZROLES_TSS", "S");
+            dcSelRegistroRol.Parameters.Clear();
             dcSelRegistroRol.CommandText = "select  \r\n                        CODMATRIZ,\r\n                        NIT,\r\n                        CODUSUARIO,\r\n                        ESTADO,\r\n                        FECHAREGISTRA,\r\n                        CODREGISTRO FROM  MATRIZROLES_TSS WHERE CODREGISTRO = " + Motor.CrearParam(dcSelRegistroRol, "CODREGISTRO", oCodMatriz);
 
             Motor.CargarDatos(dsMatrizRoles, daInsRegistroRol, "MATRIZROLES_TSS");

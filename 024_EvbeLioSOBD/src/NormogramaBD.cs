@@ -115,6 +115,7 @@ namespace EvbeLio.SO.BD
 
             // dcInsDatos is shared by the three detail inserts and the three detail deletes. Each
             // method rewrites the whole command text just before executing it.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO NORMOGRAMAFECHA_TSS (CODFECHA, CODDOCUMENTO, FECHA, OBSERVACION) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos,"CODFECHA", oCODFECHA) + ", " + Motor.CrearParam(dcInsDatos,"CODDOCUMENTO", oCODDOCUMENTO) + ", " + Motor.CrearParam(dcInsDatos,"FECHA", Convert.ToDateTime(oFECHA)) + ", " + Motor.CrearParam(dcInsDatos,"OBSERVACION", oOBSERVACION) + ")";
 
@@ -131,6 +132,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("NORMOGRAMACC_TSS ", "I");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO NORMOGRAMACC_TSS (CODCONTROL, CODDOCUMENTO, VERSION, FECHA, JUSTIFICACION, RESPONSABLE, SOPORTE) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos,"CODCONTROL", oCODCONTROL) + ", " + Motor.CrearParam(dcInsDatos,"CODDOCUMENTO", oCODDOCUMENTO) + ", " + Motor.CrearParam(dcInsDatos,"VERSION", oVERSION) + ", " + Motor.CrearParam(dcInsDatos,"FECHA", Convert.ToDateTime(oFECHA)) + ", " + Motor.CrearParam(dcInsDatos,"JUSTIFICACION", oJUSTIFICACION) + ", " + Motor.CrearParam(dcInsDatos,"RESPONSABLE", oRESPONSABLE) + ", " + Motor.CrearParam(dcInsDatos,"SOPORTE", oSOPORTE) + ")";
 
@@ -146,6 +148,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("NORMOGRAMAEXT_TSS ", "I");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO NORMOGRAMAEXT_TSS (CODREGISTRO, CODDOCUMENTO, DESCRIPCION, FECHA, SOPORTE) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos,"CODREGISTRO", oCODREGISTRO) + ", " + Motor.CrearParam(dcInsDatos,"CODDOCUMENTO", oCODDOCUMENTO) + ", " + Motor.CrearParam(dcInsDatos,"DESCRIPCION", oDESCRIPCION) + ", " + Motor.CrearParam(dcInsDatos,"FECHA", Convert.ToDateTime(oFECHA)) + ", " + Motor.CrearParam(dcInsDatos,"SOPORTE", oSOPORTE) + ")";
 
@@ -358,6 +361,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("NORMOGRAMAFECHA_TSS", "S");
 			// The parameter is created together with its value on each call, so the command text
 			// and value are set together before the load.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODFECHA, CODDOCUMENTO, FECHA, OBSERVACION  from  NORMOGRAMAFECHA_TSS  t1  \r\n                where CODDOCUMENTO = " + Motor.CrearParam(dcSelFechas,"CODDOCUMENTO", oCODDOCUMENTO);
 			Motor.CargarDatos(dsNormograma, daDatosFecha, "NORMOGRAMAFECHA_TSS");
 		}
@@ -366,6 +370,7 @@ namespace EvbeLio.SO.BD
 		{
 			Motor.Seguridad.Permiso("NORMOGRAMACC_TSS", "S");
 
+            dcSelCC.Parameters.Clear();
             dcSelCC.CommandText = "SELECT CODCONTROL, CODDOCUMENTO, VERSION, FECHA, JUSTIFICACION, RESPONSABLE, SOPORTE,";
 
             // The concatenation operator depends on the engine: "+" for SQL Server and "||" for
@@ -395,6 +400,7 @@ namespace EvbeLio.SO.BD
 			// This shares dcSelCC and daDatosCC with CargarCC, so each call overwrites the command
 			// text before loading. The rows go to a different table of the data set,
 			// "NORMOGRAMAEXT_TSS" instead of "NORMOGRAMACC_TSS".
+			dcSelCC.Parameters.Clear();
 			dcSelCC.CommandText = "SELECT CODREGISTRO, CODDOCUMENTO, DESCRIPCION, FECHA, SOPORTE from  NORMOGRAMAEXT_TSS  WHERE    \r\n                CODDOCUMENTO = " + Motor.CrearParam(dcSelCC,"CODDOCUMENTO", oCODDOCUMENTO);
 			Motor.CargarDatos(dsNormograma, daDatosCC, "NORMOGRAMAEXT_TSS");
         }
@@ -443,6 +449,7 @@ namespace EvbeLio.SO.BD
 		    Motor.Seguridad.Permiso("NORMOGRAMAFECHA_TSS ", "D");
 			
 			// ELIMINAR
+			 dcInsDatos.Parameters.Clear();
 			 dcInsDatos.CommandText = "DELETE FROM NORMOGRAMAFECHA_TSS  WHERE CODFECHA = " + Motor.CrearParam(dcInsDatos,"CODFECHA", oCodFecha);
 			
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -456,6 +463,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("NORMOGRAMAEXT_TSS ", "D");
 
             // ELIMINAR
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM NORMOGRAMAEXT_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 
             Motor.EjecutarNoQuery(dcInsDatos);
@@ -469,6 +477,7 @@ namespace EvbeLio.SO.BD
 		    Motor.Seguridad.Permiso("NORMOGRAMACC_TSS ", "D");
 			
 			// ELIMINAR
+			 dcInsDatos.Parameters.Clear();
 			 dcInsDatos.CommandText = "DELETE FROM NORMOGRAMACC_TSS  WHERE CODCONTROL = " + Motor.CrearParam(dcInsDatos,"CODCONTROL", oCodCC);
 			
 			Motor.EjecutarNoQuery(dcInsDatos);

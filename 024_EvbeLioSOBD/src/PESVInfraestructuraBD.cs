@@ -603,6 +603,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
 			Motor.Seguridad.Permiso("PESVINFRAESTRUCTURAARC_TSS ", "I");
 			// Rebuilt on every call because dcInsDatos is shared with document deletes and with
 			// incident inserts and deletes.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVINFRAESTRUCTURAARC_TSS (CODREGISTRO, CODINFRAESTRUCTURA, FECHACARGA, CODSOPORTE, NOMBRE)  "+
                                      "VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINFRAESTRUCTURA", CodInfraestructura) + ", " + Motor.CrearParam(dcInsDatos, "FECHACARGA", DateTime.Now) + ", " + Motor.CrearParam(dcInsDatos, "CODSOPORTE", CodSoporte) + "," +
                                                     " " + Motor.CrearParam(dcInsDatos, "NOMBRE", Nombre) + ")";
@@ -623,6 +624,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
 			Motor.Seguridad.Permiso("PESVINFRAESTRUCTURAARC_TSS", "S");
 			// dcSelFechas is shared with CargarIncidencias, so its text is set again on each load.
 			// The tabs and line breaks are only whitespace inside the SQL.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODINFRAESTRUCTURA, FECHACARGA, CODSOPORTE, NOMBRE" +
                                       "\r\n\t\t\t\t" +
                                       "from  PESVINFRAESTRUCTURAARC_TSS\t\t\t\t" +
@@ -649,6 +651,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
 		public void EliminarDocumento(object oCodRegistro) {
 			Motor.Seguridad.Permiso("PESVINFRAESTRUCTURAARC_TSS ", "D");
 			// This replaces whatever text the last document or incident call left on dcInsDatos.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVINFRAESTRUCTURAARC_TSS " +
                                      " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -698,6 +701,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
             Motor.Seguridad.Permiso("PESVINFRAESTRUCTURAACC_TSS ", "I");
 			// Both dates are DateTime, so they always carry a value. Here the caller supplies
 			// FECHACARGA, whereas document inserts take it from the clock.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVINFRAESTRUCTURAACC_TSS (CODREGISTRO, CODINFRAESTRUCTURA, FECHACARGA, CODSOPORTE, NOMBRE, " +
 				"FECHAMONITOREO, CLASIFICACION, AREA, LUGAR) " +
 				" VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODINFRAESTRUCTURA", CodInfraestructura) + ", " + 
@@ -722,6 +726,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
             // The aliases fix the column names that consumers of DataSourceIncidentes see, such as
             // FECHAMONITOREO arriving as FechaIncidencia. Renaming an alias renames that column
             // for them.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODREGISTRO CODREGISTRO, CODINFRAESTRUCTURA CODINFRAESTRUCTURA, FECHACARGA FECHACARGA, CODSOPORTE CODSOPORTE, NOMBRE NOMBRE, FECHAMONITOREO  FechaIncidencia, CLASIFICACION Clasificacion, " +
                                       "AREA Area, LUGAR Lugar \r\n" +
                                       "                                        from  PESVINFRAESTRUCTURAACC_TSS  t1 \r\n" +
@@ -759,6 +764,7 @@ object CumpleRequisitos, object IdentificacionDiligencia, object NombreDiligenci
         {
             Motor.Seguridad.Permiso("PESVINFRAESTRUCTURAACC_TSS ", "D");
             // This shares dcInsDatos, so the text is replaced on every call.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM PESVINFRAESTRUCTURAACC_TSS " +
                                      " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);

@@ -288,6 +288,7 @@ namespace EvbeLio.SO.BD
             // insert in Insertar. The column list and the value list must stay in the same order
             // and length: 55 named columns plus Activo, 56 values in all. A column added to one
             // list and not the other shifts every later value.
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO PESVINSPECCION_TSS (" +
                "codRegistro, " +
                 "CodEmpleado, " +
@@ -517,6 +518,7 @@ namespace EvbeLio.SO.BD
             // This reuses dcIns and its connection, replacing the inspection text set in
             // InsertarInspeccion. The lists hold 52 named columns plus Activo, 53 values, and they
             // must stay aligned one to one.
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO PESVENCUESTA_TSS " +
                 "(CodRegistro, CodEmpleado, NombreEmpleado, Fecha, CodSeccional, CodCiudad, CodEdificio, Sexo, RangoEdad, TipoContratacion, AreaTrabajo, Cargo, CargoConductor, LicenciaConduccion, CategoriaLicencia, VigenciaLicencia, ExperienciaConduccion, TenidoAccidente, CircunstanciaAccidente, LugarAccidente, IncidenteTransito, InfraccionTransito, QuienPlanifica, ConduceVehiculo, KilometrosMes, ConduceMasSeis, HorasDiaConduce, MediosDesplazamiento, KilometrosDiarios, TiempoDesplazamiento, InspeccionVehiculo, FactoresInspeccion, RealizaMantenimiento, ConsideracionSeguridad, PausasActivas, MantenimientoDescanso, HorasDormir, TiempoDescansar, ChequeosMedicos, ChequeoMedicoDescripcion, CapacitacionesSeguridad, CapacitacionesSeguridadCual, HabladoCelular, ManosLibres, VelocidadSuperior, EfectosAlcohol, CinturonSeguridad, Sobrecupo, FactoresRiesgo, CausasRiesgo, PreocupaRama, FrecuenciaDesplazar, Activo) VALUES " +
                 "(" + Motor.CrearParam(dcIns, "CodRegistro", oCodRegistro) +

@@ -387,6 +387,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOMANT_TSS ", "I");
 			// The text and its parameters are rebuilt on the shared dcInsDatos for each call,
 			// because every child table uses this command for its inserts and deletes.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOMANT_TSS (CODREGISTRO, CODVEHICULO, TIPO, FECHA, KILOMETRAJE) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -410,6 +411,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOMANT_TSS", "S");
 			// Loads every maintenance row for the vehicle key given. The parameter holds the
 			// vehicle's CodRegistro, even though it is named oCodigoLista.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODVEHICULO, TIPO, FECHA, KILOMETRAJE\r\n\t\t\t\tfrom  PESVVEHICULOMANT_TSS\r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			// The rows go into the PESVVEHICULOMANT_TSS table of dsPrincipal, and
@@ -432,6 +434,7 @@ namespace EvbeLio.SO.BD
 		{
 			// Child rows are physically deleted, unlike vehicles, which are only retired.
 			Motor.Seguridad.Permiso("PESVVEHICULOMANT_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOMANT_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			// The key is CODREGISTRO of the child row, not the vehicle code, so exactly that one
@@ -447,6 +450,7 @@ namespace EvbeLio.SO.BD
 		public void InsertarComparendo(object CodRegistro, object CodVehiculo, object Comparendo, object Fecha, object FechaNotificacion, object Estado)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOCOMP_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOCOMP_TSS (CODREGISTRO, CODVEHICULO, COMPARENDO, FECHA, FECHANOTIFICACION, ESTADO) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -467,6 +471,7 @@ namespace EvbeLio.SO.BD
 		public void CargarComparendo(decimal oCodigoLista)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOCOMP_TSS", "S");
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODVEHICULO, COMPARENDO, FECHA, FECHANOTIFICACION, ESTADO\r\n\t\t\t\tfrom  PESVVEHICULOCOMP_TSS\r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOCOMP_TSS");
@@ -480,6 +485,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOCOMP_TSS", "S");
 			// Only rows whose ESTADO equals the literal 'Pendiente' are counted. For a vehicle
 			// with three fines, two 'Pendiente' and one 'Pagado', the result is 2.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT COUNT(*)\r\n\t\t\t\tfrom  PESVVEHICULOCOMP_TSS\r\n" +
 				"                where ESTADO = 'Pendiente' AND CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			// COUNT(*) always returns one row, so a vehicle with no fines gives 0.
@@ -500,6 +506,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarComparendo(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOCOMP_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOCOMP_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -513,6 +520,7 @@ namespace EvbeLio.SO.BD
 		public void InsertarIngreso(object CodRegistro, object CodVehiculo, object FechaMatricula, object FechaIngreso, object Propietario)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOING_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOING_TSS (CODREGISTRO, CODVEHICULO, FECHAMATRICULA, FECHAINGRESO, PROPIETARIO) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -532,6 +540,7 @@ namespace EvbeLio.SO.BD
 		public void CargarIngreso(decimal oCodigoLista)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOING_TSS", "S");
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODVEHICULO, FECHAMATRICULA, FECHAINGRESO, PROPIETARIO\r\n\t\t\t\tfrom  PESVVEHICULOING_TSS\r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOING_TSS");
@@ -551,6 +560,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarIngreso(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOING_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOING_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -564,6 +574,7 @@ namespace EvbeLio.SO.BD
 		public void InsertarSOAT(object CodRegistro, object CodVehiculo, object Numero, object Compania, object expedicion, object inicio, object vencimiento)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOSOAT_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOSOAT_TSS (CODREGISTRO, CODVEHICULO, NUMERO, CODCOMPANIA, EXPEDICION, INICIO, VENCIMIENTO) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -587,6 +598,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOSOAT_TSS", "S");
 			// INNER JOIN leaves out any SOAT row whose CODCOMPANIA has no match in PESVTIPO_TSS.
 			// COMPANIA carries the joined VALOR text.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT t.CODREGISTRO, t.CODVEHICULO, t.NUMERO, t.CODCOMPANIA, t1.VALOR COMPANIA, t.EXPEDICION, t.INICIO, t.VENCIMIENTO\r\n\t\t\t\tfrom  PESVVEHICULOSOAT_TSS t\r\n\t\t\t\tINNER JOIN PESVTIPO_TSS t1 ON (t.CODCOMPANIA = t1.CODREGISTRO)\r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOSOAT_TSS");
@@ -606,6 +618,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarSOAT(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOSOAT_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOSOAT_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -619,6 +632,7 @@ namespace EvbeLio.SO.BD
 		public void InsertarTecnomecanica(object CodRegistro, object CodVehiculo, object Numero, object expedicion, object vencimiento)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOTECNO_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOTECNO_TSS (CODREGISTRO, CODVEHICULO, NUMERO, EXPEDICION, VENCIMIENTO) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -638,6 +652,7 @@ namespace EvbeLio.SO.BD
 		public void CargarTecnomecanica(decimal oCodigoLista)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOTECNO_TSS", "S");
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODVEHICULO, NUMERO, EXPEDICION, VENCIMIENTO\r\n\t\t\t\tfrom  PESVVEHICULOTECNO_TSS \r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOTECNO_TSS");
@@ -657,6 +672,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarTecnomecanica(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOTECNO_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOTECNO_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -670,6 +686,7 @@ namespace EvbeLio.SO.BD
 		public void InsertarUbicacion(object CodRegistro, object CodVehiculo, object Ubicacion, object CodCorporacion, object Ciudad, object Despacho)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOUBI_TSS ", "I");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOUBI_TSS (CODREGISTRO, CODVEHICULO, UBICACION, CODCORPORACION, CIUDAD, DESPACHO) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -692,6 +709,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOUBI_TSS", "S");
 			// LEFT JOIN keeps location rows without a matching PESVTIPO_TSS row, and in those rows
 			// Corporacion is null.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT t.CODREGISTRO, t.CODVEHICULO, t.UBICACION, t.CODCORPORACION, t1.VALOR Corporacion, t.CIUDAD, t.DESPACHO\r\n\t\t\t\tfrom  PESVVEHICULOUBI_TSS t\r\n\t\t\t\tLEFT JOIN PESVTIPO_TSS t1 ON (t.CODCORPORACION = t1.CODREGISTRO)\t\t\t\t\r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOUBI_TSS");
@@ -711,6 +729,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarUbicacion(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOUBI_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOUBI_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -734,6 +753,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOARC_TSS ", "I");
 			// Documents link to the vehicle through CODPESVVEHICULO, while the other child tables
 			// use CODVEHICULO.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOARC_TSS (CODREGISTRO, CODPESVVEHICULO, FECHACARGA, CODSOPORTE, NOMBRE) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -757,6 +777,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOARC_TSS", "S");
 			// The filter is on CODPESVVEHICULO, which matches the column written by
 			// InsertarDocumento.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODPESVVEHICULO, FECHACARGA, CODSOPORTE, NOMBRE\r\n\t\t\t\tfrom  PESVVEHICULOARC_TSS\t\t\t\t\r\n" +
 				"                where CODPESVVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODPESVVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOARC_TSS");
@@ -776,6 +797,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarDocumento(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOARC_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOARC_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			Motor.EjecutarNoQuery(dcInsDatos);
@@ -791,6 +813,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("PESVVEHICULOCON_TSS ", "I");
 			// Driver rows hold identification, name and phone numbers. All of them also go into
 			// the audit text built below.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO PESVVEHICULOCON_TSS (CODREGISTRO, CODVEHICULO, FECHAENTREGA, IDENTIFICACION, NOMBRE, CARGO, CELULAR, TELEFONO) " +
 				" VALUES (" + 
 				Motor.CrearParam(dcInsDatos, "CODREGISTRO", CodRegistro) + ", " +
@@ -813,6 +836,7 @@ namespace EvbeLio.SO.BD
 		public void CargarConductor(decimal oCodigoLista)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOCON_TSS", "S");
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODVEHICULO, FECHAENTREGA, IDENTIFICACION, NOMBRE, CARGO, CELULAR, TELEFONO\r\n\t\t\t\tfrom  PESVVEHICULOCON_TSS\t\t\t\t\r\n" +
 				"                where CODVEHICULO = " + Motor.CrearParam(dcSelFechas, "CODVEHICULO", oCodigoLista); 
 			Motor.CargarDatos(dsPrincipal, daDatosFecha, "PESVVEHICULOCON_TSS");
@@ -832,6 +856,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarConductor(object oCodRegistro)
 		{
 			Motor.Seguridad.Permiso("PESVVEHICULOCON_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM PESVVEHICULOCON_TSS " +
 				" WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro) ; 
 			Motor.EjecutarNoQuery(dcInsDatos);

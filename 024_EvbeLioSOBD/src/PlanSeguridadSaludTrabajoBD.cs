@@ -72,6 +72,7 @@ namespace EvbeLio.SO.BD
 
             // CrearParam returns the placeholder to splice into the SQL and attaches the value to
             // the same command.
+            dcSel.Parameters.Clear();
             dcSel.CommandText = "SELECT codPlanSegSalTrabajo, descripcion, fechaini, fechafin, estado, plantaasignada, edificio,propio,arrendado,comodato FROM PlanSegSalTrabajo_TSO" + " WHERE codPlanSegSalTrabajo = " + Motor.CrearParam(dcSel, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 
             Motor.CargarDatos(dsPlanSeguridadSaludTrabajo, daDatos, "PlanSegSalTrabajo_TSO");
@@ -100,6 +101,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "S");
 
+            dcSelEmpleados.Parameters.Clear();
             dcSelEmpleados.CommandText = "SELECT ps.codPlanSegSalTrabajo, e.codempleado, e.empleado " + "FROM PlanSegSalTrabajoXEmp_TSO ps, Empleado_VIPP e WHERE e.codempleado = ps.codempleado " + " AND ps.codPlanSegSalTrabajo = " + Motor.CrearParam(dcSelEmpleados, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 
             Motor.CargarDatos(dsPlanSeguridadSaludTrabajoFlt, daEmpleados, "PlanSegSalTrabajoXEmp_TSO");
@@ -109,6 +111,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "S");
 
+            dcSelMetas.Parameters.Clear();
             dcSelMetas.CommandText = "SELECT ps.codPlanSegSalTrabajo, ps.codmeta, ps.meta " + "FROM PlanSegSalTrabajoXMet_TSO ps WHERE ps.codPlanSegSalTrabajo = " + Motor.CrearParam(dcSelMetas, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 
             Motor.CargarDatos(dsPlanSeguridadSaludTrabajoFlt, daMetas, "PlanSegSalTrabajoXMet_TSO");
@@ -122,6 +125,7 @@ namespace EvbeLio.SO.BD
             // under ACTIVIDADCRONOGRAMAEVENTO_TSO, not in the goals table of the filter dataset.
             // When a seccional has no matching Empresa_TPP row, the LEFT JOIN keeps the event and
             // the name reads 'Nacional'.
+            dcSelMetas.Parameters.Clear();
             dcSelMetas.CommandText = "SELECT codevento, seccional, COALESCE(t1.EMPRESA, 'Nacional') nombreseccional, fechainicio, fechafin, intensidadhoraria, personasprogramadas, personasasistentes, codsoporte FROM ActividadCronogramaEvento_TSO t LEFT JOIN Empresa_TPP t1 ON (t.SECCIONAL = t1.CODEMPRESA) WHERE t.CodActividad = " + Motor.CrearParam(dcSelMetas, "CodActividad", codActividad);
 
             // A negative CodSeccional skips the filter and returns every event of the activity.
@@ -140,6 +144,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("ActividadCronogramaEvento", "S");
 
+            dcSelMetas.Parameters.Clear();
             dcSelMetas.CommandText = "SELECT CODEVENTO, FECHAINICIO, FECHAFIN, INTENSIDADHORARIA, PERSONASPROGRAMADAS, PERSONASASISTENTES, CODSOPORTE  from  ActividadCronogramaEvento_TSO  t1 \r\n                where CODEVENTO = " + Motor.CrearParam(dcSelMetas, "CODEVENTO", oCODEVENTO);
 
             Motor.CargarDatos(dsPlanSeguridadSaludTrabajo, daMetas, "ACTIVIDADCRONOGRAMAEVENTO_TSO");
@@ -154,6 +159,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "I");
 
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO PlanSegSalTrabajo_TSO (codPlanSegSalTrabajo, descripcion, fechaini, fechafin, estado,plantaasignada,edificio,propio, arrendado, comodato)" + " VALUES (" + Motor.CrearParam(dcIns, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo) + ", " + Motor.CrearParam(dcIns, "Descripcion", descripcion) + ", " + Motor.CrearParam(dcIns, "FechaIni", fechaIni) + ", " + Motor.CrearParam(dcIns, "FechaFin", fechaFin) + ", " + Motor.CrearParam(dcIns, "Estado", estado) + 
             ", " + Motor.CrearParam(dcIns, "plantaasignada", plantaasignada) + ", " + Motor.CrearParam(dcIns, "Edificio", edificio) + ", " + Motor.CrearParam(dcIns, "Propio", propio)+
             ", " + Motor.CrearParam(dcIns, "Arrendado", arrendado)+ ", " + Motor.CrearParam(dcIns, "Comodato", comodato) + ")";
@@ -170,6 +176,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "I");
 
+            dcInsEmpleado.Parameters.Clear();
             dcInsEmpleado.CommandText = "INSERT INTO PlanSegSalTrabajoXEmp_TSO (codempleado, codPlanSegSalTrabajo)" + " VALUES (" + Motor.CrearParam(dcInsEmpleado, "CodEmpleado", codEmpleado) + ", " + Motor.CrearParam(dcInsEmpleado, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo) + ")";
             Motor.EjecutarNoQuery(dcInsEmpleado);
 
@@ -186,6 +193,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("ACTIVIDADPLANSEGSAL", "I");
 
+            dcInsEmpleado.Parameters.Clear();
             dcInsEmpleado.CommandText = "INSERT INTO ACTIVIDADPLANSEGSAL_TSO (CODACTIVIDAD, CODPROGRAMA, CODSUBPROGRAMA, ACTIVIDAD)" + " VALUES (" + Motor.CrearParam(dcInsEmpleado, "CODACTIVIDAD", codActividad)
                 + ", " + Motor.CrearParam(dcInsEmpleado, "CODPROGRAMA", codPrograma) +", " + Motor.CrearParam(dcInsEmpleado, "CODSUBPROGRAMA", CodSubPrograma) +
                 ", " + Motor.CrearParam(dcInsEmpleado, "ACTIVIDAD", Actividad) + ")";
@@ -204,6 +212,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("ACTIVIDADPLANSEGSAL", "U");
 
+            dcInsEmpleado.Parameters.Clear();
             dcInsEmpleado.CommandText = "UPDATE ACTIVIDADPLANSEGSAL_TSO SET  ACTIVIDAD = " + Motor.CrearParam(dcInsEmpleado, "ACTIVIDAD", Actividad) + " WHERE CODACTIVIDAD = " + Motor.CrearParam(dcInsEmpleado, "CODACTIVIDAD", codActividad);
 
             Motor.EjecutarNoQuery(dcInsEmpleado);
@@ -223,6 +232,7 @@ namespace EvbeLio.SO.BD
 
                 Motor.Seguridad.Permiso("ACTIVIDADPLANSEGSAL", "D");
 
+                dcDel.Parameters.Clear();
                 dcDel.CommandText = "DELETE FROM ACTIVIDADPLANSEGSAL_TSO WHERE codactividad = " + Motor.CrearParam(dcDel, "CodActividad", codActividad);
 
                 Motor.EjecutarNoQuery(dcDel);
@@ -246,6 +256,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("ACTIVIDADPLANSEGSAL", "S");
 
+            dcSelMetas.Parameters.Clear();
             dcSelMetas.CommandText = "SELECT codactividad, codprograma, codsubprograma, actividad " + " FROM ACTIVIDADPLANSEGSAL_TSO WHERE CodActividad = " + Motor.CrearParam(dcSelMetas, "CodActividad", codActividad);
 
             Motor.CargarDatos(dsPlanSeguridadSaludTrabajo, daMetas, "ACTIVIDADPLANSEGSAL_TSO");
@@ -272,6 +283,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "I");
 
+            dcInsMeta.Parameters.Clear();
             dcInsMeta.CommandText = "INSERT INTO PlanSegSalTrabajoXMet_TSO (codmeta, codPlanSegSalTrabajo, meta)" + " VALUES (" + Motor.CrearParam(dcInsMeta, "CodMeta", codMeta) + ", " + Motor.CrearParam(dcInsMeta, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo) + ", " + Motor.CrearParam(dcInsMeta, "Meta", meta) + ")";
             Motor.EjecutarNoQuery(dcInsMeta);
 
@@ -289,6 +301,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "U");
 
+            dcUpd.Parameters.Clear();
             dcUpd.CommandText = "UPDATE PlanSegSalTrabajo_TSO SET descripcion = " +
                 Motor.CrearParam(dcUpd, "Descripcion", descripcion) + ",  estado = " +
                 Motor.CrearParam(dcUpd, "Estado", estado) + ",  plantaasignada = " +
@@ -315,16 +328,19 @@ namespace EvbeLio.SO.BD
             {
                 Motor.BeginTransaction();
 
+                dcDelEmpleado.Parameters.Clear();
                 dcDelEmpleado.CommandText = "DELETE FROM PlanSegSalTrabajoXEmp_TSO WHERE codPlanSegSalTrabajo = " + Motor.CrearParam(dcDelEmpleado, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 
                 Motor.EjecutarNoQuery(dcDelEmpleado);
 
+                dcDelMeta.Parameters.Clear();
                 dcDelMeta.CommandText = "DELETE FROM PlanSegSalTrabajoXMet_TSO WHERE codPlanSegSalTrabajo = " + Motor.CrearParam(dcDelMeta, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 
                 Motor.EjecutarNoQuery(dcDelMeta);
 
                 Motor.Seguridad.Permiso("PlanSegSalTrabajo", "D");
 
+                dcDel.Parameters.Clear();
                 dcDel.CommandText = "DELETE FROM PlanSegSalTrabajo_TSO WHERE codPlanSegSalTrabajo = " + Motor.CrearParam(dcDel, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 
                 Motor.EjecutarNoQuery(dcDel);
@@ -354,6 +370,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "U");
 
+            dcDelEmpleado.Parameters.Clear();
             dcDelEmpleado.CommandText = "DELETE FROM PlanSegSalTrabajoXEmp_TSO WHERE codempleado = " + Motor.CrearParam(dcDelEmpleado, "CodEmpleado", codEmpleado) +
              " AND codPlanSegSalTrabajo = " + Motor.CrearParam(dcDelEmpleado, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 
@@ -373,6 +390,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("PlanSegSalTrabajo", "U");
 
+            dcDelMeta.Parameters.Clear();
             dcDelMeta.CommandText = "DELETE FROM PlanSegSalTrabajoXMet_TSO WHERE codmeta = " + Motor.CrearParam(dcDelMeta, "CodMeta", codMeta) +
                 " AND codPlanSegSalTrabajo = " + Motor.CrearParam(dcDelMeta, "CodPlanSegSalTrabajo", codPlanSegSalTrabajo);
 

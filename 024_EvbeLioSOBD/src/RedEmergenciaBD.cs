@@ -92,6 +92,7 @@ namespace EvbeLio.SO.BD
       
             // dcInsDatos is shared with EliminarEntidad, so its CommandText is rebuilt on every
             // call instead of being fixed in the constructor.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO REDEMERGENCIAENTIDAD_TSS (CODENTIDAD, CODREDEMERGENCIA, EVENTO, TIPOENTIDAD, ENTIDAD, CODCIUDAD, DIRECCION, TELEFONO, EXTENSION) "
                                                                     +" VALUES (" + Motor.CrearParam(dcInsDatos, "CODENTIDAD", oCodigoRegistro)
                                                                                  + ", " + Motor.CrearParam(dcInsDatos, "CODREDEMERGENCIA", oCodigoRed)
@@ -203,7 +204,7 @@ namespace EvbeLio.SO.BD
         public IDbCommand CargarFiltro(object CodSeccional,
                                       object CodCiudad, object CodEdificio)
         {
-            using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
             {
                    
                 // Each non-empty argument appends a clause that starts with AND, so the text only
@@ -245,6 +246,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("REDEMERGENCIAENTIDAD_TSS", "S");
             // The LEFT JOIN keeps entity rows whose CODCIUDAD has no match in CIUDAD_TH; for those
             // rows CIUDAD comes back null.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT t.CODENTIDAD, t.CODREDEMERGENCIA, t.EVENTO, t.TIPOENTIDAD, t.ENTIDAD, t.CODCIUDAD, t2.CIUDAD, t.DIRECCION, t.TELEFONO, t.EXTENSION " +
                                      "from  REDEMERGENCIAENTIDAD_TSS  t LEFT JOIN CIUDAD_TH t2 ON (t.CODCIUDAD = t2.CODCIUDAD)  \r\n"+
                 "                where CODREDEMERGENCIA = " + Motor.CrearParam(dcSelFechas, "CODREDEMERGENCIA", oCodRed);
@@ -265,6 +267,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("REDEMERGENCIAENTIDAD_TSS ", "D");
             // This overwrites the text InsertarEntidad left on the shared dcInsDatos command.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM REDEMERGENCIAENTIDAD_TSS  " +
                 " WHERE CODENTIDAD = " + Motor.CrearParam(dcInsDatos, "CODENTIDAD", oCodEntidad);
 

@@ -99,6 +99,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("CONTRATISTASINFOOBS_TSS ", "I");
             // dcInsDatos is shared with EliminarObservacion. Each call replaces the whole text, so
             // the last statement built is the one that runs.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO CONTRATISTASINFOOBS_TSS (CODOBSERVACION, CODCONTRATO, TIPOOOBSERVACION, TIPOACTO, ACTO, " +
                     "FECHAINICIAL, FECHAFINAL, OBSERVACION, CODSOPORTE)  VALUES ("
                     + Motor.CrearParam(dcInsDatos, "CODOBSERVACION", oCodigoObservacion) + ", "
@@ -276,6 +277,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("FONDOXEMPLEADO_VUPP", "S");
             // The whole text is replaced with "=", so filters from an earlier call never carry
             // over. This command and its adapter are also used by CargarObservaciones.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT t1.CODEMPLEADO, t1.EMPLEADO, t1.CODFONDO, t1.TERCERO, t1.CODFONDOTIPO, t1.FONDOTIPO, t1.FECHAAFILIACION, t1.FECHADESAFILIACION, t1.FECHAEFECTIVA, t1.NOVEDADTIPO, t2.NIT " +
                 @"from  FONDOXEMPLEADO_VUPP  t1, TERCEROS_TCL t2
                 where t1.CODFONDO = t2.CODTERCERO AND  t1.CODEMPLEADO = " + Motor.CrearParam(dcSelFechas, "CODEMPLEADO", oCodEmpleado);
@@ -303,6 +305,7 @@ namespace EvbeLio.SO.BD
         public void CargarObservaciones(decimal oCodContrato)
         {
             Motor.Seguridad.Permiso("CONTRATISTASINFOOBS_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODOBSERVACION, CODCONTRATO, TIPOOOBSERVACION, TIPOACTO, ACTO, FECHAINICIAL, FECHAFINAL, OBSERVACION, CODSOPORTE " +
                 @"from  CONTRATISTASINFOOBS_TSS  t1  
                 where CODCONTRATO = " + Motor.CrearParam(dcSelFechas, "CODCONTRATO", oCodContrato);
@@ -321,6 +324,7 @@ namespace EvbeLio.SO.BD
         public void EliminarObservacion(object oCodRegistro)
         {
             Motor.Seguridad.Permiso("CONTRATISTASINFOOBS_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM CONTRATISTASINFOOBS_TSS  WHERE CODOBSERVACION = " + Motor.CrearParam(dcInsDatos, "CODOBSERVACION", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);
             string sXML = string.Format("CODOBSERVACION={0}" , oCodRegistro.ToString());

@@ -129,6 +129,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("RENDICIONCUENTASSOP_TSS ", "I");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO RENDICIONCUENTASSOP_TSS (CODRENDICIONSOPORTE, CODRENDICION, SOPORTE, TIPOSOPORTE) " +
                                         " VALUES (" + Motor.CrearParam(dcInsDatos, "CODRENDICIONSOPORTE", oCodRendicionSoporte) + ", " +
                                                 Motor.CrearParam(dcInsDatos, "CODRENDICION", oCodRendicion) + ", " +
@@ -279,6 +280,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("RENDICIONCUENTASSOP_TSS", "S");
 
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODRENDICIONSOPORTE, SOPORTE, TIPOSOPORTE  from  RENDICIONCUENTASSOP_TSS  t1  \r\n" +
                 "                where CODRENDICION = " + Motor.CrearParam(dcSelFechas, "CODRENDICION", oCodRendicion);
 
@@ -293,6 +295,7 @@ namespace EvbeLio.SO.BD
         public void EliminarSoporte(object oCodRegistro)
         {
             Motor.Seguridad.Permiso("RENDICIONCUENTASSOP_TSS ", "D");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM RENDICIONCUENTASSOP_TSS " +
                                         " WHERE CODRENDICIONSOPORTE = " +
                                         Motor.CrearParam(dcInsDatos, "CODRENDICIONSOPORTE", oCodRegistro);

@@ -49,6 +49,7 @@ namespace EvbeLio.SO.BD
             // The permission check comes first. The audit trail is written only after the data has
             // loaded, so a failed load leaves no trail.
             this.Motor.Seguridad.Permiso("ResultadoInspeccion", "S");
+            this.dcSel.Parameters.Clear();
             this.dcSel.CommandText = "SELECT codresultadoinspeccion, codcentrotrabajo, codzona, fecharealizacion, codcuantificacionriesgo, condicionsubestandar, accionescorrectivas, fechalimite, observaciones, fechaseguimiento, fechacumplimiento, cumplimiento, motivonocumplimiento, accioncorrectivaejecutada FROM ResultadoInspeccion_TSO WHERE codresultadoinspeccion = " + this.Motor.CrearParam(this.dcSel, "CodResultadoInspeccion", codResultadoInspeccion);
             // Fills the table that DataSource returns. The name passed here must match the one
             // read by that property.
@@ -114,6 +115,7 @@ namespace EvbeLio.SO.BD
                 this.Motor.BeginTransaction();
                 this.Motor.Seguridad.Permiso("ResultadoInspeccion", "I");
 
+                this.dcIns.Parameters.Clear();
                 this.dcIns.CommandText = "INSERT INTO ResultadoInspeccion_TSO (codresultadoinspeccion, codcentrotrabajo, codzona, fecharealizacion, codcuantificacionriesgo, condicionsubestandar, accionescorrectivas, fechalimite, observaciones, fechaseguimiento, fechacumplimiento, cumplimiento, motivonocumplimiento, accioncorrectivaejecutada) VALUES (" + this.Motor.CrearParam(this.dcIns, "CodResultadoInspeccion", codResultadoInspeccion) + ", " + this.Motor.CrearParam(this.dcIns, "CodCentroTrabajo", codCentroTrabajo) + ", " + this.Motor.CrearParam(this.dcIns, "CodZona", codZona) + ", " + this.Motor.CrearParam(this.dcIns, "FechaRealizacion", fechaRealizacion) + ", " + this.Motor.CrearParam(this.dcIns, "CodCuantificacionRiesgo", codCuantificacionRiesgo) + ", " + this.Motor.CrearParam(this.dcIns, "CondicionSubEstandar", condicionSubEstandar) + ", " + this.Motor.CrearParam(this.dcIns, "AccionesCorrectivas", accionesCorrectivas) + ", " + this.Motor.CrearParam(this.dcIns, "FechaLimite", fechaLimite) + ", " + this.Motor.CrearParam(this.dcIns, "Observaciones", observaciones) + ", " + this.Motor.CrearParam(this.dcIns, "FechaSeguimiento", fechaSeguimiento) + ", " + this.Motor.CrearParam(this.dcIns, "FechaCumplimiento", fechaCumplimiento) + ", " + this.Motor.CrearParam(this.dcIns, "Cumplimiento", cumplimiento) + ", " + this.Motor.CrearParam(this.dcIns, "MotivoNoCumplimiento", motivoNoCumplimiento) + ", " + this.Motor.CrearParam(this.dcIns, "AccionCorrectivaEjecutada", accionCorrectivaEjecutada) + ")";
                 // The result row is written before its responsables. Both writes and the audit
                 // trail commit together or roll back together.
@@ -172,6 +174,7 @@ namespace EvbeLio.SO.BD
                 // The key column is written back with its own value. The WHERE names the
                 // CodResultadoInspeccion parameter already created for the SET list instead of
                 // creating it again.
+                this.dcUpd.Parameters.Clear();
                 this.dcUpd.CommandText = "UPDATE ResultadoInspeccion_TSO SET codresultadoinspeccion = " + this.Motor.CrearParam(this.dcUpd, "CodResultadoInspeccion", codResultadoInspeccion) + ",  codcentrotrabajo = " + this.Motor.CrearParam(this.dcUpd, "CodCentroTrabajo", codCentroTrabajo) + ",  codzona = " + this.Motor.CrearParam(this.dcUpd, "CodZona", codZona) + ",  fecharealizacion = " + this.Motor.CrearParam(this.dcUpd, "FechaRealizacion", fechaRealizacion) + ",  codcuantificacionriesgo = " + this.Motor.CrearParam(this.dcUpd, "CodCuantificacionRiesgo", codCuantificacionRiesgo) + ",  condicionsubestandar = " + this.Motor.CrearParam(this.dcUpd, "CondicionSubEstandar", condicionSubEstandar) + ",  accionescorrectivas = " + this.Motor.CrearParam(this.dcUpd, "AccionesCorrectivas", accionesCorrectivas) + ",  fechalimite = " + this.Motor.CrearParam(this.dcUpd, "FechaLimite", fechaLimite) + ",  observaciones = " + this.Motor.CrearParam(this.dcUpd, "Observaciones", observaciones) + ",  fechaseguimiento = " + this.Motor.CrearParam(this.dcUpd, "FechaSeguimiento", fechaSeguimiento) + ",  fechacumplimiento = " + this.Motor.CrearParam(this.dcUpd, "FechaCumplimiento", fechaCumplimiento) + ",  cumplimiento = " + this.Motor.CrearParam(this.dcUpd, "Cumplimiento", cumplimiento) + ",  motivonocumplimiento = " + this.Motor.CrearParam(this.dcUpd, "MotivoNoCumplimiento", motivoNoCumplimiento) + ",  accioncorrectivaejecutada = " + this.Motor.CrearParam(this.dcUpd, "AccionCorrectivaEjecutada", accionCorrectivaEjecutada) + " WHERE codresultadoinspeccion = " + this.Motor.NombreParam("CodResultadoInspeccion");
 
                 this.Motor.EjecutarNoQuery(this.dcUpd);
@@ -205,10 +208,12 @@ namespace EvbeLio.SO.BD
             // Replace-all semantics: every existing responsable of the result is deleted, then
             // both lists are inserted again. Only callers that have begun a transaction make this
             // atomic.
+            this.dcDelResponsable.Parameters.Clear();
             this.dcDelResponsable.CommandText = "DELETE FROM InspeccionResponsable_TSO WHERE codresultadoinspeccion = " + this.Motor.CrearParam(this.dcDelResponsable, "CodResultadoInspeccion", codResultadoInspeccion);
             this.Motor.EjecutarNoQuery(this.dcDelResponsable);
 
             //Insertando los responsables de la inspección
+            this.dcInsResponsable.Parameters.Clear();
             this.dcInsResponsable.CommandText = "INSERT INTO InspeccionResponsable_TSO (codresultadoinspeccion, codempleado, responsabilidad) VALUES (" + this.Motor.CrearParam(this.dcInsResponsable, "CodResultadoInspeccion") + ", " + this.Motor.CrearParam(this.dcInsResponsable, "CodEmpleado") + ", " + this.Motor.CrearParam(this.dcInsResponsable, "Responsabilidad") + ")";
             string _ResponsablesAuditoria = string.Empty;
             // A null list throws NullReferenceException here. An empty list inserts nothing and
@@ -264,12 +269,14 @@ namespace EvbeLio.SO.BD
                 // caller already has one active.
                 this.Motor.Seguridad.Permiso("ResultadoInspeccion", "D");
                 //Eliminar los responsables de la inspección
+                this.dcDelResponsable.Parameters.Clear();
                 this.dcDelResponsable.CommandText = "DELETE FROM InspeccionResponsable_TSO WHERE codresultadoinspeccion = " + this.Motor.CrearParam(this.dcDelResponsable, "CodResultadoInspeccion", codResultadoInspeccion);
                 // Responsable rows are deleted before the result row so none is left referring to
                 // a deleted result.
                 this.Motor.EjecutarNoQuery(this.dcDelResponsable);
 
                 //Eliminar el resultado de la inspección
+                this.dcDel.Parameters.Clear();
                 this.dcDel.CommandText = "DELETE FROM ResultadoInspeccion_TSO WHERE codresultadoinspeccion = " + this.Motor.CrearParam(this.dcDel, "CodResultadoInspeccion", codResultadoInspeccion);
                 this.Motor.EjecutarNoQuery(this.dcDel);
 

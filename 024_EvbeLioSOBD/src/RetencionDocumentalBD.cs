@@ -94,6 +94,7 @@ namespace EvbeLio.SO.BD
 			// dcInsDatos is shared with EliminarControl, so its text is rewritten on each call.
 			// FECHA goes through Convert.ToDateTime, so a text date that can't be parsed throws
 			// before anything is written.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO RETENCIONDOCUMENTALCC_TSS (CODCONTROL, CODDOCUMENTO, CODIGO, FECHA, NOMBRE, RESPONSABLE, SOPORTE)" + 
                 "  VALUES (" + Motor.CrearParam(dcInsDatos, "CODCONTROL", oCODCONTROL) + 
                 ", " + Motor.CrearParam(dcInsDatos, "CODDOCUMENTO", oCODDOCUMENTO) + 
@@ -192,6 +193,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("RETENCIONDOCUMENTALCC_TSS", "S");
 			// The trailing comma is needed because the responsible's full-name column is appended
 			// next. The text is rebuilt from scratch on every call, so appended parts don't stack.
+			dcSelCC.Parameters.Clear();
 			dcSelCC.CommandText = "SELECT CODCONTROL, CODDOCUMENTO, CODIGO, FECHA, NOMBRE, RESPONSABLE, SOPORTE,";
 			if(Motor.Certificado.TipoBD == EVROLIN.HG.BD.EnumTipoBD.SqlServer)
 			{
@@ -226,6 +228,7 @@ namespace EvbeLio.SO.BD
 		public void EliminarControl(object oCodCC)
 		{
 			Motor.Seguridad.Permiso("RETENCIONDOCUMENTALCC_TSS ", "D");
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM RETENCIONDOCUMENTALCC_TSS  WHERE CODCONTROL = " + Motor.CrearParam(dcInsDatos, "CODCONTROL", oCodCC);
 			Motor.EjecutarNoQuery(dcInsDatos);
 			string tsFilaNueva = string.Format("CODCONTROL={0}",	oCodCC.ToString());						

@@ -208,6 +208,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("VIGILANCIAEPIDEMIOSVESEG_TSS ", "I");
 
 			//-----------------------------------------
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO VIGILANCIAEPIDEMIOSVESEG_TSS (CODREGISTRO, CODREGISTROSVE, FECHA, SEGUIMIENTOPOR, OBSERVACION, CODSOPORTE) "
 									+ " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODREGISTROSVE", oCodigoGrupo) + ", " 
 									+ Motor.CrearParam(dcInsDatos, "FECHA", oFecha) + ", " + Motor.CrearParam(dcInsDatos, "SEGUIMIENTOPOR", oSeguimientoPor) + ", " + Motor.CrearParam(dcInsDatos, "OBSERVACION", oObservacion) + ", "
@@ -238,6 +239,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("VIGILANCIAEPIDEMIOSVEREC_TSS ", "I");
 
 			//-----------------------------------------
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "INSERT INTO VIGILANCIAEPIDEMIOSVEREC_TSS (CODREGISTRO, CODREGISTROSVE, CODSOPORTE) "
 									+ " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODREGISTROSVE", oCodigoGrupo) + ", "
 									+ Motor.CrearParam(dcInsDatos, "CODSOPORTE", oCodSoporte) + ")";
@@ -533,6 +535,7 @@ namespace EvbeLio.SO.BD
 
 			// oCodGrupo is the code of the parent case, matched against CODREGISTROSVE, so all
 			// follow-ups of that case are loaded into one table of dsPrincipal.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODREGISTROSVE, FECHA, SEGUIMIENTOPOR, OBSERVACION, CODSOPORTE from  VIGILANCIAEPIDEMIOSVESEG_TSS  t1  \r\n"
 										+ "                where CODREGISTROSVE = " + Motor.CrearParam(dcSelFechas, "CODREGISTROSVE", oCodGrupo);
 
@@ -564,6 +567,7 @@ namespace EvbeLio.SO.BD
 			// This replaces the follow-up query on the same command, so the text has to be set on
 			// every call before CargarDatos. The adapter has no query of its own and would
 			// otherwise rerun the previous one.
+			dcSelFechas.Parameters.Clear();
 			dcSelFechas.CommandText = "SELECT CODREGISTRO, CODREGISTROSVE, CODSOPORTE from  VIGILANCIAEPIDEMIOSVEREC_TSS  t1  \r\n"
 										+ "                where CODREGISTROSVE = " + Motor.CrearParam(dcSelFechas, "CODREGISTROSVE", oCodGrupo);
 
@@ -596,6 +600,7 @@ namespace EvbeLio.SO.BD
 
             // Reuses dcInsDatos with new text. Whatever insert text an earlier call left on it is
             // replaced before execution.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM VIGILANCIAEPIDEMIOSVESEG_TSS  WHERE CODREGISTRO = "+ Motor.CrearParam(dcInsDatos,"CODREGISTRO",oCodRegistro);
 			Motor.EjecutarNoQuery(dcInsDatos);
 
@@ -617,6 +622,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("VIGILANCIAEPIDEMIOSVEREC_TSS ", "D");
 
 			// Replaces the shared command text on dcInsDatos, just as EliminarSeguimiento does.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText = "DELETE FROM VIGILANCIAEPIDEMIOSVEREC_TSS  WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
 			Motor.EjecutarNoQuery(dcInsDatos);
 

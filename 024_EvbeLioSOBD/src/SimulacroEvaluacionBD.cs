@@ -259,6 +259,7 @@ namespace EvbeLio.SO.BD
 
             // The same command serves the insert and delete of both activities and evaluations, so
             // its text is rebuilt on every call rather than prepared once in the constructor.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO SIMULACROEVALUACIONACT_TSS" + 
                                         " (" + "CODREGISTRO" + ", " + "CODSIMULACRO" + ", " + "FechaHora" + ", " + "Actividad" + ", " + "IdentificacionResponsable" + ", " + "NombreResponsable" + ") " + 
                                         " VALUES (" + Motor.CrearParam(dcInsDatos,"CODREGISTRO",oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos,"CODSIMULACRO",oCodigoSimulacro) + ", " + Motor.CrearParam(dcInsDatos,"FechaHora",oFechaHora) + ", " + Motor.CrearParam(dcInsDatos,"Actividad",oActividad) + ", " + Motor.CrearParam(dcInsDatos,"IdentificacionResponsable",oIdentificacionResponsable) + ", " + Motor.CrearParam(dcInsDatos,"NombreResponsable",oNombreResponsable) + ")" ;
@@ -278,6 +279,7 @@ namespace EvbeLio.SO.BD
             // Activities and evaluations share this command and adapter; each load method sets its
             // own text first, so the two can be called in any order. Each load fills its own table
             // in dsPrincipal.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODREGISTRO, CODSIMULACRO, FechaHora, Actividad, IdentificacionResponsable, NombreResponsable\r\n" +
 				"\t\t\t\tfrom  SIMULACROEVALUACIONACT_TSS\r\n" +
                 "                where CODSIMULACRO = " + Motor.CrearParam(dcSelFechas, "CODSIMULACRO", oCodigoLista);
@@ -304,6 +306,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("SIMULACROEVALUACIONACT_TSS ", "D");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE" +
                                      " FROM " + "SIMULACROEVALUACIONACT_TSS" + " " +
                                      " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
@@ -322,6 +325,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("SIMULACROEVALUACIONCAL_TSS ", "I");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO SIMULACROEVALUACIONCAL_TSS" + 
                                         " (" + "CODREGISTRO" + ", " + "CODSIMULACRO" + ", " + "TipoEvaluacion" + ", " + "ItemEvaluacion" + ", " + "Resultado" + ", " + "Observacion" + ") " + 
                                         " VALUES (" + Motor.CrearParam(dcInsDatos,"CODREGISTRO",oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos,"CODSIMULACRO",oCodigoSimulacro) + ", " + Motor.CrearParam(dcInsDatos,"TipoEvaluacion",oTipoEvaluacion) + ", " + Motor.CrearParam(dcInsDatos,"ItemEvaluacion",oItemEvaluacion) + ", " + Motor.CrearParam(dcInsDatos,"Resultado",oResultado) + ", " + Motor.CrearParam(dcInsDatos,"Observacion",oObservacion) + ")" ;
@@ -341,6 +345,7 @@ namespace EvbeLio.SO.BD
             // SIMULACROEMERGENCIATIPO_TSS is joined twice, once for the type description and once
             // for the item description. Because both are inner joins, an item whose type or item
             // code has no entry there is dropped from the result.
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT t1.CODREGISTRO, t1.CODSIMULACRO, t1.TipoEvaluacion, t2.VALOR DescTipoEvaluacion, t1.ItemEvaluacion, t3.VALOR DescItemValuacion, t1.Resultado, t1.Observacion\r\n" +
 				"\t\t\t\tfrom  SIMULACROEVALUACIONCAL_TSS t1\r\n" +
 				"\t\t\t\tINNER JOIN SIMULACROEMERGENCIATIPO_TSS t2 ON (t1.TipoEvaluacion = t2.CODCLASIFICACION)\r\n" +
@@ -368,6 +373,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("SIMULACROEVALUACIONCAL_TSS ", "D");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE" +
                                      " FROM " + "SIMULACROEVALUACIONCAL_TSS" + " " +
                                      " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);

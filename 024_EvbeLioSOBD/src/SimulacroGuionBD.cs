@@ -197,6 +197,7 @@ namespace EvbeLio.SO.BD
         {
 
             Motor.Seguridad.Permiso("SIMULACROGUIONACT_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO SIMULACROGUIONACT_TSS (CODREGISTRO, CODSIMULACRO, FechaHora, Mensaje, IDENTIFICACIONRESPONSABLE, NOMBRERESPONSABLE, Dirigido, OtroCual, MedioEnvio, Acciones) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODSIMULACRO", oCodigoSimulacro)
                 + ", " + Motor.CrearParam(dcInsDatos, "FechaHora", oFechaHora) + ", " + Motor.CrearParam(dcInsDatos, "Mensaje", oMensaje) + ", " + Motor.CrearParam(dcInsDatos, "IDENTIFICACIONRESPONSABLE", oIdentificacionResponsable) + ", " + Motor.CrearParam(dcInsDatos, "NOMBRERESPONSABLE", oNombreResponsable) + 
@@ -224,6 +225,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("SIMULACROGUIONACT_TSS", "S");
 
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = "SELECT CODREGISTRO, CODSIMULACRO, FechaHora, Mensaje, IDENTIFICACIONRESPONSABLE, NOMBRERESPONSABLE, Dirigido, OtroCual, MedioEnvio, Acciones\r\n\t\t\t\tfrom  SIMULACROGUIONACT_TSS\r\n                where CODSIMULACRO = " + Motor.CrearParam(dcSelFechas, "CODSIMULACRO", oCodigoLista);
            
             Motor.CargarDatos(dsPrincipal, daDatosFecha, "SIMULACROGUIONACT_TSS");
@@ -245,6 +247,7 @@ namespace EvbeLio.SO.BD
         {
             Motor.Seguridad.Permiso("SIMULACROGUIONACT_TSS ", "D");
 
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM SIMULACROGUIONACT_TSS " +
                 " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);

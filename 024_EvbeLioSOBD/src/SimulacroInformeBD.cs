@@ -195,6 +195,7 @@ namespace EvbeLio.SO.BD
         public void InsertarSoporte(object oCodigoRegistro, object oCodigoSimulacro, object oCodSoporte)
         {
             Motor.Seguridad.Permiso("SIMULACROINFORMESOP_TSS ", "I");
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "INSERT INTO SIMULACROINFORMESOP_TSS (CODREGISTRO, CODSIMULACRO, CodSoporte) " +
                 " VALUES (" + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + Motor.CrearParam(dcInsDatos, "CODSIMULACRO", oCodigoSimulacro) + ", " + Motor.CrearParam(dcInsDatos, "CodSoporte", oCodSoporte) + ")";
             Motor.EjecutarNoQuery(dcInsDatos);
@@ -212,6 +213,7 @@ namespace EvbeLio.SO.BD
         public void CargarSoporte(decimal oCodigoLista)
         {
             Motor.Seguridad.Permiso("SIMULACROINFORMESOP_TSS", "S");
+            dcSelFechas.Parameters.Clear();
             dcSelFechas.CommandText = @"SELECT CODREGISTRO, CODSIMULACRO, CodSoporte
 				from  SIMULACROINFORMESOP_TSS
                 where CODSIMULACRO = " + Motor.CrearParam(dcSelFechas, "CODSIMULACRO", oCodigoLista);
@@ -232,6 +234,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("SIMULACROINFORMESOP_TSS ", "D");
             // The command text is replaced here because the insert may have left its own text on
             // this shared command.
+            dcInsDatos.Parameters.Clear();
             dcInsDatos.CommandText = "DELETE FROM SIMULACROINFORMESOP_TSS " +
                 " WHERE CODREGISTRO = " + Motor.CrearParam(dcInsDatos, "CODREGISTRO", oCodRegistro);
             Motor.EjecutarNoQuery(dcInsDatos);

@@ -411,6 +411,7 @@ namespace EvbeLio.SO.BD
 			// The command text and parameter values are set together on every call, and dcInsDatos
 			// is shared by the activity and role insert and delete methods. The statement is
 			// rebuilt here rather than in the constructor for that reason.
+			this.dcInsDatos.Parameters.Clear();
 			this.dcInsDatos.CommandText = "INSERT INTO SIMULACROPLANEACIONACT_TSS " + " (CODREGISTRO, CODSIMULACRO, ORDEN, ACTIVIDAD, IDENTIFICACIONRESPONSABLE, NOMBRERESPONSABLE, FECHAACTIVIDAD) " + " VALUES (" + this.Motor.CrearParam(this.dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + this.Motor.CrearParam(this.dcInsDatos, "CODSIMULACRO", oCodigoSimulacro) + ", " + this.Motor.CrearParam(this.dcInsDatos, "ORDEN", oOrden) + ", " + this.Motor.CrearParam(this.dcInsDatos, "ACTIVIDAD", oActividad) + ", " + this.Motor.CrearParam(this.dcInsDatos, "IDENTIFICACIONRESPONSABLE", oIdentificacionResponsable) + ", " + this.Motor.CrearParam(this.dcInsDatos, "NOMBRERESPONSABLE", oNombreResponsable) + ", " + this.Motor.CrearParam(this.dcInsDatos, "FECHAACTIVIDAD", oFecha) + ")";
 			this.Motor.EjecutarNoQuery(this.dcInsDatos);
 			// ORDEN decides the order in which CargarActividad returns activities.
@@ -428,6 +429,7 @@ namespace EvbeLio.SO.BD
 			// dcSelFechas and daDatosFecha are shared with CargarRol. The command text is replaced
 			// on every call, so the adapter runs whichever query was set last. Activities come
 			// back sorted by ORDEN.
+			this.dcSelFechas.Parameters.Clear();
 			this.dcSelFechas.CommandText = "SELECT t1.CODREGISTRO, t1.CODSIMULACRO, t1.ORDEN, t1.ACTIVIDAD Actividad, t1.IDENTIFICACIONRESPONSABLE, t1.NOMBRERESPONSABLE, t1.FECHAACTIVIDAD\r\n\t\t\t\tfrom  SIMULACROPLANEACIONACT_TSS t1\t\t\t\t\r\n                where CODSIMULACRO = " + this.Motor.CrearParam(this.dcSelFechas, "CODSIMULACRO", oCodigoLista) + "\r\n\t\t\t\tORDER BY t1.ORDEN";
 			this.Motor.CargarDatos(this.dsPrincipal, this.daDatosFecha, "SIMULACROPLANEACIONACT_TSS");
 		}
@@ -447,6 +449,7 @@ namespace EvbeLio.SO.BD
 		{
 			this.Motor.Seguridad.Permiso("SIMULACROPLANEACIONACT_TSS ", "D");
 			// Removes one activity by its own CODREGISTRO, not every activity of a drill.
+			this.dcInsDatos.Parameters.Clear();
 			this.dcInsDatos.CommandText = "DELETE FROM SIMULACROPLANEACIONACT_TSS " + " WHERE CODREGISTRO = " + this.Motor.CrearParam(this.dcInsDatos, "CODREGISTRO", oCodRegistro);
 			this.Motor.EjecutarNoQuery(this.dcInsDatos);
 			string str_auditoria = string.Format("CODCONDICION={0}", oCodRegistro.ToString());
@@ -460,6 +463,7 @@ namespace EvbeLio.SO.BD
 		public void InsertarRol(object oCodigoRegistro, object oCodSimulacro, object oIdentificacion, object oNombre, object oCargo, object oRol)
 		{
 			this.Motor.Seguridad.Permiso("SIMULACROPLANEACIONROL_TSS ", "I");
+			this.dcInsDatos.Parameters.Clear();
 			this.dcInsDatos.CommandText = "INSERT INTO SIMULACROPLANEACIONROL_TSS " + " (CODREGISTRO, CODSIMULACRO, IDENTIFICACION, NOMBRE, CARGO, ROL) " + " VALUES (" + this.Motor.CrearParam(this.dcInsDatos, "CODREGISTRO", oCodigoRegistro) + ", " + this.Motor.CrearParam(this.dcInsDatos, "CODSIMULACRO", oCodSimulacro) + ", " + this.Motor.CrearParam(this.dcInsDatos, "IDENTIFICACION", oIdentificacion) + ", " + this.Motor.CrearParam(this.dcInsDatos, "NOMBRE", oNombre) + ", " + this.Motor.CrearParam(this.dcInsDatos, "CARGO", oCargo) + ", " + this.Motor.CrearParam(this.dcInsDatos, "ROL", oRol) + ")";
 			this.Motor.EjecutarNoQuery(this.dcInsDatos);
 			string str_auditoria = string.Format("CODREGISTRO={0},CODSIMULACRO={1},IDENTIFICACION={2},NOMBRE={3},CARGO={4},ROL={5}", oCodigoRegistro.ToString(), oCodSimulacro.ToString(), oIdentificacion.ToString(), oNombre.ToString(), oCargo.ToString(), oRol.ToString());
@@ -476,6 +480,7 @@ namespace EvbeLio.SO.BD
 			// This reuses the same command and adapter as CargarActividad, but loads into a
 			// different table of dsPrincipal. The two result sets stay apart only through the
 			// table name.
+			this.dcSelFechas.Parameters.Clear();
 			this.dcSelFechas.CommandText = "SELECT CODREGISTRO, CODSIMULACRO, IDENTIFICACION, NOMBRE, CARGO, ROL\r\n\t\t\t\tfrom  SIMULACROPLANEACIONROL_TSS\r\n                where CODSIMULACRO = " + this.Motor.CrearParam(this.dcSelFechas, "CODSIMULACRO", oCodigoLista);
 			this.Motor.CargarDatos(this.dsPrincipal, this.daDatosFecha, "SIMULACROPLANEACIONROL_TSS");
 		}
@@ -495,6 +500,7 @@ namespace EvbeLio.SO.BD
 		{
 			this.Motor.Seguridad.Permiso("SIMULACROPLANEACIONROL_TSS ", "D");
 			// Removes one role row by its own CODREGISTRO, not every role of a drill.
+			this.dcInsDatos.Parameters.Clear();
 			this.dcInsDatos.CommandText = "DELETE FROM SIMULACROPLANEACIONROL_TSS " + " WHERE CODREGISTRO = " + this.Motor.CrearParam(this.dcInsDatos, "CODREGISTRO", oCodRegistro);
 			this.Motor.EjecutarNoQuery(this.dcInsDatos);
 			string str_auditoria = string.Format("CODREGISTRO={0}", oCodRegistro.ToString());

@@ -47,6 +47,7 @@ namespace EvbeLio.SO.BD
       // Se da los permisos antes de consultar la información.
       Motor.Seguridad.Permiso("ValoracionRiesgo", "S");
 
+      dcSel.Parameters.Clear();
       dcSel.CommandText = "SELECT codvaloracionriesgo, codmatrizpeligros, codzona, "
                           + "codclasificacion, codpeligro "
                           + "FROM ValoracionRiesgo_TSO "
@@ -89,6 +90,7 @@ namespace EvbeLio.SO.BD
 
       // This is an inner join, so a control whose type has no row in TipoControl_TSO is left out
       // of the result.
+      dcSelControles.Parameters.Clear();
       dcSelControles.CommandText = "SELECT cvr.codtipocontrol, tc.tipocontrol, cvr.control "
                           + "FROM ControlXValoracionRiesgo_TSO cvr, TipoControl_TSO tc "
                           + "WHERE tc.codtipocontrol = cvr.codtipocontrol "
@@ -105,6 +107,7 @@ namespace EvbeLio.SO.BD
       // Se da los permisos antes de consultar la información.
       Motor.Seguridad.Permiso("ValoracionRiesgo", "I");
 
+      dcIns.Parameters.Clear();
       dcIns.CommandText = "INSERT INTO ValoracionRiesgo_TSO "
                                         + "(codvaloracionriesgo, codmatrizpeligros, codzona, "
                                         + "codclasificacion, codpeligro) VALUES ("
@@ -126,6 +129,7 @@ namespace EvbeLio.SO.BD
       // Se da los permisos antes de consultar la información.
       Motor.Seguridad.Permiso("ValoracionRiesgo", "I");
 
+      dcInsEfecto.Parameters.Clear();
       dcInsEfecto.CommandText = "INSERT INTO EfectoXValoracionRiesgo_TSO "
                                         + "(codefecto, codvaloracionriesgo) VALUES ("
                                         + Motor.CrearParam(dcInsEfecto, "CodEfecto", codEfecto)
@@ -143,6 +147,7 @@ namespace EvbeLio.SO.BD
       // Se da los permisos antes de consultar la información.
       Motor.Seguridad.Permiso("ValoracionRiesgo", "I");
 
+      dcInsControl.Parameters.Clear();
       dcInsControl.CommandText = "INSERT INTO ControlXValoracionRiesgo_TSO "
                                         + "(codtipocontrol, codvaloracionriesgo, control) VALUES ("
                                         + Motor.CrearParam(dcInsControl, "CodTipoControl", codTipoControl)
@@ -164,6 +169,7 @@ namespace EvbeLio.SO.BD
 
       // The hazard matrix is not among the updated columns, so a valuation keeps the matrix it was
       // inserted with.
+      dcUpd.Parameters.Clear();
       dcUpd.CommandText = "UPDATE ValoracionRiesgo_TSO SET "
                         + "codzona = " + Motor.CrearParam(dcUpd, "CodZona", codZona)
                         + ", "
@@ -183,6 +189,7 @@ namespace EvbeLio.SO.BD
       // Se da los permisos antes de consultar la información.
       Motor.Seguridad.Permiso("ValoracionRiesgo", "U");
 
+      dcDelEfecto.Parameters.Clear();
       dcDelEfecto.CommandText = "DELETE FROM EfectoXValoracionRiesgo_TSO WHERE codefecto = "
                                 + Motor.CrearParam(dcDelEfecto, "CodEfecto", codEfecto)
                                 + " AND codvaloracionriesgo = "
@@ -198,6 +205,7 @@ namespace EvbeLio.SO.BD
       // Se da los permisos antes de consultar la información.
       Motor.Seguridad.Permiso("ValoracionRiesgo", "U");
 
+      dcDelControl.Parameters.Clear();
       dcDelControl.CommandText = "DELETE FROM ControlXValoracionRiesgo_TSO WHERE codtipocontrol = "
                                 + Motor.CrearParam(dcDelControl, "CodTipoControl", codTipoControl)
                                 + " AND codvaloracionriesgo = "

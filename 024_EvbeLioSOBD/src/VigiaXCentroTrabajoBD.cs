@@ -67,6 +67,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("VigiaXCentroTrabajo", "S");
             // The command text is rebuilt on every call, and the placeholder returned by
             // CrearParam is written into it.
+            dcSel.Parameters.Clear();
             dcSel.CommandText = "SELECT codvigia, " +
                                        "codcentrotrabajo, " +
                                        "codempleado, " +
@@ -127,6 +128,7 @@ namespace EvbeLio.SO.BD
             //Verifica si el usuario tiene permiso para ejecutar esta operacion
             Motor.Seguridad.Permiso("VigiaXCentroTrabajo", "I");
 
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO VigiaXCentroTrabajo_TSO (" +
                                       "codvigia, " +
                                       "codcentrotrabajo, " +
@@ -179,6 +181,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("VigiaXCentroTrabajo", "U");
 
             // codvigia identifies the row and is never changed by an update.
+            dcUpd.Parameters.Clear();
             dcUpd.CommandText = "UPDATE VigiaXCentroTrabajo_TSO " +
                                    "SET codcentrotrabajo = " + Motor.CrearParam(dcUpd,"CodCentroTrabajo", codCentroTrabajo) + ", " +
                                       " codempleado = " + Motor.CrearParam(dcUpd,"CodEmpleado", codEmpleado) + ", " +
@@ -216,6 +219,7 @@ namespace EvbeLio.SO.BD
             //Verifica si el usuario tiene permiso para ejecutar esta operacion
             Motor.Seguridad.Permiso("VigiaXCentroTrabajo", "D");
 
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM VigiaXCentroTrabajo_TSO " +
                                       " WHERE codvigia = " + Motor.CrearParam(dcDel,"CodVigia", codVigia);
             //Ejecuta la operación
