@@ -241,7 +241,7 @@ namespace EvbeLio.SO.BD
         public IDbCommand CargarFiltro(object CodEmpleado, object CodEmpresa)
         {
             IDbCommand oCmdC;
-            using (oCmdC = Motor.CrearCommand(cnBD))
+            oCmdC = Motor.CrearCommand(cnBD);
             {
                 // ToString is called on each argument, so null throws instead of being treated as
                 // no filter.
