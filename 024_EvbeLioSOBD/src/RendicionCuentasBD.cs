@@ -251,7 +251,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public IDbCommand CargarFiltro(object Tipo, object Accion, object CodEmpresa)
         {
-            using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
             {
                 if (Tipo.ToString() != "")
                     dcFiltro.CommandText += " AND TIPOID = " + Motor.CrearParam(dcFiltro, "TIPO", Tipo.ToString());
