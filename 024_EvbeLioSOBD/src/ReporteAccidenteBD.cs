@@ -120,6 +120,7 @@ namespace EvbeLio.SO.BD
 			// dcInsDatos is shared by every witness and extra-detail insert and delete. Its
 			// CommandText is rebuilt on each call, so it only holds the last statement built. Two
 			// calls on the same instance must not overlap.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText="INSERT INTO ACCIDENTETRABAJOTES_TSS (CODREGISTRO, CODREPORTE, IDENTIFICACION, NOMBRE, CARGO) "+
 				" VALUES ("+Motor.CrearParam(dcInsDatos,"CODREGISTRO",oCodigoRegistro)+", "+Motor.CrearParam(dcInsDatos,"CODREPORTE",oCodigoGrupo)+", "+Motor.CrearParam(dcInsDatos,"IDENTIFICACION",oIdentificacion)+", "+Motor.CrearParam(dcInsDatos,"NOMBRE",oNombre)+", "+Motor.CrearParam(dcInsDatos,"CARGO",oCargo)+")";
 
@@ -136,6 +137,7 @@ namespace EvbeLio.SO.BD
 			// Through daDatosFecha, dcSelFechas is also used by CargarAdicional. Each caller
 			// overwrites its CommandText, so the adapter always runs the query of the most recent
 			// Cargar call.
+			daDatosFecha.SelectCommand.Parameters.Clear();
 			daDatosFecha.SelectCommand.CommandText="SELECT CODREGISTRO, CODREPORTE, IDENTIFICACION, NOMBRE, CARGO from  ACCIDENTETRABAJOTES_TSS t1 " +
 				"where CODREPORTE = "+Motor.CrearParam(daDatosFecha.SelectCommand,"CODREPORTE",oCodGrupo)+"";
 
@@ -153,6 +155,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("ACCIDENTETRABAJOTES_TSS ","D");			
 			// This deletes a single witness row by its own CODREGISTRO, not every witness of a
 			// report.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText="DELETE FROM ACCIDENTETRABAJOTES_TSS  WHERE CODREGISTRO = "+Motor.CrearParam(dcInsDatos,"CODREGISTRO",oCodRegistro);
 			Motor.EjecutarNoQuery(dcInsDatos);
 			string vDetallle=String.Format("CODREGISTRO={0}",oCodRegistro.ToString());
@@ -164,6 +167,7 @@ namespace EvbeLio.SO.BD
 		public void InsertarAdicional(object oCodigoRegistro,object oCodigoGrupo,object oCodTipo, object oTipo)
 		{
 			Motor.Seguridad.Permiso("ACCIDENTETRABAJOADI_TSS ","I");			
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText="INSERT INTO ACCIDENTETRABAJOADI_TSS (CODREGISTRO, CODREPORTE, CODTIPO, TIPO) "+
 				" VALUES ("+Motor.CrearParam(dcInsDatos,"CODREGISTRO",oCodigoRegistro)+", "+Motor.CrearParam(dcInsDatos,"CODREPORTE",oCodigoGrupo)+", "+Motor.CrearParam(dcInsDatos,"CODTIPO",oCodTipo)+", "+Motor.CrearParam(dcInsDatos,"TIPO",oTipo)+")";
 
@@ -180,6 +184,7 @@ namespace EvbeLio.SO.BD
 			// The INNER JOIN drops any extra-detail row whose CODTIPO has no matching CODREGISTRO
 			// in ACCIDENTETRABAJOPARAMETRO_TSS. DETALLE carries that parameter's VALOR. Both TIPO
 			// and CODREPORTE must match, so one call loads one kind of detail for one report.
+			daDatosFecha.SelectCommand.Parameters.Clear();
 			daDatosFecha.SelectCommand.CommandText="SELECT t1.CODREGISTRO, t1.CODREPORTE, t1.CODTIPO, t1.TIPO, t2.VALOR DETALLE from  ACCIDENTETRABAJOADI_TSS t1\r\n" +
 				"INNER JOIN ACCIDENTETRABAJOPARAMETRO_TSS t2 ON (t1.CODTIPO = t2.CODREGISTRO)\r\n" +
 				"where t1.TIPO = "+Motor.CrearParam(daDatosFecha.SelectCommand,"TIPO",Tipo)+" AND t1.CODREPORTE = "+Motor.CrearParam(daDatosFecha.SelectCommand,"CODREPORTE",oCodGrupo)+"";
@@ -198,6 +203,7 @@ namespace EvbeLio.SO.BD
 			Motor.Seguridad.Permiso("ACCIDENTETRABAJOADI_TSS ","D");			
 			// This deletes a single extra-detail row by its own CODREGISTRO, not every detail of a
 			// report.
+			dcInsDatos.Parameters.Clear();
 			dcInsDatos.CommandText="DELETE FROM ACCIDENTETRABAJOADI_TSS  WHERE CODREGISTRO = "+Motor.CrearParam(dcInsDatos,"CODREGISTRO",oCodRegistro);
 			Motor.EjecutarNoQuery(dcInsDatos);
 			string vDetallle=String.Format("CODREGISTRO={0}",oCodRegistro.ToString());
@@ -393,7 +399,7 @@ namespace EvbeLio.SO.BD
 
 		public IDbCommand CargarFiltro(object CodEmpleado, object CodSeccional)
 		{
-			using(IDbCommand dcFiltro_=Motor.CrearCommand(cnBD))
+			IDbCommand dcFiltro_=Motor.CrearCommand(cnBD);
 			{
 				// Each non-empty argument appends one AND condition, and an empty string adds
 				// nothing. A null argument throws on ToString. The employee condition is built by
