@@ -72,7 +72,7 @@ namespace EvbeLio.SO.BD
             // arguments are DBNull.Value, the text stays empty.
             this.Motor.Seguridad.Permiso("ResultadoInspeccion", "S");
             IDbCommand _dcFiltro;
-            using (_dcFiltro = this.Motor.CrearCommand(this.cnBD))
+            _dcFiltro = this.Motor.CrearCommand(this.cnBD);
             {
                 // Only DBNull.Value skips a criterion. A C# null is not equal to it, so null still
                 // adds a clause.
@@ -265,8 +265,11 @@ namespace EvbeLio.SO.BD
         {
             try
             {
-                // No transaction is begun here. The rollback in the catch applies only when the
-                // caller already has one active.
+                // A transaction is begun here only when the caller has none active, and it is
+                // committed here only in that case.
+                bool _TransaccionPropia = !this.Motor.TransaccionActiva;
+                if (_TransaccionPropia)
+                    this.Motor.BeginTransaction();
                 this.Motor.Seguridad.Permiso("ResultadoInspeccion", "D");
                 //Eliminar los responsables de la inspección
                 this.dcDelResponsable.Parameters.Clear();
@@ -282,6 +285,8 @@ namespace EvbeLio.SO.BD
 
                 string _DatosAuditoria = string.Format("CodResultadoInspeccion={0}", codResultadoInspeccion);
                 this.Motor.Auditoria.Pista("SO", "ResultadoInspeccion", "D", _DatosAuditoria);
+                if (_TransaccionPropia)
+                    this.Motor.CommitTransaction();
             }
             catch
             {
