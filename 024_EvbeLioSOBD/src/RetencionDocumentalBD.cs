@@ -156,7 +156,7 @@ namespace EvbeLio.SO.BD
 
 		 public IDbCommand CargarFiltro(object CodDocumento )
 		{
-			using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+			IDbCommand dcSel = Motor.CrearCommand(cnBD);
 			{
 					if(CodDocumento.ToString() != "")
 						dcSel.CommandText = dcSel.CommandText + " AND " + Motor.Sql.DividirParaLike(CodDocumento.ToString(),"CodDocumento", dcSel);
