@@ -132,7 +132,7 @@ namespace EvbeLio.SO.BD
 
 		public IDbCommand CargarFiltro(object CodComite)
 		{
-			using (IDbCommand DCFiltro	= Motor.CrearCommand(cnBD))
+			IDbCommand DCFiltro	= Motor.CrearCommand(cnBD);
 			{
 
 				// An empty code adds no condition, leaving the filter text unchanged.
@@ -150,7 +150,7 @@ namespace EvbeLio.SO.BD
 
 		public System.Data.DataTable DataSource
 		{
-			get{return dsPrincipal.Tables["NORMOGRAMA_TSS"];}
+			get{return dsPrincipal.Tables["COMITEPARITARIOREUNION_TSS"];}
 		}
 	}
 }

@@ -42,6 +42,13 @@ namespace EvbeLio.Tests.SOBD
 
             Assert.Throws<ArgumentException>(leer);
         }
+
+        [Fact]
+        public void Reunion_DataSource_es_la_tabla_que_carga_Seleccionar()
+        {
+            using (var bd = new ReunionComiteBD(SinServidor.NuevoMotor()))
+                Assert.Equal("COMITEPARITARIOREUNION_TSS", bd.DataSource.TableName);
+        }
     }
 
     // Commands built on a Motor for SQL Server at 127.0.0.1 (nothing listens there).
