@@ -162,7 +162,7 @@ namespace EvbeLio.SO.BD
 			//----------------------------------------------------------------------------
 			// dcSel
 			//----------------------------------------------------------------------------
-            dcSel.CommandText = "Select CODREGISTRO, CODSECCIONAL, CODCIUDAD, CODEDIFICIO, CODEMPLEADO, FECHAELABORACION, CODJEFE, DOMINANCIAMANUAL, CLASIFICACIONSVE, FECHADIAGNOSTICO, ORIGEN, CODCIE10, SILLAERGONOMICA, PLANOTRABAJO, APOYAPIES, ELEVADORPANTALLA, CAPACITACIONE, SEGUIMIENTOF, SEGUIMIENTOT, CONTROLESI, FECHACIERRE, MOTIVOCIERRE, OBSERVACIONCIERRE from VIGILANCIAEPIDEMIOSVE_TSS " + " where CODREGISTRO=" + Motor.CrearParam(dcSel, "CODREGISTRO");
+            dcSel.CommandText = "Select CODREGISTRO, CODSECCIONAL, CODCIUDAD, CODEDIFICIO, CODEMPLEADO, FECHAELABORACION, CODJEFE, DOMINANCIAMANUAL, CLASIFICACIONSVE, FECHADIAGNOSTICO, ORIGEN, CODCIE10, SILLAERGONOMICA, PLANOTRABAJO, APOYAPIES, ELEVADORPANTALLA, CAPACITACIONE, SEGUIMIENTOF, SEGUIMIENTOT, CONTROLESI, FECHACIERRE, MOTIVOCIERRE, OBSERVACIONCIERRE, ANTIGUEDAD from VIGILANCIAEPIDEMIOSVE_TSS " + " where CODREGISTRO=" + Motor.CrearParam(dcSel, "CODREGISTRO");
 		}
 
 		/// <summary>
@@ -492,7 +492,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public IDbCommand CargarFiltro(object CodEmpleado, object CodSeccional)
 		{
-			using (IDbCommand Selecciones = Motor.CrearCommand(cnBD))
+			IDbCommand Selecciones = Motor.CrearCommand(cnBD);
 			{
                 // An empty string skips this condition. DBNull.Value also converts to an empty
                 // string and is skipped, while a null argument throws.
@@ -520,8 +520,8 @@ namespace EvbeLio.SO.BD
 		{
 			get
 			{
-				// Rows loaded by Seleccionar have no ANTIGUEDAD column. The select built in the
-				// constructor does not list it, although Insertar and Actualizar write it.
+				// Rows loaded by Seleccionar include the ANTIGUEDAD column that Insertar and
+				// Actualizar write.
 				return dsPrincipal.Tables["VIGILANCIAEPIDEMIOSVE_TSS"];
 			}
 		}
