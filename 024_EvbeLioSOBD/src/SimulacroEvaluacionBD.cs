@@ -218,7 +218,7 @@ namespace EvbeLio.SO.BD
         /// </summary>
         public IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio)
         {
-            using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
             {
                 if (CodSeccional.ToString() != "")
                     dcFiltro.CommandText += " AND CODSECCIONAL = " + Motor.CrearParam(dcFiltro, "CODSECCIONAL", CodSeccional.ToString());
