@@ -167,7 +167,7 @@ namespace EvbeLio.SO.BD
         public IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio)
         {
             IDbCommand Filtro;
-            using (Filtro = Motor.CrearCommand(cnBD))
+            Filtro = Motor.CrearCommand(cnBD);
             {
                 // Only the branch office is matched by equality. City and building are passed to
                 // DividirParaLike.
