@@ -78,7 +78,7 @@ namespace EvbeLio.SO.BD
 			this.dcDelEvaluacion.CommandText = "Delete from SIMULACROEVALUACION_TSS " + " where CODPLANEACION=" + this.Motor.CrearParam(this.dcDelEvaluacion, "CODREGISTRO");
 			this.dcDelInforme.CommandText = "Delete from SIMULACROINFORME_TSS " + " where CODPLANEACION=" + this.Motor.CrearParam(this.dcDelInforme, "CODREGISTRO");
 			// The row is selected by its key, so at most one plan row is loaded per call.
-			this.dcSel.CommandText = "Select " + "CodRegistro, " + "FechaElaboracion, " + "CodSeccional, " + "CodCiudad, " + "CodEdificio, " + "IdentificacionResponsable, " + "NombreResponsable, " + "CargoResponsable, " + "Objetivos, " + "AlcanceSimulacro, " + "DetalleArea, " + "Pisos, " + "EventoSimular, " + "CualEvento, " + "TipoSimulacro, " + "FechaHoraInicial, " + "FechaHoraFinal, " + "TotalPersonasEvacuar, " + "Judiciales, " + "Contratistas, " + "Visitantes, " + "OtrosEvacuar, " + "UbicacionPuntoEncuentro, " + "COE, " + "BrigadaEmergencia, " + "CoordinadorEvacuacion, " + "ApoyoExterno, " + "AlarmaEmergencia, " + "Radios, " + "Botiquin, " + "Extintor, " + "Gabinete, " + "Camilla, " + "PaletaEvacuacion, " + "PaletaPareSiga, " + "Megafono, " + "ListadoPersonal, " + "KitDerrames, " + "OtrosTecnicos " + "from SIMULACROPLANEACION_TSS " + " where CODREGISTRO=" + this.Motor.CrearParam(this.dcSel, "CODREGISTRO");
+			this.dcSel.CommandText = "Select " + "CodRegistro, " + "FechaElaboracion, " + "CodSeccional, " + "CodCiudad, " + "CodEdificio, " + "IdentificacionResponsable, " + "NombreResponsable, " + "CargoResponsable, " + "Objetivos, " + "AlcanceSimulacro, " + "DetalleArea, " + "Pisos, " + "EventoSimular, " + "CualEvento, " + "TipoSimulacro, " + "FechaHoraInicial, " + "FechaHoraFinal, " + "TotalPersonasEvacuar, " + "Judiciales, " + "Contratistas, " + "Visitantes, " + "OtrosEvacuar, " + "UbicacionPuntoEncuentro, " + "COE, " + "BrigadaEmergencia, " + "CoordinadorEvacuacion, " + "ApoyoExterno, " + "AlarmaEmergencia, " + "Radios, " + "Botiquin, " + "Extintor, " + "Gabinete, " + "Camilla, " + "PaletaEvacuacion, " + "PaletaPareSiga, " + "Megafono, " + "ListadoPersonal, " + "KitDerrames, " + "OtrosTecnicos, " + "DuracionEstimada " + "from SIMULACROPLANEACION_TSS " + " where CODREGISTRO=" + this.Motor.CrearParam(this.dcSel, "CODREGISTRO");
 		}
 
 		/// <summary>
@@ -355,7 +355,7 @@ namespace EvbeLio.SO.BD
 		public System.Data.IDbCommand CargarFiltro(object CodSeccional, object CodCiudad, object CodEdificio)
 		{
 			System.Data.IDbCommand LsCmBQry;
-			using (LsCmBQry = this.Motor.CrearCommand(this.cnBD))
+			LsCmBQry = this.Motor.CrearCommand(this.cnBD);
 			{
 				// An empty string means "no filter on this column". A null argument throws,
 				// because ToString is called on it.
