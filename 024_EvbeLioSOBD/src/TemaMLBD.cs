@@ -149,7 +149,7 @@ public class TemaMLBD : BaseBD
 	{
 		IDbCommand dc;
 
-		using (dc=Motor.CrearCommand(cnBD))
+		dc=Motor.CrearCommand(cnBD);
 		{
 			// Empty text adds no condition.
 			if(Tema.ToString()!="")
