@@ -378,7 +378,7 @@ namespace EvbeLio.SO.BD
         public IDbCommand CargarFiltro( object Seccional, object Ciudad) 
         {
             IDbCommand dcFiltro;
-            using (dcFiltro = Motor.CrearCommand(cnBD))
+            dcFiltro = Motor.CrearCommand(cnBD);
             {
                 if (Seccional.ToString() != "") dcFiltro.CommandText = dcFiltro.CommandText + " AND " + Motor.Sql.DividirParaLike(Seccional.ToString(), "CODEMPRESA", dcFiltro);
                 if (Ciudad.ToString() != "") dcFiltro.CommandText = dcFiltro.CommandText + " AND " + Motor.Sql.DividirParaLike(Ciudad.ToString(), "CodCiudad", dcFiltro);
