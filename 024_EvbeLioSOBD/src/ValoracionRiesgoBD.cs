@@ -247,8 +247,8 @@ namespace EvbeLio.SO.BD
     public decimal ObtenerCodZona(decimal codValoracionRiesgo)
     {
       string sqlCmd = "SELECT codzona FROM ValoracionRiesgo_TSO WHERE codvaloracionriesgo = " + codValoracionRiesgo.ToString();
-      // This is the same unboxing cast as above, so codzona must come back boxed as a decimal.
-      decimal result = (decimal)Motor.LeerEscalar(sqlCmd, decimal.MinusOne);
+      // codzona is stored as text, so the scalar is converted rather than unboxed.
+      decimal result = Convert.ToDecimal(Motor.LeerEscalar(sqlCmd, decimal.MinusOne));
       return result;
     }
 
