@@ -97,7 +97,7 @@ namespace EvbeLio.SO.BD
             Motor.Seguridad.Permiso("VigiaXCentroTrabajo", "S");
 
             IDbCommand dcFilter;
-            using (dcFilter = Motor.CrearCommand(cnBD))
+            dcFilter = Motor.CrearCommand(cnBD);
             {
                 // The text is copied into a new command so that dcSelFiltro keeps its base text
                 // between calls.
@@ -259,13 +259,14 @@ namespace EvbeLio.SO.BD
                     DateTime rangoFin = (fechaIni <= rangoIni) ? rangoIni.AddDays(1) : fechaIni.AddDays(1);
                     if (!drVigia.IsDBNull(1)) rangoFin = drVigia.GetDateTime(1);
 
+                    object finNuevo = fechaFin;
                     if (fechaFin == DBNull.Value)
-                        fechaFin = (fechaIni <= rangoIni) ? rangoIni.AddDays(1) : fechaIni.AddDays(1);
+                        finNuevo = (fechaIni <= rangoIni) ? rangoIni.AddDays(1) : fechaIni.AddDays(1);
 
                     // Both tests include their bounds, so ranges that only touch on one day count
                     // as overlapping. Example: new range 1 to 10 March against a stored start of
                     // 10 March returns true.
-                    if (fechaIni <= rangoIni && (DateTime)fechaFin >= rangoIni)
+                    if (fechaIni <= rangoIni && (DateTime)finNuevo >= rangoIni)
                         return true;
                     else if (rangoIni <= fechaIni && rangoFin >= fechaIni)
                         return true;
