@@ -182,12 +182,12 @@ namespace EvbeLio.SO.BD
         {
             IDbCommand dcFiltro;
 
-            // The command is created inside a using block, so it has been disposed by the time the
-            // caller receives it. Each non-empty argument appends one condition, in the order
+            // The caller owns the returned command and must dispose it after use. Each non-empty
+            // argument appends one condition, in the order
             // type, branch, city. Each condition starts with " AND ", so the text is meant to
             // follow an existing condition. If all three arguments are empty, the text stays
             // unchanged.
-            using (dcFiltro = Motor.CrearCommand(cnBD))
+            dcFiltro = Motor.CrearCommand(cnBD);
             {
                 // The emptiness test calls ToString, so a null argument throws. Pass an empty
                 // value to leave a condition out.
