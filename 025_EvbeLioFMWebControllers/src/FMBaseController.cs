@@ -179,6 +179,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult ActualizarDocumento(decimal codPrestacionEconomica, decimal codTipoDocumento, string esValido)
         {
             try
@@ -191,8 +192,7 @@ namespace EvbeLio.FM.Web.Controllers
 
                     prc.ActualizarEsValido(codPrestacionEconomica, codTipoDocumento, esValido);
 
-                    // AllowGet is needed because this action also answers GET. valor 1 means
-                    // success and valor 0 comes with mensaje.
+                    // valor 1 means success and valor 0 comes with mensaje.
                     return Json(new { valor = 1 }, JsonRequestBehavior.AllowGet);
                 }
             }
