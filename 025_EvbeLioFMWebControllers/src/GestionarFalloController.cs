@@ -228,6 +228,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoFalloSP(decimal codPrestacionEconomica, decimal codTipoDocumento)
         {
             try
@@ -324,6 +325,7 @@ namespace EvbeLio.FM.Web.Controllers
             return PartialView("_PrestacionDocumentoObsDet", obj.Observaciones);
         }
 
+        [HttpPost]
         public JsonResult ActualizarDocumentoFallo(decimal codPrestacionEconomica, decimal codTipoDocumento, string esValido)
         {
             try

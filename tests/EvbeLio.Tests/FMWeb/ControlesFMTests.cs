@@ -54,5 +54,15 @@ namespace EvbeLio.Tests.FMWeb
             Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
             Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2f" + ruta.Replace("/", "%2f"), respuesta.Headers.Location!.ToString());
         }
+
+        [Theory]
+        // the JSON actions that delete or change a claim's documents answer POST only: a GET finds no action (Global's
+        // Application_Error clears the 404), a POST reaches the controller, which asks for the sign-in
+        [InlineData("FM/GestionarFallo/EliminarDocumentoFalloSP?codPrestacionEconomica=1&codTipoDocumento=2")]
+        public async Task Las_acciones_FM_que_borran_o_cambian_piden_POST(string ruta)
+        {
+            Assert.NotEqual(HttpStatusCode.Found, (await sitio.Cliente.GetAsync(ruta)).StatusCode);
+            Assert.Equal(HttpStatusCode.Found, (await sitio.Cliente.PostAsync(ruta, new StringContent(""))).StatusCode);
+        }
     }
 }
