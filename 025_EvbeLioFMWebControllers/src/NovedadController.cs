@@ -413,6 +413,7 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarNovedadVinculacionPension(decimal codNovedad, decimal numVinculacion)
         {
             try

@@ -268,6 +268,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarNovedadVinculacionPension(decimal codNovedad, decimal numVinculacion)
         {
             try
