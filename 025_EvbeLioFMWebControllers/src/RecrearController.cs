@@ -194,7 +194,7 @@ namespace EvbeLio.FM.Web.Controllers
 			{
 				MostrarMensajes(ex);
 			}
-			return View(new RecrearEstado_M(modeloBase));
+			return View(new RecrearProceso_M(modeloBase));
 		}
 
 		[HttpPost]
