@@ -93,7 +93,14 @@ namespace EvbeLio.FM.Web.Controllers
                 {
                     // Se consulta el Proceso de Prestación y el último que retorne es el que se aproba
                     listaProcesosPrestacion = procesoPrestacionPrc.SeleccionarProcesoPrestacion(codPrestacionEconomica);
-                    codProcesoPrestacion = listaProcesosPrestacion.OrderBy(x => x.CODPROCESOPRESTACION).LastOrDefault().CODPROCESOPRESTACION;
+                    ProcesoPrestacion_MPE ultimoProceso = listaProcesosPrestacion.OrderBy(x => x.CODPROCESOPRESTACION).LastOrDefault();
+                    if (ultimoProceso == null)
+                    {
+                        Mensajes.Agregar("No se encontró el proceso de la prestación", null, ExcepcionTipo.Informacion);
+                        MostrarMensajes(Mensajes);
+                        return RedirectToAction("Filtro", new { IDMM = TempData["IDMM"], formaPago = "I" });
+                    }
+                    codProcesoPrestacion = ultimoProceso.CODPROCESOPRESTACION;
 
                     prestacionEconomica = prestacionEconomicaPrc.Seleccionar(codPrestacionEconomica);
                     tipoPrestacion = (EnumTipoPrestacion)prestacionEconomica.CODTIPOPRESTACION;
@@ -158,7 +165,14 @@ namespace EvbeLio.FM.Web.Controllers
                 {
                     // Se consulta el Proceso de Prestación y el último que retorne es el que se aproba
                     listaProcesosPrestacion = procesoPrestacionPrc.SeleccionarProcesoPrestacion(codPrestacionEconomica);
-                    codProcesoPrestacion = listaProcesosPrestacion.OrderBy(x => x.CODPROCESOPRESTACION).LastOrDefault().CODPROCESOPRESTACION;
+                    ProcesoPrestacion_MPE ultimoProceso = listaProcesosPrestacion.OrderBy(x => x.CODPROCESOPRESTACION).LastOrDefault();
+                    if (ultimoProceso == null)
+                    {
+                        Mensajes.Agregar("No se encontró el proceso de la prestación", null, ExcepcionTipo.Informacion);
+                        MostrarMensajes(Mensajes);
+                        return RedirectToAction("Filtro", new { IDMM = TempData["IDMM"], formaPago = "I" });
+                    }
+                    codProcesoPrestacion = ultimoProceso.CODPROCESOPRESTACION;
 
                     prestacionEconomica = prestacionEconomicaPrc.Seleccionar(codPrestacionEconomica);
 
