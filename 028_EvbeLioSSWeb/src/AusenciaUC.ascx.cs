@@ -111,7 +111,6 @@ namespace EvbeLio.SS.Web
         private string sModo;
         private decimal dCodSecuencia;
         private object oEstado = "R";
-        private static bool excluirFechaInicioTextChanged;
         private bool bInterrumpir = false;
         #endregion
 
@@ -961,7 +960,7 @@ namespace EvbeLio.SS.Web
                                     SeEncuentraNovedadesCruzadas(decimal.Parse(ddlVinculacion.SelectedItem.Value),
                                        Fecha.ParseFecha(txtFechaInicio.Text),
                                        dFechaFin,
-                                       sFechaOcurrencia, decimal.Parse(txtDiasCalendario.Text), sModo);
+                                       sFechaOcurrencia, sEsHorasAusenciaSubTipo == "S" ? decimal.Zero : decimal.Parse(txtDiasCalendario.Text), sModo);
 
                                     if (!chkHistorico.Checked)
                                         ValidarFrecuenciaPago(decimal.Parse(ddlVinculacion.SelectedItem.Value),
@@ -997,9 +996,9 @@ namespace EvbeLio.SS.Web
 
                                     DateTime.Parse(txtFechaFin.Text),
 
-                                    decimal.Parse(txtDiasCalendario.Text),
+                                    sEsHorasAusenciaSubTipo == "S" ? decimal.Zero : decimal.Parse(txtDiasCalendario.Text),
 
-                                    decimal.Parse(txtDiasHabiles.Text),
+                                    sEsHorasAusenciaSubTipo == "S" ? decimal.Zero : decimal.Parse(txtDiasHabiles.Text),
 
                                     decimal.Parse(ddlCodAusenciaEstado.SelectedItem.Value),
 
@@ -1216,7 +1215,7 @@ namespace EvbeLio.SS.Web
         {
             try
             {
-                if (!excluirFechaInicioTextChanged)
+                if (!chkReliq.Checked)
                 {
                     DateTime fecha = DateTime.MinValue;
                     if (string.IsNullOrWhiteSpace(txtFechaInicio.Text) || string.IsNullOrEmpty(ddlVinculacion.SelectedValue)) return;
@@ -1736,9 +1735,6 @@ namespace EvbeLio.SS.Web
             txtFechaFin.Text = "";
             txtFechaOcurrencia.Text = "";
             txtFechaFinOcurrencia.Text = "";
-            excluirFechaInicioTextChanged = true;
-            if (!chkReliq.Checked)
-                excluirFechaInicioTextChanged = false;
         }
 
         private void ObligatorioEtiqueta()
