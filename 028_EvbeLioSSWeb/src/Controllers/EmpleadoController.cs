@@ -28,11 +28,12 @@ namespace EvbeLio.SS.Web.Controllers
                     return Json(model, JsonRequestBehavior.AllowGet);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // On failure the exception itself is serialized as the response, so the caller
+                // On failure an error status and a generic message are returned, so the caller
                 // gets JSON either way.
-                return Json(ex, JsonRequestBehavior.AllowGet);
+                Response.StatusCode = 500;
+                return Json(new { error = "No se pudieron obtener los empleados." }, JsonRequestBehavior.AllowGet);
             }
         }
     }
