@@ -1,5 +1,6 @@
 using EvbeLio.SS.Proceso;
 using System;
+using System.Net;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 
@@ -28,11 +29,13 @@ namespace EvbeLio.SS.Web.Controllers
                     return Json(model, JsonRequestBehavior.AllowGet);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                // On failure the exception itself is serialized as the response, so the caller
+                // On failure an empty list is returned with an error status, so the caller
                 // gets JSON either way.
-                return Json(e, JsonRequestBehavior.AllowGet);
+                Response.StatusCode = (int)HttpStatusCode.InternalServerError;
+                Response.TrySkipIisCustomErrors = true;
+                return Json(new object[0], JsonRequestBehavior.AllowGet);
             }
         }      
     }  
