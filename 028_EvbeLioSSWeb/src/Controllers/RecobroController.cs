@@ -466,9 +466,10 @@ namespace EvbeLio.SS.Web.Controllers
                     return Json(recobroPagosFiltrado, JsonRequestBehavior.AllowGet);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return Json(ex, JsonRequestBehavior.AllowGet);
+                Response.StatusCode = (int)System.Net.HttpStatusCode.InternalServerError;
+                return Json(false, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -494,9 +495,10 @@ namespace EvbeLio.SS.Web.Controllers
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return Json(ex, JsonRequestBehavior.AllowGet);
+                Response.StatusCode = (int)System.Net.HttpStatusCode.InternalServerError;
+                return Json(false, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -512,9 +514,10 @@ namespace EvbeLio.SS.Web.Controllers
                     return Json(recobroPagos, JsonRequestBehavior.AllowGet);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return Json(ex, JsonRequestBehavior.AllowGet);
+                Response.StatusCode = (int)System.Net.HttpStatusCode.InternalServerError;
+                return Json(false, JsonRequestBehavior.AllowGet);
             }
         }
 

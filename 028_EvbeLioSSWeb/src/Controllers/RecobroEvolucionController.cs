@@ -67,9 +67,9 @@ namespace EvbeLio.SS.Web.Controllers
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return Json(ex, JsonRequestBehavior.AllowGet);
+                return Json(false, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -98,13 +98,25 @@ namespace EvbeLio.SS.Web.Controllers
             {
                 Mensajes.Agregar(ex.Message);
                 MostrarMensajes(Mensajes);
-                return View("Editar");
             }
             catch (Exception ex)
             {
                 MostrarMensajes(ex);
-                return View("Editar");
             }
+
+            decimal secuenciaAusencia = Convert.ToDecimal(model.SecuenciaAusencia);
+            decimal numVinculacion = Convert.ToDecimal(model.NumVinculacion);
+            List<RecobroEvolucionModelView> evoluciones = await ObtenerRecobroEvolucionPorAusenciayVinculacion(secuenciaAusencia, numVinculacion);
+            await LlenarConfiguracionEditar(model, evoluciones);
+
+            RecobroEditarModelView recobro;
+            using (RecobroPrc servicio = new RecobroPrc(Motor))
+            {
+                recobro = await servicio.ObtenerAusenciaRecobroPorVinculacionySecuencia(numVinculacion, secuenciaAusencia, false);
+                recobro.AgregarRecobroEvolucionModelView(model);
+            }
+
+            return View("Editar", recobro);
         }
 
         [HttpGet]
@@ -131,9 +143,10 @@ namespace EvbeLio.SS.Web.Controllers
                     return Json(evoluciones, JsonRequestBehavior.AllowGet);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return Json(ex, JsonRequestBehavior.AllowGet);
+                Response.StatusCode = (int)System.Net.HttpStatusCode.InternalServerError;
+                return Json(false, JsonRequestBehavior.AllowGet);
             }
         }
 
