@@ -27,9 +27,11 @@ namespace EvbeLio.SS.Web.Controllers
 
                 return Json(values, JsonRequestBehavior.AllowGet);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return Json(ex, JsonRequestBehavior.AllowGet);
+                Response.StatusCode = 500;
+                Response.TrySkipIisCustomErrors = true;
+                return Json(new { error = "Error al obtener las vinculaciones del empleado." }, JsonRequestBehavior.AllowGet);
             }
         }
     }
