@@ -340,8 +340,10 @@ namespace EvbeLio.SS.Web
 
                             foreach (DataRow drFila in dtLista.Rows)
                             {
-                                // A non-numeric value in that column throws and ends the loop,
-                                // after the rows before it have already been passed to Insertar.
+                              try
+                              {
+                                // A non-numeric value in that column, or a failed insert, skips
+                                // that row and the loop goes on with the next one.
                                 dCodEmpleado = decimal.Parse(drFila.ItemArray[iColumna].ToString());
                                 using (ParticipanteProgramaSaludPrc oParticipante = new ParticipanteProgramaSaludPrc(Motor))
                                 {
@@ -362,10 +364,15 @@ namespace EvbeLio.SS.Web
                                     sNombre);
                                 bInscrito = true;
                                 dInscritos++;
+                              }
+                              catch (Exception exFila)
+                              {
+                                UtilHG.EventoCatch(exFila);
+                              }
                             }
 
                             RedireccionDesdeCRUD(null,
-                                bInscrito ? "El registro se creó correctamente. " : "Se Inscribieron " + dInscritos.ToString() + " de " + dtLista.Rows.Count.ToString() + " Registros de la Coleccion",
+                                bInscrito && dInscritos == dtLista.Rows.Count ? "El registro se creó correctamente. " : "Se Inscribieron " + dInscritos.ToString() + " de " + dtLista.Rows.Count.ToString() + " Registros de la Coleccion",
                                 "S", null, null);
                         }
                     }
