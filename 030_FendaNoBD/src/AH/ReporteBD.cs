@@ -75,21 +75,22 @@ public class ReporteBD : BaseBD
 
     public async Task EditarReporteFirma(ReporteFirma_MFM modelo)
     {
-        // The match needs both codes, so linking a report to another signature adds a new row
-        // instead of changing the existing one.
+        // The match uses the report code only, so linking a report to another signature changes
+        // the existing row instead of adding a new one.
         var model =
             await _ahContexto.ReporteFirma_MFM.FirstOrDefaultAsync(x =>
-                x.CODREPORTE == modelo.CODREPORTE && x.CODFIRMA == modelo.CODFIRMA);
+                x.CODREPORTE == modelo.CODREPORTE);
 
         if (model is null)
         {
             await _ahContexto.ReporteFirma_MFM.AddAsync(modelo);
             await _ahContexto.SaveChangesAsync();
         }
-        else
+        else if (model.CODFIRMA != modelo.CODFIRMA)
         {
-            model.CODREPORTE = modelo.CODREPORTE;
-            model.CODFIRMA = modelo.CODFIRMA;
+            // CODFIRMA is part of the key, so the old link is replaced by a new row.
+            _ahContexto.ReporteFirma_MFM.Remove(model);
+            await _ahContexto.ReporteFirma_MFM.AddAsync(modelo);
             await _ahContexto.SaveChangesAsync();
         }
     }
