@@ -173,7 +173,7 @@ namespace FendaNo.BD.Contexto
                 m.CODESTADOTIEMPO
             });
 
-            modelBuilder.Entity<EstadoTiempo_MPE>().ToTable("CODESTADOTIEMPO").HasKey(m => new
+            modelBuilder.Entity<EstadoTiempo_MPE>().ToTable("ESTADOTIEMPO_TPE").HasKey(m => new
             {
                 m.CODESTADOTIEMPO
             });

@@ -33,6 +33,15 @@ namespace EvbeLio.Tests.FendaNoBD
             Assert.Throws<ApplicationException>(() => contexto.Database.ProviderName);
         }
 
+        // ESTADOTIEMPO_MPE se lee de su tabla ESTADOTIEMPO_TPE, no de una columna.
+        [Fact]
+        public void EstadoTiempo_se_mapea_a_su_tabla()
+        {
+            var opciones = new DbContextOptionsBuilder<CertificacionContexto>().UseSqlServer("Data Source=127.0.0.1").Options;
+            using var contexto = new CertificacionContexto(opciones, new FendaNo.Modelo.AH.AuditoriaInfo_M());
+            Assert.Equal("ESTADOTIEMPO_TPE", contexto.Model.FindEntityType(typeof(FendaNo.Modelo.PE.EstadoTiempo_MPE))!.GetTableName());
+        }
+
         // Los parametros de las consultas llevan el prefijo del proveedor del certificado.
         [Theory]
         [InlineData(EnumProveedorBD.SQLServer, "@p0", typeof(System.Data.SqlClient.SqlParameter))]
