@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using FendaNo.Modelo.AH;
 using Microsoft.EntityFrameworkCore;
@@ -13,6 +14,7 @@ namespace FendaNo.BD.Contexto
     /// </summary>
     public static class DbContextExtensions
     {
+        internal static readonly SemaphoreSlim _consecutivoLock = new SemaphoreSlim(1, 1);
         /// <summary>
         /// Must run before the tracked context's SaveChanges, because afterwards its entries are
         /// Unchanged and nothing is logged. Inserts fill only VALOR; updates fill VALOR and
@@ -37,6 +39,9 @@ namespace FendaNo.BD.Contexto
 
             // Audit rows are saved through their own context and connection, so they commit apart
             // from the tracked context's save.
+            _consecutivoLock.Wait();
+            try
+            {
             using (AuditoriaContexto auditoriaContexto = new AuditoriaContexto(auditoriaInformacion.CadenaConexion, auditoriaInformacion.Settings))
             {
                 foreach (var entry in entries)
@@ -77,6 +82,11 @@ namespace FendaNo.BD.Contexto
                     auditoriaContexto.SaveChanges();
                 }
             }
+            }
+            finally
+            {
+                _consecutivoLock.Release();
+            }
         }
 
         /// <summary>
@@ -98,6 +108,9 @@ namespace FendaNo.BD.Contexto
                     t.State == EntityState.Modified ? "U" : "D"
                 });
 
+            await _consecutivoLock.WaitAsync();
+            try
+            {
             using (AuditoriaContexto auditoriaContexto = new AuditoriaContexto(auditoriaInformacion.CadenaConexion, auditoriaInformacion.Settings))
             {
                 foreach (var entry in entries)
@@ -129,6 +142,11 @@ namespace FendaNo.BD.Contexto
                     await auditoriaContexto.Auditoria_MFM.AddAsync(auditoria);
                     await auditoriaContexto.SaveChangesAsync();
                 }
+            }
+            }
+            finally
+            {
+                _consecutivoLock.Release();
             }
         }
     }

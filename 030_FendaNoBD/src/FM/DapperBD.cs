@@ -76,6 +76,10 @@ namespace FendaNo.BD.FM
         }
         private void AgregarAuditoria(string query)
         {
+            // The same lock as DbContextExtensions, as both take the next ID of AUDITORIA_TFM.
+            DbContextExtensions._consecutivoLock.Wait();
+            try
+            {
             using (AuditoriaContexto contexto = new AuditoriaContexto(_motor.CadenaConexionFM, _motor.Settings))
             {
                 // An empty table starts at 1; otherwise one above the current maximum.
@@ -109,6 +113,11 @@ namespace FendaNo.BD.FM
                     auditoriaModelo.VALOR = auditoriaModelo.VALOR.Substring(0, 2000);
                 contexto.Auditoria_MFM.Add(auditoriaModelo);
                 contexto.SaveChanges();
+            }
+            }
+            finally
+            {
+                DbContextExtensions._consecutivoLock.Release();
             }
         }
     }
