@@ -54,7 +54,7 @@ namespace FendaNo.BD.FM
                 // With only an end date, the range starts on 1 January of last year. This start is
                 // also written back into filtro.
                 filtro.FechaInicial = new DateTime(DateTime.Now.Year - 1, 1, 1);
-                datos = datos.Where(x => x.FECHAAFILIACION >= filtro.FechaInicial.Value && x.FECHAAFILIACION <= filtro.FechaFinal.Value);
+                datos = datos.Where(x => x.FECHAAFILIACION >= filtro.FechaInicial.Value && x.FECHAAFILIACION < filtro.FechaFinal.Value.AddDays(1));
             }
 
             // Sorting before Take(200) keeps the cut repeatable: it returns the 200 lowest
@@ -84,7 +84,10 @@ namespace FendaNo.BD.FM
         {
             var datos1 = _FMContexto.Afiliado_MFM.AsQueryable();
             datos1 = datos1.Where(x => x.NUMERODOCUMENTO == numDocumento && x.CODTIPODOCUMENTO == codTipoDocumento);
-            var codafiliado = datos1.FirstOrDefault().CODAFILIADO;
+            var afiliadoMfm = datos1.FirstOrDefault();
+            if (afiliadoMfm == null)
+                return new List<Afiliado_M>();
+            var codafiliado = afiliadoMfm.CODAFILIADO;
 
             var datos = _FMContexto.Afiliado_M.AsQueryable();
             // Dependants are the members whose CODAFILIADOREF equals the member code found in
