@@ -623,13 +623,21 @@ namespace FendaNo.BD.FM
             decimal cont;
             cont = 0;
 
-            // The consecutive is the number of schedules in that year and month whose identifier
-            // starts with tipo, plus one. For example, two existing schedules give 3. It is based
-            // on how many exist, not on their highest number, and StartsWith also counts longer
-            // prefixes that begin with tipo.
+            // The consecutive is the highest number that follows tipo in the identifiers of that
+            // year and month, plus one. For example, identifiers ending in 1 and 3 give 4.
+            // Identifiers whose remainder after tipo is not a number are ignored.
             if (_FMContexto.Cronograma_MFM.Any(x => x.VIGENCIA == vigencia && x.MES == mes && x.IDENTIFICADOR.StartsWith(tipo)))
             {
-                cont = _FMContexto.Cronograma_MFM.Where(x => x.VIGENCIA == vigencia && x.MES == mes && x.IDENTIFICADOR.StartsWith(tipo)).Count();
+                var identificadores = _FMContexto.Cronograma_MFM.Where(x => x.VIGENCIA == vigencia && x.MES == mes && x.IDENTIFICADOR.StartsWith(tipo)).Select(x => x.IDENTIFICADOR).ToList();
+
+                foreach (var identificador in identificadores)
+                {
+                    decimal numero;
+                    if (identificador.Length >= tipo.Length && decimal.TryParse(identificador.Substring(tipo.Length), out numero) && numero > cont)
+                    {
+                        cont = numero;
+                    }
+                }
             }
 
             return ++cont;
