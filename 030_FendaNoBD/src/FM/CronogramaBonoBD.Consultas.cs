@@ -132,8 +132,11 @@ namespace FendaNo.BD.FM
                 p.CODESTADOPRESTACIONBONO == codEstadoPrestacion
                 );
 
-            _contexto.ProcesoPrestacionBono_MPE.Remove(procesoItem!);
-            await _contexto.SaveChangesAsync();
+            if (procesoItem != null)
+            {
+                _contexto.ProcesoPrestacionBono_MPE.Remove(procesoItem);
+                await _contexto.SaveChangesAsync();
+            }
         }
     }
 }

@@ -139,9 +139,12 @@ namespace FendaNo.BD.FM
             var codProceso = _contexto.ProcesoFallo_MPE.FirstOrDefault(p => p.CODPRESTACION == codPrestacion
                                                                                              && p.CODPROCESOPASO == codProcesoPaso
                                                                                              && p.CODESTADOPASOFALLO == codEstadoPrestacion);
-            _contexto.ProcesoFallo_MPE.Remove(codProceso);
+            if (codProceso != null)
+            {
+                _contexto.ProcesoFallo_MPE.Remove(codProceso);
 
-            await _contexto.SaveChangesAsync();
+                await _contexto.SaveChangesAsync();
+            }
         }
     }
 }
