@@ -569,6 +569,7 @@ namespace FendaNo.BD.FM
                     denpe => denpe.np.CODFACTOR,
                     f => f.CODFACTOR,
                     (denpe, f) => new { denpe.de, denpe.np, denpe.e, f })
+                .Where(x => x.np.CODORIGEN == 2)
                 .Select(x => new
                 {
                     CodTipoDocumento = x.de.CodTipoDocumento,
