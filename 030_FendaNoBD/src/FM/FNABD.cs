@@ -66,6 +66,9 @@ namespace FendaNo.BD.FM
             var registro = await _contexto.FNA_MCL
                 .FirstOrDefaultAsync(x => x.CODFNA == codFNA);
 
+            if (registro == null)
+                throw new Exception("El registro no se encuentra.");
+
             // Affiliate documents are stored as text, so the record's number is converted to a
             // string for the comparison.
             var afiliado = await _contextoFM.Afiliado_MFM
@@ -103,6 +106,9 @@ namespace FendaNo.BD.FM
         {
             var registro = await _contexto.FNA_MCL
                 .FirstOrDefaultAsync(x => x.CODFNA == modelo.CodFNA);
+
+            if (registro == null)
+                throw new Exception("El registro no se encuentra.");
 
             // Only the amounts and the period are copied. Document, type, benefit code, state and
             // observations keep their stored values.
