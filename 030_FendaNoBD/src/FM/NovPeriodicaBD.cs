@@ -115,25 +115,39 @@ namespace FendaNo.BD.FM
         {
             // The next sequence number is 1 on an empty table, otherwise the highest
             // CODNOVPERIODICA plus 1. For example, if the highest is 57, the new change gets 58.
-            bool consulta = await _contexto.NovPeriodica_MFM.AnyAsync();
-            decimal consecutivo;
-
-            if (!consulta)
+            while (true)
             {
-                consecutivo = 1;
-            }
-            else
-                consecutivo = _contexto.NovPeriodica_MFM.Max(x => x.CODNOVPERIODICA) + 1;
+                bool consulta = await _contexto.NovPeriodica_MFM.AnyAsync();
+                decimal consecutivo;
 
-            novedad.CODNOVPERIODICA = consecutivo;
-            // New changes start as registered. Only registered changes can be deleted by
-            // EliminarNovedadAsync.
-            novedad.ESTADO = "R";
-            novedad.FECHACREACION = DateTime.Now;
-            novedad.FECHAMODIFICACION = DateTime.Now;     
+                if (!consulta)
+                {
+                    consecutivo = 1;
+                }
+                else
+                    consecutivo = _contexto.NovPeriodica_MFM.Max(x => x.CODNOVPERIODICA) + 1;
+
+                novedad.CODNOVPERIODICA = consecutivo;
+                // New changes start as registered. Only registered changes can be deleted by
+                // EliminarNovedadAsync.
+                novedad.ESTADO = "R";
+                novedad.FECHACREACION = DateTime.Now;
+                novedad.FECHAMODIFICACION = DateTime.Now;     
             
-            await _contexto.NovPeriodica_MFM.AddAsync(novedad);
-            await _contexto.SaveChangesAsync();
+                await _contexto.NovPeriodica_MFM.AddAsync(novedad);
+                try
+                {
+                    await _contexto.SaveChangesAsync();
+                    break;
+                }
+                catch (DbUpdateException)
+                {
+                    // If another change took the same number meanwhile, take the next one.
+                    _contexto.Entry(novedad).State = EntityState.Detached;
+                    if (!await _contexto.NovPeriodica_MFM.AnyAsync(x => x.CODNOVPERIODICA == consecutivo))
+                        throw;
+                }
+            }
 
             // Returns the sequence number assigned above, so the caller can attach links to the
             // new change.
