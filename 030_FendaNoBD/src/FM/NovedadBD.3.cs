@@ -54,6 +54,8 @@ namespace FendaNo.BD.FM
             var contextoPE = new PEParticularContexto(cadenaConexion, Motor.Settings);
             var docEmpleado = await contextoPE.Empleado_MPE.FirstOrDefaultAsync(x => x.NUMDOCUMENTO == novedadBeneficiario.NUMERODOCUMENTO
                                                                      && x.CODTIPODOCUMENTO == novedadBeneficiario.TIPODOCUMENTO);
+            if (afiliado == null || docEmpleado == null)
+                throw new ApplicationException("No existe el afiliado o el empleado, no será posible registrar la novedad");
             // SOLICITANTE trims each name pair and then the whole, so a missing second name leaves
             // no double space. NOMBRE1 "Ana ", NOMBRE2 null, APELLIDO1 "Ruiz", APELLIDO2 "Gil"
             // gives "Ana Ruiz Gil".
