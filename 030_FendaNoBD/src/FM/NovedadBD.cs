@@ -411,7 +411,7 @@ namespace FendaNo.BD.FM
             };
 
             //guardar en la BD
-            repMotivoRechazo.InsertarAsync(motivo);
+            await repMotivoRechazo.InsertarAsync(motivo);
             await _FMContexto.GuardarCambiosAsync();
         }
 
@@ -438,7 +438,7 @@ namespace FendaNo.BD.FM
             };
 
             //guardar en la BD
-            repMotivoRechazo.InsertarAsync(motivo);
+            await repMotivoRechazo.InsertarAsync(motivo);
             await _FMContexto.GuardarCambiosAsync();
         }
 
