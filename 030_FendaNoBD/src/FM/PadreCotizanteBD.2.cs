@@ -175,7 +175,10 @@ namespace FendaNo.BD.FM
 
                             if (filtro.FechaHasta != null)
                             {
-                                queryConRegional.Add($"{listaNovedadesQuery} AND PP.CODESTADOPAGO = 1 AND PP.CODESTADOROL = :codEstadoRol AND PP.FECHACREACIONREGISTRO <= :fechaHasta");
+                                if (filtro.FechaDesde != null)
+                                    queryConRegional[0] += " AND PP.FECHACREACIONREGISTRO <= :fechaHasta";
+                                else
+                                    queryConRegional.Add($"{listaNovedadesQuery} AND PP.CODESTADOPAGO = 1 AND PP.CODESTADOROL = :codEstadoRol AND PP.FECHACREACIONREGISTRO <= :fechaHasta");
                                 parametrosEstado.Add("codEstadoRol", Applicationsettings.ConfiguradorAplicacion.FiltroEstadoFacturacionActivado, DbType.Decimal);
                                 parametrosEstado.Add("fechaHasta", filtro.FechaHasta, DbType.Date);
                             }
@@ -212,10 +215,10 @@ namespace FendaNo.BD.FM
                                 parametros.Add($"nombre{param}", "%" + palabra.ToUpper() + "%");
                                 param++;
 
-                                if (!lista.Any())
+                                if (!queryConRegional.Any())
                                     queryConRegional.Add($"{listaNovedadesQuery} AND PP.CODESTADOPAGO = 1 AND PP.CODESTADOROL = :codEstadoRol {condicionTercero.Replace("CONDICIONTERCERO", condicion)} AND PP.FECHACREACIONREGISTRO BETWEEN :fechaDesde AND :fechaHasta");
                                 else
-                                    queryConRegional[0] += $"{condicionTercero.Replace("CONDICIONTERCERO", condicion)}";
+                                    queryConRegional[0] += $" {condicionTercero.Replace("CONDICIONTERCERO", condicion)}";
                             }
                         }
                     }
@@ -302,7 +305,10 @@ namespace FendaNo.BD.FM
 
                             if (filtro.FechaHasta != null)
                             {
-                                queryConRegional.Add($"{listaNovedadesQuery} AND PP.CODESTADOPAGO = 1 AND PP.CODESTADOROL = :codEstadoRol AND PP.FECHACREACIONREGISTRO <= :fechaHasta");
+                                if (filtro.FechaDesde != null)
+                                    queryConRegional[0] += " AND PP.FECHACREACIONREGISTRO <= :fechaHasta";
+                                else
+                                    queryConRegional.Add($"{listaNovedadesQuery} AND PP.CODESTADOPAGO = 1 AND PP.CODESTADOROL = :codEstadoRol AND PP.FECHACREACIONREGISTRO <= :fechaHasta");
                                 parametros.Add("fechaHasta", filtro.FechaHasta, DbType.Date);
                             }
                         }
@@ -334,10 +340,10 @@ namespace FendaNo.BD.FM
                                 parametros.Add($"nombre{param}", "%" + palabra.ToUpper() + "%");
                                 param++;
 
-                                if (!lista.Any())
+                                if (!queryConRegional.Any())
                                     queryConRegional.Add($"{listaNovedadesQuery} AND PP.CODESTADOPAGO = 1 AND PP.CODESTADOROL = :codEstadoRol {condicionTercero.Replace("CONDICIONTERCERO", condicion)} AND PP.FECHACREACIONREGISTRO BETWEEN :fechaDesde AND :fechaHasta");
                                 else
-                                    queryConRegional[0] += $"{condicionTercero.Replace("CONDICIONTERCERO", condicion)}";
+                                    queryConRegional[0] += $" {condicionTercero.Replace("CONDICIONTERCERO", condicion)}";
                             }
                         }
                     }
@@ -389,16 +395,17 @@ namespace FendaNo.BD.FM
                         UPDATE PADREPAGOMENSUAL_MFM SET USUARIOMODIFICACIONREGISTRO = :usuarioModificacion, FECHAMODIFICACIONREGISTRO = CURRENT_DATE, CODESTADOROL = :estado WHERE IDPADREPAGOMENSUAL = :idpago
                         ;";
 
-                DapperBD dapperBD = new DapperBD(Motor, Motor.CadenaConexionFM);
-
-                // The modifying user comes from the session in the model, which must be set before
-                // this call.
-                var resultado = await dapperBD.Execute(sql, new
+                using (DapperBD dapperBD = new DapperBD(Motor, Motor.CadenaConexionFM))
                 {
-                    estado = modelo.codEstadoRol,
-                    idpago = modelo.IDPADREPAGOMENSUAL,
-                    usuarioModificacion = modelo.UsuarioRegistroSesion.Usuario
-                });
+                    // The modifying user comes from the session in the model, which must be set before
+                    // this call.
+                    var resultado = await dapperBD.Execute(sql, new
+                    {
+                        estado = modelo.codEstadoRol,
+                        idpago = modelo.IDPADREPAGOMENSUAL,
+                        usuarioModificacion = modelo.UsuarioRegistroSesion.Usuario
+                    });
+                }
             }
             catch (Exception ex)
             {
