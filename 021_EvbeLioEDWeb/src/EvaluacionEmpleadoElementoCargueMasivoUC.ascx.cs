@@ -178,7 +178,7 @@ namespace EvbeLio.ED.Web
 
                     Motor.Auditoria.Pista("ED", "Cargue Masivo", "E", "Inicio importacion");
 
-                    sArchivofte = Server.MapPath("Archivos") + System.IO.Path.DirectorySeparatorChar + System.DateTime.Now.ToString("yyyyMMhhmmssffff") + Motor.Certificado.Entidad + "_" + inFile.PostedFile.FileName.Substring(iUltimaPosicion1);
+                    sArchivofte = Server.MapPath("Archivos") + System.IO.Path.DirectorySeparatorChar + System.DateTime.Now.ToString("yyyyMMhhmmssffff") + Motor.Certificado.Entidad + "_" + inFile.PostedFile.FileName.Substring(iUltimaPosicion1) + ".txt";
 
                     //Now save the file
                     inFile.PostedFile.SaveAs(sArchivofte);
