@@ -340,7 +340,7 @@ namespace EvbeLio.SS.Web
             {
                 // With no employee code, the list stays as it was and stays disabled, so
                 // btnAceptar then asks for a referral.
-                if (txtCodEmpleado.Text != "")
+                if (txtCodEmpleado.Text != "" && Validar.EsNumero(txtCodEmpleado.Text))
                 {
                     ddlCodConsultaMedicaRemite.Enabled = true;
 
@@ -357,7 +357,7 @@ namespace EvbeLio.SS.Web
             {
                 // Disabling the list and moving to its first item drops the referral choice.
                 ddlCodConsultaMedicaRemite.Enabled = false;
-				ddlCodConsultaMedicaRemite.SelectedIndex = 0;
+				if (ddlCodConsultaMedicaRemite.Items.Count > 0) ddlCodConsultaMedicaRemite.SelectedIndex = 0;
             }  // if
         }  // chkRemitido_CheckedChanged
 
