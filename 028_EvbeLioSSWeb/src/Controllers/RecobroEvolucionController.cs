@@ -36,6 +36,14 @@ namespace EvbeLio.SS.Web.Controllers
             List<RecobroEvolucionModelView> evoluciones = await ObtenerRecobroEvolucionPorAusenciayVinculacion(secuenciaAusencia, numVinculacion);
             RecobroEvolucionModelView model = secuenciaEvolucion.HasValue ? evoluciones.Find(x => x.SecuenciaEvolucion == secuenciaEvolucion) : new RecobroEvolucionModelView(secuenciaAusencia, numVinculacion);
             model.CodEmpleado = CodEmpleado.HasValue ? CodEmpleado.Value : 0;
+            return await VistaEditar(model, secuenciaAusencia, numVinculacion, evoluciones);
+        }
+
+        /// <summary>
+        /// Muestra el formulario de configuracion de recobros con el modelo dado
+        /// </summary>
+        private async Task<ActionResult> VistaEditar(RecobroEvolucionModelView model, decimal secuenciaAusencia, decimal numVinculacion, List<RecobroEvolucionModelView> evoluciones)
+        {
             await LlenarConfiguracionEditar(model, evoluciones);
 
             RecobroEditarModelView recobro;
@@ -106,17 +114,7 @@ namespace EvbeLio.SS.Web.Controllers
 
             decimal secuenciaAusencia = Convert.ToDecimal(model.SecuenciaAusencia);
             decimal numVinculacion = Convert.ToDecimal(model.NumVinculacion);
-            List<RecobroEvolucionModelView> evoluciones = await ObtenerRecobroEvolucionPorAusenciayVinculacion(secuenciaAusencia, numVinculacion);
-            await LlenarConfiguracionEditar(model, evoluciones);
-
-            RecobroEditarModelView recobro;
-            using (RecobroPrc servicio = new RecobroPrc(Motor))
-            {
-                recobro = await servicio.ObtenerAusenciaRecobroPorVinculacionySecuencia(numVinculacion, secuenciaAusencia, false);
-                recobro.AgregarRecobroEvolucionModelView(model);
-            }
-
-            return View("Editar", recobro);
+            return await VistaEditar(model, secuenciaAusencia, numVinculacion, await ObtenerRecobroEvolucionPorAusenciayVinculacion(secuenciaAusencia, numVinculacion));
         }
 
         [HttpGet]
