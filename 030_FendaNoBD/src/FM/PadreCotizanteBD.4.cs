@@ -43,7 +43,7 @@ public partial class PadreCotizanteBD : BaseBD
 
                 ) &&
                 (
-                    filtro.noAprobados == true ? (x.ESAPROBADOPC == false && x.ESRADICADOPC == true && x.DEVUELTONACION == false || x.DEVUELTONACION == null) : true
+                    filtro.noAprobados == true ? (x.ESAPROBADOPC == false && x.ESRADICADOPC == true && (x.DEVUELTONACION == false || x.DEVUELTONACION == null)) : true
 
                 ) &&
                 (
@@ -114,7 +114,7 @@ public partial class PadreCotizanteBD : BaseBD
 
                 ) &&
                 (
-                    filtro.noAprobados == true ? (x.ESAPROBADOPC == false && x.ESRADICADOPC == true && x.DEVUELTONACION == false || x.DEVUELTONACION == null) : true
+                    filtro.noAprobados == true ? (x.ESAPROBADOPC == false && x.ESRADICADOPC == true && (x.DEVUELTONACION == false || x.DEVUELTONACION == null)) : true
 
                 ) &&
                 (
@@ -153,7 +153,7 @@ public partial class PadreCotizanteBD : BaseBD
 
                 ) &&
                 (
-                    filtro.noAprobados == true ? (x.ESAPROBADOPC == false && x.ESRADICADOPC == true && x.DEVUELTONACION == false || x.DEVUELTONACION == null) : true
+                    filtro.noAprobados == true ? (x.ESAPROBADOPC == false && x.ESRADICADOPC == true && (x.DEVUELTONACION == false || x.DEVUELTONACION == null)) : true
 
                 ) &&
                 (
@@ -507,7 +507,8 @@ public partial class PadreCotizanteBD : BaseBD
             distanciaDoble = x.DISTANCIADOBLE,
             tipoEvento = x.TIPOEVENTO
         }).FirstOrDefault();
-        respuesta.cantidadDetalles = this._contexto.PC_PADRECOTIZANTE.Include("_PC_DETALLECOTIZANTE").Count(x => x.CONSECUTIVO == consecutivo);
+        if (respuesta != null)
+            respuesta.cantidadDetalles = this._contexto.PC_PADRECOTIZANTE.Where(x => x.CONSECUTIVO == consecutivo).SelectMany(x => x._PC_DETALLECOTIZANTE).Count();
         return respuesta;
     }
 
