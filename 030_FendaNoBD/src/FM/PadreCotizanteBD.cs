@@ -189,7 +189,7 @@ WHERE NOT EXISTS(SELECT CODNOVEDAD FROM NOVEDADPADRECOTIZANTE_MFM WHERE CODNOVED
 
             // A null return motive is sent as DBNull.Value, because ADO.NET needs DBNull to pass
             // SQL NULL rather than treating the parameter as unset.
-            await _fmContexto.Database.ExecuteSqlRawAsync("CALL PRC_EDITAR_AFILIADO_R(@CODAFILIADO, @CODENTIDAD, @CODPARENTESCO, @CODTIPODEVOLUCION)", 
+            await _fmContexto.Database.ExecuteSqlRawAsync("CALL PRC_EDITAR_AFILIADO_R(:CODAFILIADO, :CODENTIDAD, :CODPARENTESCO, :CODTIPODEVOLUCION)", 
                 new OracleParameter("CODAFILIADO", afiliado.CODAFILIADO), 
                 new OracleParameter("CODENTIDAD", codEntidad), 
                 new OracleParameter("CODPARENTESCO", afiliado.CODPARENTESCO), 
@@ -366,7 +366,7 @@ WHERE CODNOVEDAD = {codNovedad}";
             // are considered. With several matches, any one of them may be returned.
             var resultado = await _fmContexto.Database
                 .SqlQuery<decimal?>($@"
-                    SELECT A.CODAFILIADO
+                    SELECT A.CODAFILIADO AS ""Value""
                     FROM AFILIADO_MFM A
                     WHERE UPPER(A.NUMERODOCUMENTO) = UPPER({numeroDocumento})
                     AND ({codTipoDocumento} IS NULL OR A.CODTIPODOCUMENTO = {codTipoDocumento})
