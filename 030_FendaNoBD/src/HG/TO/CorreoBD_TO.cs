@@ -23,9 +23,8 @@ namespace FendaNo.BD.HG.TO
 
         public decimal ObtenerMaximaSecuenciaCorreo(string Para)
         {
-            // Takes the highest CODCORREO over the whole table. With no rows, a non-nullable Max
-            // throws rather than returning zero.
-            return _contexto.Correo_MH.Max(m => m.CODCORREO);
+            // Takes the highest CODCORREO queued for this recipient. With no rows, it returns zero.
+            return _contexto.Correo_MH.Where(m => m.PARA == Para).Max(m => (decimal?)m.CODCORREO) ?? 0;
         }
 
 
@@ -47,7 +46,8 @@ namespace FendaNo.BD.HG.TO
                     _contexto.Correo_MH.RemoveRange(contratos);
 
                 var correo = _contexto.Correo_MH.FirstOrDefault(x => x.CODCORREO == CodCorreo);
-                _contexto.Remove(correo);
+                if (correo != null)
+                    _contexto.Remove(correo);
 
                 _contexto.SaveChanges();
                 trans.Commit();
