@@ -170,7 +170,7 @@ namespace EVROLIN.HG.BD
 
         public String ConvCharConFormato1(string Campo, string Formato = null)
         {
-            string sFormato = Formato ?? FormatoFechaParaBD();
+            string sFormato = Formato ?? (oCertificado.TipoBD == EnumTipoBD.SqlServer ? Cadena(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) : FormatoFechaParaBD());
             switch (oCertificado.TipoBD)
             {
                 case EnumTipoBD.Oracle:
@@ -794,7 +794,7 @@ namespace EVROLIN.HG.BD
                 case EnumTipoBD.Oracle:
                     // Fecha is placed inside quotes, so it must not contain a quote. The ODBC {ts}
                     // escape expects yyyy-mm-dd hh:mm:ss.
-                    return "to_date('" + Fecha + "','yyyy/MM/dd HH:MI')";
+                    return "to_date('" + Fecha + "','yyyy/MM/dd HH24:MI')";
             }
             return "{ts'" + Fecha + "'}";
         }

@@ -70,5 +70,15 @@ namespace EvbeLio.Tests.FendaNoBD
             Assert.Equal("'it''s'", sql.Cadena("it's"));
             Assert.Equal("NULL", sql.Numero("abc"));
         }
+
+        // Sin formato, FORMAT de SQL Server recibe el patron de fecha de la cultura entre comillas; Oracle lee la hora de 0 a 23.
+        [Fact]
+        public void Sql_escribe_formatos_de_fecha_que_el_motor_acepta()
+        {
+            var sql = CrearMotor(EnumProveedorBD.SQLServer).Sql;
+            Assert.Equal("FORMAT(CAMPO, " + sql.Cadena(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + ")", sql.ConvCharConFormato1("CAMPO"));
+            var oracle = new Certificado("usuario", "clave", "127.0.0.1", EnumProveedorBD.Oracle, EnumTipoBD.Oracle, "1", "maquina", "127.0.0.1", "127.0.0.1");
+            Assert.Equal("to_date('2024/05/10 15:30','yyyy/MM/dd HH24:MI')", new Motor(oracle).Sql.FechaHora("2024/05/10 15:30"));
+        }
     }
 }

@@ -189,7 +189,7 @@ namespace FendaNo.BD.HG.TO
 
         public string ConvCharConFormato1(string Campo, string Formato = null)
         {
-            string formatoAUsar = Formato ?? FormatoFechaParaBD();
+            string formatoAUsar = Formato ?? (oCertificado.TipoBD == EnumTipoBD.SqlServer ? Cadena(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) : FormatoFechaParaBD());
 
             switch (oCertificado.TipoBD)
             {
@@ -805,8 +805,8 @@ namespace FendaNo.BD.HG.TO
             {
                 case EnumTipoBD.Oracle:
                     // Quotes are doubled so the value stays inside one literal. For Oracle, Fecha
-                    // must already be in yyyy/MM/dd HH:MI form, where HH is a 01–12 hour.
-                    Resultado = "to_date('" + Fecha?.Replace("'", "''") + "','yyyy/MM/dd HH:MI')";
+                    // must already be in yyyy/MM/dd HH:MI form, where HH is a 00–23 hour.
+                    Resultado = "to_date('" + Fecha?.Replace("'", "''") + "','yyyy/MM/dd HH24:MI')";
                     break;
                 default:
                     Resultado = "{ts'" + Fecha?.Replace("'", "''") + "'}";
