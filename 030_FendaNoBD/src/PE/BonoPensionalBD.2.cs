@@ -44,11 +44,11 @@ namespace FendaNo.BD.PE
         public async Task<BonoDocumentoObservacion> CargarObservaciones(decimal codBono, decimal codTipoDocumento)
         {
            
-            string strSql = $"select pre.codprestacion CodBono, pre.CODTIPODOCUMENTOPRE CodTipoDocumento, PreDocObs.observaciones , " +
+            string strSql = $"select pre.codprestacion CodBono, PreDocObs.CODTIPODOCUMENTOPRE CodTipoDocumento, PreDocObs.observaciones , " +
                 $"   PreDocObs.usuario, PreDocObs.fecha from prestaciondocobs_mpe PreDocObs " +
                 $"           inner join prestacion_mpe pre on pre.codprestacion = PreDocObs.codprestacion " +
                 $" where pre.codprestacion =:CodBono " +
-                $" and pre.CODTIPODOCUMENTOPRE = :CodTipoDocumento " +
+                $" and PreDocObs.CODTIPODOCUMENTOPRE = :CodTipoDocumento " +
                 $" order by PreDocObs.codprestaciondocobs";
        
             // Dapper fills BonoDocumentoObservacion by matching column aliases to property names,
@@ -227,7 +227,7 @@ namespace FendaNo.BD.PE
                         $"or upper(trim(persona.NOMBRE)) like :NombreAfiliado) ";
                     // The value is wrapped in % for a contains match. The same parameter is used
                     // for both the full name and the short name.
-                    paramFiltroBono.Add("NombreAfiliado", $"%{filtro.NombreAfiliado}%");
+                    paramFiltroBono.Add("NombreAfiliado", $"%{filtro.NombreAfiliado.ToUpper()}%");
                 }
 
                 if (!string.IsNullOrEmpty(filtro.Identificacion))
@@ -335,7 +335,7 @@ namespace FendaNo.BD.PE
                 // document type carried by the bonodoc subquery's criterion.
                 if (filtro.criterio != 0)
                 {
-                    strWhereBono += "and criteriodoc.codtipodocumentopre = :criterio ";
+                    strWhereBono += "and bonodoc.codtipodocumentopre = :criterio ";
                     paramFiltroBono.Add("criterio", filtro.criterio);
                 }
 
@@ -352,7 +352,7 @@ namespace FendaNo.BD.PE
 
                 if (filtro.TipoFase > 0)
                 {
-                    strWhereBono += "and criteriodoc.fase = :Fase ";
+                    strWhereBono += "and bonodoc.fase = :Fase ";
                     paramFiltroBono.Add("Fase", filtro.TipoFase);
                 }
 
@@ -457,14 +457,15 @@ paccion.Descripcion DescTitulo,pestadorol.Abreviatura as EstadoProcesoEnRol,
             from ProcesoEstadoBonoMPE pestadorol inner join prestacion_mpe prest on prest.CODESTADOBONO  = pestadorol.CODPRESTACION 
          inner join ProcesoPrestacionBono_Mpe procxPrestacion on procxPrestacion.CODPRESTACION = prest.CODPRESTACION
         inner join ( 
- select * from personaunificada_mpa where (condicion = 'APR' or condicion = 'PRE') and rownum = 1
+ select * from personaunificada_mpa where (condicion = 'APR' or condicion = 'PRE')
     UNION all 
     select * from personaunificada_mpa where codpersonas not in ( 
     select codpersonas from personaunificada_mpa where condicion = 'APR' or condicion = 'PRE' 
-      ) and rownum= 1 
+      ) 
   ) persona on persona.codpersonas = prest.codpersona
         left outer join bonoasignaciondet_mpe Asignacion on  prest.codprestacion  = Asignacion.codprestacion 
         left outer join ( select distinct bonodoc.codprestacion, max(bonodoc.ESVALIDO) ESVALIDO, pestadobono.abreviatura, 
+      max(bonodoc.FECHA) FECHA, max(criteriodoc.fase) fase, 
       criteriodoc.codtipodocumentopre, prestCau.MOTIVOINCAPAC, 
              (row_number()  over (PARTITION by bonodoc.codprestacion   order by pestadobono.abreviatura )) rn
              from ProcesoEstadoBonoMPE pestadobono 

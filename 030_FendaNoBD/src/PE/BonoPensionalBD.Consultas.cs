@@ -392,11 +392,11 @@ namespace FendaNo.BD.PE
 
         public async Task<BonoDocumentoObservacion> CargarObservaciones(decimal codBono, decimal codTipoDocumento)
         {
-            string strSql = $"select pre.codprestacion CodBono, pre.CODTIPODOCUMENTOPRE CodTipoDocumento, PreDocObs.observaciones , " +
+            string strSql = $"select pre.codprestacion CodBono, PreDocObs.CODTIPODOCUMENTOPRE CodTipoDocumento, PreDocObs.observaciones , " +
                 $"   PreDocObs.usuario, PreDocObs.fecha from prestaciondocobs_mpe PreDocObs " +
                 $"           inner join prestacion_mpe pre on pre.codprestacion = PreDocObs.codprestacion " +
                 $" where pre.codprestacion =:CodBono " +
-                $" and pre.CODTIPODOCUMENTOPRE = :CodTipoDocumento " +
+                $" and PreDocObs.CODTIPODOCUMENTOPRE = :CodTipoDocumento " +
                 $" order by PreDocObs.codprestaciondocobs";
             var query = await _contexto.Database.GetDbConnection().QueryAsync<BonoDocumentoObservacion>(strSql, new { CodBono = codBono, CodTipoDocumento = codTipoDocumento });
             return query.FirstOrDefault();
