@@ -44,7 +44,24 @@ namespace FendaNo.BD.PE
 
                 await _contexto.PrestacionObs_MPE.AddAsync(observacion);
                 // Saves at once, so each observation is persisted by its own call.
-                await _contexto.SaveChangesAsync();
+                while (true)
+                {
+                    try
+                    {
+                        await _contexto.SaveChangesAsync();
+                        break;
+                    }
+                    catch (DbUpdateException ex) when (ex.InnerException is OracleException oex && oex.Number == 1)
+                    {
+                        // Another save took this code meanwhile: read the maximum again and retry.
+                        decimal nuevo = await _contexto.PrestacionObs_MPE.MaxAsync(x => x.CODPRESTACIONOBS) + 1;
+                        if (nuevo == observacion.CODPRESTACIONOBS)
+                            throw;
+                        _contexto.Entry(observacion).State = EntityState.Detached;
+                        observacion.CODPRESTACIONOBS = nuevo;
+                        await _contexto.PrestacionObs_MPE.AddAsync(observacion);
+                    }
+                }
                 observacion = null;
             }
         }
