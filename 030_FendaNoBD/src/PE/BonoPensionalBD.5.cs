@@ -168,14 +168,17 @@ namespace FendaNo.BD.PE
                 model.CodEstadoPrestacion = datosPrestacion.CODESTADOPRESTACION;
                 model.AprabloSUV = datosPrestacion.APROBSUV;
 
-                model.TipoBono = datosBono.TIPO;
-                model.SubTipoBono = datosBono.SUBTIPO;
-                model.CodTipoTramiteBono = datosBono.TIPOTRAMITE;
-                model.ModalidadPago = datosBono.MODALIDADPAGO;
-                model.Bodega = datosBono.BODEGA;
-                model.TiempoBono = datosBono.TIEMPOBONO;
-                model.CodGruan = datosBono.CODGRUAN;
-                model.FechaExp = datosBono.FECHAEXP;
+                if (datosBono is not null)
+                {
+                    model.TipoBono = datosBono.TIPO;
+                    model.SubTipoBono = datosBono.SUBTIPO;
+                    model.CodTipoTramiteBono = datosBono.TIPOTRAMITE;
+                    model.ModalidadPago = datosBono.MODALIDADPAGO;
+                    model.Bodega = datosBono.BODEGA;
+                    model.TiempoBono = datosBono.TIEMPOBONO;
+                    model.CodGruan = datosBono.CODGRUAN;
+                    model.FechaExp = datosBono.FECHAEXP;
+                }
 
                 // The bond-info and calculation rows are optional here; when missing, their fields
                 // keep their defaults.
@@ -195,7 +198,10 @@ namespace FendaNo.BD.PE
                     model.SemanasCotizadasVariableDias = datosCalculoBono.DIAS;
                 }
 
-                model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
+                if (datosBono is not null)
+                {
+                    model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
+                }
             }
 
 
@@ -240,35 +246,47 @@ namespace FendaNo.BD.PE
                 model.IdentificacionSolicitante = datosPrestacion.IDENTIFICACIONSOLICITANTE;
                 model.CodEstadoPrestacion = datosPrestacion.CODESTADOPRESTACION;                
 
-                model.TipoBono = datosBono.TIPO;
-                model.SubTipoBono = datosBono.SUBTIPO;
-                model.CodTipoTramiteBono = datosBono.TIPOTRAMITE;
-                model.ModalidadPago = datosBono.MODALIDADPAGO;
-                model.Bodega = datosBono.BODEGA;
-                model.TiempoBono = datosBono.TIEMPOBONO;
-                model.CodGruan = datosBono.CODGRUAN;
-                model.FechaExp = datosBono.FECHAEXP;
+                if (datosBono is not null)
+                {
+                    model.TipoBono = datosBono.TIPO;
+                    model.SubTipoBono = datosBono.SUBTIPO;
+                    model.CodTipoTramiteBono = datosBono.TIPOTRAMITE;
+                    model.ModalidadPago = datosBono.MODALIDADPAGO;
+                    model.Bodega = datosBono.BODEGA;
+                    model.TiempoBono = datosBono.TIEMPOBONO;
+                    model.CodGruan = datosBono.CODGRUAN;
+                    model.FechaExp = datosBono.FECHAEXP;
+                }
 
-                model.TiempoAportes = datosBonoInfo.TIEMPOAPORTES;
-                model.FechaFinAportes = datosBonoInfo.FECHAFINAPORTES;
-                model.FechaCorte = datosBonoInfo.FECHACORTE;
-                model.Dias = datosBonoInfo.DIAS;
-                model.SemanasCotizadas = datosBonoInfo.SEMANASCOTIZADAS;
-                // This overwrites the CodEstadoPrestacion copied from the request row, so the
-                // bond-info state wins. A null CODESTADOBONO yields 0 here, not the request's
-                // state.
-                model.CodEstadoPrestacion = datosBonoInfo.CODESTADOBONO.GetValueOrDefault();
-                model.Validador45 = datosBonoInfo.VALIDADOR45.GetValueOrDefault();
-                model.IBL = datosBonoInfo.IBL;
-                model.BonoAprobado = datosBonoInfo.ESBONOAPROBADO.GetValueOrDefault();
-                model.HistoriaLaboralValida = datosBonoInfo.HISTORIALABORALVALIDA.GetValueOrDefault();
+                if (datosBonoInfo is not null)
+                {
+                    model.TiempoAportes = datosBonoInfo.TIEMPOAPORTES;
+                    model.FechaFinAportes = datosBonoInfo.FECHAFINAPORTES;
+                    model.FechaCorte = datosBonoInfo.FECHACORTE;
+                    model.Dias = datosBonoInfo.DIAS;
+                    model.SemanasCotizadas = datosBonoInfo.SEMANASCOTIZADAS;
+                    // This overwrites the CodEstadoPrestacion copied from the request row, so the
+                    // bond-info state wins. A null CODESTADOBONO yields 0 here, not the request's
+                    // state.
+                    model.CodEstadoPrestacion = datosBonoInfo.CODESTADOBONO.GetValueOrDefault();
+                    model.Validador45 = datosBonoInfo.VALIDADOR45.GetValueOrDefault();
+                    model.IBL = datosBonoInfo.IBL;
+                    model.BonoAprobado = datosBonoInfo.ESBONOAPROBADO.GetValueOrDefault();
+                    model.HistoriaLaboralValida = datosBonoInfo.HISTORIALABORALVALIDA.GetValueOrDefault();
+                }
 
-                model.SemanasCotizadasVariable = datosCalculoBono.SEMANASCOTIZADAS;
-                model.SemanasCotizadasVariableDias = datosCalculoBono.DIAS;
-                model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
-                model.NroCertificadoBono = datosBono.NROCERTIFICADOBONO.GetValueOrDefault();
-                // A null certificate date becomes the DateTime default value, not null.
-                model.FechaCertificadoBono = datosBono.FECHACERTIFICADOBONO.GetValueOrDefault();
+                if (datosCalculoBono is not null)
+                {
+                    model.SemanasCotizadasVariable = datosCalculoBono.SEMANASCOTIZADAS;
+                    model.SemanasCotizadasVariableDias = datosCalculoBono.DIAS;
+                }
+                if (datosBono is not null)
+                {
+                    model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
+                    model.NroCertificadoBono = datosBono.NROCERTIFICADOBONO.GetValueOrDefault();
+                    // A null certificate date becomes the DateTime default value, not null.
+                    model.FechaCertificadoBono = datosBono.FECHACERTIFICADOBONO.GetValueOrDefault();
+                }
             }
 
 
