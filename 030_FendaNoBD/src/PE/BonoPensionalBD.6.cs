@@ -27,10 +27,10 @@ namespace FendaNo.BD.PE
             decimal codEstadoPrestacion)
         {
             decimal encabezado = await _contexto.ProcesoPrestacionBono_MPE
-                .MaxAsync(x => x.CODPROCESOPRESTACIONBONO);
+                .MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONBONO) ?? 0;
 
             // The new code is one above the current highest, e.g. a highest of 41 gives 42.
-            // MaxAsync throws on an empty table, so at least one row must already exist.
+            // An empty table counts as a highest of 0, so the first code is 1.
             decimal nuevoCodigo = encabezado + 1;
 
             var proceso = new ProcesoPrestacionBono_MPE
