@@ -107,7 +107,7 @@ namespace FendaNo.BD.FM
 
         private async Task CrearNuevoProcesoPrestacion(decimal codPrestacion, decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            var prodID = await _contexto.ProcesoPrestacionBono_MPE.MaxAsync(x => x.CODPROCESOPRESTACIONBONO);
+            var prodID = await _contexto.ProcesoPrestacionBono_MPE.MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONBONO) ?? 0;
             var procesoItem = new ProcesoPrestacionBono_MPE
             {
                 CODPROCESOPRESTACIONBONO = ++prodID,

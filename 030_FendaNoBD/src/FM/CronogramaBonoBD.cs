@@ -311,7 +311,7 @@ namespace FendaNo.BD.FM
         /// </summary>
         private async Task CrearNuevoProcesoPrestacion(decimal codPrestacion, decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            var prodID = await _contexto.ProcesoPrestacionBono_MPE.MaxAsync(x => x.CODPROCESOPRESTACIONBONO);
+            var prodID = await _contexto.ProcesoPrestacionBono_MPE.MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONBONO) ?? 0;
             var procesoItem = new ProcesoPrestacionBono_MPE
             {
                 CODPROCESOPRESTACIONBONO = ++prodID,

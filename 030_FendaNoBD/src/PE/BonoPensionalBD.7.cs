@@ -39,7 +39,7 @@ namespace FendaNo.BD.PE
 
             // The new step key is the current maximum plus one, e.g. 57 becomes 58; it is read
             // inside the transaction.
-            decimal cod = await _contexto.ProcesoPrestacionBono_MPE.MaxAsync(x => x.CODPROCESOPRESTACIONBONO);
+            decimal cod = await _contexto.ProcesoPrestacionBono_MPE.MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONBONO) ?? 0;
             ProcesoPrestacionBono_MPE nuevo = new ProcesoPrestacionBono_MPE();
             nuevo.CODPROCESOPRESTACIONBONO = ++cod;
             nuevo.CODPRESTACION = codPrestacion;
