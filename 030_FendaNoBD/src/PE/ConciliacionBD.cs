@@ -41,6 +41,7 @@ namespace FendaNo.BD.PE
                         // ActualizarRadicadoYAsignacion records code 2 when the case is filed.
                         GuardarConciliacionAsignacionDte(conciliacionModelo.CODCONCILIACION, 1, conciliacionModelo.USUARIO, this.Motor.Usuario);
                         this.InsertarProcesoConciliacion(procesoInicial, codProceso++);
+                        this._contexto.Entry(procesoInicial).State = EntityState.Detached;
                     }
                     tran.Commit();
                 }
@@ -408,15 +409,11 @@ namespace FendaNo.BD.PE
         }
         public async Task<List<PrestacionEconomicaInfo_M>> CargarPrestacionesPorEmpleado(decimal codEmpleado)
         {
-            // The three queries are started before any is awaited. The result always lists
-            // benefits in the order aid, pension, severance, whatever order the queries finish in.
-            var auxiliosTask = CargarPrestacionesAuxiliosPorEmpleado(codEmpleado);
-            var pensionesTask = CargarPrestacionesPensionPorEmpleado(codEmpleado);
-            var cesantiasTask = CargarPrestacionesCesantiasPorEmpleado(codEmpleado);
-            await Task.WhenAll(auxiliosTask, pensionesTask, cesantiasTask);
-            var auxilios = await auxiliosTask;
-            var pensiones = await pensionesTask;
-            var cesantias = await cesantiasTask;
+            // The three queries run one after another on the same context. The result always lists
+            // benefits in the order aid, pension, severance.
+            var auxilios = await CargarPrestacionesAuxiliosPorEmpleado(codEmpleado);
+            var pensiones = await CargarPrestacionesPensionPorEmpleado(codEmpleado);
+            var cesantias = await CargarPrestacionesCesantiasPorEmpleado(codEmpleado);
 
             var lista = new List<PrestacionEconomicaInfo_M>();
             lista.AddRange(auxilios);
@@ -428,8 +425,8 @@ namespace FendaNo.BD.PE
         {
             var data = (from ce in _contexto.CuentasxPagarDependencias
                         where ce.CODEMPLEADO == codEmpleado
-                            && ce.CODFUENTEFINANCIACION == "CES_PARCIALES" ||
-                               ce.CODFUENTEFINANCIACION == "CES_DEF" &&
+                            && (ce.CODFUENTEFINANCIACION == "CES_PARCIALES" ||
+                               ce.CODFUENTEFINANCIACION == "CES_DEF") &&
                                ce.FECHARETIRO.HasValue && ce.FECHARETIRO.Value.Year >= 1993 &&
                                ce.CODPERIODONOMINA != null
                         select new PrestacionEconomicaInfo_M()
