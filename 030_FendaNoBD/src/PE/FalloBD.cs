@@ -385,6 +385,7 @@ namespace FendaNo.BD.PE
                         // the row, with the current user recorded as the one who assigned it.
                         GuardarFalloAsignacionDte(item.CODPRESTACION, 1, item.USUARIO, Motor.Usuario);
                         InsertarProcesoFallo(procesoInicial, codProceso++);
+                        _contexto.Entry(procesoInicial).State = EntityState.Detached;
                     }
                     transaccion.Commit();
                 }
@@ -491,7 +492,7 @@ namespace FendaNo.BD.PE
                     InsertarObservacion(fallo.CODPRESTACION, observacion);
 
                 if (liquidacion != null)
-                    InsertarLiquidacionAsync(liquidacion, procesoFalloNuevo, fallo);
+                    InsertarLiquidacionAsync(liquidacion, procesoFalloNuevo, fallo).GetAwaiter().GetResult();
 
                 transaccion.Commit();
             }
@@ -583,6 +584,7 @@ namespace FendaNo.BD.PE
                 liquidacionInsert.TOTALLIQUIDACION = liquidacion.TotalLiquidacion;
                 liquidacionInsert.FECHALIQUIDACION = DateTime.Now;
                 liquidacionInsert.FECHAFINMORA = liquidacion.FechaFinMora;
+                liquidacionInsert.FECHANOTIFICACION = liquidacion.FechaNotificacion;
                 liquidacionInsert.FECHAPAGOPRES = liquidacion.FechaPagoPres;
                 liquidacionInsert.ULTIMOSALARIO = liquidacion.UltimoSalario;
                 liquidacionInsert.CODIDENTIFICADORPP = liquidacion.CodIdentificadorPP;
