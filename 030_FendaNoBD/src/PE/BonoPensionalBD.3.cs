@@ -145,7 +145,7 @@ namespace FendaNo.BD.PE
                 4. AGREGAR OBSERVACION
             */
 
-            IDbContextTransaction transaccion = await this._contexto.Database.BeginTransactionAsync();
+            await using IDbContextTransaction transaccion = await this._contexto.Database.BeginTransactionAsync();
 
             // The order matters only for the saves; nothing is permanent until the commit.
             await this.ActualizarBono(bono.CODPRESTACION, bono.CODESTADOPRESTACIONBONO);

@@ -20,7 +20,7 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task RegistrarDocContenidoPrestacionBono(decimal codPrestacion, decimal codProcesoPrestacionActual, decimal codEstadoPasoActual, decimal codProcesoPasoNuevo, decimal codPrestacionEstadoNuevo, string obs)
         {
-            IDbContextTransaction transaction = await _contexto.Database.BeginTransactionAsync();
+            await using IDbContextTransaction transaction = await _contexto.Database.BeginTransactionAsync();
 
             PrestacionBono_MPE registro = await _contexto.PrestacionBono_MPE.FirstOrDefaultAsync(x => x.CODPRESTACION == codPrestacion);
             registro.CODESTADOPRESTACIONBONO = codPrestacionEstadoNuevo;

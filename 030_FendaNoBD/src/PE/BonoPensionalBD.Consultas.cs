@@ -548,7 +548,7 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task MoverProcesoBono(PrestacionBono_MPE bono, decimal codProcesoPrestacion, ProcesoPrestacionBono_MPE procesoPrestacion, string obs)
         {
-            IDbContextTransaction transaccion = await this._contexto.Database.BeginTransactionAsync();
+            await using IDbContextTransaction transaccion = await this._contexto.Database.BeginTransactionAsync();
 
             await this.ActualizarBono(bono.CODPRESTACION, bono.CODESTADOPRESTACIONBONO);
             await this.ActualizarProcesoPrestacion(codProcesoPrestacion, procesoPrestacion.CODESTADOPASO);

@@ -30,7 +30,7 @@ namespace FendaNo.BD.PE
             // One transaction on the shared context covers all four steps, so every
             // SaveChangesAsync in the helpers runs inside it. A failure in any step means the
             // commit below is never reached.
-            var transaccion = await _contexto.Database.BeginTransactionAsync();
+            await using var transaccion = await _contexto.Database.BeginTransactionAsync();
 
             // The claim takes its step and status from the auxilio argument, while the new history
             // row takes its values from procesoPrestacion.

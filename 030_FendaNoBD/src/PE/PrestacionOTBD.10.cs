@@ -19,7 +19,7 @@ namespace FendaNo.BD.PE
         {
             // Opened before the reads so every save below, including those in the helpers, commits
             // together.
-            var trans = await _contexto.Database.BeginTransactionAsync();
+            await using var trans = await _contexto.Database.BeginTransactionAsync();
 
             // codPrestacion must match an existing row; its type code picks the table that holds
             // the state.

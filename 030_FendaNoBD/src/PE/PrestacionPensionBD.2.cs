@@ -78,7 +78,7 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task MoverProcesoPension(PrestacionPension_MPE pension, decimal codProcesoPrestacion, ProcesoPrestacionPension_MPE procesoPrestacion, string obs)
         {
-            var transaccion = await _contexto.Database.BeginTransactionAsync();
+            await using var transaccion = await _contexto.Database.BeginTransactionAsync();
             await ActualizarPension(pension.CODPRESTACION, pension.CODESTADOPRESTACIONPENSION);
             // codProcesoPrestacion is the row being closed. It is stamped with the step state from
             // procesoPrestacion, whose other fields shape the new row.

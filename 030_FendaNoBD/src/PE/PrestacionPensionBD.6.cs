@@ -16,7 +16,7 @@ namespace FendaNo.BD.PE
         {
             // Every SaveChangesAsync below runs inside this transaction, and only the final commit
             // makes the state, step and note changes permanent together.
-            var iTBegin = await _contexto.Database.BeginTransactionAsync();
+            await using var iTBegin = await _contexto.Database.BeginTransactionAsync();
             // The benefit must exist; a null result makes the next line throw.
             var oPrestacionPension = await _contexto.PrestacionPension_MPE.FirstOrDefaultAsync(x => x.CODPRESTACION == codPrestacion);
             oPrestacionPension.CODESTADOPRESTACIONPENSION = codPrestacionEstadoNuevo;

@@ -62,7 +62,7 @@ namespace FendaNo.BD.PE
         public async Task MoverProcesoPension(decimal codPrestacion, decimal codProcesoPrestacionActual, decimal codEstadoPasoActual,
             decimal codProcesoPasoNuevo, decimal codPrestacionEstadoNuevo, string obs)
         {
-            var transaccion = await _contexto.Database.BeginTransactionAsync();
+            await using var transaccion = await _contexto.Database.BeginTransactionAsync();
             await ActualizarPension(codPrestacion, codPrestacionEstadoNuevo);
             await ActualizarProcesoPrestacion(codProcesoPrestacionActual, codEstadoPasoActual);
             await CrearNuevoProcesoPrestacion(codPrestacion, codProcesoPasoNuevo, codPrestacionEstadoNuevo);
@@ -76,7 +76,7 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task MoverProcesoPension(PrestacionPension_MPE pension, decimal codProcesoPrestacion, ProcesoPrestacionPension_MPE procesoPrestacion, string obs)
         {
-            var transaccion = await _contexto.Database.BeginTransactionAsync();
+            await using var transaccion = await _contexto.Database.BeginTransactionAsync();
             await ActualizarPension(pension.CODPRESTACION, pension.CODESTADOPRESTACIONPENSION);
             await ActualizarProcesoPrestacion(codProcesoPrestacion, procesoPrestacion.CODESTADOPASO);
             await CrearNuevoProcesoPrestacion(pension.CODPRESTACION, procesoPrestacion.CODPROCESOPASOPENSION, procesoPrestacion.CODESTADOPRESTACIONPENSION);

@@ -141,7 +141,7 @@ namespace FendaNo.BD.PE
         {
             // The four steps share this transaction and each saves as it goes. Nothing is
             // committed unless all of them finish.
-            IDbContextTransaction transaccion = await _contexto.Database.BeginTransactionAsync();
+            await using IDbContextTransaction transaccion = await _contexto.Database.BeginTransactionAsync();
             await ActualizarTraslado(traslado.CODPRESTACION, traslado.CODESTADOPRESTACIONTRASLADO);
             // The current process row is closed before the new one is added, so the new row's
             // FECHAINGRESO comes after the old row's FECHAPROCESO.

@@ -36,7 +36,7 @@ namespace FendaNo.BD.PE
         public async Task avanzarEstadoPrestacion(decimal codPrestacion, decimal codProcesoPrestacionActual, decimal codEstadoPasoActual, decimal codProcesoPasoNuevo, decimal codPrestacionEstadoNuevo, string? obs) { 
             // Moves a benefit claim to its next workflow step. All saves below run inside this one
             // transaction and are committed together at the end.
-            var transaccion = await _contexto.Database.BeginTransactionAsync();
+            await using var transaccion = await _contexto.Database.BeginTransactionAsync();
 
 
             PrestacionTraslado_MPE? prestacion = await _contexto.PrestacionTraslado_MPE
