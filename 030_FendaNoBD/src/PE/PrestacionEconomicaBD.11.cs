@@ -93,10 +93,11 @@ namespace FendaNo.BD.PE
 						DA = ((a.FECHANURF != null && a.FECHANURF != fechaDefault) ? a.FECHANURF : ((a.FECHASOLICITUD != null && a.FECHASOLICITUD != fechaDefault) ? a.FECHASOLICITUD : a.FECHACREACION))
 					}).ToList()
 				})
+				.ToList()
 				.Where(x =>
 					!_contexto.EmpleadoPrescripcion_MPE.Any(a => a.CODEMPLEADO == x.CODEMPLEADO && a.NUMVINCULACION == x.v.NUMVINCULACION && a.CODENTIDAD == x.v.CODENTIDAD) &&
 					!_contexto.EmpleadoEntidadActiva.Any(v2 => v2.CODEMPLEADO == x.v.CODEMPLEADO && v2.CODENTIDAD == x.v.CODENTIDAD && v2.NUMVINCULACION != x.v.NUMVINCULACION && v2.FECHAINGRESOEMPRESA >= x.v.RETIROFECHA) &&
-					!_contexto.EmpleadoEntidadActiva.Any(v2 => v2.CODEMPLEADO == x.v.CODEMPLEADO && v2.CODENTIDAD == x.v.CODENTIDAD && v2.FECHAINGRESOEMPRESA >= x.v.RETIROFECHA && DiasHabiles((decimal)x.v.CODCALENDARIO, x.v.RETIROFECHA, v2.FECHAINGRESOEMPRESA) <= dias)
+					!_contexto.EmpleadoEntidadActiva.Where(v2 => v2.CODEMPLEADO == x.v.CODEMPLEADO && v2.CODENTIDAD == x.v.CODENTIDAD && v2.FECHAINGRESOEMPRESA >= x.v.RETIROFECHA).ToList().Any(v2 => DiasHabiles((decimal)x.v.CODCALENDARIO, x.v.RETIROFECHA, v2.FECHAINGRESOEMPRESA) <= dias)
 				)
 					.Select(x => new PrescripcionGenerada_VM
 					{
@@ -121,11 +122,13 @@ namespace FendaNo.BD.PE
 			List<decimal> tiposPrestacion = new List<decimal>() { 9, 10, 14, 15, 17, 18, 21, 22, 23, 24, 25, 26, 27, 28, 29 };
 
 			// Only ended links that have no expiry record are loaded. The continuation check below
-			// therefore compares only against links in this same set.
+			// compares against every link of the employee.
 			var vinculaciones = _contexto.EmpleadoEntidadActiva
 				.Where(v => v.CODEMPLEADO == CodEmpleado && v.RETIROFECHA != null &&
 					!_contexto.EmpleadoPrescripcion_MPE.Any(a => a.CODEMPLEADO == v.CODEMPLEADO && a.NUMVINCULACION == v.NUMVINCULACION && a.CODENTIDAD == v.CODENTIDAD))
 				.ToList();
+
+			var todasVinculaciones = _contexto.EmpleadoEntidadActiva.Where(v => v.CODEMPLEADO == CodEmpleado).ToList();
 
 			// The filtering and the choice of request date run in memory.
 			var prestaciones = from pes in _contexto.PrestacionEconomica_MPE.AsEnumerable().Where(x => x.CODEMPLEADO == CodEmpleado)
@@ -142,7 +145,7 @@ namespace FendaNo.BD.PE
 			return (from v in vinculaciones
 					join pe in prestaciones on v.CODEMPLEADO.Value equals pe.CODEMPLEADO into prestacionesVinculacion
 					from pe in prestacionesVinculacion.DefaultIfEmpty()
-					where !vinculaciones.Any(v2 => v2.CODEMPLEADO == v.CODEMPLEADO &&
+					where !todasVinculaciones.Any(v2 => v2.CODEMPLEADO == v.CODEMPLEADO &&
 						((v2.CODENTIDAD == v.CODENTIDAD && v2.NUMVINCULACION != v.NUMVINCULACION) || v2.CODENTIDAD != v.CODENTIDAD) &&
 						v2.FECHAINGRESOEMPRESA >= (v.RETIROFECHA ?? DateTime.MinValue) &&
 						DiasHabiles(v.CODCALENDARIO.Value, v.RETIROFECHA, v2.FECHAINGRESOEMPRESA) <= dias)
@@ -186,7 +189,7 @@ namespace FendaNo.BD.PE
 				 FROM {_contextoEsquemaPersona}.PE_MAESTRODOCUMENTO MD
 				 INNER JOIN {_contextoEsquemaPersona}.PE_MAESTRODOCUMENTO MD2
 				 ON md.TIPODOCUMENTO = md2.CODDOCUMENTO WHERE MD.CODDOCUMENTO = {codDocumento} order by MD.CODFORMATO DESC";
-				using (var contexto = this._contexto)
+				var contexto = this._contexto;
 				{
 					PEMaestroDocumento_M result = null;
 					using (var cmd = contexto.Database.GetDbConnection().CreateCommand())
@@ -300,7 +303,7 @@ namespace FendaNo.BD.PE
 				AND md.FASE = '2'
 				ORDER BY ORDENFIRMA DESC";
 
-				using (var contexto = this._contexto)
+				var contexto = this._contexto;
 				{
 					var result = new List<PEMaestroDocumento_M>();
 					using (var cmd = contexto.Database.GetDbConnection().CreateCommand())
@@ -338,7 +341,7 @@ namespace FendaNo.BD.PE
 
 									ORDENFIRMA = reader.IsDBNull(reader.GetOrdinal("ORDENFIRMA"))
 									? ""
-									: reader.GetString(reader.GetOrdinal("ORDENFIRMA")),
+									: reader.GetValue(reader.GetOrdinal("ORDENFIRMA")).ToString(),
 
 									CARGO = reader.IsDBNull(reader.GetOrdinal("CARGO"))
 									? ""
