@@ -77,7 +77,7 @@ namespace FendaNo.BD.PE
 
             var queryBase2 = _contexto.DetPrestacionSolicitudMPE
                 .Where(x => filtro.CodPrestacion == 0 || x.CODPRESTACION == filtro.CodPrestacion)
-                .Where(x => filtro.MacroEstado == 0 || x.NUMEROIDENTIFICACION == filtro.MacroEstado);
+                .Where(x => filtro.MacroEstado == 0 || _contexto.Prestacion_MPE.Any(p => p.CODPRESTACION == x.CODPRESTACION && p.MACROESTADO_PRE == filtro.MacroEstado));
 
             var existe = await queryBase2.Join(_contexto.PagoAuxilios_M, @t => @t.CODPRESTACION, pa_ => pa_.CODPRESTACION, (@t, pa_) => new { @t, pa_ })
                 .Join(_contexto.Motivo_Negacion, @t => @t.@t.MOTIVONEGACION, moti => moti.CODMOTIVONEGACION, (@t, moti) => new { @t, moti })
@@ -87,18 +87,18 @@ namespace FendaNo.BD.PE
                     ValorPagar = @t1.@t.pa_.CUOTASPENDIENTES,
                     FechaPago = @t1.@t.pa_.FECHAPROGRAMADAPAGO,
                     MotivoNegacion = @t1.moti.DESCMOTIVONEGACION
-                }).FirstOrDefaultAsync();
+                }).ToListAsync();
 
-            // Only the first matching payment row is read, so at most one item in the list
-            // receives ValorPagar, FechaPago and MotivoNegacion. Every other item keeps those
-            // fields unset.
+            // Each item receives ValorPagar, FechaPago and MotivoNegacion from the first payment
+            // row of its prestación. Items without a payment row keep those fields unset.
             foreach (AuxiliosFiltroItem prestacion in resultado_)
             {
-                if (existe != null && prestacion.CodPrestacion == existe.CodPrestacion)
+                var pago = existe.FirstOrDefault(e => prestacion.CodPrestacion == e.CodPrestacion);
+                if (pago != null)
                 {
-                    prestacion.ValorPagar = existe.ValorPagar;
-                    prestacion.FechaPago = existe.FechaPago;
-                    prestacion.MotivoNegacion = existe.MotivoNegacion;
+                    prestacion.ValorPagar = pago.ValorPagar;
+                    prestacion.FechaPago = pago.FechaPago;
+                    prestacion.MotivoNegacion = pago.MotivoNegacion;
                 }
             }
 
