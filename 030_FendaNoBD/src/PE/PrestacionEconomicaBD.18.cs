@@ -35,8 +35,8 @@ namespace FendaNo.BD.PE
             {
                 CodPrestacion = decimal.Zero,
                 CodSubTipoPrestacion = decimal.Zero,
-                CodGalbedexResultado = auxilioRespuesta_mpe.CODRESULTADOFOMAG != null ? (decimal)auxilioRespuesta_mpe.CODRESULTADOFOMAG  : decimal.Zero,
-                ObservacionesGalbedex = auxilioRespuesta_mpe.OBSERVACIONFOMAG,
+                CodGalbedexResultado = auxilioRespuesta_mpe?.CODRESULTADOFOMAG != null ? (decimal)auxilioRespuesta_mpe.CODRESULTADOFOMAG  : decimal.Zero,
+                ObservacionesGalbedex = auxilioRespuesta_mpe?.OBSERVACIONFOMAG,
             };
 
 
