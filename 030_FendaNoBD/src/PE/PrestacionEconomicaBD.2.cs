@@ -807,7 +807,7 @@ namespace FendaNo.BD.PE
 
             try
             {
-                OracleConnection oradb = new OracleConnection(cadenaConexionParticular);
+                using OracleConnection oradb = new OracleConnection(cadenaConexionParticular);
                 //se utilizan comandos Oracle para generar conexión con la BD
 
                 oradb.Open();
