@@ -101,7 +101,7 @@ namespace FendaNo.BD.PE
                 .FirstOrDefaultAsync(x=>x.CODTIPOPRESTACION == codTipoPrestacion 
                 && x.CODTIPOTRAMITE == codTipoTramite);
 
-            codProceso = prestacionXProceso.CODPROCESO;
+            codProceso = prestacionXProceso?.CODPROCESO ?? default(decimal);
             prestacionXProceso = null;
 
             return codProceso;
