@@ -47,7 +47,7 @@ namespace FendaNo.BD.PE
                     CodTipoPrestacionLiq = a.a.a.a.a.a.a.a.a.a.a.tpl.CODTIPOPRESTACIONLIQ,
                     TipoPrestacionLiq = a.a.a.a.a.a.a.a.a.a.a.tpl.TIPOPRESTACIONLIQ,
                     CodTipoPrestacion = a.a.a.a.a.a.a.a.a.a.a.tpl.CODTIPOPRESTACIONLIQ == 1 ? a.a.a.a.a.a.a.a.a.tp.CODTIPOPENSION : a.a.a.a.a.a.a.ta != null ? a.a.a.a.a.a.a.ta.CODTIPOPRESTACION : a.a.a.a.a.tc != null ? a.a.a.a.a.tc.CODTIPOPRESTACION : 0,
-                    TipoPrestacion = a.a.a.a.a.a.a.a.a.a.a.tpl.CODTIPOPRESTACIONLIQ == 1 ? a.a.a.a.a.a.a.a.a.tp.TIPOPENSION : a.a.a.a.a.a.a.a.a.a.a.tpl.CODTIPOPRESTACIONLIQ == 2 ? a.a.a.a.a.a.a.ta.TIPOPRESTACION : a.a.a.tpo.TIPOPRESTACION,
+                    TipoPrestacion = a.a.a.a.a.a.a.a.a.a.a.tpl.CODTIPOPRESTACIONLIQ == 1 ? a.a.a.a.a.a.a.a.a.tp.TIPOPENSION : a.a.a.a.a.a.a.a.a.a.a.tpl.CODTIPOPRESTACIONLIQ == 2 ? a.a.a.a.a.a.a.ta.TIPOPRESTACION : a.a.a.tpo?.TIPOPRESTACION,
                     CodTipoTramite = a.a.a.a.a.a.a.a.a.a.a.a.pf.CODTIPOTRAMITE == 99 ? 99 : a.tt.CODTIPOTRAMITE,
                     TipoTramite = a.a.a.a.a.a.a.a.a.a.a.a.pf.CODTIPOTRAMITE == 99 ? "Tramite Normal" : a.tt.TIPOTRAMITE,
                     CodFactor = a.a.a.a.a.a.a.a.a.a.a.a.pf.CODFACTOR,
