@@ -125,7 +125,10 @@ namespace FendaNo.BD.PE
         }
         public async Task<List<PrestacionLiquidacionDet_MPE>> SeleccionarLiquidacionDetActual(decimal codPrestacion, List<string> codFactorLista)
         {
-            decimal? itemActual = (await SeleccionarLiquidacionItemActual(codPrestacion)).ITEM;
+            var liquidacionActual = await SeleccionarLiquidacionItemActual(codPrestacion);
+            if (liquidacionActual == null)
+                return new List<PrestacionLiquidacionDet_MPE>();
+            decimal? itemActual = liquidacionActual.ITEM;
             // Only rows of the highest ITEM whose CODFACTOR is in codFactorLista are returned. An
             // empty list returns no rows.
             var itemDetActual = await _contexto.PrestacionLiquidacionDet_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.ITEM == itemActual && codFactorLista.Contains(x.CODFACTOR)).OrderBy(x => x.ITEM).ToListAsync();
@@ -146,7 +149,10 @@ namespace FendaNo.BD.PE
         {
             // The item number comes from the history table PreLiquidacion_H_MPE, but the detail
             // rows are read from the current detail table under that number.
-            decimal? itemActual = (await SeleccionarLiquidacionItemAnterior(codPrestacion)).ITEM;
+            var liquidacionAnterior = await SeleccionarLiquidacionItemAnterior(codPrestacion);
+            if (liquidacionAnterior == null)
+                return new List<PrestacionLiquidacionDet_MPE>();
+            decimal? itemActual = liquidacionAnterior.ITEM;
             var itemDetActual = await _contexto.PrestacionLiquidacionDet_MPE.Where(x => x.CODPRESTACION == codPrestacion && x.ITEM == itemActual && codFactorLista.Contains(x.CODFACTOR)).OrderBy(x => x.ITEM).ToListAsync();
 
             return itemDetActual;
