@@ -97,10 +97,10 @@ public partial class PrestacionOTBD : BaseBD
     {
         var sql = """
                     SELECT CODPENSIONSUSTITUCION, CODPRESTACION, CODCLASEPENSIONADO, NUMVINCULACIONAFI, ORIGENDOCUMENTOPENSION, DOCUMENTORESOLUCION, NOMDOCUMENTORESOLUCION
-                    FROM PENSIONSUSTITUCION_MPE WHERE CODPRESTACION = :codPrestacion
+                    FROM PENSIONSUSTITUCION_MPE WHERE CODPRESTACION = :codPrestacion AND ORIGENDOCUMENTOPENSION = :origen
                     """;
         return await _contexto.Database.GetDbConnection()
-            .QueryFirstOrDefaultAsync<PensionSustitucion_MPE>(sql, new { codPrestacion });
+            .QueryFirstOrDefaultAsync<PensionSustitucion_MPE>(sql, new { codPrestacion, origen });
     }
     public async Task<PensionSustitucion_MPE?> ObtenerSustitucion(decimal codPrestacionRef)
     {
