@@ -142,8 +142,7 @@ namespace FendaNo.BD.PE
 
                                    // Subquery: AUTORIZADO
                                join aut in _contexto.PrestacionObs_MPE
-                               on new { p.CODPRESTACION, FECHA1 = (DateTime?)DateTime.Now }
-                               equals new { aut.CODPRESTACION, FECHA1 = (DateTime?)aut.FECHA } into autGroup
+                               on p.CODPRESTACION equals aut.CODPRESTACION into autGroup
                                from aut in autGroup.Where(x => x.OBSERVACION == " AUTORIZADO")
                                                    .DefaultIfEmpty()
 
@@ -368,8 +367,9 @@ namespace FendaNo.BD.PE
                 }
             }
             // With no result value nothing below runs, so the fallback to zero never applies.
-            if (resultado != null)
+            if (resultado != null && modelo is not null)
             {
+                await using var transaccion = await _contexto.Database.BeginTransactionAsync();
                 PresOTResultado_MPE resultado1 = new PresOTResultado_MPE
                 {
                     CODPRESTACION = modelo.CODPRESTACION,
@@ -384,6 +384,7 @@ namespace FendaNo.BD.PE
                     FECHAREGISTRO = DateTime.Now,
                 };
                 await _contexto.PresOTResultado_MPE.AddAsync(resultado1);
+                await _contexto.SaveChangesAsync();
                 PresOTActoDet_MPE resultado2 = new PresOTActoDet_MPE
                 {
                     CODPRESTACIONRESULTADO = resultado1.CODPRESTACIONRESULTADO,
@@ -396,9 +397,10 @@ namespace FendaNo.BD.PE
                     CODINCORTOTALPARCIAL = 1
                 };
                 await _contexto.PresOTActoDet_MPE.AddAsync(resultado2);
-                // One SaveChanges writes both new rows, so by default they are stored together or
+                // Both saves run in one transaction, so the two new rows are stored together or
                 // not at all.
                 await _contexto.SaveChangesAsync();
+                await transaccion.CommitAsync();
             }
         }
 
