@@ -93,7 +93,24 @@ namespace FendaNo.BD.PE
 
 
             // SaveChangesAsync also writes any other changes pending in the shared context.
-            await _contexto.SaveChangesAsync();
+            while (true)
+            {
+                try
+                {
+                    await _contexto.SaveChangesAsync();
+                    break;
+                }
+                catch (DbUpdateException ex) when (ex.InnerException is OracleException oex && oex.Number == 1)
+                {
+                    // The key was taken by another insert in the meantime: read the maximum again.
+                    decimal _nueva = await _contexto.ProcesoPrestacionOT_MPE.MaxAsync(x => x.CODPROCESOPRESTACION) + 1;
+                    if (_nueva == proceso.CODPROCESOPRESTACION)
+                        throw;
+                    _contexto.Entry(proceso).State = EntityState.Detached;
+                    proceso.CODPROCESOPRESTACION = _nueva;
+                    await _contexto.ProcesoPrestacionOT_MPE.AddAsync(proceso);
+                }
+            }
 
         }
          
