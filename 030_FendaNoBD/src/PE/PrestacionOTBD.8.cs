@@ -128,7 +128,7 @@ namespace FendaNo.BD.PE
                         // The tracking row and its step-20 process row are added only on the first
                         // send. Once a PrestacionOTAux_MPE row exists for the claim, later calls
                         // add neither.
-                        existeRegistro = await _contexto.PrestacionOTAux_MPE.Where(x => x.CODPRESTACION == codPrestacion).Select(x => x.CODPRESTACION).FirstOrDefaultAsync();
+                        existeRegistro = await _contexto.PrestacionOTAux_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
 
                         //Si es la primera vez que se envia
                         if (string.IsNullOrEmpty(existeRegistro))
@@ -175,7 +175,7 @@ namespace FendaNo.BD.PE
 
                         // Same first-send rule as for auxilios: the rows are added once per claim,
                         // and only when a status 19003 row exists.
-                        existeRegistro = await _contexto.PrestacionOTCes_MPE.Where(x => x.CODPRESTACION == codPrestacion).Select(x => x.CODPRESTACION).FirstOrDefaultAsync();
+                        existeRegistro = await _contexto.PrestacionOTCes_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
 
                         //Si es la primera vez que se envia
                         if (string.IsNullOrEmpty(existeRegistro))
@@ -220,7 +220,7 @@ namespace FendaNo.BD.PE
                     {
                         PrestacionOT_VPE prestacionOTPen = await _contexto.PrestacionOT_VPE.FirstOrDefaultAsync(x => x.CODPRESTACION == codPrestacion && x.CODPROCESOPRESTACION == codProcesoPasoNuevo && x.CODPRESTACIONESTADO == 21002);
                         // Same first-send rule, here keyed on a status 21002 row.
-                        existeRegistro = await _contexto.PrestacionOTPen_MPE.Where(x => x.CODPRESTACION == codPrestacion).Select(x => x.CODPRESTACION).FirstOrDefaultAsync();
+                        existeRegistro = await _contexto.PrestacionOTPen_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
                        
                         //Si es la primera vez que se envia
                         if (string.IsNullOrEmpty(existeRegistro))
@@ -409,7 +409,7 @@ namespace FendaNo.BD.PE
                                                   && x.CODPROCESOPRESTACION == 21
                                                   && x.CODPRESTACIONESTADO == 21002);
                                 string codEstadoProcesoNuevo21002 = prestacionEstadoNuevo21002?.CODESTADOPROCESOPREST;
-                                string existeRegistroPen = await _contexto.PrestacionOTPen_MPE.Where(x => x.CODPRESTACION == codPrestacion).Select(x => x.CODPRESTACION).FirstOrDefaultAsync();
+                                string existeRegistroPen = await _contexto.PrestacionOTPen_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
                                 // Pension tracking starts here only when the status 21002 row is
                                 // of type PEN and the claim has no pension tracking row yet. Its
                                 // process row carries the 21002 state and is added besides the
