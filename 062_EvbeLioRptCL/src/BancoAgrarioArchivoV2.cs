@@ -785,7 +785,7 @@ namespace EvbeLio.Rpt.CL
                 try
                 {
                     cnBD.Open();
-                    cmd.CommandText = "SELECT NUMCUENTA,CODBANCO,CODCUENTATIPO,CEDULATUTOR,CODTIPODOCUMENTO,NOMBRE1,NOMBRE2,APELLIDO1,APELLIDO2 FROM INFORMACIONBANCARIATUTOR_TPP WHERE CODEMPLEADO=" + Motor.CrearParam(cmd, "CodEmpleado") + " AND (TO_DATE(sysdate,'DD/MM/YYYY') BETWEEN FECHAINICIO AND FECHAFIN OR FECHAFIN is null)";
+                    cmd.CommandText = "SELECT NUMCUENTA,CODBANCO,CODCUENTATIPO,CEDULATUTOR,CODTIPODOCUMENTO,NOMBRE1,NOMBRE2,APELLIDO1,APELLIDO2 FROM INFORMACIONBANCARIATUTOR_TPP WHERE CODEMPLEADO=" + Motor.CrearParam(cmd, "CodEmpleado") + " AND (TRUNC(sysdate) BETWEEN FECHAINICIO AND FECHAFIN OR FECHAFIN is null)";
                     Motor.ValorParam(cmd, "CodEmpleado", codEmpleado);
 
                     IDataReader reader = Motor.EjecutarReader(cmd);

@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace FendaNo.BD.PE
@@ -106,13 +107,13 @@ namespace FendaNo.BD.PE
             var primeraPaginacion = filtro.PrimerRegistro;
             var ultimaPaginacion = filtro.UltimoRegistro;
 
-            var numeroIdentificacion = filtro.NumIdentificacion != null || filtro.CodEmpleado != null ? "p.CODEMPLEADO = :num and p.NUMVINCULACION=:numVinculacion and" : "";
+            var numeroIdentificacion = (filtro.CodEmpleado != null ? "p.CODEMPLEADO = :num and p.NUMVINCULACION=:numVinculacion and" : "") + (filtro.NumIdentificacion != null ? " p.NUMIDENTIFICACION = :numId and" : "");
 
             var estadoAut = filtro.EstadoAut != null ? $"PP.CODDETALLEPASO in ({String.Join(",", filtro.CargarEstadosId.ToArray())}) and" : "";
             var etapa = filtro.Etapas != null && filtro.EstadoAut == null ? $"PP.CODMAESTROETAPA in ({String.Join(",", filtro.Etapas.ToArray())}) and" : "";
             var procesoRevisado = estadoAut != "" && filtro.ProcesoRevisado != null ? $"PP.PROCESOREVISADO = :procesoRevisado {(filtro.Footer && filtro.ProcesoRevisado == 0 ? "and PP.is_activo = 0" : "")} and" : "";
 
-            var etapaPrestacion = filtro.Etapas != null ? $"PRESTA_PROCESOS.CODMAESTROETAPA IN ({String.Join(",", filtro.Etapas.ToArray())})" : "";
+            var etapaPrestacion = filtro.Etapas != null ? $"AND PRESTA_PROCESOS.CODMAESTROETAPA IN ({String.Join(",", filtro.Etapas.ToArray())})" : "";
             var anioPrestacion = filtro.PresAnio != null ? "AND PRESTA_PROCESOS.PRESTACIONANIO = :anio" : "";
             var numeroPrestacion = filtro.PresNumero != null ? "AND PRESTA_PROCESOS.NUMPRESTACIONPROCESO = :numero" : "";
             var fechaDesde = filtro.FechaDesde != null ? $"AND PRESTA_PROCESOS.FECHACREACION >= :fecDesCre" : "";
@@ -121,11 +122,11 @@ namespace FendaNo.BD.PE
             var funcionario = filtro.LoginFuncionario != null ? " AND AF.LOGIN = :login" : "";
             var funcionarioRecibido = filtro.LoginFuncionarioRecibido != null ? " AND FR.LOGIN = :login" : "";
             var tipoDeca = filtro.TipoDecaId != null ? $"and td.codMaestrotipodeca = {filtro.TipoDecaId} " : "";
-            var tipoId = filtro.TipoIdPrestamo != null ? $"and p.codTipoIdentificacion = :tipoId " : "";
+            var tipoId = filtro.TipoIdPrestamo != null ? $"p.codTipoIdentificacion = :tipoId and " : "";
             var fondoPrivado = filtro.FondoPrivado != -1 ? $"and PRESTA_PROCESOS.ESFONDOPRIVADO = :fondoPrivado " : "";
             var tipoPrestacion = filtro.TipoPrestacionId > 0 ? $" WHERE PRESTA_PROCESOS.codmaestrotipoprestacion = :tipoPrestacion" : "";
 
-            var unionTablas = String.Join(",", filtro.UnionTablas);
+            var unionTablas = String.Join(" AND ", filtro.UnionTablas);
             var fromTablas = String.Join(",", filtro.Tablas.ToArray());
             unionTablas = unionTablas.Length > 0 ? $"AND {unionTablas}" : "";
 
@@ -135,6 +136,8 @@ namespace FendaNo.BD.PE
 
             if (primeraPaginacion > 0 || ultimaPaginacion > 0)
             {
+                if (filtro.OrderBy != null && !Regex.IsMatch(filtro.OrderBy, @"^[\w\.,\s]+$"))
+                    throw new ArgumentException(nameof(filtro.OrderBy));
                 sqlQuery = $@"
                                 WITH empleado AS (
                                     SELECT
@@ -186,7 +189,7 @@ namespace FendaNo.BD.PE
                                         MP.ESFONDOPRIVADO
                                     FROM MP_PRESTACIONPROCESO MP
                                     INNER JOIN PE_PRESTACION_OT p ON p.codMaestroPrestacionProceso = mp.codMaestroPrestacionProceso
-                                    WHERE {etapaPrestacion}
+                                    WHERE 1 = 1 {etapaPrestacion}
                                     {anioPrestacion}
                                     {numeroPrestacion}
                                     {proceso}
@@ -221,7 +224,7 @@ namespace FendaNo.BD.PE
                                           , p.codTipoIdentificacion || p.numIdentificacion || p.codTipoNomina idEmpleado
                                           , ROW_NUMBER() OVER (ORDER BY {filtro.OrderBy} ASC) as row_num
                                           FROM OT_PRESTACION_TIPO mp
-                                          {unionTablas}
+                                          WHERE 1 = 1 {unionTablas}
                                           {funcionario}
                                           {funcionarioRecibido}
                                           {fondoPrivado}
@@ -272,9 +275,9 @@ namespace FendaNo.BD.PE
                                     LEFT JOIN VP_PERSONAS_1_VW pEmTar ON pSol.NUMINTERNOPARENTEZCO = pEmTar.NUMINTERNOPARENTEZCO AND pSol.CODTIPOPRESTACION = 1 
                                         AND pSol.codPrestacion = nm.codPrestacion AND pSol.codTipoSolicitanteSol = 2 
                                         AND pSol.NUMINTERNOPARENTEZCO != '0' 
-                                    LEFT JOIN AUT_FUNCIONARIO af ON af.USERRED = pen.USERRED
+                                    LEFT JOIN AUT_FUNCIONARIO af ON af.USERRED = pPen.USERRED
                                     
-                                    LEFT JOIN (SELECT loginEstado, usuarioProceso, codPrestacion from CALIDAD.VISTA_BANDEJA_PRESTACIONES where esActiva = 1) vbp on vbp.codPrestacion = PEN.CODPRESTACION
+                                    LEFT JOIN (SELECT loginEstado, usuarioProceso, codPrestacion from CALIDAD.VISTA_BANDEJA_PRESTACIONES where esActiva = 1) vbp on vbp.codPrestacion = nm.CODPRESTACION
                                     
                                     LEFT JOIN VP_PERSONAS_1_VW zn on zn.NUMVINCULACION = pPen.NUMVINCULACION AND zn.CODEMPLEADO = pPen.CODEMPLEADO 
                                         AND zn.CODTIPOIDENTIFICACION = pPen.CODTIPOIDENTIFICACION AND zn.NUMIDENTIFICACION = pPen.NUMIDENTIFICACION 
@@ -298,7 +301,7 @@ namespace FendaNo.BD.PE
     								
     								
                                     WHERE  1 = 1 
-                                    and (vbp.loginEstado = :login or vbp.usuarioProceso = :login)
+                                    {(filtro.LoginFuncionario != null || filtro.LoginFuncionarioRecibido != null ? "and (vbp.loginEstado = :login or vbp.usuarioProceso = :login)" : "")}
                                     {(filtro.Footer ? "" : $" AND row_num >= {primeraPaginacion.ToString()}")}
                                     {(filtro.Footer ? "" : $" AND row_num <= {ultimaPaginacion.ToString()}")}
                                 )
@@ -337,7 +340,7 @@ namespace FendaNo.BD.PE
                                 FROM MP_PRESTACIONPROCESO MP 
                                 INNER JOIN PE_PRESTACION_OT p ON p.codMaestroPrestacionProceso = mp.codMaestroPrestacionProceso 
 
-                                WHERE {etapaPrestacion} {anioPrestacion} {numeroPrestacion} {proceso} {estadoProceso} {fechaDesde} {fechaHasta} {footer} {fondoPrivado} {procesoRevisado}
+                                WHERE 1 = 1 {etapaPrestacion} {anioPrestacion} {numeroPrestacion} {proceso} {estadoProceso} {fechaDesde} {fechaHasta} {footer} {fondoPrivado} {procesoRevisado}
                             )
                             ,OT_PRESTACION_TIPO AS (
                                 SELECT A.*, OT.ESPENSIONADO, OT.ESAUXILIOFUNERARIO, OT.ESSUSTITUCIONPENSIONAL
@@ -397,7 +400,7 @@ namespace FendaNo.BD.PE
                             LEFT JOIN MPE_ESTADOPASO meBit on meBit.CODMAESTROESTADOPASO = bit.CODMAESTROESTADOPASODEVOLVER
                             LEFT JOIN VP_PERSONAS_1_VW pTar on pSol.NUMINTERNODRTRABDEPE = pTar.NUMINTERNODRTRABDEPE AND pSol.TRABDEPE_NUMEROVINCULACION = pTar.NUMVINCULACION AND pSol.codEntidad = pTar.CODCENTROEMPLEADOR AND pSol.codPrestacion = mp.CODPRESTACION
                             LEFT JOIN VP_PERSONAS_1_VW pEmTar ON pSol.NUMINTERNOPARENTEZCO = pEmTar.NUMINTERNOPARENTEZCO AND pSol.CODTIPOPRESTACION = 1 AND pSol.codPrestacion = mp.CODPRESTACION AND pSol.codTipoSolicitanteSol = 2 AND pSol.NUMINTERNOPARENTEZCO != '0'
-                            LEFT JOIN AUT_FUNCIONARIO af ON af.USERRED = pen.USERRED
+                            LEFT JOIN AUT_FUNCIONARIO af ON af.USERRED = pPen.USERRED
                             LEFT JOIN (SELECT loginEstado, usuarioProceso, codPrestacion from CALIDAD.VISTA_BANDEJA_PRESTACIONES where esActiva =1) vbp on vbp.codPrestacion = mp.CODPRESTACION
                             LEFT JOIN VP_PERSONAS_1_VW zn on zn.NUMVINCULACION = pPen.NUMVINCULACION AND zn.CODEMPLEADO = pPen.CODEMPLEADO AND zn.CODTIPOIDENTIFICACION = pPen.CODTIPOIDENTIFICACION AND zn.NUMIDENTIFICACION = pPen.NUMIDENTIFICACION AND zn.TIPOVINCULACION = pPen.CODTIPODOCUMENTONOMINA
                             LEFT JOIN CALIDAD.V_FUNCIONARIO_REVISION AP ON AP.IDENTIFICACIONFUNCIONARIO = pPen.IDENTIFICACIONFUNCIONARIO
@@ -409,7 +412,7 @@ namespace FendaNo.BD.PE
                             LEFT JOIN MPE_ESTADOPASO_BITACORA bit on ((pp.codProcesoPrestacion = bit.codMaestroProcesoPrestacion and pp.CODPRESTACION = bit.CODMAESTROPRESTACION) or (pp.codProcesoPrestacion = bit.codMaestroProcesoPrestacionOT and pp.CODPRESTACION = bit.CODMAESTROPRESTACION))
 
                             WHERE 1= 1 
-                                and (vbp.loginEstado = :login or vbp.usuarioProceso = :login)
+                                {(filtro.LoginFuncionario != null || filtro.LoginFuncionarioRecibido != null ? "and (vbp.loginEstado = :login or vbp.usuarioProceso = :login)" : "")}
                             {unionTablas} {funcionario} {funcionarioRecibido} {fondoPrivado}
                             ORDER BY FECHACREACION DESC
                             ";
@@ -508,6 +511,13 @@ namespace FendaNo.BD.PE
                     procesoRev.Value = filtro.ProcesoRevisado;
                     cmd.Parameters.Add(procesoRev);
                 }
+                if (filtro.NumIdentificacion != null)
+                {
+                    var paramNumId = cmd.CreateParameter();
+                    paramNumId.ParameterName = $"numId";
+                    paramNumId.Value = filtro.NumIdentificacion;
+                    cmd.Parameters.Add(paramNumId);
+                }
             });
 
             return lista;
@@ -522,7 +532,7 @@ namespace FendaNo.BD.PE
 
         Task CrearNuevoProcesoPrestacion(decimal codPrestacion, decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            var frase = "INSERT INTO MP_ESTADOPASO ( CODPRESTACION, CODMAESTROESTADOPASO, CODMAESTROPRESTACIONESTADO, FECHAPASO ) VALUES  ({0},{1}, {2}, to_date(sysdate,'dd/mm/yyyy'))";
+            var frase = "INSERT INTO MP_ESTADOPASO ( CODPRESTACION, CODMAESTROESTADOPASO, CODMAESTROPRESTACIONESTADO, FECHAPASO ) VALUES  ({0},{1}, {2}, trunc(sysdate))";
             return _contexto.Database.ExecuteSqlRawAsync(frase, codPrestacion, codProcesoPaso, codEstadoPrestacion);
         }
 
@@ -585,7 +595,7 @@ namespace FendaNo.BD.PE
             await _contexto.ProcesoPrestacionOT_MPE.AddAsync(procesoPrestacionNuevo);
             await _contexto.SaveChangesAsync();
 
-            await CrearNuevoProcesoPrestacion(codPrestacion, codEstadoPrestacionNuevo, 5536);
+            await CrearNuevoProcesoPrestacion(codPrestacion, 5536, codEstadoPrestacionNuevo);
 
             await AgregarObservacion(codPrestacion, obs);
         }
