@@ -157,7 +157,7 @@ namespace EvbeLio.PE.BD
                 _contexto.SaveChanges();
                 transaccion.Commit();
 
-                return reversoNom.NUMVINCULACION;
+                return reversoNom != null ? reversoNom.NUMVINCULACION : 0;
             }
         }
 

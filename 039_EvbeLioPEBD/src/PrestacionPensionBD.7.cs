@@ -138,9 +138,8 @@ namespace EvbeLio.PE.BD
                 using (var transaccion = _contexto.Database.BeginTransaction())
                 {
                     var reversoNom = _contexto.ReversarNomina_MPP.Where(x => x.CODREVERSONOMINA == codReversoNomina).FirstOrDefault();
-                    // With no matching reversal nothing is changed, but the commit still runs.
-                    // Reading NUMVINCULACION below then throws, and the catch rethrows it as the
-                    // ApplicationException.
+                    // With no matching reversal nothing is changed, but the commit still runs
+                    // and 0 is returned.
                     if (reversoNom != null)
                     {
                         reversoNom.ESTADOREVISION = 0;
@@ -172,7 +171,7 @@ namespace EvbeLio.PE.BD
                     _contexto.SaveChanges();
                     transaccion.Commit();
 
-                    numVinculacion = reversoNom.NUMVINCULACION;
+                    numVinculacion = reversoNom != null ? reversoNom.NUMVINCULACION : 0;
                 }
             }
             catch (Exception ex)

@@ -493,7 +493,7 @@ namespace FendaNo.BD.PE
                 }
                 _contexto.SaveChanges();
                 transaccion.Commit();
-                return reversoNom.NUMVINCULACION;
+                return reversoNom != null ? reversoNom.NUMVINCULACION : 0;
             }
         }
 

@@ -56,7 +56,7 @@ namespace FendaNo.BD.PE
                 }
                 _contexto.SaveChanges();
                 transaccion.Commit();
-                return reversoNom.NUMVINCULACION;
+                return reversoNom != null ? reversoNom.NUMVINCULACION : 0;
             }
         }
         public Conexion_MH Seleccionar(string codConexion)
