@@ -114,8 +114,8 @@ namespace FendaNo.BD.PE
 
         private async Task CrearNuevoProcesoPrestacion(decimal codPrestacion, decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            // Requires at least one existing row. With a maximum of 120, the new key is 121.
-            var upcp = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => x.CODPROCESOPRESTACION);
+            // With a maximum of 120, the new key is 121; an empty table starts at 0.
+            var upcp = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => (decimal?)x.CODPROCESOPRESTACION) ?? 0;
 
             // The end date starts one day after the start. ActualizarProcesoPrestacion replaces it
             // with the real close time when the row is closed.

@@ -237,10 +237,8 @@ namespace FendaNo.BD.PE
         public async Task ActualizarCodEstado(decimal codPrestacion, decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
             // Uses the highest key in the whole table plus one, as AdicionarObservacionPrestacion
-            // does. Unlike that method there is no AnyAsync check here, so on an empty table
-            // MaxAsync over a non-nullable decimal throws InvalidOperationException and no step is
-            // recorded.
-            decimal codProcesoPrestacionPension = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => x.CODPROCESOPRESTACIONPENSION);
+            // does. If the table is empty it starts at 0, so the first step gets 1.
+            decimal codProcesoPrestacionPension = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONPENSION) ?? 0;
 
             ProcesoPrestacionPension_MPE objProcesoPension = new ProcesoPrestacionPension_MPE
             {

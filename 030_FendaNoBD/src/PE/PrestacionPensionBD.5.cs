@@ -19,7 +19,7 @@ namespace FendaNo.BD.PE
         /// </summary>
         public async Task CrearProcesoPrestacionPension(decimal codPrestacion, decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            decimal secProceso = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => x.CODPROCESOPRESTACIONPENSION);
+            decimal secProceso = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONPENSION) ?? 0;
 
             ProcesoPrestacionPension_MPE procesoPrestacionPension = new ProcesoPrestacionPension_MPE
             {
@@ -85,7 +85,7 @@ namespace FendaNo.BD.PE
 
                     // Registrar un nuevo proceso de prestación
                     decimal secProceso = await _contexto.ProcesoPrestacionPension_MPE
-                        .MaxAsync(x => x.CODPROCESOPRESTACIONPENSION);
+                        .MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONPENSION) ?? 0;
 
                     // The key is one above the highest stored key, so 41 gives 42. The new step
                     // starts with step state 1 and carries the claim's new state.

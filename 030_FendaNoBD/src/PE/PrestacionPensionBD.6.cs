@@ -33,7 +33,7 @@ namespace FendaNo.BD.PE
             }
             // The next code is one above the highest in the whole table, not just this benefit's
             // steps, so codes stay unique table-wide; a max of 57 gives 58.
-            decimal secuencia = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => x.CODPROCESOPRESTACIONPENSION);
+            decimal secuencia = await _contexto.ProcesoPrestacionPension_MPE.MaxAsync(x => (decimal?)x.CODPROCESOPRESTACIONPENSION) ?? 0;
 
             var oProceso = new ProcesoPrestacionPension_MPE
             {
