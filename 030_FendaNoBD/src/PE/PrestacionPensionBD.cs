@@ -37,6 +37,9 @@ namespace FendaNo.BD.PE
                         .ThenInclude(x => x.ProcesoPasoPrestacion_MPE)
                 .SingleOrDefaultAsync(x => x.CODPRESTACION == codPrestacion);
 
+            if (pp == null)
+                return new List<ProcesoPrestacionPension_MPE>();
+
             // Only processes in state "I" or "D" contribute their rows. The rows of all matching
             // processes are flattened into one list.
             return pp.ProcesoPrestacion
