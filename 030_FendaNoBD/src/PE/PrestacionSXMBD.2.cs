@@ -62,7 +62,7 @@ public partial class PrestacionSXMBD : BaseBD
 
         var ultimo = _contexto.PreLiquidacion_H_MPE
             .Where(x => x.CODPRESTACION == codPrestacion)
-            .Max(x => x.CODCONSECUTIVO);
+            .Max(x => (decimal?)x.CODCONSECUTIVO) ?? 0;
 
         return ultimo;
     }
