@@ -256,6 +256,7 @@ namespace FendaNo.BD.PE
                     prestacion.CODESTADODOC_RNEC = consulta.CodEstadoDocumento == "null" ? estadoNoVigente : decimal.Parse(consulta.CodEstadoDocumento);
                     prestacion.FECHA_RNEC = DateTime.Now;
                     _contexto.PrestacionInfo_MPE.Update(prestacion);
+                    _contexto.SaveChanges();
                 }
                 transaccion.Commit();
             }
