@@ -41,7 +41,7 @@ namespace FendaNo.BD.PE.TO
                 // so they are all read into memory before the join.
                 listaOficios = peParticularContexto.AuxilioActoFlujo_MPE.ToList();
             }
-            var aoDetListaM_TO = (_peContexto.AuxilioActoDet_MPE.Join(listaOficios, aad => aad.CODAUXILIOACTOFLUJO, aaf => aaf.CODAUXILIOACTOFLUJO, (aad, aaf) => new { aad, aaf })
+            var aoDetListaM_TO = (_peContexto.AuxilioActoDet_MPE.Where(x => x.CODAUXILIOACTO == codAuxilioActo).ToList().Join(listaOficios, aad => aad.CODAUXILIOACTOFLUJO, aaf => aaf.CODAUXILIOACTOFLUJO, (aad, aaf) => new { aad, aaf })
                                 .Where(h => (h.aad.CODAUXILIOACTO == codAuxilioActo))
                                 .Select(h => new AuxilioActoDetItem_M_TO { AuxilioActoDet = h.aad, AuxilioActoFlujo = h.aaf })).ToList();
 
