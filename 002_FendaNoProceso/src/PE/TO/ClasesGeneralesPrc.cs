@@ -278,11 +278,7 @@ namespace FendaNo.Proceso.PE.TO
             if (string.IsNullOrEmpty(valor))
                 throw new ApplicationException($"El código de {descripcionMensaje} no es válido");
 
-            // Text codes are wrapped in single quotes, and inner quotes are doubled. For example,
-            // O'Neil becomes 'O''Neil', so the value reaches the lookup as one quoted literal.
-            if (!esNumero) valor = $"'{valor.Replace("'", "''")}'";
-
-            // Numeric codes are not quoted, so any non-numeric input is stopped here before it
+            // The code is bound as a parameter; for numeric codes any non-numeric input is stopped here before it
             // reaches the lookup.
             if (esNumero && !Validar_TO.EsNumero(valor))
                 throw new ApplicationException($"El código de {descripcionMensaje} debe ser numerico. Valor seleccionado ({valor})");

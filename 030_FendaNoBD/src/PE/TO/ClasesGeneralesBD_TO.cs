@@ -16,13 +16,13 @@ namespace FendaNo.BD.PE.TO
 
         public string ObtenerDescripcion(string tabla, string campoCodigo, string valor, string campoDescripcion, string condicionAdicional = "")
         {
-            string strSql = $"SELECT {campoDescripcion} FROM {tabla} WHERE {campoCodigo} = {valor}";
+            string strSql = $"SELECT {campoDescripcion} FROM {tabla} WHERE {campoCodigo} = :valor";
             if (!string.IsNullOrEmpty(condicionAdicional))
             {
                 strSql += " AND " + condicionAdicional;
             }
             
-            return _dbConnection.Query<string>(strSql).FirstOrDefault();
+            return _dbConnection.Query<string>(strSql, new { valor }).FirstOrDefault();
         }
     }
 }
