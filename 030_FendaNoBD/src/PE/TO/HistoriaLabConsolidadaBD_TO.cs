@@ -13,6 +13,7 @@ namespace FendaNo.BD.PE.TO
     {
         private readonly HistoriaLabConsolidadaContexto_TO _contexto;
         private readonly FendaNo.BD.Contexto.PEContexto _peContexto;
+        private static readonly object _bloqueoInsertar = new object();
 
         public HistoriaLabConsolidadaBD_TO(Motor motor) : base(motor)
         {
@@ -66,20 +67,23 @@ namespace FendaNo.BD.PE.TO
 
         public void Insertar(HistoriaLabConsolidada_MPP modelo)
         {
-            decimal proximoCodigo = 0;
-            if (_peContexto.HistoriaLabConsolidada_MPP.Any())
-                proximoCodigo = _peContexto.HistoriaLabConsolidada_MPP.Max(x => x.CODHISTORIALABCONSOLIDADA);
+            lock (_bloqueoInsertar)
+            {
+                decimal proximoCodigo = 0;
+                if (_peContexto.HistoriaLabConsolidada_MPP.Any())
+                    proximoCodigo = _peContexto.HistoriaLabConsolidada_MPP.Max(x => x.CODHISTORIALABCONSOLIDADA);
                 
-            modelo.CODHISTORIALABCONSOLIDADA = proximoCodigo + 1;
-            modelo.FECHACREACION = DateTime.Now;
-            modelo.USUARIOCREACION = Motor.Certificado.Usuario;
-            modelo.CODCONEXIONCREACION = Motor.Certificado.Entidad;
-            modelo.FECHAMODIFICACION = DateTime.Now;
-            modelo.USUARIOMODIFICACION = Motor.Certificado.Usuario;
-            modelo.CODCONEXIONMODIFICACION = Motor.Certificado.Entidad;
+                modelo.CODHISTORIALABCONSOLIDADA = proximoCodigo + 1;
+                modelo.FECHACREACION = DateTime.Now;
+                modelo.USUARIOCREACION = Motor.Certificado.Usuario;
+                modelo.CODCONEXIONCREACION = Motor.Certificado.Entidad;
+                modelo.FECHAMODIFICACION = DateTime.Now;
+                modelo.USUARIOMODIFICACION = Motor.Certificado.Usuario;
+                modelo.CODCONEXIONMODIFICACION = Motor.Certificado.Entidad;
 
-            _peContexto.HistoriaLabConsolidada_MPP.Add(modelo);
-            _peContexto.SaveChanges();
+                _peContexto.HistoriaLabConsolidada_MPP.Add(modelo);
+                _peContexto.SaveChanges();
+            }
         }
     }
 }
