@@ -79,6 +79,7 @@ namespace FendaNo.BD.PE.TO
             using (PEParticularContexto contexto = new PEParticularContexto(cadenaConexion, Motor.Settings))
             {
                 using (var transaction = contexto.Database.BeginTransaction())
+                using (var transactionPe = _peContexto.Database.BeginTransaction())
                 {
                     // Insertar assigns CODPRESTACIONECONOMICA. The two assignments below copy that
                     // value, so they have to follow this call.
@@ -90,9 +91,10 @@ namespace FendaNo.BD.PE.TO
                     InsertarProcesoPrestacion(procesoPrestacion, contexto);
                     InsertarPrestacionInformacion(prestacionInformacion, _peContexto);
 
-                    // If an exception is thrown before this point, disposing the transaction rolls
-                    // back the work done through contexto.
+                    // If an exception is thrown before this point, disposing the transactions rolls
+                    // back the work done through contexto and _peContexto.
                     transaction.Commit();
+                    transactionPe.Commit();
 
                     return prestacionEconomica.CODPRESTACIONECONOMICA;
                 }
@@ -462,11 +464,11 @@ namespace FendaNo.BD.PE.TO
         {
             using (PEParticularContexto contexto = new PEParticularContexto(cadenaConexion, Motor.Settings))
             {
-                var item = contexto.HistoriaLaboral_MPE.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica);
-                if (item == null)
+                var items = contexto.HistoriaLaboral_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).ToList();
+                if (items.Count == 0)
                     return;
 
-                contexto.HistoriaLaboral_MPE.Remove(item);
+                contexto.HistoriaLaboral_MPE.RemoveRange(items);
 
                 contexto.SaveChanges();
             }
@@ -705,11 +707,11 @@ namespace FendaNo.BD.PE.TO
         {
             using (PEParticularContexto contexto = new PEParticularContexto(cadenaConexion, Motor.Settings))
             {
-                var item = contexto.HistoriaSalarial_MPE.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica);
-                if (item == null)
+                var items = contexto.HistoriaSalarial_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).ToList();
+                if (items.Count == 0)
                     return;
 
-                contexto.HistoriaSalarial_MPE.Remove(item);
+                contexto.HistoriaSalarial_MPE.RemoveRange(items);
 
                 contexto.SaveChanges();
             }
@@ -797,7 +799,7 @@ namespace FendaNo.BD.PE.TO
             bool actualizarUsuarioDocumentos = false,
             bool actualizarUsuarioGalbedex = false, string cadenaConexion = "")
         {
-            using (var transaction = _contexto.Database.BeginTransaction())
+            using (var transaction = _peContexto.Database.BeginTransaction())
             {
                 // A state code of zero or less leaves the claim's state untouched, even when the
                 // flag is set.
