@@ -93,7 +93,7 @@ namespace FendaNo.BD.PE.TO
                 // list returns nothing.
                 if (estadosValidos.Any()) q = q.Where(x => estadosValidos.Contains(x.CodEstadoPrestacion));
 
-                return q.OrderBy(x => new { x.OrdenTramite, x.FechaSolicitud }).ToList();
+                return q.OrderBy(x => x.OrdenTramite).ThenBy(x => x.FechaSolicitud).ToList();
             }
         }
 
