@@ -176,7 +176,10 @@ namespace FendaNo.BD.PE.TO
             var modelo = SeleccionarPrestacionCes(prestacion.CODPRESTACION);
             modelo.CODESTADOPRESTACION = prestacion.CODESTADOPRESTACION;
             modelo.FECHAESTADO = DateTime.Now;
+            if (actualizarCronograma) modelo.CRONOGRAMA = cronograma;
+            if (actualizarMensajePago) modelo.MENSAJEPAGO = mensajePago;
 
+            _contexto.SaveChanges();
         }
 
         public void ActualizarEstadoPen(Modelo.PE.TO.PrestacionOTPen_MPE_TO prestacion, bool actualizarMensajePago = false, bool actualizarCronograma = false, string mensajePago = null, string cronograma = null)
@@ -198,6 +201,10 @@ namespace FendaNo.BD.PE.TO
             var modelo = SeleccionarPrestacionAux(prestacion.CODPRESTACION);
             modelo.CODESTADOPRESTACION = prestacion.CODESTADOPRESTACION;
             modelo.FECHAESTADO = DateTime.Now;
+            if (actualizarCronograma) modelo.CRONOGRAMA = cronograma;
+            if (actualizarMensajePago) modelo.MENSAJEPAGO = mensajePago;
+
+            _contexto.SaveChanges();
         }
 
         /// <summary>
