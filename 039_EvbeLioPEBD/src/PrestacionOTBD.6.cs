@@ -214,11 +214,11 @@ namespace EvbeLio.PE.BD
         {
             List<Object> parametros = new List<Object>();
 
-            // Picks the active user holding the permission who has the fewest claims assigned
+            // Picks the active user holding the permission who has the fewest claims (in estadosValidos) assigned
             // today under codAsignacion. Example: A has 2 such claims and B has 0, so B is
             // returned. When counts are equal, the query does not fix which user comes first.
             string sql = @"SELECT T.USUARIO FROM (
-                    SELECT RU.USUARIO, SUM(CASE WHEN PP.CODESTADOPRESTACION IS NOT NULL THEN 1 ELSE 0 END) CANTIDAD
+                    SELECT RU.USUARIO, SUM(CASE WHEN PP.CODESTADOPRESTACION IS NOT NULL" + FiltroEstados(estadosValidos) + @" THEN 1 ELSE 0 END) CANTIDAD
                     FROM (
                         SELECT DISTINCT RU.USUARIO 
                         FROM ACCIONOBJETO_TH AO
@@ -254,7 +254,7 @@ namespace EvbeLio.PE.BD
             // users in the given role. The role is upper-cased here and the column in SQL, so the
             // match ignores case.
             string sql = @"SELECT T.USUARIO FROM (
-                    SELECT RU.USUARIO, SUM(CASE WHEN PP.CODESTADOPRESTACION IS NOT NULL THEN 1 ELSE 0 END) CANTIDAD
+                    SELECT RU.USUARIO, SUM(CASE WHEN PP.CODESTADOPRESTACION IS NOT NULL" + FiltroEstados(estadosValidos) + @" THEN 1 ELSE 0 END) CANTIDAD
                     FROM (
                         SELECT DISTINCT RU.USUARIO 
                         FROM ROLUSUARIO_TFM RU
@@ -273,6 +273,14 @@ namespace EvbeLio.PE.BD
 
             // Returns null when no active user has the role.
             return _contexto.Database.SqlQuery<string>(sql, parametros.ToArray()).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Condicion que limita el conteo a los estados validos; ninguna cuando la lista esta vacia.
+        /// </summary>
+        private static string FiltroEstados(List<decimal> estadosValidos)
+        {
+            return estadosValidos != null && estadosValidos.Any() ? " AND PP.CODESTADOPRESTACION IN (" + string.Join(",", estadosValidos.Select(e => e.ToString(System.Globalization.CultureInfo.InvariantCulture))) + ")" : "";
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Data;
 using Dapper;
 using System.Data.SqlClient;
+using System.Globalization;
 using FendaNo.Modelo.PE.TO;
 
 namespace FendaNo.BD.PE.TO
@@ -17,11 +18,13 @@ namespace FendaNo.BD.PE.TO
             // Only active users holding the permission on the object qualify, with the object name
             // compared case-insensitively, and DISTINCT keeps a user with several matching roles
             // from being listed twice. Each user's count covers only today's assignments under
-            // codAsignacion whose case has a row in PRESTACIONOT_VPE, and the LEFT JOINs keep
+            // codAsignacion whose case has a row in PRESTACIONOT_VPE with a state in
+            // estadosValidos (any state when the list is empty), and the LEFT JOINs keep
             // users with no assignments at a count of 0. Dates are compared as yyyyMMdd, so the
             // time of day is ignored.
+            string filtroEstados = estadosValidos != null && estadosValidos.Any() ? $" AND PP.CODESTADOPRESTACION IN ({string.Join(",", estadosValidos.Select(e => e.ToString(CultureInfo.InvariantCulture)))})" : "";
             string sql = $@"SELECT T.USUARIO FROM (
-                    SELECT RU.USUARIO, SUM(CASE WHEN PP.CODESTADOPRESTACION IS NOT NULL THEN 1 ELSE 0 END) CANTIDAD
+                    SELECT RU.USUARIO, SUM(CASE WHEN PP.CODESTADOPRESTACION IS NOT NULL{filtroEstados} THEN 1 ELSE 0 END) CANTIDAD
                     FROM (
                         SELECT DISTINCT RU.USUARIO 
                         FROM ACCIONOBJETO_TH AO
