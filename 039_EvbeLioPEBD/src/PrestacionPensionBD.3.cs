@@ -147,11 +147,11 @@ namespace EvbeLio.PE.BD
 
         public Afiliado_MFM SeleccionarUltimaAfiliacion(decimal codTipoDocumento, string numeroDocumento)
         {
-            // Sorted ascending by CODAFILIADO, so this returns the lowest-coded membership for the
-            // document, not the latest. Returns null when the person has none.
+            // Sorted descending by CODAFILIADO, so this returns the latest membership for the
+            // document. Returns null when the person has none.
             var datos = _contexto.Afiliado_MFM
                         .Where(x => x.CODTIPODOCUMENTO == codTipoDocumento && x.NUMERODOCUMENTO == numeroDocumento)
-                        .OrderBy(x => x.CODAFILIADO)
+                        .OrderByDescending(x => x.CODAFILIADO)
 
                         .ToList()
                         .FirstOrDefault();

@@ -301,6 +301,7 @@ namespace FendaNo.BD.PE.TO
             parametros.Add("objetoMayusculas", objeto.ToUpper());
             parametros.Add("permiso", permiso);
             parametros.Add("codPensionAsignacion", codPensionAsignacion);
+            var filtroEstados = estadosValidos.Any() ? $" AND PP.CODESTADOPRESTACIONPENSION IN ({string.Join(",", estadosValidos)})" : "";
 
             // Candidates are active users holding the permission on the object, matched either as
             // given or in upper case. The LEFT JOINs keep users with no detail rows in this
@@ -310,7 +311,7 @@ namespace FendaNo.BD.PE.TO
             var query = $@"SELECT T.USUARIO FROM (
                          SELECT
         		RU.USUARIO,
-        		SUM(CASE WHEN PP.CODPRESTACION IS NOT NULL AND PP.CODESTADOPRESTACIONPENSION IN ({string.Join(",", estadosValidos)}) THEN 1 ELSE 0 END) CANTIDADOCUPADAS,
+        		SUM(CASE WHEN PP.CODPRESTACION IS NOT NULL{filtroEstados} THEN 1 ELSE 0 END) CANTIDADOCUPADAS,
                          SUM(CASE WHEN PP.CODPRESTACION IS NOT NULL THEN 1 ELSE 0 END) CANTIDADTOTAL
                          FROM (
                              SELECT DISTINCT RU.USUARIO 
@@ -379,11 +380,11 @@ namespace FendaNo.BD.PE.TO
 
         public Modelo.FM.Afiliado_MFM SeleccionarUltimaAfiliacion(decimal codTipoDocumento, string numeroDocumento)
         {
-            // All matches are loaded, then the lowest CODAFILIADO is returned, or null when there
+            // All matches are loaded, then the highest CODAFILIADO is returned, or null when there
             // is none.
             var resultado = _fmContexto.Afiliado_MFM
                 .Where(x => x.CODTIPODOCUMENTO == codTipoDocumento && x.NUMERODOCUMENTO == numeroDocumento)
-                ?.OrderBy(x => x.CODAFILIADO)
+                ?.OrderByDescending(x => x.CODAFILIADO)
                 ?.ToList()?.FirstOrDefault();
 
             return resultado;
