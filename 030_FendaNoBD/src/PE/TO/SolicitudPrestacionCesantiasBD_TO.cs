@@ -90,7 +90,7 @@ namespace FendaNo.BD.PE.TO
         public void EditarInformacionParcialesVivienda(InformacionVivienda_MPE informacionVivienda, InfoBancariaTercero_MPE infoBancariaTercero, string cadenaConexion) 
         {
             using PEParticularContexto _contextoPE = new PEParticularContexto(cadenaConexion, Motor.Settings);
-            using var transaction = _contexto.Database.BeginTransaction();
+            using var transaction = _contextoPE.Database.BeginTransaction();
             EditarInformacionVivienda(informacionVivienda, _contextoPE);
             EditarInfoBancariaTercero(infoBancariaTercero, _contextoPE);
             // The request's requested amount is set to the housing VALOR. This edit uses the
