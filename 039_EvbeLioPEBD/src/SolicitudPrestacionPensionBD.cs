@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 using EVROLIN.HG.BD;
@@ -37,7 +38,7 @@ namespace EvbeLio.PE.BD
 
         public PensionRepresenLegal_MPE ObtenerPensionRepresentanteLegal(decimal codPrestacion)
         {
-            var modelo = _contexto.PensionRepresenLegal_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            var modelo = _contexto.PensionRepresenLegal_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
 
             // The relationship code is replaced by its name only when Util.ValidarNumero returns
             // false for the certificate's user; otherwise the stored code is returned unchanged.
@@ -47,8 +48,8 @@ namespace EvbeLio.PE.BD
                 // is compared through ToString. If no relationship matches, the stored value stays
                 // as it is.
                 var parentesco = _contexto.Parentesco_MPP.FirstOrDefault(x => x.CODPARENTESCO.ToString() == modelo.INDICARELACIONSOLICITANTE);
-                // The entity is tracked by _contexto, so a later SaveChanges on this same context
-                // writes this name back in place of the code.
+                // The entity is read without tracking, so a later SaveChanges on this same context
+                // does not write this name back in place of the code.
                 if (parentesco != null) modelo.INDICARELACIONSOLICITANTE = parentesco.PARENTESCO;
             }
 

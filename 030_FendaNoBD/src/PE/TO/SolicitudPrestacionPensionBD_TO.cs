@@ -35,14 +35,14 @@ namespace FendaNo.BD.PE.TO
 
         public PensionRepresenLegal_MPE ObtenerPensionRepresentanteLegal(decimal codPrestacion)
         {
-            var modelo = _peContexto.PensionRepresenLegal_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+            var modelo = _peContexto.PensionRepresenLegal_MPE.AsNoTracking().FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
 
             if (modelo != null)
             {
                 // INDICARELACIONSOLICITANTE stores a relationship code as text, so the code is
                 // compared as a string and then replaced by the relationship name. The entity
-                // stays tracked by _peContexto, so a later SaveChanges on that context writes the
-                // name back. If no matching code exists, the raw value is kept.
+                // is read without tracking, so a later SaveChanges on _peContexto does not write
+                // the name back. If no matching code exists, the raw value is kept.
                 var relacionSolicitante = _peContexto.Parentesco_MPP.FirstOrDefault(x => x.CODPARENTESCO.ToString() == modelo.INDICARELACIONSOLICITANTE);
 
                 if (relacionSolicitante != null)
