@@ -118,7 +118,7 @@ namespace FendaNo.BD.PE.TO
             else
             {
                 var result = _peContexto.PrestacionEconomicaExt_MPE.Where(x => x.CODEMPLEADO == codEmpleado).ToList();
-                return new List<PrestacionEconomica_MPE>();
+                return MapearPE_TO.PrestacionEconomicaMap(result);
             }
         }
 
@@ -178,7 +178,7 @@ namespace FendaNo.BD.PE.TO
                               (r, pe) => new { r, pe })
                               .Where(x => x.pe.CODEMPLEADO == codEmpleado)
                         .Select(x => x.r).ToList();
-                return new List<RespuestaPrestacion_MPE>();
+                return MapearPE_TO.RespuestaPrestacionMap(result);
             }
         }
 
@@ -195,7 +195,7 @@ namespace FendaNo.BD.PE.TO
             else
             {
                 var result = _peContexto.PagoCesantiaExt_MCL.Where(x => x.CODEMPLEADO == codEmpleado).ToList();
-                return new List<PagoCesantia_MCL>();
+                return MapearPE_TO.PagoCesantiaMap(result);
             }
         }
 
