@@ -88,14 +88,17 @@ namespace FendaNo.BD.PE
                 if (filtro.usuariosCanalesAsignados)
                 {
                     string codigosCanal = ObtenerCodigoDeCanalesPorUsuario();
-                    // If the user has no channel codes, no channel filter is applied and every
-                    // channel stays in the list.
+                    // If the user has no channel codes, no process is listed.
                     if (codigosCanal != "")
                     {
                         string[] arregloCodigoCanal = codigosCanal.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         // CODCANAL is compared as text against the comma-separated codes, with
                         // empty entries removed.
                         pt = pt.Where(x => arregloCodigoCanal.Contains(x.CODCANAL.ToString()));
+                    }
+                    else
+                    {
+                        pt = pt.Where(x => false);
                     }
 
                 }
@@ -200,15 +203,13 @@ namespace FendaNo.BD.PE
                     // The join can return several rows per benefit, so grouping by CODPRESTACION
                     // keeps one item per benefit, taken from its first row.
                     var p = g.First().PrestacionVista;
-                    var pasoPosterior = g.Select(t => t.EstadoPosterior).FirstOrDefault();
 
                     String codigoEstadoPaso = p.CODESTADOPASO.ToString();
                     String nombreEstadoPaso = p.NOMESTADOPASO != null ? p.NOMESTADOPASO.ToString() : "No establecido";
 
-                    // Only the first joined row's posterior state is checked, and with no ordering
-                    // that row is whichever the database returned first; "-10" replaces the real
+                    // Every joined row's posterior state is checked; "-10" replaces the real
                     // step code so callers can tell the step is locked.
-                    if (pasoPosterior == 2 || pasoPosterior == 3)
+                    if (g.Any(t => t.EstadoPosterior == 2 || t.EstadoPosterior == 3))
                     {
                         // El proceso tiene un paso posterior, lo que significa que el paso actual está bloqueado
                         // para canal SEDE o regional no es posible modificarlo o asignarlo en Pendiente
