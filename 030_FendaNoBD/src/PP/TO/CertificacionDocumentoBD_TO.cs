@@ -79,6 +79,8 @@ namespace FendaNo.BD.PP.TO
         public void ActualizarEsValido(decimal codCertificacion, decimal codTipoDocumento, string esValido)
         {
             var modelo = Seleccionar(codCertificacion, codTipoDocumento);
+            if (modelo == null)
+                return;
             modelo.ESVALIDO = esValido;
             _contexto.SaveChanges();
         }
