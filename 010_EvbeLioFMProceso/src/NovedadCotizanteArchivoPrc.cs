@@ -198,7 +198,7 @@ namespace EvbeLio.FM.Proceso
                              AND VDE.TIPOREG IN (1, 2)
                              AND VDE.FECHAINI IS NOT NULL
                              AND VDE.FECHAINI <= {5}
-                             AND (VDE.FECHACREACION >= {6} OR VDE.FECHAFIN IS NULL)
+                             AND (VDE.FECHAFIN >= {6} OR VDE.FECHAFIN IS NULL)
                             )
                             AND (
                              (FN.EFECTOSFISCALESFECHA BETWEEN {7} AND {8})

@@ -192,7 +192,7 @@ namespace FendaNo.BD.Particular.FM
                  AND VDE.TIPOREG IN (1, 2)
                  AND VDE.FECHAINI IS NOT NULL
                  AND VDE.FECHAINI <= TO_DATE({fechaFinParam}, 'YYYYMMDD')
-                 AND (VDE.FECHACREACION >= TO_DATE({fechaIniParam}, 'YYYYMMDD') OR VDE.FECHAFIN IS NULL)
+                 AND (VDE.FECHAFIN >= TO_DATE({fechaIniParam}, 'YYYYMMDD') OR VDE.FECHAFIN IS NULL)
                 )
                 AND (
                  (FN.EFECTOSFISCALESFECHA BETWEEN TO_DATE({fechaIniParam}, 'YYYYMMDD') AND TO_DATE({fechaFinParam}, 'YYYYMMDD'))
@@ -218,6 +218,7 @@ namespace FendaNo.BD.Particular.FM
         {
             var fechaIniParam = fechaIni.ToString("yyyyMMdd");
             var fechaFinParam = fechaFin.ToString("yyyyMMdd");
+            var fechaFinCreacionParam = fechaFinCreacion.ToString("yyyyMMdd");
 
             FormattableString query = $@"SELECT * FROM NOVCOTIZANTEFNPSM_VFM T WHERE 
                 (CODEMPLEADO = {codEmpleado} OR {codEmpleado} = 0)
@@ -233,7 +234,7 @@ namespace FendaNo.BD.Particular.FM
                 )
                 AND (
                  (EFECTOSFISCALESFECHA BETWEEN TO_DATE({fechaIniParam}, 'yyyyMMdd') AND TO_DATE({fechaFinParam}, 'yyyyMMdd'))
-                 OR (EFECTOSFISCALESFECHA < TO_DATE({fechaIniParam}, 'yyyyMMdd') AND FECHACREACION BETWEEN TO_DATE({fechaIniParam}, 'yyyyMMdd') AND  (TO_DATE({fechaFinParam}, 'yyyyMMdd')+1) )
+                 OR (EFECTOSFISCALESFECHA < TO_DATE({fechaIniParam}, 'yyyyMMdd') AND FECHACREACION BETWEEN TO_DATE({fechaIniParam}, 'yyyyMMdd') AND  (TO_DATE({fechaFinCreacionParam}, 'yyyyMMdd')+1) )
                 )
                 ORDER BY CODNOVEDAD, APELLIDO1, APELLIDO2, NOMBRE1, NOMBRE2";
             return await _contexto.NovedadCotizanteIXDEDOR_MFM.FromSqlInterpolated(query).Take(200).ToListAsync();
@@ -294,9 +295,9 @@ namespace FendaNo.BD.Particular.FM
             var fechaNomina = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
             var fechaFin = fechaNomina.AddMonths(1).AddDays(-1);
             // Example: in a 31-day month that follows a 28-day month, fechaFin is this month's
-            // 31st and AddMonths(-1) clamps it to the previous month's 28th. fechaNominaActual
+            // 31st and fechaNominaAnterior is the previous month's 28th. fechaNominaActual
             // below comes out the same as fechaFin.
-            var fechaNominaAnterior = fechaFin.AddMonths(-1);
+            var fechaNominaAnterior = fechaNomina.AddDays(-1);
             var fechaNominaActual = fechaNomina.AddMonths(1).AddDays(-1);
             if (novedadPeriodicaMpp != null)
             {
@@ -345,7 +346,7 @@ namespace FendaNo.BD.Particular.FM
             var novedadPeriodicaMpp = await _contexto.NovPeriodica_MCL.Where(x => x.NUMVINCULACION == novedadPeriodica.NUMVINCULACION && x.CODCONCEPTO.Contains("PADRESUPC")).OrderByDescending(x => x.SECUENCIANOVPERIODICA).FirstOrDefaultAsync();
             var fechaNomina = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
             var fechaFin = fechaNomina.AddMonths(1).AddDays(-1);
-            var fechaNominaAnterior = fechaFin.AddMonths(-1);
+            var fechaNominaAnterior = fechaNomina.AddDays(-1);
             var fechaNominaActual = fechaNomina.AddMonths(1).AddDays(-1);
             // Without an earlier PADRESUPC record nothing changes and nothing is saved.
             if (novedadPeriodicaMpp != null)
