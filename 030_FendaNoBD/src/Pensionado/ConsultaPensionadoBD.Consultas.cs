@@ -37,12 +37,12 @@ public partial class ConsultaPensionadoBD
                    AND p.CODTIPODOCUMENTO = {codTipoDocumento} AND p.NUMDOCUMENTO = {numDocumento}")
             .ToListAsync(),
               // Pensionados titulares
-            await _pensionadoContexto.Database.SqlQuery<ConsultarPensionadoItem_M>($@"
+            await _pensionadoContexto.Database.SqlQueryRaw<ConsultarPensionadoItem_M>($@"
                 SELECT *  FROM V_CONSULTA_PENSIONADO p
                 WHERE 
-                       p.PensionEstado IN ({string.Join(",", pensionEstados)})
+                       p.PensionEstado IN ({ListaSql(pensionEstados)})
                    AND p.PrestacionClase IN ('PP')
-                   AND p.CODTIPODOCUMENTO = {codTipoDocumento} AND p.NUMDOCUMENTO = {numDocumento}")
+                   AND p.CODTIPODOCUMENTO = {{0}} AND p.NUMDOCUMENTO = {{1}}", codTipoDocumento, numDocumento)
             .ToListAsync(),
 
             // Pensionados titulares beneficiario = 1
@@ -54,31 +54,31 @@ public partial class ConsultaPensionadoBD
                    AND p.BENEFCODTIPODOCUMENTO = {codTipoDocumento} AND p.BENEFNUMDOCUMENTO = {numDocumento}")
             .ToListAsync(),
               // Pensionados titulares beneficiario = 1
-            await _pensionadoContexto.Database.SqlQuery<ConsultarPensionadoItem_M>($@"
+            await _pensionadoContexto.Database.SqlQueryRaw<ConsultarPensionadoItem_M>($@"
                 SELECT *  FROM V_CONSULTA_PENSIONADO_BENEF p
                 WHERE 
-                       p.PensionEstado IN ({string.Join(",", pensionEstados)})
+                       p.PensionEstado IN ({ListaSql(pensionEstados)})
                    AND p.PrestacionClase IN ('PP')
                    AND p.BENEFICIARIO = '1'
-                   AND p.BENEFCODTIPODOCUMENTO = {codTipoDocumento} AND p.BENEFNUMDOCUMENTO = {numDocumento}")
+                   AND p.BENEFCODTIPODOCUMENTO = {{0}} AND p.BENEFNUMDOCUMENTO = {{1}}", codTipoDocumento, numDocumento)
             .ToListAsync(),
 
             // Que tegan (pension o auxilio) en el estado seleccionado
-            await _pensionadoContexto.Database.SqlQuery<ConsultarPensionadoItem_M>($@"
+            await _pensionadoContexto.Database.SqlQueryRaw<ConsultarPensionadoItem_M>($@"
                 SELECT * 
                 FROM V_CONSULTA_PENSIONADO p
                 WHERE 
-                      (p.AuxilioClase IN ('FO') AND p.AuxilioEstado  IN ({string.Join(",", auxilioEstados)}))
-                   OR (p.PrestacionClase IN ('PP') AND p.PensionEstado IN ({string.Join(",", pensionEstados)}))")
+                      (p.AuxilioClase IN ('FO') AND p.AuxilioEstado  IN ({ListaSql(auxilioEstados)}))
+                   OR (p.PrestacionClase IN ('PP') AND p.PensionEstado IN ({ListaSql(pensionEstados)}))")
                    .ToListAsync(),
 
             // Que tegan (pension o auxilio) en el estado seleccionado
-            await _pensionadoContexto.Database.SqlQuery<ConsultarPensionadoItem_M>($@"
+            await _pensionadoContexto.Database.SqlQueryRaw<ConsultarPensionadoItem_M>($@"
                 SELECT * 
                 FROM V_CONSULTA_PENSIONADO_BENEF p
                 WHERE 
-                      (p.AuxilioClase IN ('AU','FO') AND p.AuxilioEstado  IN ({string.Join(",", auxilioEstados)}))
-                   OR (p.PrestacionClase IN ('PP','PS') AND p.PensionEstado IN ({string.Join(",", pensionEstados)}))")
+                      (p.AuxilioClase IN ('AU','FO') AND p.AuxilioEstado  IN ({ListaSql(auxilioEstados)}))
+                   OR (p.PrestacionClase IN ('PP','PS') AND p.PensionEstado IN ({ListaSql(pensionEstados)}))")
                    .ToListAsync()
         };
 
@@ -87,6 +87,16 @@ public partial class ConsultaPensionadoBD
             .GroupBy(x => x.CodPrestacion)
             .Select(g => g.First())
             .ToList();
+    }
+
+    /// <summary>
+    /// Lista de estados como literales numericos para una clausula IN
+    /// </summary>
+    private static string ListaSql(List<decimal> valores)
+    {
+        return valores.Count == 0
+            ? "NULL"
+            : string.Join(",", valores.Select(v => v.ToString(System.Globalization.CultureInfo.InvariantCulture)));
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using FendaNo.Modelo.Pensionado;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -54,12 +55,12 @@ public partial class ConsultaPensionadoBD : BaseBD
             .ToListAsync(),
               // Pensionados titulares
             await _pensionadoContexto.ConsultarPensionadoItem_M
-            .FromSqlInterpolated($@"
+            .FromSqlRaw($@"
                 SELECT *  FROM V_CONSULTA_PENSIONADO p
                 WHERE 
-                       p.PensionEstado IN ({string.Join(",", pensionEstados)})
+                       p.PensionEstado IN ({ListaSql(pensionEstados)})
                    AND p.PrestacionClase IN ('PP')
-                   AND p.CODTIPODOCUMENTO = {codTipoDocumento} AND p.NUMDOCUMENTO = {numDocumento}")
+                   AND p.CODTIPODOCUMENTO = {{0}} AND p.NUMDOCUMENTO = {{1}}", codTipoDocumento, numDocumento)
             .ToListAsync(),
 
             // Pensionados titulares beneficiario = 1
@@ -73,33 +74,33 @@ public partial class ConsultaPensionadoBD : BaseBD
             .ToListAsync(),
               // Pensionados titulares beneficiario = 1
             await _pensionadoContexto.ConsultarPensionadoItem_M
-            .FromSqlInterpolated($@"
+            .FromSqlRaw($@"
                 SELECT *  FROM V_CONSULTA_PENSIONADO_BENEF p
                 WHERE 
-                       p.PensionEstado IN ({string.Join(",", pensionEstados)})
+                       p.PensionEstado IN ({ListaSql(pensionEstados)})
                    AND p.PrestacionClase IN ('PP')
                    AND p.BENEFICIARIO = '1'
-                   AND p.BENEFCODTIPODOCUMENTO = {codTipoDocumento} AND p.BENEFNUMDOCUMENTO = {numDocumento}")
+                   AND p.BENEFCODTIPODOCUMENTO = {{0}} AND p.BENEFNUMDOCUMENTO = {{1}}", codTipoDocumento, numDocumento)
             .ToListAsync(),
 
             // Que tegan (pension o auxilio) en el estado seleccionado
             await _pensionadoContexto.ConsultarPensionadoItem_M
-            .FromSqlInterpolated($@"
+            .FromSqlRaw($@"
                 SELECT * 
                 FROM V_CONSULTA_PENSIONADO p
                 WHERE 
-                      (p.AuxilioClase IN ('FO') AND p.AuxilioEstado  IN ({string.Join(",", auxilioEstados)}))
-                   OR (p.PrestacionClase IN ('PP') AND p.PensionEstado IN ({string.Join(",", pensionEstados)}))")
+                      (p.AuxilioClase IN ('FO') AND p.AuxilioEstado  IN ({ListaSql(auxilioEstados)}))
+                   OR (p.PrestacionClase IN ('PP') AND p.PensionEstado IN ({ListaSql(pensionEstados)}))")
                    .ToListAsync(),
 
             // Que tegan (pension o auxilio) en el estado seleccionado
             await _pensionadoContexto.ConsultarPensionadoItem_M
-            .FromSqlInterpolated($@"
+            .FromSqlRaw($@"
                 SELECT * 
                 FROM V_CONSULTA_PENSIONADO_BENEF p
                 WHERE 
-                      (p.AuxilioClase IN ('AU','FO') AND p.AuxilioEstado  IN ({string.Join(",", auxilioEstados)}))
-                   OR (p.PrestacionClase IN ('PP','PS') AND p.PensionEstado IN ({string.Join(",", pensionEstados)}))")
+                      (p.AuxilioClase IN ('AU','FO') AND p.AuxilioEstado  IN ({ListaSql(auxilioEstados)}))
+                   OR (p.PrestacionClase IN ('PP','PS') AND p.PensionEstado IN ({ListaSql(pensionEstados)}))")
                    .ToListAsync()
         };
 
@@ -112,6 +113,16 @@ public partial class ConsultaPensionadoBD : BaseBD
             .GroupBy(x => x.CodPrestacion)
             .Select(g => g.First())
             .ToList();
+    }
+
+    /// <summary>
+    /// Lista de estados como literales numericos para una clausula IN
+    /// </summary>
+    private static string ListaSql(List<decimal> valores)
+    {
+        return valores.Count == 0
+            ? "NULL"
+            : string.Join(",", valores.Select(v => v.ToString(CultureInfo.InvariantCulture)));
     }
 
     /// <summary>
@@ -260,14 +271,20 @@ public partial class ConsultaPensionadoBD : BaseBD
         // Every join is an inner join. PrestacionEstado_MPE is joined twice, once for the current
         // state and once for the previous one. A record whose CODESTADO_ANT has no state row is
         // therefore not returned at all.
-        var prestaciones = await _PEcontexto.PrestacionPension_MPE
+        var prestacionesPE = await _PEcontexto.PrestacionPension_MPE
             .Where(x => x.CODPRESTACION == codPrestacion)
-                .Join(_pensionadoContexto.Vinculacion_MPP
-                    , p => p.NUMVINCULACIONREF, v => v.NUMVINCULACION
-                    , (p, v) => new { p, v })
-                .Join(_PEcontexto.Empleado_MPE, x => x.p.CODEMPLEADO, c => c.CODEMPLEADO, (x, c) => new { x.p, x.v, c })
-                .Join(_PEcontexto.PrestacionEstado_MPE, x => x.p.CODESTADO, ee => ee.CODESTADO, (x, ee) => new { x.p, x.v, x.c, ee })
-                .Join(_PEcontexto.PrestacionEstado_MPE, x => x.p.CODESTADO_ANT, ea => ea.CODESTADO, (x, ea) => new { x.p, x.v, x.c, x.ee, ea })
+                .Join(_PEcontexto.Empleado_MPE, p => p.CODEMPLEADO, c => c.CODEMPLEADO, (p, c) => new { p, c })
+                .Join(_PEcontexto.PrestacionEstado_MPE, x => x.p.CODESTADO, ee => ee.CODESTADO, (x, ee) => new { x.p, x.c, ee })
+                .Join(_PEcontexto.PrestacionEstado_MPE, x => x.p.CODESTADO_ANT, ea => ea.CODESTADO, (x, ea) => new { x.p, x.c, x.ee, ea })
+                .ToListAsync();
+
+        var numVinculaciones = prestacionesPE.Select(x => x.p.NUMVINCULACIONREF).Distinct().ToList();
+        var vinculaciones = await _pensionadoContexto.Vinculacion_MPP
+            .Where(v => numVinculaciones.Contains(v.NUMVINCULACION))
+            .ToListAsync();
+
+        var prestaciones = prestacionesPE
+                .Join(vinculaciones, x => x.p.NUMVINCULACIONREF, v => v.NUMVINCULACION, (x, v) => new { x.p, v, x.c, x.ee, x.ea })
                 .Select(x => new Prestacion_View
                 {
                     CodPrestacion = x.p.CODPRESTACION,
@@ -316,7 +333,7 @@ public partial class ConsultaPensionadoBD : BaseBD
                     AuditoriaProgramaMod = x.p.AUDITORIAPROGRAMAMOD
                 })
                 .OrderBy(x => x.CodPrestacion)                
-                .ToListAsync();
+                .ToList();
 
         // Estados de notificados
         var prestacionNotificado = prestaciones.Where(x => estadosNotificado.Contains(x.CodEstado)).FirstOrDefault();
@@ -359,13 +376,19 @@ public partial class ConsultaPensionadoBD : BaseBD
         // Only records with CODTIPORADICADO 3 are read. There is no previous-state join here, so
         // CodEstadoAnt and NombreEstadoAnt are not set. The liquidation concept fields are fixed
         // to empty strings and MesadaDevengo to 2.
-        var prestaciones = await _PEcontexto.AuxilioSepelio_MPE
+        var prestacionesPE = await _PEcontexto.AuxilioSepelio_MPE
             .Where(x => x.CODPRESTACION == codPrestacion && x.CODTIPORADICADO == 3)  // Funerario
-                .Join(_pensionadoContexto.Vinculacion_MPP
-                    , p => p.NUMVINCULACIONREF, v => v.NUMVINCULACION
-                    , (p, v) => new { p, v })
-                .Join(_PEcontexto.Empleado_MPE, x => x.p.CODEMPLEADO, c => c.CODEMPLEADO, (x, c) => new { x.p, x.v, c })
-                .Join(_PEcontexto.PrestacionEstado_MPE, x => x.p.CODESTADO, ee => ee.CODESTADO, (x, ee) => new { x.p, x.v, x.c, ee })
+                .Join(_PEcontexto.Empleado_MPE, p => p.CODEMPLEADO, c => c.CODEMPLEADO, (p, c) => new { p, c })
+                .Join(_PEcontexto.PrestacionEstado_MPE, x => x.p.CODESTADO, ee => ee.CODESTADO, (x, ee) => new { x.p, x.c, ee })
+                .ToListAsync();
+
+        var numVinculaciones = prestacionesPE.Select(x => x.p.NUMVINCULACIONREF).Distinct().ToList();
+        var vinculaciones = await _pensionadoContexto.Vinculacion_MPP
+            .Where(v => numVinculaciones.Contains(v.NUMVINCULACION))
+            .ToListAsync();
+
+        var prestaciones = prestacionesPE
+                .Join(vinculaciones, x => x.p.NUMVINCULACIONREF, v => v.NUMVINCULACION, (x, v) => new { x.p, v, x.c, x.ee })
                 .Select(x => new Prestacion_View
                 {
                     CodPrestacion = x.p.CODPRESTACION,
@@ -410,7 +433,7 @@ public partial class ConsultaPensionadoBD : BaseBD
                     AuditoriaProgramaMod = x.p.AUDITORIAPROGRAMAMOD
                 })
                 .OrderBy(x => x.CodPrestacion)
-                .ToListAsync();
+                .ToList();
 
         // Estados de notificados
         var prestacionNotificado = prestaciones.Where(x => estadosNotificado.Contains(x.CodEstado)).FirstOrDefault();
