@@ -224,7 +224,7 @@ namespace EvbeLio.SS.BD
         public IDbCommand CargarFiltro(object CodAnamnesisTipo, object CodUnidad)
         {
             IDbCommand dcParam;
-            using (dcParam = Motor.CrearCommand(cnBD))
+            dcParam = Motor.CrearCommand(cnBD);
             {
                 if (CodAnamnesisTipo.ToString() != "")
                     dcParam.CommandText += " AND CODANAMNESISTIPO = " + Motor.CrearParam(dcParam, "CODANAMNESISTIPO", CodAnamnesisTipo.ToString());
