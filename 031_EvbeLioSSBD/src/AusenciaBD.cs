@@ -502,6 +502,7 @@ namespace EvbeLio.SS.BD
             // configuration entry 5108. Only when that check passes does FechaMonitoreo receive
             // the server time; otherwise the placeholder keeps the stored value. The placeholder
             // must be bound before this point and must not be renamed in the SQL text.
+            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
             if (Validar.EsCambioMonitoreo((System.Data.Common.DbCommand)dcUpd, AuditoriaAntes, Motor.LeerConfiguracion(5108, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
 
@@ -658,7 +659,7 @@ namespace EvbeLio.SS.BD
         public IDbCommand CargarFiltro(object CodEmpleado, object CodAusenciaEstado, object CodAusenciaTipo, object CodAusenciaSubtipo, object EsProrroga, object oNumVinculacion, object oFechaIni, object oFechaFin)
         {
             IDbCommand comando = null;
-            using (comando = Motor.CrearCommand(cnBD))
+            comando = Motor.CrearCommand(cnBD);
             {
                 #region Construcción de query con filtros
 
@@ -1579,12 +1580,11 @@ namespace EvbeLio.SS.BD
             object prorrogaSecuencia = DBNull.Value;
             try
             {
-                // After this call the field cnBD refers to this new connection, not to the one the
-                // constructor's commands were created on.
-                using (IDbConnection conexion = cnBD = Motor.CrearConnection())
+                // The query runs on its own connection; the field cnBD is left untouched.
+                using (IDbConnection conexion = Motor.CrearConnection())
                 {
-                    cnBD.Open();
-                    using (comando = Motor.CrearCommand(cnBD))
+                    conexion.Open();
+                    using (comando = Motor.CrearCommand(conexion))
                     {
                         comando.CommandText = @"SELECT DIASCALENDARIO, PRORROGASECUENCIA 
 											FROM AUSENCIA_TSS 

@@ -381,6 +381,7 @@ namespace EvbeLio.PP.BD
             // with the row read just before, using configuration 5106. When it reports a monitored
             // change, the placeholder is swapped for the database's current time. The check must
             // run after every parameter is bound and before EjecutarNoQuery.
+            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
             if (EVROLIN.HG.Comun.Validar.EsCambioMonitoreo((System.Data.Common.DbCommand)dcUpd, datosSeleccionadosSerializados, Motor.LeerConfiguracion(5106, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
 

@@ -110,6 +110,7 @@ namespace EvbeLio.PP.BD
             string cDataLog = Motor.Auditoria.SerializarJson(dsVinculacionDetAuditoria.Tables["VinculacionDet_TPP"]);
 
             //Monitoreo Laboral
+            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
             if (Validar.EsCambioMonitoreo((DbCommand)dcUpd, cDataLog, Motor.LeerConfiguracion(5107, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
 
