@@ -21,12 +21,12 @@ namespace EvbeLio.SS.BD
             base.AgregarItemTodo = AgregarItemTodo;
             // With no type code the list is limited to type 0 rather than showing every subtype.
             if (!CodAusenciaTipo.Equals(string.Empty))
-                Condicion = "CodAusenciaTipo = " + Motor.Sql.Cadena(CodAusenciaTipo) + " AND ";
+                Condicion = "CodAusenciaTipo = " + Motor.Sql.Cadena(CodAusenciaTipo);
             else
-                Condicion = "CodAusenciaTipo = 0 AND ";
+                Condicion = "CodAusenciaTipo = 0";
 
             if (Activa != "")
-                Condicion = Condicion + " Activa =" + Motor.Sql.Cadena(Activa);
+                Condicion = Condicion + " AND Activa =" + Motor.Sql.Cadena(Activa);
         }
     }
 }
