@@ -27,6 +27,7 @@ namespace EvbeLio.SS.BD
         public ConsultaMedicaBD(Motor MotorBD) : base(MotorBD)
         {
             dsConsultaMedica = new ConsultaMedicaDs();
+            dsFiltro = new ConsultaMedicaFltDs();
             cnBD = Motor.CrearConnection();
 
             dcIns = Motor.CrearCommand(cnBD);
@@ -243,7 +244,7 @@ namespace EvbeLio.SS.BD
         public IDbCommand CargarFiltro(object CodAreaMedica, object CodConsultaTipo, object CodEmpleado, object oFecha, object CodConsultaMotivo)
         {
             IDbCommand dcFiltro;
-            using (dcFiltro = Motor.CrearCommand(cnBD))
+            dcFiltro = Motor.CrearCommand(cnBD);
             {
                 if (CodAreaMedica.ToString() != "")
                     dcFiltro.CommandText += " AND CODAREAMEDICA = " + Motor.CrearParam(dcFiltro, "CODAREAMEDICA", CodAreaMedica.ToString());
