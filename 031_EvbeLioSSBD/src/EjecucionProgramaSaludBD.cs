@@ -28,6 +28,7 @@ namespace EvbeLio.SS.BD
 			// All four commands share one connection and are built once. Each call only changes
 			// parameter values, so calls on one instance must not overlap.
 			dsEjecucionProgramaSalud = new EjecucionProgramaSaludDs();
+			dsFiltro = new EjecucionProgramaSaludFltDs();
 			cnBD = Motor.CrearConnection();
 			dcIns = Motor.CrearCommand(cnBD);
 			dcUpd = Motor.CrearCommand(cnBD);
@@ -219,7 +220,7 @@ namespace EvbeLio.SS.BD
 		/// </summary>
 		public IDbCommand CargarFiltro(Object CodProgramaSalud,Object FechaIni,Object FechaFin,Object CodEntidadProgramaSalud) 
 		{
-			using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+			IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
 			{
 				if (CodProgramaSalud.ToString() != "")
 					dcSelFiltro.CommandText = dcSelFiltro.CommandText + " AND CODPROGRAMASALUD = " + Motor.CrearParam(dcSelFiltro, "CODPROGRAMASALUD", CodProgramaSalud.ToString());
