@@ -25,6 +25,7 @@ using EvbeLio.SS.BD;
         public EntidadProgramaSaludBD(Motor MotorBD): base(MotorBD)
         {
             dsEntidadProgramaSalud = new EntidadProgramaSaludDs();
+            dsFiltro = new EntidadProgramaSaludFltDs();
             cnBD = Motor.CrearConnection();
             dcIns = Motor.CrearCommand(cnBD);
             dcUpd = Motor.CrearCommand(cnBD);
@@ -121,7 +122,7 @@ using EvbeLio.SS.BD;
         public IDbCommand
          CargarFiltro(Object EntidadProgramaSalud, Object oCodEmpresa  )       
         {
-            using (IDbCommand dcCommand = Motor.CrearCommand(cnBD))
+            IDbCommand dcCommand = Motor.CrearCommand(cnBD);
             {
                 if (EntidadProgramaSalud.ToString() != "")
                     dcCommand.CommandText = dcCommand.CommandText + " AND " + Motor.Sql.DividirParaLike(EntidadProgramaSalud.ToString(), "ENTIDADPROGRAMASALUD", dcCommand);
