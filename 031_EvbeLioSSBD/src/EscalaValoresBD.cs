@@ -25,6 +25,7 @@ namespace EvbeLio.SS.BD
     public EscalaValoresBD(Motor MotorBD) : base( MotorBD )
     {
       dsEscalaValores= new EscalaValoresDs();
+      dsFiltro= new EscalaValoresFltDs();
       cnBD = Motor.CrearConnection();
       dcIns = Motor.CrearCommand(cnBD);
       dcUpd = Motor.CrearCommand(cnBD);
@@ -137,7 +138,7 @@ namespace EvbeLio.SS.BD
 				    Object CodMaestroEscala)
     {
       IDbCommand dcFlt;
-      using (dcFlt= Motor.CrearCommand(cnBD))
+      dcFlt= Motor.CrearCommand(cnBD);
       {
       if(EscalaValores.ToString()!="") dcFlt.CommandText+= " AND "+Motor.Sql.DividirParaLike(
       EscalaValores.ToString(),"ESCALAVALORES",dcFlt); 
