@@ -36,6 +36,7 @@ namespace EvbeLio.SS.BD
             : base(MotorBD)
         {
             dsEstadoSalud = new EstadoSaludDs();
+            dsFiltro = new EstadoSaludFltDs();
             cnBD = Motor.CrearConnection();
             dcIns = Motor.CrearCommand(cnBD);
             dcUpd = Motor.CrearCommand(cnBD);
@@ -212,7 +213,7 @@ namespace EvbeLio.SS.BD
         /// </summary>
         public IDbCommand CargarFiltro(decimal CodEmpleado, object oFecha, object RegistroMedico)
         {
-            using (var cmd = Motor.CrearCommand(cnBD))
+            var cmd = Motor.CrearCommand(cnBD);
             {
                 if (CodEmpleado.ToString() != "")
                     cmd.CommandText = cmd.CommandText + " AND CODEMPLEADO = " + Motor.CrearParam(cmd, "CODEMPLEADO", CodEmpleado.ToString());
