@@ -38,7 +38,7 @@ namespace EvbeLio.SS.BD
             dcIns.CommandText = "Insert into ParticipanteProgramaSalud_TSS(CodEjecucionProgramaSalud,CodProgramaSalud,NumDocParticipante,CodTipoDocumento,CodEmpleado,Relacion,Asiste,Nombre) values("+Motor.CrearParam(dcIns, "CodEjecucionProgramaSalud")+","+Motor.CrearParam(dcIns, "CodProgramaSalud")+","+Motor.CrearParam(dcIns, "NumDocParticipante")+","+Motor.CrearParam(dcIns, "CodTipoDocumento")+","+Motor.CrearParam(dcIns, "CodEmpleado")+","+Motor.CrearParam(dcIns, "Relacion")+","+Motor.CrearParam(dcIns, "Asiste")+","+Motor.CrearParam(dcIns, "Nombre")+")";
             // This matches the row by execution, program and CodEmpleado, not by document number.
             // NumDocParticipante is one of the columns rewritten.
-            dcUpd.CommandText = "Update ParticipanteProgramaSalud_TSS set CodTipoDocumento="+Motor.CrearParam(dcUpd, "CodTipoDocumento")+",CodEmpleado="+Motor.CrearParam(dcUpd, "CodEmpleado")+",Relacion="+Motor.CrearParam(dcUpd, "Relacion")+",Asiste="+Motor.CrearParam(dcUpd, "Asiste")+",Nombre="+Motor.CrearParam(dcUpd, "Nombre")+",NumDocParticipante="+Motor.CrearParam(dcUpd, "NumDocParticipante")+" where  CodEjecucionProgramaSalud="+Motor.CrearParam(dcUpd, "CodEjecucionProgramaSalud")+" And CodProgramaSalud="+Motor.CrearParam(dcUpd, "CodProgramaSalud")+" And CodEmpleado="+Motor.CrearParam(dcUpd, "CodEmpleado");
+            dcUpd.CommandText = "Update ParticipanteProgramaSalud_TSS set CodTipoDocumento="+Motor.CrearParam(dcUpd, "CodTipoDocumento")+",CodEmpleado="+Motor.CrearParam(dcUpd, "CodEmpleado")+",Relacion="+Motor.CrearParam(dcUpd, "Relacion")+",Asiste="+Motor.CrearParam(dcUpd, "Asiste")+",Nombre="+Motor.CrearParam(dcUpd, "Nombre")+",NumDocParticipante="+Motor.CrearParam(dcUpd, "NumDocParticipante")+" where  CodEjecucionProgramaSalud="+Motor.CrearParam(dcUpd, "CodEjecucionProgramaSalud")+" And CodProgramaSalud="+Motor.CrearParam(dcUpd, "CodProgramaSalud")+" And CodEmpleado="+Motor.CrearParam(dcUpd, "CodEmpleadoFiltro");
             // Delete and select find the row by execution, program and document number.
             dcDel.CommandText = "Delete from ParticipanteProgramaSalud_TSS  where CodEjecucionProgramaSalud="+Motor.CrearParam(dcDel, "CodEjecucionProgramaSalud")+" And CodProgramaSalud="+Motor.CrearParam(dcDel, "CodProgramaSalud")+" And NumDocParticipante="+Motor.CrearParam(dcDel, "NumDocParticipante");
             dcSel.CommandText = "Select CodEjecucionProgramaSalud,CodProgramaSalud,NumDocParticipante,CodTipoDocumento,CodEmpleado,Relacion,Asiste,Nombre from ParticipanteProgramaSalud_TSS  where CodEjecucionProgramaSalud="+Motor.CrearParam(dcSel, "CodEjecucionProgramaSalud")+" And CodProgramaSalud="+Motor.CrearParam(dcSel, "CodProgramaSalud")+" And NumDocParticipante="+Motor.CrearParam(dcSel, "NumDocParticipante");
@@ -108,6 +108,7 @@ namespace EvbeLio.SS.BD
             Motor.ValorParam(dcUpd, "NumDocParticipante", NumDocParticipante);
             Motor.ValorParam(dcUpd, "CodTipoDocumento", CodTipoDocumento);
             Motor.ValorParam(dcUpd, "CodEmpleado", CodEmpleado);
+            Motor.ValorParam(dcUpd, "CodEmpleadoFiltro", CodEmpleado);
             Motor.ValorParam(dcUpd, "Relacion", Relacion);
             Motor.ValorParam(dcUpd, "Asiste", Asiste);
             Motor.ValorParam(dcUpd, "Nombre", Nombre);
