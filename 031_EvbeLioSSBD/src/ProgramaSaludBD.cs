@@ -30,6 +30,7 @@ namespace EvbeLio.SS.BD
 		public ProgramaSaludBD(Motor MotorBD): base(MotorBD)
 		{
 			dsProgramaSalud= new ProgramaSaludDs();
+			dsFiltro= new ProgramaSaludFltDs();
 
 			cnBD= Motor.CrearConnection();
 
@@ -168,7 +169,7 @@ namespace EvbeLio.SS.BD
 		public IDbCommand CargarFiltro(object ProgramaSalud, object Modalidad, object Estado)
 		{
 			IDbCommand rc;
-			using (rc = Motor.CrearCommand(cnBD))
+			rc = Motor.CrearCommand(cnBD);
 			{
 				// Each condition is prefixed with " AND ", so the text reads as extra conditions
 				// to append to a where clause. An argument whose text is empty adds no condition.
