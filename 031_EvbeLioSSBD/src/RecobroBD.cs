@@ -82,6 +82,8 @@ namespace EvbeLio.SS.BD
                               where ausencia.NUMVINCULACION == numVinculacion || numVinculacion == null
                               where ausencia.FECHAOCURRENCIA >= fechaInicial || fechaInicial == null
                               where ausencia.FECHAOCURRENCIA <= fechaFinal || fechaFinal == null
+                              where ausencia.FECHAINICIO == null || ausencia.FECHAINICIO <= fechaFinalLiquidacion || fechaFinalLiquidacion == null
+                              where ausencia.FECHAFIN == null || ausencia.FECHAFIN >= fechaInicialLiquidacion || fechaInicialLiquidacion == null
                               where ausencia.CODAUSENCIATIPO == ausenciaTipo.CODAUSENCIATIPO
                               where ausencia.CODAUSENCIASUBTIPO == ausenciaSubTipo.CODAUSENCIASUBTIPO
                               select new
@@ -572,19 +574,19 @@ namespace EvbeLio.SS.BD
         }
 
         /// <summary>
-        /// The step and at most one of its documents are removed in a single SaveChangesAsync call.
+        /// The step and all of its documents are removed in a single SaveChangesAsync call.
         /// A sequence of 0 removes nothing, and the method returns false unless other changes were
         /// pending.
         /// </summary>
         public async Task<bool> EliminarRecobroEvolucion(decimal secuenciaAusencia, decimal numVinculacion, decimal secuencialEvolucion)
         {
             RecobroEvolucion_MSS form = null;
-            RecobroDocumento_MSS RecobroDocumento = null;
+            List<RecobroDocumento_MSS> RecobroDocumento = null;
 
             if (secuencialEvolucion != 0)
             {
                 form = await _contexto.RecobroEvolucion_MSS.Where(x => x.SECUENCIAAUSENCIA == secuenciaAusencia && x.NUMVINCULACION == numVinculacion && x.SECUENCIAEVOLUCION == secuencialEvolucion).FirstOrDefaultAsync();
-                RecobroDocumento = await _contexto.RecobroDocumento_MSS.Where(x => x.SECUENCIAAUSENCIA == secuenciaAusencia && x.NUMVINCULACION == numVinculacion && x.SECUENCIAEVOLUCION == secuencialEvolucion).FirstOrDefaultAsync();
+                RecobroDocumento = await _contexto.RecobroDocumento_MSS.Where(x => x.SECUENCIAAUSENCIA == secuenciaAusencia && x.NUMVINCULACION == numVinculacion && x.SECUENCIAEVOLUCION == secuencialEvolucion).ToListAsync();
             }
             if (form != null)
             {
@@ -592,7 +594,7 @@ namespace EvbeLio.SS.BD
             }
             if (RecobroDocumento != null)
             {
-                _contexto.RecobroDocumento_MSS.Remove(RecobroDocumento);
+                _contexto.RecobroDocumento_MSS.RemoveRange(RecobroDocumento);
             }
             int num = await _contexto.SaveChangesAsync();
             return num > 0;
