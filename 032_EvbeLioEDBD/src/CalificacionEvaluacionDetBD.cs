@@ -109,6 +109,8 @@ namespace EvbeLio.ED.BD
 
 		public void CargarFiltro(Decimal CodEmpleado, Decimal CodEvaluacion, Decimal CodCalificacion, String CodIndicador)
 		{
+			Motor.Seguridad.Permiso("CalificacionEvaluacionDet", "S");
+			Motor.Seguridad.PermisoEmpleado(CodEmpleado);
 			string cmd;
 			string cmdWhere = "";
 			
