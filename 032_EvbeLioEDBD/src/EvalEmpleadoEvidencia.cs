@@ -279,17 +279,15 @@ namespace EvbeLio.ED.BD
             return resultado;
         }
         /// <summary>
-        /// This proposes the next CodEvidencia as the commitment's evidence count plus one. For
-        /// example, 3 rows give 4, and no rows give 1. The value is derived from a count, not from
-        /// the highest existing code.
+        /// This proposes the next CodEvidencia as the commitment's highest evidence code plus one. For
+        /// example, codes 1, 2 and 3 give 4, and no rows give 1.
         /// </summary>
         public int Get_CodigoEvidencia(decimal CodEvaluacion, decimal CodEmpleado, decimal Secuencia, decimal CodCompromiso)
         {
             using (IDbCommand dcCodigo = Motor.CrearCommand(cnBD))
             {
-                // COUNT(CodEvidencia) skips rows whose CodEvidencia is null, while
-                // GetNumeroEvidencias uses count(*).
-                string sql = " select COUNT(CodEvidencia) + 1" +
+                // MAX(CodEvidencia) skips rows whose CodEvidencia is null.
+                string sql = " select COALESCE(MAX(CodEvidencia), 0) + 1" +
                             " from EvalEmpleadoEvidencia_ted" +
                             " where " +
                                 " CodEvaluacion =    " + Motor.CrearParam(dcCodigo, "CodEvaluacion") + " and " +

@@ -150,17 +150,17 @@ namespace EvbeLio.ED.BD
 
 		public int Get_CodigoPlanMejoramiento(decimal CodEvaluacion, decimal CodEmpleado, decimal Secuencia, decimal CodCompromiso)
 		{
-			// The next plan number is the count of plans already stored for this evaluation,
-			// employee, sequence and commitment, plus one. With 3 plans it returns 4; with none it
-			// returns 1. COUNT skips rows whose CodPlanMejoramiento is null, so those rows are not
-			// counted.
-			string stComando = " select COUNT(CodPlanMejoramiento) + 1 " +
+			// The next plan number is the highest plan number already stored for this evaluation,
+			// employee, sequence and commitment, plus one. With plans 1, 2 and 3 it returns 4; with none it
+			// returns 1. MAX skips rows whose CodPlanMejoramiento is null, so those rows are not
+			// considered.
+			string stComando = " select COALESCE(MAX(CodPlanMejoramiento), 0) + 1 " +
 					    " from PlanMejoramiento_TED " +
 					    " where  CodEvaluacion =    " + CodEvaluacion.ToString() +
 					    " and CodEmpleado =  " + CodEmpleado.ToString() +
 					    " and Secuencia =    " + Secuencia.ToString() +
 					    " and CodCompromiso =" + CodCompromiso.ToString();
-			// The count comes back as a scalar and is parsed as text into an int.
+			// The number comes back as a scalar and is parsed as text into an int.
 			int Retorno = int.Parse(Motor.LeerEscalar(stComando).ToString());
 			return Retorno;
 		}
