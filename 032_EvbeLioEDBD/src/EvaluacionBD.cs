@@ -600,8 +600,9 @@ namespace EvbeLio.ED.BD
                 + " and fechaini= " + Motor.Sql.Fecha(FechaIni.ToString())
                 + " and fechafin= " + Motor.Sql.Fecha(FechaFin.ToString());
 
-                dcSel.CommandText = strSql;
-                daFiltro = Motor.CrearDataAdapter(dcSel);
+                IDbCommand cmdSel = Motor.CrearCommand(cnBD);
+                cmdSel.CommandText = strSql;
+                daFiltro = Motor.CrearDataAdapter(cmdSel);
                 // Loaded into a new dsFiltro under the table name "Codigo", replacing whatever
                 // CargarFiltro left there.
                 Motor.CargarDatos(dsFiltro, daFiltro, "Codigo");
@@ -1214,13 +1215,13 @@ namespace EvbeLio.ED.BD
         /// </summary>
         public bool ExisteEvaluacionXAnio(decimal codEvaluacionClase, decimal codEvaluacionTipo, int anio, decimal codEvaluacion = 0)
         {
-            // Parameters left on the shared dcSel by Seleccionar are cleared, since this text uses
-            // none.
-            dcSel.Parameters.Clear();
-            dcSel.CommandText = "SELECT 1 FROM Evaluacion_TED WHERE codevaluacionclase = " + codEvaluacionClase.ToString() + " AND codevaluaciontipo = " + codEvaluacionTipo.ToString() + " AND codEvaluacion <> " + codEvaluacion.ToString() + " AND " + Motor.Sql.Year("fechaIni") + " = " + anio.ToString();
+            // A separate command is used, so the shared dcSel keeps its text and parameters for
+            // Seleccionar.
+            IDbCommand cmdAnio = Motor.CrearCommand(cnBD);
+            cmdAnio.CommandText = "SELECT 1 FROM Evaluacion_TED WHERE codevaluacionclase = " + codEvaluacionClase.ToString() + " AND codevaluaciontipo = " + codEvaluacionTipo.ToString() + " AND codEvaluacion <> " + codEvaluacion.ToString() + " AND " + Motor.Sql.Year("fechaIni") + " = " + anio.ToString();
 
             // A 1 becomes true and a 0 becomes false.
-            return Convert.ToBoolean(Convert.ToInt32(Motor.LeerEscalar(dcSel, 0)));
+            return Convert.ToBoolean(Convert.ToInt32(Motor.LeerEscalar(cmdAnio, 0)));
         }
 
         /// <summary>
