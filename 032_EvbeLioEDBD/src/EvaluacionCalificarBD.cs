@@ -320,10 +320,10 @@ namespace EvbeLio.ED.BD
             sb.Append(string.Format(" AND ega.codempleado = {0}", codEmpleado));
             sb.Append(string.Format(" AND ega.codatributo = {0}", codAtributo));
             sb.Append(" AND ega.fechaini < e.fechaini");
-            // The earliest fechaini comes first, and within that date the highest secuencia, so
-            // FirstOrDefault returns the oldest earlier rating. It returns null when no earlier
+            // The latest fechaini comes first, and within that date the highest secuencia, so
+            // FirstOrDefault returns the most recent earlier rating. It returns null when no earlier
             // row exists or the column is null.
-            sb.Append(" ORDER BY ega.fechaini, ega.secuencia DESC");
+            sb.Append(" ORDER BY ega.fechaini DESC, ega.secuencia DESC");
 
             decimal? calificacion = _contexto.Database.SqlQuery<decimal?>(
                 sb.ToString()).FirstOrDefault();
