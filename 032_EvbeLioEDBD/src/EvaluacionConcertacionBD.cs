@@ -167,7 +167,7 @@ namespace EvbeLio.ED.BD
                 "      OR (" + Motor.CrearParam(dcSelFiltro, "EstadoFlujoFiltro") + " = 'SC' AND a.CODCONCERTACION IS NULL) " +
                 "      OR (" + Motor.CrearParam(dcSelFiltro, "EstadoFlujoFiltro") + " <> 'SC' AND a.ESTADOFLUJO = " + Motor.CrearParam(dcSelFiltro, "EstadoFlujoFiltro") + ") " +
                 ") " +
-                "ORDER BY FECHACONCERTACION DESC NULLS LAST, b.CODEMPLEADO";
+                "ORDER BY FECHACONCERTACION DESC" + (Motor.Certificado.ProveedorBD.Equals(EnumProveedorBD.SqlClient) ? "" : " NULLS LAST") + ", b.CODEMPLEADO";
 
             // No ESTADO filter here, so historic rows are found by code too.
             dcSelPorCodigo.CommandText =
@@ -637,7 +637,9 @@ namespace EvbeLio.ED.BD
 
             // The audit records DE, the return date, user and reason, and 'N' for both consents.
             RegistrarPistaUpdate(codConcertacion, "EvaluacionConcertacion",
-                drAnterior, FormatearDetalleNuevoDesdeDataRow(drAnterior, "DE", fechaAhora, usuarioRRHH, null, null, null, null,
+                drAnterior, FormatearDetalleNuevoDesdeDataRow(CopiarConNulos(drAnterior, "RADICADOEVALUADOR", "FECHARADICADOEVALUADOR",
+                "RADICADOEVALUADO", "FECHARADICADOEVALUADO", "FECHAACUERDOEVALUADOR", "FECHAACUERDOEVALUADO"),
+                "DE", fechaAhora, usuarioRRHH, null, null, null, null,
                 fechaAhora, usuarioRRHH, motivo, null, "N", null, "N", null));
         }
 
@@ -763,10 +765,11 @@ namespace EvbeLio.ED.BD
             Motor.ValorParam(dcResetAcuerdos, "UsuarioModif", usuarioModif);
             Motor.EjecutarNoQuery(dcResetAcuerdos);
 
-            // Both consents are recorded as 'N'. Null dates in this call mean "take the value from
-            // the previous row".
+            // Both consents are recorded as 'N' and their dates as empty, matching the cleared
+            // columns.
             RegistrarPistaUpdate(codConcertacion, "EvaluacionConcertacion", drAnterior,
-                FormatearDetalleNuevoDesdeDataRow(drAnterior, null, fechaAhora, usuarioModif, null, null, null, null, null, null,
+                FormatearDetalleNuevoDesdeDataRow(CopiarConNulos(drAnterior, "FECHAACUERDOEVALUADOR", "FECHAACUERDOEVALUADO"),
+                null, fechaAhora, usuarioModif, null, null, null, null, null, null,
                 null, null, "N", null, "N", null));
         }
 
@@ -1195,6 +1198,18 @@ namespace EvbeLio.ED.BD
         private string FormatearFecha(DateTime? fecha)
         {
             return fecha.HasValue ? fecha.Value.ToString("dd/MM/yyyy HH:mm:ss") : string.Empty;
+        }
+
+        /// <summary>
+        /// Returns a detached copy of the row with the given columns set to DBNull, or null when dr is null.
+        /// </summary>
+        private DataRow CopiarConNulos(DataRow dr, params string[] columnas)
+        {
+            if (dr == null) return null;
+            DataRow copia = dr.Table.NewRow();
+            copia.ItemArray = dr.ItemArray;
+            foreach (string columna in columnas) copia[columna] = DBNull.Value;
+            return copia;
         }
     }
 }
