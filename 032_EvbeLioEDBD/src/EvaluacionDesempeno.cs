@@ -86,6 +86,8 @@ namespace EvbeLio.ED.BD
 
                 // Integer codes are formatted straight into the SQL text; only string filters go
                 // through parameters.
+                DtsDatos = new DataSet();
+                TiposEvalucion = null;
                 dcSel.CommandText = "select CODATRIBUTOTIPO from  COMPROMISOATRIBUTOTIPO_TED  where CODCOMPROMISOTIPO = " + CodigoCompromiso.ToString();
 
                 AdapterSql = Motor.CrearDataAdapter(dcSel);
@@ -94,7 +96,7 @@ namespace EvbeLio.ED.BD
 
 				AtributosCompromiso=Get_TiposEva(DtsDatos);
 
-                // With no rows, Get_TiposEva returns null while TiposEvalucion has never been set;
+                // With no rows, Get_TiposEva returns the null that TiposEvalucion was set to above;
                 // callers get "" instead.
                 if (AtributosCompromiso == null)
                 {
@@ -106,7 +108,7 @@ namespace EvbeLio.ED.BD
 			 catch (Exception error)
             {
                 Console.WriteLine(error.ToString());
-                TiposEvalucion = "";
+                AtributosCompromiso = "";
 
             }
             return AtributosCompromiso;
@@ -116,6 +118,8 @@ namespace EvbeLio.ED.BD
           
             try
             {
+                DtsDatos = new DataSet();
+                TiposEvalucion = "";
                 dcSel.CommandText = "select CODEVALUACIONTIPO from EVALUACIONCLASETIPO_TED where CODEVALUACIONCLASE = " + ClaseEvalucion.ToString();
                 AdapterSql = Motor.CrearDataAdapter(dcSel);
                 Motor.CargarDatos(DtsDatos, AdapterSql, "ConsultaTipo");
@@ -138,6 +142,7 @@ namespace EvbeLio.ED.BD
             try
             {
 				MotivoEvaluacion="";
+				TiposEvalucion = "";
 				// A fresh DataSet makes the table just loaded the first one, which is the only
 				// table Get_TiposEva reads.
 				DtsDatos = new DataSet();
@@ -201,7 +206,7 @@ namespace EvbeLio.ED.BD
             catch (Exception error)
             {
                 Console.WriteLine(error.ToString());
-                TiposEvalucion = "";
+                MotivoEvaluacion = "";
 
             }
 
@@ -239,7 +244,7 @@ namespace EvbeLio.ED.BD
             catch (Exception error)
             {
                 Console.WriteLine(error.ToString());
-                TiposEvalucion = "";
+                MotivoEvaluacion = "";
 
             }
 
@@ -254,6 +259,7 @@ namespace EvbeLio.ED.BD
 
 
 				dcSel.Parameters.Clear();
+				TiposEvalucion = "";
 				string Consulta = "select CODEVALUACIONMOTIVO from EVALUACIONMOTIVOTIPO_TED where CODEVALUACIONTIPO = " + TipoEvalucion.ToString() + " and TIPO =" + Motor.CrearParam(dcSel, "Tipo");
 				if (ClaseEva != "")
 				{
@@ -275,7 +281,7 @@ namespace EvbeLio.ED.BD
             catch (Exception error)
             {
                 Console.WriteLine(error.ToString());
-                TiposEvalucion = "";
+                MotivoEvaluacion = "";
 
             }
 
@@ -354,6 +360,8 @@ namespace EvbeLio.ED.BD
 
             try
             {
+                DtsDatos = new DataSet();
+                TiposEvalucion = "";
                 dcSel.CommandText = "select CODEVALUACIONTIPO from Evaluacion_ted where CODEVALUACION = " + CodEvaluacion.ToString();
                 AdapterSql = Motor.CrearDataAdapter(dcSel);
                 Motor.CargarDatos(DtsDatos, AdapterSql, "ConsultaTipo");
@@ -407,12 +415,12 @@ namespace EvbeLio.ED.BD
 
                             CantDias = CantDias + (FechaFinDia.DayOfYear - FechaFin.DayOfYear); 
 
-                            // The sum -2 becomes 2 + 2 = 4. When the dates are 31 Dec and 1 Jan
-                            // the sum is 0, so this step is skipped and the result stays 0.
-                            if (CantDias < 0)
+                            // The sum -2 becomes 2 + 1 = 3. When the dates are 31 Dec and 1 Jan
+                            // the sum is 0, which gives 1.
+                            if (CantDias <= 0)
                             {
                                 CantDias=CantDias * -1;
-                                CantDias = CantDias + 2;
+                                CantDias = CantDias + 1;
                             }
                             
                         }
@@ -435,7 +443,7 @@ namespace EvbeLio.ED.BD
 
                             CantDias = CantDias + (FechaFinDia.DayOfYear - FechaFin.DayOfYear);
 
-                            if (CantDias < 0)
+                            if (CantDias <= 0)
                             {
                                 CantDias = CantDias * -1 + DiasAño;
                             }
