@@ -421,7 +421,7 @@ namespace EvbeLio.ED.BD
 
         public IDbCommand CargarGrid(decimal CodEvaluacion, decimal CodEvaluacionClase, decimal CodEvaluacionTipo, string Desde, string Hasta)
         {
-            using (IDbCommand command = Motor.CrearCommand(cnBD))
+            IDbCommand command = Motor.CrearCommand(cnBD);
             {
                 if (CodEvaluacion != 0 && CodEvaluacion > 0)
                     command.CommandText = command.CommandText + " AND CODEVALUACION = " + Motor.CrearParam(command, "CODEVALUACION", CodEvaluacion);

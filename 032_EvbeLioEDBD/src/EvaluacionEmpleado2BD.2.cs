@@ -251,7 +251,7 @@ namespace EvbeLio.ED.BD
         /// </summary>
         public IDbCommand CargarFiltro(decimal CodEvaluacion, decimal CodEmpleado, decimal CodEvaluacionMotivo)
         {
-            using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
             {
 
                 if (CodEvaluacion != 0 && CodEvaluacion > 0) dcFiltro.CommandText = dcFiltro.CommandText + " AND CODEVALUACION = " + Motor.CrearParam(dcFiltro, "CODEVALUACION", CodEvaluacion);
