@@ -97,7 +97,7 @@ namespace EvbeLio.ED.BD
                 object CodEvaluacionMotivo)
         {
             IDbCommand cmd;
-            using (cmd = Motor.CrearCommand(cnBD))
+            cmd = Motor.CrearCommand(cnBD);
             {
                 // Each condition is appended with a leading AND, so the text already in the
                 // command must accept further AND conditions. An argument of "0" means that column
