@@ -648,7 +648,7 @@ namespace EvbeLio.ED.BD
                 + string.Format(", {0}", secuencia)
                 + string.Format(", {0}", codAtributo)
                 + string.Format(", {0}", codAtributoTipo)
-                + string.Format(", {0})", puntaje);
+                + ", " + Motor.CrearParam(command, "puntaje", puntaje) + ")";
 
             Motor.EjecutarNoQuery(command);
         }
