@@ -218,6 +218,9 @@ namespace EvbeLio.ED.BD
         {
             string strSQL1, strSQL2 = "";
 
+            Motor.Seguridad.Permiso("EvaluacionEmpleado","S");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
+
             strSQL1 = "Select CodEmpleado, CodEvaluacion, Empleado, Evaluacion, Indicador, ResultadoFinal From EvaluacionEmpleado_VIED Where";
 
             strSQL2 = strSQL2 + " CodEmpleado=" + CodEmpleado.ToString();
@@ -265,6 +268,8 @@ namespace EvbeLio.ED.BD
 
         public void ActualizarResultadoFinal(decimal CodEmpleado, decimal CodEvaluacion, decimal Resultado)
         {
+            Motor.Seguridad.Permiso("EvaluacionEmpleado","U");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
 
             // A separate command is built for each call and disposed once it has run, leaving
             // dcUpd untouched.
@@ -281,6 +286,10 @@ namespace EvbeLio.ED.BD
             Motor.EjecutarNoQuery(dcUpdate);
 
             dcUpdate.Dispose();
+
+            Motor.Auditoria.Pista(CodEmpleado, "ED", "EvaluacionEmpleado", "U",
+                " CodEmpleado=" + CodEmpleado.ToString() + " CodEvaluacion=" + CodEvaluacion.ToString() +
+                " ResultadoFinal=" + Resultado.ToString());
         }
 
         /// <summary>
