@@ -247,6 +247,11 @@ namespace EvbeLio.ED.BD
 
 			string Concatenador=" Where ";
 
+			string Pk = " CodEvaluacion=" + CodEvaluacion.ToString() + " CodEmpleado=" + CodEmpleado.ToString();
+			Motor.Seguridad.Permiso("EvidenciaEvaluacion","S");
+			if(EVROLIN.HG.Comun.Validar.EsNumero(CodEmpleado.ToString()))
+				Motor.Seguridad.PermisoEmpleado(decimal.Parse(CodEmpleado.ToString()));
+
 
 
 			string CommandText;
@@ -306,6 +311,9 @@ namespace EvbeLio.ED.BD
 			dcSelFiltro.CommandText = CommandText + Condicion;
 
 			Motor.CargarDatos(dsFiltro,daFiltro,"Filtro");
+
+			if(CodEvaluacion.ToString() != "")
+				Motor.Auditoria.Pista(decimal.Parse(CodEvaluacion.ToString()), "ED", "EvidenciaEvaluacion", "S", Pk);
 
 
 
