@@ -252,6 +252,7 @@ namespace EvbeLio.ED.BD
                 Meta.ToString() + " FechaMetaAnt=" + FechaMeta.ToString() + " PesoPorcentual=" + PesoPorcentual.ToString();
 
             Motor.Seguridad.Permiso("ObjetivoEvalEmpleadoHist", "I");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
             Motor.ValorParam(dcInsHist, "CodEmpleado", CodEmpleado);
             Motor.ValorParam(dcInsHist, "CodEvaluacion", CodEvaluacion);
             Motor.ValorParam(dcInsHist, "CodObjetivo", CodObjetivo);
