@@ -129,9 +129,9 @@ namespace EvbeLio.BS.Web
                     // In update mode, CODACTIVIDAD must parse as a decimal.
                     CargarDatos(decimal.Parse(Page.Request.Params["CODACTIVIDAD"]));
 
-                    // In update mode, OPCIONES must parse as an integer. The mask is 3, so values
+                    // An empty OPCIONES means no restriction. The mask is 3, so values
                     // such as 3 or 7 show the message and 1 or 2 do not.
-                    if ((int.Parse(sOpciones) & (EDITA + INSCRIBE)) == EDITA + INSCRIBE)
+                    if (!string.IsNullOrWhiteSpace(sOpciones) && (int.Parse(sOpciones) & (EDITA + INSCRIBE)) == EDITA + INSCRIBE)
                     {
                         MostrarMensajes("Este Registro no se puede Editar, El Estado del Programa no lo permite", ExcepcionTipo.Error);
                     }
@@ -343,7 +343,7 @@ namespace EvbeLio.BS.Web
             {
                 //  Chequeo de Errores de fondo.
                 // VALIDA LLAVES FORÁNEAS 
-                if (txtCodCiudad.Text != "" && ActPrc.ValidaCiudad(decimal.Parse(txtCodCiudad.Text)) == "")
+                if (txtCodCiudad.Text != "" && Validar.EsNumero(txtCodCiudad.Text) && ActPrc.ValidaCiudad(decimal.Parse(txtCodCiudad.Text)) == "")
                     sMensaje = "La Ciudad no existe";
 
                 // Empty optional fields become DBNull.Value so the row stores NULL rather than an
@@ -753,7 +753,7 @@ namespace EvbeLio.BS.Web
         /// </summary>
         public override void Eliminar(Dictionary<string, string> ParametrosReservados)
         {
-            if ((int.Parse(sOpciones) & FINALIZA) == FINALIZA)
+            if (!string.IsNullOrWhiteSpace(sOpciones) && (int.Parse(sOpciones) & FINALIZA) == FINALIZA)
             {
                 MostrarMensajes("Este Registro no se puede Eliminar, El Estado del Programa no lo permite", ExcepcionTipo.Advertencia);
             }
