@@ -159,6 +159,8 @@ namespace EvbeLio.BS.Web
             catch (Exception oError)
             {
                 System.Diagnostics.Debug.WriteLine(oError.ToString());
+                EVROLIN.HG.Comun.UtilHG.EventoCatch(oError);
+                lblMensajes.Text = "Se produjo un error al cargar o procesar el archivo";
             }
         }
 
