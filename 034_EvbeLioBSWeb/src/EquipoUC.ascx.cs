@@ -57,7 +57,7 @@ namespace EvbeLio.BS.Web
                 if (sModo == "U")
                 {
                     CargarDatos(Decimal.Parse(Page.Request.Params["CodActividad"]), Decimal.Parse(Page.Request.Params["CodEquipo"]));
-                    if ((Int32.Parse(sOpciones) & FINALIZA) == FINALIZA)
+                    if (!String.IsNullOrWhiteSpace(sOpciones) && (Int32.Parse(sOpciones) & FINALIZA) == FINALIZA)
                     {
                         base.MostrarMensajes("Este Registro no se puede Editar, El Estado del Programa no lo permite", ExcepcionTipo.Error);
                     }
@@ -247,7 +247,7 @@ namespace EvbeLio.BS.Web
         }
         public override void Eliminar(Dictionary<string, string> ParametrosReservados)
         {
-            if ((Int32.Parse(sOpciones) & FINALIZA) == FINALIZA)
+            if (!String.IsNullOrWhiteSpace(sOpciones) && (Int32.Parse(sOpciones) & FINALIZA) == FINALIZA)
             {
                 base.RedireccionDesdeCRUD(null, "Este Registro no se puede Editar, El Estado del Programa no lo permite", "W", null, "U");
             }

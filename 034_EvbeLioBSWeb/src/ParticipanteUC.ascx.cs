@@ -123,7 +123,7 @@ namespace EvbeLio.BS.Web
                     {
                         CargarDatos(decimal.Parse(Page.Request.Params["CODACTIVIDAD"]), Page.Request.Params["CODEQUIPO"].Trim(), Page.Request.Params["NUMDOCPARTICIPANTE"].ToString());
 
-                        if (!((int.Parse(sOpciones) & INSCRIBE) == INSCRIBE))
+                        if (!string.IsNullOrWhiteSpace(sOpciones) && !((int.Parse(sOpciones) & INSCRIBE) == INSCRIBE))
                         {
                             MostrarMensajes("Este Registro no se puede Editar, El Estado del Programa no lo permite", EVROLIN.HG.Comun.ExcepcionTipo.Informativo);
                             

@@ -1,3 +1,5 @@
+using System.Net;
+using System.Text.RegularExpressions;
 using EvbeLio.Tests.HGWeb;
 using Xunit;
 
@@ -25,6 +27,47 @@ namespace EvbeLio.Tests.BSWeb
         {
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?uc=" + Uri.EscapeDataString("~/BS/" + control + ".ascx"));
             Assert.Equal("EvbeLio.BS.Web." + control + ":", texto);
+        }
+
+        // A probe page as Default.aspx's panel (see Web012's PeticionFltUCTests): the sign-in certificate in the session, the
+        // control IdControl + ".ascx" loaded in Init, a page error's message written out.
+        const string Sonda = @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Init(object s, EventArgs e) {
+  var ajustes = System.Configuration.ConfigurationManager.AppSettings;
+  Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(ajustes[""UsuarioBD""], ajustes[""ClaveBD""], ajustes[""CadenaConexion""],
+    (EVROLIN.HG.BD.EnumProveedorBD)int.Parse(ajustes[""ProveedorBD""]), (EVROLIN.HG.BD.EnumTipoBD)int.Parse(ajustes[""TipoBD""]), ""1"") { Usuario = ""1"" };
+  var c = LoadControl(Request[""IdControl""] + "".ascx"");
+  c.ID = ""uc"";
+  pnlCargaUserControl.Controls.Add(c);
+}
+protected void Page_Error(object s, EventArgs e) {
+  Response.Write(""Mensaje: "" + HttpUtility.HtmlEncode(Server.GetLastError().GetBaseException().Message));
+  Server.ClearError();
+}
+</script>
+<html><body><form id=""frmHumano"" runat=""server""><asp:Panel ID=""pnlCargaUserControl"" runat=""server"" /></form></body></html>";
+
+        async Task<T> ConSonda<T>(Func<HttpClient, Task<T>> prueba)
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaBS034.aspx");
+            File.WriteAllText(sonda, Sonda);
+            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            try { return await prueba(cliente); }
+            finally { File.Delete(sonda); }
+        }
+
+        [Fact]
+        // a team opened for editing with no OPCIONES in its link (empty OPCIONES means no restriction): the page loads, its
+        // record read stopping at the database with its own message, rather than failing on int.Parse("")
+        public async Task Equipo_en_edicion_sin_OPCIONES_carga()
+        {
+            var texto = await ConSonda(c => c.GetStringAsync("SondaBS034.aspx?IdControl=BS/EquipoUC&Modo=U&CodActividad=1&CodEquipo=1"));
+            Assert.DoesNotContain("Mensaje: ", texto);
+            Assert.Contains("name=\"uc$btnAceptar\"", texto);
         }
     }
 }
