@@ -63,7 +63,7 @@ namespace EvbeLio.BS.Web
         #region Sobrecarga Eliminar
         public override void Eliminar(Dictionary<string, string> ParametrosReservados)
         {
-            if ((int.Parse(sOpciones) & INIC_FINALIZA) == INIC_FINALIZA)
+            if (!string.IsNullOrWhiteSpace(sOpciones) && (int.Parse(sOpciones) & INIC_FINALIZA) == INIC_FINALIZA)
                 MostrarMensajes("Este Registro no se puede Editar, El Estado de la Actividad no lo permite", ExcepcionTipo.Error);
             else
             {
@@ -137,7 +137,7 @@ namespace EvbeLio.BS.Web
                 if (sModo == "U")  //Hace cuenta con el modo para trabajar
                 {
                     this.CargarDatos(decimal.Parse(this.Page.Request.Params["CODPROGRAMA"]), decimal.Parse(this.Page.Request.Params["CODSUBPROGRAMA"]), this.Page.Request.Params["NUMDOCINSCRITO"].ToString());
-                    if ((int.Parse(sOpciones) & INIC_FINALIZA) == INIC_FINALIZA)
+                    if (!string.IsNullOrWhiteSpace(sOpciones) && (int.Parse(sOpciones) & INIC_FINALIZA) == INIC_FINALIZA)
                         MostrarMensajes("Este Registro no se puede Editar, El Estado del Programa no lo permite", ExcepcionTipo.Error);
                 }
                 else if (sModo == "I")
