@@ -190,9 +190,9 @@ namespace EvbeLio.BS.Web
 
             // A numeric employee code is accepted only when txtEmpleado holds a name. This means
             // the lookup in txtCodEmpleado_TextChanged must have succeeded. A non-numeric employee
-            // code is not rejected here.
-            if (this.txtCodEmpleado.Text != "" && Validar.EsNumero(this.txtCodEmpleado.Text) &&
-                String.IsNullOrWhiteSpace(txtEmpleado.Text))
+            // code is rejected as well.
+            if (this.txtCodEmpleado.Text != "" && (!Validar.EsNumero(this.txtCodEmpleado.Text) ||
+                String.IsNullOrWhiteSpace(txtEmpleado.Text)))
                 throw (new ApplicationException("El Código del empleado no es válido"));
         }
         private void btnAceptar_Click(object sender, EventArgs e)
