@@ -156,7 +156,7 @@ namespace EvbeLio.BS.Web
                     }
                  }
                 
-                if (txtCodActividad.Text == "")
+                if (txtCodActividad.Text == "" && (!Page.IsPostBack || Session["txtCodActividad"].ToString() != "0"))
                 {
                     Session["txtCodActividad"] = "0";
 
@@ -399,8 +399,8 @@ namespace EvbeLio.BS.Web
                                     if (ddlCodEquipo.Items.Count > 0)
                                     {
 
-                                        if (ddlTipoInscripcion.SelectedValue == "E")
-                                           dEquipo = decimal.Parse(ddlCodEquipo.SelectedItem.Value) > 0 ? ddlCodEquipo.SelectedItem.Value : "";
+                                        if (oBD.ModalidadActividad(dActividadid) == "E")
+                                           dEquipo = decimal.Parse(ddlCodEquipo.SelectedItem.Value) > 0 ? (object)ddlCodEquipo.SelectedItem.Value : DBNull.Value;
 
                                     }
 
@@ -794,6 +794,8 @@ namespace EvbeLio.BS.Web
                 lblConsultas.Text = "Consultas";
                 lblConsultas.Visible = true;
                 lstConsultas.Visible = true;
+                pnlConsultas.Visible = true;
+                pnlIndividual.Visible = false;
 
                 lblEmpleado.Visible = false;
                 lblRelacion.Visible = false;
@@ -833,6 +835,23 @@ namespace EvbeLio.BS.Web
             {
                 pnlConsultas.Visible = false;
                 pnlIndividual.Visible = true;
+
+                lblEmpleado.Visible = true;
+                lblRelacion.Visible = true;
+                lblPuesto.Visible = true;
+                lblTipoDocumento.Visible = true;
+                lblNumDocumento.Visible = true;
+                lblParticipante.Visible = true;
+
+                txtCodEmpleado.Visible = true;
+                btnCodEmpleado.Visible = true;
+                txtEmpleado.Visible = true;
+                ddlRelacion.Visible = true;
+                txtPuesto.Visible = true;
+
+                ddlTipoDoc.Visible = true;
+                txtNumDocParticipante.Visible = true;
+                txtParticipante.Visible = true;
             }
             else if (ddlTipoInscripcion.SelectedValue == "L")
             {
