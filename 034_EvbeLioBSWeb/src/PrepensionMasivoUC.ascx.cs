@@ -125,7 +125,10 @@ namespace EvbeLio.BS.Web
         private void txtCodNomina_TextChanged(object sender, System.EventArgs e)
         {
             if (this.txtCodNomina.Text == "")
+            {
+                txtNomina.Text = "";
                 return;
+            }
             using (BuscarDescripcion bsBuscarDescripcion = new BuscarDescripcion(Motor))
             {
                 // An unknown code or a payroll outside Estado='H' returns no name, and that blocks

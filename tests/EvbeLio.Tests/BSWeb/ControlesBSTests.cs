@@ -30,7 +30,8 @@ namespace EvbeLio.Tests.BSWeb
         }
 
         // A probe page as Default.aspx's panel (see Web012's PeticionFltUCTests): the sign-in certificate in the session, the
-        // control IdControl + ".ascx" loaded in Init, a page error's message written out.
+        // control IdControl + ".ascx" loaded in Init, a page error's message written out. Its "nomina" parameter stands for the
+        // payroll lookup that needs the database: the code and the name it would have filled in.
         const string Sonda = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
 protected void Page_Init(object s, EventArgs e) {
@@ -40,6 +41,12 @@ protected void Page_Init(object s, EventArgs e) {
   var c = LoadControl(Request[""IdControl""] + "".ascx"");
   c.ID = ""uc"";
   pnlCargaUserControl.Controls.Add(c);
+}
+protected void Page_Load(object s, EventArgs e) {
+  if (!IsPostBack && Request[""nomina""] != null) {
+    ((TextBox)FindControl(""uc$txtCodNomina"")).Text = Request[""nomina""];
+    ((TextBox)FindControl(""uc$txtNomina"")).Text = ""Nomina "" + Request[""nomina""];
+  }
 }
 protected void Page_Error(object s, EventArgs e) {
   Response.Write(""Mensaje: "" + HttpUtility.HtmlEncode(Server.GetLastError().GetBaseException().Message));
@@ -68,6 +75,29 @@ protected void Page_Error(object s, EventArgs e) {
             var texto = await ConSonda(c => c.GetStringAsync("SondaBS034.aspx?IdControl=BS/EquipoUC&Modo=U&CodActividad=1&CodEquipo=1"));
             Assert.DoesNotContain("Mensaje: ", texto);
             Assert.Contains("name=\"uc$btnAceptar\"", texto);
+        }
+
+        [Fact]
+        // bulk pre-retirement: a payroll looked up, then its code cleared, verify ticked and Aceptar pressed: the old name must
+        // not pass for a found payroll, so the form refuses instead of running the bulk process with no payroll code
+        public async Task Prepension_masiva_con_codigo_borrado_no_corre()
+        {
+            var texto = await ConSonda(async cliente =>
+            {
+                string html = await cliente.GetStringAsync("SondaBS034.aspx?IdControl=BS/PrepensionMasivoUC&nomina=7");
+                string Campo(string nombre) => WebUtility.HtmlDecode(Regex.Match(html, "id=\"" + nombre + "\" value=\"([^\"]*)\"").Groups[1].Value);
+                var respuesta = await cliente.PostAsync("SondaBS034.aspx?IdControl=BS/PrepensionMasivoUC", new FormUrlEncodedContent(new Dictionary<string, string>
+                {
+                    ["__VIEWSTATE"] = Campo("__VIEWSTATE"),
+                    ["__EVENTVALIDATION"] = Campo("__EVENTVALIDATION"),
+                    ["uc$txtCodNomina"] = "",
+                    ["uc$txtNomina"] = "Nomina 7",
+                    ["uc$chkVerificar"] = "on",
+                    ["uc$btnAceptar"] = "Aceptar"
+                }));
+                return await respuesta.Content.ReadAsStringAsync();
+            });
+            Assert.Contains("El Código de la nomina no es valido", texto);
         }
     }
 }
