@@ -178,7 +178,7 @@ namespace EvbeLio.BS.Web
 
                         ddlCodPrograma.Attributes.Add("disabled", "disabled");
                         ddlCodPrograma.Attributes.Add("class", "form-control");
-                        txtCodSubPrograma.Attributes.Add("disabled", "disabled");
+                        txtCodSubPrograma.Attributes.Add("readonly", "readonly");
                         txtCodSubPrograma.Attributes.Add("class", "form-control");
                     }
                     else
