@@ -340,8 +340,14 @@ WHERE
             // case-sensitive, so it depends on the exact "Liquidacion_TCL" spelling used in the
             // constructor.
             dcDel.CommandText = dcDel.CommandText.Replace("Liquidacion_TCL", "LiquidacionProyectada_TCL");
-            BorrarLiquidacion(CodNomina, NumVinculacion);
-            dcDel.CommandText = dcDel.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
+            try
+            {
+                BorrarLiquidacion(CodNomina, NumVinculacion);
+            }
+            finally
+            {
+                dcDel.CommandText = dcDel.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
+            }
         }
 
         public void BorrarDistribucionCentroCosto(string CodNomina, decimal NumVinculacion)
@@ -587,8 +593,14 @@ WHERE
             // The same table swap as the two-argument overload, applied to dcDelProceso. Its text
             // in the constructor must keep the "Liquidacion_TCL" casing or the swap does nothing.
             dcDelProceso.CommandText = dcDelProceso.CommandText.Replace("Liquidacion_TCL", "LiquidacionProyectada_TCL");
-            BorrarLiquidacion(CodNomina, NumVinculacion, CodProceso);
-            dcDelProceso.CommandText = dcDelProceso.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
+            try
+            {
+                BorrarLiquidacion(CodNomina, NumVinculacion, CodProceso);
+            }
+            finally
+            {
+                dcDelProceso.CommandText = dcDelProceso.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
+            }
         }
 
         /// <summary>
@@ -611,8 +623,14 @@ WHERE
         {
             // The same swap again, on dcDelProcesoEmpleado.
             dcDelProcesoEmpleado.CommandText = dcDelProcesoEmpleado.CommandText.Replace("Liquidacion_TCL", "LiquidacionProyectada_TCL");
-            BorrarLiquidacionEmpleado(CodNomina, CodEmpleado, CodProceso);            
-            dcDelProcesoEmpleado.CommandText = dcDelProcesoEmpleado.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
+            try
+            {
+                BorrarLiquidacionEmpleado(CodNomina, CodEmpleado, CodProceso);
+            }
+            finally
+            {
+                dcDelProcesoEmpleado.CommandText = dcDelProcesoEmpleado.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
+            }
         }
 
         public void BorrarLiquidacionMensaje(string CodNomina, decimal NumVinculacion, decimal CodProceso)
