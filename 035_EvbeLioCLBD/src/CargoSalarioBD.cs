@@ -127,6 +127,7 @@ namespace EvbeLio.CL.BD
             // non-numeric text. A null argument throws at ToString.
             if (BasicoAnt.ToString() == "") BasicoAntNum = 0;
             else BasicoAntNum = decimal.Parse(BasicoAnt.ToString());
+            Motor.Seguridad.Permiso("CargoValor", "I");
             CerrarRegistro(sCodCargo, dtFechaIni, sGrado, dCodEsquema);
             string DatosAudit = "CodCargo =" + sCodCargo.ToString() +
                                 "FechaIni= " + dtFechaIni.ToString() +
@@ -135,7 +136,6 @@ namespace EvbeLio.CL.BD
                                 "BasicoAnt= " + BasicoAnt.ToString() +
                                 "Grado= " + sGrado.ToString() +
                                 (Motor.LeerConfiguracion(6226, "N").Equals("S", StringComparison.OrdinalIgnoreCase) == true ? "CodEsquema= " + dCodEsquema.ToString() : "");
-            Motor.Seguridad.Permiso("CargoValor", "I");
             Motor.ValorParam(dcIns, "CodCargo", sCodCargo);
             Motor.ValorParam(dcIns, "FechaIni", dtFechaIni);
             // The literal text "null" stores an open-ended record. Any other text is parsed as a
@@ -195,8 +195,8 @@ namespace EvbeLio.CL.BD
         /// <summary>
         /// Returns true when no matching row exists. With setting 6226 at "S", the check uses
         /// position, grade, basic amount and scheme, and FechaIni is not used. Otherwise it uses
-        /// position, start date and grade. Values are written into the SQL text through the
-        /// Motor.Sql helpers.
+        /// position, start date and grade. The basic amount is bound as a parameter; the other
+        /// values are written into the SQL text through the Motor.Sql helpers.
         /// </summary>
         public bool ValidarCargo(String CodCargo, DateTime FechaIni, string Grado, decimal Basico, decimal CodEsquema = 0)
         {
@@ -208,7 +208,7 @@ namespace EvbeLio.CL.BD
                       "SELECT COUNT(CODCARGO) FROM CARGOVALOR_TPP WHERE 1 = 1 " +
                          " AND CODCARGO = " + Motor.Sql.Cadena(CodCargo) +
                          " AND GRADO = " + Motor.Sql.Cadena(Grado) +
-                         " AND BASICO = " + Motor.Sql.Cadena(Basico.ToString()) +
+                         " AND BASICO = " + Motor.CrearParam(dcVal, "Basico", Basico) +
                          " AND CODESQUEMA = " + Motor.Sql.Cadena(CodEsquema.ToString())
                     ;
                 }
