@@ -173,7 +173,7 @@ namespace EvbeLio.CL.BD
 		public IDbCommand CargarFiltro(Object CodEmpleado, Object Empleado, Object TipoDisfrute, Object FechaLiquidacion)
 		{
 			IDbCommand dcConsulta;
-			using (dcConsulta = Motor.CrearCommand(cnBD))
+			dcConsulta = Motor.CrearCommand(cnBD);
 			{
 				if(CodEmpleado != System.DBNull.Value )
 					dcConsulta.CommandText += " AND CODEMPLEADO = " + Motor.CrearParam(dcConsulta, "CODEMPLEADO", CodEmpleado.ToString());
