@@ -163,12 +163,13 @@ namespace EvbeLio.CL.BD {
             Motor.ValorParam(dcDel, "NumVinculacion", NumVinculacion);
             Motor.ValorParam(dcDel, "CodCompensatorioProceso", CodCompensatorioProceso);
 
-            Motor.EjecutarNoQuery(dcDel);
-
-            // The delete has already run when this reload happens. The audit receives an empty
+            // The delete has not run yet when this reload happens. The audit receives an empty
             // string as the after state.
             this.Seleccionar(NumVinculacion, CodCompensatorioProceso, true);
             string tablaJsonAntes = Motor.Auditoria.SerializarJson(this.TablaCompensatorioEmpleado);
+
+            Motor.EjecutarNoQuery(dcDel);
+
             Motor.Auditoria.Pista(CodigoEmpleado, "CL", "CompensatorioEmpleado", "D", "", tablaJsonAntes);
         }
 
@@ -181,7 +182,8 @@ namespace EvbeLio.CL.BD {
             // Each clause starts with " AND ", so the caller must put these conditions after a
             // WHERE of its own. An argument equal to DBNull.Value adds no clause. A null argument
             // is not DBNull, so it reaches ToString and throws.
-            using (dcFil = Motor.CrearCommand(cnBD)) {
+            dcFil = Motor.CrearCommand(cnBD);
+            {
                 if(CodCompensatorioProceso != System.DBNull.Value)
                     dcFil.CommandText += " AND CODCOMPENSATORIOPROCESO = " + Motor.CrearParam(dcFil, "CODCOMPENSATORIOPROCESO", CodCompensatorioProceso.ToString());
                 // The text filter is built by DividirParaLike on the same command, so its
