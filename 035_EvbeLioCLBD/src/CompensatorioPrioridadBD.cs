@@ -124,7 +124,7 @@ namespace EvbeLio.CL.BD
         public IDbCommand CargarFiltro(object CodConcepto, object Concepto, object Prioridad)
         {
             IDbCommand dcSelFiltro;
-            using (dcSelFiltro = this.Motor.CrearCommand(this.cnBD))
+            dcSelFiltro = this.Motor.CrearCommand(this.cnBD);
             {
                 // An argument equal to DBNull.Value adds no condition. Every clause starts with
                 // AND, so the text only fits after a WHERE that is already present.
