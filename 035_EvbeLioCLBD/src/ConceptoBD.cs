@@ -374,7 +374,7 @@ namespace EvbeLio.CL.BD
 
 		public IDbCommand CargarFiltro(object CodConcepto,object Concepto,object TipoConcepto)
 		{
-			using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+			IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
 			{
 				if (CodConcepto.ToString() != "")
 				{
