@@ -414,9 +414,9 @@ namespace EvbeLio.CL.BD
         {
             string strAuditoria = " NumVinculacion=" + NumVinculacion.ToString() + " CodNomina=" + CodNomina.ToString();
             Motor.Seguridad.Permiso("NovPeriodica", "U");
-            Motor.ValorParam(this.dcUpdValorAcumNovPeriodica, "NumVinculacion", NumVinculacion);
-            Motor.ValorParam(this.dcUpdValorAcumNovPeriodica, "CodNomina", CodNomina);
-            Motor.EjecutarNoQuery(this.dcUpdValorAcumNovPeriodica);
+            Motor.ValorParam(this.dcUpdValorAcumEmb, "NumVinculacion", NumVinculacion);
+            Motor.ValorParam(this.dcUpdValorAcumEmb, "CodNomina", CodNomina);
+            Motor.EjecutarNoQuery(this.dcUpdValorAcumEmb);
             Motor.Auditoria.Pista("CL", "Embargo_TCL", "U", strAuditoria);
         }
 
@@ -460,6 +460,7 @@ namespace EvbeLio.CL.BD
                             }
                             catch
                             {
+                                throw;
                             }
                         }
                     }
