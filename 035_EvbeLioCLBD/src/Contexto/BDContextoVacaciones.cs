@@ -87,7 +87,7 @@ namespace EvbeLio.CL.BD.Contexto
                 .HasKey(m => m.NUMVINCULACION);
 
             modelBuilder.Entity<VacacionesInterrumpidasDet_MVICL>().ToTable("VACACIONINTERRUMPIDADET_VICL")
-                .HasKey(m => m.NUMVINCULACION);
+                .HasKey(m => new { m.NUMVINCULACION, m.PROCESOINTERRUPCION, m.PERIODO });
 
             #endregion
 
