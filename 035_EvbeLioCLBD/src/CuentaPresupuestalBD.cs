@@ -69,7 +69,7 @@ namespace EvbeLio.CL.BD
 
         public System.Data.IDbCommand CargarFiltroCuentaPresupuestal(string CodCuentaPresupuestal, string Estado, string Padre)
         {
-            using (System.Data.IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            System.Data.IDbCommand dcSel = Motor.CrearCommand(cnBD);
             {
 
                 // Each clause starts with " AND ", so the caller must supply the leading select
@@ -83,6 +83,11 @@ namespace EvbeLio.CL.BD
                             dcSel.CommandText = dcSel.CommandText + " AND CodCuentaPresupuestal = " + Motor.CrearParam(dcSel, "CodCuentaPresupuestal", CodCuentaPresupuestal);
                             dcSel.CommandText = dcSel.CommandText + " AND CodPadre = " + Motor.CrearParam(dcSel, "CodPadre", Padre);
                             dcSel.CommandText = dcSel.CommandText + " AND Activo = " + Motor.CrearParam(dcSel, "Activo", Estado);
+                        }
+                        else
+                        {
+                            dcSel.CommandText = dcSel.CommandText + " AND CodCuentaPresupuestal = " + Motor.CrearParam(dcSel, "CodCuentaPresupuestal", CodCuentaPresupuestal);
+                            dcSel.CommandText = dcSel.CommandText + " AND CodPadre = " + Motor.CrearParam(dcSel, "CodPadre", Padre);
                         }
                     }
                     else
