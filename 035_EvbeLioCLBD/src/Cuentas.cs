@@ -125,7 +125,7 @@ namespace EvbeLio.CL.BD
         {
             IDbCommand Comando;
 
-            using (Comando = Motor.CrearCommand(cnBD))
+            Comando = Motor.CrearCommand(cnBD);
             {
                 if (CodCuenta.ToString()!="")
                     Comando.CommandText = Comando.CommandText
@@ -142,7 +142,7 @@ namespace EvbeLio.CL.BD
         {
             IDbCommand Comando;
 
-            using (Comando = Motor.CrearCommand(cnBD))
+            Comando = Motor.CrearCommand(cnBD);
             {
                 if (CodConcepto.ToString() != "")
                     Comando.CommandText = Comando.CommandText
@@ -230,6 +230,13 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcDelCuentaContable, "CODCUENTA", CodCuentaContable);
             Motor.ValorParam(dcDelCuentaContable, "CUENTATIPO", CuentaTipo);
             Motor.ValorParam(dcDelCuentaContable, "SECUENCIA", Secuencia);
+
+            // Drop the CODTERCERO condition and parameter left by an earlier call.
+            int i_PosTercero = dcDelCuentaContable.CommandText.IndexOf(" AND CODTERCERO=");
+            if (i_PosTercero >= 0)
+                dcDelCuentaContable.CommandText = dcDelCuentaContable.CommandText.Substring(0, i_PosTercero);
+            while (dcDelCuentaContable.Parameters.Count > 4)
+                dcDelCuentaContable.Parameters.RemoveAt(4);
 
             if (!string.IsNullOrEmpty(Tercero))
             {
