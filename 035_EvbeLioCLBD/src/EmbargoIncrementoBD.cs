@@ -104,7 +104,8 @@ namespace EvbeLio.CL.BD
             // The prior state is read before the update runs, so the audit keeps the old values.
             // The overload used here runs no permission check and writes no audit entry of its
             // own.
-            string Previo = SerializarJson(Seleccionar(Modelo, true));
+            IncrementoDs.EMBARGOINCREMENTO_TCLRow FilaPrevia = Seleccionar(Modelo, true);
+            string Previo = FilaPrevia != null ? SerializarJson(FilaPrevia) : string.Empty;
             // SerializarJson changes Modelo (a null VALOR becomes -1). That happens after the
             // parameters are set, so the marker never reaches the database.
             string Parametros = SerializarJson(Modelo);
@@ -126,9 +127,9 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcEliminar, "NUMVINCULACION", Modelo.NUMVINCULACION);
             Motor.ValorParam(dcEliminar, "NUMEMBARGO", Modelo.NUMEMBARGO);
 
-            // Modelo is replaced by the stored row, so the audit records the row as it was rather
-            // than the caller's key.
-            Modelo = Seleccionar(Modelo, true);
+            // Modelo is replaced by the stored row when one is read, so the audit records the row
+            // as it was rather than the caller's key.
+            Modelo = Seleccionar(Modelo, true) ?? Modelo;
 
             string Parametros = SerializarJson(Modelo);
 
