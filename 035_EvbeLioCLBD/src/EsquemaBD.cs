@@ -107,7 +107,7 @@ namespace EvbeLio.CL.BD
         public IDbCommand CargarFiltro(object CodEsquema, object Esquema, object TipoEsquema)
         {
             IDbCommand dcSelFiltro;
-            using (dcSelFiltro = Motor.CrearCommand(cnBD))
+            dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 if (CodEsquema.ToString() != "")
                     dcSelFiltro.CommandText += " AND CODESQUEMA = " + Motor.CrearParam(dcSelFiltro, "CODESQUEMA", CodEsquema.ToString());
