@@ -262,6 +262,7 @@ namespace EvbeLio.CL.BD
             // 1900-01-01 stands for "no confirmed liquidation-retirement date inside the range".
             DateTime FechaNull = new DateTime(1900, 1, 1);
             IDbCommand dcFechaLiq;
+            DateTime dRetiro;
             using (dcFechaLiq = Motor.CrearCommand(this.cnBD))
             {
                 dcFechaLiq.CommandText = " Select RetiroFechaLiq Retiro From Vinculacion_TPP" +
@@ -273,8 +274,8 @@ namespace EvbeLio.CL.BD
                 Motor.ValorParam(dcFechaLiq, "NumVinculacion", iNumVinculacionl);
                 Motor.ValorParam(dcFechaLiq, "FechaIni", dFechaInil);
                 Motor.ValorParam(dcFechaLiq, "FechaFin", dFechaFinl);
+                dRetiro = DateTime.Parse(Motor.LeerEscalar(dcFechaLiq, FechaNull).ToString());
             }
-            DateTime dRetiro = DateTime.Parse(Motor.LeerEscalar(dcFechaLiq, FechaNull).ToString());
             // Going through a short date string drops any time part, leaving only the day.
             return Fecha.ParseFecha(dRetiro.ToShortDateString());
         }
@@ -287,6 +288,7 @@ namespace EvbeLio.CL.BD
             string sCodNominalPorSalPension = Motor.LeerConfiguracion(6228, "PORSA").ToString();
 
             IDbCommand command;
+            decimal dRetorno;
             using (command = Motor.CrearCommand(this.cnBD))
             {
                 // VALOR is stored as a percentage and returned as a fraction, e.g. 12 becomes
@@ -306,10 +308,10 @@ namespace EvbeLio.CL.BD
                 Motor.ValorParam(command, "FechaIni", dFechaInil);
                 Motor.ValorParam(command, "FechaFin", dFechaFinl);
                 Motor.ValorParam(command, "ConceptoPorSal", sCodNominalPorSalPension);
-            }
 
-            // 0 is returned when no liquidation in the range carries the concept.
-            decimal dRetorno = decimal.Parse(Motor.LeerEscalar(command, dTarifa).ToString());
+                // 0 is returned when no liquidation in the range carries the concept.
+                dRetorno = decimal.Parse(Motor.LeerEscalar(command, dTarifa).ToString());
+            }
             return dRetorno;
         }
         /// <summary> Obtiene la fecha de retiro </summary>
