@@ -570,7 +570,7 @@ namespace EvbeLio.CL.BD
             }
             catch (Exception error)
             {
-                cnBD.Dispose();
+                cnBD.Close();
                 throw new Exception(error.Message);
             }
             finally

@@ -113,7 +113,7 @@ namespace EvbeLio.CL.BD
             catch (Exception ex)
             {
                 // Callers receive a plain Exception that carries only the original message.
-                cnBD.Dispose();
+                cnBD.Close();
                 throw new Exception(ex.Message);
             }
             finally
