@@ -150,7 +150,7 @@ namespace EvbeLio.CL.BD
 						" WHERE ia.CodEmpleado = " + Motor.CrearParam(cmd, "numVinculacion", dNumVinculacion) +
 						" AND ia.CodInfoAdicionalTipo = 'RESIE' " +
                         " AND ia.fechaini <= " + Motor.Sql.Fecha(FechaInicio) +
-                        " and(ia.fechafin is null or ia.fechafin <= "+ Motor.Sql.Fecha(FechaInicio) +")";
+                        " and(ia.fechafin is null or ia.fechafin >= "+ Motor.Sql.Fecha(FechaInicio) +")";
 
 					return Motor.LeerEscalar(cmd, DBNull.Value);
 				}
