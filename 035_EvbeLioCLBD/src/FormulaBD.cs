@@ -299,7 +299,7 @@ namespace EvbeLio.CL.BD
 
             IDbCommand dcSelFiltro;
             
-            using (dcSelFiltro = Motor.CrearCommand(cnBD))
+            dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 if (CodConcepto != "")
                 {
