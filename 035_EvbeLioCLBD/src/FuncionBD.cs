@@ -332,7 +332,7 @@ namespace EvbeLio.CL.BD
 		/// </summary>
 		public IDbCommand CargarFiltro(object CodFuncion, object Funcion, object Tabla ) 
 		{
-			using(IDbCommand dbCommand = Motor.CrearCommand(cnBD)) 
+			IDbCommand dbCommand = Motor.CrearCommand(cnBD);
 			{
 				//Filtro por CODFUNCION
 				if (CodFuncion.ToString()!="") 
