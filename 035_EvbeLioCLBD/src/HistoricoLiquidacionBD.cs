@@ -142,7 +142,7 @@ namespace EvbeLio.CL.BD
         {
             IDbCommand command;
 
-            using (command = Motor.CrearCommand(cnBD))
+            command = Motor.CrearCommand(cnBD);
             {
 
                 if (CodNomina.ToString() != "")
