@@ -114,9 +114,8 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcInsertar, "CODESQUEMA", ((Modelo.IsCODESQUEMANull() || Modelo.CODESQUEMA == -1) ? (object)DBNull.Value : Modelo.CODESQUEMA));
             Motor.EjecutarNoQuery(dcInsertar);
 
-            // Serialization comes after the insert because SerializarJson overwrites the null
-            // columns of this row. The returned row therefore carries placeholders instead of
-            // nulls.
+            // Serialization comes after the insert. SerializarJson puts back the null columns
+            // of this row, so the returned row keeps its nulls.
             string strJson = SerializarJson(Modelo);
             Motor.Auditoria.Pista("CL", "INCREMENTO_TCL", "I", strJson);
 
@@ -147,7 +146,8 @@ namespace EvbeLio.CL.BD
             // The stored row is read before the update runs, so the audit pairs the new values
             // with the previous ones. Both are serialized after every parameter is set, so the
             // placeholders never reach this update.
-            string strJsonAnterior = SerializarJson(Seleccionar(Modelo, true));
+            IncrementoDs.INCREMENTO_TCLRow filaAnterior = Seleccionar(Modelo, true);
+            string strJsonAnterior = (filaAnterior == null) ? string.Empty : SerializarJson(filaAnterior);
             string strJson = SerializarJson(Modelo);
             Motor.EjecutarNoQuery(dcActualizar);
             Motor.Auditoria.Pista("CL", "INCREMENTO_TCL", "U", strJson, strJsonAnterior);
@@ -189,8 +189,7 @@ namespace EvbeLio.CL.BD
 
             Motor.CargarDatos(dtINCREMENTO_TCL, dcSeleccionar, true);
 
-            // The audit records the row passed in, not the row read, and the placeholder
-            // substitution changes the caller's row.
+            // The audit records the row passed in, not the row read.
             string strJson = SerializarJson(Modelo);
             Motor.Auditoria.Pista("CL", "INCREMENTO_TCL", "S", strJson);
 
@@ -223,7 +222,7 @@ namespace EvbeLio.CL.BD
             // A criterion is added only when set: codes above zero, strings that are not blank,
             // VALOR at zero or above, VALORBASE not null and not negative, and dates after
             // DateTime.MinValue. A VALOR of 0 therefore filters for zero and does not mean "any".
-            using (IDbCommand dcFiltrar = Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltrar = Motor.CrearCommand(cnBD);
             {
                 // Filtrar
                 if (Modelo.CODINCREMENTO > 0)
@@ -256,18 +255,21 @@ namespace EvbeLio.CL.BD
         /// <summary>
         /// Replaces nulls on the row itself. VALORBASE, CODESQUEMA and VALOR become
         /// decimal.MinValue, FECHAMODIFICACION becomes DateTime.MinValue and OBSERVACIONES becomes
-        /// empty. The change stays on the caller's row. A later Insertar or Actualizar with that
-        /// row sends decimal.MinValue rather than NULL, since neither -1 nor null matches it.
+        /// empty for serialization. The original values are put back afterwards, so the caller's
+        /// row keeps its nulls.
         /// </summary>
         private string SerializarJson(IncrementoDs.INCREMENTO_TCLRow Modelo)
         {
             // Generar la cadena en Json
+            object[] valoresOriginales = Modelo.ItemArray;
             if (Modelo.IsVALORBASENull()) Modelo.VALORBASE = decimal.MinValue;
             if (Modelo.IsFECHAMODIFICACIONNull()) Modelo.FECHAMODIFICACION = DateTime.MinValue;
             if (Modelo.IsCODESQUEMANull()) Modelo.CODESQUEMA = decimal.MinValue;
             if (Modelo.IsVALORNull()) Modelo.VALOR = decimal.MinValue;
             if (Modelo.IsOBSERVACIONESNull()) Modelo.OBSERVACIONES = "";
-            return Motor.Auditoria.SerializarJson(Modelo);
+            string strJson = Motor.Auditoria.SerializarJson(Modelo);
+            Modelo.ItemArray = valoresOriginales;
+            return strJson;
         }
 
         #endregion
