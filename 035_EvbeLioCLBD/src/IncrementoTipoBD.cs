@@ -17,6 +17,7 @@ namespace EvbeLio.CL.BD
         IDbCommand dcSeleccionar;
         IDbCommand dcFiltrar;
         IDbConnection cnBD;
+        string sqlFiltrarBase;
 
         public IncrementoTipoBD(Motor MotorBD)
             : base(MotorBD)
@@ -60,6 +61,7 @@ namespace EvbeLio.CL.BD
                                              VALORTIPO
                                       FROM INCREMENTOTIPO_TCL
                                       WHERE 1 = 1";
+              sqlFiltrarBase = dcFiltrar.CommandText;
         }
 
         /// <summary>
@@ -173,6 +175,9 @@ namespace EvbeLio.CL.BD
         public IncrementoDs.INCREMENTOTIPO_TCLDataTable Filtrar(IncrementoDs.INCREMENTOTIPO_TCLRow Modelo)
         {
             IncrementoDs.INCREMENTOTIPO_TCLDataTable dtIncrementoTipo = new IncrementoDs.INCREMENTOTIPO_TCLDataTable();
+
+            dcFiltrar.CommandText = sqlFiltrarBase;
+            dcFiltrar.Parameters.Clear();
 
             // A code of zero or less means "no filter on the code".
             if (Modelo.CODINCREMENTOTIPO > 0)
