@@ -18,7 +18,7 @@ namespace EvbeLio.CL.BD
     {
         /// <summary>
         /// Returns one entry per employee, and only when that employee has at least one severance
-        /// payment of type "P" or "Y"; otherwise the list is empty.
+        /// payment of type "P" or "Y" in its latest period; otherwise the list is empty.
         /// </summary>
         public List<InfoEmpleadosMultiEntidad> ObtenerEmpleadoPrescripcion(decimal codEntidad, decimal codEmpleado, DateTime fecha)
         {
@@ -36,6 +36,7 @@ namespace EvbeLio.CL.BD
                            group pcs by pcs.CODEMPLEADO into g
                            select new { g, pcMax = (from x in g select x.PERIODO).Max() } into a
                            from pcMax in a.g
+                           where pcMax.PERIODO == a.pcMax
                            select pcMax;
 
             var tiposPago = TiposPagoCesantia(codEmpleado);

@@ -16,14 +16,14 @@ namespace FendaNo.BD.PE
     {
         /// <summary>
         /// Returns at most one entry, for codEmpleado, and only when some payment to codEntidad has
-        /// value type 1 and payment status 2; otherwise the list is empty.
+        /// value type 1 and payment status 2 in its latest period; otherwise the list is empty.
         /// </summary>
         public List<InfoEmpleadosMultiEntidad> ObtenerEmpleadoPrescripcion(decimal codEntidad, decimal codEmpleado, DateTime fecha, List<PagoCesantia_MCL> pagoCesantia) {
             var pagos = pagoCesantia.Where(x => x.CODEMPLEADO == codEmpleado).ToList();
             var personasmaxpagos = pagos
                 .GroupBy(pcs => pcs.CODEMPLEADO)
                 .Select(g => new { Periodomaximo = g.Max(x => x.PERIODO), g})
-                .SelectMany(a => a.g, (a, pcMax) => pcMax); 
+                .SelectMany(a => a.g.Where(x => x.PERIODO == a.Periodomaximo), (a, pcMax) => pcMax); 
               // The entity list is built from all of the employee's payments, whatever their type
               // or status, so it can name entities other than codEntidad.
               var result = personasmaxpagos.Where(pc => 
