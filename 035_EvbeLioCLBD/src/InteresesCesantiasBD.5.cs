@@ -94,7 +94,7 @@ namespace EvbeLio.CL.BD
                     // The later of the expiry date and retirement plus 24 days; retiring 10 days
                     // after expiry gives retirement + 24.
                     DateTime? fechaTolerancia = fechaVence > fechaRetiro ? fechaVence : fechaRetiro.Value.AddDays(24);
-                    bool requiereDocumentos = fechaRetiro <= fechaTolerancia.Value.AddDays(24);
+                    bool requiereDocumentos = fechaRetiro <= fechaVence.Value.AddDays(24);
                     decimal? diasHabiles = DiasHabiles(v.CODCALENDARIO.GetValueOrDefault(), fechaMaxPago, fechaRetiro.Value);
 
                     // Exactly DIASCONT working days is not enough; only counts above it produce a
