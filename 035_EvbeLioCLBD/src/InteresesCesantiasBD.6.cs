@@ -26,7 +26,7 @@ namespace EvbeLio.CL.BD
             else
             {
                 // Only the date part of fecha goes into the filter; its time of day is not used.
-                var queryLinq = g_contextoRegDatos.CreateQuery<AsignadoIntCesantias_MFM>($@"{General.Entidad<AsignadoIntCesantias_MFM>()} E WHERE E.FECHA <= DATETIME'{fecha.Value.ToString("yyyy-MM-dd")}'");
+                var queryLinq = g_contextoRegDatos.CreateQuery<AsignadoIntCesantias_MFM>($@"{General.Entidad<AsignadoIntCesantias_MFM>()} E WHERE E.FECHA <= DATETIME'{fecha.Value.ToString("yyyy-MM-dd 00:00")}'");
                 ListaBD = queryLinq.ToList();
             }
 
