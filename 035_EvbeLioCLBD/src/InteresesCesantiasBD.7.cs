@@ -241,11 +241,11 @@ namespace EvbeLio.CL.BD
         {
             // A zero or negative employee or entity code turns that filter off.
             var qLiquidaciones = from lc in _contexto.LiquidacionIntCes_MFM
-                                 where lc.LIQUIDACIONDEFINITIVA == (filtro.LiquidacionDefinitiva.HasValue ? lc.LIQUIDACIONDEFINITIVA : decimal.Zero)
+                                 where lc.LIQUIDACIONDEFINITIVA == (filtro.LiquidacionDefinitiva.HasValue ? filtro.LiquidacionDefinitiva : lc.LIQUIDACIONDEFINITIVA)
                                   && lc.CODEMPLEADO == (filtro.CodEmpleado > decimal.Zero ? filtro.CodEmpleado : lc.CODEMPLEADO)
                                   && lc.CODENTIDAD == (filtro.CodEntidad > decimal.Zero ? filtro.CodEntidad : lc.CODENTIDAD)
                                   && (lc.LIQUIDACIONENFIRME == (filtro.LiquidacionEnFirme.HasValue ? filtro.LiquidacionEnFirme : lc.LIQUIDACIONENFIRME)
-                                  || lc.LIQUIDACIONENFIRME != (filtro.LiquidacionEnFirme.HasValue ? filtro.LiquidacionEnFirme : lc.LIQUIDACIONENFIRME))
+                                  || !filtro.LiquidacionEnFirme.HasValue)
                                  select lc;
 
             LiquidacionConsulta resultado = new LiquidacionConsulta();
@@ -282,13 +282,13 @@ namespace EvbeLio.CL.BD
                     VALORPRESTACIONESPARFNA = gr.Sum(x => x.VALORPRESTACIONESPARFNA.GetValueOrDefault()) + gr.Sum(x => x.VALORPRESTACIONESDEFFNA.GetValueOrDefault()),
                 });
 
-                // The join key uses the codEntidad argument, not the candidate's own entity. Group
+                // The join key uses the codEntidad argument when positive, else the candidate's own entity. Group
                 // keys are unique, so each candidate matches at most one balance. A candidate
                 // without a balance yields a null item, and the list always has one entry per
                 // candidate.
                 var qCandidatos = ConsultarCandidatosAsignacion(fecha, codEmpleado, codEntidad, estadosPago)
                 .GroupJoin(qValoresCesantia,
-                    l => new { l.CODEMPLEADO, CODENTIDAD = codEntidad },
+                    l => new { l.CODEMPLEADO, CODENTIDAD = codEntidad > decimal.Zero ? codEntidad : l.CODENTIDAD },
                     vsc => new { vsc.CODEMPLEADO, vsc.CODENTIDAD },
                     (l, vsc2) => new { l, vsc2 })
                 .SelectMany(a => a.vsc2.DefaultIfEmpty(),
