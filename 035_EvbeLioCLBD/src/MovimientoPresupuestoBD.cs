@@ -132,7 +132,7 @@ namespace EvbeLio.CL.BD
         public void Borrar(decimal CodPresupuesto, decimal CodMovimientoPresupuesto)
         {
             string Datos = " CodMovimientoPresupuesto=" + CodMovimientoPresupuesto.ToString();
-            Motor.Seguridad.Permiso("FechaRegistro", "D");
+            Motor.Seguridad.Permiso("MovimientoPresupuesto", "D");
             Motor.ValorParam(dcDel, "CodPresupuesto", CodPresupuesto);
             Motor.ValorParam(dcDel, "CodMovimientoPresupuesto", CodMovimientoPresupuesto);
             Motor.EjecutarNoQuery(dcDel);
