@@ -247,7 +247,7 @@ namespace EvbeLio.CL.BD
             string CodCuentaPresupuestal, decimal CodMovimientoPresupuesto)
         {
             string DatosAuditoria = " CodUnidadPresupuestal=" + CodUnidadPresupuestal.ToString();
-            Motor.Seguridad.Permiso("CodFuentePresupuestal", "D");
+            Motor.Seguridad.Permiso("MovimientoPresupuestoDet", "D");
             Motor.ValorParam(dcDel, "CodPresupuesto", CodPresupuesto);
             Motor.ValorParam(dcDel, "CodUnidadPresupuestal", CodUnidadPresupuestal);
             Motor.ValorParam(dcDel, "CodFuentePresupuestal", CodFuentePresupuestal);
@@ -265,7 +265,7 @@ namespace EvbeLio.CL.BD
         {
             string DatosAuditoria = " CodPresupuesto=" + CodPresupuesto.ToString() +
                 " CodMovimientoPresupuesto=" + CodMovimientoPresupuesto.ToString() ;
-            Motor.Seguridad.Permiso("CodFuentePresupuestal", "D");
+            Motor.Seguridad.Permiso("MovimientoPresupuestoDet", "D");
             Motor.ValorParam(dcDelNom, "CodPresupuesto", CodPresupuesto);
             Motor.ValorParam(dcDelNom, "CodMovimientoPresupuesto", CodMovimientoPresupuesto);            
             Motor.EjecutarNoQuery(dcDelNom);
