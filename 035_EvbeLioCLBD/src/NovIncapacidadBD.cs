@@ -171,7 +171,7 @@ namespace EvbeLio.CL.BD
         public IDbCommand CargarFiltroII(object NumVinculacion, object CodConcepto, object FechaIni, object CodDiagnosticoTipo, object Estado)
         {
             IDbCommand dcSelFiltro;
-            using (dcSelFiltro = Motor.CrearCommand(cnBD))
+            dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 if (NumVinculacion.ToString() != "") { dcSelFiltro.CommandText = dcSelFiltro.CommandText + " and NumVinculacion=" + Motor.CrearParam(dcSelFiltro, "NumVinculacion", NumVinculacion); }
                 if (CodConcepto.ToString() != "") { dcSelFiltro.CommandText = dcSelFiltro.CommandText + " and CodConcepto=" + Motor.CrearParam(dcSelFiltro, "CodConcepto", CodConcepto.ToString()); }
