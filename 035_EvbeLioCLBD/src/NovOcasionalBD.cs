@@ -518,10 +518,11 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcUpd, "CodJuzgado", DBNull.Value);
             Motor.ValorParam(dcUpd, "CodCentroCosto", oCentroCosto);
             Motor.ValorParam(dcUpd, "CodArea", CodArea);
+            Motor.ValorParam(dcUpd, "ESRELIQUIDACION", "N");
 
             // The order is before-image, update, then after-image. Pista receives the new image
             // first and the original second.
-            Seleccionar(NumVinculacion, CodConcepto, ClaseConcepto, FechaLiquidacion, SecuenciaNovOcasional, true);
+            Seleccionar(NumVinculacion, CodConcepto, ClaseConcepto, SecuenciaNovOcasional, true);
             string auditoriaOriginal = Motor.Auditoria.SerializarJson(dsNovOcasionalAuditoria.Tables["NovOcasional_TCL"]);
             Motor.EjecutarNoQuery(dcUpd);
             Seleccionar(NumVinculacion, CodConcepto, ClaseConcepto, FechaLiquidacion, SecuenciaNovOcasional, true);
@@ -603,7 +604,7 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcUpd, "CODCENTROCOSTO", oCentroCosto);
             Motor.ValorParam(dcUpd, "CODAREA", CodArea);
 
-            Seleccionar(NumVinculacion, CodConcepto, ClaseConcepto, FechaLiquidacion, SecuenciaNovOcasional, true);
+            Seleccionar(NumVinculacion, CodConcepto, ClaseConcepto, SecuenciaNovOcasional, true);
             string auditoriaOriginal = Motor.Auditoria.SerializarJson(dsNovOcasionalAuditoria.Tables["NovOcasional_TCL"]);
             Motor.EjecutarNoQuery(dcUpd);
             Seleccionar(NumVinculacion, CodConcepto, ClaseConcepto, FechaLiquidacion, SecuenciaNovOcasional, true);
@@ -714,6 +715,22 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcDelDomi, "CodConcepto", CodConcepto);
             Motor.ValorParam(dcDelDomi, "Origen", Origen);
             Motor.ValorParam(dcDelDomi, "DetOrigen", DetOrigen);
+
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
+            {
+                using (IDbCommand cmAuditoria = Motor.CrearCommand(cnBD))
+                {
+                    cmAuditoria.CommandText = "Select NumVinculacion,CodConcepto,ClaseConcepto,FechaLiquidacion,FechaOcurrencia,Estado,Valor,Origen,DetOrigen,FechaCreacion,CodActoAdministrativo,ActoAdministrativoFecha,ActoAdministrativoNumero,TmpFechaReaj,TmpCodNomina, SecuenciaNovOcasional, Obs, NumVinculacionReferencia, CodDependenciaRef, TieneReferencia, CodTurnoLaboral, CODJUZGADO " +
+                                              " from NovOcasional_TCL " +
+                                              " WHERE  NUMVINCULACION = " + Motor.CrearParam(cmAuditoria, "NumVinculacion", NumVinculacion) +
+                                              " And ESTADO = 'R' " +
+                                              " And CLASECONCEPTO = 'VN' " +
+                                              " And CODCONCEPTO = " + Motor.CrearParam(cmAuditoria, "CodConcepto", CodConcepto) +
+                                              " And ORIGEN = " + Motor.CrearParam(cmAuditoria, "Origen", Origen) +
+                                              " AND DETORIGEN = " + Motor.CrearParam(cmAuditoria, "DetOrigen", DetOrigen);
+                    Motor.CargarDatos(dsNovOcasionalAuditoria, Motor.CrearDataAdapter(cmAuditoria), "NovOcasional_TCL");
+                }
+            }
 
             string auditoria = Motor.Auditoria.SerializarJson(dsNovOcasionalAuditoria.Tables["NovOcasional_TCL"]);
 
@@ -857,7 +874,7 @@ namespace EvbeLio.CL.BD
                     cmFiltro.CommandText = cmFiltro.CommandText + " and NumVinculacion =" + Motor.CrearParam(cmFiltro, "NumVinculacion", NumVinculacion.ToString());
 
                 if (CodConcepto.ToString() != "")
-                    cmFiltro.CommandText = cmFiltro.CommandText + " and CodConcepto =" + Motor.CrearParam(cmFiltro, "CodConcepto", Motor.Sql.Cadena(CodConcepto.ToString()));
+                    cmFiltro.CommandText = cmFiltro.CommandText + " and CodConcepto =" + Motor.CrearParam(cmFiltro, "CodConcepto", CodConcepto.ToString());
 
                 if (FechaLiquidacion.ToString() != "")
                     cmFiltro.CommandText = cmFiltro.CommandText + " and FechaLiquidacion=" + Motor.Sql.Fecha(FechaLiquidacion.ToString());
@@ -866,7 +883,7 @@ namespace EvbeLio.CL.BD
                     cmFiltro.CommandText = cmFiltro.CommandText + " and FechaOcurrencia=" + Motor.Sql.Fecha(FechaOcurrencia.ToString());
 
                 if (Estado.ToString() != "(todo)")
-                    cmFiltro.CommandText = cmFiltro.CommandText + " and Estado =" + Motor.CrearParam(cmFiltro, "Estado", Motor.Sql.Cadena(Estado.ToString()));
+                    cmFiltro.CommandText = cmFiltro.CommandText + " and Estado =" + Motor.CrearParam(cmFiltro, "Estado", Estado.ToString());
             }
             return cmFiltro;
         }
@@ -1591,7 +1608,7 @@ namespace EvbeLio.CL.BD
 
                                 // Each of the three tests against a situation with an end date
                                 // sets existe on its own. The first fires when the request starts
-                                // on or before the situation start and ends on or before its end.
+                                // on or before the situation start and ends inside the situation.
                                 // The second fires when the request start falls inside the
                                 // situation. The third fires when the request covers the whole
                                 // situation. With a situation from day 10 to day 20, requests
@@ -1599,7 +1616,7 @@ namespace EvbeLio.CL.BD
                                 // test in turn. FechaFin is unboxed with (DateTime), so callers
                                 // must pass a boxed DateTime; null or DBNull throws as soon as a
                                 // test reaches the cast.
-                                if (FechaIni.Date <= fechini.Date && ((DateTime)FechaFin).Date <= fechafin.Date)
+                                if (FechaIni.Date <= fechini.Date && ((DateTime)FechaFin).Date >= fechini.Date && ((DateTime)FechaFin).Date <= fechafin.Date)
                                     existe = true;
 
                                 if (FechaIni.Date >= fechini.Date && FechaIni.Date <= fechafin.Date)
@@ -1692,7 +1709,8 @@ namespace EvbeLio.CL.BD
                 cmHr.CommandText = @"SELECT SUM(VALOR) FROM (select sum(Valor) VALOR from " +
                                     @" NovOcasional_TCL  where NumVinculacion in ( select vd.numvinculacion from vinculaciondet_tpp vd where vd.coddependencia like " + Motor.CrearParam(cmHr, "CodDependencia", sCodDependencia + "%") + ") and fechaocurrencia between " + Motor.Sql.Fecha(FechIni)
                                   + " AND " + Motor.Sql.Fecha(FechaFin) + @" UNION ALL " +
-                                    @" select sum(Valor) VALOR from novocasional_tcl where coddependenciaref = " + Motor.CrearParam(cmHr, "CodDependenciaRef", sCodDependencia ?? "") + ")";
+                                    @" select sum(Valor) VALOR from novocasional_tcl where coddependenciaref = " + Motor.CrearParam(cmHr, "CodDependenciaRef", sCodDependencia ?? "") + " and fechaocurrencia between " + Motor.Sql.Fecha(FechIni)
+                                  + " AND " + Motor.Sql.Fecha(FechaFin) + ")";
 
                 dTotalHoras = decimal.Parse(Motor.LeerEscalar(cmHr, 0).ToString());
                 return dTotalHoras;

@@ -774,7 +774,7 @@ namespace EvbeLio.PP.BD
                             {
                                 DateTime FechaFin2 = dttLeer.GetDateTime(1);
 
-                                if (FechaIni <= FechaIni1 && (DateTime)FechaFin <= FechaFin2)
+                                if (FechaIni <= FechaIni1 && (DateTime)FechaFin >= FechaIni1 && (DateTime)FechaFin <= FechaFin2)
                                         existe = true;
 
                                 if (FechaIni >= FechaIni1 && FechaIni <= FechaFin2)
@@ -821,7 +821,7 @@ namespace EvbeLio.PP.BD
                         if (FechaFin1 != DBNull.Value)
                         {
                             DateTime FechaFin2 = dttLeer.GetDateTime(1);
-                            if (FechaIni <= FechaIni1 && (DateTime)FechaFin <= FechaFin2)
+                            if (FechaIni <= FechaIni1 && (DateTime)FechaFin >= FechaIni1 && (DateTime)FechaFin <= FechaFin2)
                                 return true;
 
                             if (FechaIni >= FechaIni1 && FechaIni <= FechaFin2)
