@@ -360,6 +360,8 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcUpd, "Intervenido" , Intervenido);
             Motor.ValorParam(dcUpd, "CodigoProceso", CodigoProceso);
             Motor.ValorParam(dcUpd, "CodTerceroIntervencion" , CodTerceroIntervencion);
+            Motor.ValorParam(dcUpd, "CODJUZGADO", DBNull.Value);
+            Motor.ValorParam(dcUpd, "NUMERORADICADOTERMINACION", DBNull.Value);
 			
 			// The before image has to be read ahead of EjecutarNoQuery. Read after it, the trail
 			// would record the new values as both images. Pista takes the new image first and the
@@ -397,6 +399,11 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcUpd, "SecuenciaNovPeriodica", SecuenciaNovPeriodica);
             Motor.ValorParam(dcUpd, "Obs", oObs);
             Motor.ValorParam(dcUpd , "FechaRadicacion" , FechaRadicacion);
+            Motor.ValorParam(dcUpd, "Intervenido", DBNull.Value);
+            Motor.ValorParam(dcUpd, "CodigoProceso", DBNull.Value);
+            Motor.ValorParam(dcUpd, "CodTerceroIntervencion", DBNull.Value);
+            Motor.ValorParam(dcUpd, "CODJUZGADO", DBNull.Value);
+            Motor.ValorParam(dcUpd, "NUMERORADICADOTERMINACION", DBNull.Value);
 
 			// The before image is read ahead of the update, as in the overload above.
 			Seleccionar(NumVinculacion,CodConcepto,SecuenciaNovPeriodica,true);
@@ -604,9 +611,9 @@ namespace EvbeLio.CL.BD
 
 				dc.CommandText = "Select count(*) From  NovPeriodica_TCL NP "+
 					" Where NP.NumVinculacion = " + NumVinculacion.ToString() + " And NP.CodConcepto =  " + Motor.Sql.Cadena(CodConcepto) +
-					" and ((" + Motor.Sql.Fecha(FechaIni) + " >= NP.FechaIni and (" + Motor.Sql.Fecha(FechaIni)  + " <= NP.FechaFin or NP.FechaFin is null)) or " +
+					" and ((" + Motor.Sql.Fecha(sCampoFecha) + " >= NP.FechaIni and (" + Motor.Sql.Fecha(sCampoFecha)  + " <= NP.FechaFin or NP.FechaFin is null)) or " +
 					"(" + FechaFin + " >= NP.FechaIni and (" + FechaFin + " <= NP.FechaFin or NP.FechaFin is null))  " +
-					"or (NP.FechaIni >= " + Motor.Sql.Fecha(FechaIni) + "  and (NP.FechaIni <=" + FechaFin + " or " + FechaFin + " is null)) )";
+					"or (NP.FechaIni >= " + Motor.Sql.Fecha(sCampoFecha) + "  and (NP.FechaIni <=" + FechaFin + " or " + FechaFin + " is null)) )";
 
 				decimal cuenta = decimal.Parse(Motor.LeerEscalar(dc,0).ToString());
 				return cuenta;
