@@ -209,7 +209,7 @@ namespace EvbeLio.CL.BD
         public IDbCommand CargarFiltroII(object CodPresupuesto, String Presupuesto, object CodPresupuestoEstado)
         {
             IDbCommand dcFiltro;
-            using (dcFiltro = Motor.CrearCommand(cnBD))
+            dcFiltro = Motor.CrearCommand(cnBD);
             { 
             //Valores del Where
             if (CodPresupuesto.ToString() != "")
