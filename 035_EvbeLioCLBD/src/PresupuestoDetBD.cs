@@ -261,7 +261,7 @@ namespace EvbeLio.CL.BD
             String CodFuentePresupuestal, object CodCuentaPresupuestal)
         {
             IDbCommand dcFiltro;
-            using (dcFiltro = Motor.CrearCommand(cnBD))
+            dcFiltro = Motor.CrearCommand(cnBD);
             { 
             //Valores del Where
             if (CodPresupuesto.ToString() != "")
