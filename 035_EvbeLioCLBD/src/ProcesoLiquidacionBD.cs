@@ -39,6 +39,7 @@ namespace EvbeLio.CL.BD
 			// All four commands share one connection. The select command feeds daDatos, which
 			// Seleccionar uses to fill the dataset.
 			dsProcesoLiquidacion = new ProcesoLiquidacionDs();
+			dsFiltro = new ProcesoLiquidacionFltDs();
 
 			cnBD = Motor.CrearConnection();
 			dcIns = Motor.CrearCommand(this.cnBD);
@@ -316,7 +317,7 @@ namespace EvbeLio.CL.BD
 		/// </Funcion> 	
 		public IDbCommand CargarFiltro(object CodNomina, object Nomina)
 		{
-			using (IDbCommand dc = Motor.CrearCommand(this.cnBD))
+			IDbCommand dc = Motor.CrearCommand(this.cnBD);
 			{
 				if (CodNomina.ToString() != "")
 					dc.CommandText = dc.CommandText + " AND " + Motor.Sql.DividirParaLike(CodNomina.ToString(), "CODNOMINA", dc);
