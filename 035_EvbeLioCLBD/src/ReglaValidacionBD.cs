@@ -135,7 +135,7 @@ namespace EvbeLio.CL.BD {
         /// </summary>
         public IDbCommand CargarFiltro( string CodReglaValidacion,string ReglaValidacion ) {
             IDbCommand dc;
-            using (dc = Motor.CrearCommand(this.cnBD)) { 
+            dc = Motor.CrearCommand(this.cnBD); { 
 			    if (CodReglaValidacion !="" ) dc.CommandText = dc.CommandText + " AND " + "CODREGLAVALIDACION="+ Motor.CrearParam(dc,"CODREGLAVALIDACION",CodReglaValidacion);
 									            if (ReglaValidacion !="" ) dc.CommandText = dc.CommandText+ " AND " + Motor.Sql.DividirParaLike(ReglaValidacion,"REGLAVALIDACION",dc) ;
             }
