@@ -236,6 +236,7 @@ namespace EvbeLio.CL.BD
 
         public string Eliminar(string codsentencia)
         {
+            Motor.Seguridad.Permiso(SENTENCIA, "D");
             IDbCommand cmd = Motor.CrearCommand(cnBD);
             string respuesta = "";
             cmd.CommandText = "DELETE From Sentencia_TCL Where CodSentencia=" + Motor.CrearParam(cmd, "CodSentencia");
