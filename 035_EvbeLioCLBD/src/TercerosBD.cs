@@ -373,10 +373,18 @@ namespace EvbeLio.CL.BD
             // change; otherwise the column keeps its value. The Replace matches the literal
             // "FechaMonitoreo=FechaMonitoreo" written in the constructor, so the two strings must
             // stay identical.
+            String sTextoUpd = dcUpd.CommandText;
             if (Validar.EsCambioMonitoreo((DbCommand)dcUpd, sDatosAntes, Motor.LeerConfiguracion(6376, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
 
-            Motor.EjecutarNoQuery(dcUpd);
+            try
+            {
+                Motor.EjecutarNoQuery(dcUpd);
+            }
+            finally
+            {
+                dcUpd.CommandText = sTextoUpd;
+            }
 
 			this.Seleccionar(CodTercero.ToString(), true);
 			String sDatosDespues = Motor.Auditoria.SerializarJson(this.dsDatos.Tables["Datos"]);
@@ -468,10 +476,18 @@ namespace EvbeLio.CL.BD
             // Same monitoring rule as the first overload: the snapshot comes first, then the
             // check, then the Replace on the literal "FechaMonitoreo=FechaMonitoreo" from the
             // constructor's UPDATE text.
+            String sTextoUpd = dcUpd.CommandText;
             if (Validar.EsCambioMonitoreo((DbCommand)dcUpd, sDatosAntes, Motor.LeerConfiguracion(6376, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
 
-            Motor.EjecutarNoQuery(dcUpd);
+            try
+            {
+                Motor.EjecutarNoQuery(dcUpd);
+            }
+            finally
+            {
+                dcUpd.CommandText = sTextoUpd;
+            }
 
             this.Seleccionar(CodTercero.ToString(), true);
             String sDatosDespues = Motor.Auditoria.SerializarJson(this.dsDatos.Tables["Datos"]);
@@ -614,6 +630,7 @@ namespace EvbeLio.CL.BD
             // loads a table.
             dsDatos = new DataSet();
             // The query returns 1 only when a row with that code exists.
+            dcSelEmp.Parameters.Clear();
             String sql = @"SELECT 1 FROM TERCEROS_TCL where codtercero=" + Motor.CrearParam(dcSelEmp, "CODTERCERO", CodTercero);
             dcSelEmp.CommandText = sql;
             return Motor.LeerEscalar(dcSelEmp, "").ToString(); ;
