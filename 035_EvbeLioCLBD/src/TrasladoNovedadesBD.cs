@@ -15,6 +15,8 @@ namespace EvbeLio.CL.BD
     public class TrasladoNovedadesBD : EVROLIN.HG.BD.BaseBD
     {
         private IDbCommand dcSel;
+        private string sSelBase;
+        private int iParamsSelBase;
         private IDbConnection cnBD;
         private IDbDataAdapter daNovPeriodica;
         private IDbDataAdapter daTrasladoNovedades;
@@ -28,7 +30,7 @@ namespace EvbeLio.CL.BD
             dsTrasladoNovedades = new TrasladoNovedadesDs();
 
             cnBD = Motor.CrearConnection();
-            using (dcSel = Motor.CrearCommand(cnBD))
+            dcSel = Motor.CrearCommand(cnBD);
             {
                 daNovPeriodica = Motor.CrearDataAdapter(dcSel);
                 // Picks, for each concept of the engagement, the item with the latest FECHAINI.
@@ -49,6 +51,8 @@ namespace EvbeLio.CL.BD
                                     "                                    AND CL.CODCOLECCION='CONCEPTOLIB'\r\n" +
                                     "                                    AND C.TIPOCONCEPTO='D'\r\n" +
                                     "                                    AND NP.NUMVINCULACION=" + Motor.NombreParam("NumVinculacion");
+                sSelBase = dcSel.CommandText;
+                iParamsSelBase = dcSel.Parameters.Count;
             }
         }
 
@@ -60,6 +64,8 @@ namespace EvbeLio.CL.BD
         /// </summary>
         public void Seleccionar(decimal dNumVinculacion, bool Filtro, string CodConcepto, decimal Secuencia)
         {
+            dcSel.CommandText = sSelBase;
+            while (dcSel.Parameters.Count > iParamsSelBase) dcSel.Parameters.RemoveAt(dcSel.Parameters.Count - 1);
             if (Filtro)
             {
                 dcSel.CommandText += " AND NP.CODCONCEPTO= " + Motor.CrearParam(dcSel, "CodConcepto", CodConcepto) + " AND NP.SECUENCIANOVPERIODICA=" + Motor.CrearParam(dcSel, "Secuencia", Secuencia);
@@ -166,10 +172,10 @@ namespace EvbeLio.CL.BD
         /// </summary>
         public void ObtenerVinculacionesTraslado(decimal dCodEmpleado)
         {
-            cnBD = Motor.CrearConnection();
-            using (cnBD)
+            IDbConnection cnTraslado = Motor.CrearConnection();
+            using (cnTraslado)
             {
-                IDbCommand dcVinculacionesTraslado = Motor.CrearCommand(cnBD);
+                IDbCommand dcVinculacionesTraslado = Motor.CrearCommand(cnTraslado);
                 daTrasladoNovedades = Motor.CrearDataAdapter(dcVinculacionesTraslado);
                 dcVinculacionesTraslado.CommandText = "SELECT V.NUMVINCULACION,\r\n" +
                                   "                              (" + Motor.Sql.Owner() + "CONCAT((case when V.CODVINCULACIONESTADO =1 then '(A)' else '(I)' end)," + Motor.Sql.Owner() + "CONCAT( V.FECHAINGRESOEMPRESA," + Motor.Sql.Owner() + "CONCAT('-',E.EMPLEADO)))) VINCULACION,\r\n" +
