@@ -677,6 +677,7 @@ namespace EvbeLio.CL.BD
 
                     FrecFechaIni = Aux.AddDays(1);
                     Valor -= DiasMes;
+                    RestarDias -= DiasMes;
                 }
 
                 tbDatos.AddFraccionFechaRow(FrecFechaIni, FrecFechaFin, RestarDias);
@@ -768,6 +769,7 @@ namespace EvbeLio.CL.BD
                     tbDatos.AddFraccionFechaRow(FrecFechaIni, Aux, DiasMes);
 
                     FrecFechaIni = Aux.AddDays(1);
+                    RestarDias -= DiasMes;
                 }
 
                 tbDatos.AddFraccionFechaRow(FrecFechaIni, FrecFechaFin, RestarDias);
