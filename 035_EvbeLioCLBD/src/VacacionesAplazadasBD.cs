@@ -268,7 +268,7 @@ namespace EvbeLio.CL.BD
         public IDbCommand CargarFiltro(string NumVinculacion)
         {
             IDbCommand dcSel;
-            using (dcSel = Motor.CrearCommand(cnBD))
+            dcSel = Motor.CrearCommand(cnBD);
             {
                 // An empty string adds no link filter.
                 if (NumVinculacion != "")
