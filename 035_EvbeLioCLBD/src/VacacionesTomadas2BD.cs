@@ -241,7 +241,7 @@ private IDbCommand dcSel;
         {
             using (IDbCommand dcUpdO = Motor.CrearCommand(cnBD))
             {
-                string Entidad = " NumVinculacion=" + NumVinculacion.ToString() + " Proceso=" + Proceso.ToString() + " Observaciones=" + observaciones.ToString();
+                string Entidad = " NumVinculacion=" + NumVinculacion.ToString() + " Proceso=" + Proceso.ToString() + " Observaciones=" + Convert.ToString(observaciones);
                 dcUpdO.CommandText = "Update VacacionesTomadas_TCL set  " +
                  " Observaciones =" + Motor.CrearParam(dcUpdO, "Observaciones") +
                  " where " +
@@ -252,7 +252,7 @@ private IDbCommand dcSel;
 #endif
                 Motor.ValorParam(dcUpdO, "NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcUpdO, "Proceso", Proceso);
-                Motor.ValorParam(dcUpdO, "Observaciones", observaciones);
+                Motor.ValorParam(dcUpdO, "Observaciones", observaciones ?? DBNull.Value);
                 Motor.EjecutarNoQuery(dcUpdO);
 
 #if !Personas
@@ -664,7 +664,7 @@ private IDbCommand dcSel;
 
                     using (IDataReader dr = dcDatos.ExecuteReader())
                     {
-                        if (dr.Read())
+                        while (dr.Read())
                         {
                             DateTime ValeSejh;
                             DateTime ParametroDateudf = default(DateTime);
@@ -674,7 +674,7 @@ private IDbCommand dcSel;
                             if (!(Romansito == DBNull.Value))
                             {
                                 ParametroDateudf = dr.GetDateTime(1);
-                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin <= ParametroDateudf))
+                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ValeSejh) && ((DateTime)FechaFin <= ParametroDateudf))
                                 {
                                     return true;
                                 }
@@ -736,7 +736,7 @@ private IDbCommand dcSel;
                             if (!(Romansito == DBNull.Value))
                             {
                                 ParametroDateudf = dr.GetDateTime(1);
-                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin <= ParametroDateudf))
+                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ValeSejh) && ((DateTime)FechaFin <= ParametroDateudf))
                                 {
                                     return true;
                                 }
@@ -970,7 +970,7 @@ private IDbCommand dcSel;
                             if (!(Romansito == DBNull.Value))
                             {
                                 ParametroDateudf = dr.GetDateTime(1);
-                                if (FechaIni <= ValeSejh && FechaFin <= ParametroDateudf)
+                                if (FechaIni <= ValeSejh && FechaFin >= ValeSejh && FechaFin <= ParametroDateudf)
                                 {
                                     return true;
                                 }
@@ -1134,10 +1134,10 @@ private IDbCommand dcSel;
                                      NUMVINCULACION = " + NumVinculacion.ToString() + @"
                                      AND PERIODO = " + Periodo.ToString();
                 SeleccionarAuditoria(NumVinculacion, Periodo);
-                var despues = Motor.Auditoria.SerializarJson(dsVacacionesTomadas2.Tables["VACACIONESDERECHO"]);
+                var antes = Motor.Auditoria.SerializarJson(dsVacacionesTomadas2.Tables["VACACIONESDERECHO"]);
                 Motor.EjecutarNoQuery(dcVacaDerecho);
                 SeleccionarAuditoria(NumVinculacion, Periodo);
-                var antes= Motor.Auditoria.SerializarJson(dsVacacionesTomadas2.Tables["VACACIONESDERECHO"]);
+                var despues= Motor.Auditoria.SerializarJson(dsVacacionesTomadas2.Tables["VACACIONESDERECHO"]);
                 Motor.Auditoria.Pista(NumVinculacion,"CL", "VacacionesTomadas","U", antes, despues); 
             }
            
