@@ -148,13 +148,16 @@ namespace EvbeLio.CL.BD
             Motor.Seguridad.Permiso("VacacionesTomadas", "I");
 
             //  Borra anteriores temporales de proceso retroactivo que no se hayan hecho
+            Motor.EjecutarNoQuery("Delete from VacacionesTomadasDet_TCL where Numvinculacion=" + NumVinculacion.ToString() +
+                " and exists( select  * from VacacionesTomadas_TCL V where Estado='R' and V.Numvinculacion=VacacionesTomadasDet_TCL.Numvinculacion " +
+                " and   V.Proceso=VacacionesTomadasDet_TCL.Proceso)");
             Motor.EjecutarNoQuery("Delete from VacacionesTomadas_TCL where Estado='R' and Numvinculacion=" + NumVinculacion.ToString());
 
 
             // The cleanup above removes every Estado 'R' header of this NumVinculacion, whatever
             // its Proceso, before the new row goes in. An insert with Estado 'R' therefore leaves
             // that row as the only one in that state. The detail rows of the removed headers are
-            // not deleted here.
+            // deleted just before them.
             Motor.ValorParam(dcIns, "NumVinculacion", NumVinculacion);
             Motor.ValorParam(dcIns, "Proceso", Proceso);
             Motor.ValorParam(dcIns, "Estado", Estado);
