@@ -111,7 +111,7 @@ namespace EvbeLio.CL.BD
 		{
 			IDbCommand dcFiltro;
 
-			using(dcFiltro = Motor.CrearCommand(cnBD))
+			dcFiltro = Motor.CrearCommand(cnBD);
 			{
 			
 				// Each condition starts with " AND ", so the text is meant to follow an existing
