@@ -35,6 +35,6 @@ namespace  FendaNo.Comun.Enums
         public static TablaMaestraEnum Factor_MFM = new TablaMaestraEnum(4, "CODFACTOR");
         public static TablaMaestraEnum Alerta_MFM = new TablaMaestraEnum(5, "CODALERTA");
         public static TablaMaestraEnum PagoPrestacion_MFM = new TablaMaestraEnum(6, "CODPRESTACIONECONOMICA");
-        public static TablaMaestraEnum Buscar_MH = new TablaMaestraEnum(6, "CODBUSCAR");
+        public static TablaMaestraEnum Buscar_MH = new TablaMaestraEnum(7, "CODBUSCAR");
     }
 }
