@@ -361,7 +361,7 @@ namespace FendaNo.Comun
 
         public static bool EsConsultaValida(string consulta)
         {
-            consulta = consulta.ToUpperInvariant();
+            consulta = Regex.Replace(consulta.ToUpperInvariant(), @"[\s(]", " ");
 
             return !(consulta.Contains("INSERT ") || consulta.Contains("UPDATE ") ||
                      consulta.Contains("DELETE ") || consulta.Contains("CREATE ") ||

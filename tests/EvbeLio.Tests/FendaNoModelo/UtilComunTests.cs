@@ -21,6 +21,7 @@ namespace EvbeLio.Tests.FendaNoModelo
         [InlineData("select deleted from t", true)]       // a word that only starts like DELETE passes
         [InlineData("select 1; delete from t", false)]    // case does not matter
         [InlineData("EXEC SP_X", false)]
+        [InlineData("UPDATE\nT SET A = 1", false)]  // a line break after the keyword counts too
         public void EsConsultaValida_rechaza_escrituras(string consulta, bool esperado)
         {
             Assert.Equal(esperado, Util.EsConsultaValida(consulta));
