@@ -237,7 +237,7 @@ namespace EvbeLio.PE.Proceso
             List<AuxilioActoDetItem_M> auxilioActoDetLista = _auxilioActoBD.SeleccionarAuxilioActoDetLista(modelo.CodAuxilioActo);
             parametros.Add("Proyeccion", auxilioActoDetLista?.FirstOrDefault(x=>x.AuxilioActoFlujo.ORDENPASO == 1)?.AuxilioActoDet?.USUARIO ?? "Proyeccion");
             parametros.Add("RevisionJuridica", auxilioActoDetLista?.FirstOrDefault(x => x.AuxilioActoFlujo.ORDENPASO == 2)?.AuxilioActoDet?.USUARIO ?? "RevisionJuridica");
-            parametros.Add("RevisionAdministrativa", auxilioActoDetLista?.FirstOrDefault(x => x.AuxilioActoFlujo.ORDENPASO == 2)?.AuxilioActoDet?.USUARIO ?? "RevisionAdministrativa");
+            parametros.Add("RevisionAdministrativa", auxilioActoDetLista?.FirstOrDefault(x => x.AuxilioActoFlujo.ORDENPASO == 3)?.AuxilioActoDet?.USUARIO ?? "RevisionAdministrativa");
 
             _auxilioActoBD.InsertarAuxilioActoAceptacion(modelo, auxilioActoFlujoSiguiente, auxilioActo, parametros, resultado.CODREPORTE);
 

@@ -321,11 +321,11 @@ namespace EvbeLio.PE.Proceso
 
             Dictionary<string, string> usuario = new Dictionary<string, string>();
             List<PensionActoDetItem_M> pensionActoDetLista = _pensionActoBD.SeleccionarPensionActoDetLista(modelo.CodPensionActo);
-            // Users of steps 1 and 2 go into the document data. A missing step falls back to the
+            // Users of steps 1 to 3 go into the document data. A missing step falls back to the
             // key name itself, for example "Proyeccion".
             usuario.Add("Proyeccion", pensionActoDetLista?.FirstOrDefault(x => x.PensionActoFlujo.ORDENPASO == 1)?.PensionActoDet?.USUARIO ?? "Proyeccion");
             usuario.Add("RevisionJuridica", pensionActoDetLista?.FirstOrDefault(x => x.PensionActoFlujo.ORDENPASO == 2)?.PensionActoDet?.USUARIO ?? "RevisionJuridica");
-            usuario.Add("RevisionAdministrativa", pensionActoDetLista?.FirstOrDefault(x => x.PensionActoFlujo.ORDENPASO == 2)?.PensionActoDet?.USUARIO ?? "RevisionAdministrativa");
+            usuario.Add("RevisionAdministrativa", pensionActoDetLista?.FirstOrDefault(x => x.PensionActoFlujo.ORDENPASO == 3)?.PensionActoDet?.USUARIO ?? "RevisionAdministrativa");
 
             // pensionResultado is dereferenced here, so a result row must exist for the case
             // before acceptance.

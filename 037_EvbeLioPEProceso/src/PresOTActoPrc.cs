@@ -377,7 +377,7 @@ namespace EvbeLio.PE.Proceso
             // order.
             suscritosFirma.Add("Proyeccion", actoDetLista?.FirstOrDefault(x => x.PresOTActoFlujo.ORDENPASO == 1)?.PresOTActoDet?.USUARIO ?? "Proyeccion");
             suscritosFirma.Add("RevisionJuridica", actoDetLista?.FirstOrDefault(x => x.PresOTActoFlujo.ORDENPASO == 2)?.PresOTActoDet?.USUARIO ?? "RevisionJuridica");
-            suscritosFirma.Add("RevisionAdministrativa", actoDetLista?.FirstOrDefault(x => x.PresOTActoFlujo.ORDENPASO == 2)?.PresOTActoDet?.USUARIO ?? "RevisionAdministrativa");
+            suscritosFirma.Add("RevisionAdministrativa", actoDetLista?.FirstOrDefault(x => x.PresOTActoFlujo.ORDENPASO == 3)?.PresOTActoDet?.USUARIO ?? "RevisionAdministrativa");
 
             
             // A result row must exist for the prestation, because CODREPORTE is read without a

@@ -425,7 +425,7 @@ namespace EvbeLio.PE.Proceso
             dicDetalleGenerados.Add("RevisionJuridica", trasladoActoDetLista
                 ?.FirstOrDefault(x => x.TrasladoActoFlujo.ORDENPASO == 2)?.TrasladoActoDet?.USUARIO ?? "RevisionJuridica");
             dicDetalleGenerados.Add("RevisionAdministrativa", trasladoActoDetLista
-                ?.FirstOrDefault(x => x.TrasladoActoFlujo.ORDENPASO == 2)?.TrasladoActoDet?.USUARIO ?? "RevisionAdministrativa");
+                ?.FirstOrDefault(x => x.TrasladoActoFlujo.ORDENPASO == 3)?.TrasladoActoDet?.USUARIO ?? "RevisionAdministrativa");
             // The acceptance is recorded before the prestación is advanced, and only a continuing
             // request advances it.
             _trasladoActoBD.InsertarTrasladoActoAceptacion(modelo, pasoFlujoSiguiente, trasladoActo, dicDetalleGenerados, resultado.CODREPORTE);
