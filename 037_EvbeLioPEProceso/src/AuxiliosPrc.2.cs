@@ -190,9 +190,9 @@ namespace EvbeLio.PE.Proceso
             // catalog steps 1 to 5 and a last recorded step of 3, placeholders are added for 4 and
             // 5.
             var ultimoPasoExistente = procesos.LastOrDefault();
-            if (procesoPasos.Any(x => x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
+            if (procesoPasos.Any(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
             {
-                foreach (var faltante in procesoPasos.Where(x => x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
+                foreach (var faltante in procesoPasos.Where(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
                 {
                     modelo.ProcesoPasos.Add(new ProcesoPasoAuxilio
                     {

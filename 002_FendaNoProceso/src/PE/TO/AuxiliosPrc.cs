@@ -620,9 +620,9 @@ namespace FendaNo.Proceso.PE.TO
             // Flow steps whose code is above the last existing step are appended with Existe
             // false, so the flow shows what is still pending.
             var ultimoPasoExistente = procesoPrestacionLista.LastOrDefault();
-            if (proceso.Any(x => x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
+            if (proceso.Any(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
             {
-                foreach (var item in proceso.Where(x => x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
+                foreach (var item in proceso.Where(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
                 {
 
                     modelo.ProcesoPasos.Add(new ProcesoPasoAuxilio_TO()
