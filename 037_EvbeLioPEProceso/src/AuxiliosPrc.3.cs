@@ -106,8 +106,8 @@ namespace EvbeLio.PE.Proceso
             if (humanoAppId == HumanoAppEnum.HumanoWeb.Id)
                 PrestacionEconomicaPrc.ValidarPermiso(Motor, AuxilioAsignacionEnum.GestionarAuxilios.Nombre, "S");
 
-            if (codEstadoPaso != EstadoPasoAuxilioEnum.Rechazado.Id || codEstadoPaso != EstadoPasoAuxilioEnum.Resuelto.Id
-                || codEstadoPaso != EstadoPasoAuxilioEnum.Devuelto.Id)
+            if (codEstadoPaso != EstadoPasoAuxilioEnum.Rechazado.Id && codEstadoPaso != EstadoPasoAuxilioEnum.Resuelto.Id
+                && codEstadoPaso != EstadoPasoAuxilioEnum.Devuelto.Id)
             {
                 // With BLOESC_AUX set to "S", any open escalation on the employee or on the
                 // request blocks the change. The employee is checked first.
