@@ -386,7 +386,7 @@ namespace EvbeLio.PE.Proceso
                 throw new ApplicationException("La fecha de nacimiento no puede ser mayor a la fecha actual");
 
             //Verificar que sea mayor a 18 para ciertos tipo documento
-            if (!tiposDocumentoMenorDeEdad.Contains(modelo.CodTipoDocumento) && modelo.FechaNacimiento.AddYears(17) > DateTime.Today)
+            if (!tiposDocumentoMenorDeEdad.Contains(modelo.CodTipoDocumento) && modelo.FechaNacimiento.AddYears(18) > DateTime.Today)
                 throw new ApplicationException("La edad mínima para este Tipo de Documento es 18 años.");
 
             // Verificar que sea mayor o igual a 18 años para algunos tipos de documento
@@ -424,7 +424,7 @@ namespace EvbeLio.PE.Proceso
                 throw new ApplicationException("La fecha de nacimiento no puede ser mayor a la fecha actual");
 
             //Verificar que sea mayor a 18 para ciertos tipo documento
-            if (!tiposDocumentoMenorDeEdad.Contains(modelo.CodTipoDocumento) && modelo.FechaNacimiento.AddYears(17) > DateTime.Today)
+            if (!tiposDocumentoMenorDeEdad.Contains(modelo.CodTipoDocumento) && modelo.FechaNacimiento.AddYears(18) > DateTime.Today)
                 throw new ApplicationException("La edad mínima para este Tipo de Documento es 18 años.");
 
             // Verificar que sea mayor o igual a 18 años para algunos tipos de documento

@@ -68,6 +68,19 @@ namespace EvbeLio.Tests.PEProceso
             }
         }
 
+        // A beneficiary with an adult document type must be 18: at 17 both the new and the updated beneficiary are refused
+        // before the database is read.
+        [Fact]
+        public void El_beneficiario_de_17_anios_con_documento_de_adulto_se_rechaza()
+        {
+            var modelo = new EvbeLio.PE.Modelo.AuxilioBeneficiario_M { CodTipoDocumento = 1m, FechaNacimiento = DateTime.Today.AddYears(-18).AddDays(10) };
+            using (var p = new AuxiliosPrc(SinServidor.NuevoMotor()))
+            {
+                Assert.Equal("La edad mínima para este Tipo de Documento es 18 años.", Assert.Throws<ApplicationException>(() => p.GuardarBeneficiario(modelo)).Message);
+                Assert.Equal("La edad mínima para este Tipo de Documento es 18 años.", Assert.Throws<ApplicationException>(() => p.ActualizarBeneficiario(modelo)).Message);
+            }
+        }
+
         // The aid flow table: a settlement resolved in Liquidacion goes on to its validation, not to the answer.
         [Fact]
         public void La_liquidacion_resuelta_pasa_a_su_validacion()

@@ -1178,9 +1178,8 @@ namespace FendaNo.Proceso.PE.TO
                 throw new ApplicationException("La fecha de nacimiento no puede ser mayor a la fecha actual");
 
             // Document types 5 and 6 are for minors: they are refused once the 18th birthday has
-            // passed. All other types are refused while birth date plus 17 years is still after
-            // today.
-            if (!tipoDocBeneficiariosMenores.Contains(modelo.CodTipoDocumento) && modelo.FechaNacimiento.AddYears(17) > DateTime.Today)
+            // passed. All other types are refused before the 18th birthday.
+            if (!tipoDocBeneficiariosMenores.Contains(modelo.CodTipoDocumento) && modelo.FechaNacimiento.AddYears(18) > DateTime.Today)
                 throw new ApplicationException("La edad mínima para este Tipo de Documento es 18 años.");
 
             if (tipoDocBeneficiariosMenores.Contains(modelo.CodTipoDocumento) && modelo.FechaNacimiento.AddYears(18) < DateTime.Today)
