@@ -449,7 +449,7 @@ namespace EvbeLio.PE.Proceso
             var actoDetallles = _bonoActoBD.SeleccionarBonoActoDetLista(modelo.CodBonoActo);
             entidadCorreo.Add("Proyeccion", actoDetallles?.FirstOrDefault(x => x.BonoActoFlujo.ORDENPASO == 1)?.BonoActoDet?.USUARIO ?? "Proyeccion");
             entidadCorreo.Add("RevisionJuridica", actoDetallles?.FirstOrDefault(x => x.BonoActoFlujo.ORDENPASO == 2)?.BonoActoDet?.USUARIO ?? "RevisionJuridica");
-            entidadCorreo.Add("RevisionAdministrativa", actoDetallles?.FirstOrDefault(x => x.BonoActoFlujo.ORDENPASO == 2)?.BonoActoDet?.USUARIO ?? "RevisionAdministrativa");
+            entidadCorreo.Add("RevisionAdministrativa", actoDetallles?.FirstOrDefault(x => x.BonoActoFlujo.ORDENPASO == 3)?.BonoActoDet?.USUARIO ?? "RevisionAdministrativa");
 
             // The acceptance is recorded before any step change, using the next step worked out
             // above (null on the last step) and the report code of the bond result.
