@@ -742,7 +742,7 @@ namespace EvbeLio.PE.Proceso
             try
             {
                 Motor.Seguridad.Permiso("CoordinarBonosHW", "S");
-                coordinador = false;
+                coordinador = true;
             }
             catch
             {
