@@ -109,7 +109,10 @@ namespace EvbeLio.PE.Proceso
 
                 // With validar false only this entity comparison is skipped; the age and
                 // certificate checks below still run.
-                if (ultimoTraslado.CODENTIDAD != codEntidad && validar)
+                if (ultimoTraslado == null && validar)
+                    throw new ApplicationException("No se encontró una vinculación anterior del funcionario en las entidades con conexión activa.");
+
+                if (validar && ultimoTraslado.CODENTIDAD != codEntidad)
                     throw new ApplicationException("Él trasladó no se puede hacer en esta entidad porque no es la última donde estuvo cotizando tiempo de servicios.");
 
                 ValidarEdadBonosTraslados(validar, codEmpleado);
