@@ -380,13 +380,13 @@ namespace EvbeLio.PE.Proceso
                 _prestacionEconomicaPrc.EditarPrestacionAsignacion(prestacionAsignacion);
             }
 
-            // DEVOLUCION as the current step finishes the request: FINALIZADO, APROBADO, INACTIVO,
-            // with the approval date stamped. Any other current step sends it back to SOLIICTUD as
+            // Any current step but DEVOLUCION finishes the request: FINALIZADO, APROBADO, INACTIVO,
+            // with the approval date stamped. DEVOLUCION sends it back to SOLIICTUD as
             // DEVUELTA and leaves it in EJECUCION.
-            var certificacionPaso = estadoPasoActual == EnumEstadoPaso.DEVOLUCION ? CertificacionCesPasoEnum.FINALIZADO : CertificacionCesPasoEnum.SOLIICTUD;
-            var certificacionEstado = estadoPasoActual == EnumEstadoPaso.DEVOLUCION ? CertificacionCesEstadoEnum.APROBADO : CertificacionCesEstadoEnum.DEVUELTA;
-            var estadoPaso = estadoPasoActual == EnumEstadoPaso.DEVOLUCION ? EnumEstadoPaso.INACTIVO : EnumEstadoPaso.EJECUCION;
-            var actualizarFechaAprobacion = estadoPasoActual == EnumEstadoPaso.DEVOLUCION;
+            var certificacionPaso = estadoPasoActual != EnumEstadoPaso.DEVOLUCION ? CertificacionCesPasoEnum.FINALIZADO : CertificacionCesPasoEnum.SOLIICTUD;
+            var certificacionEstado = estadoPasoActual != EnumEstadoPaso.DEVOLUCION ? CertificacionCesEstadoEnum.APROBADO : CertificacionCesEstadoEnum.DEVUELTA;
+            var estadoPaso = estadoPasoActual != EnumEstadoPaso.DEVOLUCION ? EnumEstadoPaso.INACTIVO : EnumEstadoPaso.EJECUCION;
+            var actualizarFechaAprobacion = estadoPasoActual != EnumEstadoPaso.DEVOLUCION;
 
             AgregarProcesoPaso(codPrestacionEconomica, estadoPasoActual, certificacionPaso, certificacionEstado, estadoPaso, false, null, false, actualizarFechaAprobacion);
 
