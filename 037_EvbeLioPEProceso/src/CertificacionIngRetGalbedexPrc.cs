@@ -139,6 +139,7 @@ namespace EvbeLio.PE.Proceso
                     if (filtro.UsuarioExterno is null) break;
                     return _certificacionIngRetGalbedexBD.ObtenerPensionadoPorRepresentante(filtro.UsuarioExterno.UsuarioExterno.NUMERODOCUMENTO, filtro.UsuarioExterno.UsuarioExterno.CODTIPODOCUMENTO);
                 case EnumTipoPersonaFiltroCertIngRet.DocenteProvisional:
+                    if (filtro.UsuarioExterno is null) throw new ApplicationException("No se encontró un usuario externo para el filtro de certificados");
                     return _certificacionIngRetGalbedexBD.ObtenerPensionadoPorBeneficiario(filtro.UsuarioExterno.UsuarioExterno.CODTIPODOCUMENTO, filtro.UsuarioExterno?.UsuarioExterno.NUMERODOCUMENTO);
             }
             throw new ApplicationException("Tipo de persona no reconocido");
