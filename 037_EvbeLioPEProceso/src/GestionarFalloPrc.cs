@@ -139,7 +139,7 @@ namespace EvbeLio.PE.Proceso
                     gestionaFalloViewModel.CodDependienteEconomicoBenef = Convert.ToDecimal(prestacionFallo.DEPENDIENTEECONOMICO);
                     gestionaFalloViewModel.CodTipoFallo = prestacionFallo.CODTIPOFALLO;
                     gestionaFalloViewModel.Nombre1Apoderado = prestacionFallo.NOMBRE1APODERADO;
-                    gestionaFalloViewModel.Nombre2Apoderado = prestacionFallo.NOMBRE1APODERADO;
+                    gestionaFalloViewModel.Nombre2Apoderado = prestacionFallo.NOMBRE2APODERADO;
                     gestionaFalloViewModel.Apellido1Apoderado = prestacionFallo.APELLIDO1APODERADO;
                     gestionaFalloViewModel.Apellido2Apoderado = prestacionFallo.APELLIDO2APODERADO;
                     gestionaFalloViewModel.NumeroTarjetaApoderado = prestacionFallo.NUMTARJETAPROFESIONALAPODERADO;
