@@ -6,7 +6,7 @@
 <asp:Label ID="lblMensajes" runat="server" />
 <asp:DropDownList ID="ddlCodActividad" runat="server" />
 <asp:Label ID="lblEquipo" runat="server" />
-<asp:DropDownList ID="ddlRelacion" runat="server" />
+<asp:DropDownList ID="ddlRelacion" runat="server"><asp:ListItem Value="E">Empleado</asp:ListItem><asp:ListItem Value="F">Familiar</asp:ListItem></asp:DropDownList>
 <asp:DropDownList ID="ddlTipoDoc" runat="server" />
 <asp:TextBox ID="txtNumDocParticipante" runat="server" />
 <asp:TextBox ID="txtParticipante" runat="server" />
