@@ -354,7 +354,7 @@ namespace EvbeLio.PE.Proceso
                     liquidacionFactorDetalle.PrioridadEmbargoFecha = novPeriodica.Embargo.FECHACREACION;
                     liquidacionFactorDetalle.ValorTotal = novPeriodica.Embargo.VALORTOTAL.GetValueOrDefault();
                     liquidacionFactorDetalle.ValorAcumulado = novPeriodica.Embargo.VALORACUMULADO.GetValueOrDefault();
-                    liquidacionFactorDetalle.PorcentajeLimite = novPeriodica.EmbargoSubTipo.PORCENTAJELIMITE;
+                    liquidacionFactorDetalle.PorcentajeLimite = novPeriodica.EmbargoSubTipo?.PORCENTAJELIMITE;
                 }
 
                 _liquidacionLista.Add(liquidacionFactorDetalle);
@@ -1174,17 +1174,17 @@ namespace EvbeLio.PE.Proceso
 
                             case "year":
                                 s15 = (DateTime)stk.Pop();
-                                stk.Push(s15.Year);
+                                stk.Push((decimal)s15.Year);
                                 break;
 
                             case "mes":
                                 s15 = (DateTime)stk.Pop();
-                                stk.Push(s15.Month);
+                                stk.Push((decimal)s15.Month);
                                 break;
 
                             case "dia":
                                 s15 = (DateTime)stk.Pop();
-                                stk.Push(s15.Day);
+                                stk.Push((decimal)s15.Day);
                                 break;
 
                             case "diferenciadias":
@@ -1837,7 +1837,7 @@ namespace EvbeLio.PE.Proceso
             //***** Reglas para promedio de días
             string promedioDiasRegla = "";
 
-            if (valorConceptoFraccionLista != null || valorConceptoFraccionLista.Any())
+            if (valorConceptoFraccionLista != null && valorConceptoFraccionLista.Any())
             {
                 var fechaTemp = fechaIniLiq;
 
@@ -2227,7 +2227,7 @@ namespace EvbeLio.PE.Proceso
                 m1 = (decimal)_funciones[szToken];
             else
             {
-                var novPeriodica = _novPeriodicaLista?.FirstOrDefault(x => x.NovPeriodica.CODNOVPERIODICA == _liquidacionItem.CodNovPeriodica);
+                var novPeriodica = _novPeriodicaLista?.FirstOrDefault(x => x.NovPeriodica.CODFACTOR == codFactor);
                 if (novPeriodica != null)
                     m1 = novPeriodica.NovPeriodica.VALOR.GetValueOrDefault();
 

@@ -1899,9 +1899,8 @@ namespace EvbeLio.PE.Proceso
                 var codEmbargo = item.Embargo.CODEMBARGO;
                 var valorTotal = item.Embargo.VALORTOTAL ?? 0;
                 var valorAcumulado = item.Embargo.VALORACUMULADO ?? 0;
-                // An item that carries an Embargo is expected to carry its EmbargoSubTipo too,
-                // since the limit percentage is read from it.
-                var porcentajeLimite = item.EmbargoSubTipo.PORCENTAJELIMITE;
+                // A garnishment whose subtype is missing has no limit percentage.
+                var porcentajeLimite = item.EmbargoSubTipo?.PORCENTAJELIMITE;
 
                 //Máximo disponible para GALBEDEX
                 if (!_acumuladoEmbargos.ContainsKey(codEmbargo)) _acumuladoEmbargos.Add(codEmbargo, 0);
