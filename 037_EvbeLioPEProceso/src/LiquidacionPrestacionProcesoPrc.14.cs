@@ -24,15 +24,15 @@ namespace EvbeLio.PE.Proceso
             DateTime fechaFin;
             ValorPeriodoFactor_M itemTemp;
             DateTime fechaIniFraccion, fechaIniMesesAtras, fechaFinUltimoMes, fechaIniUltimoMes;
-            string nombreFuncion = string.Format(string.Format("Bonipeg({0},{1},{2})", mesesAtras, codConceptoBase, completarDias));
+            string nombreFuncion = string.Format(string.Format("Bonipeg({0},{1},{2}{3})", mesesAtras, codConceptoBase, completarDias, esRetiro ? ",Retiro" : ""));
             decimal res;
             string bonipeg = "BONIPEG";
             List<HistoriaSalConsolidada_MPP> listaHistoria;
 
             #endregion
 
-            // Results are cached by a key built from mesesAtras, codConceptoBase and
-            // completarDias, so repeated calls skip the database. Zero results are cached as well.
+            // Results are cached by a key built from mesesAtras, codConceptoBase, completarDias
+            // and esRetiro, so repeated calls skip the database. Zero results are cached as well.
             if (_funciones.ContainsKey(nombreFuncion))
                 return (decimal)_funciones[nombreFuncion];
 
