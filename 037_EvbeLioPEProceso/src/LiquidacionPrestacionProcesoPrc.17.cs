@@ -123,7 +123,7 @@ namespace EvbeLio.PE.Proceso
 
                 // History ran out before 360 days, so the shorter block is still recorded with its
                 // own value.
-                if (IDENTIFICACION360DIASB2 < 360)
+                if (IDENTIFICACION360DIASB2 < 360 && FRACCIONERVALORES.Any())
                 {
                     FECHAINIFRACCION = FRACCIONERVALORES.Min(x => x.FechaIni);
                     var LST_HISTORIASALARIAL_FECHAFRACC2 = LST_HISTORIASALARIAL.Where(x => x.FECHAFIN >= FECHAINIFRACCION && x.FECHAFIN <= BONIPEG.FECHAFIN && (esBONIPEG2018 || x.FECHAFIN.Year > 2018)).ToList();

@@ -198,7 +198,7 @@ namespace EvbeLio.PE.Proceso
                     }
                 }
                 //un bonipeg con menos de 360 dias
-                if (diasEven < 360)
+                if (diasEven < 360 && fraccionPeriodoValor.Any())
                 {
                     fechaIniFraccion = fraccionPeriodoValor.Min(x => x.FechaIni);
                     var valorFraccion360 = eHistoriaSalConsolidadaBase.Where(
