@@ -239,10 +239,10 @@ namespace EvbeLio.PE.Proceso
                 {
                     var diasEven = fraccionPeriodoValor.Where(x => x.Fecha.Year == periodo)?.Sum(x => x.DiasValidos) ?? 0;
                     decimal eValor = fraccion360.Valor;
-                    valorConIPC = eValor;
+                    valorConIPC = 0;
 
-                    // A year with no valid days keeps the unindexed fraction value. Its Dias stays
-                    // 0, so its ValorFinal later comes to 0.
+                    // A year with no valid days keeps the unindexed fraction value in Valor, with
+                    // ValorConIPC at 0. Its Dias stays 0, so its ValorFinal later comes to 0.
                     if (diasEven > 0)
                     {
                         // For example, a value of 1,200,000 with 180 days in the year gives
