@@ -43,6 +43,7 @@ namespace EvbeLio.PE.Proceso {
                 if (_fallo.CalculoIntereses.PrestacionInteresLiqLista == null || !_fallo.CalculoIntereses.PrestacionInteresLiqLista.Any(x => x.CONCEPTOVALOR == codConceptoValor && x.CODCASO == codPrestacionCaso && x.VALOR == valor))
                 {
                     if (_fallo.CalculoIntereses.PrestacionInteresLista == null) _fallo.CalculoIntereses.PrestacionInteresLista = new List<Intereses_MCL>();
+                    if (_fallo.CalculoIntereses.PrestacionInteresLiqLista == null) _fallo.CalculoIntereses.PrestacionInteresLiqLista = new List<InteresesLiquidacion_MCL>();
                     var prestacionInteres = _fallo.CalculoIntereses.PrestacionInteresLista;
                     var codPrestacion = _fallo.PrestacionFallo.CODPRESTACION;
                     var codEmpleado = _fallo.PrestacionFallo.CODEMPLEADO ?? throw new ApplicationException("La prestación no presenta codEmpleado la cual es obligatoria para el cálculo de intereses");
@@ -160,7 +161,8 @@ namespace EvbeLio.PE.Proceso {
 
                 var intLiq = this.ConstruirInteresLiq(codPrestacion, codEmpleado, codCasoPrestacion, codConceptoValor, consecutivo1, consecutivo2++, interes, valorAprox, fechaActual, tasa, tasaDiaria, interesDia, interes_acumulado);
                 listaInteresesLiq.Add(intLiq);
-                writer?.WriteLine( $"003;{interes.CODINTERESES};{++numInteres};{intLiq.VALOR};{intLiq.FECHA:yyyy-MM-dd};" +
+                numInteres++;
+                writer?.WriteLine( $"003;{interes.CODINTERESES};{numInteres};{intLiq.VALOR};{intLiq.FECHA:yyyy-MM-dd};" +
                                     $"{intLiq.CODTIPOTASA};{intLiq.TASA};{intLiq.TASADIARIA};" +
                                     $"{intLiq.INTERESDIA};{intLiq.INTERESACUMULADO}");
                 // Only the first and last rows of the range are written to the database. Every row
@@ -196,7 +198,8 @@ namespace EvbeLio.PE.Proceso {
 
                 var intLiq = this.ConstruirInteresLiq(codPrestacion, codEmpleado, codCasoPrestacion, codConceptoValor, consecutivo1, consecutivo2++, interes, valorAprox, fechaFinRango, tasa, tasaMensual, interesMes, interes_acumulado);
                 listaInteresesLiq.Add(intLiq);
-                writer?.WriteLine($"003;{interes.CODINTERESES};{++numInteres};" +
+                numInteres++;
+                writer?.WriteLine($"003;{interes.CODINTERESES};{numInteres};" +
                                     $"{intLiq.VALOR};{fechaActual:yyyy-MM-dd};{intLiq.FECHA:yyyy-MM-dd};" +
                                     $"{intLiq.CODTIPOTASA};{intLiq.TASA};{intLiq.TASADIARIA};" +
                                     $"{intLiq.INTERESDIA};{intLiq.INTERESACUMULADO}");
