@@ -1602,14 +1602,14 @@ namespace EvbeLio.PE.Proceso
             decimal total = _bdLiquidacionFactorDetalle.PromedioValorFechaUltimo(_codEmpleado, codConcepto, "H", new DateTime(fechaIniUltimoMes.Year, fechaIniUltimoMes.Month, 1), fechaIniUltimoMes, fechaIniIncluir, fechaFinIncluir);
 
             // From 2023-05-31 the three-month window starts on 2023-03-01.
-            DateTime fecha3Meses = fechaIniUltimoMes.AddMonths(-3).AddDays(1);
+            DateTime fecha3Meses = fechaIniUltimoMes.AddDays(1).AddMonths(-3);
             decimal promedio = _bdLiquidacionFactorDetalle.PromedioValorFechaUltimo(_codEmpleado, codConcepto, "H", fecha3Meses, fechaIniUltimoMes, fechaIniIncluir, fechaFinIncluir);
 
             // If the three-month average equals the last month's value, that value stands;
             // otherwise the 12-month average from 2022-06-01 is used.
             if (promedio != total)
             {
-                DateTime fecha12Meses = fechaIniUltimoMes.AddMonths(-12).AddDays(1);
+                DateTime fecha12Meses = fechaIniUltimoMes.AddDays(1).AddMonths(-12);
                 promedio = _bdLiquidacionFactorDetalle.PromedioValorFechaUltimo(_codEmpleado, codConcepto, "H", fecha12Meses, fechaIniUltimoMes, fechaIniIncluir, fechaFinIncluir);
             }
             return promedio;
@@ -1791,14 +1791,14 @@ namespace EvbeLio.PE.Proceso
 
                 primerPromedio = _bdLiquidacionFactorDetalle.PromedioValorFechaSuma(_codEmpleado, codConcepto, "H", new DateTime(fechaIniUltimoMes.Value.Year, fechaIniUltimoMes.Value.Month, 1), fechaIniUltimoMes.Value);
 
-                fechaIni3Meses = fechaIniUltimoMes.Value.AddMonths(-3).AddDays(1);
+                fechaIni3Meses = fechaIniUltimoMes.Value.AddDays(1).AddMonths(-3);
                 promedio3 = _bdLiquidacionFactorDetalle.PromedioValorFechaSuma(_codEmpleado, codConcepto, "H", fechaIni3Meses, fechaIniUltimoMes.Value);
 
                 if (promedio3 == primerPromedio)
                     promedio = primerPromedio;
                 else
                 {
-                    fechaFin2 = fechaIniUltimoMes.Value.AddMonths(-12);
+                    fechaFin2 = fechaIniUltimoMes.Value.AddDays(1).AddMonths(-12).AddDays(-1);
                     fechaIni3Meses = fechaFin2.Value.AddDays(1);
 
                     promedio3 = _bdLiquidacionFactorDetalle.PromedioValorFechaSuma(_codEmpleado, codConcepto, "H", fechaIni3Meses, fechaIniUltimoMes.Value);

@@ -608,7 +608,7 @@ namespace EvbeLio.PE.Proceso
             resultado = _bdLiquidacionFactorDetalle.PromedioValorFechaUltimo(this._codEmpleado, codConcepto, "H", new DateTime(fechaFinCerrado.Year, fechaFinCerrado.Month, 1), fechaFinCerrado, fechaIniExcluir, fechaFinExcluir);
 
             // Obtenemos la primera fecha de los últimos 3 meses cerrados
-            DateTime fechaIni90Dias = fechaFinCerrado.AddMonths(-3).AddDays(1);
+            DateTime fechaIni90Dias = fechaFinCerrado.AddDays(1).AddMonths(-3);
 
             // Procedemos a realizar el promedio de los valores pagados en los últimos 3 meses
             decimal promedio90 = _bdLiquidacionFactorDetalle.PromedioValorFechaUltimo(this._codEmpleado, codConcepto, "H", fechaIni90Dias, fechaFinCerrado, fechaIniExcluir, fechaFinExcluir);
@@ -617,7 +617,7 @@ namespace EvbeLio.PE.Proceso
             if (promedio90 != resultado)
             {
                 // Obtenemos la primera fecha de los últimos 12 meses cerrados
-                DateTime fechaIni360Dias = fechaFinCerrado.AddMonths(-12).AddDays(1);
+                DateTime fechaIni360Dias = fechaFinCerrado.AddDays(1).AddMonths(-12);
 
                 // Procedemos a realizar el promedio de los valores pagados en los últimos 12 meses
                 resultado = _bdLiquidacionFactorDetalle.PromedioValorFechaUltimo(this._codEmpleado, codConcepto, "H", fechaIni360Dias, fechaFinCerrado, fechaIniExcluir, fechaFinExcluir);
