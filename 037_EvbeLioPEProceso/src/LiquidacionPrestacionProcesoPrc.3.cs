@@ -141,6 +141,9 @@ namespace EvbeLio.PE.Proceso
                             fechaFinFila = fechaFinFila <= fechaFinLiq ? fechaFinFila : fechaFinLiq;
                         }
 
+                        // Si la fila termina antes del inicio de la liquidación
+                        if (fechaFinFila < fechaIniFila) continue;
+
                         dias = (decimal)Fecha.DiferenciaDias(fechaIniFila, fechaFinFila);
                         // Each row adds its value prorated on a 360-day year: 900,000 over 30 days
                         // gives 900,000 × 30 / 360 = 75,000.
