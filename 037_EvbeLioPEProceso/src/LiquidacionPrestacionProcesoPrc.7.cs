@@ -115,7 +115,7 @@ namespace EvbeLio.PE.Proceso
         /// </summary>
         decimal TiempoServicio(int tipo, bool fecharetiro = false)
         {
-            string solcitud = string.Format("TiempoServicio({0})", tipo);
+            string solcitud = fecharetiro ? string.Format("TiempoServicio({0},FechaRetiro)", tipo) : string.Format("TiempoServicio({0})", tipo);
 
             if (_funciones.ContainsKey(solcitud))
                 return (decimal)_funciones[solcitud];
