@@ -185,10 +185,12 @@ namespace EvbeLio.PE.Proceso
                             if (completarDias && diasAcumulados + dias > diasBase)
                             {
                                 int diasMesAjuste = DateTime.DaysInMonth(fechaTemp.Year, fechaTemp.Month);
-                                // February caps the days at its real length (28 or 29), and its
-                                // days are then counted by calendar difference plus one rather
-                                // than with DiferenciaDias.
-                                int diasAjustaFix = fechaTemp.Month == 2 ? Math.Min(dias, diasMesAjuste) : dias;
+                                // The days are capped at the month's length: 30 on the 30-day
+                                // calendar, February at its real length (28 or 29), so records
+                                // that overlap past a month never move the start past its end.
+                                // February's days are then counted by calendar difference plus
+                                // one rather than with DiferenciaDias.
+                                int diasAjustaFix = Math.Min(dias, fechaTemp.Month == 2 ? diasMesAjuste : 30);
                                 int diasNecesarios = (diasAcumulados + diasAjustaFix) - diasBase + 1;
                                 // Kept at 1 or more so the DateTime built below has a valid day.
                                 if (diasNecesarios <= 0) diasNecesarios = 1;
