@@ -405,7 +405,7 @@ namespace EvbeLio.PE.Proceso
 
 
             // Cache key for this call. A stored result is returned without recomputing.
-            var nombreFuncion = String.Format(String.Format("ValorPromedioTipo({0},{1},{2},{3})", codConcepto, mesesAtras, codConceptoBase, tipo));
+            var nombreFuncion = String.Format(String.Format("ValorPromedioTipo({0},{1},{2},{3},{4},{5},{6})", codConcepto, mesesAtras, codConceptoBase, tipo, fechaIniIncluirExcluir, fechaFinIncluirExcluir, incluirExcluir));
             if (_funciones.ContainsKey(nombreFuncion))
                 return (decimal)(_funciones[nombreFuncion]);
 
@@ -433,14 +433,14 @@ namespace EvbeLio.PE.Proceso
         }
         /// <summary>
         /// Returns the sum of Valor over the rows for the concept up to _fechaFinLiquidacion,
-        /// cached per concept and months back.
+        /// cached per concept, months back and inclusion/exclusion range.
         /// </summary>
         decimal ValorPromedioDias(string codConcepto, int mesesAtras,
                              DateTime? fechaIniIncluirExcluir = null,
                              DateTime? fechaFinIncluirExcluir = null,
                              decimal incluirExcluir = 1)
         {
-            var nombreFuncion = String.Format(String.Format("ValorPromedioDias({0},{1})", codConcepto, mesesAtras));
+            var nombreFuncion = String.Format(String.Format("ValorPromedioDias({0},{1},{2},{3},{4})", codConcepto, mesesAtras, fechaIniIncluirExcluir, fechaFinIncluirExcluir, incluirExcluir));
             if (_funciones.ContainsKey(nombreFuncion))
                 return (decimal)(_funciones[nombreFuncion]);
 
@@ -474,7 +474,7 @@ namespace EvbeLio.PE.Proceso
                                      DateTime? fechaFinIncluirExcluir = null,
                                      decimal incluirExcluir = 1)
         {
-            var nombreFuncion = String.Format(String.Format("ValorPromedioDiasBase({0},{1},{2})", codConcepto, mesesAtras, codConceptoBase));
+            var nombreFuncion = String.Format(String.Format("ValorPromedioDiasBase({0},{1},{2},{3},{4},{5},{6})", codConcepto, mesesAtras, codConceptoBase, esRetiro, fechaIniIncluirExcluir, fechaFinIncluirExcluir, incluirExcluir));
             if (_funciones.ContainsKey(nombreFuncion))
                 return (decimal)(_funciones[nombreFuncion]);
 
