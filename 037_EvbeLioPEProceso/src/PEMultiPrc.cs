@@ -42,7 +42,7 @@ namespace EvbeLio.PE.Proceso
                     if (string.IsNullOrWhiteSpace(cadenaConsulta))
 				     resultado = await ClienteApiGALBEDEX.ConsumirApiFMConfigurada<T1, T2>(motor, conexionApi, metodoHttp, modeloIn, apiDorlenexUrl, configuracionUri);
                     else
-				     resultado = await ClienteApiGALBEDEX.ConsumirApiFMConfigurada<T1, string>(motor, conexionApi, metodoHttp, "", apiDorlenexUrl, configuracionUri);
+				     resultado = await ClienteApiGALBEDEX.ConsumirApiFMConfigurada<T1, string>(motor, conexionApi, metodoHttp, "", apiDorlenexUrl, configuracionUri, null, cadenaConsulta);
                 }).GetAwaiter().GetResult();
                 return resultado;
             }
