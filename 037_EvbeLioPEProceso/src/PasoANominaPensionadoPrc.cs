@@ -816,11 +816,11 @@ namespace EvbeLio.PE.Proceso
                     switch (destinoDet.TIPOORIGEN)
                     {
                         case "VFI":
+                            destinoDet.VALOR = destinoDet.VALORFIJO;
                             if (parametros.ContainsKey(destinoDet.VALORFIJO))
-                                destinoDet.VALORFIJO = parametros[destinoDet.VALORFIJO];
+                                destinoDet.VALOR = parametros[destinoDet.VALORFIJO];
 
                             destinoDet.TIPOVALOR = destinoDet.TIPOVALORFIJO;
-                            destinoDet.VALOR = destinoDet.VALORFIJO;
 
                             break;
 
@@ -987,7 +987,7 @@ namespace EvbeLio.PE.Proceso
             var acciones = new string[] { "S", "I", "U", "R" };
             var accionesColumna = new string[] { "S", "U", "UN" };
             var accionesQueObliganAccionColumna = new string[] { "U", "R" };
-            var tiposOrigen = new string[] { "VFI", "CON", "REF", "REFDOC", "EMP", "VIN", "VDE", "PEN", "CBC" };
+            var tiposOrigen = new string[] { "VFI", "CON", "REF", "REFDOC", "EMP", "VIN", "VDE", "PEN", "EMB", "NPE", "CBC" };
             var tiposValor = new string[] { "C", "N", "F" };
 
             IEnumerable<PasoAPensionado_M> pasoAPensionadoValidaciones = null;
