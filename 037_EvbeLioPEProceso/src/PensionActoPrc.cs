@@ -1073,7 +1073,7 @@ namespace EvbeLio.PE.Proceso
                 {
                     PensionRepresenLegal_MPE prestacionInfoApoderado = prcPenPst.SeleccionarAuxilioApoderado(codPrestacion);
                     modelo.ApoderadoNombre = FormatoTexto_M.FormatoTexto($"{prestacionInfoApoderado.NOMBRE1} {prestacionInfoApoderado.NOMBRE2} {prestacionInfoApoderado.APELLIDO1} {prestacionInfoApoderado.APELLIDO2}");
-                    modelo.ApoderadoTipoDocumento = prcPenPst.SeleccionarTipoDocumento(prestacionInfoDocente.CODTIPODOCUMENTO).TIPODOCUMENTO;
+                    modelo.ApoderadoTipoDocumento = prcPenPst.SeleccionarTipoDocumento(prestacionInfoApoderado.CODTIPODOCUMENTO).TIPODOCUMENTO;
                     modelo.ApoderadoNumDocumento = prestacionInfoApoderado.NUMDOCUMENTO;
                     modelo.ApoderadoNumTarjetaPro = prestacionInfoApoderado.NUMTARJETAPROFESIONAL;
                     modelo.ApoderadoTelefono = prestacionInfoApoderado.TELEFONO;

@@ -1122,7 +1122,7 @@ namespace EvbeLio.PE.Proceso
                     // Datos del apoderado
                     PrestacionOTRepresenta_MPE apoderado = prestacionOTPrc.SeleccionarRepresentante(codPrestacion);
                     modelo.ApoderadoNombre = FormatoTexto_M.FormatoTexto(apoderado.NOMBRE1 + " " + apoderado.NOMBRE2 + " " + apoderado.APELLIDO1 + " " + apoderado.APELLIDO2);
-                    modelo.ApoderadoTipoDocumento = procesoPrestacionPensionPrc.SeleccionarTipoDocumento(docente.CODTIPODOCUMENTO).TIPODOCUMENTO;
+                    modelo.ApoderadoTipoDocumento = procesoPrestacionPensionPrc.SeleccionarTipoDocumento(apoderado.CODTIPODOCUMENTO ?? docente.CODTIPODOCUMENTO).TIPODOCUMENTO;
                     modelo.ApoderadoNumDocumento = apoderado.NUMDOCUMENTO;
                     modelo.ApoderadoNumTarjetaPro = apoderado.NUMTARJETAPROFESIONAL;
                     modelo.ApoderadoTelefono = apoderado.TELEFONO;
