@@ -220,7 +220,7 @@ namespace EvbeLio.PE.Proceso
 
 
                             var prestacionActo = this.Seleccionar(codPrestacionActo);
-                            if (prestacionActo.CODESTADOACTO == (decimal)EnumEstadoActo.Disponible || prestacionActo.CODESTADOACTO == (decimal)EnumEstadoActo.Rechazado)
+                            if (prestacionActo.CODESTADOACTO == (decimal)EnumEstadoActo.Aprobado || prestacionActo.CODESTADOACTO == (decimal)EnumEstadoActo.Disponible || prestacionActo.CODESTADOACTO == (decimal)EnumEstadoActo.Rechazado)
                                 throw new ApplicationException("No se puede eliminar un acto administrativo aprobado o rechazado");
 
                             // Actualiza Estado Prestacion Respuesta
