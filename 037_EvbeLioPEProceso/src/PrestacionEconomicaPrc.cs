@@ -1673,7 +1673,7 @@ namespace EvbeLio.PE.Proceso
                         ConfiguracionPrestacion(this.Motor, ConfiguracionEntrada.BeneficiarioDiaMinEdad, "15");
                 var diaMinEdad = Convert.ToInt32(diaMinEdadConfiguracion);
 
-                if (DateTime.Now.AddDays(diaMinEdad) > fechaNac)
+                if (fechaNac.AddDays(diaMinEdad) > DateTime.Now)
                 {
                     mensajeConfirmar = ObtenerMensaje("DIAMINEDAD");
                 }
