@@ -41,7 +41,7 @@ namespace EvbeLio.PE.Proceso
 
 
             var fondosColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                .Split(',').ToList();
+                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             var ls = fondosColpensiones.Select(x => Convert.ToDecimal(x));
 
             // Funds listed in CODFONCOLPENSIONES are measured in contributed weeks rather than by
@@ -135,7 +135,7 @@ namespace EvbeLio.PE.Proceso
 
 
             var fondosColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                .Split(',').ToList();
+                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             var ls = fondosColpensiones.Select(x => Convert.ToDecimal(x));
 
             var sonCompartidos = true;

@@ -117,7 +117,7 @@ namespace FendaNo.Proceso.PE.TO
             };
             //Calcula días
             List<decimal> codFondoColpensionesLista = _prestacionPensionPrc
-                .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList()
+                .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList()
                 .Select(x => Convert.ToDecimal(x)).ToList();
 
             // Colpensiones funds are counted by the weeks entered. Every other fund is counted by
@@ -213,10 +213,10 @@ namespace FendaNo.Proceso.PE.TO
                 item.FECHAFIN = fechaCorte;
 
             List<string> codFondoColpensionesLista = _prestacionPensionPrc
-                    .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                    .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-            // The setting must hold comma-separated numbers only. An empty or non-numeric entry
-            // makes Convert.ToDecimal throw.
+            // The setting must hold comma-separated numbers only; empty entries are dropped. A
+            // non-numeric entry makes Convert.ToDecimal throw.
             var codFondoColpensioneLi = codFondoColpensionesLista.Select(x => Convert.ToDecimal(x));
             int diasCompartidos;
             bool tieneFraccion = true;
@@ -299,7 +299,7 @@ namespace FendaNo.Proceso.PE.TO
         {
             //CuotaParte es cuando existe un fondo diferente a colpensiones
             List<string> codFondoColpensionesLista = _prestacionPensionPrc
-                                                        .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                                                        .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             var codFondoColpensionesLis = codFondoColpensionesLista.Select(x => Convert.ToDecimal(x));
 
 
