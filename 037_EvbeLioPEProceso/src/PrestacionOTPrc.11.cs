@@ -208,17 +208,22 @@ namespace EvbeLio.PE.Proceso
                 solicitud.PrestacionReferencia.CodPrestacionRef ?? decimal.Zero
             );
 
-            // These five filing fields come only from the stored reference. They replace the
-            // request values set by MapearCamposOT even when the stored value is null.
-            result.NUMERORADICADOREF = prestacionRef.PrestacionReferencia.NumeroRadicado;
+            // These five filing fields come from the stored reference first, with the request
+            // values as the fallback when the stored value is null.
+            result.NUMERORADICADOREF = prestacionRef.PrestacionReferencia.NumeroRadicado
+                                          ?? solicitud.PrestacionReferencia.NumeroRadicado;
 
-            result.FECHARADICADOREF = prestacionRef.PrestacionReferencia.FechaRadicado;
+            result.FECHARADICADOREF = prestacionRef.PrestacionReferencia.FechaRadicado
+                                          ?? solicitud.PrestacionReferencia.FechaRadicado;
 
-            result.NUMEROACTOREF = prestacionRef.PrestacionReferencia.NumeroActo;
+            result.NUMEROACTOREF = prestacionRef.PrestacionReferencia.NumeroActo
+                                          ?? solicitud.PrestacionReferencia.NumeroActo;
 
-            result.FECHAACTOREF = prestacionRef.PrestacionReferencia.FechaActo;
+            result.FECHAACTOREF = prestacionRef.PrestacionReferencia.FechaActo
+                                          ?? solicitud.PrestacionReferencia.FechaActo;
 
-            result.FECHANOTIFICACIONREF = prestacionRef.PrestacionReferencia.FechaNotificacion;
+            result.FECHANOTIFICACIONREF = prestacionRef.PrestacionReferencia.FechaNotificacion
+                                          ?? solicitud.PrestacionReferencia.FechaNotificacion;
 
             // A blank stored percentage falls back to the request value. DISMINCAPLAB below uses
             // the same rule, so the reference and current values match.
