@@ -35,7 +35,7 @@ namespace EvbeLio.PE.Proceso
             if (ParametroCahilanoEnColpensiones == "S")
             {
                 var codigosFondoColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                    .Split(',')
+                    .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
                     .ToList();
 
                 var codFondoColpensionesLista = codigosFondoColpensiones.Select(x => Convert.ToDecimal(x));
@@ -133,7 +133,7 @@ namespace EvbeLio.PE.Proceso
             if (historiaLista != null && historiaLista.Count() > 0)
             {
                 var codigosFondoColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                   .Split(',')
+                   .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
                    .ToList();
                 var codFondoColpensionesLista = codigosFondoColpensiones.Select(x => Convert.ToDecimal(x));
 
