@@ -42,14 +42,14 @@ namespace EvbeLio.PE.Proceso
             {
                 prestacionpension = prestacionpensionPrc.SeleccionarPrestacionPension((decimal)PrestacionOT.CODPRESTACIONREF);
 
-                if (prestacionpension.NUMVINCULACIONREF != null)
+                if (prestacionpension?.NUMVINCULACIONREF != null)
                 {
                     pensionado = ConsultarPensionadosOT((decimal)prestacionpension.NUMVINCULACIONREF);
                 }
 
                 // The filing number is used only when there is no link number, so the link number
                 // always takes precedence.
-                if ((prestacionpension.NUMVINCULACIONREF == null) && (!string.IsNullOrWhiteSpace(prestacionpension.NUMERORADICADO)))
+                if ((prestacionpension?.NUMVINCULACIONREF == null) && (!string.IsNullOrWhiteSpace(prestacionpension?.NUMERORADICADO)))
                 {
                     pensionado = ConsultarPensionadosOT(prestacionpension.NUMERORADICADO);
                 }
@@ -235,9 +235,9 @@ namespace EvbeLio.PE.Proceso
 
                 // The link number is tried first. The filing number is used only without it, and
                 // with neither, pensionado stays null.
-                if (prestacionpension.NUMVINCULACIONREF != null)
+                if (prestacionpension?.NUMVINCULACIONREF != null)
                     pensionado = ConsultarPensionadosOT((decimal)prestacionpension.NUMVINCULACIONREF);
-                else if (!string.IsNullOrWhiteSpace(prestacionpension.NUMERORADICADO))
+                else if (!string.IsNullOrWhiteSpace(prestacionpension?.NUMERORADICADO))
                     pensionado = ConsultarPensionadosOT(prestacionpension.NUMERORADICADO);
             }
 
