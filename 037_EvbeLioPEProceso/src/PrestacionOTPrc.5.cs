@@ -69,7 +69,7 @@ namespace EvbeLio.PE.Proceso
                 PrestacionOTPen_MPE prestacionOTPen = _prestacionOTBD.SeleccionarPrestacionPen(codPrestacion);
                 // Only a positive reference code counts as a link; null, 0 and negative values
                 // leave the substitution empty.
-                if (prestacionOTPen.CODPRESTACIONREF.HasValue && prestacionOTPen.CODPRESTACIONREF.Value > 0)
+                if (prestacionOTPen != null && prestacionOTPen.CODPRESTACIONREF.HasValue && prestacionOTPen.CODPRESTACIONREF.Value > 0)
                     pensionSustitucion = _prestacionOTBD.ObtenerSustitucion(prestacionOTPen.CODPRESTACIONREF.Value);
             }
             // When neither lookup finds a row, the caller gets a DTO with default values, never
@@ -189,7 +189,7 @@ namespace EvbeLio.PE.Proceso
                 return auxilio;
             // A missing, zero or negative reference code means there is no earlier claim, so the
             // values taken from the OT row stand.
-            if (!prestacionOTAux.CODPRESTACIONREF.HasValue || prestacionOTAux.CODPRESTACIONREF.Value <= 0)
+            if (prestacionOTAux == null || !prestacionOTAux.CODPRESTACIONREF.HasValue || prestacionOTAux.CODPRESTACIONREF.Value <= 0)
                 return auxilio;
             Auxilio_MPE antecedente = SeleccionarAuxilio(prestacionOTAux.CODPRESTACIONREF.Value);
             auxilio.PorcentajePerdidaCapacidadLaboral = antecedente?.DISMININUCIONCAPLAB?.ToString();
@@ -261,7 +261,7 @@ namespace EvbeLio.PE.Proceso
             string consuRefe = Motor.LeerConfiguracion2EF("PREOT_CONSULCESREF", "N");
             if (consuRefe != "S")
                 return cesantia;
-            if (!prestacionOTCes.CODPRESTACIONREF.HasValue || prestacionOTCes.CODPRESTACIONREF.Value <= 0)
+            if (prestacionOTCes == null || !prestacionOTCes.CODPRESTACIONREF.HasValue || prestacionOTCes.CODPRESTACIONREF.Value <= 0)
                 return cesantia;
             TiempoServicio_MPE tiempoServicio = SeleccionarTiempoServicio(prestacionOTCes.CODPRESTACIONREF.Value);
             cesantia.FechaInicial = tiempoServicio?.FECHAINI;
@@ -315,7 +315,7 @@ namespace EvbeLio.PE.Proceso
             string consuRefe = Motor.LeerConfiguracion2EF("PREOT_CONSULPENREF", "N");
             if (consuRefe != "S")
                 return pension;
-            if (!prestacionOTPen.CODPRESTACIONREF.HasValue || prestacionOTPen.CODPRESTACIONREF.Value <= 0)
+            if (prestacionOTPen == null || !prestacionOTPen.CODPRESTACIONREF.HasValue || prestacionOTPen.CODPRESTACIONREF.Value <= 0)
                 return pension;
             // The helper shares this Motor and is disposed as soon as both reads finish.
             using (PrestacionPensionPrc pensionPrc = new PrestacionPensionPrc(Motor))
