@@ -368,7 +368,7 @@ namespace EvbeLio.PE.Proceso
                                   estadoPago == (decimal)((EnumHelper)EstadoPasoAuxilioEnum.Devuelto).Id;
             decimal? estadoPagoBenef = null;
 
-            if (!eliminarProceso && codBeneficiarioOT.Value != -1)
+            if (!eliminarProceso && codBeneficiarioOT.Value != -1 && procesoAccion != null)
             {
                 var beneficiariosOT = CargarBeneficiarios(procesoActual.CODPRESTACION).Select(x => x.PrestacionOTBeneficiario)
                     .Where(x => x.SUSPENDIDO != "S").ToList();
