@@ -345,7 +345,7 @@ namespace EvbeLio.PE.Proceso
             {
                 // An external user of type 1 becomes requester type 2, and any other external type
                 // becomes 4. Internal users are type 1.
-                CodTipoSolicitante = usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1 ? 2 : 4;
+                CodTipoSolicitante = usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1 ? 2 : 4;
 
                 var externo = usuarioExterno.UsuarioExterno;
 

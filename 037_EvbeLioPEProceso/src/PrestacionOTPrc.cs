@@ -96,7 +96,7 @@ namespace EvbeLio.PE.Proceso
             {
                 // Requester type is 2 when the external user type is 1 and 4 for any other type;
                 // internal requests always get 1.
-                if (usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1) CodTipoSolictudPrestacion = 2;
+                if (usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1) CodTipoSolictudPrestacion = 2;
                 else CodTipoSolictudPrestacion = 4;
 
                 var usuarioExternoHGM = usuarioExterno.UsuarioExterno;
@@ -361,7 +361,7 @@ namespace EvbeLio.PE.Proceso
                     TipoPrestacionOT_MPE dataPrestacion = _prestacionOTBD.SeleccionarTipoPrestacionOT(prestacion.CODTIPOPRESTACION);
                     // The linking number is preferred; the filing number is used only when there
                     // is no linking number.
-                    if (prestacionPensionMPE.NUMVINCULACIONREF != null)
+                    if (prestacionPensionMPE?.NUMVINCULACIONREF != null)
                     {
                         PrestacionOTData_M data = ObtenerRadicadosPension(prestacionresult.CodPrestacion, prestacionPensionMPE.NUMVINCULACIONREF.Value);
                         if(data !=null)
@@ -379,7 +379,7 @@ namespace EvbeLio.PE.Proceso
                         }
                         
                     }
-                    else if (!string.IsNullOrWhiteSpace(prestacionPensionMPE.NUMERORADICADO))
+                    else if (!string.IsNullOrWhiteSpace(prestacionPensionMPE?.NUMERORADICADO))
                     {
                         PrestacionOTData_M data = ObtenerRadicadosPension(prestacionresult.CodPrestacion, null, prestacionPensionMPE.NUMERORADICADO);
                         if (data != null)

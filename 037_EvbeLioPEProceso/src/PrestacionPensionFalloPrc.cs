@@ -56,7 +56,7 @@ namespace EvbeLio.PE.Proceso
             string email = null;
             if (usuarioExterno != null)
             {
-                if(usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1)
+                if(usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1)
                     codTipoUsuario = 2;
                 else
                     codTipoUsuario = 4;

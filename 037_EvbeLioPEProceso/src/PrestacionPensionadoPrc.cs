@@ -104,7 +104,7 @@ namespace EvbeLio.PE.Proceso
 
             if (usuarioExterno != null)
             {
-                codTipoSolicitante = usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1 ? 2 : 4;
+                codTipoSolicitante = usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1 ? 2 : 4;
 
                 var usuarioInternoExterno = usuarioExterno.UsuarioExterno;
                 codSolicitante = usuarioInternoExterno.NUMERODOCUMENTO.EsNumero()

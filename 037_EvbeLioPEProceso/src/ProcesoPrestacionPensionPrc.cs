@@ -101,7 +101,7 @@ namespace EvbeLio.PE.Proceso
             if (usuarioExterno != null)
             {
                 // External user type 1 maps to solicitante type 2, and every other type maps to 4.
-                if (usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1)
+                if (usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1)
                     codTipoSolicitante = 2;
                 else
                     codTipoSolicitante = 4;

@@ -308,7 +308,7 @@ namespace EvbeLio.PE.Proceso
                 {
                     // The requester type is 1 for internal users. External users of type 1 are
                     // stored as 2, and all other external users as 4.
-                    if (usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1)
+                    if (usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1)
                         codTipoUsuarioExterno = 2;
                     else
                         codTipoUsuarioExterno = 4;

@@ -313,7 +313,7 @@ namespace EvbeLio.PE.Proceso
 
             if (usuarioExterno != null)
             {
-                tipoUsuario = usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1 ? 2 : 4;
+                tipoUsuario = usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1 ? 2 : 4;
                 var usuarioExt = usuarioExterno.UsuarioExterno;
                 codReferencia = Validar.EsNumero(usuarioExt.NUMERODOCUMENTO) ? Convert.ToDecimal(usuarioExt.NUMERODOCUMENTO) : 0;
                 nombreSolicitante = (usuarioExt.NOMBRE1 + " " + usuarioExt.NOMBRE2 + " " + usuarioExt.APELLIDO1 + " " + usuarioExt.APELLIDO2).Trim().Replace("  ", " ");

@@ -93,7 +93,7 @@ namespace FendaNo.Proceso.PE.TO
             {
                 // External users of type 1 are recorded as applicant type 2, and every other
                 // external type as 4. Staff are recorded as 1.
-                if (usuarioExterno.UsuarioExternoEmpleado.CODTIPOUSUARIOEXTERNO == 1) //Afiliado
+                if (usuarioExterno.UsuarioExternoEmpleado?.CODTIPOUSUARIOEXTERNO == 1) //Afiliado
                     codTipoSolicitante = 2;
                 else
                     codTipoSolicitante = 4;
