@@ -334,7 +334,7 @@ namespace EvbeLio.PE.Proceso
         /// <returns></returns>
         private decimal CalcularTiempoAusencia(List<HistoriaLabConsolidadaViewModel> novedades, bool sumarEnSemanas = false)
         {
-            if(sumarEnSemanas)
+            if(!sumarEnSemanas)
                 return novedades.Sum(x => x.DiasAusencia);
             else
                 return novedades.Sum(x => decimal.Round(x.DiasAusencia / 7, 2));
