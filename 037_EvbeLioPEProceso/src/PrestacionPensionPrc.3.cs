@@ -262,7 +262,7 @@ namespace EvbeLio.PE.Proceso
                                 FondoPrivado = registro.FondoPrivado
                             };
 
-                            List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                            List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                             var codFondoColpensionesLista = listaFondoColpensionesStr.Select(x => Convert.ToDecimal(x));
                             // Colpensiones funds take their days from the stored weeks times
                             // seven, not from the trimmed range, so trimming does not change their
@@ -306,7 +306,7 @@ namespace EvbeLio.PE.Proceso
             var CAHILANO_COL = Motor.LeerConfiguracion2("PRE_CAHILANO_COLPE", "S");
             if (CAHILANO_COL == "S")
             {
-                List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 var codFondoColpensionesLista = listaFondoColpensionesStr.Select(x => Convert.ToDecimal(x));
                 if (!codFondoColpensionesLista.Any())
                     return lista;
