@@ -804,7 +804,7 @@ namespace EvbeLio.PE.Proceso
                 var maxProceso = listaProceso.OrderBy(x => x.CODPROCESOPRESTACION).LastOrDefault();
 
                 if (maxProceso != null)
-                    if (maxProceso.CODPROCESOPRESTACION == procesoSiguientePaso.CODPROCESOPRESTACION &&
+                    if (maxProceso.CODPROCESOPASO == procesoSiguientePaso.CODPROCESOPASO &&
                         maxProceso.CODESTADOPRESTACION == procesoSiguientePaso.CODESTADOPRESTACION)
                         return;// Si el ultimo paso es igual al paso que se va a crear, no se debe crear, porque es un error del sistema
             }
