@@ -89,9 +89,9 @@ namespace EvbeLio.PE.Proceso
                         // esta certificacion corresponde a la cetil
                         Certificacion_MPP certificacion = certificaciones.LastOrDefault(x => x.CODESTADOCERTIFICACION == 2);
                         // A la prestacion se le asigna por defecto la cetil que se encuentra vigente
-                        codCertificacion = certificacion.CODCERTIFICACION;
+                        codCertificacion = certificacion?.CODCERTIFICACION;
                         // La fecha de corte de la prestación debe ser igual a la fecha de la CETIL que se esta utilizando para radicar la solicitud
-                        fechaCorte = certificacion.FECHACREACION;
+                        fechaCorte = certificacion?.FECHACREACION ?? fechaCorte;
                     }
                 }
 
