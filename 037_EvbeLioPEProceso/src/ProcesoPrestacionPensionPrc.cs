@@ -445,7 +445,7 @@ namespace EvbeLio.PE.Proceso
                     else if (estadoPaso == EnumEstadoPaso.Negado)
                         return NuevoProcesoAccion(EnumProcesoPasoPension.ConfirmarActualizacionTS, EnumEstadoPrestacionPension.MemorandoBUAReenviado);
                     else if (estadoPaso == EnumEstadoPaso.CompletadoAutomáticamente)
-                        return NuevoProcesoAccion(EnumProcesoPasoPension.FinEnFirme, EnumEstadoPrestacionPension.CalculoBUP);
+                        return NuevoProcesoAccion(EnumProcesoPasoPension.CalcularPension, EnumEstadoPrestacionPension.CalculoBUP);
                     break;
                 case EnumProcesoPasoPension.CalcularPension:
                     if (estadoPaso == EnumEstadoPaso.Inicial)
