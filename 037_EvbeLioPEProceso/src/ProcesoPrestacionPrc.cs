@@ -724,8 +724,8 @@ namespace EvbeLio.PE.Proceso
                     foreach (string item in splitted.Where(x =>
                                  x.StartsWith("<", StringComparison.CurrentCultureIgnoreCase) && x.EndsWith(">",
                                      StringComparison.CurrentCultureIgnoreCase)))
-                        campoDinamicoReemplazo.Add(item,
-                            ReemplazarCampoDinamico(item.Replace("<", "").Replace(">", ""), prestacionInformacion));
+                        campoDinamicoReemplazo[item] =
+                            ReemplazarCampoDinamico(item.Replace("<", "").Replace(">", ""), prestacionInformacion);
 
                     foreach (KeyValuePair<string, string> item in campoDinamicoReemplazo)
                         cuerpo = cuerpo.Replace(item.Key, item.Value);
@@ -782,23 +782,23 @@ namespace EvbeLio.PE.Proceso
             switch (splitted[0].ToUpperInvariant())
             {
                 case ("PRESTACIONECONOMICA"):
-                    type = typeof(PrestacionEconomica_MPE);
+                    type = typeof(FendaNo.Modelo.PE.TO.PrestacionEconomica_MPE_TO);
                     objeto = prestacionInfo.PrestacionEconomica;
                     break;
                 case ("PRESTACIONINFORMACION"):
-                    type = typeof(PrestacionEconomica_MPE);
+                    type = typeof(FendaNo.Modelo.PE.TO.PrestacionInformacion_MPE_TO);
                     objeto = prestacionInfo.PrestacionInformacion;
                     break;
                 case ("ESTADOPRESTACION"):
-                    type = typeof(PrestacionEconomica_MPE);
+                    type = typeof(FendaNo.Modelo.PE.TO.EstadoPrestacion_MPE_TO);
                     objeto = prestacionInfo.EstadoPrestacion;
                     break;
                 case ("TIPOPRESTACION"):
-                    type = typeof(PrestacionEconomica_MPE);
+                    type = typeof(FendaNo.Modelo.PE.TO.TipoPrestacion_MPE_TO);
                     objeto = prestacionInfo.TipoPrestacion;
                     break;
                 case ("TIPOTRAMITE"):
-                    type = typeof(PrestacionEconomica_MPE);
+                    type = typeof(FendaNo.Modelo.PE.TO.TipoTramite_MPE_TO);
                     objeto = prestacionInfo.TipoTramite;
                     break;
                 default:
