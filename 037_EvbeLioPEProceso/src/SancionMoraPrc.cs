@@ -134,7 +134,7 @@ namespace EvbeLio.PE.Proceso
 
                                 if (property == null)
                                 {
-                                    filaDatos = filaDatos.RowBelow();
+                                    continue;
                                 }
                                 else if (property.PropertyType == typeof(DateTime) || property.PropertyType == typeof(DateTime?))
                                 {
@@ -219,7 +219,7 @@ namespace EvbeLio.PE.Proceso
                 }
 
                 listaModelo[i].USUARIO = usuario.Usuario;
-                usuarios[usuarioActual].Cantidad++;
+                usuario.Cantidad++;
 
                 usuarioActual = (usuarioActual + 1) % cantidadUsuarios;
 
@@ -259,7 +259,7 @@ namespace EvbeLio.PE.Proceso
                 }
 
                 listaModelo[i].USUARIO = usuario.Usuario;
-                usuarios[usuarioActual].Cantidad++;
+                usuario.Cantidad++;
 
                 usuarioActual = (usuarioActual + 1) % cantidadUsuarios;
 
@@ -808,7 +808,7 @@ namespace EvbeLio.PE.Proceso
             ProcesoPrestacionOT_MPE procesoPrestacionOT_MPE = ProcesoPrestacion(codProcesoPrestacion);
             ProcesoAccionSM_MPE procesoAccion = SeleccionarProcesoAccion(procesoPrestacionOT_MPE.CODPRESTACION, procesoPrestacionOT_MPE.CODPROCESOPASO, estadoPaso);
 
-            if (soloSED)
+            if (soloSED && procesoAccion != null)
             {
                 procesoAccion.CODPROCESOPASOSTE = 5;
                 procesoAccion.CODESTADOPRESTACIONSTE = 12;
@@ -1849,7 +1849,7 @@ namespace EvbeLio.PE.Proceso
                     item.Prescribio = "No";
             }
             modelo.Prescribio = modelo.PrestacionPrescripcion.Any(x => x.Prescribio == "Si");
-            modelo.DatosEscenario = ValidarEscenarioLiquidar((decimal)prestacion.CODPRESTACIONREF, (decimal)ultimaVinculacion?.BASICO);
+            modelo.DatosEscenario = ValidarEscenarioLiquidar((decimal)prestacion.CODPRESTACIONREF, ultimaVinculacion?.BASICO ?? 0);
         }
         
         public HistoriaSalarialSXMListas ObtenerLiquidacion(decimal codPrestacion)
@@ -1873,6 +1873,7 @@ namespace EvbeLio.PE.Proceso
 
             //Fecha en que estuvo en el paso de liquidación en estado aprobado
             DateTime? fechaTermina = procesos.Where(x => x.CODPROCESOPASO == 9 && x.CODESTADOPRESTACION == 35 && x.CODESTADOPASO == 2).Select(x => x.FECHAMODIFICACION).FirstOrDefault();
+            if (fechaTermina == null) throw new ApplicationException("La prestación de referencia no tiene una liquidación aprobada registrada, no es posible validar el escenario de liquidación");
             var fechaFinalPago = infoSXMCes.FechaPago.Value.AddDays(-1);
             var plazoPago = CalcularFechaFinal(infoSXMCes.FechaRadicado, 15);
             var plazoResolver = CalcularFechaFinal(respuesta.FECHAACTOADMINISTRATIVO, 10);
