@@ -50,9 +50,11 @@ namespace EvbeLio.PE.Proceso
                             {
                                 // Unlike the other transfer jobs, both calls here go through a
                                 // TrasladoActoPrc bound to the entity's Motor.
-                                TrasladoActoPrc trasladoActoPrc2 = new TrasladoActoPrc(_motorEntidad);
-                                trasladoActoPrc2.ActualizarNotificacionActoAprobadoPorAviso(item.PrestacionTraslado.CODPRESTACION, item.ActoNotficacion.CODTRASLADOACTO);
-                                trasladoActoPrc2.AprobarActo(item.PrestacionTraslado.CODPRESTACION, 0);
+                                using (TrasladoActoPrc trasladoActoPrc2 = new TrasladoActoPrc(_motorEntidad))
+                                {
+                                    trasladoActoPrc2.ActualizarNotificacionActoAprobadoPorAviso(item.PrestacionTraslado.CODPRESTACION, item.ActoNotficacion.CODTRASLADOACTO);
+                                    trasladoActoPrc2.AprobarActo(item.PrestacionTraslado.CODPRESTACION, 0);
+                                }
                             }
                         }
                         catch (Exception ex)
