@@ -52,6 +52,9 @@ namespace EvbeLio.PE.Proceso
 
                     foreach (var prestacion in prestaciones)
                     {
+                        prestacionCes = null;
+                        prestacionPen = null;
+                        prestacionAux = null;
                         try
                         {
                             decimal estadoClausura = (decimal)TipoCausalClausuraPrestacionEnum.ClausuradaPorIncumplimiento; // Dentro
