@@ -37,6 +37,7 @@ namespace EvbeLio.PE.Proceso
                     try
                     {
                         var CODESTADOPRESTACION = 2m;
+                        prestacionOTCes = null;
                         // Only for type "CES" is a request loaded and set to state 20 before
                         // GuardarVencimientoTerminos.
                         var TipoPresta = prestacionOTBD.TipoPresXCodTipoPrestacion(item.PrestacionOT.CODTIPOPRESTACION);
