@@ -337,7 +337,7 @@ namespace EvbeLio.CL.BD
                 dcInsCosteoMensaje.CommandText = "Insert into CosteoMensaje_TCL (NumVinculacion,CodCargo,Grado,Secuencia,Mensaje) values(" + Motor.CrearParam(dcInsCosteoMensaje, "NumVinculacion") + "," + Motor.CrearParam(dcInsCosteoMensaje, "CodCargo")
                         + "," + Motor.CrearParam(dcInsCosteoMensaje, "Grado") + "," + Motor.CrearParam(dcInsCosteoMensaje, "Secuencia") + "," + Motor.CrearParam(dcInsCosteoMensaje, "Mensaje") + ")";
 
-                Motor.ValorParam(dcInsCosteoMensaje, "NumVinculacion", dNumVinculacion);
+                Motor.ValorParam(dcInsCosteoMensaje, "NumVinculacion", NumVinculacion);
                 Motor.ValorParam(dcInsCosteoMensaje, "CodCargo", CodCargo);
                 Motor.ValorParam(dcInsCosteoMensaje, "Grado", Grado);
                 Motor.ValorParam(dcInsCosteoMensaje, "Secuencia", Secuencia);
