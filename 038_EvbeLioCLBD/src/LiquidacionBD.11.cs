@@ -423,7 +423,7 @@ WHERE (
 
             if (esProcesoSimulacion)
             {
-                sSql = "Select V.NumVinculacion from Vinculacion_TPP V inner join NOVRETIROSIMULACION_TCL no on no.numvinculacion = v.numvinculacion,VinculacionDet_TPP VD where V.NumVinculacion = VD.NumVinculacion and CodVinculacionEstado = 1 and VD.TipoReg=2 and no.RetiroDesligar  = 'S' and no.RetiroFechaLiquidacion = " + Motor.Sql.Fecha(FechaCorte);
+                sSql = "Select V.NumVinculacion from Vinculacion_TPP V inner join NOVRETIROSIMULACION_TCL no on no.numvinculacion = v.numvinculacion" + sJoinPension + ",VinculacionDet_TPP VD where V.NumVinculacion = VD.NumVinculacion and CodVinculacionEstado = 1 and VD.TipoReg=2 and no.RetiroDesligar  = 'S' and no.RetiroFechaLiquidacion = " + Motor.Sql.Fecha(FechaCorte) + sWherePension;
 
             }
             else
