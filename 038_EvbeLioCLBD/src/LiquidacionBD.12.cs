@@ -384,22 +384,22 @@ namespace EvbeLio.CL.BD
                 dcDatosFrecuencia.CommandText = "Select FechaIni,FechaFin from Frecuencia_TCL" +
                     " where CodFrecuencia= " + Motor.CrearParam(dcDatosFrecuencia, "CodFrecuencia");
                 Motor.ValorParam(dcDatosFrecuencia, "CodFrecuencia", CodFrecuencia);
-            }
 
-            cnBD.Open();
-            try
-            {
-                dr = Motor.CrearDataReader(dcDatosFrecuencia);
-                if (dr.Read())
+                cnBD.Open();
+                try
                 {
-                    FechaIni = (DateTime)dr["FechaIni"];
-                    FechaFin = (DateTime)dr["FechaFin"];
+                    dr = Motor.CrearDataReader(dcDatosFrecuencia);
+                    if (dr.Read())
+                    {
+                        FechaIni = (DateTime)dr["FechaIni"];
+                        FechaFin = (DateTime)dr["FechaFin"];
+                    }
+                    else
+                        throw new ApplicationException("Datos no encontrados para frecuencia en funcion DatosFrecuencia");
+                    dr.Close();
                 }
-                else
-                    throw new ApplicationException("Datos no encontrados para frecuencia en funcion DatosFrecuencia");
-                dr.Close();
+                finally { cnBD.Close(); }
             }
-            finally { cnBD.Close(); }
 
         }
         #endregion

@@ -285,26 +285,25 @@ namespace EvbeLio.CL.BD
             {
                 dcDatosFrecuencia.CommandText = "SELECT fechaini, fechafin FROM ProcesoLiquidacionDet_TCL WHERE codnomina = " + Motor.CrearParam(dcDatosFrecuencia, "codNomina");
                 Motor.ValorParam(dcDatosFrecuencia, "codNomina", codNomina);
-            }
 
-
-            cnBD.Open();
-            try
-            {
-                var rbAux = Motor.CrearDataReader(dcDatosFrecuencia);
-
-                if (rbAux.Read())
+                cnBD.Open();
+                try
                 {
-                    FechaIni = (DateTime)rbAux["FechaIni"];
-                    FechaFin = (DateTime)rbAux["FechaFin"];
+                    var rbAux = Motor.CrearDataReader(dcDatosFrecuencia);
+
+                    if (rbAux.Read())
+                    {
+                        FechaIni = (DateTime)rbAux["FechaIni"];
+                        FechaFin = (DateTime)rbAux["FechaFin"];
+                    }
+                    else
+                        throw new ApplicationException("Datos no encontrados para frecuencia en funcion DatosFrecuencia");
+                    rbAux.Close();
                 }
-                else
-                    throw new ApplicationException("Datos no encontrados para frecuencia en funcion DatosFrecuencia");
-                rbAux.Close();
-            }
-            finally
-            {
-                cnBD.Close();
+                finally
+                {
+                    cnBD.Close();
+                }
             }
         }
 
@@ -709,6 +708,8 @@ namespace EvbeLio.CL.BD
                                 AND C.FUNCIONNOVEDAD IN ('D')
 								  AND (VT.DESLIGAR IS NULL OR VT.DESLIGAR = 'N')";
                 }
+                else
+                    return false;
 
                 string sRbAux = Motor.LeerEscalar(dcAux, "").ToString();
                 if (!String.IsNullOrWhiteSpace(sRbAux) && sRbAux == "H")
