@@ -343,8 +343,8 @@ namespace EvbeLio.CL.BD
                     AND ESTADO = 'R' 
                     AND CODSITUACIONLABORAL IN (" + s_CodSituacionLaboralAusencias + @")
                     AND NumVinculacion = " + Motor.CrearParam(dcAusencias, "NumVinculacion", NumVinculacion) + @"
-                    AND ( FechaIni BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND (CASE WHEN FechaFin IS NULL THEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @" ELSE FECHAFIN END)
-                    OR FechaFin BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND (CASE WHEN FechaFin IS NULL THEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @" ELSE FECHAFIN END))
+                    AND ( FechaIni BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @"
+                    OR FechaFin BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND (CASE WHEN FechaFin IS NULL THEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @" ELSE FECHAFIN END) AND FechaIni <= " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @")
 
                 UNION ALL
                 
@@ -354,8 +354,8 @@ namespace EvbeLio.CL.BD
                 FROM VINCULACIONDET_TPP VD WHERE 1 = 1
                     AND CODSITUACIONLABORAL IN (" + s_CodSituacionLaboralAusencias + @")
                     AND NUMVINCULACION = " + Motor.NombreParam("NumVinculacion") + @"
-                     AND ( FechaIni BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND (CASE WHEN FechaFin IS NULL THEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @" ELSE FECHAFIN END)
-                    OR FechaFin BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND (CASE WHEN FechaFin IS NULL THEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @" ELSE FECHAFIN END))
+                     AND ( FechaIni BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @"
+                    OR FechaFin BETWEEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaIni")) + " AND (CASE WHEN FechaFin IS NULL THEN " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @" ELSE FECHAFIN END) AND FechaIni <= " + Motor.Sql.ConvDate(Motor.NombreParam("FechaFin")) + @")
             ) Q";
 
                     iDiasAusencia = int.Parse((Motor.LeerEscalar(dcAusencias, "0")).ToString());
