@@ -350,16 +350,16 @@ namespace EvbeLio.CL.BD
 
 			using (dcPromedioAnualConcepto = Motor.CrearCommand(cnBD))
 			{
-				dcPromedioAnualConcepto.CommandText = "Select Fecha,Sum(Valor) From Liquidacion_VCL Where CodEmpleado =" + Motor.CrearParam(dcPromedioAnualConcepto, "CodEmpleado") +
-					" and NumVinculacion=" + Motor.CrearParam(dcPromedioAnualConcepto, "NumVinculacion") + " and CodConcepto " + Motor.CrearParam(dcPromedioAnualConcepto, "CodConcepto") +
+				dcPromedioAnualConcepto.CommandText = "Select Max(Fecha) Fecha,Sum(Valor) Valor From Liquidacion_VCL Where CodEmpleado =" + Motor.CrearParam(dcPromedioAnualConcepto, "CodEmpleado") +
+					" and NumVinculacion=" + Motor.CrearParam(dcPromedioAnualConcepto, "NumVinculacion") + " and CodConcepto=" + Motor.CrearParam(dcPromedioAnualConcepto, "CodConcepto") +
 					" and Fecha  >=" + Motor.CrearParam(dcPromedioAnualConcepto, "FechaIni", DbType.Date, 0) +
-					" group by " + Motor.Sql.DatePart("Fecha", "M") +
-					" order by Fecha60 desc";
+					" group by " + Motor.Sql.DatePart("Fecha", "month") +
+					" order by Max(Fecha) desc";
 
 				Motor.ValorParam(dcPromedioAnualConcepto,"CodEmpleado",dCodEmpleado);
 				Motor.ValorParam(dcPromedioAnualConcepto,"NumVinculacion",dNumVinculacion);
 				Motor.ValorParam(dcPromedioAnualConcepto,"CodConcepto",CodConcepto);
-				Motor.ValorParam(dcPromedioAnualConcepto, "FechaCorte", fechaCorte);
+				Motor.ValorParam(dcPromedioAnualConcepto, "FechaIni", fechaCorte);
 			}
 
 			//Por el cálculo de meses completos, en el caso de que todos los valores son iguales, rara vez es diferente del valor del ingreso el resultado
