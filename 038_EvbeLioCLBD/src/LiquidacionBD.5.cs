@@ -299,8 +299,8 @@ namespace EvbeLio.CL.BD
                 }
                 // The date parameters get their values only after the modo branch, so the
                 // ArgumentException is raised before they are set.
-                Motor.ValorParam(dcConsultar, "FechaIni", FechaIni);
-                Motor.ValorParam(dcConsultar, "FechaFin", FechaCorte);
+                Motor.ValorParam(dcConsultar, "fechaIni", FechaIni);
+                Motor.ValorParam(dcConsultar, "fechaFin", FechaCorte);
 
 
                 return (decimal)Motor.LeerEscalar(dcConsultar, 0m);
