@@ -87,7 +87,7 @@ namespace EvbeLio.CL.BD
                 dcRetiroFecha.CommandText = "Select RetiroFecha from Vinculacion_tpp where numvinculacion = " 
                     + Motor.CrearParam(dcRetiroFecha, "NumVinculacion") 
                     + " and RetiroConfirmado = 'S'";
-                Motor.ValorParam(dcRetiroFecha, "NumVinculacion", dNumVinculacion);
+                Motor.ValorParam(dcRetiroFecha, "NumVinculacion", NumVinculacion);
                 return (DateTime) Motor.LeerEscalar(dcRetiroFecha, new DateTime());
 
             } 
@@ -414,9 +414,9 @@ namespace EvbeLio.CL.BD
                 FechaDesde = dtFechaIngreso;
 
             // The last-payment search runs with state "%", and the sum then covers only rows in
-            // state H on that date.
+            // the given Estado on that date.
             DateTime FechaPeriodo = FechaUltimoPago(CodConcepto, FechaDesde, FechaCorte, "%");
-            return this.SumaValorFechaEstado(CodConcepto, FechaPeriodo, "H");
+            return this.SumaValorFechaEstado(CodConcepto, FechaPeriodo, Estado);
         }
 
         public string CentroCostoFecha(DateTime Fecha)
