@@ -121,14 +121,14 @@ namespace EvbeLio.CL.BD
             dcFondoEmpresa = Motor.CrearCommand(cnBD);
             try
             {
-                // Sorted ascending on the scheme code, with null read as 0. VariableFecha sorts
-                // the same expression descending.
+                // Sorted descending on the scheme code, with null read as 0, as VariableFecha
+                // sorts the same expression.
                 dcFondoEmpresa.CommandText = "Select CodTercero from FondoEmpresa_TPP where TipoFondo=" +
                     Motor.CrearParam(dcFondoEmpresa, "TipoFondo") +
                     " and FechaIni<=" + Motor.CrearParam(dcFondoEmpresa, "Fecha", DbType.Date) +
                     " and (FechaFin  >=" + Motor.NombreParam("Fecha") + " or FechaFin is null)" +
                     " and (CodEsquema=" + Motor.CrearParam(dcFondoEmpresa, "CodEsquema") +
-                    " or CodEsquema is null) order by " + Motor.Sql.SiNulo("CodEsquema", "0");
+                    " or CodEsquema is null) order by " + Motor.Sql.SiNulo("CodEsquema", "0") + " desc";
                 Motor.ValorParam(dcFondoEmpresa, "TipoFondo", TipoFondo);
                 Motor.ValorParam(dcFondoEmpresa, "Fecha", Fecha);
                 Motor.ValorParam(dcFondoEmpresa, "CodEsquema", dCodEsquema);
