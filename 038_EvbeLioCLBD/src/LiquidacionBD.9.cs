@@ -260,7 +260,7 @@ from Vinculacion_TPP v left join NOVRETIROSIMULACION_TCL no on no.numvinculacion
                         dcCargarVinculacionDet.CommandText += @"  AND VD.FECHAINILIQ <= " + Motor.CrearParam(dcCargarVinculacionDet, "FechaFin", DbType.Date);
                     }
                     dcCargarVinculacionDet.CommandText +=
-                        " and VD.FechaIni<=" + Motor.CrearParam(dcCargarVinculacionDet, "FechaFin", DbType.Date);
+                        " and VD.FechaIni<=" + (EsFiltroFechaLiq ? Motor.NombreParam("FechaFin") : Motor.CrearParam(dcCargarVinculacionDet, "FechaFin", DbType.Date));
                     if (EsFiltroFechaLiq)
                     {
                         // A row whose FechaFin is null passes this test whatever its FECHAFINLIQ
