@@ -389,15 +389,18 @@ namespace EvbeLio.CL.BD
             {
                 DataTable dtbDatos = new DataTable();
                 cmmBD.CommandText = "SELECT L.CODCONCEPTO, C.TIPOCONCEPTO, L.CLASECONCEPTO, L.FECHA, L.FECHAINI, SUM(L.VALOR + " +
-                    "(CASE WHEN L2.CLASECONCEPTO IN ('VN','RJ') THEN L2.VALOR " +
-                    "WHEN L2.CLASECONCEPTO = 'RI' THEN L2.VALOR * (-1)" +
-                    " ELSE 0 END)) VALOR, L.CODESQUEMA, L.CODCENTROCOSTO, C.PRIORIDADDESCUENTO, l.CODPROCESO " +
+                    "COALESCE(L2.VALOR, 0)) VALOR, L.CODESQUEMA, L.CODCENTROCOSTO, C.PRIORIDADDESCUENTO, l.CODPROCESO " +
                     "FROM LIQUIDACION_TCL L " +
                     "INNER JOIN CONCEPTO_TCL C ON C.CODCONCEPTO = L.CODCONCEPTO " +
                     "INNER JOIN PROCESOLIQUIDACION_TCL P ON P.CODNOMINA = L.CODNOMINA " +
-                    "LEFT JOIN LIQUIDACION_TCL L2 ON L2.NUMVINCULACION = L.NUMVINCULACION AND L2.CODCONCEPTO = L.CODCONCEPTO " +
-                    "AND L2.FECHA = L.FECHA" +
-                    string.Format(" AND L2.NOMINAREF = L.CODNOMINA AND L2.CODPROCESO in ( {0} , {1} )", 30m, 31m) +
+                    "LEFT JOIN (SELECT NUMVINCULACION, CODCONCEPTO, FECHA, NOMINAREF, " +
+                    "SUM(CASE WHEN CLASECONCEPTO IN ('VN','RJ') THEN VALOR " +
+                    "WHEN CLASECONCEPTO = 'RI' THEN VALOR * (-1)" +
+                    " ELSE 0 END) VALOR FROM LIQUIDACION_TCL" +
+                    string.Format(" WHERE CODPROCESO in ( {0} , {1} )", 30m, 31m) +
+                    " GROUP BY NUMVINCULACION, CODCONCEPTO, FECHA, NOMINAREF) L2" +
+                    " ON L2.NUMVINCULACION = L.NUMVINCULACION AND L2.CODCONCEPTO = L.CODCONCEPTO " +
+                    "AND L2.FECHA = L.FECHA AND L2.NOMINAREF = L.CODNOMINA" +
                     string.Format(" WHERE L.NUMVINCULACION = {0}", numVinculacion) +
                     " AND L.CODNOMINA = " + Motor.Sql.Cadena(codNomina) +
                     string.Format(" AND L.CODPROCESO = {0}", codProceso) +
