@@ -89,11 +89,11 @@ namespace EvbeLio.CL.BD
 
             if (!IncluyeProcesoHistorico)
             {
-                Condicion += " and not exists(Select * from  ProcesoLiquidacionDet_TCL PLD ,Proceso_TCL P Where Pl.CodNomina=PLD.CodNomina and PlD.CodProceso=P.CodProceso and P.EsManual='S')";
+                Condicion += (string.IsNullOrEmpty(Condicion) ? "" : " and") + " not exists(Select * from  ProcesoLiquidacionDet_TCL PLD ,Proceso_TCL P Where Pl.CodNomina=PLD.CodNomina and PlD.CodProceso=P.CodProceso and P.EsManual='S')";
             }
             else
             {
-                Condicion += " and  exists(Select * from  ProcesoLiquidacionDet_TCL PLD ,Proceso_TCL P Where Pl.CodNomina=PLD.CodNomina and PlD.CodProceso=P.CodProceso and P.EsManual='S')";
+                Condicion += (string.IsNullOrEmpty(Condicion) ? "" : " and") + "  exists(Select * from  ProcesoLiquidacionDet_TCL PLD ,Proceso_TCL P Where Pl.CodNomina=PLD.CodNomina and PlD.CodProceso=P.CodProceso and P.EsManual='S')";
             }
         }
     }
