@@ -44,6 +44,7 @@ namespace EvbeLio.PE.BD
         public void Insertar(decimal codArchivoSolicitud, decimal codPrestacionEconomica, string archivoSolicitud, byte[] archivoSolicitudDatos)
         {
             Motor.Seguridad.Permiso("SolicitarPrestacion", "I");
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO ArchivoSolicitud_TPE (codarchivosolicitud, codprestacioneconomica, archivosolicitud, archivosolicituddatos) " +
                 "VALUES (" + Motor.CrearParam(dcIns, "codArchivoSolicitud", codArchivoSolicitud) + 
                 ", " + Motor.CrearParam(dcIns, "codPrestacionEconomica", codPrestacionEconomica) +
@@ -59,6 +60,7 @@ namespace EvbeLio.PE.BD
         public void Eliminar(decimal codArchivoSolicitud)
         {
             Motor.Seguridad.Permiso("SolicitarPrestacion", "D");
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM ArchivoSolicitud_TPE " +
                 "WHERE codarchivosolicitud = " + Motor.CrearParam(dcDel, "codArchivoSolicitud", codArchivoSolicitud);
             DataTable pista = Seleccionar(codArchivoSolicitud);
@@ -93,6 +95,7 @@ namespace EvbeLio.PE.BD
 
         public byte[] ObtenerArchivo(decimal codArchivoSolicitud)
         {
+            Motor.Seguridad.Permiso("SolicitarPrestacion", "S");
             dcSel.Parameters.Clear();
             dcSel.CommandText = "SELECT archivosolicituddatos " +
                 "FROM ArchivoSolicitud_TPE " +
