@@ -72,7 +72,7 @@ namespace EvbeLio.PE.BD
             {
                 // An act's state is the ESTADO of its detail row with the highest CODBONOACTODET,
                 // read with one query per act.
-                item.EstadoAADet = _pePrestacionContexto.BonoActoDet_MPE.Where(x => x.CODBONOACTO == item.CodBonoActo).OrderByDescending(x => x.CODBONOACTODET).FirstOrDefault().ESTADO;
+                item.EstadoAADet = _pePrestacionContexto.BonoActoDet_MPE.Where(x => x.CODBONOACTO == item.CodBonoActo).OrderByDescending(x => x.CODBONOACTODET).FirstOrDefault()?.ESTADO;
             }
 
             // The filter runs after the states are loaded. Only "S" restricts to final steps; any
