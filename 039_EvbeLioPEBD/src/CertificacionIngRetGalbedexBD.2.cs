@@ -32,7 +32,7 @@ namespace EvbeLio.PE.BD
             var consolidado = _contexto.PagoCesantia_MCL
                         .Where(pc =>
                               pc.CODEMPLEADO == codEmpleado &&
-                              pc.CODTIPOVALORCESANTIA == estadoPagoCesantia &&
+                              pc.CODESTADOPAGOCESANTIA == estadoPagoCesantia &&
                               pc.CODTIPOVALORCESANTIA == 2 &&
                               pc.FECHAPAGOINTERES.HasValue &&
                               pc.FECHAPAGOINTERES.Value.Year == valorVigencia).GroupBy(pc => pc.CODEMPLEADO).Select(g => new
