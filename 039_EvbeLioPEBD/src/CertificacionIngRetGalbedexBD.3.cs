@@ -39,16 +39,19 @@ namespace EvbeLio.PE.BD
             // Each paid benefit takes the details of only its first matching settlement for the
             // year. The list is materialised before flattening, so the beneficiary scaling below
             // runs in memory.
-            var detallesLiquidacion = prestacionesAuxilio.Select(m => new { m.pe.CODEMPLEADO, DetallesLiquidacion = queryLiquidaciones.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == m.pe.CODPRESTACION).Detalles }).ToList().SelectMany(x => x.DetallesLiquidacion).ToList();
+            var detallesPorPrestacion = prestacionesAuxilio.Select(m => new { m.pe.CODEMPLEADO, m.pe.CODPRESTACION, DetallesLiquidacion = queryLiquidaciones.FirstOrDefault(x => x.CODPRESTACIONECONOMICA == m.pe.CODPRESTACION).Detalles }).ToList();
+            var detallesLiquidacion = detallesPorPrestacion.SelectMany(x => x.DetallesLiquidacion).ToList();
 
 
             // Both document type and number are needed to scale. Otherwise, or when no share is
             // recorded, the full amounts are consolidated.
             if (codTipoDocumentoBeneficiario.HasValue && !string.IsNullOrWhiteSpace(numDocumentoBeneficiario))
             {
-                // The first matching beneficiary record across all of the employee's benefits
-                // decides the one share applied to every detail.
-                var beneficiarioAuxilio = _contexto.AuxilioBeneficiario_MPE.Join(_contexto.Prestacion_MPE, ab => ab.CODPRESTACION, pe => pe.CODPRESTACION, (ab, pe) => new { ab, pe }).Where(pe => pe.pe.CODEMPLEADO == codEmpleado && pe.ab.CODTIPODOCUMENTO == codTipoDocumentoBeneficiario && pe.ab.NUMDOCUMENTO == numDocumentoBeneficiario).Select(x => x.ab).FirstOrDefault();
+                // The first matching beneficiary record among the employee's paid benefits keeps
+                // only the details of the benefit it is linked to, and its share is applied to them.
+                var beneficiarioAuxilio = _contexto.AuxilioBeneficiario_MPE.Join(prestacionesAuxilio, ab => ab.CODPRESTACION, pa => pa.pe.CODPRESTACION, (ab, pa) => new { ab, pa.pe }).Where(pe => pe.pe.CODEMPLEADO == codEmpleado && pe.ab.CODTIPODOCUMENTO == codTipoDocumentoBeneficiario && pe.ab.NUMDOCUMENTO == numDocumentoBeneficiario).Select(x => x.ab).FirstOrDefault();
+                if (beneficiarioAuxilio != null)
+                    detallesLiquidacion = detallesPorPrestacion.Where(x => x.CODPRESTACION == beneficiarioAuxilio.CODPRESTACION).SelectMany(x => x.DetallesLiquidacion).ToList();
                 if (beneficiarioAuxilio?.PORCENTAJEPAGO != null)
                 {
                     // PORCENTAJEPAGO is stored as a percentage. For example, 40 becomes 0.4, so a

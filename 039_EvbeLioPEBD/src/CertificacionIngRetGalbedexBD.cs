@@ -71,6 +71,7 @@ namespace EvbeLio.PE.BD
                 && pe.FECHAPAGO != null
                 && pe.FECHAPAGO.Value.Year == anioVigencia).Select(pe => new {
                     CODEMPLEADO = pe.CODEMPLEADO,
+                    CODPRESTACIONECONOMICA = pe.CODPRESTACIONECONOMICA,
                     DetallesLiquidacion = liquidaciones.FirstOrDefault((LiquidacionResultado x) => x.CODPRESTACIONECONOMICA == pe.CODPRESTACIONECONOMICA).Detalles,
                     DetallesDeduccion = liquidacionesDescuentos.FirstOrDefault((LiquidacionResultado x) => x.CODPRESTACIONECONOMICA == pe.CODPRESTACIONECONOMICA).Detalles }).ToList();
 
@@ -82,15 +83,22 @@ namespace EvbeLio.PE.BD
             //VALIDAR SI TIENE BENEFICIARIOS
             if (codTipoDocumentoBeneficiario != null && !string.IsNullOrWhiteSpace(numDocumentoBeneficiario))
             {
-                // Only the first matching beneficiary row among the employee's prestaciones is
-                // used. If none matches, or it has no percentage, the full values are kept.
+                // Only the first matching beneficiary row among the employee's paid prestaciones of
+                // the year is used. If none matches, or it has no percentage, the full values are kept.
                 BeneficiarioEducacion beneficiario = (from be in _contextoPrestacionesEconomicas.BeneficiarioEducacion
                                                       join pe in _contextoPrestacionesEconomicas.PrestacionEconomica_MPE
                                                       on be.CODPRESTACIONECONOMICA equals pe.CODPRESTACIONECONOMICA
                                                       where pe.CODEMPLEADO == codEmpleado
+                                                      && estadosPago.Contains(pe.CODESTADOPRESTACION) && pe.FECHAPAGO != null && pe.FECHAPAGO.Value.Year == anioVigencia
                                                       && (decimal?)be.CODTIPODOCUMENTO == codTipoDocumentoBeneficiario
                                                       && be.NUMDOCUMENTO == numDocumentoBeneficiario
                                                       select be).FirstOrDefault();
+
+                if (beneficiario != null)
+                {
+                    lstDetalleYvaloresIngresos = detallesyvalores.Where(x => x.CODPRESTACIONECONOMICA == beneficiario.CODPRESTACIONECONOMICA).SelectMany(x => x.DetallesLiquidacion).ToList();
+                    lstDetalleYvaloresDeducciones = detallesyvalores.Where(x => x.CODPRESTACIONECONOMICA == beneficiario.CODPRESTACIONECONOMICA).SelectMany(x => x.DetallesDeduccion).ToList();
+                }
 
                 //Aplicar porcentaje
                 if (beneficiario?.PORCENTAJE != null)
@@ -100,8 +108,7 @@ namespace EvbeLio.PE.BD
                     // before consolidation, so the totals reflect only the beneficiary's share.
                     var pct = beneficiario.PORCENTAJE.Value / 100;
 
-                    // The share is applied to every paid liquidation of the employee in the year,
-                    // not only to the one the beneficiary is linked to.
+                    // The share is applied only to the liquidation the beneficiary is linked to.
                     foreach (var x in lstDetalleYvaloresIngresos)
                         x.VALOR *= pct;
 
