@@ -97,6 +97,7 @@ namespace EvbeLio.PE.BD
         {
             Motor.Seguridad.Permiso("DescuentosPrestacion", "I");
 
+            dcIns.Parameters.Clear();
             dcIns.CommandText =
                 "INSERT INTO DescuentosPrestacion_TPE (codprestacioneconomica, codtipodescuento, fecha, tipovalor, valor, codactoadministrativo, numeroactoadministrativo) " +
                 "VALUES (" + Motor.CrearParam(dcIns, "CodPrestacionEconomica", codPrestacionEconomica) +
@@ -120,6 +121,7 @@ namespace EvbeLio.PE.BD
         {
             Motor.Seguridad.Permiso("DescuentosPrestacion", "D");
 
+            dcDel.Parameters.Clear();
             dcDel.CommandText =
                 "DELETE FROM DescuentosPrestacion_TPE " +
                 "WHERE codprestacioneconomica = " + Motor.CrearParam(dcDel, "CodPrestacionEconomica", codPrestacionEconomica) +
