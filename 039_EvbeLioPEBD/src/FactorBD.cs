@@ -75,7 +75,7 @@ namespace EvbeLio.PE.BD
             Motor.Seguridad.Permiso("Factor", "S");
 
             IDbCommand cmd;
-            using (cmd = Motor.CrearCommand(cnBD))
+            cmd = Motor.CrearCommand(cnBD);
             {
                 if (codFactor != DBNull.Value)
                     cmd.CommandText += " AND " + Motor.Sql.DividirParaLike(codFactor.ToString(), "codfactor", cmd);
