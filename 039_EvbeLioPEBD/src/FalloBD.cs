@@ -509,7 +509,7 @@ namespace EvbeLio.PE.BD
 				// Deletes the PAGO step that ReportarPagoFallo created, matched by step and
 				// REALIZADO state.
 				EliminarProcesoPrestacion(pagoFallo.CODPRESTACION, (int)EnumProcesoPasoFallo.PAGO, (int)EnumEstadoFallo.REALIZADO);
-				ActualizarProcesoPrestacion(pagoFallo.CODPRESTACION, (int)EnumEstadoPasoFallo.PENDIENTE);
+				ActualizarProcesoPrestacionPago(pagoFallo.CODPRESTACION, (int)EnumEstadoPasoFallo.PENDIENTE);
 			}
 		}
 
