@@ -46,7 +46,8 @@ namespace EvbeLio.PE.BD {
 
         public IDbCommand CargarFiltro(object codFactor, object codTipoPrestacion, object codTipoFuncionario) {
             IDbCommand dcFiltro;
-            using (dcFiltro = Motor.CrearCommand(cnBD)) {
+            dcFiltro = Motor.CrearCommand(cnBD);
+            {
                 // Each clause starts with " AND ", so the caller adds the text after a WHERE that
                 // already has a condition. A DBNull.Value argument leaves that column unfiltered.
                 // If all three are DBNull, CommandText stays empty.
@@ -59,6 +60,7 @@ namespace EvbeLio.PE.BD {
 
         public void Insertar(string codFactor, decimal codTipoPrestacion, decimal codTipoFuncionario, decimal prioridad, string formulaFuente, string formula, object observaciones, decimal codTipoPromedio, object prioridadDescuento) {
             Motor.Seguridad.Permiso("FormulaPrestacion", "I");
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO FormulaPrestacion_TPE (codfactor, codtipoprestacion, codtipofuncionario, prioridad, formulafuente, formula, observaciones, codtipopromedio, prioridaddescuento) " +
                 "VALUES (" + Motor.CrearParam(dcIns, "CodFactor", codFactor) +
                 ", " + Motor.CrearParam(dcIns, "CodTipoPrestacion", codTipoPrestacion) +
@@ -79,6 +81,7 @@ namespace EvbeLio.PE.BD {
 
         public void Actualizar(string codFactor, decimal codTipoPrestacion, decimal codTipoFuncionario, decimal prioridad, string formulaFuente, string formula, object observaciones, decimal codTipoPromedio, object prioridadDescuento) {
             Motor.Seguridad.Permiso("FormulaPrestacion", "U");
+            dcUpd.Parameters.Clear();
             dcUpd.CommandText = "UPDATE FormulaPrestacion_TPE " +
                 "SET prioridad = " + Motor.CrearParam(dcUpd, "Prioridad", prioridad) +
                 ",  formulafuente = " + Motor.CrearParam(dcUpd, "FormulaFuente", formulaFuente) +
@@ -102,6 +105,7 @@ namespace EvbeLio.PE.BD {
 
         public void Eliminar(string codFactor, decimal codTipoPrestacion, decimal codTipoFuncionario) {
             Motor.Seguridad.Permiso("FormulaPrestacion", "D");
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM FormulaPrestacion_TPE " +
                 "WHERE codfactor = " + Motor.CrearParam(dcDel, "CodFactor", codFactor) +
                 " AND codtipoprestacion = " + Motor.CrearParam(dcDel, "CodTipoPrestacion", codTipoPrestacion) +
