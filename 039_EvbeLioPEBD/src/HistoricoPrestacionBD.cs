@@ -83,7 +83,7 @@ namespace EvbeLio.PE.BD
 		{
 			Motor.Seguridad.Permiso("HistoricoPrestacion", "S");
 			
-			using (var dcFlt = Motor.CrearCommand(cnBD))
+			var dcFlt = Motor.CrearCommand(cnBD);
 			{
 				if (codEmpleado != DBNull.Value)
 					dcFlt.CommandText += " AND CODEMPLEADO = " + Motor.CrearParam(dcFlt, "CODEMPLEADO", codEmpleado.ToString());
@@ -102,6 +102,7 @@ namespace EvbeLio.PE.BD
 		{
 			Motor.Seguridad.Permiso("HistoricoPrestacion", "I");
 			
+			dcIns.Parameters.Clear();
 			dcIns.CommandText = "INSERT INTO HistoricoPrestacion_TPE (codhistoricoprestacion, codempleado, fechaingreso, fecharetiro, nombramientofecha, nombramientonumero, posesionfecha, posesionnumero, codempresa, tiempototal, tiempoausencias) VALUES (" +
 				Motor.CrearParam(dcIns,"CodHistoricoPrestacion", codHistoricoPrestacion) + ", " +
 				Motor.CrearParam(dcIns,"CodEmpleado", codEmpleado) + ", " +
@@ -130,6 +131,7 @@ namespace EvbeLio.PE.BD
 		{
 			Motor.Seguridad.Permiso("HistoricoPrestacion", "U");
 			
+			dcUpd.Parameters.Clear();
 			dcUpd.CommandText = "UPDATE HistoricoPrestacion_TPE SET codempleado = " + Motor.CrearParam(dcUpd, "CodEmpleado", codEmpleado) + 
 				", fechaingreso = " + Motor.CrearParam(dcUpd, "FechaIngreso", fechaIngreso) + 
 				", fecharetiro = " + Motor.CrearParam(dcUpd, "FechaRetiro", fechaRetiro) + 
@@ -161,6 +163,7 @@ namespace EvbeLio.PE.BD
 		{
 			Motor.Seguridad.Permiso("HistoricoPrestacion", "D");
 
+			dcDel.Parameters.Clear();
 			dcDel.CommandText = "DELETE FROM HistoricoPrestacion_TPE WHERE codhistoricoprestacion = " + Motor.CrearParam(dcDel, "CodHistoricoPrestacion", codHistoricoPrestacion);
 
             // Captured before the DELETE because the row no longer exists afterwards.
