@@ -58,6 +58,7 @@ namespace EvbeLio.PE.BD
             DateTime fechaIni, DateTime fechaFin)
         {
             Motor.Seguridad.Permiso("LiquidacionFactor", "I");
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO LiquidacionFactor_TPE (codprestacioneconomica, codmetodocalculo, " +
                                                 "fechaini, fechafin) " +
                                                 "VALUES (" +
@@ -79,6 +80,7 @@ namespace EvbeLio.PE.BD
         public void Eliminar(decimal codPrestacionEconomica)
         {
             Motor.Seguridad.Permiso("LiquidacionFactor", "D");
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM LiquidacionFactor_TPE WHERE codprestacioneconomica = " +
                                 Motor.CrearParam(dcDel, "CodPrestacionEconomica", codPrestacionEconomica);
             Motor.EjecutarNoQuery(dcDel);
@@ -91,6 +93,7 @@ namespace EvbeLio.PE.BD
         public void EliminarMensajes(decimal codPrestacionEconomica)
         {
             Motor.Seguridad.Permiso("LiquidacionFactorMensaje", "D");
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM LIQUIDACIONFACTORMENSAJE_TPE WHERE CODPRESTACIONECONOMICA = " +
                                 Motor.CrearParam(dcDel, "CodPrestacionEconomica", codPrestacionEconomica);
             Motor.EjecutarNoQuery(dcDel);
@@ -98,7 +101,7 @@ namespace EvbeLio.PE.BD
 
         public IDbCommand CargarNominasHistoricas(decimal codEmpleado, object codConcepto, string nominas, string tiposConcepto)
         {
-            using (var command = Motor.CrearCommand(cnBD))
+            var command = Motor.CrearCommand(cnBD);
             {
                 if (!string.IsNullOrWhiteSpace(codEmpleado.ToString()))
                     command.CommandText += " AND CODEMPLEADO= " + Motor.CrearParam(command, "CODEMPLEADO", codEmpleado.ToString());
@@ -113,7 +116,7 @@ namespace EvbeLio.PE.BD
         public IDbCommand CargarNominaHistorica(decimal codEmpleado, object codConcepto, string codNomina,
             string tiposConcepto)
         {
-            using (var command = Motor.CrearCommand(cnBD))
+            var command = Motor.CrearCommand(cnBD);
             {
                 if (!string.IsNullOrWhiteSpace(codEmpleado.ToString()))
                     command.CommandText += " AND CODEMPLEADO= " + Motor.CrearParam(command, "CODEMPLEADO", codEmpleado.ToString());
