@@ -141,6 +141,7 @@ namespace EvbeLio.PE.BD
         public void Eliminar(decimal codPrestacionEconomica)
         {
             // Removes every factor line of the settlement; its messages are left in place.
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM LiquidacionFactorDetalle_TPE WHERE codprestacioneconomica = " + Motor.CrearParam(dcDel, "CodPrestacionEconomica", codPrestacionEconomica);
             Motor.EjecutarNoQuery(dcDel);
         }
@@ -264,8 +265,8 @@ namespace EvbeLio.PE.BD
                 "  AND v2.tiporeg IN (1, 2) " +
                 "  AND v2.fechaini <= " + Motor.NombreParam("fechaFin") + " " +
                 "  AND (v2.fechafin >= " + Motor.NombreParam("fechaIni") + " OR v2.fechafin IS NULL) " +
-                "  AND CertificadoPrestacionFechaFin(v2.codempleado, v2.fechaini, " + Motor.NombreParam("fechaFin") + ") = " +
-                "      CertificadoPrestacionFechaFin(vd.codempleado, vd.fechaini, " + Motor.NombreParam("fechaFin") + ") " +
+                "  AND " + Motor.Sql.Owner() + "CertificadoPrestacionFechaFin(v2.codempleado, v2.fechaini, " + Motor.NombreParam("fechaFin") + ") = " +
+                "      " + Motor.Sql.Owner() + "CertificadoPrestacionFechaFin(vd.codempleado, vd.fechaini, " + Motor.NombreParam("fechaFin") + ") " +
                 "  AND v2.fechaini < vd.fechaini" +
                 ") " +
                 "ORDER BY vd.fechaini";
@@ -868,6 +869,7 @@ namespace EvbeLio.PE.BD
 
         public decimal ValorGrupo(string grupo, string elemento, DateTime fecha)
         {
+            dcSel.Parameters.Clear();
             // Returns the value of the group element in force on fecha. The window includes both
             // ends and stays open when FECHAFIN is null.
             dcSel.CommandText = "SELECT VALOR FROM VALORGRUPO_TCL WHERE GRUPO = " + Motor.CrearParam(dcSel, "Grupo", grupo) +
