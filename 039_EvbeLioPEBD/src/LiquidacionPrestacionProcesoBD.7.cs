@@ -99,12 +99,12 @@ namespace EvbeLio.PE.BD
         /// <returns></returns>
         public VinculacionDet_MPP ObtenerVinculacionDetFecha(decimal codEmpleado, DateTime fecha)
         {
-            // Only links of type 1 or 2 with a start date strictly before the date, and either no
-            // end date or an end strictly after it, count as active. A link starting or ending
-            // exactly on the date is excluded.
+            // Only links of type 1 or 2 with a start date on or before the date, and either no
+            // end date or an end on or after it, count as active. A link starting or ending
+            // exactly on the date is included.
             var retornar = _PEPrestacionContexto.VinculacionDet_MPP.Where(x => x.CODEMPLEADO == codEmpleado
-            && (x.FECHAINI.HasValue && x.FECHAINI < fecha)
-            && (x.FECHAFIN == null || x.FECHAFIN > fecha)
+            && (x.FECHAINI.HasValue && x.FECHAINI <= fecha)
+            && (x.FECHAFIN == null || x.FECHAFIN >= fecha)
             && (x.TIPOREG == 1 || x.TIPOREG == 2)
                     ).OrderBy(x => x.FECHAINI.Value).ToList();
             // Sorted by ascending start, so the last item is the link that started most recently;
