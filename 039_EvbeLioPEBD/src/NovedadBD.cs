@@ -54,7 +54,7 @@ namespace EvbeLio.PE.BD
             this.Motor.Seguridad.Permiso("Novedad", "S");
             // Only arguments that are not DBNull.Value add a condition, so a C# null still adds
             // one.
-            using (IDbCommand dcSel = this.Motor.CrearCommand(this.cnBD))
+            IDbCommand dcSel = this.Motor.CrearCommand(this.cnBD);
             {
                 if (codFactor != DBNull.Value) dcSel.CommandText += " AND CODFACTOR = " + this.Motor.CrearParam(dcSel, "CodFactor", codFactor);
                 if (codEmpleado != DBNull.Value) dcSel.CommandText += " AND CODEMPLEADO = " + this.Motor.CrearParam(dcSel, "CodEmpleado", codEmpleado);
@@ -66,6 +66,7 @@ namespace EvbeLio.PE.BD
         public void Insertar(string codFactor, decimal codEmpleado, decimal consecutivo, DateTime fecha, decimal valor)
         {
             this.Motor.Seguridad.Permiso("Novedad", "I");
+            this.dcIns.Parameters.Clear();
             this.dcIns.CommandText = "INSERT INTO Novedad_TPE (codfactor, codempleado, consecutivo, fecha, valor) VALUES (" + this.Motor.CrearParam(this.dcIns, "CodFactor", codFactor) + ", " + this.Motor.CrearParam(this.dcIns, "CodEmpleado", codEmpleado) + ", " + this.Motor.CrearParam(this.dcIns, "Consecutivo", consecutivo) + ", " + this.Motor.CrearParam(this.dcIns, "Fecha", fecha) + ", " + this.Motor.CrearParam(this.dcIns, "Valor", valor) + ")";
             this.Motor.EjecutarNoQuery(this.dcIns);
             // Reloads the row just written so the audit records it as stored.
@@ -77,6 +78,7 @@ namespace EvbeLio.PE.BD
         public void Actualizar(string codFactor, decimal codEmpleado, decimal consecutivo, DateTime fecha, decimal valor)
         {
             this.Motor.Seguridad.Permiso("Novedad", "U");
+            this.dcUpd.Parameters.Clear();
             this.dcUpd.CommandText = "UPDATE Novedad_TPE SET fecha = " + this.Motor.CrearParam(this.dcUpd, "Fecha", fecha) + ",  valor = " + this.Motor.CrearParam(this.dcUpd, "Valor", valor) + " WHERE codfactor = " + this.Motor.CrearParam(this.dcUpd, "CodFactor", codFactor) + " AND codempleado = " + this.Motor.CrearParam(this.dcUpd, "CodEmpleado", codEmpleado) + " AND consecutivo = " + this.Motor.CrearParam(this.dcUpd, "Consecutivo", consecutivo);
             // The before-image must be read before the update runs. After it, only the new values
             // could be loaded.
@@ -92,6 +94,7 @@ namespace EvbeLio.PE.BD
         public void Eliminar(string codFactor, decimal codEmpleado, decimal consecutivo)
         {
             this.Motor.Seguridad.Permiso("Novedad", "D");
+            this.dcDel.Parameters.Clear();
             this.dcDel.CommandText = "DELETE FROM Novedad_TPE WHERE codfactor = " + this.Motor.CrearParam(this.dcDel, "CodFactor", codFactor) + " AND codempleado = " + this.Motor.CrearParam(this.dcDel, "CodEmpleado", codEmpleado) + " AND consecutivo = " + this.Motor.CrearParam(this.dcDel, "Consecutivo", consecutivo);
             // The snapshot is taken before the delete, because afterwards there is no row to
             // serialize.
