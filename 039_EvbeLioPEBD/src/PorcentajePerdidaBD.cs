@@ -53,6 +53,7 @@ namespace EvbeLio.PE.BD
         public void Insertar(decimal codPrestacionEconomica, decimal valor)
         {
             this.Motor.Seguridad.Permiso("PorcentajePerdida", "I");
+            this.dcIns.Parameters.Clear();
             this.dcIns.CommandText = $"INSERT INTO PorcentajePerdida_TPE (codprestacioneconomica, valor) VALUES (" +
                                      $"{this.Motor.CrearParam(this.dcIns, "CodPrestacionEconomica", codPrestacionEconomica)}, " +
                                      $"{this.Motor.CrearParam(this.dcIns, "Valor", valor)})";
@@ -69,6 +70,7 @@ namespace EvbeLio.PE.BD
         public void Actualizar(decimal codPrestacionEconomica, decimal valor)
         {
             this.Motor.Seguridad.Permiso("PorcentajePerdida", "U");
+            this.dcUpd.Parameters.Clear();
             this.dcUpd.CommandText = $"UPDATE PorcentajePerdida_TPE SET " +
                                      $"valor = {this.Motor.CrearParam(this.dcUpd, "Valor", valor)} " +
                                      $"WHERE codprestacioneconomica = {this.Motor.CrearParam(this.dcUpd, "CodPrestacionEconomica", codPrestacionEconomica)}";
