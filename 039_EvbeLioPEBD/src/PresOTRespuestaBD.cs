@@ -143,6 +143,11 @@ namespace EvbeLio.PE.BD
             // Takes the current largest CODPRESOTACTO plus one, starting at 1 when the table is
             // empty. For example, a maximum of 41 gives 42. The value is read inside the open
             // transaction, just before the insert.
+            // An exclusive lock, held until the transaction ends, keeps concurrent saves from
+            // reading the same maximum: an application lock on SQL Server, the table on Oracle.
+            _prOTContexto.Database.ExecuteSqlCommand(Motor.Certificado.TipoBD == EnumTipoBD.Oracle
+                ? "LOCK TABLE PRESOTACTO_TPE IN EXCLUSIVE MODE"
+                : "EXEC sp_getapplock @Resource = 'PresOTActo_MPE', @LockMode = 'Exclusive', @LockOwner = 'Transaction'");
             if (_prOTContexto.PresOTActo_MPE.Any()) codigo = _prOTContexto.PresOTActo_MPE.Max(x => x.CODPRESOTACTO);
             presOTActo.CODPRESOTACTO = ++codigo;
             _prOTContexto.PresOTActo_MPE.Add(presOTActo);
