@@ -244,7 +244,7 @@ namespace EvbeLio.PE.BD
 			if (contexto == null)
 				contexto = _contexto;
 
-			var pension = SeleccionarPrestacionPension(prestacionPension.CODPRESTACION);
+			var pension = contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == prestacionPension.CODPRESTACION);
 
 			pension.CODTIPOPENSION = prestacionPension.CODTIPOPENSION;
 			pension.CODSUBTIPOPENSION = prestacionPension.CODSUBTIPOPENSION;
@@ -257,7 +257,7 @@ namespace EvbeLio.PE.BD
 			if (contexto == null)
 				contexto = _contexto;
 
-			var pension = SeleccionarPrestacionPension(prestacionPension.CODPRESTACION);
+			var pension = contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == prestacionPension.CODPRESTACION);
 
 			pension.CODTIPOPENSION = prestacionPension.CODTIPOPENSION;
 			pension.CODSUBTIPOPENSION = prestacionPension.CODSUBTIPOPENSION;
@@ -374,7 +374,10 @@ namespace EvbeLio.PE.BD
 					.Where(x => x.CODPRESTACION == codPrestacion)
 					.OrderByDescending(x => x.CODPROCESOPRESTACIONPENSION)
 					.FirstOrDefault();
-				ActualizarEstadoProcesoPrestacionPension(procesoprestacion.CODPROCESOPRESTACIONPENSION, 29m);
+				procesoprestacion.CODESTADOPASO = 29m;
+				procesoprestacion.FECHAMODIFICACION = DateTime.Now;
+				procesoprestacion.USUARIOMODIFICACION = Motor.Certificado.Usuario;
+				contexto.SaveChanges();
 				transaction.Commit();
 			}
 		}
@@ -614,7 +617,7 @@ namespace EvbeLio.PE.BD
 				InsertarProcesoPrestacion(modelo.CODPRESTACION, codProcesoPaso, codEstadoPaso, modelo.CODESTADOPRESTACIONPENSION);
 
 				if (!string.IsNullOrWhiteSpace(usuarioAsigna))
-					InsertarPensionAsignacionDte(modelo.CODPRESTACION, 2m, Motor.Certificado.Usuario, usuarioAsigna);
+					GuardarPensionAsignacionDte(modelo.CODPRESTACION, 2m, usuarioAsigna, Motor.Certificado.Usuario);
 				
 				transaction.Commit();
 			}
