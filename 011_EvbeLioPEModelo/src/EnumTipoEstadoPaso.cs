@@ -5,6 +5,6 @@ namespace EvbeLio.PE.Modelo
     /// </summary>
     public enum EnumTipoEstadoPaso
     {
-        Completado = 1,
+        Completado = 2,
     }
 }

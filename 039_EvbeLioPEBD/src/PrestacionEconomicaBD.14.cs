@@ -44,7 +44,7 @@ namespace EvbeLio.PE.BD
                 // The step with the highest code is taken as the current one. It must be read and
                 // finished before the new step is added, or the new step would be the highest.
                 var ultimoProcesoPrestacion = _contexto.ProcesoPrestacion_MPE.Where(x => x.CODPRESTACIONECONOMICA == codPrestacionEconomica).OrderByDescending(x => x.CODPROCESOPRESTACION).FirstOrDefault();
-                ultimoProcesoPrestacion.CODESTADOPASO = (decimal)EnumProcesoPrestacionPasos.Finalizado; //Cerrar el proceso en el paso "Finalizado"
+                ultimoProcesoPrestacion.CODESTADOPASO = (decimal)EnumTipoEstadoPaso.Completado; //Cerrar el proceso en el estado "Completado"
                 ultimoProcesoPrestacion.FECHAMODIFICACION = fechaActual;
                 ultimoProcesoPrestacion.USUARIOMODIFICACION = usuarioLog;
                 _contexto.SaveChanges();
