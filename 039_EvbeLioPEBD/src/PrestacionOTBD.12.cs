@@ -49,14 +49,14 @@ namespace EvbeLio.PE.BD
 
             var prestacionInfo = _contexto.PrestacionInfo_MPE.FirstOrDefault(x => x.CODPRESTACION == solicitud.CodPrestacion);
             // Splits on spaces, ignoring repeated ones. Three parts are taken as first name and
-            // two surnames, and NOMBRE2 keeps its stored value. Four or more fill NOMBRE1,
+            // two surnames, and NOMBRE2 is cleared. Four or more fill NOMBRE1,
             // NOMBRE2, APELLIDO1 and APELLIDO2 in order, and parts after the fourth are dropped.
             // For example, "Ana María Pérez Gómez Ruiz" loses "Ruiz".
             string[] nombre = solicitud.Empleado.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (nombre.Length == 3)
             {
                 prestacionInfo.NOMBRE1 = nombre[0];
-
+                prestacionInfo.NOMBRE2 = null;
                 prestacionInfo.APELLIDO1 = nombre[1];
                 prestacionInfo.APELLIDO2 = nombre[2];
             }
