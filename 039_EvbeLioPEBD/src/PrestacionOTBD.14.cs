@@ -69,8 +69,10 @@ namespace EvbeLio.PE.BD
         /// <param name="capital">Lista de registros a insertar</param>
         public void InsertarPrestacionFalloCapital(decimal numVinculacion, decimal codPrestacion, List<PrestacionFalloCapital_MPE> capital)
         {
+            DbContextTransaction transaccion = null;
             try
             {
+                transaccion = _contexto.Database.BeginTransaction();
                 // Verificar si ya existen registros para esta prestación y vinculación
                 var existeRegistro = _contexto.PrestacionFalloCapital_MPE
                     .Any(x => x.NUMVINCULACION == numVinculacion && x.CODPRESTACION == codPrestacion);
@@ -81,8 +83,8 @@ namespace EvbeLio.PE.BD
                     _contexto.PrestacionFalloCapital_MPE
                         .RemoveRange(_contexto.PrestacionFalloCapital_MPE
                             .Where(x => x.NUMVINCULACION == numVinculacion && x.CODPRESTACION == codPrestacion));
-                    // The delete is saved before the insert and in a separate call. If the insert
-                    // below fails, the old rows are already gone.
+                    // The delete is saved before the insert and in a separate call, within the
+                    // same transaction, so a failed insert leaves the old rows in place.
                     _contexto.SaveChanges();
                 }
 
@@ -91,11 +93,16 @@ namespace EvbeLio.PE.BD
                 // Rows in capital are added as given, whatever their NUMVINCULACION and
                 // CODPRESTACION. An empty list leaves no rows for this pair.
                 _contexto.SaveChanges();
+                transaccion.Commit();
             }
             catch (Exception ex)
             {
                 // Callers get only the message text; the original exception is not attached.
                 throw new Exception($"Error insertando capital: {ex.Message}");
+            }
+            finally
+            {
+                transaccion?.Dispose();
             }
         }
 
@@ -171,9 +178,8 @@ namespace EvbeLio.PE.BD
         {
             // Usar siempre 30 días para el cálculo del valor diario
             int DIAS_NOMINA = 30;
-            // The divisor is fixed at 30, but the day count below uses calendar days. For 3000 in
-            // a 31-day month, a full month yields 100 × 31 = 3100, and a full February yields
-            // 2800.
+            // The divisor is fixed at 30, and the day count below also uses 30-day months, so a
+            // full month yields the monthly total.
             decimal valorDiario = valorTotal / DIAS_NOMINA;
             
             // Obtener el primer día del mes de la liquidación
@@ -200,7 +206,7 @@ namespace EvbeLio.PE.BD
             }
             
             // Calcular días efectivos a liquidar, desde la fecha de inicio del cálculo hasta el fin de mes
-            int diasEfectivos = (ultimoDiaMes - fechaInicioCalculo).Days + 1;
+            int diasEfectivos = DIAS_NOMINA - Math.Min(fechaInicioCalculo.Day, DIAS_NOMINA) + 1;
             
             // Calcular valor prorrateado
             decimal valorProrrateado = valorDiario * diasEfectivos;
