@@ -3,6 +3,7 @@ using EvbeLio.PE.BD.Contexto;
 using EvbeLio.PE.Modelo;
 using System;
 using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
 using System.Linq;
 using LinqKit;
 using FendaNo.Modelo.PE;
@@ -183,7 +184,16 @@ namespace EvbeLio.PE.BD {
                 MOSTRARAEMPLEADO = mostrarAEmpleado
             };
             _contexto.PrestacionObs_MPE.Add(prestacionObs);
-            _contexto.SaveChanges();
+            while (true) {
+                try {
+                    _contexto.SaveChanges();
+                    break;
+                } catch (DbUpdateException) {
+                    decimal maxActual = _contexto.PrestacionObs_MPE.Max(x => (decimal?)x.CODPRESTACIONOBS) ?? 0;
+                    if (maxActual < prestacionObs.CODPRESTACIONOBS) throw;
+                    prestacionObs.CODPRESTACIONOBS = maxActual + 1;
+                }
+            }
         }
 
         /// <summary>
