@@ -75,7 +75,7 @@ namespace EvbeLio.PE.BD
         {
             // This is an inner join, so steps with no ProcesoPasoXTipo_MPE row are dropped. A step
             // linked to several types yields one entry per link.
-            var pasos = _contexto.ProcesoPasoOT_MPE.Join(_contexto.ProcesoPasoXTipo_MPE, PP => PP.CODPROCESOPASO, PT => PT.CODPROCESOPASO, (PP, PT) => new { PP, OrdenPT = PT.ORDEN }).ToList();
+            var pasos = _contexto.ProcesoPasoOT_MPE.AsNoTracking().Join(_contexto.ProcesoPasoXTipo_MPE, PP => PP.CODPROCESOPASO, PT => PT.CODPROCESOPASO, (PP, PT) => new { PP, OrdenPT = PT.ORDEN }).ToList();
             foreach (var paso in pasos)
             {
                 // This overwrites ORDEN on the loaded step with the order from the type link, so
