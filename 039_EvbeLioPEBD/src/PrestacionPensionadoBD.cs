@@ -160,7 +160,8 @@ namespace EvbeLio.PE.BD
                                           TarjetaProfesional = pr.NUMTARJETAPROFESIONAL,
                                           CodTipoDocumento = pr.CODTIPODOCUMENTO,
                                           Telefono = pr.TELEFONO,
-                                          Email = pr.EMAIL
+                                          Email = pr.EMAIL,
+                                          EsApoderado = pr.ESAPODERADO == "S"
                                       }).FirstOrDefault();
             // A representative stored on the request wins. When there is none, the lookup falls
             // back to the pensioner's representative by link number.
