@@ -131,7 +131,7 @@ namespace EvbeLio.PE.BD
 
             // This local command hides the dcSel field, so building the filter leaves the text and
             // parameters of the command behind daDatos untouched.
-            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            IDbCommand dcSel = Motor.CrearCommand(cnBD);
             {
                 // Validar si se toman solo las propias.
                 if (soloPropias)
