@@ -108,7 +108,7 @@ namespace EvbeLio.PE.BD
             object fechaNURF, object numeroNURF, decimal codTipoPrestacionPadre, object codTipoPrestacion,
             object codClasificacion, object codEmpleado, object codEstadoPrestacion, string usuario)
         {
-            using (IDbCommand dcFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcFiltro = Motor.CrearCommand(cnBD);
             {
                 // Users who are not superusers see only requests assigned to them. Every criterion
                 // is emitted as an " AND ..." fragment, so the text is meant to follow an existing
