@@ -412,7 +412,7 @@ namespace EvbeLio.PE.BD
         public List<TipoPrestacion_MPE> ObtenerListaTipoPrestacion(decimal? codTipoPrestacionPadre)
         {
             // A null parent falls back to CODTIPOPRESTACIONPADRE. Results are sorted by name.
-            var lista = _contexto.TipoPrestacion_MPE.Where(x => x.CODTIPOPRESTACION == (codTipoPrestacionPadre ?? CODTIPOPRESTACIONPADRE)).OrderBy(x => x.TIPOPRESTACION).ToList();
+            var lista = _contexto.TipoPrestacion_MPE.Where(x => x.CODTIPOPRESTACIONPADRE == (codTipoPrestacionPadre ?? CODTIPOPRESTACIONPADRE)).OrderBy(x => x.TIPOPRESTACION).ToList();
             return lista;
         }
 
