@@ -137,6 +137,7 @@ namespace EvbeLio.PE.BD
         public void Insertar(decimal codPrestacionEconomica, object fechaCorte, DateTime fechaIni, DateTime fechaFin, decimal tiempoTotal, decimal tiempoAusencias, decimal tiempoServicio, decimal totalSemanas, object ajusteDias, object observaciones, List<VinculacionSeleccionada> vinculacionSeleccionadaLista)
         {
             //1. Insertar tiempo de servicio
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO TiempoServicio_TPE (codprestacioneconomica, fechacorte, fechaini, fechafin, tiempototal, tiempoausencias, tiemposervicio, totalsemanas, ajustedias, observaciones) " +
                                 "VALUES (" + Motor.CrearParam(dcIns, "CodPrestacionEconomica", codPrestacionEconomica) + ", " + 
                                         Motor.CrearParam(dcIns, "FechaCorte", fechaCorte) + ", " +
@@ -204,6 +205,7 @@ namespace EvbeLio.PE.BD
             jsonAnt = jsonAnt.Replace("}]", ",\"Vinculaciones\":\"" + string.Join(",", vinculacionActual) + "\"}]");
 
             //2. Guardar datos en BD
+            dcUpd.Parameters.Clear();
             dcUpd.CommandText = "UPDATE TiempoServicio_TPE " +
                                 "SET fechacorte = " + Motor.CrearParam(dcUpd, "FechaCorte", fechaCorte) + ", " +
                                 " fechaini = " + Motor.CrearParam(dcUpd, "FechaIni", fechaIni) + ", " +
