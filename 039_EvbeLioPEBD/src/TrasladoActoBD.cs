@@ -82,7 +82,8 @@ namespace EvbeLio.PE.BD
                 item.EstadoAADet = this._pePrestacionContexto.TrasladoActoDet_MPE
                                                                 .Where(x => x.CODTRASLADOACTO == item.CodTrasladoActo)
                                                                 .OrderByDescending(x => x.CODTRASLADOACTODET)
-                                                                .FirstOrDefault().ESTADO;
+                                                                .Select(x => x.ESTADO)
+                                                                .FirstOrDefault();
             }
 
             // Only the exact value "S" filters to final steps. The default empty string returns
