@@ -55,6 +55,7 @@ namespace EvbeLio.Rpt.PP
                 from academica_tpp a, institucion_th b, ciudad_th c, empleado_tpp d, empresa_tpp emp, SUBCONJUNTODET_TH scd, institucionclase_tbs ic
                 where a.codinstitucion=b.codinstitucion
                 and emp.codciudad=c.codciudad
+                and emp.codempresa = 1
                 and a.codempleado=d.codempleado
                 and scd.codpermitido = a.codmodalidadacademica
                 and b.codinstitucionclase = ic.codinstitucionclase
@@ -86,6 +87,7 @@ namespace EvbeLio.Rpt.PP
                 from academica_tpp a, institucion_th b, ciudad_th c, empleado_tpp d, empresa_tpp emp, SUBCONJUNTODET_TH scd, institucionclase_tbs ic
                 where a.codinstitucion=b.codinstitucion
                 and emp.codciudad = c.codciudad
+                and emp.codempresa = 1
                 and a.codempleado=d.codempleado
                 and scd.codpermitido = a.codmodalidadacademica
                 and b.codinstitucionclase = ic.codinstitucionclase
