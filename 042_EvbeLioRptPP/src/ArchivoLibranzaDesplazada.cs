@@ -114,8 +114,8 @@ namespace EvbeLio.Rpt.PP
                             {
                                 sDetalle.Remove(0, sDetalle.Length);
 
-                                sDetalle.Append(lectLibranzaDesplazada.GetValue(0) + separador);
-                                sDetalle.Append(lectLibranzaDesplazada.GetValue(1) + separador);
+                                sDetalle.Append(Campo(lectLibranzaDesplazada.GetValue(0)) + separador);
+                                sDetalle.Append(Campo(lectLibranzaDesplazada.GetValue(1)) + separador);
 
                                 // The four name parts are joined by single spaces. A missing part
                                 // leaves a double space, e.g. "N1  A1 A2".
@@ -124,12 +124,12 @@ namespace EvbeLio.Rpt.PP
                                     lectLibranzaDesplazada.GetValue(4) + " " +
                                     lectLibranzaDesplazada.GetValue(5);
 
-                                sDetalle.Append(sNombreCompleto + separador);
-                                sDetalle.Append(lectLibranzaDesplazada.GetValue(6) + separador);
-                                sDetalle.Append(lectLibranzaDesplazada.GetValue(7) + separador);
-                                sDetalle.Append(lectLibranzaDesplazada.GetValue(8) + separador);
-                                sDetalle.Append(lectLibranzaDesplazada.GetValue(9) + separador);
-                                sDetalle.Append(lectLibranzaDesplazada.GetValue(10) + separador);
+                                sDetalle.Append(Campo(sNombreCompleto) + separador);
+                                sDetalle.Append(Campo(lectLibranzaDesplazada.GetValue(6)) + separador);
+                                sDetalle.Append(Campo(lectLibranzaDesplazada.GetValue(7)) + separador);
+                                sDetalle.Append(Campo(lectLibranzaDesplazada.GetValue(8)) + separador);
+                                sDetalle.Append(Campo(lectLibranzaDesplazada.GetValue(9)) + separador);
+                                sDetalle.Append(Campo(lectLibranzaDesplazada.GetValue(10)) + separador);
 
                                 if (bCterEspeciales == true)
                                     sDetalle = prcHerramientas.ReemplazarCaracteresEspeciales(sDetalle);
@@ -166,6 +166,17 @@ namespace EvbeLio.Rpt.PP
             bArchivoBase = ArchivoBase;
             bdPeticion = new PeticionBD(Motor);
             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
+        }
+        /// <summary>
+        /// Returns the value as text, enclosed in double quotes (inner quotes doubled) when it
+        /// contains a comma, a double quote or a line break.
+        /// </summary>
+        private static string Campo(object valor)
+        {
+            string s = Convert.ToString(valor);
+            if (s.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+                s = "\"" + s.Replace("\"", "\"\"") + "\"";
+            return s;
         }
         /// <summary>
         /// Parses the XML again on each call. Type "F" yields a DateTime parsed as yyyy/MM/dd in
