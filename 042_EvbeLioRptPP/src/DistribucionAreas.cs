@@ -407,9 +407,9 @@ namespace EvbeLio.Rpt.PP
                                             // This ratio is the integral-hours value divided by
                                             // the item's contribution-base sum; the *100 and /100
                                             // cancel out. For example, 300000 / 1200000 = 0.25.
-                                            // These variables are declared per detail line, not
-                                            // per item, so a value set for one item carries over
-                                            // to the items after it.
+                                            // The ratio is reset for each item, so a value set for
+                                            // one item does not carry over to the items after it.
+                                            vlr_sumatoriaLiquidacionHorasInt = 0;
                                             if (sumatoriaHorasInt.Length != 0)
                                             {
                                                 vlr_liquidacionHorasInt = Convert.ToDecimal(sumatoriaHorasInt[0]["VALOR"]);
@@ -441,10 +441,9 @@ namespace EvbeLio.Rpt.PP
                                                 // salary entry takes value / extra-hours value. A
                                                 // non-salary entry takes value / night-hours value
                                                 // when there are several, or the ratio itself when
-                                                // it is the only one. A zero night-hours value
-                                                // raises DivideByZeroException. That exception is
-                                                // not an ApplicationException, so it ends the whole
-                                                // run in Error.
+                                                // it is the only one. A zero night-hours value with
+                                                // several non-salary entries becomes an item error
+                                                // before it can be used as a divisor.
                                                 foreach (AreaNovedades nov in listaAreasNovedades)
                                                 {
                                                     decimal porcentaje = 0;
@@ -465,6 +464,9 @@ namespace EvbeLio.Rpt.PP
                                                     }
                                                     else if (nov.EsSalarial == "N" && cantidadDistribucionAreasConceptosNoSalariales > 1)
                                                     {
+                                                        if (vlr_liquidacionHorasNoc == 0)
+                                                            throw new ApplicationException(string.Format("NUMVINCULACION: {0}, VinculacionDet: {1}, No existe registro en nomina para el concepto {2}", rowLiqem["NUMVINCULACION"], rowLiqem["VINCULACIONDET"], sConceptoHomologoIBCHorasNoc));
+
                                                         valoresNovedades = decimal.Parse(nov.Valor) / vlr_liquidacionHorasNoc;
                                                         valorDistribuido = valorLiquidacion * valoresNovedades;
                                                     }
@@ -801,11 +803,17 @@ namespace EvbeLio.Rpt.PP
                                 foreach (DistribucionArea_MPP distribucionArea in query.ToList())
                                 {
                                     SecuenciaDistribucion = SecuenciaDistribucion + 1;
-                                    // InsertarDistribucionArea catches its own errors, so a failed
-                                    // insert neither stops this loop nor appears in the error
-                                    // file.
-                                    InsertarDistribucionArea(iCodigoSecuencia, SecuenciaDistribucion, distribucionArea.NUMVINCULACION, distribucionArea.CODCONCEPTO, distribucionArea.FECHA, distribucionArea.CODPROCEDENCIA, distribucionArea.CODNOMINA, distribucionArea.CODEMPLEADO, distribucionArea.VINCULACIONDET, distribucionArea.CLASECONCEPTO, distribucionArea.TIPOCONCEPTO, distribucionArea.CODPROCESO, distribucionArea.VALORDISTRIBUIDO, distribucionArea.VALORBASE, distribucionArea.PORCENTAJEDISTRIBUCION, distribucionArea.FECHANOMINA, distribucionArea.FECHAINI,
+                                    // A failed insert does not stop this loop; its message goes
+                                    // to the error file.
+                                    try
+                                    {
+                                        InsertarDistribucionArea(iCodigoSecuencia, SecuenciaDistribucion, distribucionArea.NUMVINCULACION, distribucionArea.CODCONCEPTO, distribucionArea.FECHA, distribucionArea.CODPROCEDENCIA, distribucionArea.CODNOMINA, distribucionArea.CODEMPLEADO, distribucionArea.VINCULACIONDET, distribucionArea.CLASECONCEPTO, distribucionArea.TIPOCONCEPTO, distribucionArea.CODPROCESO, distribucionArea.VALORDISTRIBUIDO, distribucionArea.VALORBASE, distribucionArea.PORCENTAJEDISTRIBUCION, distribucionArea.FECHANOMINA, distribucionArea.FECHAINI,
                                                              distribucionArea.CODTERCERO, distribucionArea.CTADEBITO, distribucionArea.CTACREDITO, distribucionArea.CLAVELIQUIDACION, distribucionArea.FECHALIQUIDACION, distribucionArea.USUARIO, distribucionArea.CODAREA.ToString(), distribucionArea.CODESQUEMA);
+                                    }
+                                    catch (Exception exInsert)
+                                    {
+                                        lstDetalleErrores.Add(exInsert.Message);
+                                    }
                                 }
                             }
                         }
@@ -1074,7 +1082,7 @@ namespace EvbeLio.Rpt.PP
                                             decimal CodEsquema
             )
         {
-            // Errors are logged and swallowed, so callers go on to the next row. CodArea is passed
+            // Errors are logged and passed on to the caller. CodArea is passed
             // as text.
             try
             {
@@ -1108,6 +1116,7 @@ namespace EvbeLio.Rpt.PP
             catch (Exception objEx)
             {
                 UtilHG.EventoCatch(objEx);
+                throw;
             }
         }
 

@@ -860,15 +860,23 @@ namespace EvbeLio.Rpt.PP
                     // Every row of the run shares secuenciaDistribucion as
                     // CodDistribucionCentroCosto, and contadorSecuencia makes
                     // SecuenciaDistribucion unique within the run. The counter also advances at
-                    // each same-concept novelty, so the stored numbers can have gaps.
+                    // each same-concept novelty, so the stored numbers can have gaps. A failed
+                    // insert does not stop this loop; its message goes to the error file.
                     foreach (DistribucionCentroCosto_MPP item in ListaAgrupadaCentroCosto)
                     {
                         contadorSecuencia++;
-                        InsertarDistribucionCentroCosto(secuenciaDistribucion, contadorSecuencia, item.NUMVINCULACION, item.CODCONCEPTO, item.FECHA,
+                        try
+                        {
+                            InsertarDistribucionCentroCosto(secuenciaDistribucion, contadorSecuencia, item.NUMVINCULACION, item.CODCONCEPTO, item.FECHA,
                                                     item.CODPROCEDENCIA, item.CODNOMINA, item.CODEMPLEADO, item.VINCULACIONDET, item.CLASECONCEPTO,
                                                     item.TIPOCONCEPTO, item.CODPROCESO, item.VALORDISTRIBUIDO, item.VALORBASE, item.PORCENTAJEDISTRIBUCION,
                                                     item.FECHANOMINA, item.FECHAINI, item.CODTERCERO, item.CTADEBITO, item.CTACREDITO,
                                                     item.CLAVELIQUIDACION, item.FECHALIQUIDACION, item.USUARIO, item.CODCENTROCOSTO, item.CODESQUEMA);
+                        }
+                        catch (Exception exInsert)
+                        {
+                            errores.Add(exInsert.Message);
+                        }
                     }
                 }
 
@@ -1139,9 +1147,7 @@ namespace EvbeLio.Rpt.PP
                                                     object CodTercero, string CtaDebito, string CtaCredito, string ClaveLiquidacion,
                                                     DateTime FechaLiquidacion, string Usuario, string CodCentroCosto, decimal CodEsquema)
         {
-            // Any exception here goes to UtilHG.EventoCatch and is not rethrown. A failed insert
-            // therefore neither stops the run nor appears in the error file, and the request can
-            // still end as "Proceso Terminado".
+            // Any exception here goes to UtilHG.EventoCatch and is passed on to the caller.
             try
             {
                 Motor.ValorParam(dcInsDistribucionCentrosCostos, "CodDistribucionCentroCosto", CodDistribucionCentroCosto);
@@ -1175,6 +1181,7 @@ namespace EvbeLio.Rpt.PP
             catch (Exception e)
             {
                 UtilHG.EventoCatch(e);
+                throw;
             }
         }
         #endregion
