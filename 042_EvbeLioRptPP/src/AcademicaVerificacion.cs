@@ -80,8 +80,8 @@ namespace EvbeLio.Rpt.PP
                     // the end date.
                     decimal iCodVerificacion = decimal.Parse(ResultadoParametro(0).ToString());
                     dFechaInicial = DateTime.Parse(ResultadoParametro(1).ToString());
-                    // One day is added so that BETWEEN also keeps records stamped later in the day
-                    // on the end date. An end date D becomes D+1 at 00:00.
+                    // One day is added so that the exclusive upper bound also keeps records stamped
+                    // later in the day on the end date. An end date D becomes D+1 at 00:00.
                     dFechaFinal = DateTime.Parse((ResultadoParametro(2)).ToString()).AddDays(1);
 
                     using (IDbCommand dcConsulta = cdCabecera = Motor.CrearCommand(cnBD))
@@ -106,7 +106,7 @@ namespace EvbeLio.Rpt.PP
                                     INNER JOIN ACADEMICAVERIFICACION_TPP ON ACADEMICAVERIFICACION_TPP.CODEMPLEADO = ACADEMICA_TPP.CODEMPLEADO AND 
                                                                             ACADEMICAVERIFICACION_TPP.CONSECUTIVO = ACADEMICA_TPP.CONSECUTIVO 
                                     WHERE ACADEMICAVERIFICACION_TPP.CodAcademicaEstadoVerifica = " + Motor.CrearParam(cdCabecera, "CodVerificaEstado", iCodVerificacion) + @" AND 
-                                          ACADEMICAVERIFICACION_TPP.Fecha BETWEEN " + Motor.CrearParam(cdCabecera, "FechaInicial", dFechaInicial) + @" AND " + Motor.CrearParam(cdCabecera, "FechaFinal", dFechaFinal) + @" 
+                                          ACADEMICAVERIFICACION_TPP.Fecha >= " + Motor.CrearParam(cdCabecera, "FechaInicial", dFechaInicial) + @" AND ACADEMICAVERIFICACION_TPP.Fecha < " + Motor.CrearParam(cdCabecera, "FechaFinal", dFechaFinal) + @" 
                                     ORDER BY ACADEMICAVERIFICACION_TPP.Fecha DESC";
                         using (IDataReader lectEncabezado = cdCabecera.ExecuteReader())
                         {

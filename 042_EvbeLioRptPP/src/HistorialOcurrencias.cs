@@ -96,7 +96,7 @@ namespace EvbeLio.Rpt.PP
                     // occurrence code, 3 last occurrence code. Date values come back as DateTime
                     // and are round-tripped through the current culture's string form.
                     dtFechaIni = DateTime.Parse(ResultadoParametro(0).ToString());
-                    // Adding one day makes BETWEEN take in rows dated on the last requested day at
+                    // Adding one day makes the exclusive upper bound take in rows dated on the last requested day at
                     // any time of day. For example, an end of 2020/03/31 becomes 2020/04/01 00:00.
                     dtFechaFin = DateTime.Parse(ResultadoParametro(1).ToString()).AddDays(1);
                     // Both codes must be numeric text, or decimal.Parse throws and the request
@@ -127,8 +127,8 @@ namespace EvbeLio.Rpt.PP
                                        INNER JOIN NIVELCONTRATACION_TPP NC ON NC.CODNIVELCONTRATACION=VD.CODNIVELCONTRATACION
                                        INNER JOIN VINCULACION_TPP VN ON VN.NUMVINCULACION=VD.NUMVINCULACION
                                        INNER JOIN CARGODEPOCURRENCIA_TEO  HIS ON HIS.NUMVINCULACION=VD.NUMVINCULACION AND  HIS.CODOCURRENCIA=CD.CODOCURRENCIA
-                                       WHERE (VD.FECHAINI BETWEEN " + Motor.CrearParam(dtCommand, "FechaInicial", dtFechaIni) + " AND " + Motor.CrearParam(dtCommand, "FechaFinal", dtFechaIni) + @" OR 
-                                              VD.FECHAFIN BETWEEN " + Motor.NombreParam("FechaInicial") + " AND " + Motor.NombreParam("FechaFinal") + @" OR
+                                       WHERE (VD.FECHAINI >= " + Motor.CrearParam(dtCommand, "FechaInicial", dtFechaIni) + " AND VD.FECHAINI < " + Motor.CrearParam(dtCommand, "FechaFinal", dtFechaIni) + @" OR 
+                                              VD.FECHAFIN >= " + Motor.NombreParam("FechaInicial") + " AND VD.FECHAFIN < " + Motor.NombreParam("FechaFinal") + @" OR
                                               (VD.FECHAINI <= " + Motor.NombreParam("FechaInicial") + @" AND VD.FECHAFIN IS NULL)) AND 
                                              CD.CODOCURRENCIA BETWEEN " + Motor.CrearParam(dtCommand, "CodOcurrenciaInicial", isCodOcurrenciaIni) + " AND " + Motor.CrearParam(dtCommand, "CodOcurrenciaFinal", codOcurrenciaFin) + @"
                                        ORDER BY CD.CODOCURRENCIA, VD.FECHAINI DESC ";
