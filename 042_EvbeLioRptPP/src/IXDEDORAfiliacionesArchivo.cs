@@ -128,7 +128,7 @@ namespace EvbeLio.Rpt.PP
                                         SELECT MIN(vde.FechaIni) FROM VinculacionDet_TPP vde 
                                         WHERE  vde.NumVinculacion = vd.NumVinculacion 
                                         AND vde.FechaIni IS NOT null 
-                                        AND vd.TipoReg IN (1,2) 
+                                        AND vde.TipoReg IN (1,2) 
                                         AND (vde.Origen NOT IN (6) or vde.Origen is null) )
                                         AND  ((vd.FechaIni BETWEEN " + Motor.CrearParam(cnSql, "FechaIni", DbType.Date) + @" 
                                         And " + Motor.CrearParam(cnSql, "FechaFin", DbType.Date) + @") 
@@ -167,7 +167,7 @@ namespace EvbeLio.Rpt.PP
                                         SELECT MIN(vde.FechaIni) FROM VinculacionDet_TPP vde 
                                         WHERE  vde.NumVinculacion = vd.NumVinculacion 
                                         AND vde.FechaIni IS NOT null 
-                                        AND vd.TipoReg IN (1,2) 
+                                        AND vde.TipoReg IN (1,2) 
                                         AND (vde.Origen NOT IN (6) or vde.Origen is null) )
                                         AND  ((vd.FechaIni BETWEEN " + Motor.CrearParam(cnSql, "FechaIni", DbType.Date) + @" 
                                         And " + Motor.CrearParam(cnSql, "FechaFin", DbType.Date) + @") 

@@ -129,7 +129,7 @@ namespace EvbeLio.Rpt.PP
                                 "FROM VinculacionDet_TPP vde  " +
                                 "WHERE  vde.NumVinculacion = vd.NumVinculacion  " +
                                 "AND vde.FechaIni IS NOT null  " +
-                                "AND vd.TipoReg IN (1,2)  " +
+                                "AND vde.TipoReg IN (1,2)  " +
                                 "AND (vde.Origen NOT IN (6) or vde.Origen is null) " +
                                 ") " +
                                 "AND (  " +
