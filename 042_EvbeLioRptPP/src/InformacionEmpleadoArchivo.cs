@@ -234,7 +234,7 @@ namespace EvbeLio.Rpt.PP {
                                                         UFC.FONDO CESANTIAS,
                                                         UFC.FECHAEFECTIVA FECHACESANTIAS,
                                                         UFA.FONDO AFC,
-                                                        UFA.FONDO AFC2,
+                                                        UFA2.FONDO AFC2,
                                                         UFV.FONDO VOLUNTARIO,
                                                         UFV.FECHAEFECTIVA FECHAVOLUNTARIO,
                                                         UFV1.FONDO VOLUNTARIOI,
@@ -351,8 +351,8 @@ namespace EvbeLio.Rpt.PP {
                                                             ON UFA.CODEMPLEADO = V.CODEMPLEADO
                                                             AND UFA.CODFONDOTIPO = 6
                                                         LEFT JOIN ULTIMOFONDOXVINCULACION_VRPP UFA2 
-                                                            ON UFA.CODEMPLEADO = V.CODEMPLEADO
-                                                            AND UFA.CODFONDOTIPO = 7
+                                                            ON UFA2.CODEMPLEADO = V.CODEMPLEADO
+                                                            AND UFA2.CODFONDOTIPO = 7
                                                         LEFT JOIN ULTIMOFONDOXVINCULACION_VRPP UFV 
                                                             ON UFV.CODEMPLEADO = V.CODEMPLEADO
                                                             AND UFV.CODFONDOTIPO = 4
@@ -490,6 +490,7 @@ namespace EvbeLio.Rpt.PP {
                                                         UFC.FONDO,
                                                         UFC.FECHAEFECTIVA,
                                                         UFA.FONDO,
+                                                        UFA2.FONDO,
                                                         UFV.FONDO,
                                                         UFV.FECHAEFECTIVA,
                                                         UFV1.FONDO,
