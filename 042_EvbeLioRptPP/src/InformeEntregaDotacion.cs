@@ -138,7 +138,7 @@ namespace EvbeLio.Rpt.PP
                                                     V.CODCARGO AS CODCARGO,
                                                     V.CARGO AS CARGO,
                                                     V.CODDEPENDENCIA AS CODDEPENDENCIA,
-                                                    CASE WHEN D2.DEPENDENCIA IS   NULL THEN D2.DEPENDENCIA ELSE D.DEPENDENCIA END AS DEPENDENCIA,
+                                                    CASE WHEN D2.DEPENDENCIA IS NOT NULL THEN D2.DEPENDENCIA ELSE D.DEPENDENCIA END AS DEPENDENCIA,
                                                     V.CODCENTROCOSTO AS CODCENTROCOSTO,
                                                     V.CENTROCOSTO AS CENTROCOSTO,
                                                     (CASE WHEN DE.ESTADO='P' THEN 'PENDIENTE' 
@@ -168,7 +168,7 @@ namespace EvbeLio.Rpt.PP
                                                 V.CODCARGO ,
                                                 V.CARGO ,
                                                 V.CODDEPENDENCIA ,
-                                                (CASE WHEN D2.DEPENDENCIA IS  NULL  THEN  D2.DEPENDENCIA ELSE D.DEPENDENCIA END),
+                                                (CASE WHEN D2.DEPENDENCIA IS NOT NULL  THEN  D2.DEPENDENCIA ELSE D.DEPENDENCIA END),
                                                 V.DEPENDENCIA ,
                                                 V.CODCENTROCOSTO ,
                                                 V.CENTROCOSTO ,
