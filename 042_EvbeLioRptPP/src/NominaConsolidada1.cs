@@ -292,7 +292,7 @@ namespace EvbeLio.Rpt.PP
                                                                                 INNER JOIN GRADOGRUPO_TPP GG ON GG.CODGRADOGRUPO=G.CODGRADOGRUPO 
                                                                                 WHERE VD2.CODCENTROCOSTO LIKE CONCAT(" + Motor.NombreParam("CentroCosto") + @",'%') 
                                                                                 AND L.TIPOCONCEPTO =" + Motor.NombreParam("TipoConcepto") + @" 
-                                                                                AND PLD.CODPROCESO NOT IN (10,16,2)
+                                                                                AND PLD.CODPROCESO NOT IN (" + ProcesosExcluir + @")
                                                                                 AND PL.ESTADO='H'
                                                                                 AND GG.CODGRADOGRUPO=" + Motor.NombreParam("TipoDocente") + @" 
                                                                                 AND CT.CODCARGOTIPO=" + Motor.NombreParam("CargoTipo") + @"  
