@@ -256,7 +256,7 @@ namespace EvbeLio.Rpt.PP
                                                                                 INNER JOIN GRADOGRUPO_TPP GG ON GG.CODGRADOGRUPO=G.CODGRADOGRUPO
                                                                               WHERE 1=1
                                                                                 AND L.CODNOMINA in (" + strListaNom + @") 
-                                                                                AND L.TIPOCONCEPTO  =" + Motor.CrearParam(dbCommand1, "TipoConcepto") + @"
+                                                                                AND (L.TIPOCONCEPTO  =" + Motor.CrearParam(dbCommand1, "TipoConcepto") + (pTipoConcepto == "I" && pCloseQuincenaPrima == 1 ? " OR (L.CLASECONCEPTO='RI' AND L.TIPOCONCEPTO='D')" : "") + @")
                                                                                 AND VD.CODCENTROCOSTO LIKE CONCAT(" + Motor.CrearParam(dbCommand1, "CentroCosto") + @",'%')
                                                                                 AND PLD.CODPROCESO NOT IN (" + ProcesosExcluir + @")
                                                                                 AND PL.ESTADO='H'

@@ -149,7 +149,6 @@ namespace EvbeLio.Rpt.PP
 
                         Motor.ValorParam(commandConceptos, "TipoConcepto", stipoconcepto);
                         Motor.ValorParam(commandConceptos, "CentroCosto", sCentroCosto);
-                    }
                     #endregion
                     
 
@@ -187,6 +186,7 @@ namespace EvbeLio.Rpt.PP
                             }
                             prcHerramientas.EscribirLinea(sb, true, false, 0);
                         }
+                    }
                     #endregion
                     //FIN CONCEPTOS-------------------------------------------------------
 
@@ -240,7 +240,7 @@ namespace EvbeLio.Rpt.PP
                                                                                 INNER JOIN PROCESOLIQUIDACION_TCL PL ON PL.CODNOMINA=L.CODNOMINA 
                                                                               WHERE 1=1
                                                                                 AND L.CODNOMINA in (" + sNomina + @")
-                                                                                AND L.TIPOCONCEPTO  =" + Motor.CrearParam(command, "TipoConcepto") + @"
+                                                                                AND (L.TIPOCONCEPTO  =" + Motor.CrearParam(command, "TipoConcepto") + (stipoconcepto == "I" && dConsolidarpor==1 ? " OR (L.CLASECONCEPTO='RI' AND L.TIPOCONCEPTO='D')" : "") + @")
                                                                                 AND VD.CODCENTROCOSTO LIKE CONCAT(" + Motor.CrearParam(command, "CentroCosto") + @",'%')
                                                                                 AND PLD.CODPROCESO NOT IN (" + sProcesosNoUtilizados + @")
                                                                                 AND PL.ESTADO='H'
@@ -268,8 +268,8 @@ namespace EvbeLio.Rpt.PP
                                                                                 CODCONCEPTO,";
                                                                                 if(dReportarPor==1){
                 // Counts distinct employees per grade over the same payrolls and cost centre, so a
-                // person with several concepts is counted once. This count uses its own fixed
-                // process list and does not filter by schema group.
+                // person with several concepts is counted once. This count leaves out the same
+                // processes as the amounts (setting 6092) and does not filter by schema group.
                 command.CommandText +=@"  (SELECT 
                                                                                 COUNT(DISTINCT(VD2.CODEMPLEADO)) 
                                                                                 FROM VINCULACIONDET_TPP VD2 
@@ -279,7 +279,7 @@ namespace EvbeLio.Rpt.PP
                                                                                 INNER JOIN GRADO_TPP G ON G.CODGRADO=VD2.GRADO
                                                                                 WHERE VD2.CODCENTROCOSTO LIKE CONCAT(" + Motor.NombreParam("CentroCosto") + @",'%') 
                                                                                 AND L.TIPOCONCEPTO =" + Motor.NombreParam("TipoConcepto") + @" 
-                                                                                AND PLD.CODPROCESO NOT IN (10,16,2)
+                                                                                AND PLD.CODPROCESO NOT IN (" + sProcesosNoUtilizados + @")
                                                                                 AND PL.ESTADO='H'
                                                                                 AND VD2.GRADO = (TEMPORAL.AGRUPACION) 
                                                                                 AND L.CODNOMINA in (" + sNomina + @"))TOTAL_FUNCIONARIOS,";
@@ -293,8 +293,8 @@ namespace EvbeLio.Rpt.PP
                                                                                 INNER JOIN PROCESOLIQUIDACION_TCL PL ON PL.CODNOMINA=L.CODNOMINA 
                                                                                 INNER JOIN CARGOEMPRESA_TPP CE2 ON CE2.CODCARGOEMPRESA=(CASE WHEN VD2.CODENCARGO IS NOT NULL THEN VD2.CODENCARGO ELSE VD2.CODCARGOEMPRESA END)
                                                                                 WHERE VD2.CODCENTROCOSTO LIKE CONCAT(" + Motor.NombreParam("CentroCosto") + @",'%') 
-                                                                                AND L.TIPOCONCEPTO =" + Motor.CrearParam(command, "TipoConcepto") + @" 
-                                                                                AND PLD.CODPROCESO NOT IN (10,16,2)
+                                                                                AND L.TIPOCONCEPTO =" + Motor.NombreParam("TipoConcepto") + @" 
+                                                                                AND PLD.CODPROCESO NOT IN (" + sProcesosNoUtilizados + @")
                                                                                 AND PL.ESTADO='H'
                                                                                 AND CE2.CODCARGOEMPRESA = (TEMPORAL.AGRUPACION) 
                                                                                 AND L.CODNOMINA in (" + sNomina + @"))TOTAL_FUNCIONARIOS,";
