@@ -80,7 +80,7 @@ namespace EvbeLio.Rpt.PP
                 {
                     // The header groups by period start, period end and payer NIT, so a month
                     // spanning several liquidation periods yields several header lines.
-                    // NUMREGISTROS is COUNT over the joined rows with a non-null document, taken
+                    // NUMREGISTROS counts distinct pensioner and causante combinations, taken
                     // per group. The payer is always the third party linked to company 1, and the
                     // concepts come from configuration 6067.
                     cmdTmp.CommandText = @"
@@ -89,7 +89,7 @@ namespace EvbeLio.Rpt.PP
                         T3.NIT NITEMPRESA,
                         LB.FECHAINI,
                         LB.FECHAFIN,
-                        COUNT(E2.NUMDOCUMENTO) NUMREGISTROS,
+                        COUNT(DISTINCT CONCAT(CONCAT(P.CODEMPLEADO,'|'),P.CODCAUSANTE)) NUMREGISTROS,
                         '' NOMBREARCHIVO
                         FROM PENSIONADO_TPP P
                         INNER JOIN LIQUIDACIONBASE_TCL LB ON LB.NUMVINCULACION=P.NUMVINCULACION
