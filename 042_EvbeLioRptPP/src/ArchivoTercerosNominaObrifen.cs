@@ -1000,7 +1000,7 @@ namespace EvbeLio.Rpt.PP
             {
                 // The using block has already disposed cnBD by this point. This check only closes
                 // it if it is still reported as open.
-                if (cnBD.State == System.Data.ConnectionState.Open)
+                if (cnBD != null && cnBD.State == System.Data.ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -855,7 +855,7 @@ namespace EvbeLio.Rpt.PP
             {
                 // Closes whatever connection cnBD holds at this point, which depends on how far
                 // the run got.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

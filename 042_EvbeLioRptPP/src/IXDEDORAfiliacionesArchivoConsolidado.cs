@@ -248,7 +248,7 @@ namespace EvbeLio.Rpt.PP
             {
                 // Runs after both success and error, so the connection is closed however the run
                 // ends.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -568,7 +568,7 @@ namespace EvbeLio.Rpt.PP
             finally
             {
                 // Runs on success and on failure so the connection is released either way.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
                 cnBD.Dispose();
             }
         }

@@ -866,7 +866,7 @@ namespace EvbeLio.Rpt.PP
             {
                 // Runs on both the success and the error path. The using block also disposes the
                 // same connection.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();  // Cierra conexion
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();  // Cierra conexion
             }
         }
         

@@ -361,7 +361,7 @@ namespace EvbeLio.Rpt.PP
             finally
             {
                 // Closes the connection when it is still open. The using block also disposes it.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -435,7 +435,7 @@ namespace EvbeLio.Rpt.PP {
                 UtilHG.EventoCatch(ex);
                 bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             } finally {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

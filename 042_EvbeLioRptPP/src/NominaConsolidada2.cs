@@ -385,7 +385,7 @@ namespace EvbeLio.Rpt.PP
             finally
             {
                 // Only closes a connection that is still open.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -193,7 +193,7 @@ namespace EvbeLio.Rpt.PP
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();//Cerrar conexion al motor de BD
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();//Cerrar conexion al motor de BD
             }
         }//Fin Ejecutar
 

@@ -149,7 +149,7 @@ namespace EvbeLio.Rpt.PP
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -255,7 +255,7 @@ namespace EvbeLio.Rpt.PP
             finally
             {
                 // This runs whether the job succeeded or failed.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }
