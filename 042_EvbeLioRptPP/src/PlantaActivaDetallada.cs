@@ -138,7 +138,7 @@ namespace EvbeLio.Rpt.PP
                             LEFT JOIN INFORMACIONBANCARIA_VUPP VIB ON VIB.CODEMPLEADO = vd.CODEMPLEADO AND VIB.CUENTANOMINA=1
                             ,ESQUEMAGRUPO_TCL EG
                             WHERE vd.TipoReg = 2 AND  vd.CODDEPENDENCIA BETWEEN  " + Motor.CrearParam(dcNov, "DependenciaInicial") + " AND  " + Motor.CrearParam(dcNov, "DependenciaFinal") + @" 
-                                AND EG.CODESQUEMAGRUPO = " + Motor.CrearParam(dcNov, "CodEsquemaGrupo") + @" AND EXISTS ( SELECT 'X' FROM ESQUEMAGRUPODET_TCL E WHERE E.CODESQUEMA = vd.CODESQUEMA AND E.CODESQUEMAGRUPO = 11 )
+                                AND EG.CODESQUEMAGRUPO = " + Motor.CrearParam(dcNov, "CodEsquemaGrupo") + @" AND EXISTS ( SELECT 'X' FROM ESQUEMAGRUPODET_TCL E WHERE E.CODESQUEMA = vd.CODESQUEMA AND E.CODESQUEMAGRUPO = EG.CODESQUEMAGRUPO )
                         ";
                         Motor.ValorParam(dcNov, "DependenciaInicial", objFechaInicial.ToString());
                         Motor.ValorParam(dcNov, "DependenciaFinal", objFechaFinal.ToString());
