@@ -100,8 +100,8 @@ namespace EvbeLio.Rpt.PP
                                                         EMP1.CODEMPLEADO CODEMPLEADORESPONSABLE,
                                                         EMP1.EMPLEADO EMPLEADORESPONSABLE
 
-                                                        FROM DEPURACIONPROCESO_TPP DP 
-                                                        INNER JOIN DEPURACIONDEPENDENCIA_TPP DDP ON DDP.CODDEPURACIONPROCESO = DP.CODDEPURACIONPROCESO
+                                                        FROM DEPURACIONPROCESO_TPP DPP 
+                                                        INNER JOIN DEPURACIONDEPENDENCIA_TPP DDP ON DDP.CODDEPURACIONPROCESO = DPP.CODDEPURACIONPROCESO
                                                         INNER JOIN DEPENDENCIA_TEO DP ON DP.CODDEPENDENCIA =DDP.CODDEPENDENCIA
                                                         INNER JOIN DEPURACIONEMPLEADO_TPP DPE ON DPE.CODDEPURACIONPROCESO = DDP.CODDEPURACIONPROCESO AND DPE.CODDEPENDENCIA = DDP.CODDEPENDENCIA
                                                         INNER JOIN EMPLEADO_VIPP EMP ON EMP.CODEMPLEADO = DPE.CODEMPLEADO 
@@ -112,7 +112,7 @@ namespace EvbeLio.Rpt.PP
                                                         WHERE                                                                 
                                                         DPE.CODDEPURACIONPROCESO =" + Motor.CrearParam(cm, "CODDEPURACIONPROCESO") +
                                                         @"
-                                                        AND DDP.CODDEPENDENCIA LIKE " + Motor.CrearParam(cm, "CODDEPENDENCIA") + "||'%'" +
+                                                        AND DDP.CODDEPENDENCIA LIKE " + Motor.CrearParam(cm, "CODDEPENDENCIA") + Motor.Sql.Concat() + "'%'" +
                                                         @"
                                                         AND DDP.CODDEPURACIONESTADO= " + Motor.CrearParam(cm, "DEPURACIONESTADO") + "";
 
