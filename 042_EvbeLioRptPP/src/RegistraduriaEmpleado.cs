@@ -72,12 +72,14 @@ namespace EvbeLio.Rpt.PP
                     using (var cm = Motor.CrearCommand(cnBD))
                     {
 
-                        // The query text is set only when configuration 6425 reads S, and its
-                        // default is N. The employment state defaults to 1 and is bound as a
-                        // single value inside the IN list.
+                        // The query text is set, and the query run, only when configuration 6425
+                        // reads S, and its default is N. The employment state defaults to 1; each
+                        // comma-separated state is bound as its own value inside the IN list.
                         if (Motor.LeerConfiguracion(6425, "N") == "S")
                         {
                             string sCodEstadoVinculacion = Motor.LeerConfiguracion2("RNEC_ESTVINRPT", "1");
+                            string[] aEstados = sCodEstadoVinculacion.Split(',');
+                            string sParamsEstado = string.Join(",", aEstados.Select((e, i) => Motor.CrearParam(cm, "CodEstadoVinculacion" + i)));
                             // TO_NUMBER drops leading zeros, so 00123 is written as 123, and it
                             // makes the ORDER BY numeric. A document number that is not numeric
                             // makes the whole query fail. UNION writes a type and number pair only
@@ -93,7 +95,7 @@ namespace EvbeLio.Rpt.PP
                                       AND VD.TIPOREG = 2
                                       AND TD.CODTIPODOCUMENTO = E.CODTIPODOCUMENTO
                                       AND VD.NUMVINCULACION = V.NUMVINCULACION
-                                      AND V.CODVINCULACIONESTADO IN (" + Motor.CrearParam(cm, "CodEstadoVinculacion") + @")
+                                      AND V.CODVINCULACIONESTADO IN (" + sParamsEstado + @")
                                       AND V.NUMVINCULACION = VD.NUMVINCULACION
                                     UNION
                                     SELECT TD.TIPODOCUMENTO TIPODOCUMENTO,
@@ -105,8 +107,10 @@ namespace EvbeLio.Rpt.PP
                                     ORDER BY NUMERODOCUMENTO
                             ";
 
-                            Motor.ValorParam(cm, "CodEstadoVinculacion", sCodEstadoVinculacion);
+                            for (int i = 0; i < aEstados.Length; i++)
+                                Motor.ValorParam(cm, "CodEstadoVinculacion" + i, aEstados[i].Trim());
                         }
+                        if (!string.IsNullOrEmpty(cm.CommandText))
                         using (IDataReader dr = cm.ExecuteReader())
                         {
                             //Escribo las lineas correspondientes a los datos de la BD
