@@ -80,7 +80,7 @@ namespace EvbeLio.Rpt.PP
                         cmd.CommandText = "SELECT "+Motor.Sql.Owner()+ "DOMINIO_FRH('SUIP_TPDOC', CAST(E.CODTIPODOCUMENTO AS varchar(2))) AS TipoDocumento, E.NUMDOCUMENTO "+
                             ","+Motor.Sql.Owner()+ "ALIASNUMERO_FRH('SUIP_EMPTIPO', HL.EMPRESATIPO) AS "+
                             " EMPRESATIPO, HL.EMPRESA, HL.CARGO,"+Motor.Sql.Owner()+" ALIASNUMERO_FRH('SUIP_PAIS', CAST(D.CODPAIS AS varchar(10))) AS PAIS, HL.DIRECCION, HL.EMAIL, HL.TELEFONO, HL.FECHAINI, HL.FECHAFIN, "+
-                            " LPAD ((case D.CODDEPARTAMENTO when 11 then 25 else D.CODDEPARTAMENTO end ),2,'0') as CODDEPARTAMENTO,"+Motor.Sql.Owner()+ " SUBSTR(lpad((case C.CODCIUDAD when 11001 then 2 else D.CODDEPARTAMENTO end) ,5,'0'),-3) as codciudad, HL.DEPENDENCIA "+
+                            " LPAD ((case D.CODDEPARTAMENTO when 11 then 25 else D.CODDEPARTAMENTO end ),2,'0') as CODDEPARTAMENTO,"+Motor.Sql.Owner()+ " SUBSTR(lpad((case C.CODCIUDAD when 11001 then 2 else C.CODCIUDAD end) ,5,'0'),-3) as codciudad, HL.DEPENDENCIA "+
                             "FROM empleado_tpp e, "+
                             "CIUDAD_TH C, DEPARTAMENTO_TH D, PAIS_TH P, HISTORIALABORAL_TPP HL, VINCULACIONDET_TPP VD "+
                             "WHERE  E.CODEMPLEADO=HL.CODEMPLEADO AND E.CODEMPLEADO=VD.CODEMPLEADO AND HL.CODCIUDAD=C.CODCIUDAD AND C.CODDEPARTAMENTO=D.CODDEPARTAMENTO AND P.CODPAIS=D.CODPAIS AND VD.TIPOREG=2"+
