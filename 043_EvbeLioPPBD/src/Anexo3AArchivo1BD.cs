@@ -153,6 +153,8 @@ namespace EvbeLio.PP.BD
 
             Motor.EjecutarNoQuery(dcIns);
 
+            Seleccionar(Convert.ToDecimal(valores[0]), Convert.ToString(valores[1]), Convert.ToDecimal(valores[2]), Convert.ToDecimal(valores[3]));
+
             //Auditoría.   
             string sDescPista = Motor.Auditoria.SerializarJson(dsAnexo3AArchivo.Tables[dsAnexo3AArchivo.Archivo1.TableName]);
             Motor.Auditoria.Pista("CL", "Anexo3AArchivo1", "I", sDescPista);
