@@ -205,6 +205,7 @@ namespace EvbeLio.PP.BD
 
             Motor.EjecutarNoQuery(dcIns);
 
+            Seleccionar(Convert.ToDecimal(valores[0]), Convert.ToString(valores[1]), Convert.ToDecimal(valores[2]), Convert.ToDecimal(valores[3]));
             string sDescPista = Motor.Auditoria.SerializarJson(dsAnexo3AArchivo.Tables["Archivo2"]);
             // The audit entry records the "Archivo2" table as held by the dataset after the
             // insert.
