@@ -65,7 +65,7 @@ namespace EvbeLio.PP.BD
             Motor.EjecutarNoQuery(dcInsAsignacionDependencias);
             // Re-reading the new row also writes its own "S" audit entry before the "I" entry.
             SeleccionarAsignacionDependencias(NumVinculacion, Secuencia);
-            string jsonAntes = Motor.Auditoria.SerializarJson(DatosAsignacionDependenciasAuditoria);
+            string jsonAntes = Motor.Auditoria.SerializarJson(DatosAsignacionDependencias);
             Motor.Auditoria.Pista("PP", "AsignacionDependencias", "I", jsonAntes);
         }
         public void ActualizarAsignacionDependencias(decimal NumVinculacion, decimal Secuencia, object FechaIni, object FechaFin, string CodDependencia, string CodCargoEmpresa)
