@@ -131,7 +131,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltroCentroCosto(string CodCentroCosto, string Estado, decimal Zona)
         {
             IDbCommand cmdConsulta;
-            using (cmdConsulta = Motor.CrearCommand(cnBD))
+            cmdConsulta = Motor.CrearCommand(cnBD);
             {
                 if (CodCentroCosto != "")
                     cmdConsulta.CommandText = (cmdConsulta.CommandText + (" AND CODCENTROCOSTO = " + Motor.CrearParam(cmdConsulta, "CODCENTROCOSTO", CodCentroCosto)));
