@@ -42,6 +42,8 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public void ActualizarHistoriaCetil(decimal codEmpleado, HistoriaCetil data)
         {
+            using (var transaccion = _contexto.Database.BeginTransaction())
+            {
             /* Elimino la información a ser actualizada */
             var entity1 = _contexto.CetilHistoriaLaboral_MPP.Where(x => x.CODEMPLEADO == codEmpleado).ToList();
             _contexto.CetilHistoriaLaboral_MPP.RemoveRange(entity1);
@@ -107,6 +109,8 @@ namespace EvbeLio.PP.BD
                         _contexto.SaveChanges();
                     }
                 }
+            }
+            transaccion.Commit();
             }
         }
 
