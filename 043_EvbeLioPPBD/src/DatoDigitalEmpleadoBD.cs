@@ -107,7 +107,7 @@ namespace EvbeLio.PP.BD
         {
             Motor.Seguridad.Permiso(DATODIGITAL, "S");
 
-            using (IDbCommand comando = Motor.CrearCommand(cnBD))
+            IDbCommand comando = Motor.CrearCommand(cnBD);
             {
                 if (CodEmpleado != 0)
                     comando.CommandText = comando.CommandText + " AND CODEMPLEADO=" + Motor.CrearParam(comando, "CODEMPLEADO", CodEmpleado);
