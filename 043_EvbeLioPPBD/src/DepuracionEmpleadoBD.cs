@@ -270,7 +270,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltro(object codDepuracionProceso, object codDependencia, object fechaCorte, object fechaIni, object numDocumento, object nombre1, object apellido1, object codEmpleado, object codDepuracionEstadoEmp, object codEstadoEmpFinal)
         {
             IDbCommand dc;
-            using (dc = Motor.CrearCommand(_cnBD))
+            dc = Motor.CrearCommand(_cnBD);
             {
                 if (codDepuracionProceso != DBNull.Value)
                 {
