@@ -520,7 +520,8 @@ namespace EvbeLio.PP.BD
         /// <param name="FechaCierre">Fecha de cierre</param>
         public void ActualizarCronograma(string codDepuracionProceso, DateTime FechaInicio, DateTime FechaReporte, DateTime FechaRevision, DateTime FechaCierre)
         {
-            IDbCommand dcComandoSQL = dcActualizarProceso = Motor.CrearCommand(cnBD);
+            IDbCommand dcActualizarProceso = Motor.CrearCommand(cnBD);
+            IDbCommand dcComandoSQL = dcActualizarProceso;
             try
             {
                 string sIdAuditoria = " codDepuracionProceso = " + codDepuracionProceso +
@@ -763,7 +764,7 @@ namespace EvbeLio.PP.BD
         {
             using (IDbCommand dcConsulta = Motor.CrearCommand(cnBD))
             {
-                dcConsulta.CommandText = "select count(*) from depuraciondependencias_tpp where codempleadoreponsable = " + Motor.CrearParam(dcConsulta, "CodEmpleado", CodEmpleado);
+                dcConsulta.CommandText = "select count(*) from DEPURACIONDEPENDENCIA_TPP where CODEMPLEADORESPONSABLE = " + Motor.CrearParam(dcConsulta, "CodEmpleado", CodEmpleado);
 
                 return int.Parse(Motor.LeerEscalar(dcConsulta, (object)0).ToString());
             }
@@ -805,7 +806,10 @@ namespace EvbeLio.PP.BD
                    dcConsulta.CommandText = "update DEPURACIONPROCESO_TPP set ESTADO = '2'  where CODDEPURACIONPROCESO = " + Motor.CrearParam(dcConsulta, "CodDepuracionProceso", CodDepuracionProceso) +
                         " and (select count(*) from DEPURACIONDEPENDENCIA_TPP where ESTADOPROCESO <> 2 and CODDEPURACIONPROCESO = " + Motor.NombreParam("CodDepuracionProceso") + ")= 0";
                     Motor.EjecutarNoQuery(dcConsulta);
-                    Motor.Auditoria.Pista(decimal.Parse(Motor.Certificado.Usuario), "PP", "DEPURACIONPROCESO", "U", sIdAuditoria);
+                    if (Validar.EsNumero(Motor.Certificado.Usuario))
+                        Motor.Auditoria.Pista(decimal.Parse(Motor.Certificado.Usuario), "PP", "DEPURACIONPROCESO", "U", sIdAuditoria);
+                    else
+                        Motor.Auditoria.Pista("PP", "DEPURACIONPROCESO", "U", sIdAuditoria);
 
                     Motor.CommitTransaction();
                }
@@ -1193,12 +1197,12 @@ namespace EvbeLio.PP.BD
       Motor.CrearParam(dcInsertarEmpleado, "APELLIDO1_M", APELLIDO1_M) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "APELLIDO2_M", APELLIDO2_M) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "NUMDOCUMENTO_M", NUMDOCUMENTO_M) + "," +
-      Motor.Sql.Fecha(DateTime.Now.ToShortDateString()) + "," +
+      Motor.CrearParam(dcInsertarEmpleado, "FECHANACIMIENTO_M", FECHANACIMIENTO_M == "" ? (object)DBNull.Value : EVROLIN.HG.Comun.Fecha.ParseFecha(FECHANACIMIENTO_M)) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "DIRECCION_M", DIRECCION_M) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "EMAIL_M", EMAIL_M) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "CODNIVELEDUCACION_M", CODNIVELEDUCACION_M) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "CODPROFESION_M", CODPROFESION_M) + "," +
-      Motor.Sql.Fecha(DateTime.Now.ToShortDateString()) + "," +
+      Motor.CrearParam(dcInsertarEmpleado, "FECHAINGRESOEMPRESA_M", FECHAINGRESOEMPRESA_M == "" ? (object)DBNull.Value : EVROLIN.HG.Comun.Fecha.ParseFecha(FECHAINGRESOEMPRESA_M)) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "CODNIVELCONTRATACION_M", CODNIVELCONTRATACION_M) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "CODCARGOEMPRESA_M", CODCARGOEMPRESA_M) + "," +
       Motor.CrearParam(dcInsertarEmpleado, "GRADO_M", GRADO_M) + "," +
@@ -2330,7 +2334,7 @@ namespace EvbeLio.PP.BD
                 if (CodDepuracionProceso == "")
                     CodDepuracionProceso = "%";
                 dcComandoSQL.CommandText = "Select dp.codDepuracionProceso,dp.fechaCorte," + Columnas + " From DEPURACIONPROCESO_TPP dp, DEPURACIONTIPOPROCESO_TPP dt " +
-                    "Where " + Motor.Sql.DividirParaLike(CodDepuracionProceso, "dp.codDepuracionProceso", dcComandoSQL);
+                    "Where dp.codtipoproceso=dt.codtipoproceso and " + Motor.Sql.DividirParaLike(CodDepuracionProceso, "dp.codDepuracionProceso", dcComandoSQL);
                 if (DepuracionProceso != "")
                     dcComandoSQL.CommandText += " and " + Motor.Sql.DividirParaLike(DepuracionProceso, "DepuracionProceso", dcComandoSQL);
                 if (FechaCorte != "")
@@ -2517,7 +2521,7 @@ namespace EvbeLio.PP.BD
 
         public IDbCommand CargarFiltroGestionarCronograma(string Columnas, string Orden, string CodDepuracionProceso, string DepuracionProceso, string FechaCorte)
         {
-            using (dcSelFiltro = Motor.CrearCommand(cnBD))
+            dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 if (CodDepuracionProceso == "")
                     CodDepuracionProceso = "%";
