@@ -168,7 +168,7 @@ namespace EvbeLio.PP.BD
 
             // The local _dc shadows the field of the same name, so the shared command used by the
             // loaders is not touched.
-            using (_dc = Motor.CrearCommand(_cnBD))
+            _dc = Motor.CrearCommand(_cnBD);
             {
                 // DBNull.Value means "no filter". Each present criterion appends a fragment
                 // starting with AND, so the text is meant to follow an existing WHERE condition.
