@@ -95,7 +95,9 @@ namespace EvbeLio.PP.BD
                     + " Modo = " + (Modelo.Modo == null ? "null".ToString() : Modelo.Modo);
 
                 AreaSecundaria_MPP MPPAnt = null;
-                MPPAnt = bDContexto.AreaSecundaria_MPP.FirstOrDefault(x => x.NUMVINCULACION == Modelo.NUMVINCULACION && x.CODAREA == Modelo.CODAREA);
+                MPPAnt = bDContexto.AreaSecundaria_MPP.FirstOrDefault(x => x.NUMVINCULACION == Modelo.NUMVINCULACION && x.CODAREA == Modelo.CODAREA && x.FECHAINI == Modelo.FECHAINI);
+                if (MPPAnt == null)
+                    throw new InvalidOperationException("No existe el registro de AREASECUNDARIA_TPP indicado.");
 
                 // Built before the assignments below so the trail keeps the values as they were
                 // before the change.
