@@ -101,9 +101,9 @@ namespace EvbeLio.PP.BD
                             " FECHAFIN = " + (!Modelo.FECHAFIN.HasValue ? "null" : Modelo.FECHAFIN.ToString()) +
                             " Modo = " + (Modelo.Modo == null ? "null" : Modelo.Modo);
 
-                // The row is matched on linkage and cost center only; FECHAINI is not part of this
-                // lookup, unlike in Seleccionar.
-                CentroCostoSecundario_MPP cCT = Entidades.CentroCostoSecundario_MPP.FirstOrDefault(x => x.NUMVINCULACION == Modelo.NUMVINCULACION && x.CODCENTROCOSTO == Modelo.CODCENTROCOSTO);
+                // The row is matched on linkage, cost center and start date, as in
+                // Seleccionar.
+                CentroCostoSecundario_MPP cCT = Entidades.CentroCostoSecundario_MPP.FirstOrDefault(x => x.NUMVINCULACION == Modelo.NUMVINCULACION && x.CODCENTROCOSTO == Modelo.CODCENTROCOSTO && x.FECHAINI == Modelo.FECHAINI);
                 string DatosNuevos = "NUMVINCULACION = " + cCT.NUMVINCULACION +
                             " CODCENTROCOSTO = " + cCT.CODCENTROCOSTO +
                             " PORCENTAJE = " + cCT.PORCENTAJE +
