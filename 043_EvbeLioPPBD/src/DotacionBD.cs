@@ -206,7 +206,7 @@ namespace EvbeLio.PP.BD
         {
             String sql;
             IDbCommand dcFiltro;
-            using (dcFiltro = Motor.CrearCommand(cnBD))
+            dcFiltro = Motor.CrearCommand(cnBD);
             {
                 if (CodEmpleado.ToString() != "") dcFiltro.CommandText = dcFiltro.CommandText + " and " + 
                     "CodEmpleado" +
@@ -285,7 +285,7 @@ namespace EvbeLio.PP.BD
                 objReglaTipo = bdContext.Dotacion_MPP.FirstOrDefault(m => m.CODEMPLEADO == CodEmpleado && m.CODELEMENTODOTACION == CodElementoDotacion); 
             }
 
-            Motor.Seguridad.Permiso("DoElementoDotacion_MPPtacion", "S");
+            Motor.Seguridad.Permiso("Dotacion", "S");
             // This read goes through the shared context. Its result is the one returned, and the
             // one that Actualizar and Eliminar then change. A missing row returns null and is
             // still audited.
@@ -865,15 +865,16 @@ namespace EvbeLio.PP.BD
         }
 
         /// <summary>
-        /// Counts budgets that contain the new start or the new end, with inclusive bounds; only
-        /// those two endpoints are tested. Example: an existing budget from day 10 to day 20 and a
+        /// Counts budgets that contain the new start or the new end, or that lie wholly inside the
+        /// new period, with inclusive bounds. Example: an existing budget from day 10 to day 20 and a
         /// new one from day 15 to day 30 count 1, because 15 falls inside.
         /// </summary>
         public decimal FechaIntervalo(PresupuestoDotacion_MPP Modelo)
         {
             int consulta = BDContexto.PresupuestoDotacion_MPP
                 .Where(p => ((Modelo.FECHAINI >= p.FECHAINI) && Modelo.FECHAINI <= p.FECHAFIN) ||
-                (Modelo.FECHAFIN <= p.FECHAFIN && Modelo.FECHAFIN >= p.FECHAINI))
+                (Modelo.FECHAFIN <= p.FECHAFIN && Modelo.FECHAFIN >= p.FECHAINI) ||
+                (Modelo.FECHAINI <= p.FECHAINI && Modelo.FECHAFIN >= p.FECHAFIN))
                 .Count();
             return consulta;
         }
@@ -949,7 +950,7 @@ namespace EvbeLio.PP.BD
 
         public bool Eliminar(PresupuestoDotacion_MPP Modelo)
         {
-            Motor.Seguridad.Permiso("PresupuestoDotacio", "D");
+            Motor.Seguridad.Permiso("PresupuestoDotacion", "D");
             PresupuestoDotacion_MPP objReglaTipo = Seleccionar(Modelo);
             BDContexto.PresupuestoDotacion_MPP.Remove(objReglaTipo);
             BDContexto.SaveChanges();
