@@ -171,7 +171,7 @@ namespace EvbeLio.PP.BD {
             Motor.ValorParam(dcUpd, "FechaFin", FechaFin);
             Motor.ValorParam(dcUpd, "Estado", Estado);
             Seleccionar(CodDotacionEntrega, false);
-            string pistaAntes = Motor.Auditoria.SerializarJson(dsDotacionEntrega.Tables["DotacionEntrega_TPP"]);
+            string pistaAntes = Motor.Auditoria.SerializarJson(dsDotacionEntregaAuditoria.Tables["DotacionEntrega_TPP"]);
             Motor.EjecutarNoQuery(dcUpd);
             Seleccionar(CodDotacionEntrega, false);
             string pistaDespues = Motor.Auditoria.SerializarJson(dsDotacionEntregaAuditoria.Tables["DotacionEntrega_TPP"]);
@@ -373,7 +373,7 @@ namespace EvbeLio.PP.BD {
 		public IDbCommand CargarFiltroII(Object CodDotacionEntrega ,string FechaIni)
 		{
 			IDbCommand dcSelFiltroII; 
-			using(dcSelFiltroII = Motor.CrearCommand(cnBD))
+			dcSelFiltroII = Motor.CrearCommand(cnBD);
 			{
 				if (CodDotacionEntrega.ToString()!="")
 					dcSelFiltroII.CommandText = dcSelFiltroII.CommandText + " AND " + Motor.Sql.DividirParaLike(CodDotacionEntrega.ToString(), "coddotacionentrega", dcSelFiltroII);
