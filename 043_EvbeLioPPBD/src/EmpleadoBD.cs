@@ -160,7 +160,7 @@ Motor.CrearParam(this.dcIns, "FechaCabezaDeFamilia", DbType.Date) + "," + Motor.
             // either.
             this.dcSel.CommandText = "Select CodEmpleado,Nombre1,Nombre2,Apellido1,Apellido2,CodProfesion,Direccion,Telefono,Sexo,Libreta,Distrito,CodEstadoCivil,NumDocumento,CodEstadoEmpleado,FechaNacimiento,CodCiudadNacimiento,CodTipoDocumento,LibretaClase,CodCiudadResidencia,GrupoSanguineo,CodCiudadExpedicion,CodAccesoGrupo,FechaCambio,FechaInsercion,CodPaisNacionalidad,EMail, EMailPersonal, CodNivelEducacion,CodEtnia,Clave,Activo,Cambiar,Movil,FechaExpDocumento,Coddireccion, CabezaDeHogar,CodGeneroEmpleado,codTipoDiscapacidad,codSubTipoDiscapacidad,Observacion,FechaCabezaDeFamilia,FechaTipoDiscapacidad,FechaDiscapacidad,FechaGenero from Empleado_TPP  where CodEmpleado=" + Motor.CrearParam(this.dcSel, "CodEmpleado");
 
-            // There is no fixed text. SeleccionarDatosEmpleado, ImagenEmpleado and
+            // There is no fixed text. SeleccionarDatosEmpleado, ImagenEmpleado, CargarImagen and
             // CargarFiltroEmpleado(string) each assign it right before loading.
             this.dcSelEmpleado.CommandText = "";
 
@@ -348,6 +348,7 @@ Motor.CrearParam(this.dcIns, "FechaCabezaDeFamilia", DbType.Date) + "," + Motor.
             this.Motor.ValorParam(this.dcIns, "FechaExpDocumento", FechaExpDocumento);
             // These columns are written as DBNull, except ActivoSSO, fixed to "N", and
             // ActualizarDatos, fixed to "S". The longer overload writes DBNull to ActualizarDatos.
+            this.Motor.ValorParam(this.dcIns, "CabezaDeHogar", DBNull.Value);
             this.Motor.ValorParam(this.dcIns, "CodDireccion", DBNull.Value);
             this.Motor.ValorParam(this.dcIns, "CodGeneroEmpleado", DBNull.Value);
             this.Motor.ValorParam(this.dcIns, "codTipoDiscapacidad", DBNull.Value);
@@ -1438,10 +1439,10 @@ Motor.CrearParam(this.dcIns, "FechaCabezaDeFamilia", DbType.Date) + "," + Motor.
         {
             this.dsDatos = new DataSet();
             string CmdImagen = "select DATODIGITAL from DATODIGITALEMPLEADO_TPP where codempleado=" + Convert.ToDecimal(CodEmpleado).ToString() + " and formato='.jpg'";
-            // dcSel is also the command behind daDatos, which Seleccionar and every audit snapshot
-            // load through. Replacing its text here changes what those later reads execute.
-            // Nothing is loaded by this method; the query only becomes dcSel's text.
-            this.dcSel.CommandText = CmdImagen;
+            // Loads through dcSelEmpleado, as ImagenEmpleado does, so dcSel keeps the employee
+            // select used by Seleccionar and the audit snapshots.
+            this.dcSelEmpleado.CommandText = CmdImagen;
+            this.Motor.CargarDatos(this.dsDatos, this.daDatosImagenEmpleado, "DatosImagen");
         }
 
         public void CargarFiltroEmpleado(string NumVinculacion)
