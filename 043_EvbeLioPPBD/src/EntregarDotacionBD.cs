@@ -200,7 +200,7 @@ namespace EvbeLio.PP.BD
         {
             IDbCommand dcS;
       
-            using (dcS = Motor.CrearCommand(cnBD))
+            dcS = Motor.CrearCommand(cnBD);
             {
                 if (CodDotacionEntrega.ToString() != "")
                     dcS.CommandText = dcS.CommandText + " and CodDotacionEntrega= " + Motor.CrearParam(dcS, "CodDotacionEntrega", CodDotacionEntrega.ToString());
@@ -220,7 +220,7 @@ namespace EvbeLio.PP.BD
         }
         public DataTable DataSource
         {
-            get { return dsEntregarDotacion.Tables["EntregarDotacion_TPP"]; }
+            get { return dsEntregarDotacion.Tables["DotacionEntrega_TPP"]; }
         }
 
         public string ValidarEmpleado(decimal CodEmpleado)
