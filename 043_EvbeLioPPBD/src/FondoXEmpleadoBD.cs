@@ -313,7 +313,7 @@ namespace EvbeLio.PP.BD
             Seleccionar(CodEmpleado, CodFondo, CodFondoTipo, FechaAfiliacion, false);
             // Guardar los datos en la bitacora
             string sql;
-            sql = Motor.Auditoria.SerializarJson(dsFondoXEmpleado.Tables["FondoXEmpleado_TPP"]);
+            sql = Motor.Auditoria.SerializarJson(dsFondoXEmpleadoAuditoria.Tables["FondoXEmpleado_TPP"]);
             // Ejecutar el comando
             Motor.EjecutarNoQuery(dcDel);
             Motor.Auditoria.Pista(CodEmpleado, "PP", "FondoXEmpleado", "D", "", sql);
@@ -333,7 +333,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltro(object CodEmpleado, object CodFondoTipo, object CodFondo, string FechaAfiliacion, object NovedadTipo)
         {
             IDbCommand dcComando;
-            using (dcComando = Motor.CrearCommand(cnBD))
+            dcComando = Motor.CrearCommand(cnBD);
             {
 
                 if (CodEmpleado.ToString() != "")
@@ -492,8 +492,8 @@ namespace EvbeLio.PP.BD
             {
                 dccomando.CommandText = "SELECT FECHADESAFILIACION FROM FONDOXEMPLEADO_TPP WHERE CODEMPLEADO=" + Motor.CrearParam(dccomando, "CODEMPLEADO", CodEmpleado) +
                                         " AND CODFONDOTIPO=" + Motor.CrearParam(dccomando, "CODFONDOTIPO", CodFondoTipo);
+                return Motor.LeerEscalar(dccomando, "");
             }
-            return Motor.LeerEscalar(dccomando, "");
         }
         /// <summary>
         /// Sets the closing date on every membership of the type, whatever the fund or affiliation
@@ -507,8 +507,8 @@ namespace EvbeLio.PP.BD
                 dccomando.CommandText = "UPDATE FONDOXEMPLEADO_TPP SET FECHADESAFILIACION=" + Motor.CrearParam(dccomando, "Fecha", Fecha) +
                                         " WHERE CODEMPLEADO=" + Motor.CrearParam(dccomando, "CODEMPLEADO", CodEmpleado) +
                                         " AND CODFONDOTIPO=" + Motor.CrearParam(dccomando, "CODFONDOTIPO", CodFondoTipo);
+                Motor.EjecutarNoQuery(dccomando);
             }
-            Motor.EjecutarNoQuery(dccomando);
         }
 
         /// <summary>
