@@ -387,7 +387,7 @@ public void  Seleccionar(
 )
         {
             System.Data.IDbCommand dcAux;
-            using (dcAux = Motor.CrearCommand(this.cnBD))
+            dcAux = Motor.CrearCommand(this.cnBD);
             {
                 if (CodEmpleado.ToString() != "")
                     dcAux.CommandText += " AND CODEMPLEADO= " + Motor.CrearParam(dcAux, "CODEMPLEADO", CodEmpleado.ToString());
