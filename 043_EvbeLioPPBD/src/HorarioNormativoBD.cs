@@ -15,8 +15,8 @@ using EVROLIN.HG.BD;
 namespace EvbeLio.PP.BD
 {
     /// <summary>
-    /// Data access for HorarioNormativo_MPP rows. Reads go through the shared _contexto; inserts,
-    /// updates and deletes open their own context for each call.
+    /// Data access for HorarioNormativo_MPP rows. Most reads go through the shared _contexto;
+    /// Seleccionar, inserts, updates and deletes open their own context for each call.
     /// </summary>
     public class HorarioNormativoBD : BaseBD
     {
@@ -26,8 +26,8 @@ namespace EvbeLio.PP.BD
         private IDbConnection cnBD;
 
         /// <summary>
-        /// Created once per instance and used by every read method, so all reads share one context
-        /// for the life of this object.
+        /// Created once per instance and used by every read method except Seleccionar, so those
+        /// reads share one context for the life of this object.
         /// </summary>
         private BDContextDistribucionBolsaHoraExtra _contexto;
 
@@ -196,7 +196,7 @@ namespace EvbeLio.PP.BD
             {
                 // If no row matches the key, HL is null and building the result throws. The result
                 // has no workday-type or job-type names.
-                var HL = _contexto.HorarioNormativo_MPP.Where(cc => cc.CODHORARIONORMATIVO == Modelo.CODHORARIONORMATIVO).FirstOrDefault();
+                var HL = contexto.HorarioNormativo_MPP.Where(cc => cc.CODHORARIONORMATIVO == Modelo.CODHORARIONORMATIVO).FirstOrDefault();
                 return new HorarioNormativoFiltro
                 {
                     CODHORARIONORMATIVO = HL.CODHORARIONORMATIVO,
