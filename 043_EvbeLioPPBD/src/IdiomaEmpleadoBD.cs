@@ -270,7 +270,7 @@ namespace EvbeLio.PP.BD
         {
             IDbCommand Comando;
 
-            using (Comando = Motor.CrearCommand(cnBD))
+            Comando = Motor.CrearCommand(cnBD);
             {
                 if (CodEmpleado.ToString() != "")
                     Comando.CommandText = Comando.CommandText + " AND CODEMPLEADO= "
