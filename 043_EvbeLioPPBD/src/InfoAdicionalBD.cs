@@ -181,7 +181,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltro(object CodEmpleado, object CodInfoAdicionalTipo)
         {
             IDbCommand dcQuery;
-            using (dcQuery = Motor.CrearCommand(cnBD))
+            dcQuery = Motor.CrearCommand(cnBD);
             {
                 // Both arguments must be non-null, because ToString is called on them. Empty
                 // values add no condition.
