@@ -234,7 +234,7 @@ namespace EvbeLio.PP.BD
 
         public IDbCommand CargarFiltro(object CodEmpleado, object CodBanco, object CodCiudad, object CuentaTipo, decimal CuentaNomina)
         {
-            using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                     if (CodEmpleado.ToString() != "")
                         dcSelFiltro.CommandText = dcSelFiltro.CommandText + " AND CODEMPLEADO=" + Motor.CrearParam(dcSelFiltro, "CODEMPLEADO", CodEmpleado);
