@@ -53,7 +53,7 @@ namespace EvbeLio.PP.BD
             : base(MotorBD)
         {
             dsInformacionBancariaTutor = new InformacionBancariaTutorDs();
-            dsInformacionBancariaAuditoriaTutor = new InformacionBancariaTutorDs();
+            dsInformacionBancariaAuditoriaTutor = dsInformacionBancariaTutor;
 
             cnBD = Motor.CrearConnection();
             dcIns = Motor.CrearCommand(cnBD);
@@ -201,7 +201,6 @@ namespace EvbeLio.PP.BD
             Motor.Seguridad.Permiso("InformacionBancariaTutor","D");
             Motor.ValorParam(dcDel,"CodEmpleado",CodEmpleado);
             Motor.ValorParam(dcDel,"NumCuenta",NumCuenta);
-            Motor.EjecutarNoQuery(dcDel);
             
             // Seleccionar checks the "S" permission and writes its own "S" audit entry, so
             // deleting also needs read permission and leaves a read entry in the trail.
@@ -235,8 +234,6 @@ namespace EvbeLio.PP.BD
 			Motor.ValorParam(dcUpd, "ActoAdministrativoTipo", ActoAdministrativoTipo);
 			Motor.ValorParam(dcUpd, "ActoAdministrativoFecha", ActoAdministrativoFecha);
 			Motor.ValorParam(dcUpd, "ActoAdministrativoNumero", ActoAdministrativoNumero);
-
-			Motor.EjecutarNoQuery(dcUpd);
             
             Seleccionar(CodEmpleado,NumCuenta);
             sValorAnterior = Motor.Auditoria.SerializarJson(dsInformacionBancariaAuditoriaTutor.Tables["InformacionBancariaTutor_TPP"]);
@@ -303,6 +300,7 @@ namespace EvbeLio.PP.BD
 
         public void Insertar(decimal CodEmpleado,string NumCuenta,string CedulaTutor,string Nombre1,string Nombre2,string Apellido1,string Apellido2,string Parentesco,decimal CodBanco,decimal CodCiudad,DateTime FechaIni,object FechaFin,decimal CodCuentaTipo,decimal ActoAdministrativoTipo,DateTime ActoAdministrativoFecha,string ActoAdministrativoNumero, decimal CodTipoDocumento)
         {
+            Motor.Seguridad.Permiso("InformacionBancariaTutor","I");
             // Before inserting, every record of this employee whose fechafin is NULL is closed,
             // whatever its account number, with an end date one day before the new start: a
             // FechaIni on day 10 closes the previous record on day 9, and a first-of-month start
@@ -312,7 +310,6 @@ namespace EvbeLio.PP.BD
                                     WHERE codempleado = "+CodEmpleado.ToString()+ @" AND fechafin IS NULL";
             Motor.EjecutarNoQuery(dcUpdAnt);
 
-            Motor.Seguridad.Permiso("InformacionBancariaTutor","I");
             Motor.ValorParam(dcIns,"CodEmpleado",CodEmpleado);
             Motor.ValorParam(dcIns,"NumCuenta",NumCuenta);
 			Motor.ValorParam(dcIns, "CedulaTutor", CedulaTutor);
@@ -371,7 +368,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltro(Object CodEmpleado,Object NumCuenta,Object CedulaTutor,Object Nombre1,Object Nombre2,Object Apellido1,Object Apellido2,Object Parentesco,Object CodBanco,Object CodCiudad,Object FechaInicio,Object FechaFin,Object CodCuentaTipo,Object ActoAdministrativoTipo,Object ActoAdministrativoFecha,Object ActoAdministrativoNumero)
         {
             IDbCommand dcCmd;
-            using (dcCmd = Motor.CrearCommand(cnBD))
+            dcCmd = Motor.CrearCommand(cnBD);
             {
                 if (CodEmpleado != null)
                     if (!String.IsNullOrEmpty(CodEmpleado.ToString()))
@@ -431,7 +428,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltroEmpleado(Object CodEmpleado)
         {
             IDbCommand dcCmd;
-            using (dcCmd = Motor.CrearCommand(cnBD))
+            dcCmd = Motor.CrearCommand(cnBD);
             {
                 if (CodEmpleado != null)
                     if (!String.IsNullOrEmpty(CodEmpleado.ToString()))
