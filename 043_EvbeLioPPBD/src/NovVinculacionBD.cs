@@ -149,7 +149,7 @@ namespace EvbeLio.PP.BD
 							 " ActoAdministrativoNumero=" + ActoAdministrativoNumero.ToString() +
 							 " Origen=" + Origen.ToString() +
 							 " DetOrigen=" + DetOrigen.ToString();
-			Motor.Seguridad.Permiso("NovPeriodica", "U");
+			Motor.Seguridad.Permiso("NovVinculacion", "U");
 			// The relation-level check runs after the operation permission. Both must pass before
 			// the update runs.
 			Motor.Seguridad.PermisoVinculacion(NumVinculacion);
@@ -235,7 +235,7 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public bool ValidarFechasOcurrencia(decimal NumVinculacion, DateTime FechaIniOcurrencia, DateTime FechaFinOcurrencia)
         {
-            // Returns true when no row of the relation covers either endpoint of the new period.
+            // Returns true when no row of the relation overlaps the new period.
             // Rows whose ESTADO is 'A' are not counted.
             using (System.Data.IDbCommand dcEje = Motor.CrearCommand(cnBD))
             {
@@ -246,7 +246,9 @@ namespace EvbeLio.PP.BD
                                             WHERE
                                                 1=1
                                                 AND (" + Motor.CrearParam(dcEje, "FechaIniOcurrencia", FechaIniOcurrencia) + @" BETWEEN FECHAINI AND FECHAFIN OR " +
-                                              Motor.CrearParam(dcEje, "FechaFinOcurrencia", FechaFinOcurrencia) + @" BETWEEN FECHAINI AND FECHAFIN)
+                                              Motor.CrearParam(dcEje, "FechaFinOcurrencia", FechaFinOcurrencia) + @" BETWEEN FECHAINI AND FECHAFIN OR FECHAINI BETWEEN " +
+                                              Motor.CrearParam(dcEje, "FechaIniOcurrencia2", FechaIniOcurrencia) + @" AND " +
+                                              Motor.CrearParam(dcEje, "FechaFinOcurrencia2", FechaFinOcurrencia) + @")
                                                 AND NUMVINCULACION=" + Motor.CrearParam(dcEje, "NumVinculacion", NumVinculacion) + @" AND ESTADO NOT IN('A')";
                 decimal Resultado = decimal.Parse(Motor.LeerEscalar(dcEje, 0).ToString());
                 // Any row found yields 1, which means the dates are refused.
