@@ -503,7 +503,7 @@ namespace EvbeLio.PP.BD
                                                                   PrimerApellido = x.emp.APELLIDO1, SegundoApellido = x.emp.APELLIDO2, 
                                                                   CorreoElectronico = x.emp.EMAIL, NumeroDocumento = x.emp.NUMDOCUMENTO,
                                                                   DireccionCompleta = x.emp.DIRECCION, CodCiudad = x.emp.CODCIUDADRESIDENCIA, 
-                                                                  CodDireccion = x.emp.CODDIRECCION.Value, ActualizarDatos = x.emp.ACTUALIZARDATOS,
+                                                                  CodDireccion = x.emp.CODDIRECCION, ActualizarDatos = x.emp.ACTUALIZARDATOS,
                                                                   CodDepartamento = x.ci.CODDEPARTAMENTO,
                                                                   NumeroTelefono = x.emp.TELEFONO })
                     .FirstOrDefault();
