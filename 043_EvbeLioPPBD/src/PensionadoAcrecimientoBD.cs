@@ -154,7 +154,7 @@ namespace EvbeLio.PP.BD
             var valorAnterior = Newtonsoft.Json.JsonConvert.SerializeObject(pensionado);
 
    
-            pensionado.PORCENTAJE = acrecimiento.PORCENTAJEANTERIOR.ToString(CultureInfo.InvariantCulture);
+            pensionado.PORCENTAJE = Convert.ToString(acrecimiento.PORCENTAJEAPLICADO, CultureInfo.InvariantCulture);
             pensionado.PORCENTAJEPARTICIPACION = acrecimiento.PORCENTAJEAPLICADO;
 
             // The beneficiary is saved before serializing again, so the logged new value matches
