@@ -209,7 +209,8 @@ namespace EvbeLio.PP.BD
                                 ESTADOREVISION = 1,
                                 IDMM = "PPNPCP",
                                 CODEMPLEADO = CodPension,
-                                MODULO = Modulo
+                                MODULO = Modulo,
+                                USUARIOREVERSO = Motor.Certificado.Usuario
                             };
                             contextoEntidad.ReversarNomina_MPP.Add(modeloReversarNomina);
                         }
