@@ -33,9 +33,11 @@ namespace EvbeLio.PP.BD
 		private IDbCommand dcSel;
 		private IDbCommand dcSel1;
 		private IDbCommand dcSel3;
+		private IDbCommand dcSel4;
 		private IDbDataAdapter daDatos;
 		private IDbDataAdapter daDatos1;
 		private IDbDataAdapter daDatos2;
+		private IDbDataAdapter daDatos3;
 
 		/// <summary>
 		/// All SQL text and parameter definitions are built once here. Each public method then only
@@ -60,9 +62,11 @@ namespace EvbeLio.PP.BD
 			dcSel = Motor.CrearCommand(cnBD);
 			dcSel1 = Motor.CrearCommand(cnBD);
 			dcSel3 = Motor.CrearCommand(cnBD);
+			dcSel4 = Motor.CrearCommand(cnBD);
 			daDatos = Motor.CrearDataAdapter(dcSel);
 			daDatos1 = Motor.CrearDataAdapter(dcSel1);
 			daDatos2 = Motor.CrearDataAdapter(dcSel3);
+			daDatos3 = Motor.CrearDataAdapter(dcSel4);
 			//Inserciones
 			dcIns.CommandText = "INSERT INTO Pensionado_tpp (CodEmpleado,NumVinculacion,CodPensionTipo,CodPensionadoTipo,EsCompartida,CodCausante,CodActoAdministrativo,FechaActoAdministrativo,NumActoAdministrativo,PORCENTAJE, VALORMESADAINICIAL, VALORINICIAL, VALORACTUAL, FECHASTATUS, RESOLUCION, FECHAEFECTIVIDAD, FECHAININOV) " +
 			"VALUES (" + Motor.CrearParam(dcIns, "CodEmpleado") +
@@ -118,7 +122,8 @@ namespace EvbeLio.PP.BD
 			",RESOLUCION = " + Motor.CrearParam(dcUpd, "RESOLUCION") +
 			",FECHAEFECTIVIDAD = " + Motor.CrearParam(dcUpd, "FECHAEFECTIVIDAD") +
 			",FECHAININOV = " + Motor.CrearParam(dcUpd, "FECHAININOV") +
-			" WHERE  CodEmpleado = " + Motor.CrearParam(dcUpd, "CodEmpleado");
+			" WHERE  CodEmpleado = " + Motor.CrearParam(dcUpd, "CodEmpleado") +
+			" AND NumVinculacion = " + Motor.NombreParam("NumVinculacion");
 			// The WHERE clause names NUMVINCULACION, VINCULACIONDET, VALORANTERIOR and ACCIONTIPO
 			// through Motor.NombreParam instead of creating new parameters, so it reads the same
 			// values bound for the SET list. The row that gets updated must already hold those
@@ -155,6 +160,10 @@ namespace EvbeLio.PP.BD
 			"FROM Pensionado_TPP "+
 			"WHERE  CodEmpleado = " + Motor.CrearParam(dcSel3, "CodEmpleado") +
 			" AND NumVinculacion = " + Motor.CrearParam(dcSel3, "NumVinculacion");	
+			dcSel4.CommandText = "SELECT CodEmpleado, Fecha, Periodo, Año, ValorAnterior, ValorActual, Observacion, FechaRetiro, DiasRetiro, Usuario, FechaModificacion, Porcentaje, Valor, AumentoTipo, NumVinculacion, AccionTipo, VinculacionDet " +
+			"FROM AUMENTOMESADA_TPP " +
+			"WHERE  CodEmpleado = " + Motor.CrearParam(dcSel4, "CodEmpleado") +
+			" AND NumVinculacion = " + Motor.CrearParam(dcSel4, "NumVinculacion");
 		}
 
 		protected override void Dispose(bool disposing)
@@ -234,7 +243,7 @@ namespace EvbeLio.PP.BD
 			Motor.ValorParam(dcIns2, "VinculacionDet", VinculacionDet);
 			string pista = Motor.Auditoria.SerializarJson(dsPensionadoAuditoria.Tables["Pensionado_TPP"]);
 			Motor.EjecutarNoQuery(dcIns2);
-			SeleccionarXEmpleado(CodEmpleado);
+			SeleccionarAumento(CodEmpleado, NumVinculacion);
 			string pista2 = Motor.Auditoria.SerializarJson(dsPensionadoAuditoria.Tables["AumentoMesada_tpp"]);
 			Motor.Auditoria.Pista(CodEmpleado, "PP", "Pensionado", "U", pista2, pista);
 		}
@@ -265,9 +274,10 @@ namespace EvbeLio.PP.BD
 			Motor.ValorParam(dcUpd2, "VINCULACIONDET", VinculacionDet);			
 			// Snapshot of the increase table as it stands before the statement runs; it becomes
 			// the previous state in the audit entry.
+			SeleccionarAumento(CodEmpleado, NumVinculacion);
 			string pista = Motor.Auditoria.SerializarJson(dsPensionadoAuditoria.Tables["AumentoMesada_tpp"]);
 			Motor.EjecutarNoQuery(dcUpd2);
-			SeleccionarXEmpleado(CodEmpleado);
+			SeleccionarAumento(CodEmpleado, NumVinculacion);
 			string pista2 = Motor.Auditoria.SerializarJson(dsPensionadoAuditoria.Tables["AumentoMesada_tpp"]);
 			Motor.Auditoria.Pista(CodEmpleado, "PP", "Pensionado", "U", pista2, pista);
 		}
@@ -357,11 +367,26 @@ namespace EvbeLio.PP.BD
 			Motor.ValorParam(dcDel2, "CodEmpleado", CodEmpleado);
 			Motor.ValorParam(dcDel2, "NumVinculacion", NumVinculacion);
 			Motor.ValorParam(dcDel2, "ACCIONTIPO", AccionTipo);
-			Seleccionar(NumVinculacion, true);
+			SeleccionarAumento(CodEmpleado, NumVinculacion);
 			string pista = Motor.Auditoria.SerializarJson(dsPensionadoAuditoria.Tables["AumentoMesada_tpp"]);
 			Motor.EjecutarNoQuery(dcDel2);
+			SeleccionarAumento(CodEmpleado, NumVinculacion);
 			string pista2 = Motor.Auditoria.SerializarJson(dsPensionadoAuditoria.Tables["AumentoMesada_tpp"]);
 			Motor.Auditoria.Pista(NumVinculacion, "PP", "Pensionado", "D", pista2, pista);
+		}
+
+		/// <summary>
+		/// Loads the increase rows of one pension into the audit dataset, under the same
+		/// condition as Seleccionar(NumVinculacion, true).
+		/// </summary>
+		private void SeleccionarAumento(decimal CodEmpleado, object NumVinculacion)
+		{
+			if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || !Motor.TransaccionActiva)
+			{
+				Motor.ValorParam(dcSel4, "CodEmpleado", CodEmpleado);
+				Motor.ValorParam(dcSel4, "NumVinculacion", NumVinculacion);
+				Motor.CargarDatos(dsPensionadoAuditoria, daDatos3, "AumentoMesada_tpp");
+			}
 		}
 
 		/// <summary>
@@ -428,7 +453,7 @@ namespace EvbeLio.PP.BD
             sql = " SELECT A.VALORACTUAl FROM AUMENTOMESADA_TPP A INNER JOIN PENSIONADO_TPP P ON P.CODEMPLEADO = A.CODEMPLEADO AND P.NUMVINCULACION = A.NUMVINCULACION " +
               " WHERE A.CODEMPLEADO = " + Motor.Sql.Numero(CodEmpleado) + " AND A.NUMVINCULACION = " + Motor.Sql.Numero(NumVinculacion) +
               " AND A.ACCIONTIPO = CASE WHEN P.ESCOMPARTIDA = 'S' THEN 'R' ELSE 'I' END " +
-              " AND A.FECHA = (SELECT MAX(B.FECHA) FROM AUMENTOMESADA_TPP B WHERE B.CODEMPLEADO = A.CODEMPLEADO AND B.NUMVINCULACION = A.NUMVINCULACION)";
+              " AND A.FECHA = (SELECT MAX(B.FECHA) FROM AUMENTOMESADA_TPP B WHERE B.CODEMPLEADO = A.CODEMPLEADO AND B.NUMVINCULACION = A.NUMVINCULACION AND B.ACCIONTIPO = A.ACCIONTIPO)";
             mensaje = Motor.LeerEscalar(sql, string.Empty).ToString();
             // When no row matches, the empty-string default reaches decimal.Parse, which throws a
             // FormatException. Callers therefore need at least one matching increase row. A
