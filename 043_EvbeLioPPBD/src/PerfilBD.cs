@@ -105,7 +105,7 @@ namespace EvbeLio.PP.BD
             // This overload fills dsPerfil, which DataSource exposes, unlike the three-argument
             // overload used for auditing.
             Motor.CargarDatos(dsPerfil, daDatos, "PerfilEmpleado_TPP");
-			string Auditoria = Motor.Auditoria.SerializarJson(dsPerfilAuditoria.Tables["PerfilEmpleado_TPP"]);
+			string Auditoria = Motor.Auditoria.SerializarJson(dsPerfil.Tables["PerfilEmpleado_TPP"]);
 			Motor.Auditoria.Pista(CodEmpleado,"PP","PerfilEmpleado","S",Auditoria);
         }
 		/// <summary>
@@ -168,7 +168,7 @@ namespace EvbeLio.PP.BD
         }
         public IDbCommand CargarFiltroII(object CodEmpleado, object CodAtributo, object CodPerfilNivelCalificacion, object CodPerfilVerificacion)
         {
-			using (var dcSel = Motor.CrearCommand(cnBD))
+			var dcSel = Motor.CrearCommand(cnBD);
 			{
 				if (CodEmpleado.ToString() != "") dcSel.CommandText = dcSel.CommandText + " and CodEmpleado=" + Motor.CrearParam(dcSel, "CodEmpleado", CodEmpleado.ToString());
 				if (CodAtributo.ToString() != "") dcSel.CommandText = dcSel.CommandText + " and CodAtributo=" + Motor.CrearParam(dcSel, "CodAtributo", CodAtributo.ToString());
