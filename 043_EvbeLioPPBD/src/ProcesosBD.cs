@@ -132,7 +132,7 @@ namespace EvbeLio.PP.BD
         #region Tablas del DataSet
         public ProcesosDs dsProcesos;
         /// <summary>
-        /// dsDatos, daDatos, dcDatos and cnBD are replaced on every list read. The result table is
+        /// dsDatos, daDatos and dcDatos are replaced on every list read. The result table is
         /// always "Datos".
         /// </summary>
         public DataSet dsDatos;
@@ -986,7 +986,7 @@ namespace EvbeLio.PP.BD
         {
             // The base query already has a Where clause, so every filter starts with " And ".
             String strFiltro = " And ";
-            cnBD = Motor.CrearConnection();
+            IDbConnection cnBD = Motor.CrearConnection();
             dcDatos = Motor.CrearCommand(cnBD);
             dsDatos = new DataSet();
             daDatos = Motor.CrearDataAdapter(dcDatos);
@@ -1228,7 +1228,7 @@ namespace EvbeLio.PP.BD
         {
             // strFiltro starts as " And " because both base queries already have a Where clause.
             String strFiltro = " And ";
-            cnBD = Motor.CrearConnection();
+            IDbConnection cnBD = Motor.CrearConnection();
             dcDatos = Motor.CrearCommand(cnBD);
             dsDatos = new DataSet();
             daDatos = Motor.CrearDataAdapter(dcDatos);
@@ -1309,7 +1309,7 @@ namespace EvbeLio.PP.BD
         public void LeerPensionadosLista(object CodEmpleado, object CodCentro, object CodCargo, object CodSucursal, object CodEsquema, DateTime Fecha, object IncrementoTipo)
         {
             String strFiltro = " And ";
-            cnBD = Motor.CrearConnection();
+            IDbConnection cnBD = Motor.CrearConnection();
             dcDatos = Motor.CrearCommand(cnBD);
             dsDatos = new DataSet();
             daDatos = Motor.CrearDataAdapter(dcDatos);
@@ -1424,7 +1424,7 @@ namespace EvbeLio.PP.BD
             String Sql;
             /// Comprueba si el basico de la tabla Cargovalor corresponde a la fecha
             Sql = "Select CaV.Basico From VinculacionDet_TPP Vd,CargoEmpresa_TPP Cemp ,CargoValor_TPP CaV" +
-                       " where Vd.CodCargoEmpresa=Cemp.CodCargoEmpresa and CaV.CodCargo=Cemp.CodCargo and Vd.NumVinculacion=" + NumVinculacion.ToString() + " and Vd.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (Vd.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or Vd.FechaFin is null) and CaV.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (CaV.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or CaV.FechaFin is null)";
+                       " where Vd.CodCargoEmpresa=Cemp.CodCargoEmpresa and CaV.CodCargo=Cemp.CodCargo and CaV.Grado=Vd.Grado and Vd.NumVinculacion=" + NumVinculacion.ToString() + " and Vd.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (Vd.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or Vd.FechaFin is null) and CaV.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (CaV.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or CaV.FechaFin is null)";
 
             decimal Basico = decimal.Parse((Motor.LeerEscalar(Sql, 0)).ToString());
 
@@ -1466,7 +1466,7 @@ namespace EvbeLio.PP.BD
             String Sql;
             /// Comprueba si el basico de la tabla Cargovalor corresponde a la fecha
             Sql = "Select CaV.BasicoAnt From VinculacionDet_TPP Vd,CargoEmpresa_TPP Cemp ,CargoValor_TPP CaV" +
-                       " where Vd.CodCargoEmpresa=Cemp.CodCargoEmpresa and CaV.CodCargo=Cemp.CodCargo and Vd.NumVinculacion=" + NumVinculacion.ToString() + " and Vd.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (Vd.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or Vd.FechaFin is null) and CaV.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (CaV.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or CaV.FechaFin is null)";
+                       " where Vd.CodCargoEmpresa=Cemp.CodCargoEmpresa and CaV.CodCargo=Cemp.CodCargo and CaV.Grado=Vd.Grado and Vd.NumVinculacion=" + NumVinculacion.ToString() + " and Vd.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (Vd.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or Vd.FechaFin is null) and CaV.FechaIni <=" + Motor.Sql.Fecha(Fecha) + " and (CaV.FechaFin>=" + Motor.Sql.Fecha(Fecha) + " or CaV.FechaFin is null)";
 
             decimal Basico = decimal.Parse((Motor.LeerEscalar(Sql, 0)).ToString());
 
