@@ -442,12 +442,13 @@ namespace EvbeLio.PP.BD
         /// <returns>Saldo</returns>
         public decimal ObtenerSaldoDistribicion(string CodDependencia, decimal Anio, decimal CodSubTipoHora = 0)
         {
-            // Uses the same substring dependency match and FECHAINI year as
+            // Uses the same substring dependency match, FECHAINI year and subtype filter as
             // SeleccionarListaDistribucion. With no matching rows the database sum is null, and
-            // materialising it as a decimal throws instead of yielding 0.
+            // it is returned as 0.
             decimal Saldo = (from p in BDContexto.DistribucionBolsaHoras_VPP
                              where p.CODDEPENDENCIA.Contains(CodDependencia) && (decimal)p.FECHAINI.Year== Anio
-                             select p).Sum(x => x.SALDO);
+                                && (CodSubTipoHora <= 0 || p.CODSUBTIPOHORA == CodSubTipoHora)
+                             select p).Sum(x => (decimal?)x.SALDO) ?? 0;
 
             return Saldo;
 
@@ -464,9 +465,9 @@ namespace EvbeLio.PP.BD
             // dtDatos is a field and is replaced on every call, so the result is only valid until
             // the next call to this method or to ConsultaEsJefeEqupoTrabajo.
             dtDatos = new DataTable();
-            using (cnBD = Motor.CrearConnection())
+            using (IDbConnection cnConexion = Motor.CrearConnection())
             {
-                using (dcSel = Motor.CrearCommand(cnBD))
+                using (dcSel = Motor.CrearCommand(cnConexion))
                 {
                     // The employee matches if either the base position or the acting position is
                     // in the list. Each IN list gets its own prefix because parameter names must
@@ -511,9 +512,9 @@ namespace EvbeLio.PP.BD
         public bool ConsultaEsJefeEqupoTrabajo(string sCodEmpleado)
         {
             dtDatos = new DataTable();
-            using (cnBD = Motor.CrearConnection())
+            using (IDbConnection cnConexion = Motor.CrearConnection())
             {
-                using (dcSel = Motor.CrearCommand(cnBD))
+                using (dcSel = Motor.CrearCommand(cnConexion))
                 {
                     // Only whether a row exists matters. The team row must be active ('A') and
                     // have no end date.
