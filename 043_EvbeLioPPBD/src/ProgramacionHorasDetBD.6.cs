@@ -53,7 +53,7 @@ namespace EvbeLio.PP.BD
                 if (oVinculacionFiltroH != null)
                 {
                     // The start date is checked when present; otherwise the end date is used.
-                    DateTime? Fecha = Modelo.FECHAHORAINI.HasValue ? Modelo.FECHAHORAINI : Modelo.FECHAHORAFIN;
+                    DateTime? Fecha = (Modelo.FECHAHORAINI.HasValue ? Modelo.FECHAHORAINI : Modelo.FECHAHORAFIN)?.Date;
                     using (IDbCommand cmdTransaccionFactory = Motor.CrearCommand(cnBD))
                     {
                         // Only the first calendar of the link is checked, and the stored date is
