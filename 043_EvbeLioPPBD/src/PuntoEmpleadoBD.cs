@@ -318,7 +318,7 @@ namespace EvbeLio.PP.BD
         {
             // Every condition starts with " AND ". The caller must place this text after a WHERE
             // clause that already has a condition.
-            using (IDbCommand dc = Motor.CrearCommand(this.cnBD))
+            IDbCommand dc = Motor.CrearCommand(this.cnBD);
             {
                 // An argument whose string form is empty is skipped. A null argument throws here,
                 // so pass an empty string to omit a filter.
