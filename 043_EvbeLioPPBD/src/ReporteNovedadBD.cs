@@ -23,7 +23,7 @@ namespace EvbeLio.PP.BD
         public ReporteNovedadBD(EVROLIN.HG.BD.Motor MotorBD) : base(MotorBD)
         {
             // This connection serves ObtenerCodDependenciaRector and ValidaEmpleado. The other
-            // raw-SQL methods assign a new connection to cnBD.
+            // raw-SQL methods open their own connections.
             cnBD = MotorBD.CrearConnection();
         }
 
@@ -229,9 +229,9 @@ namespace EvbeLio.PP.BD
         public bool ValidarCargoReporteNovedad(string sCodEmpleado, string CargosPermitidos)
         {
             dtDatos = new DataTable();
-            using (cnBD = Motor.CrearConnection())
+            using (IDbConnection cnCargo = Motor.CrearConnection())
             {
-                using (dcSel = Motor.CrearCommand(cnBD))
+                using (dcSel = Motor.CrearCommand(cnCargo))
                 {
                     // CargosPermitidos goes into both IN lists as written, so it must be a
                     // non-empty comma-separated list of codes. The employee qualifies through
@@ -252,9 +252,9 @@ namespace EvbeLio.PP.BD
         public bool ConsultaEsJefeEqupoTrabajo(string sCodEmpleado)
         {
             dtDatos = new DataTable();
-            using (cnBD = Motor.CrearConnection())
+            using (IDbConnection cnJefe = Motor.CrearConnection())
             {
-                using (dcSel = Motor.CrearCommand(cnBD))
+                using (dcSel = Motor.CrearCommand(cnJefe))
                 {
                     // Only active ('A') team links with no end date count as current leadership.
                     dcSel.CommandText = "SELECT DISTINCT CODEMPLEADOPADRE FROM EQUIPOTRABAJO_TEO WHERE CODEMPLEADOPADRE = " + Motor.CrearParam(dcSel, "CODEMPLEADO", sCodEmpleado) 
@@ -469,7 +469,7 @@ namespace EvbeLio.PP.BD
                 {
                     // Supervisors are checked through the team relation rather than by dependency.
                     VistaVinDet = "EMPLEADOVINDETRENO_VPP";
-                    Condiciones = " AND CODEMPLEADOPADRE = " + Motor.CrearParam(sentencia, "CodEmpleadoResponsable", CodEmpleadoResponsable);
+                    Condiciones = " AND CODEMPLEADOPADRE = " + Motor.CrearParam(sentencia, "CodEmpleadoPadre", CodEmpleadoResponsable);
                 }
                 else
                 {
