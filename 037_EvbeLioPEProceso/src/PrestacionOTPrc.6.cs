@@ -318,8 +318,8 @@ namespace EvbeLio.PE.Proceso
                         // over to the next overlapping period.
                         fechaFin = fechaFin > existente.FechaFin ? fechaFin : existente.FechaIni.AddDays(-1);
                         // A period fully covered by a stored one leaves start after end and adds
-                        // nothing. Several overlaps can add one piece each.
-                        if (fechaIni <= fechaFin)
+                        // nothing. With several overlaps, the piece is added once, after the last.
+                        if (fechaIni <= fechaFin && ReferenceEquals(existente, registrosExistentes.Last()))
                         {
                             var nuevoFondo = new HistoriaOTFondoPrivado_M
                             {

@@ -246,11 +246,11 @@ namespace EvbeLio.PE.Proceso
                         // the start moves to the day after the accepted one ends. The end moves
                         // the same way. With accepted days 1–90 and a new period of days 75–180,
                         // the piece kept is days 91–180. The trimmed dates carry over to the next
-                        // overlapping period.
+                        // overlapping period, and the piece is kept once, after the last one.
                         fechaIni = fechaIni < itemResultado.FechaIni ? fechaIni : itemResultado.FechaFin.AddDays(1);
                         fechaFin = fechaFin > itemResultado.FechaFin ? fechaFin : itemResultado.FechaIni.AddDays(-1);
 
-                        if (fechaIni <= fechaFin)
+                        if (fechaIni <= fechaFin && ReferenceEquals(itemResultado, listaItemPlanillaReslutado.Last()))
                         {
                             var modelo = new HistoriaFondoPrivado_M()
                             {

@@ -47,13 +47,13 @@ namespace FendaNo.Proceso.PE.TO
                     {
                         // If the period starts inside the overlapped one, its start moves to the
                         // day after that one ends. If it ends inside it, its end moves to the day
-                        // before that one starts. With several overlaps, one item is added per
-                        // overlap, each using the window as narrowed so far.
+                        // before that one starts. With several overlaps, the window narrows with
+                        // each one and a single item is added after the last.
                         fechaIni = (fechaIni < itemCruce.FechaIni) ? fechaIni : itemCruce.FechaFin.AddDays(1);
                         fechaFin = (fechaFin > itemCruce.FechaFin) ? fechaFin : itemCruce.FechaIni.AddDays(-1);
                         // A period lying wholly inside one already kept leaves an empty window and
                         // is dropped.
-                        if (fechaIni <= fechaFin)
+                        if (fechaIni <= fechaFin && ReferenceEquals(itemCruce, listaCruces.Last()))
                         {
                             var nuevoItem =
                                 new HistoriaOTFondoPrivado_M_TO

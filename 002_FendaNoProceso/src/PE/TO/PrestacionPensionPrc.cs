@@ -636,12 +636,12 @@ namespace FendaNo.Proceso.PE.TO
                     foreach (var cruce in listaCruce)
                     {
                         // The bounds carry over from one overlap to the next, so each later
-                        // overlap trims what earlier ones left. A piece whose start passes its end
-                        // is dropped.
+                        // overlap trims what earlier ones left. The piece is kept once, after the
+                        // last overlap; a piece whose start passes its end is dropped.
                         FECHAINI = FECHAINI < cruce.FechaIni ? FECHAINI : cruce.FechaFin.AddDays(1);
                         FECHAFIN = FECHAFIN > cruce.FechaFin ? FECHAFIN : cruce.FechaIni.AddDays(-1);
 
-                        if (FECHAINI <= FECHAFIN)
+                        if (FECHAINI <= FECHAFIN && ReferenceEquals(cruce, listaCruce.Last()))
                         {
                             var itemNormalizado = new HistoriaFondoPrivado_M_TO
                             {
