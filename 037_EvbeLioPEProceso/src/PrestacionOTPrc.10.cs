@@ -182,6 +182,9 @@ namespace EvbeLio.PE.Proceso
                                    fechaCorte ? (((itemOtros.FECHAFIN < item.FECHAFIN) ? itemOtros.FECHAFIN : item.FECHAFIN)) :
                                 fechaCorte;
                     var fechaFin = fechaFinNullable.Value;
+                    // An overlap that lies wholly after the cut-off date shares no days.
+                    if (fechaInicio > fechaFin)
+                        continue;
 
                      // A span counts as shared when the other-fund period sticks out past the
                      // overlapping one on either side. When it lies wholly inside, a fund from the

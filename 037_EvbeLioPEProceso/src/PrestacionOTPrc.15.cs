@@ -141,6 +141,7 @@ namespace EvbeLio.PE.Proceso
                 {
 
                     FECHAFIN = fechaLaboral.FECHAFIN ?? fechaCorte;
+                    FECHAFIN = FECHAFIN > fechaCorte ? fechaCorte : FECHAFIN;
 
                     if (fechaLaboral.CodFondoPrivado.HasValue && codFondoColpensionesLista.Contains(fechaLaboral.CodFondoPrivado.Value))
                         dias = Convert.ToInt32(fechaLaboral.Semanas.GetValueOrDefault(0) * 7);

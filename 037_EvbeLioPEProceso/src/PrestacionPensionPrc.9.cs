@@ -62,8 +62,10 @@ namespace EvbeLio.PE.Proceso
 
                 foreach (var item in historiaLista.OrderBy(x => x.FECHAINI))
                 {
-                    // Open-ended periods run to the cut-off date.
+                    // Open-ended periods, and periods ending after the cut-off date, run to the
+                    // cut-off date.
                     DateTime fecFin = item.FECHAFIN ?? fechaCorte;
+                    fecFin = fecFin > fechaCorte ? fechaCorte : fecFin;
                     int dias;
                     if (item.CodFondoPrivado.HasValue && codsFondosCol.Contains(item.CodFondoPrivado.Value))
                         dias = Convert.ToInt32((item.Semanas ?? 0) * 7);
@@ -155,6 +157,9 @@ namespace EvbeLio.PE.Proceso
                     DateTime fecIni = itemOtros.FECHAINI > itemSED.FECHAINI ? itemOtros.FECHAINI : itemSED.FECHAINI;
                     DateTime? fecFin = (itemOtros.FECHAFIN < itemSED.FECHAFIN) ? itemOtros.FECHAFIN : itemSED.FECHAFIN;
                     fecFin = fecFin < fechaCorte ? fecFin : fechaCorte;
+                    // An overlap that lies wholly after the cut-off date shares no days.
+                    if (fecIni > fecFin)
+                        continue;
                     // True when the Otros period reaches past the SED period on either side, so
                     // esCol can only hold when the Otros period lies wholly inside the SED one.
                     itemOtrosIniciaAntes = itemOtros.FECHAINI < itemSED.FECHAINI || itemOtros.FECHAFIN > itemSED.FECHAFIN;

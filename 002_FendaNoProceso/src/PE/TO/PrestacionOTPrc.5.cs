@@ -238,6 +238,9 @@ namespace FendaNo.Proceso.PE.TO
                     // The shared end is also clamped to the cutoff, so days after fechaCorte are
                     // never shared.
                     fechafin = fechafin < fechaCorte ? fechafin : fechaCorte;
+                    // An overlap that lies wholly after the cut-off date shares no days.
+                    if (fechaini > fechafin)
+                        continue;
 
                     
                     // tieneFraccion is false only when the other period lies entirely inside the

@@ -1025,6 +1025,9 @@ namespace FendaNo.Proceso.PE.TO
                     // FECHA FIN
                     var itemFechaFin = itemOtros.FECHAFIN < itemSED.FECHAFIN ? itemOtros.FECHAFIN : itemSED.FECHAFIN;
                     itemFechaFin = itemFechaFin < fechaCorte ? itemFechaFin : fechaCorte;
+                    // An overlap that lies wholly after the cut-off date shares no days.
+                    if (itemFechaIni > itemFechaFin)
+                        continue;
 
                     // The stored fund DIAS are used only when the fund period lies inside the SED
                     // period and the fund is a Colpensiones code. Otherwise the overlap's date
