@@ -1182,6 +1182,7 @@ namespace EvbeLio.PE.Proceso
                         if(prestacionInfo.CODREGIMENPENSION.HasValue && ley33.Contains(prestacionInfo.CODREGIMENPENSION.Value))
                         {
                             historiaFondoListaCompletos = historiaFondoListaCompletos.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));
+                            historiaFondoLista = historiaFondoLista.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));
                         }
 
                         List<EvbeLio.PP.Modelo.Cetil.Entity.CetilHistoriaLaboral_MPP> cetilHistoriaLaboralist = prestacionPrc.CargarHistoriaLaboralCetil(prestacionInfo.CODEMPLEADO);
