@@ -147,11 +147,14 @@ namespace EvbeLio.PE.Proceso
                 using (PP.Proceso.CertificacionPrc certificacionPrc = new PP.Proceso.CertificacionPrc(Motor))
                 {
                     var certificaciones = certificacionPrc.SeleccionarXEmpleado(crearViewModel.CodEmpleado);
-                    // The employee needs at least one certification; the last one returned is
-                    // linked to the request.
+                    // When the employee has certifications, the last one returned is linked to the
+                    // request; otherwise the code stays 0.
                     var certificacion = certificaciones.LastOrDefault();
-                    codCertificacion = certificacion.CODCERTIFICACION;
-                    fechaCertificacion = certificacion.FECHACREACION;
+                    if (certificacion != null)
+                    {
+                        codCertificacion = certificacion.CODCERTIFICACION;
+                        fechaCertificacion = certificacion.FECHACREACION;
+                    }
                 }
                 // FECHANACIMIENTO, CODREGIMENCESANTIA and REGIMENPENSIONES must have values. The
                 // casts and .Value throw InvalidOperationException when they are null.
@@ -829,7 +832,7 @@ namespace EvbeLio.PE.Proceso
             try
             {
                 Motor.Seguridad.Permiso("CoordinarTrasladoHW", "S");
-                esReparto = false;
+                esReparto = true;
             }
             catch
             {
