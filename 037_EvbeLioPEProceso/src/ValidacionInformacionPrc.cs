@@ -803,8 +803,8 @@ namespace EvbeLio.PE.Proceso
                 foreach (var item in resultado)
                 {
                     item.Entidad = entidades.FirstOrDefault(x => x.CODENTIDAD == item.CodEntidad).NOMBRECORTE;
-                    // Concepts are gathered by matching start and end dates.
-                    item.Conceptos = historiaSalarialLista.Where(x => x.FECHAINI == item.FechaIni && x.FECHAFIN == item.FechaFin).Select(x => new HistoriaSalarialConcepto
+                    // Concepts are gathered by matching entity, grade, start and end dates.
+                    item.Conceptos = historiaSalarialLista.Where(x => x.CODENTIDAD == item.CodEntidad && "Docente Grado " + x.GRADO == item.Cargo && x.FECHAINI == item.FechaIni && x.FECHAFIN == item.FechaFin).Select(x => new HistoriaSalarialConcepto
                     {
                         CodConcepto = x.CODCONCEPTO,
                         Concepto = x.CONCEPTO,
