@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Net.Sockets;
 using EVROLIN.HG.Proceso;
 using EvbeLio.PE.Modelo;
 using EvbeLio.PE.Proceso;
 using Xunit;
 using static EvbeLio.Tests.SinServidor;
+using Conciliacion_MPE = FendaNo.Modelo.PE.Conciliacion_MPE;
+using UsuarioAsignar_M = FendaNo.Modelo.PE.UsuarioAsignar_M;
 
 namespace EvbeLio.Tests.PEProceso
 {
@@ -46,6 +49,31 @@ namespace EvbeLio.Tests.PEProceso
             for (Exception e = ex; e != null; e = e.InnerException)
                 modelo |= e.Message.Contains("The store type 'NUMBER' could not be found");
             Assert.True(modelo, ex.ToString());
+        }
+
+        [Fact]
+        public void Reparto_Legis_cuenta_el_caso_al_usuario_que_lo_recibe()
+        {
+            // The Legis file job (010 ProcesoSancionMoraArchivoLegisPrc) hands new conciliations and rulings to the
+            // users with the fewest cases; the case must count for the user it went to, not for the one first in the list.
+            using (var sxm = new SancionMoraPrc(NuevoMotor()))
+            {
+                var ana = new UsuarioAsignar_M { Usuario = "ana", Cantidad = 5 };
+                var luis = new UsuarioAsignar_M { Usuario = "luis", Cantidad = 0 };
+                var conciliaciones = new List<Conciliacion_MPE> { new Conciliacion_MPE() };
+                sxm.AsignarUsuariosValidacionDocumentos(conciliaciones, new List<UsuarioAsignar_M> { ana, luis });
+                Assert.Equal("luis", conciliaciones[0].USUARIO);
+                Assert.Equal(1m, luis.Cantidad);
+                Assert.Equal(5m, ana.Cantidad);
+
+                ana = new UsuarioAsignar_M { Usuario = "ana", Cantidad = 5 };
+                luis = new UsuarioAsignar_M { Usuario = "luis", Cantidad = 0 };
+                var fallos = new List<Fallo_MPE> { new Fallo_MPE() };
+                sxm.AsignarUsuariosValidacionDocumentos(fallos, new List<UsuarioAsignar_M> { ana, luis });
+                Assert.Equal("luis", fallos[0].USUARIO);
+                Assert.Equal(1m, luis.Cantidad);
+                Assert.Equal(5m, ana.Cantidad);
+            }
         }
     }
 }
