@@ -1,3 +1,6 @@
+using System;
+using System.Data;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using EvbeLio.CL.BD;
@@ -28,6 +31,53 @@ namespace EvbeLio.Tests.CLProceso
         {
             Assert.Equal(retroactivo, Regla("EsProcesoRetroactivos", proceso));
             Assert.Equal(reliquidacion, Regla("EsProcesoReliquidaciones", proceso));
+        }
+
+        // The evaluator reads through LiquidacionBD, whose constructor reads a setting from the database; it is made here with only
+        // its Motor and connection. No SQL Server listens on 127.0.0.1, so a query stops at the connection, and what it was about
+        // to send is read from the command left in the field.
+        private static LiquidacionBD LiquidacionSinAbrir()
+        {
+            var bd = (LiquidacionBD)RuntimeHelpers.GetUninitializedObject(typeof(LiquidacionBD));
+            GC.SuppressFinalize(bd);
+            bd.Motor = SinServidor.NuevoMotor();
+            typeof(LiquidacionBD).GetField("cnBD", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(bd, bd.Motor.CrearConnection());
+            return bd;
+        }
+
+        private static IDbCommand Comando(LiquidacionBD bd, string campo) =>
+            (IDbCommand)typeof(LiquidacionBD).GetField(campo, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(bd)!;
+
+        [Fact]
+        public void El_historico_de_vacaciones_de_un_proceso_que_no_es_I_es_falso_sin_consultar()
+        {
+            Assert.False(LiquidacionSinAbrir().EsHistoricoVacacionesInicialInterrOAplaz("VACINT", "D", new DateTime(2024, 1, 1), new DateTime(2024, 1, 31)));
+        }
+
+        [Fact]
+        public void El_promedio_anual_de_un_concepto_arma_su_consulta_y_llega_al_servidor()
+        {
+            var bd = LiquidacionSinAbrir();
+            var error = Record.Exception(() => bd.PromedioAnualConcepto("SLRIO", 2024));
+            Assert.NotNull(error);
+            Assert.DoesNotContain("DatePart", error!.Message);
+
+            var dc = Comando(bd, "dcPromedioAnualConcepto");
+            Assert.Contains("CodConcepto=@CodConcepto", dc.CommandText);
+            Assert.Equal("SLRIO", ((IDataParameter)dc.Parameters["@CodConcepto"]!).Value);
+            Assert.Equal(new DateTime(2024, 1, 1), ((IDataParameter)dc.Parameters["@FechaIni"]!).Value);
+        }
+
+        [Fact]
+        public void El_detalle_de_vinculacion_filtrado_por_fechas_de_liquidacion_declara_FechaFin_una_vez()
+        {
+            var bd = LiquidacionSinAbrir();
+            bd.EsFiltroFechaLiq = true;
+            Assert.ThrowsAny<Exception>(() => bd.CargarVinculacionDet(new DateTime(2024, 1, 1), new DateTime(2024, 1, 31), enumProcesoL.Nomina));
+
+            var nombres = Comando(bd, "dcCargarVinculacionDet").Parameters.Cast<IDataParameter>().Select(p => p.ParameterName).ToList();
+            Assert.Single(nombres, "@FechaFin");
+            Assert.Single(nombres, "@FechaIni");
         }
     }
 }
