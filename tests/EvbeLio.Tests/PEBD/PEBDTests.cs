@@ -1,5 +1,6 @@
 using System.Data;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using EvbeLio.PE.BD;
 using EvbeLio.PE.Modelo;
 using Xunit;
@@ -8,8 +9,11 @@ namespace EvbeLio.Tests.PEBD
 {
     /// <summary>
     /// EvbeLio.PE.BD (039): MapearPE carries the information lists to and from the external (Ext) tables of the
-    /// information validation (ValidacionInformacionBD). The BD classes' queries need the database, so of their jobs only
-    /// the commands they build are checked, on a Motor for SQL Server at 127.0.0.1 (nothing listens there).
+    /// information validation (ValidacionInformacionBD). The BD classes' queries need the database: the ADO.NET classes
+    /// (LiquidacionFactorDetalleBD, TiempoServicioBD) are made with the Motor of SinServidor (SQL Server at 127.0.0.1, where
+    /// nothing listens) and only the commands they build are checked; the classes that build EF6 contexts in their
+    /// constructors, which the net10 test host cannot load (Oracle EF6 provider), are reached for a computation that
+    /// touches no context on an object made without its constructor.
     /// </summary>
     public class PEBDTests
     {
@@ -42,6 +46,45 @@ namespace EvbeLio.Tests.PEBD
                     .GetField("dcSel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bd);
                 Assert.Equal(3, dcSel.Parameters.Count);
                 Assert.Equal(new DateTime(2024, 2, 29), ((IDataParameter)dcSel.Parameters[2]).Value);
+            }
+        }
+
+        [Theory]
+        [InlineData(2024, 1, 3000)]
+        [InlineData(2023, 2, 3000)]
+        public void Capital_de_un_mes_completo_es_el_valor_del_mes(int anio, int mes, int esperado)
+        {
+            var bd = (PrestacionOTBD)RuntimeHelpers.GetUninitializedObject(typeof(PrestacionOTBD));
+            var prorrateo = typeof(PrestacionOTBD).GetMethod("CalcularValorProrrateado", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            var fechaLiquidacion = new DateTime(anio, mes, DateTime.DaysInMonth(anio, mes));
+            var valor = (decimal)prorrateo.Invoke(bd, new object[] { 3000m, fechaLiquidacion, new DateTime(2020, 1, 1) });
+
+            Assert.Equal((decimal)esperado, valor);
+        }
+
+        [Fact]
+        public void Capital_del_mes_de_inicio_cuenta_los_dias_desde_el_inicio()
+        {
+            var bd = (PrestacionOTBD)RuntimeHelpers.GetUninitializedObject(typeof(PrestacionOTBD));
+            var prorrateo = typeof(PrestacionOTBD).GetMethod("CalcularValorProrrateado", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            var valor = (decimal)prorrateo.Invoke(bd, new object[] { 3000m, new DateTime(2024, 1, 31), new DateTime(2024, 1, 16) });
+
+            Assert.Equal(1500m, valor);
+        }
+
+        [Fact]
+        public void Guardar_el_tiempo_de_servicio_dos_veces_no_repite_parametros()
+        {
+            using (var bd = new TiempoServicioBD(SinServidor.NuevoMotor()))
+            {
+                var vinculaciones = new List<FendaNo.Modelo.PE.TO.VinculacionSeleccionada_TO>();
+                Assert.ThrowsAny<Exception>(() => bd.Insertar(1m, DBNull.Value, new DateTime(2000, 1, 1), new DateTime(2020, 1, 1), 7200m, 0m, 7200m, 1028m, DBNull.Value, "primera", vinculaciones));
+                Assert.ThrowsAny<Exception>(() => bd.Insertar(1m, DBNull.Value, new DateTime(2000, 1, 1), new DateTime(2020, 1, 1), 7200m, 0m, 7200m, 1028m, DBNull.Value, "segunda", vinculaciones));
+                var dcIns = (IDbCommand)typeof(TiempoServicioBD)
+                    .GetField("dcIns", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bd);
+                Assert.Equal(10, dcIns.Parameters.Count);
             }
         }
     }
