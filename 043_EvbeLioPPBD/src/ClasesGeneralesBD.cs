@@ -662,7 +662,7 @@ namespace EvbeLio.PP.BD
 
         public bool ExisteRegLiquidacionProceso(decimal NumVinculacion, decimal VinculacionDet)
         {
-            string sqlVali = "Select 1 From Liquidacion_TCL L ,ProcesoLiquidacion_TCL Pl Where L.Numvinculacion=" + NumVinculacion.ToString() + " and L.VinculacionDet=" + VinculacionDet.ToString() +  " and Pl.Estado='P' and Pl.Estado=Lb.Estado and L.CodNomina=Pl.CodNomina";
+            string sqlVali = "Select 1 From Liquidacion_TCL L ,ProcesoLiquidacion_TCL Pl Where L.Numvinculacion=" + NumVinculacion.ToString() + " and L.VinculacionDet=" + VinculacionDet.ToString() +  " and Pl.Estado='P' and Pl.Estado=L.Estado and L.CodNomina=Pl.CodNomina";
             int Cant;
             Cant = int.Parse(Motor.LeerEscalar( sqlVali, 0).ToString());
             if (Cant > 0)
@@ -1038,7 +1038,7 @@ namespace EvbeLio.PP.BD
             string CodNominas = "";
             int Cuantos;
             int Conteo = 0;
-            sqlIn = "Select count(Distinct L.CodNomina) From Liquidacion_TCL L ,ProcesoLiquidacion_TCL Pl Where Numvinculacion=" + NumVinculacion.ToString() + " and L.Estado='P' and L.Estado=Lb.Estado and L.CodNomina=Pl.CodNomina and L.VinculacionDet=" + VinculacionDet.ToString();
+            sqlIn = "Select count(Distinct L.CodNomina) From Liquidacion_TCL L ,ProcesoLiquidacion_TCL Pl Where Numvinculacion=" + NumVinculacion.ToString() + " and L.Estado='P' and L.Estado=Pl.Estado and L.CodNomina=Pl.CodNomina and L.VinculacionDet=" + VinculacionDet.ToString();
             Cuantos = int.Parse(Motor.LeerEscalar(  sqlIn, 0).ToString());
             IDbCommand cmdTransaccionFactory;
             IDataReader dataEmpleadoReader;
@@ -1047,7 +1047,7 @@ namespace EvbeLio.PP.BD
                 cnBD.Open();
                 using (cmdTransaccionFactory = Motor.CrearCommand())
                 {
-                    cmdTransaccionFactory.CommandText = "Select Distinct L.CodNomina From Liquidacion_TCL L ,ProcesoLiquidacion_TCL Pl Where Numvinculacion=" + NumVinculacion.ToString() + " and L.Estado='P' and L.Estado=Lb.Estado and L.CodNomina=Pl.CodNomina and L.VinculacionDet=" + VinculacionDet.ToString();
+                    cmdTransaccionFactory.CommandText = "Select Distinct L.CodNomina From Liquidacion_TCL L ,ProcesoLiquidacion_TCL Pl Where Numvinculacion=" + NumVinculacion.ToString() + " and L.Estado='P' and L.Estado=Pl.Estado and L.CodNomina=Pl.CodNomina and L.VinculacionDet=" + VinculacionDet.ToString();
                     cmdTransaccionFactory.Connection = cnBD;
 
                     using (dataEmpleadoReader = cmdTransaccionFactory.ExecuteReader())
@@ -1429,8 +1429,8 @@ namespace EvbeLio.PP.BD
             {
                 cmdTransaccionFactory.CommandText = "Select count(*) From Vinculacion_TPP Where CodEmpleado=" + CodEmpleado.ToString() + " and  NumVinculacion<>" + NumVinculacion.ToString() + " and FechaIngresoEmpresa <=" + Motor.Sql.Fecha(RetiroFecha.ToShortDateString()) +
                                             " and ((RetiroFecha>=" + Motor.Sql.Fecha(FechaIngresoEmpresa.ToShortDateString()) + " and RetiroConfirmado='S')or (RetiroFecha is null or RetiroConfirmado='N'))";
+                Cant = decimal.Parse(Motor.LeerEscalar(cmdTransaccionFactory, "0").ToString());
             }
-            Cant = decimal.Parse(Motor.LeerEscalar(cmdTransaccionFactory, "0").ToString());
             if (Cant > 0)
                 return true;
             else
