@@ -634,7 +634,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltro(object CodEmpleado, object Consecutivo, object CodParentesco, object Nombre, object TipoDocumento, object NumDoc)
         {
             IDbCommand dcSelFiltro;
-            using (dcSelFiltro = Motor.CrearCommand(this.cnBD))
+            dcSelFiltro = Motor.CrearCommand(this.cnBD);
             {
                 // Each criterion adds an AND clause only when its text is non-empty, so
                 // DBNull.Value or "" skips it, and a null argument throws on ToString. The text
