@@ -59,5 +59,19 @@ namespace EvbeLio.Tests.PPBD
             using (var bd = new DepuracionPlantaProcesoBD(NuevoMotor()))
                 LlegaALaBD(() => bd.Seleccionar("P1"));
         }
+
+        [Fact]
+        public void Actualizar_proceso_de_depuracion_tras_su_cronograma_llega_a_la_BD()
+        {
+            // The schedule update used to replace the prepared process update with its own
+            // command, so the later process update found none of its parameters.
+            using (var bd = new DepuracionPlantaBD(NuevoMotor()))
+            {
+                DateTime dia = new DateTime(2024, 3, 1);
+                LlegaALaBD(() => bd.ActualizarCronograma("P1", dia, dia, dia, dia));
+                LlegaALaBD(() => bd.ActualizarProceso("P1", "Depuracion 2024", dia, "1", "1",
+                    new DepuracionPlantaBD.CampoCl[0], "", "N", "", ""));
+            }
+        }
     }
 }
