@@ -164,7 +164,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltro(object CodEmpleado, object CodTipoPension, object CodTipoPensionado, object EsCompartida)
         {
             IDbCommand cmFiltros;
-            using (cmFiltros = Motor.CrearCommand(cnBD))
+            cmFiltros = Motor.CrearCommand(cnBD);
             {
 
                 if (CodEmpleado.ToString() != "")
@@ -177,7 +177,7 @@ namespace EvbeLio.PP.BD
                     cmFiltros.CommandText = cmFiltros.CommandText + " AND CodPensionadoTipo = " + Motor.CrearParam(cmFiltros, "CodPensionadoTipo", CodTipoPensionado.ToString());
 
                 if (EsCompartida.ToString() != "")
-                    cmFiltros.CommandText = cmFiltros.CommandText + " AND EsCompartida = " + Motor.CrearParam(cmFiltros, "EsCompartida", Motor.Sql.Cadena(EsCompartida.ToString()));
+                    cmFiltros.CommandText = cmFiltros.CommandText + " AND EsCompartida = " + Motor.CrearParam(cmFiltros, "EsCompartida", EsCompartida.ToString());
 
             }
             
