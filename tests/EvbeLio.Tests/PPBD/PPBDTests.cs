@@ -73,5 +73,27 @@ namespace EvbeLio.Tests.PPBD
                     new DepuracionPlantaBD.CampoCl[0], "", "N", "", ""));
             }
         }
+
+        [Fact]
+        public void Tras_validar_el_cargo_la_dependencia_del_rector_sigue_llegando_a_la_BD()
+        {
+            // The role check must not leave the instance's shared connection disposed.
+            using (var bd = new ProgramacionHorasBD(NuevoMotor()))
+            {
+                LlegaALaBD(() => bd.ValidarCargoProgramacion("10412", "1"));
+                LlegaALaBD(() => bd.ObtenerCodDependenciaRector(10412m));
+            }
+        }
+
+        [Fact]
+        public void Tras_validar_el_cargo_y_el_jefe_la_validacion_del_empleado_sigue_llegando_a_la_BD()
+        {
+            using (var bd = new ReporteNovedadBD(NuevoMotor()))
+            {
+                LlegaALaBD(() => bd.ValidarCargoReporteNovedad("10412", "1"));
+                LlegaALaBD(() => bd.ConsultaEsJefeEqupoTrabajo("10412"));
+                LlegaALaBD(() => bd.ValidaEmpleado(10412m, "01", 7m));
+            }
+        }
     }
 }
