@@ -799,17 +799,17 @@ namespace EvbeLio.PE.Proceso
                     Cargo = "Docente Grado " + x.Key.GRADO,
                     FechaIni = x.Key.FECHAINI,
                     FechaFin = x.Key.FECHAFIN,
+                    // The concepts are the group's own rows: same entity, grade, start and end dates.
+                    Conceptos = x.Select(c => new HistoriaSalarialConcepto
+                    {
+                        CodConcepto = c.CODCONCEPTO,
+                        Concepto = c.CONCEPTO,
+                        Valor = c.VALOR,
+                    }).ToList(),
                 }).OrderBy(x => x.FechaIni).ToList();
                 foreach (var item in resultado)
                 {
                     item.Entidad = entidades.FirstOrDefault(x => x.CODENTIDAD == item.CodEntidad).NOMBRECORTE;
-                    // Concepts are gathered by matching entity, grade, start and end dates.
-                    item.Conceptos = historiaSalarialLista.Where(x => x.CODENTIDAD == item.CodEntidad && "Docente Grado " + x.GRADO == item.Cargo && x.FECHAINI == item.FechaIni && x.FECHAFIN == item.FechaFin).Select(x => new HistoriaSalarialConcepto
-                    {
-                        CodConcepto = x.CODCONCEPTO,
-                        Concepto = x.CONCEPTO,
-                        Valor = x.VALOR,
-                    }).ToList();
                 }
             }
             return resultado;

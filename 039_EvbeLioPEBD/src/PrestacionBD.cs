@@ -374,10 +374,7 @@ namespace EvbeLio.PE.BD
 					.Where(x => x.CODPRESTACION == codPrestacion)
 					.OrderByDescending(x => x.CODPROCESOPRESTACIONPENSION)
 					.FirstOrDefault();
-				procesoprestacion.CODESTADOPASO = 29m;
-				procesoprestacion.FECHAMODIFICACION = DateTime.Now;
-				procesoprestacion.USUARIOMODIFICACION = Motor.Certificado.Usuario;
-				contexto.SaveChanges();
+				ActualizarEstadoProcesoPrestacionPension(procesoprestacion.CODPROCESOPRESTACIONPENSION, 29m, contexto);
 				transaction.Commit();
 			}
 		}
@@ -415,13 +412,16 @@ namespace EvbeLio.PE.BD
 			_contexto.SaveChanges();
 		}
 
-		public void ActualizarEstadoProcesoPrestacionPension(decimal codProcesoPrestacion, decimal codEstadoPaso)
+		public void ActualizarEstadoProcesoPrestacionPension(decimal codProcesoPrestacion, decimal codEstadoPaso, PEPrestacionContexto contexto = null)
 		{
-			var actualizar = SeleccionarProcesoPrestacion(codProcesoPrestacion, _contexto);
+			if (contexto == null)
+				contexto = _contexto;
+
+			var actualizar = SeleccionarProcesoPrestacion(codProcesoPrestacion, contexto);
 			actualizar.CODESTADOPASO = codEstadoPaso;
 			actualizar.FECHAMODIFICACION = DateTime.Now;
 			actualizar.USUARIOMODIFICACION = Motor.Certificado.Usuario;
-			_contexto.SaveChanges();
+			contexto.SaveChanges();
 		}
 
 		public void ActualizarProcesoPrestacion(decimal codProcesoPrestacion, decimal codEstadoPaso)
