@@ -99,10 +99,16 @@ namespace EvbeLio.PP.BD
                 Query = Query.Where(m => m.CODNOVADICIONAL == Modelo.CodNovAdicional);
 
             if (!string.IsNullOrWhiteSpace(Modelo.FechaIni))
-                Query = Query.Where(m => m.FECHAINI >= Convert.ToDateTime(Modelo.FechaIni));
+            {
+                var fechaIniFiltro = Convert.ToDateTime(Modelo.FechaIni);
+                Query = Query.Where(m => m.FECHAINI >= fechaIniFiltro);
+            }
 
             if (!string.IsNullOrWhiteSpace(Modelo.FechaFin))
-                Query = Query.Where(m => m.FECHAFIN <= Convert.ToDateTime(Modelo.FechaFin));
+            {
+                var fechaFinFiltro = Convert.ToDateTime(Modelo.FechaFin);
+                Query = Query.Where(m => m.FECHAFIN <= fechaFinFiltro);
+            }
 
             // The query is materialised before the entities are built because Entity Framework
             // does not allow constructing a mapped entity type inside a LINQ to Entities
@@ -212,6 +218,7 @@ namespace EvbeLio.PP.BD
                 consulta.CODNOVADICIONAL = Modelo.CODNOVADICIONAL;
                 consulta.FECHAINI = Modelo.FECHAINI;
                 consulta.FECHAFIN = Modelo.FECHAFIN;
+                consulta.FECHARETIRO = Modelo.FECHARETIRO;
                 consulta.DIAS = Modelo.DIAS;
                 consulta.CODDEPENDENCIACAMBIO = Modelo.CODDEPENDENCIACAMBIO;
 
