@@ -431,7 +431,7 @@ namespace EvbeLio.PP.BD
 
 			IDbCommand odcSelFiltro;
 
-			using(odcSelFiltro =Motor.CrearCommand(cnBD))
+			odcSelFiltro =Motor.CrearCommand(cnBD);
 			{
 
 
