@@ -94,6 +94,7 @@ namespace EvbeLio.PP.BD
               " and Sto.CodAreaEducativa=Vt.CodAreaEducativa" +
               " and Sto.CodNivelDicta=Vt.CodNivelDicta" +
               " and Stm.NumVinculacion=Sto.NumVinculacion" +
+              " and Sto.CodTrasladoMasivo=Stm.CodTrasladoMasivo" +
               " and St.Estado='A'" +
               " and Sto.Estado='A'" +
               " and St.CodTrasladoMasivo=" + Motor.CrearParam(dcSelTralados, "CodTrasladoMasivo");
