@@ -34,6 +34,7 @@ namespace EvbeLio.PP.BD
         {
             dsVacanteTrasladoMasivo = new VacanteTrasladoMasivoDs();
             dsVacanteTrasladoMasivoAuditoria = new VacanteTrasladoMasivoDs();
+            dsFiltro = new VacanteTrasladoMasivoFltDs();
             cnBD = Motor.CrearConnection();
             dcIns = Motor.CrearCommand(cnBD);
             dcUpd = Motor.CrearCommand(cnBD);
@@ -205,7 +206,7 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public IDbCommand CargarFiltro(object CodTrasladoMasivo, object CodDependencia, object CodAreaEducativa, object CodNivelDicta)
         {
-            using (IDbCommand dcSel = Motor.CrearCommand(cnBD))
+            IDbCommand dcSel = Motor.CrearCommand(cnBD);
             {
                 if (CodTrasladoMasivo.ToString() != "") dcSel.CommandText += " AND CODTRASLADOMASIVO =" + Motor.CrearParam(dcSel, "CODTRASLADOMASIVO", CodTrasladoMasivo.ToString());
                 if (CodAreaEducativa.ToString() != "") dcSel.CommandText += " AND CODAREAEDUCATIVA=" + Motor.CrearParam(dcSel, "CODAREAEDUCATIVA", CodAreaEducativa.ToString());
