@@ -170,7 +170,7 @@ namespace EvbeLio.PP.BD
                 ELSE {Motor.CrearParamEF(parametros, fechaCorte)} END) FECHA
                 FROM VINCULACION_TPP
                 WHERE CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
-                AND CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})";
+                AND CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})";
 
             // MAX takes the confirmed retirement date of each link, otherwise the current time, so
             // one link without a confirmed retirement makes the result now; with no matching link
@@ -228,7 +228,7 @@ namespace EvbeLio.PP.BD
                         WHERE V.CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
                         AND V.CODVINCULACIONESTADO IN (1, 2)
                         AND VD.TIPOREG IN (1, 2)
-                        AND V.CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})
+                        AND V.CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})
                         AND VD.FECHAINI IS NOT NULL 
                         UNION
                         SELECT 
@@ -259,7 +259,7 @@ namespace EvbeLio.PP.BD
                         AND V.RETIROFECHA IS NOT NULL AND V.RETIROCONFIRMADO IS NOT NULL AND V.RETIROCONFIRMADO = 'S'
                         AND V.CODVINCULACIONESTADO IN (1, 2)
                         AND VD.TIPOREG IN (1, 2)
-                        AND V.CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})
+                        AND V.CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})
                         AND VD.FECHAINI IS NOT NULL 
                         AND VD.FECHAINI = (
                             SELECT MAX(VD2.FECHAINI)
@@ -296,7 +296,7 @@ namespace EvbeLio.PP.BD
                         WHERE V.CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
                         AND V.CODVINCULACIONESTADO IN (1, 2)
                         AND VD.TIPOREG IN (1, 2)
-                        AND V.CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})
+                        AND V.CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})
                         AND VD.FECHAINI IS NOT NULL 
                         AND {Motor.Sql.Owner()}ALIASNUMERO_FRH('IXDEDOR_DESQU', {Motor.Sql.ConvChar("VD.CODESQUEMA")}) = '1'
                         AND VD.FECHAINI = (
@@ -502,6 +502,14 @@ namespace EvbeLio.PP.BD
         }
 
         /// <summary>
+        /// Crea un parametro por cada codigo de la lista separada por comas, unidos para usar en IN
+        /// </summary>
+        private string CrearParamsIN(List<object> parametros, string metodos)
+        {
+            return string.Join(", ", metodos.Split(',').Select(m => Motor.CrearParamEF(parametros, decimal.Parse(m))));
+        }
+
+        /// <summary>
         /// Seleccionar configuracion para historia salarial para una entidad
         /// </summary>
         /// <param name="codEntidad"></param>
@@ -533,7 +541,7 @@ namespace EvbeLio.PP.BD
                 FROM LIQUIDACION_TCL L
                 INNER JOIN VINCULACION_TPP V ON L.NUMVINCULACION = V.NUMVINCULACION
                 WHERE V.CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
-                AND V.CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})
+                AND V.CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})
                 AND L.CODCONCEPTO = {Motor.CrearParamEF(parametros, codConcepto)}
                 AND L.ESTADO = 'H'";
 
@@ -557,7 +565,7 @@ namespace EvbeLio.PP.BD
             //Consulta de vinculaciones activas del empleado
             string consulta = $@"SELECT 1 FROM VINCULACION_TPP
                 WHERE CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
-                AND CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})
+                AND CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})
                 AND CODVINCULACIONESTADO = {Motor.CrearParamEF(parametros, 1m)}";
 
             // The query returns 1 for each link in state 1 with a listed vacation method, so any
@@ -573,7 +581,7 @@ namespace EvbeLio.PP.BD
                 FROM VINCULACION_TPP
                 WHERE CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
                 AND RETIROFECHA IS NOT NULL
-                AND CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})
+                AND CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})
                 AND RETIROCONFIRMADO = 'S'";
 
                 DateTime? hasta = _contexto.Database.SqlQuery<DateTime?>(consulta, parametros.ToArray()).FirstOrDefault();
@@ -590,7 +598,7 @@ namespace EvbeLio.PP.BD
                 FROM LIQUIDACION_TCL L
                 INNER JOIN VINCULACION_TPP V ON L.NUMVINCULACION = V.NUMVINCULACION
                 WHERE V.CODEMPLEADO = {Motor.CrearParamEF(parametros, codEmpleado)}
-                AND V.CODVACACIONESMETODO IN ({Motor.CrearParamEF(parametros, metodosVacaciones)})
+                AND V.CODVACACIONESMETODO IN ({CrearParamsIN(parametros, metodosVacaciones)})
                 AND L.CODCONCEPTO = {Motor.CrearParamEF(parametros, codConcepto)}
                 AND L.ESTADO = 'H'";
 
