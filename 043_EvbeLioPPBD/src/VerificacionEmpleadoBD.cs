@@ -190,7 +190,7 @@ namespace EvbeLio.PP.BD
 		// clause, so the result is only a fragment to append to a base query. Example: CodEmpleado
 		// 5 with the other two "" gives " AND CODEMPLEADO = <param>". Pass "" to leave a criterion
 		// out; a null argument throws on ToString.
-		using(IDbCommand dcCargarFiltro = Motor.CrearCommand(cnBD))		
+		IDbCommand dcCargarFiltro = Motor.CrearCommand(cnBD);
 		{
 			if(CodEmpleado.ToString() != "") dcCargarFiltro.CommandText = dcCargarFiltro.CommandText + " AND CODEMPLEADO = " + Motor.CrearParam(dcCargarFiltro, "CODEMPLEADO", CodEmpleado.ToString());
 			if(CodVerificacionTipo.ToString() != "") dcCargarFiltro.CommandText = dcCargarFiltro.CommandText + " AND CODVERIFICACIONTIPO = " + Motor.CrearParam(dcCargarFiltro, "CODVERIFICACIONTIPO", CodVerificacionTipo.ToString());
