@@ -200,6 +200,7 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public void ActualizarEstadoaConfirmadoVinculacion(decimal NumVinculacion)
         {
+            Motor.Seguridad.Permiso("VinculacionDet", "U");
             using (VinculacionBD enBD = new VinculacionBD(Motor))
             {
                 enBD.Seleccionar(NumVinculacion);
@@ -310,7 +311,7 @@ namespace EvbeLio.PP.BD
         public IDbCommand CargarFiltroII(Object NumVinculacion, Object CodEsquema, Object CodDedicacionLaboral, Object CodNivelContratacion, Object CodFrecuencia, Object CodTurno, Object CodGrupoRiesgo, Object CodArea, Object CodVinculacionNovedad, Object CodVinculacionTipo, Object CodDependencia, Object CodCentroCosto, decimal Inactivos, bool OrigenHistoricos, bool Retroactivos)
         {
             IDbCommand Cmd;
-            using (Cmd = Motor.CrearCommand(cnBD))
+            Cmd = Motor.CrearCommand(cnBD);
             {
                 if (NumVinculacion.ToString() != "") Cmd.CommandText = Cmd.CommandText + " and NumVinculacion=" + Motor.CrearParam(Cmd, "NumVinculacion", NumVinculacion.ToString());
                 if (Inactivos == 0)
