@@ -461,7 +461,7 @@ namespace EvbeLio.PP.BD
                                 " AND TipoReg = " + (new Decimal(2).ToString()) +
                                 " AND VD.FECHAINI <= " + Motor.CrearParam(dcCertificacion, "FechaIni", fechaCorte2) +
                                 " AND ((VD.FECHAFIN >= " + Motor.NombreParam("FechaIni") +
-                                " OR VD.FECHAFIN IS NULL) AND V.RETIROFECHA IS NULL OR V.RETIROFECHA >= " + Motor.NombreParam("FechaIni") + ")";
+                                " OR VD.FECHAFIN IS NULL) AND (V.RETIROFECHA IS NULL OR V.RETIROFECHA >= " + Motor.NombreParam("FechaIni") + "))";
 
                 return decimal.Parse(Motor.LeerEscalar(dcCertificacion, 0).ToString());
             }
@@ -481,7 +481,7 @@ namespace EvbeLio.PP.BD
                                 " AND vd.TipoReg = " + (new Decimal(2).ToString()) +
                                 " AND VD.FECHAINI <= " + Motor.CrearParam(dcCertificacion, "FechaIni", fechaCorte2) +
                                 " AND ((VD.FECHAFIN >= " + Motor.NombreParam("FechaIni") +
-                                " OR VD.FECHAFIN IS NULL) AND V.RETIROFECHA IS NULL OR V.RETIROFECHA >= " + Motor.NombreParam("FechaIni") + ")";
+                                " OR VD.FECHAFIN IS NULL) AND (V.RETIROFECHA IS NULL OR V.RETIROFECHA >= " + Motor.NombreParam("FechaIni") + "))";
 
                 // Expects cnBD to be closed on entry; it is opened here and always closed in
                 // finally. Only the first row is read, and with none, (0, 0) is returned.
@@ -530,7 +530,7 @@ namespace EvbeLio.PP.BD
                                     " AND vd.TipoReg = " + (new Decimal(2).ToString()) +
                                     " AND VD.FECHAINI <= " + Motor.CrearParam(dcCertificacion, "FechaIni", fechaCorte2) +
                                     " AND ((VD.FECHAFIN >= " + Motor.NombreParam("FechaIni") +
-                                    " OR VD.FECHAFIN IS NULL) AND V.RETIROFECHA IS NULL OR V.RETIROFECHA >= " + Motor.NombreParam("FechaIni") + ")";
+                                    " OR VD.FECHAFIN IS NULL) AND (V.RETIROFECHA IS NULL OR V.RETIROFECHA >= " + Motor.NombreParam("FechaIni") + "))";
                 }
                 else
                 {
