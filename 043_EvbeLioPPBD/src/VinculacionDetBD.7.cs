@@ -446,6 +446,7 @@ namespace EvbeLio.PP.BD
                     "          AND vd2.vinculaciondet = " + Motor.CrearParam(select, "VinculacionDet") +
                     " ) vdr" +
                     "   WHERE vd.numvinculacion = vdr.numvinculacion" +
+                    "   AND vd.numvinculacion = v.numvinculacion" +
                     "   AND vd.fechaini >= vdr.fechaini" +
                     "   AND vd.coddependenciaencargo = vdr.coddependenciaencargo and vd.codencargo = vdr.codencargo" +
                     "   AND (vd.fechafin is null OR vd.fechafin = " + Motor.CrearParam(select, "fechaInicial") + ")" +
