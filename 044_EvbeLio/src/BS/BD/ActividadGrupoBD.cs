@@ -123,12 +123,18 @@ namespace EvbeLio.BS.BD
         /// <summary> permite cargar un comando de loa datos</summary>
         public IDbCommand CargarGrid(string CodFactorGrupo, string Nombre)
         {
-            using (IDbCommand dcConsultar = Motor.CrearCommand(cnBD))
+            IDbCommand dcConsultar = Motor.CrearCommand(cnBD);
             {
                 if (!string.IsNullOrWhiteSpace(CodFactorGrupo) )
                     dcConsultar.CommandText += " AND CodFactorGrupo = "
                                               + Motor.CrearParam(dcConsultar, "CodFactorGrupo",
                                                                  Motor.Sql.Numero(CodFactorGrupo.ToString()));
+                if (!string.IsNullOrWhiteSpace(Nombre))
+                {
+                    dcConsultar.CommandText += " AND FactorGrupo like "
+                                              + Motor.CrearParam(dcConsultar, "FactorGrupo");
+                    Motor.ValorParam(dcConsultar, "FactorGrupo", "%" + Nombre + "%");
+                }
                 return dcConsultar;
             }
         }
