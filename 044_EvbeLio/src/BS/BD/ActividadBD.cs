@@ -248,7 +248,7 @@ namespace EvbeLio.BS.BD
 		}
 		public IDbCommand CargarGrid(decimal CodActividadTipo, decimal CodCiudad, string CodEstado, string Modalidad)
 		{
-			using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+			IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
 			{
 				// A code of zero or below adds no condition; blank strings are skipped the same
 				// way.

@@ -164,7 +164,7 @@ namespace EvbeLio.BS.BD
 
 		public IDbCommand CargarGrid(object CodActividadGrupo,string Nombre)
 		{    
-			using(var dcSel = Motor.CrearCommand(cnBD))
+			var dcSel = Motor.CrearCommand(cnBD);
 			{
 				// A null group, or "0" in any form, adds no group condition. A blank or whitespace
 				// name adds no name condition.

@@ -395,7 +395,7 @@ namespace EvbeLio.BS.BD
 
         public IDbCommand CargarGrid(string CodActividad)
         {
-            using (var sql = Motor.CrearCommand(cnBD))
+            var sql = Motor.CrearCommand(cnBD);
             {
                 if(!string.IsNullOrWhiteSpace(CodActividad)) sql.CommandText = sql.CommandText + " AND CODACTIVIDAD = " + Motor.CrearParam(sql, "CodActividad", Motor.Sql.Numero(CodActividad.ToString()));
                 return sql;

@@ -967,7 +967,7 @@ namespace EvbeLio.BS.BD
         {
             Motor.Seguridad.Permiso("PlanBienestar", "S");
 
-            using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 // The text is a fragment of " AND ..." conditions meant to be placed after an
                 // existing WHERE clause.
@@ -980,7 +980,7 @@ namespace EvbeLio.BS.BD
         public IDbCommand CargarGrid(decimal CodPlanBienestar, string descripcion)
         {
             IDbCommand dcSelFiltro = null;
-            using (dcSelFiltro = Motor.CrearCommand(cnBD))
+            dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 // A code of 0 or less adds no plan filter.
                 if (CodPlanBienestar > 0 && !String.IsNullOrWhiteSpace(CodPlanBienestar.ToString()))
