@@ -383,7 +383,7 @@ namespace EvbeLio.BS.BD
                         rowCont++;
                     }
                     Debug.WriteLine(Row);
-                    if (Row.Substring(i, 1).ToString().Trim() == Separador.Trim())
+                    if (Row.Substring(i, 1).ToString() == Separador)
                     {
                        
                        // More than 13 separators overflow the 14-slot array. The exception is

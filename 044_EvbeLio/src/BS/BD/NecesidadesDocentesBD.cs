@@ -455,7 +455,7 @@ namespace EvbeLio.BS.BD
                     }
 
                     Debug.WriteLine(Row);
-                    if (Row.Substring(j, 1).ToString().Trim() == Separador.Trim())
+                    if (Row.Substring(j, 1).ToString() == Separador)
                     {
                         Cadena[i] = GetCampo(Row, Separador, j + 1);
 
