@@ -333,8 +333,10 @@ namespace EvbeLio.BS.BD
                     }
                     Debug.WriteLine(Row);
                     // Both sides are trimmed, so a separator given with surrounding spaces still
-                    // matches a single character.
-                    if (Row.Substring(i, 1).ToString().Trim() == Separador.Trim())
+                    // matches a single character. A whitespace-only separator is compared as is.
+                    if (Separador.Trim() != ""
+                        ? Row.Substring(i, 1).ToString().Trim() == Separador.Trim()
+                        : Row.Substring(i, 1).ToString() == Separador)
                     {
                         Campos[Pos] = GetCampo(Row, Separador, i + 1);
                         Debug.WriteLine("Valor vector pos " + Pos.ToString() + " " + Campos[Pos].ToString());
