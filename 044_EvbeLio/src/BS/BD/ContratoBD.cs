@@ -219,16 +219,19 @@ namespace EvbeLio.BS.BD {
         {
             // All three queries share dcSelPresupuesto and are run one after another. Each query
             // gives its parameters their own suffix, so the three sets of names stay distinct.
+            dcSelPresupuesto.Parameters.Clear();
             dcSelPresupuesto.CommandText = "SELECT SUM(CODTERCERO) ACUMULADO "
                                             + "  FROM ACTIVIDADG_TBS WHERE ESTADOCONTRATO IN (2, 3) AND CODCONTRATO = "+Motor.CrearParam(dcSelPresupuesto,"CodContrato_", CodContrato)
                                             +" AND CODNIVEL =" + Motor.CrearParam(dcSelPresupuesto,"CodNivel_", CodNivel);
             string acumuladoProgramacion = Motor.LeerEscalar(dcSelPresupuesto, string.Empty).ToString();
 
+            dcSelPresupuesto.Parameters.Clear();
             dcSelPresupuesto.CommandText = "SELECT SUM(CODTERCERO) ACUMULADO "
                                             + "  FROM CURSOCAPACITACIONG_TBS WHERE ESTADOCONTRATO IN (2, 3) AND CODCONTRATO = " + Motor.CrearParam(dcSelPresupuesto,"CodContrato_1", CodContrato)
                                             + " AND CODNIVEL =" + Motor.CrearParam(dcSelPresupuesto,"CodNivel_1", CodNivel);
             string acumuladoCurso = Motor.LeerEscalar(dcSelPresupuesto, string.Empty).ToString();
 
+            dcSelPresupuesto.Parameters.Clear();
             dcSelPresupuesto.CommandText = "SELECT SUM(CODTERCERO) ACUMULADO "
                                             + "  FROM PROGRAMAG_TBS WHERE ESTADOCONTRATO IN (2, 3) AND CODCONTRATO = "+ Motor.CrearParam(dcSelPresupuesto,"CodContrato_2", CodContrato)
                                             + " AND CODNIVEL =" + Motor.CrearParam(dcSelPresupuesto,"CodNivel_2", CodNivel);
@@ -283,6 +286,7 @@ namespace EvbeLio.BS.BD {
         /// a new contract.
         /// </summary>
         public bool ExisteNumeroContrato(string NumeroContrato, decimal CodNivel) {
+            dcSelDatos.Parameters.Clear();
             dcSelDatos.CommandText = "SELECT 'Contrato' FROM ContratoG_TBS WHERE NumeroContrato = " + Motor.CrearParam(dcSelDatos, "NumeroContrato", NumeroContrato)
                  + " AND CodNivel = " + Motor.CrearParam(dcSelDatos, "CodNivel", CodNivel);
             string sExiste = (string)Motor.LeerEscalar(dcSelDatos, string.Empty);
@@ -296,6 +300,7 @@ namespace EvbeLio.BS.BD {
         /// contract that keeps its own number is therefore not reported as a duplicate.
         /// </summary>
         public bool ExisteNumeroContratoU(string CodContrato,string NumeroContrato, decimal CodNivel) {
+            dcSelDatos.Parameters.Clear();
             dcSelDatos.CommandText = "SELECT 'Contrato' FROM ContratoG_TBS WHERE NumeroContrato = " + Motor.CrearParam(dcSelDatos, "NumeroContrato", NumeroContrato) 
                  + " AND CodNivel = "+Motor.CrearParam(dcSelDatos, "CodNivel", CodNivel)
                  + " AND CodContrato <> "+Motor.CrearParam(dcSelDatos, "CodContrato", CodContrato);
@@ -312,6 +317,7 @@ namespace EvbeLio.BS.BD {
         /// "800".
         /// </summary>
         public string ObtenerValorEjecutado(string CodContrato, decimal CodNivel) {
+            dcSelDatos.Parameters.Clear();
             dcSelDatos.CommandText = "SELECT SUM(CostoEntidad) ValorEjecutado FROM Actividad_TBS " 
                                                                 + " WHERE CodContrato = " + Motor.CrearParam(dcSelDatos, "CodContrato", CodContrato)
                                                                  + " AND CodNivel = " + Motor.CrearParam(dcSelDatos, "CodNivel", CodNivel);
@@ -323,6 +329,7 @@ namespace EvbeLio.BS.BD {
 
             // This query reuses dcSelDatos right after the first sum. Its contract parameter takes
             // the name CodContrato1.
+            dcSelDatos.Parameters.Clear();
             dcSelDatos.CommandText = "SELECT SUM(CostoEntidad) ValorEjecutado FROM CursoCapacitacion_TBS "
                                                                + " WHERE CodContrato = " + Motor.CrearParam(dcSelDatos, "CodContrato1", CodContrato)
                                                                  + " AND CodNivel = " + Motor.CrearParam(dcSelDatos, "CodNivel", CodNivel);
@@ -355,7 +362,7 @@ namespace EvbeLio.BS.BD {
 
         public IDbCommand CargarGrid(string CodContrato, string CodTercero, decimal CodNivel) 
         {
-            using (var comando = Motor.CrearCommand(cnBD))
+            var comando = Motor.CrearCommand(cnBD);
             {
                 if (!string.IsNullOrWhiteSpace(CodContrato))
                     comando.CommandText = comando.CommandText + " AND CODCONTRATO = " + Motor.CrearParam(comando, "CODCONTRATO", CodContrato.ToString());
@@ -372,6 +379,7 @@ namespace EvbeLio.BS.BD {
         /// </summary>
         public void InsertarArchivo(decimal codArchivo, decimal codContrato, decimal codSoporte, string NombreArchivo, decimal codNivel) {
             Motor.Seguridad.Permiso("PlanBienestar", "I");
+            dcInsArchivo.Parameters.Clear();
             dcInsArchivo.CommandText = "INSERT INTO CONTRATOARCG_TBS " +
                                                 "(CODARCHIVO, CODCONTRATO, CODSOPORTE, ARCHIVO, FECHACARGA,CODNIVEL) " +
                                                 "VALUES " +
@@ -393,6 +401,7 @@ namespace EvbeLio.BS.BD {
         /// </summary>
         public void BorrarArchivo(decimal codArchivo) {
             Motor.Seguridad.Permiso("PlanBienestar", "U");
+            dcDelArchivo.Parameters.Clear();
             dcDelArchivo.CommandText = "DELETE FROM CONTRATOARCG_TBS " +
                "WHERE CODARCHIVO = " + Motor.CrearParam(dcDelArchivo, "CODARCHIVO", codArchivo);
             Motor.EjecutarNoQuery(dcDelArchivo);
@@ -406,6 +415,7 @@ namespace EvbeLio.BS.BD {
         /// </summary>
         public void CargarArchivo(decimal codContrato, decimal codNivel) {
             Motor.Seguridad.Permiso("PlanBienestar", "S");
+            dcSelArchivo.Parameters.Clear();
             dcSelArchivo.CommandText =
                 "SELECT codarchivo, codContrato, codsoporte, archivo, fechacarga, CodNivel " +
                 "FROM CONTRATOARCG_TBS  WHERE CodContrato = " + Motor.CrearParam(dcSelArchivo, "CodContrato", codContrato) +
