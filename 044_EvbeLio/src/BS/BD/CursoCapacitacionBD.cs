@@ -439,7 +439,7 @@ namespace EvbeLio.BS.BD
             
             // The text holds only conditions, each led by " AND ". It is not a complete statement
             // on its own.
-            using (dcSelFiltro = Motor.CrearCommand(cnBD))
+            dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 // ToString is called on every argument, so the string and object arguments must
                 // not be null. Numeric arguments equal to 0 add no condition.
