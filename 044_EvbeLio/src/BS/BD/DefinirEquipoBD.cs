@@ -105,12 +105,12 @@ namespace EvbeLio.BS.BD
                     "CodActividad=" + this.Motor.CrearParam(this.dcDel, "CodActividad") + " And " +
                     "CodDefinirEquipo=" + this.Motor.CrearParam(this.dcDel, "CodDefinirEquipo");
 
-            // The select needs all three key values, so Seleccionar must set each parameter before
-            // loading.
+            // Seleccionar sets each parameter before loading. A null plan matches any plan, so a
+            // blank plan code selects on activity and team alone.
             this.dcSel.CommandText = "Select CodActividad,CodDefinirEquipo,CodPlanBienestar,Categoria,MinParticipantes,MaxParticipantes,NumMinMujeres,NumMinHombres from DefinirEquipoG_TBS  where " +
                 "CodActividad=" + this.Motor.CrearParam(this.dcSel, "CodActividad") + " And " +
                 "CodDefinirEquipo=" + this.Motor.CrearParam(this.dcSel, "CodDefinirEquipo") + " And " +
-                "CodPlanBienestar=" + this.Motor.CrearParam(this.dcSel, "CodPlanBienestar");
+                "CodPlanBienestar=COALESCE(" + this.Motor.CrearParam(this.dcSel, "CodPlanBienestar") + ",CodPlanBienestar)";
         }
 
         /// <summary>
@@ -242,6 +242,10 @@ namespace EvbeLio.BS.BD
             if (!string.IsNullOrWhiteSpace(CodPlanBienestar))
             {
                 this.Motor.ValorParam(this.dcSel, "CodPlanBienestar", CodPlanBienestar);
+            }
+            else
+            {
+                this.Motor.ValorParam(this.dcSel, "CodPlanBienestar", System.DBNull.Value);
             }
 
             // Fills the DefinirEquipoG_TBS table of dsEquipo, which DataSource then exposes.
