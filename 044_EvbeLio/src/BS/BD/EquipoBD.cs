@@ -493,7 +493,7 @@ namespace EvbeLio.BS.BD
 
       // The command text starts empty and receives only AND-prefixed conditions, with no SELECT of
       // its own.
-      using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+      IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
 
       {
 
