@@ -139,7 +139,7 @@ namespace EvbeLio.EL.BD
             dcSelDatos.CommandText = 
                 "   SELECT COUNT(1) N " +
                 "                            FROM PROGRAMA_TBS PR " +
-                "                            INNER JOIN SUBPROGRAMA_TBS SPR ON SPR.CODESTADO = PR.ESTADO " +
+                "                            INNER JOIN SUBPROGRAMA_TBS SPR ON SPR.CODPROGRAMA = PR.CODPROGRAMA AND SPR.CODESTADO = PR.ESTADO " +
                 "                            WHERE PR.CODPROGRAMA = " + CodPrograma.ToString() + " AND " +
                 "                                  SPR.CODSUBPROGRAMA = " + CodSubPrograma.ToString() + " AND" +
                 "                                  PR.ESTADO IN  ('F') AND" +

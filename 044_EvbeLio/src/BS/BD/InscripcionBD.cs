@@ -230,7 +230,7 @@ namespace EvbeLio.BS.BD
 
 			cons = "   SELECT COUNT(1) N " +
 						"	FROM PROGRAMA_TBS PR " +
-							"	INNER JOIN SUBPROGRAMA_TBS SPR ON SPR.CODESTADO = PR.ESTADO " +
+							"	INNER JOIN SUBPROGRAMA_TBS SPR ON SPR.CODPROGRAMA = PR.CODPROGRAMA AND SPR.CODESTADO = PR.ESTADO " +
 							"	WHERE PR.CODPROGRAMA = " + CodPrograma.ToString() + " AND " +
 							"	      SPR.CODSUBPROGRAMA = " + CodSubPrograma.ToString() + " AND "  +
 			                "	      PR.ESTADO IN  ('F') AND "  +
@@ -363,7 +363,7 @@ namespace EvbeLio.BS.BD
         /// </summary>
         public IDbCommand CargarFiltro(string CodPrograma, string CodSubPrograma, string NumDocInscrito, string NombreInscrito, string CodEmpleado, string Relacion, string FechaInscripcion, string CodResultado)
 		{
-		    using (IDbCommand dc = Motor.CrearCommand(cnBD)) {
+		    {   IDbCommand dc = Motor.CrearCommand(cnBD);
 		        if (CodPrograma != "")
 		            dc.CommandText += " And CodPrograma=" + Motor.CrearParam(dc, "CodPrograma", Motor.Sql.Numero(CodPrograma));
 		        if (CodSubPrograma != "")
