@@ -211,7 +211,7 @@ namespace EvbeLio.BS.BD
         }
         public IDbCommand CargarGrid(string CodCursoCapacitacion, string NumDocumento, string Participante, string CodEmpleado, string Relacion, string FechaInscripcion, string CodResultado)
         {
-            using (var dcSel = Motor.CrearCommand(cnBD))
+            var dcSel = Motor.CrearCommand(cnBD);
             {
                 // The command text starts empty and each condition begins with " AND", so it only
                 // ever holds extra conditions, never a whole query.
