@@ -87,10 +87,15 @@ namespace EvbeLio.BS.BD
         {
             String strValorLlave = " CodMaterial=" + CodMaterial.ToString();
             this.Motor.Seguridad.Permiso("Material", "S");
-            // CodNivel is not set here, so the query uses whatever value that parameter already
-            // holds from an earlier call.
-            this.Motor.ValorParam(dcSel, "CodMaterial", CodMaterial);
-            this.Motor.CargarDatos(dsMaterial, daDatos, "Material_TSO");
+            // Rows match on the code alone, through a command of their own.
+            using (IDbCommand dcSelMaterial = Motor.CrearCommand(cnBD))
+            {
+                dcSelMaterial.CommandText = "SELECT CodMaterial, Material, CostoUnidad, CodNivel "
+                                          + "FROM Material_TSO "
+                                          + "WHERE CodMaterial = " + Motor.CrearParam(dcSelMaterial, "CodMaterial");
+                this.Motor.ValorParam(dcSelMaterial, "CodMaterial", CodMaterial);
+                this.Motor.CargarDatos(dsMaterial, Motor.CrearDataAdapter(dcSelMaterial), "Material_TSO");
+            }
             // The audit entry is written only after the load returns, so a load that throws leaves
             // no trail.
             this.Motor.Auditoria.Pista("BS", "Material", "S", strValorLlave);
@@ -182,7 +187,7 @@ namespace EvbeLio.BS.BD
 
         public IDbCommand CargarGrid(string CodMaterial, decimal CodNivel)
         {
-            using (IDbCommand dcComando = Motor.CrearCommand(cnBD))
+            IDbCommand dcComando = Motor.CrearCommand(cnBD);
             {
                 // A blank or whitespace CodMaterial leaves out the material filter. The level
                 // filter at the next step is always added. For CodMaterial "7" and CodNivel 2, the
