@@ -390,7 +390,7 @@ namespace EvbeLio.BS.BD
       string NumDocParticiparte, string CodEmpleado, string Relacion, string CodEquipo)
     {
       //Carga en el command  los parametros del filtro
-      using (IDbCommand dc = Motor.CrearCommand(cnBD))
+      IDbCommand dc = Motor.CrearCommand(cnBD);
       {
         if (!String.IsNullOrWhiteSpace(CodActividad)) dc.CommandText = dc.CommandText + " AND CODACTIVIDAD= " +  Motor.CrearParam(dc, "CODACTIVIDAD", CodActividad.ToString()); 
         if (!String.IsNullOrWhiteSpace(CodActividadTipo)) dc.CommandText = dc.CommandText + " AND CODACTIVIDADTIPO= " + Motor.CrearParam(dc, "CODACTIVIDADTIPO", CodActividadTipo.ToString());
