@@ -146,8 +146,8 @@ namespace EvbeLio.BS.BD
             Motor.ValorParam(dcIns, "FechaFin", FechaFin);
 			Motor.ValorParam(dcIns, "Estado", Estado);
 			Motor.ValorParam(dcIns, "Avance", Avance);
-            // Plans inserted here always get CodNivel 0.
-            Motor.ValorParam(dcIns, "CodNivel", 0);
+            // Plans inserted here always get CodNivel 1.
+            Motor.ValorParam(dcIns, "CodNivel", 1);
             Motor.EjecutarNoQuery(dcIns);
             Motor.Auditoria.Pista("BS", "PlanBienestar", "I", datos);
         }
@@ -462,10 +462,11 @@ namespace EvbeLio.BS.BD
         public bool ExisteMeta(decimal codPlanBienestar, string meta, decimal tipoPresupuesto, decimal codNivel)
         {
             // The match is case-insensitive because both the stored goal and the argument are
-            // upper-cased. Level and budget type must also match.
+            // upper-cased. Plan, level and budget type must also match.
             dcSelDatos.CommandText = "SELECT 'META' FROM PLANBIENESTARMETAG_TBS" +
               " WHERE " +
               "UPPER(META) = " + Motor.CrearParam(dcSelDatos, "Meta", meta.ToUpper()) +
+              " AND CodPlanBienestar = " + Motor.CrearParam(dcSelDatos, "CodPlanBienestar", codPlanBienestar) +
               " AND CodNivel = " + Motor.CrearParam(dcSelDatos, "CODNIVEL", codNivel) +
               " AND TipoPresupuesto = " + Motor.CrearParam(dcSelDatos, "TipoPresupuesto", tipoPresupuesto);
             string datos = (string)Motor.LeerEscalar(dcSelDatos, string.Empty);
@@ -872,9 +873,9 @@ namespace EvbeLio.BS.BD
         public string ActualizarValorAcumulado(decimal CodPlanBienestar, decimal CodNivel, decimal CodTipoPresupuesto)
         {
 
-            // No level is passed here, so the total is always computed for level 1. CodNivel and
-            // CodTipoPresupuesto only choose which budget row receives that total.
-            string acumulado = ObtenerAcumulado(CodPlanBienestar);
+            // The total is computed for the given level. CodNivel and CodTipoPresupuesto also
+            // choose which budget row receives that total.
+            string acumulado = ObtenerAcumulado(CodPlanBienestar, CodNivel.ToString());
 
             // The budget row with the highest CODPRESUPUESTO for this plan, type and level is
             // taken. Only that one row gets the new accumulated value; older rows keep theirs.
