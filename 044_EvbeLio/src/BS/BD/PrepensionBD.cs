@@ -31,6 +31,7 @@ namespace EvbeLio.BS.BD
 		{
 
 			dsPrepension = new PrepensionDs();
+			dsFiltro = new PrepensionFltDs();
  
 			// All the fixed commands share this one connection. Motor.CrearParam registers the
 			// parameter on the command and returns the placeholder text that is concatenated into
@@ -223,7 +224,7 @@ namespace EvbeLio.BS.BD
 		/// </summary>
 		public IDbCommand CargarFiltro(Decimal  CodEmpleado, Object  Desde, Object  Hasta, Decimal  CodPensionTipo, Decimal  CodPrepensionEstado)
 		{
-			using (IDbCommand dcSql = Motor.CrearCommand(cnBD))
+			IDbCommand dcSql = Motor.CrearCommand(cnBD);
 			{	
 				// Zero means no filter. The test compares text, so 0m ("0") is skipped, while 0.0m
 				// gives "0.0" and adds a filter.
