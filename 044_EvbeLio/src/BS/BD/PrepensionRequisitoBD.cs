@@ -32,7 +32,7 @@ namespace EvbeLio.BS.BD
             // The text returned by CrearParam is spliced into the SQL as the placeholder.
             // ValorParam later binds values by these same names.
             dcIns.CommandText="Insert into PrepensionRequisito_TBS(CodEmpleado,CodPensionTipo,CodPensionRequisito) values(" + Motor.CrearParam(dcIns,"CodEmpleado")+ "," + Motor.CrearParam(dcIns,"CodPensionTipo")+ "," + Motor.CrearParam(dcIns,"CodPensionRequisito")+")";
-            dcUpd.CommandText="Update PrepensionRequisito_TBS set " + " where CodEmpleado=" + Motor.CrearParam(dcUpd,"CodEmpleado")+ " And CodPensionTipo=" + Motor.CrearParam(dcUpd,"CodPensionTipo")+ " And CodPensionRequisito=" + Motor.CrearParam(dcUpd,"CodPensionRequisito");
+            dcUpd.CommandText="Update PrepensionRequisito_TBS set CodEmpleado=CodEmpleado " + " where CodEmpleado=" + Motor.CrearParam(dcUpd,"CodEmpleado")+ " And CodPensionTipo=" + Motor.CrearParam(dcUpd,"CodPensionTipo")+ " And CodPensionRequisito=" + Motor.CrearParam(dcUpd,"CodPensionRequisito");
             // Filters on the employee only, so Borrar removes that employee's requirements for
             // every pension type at once.
             dcDel.CommandText="Delete from PrepensionRequisito_TBS " + " where CodEmpleado=" + Motor.CrearParam(dcDel,"CodEmpleado");
