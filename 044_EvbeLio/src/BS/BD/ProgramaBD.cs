@@ -28,6 +28,7 @@ namespace EvbeLio.BS.BD
 	public ProgramaBD( EVROLIN.HG.BD.Motor MotorBD ) : base( MotorBD )
 	{
           dsPrograma = new ProgramaDs( );
+          dsFiltro = new ProgramaFltDs( );
 
           // All four commands share this one connection, which Dispose releases along with them.
           cnBD = Motor.CrearConnection(  );
@@ -270,7 +271,7 @@ namespace EvbeLio.BS.BD
     public System.Data.IDbCommand CargarFiltro(decimal CodInstitucion, decimal CodAreaConocimiento,
         decimal CodMedidaTiempo, string CodModalidadAcademica, string Programa, string Estado)
     {
-        using (System.Data.IDbCommand DbCmdFil = Motor.CrearCommand(cnBD))
+        System.Data.IDbCommand DbCmdFil = Motor.CrearCommand(cnBD);
         {
             // A decimal's text is never blank, so only the > 0 test decides; a code of zero or
             // less adds no condition for that column.
