@@ -395,7 +395,7 @@ namespace EvbeLio.BS.BD
 	  public IDbCommand CargarGrid(string CodPrograma, string CodCiudad, string CodIcfes, string CodEstado, string FechaIni, string FechaFin, string Lugar)
 	  {
 		  IDbCommand dcSelFiltr;
-		  using (dcSelFiltr = Motor.CrearCommand(cnBD)) 
+		  dcSelFiltr = Motor.CrearCommand(cnBD);
 			{
 				if (!string.IsNullOrWhiteSpace(CodPrograma))
 	                dcSelFiltr.CommandText += " And CodPrograma = " + Motor.CrearParam(dcSelFiltr, "CodPrograma", Motor.Sql.Numero(CodPrograma));
