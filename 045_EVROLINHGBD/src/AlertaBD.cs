@@ -25,6 +25,10 @@ namespace EVROLIN.HG.BD
         private IDbCommand dcSelFiltro;
         private IDbCommand dcSelAlertaOcurrencia;
         private IDbCommand dcSelAlertaSuscripcionxfecha;
+        private IDbCommand dcInsAlerta;
+        private IDbCommand dcUpdAlerta;
+        private IDbCommand dcSelAlerta;
+        private IDbDataAdapter daDatosAlerta;
         private IDbDataAdapter daDatos;
         private IDbDataAdapter daFiltro;
 
@@ -47,30 +51,33 @@ namespace EVROLIN.HG.BD
             dcSelAlertaOcurrencia = this.Motor.CrearCommand(cnBD);
             dcSelAlertaSuscripcionxfecha = this.Motor.CrearCommand(cnBD);
             daDatos = this.Motor.CrearDataAdapter(dcSel);
+            dcInsAlerta = this.Motor.CrearCommand(cnBD);
+            dcUpdAlerta = this.Motor.CrearCommand(cnBD);
+            dcSelAlerta = this.Motor.CrearCommand(cnBD);
+            daDatosAlerta = this.Motor.CrearDataAdapter(dcSelAlerta);
 
-            dcIns.CommandText = "Insert into Alerta_TH (CodAlerta, Alerta, CodModulo, Mensaje, ColumnaSeleccion,CuerpoSql,Activo,CodAlertaNivel)"
+            dcInsAlerta.CommandText = "Insert into Alerta_TH (CodAlerta, Alerta, CodModulo, Mensaje, ColumnaSeleccion,CuerpoSql,Activo,CodAlertaNivel)"
                                 + " values("
-                                + this.Motor.CrearParam(dcIns, "CodAlerta") + ","
-                                + this.Motor.CrearParam(dcIns, "Alerta") + ","
-                                + this.Motor.CrearParam(dcIns, "CodModulo") + ","
-                                + this.Motor.CrearParam(dcIns, "Mensaje") + ","
-                                + this.Motor.CrearParam(dcIns, "ColumnaSeleccion") + ","
-                                + this.Motor.CrearParam(dcIns, "CuerpoSql") + ","
-                                + this.Motor.CrearParam(dcIns, "Activo") + ","
-                                + this.Motor.CrearParam(dcIns, "CodAlertaNivel") + ")";
-            dcUpd.CommandText = "Update Alerta_TH set"
-                                + " Alerta=" + this.Motor.CrearParam(dcUpd, "Alerta")
-                                + ",CodModulo=" + this.Motor.CrearParam(dcUpd, "CodModulo")
-                                + ",Mensaje=" + this.Motor.CrearParam(dcUpd, "Mensaje")
-                                + ",ColumnaSeleccion=" + this.Motor.CrearParam(dcUpd, "ColumnaSeleccion")
-                                + ",CuerpoSql=" + this.Motor.CrearParam(dcUpd, "CuerpoSql")
-                                + ",Activo=" + this.Motor.CrearParam(dcUpd, "Activo")
-                                + ",CodAlertaNivel=" + this.Motor.CrearParam(dcUpd, "CodAlertaNivel")
-                                + " where CodConexion=" + this.Motor.CrearParam(dcUpd, "CodConexion")
-                                + " and CodAlerta=" + this.Motor.CrearParam(dcUpd, "CodAlerta");
+                                + this.Motor.CrearParam(dcInsAlerta, "CodAlerta") + ","
+                                + this.Motor.CrearParam(dcInsAlerta, "Alerta") + ","
+                                + this.Motor.CrearParam(dcInsAlerta, "CodModulo") + ","
+                                + this.Motor.CrearParam(dcInsAlerta, "Mensaje") + ","
+                                + this.Motor.CrearParam(dcInsAlerta, "ColumnaSeleccion") + ","
+                                + this.Motor.CrearParam(dcInsAlerta, "CuerpoSql") + ","
+                                + this.Motor.CrearParam(dcInsAlerta, "Activo") + ","
+                                + this.Motor.CrearParam(dcInsAlerta, "CodAlertaNivel") + ")";
+            dcUpdAlerta.CommandText = "Update Alerta_TH set"
+                                + " Alerta=" + this.Motor.CrearParam(dcUpdAlerta, "Alerta")
+                                + ",CodModulo=" + this.Motor.CrearParam(dcUpdAlerta, "CodModulo")
+                                + ",Mensaje=" + this.Motor.CrearParam(dcUpdAlerta, "Mensaje")
+                                + ",ColumnaSeleccion=" + this.Motor.CrearParam(dcUpdAlerta, "ColumnaSeleccion")
+                                + ",CuerpoSql=" + this.Motor.CrearParam(dcUpdAlerta, "CuerpoSql")
+                                + ",Activo=" + this.Motor.CrearParam(dcUpdAlerta, "Activo")
+                                + ",CodAlertaNivel=" + this.Motor.CrearParam(dcUpdAlerta, "CodAlertaNivel")
+                                + " where CodAlerta=" + this.Motor.CrearParam(dcUpdAlerta, "CodAlerta");
 
-            dcSel.CommandText = "Select CodAlertaNivel, CodAlerta, Alerta, CodModulo From Alerta_TH "
-                                 + " where CodAlerta=" + this.Motor.CrearParam(dcSel, "CodAlerta");
+            dcSelAlerta.CommandText = "Select CodAlertaNivel, CodAlerta, Alerta, CodModulo From Alerta_TH "
+                                 + " where CodAlerta=" + this.Motor.CrearParam(dcSelAlerta, "CodAlerta");
 
             dcIns.CommandText = "Insert into AlertaSuscripcion_TH (CodConexion, CodAlerta, Prioridad, Frecuencia, UnidadTiempo, FechaEjecucionAutomatica,UsuarioResponsable,UsuarioSupervisor,EnviarCorreo,Esmanual,Esnotificacion,Rol)"
                                 + " values("
@@ -146,6 +153,9 @@ namespace EVROLIN.HG.BD
                 dcUpd.Dispose();
                 dcDel.Dispose();
                 dcSel.Dispose();
+                dcInsAlerta.Dispose();
+                dcUpdAlerta.Dispose();
+                dcSelAlerta.Dispose();
             }
 
             cnBD = null;
@@ -175,15 +185,15 @@ namespace EVROLIN.HG.BD
                                 + " CodAlertaNivel=" + CodAlertaNivel.ToString();
 
             this.Motor.Seguridad.Permiso("Alerta", "I");
-            this.Motor.ValorParam(dcIns, "CodAlerta", CodAlerta);
-            this.Motor.ValorParam(dcIns, "Alerta", Alerta);
-            this.Motor.ValorParam(dcIns, "CodModulo", CodModulo);
-            this.Motor.ValorParam(dcIns, "Mensaje", Mensaje);
-            this.Motor.ValorParam(dcIns, "ColumnaSeleccion", ColumnaSeleccion);
-            this.Motor.ValorParam(dcIns, "CuerpoSql", CuerpoSql);
-            this.Motor.ValorParam(dcIns, "Activo", Activo);
-            this.Motor.ValorParam(dcIns, "CodAlertaNivel", CodAlertaNivel);
-            this.Motor.EjecutarNoQuery(dcIns);
+            this.Motor.ValorParam(dcInsAlerta, "CodAlerta", CodAlerta);
+            this.Motor.ValorParam(dcInsAlerta, "Alerta", Alerta);
+            this.Motor.ValorParam(dcInsAlerta, "CodModulo", CodModulo);
+            this.Motor.ValorParam(dcInsAlerta, "Mensaje", Mensaje);
+            this.Motor.ValorParam(dcInsAlerta, "ColumnaSeleccion", ColumnaSeleccion);
+            this.Motor.ValorParam(dcInsAlerta, "CuerpoSql", CuerpoSql);
+            this.Motor.ValorParam(dcInsAlerta, "Activo", Activo);
+            this.Motor.ValorParam(dcInsAlerta, "CodAlertaNivel", CodAlertaNivel);
+            this.Motor.EjecutarNoQuery(dcInsAlerta);
             this.Motor.Auditoria.Pista("HG", "Alerta_TH", "I", StrAuditoria);
         }
 
@@ -200,15 +210,15 @@ namespace EVROLIN.HG.BD
                                 + " CodAlertaNivel=" + CodAlertaNivel.ToString();
 
             this.Motor.Seguridad.Permiso("Alerta", "U");
-            this.Motor.ValorParam(dcUpd, "CodAlerta", CodAlerta);
-            this.Motor.ValorParam(dcUpd, "Alerta", Alerta);
-            this.Motor.ValorParam(dcUpd, "CodModulo", CodModulo);
-            this.Motor.ValorParam(dcUpd, "Mensaje", Mensaje);
-            this.Motor.ValorParam(dcUpd, "ColumnaSeleccion", ColumnaSeleccion);
-            this.Motor.ValorParam(dcUpd, "CuerpoSql", CuerpoSql);
-            this.Motor.ValorParam(dcUpd, "Activo", Activo);
-            this.Motor.ValorParam(dcUpd, "CodAlertaNivel", CodAlertaNivel);
-            this.Motor.EjecutarNoQuery(dcUpd);
+            this.Motor.ValorParam(dcUpdAlerta, "CodAlerta", CodAlerta);
+            this.Motor.ValorParam(dcUpdAlerta, "Alerta", Alerta);
+            this.Motor.ValorParam(dcUpdAlerta, "CodModulo", CodModulo);
+            this.Motor.ValorParam(dcUpdAlerta, "Mensaje", Mensaje);
+            this.Motor.ValorParam(dcUpdAlerta, "ColumnaSeleccion", ColumnaSeleccion);
+            this.Motor.ValorParam(dcUpdAlerta, "CuerpoSql", CuerpoSql);
+            this.Motor.ValorParam(dcUpdAlerta, "Activo", Activo);
+            this.Motor.ValorParam(dcUpdAlerta, "CodAlertaNivel", CodAlertaNivel);
+            this.Motor.EjecutarNoQuery(dcUpdAlerta);
             this.Motor.Auditoria.Pista("HG", "Alerta_TH", "U", StrAuditoria);
 
         }
@@ -217,8 +227,8 @@ namespace EVROLIN.HG.BD
         {
             string StrAuditoria = " CodAlerta=" + CodAlerta.ToString();
             this.Motor.Seguridad.Permiso("Alerta", "S");
-            this.Motor.ValorParam(dcSel, "CodAlerta", CodAlerta);
-            this.Motor.CargarDatos(dsAlerta, daDatos, "Alerta_TH");
+            this.Motor.ValorParam(dcSelAlerta, "CodAlerta", CodAlerta);
+            this.Motor.CargarDatos(dsAlerta, daDatosAlerta, "Alerta_TH");
             this.Motor.Auditoria.Pista("HG", "Alerta_TH", "S", StrAuditoria);
         }
 
@@ -375,10 +385,10 @@ namespace EVROLIN.HG.BD
             using (IDbCommand dcSel = this.Motor.CrearCommand(cnBD))
             {
                 dcSel.CommandText = "Select FechaCreacion "
-                                   + " from ALERTASUSCRIPCION_TH AS, ALERTAREGISTRO_TH AR"
-                                   + " Where  AS.CODALERTA = " + Motor.CrearParam(dcSel, "CodAlerta", CodAlerta) + " and AS.CODCONEXION  = " + Motor.CrearParam(dcSel, "CodConexion", CodConexion) + " and AS.CODALERTA = AR.CODALERTA";
+                                   + " from ALERTASUSCRIPCION_TH ASU, ALERTAREGISTRO_TH AR"
+                                   + " Where  ASU.CODALERTA = " + Motor.CrearParam(dcSel, "CodAlerta", CodAlerta) + " and ASU.CODCONEXION  = " + Motor.CrearParam(dcSel, "CodConexion", CodConexion) + " and ASU.CODALERTA = AR.CODALERTA";
 
-                DateTime FechaAlerta = DateTime.Parse(this.Motor.LeerEscalar(dcSel, 0).ToString());
+                DateTime FechaAlerta = DateTime.Parse(this.Motor.LeerEscalar(dcSel, DateTime.MinValue).ToString());
 
                 return FechaAlerta;
             }
@@ -474,6 +484,8 @@ namespace EVROLIN.HG.BD
                         {
                             Frecuencia = (decimal)drFrecuencia["Frecuencia"];
                             UnidadTiempo = drFrecuencia["UnidadTiempo"].ToString();
+                            if (drFrecuencia["FechaEjecucion"] != DBNull.Value)
+                                FechaEjecucion = (DateTime)drFrecuencia["FechaEjecucion"];
                         }
                     }
                     drFrecuencia.Close();
