@@ -121,7 +121,7 @@ namespace EVROLIN.HG.BD
             // Path is joined by plain concatenation, so it must end with a separator, e.g.
             // "C:\\tmp\\" + "a.pdf". FileMode.Create truncates an existing file with the same
             // name.
-            System.IO.FileStream ArchivoSalida = new System.IO.FileStream(Path + NombreArchivo, System.IO.FileMode.Create);
+            using (System.IO.FileStream ArchivoSalida = new System.IO.FileStream(Path + NombreArchivo, System.IO.FileMode.Create))
 
 
 
@@ -475,11 +475,11 @@ namespace EVROLIN.HG.BD
                 String NombreArchivo;
                 NombreArchivo = " ArchivoNombre=" + Nombre;
 
-                // This rewrites the shared dcSel so it filters by ArchivoNombre; later uses of
-                // dcSel run this text.
-                dcSel.CommandText = "Select CodArchivo,ArchivoNombre,ArchivoDato From Archivo_TH Where ArchivoNombre=" + this.Motor.CrearParam(dcSel, "ArchivoNombre");
-                this.Motor.ValorParam(this.dcSel, "ArchivoNombre", Nombre);
-                this.Motor.CargarDatos(this.dsArchivo, this.daDatos, "Archivo_TH");
+                // A separate command filters by ArchivoNombre, so the shared dcSel keeps
+                // filtering by CodArchivo.
+                dcAuxiliar.CommandText = "Select CodArchivo,ArchivoNombre,ArchivoDato From Archivo_TH Where ArchivoNombre=" + this.Motor.CrearParam(dcAuxiliar, "ArchivoNombre");
+                this.Motor.ValorParam(dcAuxiliar, "ArchivoNombre", Nombre);
+                this.Motor.CargarDatos(this.dsArchivo, this.Motor.CrearDataAdapter(dcAuxiliar), "Archivo_TH");
             }
         }
 
