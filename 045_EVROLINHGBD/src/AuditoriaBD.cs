@@ -130,6 +130,7 @@ namespace EVROLIN.HG.BD
             // The command is created on first use and then kept; its text is rebuilt on every
             // call.
             if (this.dcSel == null) this.dcSel = this.Motor.CrearCommand(this.cnBD);
+            this.dcSel.Parameters.Clear();
             this.dcSel.CommandText = "" +
                 "SELECT SECUENCIA, CODEMPLEADO, CODMODULO, CODMODULOAUDITORIA, ACCION, FECHA, USUARIOBD, USUARIOAPLICACION, DETALLE, VALORANTERIOR, MAQUINA " +
                 "FROM AUDITORIAPRO_TH A LEFT JOIN MODULOAUDITORIA_TH M ON M.CODMODULOAUDITORIA = A.CODMODULOAUDITORIA WHERE 1 = 1   \r\n                " +
@@ -286,7 +287,7 @@ namespace EVROLIN.HG.BD
         public IDbCommand CargarFiltro(string Usuario, string CodEmpleado, object FechaIni, object FechaFin, string Accion, string CodModulo, string CodModuloAuditoria)
         {
             IDbCommand dcSel;
-            using (dcSel = this.Motor.CrearCommand(this.cnBD))
+            dcSel = this.Motor.CrearCommand(this.cnBD);
             {
                 if (Usuario.ToString() != "Todos" && Usuario.ToString() != "")
                 {
