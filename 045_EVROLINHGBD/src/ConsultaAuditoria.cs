@@ -34,6 +34,7 @@ namespace EVROLIN.HG.BD
             try
             {
                 Motor = M1;
+                DtsDatos = new DataSet("ConsultaAuditor");
                 ConsultaSql = consulta;
                 ConexionBd = Motor.CrearConnection();
                 ComandoSql = Motor.CrearCommand(ConexionBd);
@@ -66,13 +67,14 @@ namespace EVROLIN.HG.BD
 
                 Motor = M1;
                 ConsultaSql = "select CODMODULO, MODULO from Pruebas_Aceptacion.modulo_th order by 2";
+                DtsDatos = new DataSet("ConsultaAuditor");
                 ConexionBd = Motor.CrearConnection();
                 using (ComandoSql = Motor.CrearCommand(ConexionBd))
                 {
                     ComandoSql.CommandText = ConsultaSql;
                     AdapterSql = Motor.CrearDataAdapter(ComandoSql);
+                    Motor.CargarDatos(DtsDatos, AdapterSql, "ConsultaAuditoria");
                 }
-                Motor.CargarDatos(DtsDatos, AdapterSql, "ConsultaAuditoria");
                 DatatablaSql = DtsDatos.Tables[0];
             }
             catch (Exception ex)
@@ -92,6 +94,7 @@ namespace EVROLIN.HG.BD
                 DatatablaSql = new DataTable();
                 Motor = M1;
                 Motor.Seguridad.Permiso("Auditoria", "S");
+                DtsDatos = new DataSet("ConsultaAuditor");
                 ConsultaSql = "select aud.fecha, aud.OBJETO, modu.MODULO, aud.CODEMPLEADO as EMPLEADO, aud.detalle, aud.maquina,aud.USUARIOAPLICACION AS USUARIO, aud.ACCION AS ACCION from auditoria_th aud, accionauditoria_th acc, modulo_th modu where modu.CODMODULO(+) = aud.OBJETO and  acc.CODACCIONAUDITORIA(+)= aud.CODACCIONAUDITORIA " + where.ToString();
                 using (ConexionBd = Motor.CrearConnection())
                 {
@@ -127,6 +130,7 @@ namespace EVROLIN.HG.BD
                 DatatablaSql = new DataTable();
                 Motor = M1;
                 ConsultaSql = "select usuario from usuario_th";
+                DtsDatos = new DataSet("ConsultaAuditor");
                 using (ConexionBd = Motor.CrearConnection()) 
                 {
                     using (ComandoSql = Motor.CrearCommand(ConexionBd))
