@@ -226,7 +226,7 @@ namespace EVROLIN.HG.BD.Contexto
         {
             foreach (var entity in entidades)
             {
-                string tabla = entity.Entity.GetType().Name;
+                string tabla = entity.Entity.GetType().Name.Replace("_MFM", "_TFM").ToUpperInvariant();
 
                 // Deletes and inserts carry a single JSON image, so the fourth argument is
                 // DBNull.Value.
