@@ -174,7 +174,7 @@ namespace EVROLIN.HG.BD
 
         public IDbCommand CargarFiltro(string CodFormularioLike)
         {
-            using (IDbCommand dcDatos = Motor.CrearCommand(cnBD))
+            IDbCommand dcDatos = Motor.CrearCommand(cnBD);
             {
                 dcDatos.CommandText += " AND FORMULARIOTIPO=" + Motor.CrearParam(dcDatos, "FORMULARIOTIPO" ,TIPO_DAT);
                 
