@@ -460,6 +460,8 @@ namespace EVROLIN.HG.BD
             if (Condicion != "")
                 dcSel.CommandText += Condicion;
 
+            if (dsDatos == null)
+                dsDatos = new DataSet();
             Motor.CargarDatos(dsDatos, daDatos, Tabla, 30);
         }
 
