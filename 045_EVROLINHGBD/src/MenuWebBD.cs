@@ -226,7 +226,7 @@ namespace EVROLIN.HG.BD
                     dr = Motor.CrearDataReader(dcSel);
                     if ((dr).Read())
                     {
-                        dsMenuWeb.Menu.AddMenuRow((string)(dr)["MenuWeb"], (string)(dr)["Url"]);
+                        dsMenuWeb.Menu.AddMenuRow((string)(dr)["MenuWeb"], Convert.ToString((dr)["Url"]));
                     }
                     (dr).Close();
                 }
