@@ -1155,40 +1155,54 @@ namespace EVROLIN.HG.BD
         public long SecuenciaTabla(string Secuencia, string Tabla)
         {
             object secuencia;
+            bool bTransaccionPropia = !bTransaccionActiva;
 
             using (IDbConnection cn = CrearConnection())
             {
-                using (IDbCommand cmdSecuencia = CrearCommand(cn))
+                // The update runs first inside a transaction, so its row lock keeps other callers
+                // waiting until the new value has been read. LeerEscalar and EjecutarNoQuery move
+                // every statement onto the transaction's connection, and cn is left unused.
+                if (bTransaccionPropia) BeginTransaction();
+                try
                 {
-                    cmdSecuencia.CommandText = "Select Secuencia from " + Tabla +
-                    " Where CodSecuencia=" + CrearParam(cmdSecuencia, "CodSecuencia");
-                    ValorParam(cmdSecuencia, "CodSecuencia", Secuencia);
-                    // While a transaction is active, LeerEscalar and EjecutarNoQuery move both
-                    // statements onto the transaction's connection, and cn is left unused.
-                    secuencia = LeerEscalar(cmdSecuencia);
-                    cmdSecuencia.Dispose();
-                }
-
-                using (IDbCommand dcActualizar = CrearCommand(cn))
-                {
-                    if (secuencia == null || secuencia == DBNull.Value)
-                    {
-                        dcActualizar.CommandText = "insert into " + Tabla + " (CodSecuencia,Secuencia) values (" + CrearParam(dcActualizar, "CodSecuencia") + "," + CrearParam(dcActualizar, "Secuencia") + ")";
-                        ValorParam(dcActualizar, "CodSecuencia", Secuencia);
-                        ValorParam(dcActualizar, "Secuencia", 1);
-                        EjecutarNoQuery(dcActualizar);
-                        return 1;
-                    }
-                    else
+                    int iFilas;
+                    using (IDbCommand dcActualizar = CrearCommand(cn))
                     {
                         dcActualizar.CommandText = "Update " + Tabla + " set Secuencia =Secuencia + 1 Where CodSecuencia =" + CrearParam(dcActualizar, "CodSecuencia");
                         ValorParam(dcActualizar, "CodSecuencia", Secuencia);
-                        EjecutarNoQuery(dcActualizar);
+                        iFilas = EjecutarNoQuery(dcActualizar);
                     }
+
+                    if (iFilas == 0)
+                    {
+                        using (IDbCommand dcInsertar = CrearCommand(cn))
+                        {
+                            dcInsertar.CommandText = "insert into " + Tabla + " (CodSecuencia,Secuencia) values (" + CrearParam(dcInsertar, "CodSecuencia") + "," + CrearParam(dcInsertar, "Secuencia") + ")";
+                            ValorParam(dcInsertar, "CodSecuencia", Secuencia);
+                            ValorParam(dcInsertar, "Secuencia", 1);
+                            EjecutarNoQuery(dcInsertar);
+                        }
+                        secuencia = 1;
+                    }
+                    else
+                    {
+                        using (IDbCommand cmdSecuencia = CrearCommand(cn))
+                        {
+                            cmdSecuencia.CommandText = "Select Secuencia from " + Tabla +
+                            " Where CodSecuencia=" + CrearParam(cmdSecuencia, "CodSecuencia");
+                            ValorParam(cmdSecuencia, "CodSecuencia", Secuencia);
+                            secuencia = LeerEscalar(cmdSecuencia);
+                        }
+                    }
+                    if (bTransaccionPropia) CommitTransaction();
                 }
-                // The value read before the update plus one, which equals the stored value after
-                // the update.
-                return Convert.ToInt64(secuencia) + 1;
+                catch
+                {
+                    if (bTransaccionPropia) RollbackTransaction();
+                    throw;
+                }
+                // The stored value after the update.
+                return Convert.ToInt64(secuencia);
             }
         }
 
@@ -1679,8 +1693,16 @@ namespace EVROLIN.HG.BD
                     return;
             }
             // Example with Max 5: "select a from t" becomes "select  Top 5 a from t".
-            Posicion = CommandText.IndexOf("SELECT");
-            Posicion += 7;
+            if (CommandText.Contains("SELECT DISTINCT"))
+            {
+                Posicion = CommandText.IndexOf("SELECT DISTINCT");
+                Posicion += 15;
+            }
+            else
+            {
+                Posicion = CommandText.IndexOf("SELECT");
+                Posicion += 7;
+            }
             dc.CommandText = dc.CommandText.Substring(0, Posicion) + " Top " + Max + " " + dc.CommandText.Substring(Posicion);
         }
 
