@@ -186,7 +186,7 @@ namespace EVROLIN.HG.BD
             // both old and new JSON. The "after" row is read again from the database instead of
             // reusing Modelo, so it reflects what was actually stored.
             PasarelaPagoDs.PETICIONPAGO_THRow MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonAntiguo = SerializarJsonPago(MAntiguo);
+            string sJsonAntiguo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
 
             Motor.ValorParam(dcActualizarTransPago, "TRANSACCION", Modelo.TRANSACCION);
             Motor.ValorParam(dcActualizarTransPago, "FECHAMODIFICACION", Modelo.FECHAMODIFICACION = DateTime.Now);
@@ -194,7 +194,7 @@ namespace EVROLIN.HG.BD
             Motor.EjecutarNoQuery(dcActualizarTransPago);
 
             MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonNuevo = SerializarJsonPago(MAntiguo);
+            string sJsonNuevo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
             Motor.Auditoria.Pista("HG", "PETICIONPAGO_TH", "U", sJsonNuevo, sJsonAntiguo);
 
             return Modelo;
@@ -208,7 +208,7 @@ namespace EVROLIN.HG.BD
             // Same before/after read as the transaction update, giving an "U" audit entry with
             // both versions.
             PasarelaPagoDs.PETICIONPAGO_THRow MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonAntiguo = SerializarJsonPago(MAntiguo);
+            string sJsonAntiguo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
 
             // ESTADO, ESTADOERROR, ESTADODETALLE and ESTADORESPUESTA are read without a null
             // check. Modelo must have them set, because the typed getter throws on a null column.
@@ -221,7 +221,7 @@ namespace EVROLIN.HG.BD
             Motor.EjecutarNoQuery(dcActualizarEstadoPago);
 
             MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonNuevo = SerializarJsonPago(MAntiguo);
+            string sJsonNuevo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
             Motor.Auditoria.Pista("HG", "PETICIONPAGO_TH", "U", sJsonNuevo, sJsonAntiguo);
 
             return Modelo;
@@ -290,6 +290,7 @@ namespace EVROLIN.HG.BD
         {
             // The text is rebuilt on every call because the WHERE clause depends on the arguments.
             // bFiltrarHistorico true selects paid rows ('H'); false selects states 'I' and 'P'.
+            dcFiltroPago.Parameters.Clear();
             dcFiltroPago.CommandText = @"
                                     SELECT  CODPETICIONPAGO,
                                             CODPETICION,
