@@ -1375,7 +1375,7 @@ namespace EVROLIN.HG.BD {
 				// for whoever parses this string.
 				Lista = Lista + rs.GetValue(0).ToString() + "-" + rs.GetString(1) + "-" + rs.GetString(2) + ",";
 				Cont ++;
-				if(Cont > Max){
+				if(Cont >= Max){
 					break;
 				}
 			}//Fin del while

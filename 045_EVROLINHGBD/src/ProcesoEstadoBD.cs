@@ -144,7 +144,7 @@ namespace EVROLIN.HG.BD
 			{
 				Lista += reader.GetValue(0).ToString() + "-" + reader.GetString(1) + "-" + reader.GetString(2) + ",";
 				cant ++;
-				if (cant > Max)break;
+				if (cant >= Max)break;
 			}
 			reader.Close();
 			conI.Close();
