@@ -11,6 +11,7 @@ namespace EVROLIN.HG.BD
         private System.Data.IDbConnection cnBD;
         private System.Data.IDbCommand dcSel;
         private System.Data.IDbDataAdapter daSolicitud;
+        private static readonly object bloqueoSecuencia = new object();
 
         public SolicitudRecuperarClaveDs dsSolicitudRecuperarClave;
 
@@ -75,6 +76,7 @@ namespace EVROLIN.HG.BD
                         System.DateTime FechaFin, string Activo, string TipoProceso)
         {
             System.Data.IDbConnection cnn; System.Data.IDbCommand cmd;
+            lock (bloqueoSecuencia)
             using (cnn = this.Motor.CrearConnection())
             {
                 using (cmd = this.Motor.CrearCommand(cnn))
