@@ -102,7 +102,7 @@ namespace EVROLIN.HG.BD
             String sPista = Tabla + " " + Condicion.ToString();
             String sRegistroDatos = "";
 
-            dcDel.CommandText = "Delete from " + Tabla + " where" + Condicion;
+            dcDel.CommandText = "Delete from " + Tabla + " where " + Condicion;
             CargarDatos(Tabla, Condicion, " * ");
             sRegistroDatos = Motor.Auditoria.SerializarJson(dsMaestra.Tables[Tabla]);
 
@@ -177,6 +177,8 @@ namespace EVROLIN.HG.BD
             DataTable Esquema = new DataTable("table");
             DataColumn clave = new DataColumn("Campo", typeof(System.String));
             Esquema.Columns.Add(clave);
+            if (dsLlaves.Tables.Contains("table"))
+                dsLlaves.Tables.Remove("table");
             dsLlaves.Tables.Add(Esquema);
 
             Esquema = Motor.CargarEsquemaTabla(Tabla);
@@ -498,7 +500,7 @@ namespace EVROLIN.HG.BD
                     sCon = sCon + String.Format("{0}{1}={2}", sLetrero, Colu[Pos2], Valo[Pos2]);
 
                 sLetrero = " and ";
-                Inicio = Pos1 + 1 + sLetrero.Length;
+                Inicio = Pos1 + sLetrero.Length;
             }
 
             return sCon;
@@ -978,7 +980,7 @@ namespace EVROLIN.HG.BD
             String sOrden = "";
             if (condicion != "")
             {
-                String sCondicionN = condicion.ToUpper();
+                String sCondicionN = condicion;
                 int iPosOrderBy = condicion.IndexOf("ORDER BY", StringComparison.OrdinalIgnoreCase);
                 if (iPosOrderBy >= 0)
                 {
