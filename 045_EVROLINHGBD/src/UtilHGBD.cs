@@ -1056,13 +1056,15 @@ namespace EVROLIN.HG.BD
 					else if (parameter.ParameterType.FullName.ToUpperInvariant().Contains("DECIMAL"))
 						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), Motor.Sql.Numero((parameter.Value).ToString()));
 					else if (parameter.ParameterType.FullName.ToUpperInvariant().Contains("DATETIME"))
-						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), Motor.Sql.Cadena((parameter.Value).ToString()));
-					else if (parameter.ParameterType.FullName.ToUpperInvariant().Contains("STRING"))
 						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), Motor.Sql.Fecha((parameter.Value).ToString()));
+					else if (parameter.ParameterType.FullName.ToUpperInvariant().Contains("STRING"))
+						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), Motor.Sql.Cadena((parameter.Value).ToString()));
 					else if (parameter.ParameterType.FullName.ToUpperInvariant().Contains("BOOLEAN"))
 						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), Motor.Sql.Numero((Convert.ToInt32(parameter.Value)).ToString()));
+					else if (parameter.ParameterType.FullName.ToUpperInvariant().Contains("GUID"))
+						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), Motor.Sql.Cadena((parameter.Value).ToString()));
 					else
-						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), "NULL");
+						sqlQuery = sqlQuery.Replace(Motor.NombreParam(parameter.Name), Motor.Sql.Numero((parameter.Value).ToString()));
 				}
 			}
 			return sqlQuery;
@@ -1083,13 +1085,17 @@ namespace EVROLIN.HG.BD
 					else if (parameter.Value.GetType().FullName.ToUpperInvariant().Contains("DECIMAL"))
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Numero((parameter.Value).ToString()));
 					else if (parameter.Value.GetType().FullName.ToUpperInvariant().Contains("DATETIME"))
-						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Cadena((parameter.Value).ToString()));
-					else if (parameter.Value.GetType().FullName.ToUpperInvariant().Contains("STRING"))
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Fecha((parameter.Value).ToString()));
+					else if (parameter.Value.GetType().FullName.ToUpperInvariant().Contains("STRING"))
+						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Cadena((parameter.Value).ToString()));
 					else if (parameter.Value.GetType().FullName.ToUpperInvariant().Contains("BOOLEAN"))
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Numero((Convert.ToInt32(parameter.Value)).ToString()));
-					else
+					else if (parameter.Value is DBNull)
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, "NULL");
+					else if (parameter.Value is Guid)
+						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Cadena((parameter.Value).ToString()));
+					else
+						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Numero((parameter.Value).ToString()));
 				}
 			}
 			return sqlQuery;
