@@ -508,8 +508,8 @@ namespace EvbeLio.CL.Proceso
                         bUltimaFraccLiq = true;
                     else 
                     {
-                        drRet = this.bdLiq.TablaLiqHistorica[k];
-                        if (sAntData != (drRet.CodNomina + drRet.FechaIni.ToShortDateString()))
+                        LiquidacionDs.LiqHistoricaRow drSig = this.bdLiq.TablaLiqHistorica[k];
+                        if (sAntData != (drSig.CodNomina + drSig.FechaIni.ToShortDateString()))
                             bUltimaFraccLiq = true;
                     }
                     if (bUltimaFraccLiq) 
