@@ -275,7 +275,7 @@ namespace EvbeLio.CL.Proceso
                             key = (string)o.Pop();
                             switch (key)
                             {
-                                case "d":
+                                case "D":
                                     d = new System.TimeSpan(fecha.Ticks - fecha1.Ticks).Days;
                                     break;
                                 default:
