@@ -296,9 +296,8 @@ namespace EvbeLio.CL.Proceso
 		private decimal ValorMesIndep(string CodConcepto)
 		{
 			bool valorRecuperadoFormula=false;	//para no guardar en función donde no se ha calculado
-			// This uses the same key format as ValorMes, so a value cached by either method is
-			// returned by the other for the same concept and month.
-			string sFuncion = string.Format("valormes({0},{1})",CodConcepto,dtFechaIniLiq.Month);
+			// This uses its own key, separate from ValorMes, since the two read different queries.
+			string sFuncion = string.Format("valormesindep({0},{1})",CodConcepto,dtFechaIniLiq.Month);
 			if(CacheFunciones.ContainsKey(sFuncion))
 				return (decimal)CacheFunciones[sFuncion];
 			
