@@ -575,13 +575,13 @@ namespace EvbeLio.CL.Proceso
                     dNovedadActual = 0;
                     dValorAcumulado = 0;
                 }
-                // At 360 or more, dDiasTiempoServicio keeps only the excess, and the returned
-                // value adds it to history and novelty again. With history 300, novelty 20 and 50
-                // days, the total of 370 leaves 10 days and returns 330.
+                // At 360 or more, dDiasTiempoServicio keeps only the excess, and that excess is
+                // returned. With history 300, novelty 20 and 50 days, the total of 370 leaves
+                // 10 days and returns 10.
                 if (dValorAcumulado + dNovedadActual + dDiasTiempoServicio >= 360)
                 {
                     dDiasTiempoServicio = dValorAcumulado + dNovedadActual + dDiasTiempoServicio - 360;
-                    dValor = dValorAcumulado + dNovedadActual + dDiasTiempoServicio;
+                    dValor = dDiasTiempoServicio;
                 }
                 else
                 {
@@ -708,9 +708,9 @@ namespace EvbeLio.CL.Proceso
             decimal dValor;
             string Indice;
 
-            // The key holds only CodCargo, so calls with other dates for the same post return the
-            // first cached value.
-            Indice = string.Format("BasicoCargo({0})", CodCargo);
+            // The key holds the dates and CodCargo, so each date range for a post is cached
+            // separately.
+            Indice = string.Format("BasicoCargo({0},{1},{2})", FechaIniLiq, FechaFinLiq, CodCargo);
 
             if (CacheFunciones.ContainsKey(Indice))
                 return (decimal)CacheFunciones[Indice];
@@ -926,8 +926,6 @@ namespace EvbeLio.CL.Proceso
                 i = j;
             }
 
-            if (i > 0)
-                i++;
             // Text after the last token is appended as is.
             if (i < strFn1.Length)
                 sComando += strFn1.Substring(i);

@@ -67,7 +67,7 @@ namespace EvbeLio.CL.Proceso
                     // Only the excess over 360 is kept as the running count. For example, 300 + 20
                     // + 50 = 370 leaves 10.
                     dDiasTiempoServicio = tiempoX + tiempoN + dDiasTiempoServicio - 360;
-                    tss = tiempoX + tiempoN + dDiasTiempoServicio;
+                    tss = dDiasTiempoServicio;
                 }
                 else
                 {
@@ -409,7 +409,6 @@ namespace EvbeLio.CL.Proceso
                 I = j + 1;
             }
 
-            if (I > 0) I++;
             if (I < strFuncion.Length) strTemp += strFuncion.Substring(I);
             // This runs after substitution, so the placeholder is replaced wherever it appears, in
             // any letter case, including inside inlined values.
