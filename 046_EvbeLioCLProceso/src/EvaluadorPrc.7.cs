@@ -180,7 +180,7 @@ namespace EvbeLio.CL.Proceso
         bdLiq.TablaFormulacion.BeginLoadData();
         bdLiq.CargarFormulacion(" and TipoRetAct<>'N'", CodEsquema);
         bdLiq.TablaFormulacion.EndLoadData();
-        bdLiq.TablaFormulacion.BeginLoadData();
+        HGCacheFormulacion[sClave] = (EvbeLio.CL.BD.FormulaLiqDs.FormulacionDataTable)bdLiq.TablaFormulacion.Copy();
       }
     }
 
@@ -239,11 +239,12 @@ namespace EvbeLio.CL.Proceso
                 }
                 else
                 {
-                  if ((Convert.ToDateTime(dr["FechaInicio"]) - dtFechaNMasFin.AddDays(1)).Days > 1)
+                  if ((Convert.ToDateTime(dr["FechaInicio"]) - dtFechaNMasFin.AddDays(1)).Days > 0)
                     dtLiqFraccion.AddLiqFraccionRow(dtFechaNMasFin.AddDays(1), Convert.ToDateTime(dr["FechaInicio"]).AddDays(-1));
                 }
                 dtFechaNMenosUno = Convert.ToDateTime(dr["FechaInicio"]);
                 dtFechaNMasFin = Convert.ToDateTime(dr["FechaFin"]);
+                bInsertar = false;
                 for (int dds = 0; dds < dtLiqFraccion.Rows.Count; dds++)
                 {
                   LiqFraccionRow row = dtLiqFraccion.Rows[dds] as LiqFraccionRow;

@@ -680,7 +680,7 @@ namespace EvbeLio.CL.Proceso
                     bdLiq.CargarFormulacion(" and TipoRetAct<>'N'", CodEsquema);
                     bdLiq.TablaFormulacion.EndLoadData();
 
-                    bdLiq.TablaFormulacion.BeginLoadData();
+                    HGCacheFormulacion.Add(Key, (FormulaLiqDs.FormulacionDataTable)bdLiq.TablaFormulacion.Copy());
                 }
             }
         }
