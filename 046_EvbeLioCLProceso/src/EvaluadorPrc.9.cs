@@ -94,6 +94,7 @@ namespace EvbeLio.CL.Proceso
                     dtFechaVacInicial = FechaRetiro;
 
                     iCodCalendario = (int)bdLiq.CodCalendarioVinculacion();
+                    sCodVacacionesMetodo = bdLiq.MetodoCompensacionRetiro(drVinculacion.CodVacacionesMetodo);
                     foreach (LiquidacionDs.VacacionesPendientesRow rVacPendientes in bdLiq.TablaVacacionesPendientes)
                     {
                         // Tot counts only rows whose period is not 999. Such a row still gets a
@@ -157,13 +158,14 @@ namespace EvbeLio.CL.Proceso
                                 }
                                 else
                                 {
+                                    dDiasVacPendientes = (rVacPendientes.Dias * dMax_DiasFijos) / (decimal)oDias;
                                     if (dDecRedondeo != 0)
                                     {
-                                        dTotalVacacionesAcumuladas += decimal.Round(dCausadoYNoPagar, int.Parse(dDecRedondeo.ToString()));
+                                        dTotalVacacionesAcumuladas += decimal.Round(dDiasVacPendientes, int.Parse(dDecRedondeo.ToString()));
                                     }
                                     else
                                     {
-                                        dTotalVacacionesAcumuladas += decimal.Truncate(dCausadoYNoPagar);
+                                        dTotalVacacionesAcumuladas += decimal.Truncate(dDiasVacPendientes);
                                     }
                                 }
                                 break;

@@ -69,6 +69,7 @@ namespace EvbeLio.CL.Proceso
                         // the next.
                         dtFecha = FechaRetiro;
                         iMetDiaCompensa = (int)bdLiq.CodCalendarioVinculacion();
+                        sTipoDiaCompensa = bdLiq.MetodoCompensacionRetiro(drVinculacion.CodVacacionesMetodo);
                         /// Se cargan vacaciones pendientes a cada período y hasta la fecha de vinculación
                         foreach (LiquidacionDs.VacacionesPendientesRow drVacPend in bdLiq.TablaVacacionesPendientes)
                         {
