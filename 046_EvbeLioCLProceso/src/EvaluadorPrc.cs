@@ -255,7 +255,10 @@ namespace EvbeLio.CL.Proceso
             {
                 bdLiq.Dispose();
                 dtFormulas.Dispose();
+                if (logTemp != null)
+                    logTemp.Dispose();
             }
+            logTemp = null;
             bdLiq = null;
             dtFormulas = null;
             base.Dispose(disposing);
@@ -445,7 +448,7 @@ namespace EvbeLio.CL.Proceso
         decimal VacacionesMetodoDiasMinPeriodo(decimal CodVacacionesMetodo)
         {
             dDiasMinPeriodoActual = bdLiq.VacacionesMetodoDiasMinPeriodo(CodVacacionesMetodo);
-            dCodVacacionesMetodoActual = CodVacacionesMetodo;
+            VacacionesMetodoDiasPeriodo(CodVacacionesMetodo);
 
             return dDiasMinPeriodoActual;
         }
