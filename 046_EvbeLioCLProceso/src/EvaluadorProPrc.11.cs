@@ -115,6 +115,7 @@ namespace EvbeLio.CL.Proceso
                                     dtFechaFinAuxTem = Convert.ToDateTime(drAusencia["FechaFin"]);
 
                                     // Evitando repetidos
+                                    cambioSalario = false;
                                     for (int j = 0; j < dtLiqFraccion.Rows.Count; j++)
                                     {
                                         LiquidacionDs.LiqFraccionRow rd = dtLiqFraccion.Rows[j] as LiquidacionDs.LiqFraccionRow;
