@@ -152,7 +152,7 @@ namespace EvbeLio.CL.Proceso
           if (finIgualRetiro)
             diasLaborados = Decimal.Zero;
           else
-            diasLaborados = (Decimal) Fecha.DiferenciaDias(fechaIniDerecho, FechaRetiro) - (this.bdLiq.ValorFechas(CS_DNLAB, fechaIniDerecho, this.dtFechaFinLiq) - (this.bdLiq.ValorFechas(CS_DNLAB, FechaRetiro.AddDays(1.0), this.dtFechaFinLiq) > Decimal.Zero ? (Decimal) Fecha.DiferenciaDias(FechaRetiro.AddDays(1.0), this.bdLiq.FechaUltimoPago(CS_DNLAB, fechaIniDerecho, this.dtFechaFinLiq, "%")) : diasNoLaborados * Decimal.MinusOne));
+            diasLaborados = (Decimal) Fecha.DiferenciaDias(fechaIniDerecho, FechaRetiro) - (this.bdLiq.ValorFechas(CS_DNLAB, fechaIniDerecho, this.dtFechaFinLiq) - (this.bdLiq.ValorFechas(CS_DNLAB, FechaRetiro.AddDays(1.0), this.dtFechaFinLiq) > Decimal.Zero ? (Decimal) Fecha.DiferenciaDias(FechaRetiro.AddDays(1.0), this.bdLiq.FechaUltimoPago(CS_DNLAB, fechaIniDerecho, this.dtFechaFinLiq, "%")) : diasNoLaborados));
         }
         // Both values come back boxed. The cast on the next use needs a boxed decimal: a null
         // throws, and another numeric type fails the unboxing.
