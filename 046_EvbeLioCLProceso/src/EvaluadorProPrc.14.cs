@@ -119,10 +119,11 @@ namespace EvbeLio.CL.Proceso
                                         dDiasFestVnPD += dDiaFijos;
                                         break;
                                     }
+                                    dDiasAux = (drVacPend.Dias * dDiaFijos) / (decimal)oPeriodoCorto;
                                     if (Configuracion.dDecRedondeo != decimal.Zero)
-                                        dDiasFestVnPD += decimal.Round(dDiasFestVnPT, int.Parse(Configuracion.dDecRedondeo.ToString()));
+                                        dDiasFestVnPD += decimal.Round(dDiasAux, int.Parse(Configuracion.dDecRedondeo.ToString()));
                                     else
-                                        dDiasFestVnPD += decimal.Truncate(dDiasFestVnPT);
+                                        dDiasFestVnPD += decimal.Truncate(dDiasAux);
                                     break;
                             }
                         }
