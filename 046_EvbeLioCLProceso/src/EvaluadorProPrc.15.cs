@@ -603,9 +603,10 @@ namespace EvbeLio.CL.Proceso
 
                         // At this point drRet is the first row of the next group, or the last row
                         // when the table is exhausted. Dates are compared as short-date strings.
-                        string sMaxNomina = bdLiq.TablaLiqHistorica.Where(x => x.CodNomina.Equals(drRet.CodNomina)).Max(x => x.FechaIni).ToShortDateString();
+                        EvbeLio.CL.BD.LiquidacionDs.LiqHistoricaRow drRetGrupo = bdLiq.TablaLiqHistorica[row - 1];
+                        string sMaxNomina = bdLiq.TablaLiqHistorica.Where(x => x.CodNomina.Equals(drRetGrupo.CodNomina)).Max(x => x.FechaIni).ToShortDateString();
 
-                        bUltimoDiaLiq = drRet.FechaIni.ToShortDateString().Equals(sMaxNomina, StringComparison.OrdinalIgnoreCase);
+                        bUltimoDiaLiq = drRetGrupo.FechaIni.ToShortDateString().Equals(sMaxNomina, StringComparison.OrdinalIgnoreCase);
 
                         // Partial values are kept in the split case because they are added to
                         // every concept below.
