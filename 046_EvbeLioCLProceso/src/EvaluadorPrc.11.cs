@@ -31,10 +31,9 @@ namespace EvbeLio.CL.Proceso
                         lPrioridadDescuento2 = dr.FechaIni.Ticks;
                         FechaFin = dr.IsNull("FechaFin") ? dtFechaFinLiq : dr.FechaFin;
                         // A concept ending in "31" whose row starts and ends on day 31 counts as
-                        // one day, and that value replaces the running total instead of being
-                        // added to it.
+                        // one day, added to the running total.
                         if ((CodConcepto.EndsWith("31") & dr.FechaIni.Day == 31) && dr.FechaIni.Date == FechaFin.Date)
-                            iTotalDias = (decimal)(FechaFin.AddDays(1) - dr.FechaIni).Days;
+                            iTotalDias += (decimal)(FechaFin.AddDays(1) - dr.FechaIni).Days;
                         else
                         {
                             iDias = DiferenciaDiasFraccion2(dr.FechaIni, FechaFin);

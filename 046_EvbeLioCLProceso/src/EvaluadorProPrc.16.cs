@@ -63,7 +63,7 @@ namespace EvbeLio.CL.Proceso
                     {
 
                         retorno = (dtFechaFin.AddDays(1) - drNovPer.FechaIni).Days;
-                        rt = retorno;
+                        rt += retorno;
                     }
                     else
                     {
@@ -73,9 +73,9 @@ namespace EvbeLio.CL.Proceso
                     
                     Int32 iSecuenciaC = _liquidacionDetLista.Count + 1;
 
-                    // A detail already present for the same concept and end date has its value
-                    // overwritten rather than being added a second time.
-                    LiquidacionDet_MCL _liquidacionDet = _liquidacionDetLista.FirstOrDefault(x => x.CODCONCEPTO == CodConcepto && x.FECHA == dtFechaFin);
+                    // A detail already present for the same concept, novelty row and period end has
+                    // its value overwritten rather than being added a second time.
+                    LiquidacionDet_MCL _liquidacionDet = _liquidacionDetLista.FirstOrDefault(x => x.CODCONCEPTO == CodConcepto && x.FECHA == dtFechaFinLiq && x.SECUENCIANOVPERIODICA == drNovPer.SecuenciaNovPeriodica);
                     if (_liquidacionDet != null)
                         _liquidacionDet.VALOR = retorno;
                     else
