@@ -26,7 +26,7 @@ namespace EvbeLio.CL.Proceso
 			{
 				// Deletion is allowed only while the payroll is in process. Results, messages and
 				// process bases are removed in that order for this person and process.
-				if (!bd.EsNominaEnProceso(sCodNomina))
+				if (!bd.EsNominaEnProceso(CodNomina))
 					throw new ApplicationException("No se pueden borrar liquidaciones que no esten en proceso");
 
 				bd.BorrarLiquidacion(CodNomina, NumVinculacion, (decimal)iCodProceso);
@@ -39,7 +39,7 @@ namespace EvbeLio.CL.Proceso
 		{
 			using (var bd = new BorrarLiquidacionBD(Motor))
 			{
-				if (!bd.EsNominaEnProceso(sCodNomina))
+				if (!bd.EsNominaEnProceso(CodNomina))
 					throw new ApplicationException("No se pueden borrar liquidaciones que no esten en proceso");
 
 				bd.BorrarReLiquidacion(CodNomina, NumVinculacion, (decimal)iCodProceso, CodProcedencia);
