@@ -277,7 +277,7 @@ namespace EvbeLio.CL.Proceso
 
                             switch (sField)
                             {
-                                case "d":
+                                case "D":
                                     iTemp = new TimeSpan(dtTemp1.Ticks - dtTemp2.Ticks).Days;
                                     break;
                                 
@@ -953,7 +953,7 @@ namespace EvbeLio.CL.Proceso
 						// With no pensioner row, zero is pushed instead of reading a column.
 						case "pensionado":
 							sField = (String)sTemp.Pop();
-							sTemp.Push(drPensionado != null ?  drPensionado[sField] : 0);
+							sTemp.Push(drPensionado != null ?  drPensionado[sField] : 0M);
 							break;
 						case "pensioncolumna":
 							sField = (String)sTemp.Pop();
