@@ -44,6 +44,8 @@ namespace EvbeLio.CL.Proceso
             // so the expression must end with a space or its last token is dropped. A leading or
             // doubled space yields an empty token, and reading its first character throws.
             j = sExpression.IndexOf(' ');
+            try
+            {
             while (j >= 0)
             {
 
@@ -1294,6 +1296,13 @@ namespace EvbeLio.CL.Proceso
                     else
                         valor = EVROLIN.HG.Comun.Util.Redondeo((decimal) o.Pop(), (int) dMetodoRedondeo, dDecRedondeo);
                 }
+            }
+            }
+            catch
+            {
+                dMetodoRedondeo = dMetodoRedondeoAnterior;
+                dDecRedondeo = dDecRedondeoAnterior;
+                throw;
             }
 
             // The limit is checked after rounding and in both directions. With dValorMaximo

@@ -81,6 +81,8 @@ namespace EvbeLio.CL.Proceso
 			iStart = 0;
 			iEnd = sExpression.IndexOf(' ');
 
+			try
+			{
             while (iEnd >= 0)
             {
                 // Tokens are uppercased here and function names are lowercased below, so names and
@@ -1383,6 +1385,14 @@ namespace EvbeLio.CL.Proceso
 					
 				}
             }
+
+			}
+			catch
+			{
+				dMetodoRedondeo = dMetodoRedondeoAnterior;
+				Configuracion.dDecRedondeo = dDecRedondeoAnterior;
+				throw;
+			}
 
 			// The limit is checked after rounding and is inclusive. With the default 1000000000,
 			// exactly ±1000000000 passes and 1000000000.01 throws.

@@ -45,7 +45,10 @@ namespace EvbeLio.CL.Proceso
             // them.
             dtFechaConcepto = dtFechaFinLiq;
             lPrioridadDescuento2 = 0;
+            decimal result = 0;
 
+            try
+            {
             while (end > -1)
             {
                 // The whole token is upper-cased, so column names and symbols match regardless of
@@ -312,7 +315,7 @@ namespace EvbeLio.CL.Proceso
 
                         // Written as "interval firstDate secondDate @difffecha". The result is
                         // secondDate minus firstDate in whole days, truncated toward zero, without
-                        // the extra day that @difdias adds. Only the exact string "d" is accepted.
+                        // the extra day that @difdias adds. Only the string "d" or "D" is accepted.
                         case "difffecha":
                             {
                                 DateTime dtFecha = (DateTime)stack.Pop();
@@ -322,6 +325,7 @@ namespace EvbeLio.CL.Proceso
 
                                 switch (sIntervalo)
                                 {
+                                    case "D":
                                     case "d":
                                         iDif = new TimeSpan(dtFecha.Ticks - dtFecha2.Ticks).Days;
                                         break;
@@ -1704,8 +1708,6 @@ namespace EvbeLio.CL.Proceso
             // is cleared only when every token has been processed.
             sToken = "";
 
-            decimal result = 0;
-
             // Only the top of the stack becomes the result, and anything left beneath it is
             // ignored. An empty stack gives 0 without rounding. The top must be a boxed decimal; a
             // date or text result throws InvalidCastException here.
@@ -1727,6 +1729,14 @@ namespace EvbeLio.CL.Proceso
                     else
                         result = Util.Redondeo((decimal)stack.Pop(), (int)dMetodoRedondeo, Configuracion.dDecRedondeo);
                 }
+            }
+
+            }
+            catch
+            {
+                dMetodoRedondeo = dMetodoRedondeoAnterior;
+                Configuracion.dDecRedondeo = dDecRedondeoAnterior;
+                throw;
             }
 
             // Checked after rounding. A value exactly equal to ±dValorMaximo passes.
