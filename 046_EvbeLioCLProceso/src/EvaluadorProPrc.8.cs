@@ -383,8 +383,8 @@ namespace EvbeLio.CL.Proceso
             bool bEliminar = false;
             decimal dRes;
 
-            // Same key format as ValorMes, so a value cached by either method is returned by both.
-            string key = string.Format("valormes({0},{1})", CodConcepto, this.dtFechaIniLiq.Month);
+            // Own key format, so values cached by ValorMes and by this method stay apart.
+            string key = string.Format("valormesindep({0},{1})", CodConcepto, this.dtFechaIniLiq.Month);
             if (CacheFunciones.ContainsKey(key))
                 return (decimal)CacheFunciones[key];
 
