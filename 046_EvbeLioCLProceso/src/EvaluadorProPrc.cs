@@ -788,9 +788,10 @@ namespace EvbeLio.CL.Proceso
 
         private decimal VacacionesMetodoDiasMinPeriodo(decimal CodVacacionesMetodo)
         {
-            // The minimum is always read from the database. Only the cached method code is updated
-            // here.
+            // The minimum is always read from the database. The cached method code is updated
+            // here together with its period days.
             dDiasMinPeriodoActual = bdLiq.VacacionesMetodoDiasMinPeriodo(CodVacacionesMetodo);
+            if (dCodVacacionesMetodoActual != CodVacacionesMetodo) dDiasPeriodoActual = bdLiq.VacacionesMetodoDiasPeriodo(CodVacacionesMetodo);
             dCodVacacionesMetodoActual = CodVacacionesMetodo;
             return dDiasMinPeriodoActual;
         }
