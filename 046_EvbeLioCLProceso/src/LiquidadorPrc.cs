@@ -113,7 +113,7 @@ namespace EvbeLio.CL.Proceso
             DataTable dtConceptosSumTiempoServicio = bdLiq.CargarConceptosSumTiempoServicio();
             DataTable dtConceptosReiTiempoServicio = bdLiq.CargarConceptosReiTiempoServicio();
 
-            bool bEstadoPorFormula = (await Motor.LeerConfiguracionAsync(-1, "N")=="N" ? 0 : 1) != 0;
+            bEstadoPorFormula = (await Motor.LeerConfiguracionAsync(-1, "N")=="N" ? 0 : 1) != 0;
             string esCtrlLiqInact = Motor.LeerConfiguracionPrincipal(19, "N");
             string esCtrlLiqInactRestric = Motor.LeerConfiguracionPrincipal(20, "N");
             string esCtrlValidaLimiteValorNovPer = Motor.LeerConfiguracionPrincipal(21, "N");
