@@ -444,7 +444,7 @@ namespace EvbeLio.CL.Proceso
                     if (indiceFecha > 0)
                         fechaIni = fechasReliquidacionHistorica[indiceFecha - 1].AddDays(1);
                     else
-                        fechaIni = liquidacionReliquidacion.Min(x => x.Fecha);
+                        fechaIni = liquidacionReliquidacion.Select(x => x.Fecha).DefaultIfEmpty(fecha).Min();
 
                     // The value is netted with RJ and VN as positive and RI as negative. GroupBy
                     // keeps the date order, so LastOrDefault takes the attributes of the
