@@ -110,6 +110,10 @@ namespace EvbeLio.CL.Proceso
         {
             int contador = 0;
             var certificado = Motor.Certificado;
+            using (var pensionPrc = new PensionLiquidacionPrc(Motor))
+            {
+                configuracionProceso.InfoGeneralPensionados = pensionPrc.CargarInformacionGeneralPensionados();
+            }
             // Creación del CacheFormulacion que será compartido entre todos los Motores que Ejecuten la formulación para una liquidación
             var cacheFormulacion = new Dictionary<string, BD.FormulaLiqDs.FormulacionDataTable>();
             ParallelOptions opciones = new ParallelOptions { MaxDegreeOfParallelism = numeroProcesos };
