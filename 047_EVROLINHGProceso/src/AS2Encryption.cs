@@ -49,7 +49,7 @@ namespace EVROLIN.HG.Proceso
             cms.Decrypt();
             encryptionAlgorithmName = cms.ContentEncryptionAlgorithm.Oid.FriendlyName;
 
-            return cms.Encode();
+            return cms.ContentInfo.Content;
         }
     }
 }
