@@ -76,7 +76,7 @@ namespace EVROLIN.HG.Proceso
             http.Headers.Add("AS2-From", from);
             http.Headers.Add("AS2-To", to);
             http.Headers.Add("Subject", filename + " transmission.");
-            http.Headers.Add("Message-Id", "<AS2_" + DateTime.Now.ToString("hhmmssddd") + ">");
+            http.Headers.Add("Message-Id", "<AS2_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + Guid.NewGuid().ToString("N") + ">");
             http.Timeout = timeoutMs;
 
             var contentType = Path.GetExtension(filename) == ".xml" ? "application/xml" : "application/EDIFACT";
