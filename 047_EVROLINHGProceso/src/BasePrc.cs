@@ -70,11 +70,11 @@ namespace EVROLIN.HG.Proceso
             {
                 if (properties[i].GetValue(Objeto) != null)
                 {
-                    sSubmit += properties[i].Name + "=" + properties[i].GetValue(Objeto).ToString();
+                    sSubmit += properties[i].Name + "=" + Uri.EscapeDataString(properties[i].GetValue(Objeto).ToString());
                     if (i < properties.Length - 1) sSubmit += "&";
                 }
             }
-            if (sSubmit.Substring(sSubmit.Length - 1).Equals("&"))
+            if (sSubmit.Length > 0 && sSubmit.Substring(sSubmit.Length - 1).Equals("&"))
             {
                 sSubmit = sSubmit.TrimEnd('&');
             }
