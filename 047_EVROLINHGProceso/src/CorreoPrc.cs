@@ -143,10 +143,9 @@ namespace EVROLIN.HG.Proceso
                         {
                             // System.Web.Mail passes SMTP authentication to CDO through these
                             // configuration fields on the message.
-                            mensaje.Fields.Add("schemas.microsoft.com/cdo/configuration/smtpauthenticate", "1");
-                            mensaje.Fields.Add("schemas.microsoft.com/cdo/configuration/sendusername", sSendUserName);
-                            mensaje.Fields.Add("schemas.microsoft.com/cdo/configuration/sendpassword", sSendPassword);
-                            sSendUserName = "";
+                            mensaje.Fields["schemas.microsoft.com/cdo/configuration/smtpauthenticate"] = "1";
+                            mensaje.Fields["schemas.microsoft.com/cdo/configuration/sendusername"] = sSendUserName;
+                            mensaje.Fields["schemas.microsoft.com/cdo/configuration/sendpassword"] = sSendPassword;
                         }
                         System.Web.Mail.SmtpMail.Send(mensaje);
                     }
@@ -386,7 +385,8 @@ namespace EVROLIN.HG.Proceso
                 {
 
                     drEMail.BeginEdit();
-                    drEMail.EMail = drEMail.EMail + ";" + paramCorreoSolicitudPista1.CorreoAdicional;
+                    if (!string.IsNullOrWhiteSpace(paramCorreoSolicitudPista1.CorreoAdicional))
+                        drEMail.EMail = drEMail.EMail + ";" + paramCorreoSolicitudPista1.CorreoAdicional;
                     // The appended address list lives only in this in-memory row. AcceptChanges
                     // marks the row unchanged, so the edit is not written back.
                     drEMail.AcceptChanges();
