@@ -3,6 +3,7 @@ using EVROLIN.HG.Comun;
 using System;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace EVROLIN.HG.Proceso
@@ -202,7 +203,8 @@ namespace EVROLIN.HG.Proceso
 
                 if ((PosTextoSelect != -1) || !(PosTextoWhere == -1))
                 {
-                    PosSqlFromBase = SqlFrom.IndexOf(SqlAliasBD);
+                    Match mAlias = Regex.Match(SqlFrom, @"(?<!\w)" + Regex.Escape(SqlAliasBD) + @"(?!\w)");
+                    PosSqlFromBase = mAlias.Success ? mAlias.Index : -1;
 
                     if (PosSqlFromBase == -1)
                     {
