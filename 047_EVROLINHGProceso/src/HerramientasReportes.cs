@@ -378,6 +378,7 @@ namespace EVROLIN.HG.Proceso
                     FilePath += ".xlsx";
                     sNombreArchivo = FilePath;
 
+                    bExisteArchivoPersonalizable = false;
                     using (EVROLIN.HG.BD.ArchivoBD bdArchivo = new ArchivoBD(Motor))
                     {
                         // Template order: the active file stored for the report, then
@@ -665,12 +666,12 @@ namespace EVROLIN.HG.Proceso
 			{
 				string sKomodin = "|" ;
 				string ssql = bdReporte.dsReporte.Reporte[0].ComandoBD;
-				object OTermino = bdReporte.dsReporte.Reporte[0].Parametros;
-				if (OTermino == System.DBNull.Value)
+				object OTermino = bdReporte.dsReporte.Reporte[0]["Parametros"];
+				if (OTermino != System.DBNull.Value)
 				{
-					if (((int)OTermino>127))
+					if ((System.Convert.ToInt32(OTermino)>127))
 					{
-						sKomodin = System.Convert.ToChar(OTermino).ToString();
+						sKomodin = System.Convert.ToChar(System.Convert.ToInt32(OTermino)).ToString();
 					}
 				}
 				string Dato;
