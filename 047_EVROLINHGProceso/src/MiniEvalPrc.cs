@@ -261,7 +261,7 @@ namespace EVROLIN.HG.Proceso
 				// machine locale.
 				if("0123456789.".IndexOf(sToken[0]) >= 0)
 					s.Push(decimal.Parse(sToken.ToString(), NumberFormatInfo.InvariantInfo));
-				else if(sToken[0] == PREFIJO_CADENA)
+				else if(sToken[0] == PREFIJO_CADENA && sToken.Length > 1)
 					s.Push(sToken.Substring(1).ToUpper());
 				else if(sToken[0] == PREFIJO_SYMBOL)
 				{
@@ -372,13 +372,13 @@ namespace EVROLIN.HG.Proceso
 							}
 							s.Push(fecha_ini);
 							break;
-						case "difffecha" :
+						case "diffecha" :
 							fecha_fin = ((DateTime)s.Pop());
 							fecha_ini = ((DateTime)s.Pop());
 							intervalo = (string)s.Pop();
 							switch(intervalo)
 							{
-								case "d":
+								case "D":
 									year = (new TimeSpan(fecha_fin.Ticks - fecha_ini.Ticks)).Days;
 									break;
 								default:
