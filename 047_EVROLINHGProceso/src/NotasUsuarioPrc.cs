@@ -14,9 +14,8 @@ namespace EVROLIN.HG.Proceso
     public class NotasUsuarioPrc : BasePrc
     {
         /// <summary>
-        /// Holds the last response from the service. When Crear has nothing to send, it returns
-        /// this field as it stands: null on a new instance, otherwise the result of the previous
-        /// call.
+        /// Holds the last response from the service. When Crear has nothing to send, it clears
+        /// this field and returns null.
         /// </summary>
         Notas ModeloActual = null;
         NotaListaMD ModeloActual2 = null;
@@ -59,6 +58,7 @@ namespace EVROLIN.HG.Proceso
             // Sends only when the title or the description has non-blank text, or when the list
             // has items. For example, a title of "  ", a null description and an empty list send
             // nothing.
+            ModeloActual = null;
             if (!(string.IsNullOrWhiteSpace(Modelo.TITULO) && string.IsNullOrWhiteSpace(Modelo.DESCRIPCION)) || (Modelo.Lista != null && Modelo.Lista.Count > 0))
             {
                 List<NotaListaMD> NotaLista = new List<NotaListaMD>();
