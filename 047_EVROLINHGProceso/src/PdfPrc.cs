@@ -28,12 +28,15 @@ namespace EVROLIN.HG.Proceso
         public void CombinarPlantilla(string Plantilla, DataTable Variables, DataTable Datos, Stream Salida)
         {
             PdfReader rPlantilla = new PdfReader(Plantilla);
+            Document dPDF = null;
+            try
+            {
 
             int Paginas = rPlantilla.NumberOfPages;
 
             // Static flag, so it applies to every Document in the process.
             // Document.Compress = true;  (iTextSharp.LGPLv2.Core holds it as a read-only field, always true)
-            Document dPDF = new Document();
+            dPDF = new Document();
             PdfWriter wWriter = PdfWriter.GetInstance(dPDF, Salida);
 
             dPDF.Open();
@@ -112,6 +115,15 @@ namespace EVROLIN.HG.Proceso
                 }
             }
             dPDF.Close();
+            }
+            finally
+            {
+                if (dPDF != null && dPDF.IsOpen())
+                {
+                    dPDF.Close();
+                }
+                rPlantilla.Close();
+            }
         }
 
     }
