@@ -107,7 +107,7 @@ namespace EVROLIN.HG.Proceso
             string jsonData = JsonConvert.SerializeObject(modelo);
             string ResponseSingle = GetApiHttpPost(urlSinle, jsonData, Token);
             ResponseDireccionSingleSignOn_M ResponseSingle_JSon = JsonConvert.DeserializeObject<ResponseDireccionSingleSignOn_M>(ResponseSingle);
-            if (ResponseSingle_JSon.codigo != 0)
+            if (ResponseSingle_JSon.codigo == 200 && ResponseSingle_JSon.data != null)
             {
                 return ResponseSingle_JSon.data.URL;
             }
