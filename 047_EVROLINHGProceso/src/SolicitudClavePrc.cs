@@ -55,6 +55,9 @@ namespace EVROLIN.HG.Proceso
             }
             else
             {
+                if (!HttpContext.Current.Request.IsLocal)
+                    throw new ConfigurationErrorsException("Debe configurar UrlBaseHumanoEL para generar el enlace de recuperación de clave.");
+
                 var pathWeb = HttpContext.Current.Request.Url.PathAndQuery;
                 var rootWeb = HttpContext.Current.Request.Url.AbsoluteUri.Replace(pathWeb, "/");
                 var app = new Uri(rootWeb);
