@@ -217,7 +217,7 @@ namespace EVROLIN.HG.Proceso
             }
             else if (ConvertirAString(_valor).EsFecha())
             {
-                valor = Motor.Sql.Fecha((DateTime)_valor);
+                valor = Motor.Sql.Fecha(_valor is DateTime ? (DateTime)_valor : ConvertirAString(_valor).ParseFecha());
             }
             else
             {
@@ -244,7 +244,7 @@ namespace EVROLIN.HG.Proceso
             }
             else if (ConvertirAString(_valor).EsFecha())
             {
-                var fecha = (DateTime)_valor;
+                var fecha = _valor is DateTime ? (DateTime)_valor : ConvertirAString(_valor).ParseFecha();
                 valor = $"{fecha.Day}/{fecha.Month}/{fecha.Year}";
             }
             else
