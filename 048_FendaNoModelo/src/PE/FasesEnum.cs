@@ -10,8 +10,8 @@ namespace FendaNo.Modelo.PE
         public static FasesEnum ValidacionDocumentos = new(1, "Validacion de Documentos");
         public static FasesEnum Sustanciacion = new(2, "Sustanciacion");
         /// <summary>
-        /// ValidacionLiquidacionGalbedex (3) is not in List(), so FilterById(3) and FilterByName on
-        /// its name both throw.
+        /// ValidacionLiquidacionGalbedex (3) is in List(), so FilterById(3) and FilterByName on
+        /// its name both return it.
         /// </summary>
         public static FasesEnum ValidacionLiquidacionGalbedex = new(3, "Validacion Liquidación Galbedex");
 
@@ -22,7 +22,7 @@ namespace FendaNo.Modelo.PE
 
         public static IList<FasesEnum> List()
         {
-            return new[] { ValidacionDocumentos, Sustanciacion };
+            return new[] { ValidacionDocumentos, Sustanciacion, ValidacionLiquidacionGalbedex };
         }
 
         /// <summary>
