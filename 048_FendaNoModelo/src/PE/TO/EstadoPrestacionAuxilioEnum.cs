@@ -12,15 +12,15 @@ namespace FendaNo.Modelo.PE.TO
         public EstadoPrestacionAuxilioEnum(int id, string nombre) : base(id, nombre){}
         public static IList<EstadoPrestacionAuxilioEnum> List()
         {
-            // AprobacionPagoGalbedex (40) is declared below but is not in this list, so
-            // FilterById(40) and FilterByName("AprobacionPagoGalbedex") throw. A state is found
+            // AprobacionPagoGalbedex (40) is declared below and is in this list, so
+            // FilterById(40) and FilterByName("AprobacionPagoGalbedex") find it. A state is found
             // only if it is listed here.
             var list = new[]
             {
                 Iniciada, ValidacionDocumentos, DevueltaValidacionDocumentos, Sustanciacion, DevueltaSustanciacion, Liquidacion, ValidacionLiquidacion, DevueltaValidacionLiquidacion,
                 LiquidacionAprobada, RespuestaAuxilio , ActoAdministrativo, ValidacionActoAdministrativo, ActoAdministrativoAprobado, DevolucionActoAdministrativo,
                 DevolucionActoAdministrativoGALBEDEX, AprobacionDocente, RecursoReposicion, SolicitudRechazada, Desistida, Finalizada,  FinalizadaVencimientoTerminos, PasoAPensionados,
-                AprobadaParaPago, AsignadaACronograma, ReportadaAPagador ,Pagada, PagoRechazado  
+                AprobadaParaPago, AsignadaACronograma, ReportadaAPagador ,Pagada, PagoRechazado, AprobacionPagoGalbedex
             };
             return list;
         }
@@ -105,7 +105,7 @@ namespace FendaNo.Modelo.PE.TO
         public static EstadoPrestacionAuxilioEnum Pagada = new EstadoPrestacionAuxilioEnum(38, "Pagada");
         public static EstadoPrestacionAuxilioEnum PagoRechazado = new EstadoPrestacionAuxilioEnum(39, "PagoRechazado");
         /// <summary>
-        /// Not reachable through FilterById or FilterByName, because List() omits it.
+        /// Reachable through FilterById and FilterByName, because List() includes it.
         /// </summary>
         public static EstadoPrestacionAuxilioEnum AprobacionPagoGalbedex = new EstadoPrestacionAuxilioEnum(40, "AprobacionPagoGalbedex");
 
