@@ -78,6 +78,7 @@ namespace FendaNo.Modelo.PE.TO
                 , ReportadaAPagador
                 , Pagada
                 , PagoRechazado
+                , AprobacionPagoGalbedex
             };
             return list;
         }
