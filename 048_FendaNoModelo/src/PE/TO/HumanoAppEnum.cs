@@ -19,14 +19,14 @@ namespace FendaNo.Modelo.PE.TO
         public static HumanoAppEnum HumanoProcesoContinuo = new HumanoAppEnum(4, "HumanoProcesoContinuo");
 
         /// <summary>
-        /// Only HumanoEL and HumanoWeb are listed. FilterByName and FilterById search this array
-        /// alone, so they do not find FendaNo or HumanoProcesoContinuo and Single throws.
+        /// All applications are listed. FilterByName and FilterById search this array
+        /// alone.
         /// </summary>
         public static IList<HumanoAppEnum> List()
         {
             return new[]
             {
-                HumanoEL, HumanoWeb
+                HumanoEL, HumanoWeb, FendaNo, HumanoProcesoContinuo
             };
         }
 

@@ -14,7 +14,9 @@ namespace FendaNo.Modelo.PE.TO
         {
             return new HumanoAppEnum_TO[] {
                 HumanoEL,
-                HumanoWeb
+                HumanoWeb,
+                FendaNo,
+                HumanoProcesoContinuo
             };
         }
 
