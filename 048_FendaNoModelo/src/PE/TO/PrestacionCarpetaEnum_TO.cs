@@ -11,8 +11,8 @@ namespace FendaNo.Modelo.PE.TO
         public static PrestacionCarpetaEnum_TO Auxilio = new PrestacionCarpetaEnum_TO(1, "Auxilio");
         public static PrestacionCarpetaEnum_TO Cesantia = new PrestacionCarpetaEnum_TO(2, "Cesantia");
         public static PrestacionCarpetaEnum_TO Pension = new PrestacionCarpetaEnum_TO(3, "Pension");
-        public static PrestacionCarpetaEnum_TO Traslado = new PrestacionCarpetaEnum_TO(3, "Traslado");
-        public static PrestacionCarpetaEnum_TO Bono = new PrestacionCarpetaEnum_TO(3, "Bono");
+        public static PrestacionCarpetaEnum_TO Traslado = new PrestacionCarpetaEnum_TO(4, "Traslado");
+        public static PrestacionCarpetaEnum_TO Bono = new PrestacionCarpetaEnum_TO(5, "Bono");
 
         public PrestacionCarpetaEnum_TO(int id, string nombre) : base(id, nombre)
         {
