@@ -86,12 +86,13 @@ namespace EvbeLio.PE.Modelo
 
         /// <summary>
         /// Reverse lookup. The arguments are compared with the destination columns, not the source
-        /// ones, and only rows with Reparto "S" count. Nothing is rewrapped here, so zero or
-        /// several matches surface as InvalidOperationException from Single.
+        /// ones, and only rows with Reparto "S" count. Rows with the same destination carry the same
+        /// assignment, so the first is returned. Nothing is rewrapped here, so no match surfaces as
+        /// InvalidOperationException from First.
         /// </summary>
         public static SiguientePasoAuxilioEnum Filtro(decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            SiguientePasoAuxilioEnum retorno = List().Single(x => x.CodProcesoPasoNuevo == codProcesoPaso && x.CodEstadoPrestacionNuevo == codEstadoPrestacion && x.Reparto == "S");
+            SiguientePasoAuxilioEnum retorno = List().First(x => x.CodProcesoPasoNuevo == codProcesoPaso && x.CodEstadoPrestacionNuevo == codEstadoPrestacion && x.Reparto == "S");
             return retorno;
         }
 

@@ -226,12 +226,13 @@ namespace FendaNo.Modelo.PE.TO
 
         /// <summary>
         /// Finds the transition that leads into a given step and claim state, among "S" entries
-        /// only. Single throws InvalidOperationException when none or more than one matches, and
-        /// here that exception is not wrapped.
+        /// only. Entries with the same target carry the same assignment, so the first is returned.
+        /// First throws InvalidOperationException when none matches, and here that exception is
+        /// not wrapped.
         /// </summary>
         public static SiguientePasoAuxilioEnum Filtro(decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            var resultado = List().Single(x => x.CodProcesoPasoNuevo == codProcesoPaso &&
+            var resultado = List().First(x => x.CodProcesoPasoNuevo == codProcesoPaso &&
                                                x.CodEstadoPrestacionNuevo == codEstadoPrestacion &&
                                                x.Reparto == "S");
             return resultado;

@@ -148,12 +148,13 @@ namespace FendaNo.Modelo.PE.TO
         }
         /// <summary>
         /// Reverse lookup: finds the reviewer-assigning row that leads into the given step and
-        /// request state. Exactly one "S" row must match; otherwise the InvalidOperationException
-        /// from Single propagates unwrapped.
+        /// request state. Rows with the same target carry the same assignment, so the first "S"
+        /// row is returned; when none matches, the InvalidOperationException from First
+        /// propagates unwrapped.
         /// </summary>
         public static SiguientePasoAuxilioEnum_TO Filtro(decimal codProcesoPaso, decimal codEstadoPrestacion)
         {
-            SiguientePasoAuxilioEnum_TO siguientePasoAuxilio = List().Single(
+            SiguientePasoAuxilioEnum_TO siguientePasoAuxilio = List().First(
                     x => x.CodProcesoPasoNuevo == codProcesoPaso
                     && x.CodEstadoPrestacionNuevo == codEstadoPrestacion
                     && x.Reparto == "S");
