@@ -38,7 +38,7 @@ namespace FendaNo.Modelo.Particular.PE
         public decimal? CODCIUDAD { get; set; }
         public string? CODPOSTAL { get; set; }
         public string? OBSDATOSNOTIFICACION { get; set; }
-        public DateTime? LUGARNOTIFICACIONOTRO { get; set; }
+        public string? LUGARNOTIFICACIONOTRO { get; set; }
         public decimal CODTIPOTRAMITE { get; set; } = 0;
         /// <summary>
         /// Non-nullable string that starts null; set it before anything reads it.
