@@ -156,7 +156,8 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Aprobar(decimal codPrestacion, decimal codAuxilioActo)
         {
             try
