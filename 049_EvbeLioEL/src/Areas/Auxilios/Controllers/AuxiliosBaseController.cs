@@ -237,6 +237,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoSP(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
