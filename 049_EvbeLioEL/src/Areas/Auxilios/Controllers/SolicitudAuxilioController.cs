@@ -403,6 +403,7 @@ namespace EvbeLio.EL.Areas.Auxilios.Controllers
         /// </summary>
         /// <param name="codBeneficiario">Código del beneficiario a eliminar.</param>
         /// <returns>Json con los resultados de la eliminación.</returns>
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
