@@ -223,6 +223,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
                 throw new ApplicationException(string.Format("Nombre de archivo no válido: {0}", nombreArchivo));
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoSP(decimal codCertificacion, decimal codTipoDocumento)
         {
             try
