@@ -48,7 +48,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
 
             var empleador = ObtenerEmpleador(data);
-            if (!modelo.Entidades.ContainsKey(empleador.Item2))
+            if (!string.IsNullOrEmpty(empleador.Item2) && !modelo.Entidades.ContainsKey(empleador.Item2))
             {
                 modelo.Entidades.Add(empleador.Item2, empleador.Item1);
                 esValidoFiltro = true;
