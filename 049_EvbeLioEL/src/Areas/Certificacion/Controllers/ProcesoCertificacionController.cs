@@ -174,6 +174,7 @@ namespace EvbeLio.EL.Areas.Certificacion.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult Cancelar(decimal codCertificacion)
         {
             try
