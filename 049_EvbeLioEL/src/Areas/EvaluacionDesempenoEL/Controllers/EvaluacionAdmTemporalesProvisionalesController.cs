@@ -277,6 +277,14 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             decimal secuencia,
             bool confirmarInicio = false)
         {
+            string modoAcceso = ModoUsuarioAdmTempProv();
+            if (modoAcceso == "SIN_PERMISO" ||
+                (modoAcceso == "EVALUADO" && codEmpleado != Convert.ToDecimal(Motor.Certificado.Usuario)))
+            {
+                TempData["MensajeError"] = "No tiene permisos para acceder a esta opción.";
+                return RedirectToAction("FiltroEL");
+            }
+
             using (EvaluacionConcertacionPrc concertacionPrcValidacion = new EvaluacionConcertacionPrc(Motor))
             {
                 bool existeConcertacion = false;
@@ -1067,7 +1075,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
 
             using (EOProceso.AtributoPrc proc = new EOProceso.AtributoPrc(Motor))
             {
-                itemsComportamental = proc.SeleccionarAtributosPorGrupo(itemManual);
+                itemsComportamental = proc.SeleccionarAtributosPorGrupo(comportamental);
             }
         }
 
@@ -1436,6 +1444,11 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
 
                     if (item == null)
                         throw new ApplicationException("No se encontró la evidencia.");
+
+                    string modoDescarga = ModoUsuarioAdmTempProv();
+                    if (modoDescarga == "SIN_PERMISO" ||
+                        (modoDescarga == "EVALUADO" && item.CodEmpleado != Convert.ToDecimal(Motor.Certificado.Usuario)))
+                        throw new ApplicationException("No tiene permisos para descargar esta evidencia.");
 
                     if (item.Archivo == null || item.Archivo.Length == 0)
                         throw new ApplicationException("La evidencia no tiene archivo adjunto.");
