@@ -186,6 +186,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarCompromisoGerencial(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codEvaluacionEmpleadoRol, decimal codAtributo)
         {
             try
@@ -204,6 +205,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarCompromisoComun(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codEvaluacionEmpleadoRol, decimal codAtributo)
         {
             try
