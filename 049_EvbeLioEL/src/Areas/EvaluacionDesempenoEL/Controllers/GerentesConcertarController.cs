@@ -185,6 +185,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             return RedirectToAction("Concertar", new { codEvaluacion = gerenteConcertacionViewModel.EvaCalAtributo_MED.CODEVALUACION, codEmpleado = gerenteConcertacionViewModel.EvaCalAtributo_MED.CODEMPLEADO, secuencia = gerenteConcertacionViewModel.EvaCalAtributo_MED.SECUENCIA });
         }
 
+        [HttpPost]
         public async Task<JsonResult> SolicitarFormalizacion(decimal codEvaluacion, decimal codEmpleado, decimal secuencia)
         {
             try
@@ -293,6 +294,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarActividad(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codActividad)
         {
             try
