@@ -325,7 +325,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
                             valido = 1,
                             secuencia = evaluacionEmpleado.SECUENCIA,
                             fechaIni = evaluacion.FECHAINI.ToShortDateString(),
-                            fechaFin = evaluacion.FECHAINI.ToShortDateString(),
+                            fechaFin = evaluacion.FECHAFIN.ToShortDateString(),
                             fecha = evaluacion.FECHAINI.ToShortDateString(),
                             esEvaluado
                         };
