@@ -40,10 +40,13 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                         model.ESEDITAR = beneficiarioViewModel.ESEDITAR;
                         beneficiarioViewModel = model;
                     }
+                    else
+                    {
+                        beneficiarioViewModel.CODTIPODISCAPACIDAD = new decimal(4);
+                        beneficiarioViewModel.CODGRADODISCAPACIDAD = 1;
+                    }
 
                     beneficiarioViewModel.CODTIPOAFILIADO = model.CODTIPOAFILIADO;
-                    beneficiarioViewModel.CODTIPODISCAPACIDAD = new decimal(4);
-                    beneficiarioViewModel.CODGRADODISCAPACIDAD = 1;
                 }
             }
             catch (ApplicationException ex)
