@@ -89,6 +89,17 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 MostrarMensajes(ex);
             }
 
+            try
+            {
+                CargarListaTipoPrestacionPadre(false, true);
+                CargarListaTipoTramite(false, true);
+                ViewBag.Validacion = ValidacionBonosTraslado(CodEmpleado, CodEntidad);
+            }
+            catch (Exception ex)
+            {
+                MostrarMensajes(ex);
+            }
+
             return View(modelo);
         }
 
@@ -240,12 +251,15 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             using (var prc = new BonoPensionalPrc(Motor))
             {
                 var bono = prc.SeleccionarBono(codPrestacion);
+                if (bono == null || !bono.CODCERTIFICADO.HasValue) return HttpNotFound();
 
                 using (var prcC = new ProcesoCertificacionPrc(Motor))
                 {
                     var listaCert = prcC.SeleccionarProcesoCertificacion(bono.CODCERTIFICADO.Value);
+                    var ultimoCert = listaCert?.LastOrDefault();
+                    if (ultimoCert == null) return HttpNotFound();
 
-                    return Redirect($"~/Certificacion/ValidacionInformacion/Consultar?codProcesoCertificacion={listaCert.LastOrDefault().CODPROCESOCERTIFICACION}");
+                    return Redirect($"~/Certificacion/ValidacionInformacion/Consultar?codProcesoCertificacion={ultimoCert.CODPROCESOCERTIFICACION}");
                 }
             }
         }
