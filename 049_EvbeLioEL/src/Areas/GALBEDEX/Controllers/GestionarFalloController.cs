@@ -195,6 +195,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoFalloSP(decimal codPrestacionEconomica, decimal codTipoDocumento)
         {
             try
