@@ -127,7 +127,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     seleccPrc.AfiliacionBeneficiarioREG(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "ProcesoNovedad", new { codigo = beneficiarioViewModel.CODNOVEDAD});
+                    return RedirectToActionPermanent("ProcesoNovedad", "ProcesoNovedad", new { codNovedad = beneficiarioViewModel.CODNOVEDAD});
                 }
             }
             catch (ApplicationException ex)

@@ -208,7 +208,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     object codProcesoNovedad = prc.CrearProcesoNovedad(crearViewModel);
 
-                    return RedirectToActionPermanent("ProcesoNovedad", new { codProcesoNovedad });
+                    return RedirectToActionPermanent("ProcesoNovedad", new { codNovedad = codProcesoNovedad });
                 }
                     
             }
@@ -345,7 +345,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     prc.AfiliacionBeneficiarioPadreCotizante(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codProcesoNovedad = beneficiarioViewModel.CODNOVEDAD });
+                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codNovedad = beneficiarioViewModel.CODNOVEDAD });
                 }
             }
             catch (ApplicationException ex)
@@ -455,7 +455,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     prc.NovedadesBeneficiarioPadreCotizante(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codProcesoNovedad = beneficiarioViewModel.CODNOVEDAD });
+                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codNovedad = beneficiarioViewModel.CODNOVEDAD });
                 }
             }
             catch (ApplicationException ex)
@@ -563,7 +563,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     prc.AfiliacionBeneficiarioPadreCotizante(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codProcesoNovedad = beneficiarioViewModel.CODNOVEDAD });
+                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codNovedad = beneficiarioViewModel.CODNOVEDAD });
                 }
             }
             catch (ApplicationException ex)
@@ -672,7 +672,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     prc.AfiliacionBeneficiarioPadreCotizante(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codProcesoNovedad = beneficiarioViewModel.CODNOVEDAD });
+                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codNovedad = beneficiarioViewModel.CODNOVEDAD });
                 }
             }
             catch (ApplicationException ex)
@@ -802,7 +802,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     prc.AfiliacionBeneficiarioPadreCotizante(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codProcesoNovedad = beneficiarioViewModel.CODNOVEDAD });
+                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codNovedad = beneficiarioViewModel.CODNOVEDAD });
                 }
             }
             catch (ApplicationException ex)
@@ -911,7 +911,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     prc.AfiliacionBeneficiarioPadreCotizante(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codProcesoNovedad = beneficiarioViewModel.CODNOVEDAD });
+                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codNovedad = beneficiarioViewModel.CODNOVEDAD });
                 }
             }
             catch (ApplicationException ex)
@@ -1021,7 +1021,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     prc.AfiliacionBeneficiarioPadreCotizante(beneficiarioViewModel);
                     Mensajes.AgregarExitoso("I");
                     MostrarMensajes(Mensajes);
-                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codProcesoNovedad = beneficiarioViewModel.CODNOVEDAD });
+                    return RedirectToActionPermanent("ProcesoNovedad", "PadreCotizante", new { codNovedad = beneficiarioViewModel.CODNOVEDAD });
                 }
             }
             catch (ApplicationException ex)
