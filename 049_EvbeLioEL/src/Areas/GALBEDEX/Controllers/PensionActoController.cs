@@ -31,7 +31,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             return View(pp_M);
         }
 
-        [HttpGet]
+        [HttpPost]
         public JsonResult Aprobar(decimal codPrestacion, decimal codPensionActo)
         {
             try
