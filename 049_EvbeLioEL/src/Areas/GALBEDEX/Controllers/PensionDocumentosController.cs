@@ -194,7 +194,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         /// </summary>
         /// <param name="codPensionDocumento"></param>
         /// <returns></returns>
-        [HttpGet]
+        [HttpPost]
         public JsonResult EliminarDocumento(decimal codPensionDocumento)
         {
             try
