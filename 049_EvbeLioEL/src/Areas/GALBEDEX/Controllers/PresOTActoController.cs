@@ -46,7 +46,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             catch (Exception ex)
             {
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
-                return Json(new { intIdentificador = 0, strMensaje = ex }, JsonRequestBehavior.AllowGet);
+                return Json(new { intIdentificador = 0, strMensaje = ex.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
