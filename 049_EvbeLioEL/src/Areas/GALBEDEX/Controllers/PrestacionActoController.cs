@@ -65,7 +65,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
             catch (Exception e)
             {
-                return Json(new { resultado = 0, mensaje = e }, JsonRequestBehavior.AllowGet);
+                return Json(new { resultado = 0, mensaje = e.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
