@@ -219,6 +219,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         {
             try
             {
+                if (!ValidarPrestacionEmpleado(codPrestacionEconomica.ToString()))
+                    throw new ApplicationException($"No se encontró un documento de la prestación {codPrestacionEconomica} con código {codTipoDocumento}");
                 using (PrestacionDocumentoPrc pDocPrc = new PrestacionDocumentoPrc(Motor))
                 {
                     PrestacionDocumento_MPE documento = pDocPrc.Seleccionar(codPrestacionEconomica, codTipoDocumento);
@@ -274,6 +276,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 using (PrestacionDocumentoPrc pDocPrc = new PrestacionDocumentoPrc(Motor))
                 {
                     decimal codPrestacionEconomica = Convert.ToDecimal(Request.Form["CodPrestacionEconomica"]);
+                    if (!ValidarPrestacionEmpleado(codPrestacionEconomica.ToString()))
+                        throw new ApplicationException($"No se encontró la prestación {codPrestacionEconomica}");
                     using (PrestacionEconomicaPrc peConPrc = new PrestacionEconomicaPrc(Motor))
                     {
                         PrestacionEconomica_MPE peActual = peConPrc.Seleccionar(codPrestacionEconomica);
@@ -306,10 +310,13 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoSP(decimal codPrestacionEconomica, decimal codTipoDocumento)
         {
             try
             {
+                if (!ValidarPrestacionEmpleado(codPrestacionEconomica.ToString()))
+                    throw new ApplicationException($"No se encontró un documento de la prestación {codPrestacionEconomica} con código {codTipoDocumento}");
                 using (PrestacionDocumentoPrc pDocPrc = new PrestacionDocumentoPrc(Motor))
                 {
                     PrestacionDocumento_MPE documento = pDocPrc.Seleccionar(codPrestacionEconomica, codTipoDocumento);
