@@ -716,6 +716,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         /// </summary>
         /// <param name="codBeneficiario"></param>
         /// <returns></returns>
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
@@ -816,6 +817,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         /// </summary>
         /// <param name="codTiempoCotizado"></param>
         /// <returns></returns>
+        [HttpPost]
         public JsonResult EliminarTiempoCotizado(decimal codTiempoCotizado)
         {
             try
