@@ -390,7 +390,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 
                     //Carga listas
                     CargarListaRadicacionPrevia(CodEmpleado, solicitudViewModel.CodTipoPrestacion);
-                    CargarListaSXMPrevia(CodEmpleado, solicitudViewModel.CodTipoPrestacion, solicitudViewModel.CodPrestacion);
+                    CargarListaSXMPrevia(CodEmpleado, solicitudViewModel.CodTipoTramite, solicitudViewModel.CodPrestacion);
 
                     CargarListaTipoCesantia();
 
@@ -425,7 +425,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 
                 //Carga listas
                 CargarListaRadicacionPrevia(CodEmpleado, solicitud.CodTipoPrestacion);
-                CargarListaSXMPrevia(CodEmpleado, solicitud.CodTipoPrestacion, solicitud.CodPrestacion);
+                CargarListaSXMPrevia(CodEmpleado, solicitud.CodTipoTramite, solicitud.CodPrestacion);
 
                 CargarListaTipoCesantia();
                 CargarListaMotivoCesantia(solicitud.CodTipoCesantia ?? 0);
