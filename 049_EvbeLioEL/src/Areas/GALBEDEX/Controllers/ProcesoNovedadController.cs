@@ -145,6 +145,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult Cancelar(decimal codNovedad)
         {
             try
