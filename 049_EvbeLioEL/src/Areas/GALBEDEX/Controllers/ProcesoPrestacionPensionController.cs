@@ -118,7 +118,9 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     procesoPrestacionPensionFiltro = procesoPrestacionPensionPrc.CargarProcesoPrestacionFiltro(procesoPrestacionPensionFiltro);
                 }
-                AgregarFallosAlFiltro(procesoPrestacionPensionFiltro);
+                bool prenderFallo = Motor.LeerConfiguracion2("PRENDERFALLO", "N") == "S";
+                if (prenderFallo)
+                    AgregarFallosAlFiltro(procesoPrestacionPensionFiltro);
             }
             catch (ApplicationException ex) { Mensajes.Agregar(ex.Message); MostrarMensajes(Mensajes); }
             catch (Exception ex) { MostrarMensajes(ex); }
@@ -202,6 +204,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         /// Cancela una prestación de pensión
         /// </summary>
         /// <param name="codCertificacion">Código de la certificación</param>
+        [HttpPost]
         public JsonResult Cancelar(decimal codCertificacion)
         {
             try
