@@ -404,6 +404,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumento(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
