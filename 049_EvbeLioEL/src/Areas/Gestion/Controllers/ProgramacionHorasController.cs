@@ -394,7 +394,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
             }
             catch (ApplicationException ex)
             {
-                return Json(new TRespuestaAccion<string, ApplicationException>("0", ex));
+                return Json(new TRespuestaAccion<string, string>("0", ex.Message));
             }
             catch (Exception ex)
             {
@@ -418,7 +418,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
             }
             catch (ApplicationException ex)
             {
-                return Json(new TRespuestaAccion<string, ApplicationException>("0", ex));
+                return Json(new TRespuestaAccion<string, string>("0", ex.Message));
             }
             catch (Exception ex)
             {
