@@ -433,7 +433,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
             }
             catch (ApplicationException ex)
             {
-                return Json(new { success = "0", responseText = ex }, JsonRequestBehavior.AllowGet);
+                return Json(new { success = "0", responseText = ex.Message }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
@@ -450,7 +450,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
                 programaciondetalle = prc.SeleccionarVista(Modelo);
                 programaciondetalle.CODESTADOEJECUCIONHORA = Modelo.CODESTADOEJECUCIONHORA;
             }
-            return PartialView("_ValidarAccionEjecucion");
+            return PartialView("_ValidarAccionEjecucion", programaciondetalle);
         }
 
         [HttpGet]
@@ -627,6 +627,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
                 using (ProgramacionHorasDetPrc prcProgramacionHorasDet = new ProgramacionHorasDetPrc(this.Motor))
                 {
                     await prcProgramacionHorasDet.GuardarDocumentos(CodFuncionalidad, ListaDato, Modelo.CODEMPLEADO, Modelo.CODPROGRAMACION, Modelo.CODPROGRAMACIONDET);
+                    programaciondetalle = prcProgramacionHorasDet.SeleccionarVista(new ProgramacionHorasDetFiltro { CODPROGRAMACION = Modelo.CODPROGRAMACION, CODPROGRAMACIONDET = Modelo.CODPROGRAMACIONDET });
                 }
                 using (ProgramacionHorasPrc prcProgramacionHoras = new ProgramacionHorasPrc(this.Motor))
                 {
@@ -831,7 +832,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
             }
             catch (ApplicationException ex)
             {
-                return Json(new { success = "0", responseText = ex }, JsonRequestBehavior.AllowGet);
+                return Json(new { success = "0", responseText = ex.Message }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
