@@ -188,6 +188,7 @@ namespace EvbeLio.EL.Areas.Gestion.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult Eliminar(ReporteNovedadDetFiltro Modelo)
         {
             try
