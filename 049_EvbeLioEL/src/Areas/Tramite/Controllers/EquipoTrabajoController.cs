@@ -406,6 +406,10 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
         public async Task<JsonResult> ActualizarEstadoReemplazoPC(decimal CodEmpleado, decimal CodEmpleadoPadre, DateTime FechaInicial, DateTime FechaFin, string Confirmado)
         {
             var resultado = new ResultadoT();
+            if (CodEmpleado != decimal.Parse(Motor.Certificado.Usuario))
+            {
+                return Json(new { respuesta = "0", Mensaje = "No está autorizado para confirmar esta solicitud." });
+            }
             try
             {
                 using (var prcOrganigrama = new EquipoTrabajoPrc(Motor, true))
