@@ -72,6 +72,8 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
 
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> GuardarTramiteAutorizacion(TramiteAutorizacionForm form)
         {
             try
@@ -242,6 +244,7 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
             }
         }
 
+        [NonAction]
         public string ObtenerEmailcodEmpleado(decimal codEmpleado)
         {
             using (GestionDePersonalPrc servicio = new GestionDePersonalPrc(this.Motor))
@@ -259,6 +262,7 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
             return UrlBaseHumanoEL.TrimEnd('/');
         }
 
+        [NonAction]
         public void ProcesarEnvioCorreo(string estado, string tipoTramite, decimal CODEMPLEADO)
         {
             string Asunto = "";
