@@ -71,6 +71,7 @@ namespace EvbeLio.EL
                                 {
                                     dgPeticiones.DataSource = dtSource;
                                     dgPeticiones.DataBind();
+                                    ViewState["RefValidada"] = sReferencia;
                                 }
                                 else
                                     Label1.Text = "No se ha encontrado informacion.";
@@ -300,6 +301,7 @@ namespace EvbeLio.EL
                         {
                             dgPeticiones.DataSource = dtSource;
                             dgPeticiones.DataBind();
+                            ViewState["RefValidada"] = txtNumReferencia.Text;
                         }
                         else
                             Label1.Text = "No se ha encontrado informacion.";
@@ -394,13 +396,14 @@ namespace EvbeLio.EL
 
         protected void dgPeticiones_RowEditing(object sender, GridViewEditEventArgs e)
         {
-            if (!string.IsNullOrWhiteSpace(txtNumReferencia.Text))
+            string sRefValidada = ViewState["RefValidada"] as string;
+            if (!string.IsNullOrWhiteSpace(sRefValidada))
             {
                 CrearConexion();
 
                 using (PeticionBD Datos = new PeticionBD(Motor))
                 {
-                    Datos.CargarFiltroPorReferencia(sEntidad, txtNumReferencia.Text);
+                    Datos.CargarFiltroPorReferencia(sEntidad, sRefValidada);
 
                     if (Datos.DataSourceFiltro != null && Datos.DataSourceFiltro.Rows.Count > 0)
                     {
@@ -409,7 +412,7 @@ namespace EvbeLio.EL
                         Response.Clear();
                         Response.BufferOutput = false;
                         Response.ContentType = "application/pdf";
-                        Response.AddHeader("Content-Disposition", "attachement;filename=" + HttpUtility.UrlEncode(txtNumReferencia.Text + "." + sFormato));
+                        Response.AddHeader("Content-Disposition", "attachement;filename=" + HttpUtility.UrlEncode(sRefValidada + "." + sFormato));
 
                         Datos.LeerArchivo(Response.OutputStream, Convert.ToInt64(Datos.DataSourceFiltro.Rows[0]["CodPeticion"]));
 
