@@ -64,7 +64,10 @@ namespace EvbeLio.EL.Controllers
         {
             base.OnException(filterContext);
             if (!filterContext.ExceptionHandled)
+            {
                 filterContext.Result = new RedirectResult("~/Default.aspx");
+                filterContext.ExceptionHandled = true;
+            }
         }
 
         public PartialViewResult MensajeValidacion()
