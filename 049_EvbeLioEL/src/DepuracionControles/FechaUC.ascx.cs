@@ -103,6 +103,7 @@ namespace EvbeLio.EL.DepuracionControles
             {
                 // Empty input returns empty. Invalid input also returns empty but leaves "Fecha
                 // Invalida" in Resultado, which is the only way to tell the two apart.
+                txtResultado.Text = string.Empty;
                 if (!string.IsNullOrEmpty(valor))
                 {
                     if (Validar.EsFecha(valor))
