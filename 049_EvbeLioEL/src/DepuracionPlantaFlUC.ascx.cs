@@ -83,7 +83,7 @@ namespace EvbeLio.EL
             {
 
                 UtilHG.EventoCatch(ex);
-                lblMensajes.Text = ex.ToString();
+                lblMensajes.Text = ex.Message;
             }
         }
 
