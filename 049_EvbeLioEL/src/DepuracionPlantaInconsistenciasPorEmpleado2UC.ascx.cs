@@ -387,7 +387,7 @@ namespace EvbeLio.EL
                                 break;
 
                             case "depuracioncontroles_checkuc_ascx":
-                                columna.ValorReportado = ((CheckUC)control).CheckActual.Trim();
+                                columna.ValorReportado = ((CheckUC)control).CheckReportado.Trim();
                                 break;
                         }
                     }
