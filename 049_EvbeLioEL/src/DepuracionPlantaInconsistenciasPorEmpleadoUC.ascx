@@ -142,7 +142,7 @@
 <asp:TextBox ID="txtObservacionRector" runat="server" />
 <asp:Label ID="lbObservacionesEntidad" runat="server" />
 <asp:Label ID="lbEstadoObservacionesSecretaria" runat="server" />
-<asp:Label ID="lbEmail" runat="server" />
+<asp:Label ID="lbEmail" runat="server" Text="@" />
 <asp:TextBox ID="txtEmail2_M" runat="server" />
 <asp:DropDownList ID="ddlCodEstadoCivil_O" runat="server" />
 <asp:DropDownList ID="ddlCodEstadoCivilEstado" runat="server" />

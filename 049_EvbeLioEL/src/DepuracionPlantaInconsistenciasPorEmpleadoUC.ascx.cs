@@ -292,8 +292,13 @@ namespace EvbeLio.EL
                     string strEmail2 = "";
                     if (txtEmail_M.Text != "")
                     {
-                        strEmail1 = txtEmail_M.Text.Substring(0, txtEmail_M.Text.IndexOf("@"));
-                        strEmail2 = txtEmail_M.Text.Substring(txtEmail_M.Text.IndexOf("@") + 1);
+                        if (txtEmail_M.Text.IndexOf("@") >= 0)
+                        {
+                            strEmail1 = txtEmail_M.Text.Substring(0, txtEmail_M.Text.IndexOf("@"));
+                            strEmail2 = txtEmail_M.Text.Substring(txtEmail_M.Text.IndexOf("@") + 1);
+                        }
+                        else
+                            strEmail1 = txtEmail_M.Text;
                     }
                     txtEmail_M.Text = strEmail1;
                     txtEmail2_M.Text = strEmail2;
@@ -1070,7 +1075,12 @@ namespace EvbeLio.EL
                                 case "txtDireccion_M":
                                     break;
                                 case "txtEmail_M":
-                                    break;
+                                    {
+                                        string strEmailCompleto = (txtEmail_M.Text == "" && txtEmail2_M.Text == "") ? "" : txtEmail_M.Text + lbEmail.Text + txtEmail2_M.Text;
+                                        if (!strEmailCompleto.Equals(txtEmail_O.Text))
+                                            Valor = true;
+                                        continue;
+                                    }
                                 case "txtCodProfesion_M":
                                     break;
                                 case "txtFechaIngresoEmpresa_M":
@@ -1448,6 +1458,8 @@ namespace EvbeLio.EL
 
         private void ddlCodNivelEducacion_M_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (ddlCodNivelEducacion_M.SelectedValue == "")
+                return;
             decimal value = decimal.Parse(ddlCodNivelEducacion_M.SelectedValue);
             if (value < 5 || value == 10 || value == 12)
             {
