@@ -316,6 +316,9 @@ namespace EvbeLio.EL
                                 depuracionColumna.ValorReportado = ((BotonUC)control).TextReportado.Trim();
                                 depuracionColumna.Resultado = ((BotonUC)control).Resultado;
                                 break;
+                            case "depuracioncontroles_checkuc_ascx":
+                                depuracionColumna.ValorReportado = ((CheckUC)control).CheckReportado;
+                                break;
                         }
                     }
                 }
