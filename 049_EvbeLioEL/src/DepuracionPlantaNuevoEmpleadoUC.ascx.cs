@@ -328,12 +328,20 @@ namespace EvbeLio.EL
         #region txtCodProfesion_M_TextChanged
         private void txtCodProfesion_M_TextChanged(object sender, System.EventArgs e)
         {
-            using (EvbeLio.PP.BD.ClasesGeneralesBD clClasesGeneralesBD = new EvbeLio.PP.BD.ClasesGeneralesBD(obMotor))
+            try
             {
-                if (this.txtCodProfesion_M.Text != "")
-                    this.txtProfesion_M.Text = clClasesGeneralesBD.ValidaProfesion(Convert.ToDecimal(txtCodProfesion_M.Text));
-                else
-                    this.txtProfesion_M.Text = "";
+                using (EvbeLio.PP.BD.ClasesGeneralesBD clClasesGeneralesBD = new EvbeLio.PP.BD.ClasesGeneralesBD(obMotor))
+                {
+                    if (this.txtCodProfesion_M.Text != "")
+                        this.txtProfesion_M.Text = clClasesGeneralesBD.ValidaProfesion(Convert.ToDecimal(txtCodProfesion_M.Text));
+                    else
+                        this.txtProfesion_M.Text = "";
+                }
+            }
+            catch (Exception ex)
+            {
+                UtilHG.EventoCatch(ex);
+                lblMensajes.Text = ex.Message;
             }
         }
         #endregion
