@@ -526,7 +526,7 @@ namespace EvbeLio.EL
             {
                 CodReporte = urBD.VerificarCodReporte(decimal.Parse(lstReportes.SelectedValue), decimal.Parse(Session["Usuario"].ToString()));
             }
-            string Peticion = "<?xml version='1.0' encoding='ISO-8859-1' ?>\r\n             <PeticionReporte>" + String.Format("<CodReporte>{0}</CodReporte>", CodReporte) + String.Format("<Formato>{0}</Formato>", "PDF") + "<Params>" + Campo + "</Params></PeticionReporte>";
+            string Peticion = "<?xml version='1.0' encoding='ISO-8859-1' ?>\r\n             <PeticionReporte>" + String.Format("<CodReporte>{0}</CodReporte>", CodReporte) + String.Format("<Formato>{0}</Formato>", (ddlFormato.Items.Count > 0 && ddlFormato.SelectedValue != "") ? ddlFormato.SelectedValue : "PDF") + "<Params>" + Campo + "</Params></PeticionReporte>";
 
             sTipo = bdReporte.TipoReporte(int.Parse(lstReportes.SelectedValue), "N");
             decimal Peso = bdReporte.Peso(int.Parse(lstReportes.SelectedValue));
