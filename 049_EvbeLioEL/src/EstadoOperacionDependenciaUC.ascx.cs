@@ -311,7 +311,7 @@ namespace EvbeLio.EL
 					using(EstadoOperacionDependenciaPrc oEstadoOperacionDependenciaPrc = new EstadoOperacionDependenciaPrc(Motor))
 					{
 						dCodBoletinActual = oEstadoOperacionDependenciaPrc.CodBoletinActivo();
-						CargarDetalle(dCodBoletinActual, Motor.Certificado.Entidad, Decimal.Parse(Motor.Certificado.Usuario));										
+						CargarDetalle(dCodBoletinActual, Motor.Certificado.Entidad, oEstadoOperacionDependenciaPrc.EmpleadoTipo == "R" ? Decimal.Parse(Motor.Certificado.Usuario) : -1);
 					}
 				}
 			}
