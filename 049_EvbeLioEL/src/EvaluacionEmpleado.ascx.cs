@@ -681,6 +681,8 @@ namespace EvbeLio.EL
             catch (Exception ex)
             {
                 EVROLIN.HG.Comun.UtilHG.EventoCatch(ex);
+                lblMensajes.Text = ex.Message;
+                lblMensajes.ForeColor = System.Drawing.Color.Red;
             }    
         }
 
