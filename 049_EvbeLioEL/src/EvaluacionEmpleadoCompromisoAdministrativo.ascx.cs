@@ -1391,7 +1391,9 @@ namespace EvbeLio.EL
                         
                         using (EvalEmpleadoCompromisoBD objEEC = new EvalEmpleadoCompromisoBD(Motor))
                         {
-                            dCalificacionAcumulada = objEEC.Get_MaximaCalificacionSecuencia(decimal.Parse(Page.Request.Params["CodEvaluacion"]), decimal.Parse(Page.Request.Params["CodEmpleado"])) - decimal.Parse(sCalificacion);
+                            decimal dCalificacionAnt;
+                            decimal.TryParse(txtCalificacionAntLaboral.Text, out dCalificacionAnt);
+                            dCalificacionAcumulada = objEEC.Get_MaximaCalificacionSecuencia(decimal.Parse(Page.Request.Params["CodEvaluacion"]), decimal.Parse(Page.Request.Params["CodEmpleado"])) - dCalificacionAnt;
                             dPuntajeAcumulado = objEEC.Get_MaximaPuntajeSecuencia(decimal.Parse(Page.Request.Params["CodEvaluacion"]), decimal.Parse(Page.Request.Params["CodEmpleado"]), decimal.Parse(Page.Request.Params["Secuencia"])) - decimal.Parse(txtPuntajeAnt.Text);
                         }
 
@@ -1720,7 +1722,7 @@ namespace EvbeLio.EL
                                         }
 
                                     decimal codigoMaj = decimal.Parse(Motor.LeerConfiguracion(6087, "0"));
-                                    if (ddlMotivoAjuste.SelectedValue.ToString() != codigoMaj.ToString())
+                                    if (iAnoFecha >= 2017 && ddlMotivoAjuste.SelectedValue.ToString() != codigoMaj.ToString())
                                     {
                                         if (txtFechaAjuste.Text == "")
                                             throw new ApplicationException("La fecha de ajuste no es válida");
