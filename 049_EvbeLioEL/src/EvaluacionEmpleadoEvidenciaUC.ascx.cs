@@ -170,8 +170,8 @@ namespace EvbeLio.EL
             Response.Redirect("Default.aspx?IdControl=EvaluacionEmpleadoCompromisoAdministrativoUC"
                  + "&Modo=U"
                  + "&CodEvaluacion=" + dCodEvaluacion
-                 + "&CodEmpleado= " + dCodEmpleado
-                 + " &Secuencia=" + dSecuencia
+                 + "&CodEmpleado=" + dCodEmpleado
+                 + "&Secuencia=" + dSecuencia
                  + "&dCodCompromiso=" + dCodigoCompromiso);
         }
 
@@ -244,10 +244,9 @@ namespace EvbeLio.EL
                 object pdCodTipo = DBNull.Value;
                 // Tipo is optional: an empty box sends DBNull, and any other text is parsed as a
                 // decimal.
-                if (txtCodTipo.Text != "") pdCodTipo = decimal.Parse(txtCodTipo.Text);
-
                 try
                 {
+                    if (txtCodTipo.Text != "") pdCodTipo = decimal.Parse(txtCodTipo.Text);
                     // The mode is read again from the query string, because sModo set during the
                     // first load is not kept across the postback.
                     if (Page.Request.QueryString["sModo"].ToString() == "I")
