@@ -194,7 +194,7 @@ namespace EvbeLio.EL
                             if (chkContinuarInsertando.Checked)
                             {
                                 txtFecha.Text = "";
-                                ddlTipo.Text = "";
+                                ddlTipo.SelectedIndex = ddlTipo.Items.IndexOf(ddlTipo.Items.FindByValue(""));
                                 txtObservaciones.Text = "";
                                 chkContinuarInsertando.Checked = false;
                                 lblMensajes.Text = "Datos guardados";
