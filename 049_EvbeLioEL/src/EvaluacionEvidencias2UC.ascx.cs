@@ -63,6 +63,7 @@ namespace EvbeLio.EL
                     sCodEvidenciaTipo = Encriptar.Desencripta(Page.Request["CodEvidenciaTipo"]);
                     ddlCodEvidenciaTipo.SelectedValue = sCodEvidenciaTipo;
                     hdCodSecuenciaEvaluacion.Value = sCodEvidencia;
+                    if (!Page.IsPostBack)
                     using (EvaluacionEvidencias2BD oEvidencias = new EvaluacionEvidencias2BD(Motor))
                     {
                         oEvidencias.Seleccionar(sCodEvaluacion, sCodEmpleado, sCodEvidencia, sCodEvidenciaTipo);
