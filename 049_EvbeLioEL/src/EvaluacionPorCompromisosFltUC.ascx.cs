@@ -197,6 +197,7 @@ namespace EvbeLio.EL
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.ToString());
+                lblMensajes.Text = EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch((EVROLIN.HG.BD.Motor)Motor, ex, "ED", "FiltroAdministrativo");
             }
         }
         private string sCodEmpledoResponsable
