@@ -503,8 +503,12 @@ namespace EvbeLio.EL
 
 				LinkButton lnkEliminar = (LinkButton) e.Item.Cells[2].FindControl( "cmdEliminar" );
 				lnkEliminar.Enabled = false;
-				lnkEliminar.Attributes.Add( "onclick", Scripts.ConfimarEliminarIl() );
-				lnkEliminar.Enabled = true;
+				decimal dCalificacionEvaluacion = ( txtCalificacionEvaluacion.Text == "" ? 0 : decimal.Parse( txtCalificacionEvaluacion.Text ) );
+				if (txtEstadoEval.Text == "A" && dCalificacionEvaluacion == 0)
+				{
+					lnkEliminar.Attributes.Add( "onclick", Scripts.ConfimarEliminarIl() );
+					lnkEliminar.Enabled = true;
+				}
 			}
 
 		}
@@ -1113,12 +1117,12 @@ namespace EvbeLio.EL
 
 						ddlEstado.SelectedIndex = ddlEstado.Items.IndexOf( ddlEstado.Items.FindByValue( Row.Estado.ToString() ) );
 
-						if (Row.Estado.ToString() != "V" && Row.Estado.ToString() != "P")
+						CargarDataGridUnidades();
+
+						if (Row.Estado.ToString() != "V" && Row.Estado.ToString() != "P" || txtEstadoEval.Text == "H")
 						{
 							btnNuevaUnidad.Enabled = false;
 						}
-
-						CargarDataGridUnidades();
 						CargarDataGridSeguimiento();
 						CargarDataGridRecurso();
 						if (iAnoFecha < 2017)
@@ -1431,7 +1435,7 @@ namespace EvbeLio.EL
 
 									#region CodigoOtraUnidad
 									decimal CodMotivo = objEvalEmpleado.ObtenerCodEvaluacionMotivo( decimal.Parse( Page.Request.Params["CodEvaluacion"] ), decimal.Parse( Page.Request.Params["CodEmpleado"] ), decimal.Parse( Page.Request.Params["Secuencia"] ) );
-									decimal CodOtraUnidad = decimal.Parse( Motor.LeerConfiguracion( 6089, "0" ).ToString() );
+									decimal CodOtraUnidad = decimal.Parse( Motor.LeerConfiguracion( 6088, "0" ).ToString() );
 									if (CodMotivo != CodOtraUnidad)
 									{
 										if (PuntajeComparacion != 100)
@@ -1686,7 +1690,7 @@ namespace EvbeLio.EL
 				iMesFechaUltEval = sFechaUltimaEval.Month;
 				AnoFecha = Fecha.Year - sFechaUltimaEval.Year;
 
-				if (AnoFecha > 0)
+				if (AnoFecha * 12 + Fecha.Month - sFechaUltimaEval.Month > 3)
 				{
 					return true;
 				}
@@ -1851,7 +1855,7 @@ namespace EvbeLio.EL
 									}
 									else
 									{
-										decimal Codigo = decimal.Parse( Motor.LeerConfiguracion( 1078, "" ) );
+										decimal Codigo = decimal.Parse( Arrayval );
 										if (nCodigoCargoEmpresa == decimal.Parse( Arrayval ) && nCodigoNivelContratacion == 4)
 										{
 											txtVinculacionDet.Text = dVinculacionDet.ToString();
