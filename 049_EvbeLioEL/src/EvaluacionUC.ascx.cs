@@ -606,7 +606,7 @@ namespace EvbeLio.EL
         {
             DateTime FechaValidacionEv = new DateTime();
             FechaValidacionEv = new DateTime();
-            if (!string.IsNullOrEmpty(txtFechaIni.Text))
+            if (!string.IsNullOrEmpty(txtFechaIni.Text) && Validar.EsFecha(txtFechaIni.Text))
             {
                 FechaValidacionEv = DateTime.Parse(txtFechaIni.Text);
             }
