@@ -123,6 +123,7 @@ namespace EvbeLio.Web
             if (Page.IsPostBack)
             {
                 dtgBuscar.CurrentPageIndex = e.NewPageIndex;
+                txtFiltro.Text = txtFiltro.Text.Replace(@"'", "");
 
                 CargarDataGrid();
             }

@@ -107,6 +107,7 @@ namespace EvbeLio.Web
             if (this.IsPostBack)
             {
                 dtgBuscar.CurrentPageIndex = e.NewPageIndex;
+                txtFiltro.Text = txtFiltro.Text.Replace("'", "");
                 CargarDataGrid();
             }
         }
