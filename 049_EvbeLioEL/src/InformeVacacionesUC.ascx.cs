@@ -250,6 +250,7 @@ namespace EvbeLio.EL
         {
             this.CargarDatosVacacionesDisfrutadas(NumVinculacion);
             this.CargarDatosVacacionesPendientes(NumVinculacion);
+            this.CargarDatosVacacionesAplazadas(NumVinculacion);
             this.CargarDatosVacacionesRetiro(NumVinculacion);
             this.MostrarPaneles();
         }
@@ -305,6 +306,8 @@ namespace EvbeLio.EL
             this.dgVacacionesDisfrutadas.DataBind();
             this.dgVacacionesPendientes.DataSource = null;
             this.dgVacacionesPendientes.DataBind();
+            this.dgVacacionesAplazadas.DataSource = null;
+            this.dgVacacionesAplazadas.DataBind();
             this.dgVacacionesRetiro.DataSource = null;
             this.dgVacacionesRetiro.DataBind();
         }
@@ -313,6 +316,7 @@ namespace EvbeLio.EL
         {
             this.pnlDisfrutadas.Visible = true;
             this.pnlPendientes.Visible = true;
+            this.pnlAplazadas.Visible = true;
             this.pnlRetiro.Visible = true;
         }
 
