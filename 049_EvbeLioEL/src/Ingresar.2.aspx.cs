@@ -231,7 +231,8 @@ namespace EvbeLio.EL
                 }
                 catch (Exception error)
                 {
-                    Response.Write(sUsuario + "-" + sEntidad.ToString() + "\nError intentando SSO. \n" + error.ToString());
+                    UtilHG.EventoCatch(error);
+                    Response.Write("Error intentando SSO.");
                     Response.End();
                 }
             }
