@@ -798,6 +798,10 @@ namespace EvbeLio.EL
                     origenDestino.Remove(item);
                     gvOrigenDestino.DataSource = origenDestino;
                     gvOrigenDestino.DataBind();
+                    CalcularViaticoValorExistente();
+                    CalcularValorDia();
+                    if (prcClasesGenerales.Configuracion(Config.VlrDiaIgualVlrTotal, "1") == "1")
+                        CalcularValorTotal();
                 }
             }
             catch (Exception ex)
