@@ -442,6 +442,8 @@ namespace EvbeLio.EL
                                         {
                                             this.pnlReportes.Visible = false;
                                         }
+                                        bMostrarReportes = false;
+                                        bMostrarReporteNovedades = false;
                                     }
                                 }
                             }
@@ -1328,6 +1330,7 @@ namespace EvbeLio.EL
             {
                 System.Web.Security.FormsAuthentication.SignOut();
                 System.Web.Security.FormsAuthentication.RedirectToLoginPage();
+                Response.End();
             }
             else
                 this.obMotor = new Motor((EVROLIN.HG.BD.Certificado)Page.Session["Certificado"]);
