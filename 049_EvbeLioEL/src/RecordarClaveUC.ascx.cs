@@ -164,7 +164,8 @@ namespace EvbeLio.EL
                 }
                 catch (Exception Ex)
                 {
-                    Response.Write(sUsuario + "-" + sEntidad + "\nError intentando SSO. \n" + Ex.ToString());
+                    UtilHG.EventoCatch(Ex);
+                    Response.Write(Server.HtmlEncode(sUsuario) + "-" + Server.HtmlEncode(sEntidad) + "\nError intentando SSO.");
                     Response.End();
                 }
                 #endregion
