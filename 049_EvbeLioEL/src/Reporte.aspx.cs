@@ -114,7 +114,7 @@ namespace EvbeLio.EL
                             objPdf.CombinarPlantilla(sPlantillaPDF, VariablesPdf, dt, MemoryStream);
                             Response.Clear();
                             Response.ContentType = "application/pdf";
-                            Response.OutputStream.Write(MemoryStream.GetBuffer(), 0, MemoryStream.GetBuffer().Length);
+                            Response.BinaryWrite(MemoryStream.ToArray());
                             Response.OutputStream.Flush();
                             MemoryStream.Close();
                             Motor.Auditoria.Pista(Motor.Certificado.Usuario, "EL", "Reporte" + CodReporte.ToString(), "E");
