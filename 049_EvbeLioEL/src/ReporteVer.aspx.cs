@@ -49,7 +49,8 @@ namespace EvbeLio.EL
                 "<br><b>Mensaje: </b>" + HttpUtility.HtmlEncode(objErr.Message.ToString()) +
                 "<br><b>Pila de seguimiento:</b><br>" + HttpUtility.HtmlEncode(objErr.StackTrace.ToString());
 
-            Response.Write(err.ToString());
+            System.Diagnostics.Trace.TraceError(err.ToString());
+            Response.Write("<b>Error. </b><hr><br><br>");
             Server.ClearError();
         }
 
@@ -147,6 +148,7 @@ namespace EvbeLio.EL
             Response.Clear();
             Server.ScriptTimeout = 3600;
             Response.BufferOutput = false;
+            Response.ContentType = ContentTypeSegunFormato(Formato);
             Response.AddHeader("Content-Disposition", attachment + "filename=\"" + NombreArchivo + "_" + TipoArchivo + "." + Formato + "\"");
             objPetX.LeerArchivoFormato(Response.OutputStream, CodPeticion, TipoArchivo);
             Response.OutputStream.Flush();
