@@ -331,7 +331,8 @@ namespace EvbeLio.EL
                                 {
                                     txtParametro.Text = Session["Usuario"].ToString();
                                     txtParametro.ReadOnly = true;
-                                    btnParametro.Enabled = false;
+                                    if (btnParametro != null)
+                                        btnParametro.Enabled = false;
                                 }
                                 //Si el cod parámetro es 3 y 4, la fecha se selecciona
                                 else
@@ -357,7 +358,8 @@ namespace EvbeLio.EL
                                 {
                                     txtParametro.Text = Session["Usuario"].ToString();
                                     txtParametro.ReadOnly = true;
-                                    btnParametro.Enabled = false;
+                                    if (btnParametro != null)
+                                        btnParametro.Enabled = false;
                                 }
                             }
 
@@ -637,7 +639,7 @@ namespace EvbeLio.EL
                     }
                     tbParametros.Rows.Add(tr);
                 }
-                if (row["ControlVisual"].ToString() == "btn")
+                if (row["ControlVisual"].ToString() == "btn" && MostrarParametro(row["Parametro"].ToString()))
                 {
                     btnParametro.Attributes.Add("onclick",
                         EVROLIN.HG.Web.BuscarJs.BuscarConPostBackIl(row.Tabla, ((lstReportes.SelectedValue == "10373" || lstReportes.SelectedValue == "10374") ? "DISTINCT " + row.CodigoCampo : row.CodigoCampo), row.DescripcionCampo, sCondicion,
