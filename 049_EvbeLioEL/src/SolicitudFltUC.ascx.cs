@@ -71,13 +71,19 @@ namespace EvbeLio.EL
         protected void btnBuscar_Click(object sender, System.EventArgs e)
         {
             decimal CodSolicitud;
-            // 0 stands for a blank field. Non-numeric text makes decimal.Parse throw, and nothing
-            // here catches it.
+            // 0 stands for a blank field. Non-numeric text shows a message and stops the search.
             CodSolicitud = 0;
             decimal CodSolicitudTipo;
             CodSolicitudTipo = 0;
+            lblMensaje.Text = "";
             if (txtCodSolicitud.Text != "")
-                CodSolicitud = decimal.Parse(txtCodSolicitud.Text);
+            {
+                if (!decimal.TryParse(txtCodSolicitud.Text, out CodSolicitud))
+                {
+                    lblMensaje.Text = "El código de solicitud debe ser numérico.";
+                    return;
+                }
+            }
 
             if (ddlSolicitudTipo.SelectedItem.Value != "")
                 CodSolicitudTipo = decimal.Parse(ddlSolicitudTipo.SelectedItem.Value);
