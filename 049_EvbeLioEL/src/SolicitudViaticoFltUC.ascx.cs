@@ -198,8 +198,8 @@ namespace EvbeLio.EL
                 {
                     decimal codSolicitudViatico = Convert.ToDecimal(e.Item.Cells[4].Text);
                     // Opens the change page when the request is in process, or for any request
-                    // when the setting returns "S"; otherwise the click does nothing visible.
-                    if (prcSolicitudViatico.EsSolicitudEnProceso(codSolicitudViatico) || prcClasesGenerales.Configuracion(Config.ViaticosSolicitudViaticoFltModificarSolicitarAdicionSoloSolicitudEnProceso, "N") == "S")
+                    // when the setting does not return "S"; otherwise the click does nothing visible.
+                    if (prcSolicitudViatico.EsSolicitudEnProceso(codSolicitudViatico) || prcClasesGenerales.Configuracion(Config.ViaticosSolicitudViaticoFltModificarSolicitarAdicionSoloSolicitudEnProceso, "N") != "S")
                     {
                         Session["Navegar"] = new Navegar(enumModoNavegar.Pasar, Request.Url.PathAndQuery);
                         Response.Redirect("Default.aspx?IdControl=ModificarViaticoUC&CodSolicitudViatico=" + codSolicitudViatico);
