@@ -141,7 +141,7 @@ namespace EvbeLio.EL
 
                 lblObjetoGasto.Text = prcClasesGenerales.ObtenerEtiqueta("VTSolicitudObjetoGasto", "Objeto Gasto");
 
-                if (modo.Equals("U")) HabilitarXModoSolicitud();
+                if (modo.Equals("U") && !prcSolicitudViatico.EsHistorico) HabilitarXModoSolicitud();
             }
             catch (Exception eCatch)
             {
@@ -806,7 +806,7 @@ namespace EvbeLio.EL
                         );
                 else
                     prcSolicitudViatico.Insertar(
-                        Convert.ToDecimal(txtCodEmpleado.Text),
+                        codEmpleado,
                         Convert.ToDecimal(ddlObjetoGasto.SelectedValue),
                         objetoGastoOtro,
                         dIni,
@@ -989,6 +989,10 @@ namespace EvbeLio.EL
 
                     gvOrigenDestino.DataSource = lstOrigenDestino;
                     gvOrigenDestino.DataBind();
+
+                    CalcularViaticoValorExistente();
+                    CalcularValorDia();
+                    if (prcClasesGenerales.Configuracion(Config.SolicitudesValorViaticoCero, "1") == "1") CalcularValorTotal();
                 }
             }
             catch (Exception eCatch)
