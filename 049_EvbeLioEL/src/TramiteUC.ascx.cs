@@ -45,6 +45,10 @@ namespace EvbeLio.EL
             {
                 CargarTramites();
             }
+            else if (ViewState["IDControl"] != null)
+            {
+                CargarUserControl((string)ViewState["IDControl"]);
+            }
         }
 
         /// <summary>
@@ -55,7 +59,10 @@ namespace EvbeLio.EL
         {
             // The name is turned into a control file next to this one, so "SolicitudViaticoFltUC"
             // loads "SolicitudViaticoFltUC.ascx".
-            pnlTramiteUserControl.Controls.Add(LoadControl(IDControl + ".ascx"));
+            System.Web.UI.Control control = LoadControl(IDControl + ".ascx");
+            control.ID = IDControl;
+            pnlTramiteUserControl.Controls.Add(control);
+            ViewState["IDControl"] = IDControl;
         }
 
         /// <summary>
@@ -68,6 +75,7 @@ namespace EvbeLio.EL
             string nombreIDControl = "";
             //Se carga el user control que quiere cargar
             pnlTramiteUserControl.Controls.Clear();
+            ViewState.Remove("IDControl");
             // Value 1 loads SolicitudViaticoFltUC. Value 0 shows an alert and returns, which
             // leaves the panel empty after the Clear above.
             switch (Convert.ToInt32(ddlCodtramiteTipo.SelectedItem.Value))
