@@ -1,4 +1,7 @@
+using System;
+using System.Data;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using EvbeLio.BS.BD;
 using Xunit;
@@ -39,6 +42,76 @@ namespace EvbeLio.Tests.BSBD
             string log = Path.Combine(directorio, "datosSalida.txt");
             Assert.Equal("1&0&1&" + log, resultado);
             Assert.Contains(mensaje, File.ReadAllLines(log));
+        }
+
+        // With the tab separator a space inside a field is no separator: "A B" stays the code, so the
+        // check reaches the third field.
+        [Fact]
+        public void ProcesarArchivo_con_tabulador_no_corta_en_los_espacios()
+        {
+            string directorio = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(directorio);
+            string archivo = Path.Combine(directorio, "datos.txt");
+            File.WriteAllText(archivo, "A B\t2020\t12a\n");
+
+            CrearSinMotor().ProcesarArchivo(1, archivo, "\t");
+
+            Assert.Contains("Linea 1: Campo Matricula no tiene el formato correcto",
+                File.ReadAllLines(Path.Combine(directorio, "datosSalida.txt")));
+        }
+    }
+
+    public class ArchivoInstitucionesBDTests
+    {
+        // A tab-separated line whose name and address hold spaces keeps its 14 columns: only the
+        // last one (Zona, not a number) is refused.
+        [Fact]
+        public void ProcesarArchivo_con_tabulador_no_corta_en_los_espacios()
+        {
+            string directorio = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(directorio);
+            string archivo = Path.Combine(directorio, "datos.txt");
+            File.WriteAllText(archivo, "C1\tColegio Central\tCalle 1\t555\tA\tP\tS\tC0\tA\tM\tN\tN\tN\tX\n");
+
+            var bd = (ArchivoInstitucionesBD)RuntimeHelpers.GetUninitializedObject(typeof(ArchivoInstitucionesBD));
+            bd.ProcesarArchivo(1, archivo, "\t");
+
+            Assert.Contains("Linea 1: El campo 13  Zona No contiene un formato numerico ",
+                File.ReadAllLines(Path.Combine(directorio, "datosSalida.txt")));
+        }
+    }
+
+    // Commands built on a Motor for SQL Server at 127.0.0.1 (nothing listens there).
+    public class ComandosBSTests
+    {
+        private static IDbCommand Comando(object bd, string campo)
+        {
+            return (IDbCommand)bd.GetType().GetField(campo, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bd);
+        }
+
+        [Fact]
+        public void Valor_ejecutado_del_contrato_no_repite_parametros()
+        {
+            using (var bd = new ContratoBD(SinServidor.NuevoMotor()))
+            {
+                Assert.ThrowsAny<Exception>(() => bd.ObtenerValorEjecutado("7", 1m));
+                Assert.ThrowsAny<Exception>(() => bd.ObtenerValorEjecutado("7", 1m));
+                Assert.Equal(2, Comando(bd, "dcSelDatos").Parameters.Count);
+            }
+        }
+
+        [Fact]
+        public void Plan_de_bienestar_se_inserta_en_el_nivel_que_actualizan_y_borran()
+        {
+            // The session user is "humano", whom the permission check lets through without a query.
+            var motor = SinServidor.NuevoMotor();
+            motor.Certificado.Usuario = "humano";
+            using (var bd = new PlanBienestarBD(motor))
+            {
+                Assert.ThrowsAny<Exception>(() => bd.Insertar(5m, "Plan", DateTime.Today, DateTime.Today, "A", "0"));
+                var nivel = (IDataParameter)Comando(bd, "dcIns").Parameters["@CodNivel"];
+                Assert.Equal(1, Convert.ToInt32(nivel.Value));
+            }
         }
     }
 }
