@@ -162,6 +162,9 @@ namespace EVROLIN.HG.BD
                 case EnumTipoBD.Oracle:
                     return "TO_CHAR(" + Campo + ", " + Cadena(sFormato) + ")";
                 case EnumTipoBD.SqlServer:
+                    int iEstilo;
+                    if (Formato == null && !int.TryParse(sFormato, out iEstilo))
+                        return "FORMAT(" + Campo + ", " + Cadena(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + ")";
                     return "Convert(varchar," + Campo + ", " + sFormato + ")";
             }
             return "Error en funcion BD.Sql";
@@ -355,7 +358,7 @@ namespace EVROLIN.HG.BD
             switch (oCertificado.TipoBD)
             {
                 case EnumTipoBD.Oracle:
-                    return "TO_INT(" + Campo + ")";
+                    return "CEIL(" + Campo + ")";
                 case EnumTipoBD.SqlServer:
                     return "CEILING(" + Campo + ")";
             }
@@ -963,7 +966,7 @@ namespace EVROLIN.HG.BD
             string[] sDatos;
             string sResultado = "";
 
-            sDatos = Dato.ToUpper().Split(" ".ToCharArray());
+            sDatos = Dato.ToUpper().Replace("'", "''").Split(" ".ToCharArray());
             for (int i = 0; i <= sDatos.Length - 1; i++)
             {
                 sResultado = sResultado + "Descripcion like '*" + sDatos[i] + "*'";

@@ -181,6 +181,9 @@ namespace FendaNo.BD.HG.TO
                 case EnumTipoBD.Oracle:
                     return "TO_CHAR(" + Campo + ", " + Cadena(formatoAUsar) + ")";
                 case EnumTipoBD.SqlServer:
+                    int iEstilo;
+                    if (Formato == null && !int.TryParse(formatoAUsar, out iEstilo))
+                        return "FORMAT(" + Campo + ", " + Cadena(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + ")";
                     return "Convert(varchar," + Campo + ", " + formatoAUsar + ")";
             }
 
@@ -331,7 +334,7 @@ namespace FendaNo.BD.HG.TO
             switch (oCertificado.TipoBD)
             {
                 case EnumTipoBD.Oracle:
-                    return "TO_INT(" + Campo + ")";
+                    return "CEIL(" + Campo + ")";
                 case EnumTipoBD.SqlServer:
                     // CEILING rounds up, so 2.1 becomes 3.
                     return "CEILING(" + Campo + ")";
