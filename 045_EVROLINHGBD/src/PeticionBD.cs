@@ -266,12 +266,12 @@ namespace EVROLIN.HG.BD {
 					// On Oracle the statement deletes through the inline view that follows. Other
 					// engines wrap the same query in DELETE ... WHERE EXISTS. Either way, the
 					// closing ") )" must balance the NOT IN list and the outer subquery.
-					cm.CommandText = Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "Delete " : "DELETE PeticionArchivo_TH where exists "; 
+					cm.CommandText = Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "Delete " : "DELETE PA FROM PeticionArchivo_TH PA where exists "; 
 					cm.CommandText += " (  Select *"
 						+"    FROM PeticionArchivo_TH "
 						+"   INNER JOIN Peticion_TH P ON P.CODPETICION = PeticionArchivo_TH.CODPETICION "
 						+"    LEFT JOIN Reporte_TH R ON R.CodReporte = P.CodReporte "
-						+"   where PeticionArchivo_TH.CodPeticion = P.CodPeticion "
+						+"   where PeticionArchivo_TH.CodPeticion = P.CodPeticion " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "" : "and PA.CodPeticion = P.CodPeticion ")
 						+"   and p.CodConexion =" + Motor.CrearParam(cm,"CodConexion")
 						+"   and ((R.TIEMPOVIGENCIA IS NOT NULL AND P.Fecha < " + Motor.Sql.Now() + " - R.TIEMPOVIGENCIA) OR "
 							  +"       (R.CODMODULO = 'EL' AND R.TIEMPOVIGENCIA IS NULL AND P.FECHA < " + Motor.CrearParam(cm,"FechaCorteEL",FechaCorteEL)+") OR "
@@ -313,7 +313,7 @@ namespace EVROLIN.HG.BD {
 					cm.CommandText += " ( Select *" 
 						+" from Peticion_TH P " 
 						+"   LEFT JOIN Reporte_TH R ON R.CodReporte = P.CodReporte "
-						+" where P.CodConexion =" + Motor.CrearParam(cm,"CodConexion")
+						+" where " + (Motor.Certificado.TipoBD == EnumTipoBD.Oracle ? "" : "P.CodPeticion = Peticion_TH.CodPeticion and ") + "P.CodConexion =" + Motor.CrearParam(cm,"CodConexion")
 						+" and ((R.TIEMPOVIGENCIA IS NOT NULL AND P.Fecha < " + Motor.Sql.Now() + " - R.TIEMPOVIGENCIA) OR "
 						+"       (R.CODMODULO = 'EL' AND R.TIEMPOVIGENCIA IS NULL AND P.FECHA < " + Motor.CrearParam(cm,"FechaCorteEL",FechaCorteEL) + ") OR "
 						+"       ((R.CODMODULO <> 'EL' OR R.CODMODULO IS NULL) AND R.TIEMPOVIGENCIA IS NULL AND P.FECHA < " + Motor.CrearParam(cm,"FechaCorteWeb",FechaCorteWeb) + ")) "
