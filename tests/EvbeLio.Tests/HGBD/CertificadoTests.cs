@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
 using EVROLIN.HG.BD;
 using Xunit;
 
@@ -29,6 +32,64 @@ namespace EvbeLio.Tests.HGBD
             certificado.Reconfigurar("u2", "p2", "Data Source=127.0.0.1;Initial Catalog=entidad", EnumProveedorBD.SqlClient, EnumTipoBD.SqlServer);
 
             Assert.Equal("Data Source=127.0.0.1;Initial Catalog=entidad;User id=u2;password=p2", certificado.CadenaConexion);
+        }
+
+        // A filtered load with a maximum on SQL Server puts TOP after DISTINCT.
+        [Fact]
+        public void TopeFiltro_pone_Top_despues_de_DISTINCT()
+        {
+            Motor motor = SinServidor.NuevoMotor();
+            IDbCommand dc = motor.CrearCommand(motor.CrearConnection());
+            dc.CommandText = "SELECT DISTINCT CODEMPLEADO FROM EMPLEADO_TPP";
+
+            motor.TopeFiltro(dc, 5);
+
+            Assert.StartsWith("SELECT DISTINCT Top 5 ", dc.CommandText);
+        }
+
+        // A search text with an apostrophe gives a filter that the DataView accepts.
+        [Fact]
+        public void DividirParaDataView_acepta_apostrofes()
+        {
+            DataTable tabla = new DataTable();
+            tabla.Columns.Add("Descripcion");
+            tabla.Rows.Add("D'ANGELO PEREZ");
+            tabla.Rows.Add("ANGELO RUIZ");
+
+            DataView vista = new DataView(tabla) { RowFilter = SinServidor.NuevoMotor().Sql.DividirParaDataView("d'angelo") };
+
+            Assert.Equal(1, vista.Count);
+        }
+
+        // On SQL Server a date pattern with no CONVERT style (en-US) goes to FORMAT as a quoted pattern.
+        [Fact]
+        public void ConvCharConFormato_sin_estilo_usa_el_patron_de_la_cultura()
+        {
+            CultureInfo cultura = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal("FORMAT(FECHA, 'M/d/yyyy')", SinServidor.NuevoMotor().Sql.ConvCharConFormato("FECHA"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = cultura;
+            }
+        }
+
+        // The exported query takes each parameter's value as its type asks: text quoted, whole numbers as numbers.
+        [Fact]
+        public void ObtenerQueryParaExportar_escribe_texto_y_enteros()
+        {
+            List<object> parametros = new List<object>
+            {
+                new System.Data.SqlClient.SqlParameter("@NOMBRE", "ANA"),
+                new System.Data.SqlClient.SqlParameter("@CODEMPLEADO", 25)
+            };
+
+            using (UtilHGBD util = new UtilHGBD(SinServidor.NuevoMotor()))
+                Assert.Equal("SELECT * FROM EMPLEADO_TPP WHERE NOMBRE = 'ANA' AND CODEMPLEADO = 25",
+                    util.ObtenerQueryParaExportar("SELECT * FROM EMPLEADO_TPP WHERE NOMBRE = @NOMBRE AND CODEMPLEADO = @CODEMPLEADO", parametros));
         }
     }
 }
