@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using EvbeLio.CL.BD;
+using EvbeLio.CL.Modelo;
 using EvbeLio.CL.Proceso;
 using Xunit;
 
@@ -78,6 +81,67 @@ namespace EvbeLio.Tests.CLProceso
             var nombres = Comando(bd, "dcCargarVinculacionDet").Parameters.Cast<IDataParameter>().Select(p => p.ParameterName).ToList();
             Assert.Single(nombres, "@FechaFin");
             Assert.Single(nombres, "@FechaIni");
+        }
+
+        // The formulas are evaluated by DoEvaluate on an instance made without its constructor: no log entries, 2 decimals and
+        // the default rounding method 5, as LiquidadorPrc configures them.
+        private static EvaluadorProPrc EvaluadorSinBD()
+        {
+            var prc = (EvaluadorProPrc)RuntimeHelpers.GetUninitializedObject(typeof(EvaluadorProPrc));
+            GC.SuppressFinalize(prc);
+            prc.ConceptosLog = new List<ConceptoLog>();
+            Campo("Configuracion").SetValue(prc, new LiquidacionConfigE { dDecRedondeo = 2, dDecRedondeoVac = 2, dValorMaximo = 1000000000 });
+            Campo("dMetodoRedondeo").SetValue(prc, 5m);
+            return prc;
+        }
+
+        private static FieldInfo Campo(string nombre) =>
+            typeof(EvaluadorProPrc).GetField(nombre, BindingFlags.Instance | BindingFlags.NonPublic)!;
+
+        private static decimal Evaluar(EvaluadorProPrc prc, string formula)
+        {
+            try
+            {
+                return (decimal)typeof(EvaluadorProPrc).GetMethod("DoEvaluate", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(prc, new object[] { formula, DBNull.Value })!;
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException!;
+            }
+        }
+
+        [Fact]
+        public void La_diferencia_de_fechas_en_dias_de_una_formula_da_los_dias()
+        {
+            Assert.Equal(30m, Evaluar(EvaluadorSinBD(), "^d 2024 1 1 @fecha 2024 1 31 @fecha @difffecha "));
+        }
+
+        [Fact]
+        public void Una_columna_de_pensionado_sin_pensionado_suma_cero()
+        {
+            Assert.Equal(1m, Evaluar(EvaluadorSinBD(), "^VALORMESADA @pensionado 1 + "));
+        }
+
+        [Fact]
+        public void Un_redondeo_propio_de_una_formula_que_falla_no_queda_para_la_siguiente()
+        {
+            var prc = EvaluadorSinBD();
+            Assert.Throws<ApplicationException>(() => Evaluar(prc, "1 0 @sfmetodoredondeo 1 0 / + "));
+            Assert.Equal(2.56m, Evaluar(prc, "2.555 "));
+        }
+
+        // A function built by FuncionUC: a "1" parameter gives "@CDEMP@" and a "0" parameter the bare condition after it.
+        [Fact]
+        public void La_consulta_de_una_funcion_guarda_el_texto_que_sigue_al_ultimo_parametro()
+        {
+            var prc = EvaluadorSinBD();
+            prc.dCodEmpleado = 7;
+            Campo("_tablaLiquidacion").SetValue(prc, "LIQUIDACION_TCL");
+            Campo("Funciones").SetValue(prc, new Hashtable { { "F1", new Funcion("F1", "0", "Select Sum(Valor) From NovOcasional_TCL Where CodEmpleado=@CDEMP@ And Estado='R'", "N") } });
+            typeof(EvaluadorProPrc).GetMethod("PreParsingFuncion", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(prc, new object[] { "F1" });
+
+            var funciones = (Hashtable)Campo("Funciones").GetValue(prc)!;
+            Assert.Equal("Select Sum(Valor) From NovOcasional_TCL Where CodEmpleado=7 And Estado='R'", ((Funcion)funciones["F1"]!).ComandoSql);
         }
     }
 }
