@@ -19,6 +19,8 @@ namespace EvbeLio.Tests.HGProceso
             { new { USUARIO = "jperez", CodNotificacion = 5m, Tipo = "R" }, "USUARIO=jperez&CodNotificacion=5&Tipo=R" },
             { new { USUARIO = "jperez", CODMENUWEB = (string)null, MENUFAVORITO = "Nomina" }, "USUARIO=jperez&MENUFAVORITO=Nomina" }, // a null value is left out
             { new { USUARIO = "jperez", CODMENUWEB = "7", MENUFAVORITO = (string)null }, "USUARIO=jperez&CODMENUWEB=7" },            // no '&' left at the end
+            { new { TITULO = "Pagos & descuentos=2" }, "TITULO=Pagos%20%26%20descuentos%3D2" },                                // the value is escaped
+            { new { USUARIO = (string)null, TITULO = (string)null }, "" },                                                         // nothing to send
         };
 
         [Theory]
@@ -27,6 +29,18 @@ namespace EvbeLio.Tests.HGProceso
         {
             using (var prc = new PrcConsulta())
                 Assert.Equal(esperado, prc.Serializar(modelo));
+        }
+
+        // MiniEvalPrc evaluates the formulas of EntradaDatosUC's fields and of the absence rules; DifFecha is one of its functions.
+        [Fact]
+        public void MiniEvalPrc_DifFecha_cuenta_los_dias_entre_fechas()
+        {
+            var eval = new MiniEvalPrc();
+            eval.AgregarSimbolo("Ini", new DateTime(2024, 1, 1));
+            eval.AgregarSimbolo("Fin", new DateTime(2024, 1, 31));
+            string posfijo = "";
+            Assert.Equal(0, eval.InfixToPostfix("DifFecha(\"d\",Ini,Fin)", ref posfijo));
+            Assert.Equal(30m, eval.DoEvaluate(posfijo));
         }
 
         [Theory]
