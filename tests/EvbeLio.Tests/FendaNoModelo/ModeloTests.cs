@@ -31,5 +31,13 @@ namespace EvbeLio.Tests.FendaNoModelo
             Assert.Equal((1m, 2023m, 100m, "007"), (pagos[0].CODPAGOCESANTIA, pagos[0].PERIODO, pagos[0].VALOR, pagos[0].NUMCUENTA));
             Assert.Equal("OK", pagos[1].RESPUESTAPAGO);
         }
+
+        // The documents tab names each criterion's phase by id: the Galbedex liquidation phase (3) is found, by id and by name.
+        [Fact]
+        public void FasesEnum_encuentra_la_fase_de_validacion_de_liquidacion_Galbedex()
+        {
+            Assert.Same(FendaNo.Modelo.PE.FasesEnum.ValidacionLiquidacionGalbedex, FendaNo.Modelo.PE.FasesEnum.FilterById(3));
+            Assert.Same(FendaNo.Modelo.PE.FasesEnum.ValidacionLiquidacionGalbedex, FendaNo.Modelo.PE.FasesEnum.FilterByName("Validacion Liquidación Galbedex"));
+        }
     }
 }
