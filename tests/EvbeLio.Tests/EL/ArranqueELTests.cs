@@ -166,6 +166,18 @@ protected void Page_Load(object s, EventArgs e) {
         }
 
         [Fact]
+        // BaseController.OnException: an action of a root controller over it (TuLadoHumano/Index, the donation form) whose
+        // first database call fails here ends, signed in through the probe, in the redirect to Default.aspx, not in an error page.
+        public async Task La_excepcion_de_una_accion_lleva_a_Default()
+        {
+            using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            await cliente.GetStringAsync("SondaEL049.aspx?ingreso=1");
+            var respuesta = await cliente.GetAsync("TuLadoHumano/Index");
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.EndsWith("/Default.aspx", respuesta.Headers.Location!.ToString());
+        }
+
+        [Fact]
         // Sign-in (Ingresar.aspx with its IngresarUC control): the page renders the form; posting it runs btnAceptar_Click
         // (Captcha "N") -> ProcesarIngreso -> CrearConexion, whose first database call (the central connection lookup)
         // fails here and is reported in the control's own red message label.

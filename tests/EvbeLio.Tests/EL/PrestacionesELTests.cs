@@ -67,6 +67,18 @@ namespace EvbeLio.Tests.EL
         }
 
         [Fact]
+        // PrestacionActoController.Aprobar, signed in through the probe: the act lookup's failure at the missing database
+        // (not an ApplicationException) is answered with the action's own JSON, resultado 0 and the error text.
+        public async Task La_aprobacion_del_acto_responde_su_propio_error_sin_base()
+        {
+            using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            await cliente.GetStringAsync("SondaEL049.aspx?ingreso=1");
+            var respuesta = await cliente.GetAsync("GALBEDEX/PrestacionActo/Aprobar?codPrestacionActo=1&codPrestacionEconomica=1");
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            Assert.StartsWith("{\"resultado\":0,\"mensaje\":\"", await respuesta.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         // RegistrarUsuario -> CrearConexion, whose first database call (the entity's central connection lookup) fails
         // here: the action answers with its own JSON error (Resultado "0").
         public async Task El_registro_de_usuario_externo_responde_su_propio_error_sin_base()
