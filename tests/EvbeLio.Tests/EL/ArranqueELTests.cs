@@ -178,6 +178,20 @@ protected void Page_Load(object s, EventArgs e) {
         }
 
         [Fact]
+        // The report download (ReporteVer.aspx) of a signed-in employee: its first database call (ExistePeticionUsuario)
+        // fails here and the page's error handler answers; the visitor gets a plain error, not the exception's message and
+        // stack trace.
+        public async Task La_descarga_de_reporte_sin_base_responde_un_error_sin_la_pila()
+        {
+            using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            await cliente.GetStringAsync("SondaEL049.aspx?ingreso=1");
+            var respuesta = await cliente.GetAsync("ReporteVer.aspx?CodPeticion=1");
+            string texto = await respuesta.Content.ReadAsStringAsync();
+            Assert.Contains("<b>Error. </b>", texto);
+            Assert.DoesNotContain("Pila de seguimiento", texto);
+        }
+
+        [Fact]
         // Sign-in (Ingresar.aspx with its IngresarUC control): the page renders the form; posting it runs btnAceptar_Click
         // (Captcha "N") -> ProcesarIngreso -> CrearConexion, whose first database call (the central connection lookup)
         // fails here and is reported in the control's own red message label.

@@ -37,5 +37,37 @@ namespace EvbeLio.Tests.EL
             string campos = await cliente.GetStringAsync("SondaEL049.aspx?campos=1&uc=" + Uri.EscapeDataString("~/" + control + ".ascx"));
             Assert.Contains("EvbeLio.EL." + control + ":<", campos);
         }
+
+        [Fact]
+        // The date control of the Depuración screens (DepuracionControles/FechaUC), as their Aceptar reads it: TextReportado,
+        // then Resultado. A date typed wrong leaves "Fecha Invalida" in Resultado; once the user corrects it, reading it again
+        // gives the date and an empty Resultado, so the caller takes it as valid.
+        public async Task La_fecha_corregida_no_conserva_el_mensaje_de_fecha_invalida()
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string pagina = Path.Combine(raiz, "build/EvbeLio.EL/bin/sitio/SondaFechaUC049.aspx");
+            File.WriteAllText(pagina, @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Load(object s, EventArgs e) {
+  var fecha = (EvbeLio.EL.DepuracionControles.FechaUC)LoadControl(""~/DepuracionControles/FechaUC.ascx"");
+  fecha.Configurar(false);
+  var txt = (TextBox)fecha.FindControl(""txtReportadoR"");
+  txt.Text = ""31/13/2024"";
+  string primera = fecha.TextReportado + ""|"" + fecha.Resultado;
+  txt.Text = new DateTime(2024, 3, 15).ToShortDateString();
+  lblSonda.Text = primera + ""#"" + fecha.TextReportado + ""|"" + fecha.Resultado + ""#"";
+}
+</script>
+<html><body><form id=""form1"" runat=""server""><asp:Label ID=""lblSonda"" runat=""server"" /></form></body></html>");
+            try
+            {
+                using var cliente = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+                string texto = await cliente.GetStringAsync("SondaFechaUC049.aspx");
+                Assert.Contains("|Fecha Invalida#20240315|#", texto);
+            }
+            finally { File.Delete(pagina); }
+        }
     }
 }
