@@ -80,6 +80,9 @@ namespace FendaNo.BD.PE
 				.Where(x => x.PrestacionEconomica.Any(y => y.CODTIPOTRAMITE == 1 && tiposPrestacion.Contains((decimal)y.CODTIPOPRESTACION)))
 				.SelectMany(e => e.EmpleadoEntidadActiva, (e, v) => new { e, v })
 				.Where(x => x.v.RETIROFECHA != null && _contexto.PrestacionEconomica_MPE.Any(z => z.EMPLEADO == x.e && tiposPrestacion.Contains(z.CODTIPOPRESTACION) && z.CODTIPOTRAMITE == 1))
+				.Where(x =>
+					!_contexto.EmpleadoPrescripcion_MPE.Any(a => a.CODEMPLEADO == x.e.CODEMPLEADO && a.NUMVINCULACION == x.v.NUMVINCULACION && a.CODENTIDAD == x.v.CODENTIDAD) &&
+					!_contexto.EmpleadoEntidadActiva.Any(v2 => v2.CODEMPLEADO == x.v.CODEMPLEADO && v2.CODENTIDAD == x.v.CODENTIDAD && v2.NUMVINCULACION != x.v.NUMVINCULACION && v2.FECHAINGRESOEMPRESA >= x.v.RETIROFECHA))
 				.Select(e => new
 				{
 					CODEMPLEADO = e.e.CODEMPLEADO,
@@ -95,8 +98,6 @@ namespace FendaNo.BD.PE
 				})
 				.ToList()
 				.Where(x =>
-					!_contexto.EmpleadoPrescripcion_MPE.Any(a => a.CODEMPLEADO == x.CODEMPLEADO && a.NUMVINCULACION == x.v.NUMVINCULACION && a.CODENTIDAD == x.v.CODENTIDAD) &&
-					!_contexto.EmpleadoEntidadActiva.Any(v2 => v2.CODEMPLEADO == x.v.CODEMPLEADO && v2.CODENTIDAD == x.v.CODENTIDAD && v2.NUMVINCULACION != x.v.NUMVINCULACION && v2.FECHAINGRESOEMPRESA >= x.v.RETIROFECHA) &&
 					!_contexto.EmpleadoEntidadActiva.Where(v2 => v2.CODEMPLEADO == x.v.CODEMPLEADO && v2.CODENTIDAD == x.v.CODENTIDAD && v2.FECHAINGRESOEMPRESA >= x.v.RETIROFECHA).ToList().Any(v2 => DiasHabiles((decimal)x.v.CODCALENDARIO, x.v.RETIROFECHA, v2.FECHAINGRESOEMPRESA) <= dias)
 				)
 					.Select(x => new PrescripcionGenerada_VM
