@@ -51,40 +51,40 @@ namespace FendaNo.Proceso.PE.TO
                         // each one and a single item is added after the last.
                         fechaIni = (fechaIni < itemCruce.FechaIni) ? fechaIni : itemCruce.FechaFin.AddDays(1);
                         fechaFin = (fechaFin > itemCruce.FechaFin) ? fechaFin : itemCruce.FechaIni.AddDays(-1);
-                        // A period lying wholly inside one already kept leaves an empty window and
-                        // is dropped.
-                        if (fechaIni <= fechaFin && ReferenceEquals(itemCruce, listaCruces.Last()))
-                        {
-                            var nuevoItem =
-                                new HistoriaOTFondoPrivado_M_TO
-                                {
-                                    CodPensionFondoPrivado = itemCalificacion.CodFondoPrivado,
-                                    CodPrestacion = itemCalificacion.CodPrestacion,
-                                    CodFondoPrivado = itemCalificacion.CodFondoPrivado,
-                                    FechaIni = fechaIni,
-                                    FechaFin = fechaFin,
-                                    FondoPrivado = itemCalificacion.FondoPrivado,
-                                    Semanas = itemCalificacion.Semanas
-                                };
-                            // Each entry must be a number, or Convert.ToDecimal throws
-                            // FormatException. The setting is read again for every trimmed item.
-                            var codConfigFondo = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
-                            var lstCodConfigFondo = codConfigFondo.Select(x => Convert.ToDecimal(x));
-                            
-                            // Funds listed in CODFONCOLPENSIONES get their days from the reported
-                            // weeks, so Semanas is required for them. Other funds count the days
-                            // between the trimmed dates.
-                            if (lstCodConfigFondo.Contains(nuevoItem.CodFondoPrivado))
+                    }
+                    // A period lying wholly inside one already kept leaves an empty window and
+                    // is dropped.
+                    if (fechaIni <= fechaFin)
+                    {
+                        var nuevoItem =
+                            new HistoriaOTFondoPrivado_M_TO
                             {
-                                if (!nuevoItem.Semanas.HasValue) throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
-                                nuevoItem.Dias = DiferenciaSemanas(nuevoItem.Semanas.Value);
-                            }
-                            else
-                            {     
-                                nuevoItem.Dias = (decimal)Fecha_TO.DiferenciaDias(fechaIni, fechaFin);
-                            }
-                            listaMeses.Add(nuevoItem);
+                                CodPensionFondoPrivado = itemCalificacion.CodFondoPrivado,
+                                CodPrestacion = itemCalificacion.CodPrestacion,
+                                CodFondoPrivado = itemCalificacion.CodFondoPrivado,
+                                FechaIni = fechaIni,
+                                FechaFin = fechaFin,
+                                FondoPrivado = itemCalificacion.FondoPrivado,
+                                Semanas = itemCalificacion.Semanas
+                            };
+                        // Each entry must be a number, or Convert.ToDecimal throws
+                        // FormatException. The setting is read again for every trimmed item.
+                        var codConfigFondo = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                        var lstCodConfigFondo = codConfigFondo.Select(x => Convert.ToDecimal(x));
+                        
+                        // Funds listed in CODFONCOLPENSIONES get their days from the reported
+                        // weeks, so Semanas is required for them. Other funds count the days
+                        // between the trimmed dates.
+                        if (lstCodConfigFondo.Contains(nuevoItem.CodFondoPrivado))
+                        {
+                            if (!nuevoItem.Semanas.HasValue) throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
+                            nuevoItem.Dias = DiferenciaSemanas(nuevoItem.Semanas.Value);
                         }
+                        else
+                        {     
+                            nuevoItem.Dias = (decimal)Fecha_TO.DiferenciaDias(fechaIni, fechaFin);
+                        }
+                        listaMeses.Add(nuevoItem);
                     }
                 }
                 else

@@ -640,39 +640,39 @@ namespace FendaNo.Proceso.PE.TO
                         // last overlap; a piece whose start passes its end is dropped.
                         FECHAINI = FECHAINI < cruce.FechaIni ? FECHAINI : cruce.FechaFin.AddDays(1);
                         FECHAFIN = FECHAFIN > cruce.FechaFin ? FECHAFIN : cruce.FechaIni.AddDays(-1);
+                    }
 
-                        if (FECHAINI <= FECHAFIN && ReferenceEquals(cruce, listaCruce.Last()))
+                    if (FECHAINI <= FECHAFIN)
+                    {
+                        var itemNormalizado = new HistoriaFondoPrivado_M_TO
                         {
-                            var itemNormalizado = new HistoriaFondoPrivado_M_TO
-                            {
-                                CodPensionFondoPrivado = item.CodFondoPrivado,
-                                CodPrestacion = item.CodPrestacion,
-                                CodFondoPrivado = item.CodFondoPrivado,
-                                FechaIni = FECHAINI,
-                                FechaFin = FECHAFIN,
-                                FondoPrivado = item.FondoPrivado,
-                                Semanas = item.Semanas
-                            };
+                            CodPensionFondoPrivado = item.CodFondoPrivado,
+                            CodPrestacion = item.CodPrestacion,
+                            CodFondoPrivado = item.CodFondoPrivado,
+                            FechaIni = FECHAINI,
+                            FechaFin = FECHAFIN,
+                            FondoPrivado = item.FondoPrivado,
+                            Semanas = item.Semanas
+                        };
 
-                            // The Colpensiones codes are read again for every trimmed piece.
-                            var listaParam = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
-                            IEnumerable<decimal> codFondoColpensionesLista = listaParam.Select(x => Convert.ToDecimal(x));
+                        // The Colpensiones codes are read again for every trimmed piece.
+                        var listaParam = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                        IEnumerable<decimal> codFondoColpensionesLista = listaParam.Select(x => Convert.ToDecimal(x));
 
-                            if (codFondoColpensionesLista.Contains(itemNormalizado.CodFondoPrivado))
-                            {
-                                if (!itemNormalizado.Semanas.HasValue)
-                                    throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
+                        if (codFondoColpensionesLista.Contains(itemNormalizado.CodFondoPrivado))
+                        {
+                            if (!itemNormalizado.Semanas.HasValue)
+                                throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
 
-                                itemNormalizado.Dias = DiferenciaSemanas(itemNormalizado.Semanas.Value);
-                            
-                            }
-                            else
-                            {
-                                itemNormalizado.Dias = FECHAINI.DiferenciaDias(FECHAFIN);
-                            }
-
-                            listaNormalizada.Add(itemNormalizado);
+                            itemNormalizado.Dias = DiferenciaSemanas(itemNormalizado.Semanas.Value);
+                        
                         }
+                        else
+                        {
+                            itemNormalizado.Dias = FECHAINI.DiferenciaDias(FECHAFIN);
+                        }
+
+                        listaNormalizada.Add(itemNormalizado);
                     }
                 }
                 else
