@@ -119,7 +119,7 @@ namespace FendaNo.BD.PE
                 // Auxilios
                 if (codProcesoPasoNuevo == 20)
                 {
-                    var existeRegistro = "";
+                    var existeRegistro = false;
 
                     if (prestacionEstadoNuevo.TIPORESOLUCION == "AUX")
                     {
@@ -128,10 +128,10 @@ namespace FendaNo.BD.PE
                         // The tracking row and its step-20 process row are added only on the first
                         // send. Once a PrestacionOTAux_MPE row exists for the claim, later calls
                         // add neither.
-                        existeRegistro = await _contexto.PrestacionOTAux_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
+                        existeRegistro = await _contexto.PrestacionOTAux_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion);
 
                         //Si es la primera vez que se envia
-                        if (string.IsNullOrEmpty(existeRegistro))
+                        if (!existeRegistro)
                         {
                             // Without a status 20402 row for the claim, nothing is added and the
                             // call carries on.
@@ -168,17 +168,17 @@ namespace FendaNo.BD.PE
                 // Cesantias
                 if (codProcesoPasoNuevo == 19)
                 {
-                    var existeRegistro = "";
+                    var existeRegistro = false;
                     if (prestacionEstadoNuevo.TIPORESOLUCION == "CES")
                     {
                         PrestacionOT_VPE prestacionOTCes = await _contexto.PrestacionOT_VPE.FirstOrDefaultAsync(x => x.CODPRESTACION == codPrestacion && x.CODPROCESOPRESTACION == codProcesoPasoNuevo && x.CODPRESTACIONESTADO == 19003);
 
                         // Same first-send rule as for auxilios: the rows are added once per claim,
                         // and only when a status 19003 row exists.
-                        existeRegistro = await _contexto.PrestacionOTCes_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
+                        existeRegistro = await _contexto.PrestacionOTCes_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion);
 
                         //Si es la primera vez que se envia
-                        if (string.IsNullOrEmpty(existeRegistro))
+                        if (!existeRegistro)
                         {
                             if (prestacionOTCes!= null)
                             {
@@ -215,15 +215,15 @@ namespace FendaNo.BD.PE
                 // Pensiones
                 if (codProcesoPasoNuevo == 21)
                 {
-                    var existeRegistro = "";
+                    var existeRegistro = false;
                     if (prestacionEstadoNuevo.TIPORESOLUCION == "PEN")
                     {
                         PrestacionOT_VPE prestacionOTPen = await _contexto.PrestacionOT_VPE.FirstOrDefaultAsync(x => x.CODPRESTACION == codPrestacion && x.CODPROCESOPRESTACION == codProcesoPasoNuevo && x.CODPRESTACIONESTADO == 21002);
                         // Same first-send rule, here keyed on a status 21002 row.
-                        existeRegistro = await _contexto.PrestacionOTPen_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
+                        existeRegistro = await _contexto.PrestacionOTPen_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion);
                        
                         //Si es la primera vez que se envia
-                        if (string.IsNullOrEmpty(existeRegistro))
+                        if (!existeRegistro)
                         {
                             if (prestacionOTPen != null)
                             {
@@ -409,14 +409,14 @@ namespace FendaNo.BD.PE
                                                   && x.CODPROCESOPRESTACION == 21
                                                   && x.CODPRESTACIONESTADO == 21002);
                                 string codEstadoProcesoNuevo21002 = prestacionEstadoNuevo21002?.CODESTADOPROCESOPREST;
-                                string existeRegistroPen = await _contexto.PrestacionOTPen_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion) ? codPrestacion.ToString() : "";
+                                bool existeRegistroPen = await _contexto.PrestacionOTPen_MPE.AnyAsync(x => x.CODPRESTACION == codPrestacion);
                                 // Pension tracking starts here only when the status 21002 row is
                                 // of type PEN and the claim has no pension tracking row yet. Its
                                 // process row carries the 21002 state and is added besides the
                                 // step-21 row saved above.
                                 if (prestacionEstadoNuevo21002?.TIPORESOLUCION == "PEN")
                                 {
-                                    if (string.IsNullOrEmpty(existeRegistroPen))
+                                    if (!existeRegistroPen)
                                     {
                                         PrestacionOTPen_MPE objPrestacionOTPen = new PrestacionOTPen_MPE();
                                         objPrestacionOTPen.CODPRESTACION = codPrestacion;
