@@ -178,6 +178,7 @@ namespace FendaNo.BD.PE
                     model.TiempoBono = datosBono.TIEMPOBONO;
                     model.CodGruan = datosBono.CODGRUAN;
                     model.FechaExp = datosBono.FECHAEXP;
+                    model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
                 }
 
                 // The bond-info and calculation rows are optional here; when missing, their fields
@@ -196,11 +197,6 @@ namespace FendaNo.BD.PE
                 {                    
                     model.SemanasCotizadasVariable = datosCalculoBono.SEMANASCOTIZADAS;
                     model.SemanasCotizadasVariableDias = datosCalculoBono.DIAS;
-                }
-
-                if (datosBono is not null)
-                {
-                    model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
                 }
             }
 
@@ -256,6 +252,10 @@ namespace FendaNo.BD.PE
                     model.TiempoBono = datosBono.TIEMPOBONO;
                     model.CodGruan = datosBono.CODGRUAN;
                     model.FechaExp = datosBono.FECHAEXP;
+                    model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
+                    model.NroCertificadoBono = datosBono.NROCERTIFICADOBONO.GetValueOrDefault();
+                    // A null certificate date becomes the DateTime default value, not null.
+                    model.FechaCertificadoBono = datosBono.FECHACERTIFICADOBONO.GetValueOrDefault();
                 }
 
                 if (datosBonoInfo is not null)
@@ -279,13 +279,6 @@ namespace FendaNo.BD.PE
                 {
                     model.SemanasCotizadasVariable = datosCalculoBono.SEMANASCOTIZADAS;
                     model.SemanasCotizadasVariableDias = datosCalculoBono.DIAS;
-                }
-                if (datosBono is not null)
-                {
-                    model.DiasTrabajados = datosBono.DIAS_HISTORIA_LABORAL;
-                    model.NroCertificadoBono = datosBono.NROCERTIFICADOBONO.GetValueOrDefault();
-                    // A null certificate date becomes the DateTime default value, not null.
-                    model.FechaCertificadoBono = datosBono.FECHACERTIFICADOBONO.GetValueOrDefault();
                 }
             }
 

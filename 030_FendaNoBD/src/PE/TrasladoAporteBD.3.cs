@@ -88,18 +88,12 @@ namespace FendaNo.BD.PE
                 if (filtro.usuariosCanalesAsignados)
                 {
                     string codigosCanal = ObtenerCodigoDeCanalesPorUsuario();
-                    // If the user has no channel codes, no process is listed.
-                    if (codigosCanal != "")
-                    {
-                        string[] arregloCodigoCanal = codigosCanal.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                        // CODCANAL is compared as text against the comma-separated codes, with
-                        // empty entries removed.
-                        pt = pt.Where(x => arregloCodigoCanal.Contains(x.CODCANAL.ToString()));
-                    }
-                    else
-                    {
-                        pt = pt.Where(x => false);
-                    }
+                    // If the user has no channel codes, the array is empty and no process is
+                    // listed.
+                    string[] arregloCodigoCanal = codigosCanal.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    // CODCANAL is compared as text against the comma-separated codes, with
+                    // empty entries removed.
+                    pt = pt.Where(x => arregloCodigoCanal.Contains(x.CODCANAL.ToString()));
 
                 }
                 else

@@ -620,27 +620,24 @@ namespace FendaNo.Proceso.PE.TO
             // Flow steps whose code is above the last existing step are appended with Existe
             // false, so the flow shows what is still pending.
             var ultimoPasoExistente = procesoPrestacionLista.LastOrDefault();
-            if (proceso.Any(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
+            foreach (var item in proceso.Where(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
             {
-                foreach (var item in proceso.Where(x => ultimoPasoExistente == null || x.CODPROCESOPASO > ultimoPasoExistente.CODPROCESOPASO))
-                {
 
-                    modelo.ProcesoPasos.Add(new ProcesoPasoAuxilio_TO()
-                    {
-                        CodProcesoPrestacion = null,
-                        CodPrestacion = null,
-                        CodProcesoPaso = item.CODPROCESOPASO,
-                        ProcesoPaso = item.PROCESOPASO,
-                        ProcesoPasoDescripcion = item.DESCRIPCION,
-                        CodEstadoPaso = null,
-                        CodEstadoPrestacion = null,
-                        EstadoPrestacion = string.Empty,
-                        FechaCrea = string.Empty,
-                        UsuarioCrea = string.Empty,
-                        CodResponsable = item.CODRESPONSABLE,
-                        Existe = false
-                    });
-                }
+                modelo.ProcesoPasos.Add(new ProcesoPasoAuxilio_TO()
+                {
+                    CodProcesoPrestacion = null,
+                    CodPrestacion = null,
+                    CodProcesoPaso = item.CODPROCESOPASO,
+                    ProcesoPaso = item.PROCESOPASO,
+                    ProcesoPasoDescripcion = item.DESCRIPCION,
+                    CodEstadoPaso = null,
+                    CodEstadoPrestacion = null,
+                    EstadoPrestacion = string.Empty,
+                    FechaCrea = string.Empty,
+                    UsuarioCrea = string.Empty,
+                    CodResponsable = item.CODRESPONSABLE,
+                    Existe = false
+                });
             }
 
 

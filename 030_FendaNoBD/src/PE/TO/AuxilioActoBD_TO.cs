@@ -42,7 +42,6 @@ namespace FendaNo.BD.PE.TO
                 listaOficios = peParticularContexto.AuxilioActoFlujo_MPE.ToList();
             }
             var aoDetListaM_TO = (_peContexto.AuxilioActoDet_MPE.Where(x => x.CODAUXILIOACTO == codAuxilioActo).ToList().Join(listaOficios, aad => aad.CODAUXILIOACTOFLUJO, aaf => aaf.CODAUXILIOACTOFLUJO, (aad, aaf) => new { aad, aaf })
-                                .Where(h => (h.aad.CODAUXILIOACTO == codAuxilioActo))
                                 .Select(h => new AuxilioActoDetItem_M_TO { AuxilioActoDet = h.aad, AuxilioActoFlujo = h.aaf })).ToList();
 
             foreach (var act in aoDetListaM_TO)
