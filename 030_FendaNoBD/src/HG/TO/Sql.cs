@@ -183,7 +183,7 @@ namespace FendaNo.BD.HG.TO
                 case EnumTipoBD.SqlServer:
                     int iEstilo;
                     if (Formato == null && !int.TryParse(formatoAUsar, out iEstilo))
-                        return "FORMAT(" + Campo + ", " + Cadena(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + ")";
+                        return ConvCharConFormato1(Campo);
                     return "Convert(varchar," + Campo + ", " + formatoAUsar + ")";
             }
 
