@@ -91,10 +91,10 @@ namespace FendaNo.BD.PE
 
             // Each item receives ValorPagar, FechaPago and MotivoNegacion from the first payment
             // row of its prestación. Items without a payment row keep those fields unset.
+            var pagoPorPrestacion = existe.GroupBy(e => e.CodPrestacion).ToDictionary(g => g.Key, g => g.First());
             foreach (AuxiliosFiltroItem prestacion in resultado_)
             {
-                var pago = existe.FirstOrDefault(e => prestacion.CodPrestacion == e.CodPrestacion);
-                if (pago != null)
+                if (pagoPorPrestacion.TryGetValue(prestacion.CodPrestacion, out var pago))
                 {
                     prestacion.ValorPagar = pago.ValorPagar;
                     prestacion.FechaPago = pago.FechaPago;
