@@ -87,7 +87,6 @@ namespace EvbeLio.ED.BD
                 // Integer codes are formatted straight into the SQL text; only string filters go
                 // through parameters.
                 DtsDatos = new DataSet();
-                TiposEvalucion = null;
                 dcSel.CommandText = "select CODATRIBUTOTIPO from  COMPROMISOATRIBUTOTIPO_TED  where CODCOMPROMISOTIPO = " + CodigoCompromiso.ToString();
 
                 AdapterSql = Motor.CrearDataAdapter(dcSel);
@@ -95,13 +94,6 @@ namespace EvbeLio.ED.BD
                 Motor.CargarDatos(DtsDatos, AdapterSql, "ConsultaAtributos");				
 
 				AtributosCompromiso=Get_TiposEva(DtsDatos);
-
-                // With no rows, Get_TiposEva returns the null that TiposEvalucion was set to above;
-                // callers get "" instead.
-                if (AtributosCompromiso == null)
-                {
-                    AtributosCompromiso="";
-                }
                 
 
             }
@@ -119,7 +111,6 @@ namespace EvbeLio.ED.BD
             try
             {
                 DtsDatos = new DataSet();
-                TiposEvalucion = "";
                 dcSel.CommandText = "select CODEVALUACIONTIPO from EVALUACIONCLASETIPO_TED where CODEVALUACIONCLASE = " + ClaseEvalucion.ToString();
                 AdapterSql = Motor.CrearDataAdapter(dcSel);
                 Motor.CargarDatos(DtsDatos, AdapterSql, "ConsultaTipo");
@@ -142,7 +133,6 @@ namespace EvbeLio.ED.BD
             try
             {
 				MotivoEvaluacion="";
-				TiposEvalucion = "";
 				// A fresh DataSet makes the table just loaded the first one, which is the only
 				// table Get_TiposEva reads.
 				DtsDatos = new DataSet();
@@ -175,9 +165,6 @@ namespace EvbeLio.ED.BD
             {
 
 				DtsDatos = new DataSet();
-                // Get_TiposEva leaves TiposEvalucion unchanged when there are no rows, so it is
-                // cleared first to make an empty result "".
-                TiposEvalucion = "";
 
 				// Parameters left from an earlier query would otherwise stay on the shared
 				// command.
@@ -219,7 +206,6 @@ namespace EvbeLio.ED.BD
             {
 
 				DtsDatos = new DataSet();
-                TiposEvalucion = "";
 
 
 				dcSel.Parameters.Clear();
@@ -259,7 +245,6 @@ namespace EvbeLio.ED.BD
 
 
 				dcSel.Parameters.Clear();
-				TiposEvalucion = "";
 				string Consulta = "select CODEVALUACIONMOTIVO from EVALUACIONMOTIVOTIPO_TED where CODEVALUACIONTIPO = " + TipoEvalucion.ToString() + " and TIPO =" + Motor.CrearParam(dcSel, "Tipo");
 				if (ClaseEva != "")
 				{
@@ -320,13 +305,14 @@ namespace EvbeLio.ED.BD
         }
         /// <summary>
         /// Joins column 0 of every row of the first table, so rows 3, 5 and 7 give "3,5,7". The
-        /// result lives in TiposEvalucion: with zero rows it keeps its previous value, and an
-        /// exception, such as no table, makes it "".
+        /// result lives in TiposEvalucion: zero rows, or an exception such as no table, make it
+        /// "".
         /// </summary>
         protected string Get_TiposEva(DataSet dtsSql) {
 
             try
             {
+                TiposEvalucion = "";
 
 
 
@@ -361,7 +347,6 @@ namespace EvbeLio.ED.BD
             try
             {
                 DtsDatos = new DataSet();
-                TiposEvalucion = "";
                 dcSel.CommandText = "select CODEVALUACIONTIPO from Evaluacion_ted where CODEVALUACION = " + CodEvaluacion.ToString();
                 AdapterSql = Motor.CrearDataAdapter(dcSel);
                 Motor.CargarDatos(DtsDatos, AdapterSql, "ConsultaTipo");
