@@ -452,16 +452,9 @@ namespace EvbeLio.CL.BD
                         NovPeriodicaDs.NovPeriodica_TCLDataTable dtNovPeriodica = (NovPeriodicaDs.NovPeriodica_TCLDataTable)novPeriodicaBD.DataSource;
                         if (dtNovPeriodica.Rows.Count > 0)
                         {
-                            try
-                            {
-                                Motor.ValorParam(this.dcUpdEstadoNovPeriodicaRetiro, "FechaFin", fechaRetiro);
-                                Motor.ValorParam(this.dcUpdEstadoNovPeriodicaRetiro, "NumVinculacion", NumVinculacion);
-                                Motor.EjecutarNoQuery(this.dcUpdEstadoNovPeriodicaRetiro);
-                            }
-                            catch
-                            {
-                                throw;
-                            }
+                            Motor.ValorParam(this.dcUpdEstadoNovPeriodicaRetiro, "FechaFin", fechaRetiro);
+                            Motor.ValorParam(this.dcUpdEstadoNovPeriodicaRetiro, "NumVinculacion", NumVinculacion);
+                            Motor.EjecutarNoQuery(this.dcUpdEstadoNovPeriodicaRetiro);
                         }
                     }
                 }
