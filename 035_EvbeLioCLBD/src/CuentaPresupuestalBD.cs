@@ -76,22 +76,13 @@ namespace EvbeLio.CL.BD
                 // and WHERE. An empty string skips a filter. A null argument throws on ToString.
                 if (CodCuentaPresupuestal.ToString() != "")
                 {
+                    dcSel.CommandText = dcSel.CommandText + " AND CodCuentaPresupuestal = " + Motor.CrearParam(dcSel, "CodCuentaPresupuestal", CodCuentaPresupuestal);
                     if (Padre.ToString() != "")
                     {
+                        dcSel.CommandText = dcSel.CommandText + " AND CodPadre = " + Motor.CrearParam(dcSel, "CodPadre", Padre);
                         if (Estado.ToString() != "")
-                        {
-                            dcSel.CommandText = dcSel.CommandText + " AND CodCuentaPresupuestal = " + Motor.CrearParam(dcSel, "CodCuentaPresupuestal", CodCuentaPresupuestal);
-                            dcSel.CommandText = dcSel.CommandText + " AND CodPadre = " + Motor.CrearParam(dcSel, "CodPadre", Padre);
                             dcSel.CommandText = dcSel.CommandText + " AND Activo = " + Motor.CrearParam(dcSel, "Activo", Estado);
-                        }
-                        else
-                        {
-                            dcSel.CommandText = dcSel.CommandText + " AND CodCuentaPresupuestal = " + Motor.CrearParam(dcSel, "CodCuentaPresupuestal", CodCuentaPresupuestal);
-                            dcSel.CommandText = dcSel.CommandText + " AND CodPadre = " + Motor.CrearParam(dcSel, "CodPadre", Padre);
-                        }
                     }
-                    else
-                        dcSel.CommandText = dcSel.CommandText + " AND CodCuentaPresupuestal = " + Motor.CrearParam(dcSel, "CodCuentaPresupuestal", CodCuentaPresupuestal);
 
                 }
                 else
