@@ -1215,13 +1215,12 @@ namespace EvbeLio.ED.BD
         /// </summary>
         public bool ExisteEvaluacionXAnio(decimal codEvaluacionClase, decimal codEvaluacionTipo, int anio, decimal codEvaluacion = 0)
         {
-            // A separate command is used, so the shared dcSel keeps its text and parameters for
-            // Seleccionar.
-            IDbCommand cmdAnio = Motor.CrearCommand(cnBD);
-            cmdAnio.CommandText = "SELECT 1 FROM Evaluacion_TED WHERE codevaluacionclase = " + codEvaluacionClase.ToString() + " AND codevaluaciontipo = " + codEvaluacionTipo.ToString() + " AND codEvaluacion <> " + codEvaluacion.ToString() + " AND " + Motor.Sql.Year("fechaIni") + " = " + anio.ToString();
+            // Motor.LeerEscalar runs the text on its own command, so the shared dcSel keeps its
+            // text and parameters for Seleccionar.
+            string sqlAnio = "SELECT 1 FROM Evaluacion_TED WHERE codevaluacionclase = " + codEvaluacionClase.ToString() + " AND codevaluaciontipo = " + codEvaluacionTipo.ToString() + " AND codEvaluacion <> " + codEvaluacion.ToString() + " AND " + Motor.Sql.Year("fechaIni") + " = " + anio.ToString();
 
             // A 1 becomes true and a 0 becomes false.
-            return Convert.ToBoolean(Convert.ToInt32(Motor.LeerEscalar(cmdAnio, 0)));
+            return Convert.ToBoolean(Convert.ToInt32(Motor.LeerEscalar(sqlAnio, 0)));
         }
 
         /// <summary>
