@@ -339,14 +339,23 @@ WHERE
             // runs with the same parameters, permission check and audit entry. Replace is
             // case-sensitive, so it depends on the exact "Liquidacion_TCL" spelling used in the
             // constructor.
-            dcDel.CommandText = dcDel.CommandText.Replace("Liquidacion_TCL", "LiquidacionProyectada_TCL");
+            EnTablaProyectada(dcDel, () => BorrarLiquidacion(CodNomina, NumVinculacion));
+        }
+
+        /// <summary>
+        /// Points dc at LiquidacionProyectada_TCL while borrar runs and back at Liquidacion_TCL
+        /// afterwards, also when borrar throws.
+        /// </summary>
+        private static void EnTablaProyectada(IDbCommand dc, Action borrar)
+        {
+            dc.CommandText = dc.CommandText.Replace("Liquidacion_TCL", "LiquidacionProyectada_TCL");
             try
             {
-                BorrarLiquidacion(CodNomina, NumVinculacion);
+                borrar();
             }
             finally
             {
-                dcDel.CommandText = dcDel.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
+                dc.CommandText = dc.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
             }
         }
 
@@ -592,15 +601,7 @@ WHERE
         {
             // The same table swap as the two-argument overload, applied to dcDelProceso. Its text
             // in the constructor must keep the "Liquidacion_TCL" casing or the swap does nothing.
-            dcDelProceso.CommandText = dcDelProceso.CommandText.Replace("Liquidacion_TCL", "LiquidacionProyectada_TCL");
-            try
-            {
-                BorrarLiquidacion(CodNomina, NumVinculacion, CodProceso);
-            }
-            finally
-            {
-                dcDelProceso.CommandText = dcDelProceso.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
-            }
+            EnTablaProyectada(dcDelProceso, () => BorrarLiquidacion(CodNomina, NumVinculacion, CodProceso));
         }
 
         /// <summary>
@@ -622,15 +623,7 @@ WHERE
         public void BorrarLiquidacionProyectadaEmpleado(string CodNomina, decimal CodEmpleado, decimal CodProceso)
         {
             // The same swap again, on dcDelProcesoEmpleado.
-            dcDelProcesoEmpleado.CommandText = dcDelProcesoEmpleado.CommandText.Replace("Liquidacion_TCL", "LiquidacionProyectada_TCL");
-            try
-            {
-                BorrarLiquidacionEmpleado(CodNomina, CodEmpleado, CodProceso);
-            }
-            finally
-            {
-                dcDelProcesoEmpleado.CommandText = dcDelProcesoEmpleado.CommandText.Replace("LiquidacionProyectada_TCL", "Liquidacion_TCL");
-            }
+            EnTablaProyectada(dcDelProcesoEmpleado, () => BorrarLiquidacionEmpleado(CodNomina, CodEmpleado, CodProceso));
         }
 
         public void BorrarLiquidacionMensaje(string CodNomina, decimal NumVinculacion, decimal CodProceso)
