@@ -372,19 +372,13 @@ namespace EvbeLio.CL.BD
             // FechaMonitoreo is set to the database's current time only when the check reports a
             // change; otherwise the column keeps its value. The Replace matches the literal
             // "FechaMonitoreo=FechaMonitoreo" written in the constructor, so the two strings must
-            // stay identical.
-            String sTextoUpd = dcUpd.CommandText;
+            // stay identical. The first line puts back that literal if an earlier call left the
+            // database time in the shared text.
+            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
             if (Validar.EsCambioMonitoreo((DbCommand)dcUpd, sDatosAntes, Motor.LeerConfiguracion(6376, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
 
-            try
-            {
-                Motor.EjecutarNoQuery(dcUpd);
-            }
-            finally
-            {
-                dcUpd.CommandText = sTextoUpd;
-            }
+            Motor.EjecutarNoQuery(dcUpd);
 
 			this.Seleccionar(CodTercero.ToString(), true);
 			String sDatosDespues = Motor.Auditoria.SerializarJson(this.dsDatos.Tables["Datos"]);
@@ -476,18 +470,11 @@ namespace EvbeLio.CL.BD
             // Same monitoring rule as the first overload: the snapshot comes first, then the
             // check, then the Replace on the literal "FechaMonitoreo=FechaMonitoreo" from the
             // constructor's UPDATE text.
-            String sTextoUpd = dcUpd.CommandText;
+            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
             if (Validar.EsCambioMonitoreo((DbCommand)dcUpd, sDatosAntes, Motor.LeerConfiguracion(6376, string.Empty)))
                 dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
 
-            try
-            {
-                Motor.EjecutarNoQuery(dcUpd);
-            }
-            finally
-            {
-                dcUpd.CommandText = sTextoUpd;
-            }
+            Motor.EjecutarNoQuery(dcUpd);
 
             this.Seleccionar(CodTercero.ToString(), true);
             String sDatosDespues = Motor.Auditoria.SerializarJson(this.dsDatos.Tables["Datos"]);
