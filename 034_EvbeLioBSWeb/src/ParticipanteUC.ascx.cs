@@ -785,6 +785,29 @@ namespace EvbeLio.BS.Web
 
         }
 
+        /// <summary>
+        /// Shows or hides the labels and fields used to enrol a single participant.
+        /// </summary>
+        private void MostrarCamposIndividual(bool visible)
+        {
+            lblEmpleado.Visible = visible;
+            lblRelacion.Visible = visible;
+            lblPuesto.Visible = visible;
+            lblTipoDocumento.Visible = visible;
+            lblNumDocumento.Visible = visible;
+            lblParticipante.Visible = visible;
+
+            txtCodEmpleado.Visible = visible;
+            btnCodEmpleado.Visible = visible;
+            txtEmpleado.Visible = visible;
+            ddlRelacion.Visible = visible;
+            txtPuesto.Visible = visible;
+
+            ddlTipoDoc.Visible = visible;
+            txtNumDocParticipante.Visible = visible;
+            txtParticipante.Visible = visible;
+        }
+
         private void ddlTipoInscripcion_SelectedIndexChanged(object sender, EventArgs e)
         {
             lblMensajes.Text = "";
@@ -797,22 +820,7 @@ namespace EvbeLio.BS.Web
                 pnlConsultas.Visible = true;
                 pnlIndividual.Visible = false;
 
-                lblEmpleado.Visible = false;
-                lblRelacion.Visible = false;
-                lblPuesto.Visible = false;
-                lblTipoDocumento.Visible = false; 
-                lblNumDocumento.Visible = false;
-                lblParticipante.Visible = false;
-
-                txtCodEmpleado.Visible = false;
-                btnCodEmpleado.Visible = false;
-                txtEmpleado.Visible = false;
-                ddlRelacion.Visible = false;               
-                txtPuesto.Visible = false;
-
-                ddlTipoDoc.Visible = false; 
-                txtNumDocParticipante.Visible = false;
-                txtParticipante.Visible = false;
+                MostrarCamposIndividual(false);
 
                 try
                 {
@@ -835,23 +843,7 @@ namespace EvbeLio.BS.Web
             {
                 pnlConsultas.Visible = false;
                 pnlIndividual.Visible = true;
-
-                lblEmpleado.Visible = true;
-                lblRelacion.Visible = true;
-                lblPuesto.Visible = true;
-                lblTipoDocumento.Visible = true;
-                lblNumDocumento.Visible = true;
-                lblParticipante.Visible = true;
-
-                txtCodEmpleado.Visible = true;
-                btnCodEmpleado.Visible = true;
-                txtEmpleado.Visible = true;
-                ddlRelacion.Visible = true;
-                txtPuesto.Visible = true;
-
-                ddlTipoDoc.Visible = true;
-                txtNumDocParticipante.Visible = true;
-                txtParticipante.Visible = true;
+                MostrarCamposIndividual(true);
             }
             else if (ddlTipoInscripcion.SelectedValue == "L")
             {
