@@ -42,6 +42,9 @@ namespace EvbeLio.CL.BD
         public const string Concepto_Compensatorio = "COMPE";
         public const string Concepto_DescansoRemunerado = "DIDRLD";
 
+        // Columns of the before-image written to the audit trail when novelties are deleted.
+        private const string ColumnasAuditoriaBorrado = "NumVinculacion,CodConcepto,ClaseConcepto,FechaLiquidacion,FechaOcurrencia,Estado,Valor,Origen,DetOrigen,FechaCreacion,CodActoAdministrativo,ActoAdministrativoFecha,ActoAdministrativoNumero,TmpFechaReaj,TmpCodNomina, SecuenciaNovOcasional, Obs, NumVinculacionReferencia, CodDependenciaRef, TieneReferencia, CodTurnoLaboral, CODJUZGADO ";
+
         #endregion Constantes
 
         #region Atributos
@@ -183,7 +186,7 @@ namespace EvbeLio.CL.BD
 
             // FechaLiquidacion is not in the WHERE clause. The column list stops at CODJUZGADO, so
             // delete trails do not carry ESRELIQUIDACION, CODCENTROCOSTO or CODAREA.
-            dcSelBorrarAuditoria.CommandText = "Select NumVinculacion,CodConcepto,ClaseConcepto,FechaLiquidacion,FechaOcurrencia,Estado,Valor,Origen,DetOrigen,FechaCreacion,CodActoAdministrativo,ActoAdministrativoFecha,ActoAdministrativoNumero,TmpFechaReaj,TmpCodNomina, SecuenciaNovOcasional, Obs, NumVinculacionReferencia, CodDependenciaRef, TieneReferencia, CodTurnoLaboral, CODJUZGADO " +
+            dcSelBorrarAuditoria.CommandText = "Select " + ColumnasAuditoriaBorrado +
                                     " from NovOcasional_TCL " +
                                     " where NumVinculacion=" + Motor.CrearParam(dcSelBorrarAuditoria, "NumVinculacion") +
                                     " And CodConcepto=" + Motor.CrearParam(dcSelBorrarAuditoria, "CodConcepto") +
@@ -716,11 +719,11 @@ namespace EvbeLio.CL.BD
             Motor.ValorParam(dcDelDomi, "Origen", Origen);
             Motor.ValorParam(dcDelDomi, "DetOrigen", DetOrigen);
 
-            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || (Motor.Certificado.ProveedorBD == EnumProveedorBD.OracleClient && !Motor.TransaccionActiva))
+            if (Motor.Certificado.ProveedorBD != EnumProveedorBD.OracleClient || !Motor.TransaccionActiva)
             {
                 using (IDbCommand cmAuditoria = Motor.CrearCommand(cnBD))
                 {
-                    cmAuditoria.CommandText = "Select NumVinculacion,CodConcepto,ClaseConcepto,FechaLiquidacion,FechaOcurrencia,Estado,Valor,Origen,DetOrigen,FechaCreacion,CodActoAdministrativo,ActoAdministrativoFecha,ActoAdministrativoNumero,TmpFechaReaj,TmpCodNomina, SecuenciaNovOcasional, Obs, NumVinculacionReferencia, CodDependenciaRef, TieneReferencia, CodTurnoLaboral, CODJUZGADO " +
+                    cmAuditoria.CommandText = "Select " + ColumnasAuditoriaBorrado +
                                               " from NovOcasional_TCL " +
                                               " WHERE  NUMVINCULACION = " + Motor.CrearParam(cmAuditoria, "NumVinculacion", NumVinculacion) +
                                               " And ESTADO = 'R' " +
