@@ -104,14 +104,12 @@ namespace EvbeLio.CL.BD
             this.Motor.Seguridad.Permiso("CompensatorioHorasEmpleado", "U");
             this.Motor.ValorParam(this.dcUpd, "NumVinculacion", dNumVinculacion);
             this.Motor.ValorParam(this.dcUpd, "MaximoHorasXMes", dHorasExtras);
-            SeleccionarFiltro(CodEmpleado);
             this.DsCompensatorio.Clear();
             Seleccionar();
             // The old state must be serialized before EjecutarNoQuery. Taking it afterwards would
             // log the updated data as both old and new.
             string DatosViejos = this.Motor.Auditoria.SerializarJson(GetDataSource);
             this.Motor.EjecutarNoQuery(this.dcUpd);
-            SeleccionarFiltro(CodEmpleado);
             this.DsCompensatorio.Clear();
             Seleccionar();
             string DatosNuevos = this.Motor.Auditoria.SerializarJson(GetDataSource);
