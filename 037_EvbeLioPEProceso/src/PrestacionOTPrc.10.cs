@@ -40,9 +40,7 @@ namespace EvbeLio.PE.Proceso
             };
 
 
-            var fondosColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var ls = fondosColpensiones.Select(x => Convert.ToDecimal(x));
+            var ls = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
 
             // Funds listed in CODFONCOLPENSIONES are measured in contributed weeks rather than by
             // dates, so weeks are mandatory for them.
@@ -134,9 +132,7 @@ namespace EvbeLio.PE.Proceso
             foreach (var item in historiaOtros.Where(x => !x.FECHAFIN.HasValue)) item.FECHAFIN = fechaCorte;
 
 
-            var fondosColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var ls = fondosColpensiones.Select(x => Convert.ToDecimal(x));
+            var ls = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
 
             var sonCompartidos = true;
             // PREOT_HACRUFONPRI defaults to S. With N, each other-fund period is compared only

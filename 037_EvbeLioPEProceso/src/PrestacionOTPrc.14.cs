@@ -476,10 +476,9 @@ namespace EvbeLio.PE.Proceso
 			string cahilano_colpe = Motor.LeerConfiguracion2("PREOT_CAHILANO_COLPE", "S");
 			if (cahilano_colpe == "S")
 			{
-				List<string> codFondoColpensionesS = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 				// Empty entries are dropped; each other comma-separated code must be numeric, or
 				// Convert.ToDecimal throws.
-				List<decimal> codFondoColpensionesLista = codFondoColpensionesS.Select(x => Convert.ToDecimal(x)).ToList();
+				List<decimal> codFondoColpensionesLista = PrestacionPensionPrc.CodigosFondoColpensiones(Motor).ToList();
 				bool indEsColpensiones = lista.Any(x => x.CodFondoPrivado.HasValue && codFondoColpensionesLista.Contains(x.CodFondoPrivado.Value));
 				if (indEsColpensiones)
 				{

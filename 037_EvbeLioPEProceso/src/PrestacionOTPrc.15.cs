@@ -34,11 +34,7 @@ namespace EvbeLio.PE.Proceso
             var ParametroCahilanoEnColpensiones = Motor.LeerConfiguracion2("PREOT_CAHILANO_COLPE", "S");
             if (ParametroCahilanoEnColpensiones == "S")
             {
-                var codigosFondoColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                    .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-                    .ToList();
-
-                var codFondoColpensionesLista = codigosFondoColpensiones.Select(x => Convert.ToDecimal(x));
+                var codFondoColpensionesLista = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
 
                 if (!codFondoColpensionesLista.Any())
                 {
@@ -132,10 +128,7 @@ namespace EvbeLio.PE.Proceso
 
             if (historiaLista != null && historiaLista.Count() > 0)
             {
-                var codigosFondoColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "")
-                   .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-                   .ToList();
-                var codFondoColpensionesLista = codigosFondoColpensiones.Select(x => Convert.ToDecimal(x));
+                var codFondoColpensionesLista = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
 
                 foreach (var fechaLaboral in historiaLista.OrderBy(x => x.FECHAINI))
                 {

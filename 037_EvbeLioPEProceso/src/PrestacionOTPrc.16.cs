@@ -36,8 +36,7 @@ namespace EvbeLio.PE.Proceso
         {
             using (PrestacionPensionPrc prestacionPensionPrc = new PrestacionPensionPrc(Motor))
             {
-                var configCOLPENSIONES = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "");
-                var codFondoCOLPENSIONESLista = configCOLPENSIONES.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().Select(x => Convert.ToDecimal(x));
+                var codFondoCOLPENSIONESLista = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
                 decimal[] fondosprivados = prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
                 List<HistoriaOTFondoPrivado_M> fondoslista = this.CargarHistoriaFondosPrivados(codPrestacion);
                 // A fund needs a shared contribution only if it is not marked as previous and is

@@ -476,6 +476,16 @@ namespace EvbeLio.PE.Proceso
             }
         }
 
+        /// <summary>
+        /// Fund codes listed in CODFONCOLPENSIONES, empty entries dropped. The configuration is
+        /// read and split at once; each code is converted with Convert.ToDecimal only when the
+        /// result is enumerated, so a non-numeric code throws at that point.
+        /// </summary>
+        public static IEnumerable<decimal> CodigosFondoColpensiones(EVROLIN.HG.BD.Motor motor)
+        {
+            return ConfiguracionPrestacionPension(motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToDecimal(x));
+        }
+
         public static bool ValidarEstadoEfecto(EVROLIN.HG.BD.Motor motor, decimal codPrestacion, string codEntrada, bool retornarError)
         {
             using (PrestacionBD _oPrestacionBD = new PrestacionBD(motor))

@@ -262,8 +262,7 @@ namespace EvbeLio.PE.Proceso
                                 FondoPrivado = registro.FondoPrivado
                             };
 
-                            List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                            var codFondoColpensionesLista = listaFondoColpensionesStr.Select(x => Convert.ToDecimal(x));
+                            var codFondoColpensionesLista = CodigosFondoColpensiones(Motor);
                             // Colpensiones funds take their days from the stored weeks times
                             // seven, not from the trimmed range, so trimming does not change their
                             // day count.
@@ -306,8 +305,7 @@ namespace EvbeLio.PE.Proceso
             var CAHILANO_COL = Motor.LeerConfiguracion2("PRE_CAHILANO_COLPE", "S");
             if (CAHILANO_COL == "S")
             {
-                List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                var codFondoColpensionesLista = listaFondoColpensionesStr.Select(x => Convert.ToDecimal(x));
+                var codFondoColpensionesLista = CodigosFondoColpensiones(Motor);
                 if (!codFondoColpensionesLista.Any())
                     return lista;
 

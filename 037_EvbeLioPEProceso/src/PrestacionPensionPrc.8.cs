@@ -521,10 +521,9 @@ namespace EvbeLio.PE.Proceso
             string cachilaColpe = Motor.LeerConfiguracion2("PRE_CAHILANO_COLPE", "S");
             if (cachilaColpe != "S") return lista;
 
-            List<string> codFondoColpensiones = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             // Empty pieces are dropped. Every remaining piece must be numeric; a non-numeric
             // piece makes Convert.ToDecimal throw.
-            List<decimal> codFondoColpensionesLista = codFondoColpensiones.Select(x => Convert.ToDecimal(x)).ToList();
+            List<decimal> codFondoColpensionesLista = CodigosFondoColpensiones(Motor).ToList();
 
             // Rows with no fund are ignored. The list goes to Colpensiones normalization only when
             // at least one row belongs to a configured Colpensiones fund.

@@ -57,8 +57,7 @@ namespace EvbeLio.PE.Proceso
 
             if (historiaLista != null && historiaLista.Count() > 0)
             {
-                var listaCodsFondosCol = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                var codsFondosCol = listaCodsFondosCol.Select(x => Convert.ToDecimal(x));
+                var codsFondosCol = CodigosFondoColpensiones(Motor);
 
                 foreach (var item in historiaLista.OrderBy(x => x.FECHAINI))
                 {
@@ -108,8 +107,7 @@ namespace EvbeLio.PE.Proceso
             foreach (var item in historiaOtros.Where(x => !x.FECHAFIN.HasValue))
                 item.FECHAFIN = fechaCorte;
 
-            var listaCodsFondosCol = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var codsFondosCol = listaCodsFondosCol.Select(x => Convert.ToDecimal(x));
+            var codsFondosCol = CodigosFondoColpensiones(Motor);
             int dias;
             bool itemOtrosIniciaAntes;
             bool esCol;
