@@ -317,43 +317,44 @@ namespace EvbeLio.PE.Proceso
                         // stays at 30, so the piece added is days 21–30. The adjusted bounds carry
                         // over to the next overlapping period.
                         fechaFin = fechaFin > existente.FechaFin ? fechaFin : existente.FechaIni.AddDays(-1);
-                        // A period fully covered by a stored one leaves start after end and adds
-                        // nothing. With several overlaps, the piece is added once, after the last.
-                        if (fechaIni <= fechaFin && ReferenceEquals(existente, registrosExistentes.Last()))
+                    }
+
+                    // A period fully covered by a stored one leaves start after end and adds
+                    // nothing. With several overlaps, the piece is added once, after the last.
+                    if (fechaIni <= fechaFin)
+                    {
+                        var nuevoFondo = new HistoriaOTFondoPrivado_M
                         {
-                            var nuevoFondo = new HistoriaOTFondoPrivado_M
-                            {
-                                CodPensionFondoPrivado = registroOriginal.CodFondoPrivado,
-                                CodPrestacion = registroOriginal.CodPrestacion,
-                                CodFondoPrivado = registroOriginal.CodFondoPrivado,
-                                FechaIni = fechaIni,
-                                FechaFin = fechaFin,
-                                FondoPrivado = registroOriginal.FondoPrivado,
-                                Semanas = registroOriginal.Semanas
-                            };
+                            CodPensionFondoPrivado = registroOriginal.CodFondoPrivado,
+                            CodPrestacion = registroOriginal.CodPrestacion,
+                            CodFondoPrivado = registroOriginal.CodFondoPrivado,
+                            FechaIni = fechaIni,
+                            FechaFin = fechaFin,
+                            FondoPrivado = registroOriginal.FondoPrivado,
+                            Semanas = registroOriginal.Semanas
+                        };
 
-                            // The setting is a comma-separated list of fund codes and is read
-                            // again for every piece added. An empty or non-numeric entry makes
-                            // Convert.ToDecimal throw a FormatException.
-                            var fondosColPensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
-                            var valoresColPensiones = fondosColPensiones.Select(x => Convert.ToDecimal(x));
-                            if (valoresColPensiones.Contains(nuevoFondo.CodFondoPrivado))
-                            {
-                                // Funds in that list take their days from the reported weeks, so a
-                                // missing week count stops the whole normalisation.
-                                if(!nuevoFondo.Semanas.HasValue)
-                                    throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
+                        // The setting is a comma-separated list of fund codes and is read
+                        // again for every piece added. An empty or non-numeric entry makes
+                        // Convert.ToDecimal throw a FormatException.
+                        var fondosColPensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                        var valoresColPensiones = fondosColPensiones.Select(x => Convert.ToDecimal(x));
+                        if (valoresColPensiones.Contains(nuevoFondo.CodFondoPrivado))
+                        {
+                            // Funds in that list take their days from the reported weeks, so a
+                            // missing week count stops the whole normalisation.
+                            if(!nuevoFondo.Semanas.HasValue)
+                                throw new ApplicationException("Debe ingresar las semanas cotizadas para este fondo");
 
-                                nuevoFondo.Dias = DiferenciaSemanas(nuevoFondo.Semanas.Value);
-                            }
-                            else
-                            {
-                                // All other funds count days between the trimmed bounds.
-                                nuevoFondo.Dias = Fecha.DiferenciaDias(fechaIni, fechaFin);
-                            }
-                            
-                            fondosPrivadosNormalizados.Add(nuevoFondo);
+                            nuevoFondo.Dias = DiferenciaSemanas(nuevoFondo.Semanas.Value);
                         }
+                        else
+                        {
+                            // All other funds count days between the trimmed bounds.
+                            nuevoFondo.Dias = Fecha.DiferenciaDias(fechaIni, fechaFin);
+                        }
+                        
+                        fondosPrivadosNormalizados.Add(nuevoFondo);
                     }
                 }
                 else

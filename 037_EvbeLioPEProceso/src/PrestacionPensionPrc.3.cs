@@ -249,33 +249,33 @@ namespace EvbeLio.PE.Proceso
                         // overlapping period, and the piece is kept once, after the last one.
                         fechaIni = fechaIni < itemResultado.FechaIni ? fechaIni : itemResultado.FechaFin.AddDays(1);
                         fechaFin = fechaFin > itemResultado.FechaFin ? fechaFin : itemResultado.FechaIni.AddDays(-1);
+                    }
 
-                        if (fechaIni <= fechaFin && ReferenceEquals(itemResultado, listaItemPlanillaReslutado.Last()))
+                    if (fechaIni <= fechaFin)
+                    {
+                        var modelo = new HistoriaFondoPrivado_M()
                         {
-                            var modelo = new HistoriaFondoPrivado_M()
-                            {
-                                CodPensionFondoPrivado = registro.CodFondoPrivado,
-                                CodPrestacion = registro.CodPrestacion,
-                                CodFondoPrivado = registro.CodFondoPrivado,
-                                FechaIni = fechaIni,
-                                FechaFin = fechaFin,
-                                FondoPrivado = registro.FondoPrivado
-                            };
+                            CodPensionFondoPrivado = registro.CodFondoPrivado,
+                            CodPrestacion = registro.CodPrestacion,
+                            CodFondoPrivado = registro.CodFondoPrivado,
+                            FechaIni = fechaIni,
+                            FechaFin = fechaFin,
+                            FondoPrivado = registro.FondoPrivado
+                        };
 
-                            var codFondoColpensionesLista = CodigosFondoColpensiones(Motor);
-                            // Colpensiones funds take their days from the stored weeks times
-                            // seven, not from the trimmed range, so trimming does not change their
-                            // day count.
-                            if (codFondoColpensionesLista.Contains(modelo.CodFondoPrivado))
-                            {
-                                modelo.Dias = registro.Dias; // los días guardados son las semanas por siete (GuardarHistoriaFondoPrivado); Semanas se deriva de Dias
-                            }
-                            else
-                            {
-                                modelo.Dias = Fecha.DiferenciaDias(fechaIni, fechaFin);
-                            }                             
-                             listaResultado.Add(modelo);
+                        var codFondoColpensionesLista = CodigosFondoColpensiones(Motor);
+                        // Colpensiones funds take their days from the stored weeks times
+                        // seven, not from the trimmed range, so trimming does not change their
+                        // day count.
+                        if (codFondoColpensionesLista.Contains(modelo.CodFondoPrivado))
+                        {
+                            modelo.Dias = registro.Dias; // los días guardados son las semanas por siete (GuardarHistoriaFondoPrivado); Semanas se deriva de Dias
                         }
+                        else
+                        {
+                            modelo.Dias = Fecha.DiferenciaDias(fechaIni, fechaFin);
+                        }                             
+                         listaResultado.Add(modelo);
                     }
                 }
                 else
