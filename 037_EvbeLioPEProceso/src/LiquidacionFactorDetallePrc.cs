@@ -1777,7 +1777,6 @@ namespace EvbeLio.PE.Proceso
                 decimal primerPromedio;
                 DateTime fechaIni3Meses;
                 decimal promedio3;
-                DateTime? fechaFin2;
 
                 // Same window rule as ValorPromedioMes, but using sums: the last complete month,
                 // then 3 months, then 12 months when the first two differ.
@@ -1798,8 +1797,7 @@ namespace EvbeLio.PE.Proceso
                     promedio = primerPromedio;
                 else
                 {
-                    fechaFin2 = fechaIniUltimoMes.Value.AddDays(1).AddMonths(-12).AddDays(-1);
-                    fechaIni3Meses = fechaFin2.Value.AddDays(1);
+                    fechaIni3Meses = fechaIniUltimoMes.Value.AddDays(1).AddMonths(-12);
 
                     promedio3 = _bdLiquidacionFactorDetalle.PromedioValorFechaSuma(_codEmpleado, codConcepto, "H", fechaIni3Meses, fechaIniUltimoMes.Value);
                     promedio = promedio3;
