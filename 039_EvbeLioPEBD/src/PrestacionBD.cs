@@ -99,9 +99,12 @@ namespace EvbeLio.PE.BD
 			return contexto.Prestacion_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
 		}
 
-		public PrestacionPension_MPE SeleccionarPrestacionPension(decimal codPrestacion)
+		public PrestacionPension_MPE SeleccionarPrestacionPension(decimal codPrestacion, PEPrestacionContexto contexto = null)
 		{
-			return _contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
+			if (contexto == null)
+				contexto = _contexto;
+
+			return contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == codPrestacion);
 		}
 
 		public PrestacionInfo_MPE SeleccionarPrestacionInfo(decimal codprestacion, PEPrestacionContexto contexto = null)
@@ -244,7 +247,7 @@ namespace EvbeLio.PE.BD
 			if (contexto == null)
 				contexto = _contexto;
 
-			var pension = contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == prestacionPension.CODPRESTACION);
+			var pension = SeleccionarPrestacionPension(prestacionPension.CODPRESTACION, contexto);
 
 			pension.CODTIPOPENSION = prestacionPension.CODTIPOPENSION;
 			pension.CODSUBTIPOPENSION = prestacionPension.CODSUBTIPOPENSION;
@@ -257,7 +260,7 @@ namespace EvbeLio.PE.BD
 			if (contexto == null)
 				contexto = _contexto;
 
-			var pension = contexto.PrestacionPension_MPE.FirstOrDefault(x => x.CODPRESTACION == prestacionPension.CODPRESTACION);
+			var pension = SeleccionarPrestacionPension(prestacionPension.CODPRESTACION, contexto);
 
 			pension.CODTIPOPENSION = prestacionPension.CODTIPOPENSION;
 			pension.CODSUBTIPOPENSION = prestacionPension.CODSUBTIPOPENSION;
