@@ -69,40 +69,37 @@ namespace EvbeLio.PE.BD
         /// <param name="capital">Lista de registros a insertar</param>
         public void InsertarPrestacionFalloCapital(decimal numVinculacion, decimal codPrestacion, List<PrestacionFalloCapital_MPE> capital)
         {
-            DbContextTransaction transaccion = null;
             try
             {
-                transaccion = _contexto.Database.BeginTransaction();
-                // Verificar si ya existen registros para esta prestación y vinculación
-                var existeRegistro = _contexto.PrestacionFalloCapital_MPE
-                    .Any(x => x.NUMVINCULACION == numVinculacion && x.CODPRESTACION == codPrestacion);
-
-                if (existeRegistro)
+                using (var transaccion = _contexto.Database.BeginTransaction())
                 {
-                    // Si existen, eliminar los registros antiguos
-                    _contexto.PrestacionFalloCapital_MPE
-                        .RemoveRange(_contexto.PrestacionFalloCapital_MPE
-                            .Where(x => x.NUMVINCULACION == numVinculacion && x.CODPRESTACION == codPrestacion));
-                    // The delete is saved before the insert and in a separate call, within the
-                    // same transaction, so a failed insert leaves the old rows in place.
-                    _contexto.SaveChanges();
-                }
+                    // Verificar si ya existen registros para esta prestación y vinculación
+                    var existeRegistro = _contexto.PrestacionFalloCapital_MPE
+                        .Any(x => x.NUMVINCULACION == numVinculacion && x.CODPRESTACION == codPrestacion);
 
-                // Insertar la nueva colección de registros
-                _contexto.PrestacionFalloCapital_MPE.AddRange(capital);
-                // Rows in capital are added as given, whatever their NUMVINCULACION and
-                // CODPRESTACION. An empty list leaves no rows for this pair.
-                _contexto.SaveChanges();
-                transaccion.Commit();
+                    if (existeRegistro)
+                    {
+                        // Si existen, eliminar los registros antiguos
+                        _contexto.PrestacionFalloCapital_MPE
+                            .RemoveRange(_contexto.PrestacionFalloCapital_MPE
+                                .Where(x => x.NUMVINCULACION == numVinculacion && x.CODPRESTACION == codPrestacion));
+                        // The delete is saved before the insert and in a separate call, within the
+                        // same transaction, so a failed insert leaves the old rows in place.
+                        _contexto.SaveChanges();
+                    }
+
+                    // Insertar la nueva colección de registros
+                    _contexto.PrestacionFalloCapital_MPE.AddRange(capital);
+                    // Rows in capital are added as given, whatever their NUMVINCULACION and
+                    // CODPRESTACION. An empty list leaves no rows for this pair.
+                    _contexto.SaveChanges();
+                    transaccion.Commit();
+                }
             }
             catch (Exception ex)
             {
                 // Callers get only the message text; the original exception is not attached.
                 throw new Exception($"Error insertando capital: {ex.Message}");
-            }
-            finally
-            {
-                transaccion?.Dispose();
             }
         }
 
