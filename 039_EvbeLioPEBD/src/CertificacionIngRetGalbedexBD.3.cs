@@ -49,7 +49,7 @@ namespace EvbeLio.PE.BD
             {
                 // The first matching beneficiary record among the employee's paid benefits keeps
                 // only the details of the benefit it is linked to, and its share is applied to them.
-                var beneficiarioAuxilio = _contexto.AuxilioBeneficiario_MPE.Join(prestacionesAuxilio, ab => ab.CODPRESTACION, pa => pa.pe.CODPRESTACION, (ab, pa) => new { ab, pa.pe }).Where(pe => pe.pe.CODEMPLEADO == codEmpleado && pe.ab.CODTIPODOCUMENTO == codTipoDocumentoBeneficiario && pe.ab.NUMDOCUMENTO == numDocumentoBeneficiario).Select(x => x.ab).FirstOrDefault();
+                var beneficiarioAuxilio = _contexto.AuxilioBeneficiario_MPE.Join(prestacionesAuxilio, ab => ab.CODPRESTACION, pa => pa.pe.CODPRESTACION, (ab, pa) => new { ab, pa.pe }).Where(pe => pe.ab.CODTIPODOCUMENTO == codTipoDocumentoBeneficiario && pe.ab.NUMDOCUMENTO == numDocumentoBeneficiario).Select(x => x.ab).FirstOrDefault();
                 if (beneficiarioAuxilio != null)
                     detallesLiquidacion = detallesPorPrestacion.Where(x => x.CODPRESTACION == beneficiarioAuxilio.CODPRESTACION).SelectMany(x => x.DetallesLiquidacion).ToList();
                 if (beneficiarioAuxilio?.PORCENTAJEPAGO != null)

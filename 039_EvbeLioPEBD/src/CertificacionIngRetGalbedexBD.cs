@@ -65,11 +65,13 @@ namespace EvbeLio.PE.BD
             var liquidaciones = ObtenerLiquidacionesCesantias(fct_cesantias, "I");
             var liquidacionesDescuentos = ObtenerLiquidacionesCesantias(fct_cesantias_des, "D");
 
-            var detallesyvalores = _contextoPrestacionesEconomicas.PrestacionEconomica_MPE
+            var prestacionesPagadas = _contextoPrestacionesEconomicas.PrestacionEconomica_MPE
                 .Where(pe => pe.CODEMPLEADO == codEmpleado
                 && estadosPago.Contains(pe.CODESTADOPRESTACION)
                 && pe.FECHAPAGO != null
-                && pe.FECHAPAGO.Value.Year == anioVigencia).Select(pe => new {
+                && pe.FECHAPAGO.Value.Year == anioVigencia);
+
+            var detallesyvalores = prestacionesPagadas.Select(pe => new {
                     CODEMPLEADO = pe.CODEMPLEADO,
                     CODPRESTACIONECONOMICA = pe.CODPRESTACIONECONOMICA,
                     DetallesLiquidacion = liquidaciones.FirstOrDefault((LiquidacionResultado x) => x.CODPRESTACIONECONOMICA == pe.CODPRESTACIONECONOMICA).Detalles,
@@ -86,18 +88,17 @@ namespace EvbeLio.PE.BD
                 // Only the first matching beneficiary row among the employee's paid prestaciones of
                 // the year is used. If none matches, or it has no percentage, the full values are kept.
                 BeneficiarioEducacion beneficiario = (from be in _contextoPrestacionesEconomicas.BeneficiarioEducacion
-                                                      join pe in _contextoPrestacionesEconomicas.PrestacionEconomica_MPE
+                                                      join pe in prestacionesPagadas
                                                       on be.CODPRESTACIONECONOMICA equals pe.CODPRESTACIONECONOMICA
-                                                      where pe.CODEMPLEADO == codEmpleado
-                                                      && estadosPago.Contains(pe.CODESTADOPRESTACION) && pe.FECHAPAGO != null && pe.FECHAPAGO.Value.Year == anioVigencia
-                                                      && (decimal?)be.CODTIPODOCUMENTO == codTipoDocumentoBeneficiario
+                                                      where (decimal?)be.CODTIPODOCUMENTO == codTipoDocumentoBeneficiario
                                                       && be.NUMDOCUMENTO == numDocumentoBeneficiario
                                                       select be).FirstOrDefault();
 
                 if (beneficiario != null)
                 {
-                    lstDetalleYvaloresIngresos = detallesyvalores.Where(x => x.CODPRESTACIONECONOMICA == beneficiario.CODPRESTACIONECONOMICA).SelectMany(x => x.DetallesLiquidacion).ToList();
-                    lstDetalleYvaloresDeducciones = detallesyvalores.Where(x => x.CODPRESTACIONECONOMICA == beneficiario.CODPRESTACIONECONOMICA).SelectMany(x => x.DetallesDeduccion).ToList();
+                    var detallesBeneficiario = detallesyvalores.Where(x => x.CODPRESTACIONECONOMICA == beneficiario.CODPRESTACIONECONOMICA).ToList();
+                    lstDetalleYvaloresIngresos = detallesBeneficiario.SelectMany(x => x.DetallesLiquidacion).ToList();
+                    lstDetalleYvaloresDeducciones = detallesBeneficiario.SelectMany(x => x.DetallesDeduccion).ToList();
                 }
 
                 //Aplicar porcentaje
