@@ -44,17 +44,13 @@ namespace EvbeLio.PE.Proceso
                         (decimal)EstadoPrestacionOTEnum.NotificacionDocumento
                     );
 
-                    // Only the record that matches the request's type is loaded and set to
-                    // SolicitudFinalizada. All three variables are passed to the save.
-                    PrestacionOTCes_MPE prestacionCes = null;
-                    PrestacionOTPen_MPE prestacionPen = null;
-                    PrestacionOTAux_MPE prestacionAux = null;
-
                     foreach (var prestacion in prestaciones)
                     {
-                        prestacionCes = null;
-                        prestacionPen = null;
-                        prestacionAux = null;
+                        // Only the record that matches the request's type is loaded and set to
+                        // SolicitudFinalizada. All three variables are passed to the save.
+                        PrestacionOTCes_MPE prestacionCes = null;
+                        PrestacionOTPen_MPE prestacionPen = null;
+                        PrestacionOTAux_MPE prestacionAux = null;
                         try
                         {
                             decimal estadoClausura = (decimal)TipoCausalClausuraPrestacionEnum.ClausuradaPorIncumplimiento; // Dentro

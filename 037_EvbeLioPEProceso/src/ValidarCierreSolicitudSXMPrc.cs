@@ -29,7 +29,6 @@ namespace EvbeLio.PE.Proceso
             using (PrestacionOTBD prestacionOTBD = new PrestacionOTBD(_motor))
             {
                 var datos = prestacionSXMBD.SeleccionarPrestacionSXMXEstado(6m);
-                PrestacionOTCes_MPE prestacionOTCes = null;
                 PrestacionOTPen_MPE prestacionOTPen = null;
                 PrestacionOTAux_MPE prestacionOTAux = null;
                 foreach (var item in datos)
@@ -37,7 +36,7 @@ namespace EvbeLio.PE.Proceso
                     try
                     {
                         var CODESTADOPRESTACION = 2m;
-                        prestacionOTCes = null;
+                        PrestacionOTCes_MPE prestacionOTCes = null;
                         // Only for type "CES" is a request loaded and set to state 20 before
                         // GuardarVencimientoTerminos.
                         var TipoPresta = prestacionOTBD.TipoPresXCodTipoPrestacion(item.PrestacionOT.CODTIPOPRESTACION);
