@@ -95,7 +95,7 @@ namespace EvbeLio.PE.Proceso
                 (!x.PORCENTAJEDEFICIENCIA.HasValue || !solicitudPrestacionPension.PorcentajeDeficiencia.HasValue || solicitudPrestacionPension.PorcentajeDeficiencia >= x.PORCENTAJEDEFICIENCIA.Value) &&
                 (!x.CODMOTIVOINVALIDEZ.HasValue || x.CODMOTIVOINVALIDEZ == solicitudPrestacionPension.CodMotivoInvalidez) &&
                 (string.IsNullOrWhiteSpace(x.ESPENSIONADO) || x.ESPENSIONADO == "N" || (codTipoAfiliado == (int)EvbeLio.FM.Modelo.EnumFMTipoAfiliado.Pensionado)) &&
-                (string.IsNullOrWhiteSpace(x.PENFALLECIDOSITLAB) || (datosPensionado.DatosPensionadoPlanta != null && !string.IsNullOrEmpty(UltimaViculacionDet) && x.PENFALLECIDOSITLAB.Contains(UltimaViculacionDet)))
+                (string.IsNullOrWhiteSpace(x.PENFALLECIDOSITLAB) || (!string.IsNullOrEmpty(UltimaViculacionDet) && x.PENFALLECIDOSITLAB.Contains(UltimaViculacionDet)))
                 ).ToList();
 
                 // If any posthumous rule survived, the days are recounted with different options
