@@ -306,7 +306,7 @@ namespace EvbeLio.Rpt.PP
             {
                 if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
-                cnBD.Dispose();
+                if (cnBD != null) cnBD.Dispose();
             }
 
         }

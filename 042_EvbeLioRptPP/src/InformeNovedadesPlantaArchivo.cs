@@ -569,7 +569,7 @@ namespace EvbeLio.Rpt.PP
             {
                 // Runs on success and on failure so the connection is released either way.
                 if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
-                cnBD.Dispose();
+                if (cnBD != null) cnBD.Dispose();
             }
         }
 
