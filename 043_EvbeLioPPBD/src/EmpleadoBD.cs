@@ -1437,12 +1437,7 @@ Motor.CrearParam(this.dcIns, "FechaCabezaDeFamilia", DbType.Date) + "," + Motor.
 
         public void CargarImagen(string CodEmpleado)
         {
-            this.dsDatos = new DataSet();
-            string CmdImagen = "select DATODIGITAL from DATODIGITALEMPLEADO_TPP where codempleado=" + Convert.ToDecimal(CodEmpleado).ToString() + " and formato='.jpg'";
-            // Loads through dcSelEmpleado, as ImagenEmpleado does, so dcSel keeps the employee
-            // select used by Seleccionar and the audit snapshots.
-            this.dcSelEmpleado.CommandText = CmdImagen;
-            this.Motor.CargarDatos(this.dsDatos, this.daDatosImagenEmpleado, "DatosImagen");
+            ImagenEmpleado(CodEmpleado);
         }
 
         public void CargarFiltroEmpleado(string NumVinculacion)
