@@ -25,7 +25,6 @@ namespace EvbeLio.PP.BD
         public DataTable DataSource { get { return dsInformacionBancariaTutor.Tables["InformacionBancariaTutor_TPP"]; } }
 
         InformacionBancariaTutorDs dsInformacionBancariaTutor;
-        InformacionBancariaTutorDs dsInformacionBancariaAuditoriaTutor;
         IDbCommand dcIns;
         IDbCommand dcUpd;
         IDbCommand dcUpdAnt;
@@ -53,7 +52,6 @@ namespace EvbeLio.PP.BD
             : base(MotorBD)
         {
             dsInformacionBancariaTutor = new InformacionBancariaTutorDs();
-            dsInformacionBancariaAuditoriaTutor = dsInformacionBancariaTutor;
 
             cnBD = Motor.CrearConnection();
             dcIns = Motor.CrearCommand(cnBD);
@@ -205,7 +203,7 @@ namespace EvbeLio.PP.BD
             // Seleccionar checks the "S" permission and writes its own "S" audit entry, so
             // deleting also needs read permission and leaves a read entry in the trail.
             Seleccionar(CodEmpleado,NumCuenta);
-            string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaAuditoriaTutor.Tables["InformacionBancariaTutor_TPP"]);
+            string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaTutor.Tables["InformacionBancariaTutor_TPP"]);
             
             Motor.EjecutarNoQuery(dcDel);
             // For "D" the new-state argument is empty and the snapshot goes in the previous-state
@@ -236,7 +234,7 @@ namespace EvbeLio.PP.BD
 			Motor.ValorParam(dcUpd, "ActoAdministrativoNumero", ActoAdministrativoNumero);
             
             Seleccionar(CodEmpleado,NumCuenta);
-            sValorAnterior = Motor.Auditoria.SerializarJson(dsInformacionBancariaAuditoriaTutor.Tables["InformacionBancariaTutor_TPP"]);
+            sValorAnterior = Motor.Auditoria.SerializarJson(dsInformacionBancariaTutor.Tables["InformacionBancariaTutor_TPP"]);
             
             Motor.EjecutarNoQuery(dcUpd);
 
@@ -245,7 +243,7 @@ namespace EvbeLio.PP.BD
             if (!esTransaccionAuditoria)
             {
                 Seleccionar(CodEmpleado, NumCuenta);
-                string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaAuditoriaTutor.Tables["InformacionBancariaTutor_TPP"]);
+                string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaTutor.Tables["InformacionBancariaTutor_TPP"]);
                 Motor.Auditoria.Pista(CodEmpleado, "PP", "InformacionBancariaTutor", "U", json_compilado, sValorAnterior);
             }
         }
@@ -257,7 +255,7 @@ namespace EvbeLio.PP.BD
         public void ActualizarAuditoria(decimal CodEmpleado, string NumCuenta) {
           if (!string.IsNullOrWhiteSpace(sValorAnterior)) {
             Seleccionar(CodEmpleado, NumCuenta);
-            string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaAuditoriaTutor.Tables["InformacionBancariaTutor_TPP"]);
+            string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaTutor.Tables["InformacionBancariaTutor_TPP"]);
             Motor.Auditoria.Pista(CodEmpleado, "PP", "InformacionBancariaTutor", "U", json_compilado, sValorAnterior);
           }
         }
@@ -267,7 +265,7 @@ namespace EvbeLio.PP.BD
         /// </summary>
         public void InsertarAuditoria(decimal CodEmpleado, string NumCuenta) {
           Seleccionar(CodEmpleado, NumCuenta);
-          string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaAuditoriaTutor.Tables["InformacionBancariaTutor_TPP"]);
+          string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaTutor.Tables["InformacionBancariaTutor_TPP"]);
           Motor.Auditoria.Pista(CodEmpleado, "PP", "InformacionBancariaTutor", "I", json_compilado);
         }
 
@@ -334,7 +332,7 @@ namespace EvbeLio.PP.BD
 			Motor.EjecutarNoQuery(dcIns);
 
             Seleccionar(CodEmpleado,NumCuenta);
-            string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaAuditoriaTutor.Tables["InformacionBancariaTutor_TPP"]);
+            string json_compilado = Motor.Auditoria.SerializarJson(dsInformacionBancariaTutor.Tables["InformacionBancariaTutor_TPP"]);
             // The insert audit entry is skipped when serialization yields an empty or whitespace
             // string.
             if (!string.IsNullOrWhiteSpace(json_compilado))
