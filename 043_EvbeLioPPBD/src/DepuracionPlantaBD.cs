@@ -520,9 +520,7 @@ namespace EvbeLio.PP.BD
         /// <param name="FechaCierre">Fecha de cierre</param>
         public void ActualizarCronograma(string codDepuracionProceso, DateTime FechaInicio, DateTime FechaReporte, DateTime FechaRevision, DateTime FechaCierre)
         {
-            IDbCommand dcActualizarProceso = Motor.CrearCommand(cnBD);
-            IDbCommand dcComandoSQL = dcActualizarProceso;
-            try
+            using (IDbCommand dcActualizarProceso = Motor.CrearCommand(cnBD))
             {
                 string sIdAuditoria = " codDepuracionProceso = " + codDepuracionProceso +
                                         " FechaInicio = " + FechaInicio.ToShortDateString() +
@@ -572,7 +570,6 @@ namespace EvbeLio.PP.BD
                     Motor.Auditoria.Pista("PP", "DEPURACIONPROCESO", "U", sIdAuditoria);
                 }
             }
-            finally { if (dcComandoSQL != null) dcComandoSQL.Dispose(); }
         }
 
         /// <summary>
