@@ -1035,7 +1035,6 @@ namespace EvbeLio.PP.BD
             dcDatos.Dispose();
             cnBD.Dispose();
             dcDatos = null;
-            cnBD = null;
         }        
 
         public void ObtenerCargoValor(string CodCargo, string Grado, object FechaCierre)
@@ -1303,7 +1302,6 @@ namespace EvbeLio.PP.BD
             dcDatos.Dispose();
             cnBD.Dispose();
             dcDatos = null;
-            cnBD = null;
         }
 
         public void LeerPensionadosLista(object CodEmpleado, object CodCentro, object CodCargo, object CodSucursal, object CodEsquema, DateTime Fecha, object IncrementoTipo)
@@ -1364,7 +1362,6 @@ namespace EvbeLio.PP.BD
             dcDatos.Dispose();
             cnBD.Dispose();
             dcDatos = null;
-            cnBD = null;
         }
 
         public decimal ObtenerBasicoEmpleado(decimal NumVinculacion, DateTime FechaCierre)
