@@ -335,7 +335,6 @@ namespace EvbeLio.Rpt.PP
                                     decimal vlr_liquidacionHorasInt = 0;
                                     decimal vlr_liquidacionHorasEx = 0;
                                     decimal vlr_liquidacionHorasNoc = 0;
-                                    decimal vlr_sumatoriaLiquidacionHorasInt = 0;
 
                                     DataRow[] sumatoriaHorasInt = dtLiquidacionIBC.Select("CODCONCEPTO = '" + sConceptoHomologoIBCHorasInt + "'");
                                     DataRow[] sumatoriaHorasEx = dtLiquidacionIBC.Select("CODCONCEPTO = '" + sConceptoHomologoIBCHorasEx + "'");
@@ -409,7 +408,7 @@ namespace EvbeLio.Rpt.PP
                                             // cancel out. For example, 300000 / 1200000 = 0.25.
                                             // The ratio is reset for each item, so a value set for
                                             // one item does not carry over to the items after it.
-                                            vlr_sumatoriaLiquidacionHorasInt = 0;
+                                            decimal vlr_sumatoriaLiquidacionHorasInt = 0;
                                             if (sumatoriaHorasInt.Length != 0)
                                             {
                                                 vlr_liquidacionHorasInt = Convert.ToDecimal(sumatoriaHorasInt[0]["VALOR"]);
