@@ -176,13 +176,10 @@ namespace EvbeLio.Rpt.PP
                                 if (FilaActual == 1 || (FilaActual % 500) == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + FilaActual);
                                 // A null birth date or entry date leaves its fields empty in the
                                 // row. Parsing uses the current culture.
-                                bool bSinNac = dr.IsDBNull(12);
-                                bool bSinVin = (dr["ContinuidadFecha"]) == DBNull.Value && dr.IsDBNull(13);
-                                DateTime FechaNac = bSinNac ? DateTime.MinValue : DateTime.Parse(dr.GetValue(12).ToString());
-                                DateTime FechaNac2 = bSinNac ? DateTime.MinValue : DateTime.Parse(dr.GetValue(12).ToString());
+                                DateTime? FechaNac = dr.IsDBNull(12) ? (DateTime?)null : DateTime.Parse(dr.GetValue(12).ToString());
                                 // ContinuidadFecha wins when present; otherwise
                                 // FechaIngresoEmpresa (column 13) is used as the entry date.
-                                DateTime FechaVin = bSinVin ? DateTime.MinValue : ((dr["ContinuidadFecha"]) == DBNull.Value ? DateTime.Parse(dr.GetValue(13).ToString()) : DateTime.Parse(dr["ContinuidadFecha"].ToString()));
+                                DateTime? FechaVin = (dr["ContinuidadFecha"]) == DBNull.Value && dr.IsDBNull(13) ? (DateTime?)null : ((dr["ContinuidadFecha"]) == DBNull.Value ? DateTime.Parse(dr.GetValue(13).ToString()) : DateTime.Parse(dr["ContinuidadFecha"].ToString()));
                                 QRYS = new StringBuilder();
                                 // The consecutive number counts written rows from 1, so it always
                                 // equals FilaActual.
@@ -200,12 +197,12 @@ namespace EvbeLio.Rpt.PP
                                 QRYS.Append(dr.GetValue(11).ToString() + sep);
                                 // The month abbreviation in "dd-MMM-yyyy" follows the current
                                 // culture.
-                                QRYS.Append((bSinNac ? "" : FechaNac.ToString("dd-MMM-yyyy")) + sep);
-                                QRYS.Append((bSinNac ? "" : FechaNac2.ToString("MM")) + sep);
-                                QRYS.Append((bSinVin ? "" : FechaVin.ToString("dd-MMM-yyyy")) + sep);
+                                QRYS.Append((FechaNac.HasValue ? FechaNac.Value.ToString("dd-MMM-yyyy") : "") + sep);
+                                QRYS.Append((FechaNac.HasValue ? FechaNac.Value.ToString("MM") : "") + sep);
+                                QRYS.Append((FechaVin.HasValue ? FechaVin.Value.ToString("dd-MMM-yyyy") : "") + sep);
                                 // Age is computed against today, not against the cut-off date
                                 // parameter.
-                                QRYS.Append((bSinNac ? "" : CalcularEdad(FechaNac).ToString()) + sep);
+                                QRYS.Append((FechaNac.HasValue ? CalcularEdad(FechaNac.Value).ToString() : "") + sep);
                                 QRYS.Append(dr.GetValue(20).ToString() + sep);
                                 int indeAca = 0;
                                 // Every education row is scanned for every employee, and codes are
