@@ -79,7 +79,7 @@ namespace EvbeLio.Rpt.PP
                         {
                             string sCodEstadoVinculacion = Motor.LeerConfiguracion2("RNEC_ESTVINRPT", "1");
                             string[] aEstados = sCodEstadoVinculacion.Split(',');
-                            string sParamsEstado = string.Join(",", aEstados.Select((e, i) => Motor.CrearParam(cm, "CodEstadoVinculacion" + i)));
+                            string sParamsEstado = string.Join(",", aEstados.Select((e, i) => Motor.CrearParam(cm, "CodEstadoVinculacion" + i, e.Trim())));
                             // TO_NUMBER drops leading zeros, so 00123 is written as 123, and it
                             // makes the ORDER BY numeric. A document number that is not numeric
                             // makes the whole query fail. UNION writes a type and number pair only
@@ -107,30 +107,27 @@ namespace EvbeLio.Rpt.PP
                                     ORDER BY NUMERODOCUMENTO
                             ";
 
-                            for (int i = 0; i < aEstados.Length; i++)
-                                Motor.ValorParam(cm, "CodEstadoVinculacion" + i, aEstados[i].Trim());
-                        }
-                        if (!string.IsNullOrEmpty(cm.CommandText))
-                        using (IDataReader dr = cm.ExecuteReader())
-                        {
-                            //Escribo las lineas correspondientes a los datos de la BD
-                            while (dr.Read())
+                            using (IDataReader dr = cm.ExecuteReader())
                             {
-                                // The row count decides below whether any file is produced.
-                                count = count + 1;
-                                //Construyo la línea
-                                sb.Clear();
-                                sb.Append(dr.GetValue(0)?.ToString() + sSeparador);
-                                // The number is appended as the raw value, so a NULL appends as
-                                // empty text.
-                                sb.Append(dr.GetValue(1));
+                                //Escribo las lineas correspondientes a los datos de la BD
+                                while (dr.Read())
+                                {
+                                    // The row count decides below whether any file is produced.
+                                    count = count + 1;
+                                    //Construyo la línea
+                                    sb.Clear();
+                                    sb.Append(dr.GetValue(0)?.ToString() + sSeparador);
+                                    // The number is appended as the raw value, so a NULL appends as
+                                    // empty text.
+                                    sb.Append(dr.GetValue(1));
 
 
-                                if (bCterEspeciales) sb = prcHerramientas.ReemplazarCaracteresEspeciales(sb);
+                                    if (bCterEspeciales) sb = prcHerramientas.ReemplazarCaracteresEspeciales(sb);
 
-                                prcHerramientas.GenerarNodoGuia(dr);
-                                prcHerramientas.EscribirLinea(sb, true, false, 0);
+                                    prcHerramientas.GenerarNodoGuia(dr);
+                                    prcHerramientas.EscribirLinea(sb, true, false, 0);
 
+                                }
                             }
                         }
                     }
