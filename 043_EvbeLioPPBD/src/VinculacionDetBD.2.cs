@@ -307,9 +307,7 @@ namespace EvbeLio.PP.BD
             // "FechaMonitoreo=FechaMonitoreo" placeholder in the SQL becomes the current database
             // time. This must run after every parameter is set and before EjecutarNoQuery, or the
             // stamp is neither computed correctly nor written.
-            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
-            if (Validar.EsCambioMonitoreo((System.Data.Common.DbCommand)dcUpd, ds, Motor.LeerConfiguracion(5107, string.Empty)))
-                dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" +  Motor.Sql.Now() + " ");
+            MarcarMonitoreoUpd(ds);
 
             // The update runs only after the monitoring stamp may have been written into the
             // command text.

@@ -110,9 +110,7 @@ namespace EvbeLio.PP.BD
             string cDataLog = Motor.Auditoria.SerializarJson(dsVinculacionDetAuditoria.Tables["VinculacionDet_TPP"]);
 
             //Monitoreo Laboral
-            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
-            if (Validar.EsCambioMonitoreo((DbCommand)dcUpd, cDataLog, Motor.LeerConfiguracion(5107, string.Empty)))
-                dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
+            MarcarMonitoreoUpd(cDataLog);
 
             // The command runs only after the monitoring check, because that check may already
             // have replaced FechaMonitoreo=FechaMonitoreo with the database's current time. When

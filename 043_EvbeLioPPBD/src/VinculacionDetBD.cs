@@ -244,6 +244,18 @@ namespace EvbeLio.PP.BD
             base.Dispose(disposing);
         }
 
+        /// <summary>
+        /// Resets the FechaMonitoreo stamp in dcUpd to the "FechaMonitoreo=FechaMonitoreo"
+        /// placeholder, then writes the database's current time back in when the pending update
+        /// parameters differ from the pre-update snapshot in a value monitored under setting 5107.
+        /// </summary>
+        private void MarcarMonitoreoUpd(string snapshotAntes)
+        {
+            dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=" + Motor.Sql.Now() + " ", "FechaMonitoreo=FechaMonitoreo");
+            if (Validar.EsCambioMonitoreo((System.Data.Common.DbCommand)dcUpd, snapshotAntes, Motor.LeerConfiguracion(5107, string.Empty)))
+                dcUpd.CommandText = dcUpd.CommandText.Replace("FechaMonitoreo=FechaMonitoreo", "FechaMonitoreo=" + Motor.Sql.Now() + " ");
+        }
+
         public const int T_REF_NOVVINDET = 1;
         public const int TipoSL_GeneraVacante = 8;
         public const int TipoSL_OcupaVacante = 16;
