@@ -1658,27 +1658,7 @@ namespace EVROLIN.HG.BD
 
         public void TopeFiltro(IDbCommand dc)
         {
-            int Posicion;
-            string CommandText = dc.CommandText.ToUpper();
-
-            switch (Certificado.TipoBD)
-            {
-                case EnumTipoBD.Oracle:
-                    dc.CommandText = "Select * from (" + dc.CommandText + ") where RowNum<= " + MaxRegsFiltro;
-                    return;
-            }
-            // Dejar para varios motores si no es para todos por defecto
-            if (CommandText.ToUpper().Contains("SELECT DISTINCT"))
-            {
-                Posicion = CommandText.ToUpper().IndexOf("SELECT DISTINCT");
-                Posicion += 15;
-            }
-            else
-            {
-                Posicion = CommandText.IndexOf("SELECT");
-                Posicion += 7;
-            }
-            dc.CommandText = dc.CommandText.Substring(0, Posicion) + " Top " + MaxRegsFiltro + " " + dc.CommandText.Substring(Posicion);
+            TopeFiltro(dc, int.Parse(MaxRegsFiltro));
         }
 
         public void TopeFiltro(IDbCommand dc, int Max)
