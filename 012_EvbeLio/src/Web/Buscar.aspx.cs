@@ -65,6 +65,7 @@ namespace EvbeLio.Web
             String SQL;
             String Orden, Distinc;
 
+            txtFiltro.Text = txtFiltro.Text.Replace(@"'", "");
             String[] Parametros = EVROLIN.HG.Proceso.Encriptar.Desencripta(this.Request.Params["Token"].ToString()).Replace(@"\'", "'").Split(';');
 
             Tabla = Parametros[0];
@@ -113,7 +114,6 @@ namespace EvbeLio.Web
         private void btnBuscar_Click(object sender, System.EventArgs e)
         {
             dtgBuscar.CurrentPageIndex = 0;
-            txtFiltro.Text = txtFiltro.Text.Replace(@"'", "");
             CargarDataGrid();
         }
 
@@ -123,7 +123,6 @@ namespace EvbeLio.Web
             if (Page.IsPostBack)
             {
                 dtgBuscar.CurrentPageIndex = e.NewPageIndex;
-                txtFiltro.Text = txtFiltro.Text.Replace(@"'", "");
 
                 CargarDataGrid();
             }
