@@ -186,7 +186,7 @@ namespace EVROLIN.HG.BD
             // both old and new JSON. The "after" row is read again from the database instead of
             // reusing Modelo, so it reflects what was actually stored.
             PasarelaPagoDs.PETICIONPAGO_THRow MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonAntiguo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
+            string sJsonAntiguo = SerializarJsonPago(MAntiguo);
 
             Motor.ValorParam(dcActualizarTransPago, "TRANSACCION", Modelo.TRANSACCION);
             Motor.ValorParam(dcActualizarTransPago, "FECHAMODIFICACION", Modelo.FECHAMODIFICACION = DateTime.Now);
@@ -194,7 +194,7 @@ namespace EVROLIN.HG.BD
             Motor.EjecutarNoQuery(dcActualizarTransPago);
 
             MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonNuevo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
+            string sJsonNuevo = SerializarJsonPago(MAntiguo);
             Motor.Auditoria.Pista("HG", "PETICIONPAGO_TH", "U", sJsonNuevo, sJsonAntiguo);
 
             return Modelo;
@@ -208,7 +208,7 @@ namespace EVROLIN.HG.BD
             // Same before/after read as the transaction update, giving an "U" audit entry with
             // both versions.
             PasarelaPagoDs.PETICIONPAGO_THRow MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonAntiguo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
+            string sJsonAntiguo = SerializarJsonPago(MAntiguo);
 
             // ESTADO, ESTADOERROR, ESTADODETALLE and ESTADORESPUESTA are read without a null
             // check. Modelo must have them set, because the typed getter throws on a null column.
@@ -221,7 +221,7 @@ namespace EVROLIN.HG.BD
             Motor.EjecutarNoQuery(dcActualizarEstadoPago);
 
             MAntiguo = SeleccionarPago(Modelo, true);
-            string sJsonNuevo = MAntiguo != null ? SerializarJsonPago(MAntiguo) : string.Empty;
+            string sJsonNuevo = SerializarJsonPago(MAntiguo);
             Motor.Auditoria.Pista("HG", "PETICIONPAGO_TH", "U", sJsonNuevo, sJsonAntiguo);
 
             return Modelo;
@@ -388,10 +388,11 @@ namespace EVROLIN.HG.BD
         /// string for text, -1 for CLIENTETIPODOC, CLIENTENUMERODOC and TOTALCODIGOSSERV, 0 for
         /// ESTADOERROR and DateTime.MinValue for FECHAMODIFICACION. The row itself is changed, so
         /// the caller sees these placeholders afterwards, and the audit JSON cannot tell a null
-        /// from a stored -1, 0 or empty value.
+        /// from a stored -1, 0 or empty value. A null row gives an empty string.
         /// </summary>
         string SerializarJsonPago(PasarelaPagoDs.PETICIONPAGO_THRow Modelo)
         {
+            if (Modelo == null) return string.Empty;
             if (Modelo.IsEMAILNull()) Modelo.EMAIL = string.Empty;
             if (Modelo.IsCLIENTETIPODOCNull()) Modelo.CLIENTETIPODOC = -1;
             if (Modelo.IsCLIENTENUMERODOCNull()) Modelo.CLIENTENUMERODOC = -1;
