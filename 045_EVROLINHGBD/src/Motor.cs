@@ -1157,53 +1157,50 @@ namespace EVROLIN.HG.BD
             object secuencia;
             bool bTransaccionPropia = !bTransaccionActiva;
 
-            using (IDbConnection cn = CrearConnection())
+            // The update runs first inside a transaction, so its row lock keeps other callers
+            // waiting until the new value has been read. LeerEscalar and EjecutarNoQuery move
+            // every statement onto the transaction's connection, so the commands get none here.
+            if (bTransaccionPropia) BeginTransaction();
+            try
             {
-                // The update runs first inside a transaction, so its row lock keeps other callers
-                // waiting until the new value has been read. LeerEscalar and EjecutarNoQuery move
-                // every statement onto the transaction's connection, and cn is left unused.
-                if (bTransaccionPropia) BeginTransaction();
-                try
+                int iFilas;
+                using (IDbCommand dcActualizar = CrearCommand())
                 {
-                    int iFilas;
-                    using (IDbCommand dcActualizar = CrearCommand(cn))
-                    {
-                        dcActualizar.CommandText = "Update " + Tabla + " set Secuencia =Secuencia + 1 Where CodSecuencia =" + CrearParam(dcActualizar, "CodSecuencia");
-                        ValorParam(dcActualizar, "CodSecuencia", Secuencia);
-                        iFilas = EjecutarNoQuery(dcActualizar);
-                    }
+                    dcActualizar.CommandText = "Update " + Tabla + " set Secuencia =Secuencia + 1 Where CodSecuencia =" + CrearParam(dcActualizar, "CodSecuencia");
+                    ValorParam(dcActualizar, "CodSecuencia", Secuencia);
+                    iFilas = EjecutarNoQuery(dcActualizar);
+                }
 
-                    if (iFilas == 0)
-                    {
-                        using (IDbCommand dcInsertar = CrearCommand(cn))
-                        {
-                            dcInsertar.CommandText = "insert into " + Tabla + " (CodSecuencia,Secuencia) values (" + CrearParam(dcInsertar, "CodSecuencia") + "," + CrearParam(dcInsertar, "Secuencia") + ")";
-                            ValorParam(dcInsertar, "CodSecuencia", Secuencia);
-                            ValorParam(dcInsertar, "Secuencia", 1);
-                            EjecutarNoQuery(dcInsertar);
-                        }
-                        secuencia = 1;
-                    }
-                    else
-                    {
-                        using (IDbCommand cmdSecuencia = CrearCommand(cn))
-                        {
-                            cmdSecuencia.CommandText = "Select Secuencia from " + Tabla +
-                            " Where CodSecuencia=" + CrearParam(cmdSecuencia, "CodSecuencia");
-                            ValorParam(cmdSecuencia, "CodSecuencia", Secuencia);
-                            secuencia = LeerEscalar(cmdSecuencia);
-                        }
-                    }
-                    if (bTransaccionPropia) CommitTransaction();
-                }
-                catch
+                if (iFilas == 0)
                 {
-                    if (bTransaccionPropia) RollbackTransaction();
-                    throw;
+                    using (IDbCommand dcInsertar = CrearCommand())
+                    {
+                        dcInsertar.CommandText = "insert into " + Tabla + " (CodSecuencia,Secuencia) values (" + CrearParam(dcInsertar, "CodSecuencia") + "," + CrearParam(dcInsertar, "Secuencia") + ")";
+                        ValorParam(dcInsertar, "CodSecuencia", Secuencia);
+                        ValorParam(dcInsertar, "Secuencia", 1);
+                        EjecutarNoQuery(dcInsertar);
+                    }
+                    secuencia = 1;
                 }
-                // The stored value after the update.
-                return Convert.ToInt64(secuencia);
+                else
+                {
+                    using (IDbCommand cmdSecuencia = CrearCommand())
+                    {
+                        cmdSecuencia.CommandText = "Select Secuencia from " + Tabla +
+                        " Where CodSecuencia=" + CrearParam(cmdSecuencia, "CodSecuencia");
+                        ValorParam(cmdSecuencia, "CodSecuencia", Secuencia);
+                        secuencia = LeerEscalar(cmdSecuencia);
+                    }
+                }
+                if (bTransaccionPropia) CommitTransaction();
             }
+            catch
+            {
+                if (bTransaccionPropia) RollbackTransaction();
+                throw;
+            }
+            // The stored value after the update.
+            return Convert.ToInt64(secuencia);
         }
 
         /// <summary>
