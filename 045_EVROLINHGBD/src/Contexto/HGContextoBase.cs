@@ -188,17 +188,14 @@ namespace EVROLIN.HG.BD.Contexto
 
                 if (hayCambios)
                 {
-                    string tabla = entity.Entity.GetType().Name;
-                    // The audited table name is the type name with "_MFM" replaced and
-                    // upper-cased. For example, "Pago_MFM" gives "PAGO_TFM".
-                    tabla = tabla.Replace("_MFM", "_TFM");
+                    string tabla = NombreTablaAuditoria(entity);
                     // Obtener los valores originales y los nuevos en JSON
                     var datosOriginales = entity.OriginalValues.PropertyNames.ToDictionary(p => p, p => entity.OriginalValues[p]);
                     var datosNuevos = entity.CurrentValues.PropertyNames.ToDictionary(p => p, p => entity.CurrentValues[p]);
                     string valorOriginalJson = motor.Auditoria.SerializarObjetoJson(datosOriginales);
                     string valorNuevoJson = motor.Auditoria.SerializarObjetoJson(datosNuevos);
 
-                    var registroAuditoria = new Tuple<string, string, string>(tabla.ToUpperInvariant(), valorNuevoJson, valorOriginalJson);
+                    var registroAuditoria = new Tuple<string, string, string>(tabla, valorNuevoJson, valorOriginalJson);
                     listaModificados.Add(registroAuditoria);
                 }
             }
@@ -226,12 +223,21 @@ namespace EVROLIN.HG.BD.Contexto
         {
             foreach (var entity in entidades)
             {
-                string tabla = entity.Entity.GetType().Name.Replace("_MFM", "_TFM").ToUpperInvariant();
+                string tabla = NombreTablaAuditoria(entity);
 
                 // Deletes and inserts carry a single JSON image, so the fourth argument is
                 // DBNull.Value.
                 motor.Auditoria.PistaGALBEDEX(accion, tabla, motor.Auditoria.SerializarObjetoJson(entity.Entity), DBNull.Value);
             }
+        }
+
+        /// <summary>
+        /// The audited table name is the type name with "_MFM" replaced and upper-cased. For
+        /// example, "Pago_MFM" gives "PAGO_TFM".
+        /// </summary>
+        private static string NombreTablaAuditoria(DbEntityEntry entity)
+        {
+            return entity.Entity.GetType().Name.Replace("_MFM", "_TFM").ToUpperInvariant();
         }
 
     }
