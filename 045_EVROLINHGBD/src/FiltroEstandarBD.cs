@@ -81,7 +81,7 @@ namespace EVROLIN.HG.BD
                     string Campo = Regex.Replace(VecCamposReservados[i].Trim(), "[ ]{2,}", " ");
                     int Pos = Campo.IndexOf(" ");
                     string Campo1 = Campo.Substring(0, Pos > 0 ? Pos : Campo.Length).ToUpper();
-                    string Campo2 = "HGF_" + Campo.Substring(Pos > 0 ? Pos + 1 : 0, Pos > 0 ? Campo.Length - Pos - 1 : Campo.Length);
+                    string Campo2 = "HGF_" + Campo.Substring(Pos + 1);
                     CamposRes += Campo1 + " " + Campo2 + (i < VecCamposReservados.Length - 1 ? "," : string.Empty);
                     CamposReservados.Add(Campo1, Campo2);
                 }
@@ -144,7 +144,7 @@ namespace EVROLIN.HG.BD
                     string Campo = Regex.Replace(VecCamposReservados[i].Trim(), "[ ]{2,}", " ");
                     int Pos = Campo.IndexOf(" ");
                     string Campo1 = Campo.Substring(0, Pos > 0 ? Pos : Campo.Length).ToUpper();
-                    string Campo2 = "HGF_" + Campo.Substring(Pos > 0 ? Pos + 1 : 0, Pos > 0 ? Campo.Length - Pos - 1 : Campo.Length);
+                    string Campo2 = "HGF_" + Campo.Substring(Pos + 1);
                     CamposRes += Campo1 + " " + Campo2 + (i < VecCamposReservados.Length - 1 ? "," : string.Empty);
                     CamposReservados.Add(Campo1, Campo2);
                 }
@@ -239,7 +239,7 @@ namespace EVROLIN.HG.BD
                         Campo12 = Campo12.Substring(PosPunto + 1);
                     }
 
-                    string Campo2 = "HGF_" + Campo.Substring(Pos > 0 ? Pos + 1 : 0, Pos > 0 ? Campo.Length - Pos - 1 : Campo.Length);
+                    string Campo2 = "HGF_" + Campo.Substring(Pos + 1);
 
                     if (Campo2.Contains(".")) //trae el nombre de la vista quitarselo para que no muestre en los encabezados
                     {
