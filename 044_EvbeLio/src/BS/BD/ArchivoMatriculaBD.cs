@@ -324,6 +324,9 @@ namespace EvbeLio.BS.BD
             {
                 int Longitud = Row.Length;
                 int Pos = 0;
+                // The separator is trimmed, so one given with surrounding spaces still matches a
+                // single character. A whitespace-only separator is compared as is.
+                string SeparadorComparado = Separador.Trim() != "" ? Separador.Trim() : Separador;
                 for (int i = 0; i < Longitud; i++)
                 {
                     if (i == 0)
@@ -332,11 +335,7 @@ namespace EvbeLio.BS.BD
                         Pos = Pos + 1;
                     }
                     Debug.WriteLine(Row);
-                    // Both sides are trimmed, so a separator given with surrounding spaces still
-                    // matches a single character. A whitespace-only separator is compared as is.
-                    if (Separador.Trim() != ""
-                        ? Row.Substring(i, 1).ToString().Trim() == Separador.Trim()
-                        : Row.Substring(i, 1).ToString() == Separador)
+                    if (Row.Substring(i, 1).ToString() == SeparadorComparado)
                     {
                         Campos[Pos] = GetCampo(Row, Separador, i + 1);
                         Debug.WriteLine("Valor vector pos " + Pos.ToString() + " " + Campos[Pos].ToString());
