@@ -1080,7 +1080,7 @@ namespace EVROLIN.HG.BD
 				for (; !(i < 0); i--)
 				{
 					var parameter = (IDbDataParameter)parametros[i];
-					if (parameter.Value == null)
+					if (parameter.Value == null || parameter.Value is DBNull)
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, "NULL");
 					else if (parameter.Value.GetType().FullName.ToUpperInvariant().Contains("DECIMAL"))
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Numero((parameter.Value).ToString()));
@@ -1090,8 +1090,6 @@ namespace EVROLIN.HG.BD
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Cadena((parameter.Value).ToString()));
 					else if (parameter.Value.GetType().FullName.ToUpperInvariant().Contains("BOOLEAN"))
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Numero((Convert.ToInt32(parameter.Value)).ToString()));
-					else if (parameter.Value is DBNull)
-						sqlQuery = sqlQuery.Replace(parameter.ParameterName, "NULL");
 					else if (parameter.Value is Guid)
 						sqlQuery = sqlQuery.Replace(parameter.ParameterName, Motor.Sql.Cadena((parameter.Value).ToString()));
 					else
