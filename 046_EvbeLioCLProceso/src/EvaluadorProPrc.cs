@@ -791,8 +791,7 @@ namespace EvbeLio.CL.Proceso
             // The minimum is always read from the database. The cached method code is updated
             // here together with its period days.
             dDiasMinPeriodoActual = bdLiq.VacacionesMetodoDiasMinPeriodo(CodVacacionesMetodo);
-            if (dCodVacacionesMetodoActual != CodVacacionesMetodo) dDiasPeriodoActual = bdLiq.VacacionesMetodoDiasPeriodo(CodVacacionesMetodo);
-            dCodVacacionesMetodoActual = CodVacacionesMetodo;
+            VacacionesMetodoDiasPeriodo(CodVacacionesMetodo);
             return dDiasMinPeriodoActual;
         }
 
