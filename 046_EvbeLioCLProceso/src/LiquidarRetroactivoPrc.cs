@@ -79,6 +79,13 @@ namespace EvbeLio.CL.Proceso
                     // to 0. Any value of 1 or less runs the sequential path.
                     int.TryParse(ConfigurationManager.AppSettings["LiquidacionAsincronaCantidadProcesos"], out cantidadHilos);
 
+                    using (var pensionPrc = new PensionLiquidacionPrc(Motor))
+                    {
+                        // Pensioner data is loaded once before either path and stored on
+                        // configuracionProceso for every record of this run.
+                        configuracionProceso.InfoGeneralPensionados = pensionPrc.CargarInformacionGeneralPensionados();
+                    }
+
                     if (cantidadHilos > 1)
                         EjecutarParallel(configuracion, configuracionProceso, retroactivoVinculaciones, totalRegistros, cantidadHilos, mesesAtras, guardarAgrupandoValores);
                     else
@@ -110,10 +117,6 @@ namespace EvbeLio.CL.Proceso
         {
             int contador = 0;
             var certificado = Motor.Certificado;
-            using (var pensionPrc = new PensionLiquidacionPrc(Motor))
-            {
-                configuracionProceso.InfoGeneralPensionados = pensionPrc.CargarInformacionGeneralPensionados();
-            }
             // Creación del CacheFormulacion que será compartido entre todos los Motores que Ejecuten la formulación para una liquidación
             var cacheFormulacion = new Dictionary<string, BD.FormulaLiqDs.FormulacionDataTable>();
             ParallelOptions opciones = new ParallelOptions { MaxDegreeOfParallelism = numeroProcesos };
@@ -182,12 +185,6 @@ namespace EvbeLio.CL.Proceso
         private void Ejecutar(LiquidacionConfigE configuracion, ConfiguracionProceso configuracionProceso, List<RetroactivoVinculacion> retroactivoVinculaciones, int totalRegistros, int mesesAtras, bool guardarAgrupandoValores)
         {
             int contador = 0;
-            using (var pensionPrc = new PensionLiquidacionPrc(Motor))
-            {
-                // Pensioner data is loaded once before the loop and stored on configuracionProceso
-                // for every record of this run.
-                configuracionProceso.InfoGeneralPensionados = pensionPrc.CargarInformacionGeneralPensionados();
-            }
             var cacheFormulacion = new Dictionary<string, BD.FormulaLiqDs.FormulacionDataTable>();
             int cantidadError = 0;
             // The loop uses the same 1-based start as the parallel path. IniciarEn below 1 gives a
