@@ -100,9 +100,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     procesoPrestacionPensionFiltro = procesoPrestacionPensionPrc.CargarProcesoPrestacionFiltro(procesoPrestacionPensionFiltro);
                 }
-                bool prenderFallo = Motor.LeerConfiguracion2("PRENDERFALLO", "N") == "S";
-                if (prenderFallo)
-                    AgregarFallosAlFiltro(procesoPrestacionPensionFiltro);
+                AgregarFallosAlFiltro(procesoPrestacionPensionFiltro);
             }
             catch (ApplicationException ex) { Mensajes.Agregar(ex.Message); MostrarMensajes(Mensajes); }
             catch (Exception ex) { MostrarMensajes(ex); }
@@ -118,9 +116,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 {
                     procesoPrestacionPensionFiltro = procesoPrestacionPensionPrc.CargarProcesoPrestacionFiltro(procesoPrestacionPensionFiltro);
                 }
-                bool prenderFallo = Motor.LeerConfiguracion2("PRENDERFALLO", "N") == "S";
-                if (prenderFallo)
-                    AgregarFallosAlFiltro(procesoPrestacionPensionFiltro);
+                AgregarFallosAlFiltro(procesoPrestacionPensionFiltro);
             }
             catch (ApplicationException ex) { Mensajes.Agregar(ex.Message); MostrarMensajes(Mensajes); }
             catch (Exception ex) { MostrarMensajes(ex); }
@@ -260,6 +256,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         #region Métodos privados
         private void AgregarFallosAlFiltro(ProcesoPrestacionPensionFiltroViewModel filtro)
         {
+            if (Motor.LeerConfiguracion2("PRENDERFALLO", "N") != "S")
+                return;
             using (var procesoPrePrc = new PrestacionPensionFalloPrc(Motor))
             {
                 var filtroPpfVm = new FiltroFalloViewModel()
