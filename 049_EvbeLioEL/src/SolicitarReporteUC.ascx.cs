@@ -638,12 +638,12 @@ namespace EvbeLio.EL
                             break;
                     }
                     tbParametros.Rows.Add(tr);
-                }
-                if (row["ControlVisual"].ToString() == "btn" && MostrarParametro(row["Parametro"].ToString()))
-                {
-                    btnParametro.Attributes.Add("onclick",
-                        EVROLIN.HG.Web.BuscarJs.BuscarConPostBackIl(row.Tabla, ((lstReportes.SelectedValue == "10373" || lstReportes.SelectedValue == "10374") ? "DISTINCT " + row.CodigoCampo : row.CodigoCampo), row.DescripcionCampo, sCondicion,
-                            txtParametro.ClientID, txtDescripcion.ClientID));
+                    if (row["ControlVisual"].ToString() == "btn")
+                    {
+                        btnParametro.Attributes.Add("onclick",
+                            EVROLIN.HG.Web.BuscarJs.BuscarConPostBackIl(row.Tabla, ((lstReportes.SelectedValue == "10373" || lstReportes.SelectedValue == "10374") ? "DISTINCT " + row.CodigoCampo : row.CodigoCampo), row.DescripcionCampo, sCondicion,
+                                txtParametro.ClientID, txtDescripcion.ClientID));
+                    }
                 }
             }
         }
