@@ -501,16 +501,23 @@ namespace EvbeLio.EL
 					e.Item.ItemType == ListItemType.AlternatingItem)
 			{
 
-				LinkButton lnkEliminar = (LinkButton) e.Item.Cells[2].FindControl( "cmdEliminar" );
-				lnkEliminar.Enabled = false;
-				decimal dCalificacionEvaluacion = ( txtCalificacionEvaluacion.Text == "" ? 0 : decimal.Parse( txtCalificacionEvaluacion.Text ) );
-				if (txtEstadoEval.Text == "A" && dCalificacionEvaluacion == 0)
-				{
-					lnkEliminar.Attributes.Add( "onclick", Scripts.ConfimarEliminarIl() );
-					lnkEliminar.Enabled = true;
-				}
+				HabilitarEliminar( (LinkButton) e.Item.Cells[2].FindControl( "cmdEliminar" ) );
 			}
 
+		}
+
+		/// <summary>
+		/// Deja habilitado el enlace de eliminar, con su confirmación, solo si la evaluación está en estado A y sin calificación
+		/// </summary>
+		private void HabilitarEliminar( LinkButton lnkEliminar )
+		{
+			lnkEliminar.Enabled = false;
+			decimal dCalificacionEvaluacion = ( txtCalificacionEvaluacion.Text == "" ? 0 : decimal.Parse( txtCalificacionEvaluacion.Text ) );
+			if (txtEstadoEval.Text == "A" && dCalificacionEvaluacion == 0)
+			{
+				lnkEliminar.Attributes.Add( "onclick", Scripts.ConfimarEliminarIl() );
+				lnkEliminar.Enabled = true;
+			}
 		}
 
 		/// <summary>
@@ -635,14 +642,7 @@ namespace EvbeLio.EL
 					e.Item.ItemType == ListItemType.AlternatingItem)
 			{
 
-				LinkButton cmdEliminarSeguimiento = (LinkButton) e.Item.Cells[2].FindControl( "cmdEliminarSeguimiento" );
-				cmdEliminarSeguimiento.Enabled = false;
-				decimal dCalificacionEvaluacion = ( txtCalificacionEvaluacion.Text == "" ? 0 : decimal.Parse( txtCalificacionEvaluacion.Text ) );
-				if (txtEstadoEval.Text == "A" && dCalificacionEvaluacion == 0)
-				{
-					cmdEliminarSeguimiento.Attributes.Add( "onclick", Scripts.ConfimarEliminarIl() );
-					cmdEliminarSeguimiento.Enabled = true;
-				}
+				HabilitarEliminar( (LinkButton) e.Item.Cells[2].FindControl( "cmdEliminarSeguimiento" ) );
 			}
 		}
 
@@ -788,14 +788,7 @@ namespace EvbeLio.EL
 					e.Item.ItemType == ListItemType.AlternatingItem)
 			{
 
-				LinkButton cmdEliminarRecurso = (LinkButton) e.Item.Cells[2].FindControl( "cmdEliminarRecurso" );
-				cmdEliminarRecurso.Enabled = false;
-				decimal dCalificacionEvaluacion = ( txtCalificacionEvaluacion.Text == "" ? 0 : decimal.Parse( txtCalificacionEvaluacion.Text ) );
-				if (txtEstadoEval.Text == "A" && dCalificacionEvaluacion == 0)
-				{
-					cmdEliminarRecurso.Attributes.Add( "onclick", Scripts.ConfimarEliminarIl() );
-					cmdEliminarRecurso.Enabled = true;
-				}
+				HabilitarEliminar( (LinkButton) e.Item.Cells[2].FindControl( "cmdEliminarRecurso" ) );
 			}
 		}
 
