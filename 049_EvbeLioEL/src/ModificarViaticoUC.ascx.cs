@@ -479,6 +479,17 @@ namespace EvbeLio.EL
             }
         }
 
+        /// <summary>
+        /// Recalcula el valor existente, el valor del día y, según la configuración, el valor total
+        /// </summary>
+        private void RecalcularValores()
+        {
+            CalcularViaticoValorExistente();
+            CalcularValorDia();
+            if (prcClasesGenerales.Configuracion(Config.VlrDiaIgualVlrTotal, "1") == "1")
+                CalcularValorTotal();
+        }
+
         private void ValidarNumeroCDP()
         {
             if (prcClasesGenerales.Configuracion(Config.VTSolicitudPiden, "S") == "S")
@@ -551,10 +562,7 @@ namespace EvbeLio.EL
                 ddlTipoSolicitud.Enabled = true;
                 ddlTipoSolicitud.SelectedValue = prcSolicitudViatico.ObtenerTipoSolicitud(codEmpleado, Fecha.ParseFecha(txtFechaIni.Text));
                 CalcularDias();
-                CalcularViaticoValorExistente();
-                CalcularValorDia();
-                if (prcClasesGenerales.Configuracion(Config.VlrDiaIgualVlrTotal, "1") == "1")
-                    CalcularValorTotal();
+                RecalcularValores();
                 ValidarNumeroMemorando();
             }
             catch (Exception ex)
@@ -772,10 +780,7 @@ namespace EvbeLio.EL
                 gvOrigenDestino.DataSource = origenDestino;
                 gvOrigenDestino.DataBind();
                 GestionarPanelesOrigenDestino(true);
-                CalcularViaticoValorExistente();
-                CalcularValorDia();
-                if (prcClasesGenerales.Configuracion(Config.VlrDiaIgualVlrTotal, "1") == "1")
-                    CalcularValorTotal();
+                RecalcularValores();
             }
             catch (Exception ex)
             {
@@ -798,10 +803,7 @@ namespace EvbeLio.EL
                     origenDestino.Remove(item);
                     gvOrigenDestino.DataSource = origenDestino;
                     gvOrigenDestino.DataBind();
-                    CalcularViaticoValorExistente();
-                    CalcularValorDia();
-                    if (prcClasesGenerales.Configuracion(Config.VlrDiaIgualVlrTotal, "1") == "1")
-                        CalcularValorTotal();
+                    RecalcularValores();
                 }
             }
             catch (Exception ex)

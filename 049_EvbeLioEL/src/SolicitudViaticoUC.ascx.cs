@@ -565,6 +565,16 @@ namespace EvbeLio.EL
             }
         }
 
+        /// <summary>
+        /// Recalcula el valor existente, el valor del día y, según la configuración, el valor total
+        /// </summary>
+        private void RecalcularValores()
+        {
+            CalcularViaticoValorExistente();
+            CalcularValorDia();
+            if (prcClasesGenerales.Configuracion(Config.SolicitudesValorViaticoCero, "1") == "1") CalcularValorTotal();
+        }
+
         #endregion
 
         /// <summary>
@@ -656,9 +666,7 @@ namespace EvbeLio.EL
 
                 ddlTipoSolicitud.SelectedValue = prcSolicitudViatico.ObtenerTipoSolicitud(codEmpleado, Fecha.ParseFecha(txtFechaIni.Text));
                 CalcularDias();
-                CalcularViaticoValorExistente();
-                CalcularValorDia();
-                if (prcClasesGenerales.Configuracion(Config.SolicitudesValorViaticoCero, "1") == "1") CalcularValorTotal();
+                RecalcularValores();
 
                 ValidarNumeroMemorando();
             }
@@ -957,9 +965,7 @@ namespace EvbeLio.EL
 
                 GestionarPanelesOrigenDestino(true);
 
-                CalcularViaticoValorExistente();
-                CalcularValorDia();
-                if (prcClasesGenerales.Configuracion(Config.SolicitudesValorViaticoCero, "1") == "1") CalcularValorTotal();
+                RecalcularValores();
             }
             catch (Exception eCatch)
             {
@@ -990,9 +996,7 @@ namespace EvbeLio.EL
                     gvOrigenDestino.DataSource = lstOrigenDestino;
                     gvOrigenDestino.DataBind();
 
-                    CalcularViaticoValorExistente();
-                    CalcularValorDia();
-                    if (prcClasesGenerales.Configuracion(Config.SolicitudesValorViaticoCero, "1") == "1") CalcularValorTotal();
+                    RecalcularValores();
                 }
             }
             catch (Exception eCatch)
