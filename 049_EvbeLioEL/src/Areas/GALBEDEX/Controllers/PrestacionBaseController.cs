@@ -276,15 +276,12 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                 using (PrestacionDocumentoPrc pDocPrc = new PrestacionDocumentoPrc(Motor))
                 {
                     decimal codPrestacionEconomica = Convert.ToDecimal(Request.Form["CodPrestacionEconomica"]);
-                    if (!ValidarPrestacionEmpleado(codPrestacionEconomica.ToString()))
+                    PrestacionEconomica_MPE peActual = SeleccionarPrestacionEmpleado(codPrestacionEconomica.ToString());
+                    if (peActual == null)
                         throw new ApplicationException($"No se encontró la prestación {codPrestacionEconomica}");
-                    using (PrestacionEconomicaPrc peConPrc = new PrestacionEconomicaPrc(Motor))
+                    if (peActual.CODESTADOPRESTACION != 48m)
                     {
-                        PrestacionEconomica_MPE peActual = peConPrc.Seleccionar(codPrestacionEconomica);
-                        if (peActual.CODESTADOPRESTACION != 48m)
-                        {
-                            PrestacionEconomicaPrc.ValidarEstadoEfecto(Motor, codPrestacionEconomica, "ACCHESOL", true);
-                        }
+                        PrestacionEconomicaPrc.ValidarEstadoEfecto(Motor, codPrestacionEconomica, "ACCHESOL", true);
                     }
                     decimal codTipoDocumento = Convert.ToDecimal(Request.Form["CodTipoDocumento"]);
                     string nombreArchivo = pDocPrc.ObtenerNuevoNombreArchivo(nombreOriginal, codPrestacionEconomica, codTipoDocumento);
@@ -315,7 +312,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         {
             try
             {
-                if (!ValidarPrestacionEmpleado(codPrestacionEconomica.ToString()))
+                PrestacionEconomica_MPE pe = SeleccionarPrestacionEmpleado(codPrestacionEconomica.ToString());
+                if (pe == null)
                     throw new ApplicationException($"No se encontró un documento de la prestación {codPrestacionEconomica} con código {codTipoDocumento}");
                 using (PrestacionDocumentoPrc pDocPrc = new PrestacionDocumentoPrc(Motor))
                 {
@@ -323,13 +321,9 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     if (documento == null)
                         throw new ApplicationException($"No se encontró un documento de la prestación {codPrestacionEconomica} con código {codTipoDocumento}");
 
-                    using (PrestacionEconomicaPrc pePrc = new PrestacionEconomicaPrc(Motor))
+                    if (pe.CODESTADOPRESTACION != 48m)
                     {
-                        PrestacionEconomica_MPE pe = pePrc.Seleccionar(codPrestacionEconomica);
-                        if (pe.CODESTADOPRESTACION != 48m)
-                        {
-                            PrestacionEconomicaPrc.ValidarEstadoEfecto(Motor, codPrestacionEconomica, "ACCHESOL", true);
-                        }
+                        PrestacionEconomicaPrc.ValidarEstadoEfecto(Motor, codPrestacionEconomica, "ACCHESOL", true);
                     }
                     pDocPrc.Eliminar(codPrestacionEconomica, codTipoDocumento);
                     PrestacionDocumentoNasPrc pdPrc = new PrestacionDocumentoNasPrc();
@@ -453,19 +447,27 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         }
         private bool ValidarPrestacionEmpleado(string codPrestacionEconomica)
         {
+            return SeleccionarPrestacionEmpleado(codPrestacionEconomica) != null;
+        }
+        /// <summary>
+        /// Returns the benefit when it belongs to the current employee; null when the code is not
+        /// numeric, the benefit does not exist, it belongs to another employee or the read fails.
+        /// </summary>
+        private PrestacionEconomica_MPE SeleccionarPrestacionEmpleado(string codPrestacionEconomica)
+        {
             try
             {
                 if (!Validar.EsNumero(codPrestacionEconomica))
-                    return false;
+                    return null;
                 using (PrestacionEconomicaPrc pePrc = new PrestacionEconomicaPrc(Motor))
                 {
                     PrestacionEconomica_MPE pe = pePrc.Seleccionar(Convert.ToDecimal(codPrestacionEconomica));
-                    return (pe != null && pe.CODEMPLEADO == CodEmpleado);
+                    return (pe != null && pe.CODEMPLEADO == CodEmpleado) ? pe : null;
                 }
             }
             catch
             {
-                return false;
+                return null;
             }
         }
     }
