@@ -29,39 +29,15 @@ namespace EvbeLio.Tests.BSWeb
             Assert.Equal("EvbeLio.BS.Web." + control + ":", texto);
         }
 
-        // A probe page as Default.aspx's panel (see Web012's PeticionFltUCTests): the sign-in certificate in the session, the
-        // control IdControl + ".ascx" loaded in Init, a page error's message written out. Its "nomina" parameter stands for the
-        // payroll lookup that needs the database: the code and the name it would have filled in.
-        const string Sonda = @"<%@ Page Language=""C#"" %>
-<script runat=""server"">
-protected void Page_Init(object s, EventArgs e) {
-  var ajustes = System.Configuration.ConfigurationManager.AppSettings;
-  Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(ajustes[""UsuarioBD""], ajustes[""ClaveBD""], ajustes[""CadenaConexion""],
-    (EVROLIN.HG.BD.EnumProveedorBD)int.Parse(ajustes[""ProveedorBD""]), (EVROLIN.HG.BD.EnumTipoBD)int.Parse(ajustes[""TipoBD""]), ""1"") { Usuario = ""1"" };
-  var c = LoadControl(Request[""IdControl""] + "".ascx"");
-  c.ID = ""uc"";
-  pnlCargaUserControl.Controls.Add(c);
-}
-protected void Page_Load(object s, EventArgs e) {
-  if (!IsPostBack && Request[""nomina""] != null) {
-    ((TextBox)FindControl(""uc$txtCodNomina"")).Text = Request[""nomina""];
-    ((TextBox)FindControl(""uc$txtNomina"")).Text = ""Nomina "" + Request[""nomina""];
-  }
-}
-protected void Page_Error(object s, EventArgs e) {
-  Response.Write(""Mensaje: "" + HttpUtility.HtmlEncode(Server.GetLastError().GetBaseException().Message));
-  Server.ClearError();
-}
-</script>
-<html><body><form id=""frmHumano"" runat=""server""><asp:Panel ID=""pnlCargaUserControl"" runat=""server"" /></form></body></html>";
-
+        // Web012's PeticionFltUCTests probe page (Default.aspx's panel; its "nomina" parameter fills in the payroll lookup that
+        // needs the database), written under its own name
         async Task<T> ConSonda<T>(Func<HttpClient, Task<T>> prueba)
         {
             string raiz = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
                 raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
             string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaBS034.aspx");
-            File.WriteAllText(sonda, Sonda);
+            File.WriteAllText(sonda, Web012.PeticionFltUCTests.Sonda);
             using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
             try { return await prueba(cliente); }
             finally { File.Delete(sonda); }

@@ -9,14 +9,15 @@ namespace EvbeLio.Tests.Web012
     // SAP Business One among them) on SitioHG's host. Default.aspx needs a signed-in session and reads the database in its own
     // Load, so a probe page beside it does what it does for the control: puts in the session the certificate that sign-in
     // would leave (the site's settings), loads IdControl + ".ascx" into its panel in Init, and writes a page error's message
-    // as Humano_Error does.
+    // as Humano_Error does. Its "nomina" parameter (used by BSWeb's ControlesBSTests, inert without it) stands for the
+    // payroll lookup that needs the database: the code and the name it would have filled in.
     [Collection("SitioHG")]
     public class PeticionFltUCTests
     {
         readonly SitioHG sitio;
         public PeticionFltUCTests(SitioHG sitio) { this.sitio = sitio; }
 
-        const string Sonda = @"<%@ Page Language=""C#"" %>
+        internal const string Sonda = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
 protected void Page_Init(object s, EventArgs e) {
   var ajustes = System.Configuration.ConfigurationManager.AppSettings;
@@ -25,6 +26,12 @@ protected void Page_Init(object s, EventArgs e) {
   var c = LoadControl(Request[""IdControl""] + "".ascx"");
   c.ID = ""uc"";
   pnlCargaUserControl.Controls.Add(c);
+}
+protected void Page_Load(object s, EventArgs e) {
+  if (!IsPostBack && Request[""nomina""] != null) {
+    ((TextBox)FindControl(""uc$txtCodNomina"")).Text = Request[""nomina""];
+    ((TextBox)FindControl(""uc$txtNomina"")).Text = ""Nomina "" + Request[""nomina""];
+  }
 }
 protected void Page_Error(object s, EventArgs e) {
   Response.Write(""Mensaje: "" + HttpUtility.HtmlEncode(Server.GetLastError().GetBaseException().Message));
