@@ -130,11 +130,8 @@ namespace EvbeLio.BS.BD
                                               + Motor.CrearParam(dcConsultar, "CodFactorGrupo",
                                                                  Motor.Sql.Numero(CodFactorGrupo.ToString()));
                 if (!string.IsNullOrWhiteSpace(Nombre))
-                {
                     dcConsultar.CommandText += " AND FactorGrupo like "
-                                              + Motor.CrearParam(dcConsultar, "FactorGrupo");
-                    Motor.ValorParam(dcConsultar, "FactorGrupo", "%" + Nombre + "%");
-                }
+                                              + Motor.CrearParam(dcConsultar, "FactorGrupo", "%" + Nombre + "%");
                 return dcConsultar;
             }
         }
