@@ -86,7 +86,7 @@ namespace EvbeLio.EL
             // OnInit runs before Page_Load, so _motor and _usuario are ready for both the first
             // load and postbacks.
             _motor = new Motor((Certificado)Page.Session["Certificado"]);
-            _usuario = Convert.ToDecimal(_motor.Certificado.Usuario);
+            _usuario = Convert.ToDecimal(Page.Session["Usuario"]);
             base.OnInit(e);
         }
         #endregion
@@ -96,8 +96,7 @@ namespace EvbeLio.EL
         {
             try
             {
-                // Replaces the value taken from the certificate in OnInit. Later postbacks keep
-                // the certificate value.
+                // Reads the user from Session, the same source OnInit uses for postbacks.
                 _usuario = Convert.ToDecimal(Session["Usuario"]);
                 using (DepuracionPlantaProcesoPrc depuracionPlantaProcesoPrc = new DepuracionPlantaProcesoPrc(_motor, true, _usuario))
                 {
@@ -120,7 +119,7 @@ namespace EvbeLio.EL
                         PasosValidacion = _temp;
                         // Picks the step with the lowest Orden that is not yet Ejecutado, so the
                         // employee resumes at the first pending step.
-                        PasoSeleccionado = pasos.OrderBy(x => x.Orden).FirstOrDefault(x => !x.Ejecutado);
+                        PasoSeleccionado = pasos.OrderBy(x => x.Orden).FirstOrDefault(x => !x.Ejecutado) ?? pasos.OrderBy(x => x.Orden).FirstOrDefault();
                         LinkSeleccionado(PasoSeleccionado);
                         // Any employee state other than 1 turns the page read-only: every control
                         // is disabled and the button is hidden.
