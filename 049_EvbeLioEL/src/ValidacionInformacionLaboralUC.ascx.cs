@@ -202,8 +202,10 @@ namespace EvbeLio.EL
                 {
                     // Rebuilt in list order with the same IDs. Reported values are not set here
                     // and are left to the posted form values.
+                    int totalControles = pnlColumnas.Controls.Count;
                     CargarControl(depuracionColumna, false, string.Empty, index);
-                    index += 1;
+                    if (pnlColumnas.Controls.Count > totalControles)
+                        index += 1;
                 }
 
                 // btnAceptar.Enabled survives postbacks in ViewState, so the read-only state from

@@ -208,8 +208,10 @@ namespace EvbeLio.PP.Web
                 int index = 0;
                 foreach (var columna in this.DepuracionColumnas)
                 {
+                    int totalControles = pnlColumnas.Controls.Count;
                     this.CargarControl(columna, true, columna.ValorReportado, index);
-                    index++;
+                    if (pnlColumnas.Controls.Count > totalControles)
+                        index++;
                 }
             }
             catch (Exception ex)

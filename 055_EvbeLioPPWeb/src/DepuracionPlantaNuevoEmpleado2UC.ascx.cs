@@ -215,10 +215,12 @@ namespace EvbeLio.PP.Web
                 foreach (DepuracionColumna column in DepuracionColumnas)
                 {
                     index++;
-                    // n starts at 0, so the nth column is inserted at panel position n, ahead of
-                    // any controls already in the panel. The first load appends them instead.
+                    // n starts at 0, so the nth shown column is inserted at panel position n, ahead
+                    // of any controls already in the panel. The first load appends them instead.
+                    int totalControles = pnlColumnas.Controls.Count;
                     CargarControl(column, index, n);
-                    n++;
+                    if (pnlColumnas.Controls.Count > totalControles)
+                        n++;
                 }
             }
             catch (Exception exp)
