@@ -128,6 +128,11 @@ namespace EvbeLio.EL
 
         protected void dgViatico_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
         {
+            if (!prcClasesGenerales.TieneAccesoASolicitudEL(codSolicitudViatico, Convert.ToDecimal(motor.Certificado.Usuario), true))
+            {
+                lblMensajes.Text = string.Format("No tiene permiso para acceder a la solicitud {0}", codSolicitudViatico);
+                return;
+            }
             if (IsPostBack)
                 CargarVisor(e.NewPageIndex);
         }
