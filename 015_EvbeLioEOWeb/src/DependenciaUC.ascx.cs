@@ -84,7 +84,7 @@ namespace EvbeLio.EO.Web {
 
                 if (Session["IntegracionDUE"] != null) {
 
-                    if (Session["IntegracionDUE"] != (object)"S") {
+                    if (Session["IntegracionDUE"].ToString() != "S") {
 
                         if (sModo == "I") {
 
@@ -387,7 +387,7 @@ namespace EvbeLio.EO.Web {
 
                                 if (Session["IntegracionDUE"] != null) {
 
-                                    if (Session["IntegracionDUE"] == (object)"G") {
+                                    if (Session["IntegracionDUE"].ToString() == "G") {
 
                                         using (IntegracionDUEPrc oIntegracion = new IntegracionDUEPrc(Motor)){
  

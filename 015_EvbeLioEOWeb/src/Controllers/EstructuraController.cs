@@ -986,7 +986,7 @@ namespace EvbeLio.EO.Web.Controllers
         private void CargarListasDependencia()
         {
             EvbeLio.EO.BD.DependenciaLsSel DependenciaLsSel = new EvbeLio.EO.BD.DependenciaLsSel(Motor, false);
-            if (Session["IntegracionDUE"] != null && Session["IntegracionDUE"] != "S" && Motor.LeerConfiguracion(1240, "N") == "N")
+            if (Session["IntegracionDUE"] != null && Session["IntegracionDUE"].ToString() != "S" && Motor.LeerConfiguracion(1240, "N") == "N")
                 DependenciaLsSel.Condicion = "Opciones Not In (1,4)";
             DependenciaLsSel.CargarDatos();
             ViewBag.DependenciaList = DataSourceASelectList(DependenciaLsSel.DataSource);

@@ -177,7 +177,7 @@ namespace EOProceso
 
                     if (HttpContext.Current.Session["IntegracionDUE"] != null)
                     {
-                        if (HttpContext.Current.Session["IntegracionDUE"] == "G")
+                        if (HttpContext.Current.Session["IntegracionDUE"].ToString() == "G")
                         {
                             // Marks the session's CodTransaccion as "P" and sets the flag to "N",
                             // so later inserts in the same session do not update that transaction
