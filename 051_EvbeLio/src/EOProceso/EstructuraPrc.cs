@@ -44,7 +44,7 @@ namespace EOProceso
 			// This check runs apart from the chain above and replaces whatever message it left.
 			if (pObligatorioCodAlterno && model.CODALTERNO == "")
 				msg = "Se requiere Código Alterno";
-			return false;
+			return msg == "";
 		}
 
 		public bool EstaActivo(string CodDependencia)
@@ -395,7 +395,8 @@ namespace EOProceso
 			// This appends to the caller's list and empties it afterwards, so the caller's list
 			// comes back empty.
 			sParam.Add(null);
-			ProcesoData.Add(new ParametroConsulta() { Condition = "(LOWER(DEPENDENCIA) like '%" + sReglas.ToLower().Trim().Replace("'", "''") + "%')", parametros = sParam });
+			if (!esReglas)
+				ProcesoData.Add(new ParametroConsulta() { Condition = "(LOWER(DEPENDENCIA) like '%" + sReglas.ToLower().Trim().Replace("'", "''") + "%')", parametros = sParam });
 			using (EstructuraBD obje = new EstructuraBD(Motor))
 			{
 				_data = obje.BusquedaDependencias(CodEstructura, ProcesoData, dPagina, ItemsxPagina, esReglas);
@@ -409,8 +410,10 @@ namespace EOProceso
 			var _dataNivel = _data.AsEnumerable().Where(f => f.Field<decimal>("NIVEL") == _data.AsEnumerable().Max(r => r.Field<decimal>("NIVEL"))).ToList();
 			foreach (DataRow data in _dataNivel)
 			{
-				// sParam and ProcesoData are not reset inside the loop, so each query also
-				// receives the conditions added for earlier rows.
+				// sParam and ProcesoData are reset for each row, so each query only receives
+				// the condition for its own row.
+				sParam = new List<DbParameter>();
+				ProcesoData = new List<ParametroConsulta>();
 				sParam.Add(null);
 				ProcesoData.Add(new ParametroConsulta() { Condition = "(CODPADRE like '" + data.Field<string>("CODDEPENDENCIA") + "%')", parametros = sParam });
 				using (EstructuraBD obje = new EstructuraBD(Motor))
