@@ -65,7 +65,7 @@ namespace EOProceso
             var op = regla.Operator;
             var type = regla.Type;
 
-            object valor = ObtenerValor(regla);
+            object valor = (op == "is_null" || op == "is_not_null") ? null : ObtenerValor(regla);
             // The whole tree shares one list, so names stay unique across nested groups. With two
             // parameters already added, this rule is named p2.
             string paramName = "p" + parametros.Count;
