@@ -59,14 +59,14 @@ namespace EOProceso
 				if (dCodOcurrencia > 0)
 				{
                     Cargo_VEO ModeloSeleccionado = ModeloCargo_VEO.FirstOrDefault(c => c.CODOCURRENCIA == dCodOcurrencia);
-                    ModeloCargo_VEO = new List<Cargo_VEO>() { ModeloSeleccionado };
+                    ModeloCargo_VEO = ModeloSeleccionado != null ? new List<Cargo_VEO>() { ModeloSeleccionado } : new List<Cargo_VEO>();
                 }
 
                 using (OcurrenciaHistoriaBD BDOcurrenciaHistoria = new OcurrenciaHistoriaBD(Motor))
                 {
                     foreach (var item in ModeloCargo_VEO)
                     {
-                        item.NoConfirmado = BDOcurrenciaHistoria.ValidarOcurrenciaNoConfirmado(Convert.ToDecimal(item.CODOCURRENCIA.ToString()));
+                        item.NoConfirmado = item.CODOCURRENCIA.HasValue && BDOcurrenciaHistoria.ValidarOcurrenciaNoConfirmado(Convert.ToDecimal(item.CODOCURRENCIA.ToString()));
 
                         if (item.NoConfirmado)
                             item.NivelHabilitado = false;
@@ -266,7 +266,8 @@ namespace EOProceso
                                                 else
                                                 {
                                                     OcurrenciaHistoriaDetalle_VUEO ModeloUltimo = ListaVigente.LastOrDefault();
-                                                    InsertaEvolucion((decimal)item.CODOCURRENCIA, FechaIni, dAuxFecFin, "Dependencia anterior: " + CodDependenciaOrigen + " " + BDTraslado.DependenciaDescripcion(CodDependenciaOrigen), (decimal)ModeloUltimo.CODESTADOOCURRENCIA, ModeloUltimo.LLAVE, ModeloUltimo.NUMVINCULACION);
+                                                    if (ModeloUltimo != null)
+                                                        InsertaEvolucion((decimal)item.CODOCURRENCIA, FechaIni, dAuxFecFin, "Dependencia anterior: " + CodDependenciaOrigen + " " + BDTraslado.DependenciaDescripcion(CodDependenciaOrigen), (decimal)ModeloUltimo.CODESTADOOCURRENCIA, ModeloUltimo.LLAVE, ModeloUltimo.NUMVINCULACION);
                                                 }
                                             }
 
