@@ -87,7 +87,7 @@ namespace EvbeLio.EO.Proceso
                     for (i = 0; i < ListaImportar2.Length; i++)
                         ListaImportar[i] = validar.ValidarxEstrucXML(oParam.EstructuraXML, i, ListaImportar2[i].ToString());
                     Dato = ListaImportar[0].ToString();
-                    if (string.IsNullOrWhiteSpace(Dato)) 
+                    if (string.IsNullOrWhiteSpace(Dato) || !decimal.TryParse(Dato, out CodCargo)) 
                         throw new ApplicationException("Codigo de Manual Cargo NO valido");
                     if (decimal.TryParse(Dato, out CodCargo))
                     {
