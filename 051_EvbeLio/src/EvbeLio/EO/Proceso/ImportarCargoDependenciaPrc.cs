@@ -138,8 +138,8 @@ namespace EvbeLio.EO.Proceso
 				{
 					iLineaConDatos = iLineaConDatos + 1;
 					
-					// With three non-empty lines, only the third loses its final character.
-					if (iTotalLineasArchivoConDatos == iLineaConDatos)
+					// With three non-empty lines, only the third loses a trailing control character, if any.
+					if (iTotalLineasArchivoConDatos == iLineaConDatos && char.IsControl(sLinea[sLinea.Length - 1]))
 					{
 						sLinea = sLinea.Remove(sLinea.Length - 1); //Esto se hace porque a la última línea del archivo le viene un enter...hay que removerlo para poder procesar completo el texto
 					}
