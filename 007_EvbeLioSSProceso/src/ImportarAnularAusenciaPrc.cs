@@ -175,9 +175,9 @@ namespace EvbeLio.SS.Proceso
                 {
                     iLineaActual++;
 
-                    // The last line counted in the first pass loses its final character before it
-                    // is split.
-                    if (iLineasTotal == iLineaActual)
+                    // The last line counted in the first pass loses a trailing control character
+                    // before it is split.
+                    if (iLineasTotal == iLineaActual && char.IsControl(sLinea[sLinea.Length - 1]))
                     {
                         sLinea = sLinea.Remove(sLinea.Length - 1);
                     }

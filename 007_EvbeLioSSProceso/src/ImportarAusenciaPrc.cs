@@ -160,10 +160,11 @@ namespace EvbeLio.SS.Proceso
                     {
                         actualLine = actualLine + 1;
 
-                        // Drops the last character of the line whose position matches totalLine.
+                        // Drops a trailing control character of the line whose position matches
+                        // totalLine.
                         // totalLine counts every non-empty line, including the one-character lines
                         // this pass skips.
-                        if (totalLine == actualLine) { sLinea = sLinea.Remove(sLinea.Length - 1); }
+                        if (totalLine == actualLine && char.IsControl(sLinea[sLinea.Length - 1])) { sLinea = sLinea.Remove(sLinea.Length - 1); }
                         sLinea = sLinea.Replace("\n", "");
                         // Llama al método que importa la línea verificando que cumpla con las condiciones básicas
                         using (EVROLIN.HG.BD.PeticionBD LocalPeticion = new PeticionBD(Motor))

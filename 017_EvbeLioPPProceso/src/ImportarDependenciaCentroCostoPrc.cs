@@ -172,11 +172,11 @@ namespace EvbeLio.PP.Proceso
                 if (sLinea != "")
                 {
                     iLineaConDato = iLineaConDato + 1;
-                    if (iNumeroTotalRegistrosArchivo == iLineaConDato)
+                    if (iNumeroTotalRegistrosArchivo == iLineaConDato && char.IsControl(sLinea[sLinea.Length - 1]))
                     {
                         // The first pass counted the non-empty lines, so this branch fires only on
-                        // the last of them, even when blank lines follow it. That line loses its
-                        // final character before it is split.
+                        // the last of them, even when blank lines follow it. That line loses a
+                        // trailing control character before it is split.
                         sLinea = sLinea.Remove(sLinea.Length - 1);
                     }
 

@@ -213,10 +213,10 @@ namespace EvbeLio.EO.Proceso
                 if (sLinea != "")
                 {
                     iContarLineasTemp = iContarLineasTemp + 1;
-                    // The last non-empty line loses its final character. The count from the first
-                    // pass identifies that line, so both loops must skip empty lines in the same
-                    // way.
-                    if (iContarLineas == iContarLineasTemp)
+                    // The last non-empty line loses a trailing control character, if it has one.
+                    // The count from the first pass identifies that line, so both loops must skip
+                    // empty lines in the same way.
+                    if (iContarLineas == iContarLineasTemp && char.IsControl(sLinea[sLinea.Length - 1]))
                         sLinea = sLinea.Remove(sLinea.Length - 1);
 
                     sLinea = sLinea.Replace("\n", "");
@@ -827,7 +827,7 @@ namespace EvbeLio.EO.Proceso
                 if (sLinea != "")
                 {
                     iContarLineasTemp = iContarLineasTemp + 1;
-                    if (iContarLineas == iContarLineasTemp)
+                    if (iContarLineas == iContarLineasTemp && char.IsControl(sLinea[sLinea.Length - 1]))
                         sLinea = sLinea.Remove(sLinea.Length - 1);
 
                     sLinea = sLinea.Replace("\n", "");
