@@ -482,7 +482,7 @@ namespace EvbeLio.EO.Proceso
                     if (dificilAcceso.Equals("N"))
                         prcEstablecimientoEducativo.InsertarValorGrupo(sdependencia, (DateTime)xdfechainicio, (DateTime)xdfechafin, sCategoria);
                     else if (dificilAcceso.Equals("S"))
-                        prcEstablecimientoEducativo.ModificarValorGrupoSoloValoresValidos(sdependencia,DBNull.Value, xdfechafin, sCategoria);  
+                        prcEstablecimientoEducativo.ModificarValorGrupoSoloValoresValidos(sdependencia,xdfechainicio, xdfechafin, sCategoria);  
                 }
                 else
                 {
