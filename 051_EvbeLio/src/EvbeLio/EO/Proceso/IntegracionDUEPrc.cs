@@ -221,11 +221,13 @@ namespace EvbeLio.EO.Proceso
                 // or casing counts as not confirmed.
                 FlagRtaConfirTrans = (Boolean)(rta.Contains("<ns2:rtaASuConfirmacion>true</ns2:rtaASuConfirmacion>"));
                 // Each code that is not confirmed is skipped, and the next code up is tried until
-                // the service accepts one.
-                while (FlagRtaConfirTrans != true)
+                // the service accepts one or the batch size of attempts is used up.
+                Int32 intentos = 0;
+                while (FlagRtaConfirTrans != true && intentos < cantRegProc)
                 {
                     codTranPriSol += 1;
                     FlagRtaConfirTrans = ConfirmaTransaccion(Decimal.ToInt64(codTranPriSol), true);
+                    intentos++;
                 }
             }
 
