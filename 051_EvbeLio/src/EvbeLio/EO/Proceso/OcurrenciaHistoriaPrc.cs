@@ -286,6 +286,8 @@ namespace EvbeLio.EO.Proceso
                 // have replaced the origin, NumVinculacion, FechaIni, Llave and the end-date flag
                 // with those of an earlier row.
                 NumVinculacion = numVinculacion;
+                EsNumVinculacionNull = false;
+                EsLlaveNull = false;
 
                 Tmpllave = new Dictionary<string, string>()
                 {
@@ -418,6 +420,8 @@ namespace EvbeLio.EO.Proceso
             // The fields are set again for the same reason as in Gestionar(numVinculacion,
             // fechaRetiro): GestionarEliminar() may have loaded an earlier row into them.
             NumVinculacion = numVinculacion;
+            EsNumVinculacionNull = false;
+            EsLlaveNull = false;
 
             Tmpllave = new Dictionary<string, string>()
             {
@@ -481,6 +485,9 @@ namespace EvbeLio.EO.Proceso
                 for (int i = 0; i < tabla.Rows.Count; i++)
                 {
                     OcurrenciaHistoriaDs.OCURRENCIAHISTORIA_TEORow fila = (OcurrenciaHistoriaDs.OCURRENCIAHISTORIA_TEORow)tabla.Rows[i];
+                    fechaFinTemp = DBNull.Value;
+                    numVinculacionTemp = DBNull.Value;
+                    llaveTemp = DBNull.Value;
 
                     if (!fila.IsFECHAFINNull())
                         fechaFinTemp = fila.FECHAFIN;
@@ -503,6 +510,9 @@ namespace EvbeLio.EO.Proceso
                 for (int i = 0; i < tabla.Rows.Count; i++)
                 {
                     OcurrenciaHistoriaDs.OCURRENCIAHISTORIARESGUARDO_TEORow fila = (OcurrenciaHistoriaDs.OCURRENCIAHISTORIARESGUARDO_TEORow)tabla.Rows[i];
+                    fechaFinTemp = DBNull.Value;
+                    numVinculacionTemp = DBNull.Value;
+                    llaveTemp = DBNull.Value;
 
                     if (!fila.IsFECHAFINNull())
                         fechaFinTemp = fila.FECHAFIN;
