@@ -7,11 +7,12 @@ namespace EvbeLio.PP.Entidades
     public class Familiar_TPP
     {
         /// <summary>
-        /// Only CODEMPLEADO is the key and CONSECUTIVO is left out, so two relatives of one
-        /// employee count as one entity to the context.
+        /// CODEMPLEADO and CONSECUTIVO together form the key, so each relative of one
+        /// employee counts as its own entity to the context.
         /// </summary>
-        [Key]
+        [Key, Column(Order = 0)]
         public decimal CODEMPLEADO { get; set; }
+        [Key, Column(Order = 1)]
         public decimal CONSECUTIVO { get; set; }
         public string NUMDOC { get; set; }
         public decimal CODTIPODOCUMENTO { get; set; }
