@@ -7,11 +7,12 @@ namespace EvbeLio.PP.Entidades
     public class HistoriaLaboral_TPP
     {
         /// <summary>
-        /// The key is CODEMPLEADO alone and leaves out CONSECUTIVO, so several history rows of one
-        /// employee share one identity to the context.
+        /// The key is CODEMPLEADO together with CONSECUTIVO, so each history row of one
+        /// employee has its own identity to the context.
         /// </summary>
-        [Key]
+        [Key, Column(Order = 0)]
         public decimal CODEMPLEADO { get; set; }
+        [Key, Column(Order = 1)]
         public decimal CONSECUTIVO { get; set; }
         public DateTime FECHAINI { get; set; }
         public DateTime? FECHAFIN { get; set; }
