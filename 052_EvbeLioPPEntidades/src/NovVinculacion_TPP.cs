@@ -7,11 +7,12 @@ namespace EvbeLio.PP.Entidades
     public class NovVinculacion_TPP
     {
         /// <summary>
-        /// NUMVINCULACION alone is the key and SECUENCIANOVVINCULACION is left out, so rows sharing
-        /// NUMVINCULACION are one entity to the context.
+        /// NUMVINCULACION together with SECUENCIANOVVINCULACION form the key, so each row sharing
+        /// NUMVINCULACION is its own entity to the context.
         /// </summary>
-        [Key]
+        [Key, Column(Order = 0)]
         public decimal NUMVINCULACION { get; set; }
+        [Key, Column(Order = 1)]
         public decimal SECUENCIANOVVINCULACION { get; set; }
         public decimal CODVINCULACIONNOVEDAD { get; set; }
         public DateTime FECHAINI { get; set; }
