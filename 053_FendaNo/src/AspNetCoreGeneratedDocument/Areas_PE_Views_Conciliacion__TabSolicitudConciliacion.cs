@@ -792,7 +792,7 @@ WriteAttributeValue("", 9178, "spanProp" + item.CodTipoDocumento, 9178, 49, fals
 #line default
 #line hidden
 #nullable disable
-            WriteLiteral("\t\t\t\t\t<div class=\"input-group-append\">\r\n\t\t\t\t\t\t<button class=\"btn docOk\"");
+            WriteLiteral("\t\t\t\t\t<div class=\"input-group-append\">\r\n\t\t\t\t\t\t<button class=\"btn docFail\"");
             BeginWriteAttribute("id", " id=\"", 9382, "\"", 9435, 1);
 #nullable restore
 #line (256,27)-(256,79) "/Areas/PE/Views/Conciliacion/_TabSolicitudConciliacion.cshtml"
