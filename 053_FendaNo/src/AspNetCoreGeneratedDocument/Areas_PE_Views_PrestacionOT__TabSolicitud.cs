@@ -834,7 +834,7 @@ WriteAttributeValue("", 12584, documento.TipoDocumento, 12584, 19, false);
             // and the viewer link.
             if (esPasoNotificacionGalbedex || estaEnRevision)
             {
-                var hasCriterios = documento.Criterios.Any();
+                var hasCriterios = documento.Criterios != null && documento.Criterios.Any();
                 // Green needs every criterion to be "S"; red needs at least one "N". Examples:
                 // ["S","S"] gives green, ["S","N"] gives red, ["S", null] gives gray, and an empty
                 // list gives gray because hasCriterios is false.

@@ -1015,10 +1015,8 @@ WriteAttributeValue("", 15454, documento.TipoDocumento, 15454, 19, false);
             // button and the view link.
             if (habilitarDocumentos || pagFinalizar)
             {
-                // Criterios is dereferenced here without a null check. Inside this branch every
-                // document must therefore carry a non-null criteria collection, even though the
-                // menu further down tests it for null.
-                var tieneCriterios = documento.Criterios.Any();
+                // A null criteria collection counts as none, as the menu further down also allows.
+                var tieneCriterios = documento.Criterios != null && documento.Criterios.Any();
                 // The tieneCriterios guard is required because All over an empty sequence is true;
                 // without it, a document with no criteria would show the green check.
                 var cumpleCriterios = tieneCriterios && documento.Criterios.All(x => x.Cumple == "S");
