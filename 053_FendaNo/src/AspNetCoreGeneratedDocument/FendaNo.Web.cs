@@ -324,12 +324,12 @@ WriteLiteral(");\r\n\r\n            $.ajax({\r\n                url: \'");
 // contentType and processData are both false so jQuery sends the FormData untouched and the
 // browser sets the multipart boundary. With either one left on, the upload body is corrupted. The
 // file is appended under its own name rather than a fixed key, so the action has to read it from
-// the form's file collection. The page reloads only when esValido == 1; otherwise it stays as it
-// is.
+// the form's file collection. The page reloads only when resultado == 1 (GuardarDocumento
+// answers Resultado and Mensaje); otherwise a warning is shown.
 WriteLiteral("\',\r\n                type: \"POST\",\r\n                contentType: false,\r\n                processData: false,\r\n" +
 "                data: fileData,\r\n                success: function (result) {\r\n                    $(\"body\").removeClass(\"loading\");\r\n" +
-"                    if (result.esValido == 1) {\r\n                        window.location.reload();\r\n                    }\r\n" +
-"                    else {\r\n                    }\r\n                },\r\n                error: function (err) {\r\n                    \r\n" +
+"                    if (result.resultado == 1) {\r\n                        window.location.reload();\r\n                    }\r\n" +
+"                    else {\r\n                        MostrarNotificacion(\"Atención!\", result.mensaje, \"warning\");\r\n                    }\r\n                },\r\n                error: function (err) {\r\n                    MostrarNotificacion(\"Atención!\", \"No se pudo subir el documento.\", \"warning\");\r\n" +
 "                }\r\n            });\r\n        }\r\n        else {\r\n            MostrarNotificacion(\"Atención!\", \"FormData is not supported.\", \"warning\");\r\n" +
 "        }\r\n    }\r\n\r\n    function EliminarDocumento(codEscalamiento, codTipoDocumento) {\r\n" +
 "        if (confirm(\"¿Esta seguro de eliminar el documento?\")) {\r\n            $.get(\'");
