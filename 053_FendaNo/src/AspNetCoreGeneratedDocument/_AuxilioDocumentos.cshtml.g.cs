@@ -492,7 +492,7 @@ WriteAttributeValue("", 12452, item.Criterios?.Count ?? 0, 12452, 21, false);
 #line hidden
 #nullable disable
             WriteLiteral(@"', data, function (result) {
-                if (result.EsValido == 1) {
+                if (result.esValido == 1) {
                     CargarObservaciones(codPrestacion, codTipoDocumento);
                     $(""#Observaciones"").val("""");
                 }
