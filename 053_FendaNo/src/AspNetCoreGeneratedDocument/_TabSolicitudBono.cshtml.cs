@@ -540,7 +540,9 @@ WriteAttributeValue("", 9038, Model.Observacion, 9038, 18, false);
 #line hidden
 #nullable disable
             EndWriteAttribute();
-            WriteLiteral(" readonly></textarea>\r\n    </div>\r\n</div>\r\n\r\n");
+            WriteLiteral(" readonly>");
+            Write(Model.Observacion);
+            WriteLiteral("</textarea>\r\n    </div>\r\n</div>\r\n\r\n");
 #nullable restore
 #line (274, 1) - (301, 1) "/Areas/PE/Views/Bono/_TabSolicitudBono.cshtml"
      // The documents block, and every per-document row in it, is skipped entirely when Documentos
@@ -1309,7 +1311,7 @@ display
 #line (432, 162) - (432, 202) "/Areas/PE/Views/Bono/_TabSolicitudBono.cshtml"
 // The receipt viewer is keyed by the act's CODPRESTACION, not by Model.Bono.CodPrestacion as the
 // upload and notify calls are.
-WriteAttributeValue("", 19923, Model.BonoActo.BonoActo.CODPRESTACION, 19923, 38, false);
+WriteAttributeValue("", 19923, Model.BonoActo?.BonoActo?.CODPRESTACION, 19923, 38, false);
 
 #line default
 #line hidden
