@@ -67,8 +67,11 @@ namespace EVROLIN.HG.Proceso
                 CryptoStream cryptoStream = new
                 CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
                 byte[] plainTextBytes = new byte[cipherTextBytes.Length];
-                int decryptedByteCount = cryptoStream.Read(plainTextBytes, 0,
-                plainTextBytes.Length);
+                int decryptedByteCount = 0;
+                int leidos;
+                while ((leidos = cryptoStream.Read(plainTextBytes, decryptedByteCount,
+                plainTextBytes.Length - decryptedByteCount)) > 0)
+                    decryptedByteCount += leidos;
                 memoryStream.Close();
                 cryptoStream.Close();
                 string textoEncriptadoRecuperado = System.Text.Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
