@@ -1,6 +1,7 @@
 using EVROLIN.HG.Proceso;
 using System;
 using System.Text;
+using System.Web;
 
 namespace EVROLIN.HG.Web
 {
@@ -63,7 +64,7 @@ namespace EVROLIN.HG.Web
 
         public static string RetornarBuscarIl(string ObjCodigo, string ObjDescripcion, string ValorCodigo, string ValorDescripcion)
         {
-            return "javascript:return RetornarBuscar('" + ObjCodigo + "','" + ObjDescripcion + "','" + ValorCodigo + "','" + ValorDescripcion + "')";
+            return "javascript:return RetornarBuscar('" + ObjCodigo + "','" + ObjDescripcion + "','" + HttpUtility.JavaScriptStringEncode(ValorCodigo) + "','" + HttpUtility.JavaScriptStringEncode(ValorDescripcion) + "')";
         }
 
         public static string BuscarIl(string Tabla, string Codigo, string Descripcion, string Condicion, string ObjCodigo, string ObjDescripcion)
