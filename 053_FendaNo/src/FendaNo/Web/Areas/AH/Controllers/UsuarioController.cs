@@ -87,9 +87,10 @@ namespace FendaNo.Web.Areas.AH.Controllers
             catch (Exception ex)
             {
                 AgregarMensaje(ex);
+                return View(usuarioNuevo);
             }
 
-            return View("Filtro");
+            return View("Filtro", new UsuarioFiltroViewModel());
         }
 
         #endregion
@@ -140,6 +141,7 @@ namespace FendaNo.Web.Areas.AH.Controllers
         #endregion
 
 
+        [HttpPost]
         public async Task<IActionResult> EliminarUsuario(string usuario)
         {
 
@@ -209,6 +211,7 @@ namespace FendaNo.Web.Areas.AH.Controllers
             }
         }
 
+        [HttpPost]
         public async Task<IActionResult> EliminarRol(string rol, string usuario)
         {
 
