@@ -109,6 +109,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 CargarListaVigencia();
                 CargarListaMeses();
                 CargarListaEstadoCronograma();
+                this.CargarListaTipoPrestacion();
                 await CargarTipoCronogramaLista();
                 CargarListaTipoPagoAuxilio();
                 await CargarListaTipoPago();
@@ -128,7 +129,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             return View(cronograma);
         }
 
-        [HttpGet]
+        [HttpPost]
         public IActionResult EliminarCronograma(decimal codCronograma)
         {
             try
@@ -143,7 +144,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             }           
         }
 
-        [HttpGet]
+        [HttpPost]
         public async Task<IActionResult> ReversarCronograma(decimal codCronograma)
         {
             try
