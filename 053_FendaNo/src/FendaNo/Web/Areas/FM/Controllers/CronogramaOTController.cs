@@ -107,7 +107,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
         public IActionResult EliminarCronograma(decimal codCronograma)
         {
             try
@@ -121,7 +121,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
         public async Task<IActionResult> ReversarCronograma(decimal codCronograma)
         {
             try
