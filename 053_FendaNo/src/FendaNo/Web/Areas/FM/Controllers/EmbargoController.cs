@@ -171,6 +171,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
         /// <summary>
         /// Both outcomes return HTTP 200. The caller tells success from failure by Estado (1 or 0).
         /// </summary>
+        [HttpPost]
         public async Task<IActionResult> EliminarEmbargo(decimal codEmbargo)
         {
             try
