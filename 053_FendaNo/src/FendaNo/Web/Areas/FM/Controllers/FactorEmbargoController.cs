@@ -164,6 +164,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
         /// <summary>
         /// Returns HTTP 200 either way. The caller reads Estado, and gets Mensaje when Estado is 0.
         /// </summary>
+        [HttpPost]
         public async Task<IActionResult> Eliminar(string codFactor)
         {
             try
