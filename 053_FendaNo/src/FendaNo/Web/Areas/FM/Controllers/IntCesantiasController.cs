@@ -317,7 +317,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
         public async Task<JsonResult> EliminarNovedad(decimal codAsignadoNovedad)
         {
             try
