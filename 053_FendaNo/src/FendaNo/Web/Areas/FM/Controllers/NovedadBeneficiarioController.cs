@@ -172,7 +172,8 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 AgregarMensaje(ex);
             }
             //carga la novedad con los datos ingresados
-            NovedadBeneficiarioViewModel novedad = await _novedadPrc.CargarNovedadBeneficiarioApiAsync(novedadBeneficiario.CODNOVEDAD, novedadBeneficiario.CODENTIDAD);
+            NovedadBeneficiarioViewModel novedad = novedadBeneficiario;
+            novedad.EDAD = CalcularEdad(novedad.FECHANACIMIENTO, DateTime.Today);
    
             return View(novedad);
         }
@@ -215,7 +216,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             }
 
             // The posted model is returned, so the user's entries stay on screen after a failed
-            // save. Only Afiliacion reloads from storage instead.
+            // save. Afiliacion does the same.
             return View(novedadBeneficiario);
         }
 
