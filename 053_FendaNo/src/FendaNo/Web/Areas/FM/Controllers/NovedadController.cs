@@ -199,6 +199,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
         /// Always responds 200. The client reads rslt (1 for success, 0 for failure) and Msj for
         /// the error text.
         /// </summary>
+        [HttpPost]
         public async Task<IActionResult> EliminarNovedad(decimal codNovPeriodica)
         {
             try
