@@ -196,7 +196,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 AgregarMensaje(ex);
             }
 
-            return View("Filtro");
+            return RedirectToAction(nameof(Filtro));
         }
 
         #endregion
