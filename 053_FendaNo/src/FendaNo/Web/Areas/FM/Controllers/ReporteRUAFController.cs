@@ -37,6 +37,10 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
         public IActionResult DescargarArchivo(string ruta, string nombreArchivo)
         {
+            if (ruta != "AnexoRUAF" || string.IsNullOrEmpty(nombreArchivo) || nombreArchivo == ".." || nombreArchivo.Contains('/') || nombreArchivo.Contains('\\'))
+            {
+                return BadRequest();
+            }
             RepositorioNASPrc repositorioNASPrc = new RepositorioNASPrc(Motor);
             Stream stream = repositorioNASPrc.DescargarDocumento(ruta, nombreArchivo);
             
