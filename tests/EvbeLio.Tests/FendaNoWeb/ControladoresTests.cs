@@ -95,6 +95,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/CronogramaOT/Filtro")]
         [InlineData("/PE/AuxiliosPago/Filtro")]
         [InlineData("/PE/RespuestaOT/Filtro")]
+        [InlineData("/FM/Reproceso/Filtro")]
         [InlineData("/Pensionado/Cronograma/Filtro")]
         [InlineData("/Pensionado/Consulta/Filtro")]
         [InlineData("/Pensionado/Consulta/Pension?codPrestacion=1&codEmpleado=1")]
@@ -135,7 +136,6 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/TramiteManual/CargarArchivoProcesoMasivo")]
         [InlineData("/PE/CronogramaBono/Filtro")]
         [InlineData("/FM/Pago/EjecutarPago")]
-        [InlineData("/FM/Reproceso/Filtro")]
         public async Task Pantalla_sin_lectura_abre_su_formulario(string ruta)
         {
             var (estado, html) = await Pedir(ruta);

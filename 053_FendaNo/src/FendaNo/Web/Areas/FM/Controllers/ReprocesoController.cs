@@ -40,7 +40,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             var filtro = new ReprocesoCronogramaFiltroViewModel();
             try
             {
-                CargarTipoCronogramaLista();
+                await CargarTipoCronogramaLista();
             }
             catch (Exception exception)
             {
@@ -318,9 +318,9 @@ namespace FendaNo.Web.Areas.FM.Controllers
             ViewBag.ListaBancoSucursalPensionado = vacio.Union(listaSelectList);
             
         }
-        private async void CargarListaTipoDocumento()
+        private void CargarListaTipoDocumento()
         {
-            var lista = await CargarListaPE<TipoDocumento_MPP>();
+            var lista = CargarListaPE<TipoDocumento_MPP>().Result;
             ViewBag.ListaTipoDocumento = new SelectList(lista, "CODTIPODOCUMENTO", "TIPODOCUMENTO");
             ViewBag.ListaTipoDocumentoTodos = new SelectList(lista, "CODTIPODOCUMENTO", "TIPODOCUMENTO");
         }
@@ -329,15 +329,15 @@ namespace FendaNo.Web.Areas.FM.Controllers
             ViewBag.ListaListaBanco = new SelectList(listaBanco, "CODBANCO", "BANCO");
         }
 
-        private async void CargarListaTipoCuenta()
+        private void CargarListaTipoCuenta()
         {
-            var lista = await CargarListaPE<CuentaTipo_MPP>();
+            var lista = CargarListaPE<CuentaTipo_MPP>().Result;
             ViewBag.ListaTipoCuenta = new SelectList(lista, "CODCUENTATIPO", "CUENTATIPO");
         }
 
-        private async void CargarListaTipoPago()
+        private void CargarListaTipoPago()
         {
-            var lista = await CargarListaFM<TipoPago_MFM>();
+            var lista = CargarListaFM<TipoPago_MFM>().Result;
             ViewBag.ListaTipoPago = new SelectList(lista, "CODTIPOPAGO", "TIPOPAGO");
         }
 
@@ -366,7 +366,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             if (filtro != "")
                 listaFiltrada = listaFiltrada.Where(x => (filtro.Contains(x.CODBANCO.ToString()))).ToList();           
           
-           ViewBag.ListaListaBanco = new SelectList(listaFiltrada, "CODTIPOPAGO", "TIPOPAGO");
+           ViewBag.ListaListaBanco = new SelectList(listaFiltrada, "CODBANCO", "BANCO");
            
            
         }
