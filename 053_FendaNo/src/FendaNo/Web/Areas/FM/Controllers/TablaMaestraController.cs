@@ -156,6 +156,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             return View("Filtro");
         }
 
+        [HttpPost]
         public async Task<IActionResult> EliminarRegistro(string columna, string valorColumna, string tabla)
         {
             try
@@ -557,6 +558,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
         }
 
+        [HttpPost]
         public async Task<IActionResult> EliminarRegistroTabla(string nombreTabla, string valoresLlave)
         {
             try
