@@ -122,7 +122,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
             return View(modelo);
         }
 
-        [HttpGet]
+        [HttpPost]
         public async Task<IActionResult> Eliminar(decimal codTercero)
         {
             try
@@ -138,7 +138,7 @@ namespace FendaNo.Web.Areas.FM.Controllers
 
         }
 
-        [HttpGet]
+        [HttpPost]
         public async Task<IActionResult> EliminarDocumento(decimal codTercero, decimal codTipoDocumento)
         {
             try
