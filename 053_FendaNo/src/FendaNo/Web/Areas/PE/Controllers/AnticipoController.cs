@@ -103,6 +103,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return View(anticipoEditar);
         }
 
+        [HttpPost]
         public async Task<IActionResult> EliminarAnticipo(decimal codPrestacionEconomica)
         {
             try
