@@ -143,7 +143,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return null;
         }
 
-        [HttpGet]
+        [HttpPost]
         public JsonResult Aprobar(decimal codPrestacion, decimal codAuxilioActo)
         {
             try
