@@ -362,7 +362,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 item.CodEstadoHistoriaSal,
                 item.ValorTexto,
                 item.MesLetras,
-                dia = $"{item.FechaFin.Value.ToString("dd")}"
+                dia = $"{item.FechaFin?.ToString("dd")}"
             });
         }
 
@@ -461,6 +461,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 return Json(new { exito = 0, mensaje = "Error cargando el documento: " + ex.Message });
             }
         }
+        [HttpPost]
         public JsonResult EliminarDocumento(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
