@@ -133,7 +133,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         {
             var model = _escalamientoPrc.CargarModeloAjustes(codMotivo, ModeloAjuste);
 
-            return PartialView("_AjusteDatosBasicos", new ModeloDatosBasicos());
+            return PartialView("_AjusteDatosBasicos", model as ModeloDatosBasicos ?? new ModeloDatosBasicos());
         }
 
         [HttpPost]
