@@ -79,7 +79,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         private void CargarListaTipoFallo()
         {
             var lss = _gestionarFalloPrc.CargarListaTipoFallo();
-            ViewData["ListaTipoSolicitante"] = new SelectList(lss, "CODTIPOFALLO", "TIPOFALLO");
+            ViewData["ListaTipoFallo"] = new SelectList(lss, "CODTIPOFALLO", "TIPOFALLO");
         }
         private void CargarListaDependenciaEconomica()
         {
