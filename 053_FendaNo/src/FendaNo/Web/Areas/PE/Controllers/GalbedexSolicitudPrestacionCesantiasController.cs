@@ -388,6 +388,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 			return PartialView("_ListaBeneficiarioEducacion", lista);
 		}
 
+		[HttpPost]
 		public JsonResult EliminarBeneficiario(decimal codBeneficiarioSolicitud)
 		{
 			try
