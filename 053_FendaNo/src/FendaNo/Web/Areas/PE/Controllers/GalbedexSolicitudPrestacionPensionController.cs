@@ -530,7 +530,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         public ActionResult AdicionarHistoriaFondoPrivado()
         {
             HistoriaFondoPrivado_M_TO modelo = new HistoriaFondoPrivado_M_TO();
-            CargarListaFondoPrivado();
+            CargarListaFondoPrivado().GetAwaiter().GetResult();
 
             return PartialView("_HistoriaFondoPrivado", modelo);
         }
@@ -636,6 +636,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return PartialView("_ListaHistoriaFondosPrivados", listaHistoriaFP);
         }
 
+        [HttpPost]
         public JsonResult EliminarHistoriaFondoPrivado(decimal codPensionFondoPrivado)
         {
             try

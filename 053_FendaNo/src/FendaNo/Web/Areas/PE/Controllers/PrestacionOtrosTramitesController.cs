@@ -680,6 +680,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return PartialView("_ListaHistoriaFondosPrivados", lstHistoria);
         }
 
+        [HttpPost]
         public JsonResult EliminarHistoriaFondoPrivado(decimal codPensionFondoPrivado)
         {
             try
