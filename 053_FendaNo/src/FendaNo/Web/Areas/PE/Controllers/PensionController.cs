@@ -412,7 +412,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 item.CodEstadoHistoriaSal, 
                 item.ValorTexto, 
                 item.MesLetras, 
-                FechaPagofin=$"{item.FechaFin.Value:dd}"               
+                FechaPagofin=$"{item.FechaFin:dd}"               
             });
         }
 

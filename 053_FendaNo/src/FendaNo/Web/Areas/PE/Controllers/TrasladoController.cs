@@ -359,7 +359,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 codEstadoHistoriaSal = item.CodEstadoHistoriaSal,
                 valorTexto = item.ValorTexto,
                 mesLetras = item.MesLetras,
-                dia = $"{item.FechaFin.Value:dd}"
+                dia = $"{item.FechaFin:dd}"
             });
         }
 
