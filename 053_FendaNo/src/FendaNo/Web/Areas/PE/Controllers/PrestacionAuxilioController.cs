@@ -256,6 +256,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
@@ -430,14 +431,14 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 var filtro = _auxiliosPrc.CargarDatosAlias("PREAUXCONF", "PREAUXLIBACO", ""); // Filtro en DATOSALIAS para BANCO con TIPOPAGO = ACH
 
                 if (!string.IsNullOrWhiteSpace(filtro))
-                    lsSel.Where(q => q.CODBANCO.ToString().Contains(filtro));
+                    lsSel = lsSel.Where(q => filtro.Contains(q.CODBANCO.ToString())).ToList();
             }
             else if (codTipoPago == 2) //VEP
             {
                 var filtro = _auxiliosPrc.CargarDatosAlias("PREAUXCONF", "PREAUXLIBAVE", ""); // Filtro en DATOSALIAS para BANCO con TIPOPAGO = VEP
 
                 if (!string.IsNullOrWhiteSpace(filtro))
-                    lsSel.Where(q => q.CODBANCO.ToString().Contains(filtro));
+                    lsSel = lsSel.Where(q => filtro.Contains(q.CODBANCO.ToString())).ToList();
             }
             else
             {
@@ -458,14 +459,14 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 var filtro = _auxiliosPrc.CargarDatosAlias("PREAUXCONF", "PREAUXLITCCO", ""); // Filtro en DATOSALIAS para CUENTATIPO con TIPOPAGO = ACH
 
                 if (!string.IsNullOrWhiteSpace(filtro))
-                    lsSel.Where(q => q.CODCUENTATIPO.Contains(filtro));
+                    lsSel = lsSel.Where(q => filtro.Contains(q.CODCUENTATIPO)).ToList();
             }
             else if (codTipoPago == 2) //VEP
             {
                 var filtro = _auxiliosPrc.CargarDatosAlias("PREAUXCONF", "PREAUXLITCVE", ""); // Filtro en DATOSALIAS para CUENTATIPO con TIPOPAGO = VEP
 
                 if (!string.IsNullOrWhiteSpace(filtro))
-                    lsSel.Where(q => q.CODCUENTATIPO.Contains(filtro));
+                    lsSel = lsSel.Where(q => filtro.Contains(q.CODCUENTATIPO)).ToList();
             }
 
             ViewData["ListaTipoCuenta"] = new SelectList(lsSel, "CODCUENTATIPO", "CUENTATIPO");

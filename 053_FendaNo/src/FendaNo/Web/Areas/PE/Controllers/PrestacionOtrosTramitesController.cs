@@ -801,6 +801,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
