@@ -440,7 +440,7 @@ WriteAttributeValue(" ", 10935, item.CodTipoDocumento, 10936, 22, false);
     function EliminarDocumento(codPrestacion, codTipoDocumento) ");
             // Deletion runs only after Confirmar calls back. The list is reloaded only when
             // esValido is 1.
-            WriteLiteral("{\r\n        Confirmar(\"¿Esta seguro de eliminar el documento?\", function () {\r\n            $.get(\'");
+            WriteLiteral("{\r\n        Confirmar(\"¿Esta seguro de eliminar el documento?\", function () {\r\n            $.post(\'");
                        Write(Url.Action("EliminarDocumentoSP"));
             // The query key here is codPrestacionEconomica, while the other calls use
             // codPrestacion. Each must match its own action's parameter name for binding.

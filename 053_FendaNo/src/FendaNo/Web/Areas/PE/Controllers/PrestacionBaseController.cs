@@ -122,6 +122,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return userAgent.Contains("Trident") || userAgent.Contains("MSIE");
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoSP(decimal codPrestacionEconomica, decimal codTipoDocumento)
         {
             try
