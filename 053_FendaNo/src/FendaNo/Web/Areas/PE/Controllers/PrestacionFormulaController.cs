@@ -419,7 +419,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 new PrestacionFuncion_M() { CodFuncion = "PrestacionOTAuxilio(\"Columna\")", Funcion = "PrestacionOTAuxilio(\"Columna\")" },
                 new PrestacionFuncion_M() { CodFuncion = "PrestacionOTCesantia(\"Columna\")", Funcion = "PrestacionOTCesantia(\"Columna\")" },
                 new PrestacionFuncion_M() { CodFuncion = "PrestacionOTPension(\"Columna\")", Funcion = "PrestacionOTPension(\"Columna\")" },
-                new PrestacionFuncion_M() { CodFuncion = "PrestacionCesantias(\"Columna\")", Funcion = "PrestacionEconomica(\"Columna\")" },
+                new PrestacionFuncion_M() { CodFuncion = "PrestacionCesantias(\"Columna\")", Funcion = "PrestacionCesantias(\"Columna\")" },
                 new PrestacionFuncion_M() { CodFuncion = "PrestacionFallo(\"Columna\", \"Tipo:<SM|PEN>\")", Funcion = "PrestacionFallo(\"Columna\", \"Tipo:<SM|PEN>\")" },
                 new PrestacionFuncion_M() { CodFuncion = "Redondeo(<Valor>, <Metodo>, <AproxEntero>)", Funcion = "Redondeo(<Valor>, <Metodo>, <AproxEntero>)" },
                 new PrestacionFuncion_M() { CodFuncion = "SemanasServicioAdicional(SemanaBase)", Funcion = "SemanasServicioAdicional(SemanaBase)" },
