@@ -740,7 +740,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 codEstadoHistoriaSal = item.CodEstadoHistoriaSal,
                 valorTexto = item.ValorTexto,
                 mesLetras = item.MesLetras,
-                fechaini = item.FechaFin.Value.ToString("dd")
+                fechaini = item.FechaFin?.ToString("dd")
             });
         }
 
