@@ -53,6 +53,7 @@ namespace EvbeLio.PE.Web.Controllers
             ProcesoPrestacionFiltroViewModel procesoPrestacionFiltro = new ProcesoPrestacionFiltroViewModel();
             try
             {
+                Motor.Seguridad.Permiso("ConsultarTO", "S");
                 Session["codEmpleadoCesantias"] = CodEmpleado;
                 CargarListaTipoPrestacionPadre(true, false);
                 CargarListaTipoTramite(true, false);
@@ -65,7 +66,6 @@ namespace EvbeLio.PE.Web.Controllers
                 {
                     Session["EsUsuarioExternoWeb"] = true;
                 }
-                Motor.Seguridad.Permiso("ConsultarTO", "S");
             }
             catch (ApplicationException excepcion)
             {
@@ -377,6 +377,7 @@ namespace EvbeLio.PE.Web.Controllers
         {
             try
             {
+                Motor.Seguridad.Permiso("ConsultarTO", "S");
                 Session["codEmpleadoCesantias"] = CodEmpleadoFiltro;
                 if (CodTipoDocumentoFiltro != CodTipoDocumento)
                     throw new Exception("El tipo de identificación no corresponde");

@@ -626,7 +626,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         {
             var pensionHistoria = new HistoriaOTFondoPrivado_M_TO();
 
-            CargarListaFondoPrivado();
+            CargarListaFondoPrivado().GetAwaiter().GetResult();
             return PartialView("_HistoriaFondoPrivado", pensionHistoria);
         }
 
@@ -712,11 +712,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
         public ActionResult AdicionarBeneficiario()
         {
             var pensionBeneficiario = new PrestacionOTBeneficiario_TO();
-            CargarListaTipoDocumentoTodos();
+            CargarListaTipoDocumentoTodos().GetAwaiter().GetResult();
             CargarListaParentesco();
-            CargarListaBanco();
-            CargarListaTipoCuenta();
-            CargarListaCiudad();
+            CargarListaBanco().GetAwaiter().GetResult();
+            CargarListaTipoCuenta().GetAwaiter().GetResult();
+            CargarListaCiudad().GetAwaiter().GetResult();
 
             return PartialView("_Beneficiario", pensionBeneficiario);
         }
@@ -728,11 +728,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
             try
             {
                 var prestacionOT = _prestacionOTPrc.SeleccionarPrestacionOT(codPrestacion);
-                CargarListaTipoDocumentoTodos();
+                CargarListaTipoDocumentoTodos().GetAwaiter().GetResult();
                 CargarListaParentesco();
-                CargarListaBanco();
-                CargarListaTipoCuenta();
-                CargarListaCiudad();
+                CargarListaBanco().GetAwaiter().GetResult();
+                CargarListaTipoCuenta().GetAwaiter().GetResult();
+                CargarListaCiudad().GetAwaiter().GetResult();
                 lstBeneficiario = _prestacionOTPrc.CargarBeneficiarios(codPrestacion);
 
             }
