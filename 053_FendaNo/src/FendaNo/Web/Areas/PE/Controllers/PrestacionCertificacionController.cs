@@ -190,6 +190,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             ViewData["ListaMotivoCertificacion"] = new SelectList(lsSel, "CODMOTIVOCERTIFICACION", "MOTIVOCERTIFICACION");
         }
 
+        [HttpPost]
         public JsonResult Cancelar(decimal codCertificacion)
         {
             try

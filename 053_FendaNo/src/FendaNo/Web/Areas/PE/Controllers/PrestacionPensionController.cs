@@ -311,6 +311,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
             ViewData["TipoTramite"] = new SelectList(lsTramite, "CODTIPOTRAMITEPENSION", "TIPOTRAMITEPENSION");
         }
 
+        [HttpPost]
         public JsonResult Cancelar(decimal codCertificacion)
         {
             try
