@@ -38,7 +38,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
   {
 
     ViewBag.EsCoordinador = await _prestacionSXMPrc.EsCoordinador();
-    ViewBag.RegistraduriaActiva = Motor.LeerConfiguracion2("RNEC_POTH", "N") == "S";
+    ViewBag.RegistraduriaActiva = Motor.LeerConfiguracion2("RNEC_PSXMH", "N") == "S";
 
     await CargarTipoPrestacionPadre();
     await CargarEstadoPrestacion();
@@ -95,7 +95,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
         ViewBag.EsCoordinador = esCoordinador;    
         ViewBag.EsConsultor = !esUsuarioAsignado;                    
-        ViewBag.RegistraduriaActiva = Motor.LeerConfiguracion2("RNEC_POTH", "N") == "S";
+        ViewBag.RegistraduriaActiva = Motor.LeerConfiguracion2("RNEC_PSXMH", "N") == "S";
         modelo.Empleado.HABILITARCAMPOS = Motor.LeerConfiguracion2("PRESXMHABCAMP", "N") == "S";
 
       } catch (ApplicationException ex) {
