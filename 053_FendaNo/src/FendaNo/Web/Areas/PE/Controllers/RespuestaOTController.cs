@@ -138,6 +138,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         /// <summary>
         /// POST: Acción para marcar la prestación como devuelto (Sin Resultado)
         /// </summary>
+        [NonAction]
         public async Task<IActionResult> DevolverRespuesta(decimal codprestacion, decimal codentidad)
         {
             try
@@ -159,6 +160,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
         /// </summary>
         public async Task<IActionResult> DevolverRespuesta(decimal codprestacion, decimal codentidad, string observa, decimal? resultado)
         {
+            if (observa == null && resultado == null)
+                return await DevolverRespuesta(codprestacion, codentidad);
             try
             {
                 await _prestacionOTPrc.DevolverRespuestaAsyncAPI(codprestacion, codentidad, observa, resultado);
