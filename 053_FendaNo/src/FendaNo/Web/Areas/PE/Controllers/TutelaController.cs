@@ -42,6 +42,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
             _cache = cache;
         }
 
+        private string ClaveCache(string clave)
+        {
+            return clave + "_" + User.Identity?.Name;
+        }
+
         #region Métodos
 
 
@@ -56,11 +61,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
         {
             try
             {
-                // Both codes come from process-wide cache entries written in the "Siguiente"
+                // Both codes come from per-user cache entries written in the "Siguiente"
                 // branch and removed after "Crear". A missing entry reads as null, which means no
                 // process has been created yet.
-                modelo.CodPrestacionTutela = _cache.Get<decimal?>("CodTramiteTutela");
-                modelo.CodProceso = _cache.Get<decimal?>("CodProceso");
+                modelo.CodPrestacionTutela = _cache.Get<decimal?>(ClaveCache("CodTramiteTutela"));
+                modelo.CodProceso = _cache.Get<decimal?>(ClaveCache("CodProceso"));
                 
                 // The accion values are checked independently. An unrecognised value changes
                 // nothing and just redisplays the posted model.
@@ -100,8 +105,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
                     // These entries are set without an expiration. They stay until the "Crear"
                     // branch removes them.
-                    _cache.Set("CodTramiteTutela", modelo.CodPrestacionTutela.Value);
-                    _cache.Set("CodProceso", modelo.CodProceso.Value);
+                    _cache.Set(ClaveCache("CodTramiteTutela"), modelo.CodPrestacionTutela.Value);
+                    _cache.Set(ClaveCache("CodProceso"), modelo.CodProceso.Value);
                 }
                 if(accion == "Crear")
                 {
@@ -117,8 +122,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
 
                     // Clearing both keys makes the next "Siguiente" create a new process instead
                     // of reusing these codes.
-                    _cache.Remove("CodTramiteTutela");
-                    _cache.Remove("CodProceso");
+                    _cache.Remove(ClaveCache("CodTramiteTutela"));
+                    _cache.Remove(ClaveCache("CodProceso"));
 
                     return RedirectToAction("Filtro");
                     
