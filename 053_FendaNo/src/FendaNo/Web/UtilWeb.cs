@@ -101,6 +101,7 @@ namespace FendaNo.Web
             if (url.Substring(0, 1) == "/")
                 arreglo = url.Substring(1).Split("/", System.StringSplitOptions.None);
 
+            string[] entrada = arreglo;
             string urlReal;
             if (arreglo.Length == 1)
                 urlReal = Url.Action(arreglo[0]);
@@ -121,11 +122,11 @@ namespace FendaNo.Web
             var urlPartes = new UrlPartes();
             // Three or more segments are read as area, controller and action; any later segment
             // such as an id is ignored.
-            if (arreglo.Length >= 3)
+            if (arreglo.Length >= 3 || entrada.Length >= 3)
             {
                 urlPartes.AreaName = arreglo[0];
                 urlPartes.ControllerName = arreglo[1];
-                urlPartes.ActionName = arreglo[2];
+                urlPartes.ActionName = arreglo.Length >= 3 ? arreglo[2] : entrada[2];
 
 
             }
