@@ -335,9 +335,9 @@ namespace EvbeLio.PE.Proceso
                         };
 
                         // The setting is a comma-separated list of fund codes and is read
-                        // again for every piece added. An empty or non-numeric entry makes
+                        // again for every piece added. A non-numeric entry makes
                         // Convert.ToDecimal throw a FormatException.
-                        var fondosColPensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                        var fondosColPensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                         var valoresColPensiones = fondosColPensiones.Select(x => Convert.ToDecimal(x));
                         if (valoresColPensiones.Contains(nuevoFondo.CodFondoPrivado))
                         {

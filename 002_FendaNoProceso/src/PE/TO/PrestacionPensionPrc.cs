@@ -656,7 +656,7 @@ namespace FendaNo.Proceso.PE.TO
                         };
 
                         // The Colpensiones codes are read again for every trimmed piece.
-                        var listaParam = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                        var listaParam = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                         IEnumerable<decimal> codFondoColpensionesLista = listaParam.Select(x => Convert.ToDecimal(x));
 
                         if (codFondoColpensionesLista.Contains(itemNormalizado.CodFondoPrivado))
@@ -782,7 +782,7 @@ namespace FendaNo.Proceso.PE.TO
             var listaHistoriaLab = _historiaLabConsolidadaPrc.SeleccionarListaXEmpleado(datosPrestacion.CODEMPLEADO, fechaDesde).FindAll(x => x.ESNOVEDADVINCULACION == "S" && !x.EsNovedadRetiro);
             var listaPrivados = new List<HistoriaFondoPrivado_M_TO>();
 
-            var codFondoColpensionesLista = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList().Select(x => Convert.ToDecimal(x));
+            var codFondoColpensionesLista = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().Select(x => Convert.ToDecimal(x));
 
             if (contarDelistaFondoPrivado.Value)
             {
@@ -941,7 +941,7 @@ namespace FendaNo.Proceso.PE.TO
         public string EsCuotaParte(decimal codPrestacion)
         {
 
-            var codFondoColpensiones = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+            var codFondoColpensiones = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             var codFondoColpensionesLista = codFondoColpensiones.Select(x => Convert.ToDecimal(x));
             var fondosprivados = ObtenerArrayDecimal("CODFONPRIVADO", "");
 
@@ -1000,7 +1000,7 @@ namespace FendaNo.Proceso.PE.TO
             foreach (var item in historiaOtros.Where(x => !x.FECHAFIN.HasValue))
                 item.FECHAFIN = fechaCorte;
 
-            var fondoprivados = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+            var fondoprivados = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             var colpensionesPublico = fondoprivados.Select(x => Convert.ToDecimal(x));
 
             foreach (var itemOtros in historiaOtros.OrderBy(x => x.FECHAINI))
@@ -1173,7 +1173,7 @@ namespace FendaNo.Proceso.PE.TO
                 FECHAFIN = modeloEntrada.FechaFin
             };
 
-            var codFondoColpensiones = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+            var codFondoColpensiones = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             IEnumerable<decimal> codFondoColpensionesLista = codFondoColpensiones.Select(x => Convert.ToDecimal(x));
 
             // SI EL FONDO ES COLPENSIONES O COMPAÑÏA DE SEGUROS, CALCULA CON SEMANAS

@@ -441,9 +441,9 @@ namespace FendaNo.Proceso.PE.TO
                 var fondoPrivado = _prestacionPensionPrc.CargarHistoriaFondosPrivados(codPrestacion);
                 var regimenFondosPrivados = _prestacionPensionPrc.ObtenerArrayDecimal("LEY33DE1985", "202");
                 // Select is lazy, so the setting is parsed only when Contains runs inside the
-                // loop, and only for periods that carry a fund code. A blank or non-numeric entry
+                // loop, and only for periods that carry a fund code. A non-numeric entry
                 // throws there, not here.
-                var codFondosColpensiones = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(',').Select(x => Convert.ToDecimal(x));
+                var codFondosColpensiones = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToDecimal(x));
                 var fondosprivados = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
 
                 if (mpinf.CODREGIMENPENSION.HasValue && regimenFondosPrivados.Contains(mpinf.CODREGIMENPENSION.Value)) fondoPrivado = fondoPrivado.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));

@@ -162,7 +162,7 @@ namespace EvbeLio.FM.Web.Controllers
 
                                 var fondosprivados = ppPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
 
-                                var fondoscolretiro = PrestacionPensionPrc.ConfiguracionPrestacionPension(base.Motor, "CODFONCOLPENSIONES", "").Split(',').ToList();
+                                var fondoscolretiro = PrestacionPensionPrc.ConfiguracionPrestacionPension(base.Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
                                 var colFondos = fondoscolretiro.Select(x => Convert.ToDecimal(x));
 

@@ -48,7 +48,7 @@ namespace EvbeLio.FM.Web.Controllers
 
                         var fondosprivados = spPrest.ObtenerArrayDecimal("CODFONPRIVADO");
                         var codFondoColPensionesStr = PrestacionPensionPrc.ConfiguracionPrestacionPension(this.Motor, "CODFONCOLPENSIONES");
-                        var fondoColPensionesSemanasEnteras = codFondoColPensionesStr.Split(',').ToList();
+                        var fondoColPensionesSemanasEnteras = codFondoColPensionesStr.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                         var fondoColPensionesSemanasEnterasDecimal = fondoColPensionesSemanasEnteras.Select(x => Convert.ToDecimal(x));
 
                         if (regimenPension.HasValue && regimenPenSujetoLey33DE1985.Contains(regimenPension.Value))

@@ -670,7 +670,7 @@ namespace EvbeLio.PE.Web.Controllers
                     {
                         decimal[] FondosPublicosDefecto = prestacionPrc.ObtenerArrayDecimal("LEY33DE1985", "202");
                         decimal[] FondosPrivados = prestacionPrc.ObtenerArrayDecimal("CODFONPRIVADO");
-                        List<string> FondosPublicos = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }).ToList();
+                        List<string> FondosPublicos = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                         var FondosColombia = FondosPublicos.Select(x => Convert.ToDecimal(x));
                         if (CodRegimenPension != null && FondosPublicosDefecto.Contains(CodRegimenPension ?? 0))
                             modelo = modelo.FindAll(x => !FondosPrivados.Contains(x.CodFondoPrivado));
