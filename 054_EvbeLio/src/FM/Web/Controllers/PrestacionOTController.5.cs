@@ -270,6 +270,7 @@ namespace EvbeLio.FM.Web.Controllers
             return View(filtro);
         }
 
+        [HttpPost]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try

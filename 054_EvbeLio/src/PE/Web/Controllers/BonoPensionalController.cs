@@ -112,8 +112,9 @@ namespace EvbeLio.PE.Web.Controllers
         #region Asignar usuario
         /// <summary>
         /// Every outcome returns JSON with HTTP success. Callers must read Estado: 1 means done, 0
-        /// means failed with the text in Mensaje. GET is accepted as well as POST.
+        /// means failed with the text in Mensaje. Only POST reaches it.
         /// </summary>
+        [HttpPost]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try

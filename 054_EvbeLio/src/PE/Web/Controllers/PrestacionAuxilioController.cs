@@ -307,6 +307,7 @@ using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum
             return View(filtro);
         }
 
+        [HttpPost]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try

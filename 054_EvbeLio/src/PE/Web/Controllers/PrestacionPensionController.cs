@@ -371,6 +371,7 @@ namespace EvbeLio.PE.Web.Controllers
             return View(filtro);
         }
 
+        [HttpPost]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try
