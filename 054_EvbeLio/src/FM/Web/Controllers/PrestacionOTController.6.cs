@@ -284,9 +284,8 @@ namespace EvbeLio.FM.Web.Controllers
 
         private List<HistoriaSalConsolidadaView_M> ConvertirHistoriaSalarial(List<HistoriaSalConsolidada> historia)
         {
-            // Each item must have FechaFin, because .Value on a null date throws. The caller then
-            // reports that as Resultado 0. "{0:dd}" gives the two-digit day, so day 5 becomes
-            // "05".
+            // "{0:dd}" gives the two-digit day, so day 5 becomes "05", and an item without
+            // FechaFin gets "".
             List<HistoriaSalConsolidadaView_M> resultadoHistoria = historia.ConvertAll(item => new HistoriaSalConsolidadaView_M
             {
                 CodHistoriaSalarial = item.CodHistoriaSalarial,                
@@ -305,7 +304,7 @@ namespace EvbeLio.FM.Web.Controllers
                 CodEstadoHistoriaSal = item.CodEstadoHistoriaSal,
                 ValorTexto = item.ValorTexto,
                 MesLetras = item.MesLetras,
-                FechaTexto = String.Format("{0:dd}", item.FechaFin.Value)
+                FechaTexto = String.Format("{0:dd}", item.FechaFin)
             });
             return resultadoHistoria;
         }

@@ -512,7 +512,7 @@ namespace EvbeLio.PE.Web.Controllers
                 CodEstadoHistoriaSal = item.CodEstadoHistoriaSal,
                 ValorTexto = item.ValorTexto,
                 MesLetras = item.MesLetras,
-                FechaTexto = string.Format("{0:dd}", item.FechaFin.Value)
+                FechaTexto = string.Format("{0:dd}", item.FechaFin)
             });
             return lstHistoriaSal;
 

@@ -420,9 +420,9 @@ namespace EvbeLio.PE.Web.Controllers
 
         private List<HistoriaSalConsolidadaView_M> ConvertirHistoriaSalarial(List<HistoriaSalConsolidada> historia)
         {
-            // FechaFin must have a value for every item, since .Value throws on null. FechaTexto
-            // keeps only the two-digit day, so an end date of 7 March gives "07". A failure here
-            // is reported by CargarHistoriaSalarialView as Result 0.
+            // FechaTexto keeps only the two-digit day, so an end date of 7 March gives "07", and
+            // no end date gives "". A failure here is reported by CargarHistoriaSalarialView as
+            // Result 0.
             List<HistoriaSalConsolidadaView_M> lista = historia.ConvertAll(item => new HistoriaSalConsolidadaView_M
             {
                 CodHistoriaSalarial = item.CodHistoriaSalarial,
@@ -441,7 +441,7 @@ namespace EvbeLio.PE.Web.Controllers
                 CodEstadoHistoriaSal = item.CodEstadoHistoriaSal,
                 ValorTexto = item.ValorTexto,
                 MesLetras = item.MesLetras,
-                FechaTexto = $"{item.FechaFin.Value:dd}"
+                FechaTexto = $"{item.FechaFin:dd}"
             });
             return lista;
         }
