@@ -362,7 +362,7 @@ namespace EvbeLio.PE.Web.Controllers
         /// <returns></returns>
         public ContentResult Mensaje(string codMensaje)
         {
-            return Content(Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + codMensaje).ToString());
+            return Content(Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + HttpUtility.HtmlEncode(codMensaje)).ToString());
         }
 
         /// <summary>
