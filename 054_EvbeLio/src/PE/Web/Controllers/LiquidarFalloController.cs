@@ -69,7 +69,7 @@ namespace EvbeLio.PE.Web.Controllers
                 {
                     // With no file posted, the warning is shown and the user is sent back to the
                     // edit screen through the redirect at the end.
-                    if (this.Request.Files.Count == 0)
+                    if (this.Request.Files.Count == 0 || string.IsNullOrEmpty(this.Request.Files[0].FileName))
                         throw new ApplicationException("No selecciono ningún archivo");
 
                     string nombreOriginal = "";

@@ -352,7 +352,7 @@ namespace EvbeLio.PE.Web.Controllers
                 {
                     // A missing file is reported like any other ApplicationException: as a message
                     // on the re-rendered view.
-                    if (Request.Files.Count == 0)
+                    if (Request.Files.Count == 0 || string.IsNullOrEmpty(Request.Files[0].FileName))
                         throw new ApplicationException("No selecciono ningún archivo");
 
 

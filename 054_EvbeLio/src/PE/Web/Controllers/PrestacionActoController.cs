@@ -187,7 +187,7 @@ namespace EvbeLio.PE.Web.Controllers
             {
                 CargarListaTipoOtroDocumento();
 
-                if (Request.Files.Count == 0)
+                if (Request.Files.Count == 0 || string.IsNullOrEmpty(Request.Files[0].FileName))
                 {
                     throw new ApplicationException("No selecciono ningún archivo");
                 }
