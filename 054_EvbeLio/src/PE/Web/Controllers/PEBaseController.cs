@@ -527,6 +527,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoCuotaParte(decimal codFondo, decimal codPrestacion)
         {
             try
@@ -1119,6 +1120,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoCuotaParteOT(decimal codFondo, decimal codPrestacion)
         {
             try
