@@ -316,7 +316,7 @@ namespace EvbeLio.PE.Web.Controllers
                         throw new ApplicationException(string.Format("No se encontró un acto con código {0}", codPrestacionActo));
 
                     PrestacionDocumentoNasPrc nasPrc = new PrestacionDocumentoNasPrc();
-                    System.IO.Stream _fileStream = nasPrc.DescargarDocumento(_item.CODPRESTACIONECONOMICA, EnumPECarpeta.PrestacionOtroDocumento, _item.NOMBRE);
+                    System.IO.Stream _fileStream = nasPrc.DescargarDocumento(_item.CODPRESTACIONECONOMICA, EnumPECarpeta.PreActo, _item.NOMBRE);
 
                     var _contentType = MimeTypes.GetContentType(_item.NOMBRE);
 
