@@ -277,6 +277,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoSP(decimal codPrestacionEconomica, decimal codTipoDocumento)
         {
             try
