@@ -386,6 +386,7 @@ namespace EvbeLio.PE.Web.Controllers
         /// <param name="formulaFuente">Cadena de la formula fuente</param>
         /// <returns>resultado de compilar la formula</returns>
         [HttpGet]
+        [ValidateInput(false)]
         public JsonResult ValidarFormula(string formulaFuente)
         {
             // Success means only that ValidarFormula did not throw. The exception message is what
