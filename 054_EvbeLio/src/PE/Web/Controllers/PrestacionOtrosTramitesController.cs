@@ -56,6 +56,8 @@ namespace EvbeLio.PE.Web.Controllers
 
             try
             {
+                Motor.Seguridad.Permiso(AppPEPermisos.ConsultarTO.ToString(), "S");
+
                 Session["codEmpleadoPension"] = CodEmpleado;
                 CargarListaTipoPrestacionPadre();
                 procesoPrestacionFiltro.CodEmpleado = CodEmpleado;
@@ -63,8 +65,6 @@ namespace EvbeLio.PE.Web.Controllers
                 procesoPrestacionFiltro.IdentificacionEmpleado = NumeroDocumento;
                 procesoPrestacionFiltro.SecretariaEmpleado = NombreEntidad;
                 procesoPrestacionFiltro.TipoIdentificacionEmpleado = ObtenerTipoDocumentoIdentificacion(CodTipoDocumento);
-
-                Motor.Seguridad.Permiso(AppPEPermisos.ConsultarTO.ToString(), "S");
             }
             catch (ApplicationException f)
             {
@@ -1105,6 +1105,8 @@ namespace EvbeLio.PE.Web.Controllers
         {
             try
             {
+                Motor.Seguridad.Permiso(AppPEPermisos.ConsultarTO.ToString(), "S");
+
                 Session["codEmpleadoPension"] = CodEmpleadoFiltro;
 
                 if (CodTipoDocumentoFiltro != CodTipoDocumento)
