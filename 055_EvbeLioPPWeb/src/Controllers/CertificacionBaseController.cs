@@ -82,7 +82,7 @@ namespace EvbeLio.PP.Web.Controllers
 
         public ContentResult Mensaje(string codMensaje)
         {
-            return Content(Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + codMensaje).ToString());
+            return Content(Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + HttpUtility.HtmlEncode(codMensaje)).ToString());
         }
 
         /// <summary>

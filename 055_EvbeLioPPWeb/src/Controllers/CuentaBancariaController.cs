@@ -333,7 +333,7 @@ namespace EvbeLio.PP.Web.Controllers
         public ContentResult Mensaje(string codMensaje)
         {
             string sql = "SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje);
-            object resultado = Motor.LeerEscalar(sql, "Configurar mensaje " + codMensaje + " / Tabla: MENSAJE_TPE");
+            object resultado = Motor.LeerEscalar(sql, "Configurar mensaje " + System.Web.HttpUtility.HtmlEncode(codMensaje) + " / Tabla: MENSAJE_TPE");
 
             return Content(resultado.ToString());
         }

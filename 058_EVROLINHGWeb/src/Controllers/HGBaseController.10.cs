@@ -109,7 +109,7 @@ namespace EVROLIN.HG.Web.Controllers
 
         public ContentResult TraerMensaje(string codMensaje)
         {
-            return Content(Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TH WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + codMensaje).ToString());
+            return Content(Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TH WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + HttpUtility.HtmlEncode(codMensaje)).ToString());
         }
 
         public ContentResult AceptarHabeasData(string funcionalidad, string referencia)

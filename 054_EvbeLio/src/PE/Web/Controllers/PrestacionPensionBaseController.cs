@@ -194,7 +194,7 @@ namespace EvbeLio.PE.Web.Controllers
         // Retorna Mensaje desde tabla Mensaje_TPE
         public ContentResult Mensaje(string codMensaje)
         {
-            string mensaje = Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + codMensaje).ToString();
+            string mensaje = Motor.LeerEscalar("SELECT MENSAJE FROM MENSAJE_TPE WHERE CODMENSAJE = " + Motor.Sql.Cadena(codMensaje), "Configurar mensaje " + System.Web.HttpUtility.HtmlEncode(codMensaje)).ToString();
             return Content(mensaje);
         }
 
@@ -305,6 +305,7 @@ namespace EvbeLio.PE.Web.Controllers
         }
 
         //Eliminar documento
+        [HttpPost]
         public JsonResult EliminarDocumentoSP(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
@@ -531,6 +532,7 @@ namespace EvbeLio.PE.Web.Controllers
         }
 
         //Eliminar documento SPO
+        [HttpPost]
         public JsonResult EliminarDocumentoSPO(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
