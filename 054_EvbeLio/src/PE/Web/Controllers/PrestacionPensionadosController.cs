@@ -311,6 +311,7 @@ namespace EvbeLio.PE.Web.Controllers
         /// Always answers with JSON: respuesta 1 on success, or 0 with the error message. The UI
         /// never gets an error page.
         /// </summary>
+        [HttpPost]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try
