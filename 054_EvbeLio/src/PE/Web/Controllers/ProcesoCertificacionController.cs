@@ -251,6 +251,9 @@ namespace EvbeLio.PE.Web.Controllers
             ProcesoCertificacionViewModel procesoCertificacion = new ProcesoCertificacionViewModel();
             try
             {
+                //Verificar permisos
+                Motor.Seguridad.Permiso("ConsultarTO", "S");
+
                 //Session
                 Session["codEmpleadoCertificacion"]=CodEmpleado;
 
@@ -307,6 +310,9 @@ namespace EvbeLio.PE.Web.Controllers
         {
             try
             {
+                //Verificar permisos
+                Motor.Seguridad.Permiso("GestionarTO", "U"); // Usuario
+
                 // Anular SP
                 using (CertificacionPrc procesoGenerarCertificacionPrc = new CertificacionPrc(Motor))
                 {
@@ -373,6 +379,9 @@ namespace EvbeLio.PE.Web.Controllers
         {
             try
             {
+                //Verificar permisos
+                Motor.Seguridad.Permiso("ConsultarTO", "S");
+
                 Session["codEmpleadoCertificacion"]=CodEmpleadoFiltro;
 
                 if (CodTipoDocumentoFiltro != CodTipoDocumento) throw new Exception("El tipo de identificación no corresponde");
