@@ -33,7 +33,7 @@ namespace EvbeLio.PE.Web.Controllers
                 using (ProcesoPrestacionPensionPrc ProcesoPrestacionPension = new ProcesoPrestacionPensionPrc(Motor))
                 {
                     UsuarioExterno_M usuarioExterno = null;
-                    if (Session["EsUsuarioExterno"] != null && (bool)Session["EsUsuarioExterno"])
+                    if (Session["EsUsuarioExternoWeb"] != null && (bool)Session["EsUsuarioExternoWeb"])
                     {
                         usuarioExterno = new UsuarioExterno_M() { UsuarioExterno = (UsuarioExterno_MH)Session["UsuarioExterno"], UsuarioExternoEmpleado = (UsuarioExternoEmpleado_MH)Session["UsuarioExternoEmpleado"] };
                     }
