@@ -356,10 +356,12 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
             {
+                Motor.Seguridad.Permiso("GestionarTO", "U");
                 using (AuxiliosPrc procesos = new AuxiliosPrc(Motor))
                 {
                     procesos.EliminarBeneficiario(codBeneficiario);
