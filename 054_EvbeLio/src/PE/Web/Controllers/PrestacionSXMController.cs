@@ -330,6 +330,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try

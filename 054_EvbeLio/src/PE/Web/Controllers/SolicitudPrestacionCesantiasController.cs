@@ -600,6 +600,7 @@ namespace EvbeLio.PE.Web.Controllers
             return PartialView("_ListaBeneficiarioEducacion", listaBeneficiario);
         }
 
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codBeneficiarioSolicitud)
         {
             try

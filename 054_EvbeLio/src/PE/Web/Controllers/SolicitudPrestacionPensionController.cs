@@ -381,6 +381,7 @@ namespace EvbeLio.PE.Web.Controllers
                 return Json(new { Exito = 0, MensajeError = ex.Message });
             }
         }
+        [HttpPost]
         public JsonResult EliminarBeneficiario(decimal codPensionBeneficiario)
         {
             try
