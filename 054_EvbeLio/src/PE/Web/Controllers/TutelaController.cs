@@ -362,6 +362,7 @@ namespace EvbeLio.PE.Web.Controllers
         /// <param name="prestaciones">códigos de las prestaciones</param>
         /// <param name="usuarioAsig">usuario al que se le asignan</param>
         /// <returns></returns>
+        [HttpPost]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try
@@ -369,8 +370,7 @@ namespace EvbeLio.PE.Web.Controllers
                 using (PrestacionTutelaPrc prestacionTutela = new PrestacionTutelaPrc(Motor))
                 {
                     prestacionTutela.AsignarMasivo(prestaciones, usuarioAsig);
-                    // AllowGet is required because this action accepts GET. Without it MVC refuses
-                    // to return JSON to a GET request.
+                    // AllowGet has no effect here, because this action accepts only POST.
                     return Json(new { Resultado = 1 }, JsonRequestBehavior.AllowGet);
                 }
             }
@@ -488,6 +488,7 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult EliminarDocumentoST(decimal codTramite, decimal codTipoDocumento)
         {
             try
