@@ -384,7 +384,7 @@ namespace EvbeLio.PE.Web.Controllers
                     pdc.EliminarOtroDocumento(codPrestacionOtroDocumento);
 
                     var nas = new PrestacionDocumentoNasPrc();
-                    nas.EliminarDocumento(otroDocumento.CODPRESTACIONECONOMICA, EnumPECarpeta.SOLICITUDES, otroDocumento.NOMBRE);
+                    nas.EliminarDocumento(otroDocumento.CODPRESTACIONECONOMICA, EnumPECarpeta.PRESTACION, otroDocumento.NOMBRE);
                     return Json(new { Estado = 1 }, JsonRequestBehavior.AllowGet);
                 }
             }
