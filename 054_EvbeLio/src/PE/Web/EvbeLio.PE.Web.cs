@@ -386,6 +386,7 @@ namespace EvbeLio.PE.Web {
         {
             try
             {
+                txtfamiliarConsecutivo.Value = string.Empty;
                 txtCodBeneficiario.ReadOnly = false;
                 btnBeneficiario.Enabled = true;
                 btnBeneficiario.Attributes.Add("onclick", BuscarPEJs.BuscarFamiliarIl(_motor, txtCodEmpleado.Text, txtCodBeneficiario.ClientID, txtBeneficiario.ClientID));
@@ -520,6 +521,7 @@ namespace EvbeLio.PE.Web {
         {
             try
             {
+                txtfamiliarConsecutivo.Value = string.Empty;
                 txtCodBeneficiario.ReadOnly = false;
                 btnBeneficiario.Enabled = true;
                 btnBeneficiario.Attributes.Add("onclick", BuscarPEJs.BuscarFamiliarIl(_motor, txtCodEmpleado.Text, txtCodBeneficiario.ClientID, txtBeneficiario.ClientID));
