@@ -100,8 +100,8 @@ namespace EvbeLio.CL.Web
             btnOperadorDividir.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'/');");
             btnOperadorAbrir.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'(');");
             btnOperadorCerrar.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",')');");
-            btnOperadorMayor.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'<');");
-            btnOperadorMenor.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'>');");
+            btnOperadorMayor.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'>');");
+            btnOperadorMenor.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'<');");
             btnOperadorIgual.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'=');");
             btnOperadorAnd.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'&');");
             btnOperadorOr.Attributes.Add("onclick", "insertbbcode(" + txtFormula.ClientID + ",'|');");

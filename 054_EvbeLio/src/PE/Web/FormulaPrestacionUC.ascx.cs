@@ -85,8 +85,8 @@ namespace EvbeLio.PE.Web
             btnOperadorDividir.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'/');");
             btnOperadorAbrir.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'(');");
             btnOperadorCerrar.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",')');");
-            btnOperadorMayor.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'<');");
-            btnOperadorMenor.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'>');");
+            btnOperadorMayor.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'>');");
+            btnOperadorMenor.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'<');");
             btnOperadorIgual.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'=');");
             btnOperadorAnd.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'&');");
             btnOperadorOr.Attributes.Add("onclick", "insertbbcode(" + txtFormulaFuente.ClientID + ",'|');");
