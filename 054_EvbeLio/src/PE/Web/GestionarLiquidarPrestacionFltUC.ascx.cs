@@ -263,7 +263,7 @@ namespace EvbeLio.PE.Web
             try
             {
                 //Seleccionar los campos que se van a mostrar en el DropDownList del Filtro.
-                LsSel oLsSel = prcClasesGenerales.CargarListaTipoPrestacionSolicitud((string.IsNullOrWhiteSpace(ddlGenericoPrestacion.SelectedValue) ? -1 : Convert.ToDecimal(ddlGenericoPrestacion.SelectedValue)), true, false, false);
+                LsSel oLsSel = prcClasesGenerales.CargarListaTipoPrestacion((string.IsNullOrWhiteSpace(ddlGenericoPrestacion.SelectedValue) ? -1 : Convert.ToDecimal(ddlGenericoPrestacion.SelectedValue)), true, false, false);
 
                 //Realizar la carga del DropDownList del filtro.
                 UtilUC.CargarLista(ddlPrestacionPrincipal, oLsSel);
