@@ -44,9 +44,10 @@ namespace EvbeLio.PE.Web
                 btnCalcular.Visible = false;
                 btnAceptar.Visible = false;
             }
-            // Runs after the check above and sets both buttons from its own result, so its outcome
-            // decides what the page finally shows.
-            ValidarQueSePuedaGestionar();
+            // Runs only when the check above allows changes, and then sets both buttons from its own
+            // result.
+            else
+                ValidarQueSePuedaGestionar();
         }
 
         /// <summary>
