@@ -280,13 +280,21 @@ namespace EvbeLio.PE.Web
             }
             else
             {
-                if (!Validar.EsNumero(this.txtAnio.Text))
-                    throw new ApplicationException("El valor del año no es válido.");
-                if (Convert.ToInt32(txtAnio.Text) < 1900 || Convert.ToInt32(txtAnio.Text) > DateTime.Now.Year)
-                    throw new ApplicationException("El valor del año debe estar entre 1900 y " + DateTime.Now.Year);
-                lblCantidadNominasAtras.Visible = false;
-                ddlCantidaNominasAtras.Visible = false;
-                CargarMeses();
+                try
+                {
+                    if (!Validar.EsNumero(this.txtAnio.Text))
+                        throw new ApplicationException("El valor del año no es válido.");
+                    if (Convert.ToInt32(txtAnio.Text) < 1900 || Convert.ToInt32(txtAnio.Text) > DateTime.Now.Year)
+                        throw new ApplicationException("El valor del año debe estar entre 1900 y " + DateTime.Now.Year);
+                    lblCantidadNominasAtras.Visible = false;
+                    ddlCantidaNominasAtras.Visible = false;
+                    CargarMeses();
+                }
+                catch (Exception ex)
+                {
+                    UtilHG.EventoCatch(ex);
+                    lblMensajes.Text = ex.Message;
+                }
             }
         }
 
