@@ -233,7 +233,7 @@ namespace EvbeLio.PE.Web
             {
                 // An empty generic selection makes the conversion throw; the message then shows in
                 // lblMensajes and the principal list keeps its old items.
-                LsSel lsSel = _prcClasesGenerales.CargarListaTipoPrestacionSolicitud(Convert.ToDecimal(ddlGenericoPrestacion.SelectedValue), true, false, false);
+                LsSel lsSel = _prcClasesGenerales.CargarListaTipoPrestacion(Convert.ToDecimal(ddlGenericoPrestacion.SelectedValue), true, false, false);
                 UtilUC.CargarLista(ddlPrestacionPrincipal, lsSel);
             }
             catch (Exception ex)
