@@ -865,8 +865,8 @@ namespace EvbeLio.PE.Web
                 {
                     rutaArchivoServidor = CargarArchivo();
 
-                    string[] partesNombreArchivo = rutaArchivoServidor.Split('_');
-                    string nombreArchivo = partesNombreArchivo[(partesNombreArchivo.Length - 1)];
+                    string nombreArchivoServidor = Path.GetFileName(rutaArchivoServidor);
+                    string nombreArchivo = nombreArchivoServidor.Substring("yyyyMMhhmmss".Length + (motor.Certificado.Entidad + "_").Length);
 
                     List<string> listaNombresArchivos = GridArchivosAListaNombres();
 
