@@ -49,8 +49,9 @@ namespace EvbeLio.PE.Web
 
         /// <summary>
         /// Step order matters. The anti-forgery check runs first, initial data loads only on the
-        /// first request, and ValidarQueSePuedaGestionar runs last. Because that method sets
-        /// Enabled and Visible on both buttons, its result is what the page renders with.
+        /// first request, and ValidarQueSePuedaGestionar runs last, only when the request can still
+        /// be managed. Because that method sets Enabled and Visible on both buttons, its result is
+        /// then what the page renders with.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -79,7 +80,7 @@ namespace EvbeLio.PE.Web
                 btnAceptar.Visible = false;
                 btnCalcular.Visible = false;
             }
-            ValidarQueSePuedaGestionar();
+            else ValidarQueSePuedaGestionar();
         }
 
         /// <summary>
@@ -456,7 +457,7 @@ namespace EvbeLio.PE.Web
 
         /// <summary>
         /// Non-numeric adjustments are cleared. Service time is recomputed from the displayed total
-        /// and absences, while weeks and years are left as they were.
+        /// and absences, and weeks and years are recomputed from it.
         /// </summary>
         protected void txtAjusteDias_TextChanged(object sender, EventArgs e)
         { 
@@ -479,6 +480,8 @@ namespace EvbeLio.PE.Web
                 // A result of zero or less shows as empty, which ValidarFormulario then rejects as
                 // an invalid service time.
                 txtTiempoServicio.Text = tiempoServicio <= 0 ? "" : tiempoServicio.ToString();
+                txtTotalSemanas.Text = tiempoServicio <= 0 ? "" : decimal.Truncate(tiempoServicio / 7).ToString();
+                txtTotalAnios.Text = tiempoServicio <= 0 ? "" : decimal.Truncate(tiempoServicio / 360).ToString();
             }
             catch (Exception ex)
             {
