@@ -397,7 +397,7 @@ namespace EvbeLio.PP.Web.Areas.Dotacion.Controllers
                     // example, ESTADO "F" with responsible 25 yields " AND ESTADO = " +
                     // Cadena("F") + " " followed by " AND CODEMPLEADORESPONSABLE = 25 ".
                     if (!string.IsNullOrWhiteSpace(modelo.CODDOTACIONENTREGA))
-                        condiciones += " AND " + Motor.Sql.Upper("CODDOTACIONENTREGA") + " = " + Motor.Sql.Cadena(modelo.CODDOTACIONENTREGA) + " ";
+                        condiciones += " AND " + Motor.Sql.Upper("CODDOTACIONENTREGA") + " = " + Motor.Sql.Cadena(modelo.CODDOTACIONENTREGA.ToUpper()) + " ";
 
                     if (!string.IsNullOrWhiteSpace(modelo.ESTADO))
                         if (!modelo.ESTADO.Equals("0", StringComparison.OrdinalIgnoreCase))

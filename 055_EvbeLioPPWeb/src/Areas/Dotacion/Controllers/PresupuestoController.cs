@@ -219,7 +219,7 @@ namespace EvbeLio.PP.Web.Areas.Dotacion.Controllers
                         String vCondicion = String.Empty;
 
                         if (!String.IsNullOrWhiteSpace(Modelo.PRESUPUESTO))
-                            vCondicion += " AND " + Motor.Sql.Upper("PRESUPUESTO") + " LIKE '%" + Modelo.PRESUPUESTO.Replace("'", "''") + "%' ";
+                            vCondicion += " AND " + Motor.Sql.Upper("PRESUPUESTO") + " LIKE '%" + Modelo.PRESUPUESTO.ToUpper().Replace("'", "''") + "%' ";
 
                         // A date left at DateTime.MinValue counts as not given and adds no bound.
                         if (Modelo.FECHAINI > DateTime.MinValue)
