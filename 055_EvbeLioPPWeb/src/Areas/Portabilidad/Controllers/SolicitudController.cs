@@ -208,8 +208,13 @@ namespace EvbeLio.PP.Web.Areas.Portabilidad.Controllers
             {
                 ViewBag.Modo = "U";
                 CargarListas(null);
-                ViewBag.EsEntidadSolicitante = modelo.CodConexionSolicita.Equals(Motor.Certificado.Entidad);
-                ViewBag.EsEntidadDestino = modelo.CodConexionDestino.Equals(Motor.Certificado.Entidad);
+                PortabilidadSolicitud_TPP almacenada;
+                using (var prcConsulta = new PortabilidadPrc(Motor))
+                {
+                    almacenada = prcConsulta.Seleccionar(modelo.CodPortabilidadSolicitud);
+                }
+                ViewBag.EsEntidadSolicitante = almacenada.CodConexionSolicita.Equals(Motor.Certificado.Entidad);
+                ViewBag.EsEntidadDestino = almacenada.CodConexionDestino.Equals(Motor.Certificado.Entidad);
                 ViewBag.Estado = modelo.Estado;
 
                 if (string.IsNullOrWhiteSpace(modelo.Observaciones) && !string.IsNullOrWhiteSpace(modelo.ObservacionesOrigen))
