@@ -197,11 +197,17 @@ namespace EvbeLio.PP.Web
                     if (!row.IsCodActoAdministrativoNull())
                         ddlCodActoAdministrativo.SelectedIndex = ddlCodActoAdministrativo.Items.IndexOf(
                             ddlCodActoAdministrativo.Items.FindByValue(row.CodActoAdministrativo.ToString()));
+                    else
+                        ddlCodActoAdministrativo.ClearSelection();
 
                     if (!row.IsFechaActoAdministrativoNull())
                         txtFechaActoAdministrativo.Text = row.FechaActoAdministrativo.ToShortDateString();
+                    else
+                        txtFechaActoAdministrativo.Text = "";
                     if (!row.IsNumeroActoAdministrativoNull())
                         txtNumeroActoAdministrativo.Text = row.NumeroActoAdministrativo;
+                    else
+                        txtNumeroActoAdministrativo.Text = "";
                 }
                 else
                 {
