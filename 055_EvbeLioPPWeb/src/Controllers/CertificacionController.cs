@@ -461,6 +461,7 @@ namespace EvbeLio.PP.Web.Controllers
                             {
                                 var gestionHistoriaDocumentosNasPrc = new GestionHistoriaDocumentosNasPrc();
                                 var nuevoNombreArchivo = validacionInformacionCertificacionPrc.ObtenerNuevoNombreArchivo(nombreActual, codHistoriaSalConsolidada, datos.CODGESTIONHISTORIASALARIAL);
+                                adjuntarArchivo.InputStream.Position = 0;
                                 gestionHistoriaDocumentosNasPrc.CargarDocumento(codHistoriaSalConsolidada, EnumPPCarpeta.LABORAL, adjuntarArchivo.InputStream, nuevoNombreArchivo, EnumTipoHistoria.SALARIAL);
                                 historiaSalConsolidadaPrc.ActualizarGestionArchivoApi(codEmpleado, datos.CODGESTIONHISTORIASALARIAL, EnumPPSharepointCarpeta.LABORAL.ToString(), nombreActual, nuevoNombreArchivo, esSolicitud);
                             }
