@@ -263,10 +263,10 @@ namespace EvbeLio.PP.Web.Controllers
                                 valEdit = true;
                                 break;
                             }
-                            // Every row of the same area whose end date differs gets the edited
-                            // end date. Only the end date comes from the form here. Area,
+                            // The row of the same area and start date gets the edited end date
+                            // when it differs. Only the end date comes from the form here. Area,
                             // percentage and start date are copied from the stored row.
-                            if (item.CODAREA.Equals(Modelo.CODAREA.ToString()) && item.FECHAFIN != Modelo.FECHAFIN)
+                            if (item.CODAREA.Equals(Modelo.CODAREA.ToString()) && item.FECHAINI == Modelo.FECHAINI && item.FECHAFIN != Modelo.FECHAFIN)
                             {
                                 AreaSecundaria_MPP modeloAnular = new AreaSecundaria_MPP();
                                 modeloAnular.NUMVINCULACION = item.NUMVINCULACION;
@@ -436,21 +436,21 @@ namespace EvbeLio.PP.Web.Controllers
                         else
                         {
                             decimal sumaPorcentaje = 0;
-                            // Rows with an end date always count toward the total, whatever their
-                            // area. Open rows count only for other areas, because an open row of
-                            // the same area is the one being replaced. For example, open A 30,
-                            // open B 40, closed C 20 and a new A 50 gives 40 + 20 + 50 = 110,
-                            // which is rejected. A new A of 35 gives 95, which is accepted.
+                            // Rows with an end date count toward the total, whatever their area,
+                            // while that end date is on or after the new start; the row being
+                            // edited is not counted again. Open rows count only for other areas,
+                            // because an open row of the same area is the one being replaced.
+                            // For example, open A 30, open B 40, closed C 20 still running at the
+                            // new start and a new A 50 gives 40 + 20 + 50 = 110, which is
+                            // rejected. A new A of 35 gives 95, which is accepted.
+                            if (modelo.FECHAFIN < modelo.FECHAINI)
+                                return "La fecha final no puede ser menor que la fecha de inicio.";
                             foreach (AreaSecundaria_E itemCentroCosto in listCentroCostoSecundario)
                             {
                                 if (itemCentroCosto.FECHAFIN != null)
                                 {
-                                    sumaPorcentaje += itemCentroCosto.PORCENTAJE;
-                                    // This date-order check is only reached while iterating a row
-                                    // that has an end date. With no such row, an end date before
-                                    // the start is not checked.
-                                    if (modelo.FECHAFIN < modelo.FECHAINI)
-                                        return "La fecha final no puede ser menor que la fecha de inicio.";
+                                    if (itemCentroCosto.FECHAFIN >= modelo.FECHAINI && !(itemCentroCosto.CODAREA.Equals(modelo.CODAREA.ToString()) && itemCentroCosto.FECHAINI == modelo.FECHAINI))
+                                        sumaPorcentaje += itemCentroCosto.PORCENTAJE;
                                 }
                                 else
                                 {
