@@ -222,6 +222,10 @@ namespace EvbeLio.PP.Web.Controllers
                     listCentroCostoSecundario_E = listCentroCostoSecundario_E.Where(x => x.CODCENTROCOSTO == Modelo.CODCENTROCOSTO &&
                                                                           x.PORCENTAJE == Modelo.PORCENTAJE &&
                                                                          x.FECHAINI == Modelo.FECHAINI).ToList();
+                    if (sMensajeValidacion == "" && listCentroCostoSecundario_E.Count == 0)
+                    {
+                        sMensajeValidacion = "Centro de costo o porcentaje no se puede modificar";
+                    }
                 }
 
                 if (sMensajeValidacion == "")
