@@ -62,7 +62,7 @@ namespace EvbeLio.PP.Web.Controllers
 
             // Session["Formato"] must hold the date format; the start date is reformatted with it
             // and read back.
-            ciclo.FechaInicio = DateTime.Parse(DateTime.Parse(FechaInicio).ToString(Session["Formato"].ToString()));
+            ciclo.FechaInicio = DateTime.ParseExact(DateTime.Parse(FechaInicio).ToString(Session["Formato"].ToString(), CultureInfo.InvariantCulture), Session["Formato"].ToString(), CultureInfo.InvariantCulture);
 
             // When FechaFin is empty the DTO keeps DateTime's default value; otherwise it must
             // match the session format exactly or ParseExact throws.
