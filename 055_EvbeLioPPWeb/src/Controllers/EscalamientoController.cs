@@ -418,7 +418,7 @@ namespace EvbeLio.PP.Web.Controllers
                 bool habilitado = valor == "S";
                 // When disabled, the reply carries only resultado = false, with no
                 // tieneEscalamiento, codEscalamiento or entidad.
-                if (!habilitado) return Json(new { resultado = false });
+                if (!habilitado) return Json(new { resultado = false }, JsonRequestBehavior.AllowGet);
 
                 using (EscalamientoPrc ecalamientoPrc = new EscalamientoPrc(this.Motor))
                 {
@@ -451,7 +451,7 @@ namespace EvbeLio.PP.Web.Controllers
             {
                 string valor = Motor.LeerConfiguracion2(configuracion, "N");
                 bool habilitado = valor == "S";
-                if (!habilitado) return Json(new { resultado = false });
+                if (!habilitado) return Json(new { resultado = false }, JsonRequestBehavior.AllowGet);
 
                 using (EscalamientoPrc ecalamientoPrc = new EscalamientoPrc(this.Motor))
                 {
