@@ -67,9 +67,12 @@ namespace EvbeLio.PP.Web.Controllers
 
                         var vinculacionDet = prc.ObtenerVinculacionDet(Model, vinculacion);
 
-                        vinculacionDet.CODACTOADMINISTRATIVO = Model.CODACTOADMINTIPONUEVO;
-                        vinculacionDet.FECHAACTOADMINISTRATIVO = Model.FECHAACTOADMINNUEVO;
-                        vinculacionDet.NUMEROACTOADMINISTRATIVO = Model.CODACTOADMINNUMERONUEVO;
+                        if (vinculacionDet != null)
+                        {
+                            vinculacionDet.CODACTOADMINISTRATIVO = Model.CODACTOADMINTIPONUEVO;
+                            vinculacionDet.FECHAACTOADMINISTRATIVO = Model.FECHAACTOADMINNUEVO;
+                            vinculacionDet.NUMEROACTOADMINISTRATIVO = Model.CODACTOADMINNUMERONUEVO;
+                        }
 
                         prc.ActualizarNombramiento(vinculacion);
 
