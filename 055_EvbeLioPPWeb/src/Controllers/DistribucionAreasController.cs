@@ -323,6 +323,7 @@ namespace EvbeLio.PP.Web.Controllers
         /// <param name="Modelo">Contiene la información del registro a ser eliminado.</param>
         /// <returns>Retorna a la página Crear o un resultado JSON una vez que ha realizado el proceso.</returns>
         /// <returns>Retorna a la pagina anterior si se presento un error.</returns>
+        [HttpPost]
         public ActionResult Eliminar(AreaSecundaria_MPP Modelo)
         {
             // HGA=C selects the page flow, which shows messages and redirects. Any other value

@@ -295,6 +295,7 @@ namespace EvbeLio.PP.Web.Controllers
             return View(nuevoDistribucionBolsaHoraExtraViewModel);
         }
 
+        [HttpPost]
         public ActionResult Eliminar(decimal id)
         {
             // This is true only when the query string has HGA equal to "C", compared

@@ -298,6 +298,7 @@ namespace EvbeLio.PP.Web.Controllers
             return RedirectToAction("Filtro", new { IDMM = Request.Params["IDMM"] });
         }
 
+        [HttpPost]
         public ActionResult Eliminar(CentroCostoSecundario_MPP Modelo)
         {
             // The query flag HGA=C selects redirect responses. Without it, the caller gets JSON.

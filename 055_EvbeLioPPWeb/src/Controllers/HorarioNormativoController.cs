@@ -297,6 +297,7 @@ namespace EvbeLio.PP.Web.Controllers
         /// </summary>
         /// <param name="id">Horario Normativo  a eliminar</param>
         /// <returns>Confirmación de ingreso</returns>
+        [HttpPost]
         public ActionResult Eliminar(decimal id)
         {
             // The request counts as confirmed only when the query string has HGA equal to "C",

@@ -292,6 +292,7 @@ namespace EvbeLio.PP.Web.Controllers
         /// Serves both a modal page and a script call, and the HGA check below decides which kind
         /// of reply is sent.
         /// </summary>
+        [HttpPost]
         public ActionResult Eliminar(decimal id)
         {
             // Modal only when the HGA query value equals "C", ignoring case. A missing value

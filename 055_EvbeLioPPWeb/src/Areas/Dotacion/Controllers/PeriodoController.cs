@@ -286,6 +286,7 @@ namespace EvbeLio.PP.Web.Areas.Dotacion.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult Eliminar(string id)
         {
             // Classic mode (HGA=C in the query string, any case) answers with redirects and page

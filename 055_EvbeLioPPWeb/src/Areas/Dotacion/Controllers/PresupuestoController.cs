@@ -246,6 +246,7 @@ namespace EvbeLio.PP.Web.Areas.Dotacion.Controllers
 
         #region Eliminar
 
+        [HttpPost]
         public ActionResult Eliminar(Decimal id)
         {
             // HGA=C (any case) marks a browser call that expects a redirect. Otherwise the caller
