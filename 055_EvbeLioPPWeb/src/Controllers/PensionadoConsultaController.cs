@@ -218,9 +218,10 @@ namespace EvbeLio.PP.Web.Controllers
         }
 
         /// <summary>
-        /// No verb attribute, so any HTTP method reaches it. It replies r = 1 on success and r = 0
+        /// Only POST reaches it. It replies r = 1 on success and r = 0
         /// with the message on any failure.
         /// </summary>
+        [HttpPost]
         public JsonResult AsignarUsuarios(List<decimal> pensiones, string usuarioAsig)
         {
             try
