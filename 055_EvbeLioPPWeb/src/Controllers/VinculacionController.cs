@@ -189,7 +189,6 @@ namespace EvbeLio.PP.Web.Controllers
         [HttpPost]
         public ActionResult ReversoRetiroVinculacion(ReversoVinculacion_MPP modelo)
         {
-            var model = new ReversoVinculacion_MPP();
             try
             {
                 CargarListas();
@@ -213,7 +212,7 @@ namespace EvbeLio.PP.Web.Controllers
                 MostrarMensajes(Mensajes);
             }
 
-            return View(model);
+            return View(modelo);
         }
 
         private void CargarListas()
@@ -408,33 +407,30 @@ namespace EvbeLio.PP.Web.Controllers
                                                                         .ToString();
                                                                 }
 
-                                                                Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=1&Basico=" +
+                                                                return Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=1&Basico=" +
                                                                          basicos);
                                                             }
                                                             else
                                                             {
-                                                                Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=1");
+                                                                return Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=1");
                                                             }
 
-                                                            break;
                                                         case "2": // Planta
 
                                                             Session["NovedadPlanta"] = Session["NovedadPlanta"].ToString();
                                                             Session["CodCargoEmpresa"] = Session["CodCargoEmpresa"].ToString();
                                                             Session["CodDependencia"] = Session["CodDependencia"].ToString();
                                                             Session["CodLugarTrabajo"] = Session["CodLugarTrabajo"].ToString();
-                                                            Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=2&DetOrigen="
+                                                            return Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=2&DetOrigen="
                                                             + Url.Encode(Request.Params["DetOrigen"]) +
                                                             "&DetOrigen2=" + Url.Encode(Request.Params["DetOrigen2"]) +
                                                             "&CodCargoEmpresa=" + Url.Encode(Request.Params["CodCargoEmpresa"]) +
                                                             "&CodDependencia=" + Url.Encode(Request.Params["CodDependencia"]) +
                                                             "&CodLugarTrabajo=" + Url.Encode(Request.Params["CodLugarTrabajo"]));
-                                                            break;
                                                         case "10":
                                                             // Retiro
 
-                                                            Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=10");
-                                                            break;
+                                                            return Redirect("/Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetUC&Modo=I&TipoInsercion=0&Origen=10");
                                                     }
                                                 }
                                             }
@@ -824,7 +820,8 @@ namespace EvbeLio.PP.Web.Controllers
                                 }
 
                                 buscarFechaLimite = false;
-                                estadoVinculacion = "La fecha ingreso nomina sera " + DateTime.Parse(sFechaIngNomina).ToShortDateString();
+                                if (sFechaIngNomina != "")
+                                    estadoVinculacion = "La fecha ingreso nomina sera " + DateTime.Parse(sFechaIngNomina).ToShortDateString();
                             }
                         }
                         else
