@@ -140,6 +140,7 @@ namespace EvbeLio.PP.Web
                     // filled in.
                     Session["CodEmpleado"] = CodEmpleado;
                 }
+                ViewState["CodEmpleadoGrid"] = CodEmpleado;
 
                 // The DataSet must contain a table named "DatoDigital", or this line throws.
                 dgArchivoFlt.DataSource = ArchivoBD.CargarFiltro(CodEmpleado).Tables["DatoDigital"].DefaultView;
@@ -170,10 +171,10 @@ namespace EvbeLio.PP.Web
         {
             using (Archivo Archivo = new Archivo(Motor))
             {
-                // The employee comes from the text box, not from the row, so the box must still
-                // hold the code the grid was loaded with. Cell 2 is CodDatoDigital and cell 3 is
+                // The employee is the code the grid was loaded with, kept in ViewState, not the
+                // current text box value. Cell 2 is CodDatoDigital and cell 3 is
                 // the folio.
-                Archivo.Eliminar(Convert.ToDecimal(txtCodEmpleado.Text), Convert.ToDecimal(e.Item.Cells[2].Text), Convert.ToDecimal(e.Item.Cells[3].Text));
+                Archivo.Eliminar((decimal)ViewState["CodEmpleadoGrid"], Convert.ToDecimal(e.Item.Cells[2].Text), Convert.ToDecimal(e.Item.Cells[3].Text));
                 CargarDataGrid();
                  // The message is stored only after the grid has been rebound without the deleted
                  // row.
@@ -195,11 +196,11 @@ namespace EvbeLio.PP.Web
                 string sExtensionFin;
                 string sNombreArchivo;
                 string sDir;
-                int ind = sExtension.IndexOf(".");
-                // The extension starts at the first dot. "contrato.JPG" gives ".JPG", and
-                // "a.b.png" gives ".b.png", which matches no entry and so is downloaded. A name
-                // with no dot gives -1 and Substring throws.
-                sExtensionFin = sExtension.Substring(ind, sExtension.Length - ind);
+                int ind = sExtension.LastIndexOf(".");
+                // The extension starts at the last dot. "contrato.JPG" gives ".JPG", and
+                // "a.b.png" gives ".png". A name with no dot gives an empty extension, which
+                // matches no entry and so is downloaded.
+                sExtensionFin = ind >= 0 ? sExtension.Substring(ind, sExtension.Length - ind) : "";
 
                 // lee si la extension es una imagen
                 LeerLista(sExtensionFin, lstExtensiones);
@@ -213,7 +214,7 @@ namespace EvbeLio.PP.Web
                     try
                     {
                         // obtenemos el nombre del archivo en el servidor
-                        sNombreArchivo = _Archivo.ObtenerNombreArchivo(Convert.ToDecimal(txtCodEmpleado.Text), Convert.ToDecimal(e.Item.Cells[2].Text), Convert.ToDecimal(e.Item.Cells[3].Text));
+                        sNombreArchivo = _Archivo.ObtenerNombreArchivo((decimal)ViewState["CodEmpleadoGrid"], Convert.ToDecimal(e.Item.Cells[2].Text), Convert.ToDecimal(e.Item.Cells[3].Text));
                         sDir = Server.MapPath(UtilHGWeb.LeerConfiguracion("PathReportes")) + sNombreArchivo;
 
                         //presenta en la imagen previa
@@ -223,7 +224,7 @@ namespace EvbeLio.PP.Web
 
                         // The download link carries the same three keys as the redirect for
                         // non-image files.
-                        hlkDescargar.NavigateUrl = "../ReporteVer.aspx?CodEmpleado=" + txtCodEmpleado.Text + "&CodDatoDigital=" + e.Item.Cells[2].Text + "&Folio=" + e.Item.Cells[3].Text;
+                        hlkDescargar.NavigateUrl = "../ReporteVer.aspx?CodEmpleado=" + ViewState["CodEmpleadoGrid"] + "&CodDatoDigital=" + e.Item.Cells[2].Text + "&Folio=" + e.Item.Cells[3].Text;
                     }
                     finally
                     {
@@ -236,14 +237,14 @@ namespace EvbeLio.PP.Web
                 {
                     // Files that are not images skip the preview. Response.Redirect ends this
                     // request.
-                    Response.Redirect("ReporteVer.aspx?CodEmpleado=" + txtCodEmpleado.Text + "&CodDatoDigital=" + e.Item.Cells[2].Text + "&Folio=" + e.Item.Cells[3].Text);
+                    Response.Redirect("ReporteVer.aspx?CodEmpleado=" + ViewState["CodEmpleadoGrid"] + "&CodDatoDigital=" + e.Item.Cells[2].Text + "&Folio=" + e.Item.Cells[3].Text);
                 }
             }
             else if (e.CommandName == "NuevoFolio")
             {
                 // Stored as text here. DatoDigitalUC reads it with Convert.ToDecimal, which
                 // accepts both text and numbers.
-                Session["CodEmpleado"] = txtCodEmpleado.Text;
+                Session["CodEmpleado"] = ViewState["CodEmpleadoGrid"].ToString();
                 // A nonzero CodDatoDigital together with an employee code is what enables the
                 // new-folio button on DatoDigitalUC.
                 Session["CodDatoDigital"] = Convert.ToDecimal(e.Item.Cells[2].Text);
