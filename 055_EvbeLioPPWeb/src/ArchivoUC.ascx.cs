@@ -39,11 +39,11 @@ namespace EvbeLio.PP.Web
             // name be appended.
             _sRuta = Server.MapPath(UtilHGWeb.LeerConfiguracion("PathReportes")) + "\\";
 
+            Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
             if (!IsPostBack)
             {
                 // Reset only on the first load, not on postbacks.
                 Session["CodDatoDigital"] = 0;
-                Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
                 btnCodEmpleado.Attributes.Add("onclick", BuscarJs.BuscarEmpleadoConPostBackIl("", txtCodEmpleado.ClientID,
                     txtNombreEmpleado.ClientID));
             }

@@ -52,15 +52,17 @@ namespace EvbeLio.PP.Web
             // The trailing backslash lets the temporary GUID file name be appended directly to the
             // folder path.
             _sRuta = Server.MapPath(UtilHGWeb.LeerConfiguracion("PathReportes")) + @"\";
+            // The search script is registered on every request because the button's onclick
+            // calls it after postbacks too.
+            this.Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
             if (!IsPostBack)
             {
                 // The value may be a number or the text stored by the list screen. A missing
                 // session value converts to 0.
                 decimal CodEmpleado = Convert.ToDecimal(Session["CodEmpleado"]);
 
-                // These scripts and the search button handler are registered only on the first
-                // request, not on postbacks.
-                this.Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
+                // The search button handler is registered only on the first request, not on
+                // postbacks.
                 btnCodEmpleado.Attributes.Add("onclick", BuscarJs.BuscarEmpleadoConPostBackIl("", txtCodEmpleado.ClientID, txtNombreEmpleado.ClientID));
                 if (CodEmpleado != 0)
                 {
@@ -188,6 +190,8 @@ namespace EvbeLio.PP.Web
 
             if (txtCodEmpleado.Text == "")
                 lblMensajes.Text += " Se requiere el codigo del empleado.";
+            else if (!EVROLIN.HG.Comun.Validar.EsNumero(txtCodEmpleado.Text))
+                lblMensajes.Text += " El Código del Empleado no es válido.";
             return lblMensajes.Text == "";
         }    
         #endregion
