@@ -56,13 +56,13 @@ namespace EvbeLio.PP.Web
         {
             _sRuta = Server.MapPath(UtilHGWeb.LeerConfiguracion("PathReportes")) + @"\";
 
-        // This runs on every request, postbacks included. While Session holds a nonzero code, the
-        // text box is set to it before change and click events run.
+        // This runs on every request, postbacks included. On the first load, while Session holds a
+        // nonzero code, the text box is set to it.
         decimal CodEmpleado = Convert.ToDecimal(Session["CodEmpleado"]);
 
         this.Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
             btnCodEmpleado.Attributes.Add("onclick", BuscarJs.BuscarEmpleadoConPostBackIl("", txtCodEmpleado.ClientID, txtNombreEmpleado.ClientID));
-            if (CodEmpleado != 0)
+            if (CodEmpleado != 0 && !Page.IsPostBack)
         {
             txtCodEmpleado.Text = CodEmpleado.ToString();
             CargarEmpleado();
@@ -168,6 +168,8 @@ namespace EvbeLio.PP.Web
 
             if (txtCodEmpleado.Text == "")
                 lblMensajes.Text += " Se requiere el codigo del empleado.";
+            else if (!EVROLIN.HG.Comun.Validar.EsNumero(txtCodEmpleado.Text))
+                lblMensajes.Text += " El Código del Empleado no es válido";
 
             return lblMensajes.Text == "";
         }
