@@ -253,10 +253,10 @@ namespace EvbeLio.PP.Web
                     try { ddlCodNivelEducacion_O.SelectedValue = dsEmpleado.DEPURACIONEMPLEADO_TPP[0].CODNIVELEDUCACION_O.ToString(); }
                     catch (Exception ex) { ddlCodNivelEducacion_O.Items.Add(""); ddlCodNivelEducacion_O.SelectedValue = ""; UtilHG.EventoCatch(ex); }
                     NivelEducacionDepPlantaLsSel objNivelEducacionDepPlanta = new NivelEducacionDepPlantaLsSel(this.obMotor, false);
-                    obNivelEducacion.CargarDatos();
-                    ddlCodNivelEducacion_M.DataSource = obNivelEducacion.DataSource;
-                    ddlCodNivelEducacion_M.DataTextField = obNivelEducacion.DataTextField;
-                    ddlCodNivelEducacion_M.DataValueField = obNivelEducacion.DataValueField;
+                    objNivelEducacionDepPlanta.CargarDatos();
+                    ddlCodNivelEducacion_M.DataSource = objNivelEducacionDepPlanta.DataSource;
+                    ddlCodNivelEducacion_M.DataTextField = objNivelEducacionDepPlanta.DataTextField;
+                    ddlCodNivelEducacion_M.DataValueField = objNivelEducacionDepPlanta.DataValueField;
                     ddlCodNivelEducacion_M.DataBind();
                     try { ddlCodNivelEducacion_M.SelectedValue = dsEmpleado.DEPURACIONEMPLEADO_TPP[0].CODNIVELEDUCACION_M.ToString(); }
                     catch (Exception ex) { ddlCodNivelEducacion_M.Items.Add(""); ddlCodNivelEducacion_M.SelectedValue = ""; UtilHG.EventoCatch(ex); }
@@ -381,14 +381,16 @@ namespace EvbeLio.PP.Web
                         ddlCodEstadoCivil_O.DataTextField = obEstadoCivil.DataTextField;
                         ddlCodEstadoCivil_O.DataValueField = obEstadoCivil.DataValueField;
                         ddlCodEstadoCivil_O.DataBind();
-                        ddlCodEstadoCivil_O.SelectedValue = dsEmpleado.DEPURACIONEMPLEADO_TPP[0].CODESTADOCIVIL_O.ToString();
+                        try { ddlCodEstadoCivil_O.SelectedValue = dsEmpleado.DEPURACIONEMPLEADO_TPP[0].CODESTADOCIVIL_O.ToString(); }
+                        catch (Exception ex) { ddlCodEstadoCivil_O.Items.Add(""); ddlCodEstadoCivil_O.SelectedValue = ""; UtilHG.EventoCatch(ex); }
 
                         obEstadoCivil.CargarDatos();
                         ddlCodEstadoCivil_M.DataSource = obEstadoCivil.DataSource;
                         ddlCodEstadoCivil_M.DataTextField = obEstadoCivil.DataTextField;
                         ddlCodEstadoCivil_M.DataValueField = obEstadoCivil.DataValueField;
                         ddlCodEstadoCivil_M.DataBind();
-                        ddlCodEstadoCivil_M.SelectedValue = dsEmpleado.DEPURACIONEMPLEADO_TPP[0].CODESTADOCIVIL_M.ToString();
+                        try { ddlCodEstadoCivil_M.SelectedValue = dsEmpleado.DEPURACIONEMPLEADO_TPP[0].CODESTADOCIVIL_M.ToString(); }
+                        catch (Exception ex) { ddlCodEstadoCivil_M.Items.Add(""); ddlCodEstadoCivil_M.SelectedValue = ""; UtilHG.EventoCatch(ex); }
                     }
                     #endregion
 
