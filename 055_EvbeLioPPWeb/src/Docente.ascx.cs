@@ -69,7 +69,9 @@ namespace EvbeLio.PP.Web
 
                             // Picks the session's docente entry whose NUMVINCULACION matches the
                             // query string.
-                            CargarDatos(modelo.Docente.FirstOrDefault(x => x.NUMVINCULACION == Convert.ToDecimal(Request.Params["NumVinculacion"])));
+                            var docente = modelo.Docente.FirstOrDefault(x => x.NUMVINCULACION == Convert.ToDecimal(Request.Params["NumVinculacion"]));
+                            if (docente != null)
+                                CargarDatos(docente);
 
                         }
                     }
@@ -211,18 +213,20 @@ namespace EvbeLio.PP.Web
                     using (VinculacionPrc modV = new VinculacionPrc(_motor))
                     {
                         Vinculacion_MPP vinculacion = modV.SeleccionarModelo(Convert.ToDecimal(_numVinculacion));
+                        modDocente.Seleccionar(_numVinculacion);
 
                         FM.Modelo.EmpleadoEntidadActiva modelo = null;
                         if (_motor.LeerConfiguracion(6424, "N") == "S")
                         {
                             using (var modValidarContinuidad = new ValidarContinuidadPrc(_motor))
                             {
-                                if (!vinculacion.POSESIONFECHA.HasValue)
+                                if (!vinculacion.POSESIONFECHA.HasValue && !modDocente.Existe)
                                     throw new ApplicationException("El Docente no tiene Fecha de posesión registrada en el sistema.");
 
                                 // modelo stays null when setting 6424 is off, which leaves only
                                 // the own-record path or the exception.
-                                modelo = modValidarContinuidad.ContinuidadConCesantiasApi(vinculacion.CODEMPLEADO, (DateTime)vinculacion.POSESIONFECHA, true);
+                                if (vinculacion.POSESIONFECHA.HasValue)
+                                    modelo = modValidarContinuidad.ContinuidadConCesantiasApi(vinculacion.CODEMPLEADO, (DateTime)vinculacion.POSESIONFECHA, true);
                             }
                         }
 
@@ -231,7 +235,6 @@ namespace EvbeLio.PP.Web
                         // its CODENTIDAD differs from this code.
                         var codEntidad = Convert.ToDecimal(_motor.LeerEscalar("SELECT CODENTIDAD FROM ENTIDAD_TH WHERE CODCONEXION = '" + EscaparSql(_motor.Certificado.Entidad) + "'", 0));
 
-                        modDocente.Seleccionar(_numVinculacion);
                         if (modDocente.Existe)
                         {
 
@@ -575,6 +578,7 @@ namespace EvbeLio.PP.Web
             // ties going to the even number, so 3.0 becomes "3" and matches the dropdown values as
             // strings, and 1500.75 becomes 1501. A null value passes through the object overload
             // and comes back as 0, which the "> 0" checks below then skip.
+            var cesantiasPagadas = modelo.InformacionDocente.CESANTIASPAGADAS;
             modelo.CODEMPLEADO =  Convert.ToDecimal(Convert.ToInt64(modelo.CODEMPLEADO));
             modelo.NUMVINCULACION = Convert.ToDecimal(Convert.ToInt64(modelo.NUMVINCULACION));
             modelo.CODNIVELCONTRATACION = Convert.ToDecimal(Convert.ToInt64(modelo.CODNIVELCONTRATACION));
@@ -598,8 +602,8 @@ namespace EvbeLio.PP.Web
             //Llenar campos de DocenteUC
             txtCodEmpleado.Text = modelo.CODEMPLEADO.ToString();
             txtCodEmpleado.ReadOnly = true;
-            if (modelo.InformacionDocente.CESANTIASPAGADAS != null)
-                txtCesantiasPagadas.Text = modelo.InformacionDocente.CESANTIASPAGADAS.ToString();
+            if (cesantiasPagadas != null)
+                txtCesantiasPagadas.Text = cesantiasPagadas.ToString();
 
             if (!string.IsNullOrEmpty(modelo.InformacionDocente.CONPASIVO))
                 ddlConPasivo.SelectedValue = modelo.InformacionDocente.CONPASIVO;

@@ -1138,6 +1138,9 @@ namespace EvbeLio.PP.Web
         /// <param name="Modelo">Objeto Modelo de Vinculaciones</param>
         public void CargarDatos(Vinculacion_MPP Modelo)
         {
+            if (Modelo == null)
+                return;
+
             using (EvbeLio.PP.BD.ClasesGeneralesBD oClaseGen = new EvbeLio.PP.BD.ClasesGeneralesBD(Motor))
             {
                 if (Motor.LeerAliasNumero("HABVINESTREV", "1", "N") == "N" && Modelo.CODVINCULACIONESTADO == 5)
