@@ -79,7 +79,7 @@ namespace EVROLIN.HG.Web
 
 		public static string BuscarTrasladoMasivoPostBackIl(string Condicion, string ObjCodigo, string ObjDescripcion)
 		{
-			return BuscarJs.BuscarConPostBackIl("PPTrasladoMasivo", "", "", "", ObjCodigo, ObjDescripcion);
+			return BuscarJs.BuscarConPostBackIl("PPTrasladoMasivo", "", "", Condicion, ObjCodigo, ObjDescripcion);
 		}
 
 		public static string BuscarFormularioIl(string Condicion, string ObjCodigo, string ObjDescripcion)
@@ -165,7 +165,7 @@ namespace EVROLIN.HG.Web
 
         public static string BuscarCiudadIl(string Condicion, string ObjCodigo, string ObjDescripcion)
         {
-            return BuscarJs.BuscarConPostBackIl("PPCiudad", "", "", "", ObjCodigo, ObjDescripcion);
+            return BuscarJs.BuscarConPostBackIl("PPCiudad", "", "", Condicion, ObjCodigo, ObjDescripcion);
         }
 
         public static string BuscarUsuarioIl(string Condicion, string ObjCodigo, string ObjDescripcion)

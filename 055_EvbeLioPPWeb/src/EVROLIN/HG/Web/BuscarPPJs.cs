@@ -116,7 +116,7 @@ namespace EVROLIN.HG.Web
 
         public static String BuscarTrasladoMasivoPostBackIl(string Condicion, String ObjCodigo, String ObjDescripcion)
         {
-            return BuscarJs.BuscarConPostBackIl("PPTrasladoMasivo", "", "", "", ObjCodigo, ObjDescripcion);
+            return BuscarJs.BuscarConPostBackIl("PPTrasladoMasivo", "", "", Condicion, ObjCodigo, ObjDescripcion);
         }
 
         public static String BuscarFormularioIl(string Condicion, String ObjCodigo, String ObjDescripcion)
@@ -225,7 +225,7 @@ namespace EVROLIN.HG.Web
         #region TH_THIL
         public static String BuscarCiudadIl(string Condicion, String ObjCodigo, String ObjDescripcion)
         {
-            return BuscarJs.BuscarConPostBackIl("PPCiudad", "", "", "", ObjCodigo, ObjDescripcion);
+            return BuscarJs.BuscarConPostBackIl("PPCiudad", "", "", Condicion, ObjCodigo, ObjDescripcion);
         }
         #endregion TH_THIL
 
