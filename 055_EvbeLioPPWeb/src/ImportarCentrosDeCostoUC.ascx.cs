@@ -77,11 +77,12 @@ namespace EvbeLio.PP.Web
 
             using (ProcesoBD ProcesoBD = new ProcesoBD(Motor))
             {
-                // Convert.ToDateTime reads the text with the current culture. The process receives
-                // the date as fixed yyyy-MM-dd text, whatever culture was used to read it.
-                DateTime FechaHasta = Convert.ToDateTime(txtFechaHasta.Text.ToString());
+                // Convert.ToDateTime reads the text with the current culture. When given, the process
+                // receives the date as fixed yyyy-MM-dd text, whatever culture was used to read it.
+                String FechaHasta = txtFechaHasta.Text == "" ? String.Empty
+                    : Convert.ToDateTime(txtFechaHasta.Text.ToString()).ToString("yyyy-MM-dd");
                 String IdProceso = ProcesoBD.InsertarCentroCosto
-                    (FechaHasta.ToString("yyyy-MM-dd"), txtCodigoInicial.Text, txtCodCiudad.Text);
+                    (FechaHasta, txtCodigoInicial.Text, txtCodCiudad.Text);
                 lblMensajes.Text = String.Empty;
                 MostrarMensajes("El proceso de Centro de Costo fue creado correctamente, Número de Proceso: " + IdProceso, ExcepcionTipo.GENERADA);
             }
@@ -105,7 +106,10 @@ namespace EvbeLio.PP.Web
             {
                 // As a side effect the city name stays in txtCiudad, so the form shows it after
                 // validation.
-                txtCiudad.Text = CentroCostoPrc.ValidaCiudad(Decimal.Parse(txtCodCiudad.Text));
+                if (txtCodCiudad.Text != "" && Validar.EsNumero(txtCodCiudad.Text) == false)
+                    throw new ApplicationException("El Codigo de la Ciudad ingresado No es Valido");
+                txtCiudad.Text = txtCodCiudad.Text == "" ? ""
+                    : CentroCostoPrc.ValidaCiudad(Decimal.Parse(txtCodCiudad.Text));
 
                 // The throw ends the loop on its first pass, so this acts as a single check.
                 while (txtCiudad.Text == "" && txtCodCiudad.Text != "") //verifica la existencia del parámetro "Codigo Ciudad"
