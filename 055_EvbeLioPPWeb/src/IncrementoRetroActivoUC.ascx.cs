@@ -269,7 +269,8 @@ namespace EvbeLio.PP.Web
         }
         private void btnAceptar_Click(object sender, System.EventArgs e)
         {
-            DateTime dFechaInicial, dFechaActoAdministrativo;
+            DateTime dFechaInicial;
+            object oFechaActoAdministrativo;
             string sMensaje = "";
             try
             {
@@ -280,10 +281,10 @@ namespace EvbeLio.PP.Web
                     if (sMensaje == "")
                     {
                         dFechaInicial = DateTime.Parse(txtFechaInicial.Text);
-                        dFechaActoAdministrativo = DateTime.Parse(txtFechaActoAdministrativo.Text);
+                        oFechaActoAdministrativo = txtFechaActoAdministrativo.Text == "" ? (object)DBNull.Value : DateTime.Parse(txtFechaActoAdministrativo.Text);
 
                         IncRet.IniciarValores(dFechaInicial, decimal.Parse(ddlNumVinculacion.SelectedValue), txtCodCargoEmpresa.Text, ddlGrado.SelectedValue, decimal.Parse(txtBasico.Text),
-                         decimal.Parse(ddlCodActoAdministrativo.SelectedValue), dFechaActoAdministrativo, txtNumeroActoAdministrativo.Text, Int32.Parse(ddlCodVinculacionNovedad.SelectedItem.Value),txtObs.Text);
+                         ddlCodActoAdministrativo.SelectedValue == "" ? (object)DBNull.Value : decimal.Parse(ddlCodActoAdministrativo.SelectedValue), oFechaActoAdministrativo, txtNumeroActoAdministrativo.Text, Int32.Parse(ddlCodVinculacionNovedad.SelectedItem.Value),txtObs.Text);
 
                         lblMensajes.Text = IncRet.Aplicar();
                     }
