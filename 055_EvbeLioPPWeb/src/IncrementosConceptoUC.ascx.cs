@@ -123,6 +123,7 @@ namespace EvbeLio.PP.Web
         private void ValidaConcepto()
         {
             string sConcepto = "";
+            txtConcepto.Text = "";
             try
             {
                 using (ClasesGeneralesBD ClasBD = new ClasesGeneralesBD(Motor))
