@@ -132,7 +132,7 @@ namespace EvbeLio.PP.Proceso
                             oFechaIni = (DateTime)aValoresRegistrov[3];
 
                         // These three types cannot be imported without a start date.
-                        if (oFechaIni == DBNull.Value && (sTipo.Equals("AMENZ") || sTipo.Equals("RESIE") || sTipo.Equals("MEJSAL")))
+                        if (oFechaIni == DBNull.Value && (sTipo.Equals("AMENZ") || sTipo.Equals("RESIE") || sTipo.Equals("MESAL")))
                             throw new ApplicationException("La fecha inicial es obligatoria para este tipo de información adicional, CodEmpleado=" + dCodEmpleado.ToString());
 
 

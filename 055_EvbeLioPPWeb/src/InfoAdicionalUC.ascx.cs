@@ -96,6 +96,8 @@ namespace EvbeLio.PP.Web
                 ddlCodTipoCotizante.DataTextField = TipoCotizanteLsSel1.DataTextField;
                 ddlCodTipoCotizante.DataValueField = TipoCotizanteLsSel1.DataValueField;
                 ddlCodTipoCotizante.DataBind();
+                if (sModo == "U")
+                    ddlCodInfoAdicionalTipo.SelectedIndex = ddlCodInfoAdicionalTipo.Items.IndexOf(ddlCodInfoAdicionalTipo.Items.FindByValue(Page.Request.Params["CodInfoAdicionalTipo"]));
 
 
 
@@ -128,6 +130,7 @@ namespace EvbeLio.PP.Web
                 {
                     this.pnlFechas.Visible = true;
                     this.pnlCotizante.Visible = false;
+                    this.pnlValor.Visible = false;
                     this.pnlSubtipoCotizante.Visible = true;
 
 
@@ -172,11 +175,11 @@ namespace EvbeLio.PP.Web
                     this.pnlCotizante.Visible = false;
                     this.pnlSubtipoCotizante.Visible = true;
 
-                    SubtipoCotizanteLsSel SubtipoCotizanteLsSel1 = new SubtipoCotizanteLsSel(Motor, false);
-                    SubtipoCotizanteLsSel1.CargarDatos();
-                    ddlCodSubtipoCotizante.DataSource = SubtipoCotizanteLsSel1.DataSource;
-                    ddlCodSubtipoCotizante.DataTextField = SubtipoCotizanteLsSel1.DataTextField;
-                    ddlCodSubtipoCotizante.DataValueField = SubtipoCotizanteLsSel1.DataValueField;
+                    TipoVicLsSel TipoVicLsSel1 = new TipoVicLsSel(Motor, false);
+                    TipoVicLsSel1.CargarDatos();
+                    ddlCodSubtipoCotizante.DataSource = TipoVicLsSel1.DataSource;
+                    ddlCodSubtipoCotizante.DataTextField = TipoVicLsSel1.DataTextField;
+                    ddlCodSubtipoCotizante.DataValueField = TipoVicLsSel1.DataValueField;
 
                     ddlCodSubtipoCotizante.DataBind();
                 }
@@ -256,7 +259,7 @@ namespace EvbeLio.PP.Web
             {
                 if (ddlCodInfoAdicionalTipo.SelectedItem.Value == "AMENZ" || ddlCodInfoAdicionalTipo.SelectedItem.Value == "RESIE" || ddlCodInfoAdicionalTipo.SelectedItem.Value == "EXNOP")
                     sMensajes = "Debe digitar una fecha inicial";
-                if (ddlCodInfoAdicionalTipo.SelectedItem.Value == "MEJSAL")
+                if (ddlCodInfoAdicionalTipo.SelectedItem.Value == "MESAL")
                     sMensajes = "Debe digitar una fecha inicial";
             }
             else
@@ -446,9 +449,13 @@ namespace EvbeLio.PP.Web
                             ddlCodSubtipoCotizante.SelectedIndex = ddlCodSubtipoCotizante.Items.IndexOf(ddlCodSubtipoCotizante.Items.FindByValue(oRow.Valor.ToString()));
 
 
-                            // DateTime.Parse uses the current culture and throws on an empty start
-                            // date. The catch below shows that error.
-                            this.txtFechaInicial.Text = DateTime.Parse(oInfoAdicional.ObtenerCampoFecha(decimal.Parse(txtCodEmpleado.Text), this.ddlCodInfoAdicionalTipo.SelectedItem.Value, "FechaIni")).ToShortDateString();
+                            // DateTime.Parse uses the current culture. An empty start date leaves
+                            // the text box empty instead of being parsed.
+                            var tmpIni = oInfoAdicional.ObtenerCampoFecha(decimal.Parse(txtCodEmpleado.Text), this.ddlCodInfoAdicionalTipo.SelectedItem.Value, "FechaIni");
+                            if (tmpIni != "")
+                                this.txtFechaInicial.Text = DateTime.Parse(tmpIni.ToString()).ToShortDateString();
+                            else
+                                this.txtFechaInicial.Text = tmpIni.ToString();
 
                             var tmp = oInfoAdicional.ObtenerCampoFecha(decimal.Parse(txtCodEmpleado.Text), this.ddlCodInfoAdicionalTipo.SelectedItem.Value, "FechaFin");
                             // An empty end date leaves the text box empty instead of being parsed.
@@ -523,6 +530,14 @@ namespace EvbeLio.PP.Web
             }
 
             if (ddlCodInfoAdicionalTipo.SelectedItem.Value == "MESAL")
+            {
+                this.pnlFechas.Visible = true;
+                this.pnlValor.Visible = true;
+                this.pnlCotizante.Visible = false;
+                this.pnlSubtipoCotizante.Visible = false;
+            }
+
+            if (ddlCodInfoAdicionalTipo.SelectedItem.Value == "DESAL")
             {
                 this.pnlFechas.Visible = true;
                 this.pnlValor.Visible = true;
