@@ -128,7 +128,7 @@ namespace EvbeLio.PP.Web
                 }
                 catch (Exception eGen)
                 {
-                    lblMensajes.Text = eGen.ToString();
+                    lblMensajes.Text = eGen.Message;
                 }
             } else lblMensajes.Text = sMensaje;
         }
@@ -140,11 +140,11 @@ namespace EvbeLio.PP.Web
             using (ClasesGeneralesBD ClasesGeneralesBD = new ClasesGeneralesBD(Motor))
                 if (txtCodEmpleado.Text != "" && Validar.EsNumero(txtCodEmpleado.Text))
                     sMensaje = ClasesGeneralesBD.ValidaEmpleado(decimal.Parse(txtCodEmpleado.Text));
-                else
+                else if (txtCodEmpleado.Text != "")
                     sMensaje1 = "El Codigo del Empleado no es valido";
 
             txtEmpleado.Text = "";
-            if ((txtCodEmpleado.Text == "") || (!Validar.EsNumero(txtCodEmpleado.Text)))
+            if ((txtCodEmpleado.Text != "") && (!Validar.EsNumero(txtCodEmpleado.Text)))
                 sMensaje1 = "El Codigo del Empleado no es valido";
             if ((sMensaje1 == "") && (txtCodEmpleado.Text != ""))
             {
@@ -171,7 +171,7 @@ namespace EvbeLio.PP.Web
             lblMensajes.Text = "";
             txtTipoPension.Text = "";
             this.sMensaje = "";
-            if (!Validar.EsNumero(txtCodTipoPension.Text))
+            if ((txtCodTipoPension.Text != "") && (!Validar.EsNumero(txtCodTipoPension.Text)))
                 this.sMensaje = "El Codigo del tipo de pension no es valido";
             if ((this.sMensaje == "") && (txtCodTipoPension.Text != ""))
             {
