@@ -70,9 +70,8 @@ namespace EvbeLio.PP.Web
 
         string sMensaje = "";
         /// <summary>
-        /// Filled only by FechaStatusObligatoria, which runs on the first load. This property is
-        /// not kept in view state, so on postbacks it holds false unless set again during that
-        /// request.
+        /// Read on every request in Page_Load, and also filled by FechaStatusObligatoria on the
+        /// first load. This property is not kept in view state.
         /// </summary>
         private bool sFechaStatus { get; set; }
 
@@ -128,6 +127,7 @@ namespace EvbeLio.PP.Web
             // counts as off.
             EsCompartidaFon = Motor.LeerConfiguracion((int)MaeConfiguraciones.PPEsCompartidaFon, "N").Equals("S");
             EsMesadaInicial = Motor.LeerConfiguracion((int)MaeConfiguraciones.PPEsMesadaInicial, "N").Equals("S");
+            sFechaStatus = new UtilHGBD(Motor).EsObligatorio(sFechaStatusOb);
 
             try
             {
