@@ -164,6 +164,11 @@ namespace EvbeLio.PP.BD
                 get { return (string)this[this.tabla.ObsColumn]; }
                 set { this[this.tabla.ObsColumn] = value; }
             }
+
+            public bool IsObsNull()
+            {
+                return this.IsNull(this.tabla.ObsColumn);
+            }
         }
     }
 }

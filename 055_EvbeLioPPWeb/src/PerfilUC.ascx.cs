@@ -279,7 +279,7 @@ namespace EvbeLio.PP.Web
 						btnCodAtributo.Enabled = false;
 						
 						txtFecha.Text =  PerfilRow.Fecha.ToShortDateString();
-						txtObs.Text = PerfilRow.Obs.ToString();
+						txtObs.Text = PerfilRow.IsObsNull() ? "" : PerfilRow.Obs.ToString();
 
 						// When the stored value is not in the list, FindByValue gives null and
 						// IndexOf gives -1, which clears the selection.
