@@ -378,8 +378,8 @@ namespace EvbeLio.PP.Web
                 throw new ApplicationException("La fecha de reserva no es válida");
             }
 
-            // A reason is required only when reserving.
-            if (string.IsNullOrEmpty(ddlMotivo.SelectedValue) && chkReservar.Checked)
+            // A reason is required both when reserving and when ending a reservation.
+            if (string.IsNullOrEmpty(ddlMotivo.SelectedValue))
             {
                 throw new ApplicationException("Debe seleccionar un motivo válido");
             }
