@@ -49,9 +49,14 @@ namespace EvbeLio.PP.Web
             if (!Page.IsPostBack)
             {
 
-                // Both session entries must exist. A missing one makes ToString throw here,
-                // outside any try block.
-                CargarDatos(Session["CodTrasladoMasivo"].ToString(), Session["NumVinculacion"].ToString());
+                // Both session entries must exist. A missing one is passed as an empty string,
+                // which CargarDatos reports through its own error handling.
+                CargarDatos(Convert.ToString(Session["CodTrasladoMasivo"]), Convert.ToString(Session["NumVinculacion"]));
+
+                if (string.IsNullOrEmpty(this.lblCodTrasladoMasivo.Text))
+                {
+                    return;
+                }
 
                 using (TrasladoMasivoBD prc = new TrasladoMasivoBD(Motor))
                 {

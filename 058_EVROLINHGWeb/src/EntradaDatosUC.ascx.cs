@@ -32,6 +32,11 @@ namespace EVROLIN.HG.Web
 
             Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
 
+            // With no form in the session (the host screen found no request), there is nothing
+            // to build.
+            if (Session["CodFormulario"] == null)
+                return;
+
             // CargarDatos must run first because it sets sDocXML, which CargarControles parses.
             // The controls are rebuilt on every request, postbacks included, so the dynamic
             // controls get their posted values back and TextChanged can fire.
