@@ -454,7 +454,15 @@ namespace EvbeLio.PP.Web
             {
                 if (!hdCodTrasladoMasivo.Value.Equals(string.Empty, StringComparison.OrdinalIgnoreCase) && !hdEstado.Value.Equals(string.Empty, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (hdEstado.Value.Equals("P", StringComparison.OrdinalIgnoreCase))
+                    string estadoActual = string.Empty;
+                    using (TrasladoMasivoBD trasladoMasivoConsultaBD = new TrasladoMasivoBD(Motor))
+                    {
+                        trasladoMasivoConsultaBD.Seleccionar(Decimal.Parse(hdCodTrasladoMasivo.Value));
+                        TrasladoMasivoDs.TrasladoMasivo_TPPDataTable tablaEstado = (TrasladoMasivoDs.TrasladoMasivo_TPPDataTable)trasladoMasivoConsultaBD.DataSource;
+                        if (tablaEstado.Rows.Count == 1)
+                            estadoActual = ((TrasladoMasivoDs.TrasladoMasivo_TPPRow)tablaEstado.Rows[0]).Estado.ToString();
+                    }
+                    if (estadoActual.Equals("P", StringComparison.OrdinalIgnoreCase))
                     {
                         using (TrasladoMasivoPrc trasladoMasivoBD = new TrasladoMasivoPrc(Motor))
                         {
