@@ -188,6 +188,7 @@ namespace EvbeLio.PP.Web
                             txtCodEmpleado.Text = oVerificacionEmpleado_TPPRow.CodEmpleado.ToString();
                             // In edit mode the employee lookup and the type list are locked, since
                             // together they identify the record.
+                            txtCodEmpleado.ReadOnly = true;
                             txtEmpleado.ReadOnly = true;
                             btnCodEmpleado.Enabled = false;
                             txtEmpleado.Text = oClasesGeneralesBD.ValidaEmpleado(oVerificacionEmpleado_TPPRow.CodEmpleado);
