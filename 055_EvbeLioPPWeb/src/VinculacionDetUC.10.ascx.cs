@@ -56,6 +56,8 @@ namespace EvbeLio.PP.Web
             }
             else
             {
+                chkNoConfirmado.Enabled = true;
+                chkNoConfirmado.Checked = true;
                 using (VinculacionDetBD instance = new VinculacionDetBD(Motor)) 
                 {
                     // ddlNumVinculacion must have a selected item with a numeric value, or
@@ -70,8 +72,6 @@ namespace EvbeLio.PP.Web
                         }
                     }
                 }
-                chkNoConfirmado.Enabled = true;
-                chkNoConfirmado.Checked = true;
                 txtFechaFinal.Enabled = false;
 
                 validarListadoGrados(string.Empty, string.Empty, false);
