@@ -22,6 +22,18 @@ namespace EvbeLio.Tests.EOProceso
             var prc = new global::EOProceso.EstructuraPrc(null);
             Assert.Equal("", prc.BuscarUltimaDependencia("01", 0));
         }
+
+        [Theory]
+        [InlineData("is_null", "NIVEL IS NULL")]
+        [InlineData("is_not_null", "NIVEL IS NOT NULL")]
+        // the unit search (EstructuraController's rules) asks for an empty number field: the rule carries no value
+        public void Una_regla_de_busqueda_sobre_nulos_de_un_numero_no_lleva_valor(string operador, string sql)
+        {
+            var parametros = new List<System.Data.Common.DbParameter>();
+            var regla = new global::EvbeLio.EO.Modelo.QueryRule { Field = "NIVEL", Type = "integer", Operator = operador };
+            Assert.Equal(sql, global::EOProceso.QueryBuilderSqlGenerator.ProcesarRegla(regla, "+", parametros));
+            Assert.Empty(parametros);
+        }
     }
 
     public class ImportarDependenciaPrcTests
