@@ -169,6 +169,42 @@ namespace EvbeLio.Tests.FendaNoWeb
             Assert.Contains("<title>Error</title>", html);
         }
 
+        // A save that fails (here at the missing database) comes back to its own form with what was entered and the program's message.
+        [Theory]
+        [InlineData("/AH/Usuario/Crear", "Usuario - Crear", "USUARIO", "jperez")]
+        [InlineData("/FM/NovedadBeneficiario/Afiliacion", "NovedadBeneficiario - Afiliacion", "NOMBRE1", "ANA")]
+        public async Task Guardado_fallido_vuelve_a_su_formulario_con_lo_ingresado(string ruta, string titulo, string campo, string valor)
+        {
+            var respuesta = await _anfitrion.Cliente.PostAsync(ruta, new FormUrlEncodedContent(new Dictionary<string, string> { [campo] = valor }));
+            string html = await respuesta.Content.ReadAsStringAsync();
+            Assert.Equal(200, (int)respuesta.StatusCode);
+            Assert.Contains($"<title>{titulo}</title>", html);
+            Assert.Matches($"name=\"{campo}\"[^>]*value=\"{valor}\"", html);
+            Assert.Contains("<div class=\"mensaje error\"><strong>Error!</strong>", html);
+        }
+
+        // Deletes and reversals answer a POST only: a plain link (GET) to them changes nothing.
+        [Theory]
+        [InlineData("/AH/Usuario/EliminarUsuario?usuario=jperez")]
+        [InlineData("/AH/Usuario/EliminarRol?rol=FM.Embargo&usuario=jperez")]
+        [InlineData("/FM/Cronograma/EliminarCronograma?codCronograma=1")]
+        [InlineData("/FM/Cronograma/ReversarCronograma?codCronograma=1")]
+        [InlineData("/FM/CronogramaOT/EliminarCronograma?codCronograma=1")]
+        [InlineData("/FM/CronogramaOT/ReversarCronograma?codCronograma=1")]
+        [InlineData("/FM/Embargo/EliminarEmbargo?codEmbargo=1")]
+        [InlineData("/FM/FactorEmbargo/Eliminar?codFactor=1")]
+        [InlineData("/FM/IntCesantias/EliminarNovedad?codAsignadoNovedad=1")]
+        [InlineData("/FM/Novedad/EliminarNovedad?codNovPeriodica=1")]
+        [InlineData("/FM/TablaMaestra/EliminarRegistro?columna=CODBANCO&valorColumna=1&tabla=BANCO_MFM")]
+        [InlineData("/FM/TablaMaestra/EliminarRegistroTabla?nombreTabla=BANCO_MFM&valoresLlave=1")]
+        [InlineData("/FM/Terceros/Eliminar?codTercero=1")]
+        [InlineData("/FM/Terceros/EliminarDocumento?codTercero=1&codTipoDocumento=2")]
+        public async Task Borrado_por_enlace_GET_no_se_atiende(string ruta)
+        {
+            var (estado, _) = await Pedir(ruta);
+            Assert.Equal(405, estado);
+        }
+
         // ValidacionGeneral checks its own role in code (no [Authorize] policy): without it the page says so.
         [Fact]
         public async Task ValidacionGeneral_sin_su_rol_muestra_el_aviso_del_programa()

@@ -155,5 +155,43 @@ namespace EvbeLio.Tests.FendaNoWeb
             foreach (string accion in new[] { "Consultar", "Asignar", "Reversar" })
                 Assert.Contains($"name=\"{accion}\" value=\"S\"", html);
         }
+
+        // PE PrestacionOT and PrestacionSXM _TabSolicitud: in review (state 9) a document whose criteria the request API
+        // left out (null) gets the gray status button, and the tab goes on.
+        [Theory]
+        [InlineData("PrestacionOT")]
+        [InlineData("PrestacionSXM")]
+        public async Task TabSolicitud_en_revision_muestra_el_documento_sin_criterios(string controlador)
+        {
+            var modelo = new FendaNo.Modelo.PE.SolicitudPrestacionOTViewModel
+            {
+                CodEstadoPrestacion = 9,
+                HistoriaFondoPrivado = new List<FendaNo.Modelo.PE.HistoriaFondoPrivado_M>(),
+                Documentos = new List<FendaNo.Modelo.PE.PrestacionDocumentoOT> { new() { CodTipoDocumento = 4, TipoDocumento = "Registro civil" } }
+            };
+
+            string html = await Renderizar("PE", controlador, "DetalleExpediente", "_TabSolicitud", modelo, d => d["EsConsultor"] = false);
+
+            Assert.Contains("value=\"Registro civil\"", html);
+            Assert.Matches("class=\"btn docDefault\"[^>]*id=\"btnProp4\"", html);
+        }
+
+        // PE Conciliacion _TabSolicitudConciliacion: a document with a criterion not met ("N") gets the red status button.
+        [Fact]
+        public async Task TabSolicitudConciliacion_marca_en_rojo_el_documento_que_no_cumple()
+        {
+            var modelo = new FendaNo.Modelo.PE.Conciliacion_M
+            {
+                FaseActual = FendaNo.Modelo.PE.FasesEnum.ValidacionDocumentos,
+                Documentos = new List<FendaNo.Modelo.PE.DocumentoConciliacion>
+                {
+                    new() { CodTipoDocumento = 4, TipoDocumento = "Acta", Existe = 1, Criterios = new() { new() { Criterio = "Legible", Cumple = "S", Fase = 1 }, new() { Criterio = "Firmada", Cumple = "N", Fase = 1 } } }
+                }
+            };
+
+            string html = await Renderizar("PE", "Conciliacion", "Editar", "_TabSolicitudConciliacion", modelo, d => d["EsAprobacionPago"] = false);
+
+            Assert.Matches("class=\"btn docFail\"[^>]*id=\"btnProp4\"", html);
+        }
     }
 }
