@@ -199,10 +199,39 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/TablaMaestra/EliminarRegistroTabla?nombreTabla=BANCO_MFM&valoresLlave=1")]
         [InlineData("/FM/Terceros/Eliminar?codTercero=1")]
         [InlineData("/FM/Terceros/EliminarDocumento?codTercero=1&codTipoDocumento=2")]
+        [InlineData("/PE/GalbedexSolicitudPrestacionPension/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
+        [InlineData("/PE/PrestacionCesantias/EliminarDocumentoSP?codPrestacionEconomica=1&codTipoDocumento=1")]
         public async Task Borrado_por_enlace_GET_no_se_atiende(string ruta)
         {
             var (estado, _) = await Pedir(ruta);
             Assert.Equal(405, estado);
+        }
+
+        // The act's approval takes the page's POST (no anti-forgery token: the page sends none) and refuses a plain GET.
+        [Fact]
+        public async Task Aprobacion_del_acto_solo_por_POST()
+        {
+            const string ruta = "/PE/AuxilioActo/Aprobar?codPrestacion=1&codAuxilioActo=1";
+            Assert.Equal(HttpStatusCode.MethodNotAllowed, (await _anfitrion.Cliente.GetAsync(ruta)).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await _anfitrion.Cliente.PostAsync(ruta, null)).StatusCode);
+        }
+
+        // DevolverRespuesta stands twice by name; the request reaches the action, which answers with its own error (no database here).
+        [Fact]
+        public async Task RespuestaOT_DevolverRespuesta_llega_a_la_accion()
+        {
+            var (estado, json) = await Pedir("/PE/RespuestaOT/DevolverRespuesta?codprestacion=1&codentidad=1");
+            Assert.Equal(200, estado);
+            Assert.Contains("\"resultado\":0", json);
+        }
+
+        // The adjustment partial shows the flags stored for reason 39 (basic data).
+        [Fact]
+        public async Task Escalamiento_CargarModeloAjuste_muestra_el_modelo_guardado()
+        {
+            var (estado, html) = await Pedir("/PE/Escalamiento/CargarModeloAjuste?codMotivo=39&ModeloAjuste=" + Uri.EscapeDataString("{\"NOMBRE1\":true}"));
+            Assert.Equal(200, estado);
+            Assert.Matches("<input [^>]*checked=\"checked\"[^>]*name=\"NOMBRE1\"", html);
         }
 
         // ValidacionGeneral checks its own role in code (no [Authorize] policy): without it the page says so.

@@ -1,7 +1,10 @@
 using System.Reflection;
 using System.Security.Claims;
 using FendaNo.Web;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Routing;
 using Microsoft.AspNetCore.Razor.Hosting;
+using Microsoft.AspNetCore.Routing;
 using Xunit;
 
 namespace EvbeLio.Tests.FendaNoWeb
@@ -44,6 +47,25 @@ namespace EvbeLio.Tests.FendaNoWeb
             var usuario = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("PermisoIgnorarLista", permisoIgnorarJson) }, "Cookies"));
             var resultado = UtilWeb.ValidarPermiso(usuario, "PE", "Tutela", "Filtro", "GET", new List<string> { "OtroRol" });
             Assert.Equal(esperado, resultado.TienePermiso);
+        }
+
+        // An area controller's Index: the generated URL leaves the action out (/PE/Tutela), the parts are still area, controller and action.
+        [Fact]
+        public void ObtenerUrlPartes_de_la_accion_por_defecto_de_un_area()
+        {
+            var partes = UtilWeb.ObtenerUrlPartes("PE/Tutela/Index", new UrlSinAccionPorDefecto());
+            Assert.Equal(("PE", "Tutela", "Index"), (partes.AreaName, partes.ControllerName, partes.ActionName));
+        }
+
+        private sealed class UrlSinAccionPorDefecto : IUrlHelper
+        {
+            public ActionContext ActionContext => new ActionContext();
+            public string Action(UrlActionContext contexto) =>
+                "/" + string.Join("/", new[] { new RouteValueDictionary(contexto.Values)["area"]?.ToString(), contexto.Controller, contexto.Action == "Index" ? null : contexto.Action }.Where(x => !string.IsNullOrEmpty(x)));
+            public string Content(string contentPath) => contentPath;
+            public bool IsLocalUrl(string url) => true;
+            public string Link(string routeName, object values) => null;
+            public string RouteUrl(UrlRouteContext routeContext) => null;
         }
 
         // The sign-in screen and the home screens are compiled where MVC looks for them.
