@@ -183,7 +183,7 @@ namespace EvbeLio.PE.Web
 
                 // The default result is set before CargarDatos so that, in modify mode, the stored
                 // result replaces it.
-                if (_modo.Equals("U"))
+                if ("U".Equals(_modo))
                 {
                     #region "Modificar"
 
@@ -549,7 +549,7 @@ namespace EvbeLio.PE.Web
         /// </summary>
         public override void Configuracion()
         {
-            ConfigurarBotones(false, true, Page.Request.Params["Modo"].Equals("U") ? false : true, true);
+            ConfigurarBotones(false, true, "U".Equals(Page.Request.Params["Modo"]) ? false : true, true);
         }
     }
 }
