@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using EvbeLio.Tests.HGWeb;
 using Xunit;
@@ -101,6 +102,53 @@ namespace EvbeLio.Tests.PEWeb
             var respuesta = await sitio.Cliente.GetAsync(url);
             Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
             Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2f" + url.Replace("/", "%2f"), respuesta.Headers.Location!.ToString());
+        }
+
+        [Theory]
+        // the actions that delete a beneficiary or a court-claim document, or hand claims to a user, are taken by POST only:
+        // a GET finds no action (the site's Application_Error logs that 404 and answers an empty page), while a POST reaches
+        // the controller, which asks for the sign-in first
+        [InlineData("PE/SolicitudAuxilio/EliminarBeneficiario?codBeneficiario=1")]
+        [InlineData("PE/SolicitudPrestacionPension/EliminarBeneficiario?codPensionBeneficiario=1")]
+        [InlineData("PE/PrestacionSXM/EliminarBeneficiario?codBeneficiario=1")]
+        [InlineData("PE/SolicitudPrestacionCesantias/EliminarBeneficiario?codBeneficiarioSolicitud=1")]
+        [InlineData("PE/Tutela/EliminarDocumentoST?codTramite=1&codTipoDocumento=1")]
+        [InlineData("PE/Tutela/AsignarUsuarios?prestaciones=1&usuarioAsig=1")]
+        public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
+        {
+            var lectura = await sitio.Cliente.GetAsync(url);
+            Assert.Equal(HttpStatusCode.OK, lectura.StatusCode);
+            Assert.Equal("", await lectura.Content.ReadAsStringAsync());
+            var envio = await sitio.Cliente.PostAsync(url, new StringContent(""));
+            Assert.Equal(HttpStatusCode.Found, envio.StatusCode);
+            Assert.Contains("/Ingresar.aspx?ReturnUrl=", envio.Headers.Location!.ToString());
+        }
+
+        [Fact]
+        // the formula editor (IdControl=PE/FormulaPrestacionUC), through Web012's PeticionFltUCTests probe page under its own name:
+        // the greater-than button writes '>' into the formula and the less-than button '<'
+        public async Task Los_botones_mayor_y_menor_de_la_formula_escriben_su_operador()
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaPE054.aspx");
+            File.WriteAllText(sonda, Web012.PeticionFltUCTests.Sonda);
+            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            try
+            {
+                string html = await cliente.GetStringAsync("SondaPE054.aspx?IdControl=PE/FormulaPrestacionUC&Modo=I");
+                string AlPulsar(string boton)
+                {
+                    foreach (Match etiqueta in Regex.Matches(html, "<input(?:\\s+[\\w$:-]+=\"[^\"]*\")*\\s*/?>"))
+                        if (etiqueta.Value.Contains("id=\"uc_" + boton + "\""))
+                            return WebUtility.HtmlDecode(Regex.Match(etiqueta.Value, "onclick=\"([^\"]*)\"").Groups[1].Value);
+                    return "";
+                }
+                Assert.Equal("insertbbcode(uc_txtFormulaFuente,'>');", AlPulsar("btnOperadorMayor"));
+                Assert.Equal("insertbbcode(uc_txtFormulaFuente,'<');", AlPulsar("btnOperadorMenor"));
+            }
+            finally { File.Delete(sonda); }
         }
     }
 }
