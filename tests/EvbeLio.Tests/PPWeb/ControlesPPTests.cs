@@ -220,5 +220,18 @@ namespace EvbeLio.Tests.PPWeb
             var texto = await sitio.Cliente.GetStringAsync(url);
             Assert.Contains(marca, texto);
         }
+
+        [Theory]
+        // deleting a working day and reassigning pensions change data: a followed link (GET) does not reach them,
+        // a POST does (and meets the sign-in, as no user is signed in here)
+        [InlineData("PP/JornadaLaboral/Eliminar/1")]
+        [InlineData("PP/PensionadoConsulta/AsignarUsuarios?pensiones=1&usuarioAsig=ana")]
+        public async Task Borrar_o_reasignar_no_se_alcanza_con_un_GET(string url)
+        {
+            var get = await sitio.Cliente.GetAsync(url);
+            Assert.Null(get.Headers.Location);
+            var post = await sitio.Cliente.PostAsync(url, new StringContent(""));
+            Assert.Contains("Ingresar.aspx", post.Headers.Location?.ToString());
+        }
     }
 }
