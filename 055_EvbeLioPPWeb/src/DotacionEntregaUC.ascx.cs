@@ -88,6 +88,7 @@ namespace EvbeLio.PP.Web
                     fila = (DotacionEntregaDs.DotacionEntrega_TPPRow)tabla.Rows[0];
                     txtFechaInicio.Text = fila.FechaIni.ToShortDateString();
                     txtFechaFin.Text = fila.FechaFin.ToShortDateString();
+                    if (ddlEstado.Items.FindByValue(fila.Estado) != null) ddlEstado.SelectedValue = fila.Estado;
                     if (fila.Estado == "H") btnAceptar.Enabled = false;
                 }
 		        else lblMensajes.Text = "No se puede editar. Registros leidos=" + tabla.Rows.Count;
@@ -213,7 +214,9 @@ namespace EvbeLio.PP.Web
                         else
                         {
                             // Valida que el registro no sea historico.
-                            if (hdEstado.Value.Equals("H", StringComparison.OrdinalIgnoreCase))
+                            DotacionEntregabd.Seleccionar(hdCodDotacionEntrega.Value);
+                            DotacionEntregaDs.DotacionEntrega_TPPDataTable tabla = (DotacionEntregaDs.DotacionEntrega_TPPDataTable)DotacionEntregabd.DataSource;
+                            if (tabla.Rows.Count == 1 && ((DotacionEntregaDs.DotacionEntrega_TPPRow)tabla.Rows[0]).Estado.Equals("H", StringComparison.OrdinalIgnoreCase))
                             {
                                 Page.RegisterStartupScript("Ventana", "<script> alert('Este Registro no se puede Eliminar, Su Estado es Historico.'); </script>");
                             }
