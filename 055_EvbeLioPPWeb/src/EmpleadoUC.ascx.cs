@@ -941,6 +941,26 @@ namespace EvbeLio.PP.Web
                     }
                     else if (sModo == "U")
                     {
+                        if (txtCodEmpleado.Text == "" || !Validar.EsNumero(txtCodEmpleado.Text))
+                            throw new ApplicationException("El Código del Empleado no es válido");
+                        Motor.Seguridad.PermisoEmpleado(decimal.Parse(txtCodEmpleado.Text));
+
+                        if (ddlCodEstadoEmpleado.SelectedValue == "2")
+                        {
+                            using (EvbeLio.CL.BD.UtilCLBD prcUtilCLBD = new EvbeLio.CL.BD.UtilCLBD(Motor))
+                            {
+                                if (prcUtilCLBD.ExisteUnicaVinculacionActiva(Decimal.Parse(txtCodEmpleado.Text)))
+                                    throw new ApplicationException("El empleado tiene vinculaciones activas");
+                            }
+                        }
+
+                        if (this.pnlClaveUsuario.Visible)
+                        {
+                            prcEmp.ValidarContraseñas(txtClaveUsuario.Text);
+                            if (string.IsNullOrWhiteSpace(txtEMail.Text))
+                                throw new ApplicationException("Correo Electrónico no válido.");
+                        }
+
                         EmpleadoDs.Empleado_TPPDataTable oTabla;
                         using (EmpleadoBD eEmpleado = new EmpleadoBD(Motor))
                         {
@@ -986,24 +1006,6 @@ namespace EvbeLio.PP.Web
                             }
                         }
 
-                        if (ddlCodEstadoEmpleado.SelectedValue == "2")
-                        {
-                            using (EvbeLio.CL.BD.UtilCLBD prcUtilCLBD = new EvbeLio.CL.BD.UtilCLBD(Motor))
-                            {
-                                if (prcUtilCLBD.ExisteUnicaVinculacionActiva(Decimal.Parse(txtCodEmpleado.Text)))
-                                    throw new ApplicationException("El empleado tiene vinculaciones activas");
-                            }
-                        }
-
-                        if (txtCodEmpleado.Text == "" || !Validar.EsNumero(txtCodEmpleado.Text))
-                            throw new ApplicationException("El Código del Empleado no es válido");
-                        Motor.Seguridad.PermisoEmpleado(decimal.Parse(txtCodEmpleado.Text));
-                        if (this.pnlClaveUsuario.Visible)
-                        {
-                            prcEmp.ValidarContraseñas(txtClaveUsuario.Text);
-                            if (string.IsNullOrWhiteSpace(txtEMail.Text))
-                                throw new ApplicationException("Correo Electrónico no válido.");
-                        }
                         prcEmp.Actualizar(txtCodEmpleado.Text, txtNombre1.Text.ToUpperInvariant(), txtNombre2.Text.ToUpperInvariant(), txtApellido1.Text.ToUpperInvariant(), txtApellido2.Text.ToUpperInvariant(),
                             txtCodProfesion.Text, txtDireccion.Text, txtTelefono.Text, ddlSexo.SelectedItem.Value, txtLibreta.Text,
                             txtDistrito.Text, ddlCodEstadoCivil.SelectedItem.Value, txtNumDocumento.Text, ddlCodEstadoEmpleado.SelectedItem.Value,
