@@ -2277,14 +2277,19 @@ namespace EvbeLio.PP.Web
         /// Parentesco 9 and 10 within the configured age limit are disabled and unchecked. Above
         /// it, the box is enabled. Parentesco 3 and 4 are enabled with "S" when a disability type
         /// or grade is chosen or no plan code is entered, and disabled with "N" otherwise. Other
-        /// codes change nothing. For 9 and 10 an empty or unreadable birth date throws from
-        /// Convert.ToDateTime.
+        /// codes change nothing. For 9 and 10 an empty or unreadable birth date only shows a
+        /// message.
         /// </summary>
         protected void ddlTipoDiscapacidad_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (decimal.Parse(ddlCodParentesco.SelectedItem.Value) == 9 || decimal.Parse(ddlCodParentesco.SelectedItem.Value) == 10)
             {
-                DateTime Dfecha = Convert.ToDateTime(txtFechaNacimiento.Text);
+                DateTime Dfecha;
+                if (!DateTime.TryParse(txtFechaNacimiento.Text, out Dfecha))
+                {
+                    lblMensajes.Text = "Recuerde Ingresar Fecha de Nacimiento Antes de seleccionar Beneficio Pregada";
+                    return;
+                }
                 decimal dEdad = DateTime.Now.Year - Dfecha.Year;
                 if (dEdad <= Convert.ToInt16(Motor.LeerConfiguracion(6404, "25")))
                 {
@@ -2329,7 +2334,12 @@ namespace EvbeLio.PP.Web
         {
             if (decimal.Parse(ddlCodParentesco.SelectedItem.Value) == 9 || decimal.Parse(ddlCodParentesco.SelectedItem.Value) == 10)
             {
-                DateTime Dfecha = Convert.ToDateTime(txtFechaNacimiento.Text);
+                DateTime Dfecha;
+                if (!DateTime.TryParse(txtFechaNacimiento.Text, out Dfecha))
+                {
+                    lblMensajes.Text = "Recuerde Ingresar Fecha de Nacimiento Antes de seleccionar Beneficio Pregada";
+                    return;
+                }
                 decimal dEdad = DateTime.Now.Year - Dfecha.Year;
                 if (dEdad <= Convert.ToInt16(Motor.LeerConfiguracion(6404, "25")))
                 {
@@ -2374,7 +2384,12 @@ namespace EvbeLio.PP.Web
         {
             if (decimal.Parse(ddlCodParentesco.SelectedItem.Value) == 9 || decimal.Parse(ddlCodParentesco.SelectedItem.Value) == 10)
             {
-                DateTime Dfecha = Convert.ToDateTime(txtFechaNacimiento.Text);
+                DateTime Dfecha;
+                if (!DateTime.TryParse(txtFechaNacimiento.Text, out Dfecha))
+                {
+                    lblMensajes.Text = "Recuerde Ingresar Fecha de Nacimiento Antes de seleccionar Beneficio Pregada";
+                    return;
+                }
                 decimal dEdad = DateTime.Now.Year - Dfecha.Year;
                 if (dEdad <= Convert.ToInt16(Motor.LeerConfiguracion(6404, "25")))
                 {
