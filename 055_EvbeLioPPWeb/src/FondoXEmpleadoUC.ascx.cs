@@ -418,6 +418,7 @@ namespace EvbeLio.PP.Web
         protected void dgFondoxEmpleado_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
         {
             dgFondoxEmpleado.CurrentPageIndex = e.NewPageIndex;
+            LlenarDataGrid((List<FondoXEmpleado_TPP>)Session["modelolista"]);
         }
 
         public override void Eliminar(Dictionary<string, string> ParametrosReservados)
@@ -456,10 +457,11 @@ namespace EvbeLio.PP.Web
 
             try
             {
-                int iCodEmpleado = Lista[e.Item.ItemIndex].CODEMPLEADO;
-                int iCodFondoTipo = Lista[e.Item.ItemIndex].CODFONDOTIPO;
-                int iCodFondo = Lista[e.Item.ItemIndex].CODFONDO;
-                DateTime dtmFechaAfiliacion = Lista[e.Item.ItemIndex].FECHAAFILIACION;
+                int iIndice = dgFondoxEmpleado.CurrentPageIndex * dgFondoxEmpleado.PageSize + e.Item.ItemIndex;
+                int iCodEmpleado = Lista[iIndice].CODEMPLEADO;
+                int iCodFondoTipo = Lista[iIndice].CODFONDOTIPO;
+                int iCodFondo = Lista[iIndice].CODFONDO;
+                DateTime dtmFechaAfiliacion = Lista[iIndice].FECHAAFILIACION;
 
                 if (!iCodEmpleado.Equals(StringComparison.OrdinalIgnoreCase) && !iCodFondo.Equals(StringComparison.OrdinalIgnoreCase) &&
                     !iCodFondoTipo.Equals(StringComparison.OrdinalIgnoreCase) && !dtmFechaAfiliacion.Equals(StringComparison.OrdinalIgnoreCase))
@@ -470,7 +472,7 @@ namespace EvbeLio.PP.Web
                         // only after Borrar returns, so if Borrar throws, the list and grid stay
                         // as they were.
                         obrFondoXEmpleado.Borrar(iCodEmpleado, iCodFondo, iCodFondoTipo, dtmFechaAfiliacion);
-                        Lista.RemoveAt(e.Item.ItemIndex);
+                        Lista.RemoveAt(iIndice);
                         this.MostrarMensajes("Se elimino correctamente el registro.", ExcepcionTipo.Mensaje);
                     }
                 }
