@@ -97,6 +97,9 @@ namespace EvbeLio.PP.Web
                                                 string.IsNullOrWhiteSpace(txtCodPais.Text) ? string.Empty : "CODPAIS=" + txtCodPais.Text,
                                                 txtCodCiudad.ClientID,
                                                 txtCiudad.ClientID));
+            // Messages set by later event handlers are not affected, since those handlers run
+            // after Load.
+            lblMensajes.Text = "";
             if (!Page.IsPostBack)
             {
                 //Carga cbxCodOcupacionTipo
@@ -140,9 +143,6 @@ namespace EvbeLio.PP.Web
                     CargarDatos(decimal.Parse(hdCodEmpleado.Value), decimal.Parse(hdConsecutivo.Value));
                 }
             }
-            // Messages set by later event handlers are not affected, since those handlers run
-            // after Load.
-            lblMensajes.Text = "";
 
         }
 
