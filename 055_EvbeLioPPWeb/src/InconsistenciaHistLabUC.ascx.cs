@@ -342,6 +342,7 @@ namespace EvbeLio.PP.Web
             catch (Exception ex)
             {
                 lblMensajes.Text = ex.Message;
+                return;
             }
 
             RedireccionDesdeCRUD(null, null, "S", null, null);
