@@ -211,6 +211,61 @@ namespace EvbeLio.Tests.PPWeb
             Assert.Equal(baseEsperada, texto);
         }
 
+        // loads a control, gives its Motor fields a connection to the missing server, fills the named fields (c.<field>=<value>;
+        // a list gets the value as its selected item), runs one handler and answers with one field's text, or the type of what
+        // the handler threw
+        const string SondaEventos = @"<%@ Page Language=""C#"" %>
+<%@ Import Namespace=""System.Reflection"" %>
+<script runat=""server"">
+static FieldInfo Campo(Type t, string nombre) {
+  for (; t != null; t = t.BaseType) { var f = t.GetField(nombre, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly); if (f != null) return f; }
+  return null;
+}
+protected void Page_Load(object s, EventArgs e) {
+  Response.ContentType = ""text/plain"";
+  var c = LoadControl(Request[""uc""]);
+  for (var t = c.GetType(); t != null; t = t.BaseType)
+    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+      if (f.FieldType == typeof(EVROLIN.HG.BD.Motor))
+        f.SetValue(c, new EVROLIN.HG.BD.Motor(new EVROLIN.HG.BD.Certificado(""humano"", """", ""Data Source=127.0.0.1,1433;Connect Timeout=3"",
+          EVROLIN.HG.BD.EnumProveedorBD.SqlClient, EVROLIN.HG.BD.EnumTipoBD.SqlServer, ""humano"")));
+  foreach (string k in Request.QueryString.AllKeys)
+    if (k.StartsWith(""c."")) {
+      var o = Campo(c.GetType(), k.Substring(2)).GetValue(c);
+      if (o is ListControl) { ((ListControl)o).Items.Add(Request[k]); ((ListControl)o).SelectedValue = Request[k]; }
+      else ((ITextControl)o).Text = Request[k];
+    }
+  MethodInfo m = null;
+  for (var t = c.GetType(); m == null && t != null; t = t.BaseType)
+    m = t.GetMethod(Request[""evento""], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+  try { m.Invoke(c, new object[] { null, EventArgs.Empty }); }
+  catch (TargetInvocationException x) { Response.Write(x.InnerException.GetType().Name); return; }
+  Response.Write(((ITextControl)Campo(c.GetType(), Request[""leer""]).GetValue(c)).Text);
+}
+</script>";
+
+        [Theory]
+        // a concept code typed over a valid one and not found: the old name goes, so Aceptar refuses the code instead of running the increment
+        [InlineData("~/PP/IncrementosConceptoUC.ascx", "txtCodConcepto_TextChanged", "c.txtConcepto=SUELDO&c.txtCodConcepto=XX1", "txtConcepto", "")]
+        // a city code that is no number: the form's message, not an error page
+        [InlineData("~/PP/ImportarCentrosDeCostoUC.ascx", "btnCargar_Click", "c.txtCodigoInicial=CC&c.txtCodCiudad=ABC", "lblMensajes", "El Codigo de la Ciudad ingresado No es Valido")]
+        // a disability type chosen for parentesco 9 before the birth date is typed: the form asks for the date
+        [InlineData("~/PP/FamiliarUC.ascx", "ddlTipoDiscapacidad_SelectedIndexChanged", "c.ddlCodParentesco=9&c.txtFechaNacimiento=", "lblMensajes", "Recuerde Ingresar Fecha de Nacimiento Antes de seleccionar Beneficio Pregada")]
+        public async Task Los_controles_PP_responden_a_lo_escrito_sin_error(string uc, string evento, string campos, string leer, string esperado)
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaPP055.aspx");
+            File.WriteAllText(sonda, SondaEventos);
+            try
+            {
+                var texto = await sitio.Cliente.GetStringAsync("SondaPP055.aspx?uc=" + Uri.EscapeDataString(uc) + "&evento=" + evento + "&leer=" + leer + "&" + campos);
+                Assert.Equal(esperado, texto);
+            }
+            finally { File.Delete(sonda); }
+        }
+
         [Theory]
         // TrasladosController through 012's PP area route (PP/{controller}/{action}), its views found by MotorVistasPersonalizado
         [InlineData("PP/Traslados/Index", "divTraslados\"")]
