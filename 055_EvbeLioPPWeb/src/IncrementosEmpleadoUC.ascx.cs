@@ -377,6 +377,7 @@ namespace EvbeLio.PP.Web
             if (lstEmpleados.SelectedItem != null)
                 if (!Consultar_ListView(lstEmpleados.SelectedItem))
                 {
+                    lstEmpleadosAsignados.ClearSelection();
                     lstEmpleadosAsignados.Items.Add(lstEmpleados.SelectedItem);
                     lstEmpleados.Items.Remove(lstEmpleados.SelectedItem);
                 }
@@ -386,6 +387,7 @@ namespace EvbeLio.PP.Web
         {
             // Items already assigned are skipped, but the pick list is cleared anyway, so those
             // duplicates simply drop out of it.
+            lstEmpleadosAsignados.ClearSelection();
             foreach (ListItem item in lstEmpleados.Items)
             {
                 if (!Consultar_ListView(item))
@@ -566,11 +568,16 @@ namespace EvbeLio.PP.Web
                 oCodEsquema = ddlCodEsquema.SelectedItem.Value;
             DateTime dtFechaIncremento = Fecha.ParseFecha(txtFechaIncremento.Text);
 
+            string configEmpleados = Motor.LeerConfiguracion2("PPINC_EMPTREG", "1");
+            List<decimal> listaCodigosVinculacion = System.Linq.Enumerable.ToList(
+                System.Linq.Enumerable.Select<string, decimal>(configEmpleados.Split(','), decimal.Parse)
+            );
+
             using (ProcesosBD clsProcesosBD = new ProcesosBD(Motor))
             {
                 clsProcesosBD.LeerEmpleadosLista(oCodEmpleado, oCodCentroCosto,
                     oCodCargoEmpresa, oCodSucursal, oCodEsquema,
-                    dtFechaIncremento, null);
+                    dtFechaIncremento, listaCodigosVinculacion);
                 AsignarVinculacionesMasivas(clsProcesosBD.dsDatos);
             }
         }
