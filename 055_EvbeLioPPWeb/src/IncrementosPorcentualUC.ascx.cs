@@ -313,7 +313,11 @@ namespace EvbeLio.PP.Web
                     nValorActual = decimal.Parse(dgi.Cells[5].Text);
                     txt = (TextBox)dgi.Cells[6].FindControl("txtNuevoValor");
                     if (txt.Text == "") nValorNuevo = 0;
-                    else nValorNuevo = decimal.Parse(txt.Text);
+                    else if (!decimal.TryParse(txt.Text, out nValorNuevo))
+                    {
+                        lblMensajes.Text = "El nuevo valor no es válido";
+                        return;
+                    }
                     dFecha = DateTime.Parse(dgi.Cells[8].Text);
 
                     oIncrementos.AgregarIncrementoDs(dsProcesos, sCodCentroCosto, sCodCargo, dFecha, nValorActual, nValorNuevo);
