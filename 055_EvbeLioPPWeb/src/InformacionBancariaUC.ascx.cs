@@ -175,6 +175,9 @@ namespace EvbeLio.PP.Web
                 else if (txtFechaFin.Text != "" && !Validar.EsFecha(txtFechaFin.Text))
                     vMensaje = "La Fecha Final no es válida";
 
+                else if (txtCodSucursal.Text != "" && !Validar.EsNumero(txtCodSucursal.Text))
+                    vMensaje = "El Código de la sucursal no es válido";
+
                 else if (txtCodEmpleado.Text != "" && ClasesGenerales.ValidaEmpleado(decimal.Parse(txtCodEmpleado.Text)) == "")
                     vMensaje = "El Empleado no existe";
 
@@ -198,7 +201,7 @@ namespace EvbeLio.PP.Web
 
             // An empty branch is stored as NULL.
             object oCodBancoSucursal;
-            if (txtCodSucursal.Text != "")
+            if (txtCodSucursal.Text != "" && Validar.EsNumero(txtCodSucursal.Text))
                 oCodBancoSucursal = decimal.Parse(txtCodSucursal.Text);
             else
                 oCodBancoSucursal = DBNull.Value;
