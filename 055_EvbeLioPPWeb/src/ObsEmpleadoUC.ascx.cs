@@ -133,6 +133,9 @@ namespace EvbeLio.PP.Web
             ClasesGeneralesBD ClasesGeneralesBD = new ClasesGeneralesBD(Motor);
             try
             {
+                if (ddlCodAccionTipo.SelectedItem.Value != "")
+                    using (ObsEmpleadoBD ObsEmpleadoBD = new ObsEmpleadoBD(Motor))
+                        sConcepto = ObsEmpleadoBD.CalculaCodConcepto(decimal.Parse(ddlCodAccionTipo.SelectedItem.Value));
                 if ((txtCodEmpleado.Text == "") || (!Validar.EsNumero(txtCodEmpleado.Text)))
                 {
                     sMensaje = "El Código del Empleado no es válido";
