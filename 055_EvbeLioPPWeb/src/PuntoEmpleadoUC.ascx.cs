@@ -523,9 +523,11 @@ namespace EvbeLio.PP.Web
                                     throw new ApplicationException("El Acto Administrativo no es válido");
                             }
                             else//si no esta nada seleccionado - revisar si existe concepto y este sea valido
-
-                                if ((txtCodConcepto.Text != "" || txtCodConcepto.Text != " ") && bdPuntoEmpleado.ValidarConcepto(txtCodConcepto.Text) == "")
-                                throw new ApplicationException("El Concepto no existe");
+                            {
+                                using (PuntoEmpleadoBD bdConcepto = new PuntoEmpleadoBD(Motor))
+                                    if ((txtCodConcepto.Text != "" && txtCodConcepto.Text != " ") && bdConcepto.ValidarConcepto(txtCodConcepto.Text) == "")
+                                        throw new ApplicationException("El Concepto no existe");
+                            }
                         }
                         #endregion
 
@@ -602,7 +604,7 @@ namespace EvbeLio.PP.Web
                     {
                         //validacion de puntaje de dinero debe ser menor o igual que restante
                         //(Validacion en puntaje no completado o valor de maximo solo acepta 0)
-                        if (txtMaximoPunto.Text != "" && txtPuntoAcumulado.Text != "")
+                        if (pnlPuntos.Visible && txtMaximoPunto.Text != "" && txtPuntoAcumulado.Text != "")
                         {
                             dTotal = decimal.Parse(txtPuntoTotal.Text);
                             dDinero = decimal.Parse(txtPuntoDinero.Text);
