@@ -266,6 +266,27 @@ protected void Page_Load(object s, EventArgs e) {
             finally { File.Delete(sonda); }
         }
 
+        [Fact]
+        // the mass-transfer request form opened with no request in the session (CodTrasladoMasivo, NumVinculacion): the page
+        // loads with its own message rather than failing on the missing entries
+        public async Task Formulario_de_solicitud_sin_solicitud_en_sesion_carga()
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            // Web012's PeticionFltUCTests probe page (Default.aspx's panel, the signed-in certificate in the session), under its own name
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaFormulario055.aspx");
+            File.WriteAllText(sonda, Web012.PeticionFltUCTests.Sonda);
+            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            try
+            {
+                var texto = await cliente.GetStringAsync("SondaFormulario055.aspx?IdControl=PP/SolicitudFormularioUC");
+                Assert.DoesNotContain("Mensaje: ", texto);
+                Assert.Contains("name=\"uc$btnGuardarCalificacion\"", texto);
+            }
+            finally { File.Delete(sonda); }
+        }
+
         [Theory]
         // TrasladosController through 012's PP area route (PP/{controller}/{action}), its views found by MotorVistasPersonalizado
         [InlineData("PP/Traslados/Index", "divTraslados\"")]
