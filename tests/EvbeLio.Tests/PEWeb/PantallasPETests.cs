@@ -150,5 +150,47 @@ namespace EvbeLio.Tests.PEWeb
             }
             finally { File.Delete(sonda); }
         }
+
+        // Calls the controller's private ConvertirHistoriaSalarial (?controlador=type) with two records, ending 7 March 2020
+        // and with no end date, and writes each FechaTexto in brackets, or the type of the exception it throws.
+        const string SondaHistoria = @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Load(object s, EventArgs e) {
+  Response.ContentType = ""text/plain"";
+  var tipo = System.Web.Compilation.BuildManager.GetType(Request[""controlador""], true);
+  var metodo = tipo.GetMethod(""ConvertirHistoriaSalarial"", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+  var historia = (System.Collections.IList)Activator.CreateInstance(metodo.GetParameters()[0].ParameterType);
+  foreach (var fin in new DateTime?[] { new DateTime(2020, 3, 7), null }) {
+    var item = Activator.CreateInstance(historia.GetType().GetGenericArguments()[0]);
+    item.GetType().GetProperty(""FechaFin"").SetValue(item, fin);
+    historia.Add(item);
+  }
+  try {
+    foreach (EvbeLio.PE.Modelo.HistoriaSalConsolidadaView_M fila in (System.Collections.IEnumerable)metodo.Invoke(Activator.CreateInstance(tipo), new object[] { historia }))
+      Response.Write(""["" + fila.FechaTexto + ""]"");
+  } catch (System.Reflection.TargetInvocationException ex) { Response.Write(ex.InnerException.GetType().Name); }
+}
+</script>";
+
+        [Theory]
+        // the salary history of the bond, pension and other-procedure screens: the day of each end date as two digits, and a
+        // record with no end date still listed (with no day) instead of failing the whole history
+        [InlineData("EvbeLio.PE.Web.Controllers.BonoPensionalController")]
+        [InlineData("EvbeLio.PE.Web.Controllers.PrestacionPensionController")]
+        [InlineData("EvbeLio.FM.Web.Controllers.PrestacionOTController")]
+        public async Task La_historia_salarial_da_el_dia_del_fin_y_admite_un_fin_vacio(string controlador)
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaHistoria054.aspx");
+            File.WriteAllText(sonda, SondaHistoria);
+            try
+            {
+                var texto = await sitio.Cliente.GetStringAsync("SondaHistoria054.aspx?controlador=" + controlador);
+                Assert.Equal("[07][]", texto.Trim());
+            }
+            finally { File.Delete(sonda); }
+        }
     }
 }
