@@ -337,8 +337,7 @@ namespace EvbeLio.PE.Proceso
                         // The setting is a comma-separated list of fund codes and is read
                         // again for every piece added. A non-numeric entry makes
                         // Convert.ToDecimal throw a FormatException.
-                        var fondosColPensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                        var valoresColPensiones = fondosColPensiones.Select(x => Convert.ToDecimal(x));
+                        var valoresColPensiones = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
                         if (valoresColPensiones.Contains(nuevoFondo.CodFondoPrivado))
                         {
                             // Funds in that list take their days from the reported weeks, so a

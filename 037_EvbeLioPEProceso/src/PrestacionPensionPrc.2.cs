@@ -107,8 +107,7 @@ namespace EvbeLio.PE.Proceso
         {
             #region configuraciones
 
-            List<string> fondosPrivados = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            IEnumerable<decimal> listaCodigosFondosPrivados = fondosPrivados.Select(x => Convert.ToDecimal(x));
+            IEnumerable<decimal> listaCodigosFondosPrivados = CodigosFondoColpensiones(Motor);
 
             var codFondos = ObtenerArrayDecimal("CODFONPRIVADO", "");
 

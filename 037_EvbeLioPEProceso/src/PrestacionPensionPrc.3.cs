@@ -102,8 +102,7 @@ namespace EvbeLio.PE.Proceso
                 FECHAFIN = modeloEntrada.FechaFin
             };
 
-            List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var codFondoColpensionesLista = listaFondoColpensionesStr.Select(x => Convert.ToDecimal(x));
+            var codFondoColpensionesLista = CodigosFondoColpensiones(Motor);
             // Colpensiones funds must supply weeks, and days are weeks times seven, e.g. 52.5
             // weeks gives 367.5 days. Other funds take days from the date range.
             if (codFondoColpensionesLista.Contains(modeloEntrada.CodFondoPrivado))
@@ -202,8 +201,7 @@ namespace EvbeLio.PE.Proceso
         /// </summary>
         public string EsCuotaParte(decimal codPrestacion)
         {
-            List<string> listaFondoColpensionesStr = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var codFondoColpensionesLista = listaFondoColpensionesStr.Select(x => Convert.ToDecimal(x));
+            var codFondoColpensionesLista = CodigosFondoColpensiones(Motor);
             var fondosprivados = ObtenerArrayDecimal("CODFONPRIVADO", "");
             var listaFondos = CargarHistoriaFondosPrivados(codPrestacion);
             listaFondos = listaFondos.FindAll(x => !codFondoColpensionesLista.Contains(x.CodFondoPrivado) && !fondosprivados.Contains(x.CodFondoPrivado));

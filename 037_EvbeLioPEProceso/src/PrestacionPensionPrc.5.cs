@@ -191,7 +191,7 @@ namespace EvbeLio.PE.Proceso
                 // Se encaserilla la data por fincluir aqui por vendedor ...
                 List<HistoriaFondoPrivado_M> listaFondosprivados = new List<HistoriaFondoPrivado_M>();
                 //Consultamos el codigo de fondos privados de colpensiones
-                var codFondoColpensionesLista = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToDecimal(x));
+                var codFondoColpensionesLista = CodigosFondoColpensiones(Motor);
 
                 //Realiza el conteo de los fondos privados.
                 if (contarDelistaFondoPrivado.Value)

@@ -1091,7 +1091,7 @@ namespace EvbeLio.PE.Proceso
                             prestacionPrc.CargarHistoriaFondosPrivados(codPrestacion);
                         
                         decimal[] ley33 = prestacionPrc.ObtenerArrayDecimal("LEY33DE1985", "202");
-                        var fondoColpensione = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x=> Convert.ToDecimal(x));
+                        var fondoColpensione = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
                         decimal[] fondosprivados = prestacionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
                         if(prestacionInfo.CODREGIMENPENSION.HasValue && ley33.Contains(prestacionInfo.CODREGIMENPENSION.Value))
                         {
@@ -1200,7 +1200,7 @@ namespace EvbeLio.PE.Proceso
                         historiaLabNormalizadaConPension.AddRange(prestacionPrc.HistoriaCetilAHistoriaLab(cetilSpnPensionHistoriaLaboralList));
                         historiaLabNormalizadaConPension = prestacionPrc.CargarHistoriaLabNormalizadaColpensiones(historiaLabNormalizadaConPension, fechaCorte);
                         var historiaLabNormalizadaListConPension = historiaPrc.CargarHistoriaLabNormalizada(historiaLabNormalizadaConPension, fechaCorte);
-                        var fondoColpensione = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x=> Convert.ToDecimal(x));
+                        var fondoColpensione = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
                         if (historiaLabNormalizadaListConPension != null && historiaLabNormalizadaListConPension.Any())
                         {
                             DateTime fechaInicio = new DateTime();
