@@ -89,12 +89,9 @@ namespace EvbeLio.EO.Proceso
                     Dato = ListaImportar[0].ToString();
                     if (string.IsNullOrWhiteSpace(Dato) || !decimal.TryParse(Dato, out CodCargo)) 
                         throw new ApplicationException("Codigo de Manual Cargo NO valido");
-                    if (decimal.TryParse(Dato, out CodCargo))
-                    {
-                        if (string.IsNullOrEmpty(bdManualCargo.ValidaManualCargo(CodCargo)))
-                            throw new ApplicationException("Codigo de Manual Cargo NO existe");
-                        CodManual = CodCargo;
-                    }
+                    if (string.IsNullOrEmpty(bdManualCargo.ValidaManualCargo(CodCargo)))
+                        throw new ApplicationException("Codigo de Manual Cargo NO existe");
+                    CodManual = CodCargo;
                 
                     Dato = ListaImportar[1].ToString();
                     // The attribute code must be a non-empty number before it is looked up.
