@@ -96,8 +96,6 @@ namespace EvbeLio.EL
         {
             try
             {
-                // Reads the user from Session, the same source OnInit uses for postbacks.
-                _usuario = Convert.ToDecimal(Session["Usuario"]);
                 using (DepuracionPlantaProcesoPrc depuracionPlantaProcesoPrc = new DepuracionPlantaProcesoPrc(_motor, true, _usuario))
                 {
                     Dictionary<string, string> datosValidacion = depuracionPlantaProcesoPrc.ObtenerProcesoValidacionIniciado(_usuario);
