@@ -474,10 +474,6 @@ namespace EvbeLio.EO.Proceso
         /// </summary>
         private void GestionarOcurrenciaEnFechasPosterioresARetiro(decimal codOcurrencia, decimal numVinculacion, DateTime fecha, bool reversar)
         {
-            Object fechaFinTemp = DBNull.Value;
-            Object numVinculacionTemp = DBNull.Value;
-            Object llaveTemp = DBNull.Value;
-
             if (!reversar)
             {
                 bdOcurrenciaHistoria.SeleccionarParaResguardar(codOcurrencia, fecha, numVinculacion);
@@ -485,9 +481,9 @@ namespace EvbeLio.EO.Proceso
                 for (int i = 0; i < tabla.Rows.Count; i++)
                 {
                     OcurrenciaHistoriaDs.OCURRENCIAHISTORIA_TEORow fila = (OcurrenciaHistoriaDs.OCURRENCIAHISTORIA_TEORow)tabla.Rows[i];
-                    fechaFinTemp = DBNull.Value;
-                    numVinculacionTemp = DBNull.Value;
-                    llaveTemp = DBNull.Value;
+                    Object fechaFinTemp = DBNull.Value;
+                    Object numVinculacionTemp = DBNull.Value;
+                    Object llaveTemp = DBNull.Value;
 
                     if (!fila.IsFECHAFINNull())
                         fechaFinTemp = fila.FECHAFIN;
@@ -510,9 +506,9 @@ namespace EvbeLio.EO.Proceso
                 for (int i = 0; i < tabla.Rows.Count; i++)
                 {
                     OcurrenciaHistoriaDs.OCURRENCIAHISTORIARESGUARDO_TEORow fila = (OcurrenciaHistoriaDs.OCURRENCIAHISTORIARESGUARDO_TEORow)tabla.Rows[i];
-                    fechaFinTemp = DBNull.Value;
-                    numVinculacionTemp = DBNull.Value;
-                    llaveTemp = DBNull.Value;
+                    Object fechaFinTemp = DBNull.Value;
+                    Object numVinculacionTemp = DBNull.Value;
+                    Object llaveTemp = DBNull.Value;
 
                     if (!fila.IsFECHAFINNull())
                         fechaFinTemp = fila.FECHAFIN;
