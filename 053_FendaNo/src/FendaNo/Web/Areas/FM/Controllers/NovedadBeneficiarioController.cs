@@ -172,10 +172,9 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 AgregarMensaje(ex);
             }
             //carga la novedad con los datos ingresados
-            NovedadBeneficiarioViewModel novedad = novedadBeneficiario;
-            novedad.EDAD = CalcularEdad(novedad.FECHANACIMIENTO, DateTime.Today);
+            novedadBeneficiario.EDAD = CalcularEdad(novedadBeneficiario.FECHANACIMIENTO, DateTime.Today);
    
-            return View(novedad);
+            return View(novedadBeneficiario);
         }
 
         public async Task<IActionResult> Actualizar(decimal codNovedad, decimal codEntidad)
