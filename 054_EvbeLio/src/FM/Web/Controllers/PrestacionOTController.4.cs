@@ -162,9 +162,7 @@ namespace EvbeLio.FM.Web.Controllers
 
                                 var fondosprivados = ppPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
 
-                                var fondoscolretiro = PrestacionPensionPrc.ConfiguracionPrestacionPension(base.Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-
-                                var colFondos = fondoscolretiro.Select(x => Convert.ToDecimal(x));
+                                var colFondos = PrestacionPensionPrc.CodigosFondoColpensiones(base.Motor);
 
                                 // Under a LEY33DE1985 regime, private funds are dropped from the
                                 // returned list as well as from the totals.

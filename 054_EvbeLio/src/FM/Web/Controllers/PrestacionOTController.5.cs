@@ -47,9 +47,7 @@ namespace EvbeLio.FM.Web.Controllers
                         var regimenPenSujetoLey33DE1985 = spPrest.ObtenerArrayDecimal("LEY33DE1985", "202");
 
                         var fondosprivados = spPrest.ObtenerArrayDecimal("CODFONPRIVADO");
-                        var codFondoColPensionesStr = PrestacionPensionPrc.ConfiguracionPrestacionPension(this.Motor, "CODFONCOLPENSIONES");
-                        var fondoColPensionesSemanasEnteras = codFondoColPensionesStr.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                        var fondoColPensionesSemanasEnterasDecimal = fondoColPensionesSemanasEnteras.Select(x => Convert.ToDecimal(x));
+                        var fondoColPensionesSemanasEnterasDecimal = PrestacionPensionPrc.CodigosFondoColpensiones(this.Motor);
 
                         if (regimenPension.HasValue && regimenPenSujetoLey33DE1985.Contains(regimenPension.Value))
                             historia = historia.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));

@@ -1000,8 +1000,7 @@ namespace EvbeLio.FM.Web.Controllers
                         {
                             decimal[] ley33 = prc.ObtenerArrayDecimal("LEY33DE1985", "202");
                             decimal[] fondosprivados = prc.ObtenerArrayDecimal("CODFONPRIVADO", "");
-                            var codFondosColpensiones = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                            var codFondColpensiones = codFondosColpensiones.Select(x => Convert.ToDecimal(x));
+                            var codFondColpensiones = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
                             // Si el regimen del empleado es de Ley 33 de 1985, se eliminan los fondos privados
                             if (codRegimenPension != null && ley33.Contains((decimal)codRegimenPension))
                                 lista = lista.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));

@@ -810,9 +810,7 @@ namespace EvbeLio.PE.Web.Controllers
                             var regimenes = providerPen.ObtenerArrayDecimal("LEY33DE1985", "202");
                             var fondosprivados = providerPen.ObtenerArrayDecimal("CODFONPRIVADO", string.Empty);
 
-                            var codigosFondosPermitidos = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                            //Transformamos la lista de string a lista de decimal
-                            var listaEnteros = codigosFondosPermitidos.Select(x => Convert.ToDecimal(x));
+                            var listaEnteros = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
 
                             //Validacion si el regimen de pension es Ley 33 de 1985 y fondos privados de cesantia
                             if (CodRegimenPension.HasValue && regimenes.Contains(CodRegimenPension.Value))

@@ -671,8 +671,7 @@ namespace EvbeLio.PE.Web.Controllers
                     {
                         decimal[] FondosPublicosDefecto = prestacionPrc.ObtenerArrayDecimal("LEY33DE1985", "202");
                         decimal[] FondosPrivados = prestacionPrc.ObtenerArrayDecimal("CODFONPRIVADO");
-                        List<string> FondosPublicos = PrestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                        var FondosColombia = FondosPublicos.Select(x => Convert.ToDecimal(x));
+                        var FondosColombia = PrestacionPensionPrc.CodigosFondoColpensiones(Motor);
                         if (CodRegimenPension != null && FondosPublicosDefecto.Contains(CodRegimenPension ?? 0))
                             modelo = modelo.FindAll(x => !FondosPrivados.Contains(x.CodFondoPrivado));
 
