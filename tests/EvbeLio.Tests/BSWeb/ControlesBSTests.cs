@@ -31,17 +31,7 @@ namespace EvbeLio.Tests.BSWeb
 
         // Web012's PeticionFltUCTests probe page (Default.aspx's panel; its "nomina" parameter fills in the payroll lookup that
         // needs the database), written under its own name
-        async Task<T> ConSonda<T>(Func<HttpClient, Task<T>> prueba)
-        {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
-                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaBS034.aspx");
-            File.WriteAllText(sonda, Web012.PeticionFltUCTests.Sonda);
-            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
-            try { return await prueba(cliente); }
-            finally { File.Delete(sonda); }
-        }
+        Task<T> ConSonda<T>(Func<HttpClient, Task<T>> prueba) => Web012.PeticionFltUCTests.ConSonda(sitio, "SondaBS034.aspx", prueba);
 
         [Fact]
         // a team opened for editing with no OPCIONES in its link (empty OPCIONES means no restriction): the page loads, its

@@ -129,26 +129,17 @@ namespace EvbeLio.Tests.PEWeb
         // the greater-than button writes '>' into the formula and the less-than button '<'
         public async Task Los_botones_mayor_y_menor_de_la_formula_escriben_su_operador()
         {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
-                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaPE054.aspx");
-            File.WriteAllText(sonda, Web012.PeticionFltUCTests.Sonda);
-            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
-            try
+            string html = await Web012.PeticionFltUCTests.ConSonda(sitio, "SondaPE054.aspx",
+                cliente => cliente.GetStringAsync("SondaPE054.aspx?IdControl=PE/FormulaPrestacionUC&Modo=I"));
+            string AlPulsar(string boton)
             {
-                string html = await cliente.GetStringAsync("SondaPE054.aspx?IdControl=PE/FormulaPrestacionUC&Modo=I");
-                string AlPulsar(string boton)
-                {
-                    foreach (Match etiqueta in Regex.Matches(html, "<input(?:\\s+[\\w$:-]+=\"[^\"]*\")*\\s*/?>"))
-                        if (etiqueta.Value.Contains("id=\"uc_" + boton + "\""))
-                            return WebUtility.HtmlDecode(Regex.Match(etiqueta.Value, "onclick=\"([^\"]*)\"").Groups[1].Value);
-                    return "";
-                }
-                Assert.Equal("insertbbcode(uc_txtFormulaFuente,'>');", AlPulsar("btnOperadorMayor"));
-                Assert.Equal("insertbbcode(uc_txtFormulaFuente,'<');", AlPulsar("btnOperadorMenor"));
+                foreach (Match etiqueta in Regex.Matches(html, "<input(?:\\s+[\\w$:-]+=\"[^\"]*\")*\\s*/?>"))
+                    if (etiqueta.Value.Contains("id=\"uc_" + boton + "\""))
+                        return WebUtility.HtmlDecode(Regex.Match(etiqueta.Value, "onclick=\"([^\"]*)\"").Groups[1].Value);
+                return "";
             }
-            finally { File.Delete(sonda); }
+            Assert.Equal("insertbbcode(uc_txtFormulaFuente,'>');", AlPulsar("btnOperadorMayor"));
+            Assert.Equal("insertbbcode(uc_txtFormulaFuente,'<');", AlPulsar("btnOperadorMenor"));
         }
 
         // Calls the controller's private ConvertirHistoriaSalarial (?controlador=type) with two records, ending 7 March 2020
@@ -180,17 +171,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("EvbeLio.FM.Web.Controllers.PrestacionOTController")]
         public async Task La_historia_salarial_da_el_dia_del_fin_y_admite_un_fin_vacio(string controlador)
         {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
-                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaHistoria054.aspx");
-            File.WriteAllText(sonda, SondaHistoria);
-            try
-            {
-                var texto = await sitio.Cliente.GetStringAsync("SondaHistoria054.aspx?controlador=" + controlador);
-                Assert.Equal("[07][]", texto.Trim());
-            }
-            finally { File.Delete(sonda); }
+            var texto = await Web012.PeticionFltUCTests.ConSonda(sitio, "SondaHistoria054.aspx",
+                cliente => cliente.GetStringAsync("SondaHistoria054.aspx?controlador=" + controlador), SondaHistoria);
+            Assert.Equal("[07][]", texto.Trim());
         }
     }
 }

@@ -253,17 +253,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("~/PP/FamiliarUC.ascx", "ddlTipoDiscapacidad_SelectedIndexChanged", "c.ddlCodParentesco=9&c.txtFechaNacimiento=", "lblMensajes", "Recuerde Ingresar Fecha de Nacimiento Antes de seleccionar Beneficio Pregada")]
         public async Task Los_controles_PP_responden_a_lo_escrito_sin_error(string uc, string evento, string campos, string leer, string esperado)
         {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
-                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaPP055.aspx");
-            File.WriteAllText(sonda, SondaEventos);
-            try
-            {
-                var texto = await sitio.Cliente.GetStringAsync("SondaPP055.aspx?uc=" + Uri.EscapeDataString(uc) + "&evento=" + evento + "&leer=" + leer + "&" + campos);
-                Assert.Equal(esperado, texto);
-            }
-            finally { File.Delete(sonda); }
+            var texto = await Web012.PeticionFltUCTests.ConSonda(sitio, "SondaPP055.aspx",
+                cliente => cliente.GetStringAsync("SondaPP055.aspx?uc=" + Uri.EscapeDataString(uc) + "&evento=" + evento + "&leer=" + leer + "&" + campos), SondaEventos);
+            Assert.Equal(esperado, texto);
         }
 
         [Fact]
@@ -271,20 +263,11 @@ protected void Page_Load(object s, EventArgs e) {
         // loads with its own message rather than failing on the missing entries
         public async Task Formulario_de_solicitud_sin_solicitud_en_sesion_carga()
         {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
-                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
             // Web012's PeticionFltUCTests probe page (Default.aspx's panel, the signed-in certificate in the session), under its own name
-            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaFormulario055.aspx");
-            File.WriteAllText(sonda, Web012.PeticionFltUCTests.Sonda);
-            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
-            try
-            {
-                var texto = await cliente.GetStringAsync("SondaFormulario055.aspx?IdControl=PP/SolicitudFormularioUC");
-                Assert.DoesNotContain("Mensaje: ", texto);
-                Assert.Contains("name=\"uc$btnGuardarCalificacion\"", texto);
-            }
-            finally { File.Delete(sonda); }
+            var texto = await Web012.PeticionFltUCTests.ConSonda(sitio, "SondaFormulario055.aspx",
+                cliente => cliente.GetStringAsync("SondaFormulario055.aspx?IdControl=PP/SolicitudFormularioUC"));
+            Assert.DoesNotContain("Mensaje: ", texto);
+            Assert.Contains("name=\"uc$btnGuardarCalificacion\"", texto);
         }
 
         [Theory]

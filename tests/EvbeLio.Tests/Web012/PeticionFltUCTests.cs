@@ -40,19 +40,26 @@ protected void Page_Error(object s, EventArgs e) {
 </script>
 <html><body><form id=""frmHumano"" runat=""server""><asp:Panel ID=""pnlCargaUserControl"" runat=""server"" /></form></body></html>";
 
+        // writes a probe page (this one unless another is given) under the caller's own name beside the site's pages for one
+        // test, run with its own cookies: the session that the probe fills is not the one the other screen tests use
+        internal static async Task<T> ConSonda<T>(SitioHG sitio, string nombre, Func<HttpClient, Task<T>> prueba, string pagina = Sonda)
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
+                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio", nombre);
+            File.WriteAllText(sonda, pagina);
+            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            try { return await prueba(cliente); }
+            finally { File.Delete(sonda); }
+        }
+
         [Fact]
         // the screen renders its search form; Buscar (btnBuscar_Click -> PeticionBD.CargarFiltro) asks first whether the user
         // sees every request (SeguridadBD.EsSuperUsuario), whose read of security setting 4 fails here with its own message
         public async Task Buscar_peticiones_llega_al_mensaje_propio_de_la_base_ausente()
         {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln")))
-                raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaPeticion012.aspx");
-            File.WriteAllText(sonda, Sonda);
-            // its own cookies: the session that the probe fills is not the one the other screen tests use
-            using var cliente = new HttpClient { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
-            try
+            var texto = await ConSonda(sitio, "SondaPeticion012.aspx", async cliente =>
             {
                 var pagina = await cliente.GetAsync("SondaPeticion012.aspx?IdControl=PeticionFltUC");
                 string html = await pagina.Content.ReadAsStringAsync();
@@ -65,10 +72,9 @@ protected void Page_Error(object s, EventArgs e) {
                     ["__EVENTVALIDATION"] = Campo("__EVENTVALIDATION"),
                     ["uc$btnBuscar"] = "Buscar"
                 }));
-                var texto = await respuesta.Content.ReadAsStringAsync();
-                Assert.StartsWith("Mensaje: Error en leerConfiguracionSeguridad (var=4)", texto);
-            }
-            finally { File.Delete(sonda); }
+                return await respuesta.Content.ReadAsStringAsync();
+            });
+            Assert.StartsWith("Mensaje: Error en leerConfiguracionSeguridad (var=4)", texto);
         }
     }
 }
