@@ -26,7 +26,6 @@ namespace EvbeLio.PP.Web
 
         string sModo;
         Motor Motor;
-        PuntoEmpleadoBD bdPuntoEmpleado;
 
         protected TextBox txtCodEmpleado;
         protected Button btnCodEmpleado;
