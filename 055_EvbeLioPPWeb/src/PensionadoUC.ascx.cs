@@ -70,8 +70,7 @@ namespace EvbeLio.PP.Web
 
         string sMensaje = "";
         /// <summary>
-        /// Read on every request in Page_Load, and also filled by FechaStatusObligatoria on the
-        /// first load. This property is not kept in view state.
+        /// Read on every request in Page_Load. This property is not kept in view state.
         /// </summary>
         private bool sFechaStatus { get; set; }
 
@@ -1388,12 +1387,11 @@ namespace EvbeLio.PP.Web
         }
 
         /// <summary>
-        /// Also stores the mandatory flag that the save and value handlers consult.
+        /// Uses the mandatory flag that Page_Load has just read, which the save and value
+        /// handlers also consult.
         /// </summary>
         private void FechaStatusObligatoria()
         {
-            var objHgUtilHgBd = new UtilHGBD(Motor);
-            sFechaStatus = objHgUtilHgBd.EsObligatorio(sFechaStatusOb);
             if (sFechaStatus)
                 lblFechaStatus.CssClass = "FormaEtiqueta hg-etiqueta";
             else
