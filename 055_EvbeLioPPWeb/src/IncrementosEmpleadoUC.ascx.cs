@@ -326,16 +326,11 @@ namespace EvbeLio.PP.Web
 
                         if (esModoMasivo)
                         {
-                            // The setting is split on commas and each part is parsed as a decimal.
-                            // The default "1" gives the list [1]. A part that isn't a number
-                            // throws, and the catch below turns that into the message.
-                            string configEmpleados = Motor.LeerConfiguracion2("PPINC_EMPTREG", "1");
-                            List<decimal> listaCodigosVinculacion2 = System.Linq.Enumerable.ToList(
-                                System.Linq.Enumerable.Select<string, decimal>(configEmpleados.Split(','), decimal.Parse)
-                            );
+                            // A part of the setting that isn't a number throws, and the catch
+                            // below turns that into the message.
                             clsProcesosBD.LeerEmpleadosLista(oCodEmpleado, oCodCentroCosto,
                                     oCodCargoEmpresa, oCodSucursal, oCodEsquema,
-                                    dtFechaIncremento, listaCodigosVinculacion2);
+                                    dtFechaIncremento, LeerCodigosVinculacionMasiva());
                             // Bulk mode skips the pick list. Every match goes straight into the
                             // assigned list.
                             AsignarVinculacionesMasivas(clsProcesosBD.dsDatos);
@@ -567,11 +562,7 @@ namespace EvbeLio.PP.Web
             if (ddlCodEsquema.SelectedItem != null && ddlCodEsquema.SelectedItem.Value != "")
                 oCodEsquema = ddlCodEsquema.SelectedItem.Value;
             DateTime dtFechaIncremento = Fecha.ParseFecha(txtFechaIncremento.Text);
-
-            string configEmpleados = Motor.LeerConfiguracion2("PPINC_EMPTREG", "1");
-            List<decimal> listaCodigosVinculacion = System.Linq.Enumerable.ToList(
-                System.Linq.Enumerable.Select<string, decimal>(configEmpleados.Split(','), decimal.Parse)
-            );
+            List<decimal> listaCodigosVinculacion = LeerCodigosVinculacionMasiva();
 
             using (ProcesosBD clsProcesosBD = new ProcesosBD(Motor))
             {
@@ -580,6 +571,19 @@ namespace EvbeLio.PP.Web
                     dtFechaIncremento, listaCodigosVinculacion);
                 AsignarVinculacionesMasivas(clsProcesosBD.dsDatos);
             }
+        }
+
+        /// <summary>
+        /// The linkage types of bulk mode: the PPINC_EMPTREG setting is split on commas and each
+        /// part is parsed as a decimal. The default "1" gives the list [1]. A part that isn't a
+        /// number throws.
+        /// </summary>
+        private List<decimal> LeerCodigosVinculacionMasiva()
+        {
+            string configEmpleados = Motor.LeerConfiguracion2("PPINC_EMPTREG", "1");
+            return System.Linq.Enumerable.ToList(
+                System.Linq.Enumerable.Select<string, decimal>(configEmpleados.Split(','), decimal.Parse)
+            );
         }
 
     }
