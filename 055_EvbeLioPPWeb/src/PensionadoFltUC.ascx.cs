@@ -140,8 +140,6 @@ namespace EvbeLio.PP.Web
             using (ClasesGeneralesBD ClasesGeneralesBD = new ClasesGeneralesBD(Motor))
                 if (txtCodEmpleado.Text != "" && Validar.EsNumero(txtCodEmpleado.Text))
                     sMensaje = ClasesGeneralesBD.ValidaEmpleado(decimal.Parse(txtCodEmpleado.Text));
-                else if (txtCodEmpleado.Text != "")
-                    sMensaje1 = "El Codigo del Empleado no es valido";
 
             txtEmpleado.Text = "";
             if ((txtCodEmpleado.Text != "") && (!Validar.EsNumero(txtCodEmpleado.Text)))
