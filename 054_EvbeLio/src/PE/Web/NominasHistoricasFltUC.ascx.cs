@@ -267,8 +267,8 @@ namespace EvbeLio.PE.Web
 
         /// <summary>
         /// A blank year shows the selector for past payrolls and empties the month list. A valid
-        /// year hides that selector and reloads the twelve months. An invalid year throws before
-        /// any visibility changes, so the previous state stays.
+        /// year hides that selector and reloads the twelve months. An invalid year shows its message
+        /// before any visibility changes, so the previous state stays.
         /// </summary>
         protected void txtAnio_TextChanged(object sender, EventArgs e)
         {

@@ -1256,7 +1256,8 @@ namespace EvbeLio.EO.Proceso
         /// <summary>
         /// Copies one history row into the instance fields. With zero or several matches Existe
         /// becomes false and no other field changes, so the fields keep their earlier values.
-        /// EsNumVinculacionNull and EsLlaveNull are set only here, and EjecutarCambios reads them.
+        /// EsNumVinculacionNull and EsLlaveNull are set here from the row (Gestionar clears them for
+        /// the rows it builds), and EjecutarCambios reads them.
         /// </summary>
         private void Seleccionar(decimal codOcurrenciaHistoria)
         {
