@@ -812,11 +812,10 @@ namespace EvbeLio.PP.Web
                         // Active si ya reincorporo en otra novedad
                         if (!chkHistorico.Checked)
                         {
-                            // Contains tests a substring of the whole configured text, not list
-                            // membership. With "12,15" configured, situations "1", "2" and "5"
-                            // also skip the crossed-novelty check.
+                            // The configured text is a comma-separated list of situation codes.
+                            // Only a situation listed there skips the crossed-novelty check.
                             string existeReincorporacion = this.Motor.LeerConfiguracion(2012, "0").ToString();
-                            if (!existeReincorporacion.Contains(ddlCodSituacionLaboral.SelectedItem.Value))
+                            if (!existeReincorporacion.Split(',').Select(s => s.Trim()).Contains(ddlCodSituacionLaboral.SelectedItem.Value))
                                 SeEncuentraNovedadesCruzadas(decimal.Parse(this.ddlNumVinculacion.SelectedItem.Value),
                                     Fecha.ParseFecha(txtFechaInicial.Text), objConfVaciaFechaRetiro);
                         }

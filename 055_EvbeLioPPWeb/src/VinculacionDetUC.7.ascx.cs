@@ -299,7 +299,7 @@ namespace EvbeLio.PP.Web
     					throw new ApplicationException("No se puede ingresar este tipo de  Novedad de Planta. El Funcionario cuenta con una novedad de Retiro");
     			}
 
-    			if(ValoresNovedadIncapacidad.Contains(ddlCodSituacionLaboral.SelectedItem.Value))
+    			if(ValoresNovedadIncapacidad.Split(',').Select(s => s.Trim()).Contains(ddlCodSituacionLaboral.SelectedItem.Value))
     			{
     				if (NClasesGenerales.ExisteNovedadIncapacidad2(NumVinculacion, FechaIni))
     					throw new ApplicationException("No se puede ingresar este tipo de  Novedad de Planta. El Funcionario se encuentra en una novedad de Ausencias");
