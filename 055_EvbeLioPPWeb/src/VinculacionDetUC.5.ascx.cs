@@ -306,7 +306,7 @@ namespace EvbeLio.PP.Web
                         this.txtCodDependencia.Text = sCodDependencia;
                         this.txtCodCargoEmpresa.Text = sCodCargoEmpresa;
 
-                        this.txtDependencia.Text = objDep.ToString();
+                        this.txtDependencia.Text = (objDep != null) ? objDep.ToString() : "";
                         // The box was cleared at the start, so this effectively sets it. A null
                         // post leaves it empty.
                         this.txtCargoEmpresa.Text += (objCargo != null) ? objCargo.ToString() : null;
@@ -571,10 +571,10 @@ namespace EvbeLio.PP.Web
                         {
                             using (CaracteristicaOcurrenciaPrc preCarOcur = new CaracteristicaOcurrenciaPrc(Motor))
                             {                              
-                                if (preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtOcurrenciaRef.Text), true, false, Convert.ToDecimal(txtCodEmpleado.Text)))
+                                if (!string.IsNullOrEmpty(txtCodOcurrenciaRef.Text) && preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtCodOcurrenciaRef.Text), true, false, Convert.ToDecimal(txtCodEmpleado.Text)))
                                     throw new System.ApplicationException("la ocurrencia se encuentra en Vacante temporal prórroga");
                                 // Validacion de la ocurrencia en vacante definitiva continuidad
-                                if (preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtOcurrenciaRef.Text), false, true, Convert.ToDecimal(txtCodEmpleado.Text)))
+                                if (!string.IsNullOrEmpty(txtCodOcurrenciaRef.Text) && preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtCodOcurrenciaRef.Text), false, true, Convert.ToDecimal(txtCodEmpleado.Text)))
                                     throw new System.ApplicationException("la ocurrencia se encuentra en vacante definitiva continuidad");
 
 
