@@ -504,8 +504,11 @@ namespace EvbeLio.PP.Web
                             if (orwVinculacionDet.TipoReg == 2 || orwVinculacionDet.TipoReg == 1 || orwVinculacionDet.TipoReg == 3 || orwVinculacionDet.TipoReg == 4)
                             {
                                 chkNoConfirmado.Enabled = false;
-                                chkNoConfirmado.Checked = false;
-                                ActivarMarcarReliquidacion(true);
+                                if (orwVinculacionDet.TipoReg != 4)
+                                {
+                                    chkNoConfirmado.Checked = false;
+                                    ActivarMarcarReliquidacion(true);
+                                }
                                 // Setting 9125 is a comma-separated list of novelty codes, each
                                 // trimmed, so "12, 15" gives ["12","15"]. The default gives the
                                 // single entry "N".
