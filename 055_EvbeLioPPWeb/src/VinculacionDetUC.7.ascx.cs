@@ -191,8 +191,11 @@ namespace EvbeLio.PP.Web
                             if (Modelo.TIPOREG == 2 || Modelo.TIPOREG == 1 || Modelo.TIPOREG == 3 || Modelo.TIPOREG == 4)
                             {
                                 chkNoConfirmado.Enabled = false;
-                                chkNoConfirmado.Checked = false;
-                                ActivarMarcarReliquidacion(true);
+                                if (Modelo.TIPOREG != 4)
+                                {
+                                    chkNoConfirmado.Checked = false;
+                                    ActivarMarcarReliquidacion(true);
+                                }
 
                                 // Novedades 16 and 32 skip the histórico check. Any other record
                                 // already in liquidation history keeps Aceptar disabled.
