@@ -228,7 +228,8 @@ namespace EvbeLio.PP.Web
             // This copy runs first, so the liquidation end date follows the end date unless it is
             // clamped below.
             txtFechaFinalLiq.Text = txtFechaFinal.Text;
-            if (sOrigenEncargo == "S" && !String.IsNullOrEmpty(txtFechaFinal.Text))
+            if (sOrigenEncargo == "S" && !String.IsNullOrEmpty(txtFechaFinal.Text) && EVROLIN.HG.Comun.Validar.EsFecha(txtFechaFinal.Text)
+                && !String.IsNullOrEmpty(txtFechaInicialLiq.Text) && EVROLIN.HG.Comun.Validar.EsFecha(txtFechaInicialLiq.Text))
             {
                 // For an encargo origin, the liquidation end date is moved up to the liquidation
                 // start date, so it never falls before it.
@@ -294,7 +295,8 @@ namespace EvbeLio.PP.Web
                     {
                         // A threat status that starts after the start date counts as not in force,
                         // so it gives the same message.
-                        if (vinculacionBD.ObtenerFechaAmenaza(Convert.ToDecimal(txtCodEmpleado.Text)) > Convert.ToDateTime(txtFechaInicial.Text))
+                        if (txtFechaInicial.Text != "" && EVROLIN.HG.Comun.Validar.EsFecha(txtFechaInicial.Text)
+                            && vinculacionBD.ObtenerFechaAmenaza(Convert.ToDecimal(txtCodEmpleado.Text)) > Convert.ToDateTime(txtFechaInicial.Text))
                             lblMensajes.Text = "El usuario no tiene status de amenaza vigente. Verifique";
                      }
                 }
@@ -431,7 +433,7 @@ namespace EvbeLio.PP.Web
                     using (VinculacionDetPrc vincDetPrc = new VinculacionDetPrc(Motor))
                     {
                         bool vDependenciaVigente = vincDetPrc.EsDependenciaVigente(
-                            txtCodDependencia.Text, EVROLIN.HG.Comun.Fecha.ParseFecha(txtFechaInicial.Text));
+                            txtCodDependenciaEncargo.Text, EVROLIN.HG.Comun.Fecha.ParseFecha(txtFechaInicial.Text));
                         if (!vDependenciaVigente)
                             throw new ApplicationException(
                                 "La dependencia no es vigente para la fecha inicial seleccionada");
