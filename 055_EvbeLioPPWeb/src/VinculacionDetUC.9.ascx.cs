@@ -461,7 +461,7 @@ namespace EvbeLio.PP.Web
                                                     guardarOcurrencia = !oPrcVin.EncargadoPorTipoSituacionLaboral(Convert.ToDecimal(ddlNumVinculacion.SelectedValue), Convert.ToDateTime(txtFechaInicial.Text));
                                             }
                                             if (guardarOcurrencia)
-                                                oPrcVin.GestionarCaracteristicaOcurrencia(Convert.ToString(txtFechaInicial.Text), Convert.ToDecimal(txtCodEmpleado.Text), Convert.ToDecimal(ddlNumVinculacion.SelectedItem.Value), ddlCodVinculacionNovedad.SelectedItem.Value, txtCodOcurrenciaRef.Text, chkProrroga.Checked, string.IsNullOrWhiteSpace(txtFechaFinal.Text) ? fechaFinal.ToString() : null);
+                                                oPrcVin.GestionarCaracteristicaOcurrencia(Convert.ToString(txtFechaInicial.Text), Convert.ToDecimal(txtCodEmpleado.Text), Convert.ToDecimal(ddlNumVinculacion.SelectedItem.Value), ddlCodVinculacionNovedad.SelectedItem.Value, txtCodOcurrenciaRef.Text, chkProrroga.Checked, !string.IsNullOrWhiteSpace(txtFechaFinal.Text) ? fechaFinal.ToString() : null);
                                         }
                                     }
                                     // A blank position code is stored as 0, and the creation date
@@ -796,8 +796,7 @@ namespace EvbeLio.PP.Web
                                     }
 
                                     // For origins other than 6 and 2, confirmation runs here
-                                    // whatever chkNoConfirmado says. This happens even if the
-                                    // block just above has already confirmed the record.
+                                    // once, and only when chkNoConfirmado is not checked.
                                     if (sOrigen != "6")
                                     {
                                         if (chkNoConfirmado.Checked == false && !Confirmado)
@@ -814,6 +813,7 @@ namespace EvbeLio.PP.Web
                                         else
                                         {
                                         
+                                            if (chkNoConfirmado.Checked == false && Confirmado)
                                             using (Confirmar code = new Confirmar(Motor))
                                             {
                                                 code.Ejecutar(decimal.Parse(ddlNumVinculacion.SelectedItem.Value), vinculacionDet);
