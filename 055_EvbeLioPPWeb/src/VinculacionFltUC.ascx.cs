@@ -177,7 +177,7 @@ namespace EvbeLio.PP.Web
             // The message is set only when every listed field is at its default: empty text,
             // SelectedIndex 0 or unchecked. Any single filled field lets the search run.
             if (txtCodEmpleado.Text == "")
-                if (txtFechaIngresoNomina.Text == "")
+                if (txtFechaIngresoNomina.Text == "" && txtFechaIngresoEmpresa.Text == "")
                     if (ddlCodVinculacionCategoria.SelectedIndex == 0)
                         if (ddlEstadoRetiro.SelectedIndex == 0)
                             if (ddlCodCalendario.SelectedIndex == 0)
@@ -370,7 +370,7 @@ namespace EvbeLio.PP.Web
                 else
                 {
                     // Obtener posición del registro con estado inactivo (anteriormente inactivo)
-                    if (e.Row.DataItemIndex == posicionRegistro)
+                    if (banderaInactivo > 0 && e.Row.DataItemIndex == posicionRegistro)
                     {
                         if (this.Motor.LeerConfiguracion(6424, "N") == "S")
                         {
