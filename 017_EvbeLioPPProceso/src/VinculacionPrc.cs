@@ -2150,38 +2150,6 @@ namespace EvbeLio.PP.Proceso
             using (VinculacionPrc prcVinculacion = new VinculacionPrc(Motor))
             using (VinculacionBD bdVinculacion = new VinculacionBD(Motor))
             {
-                if (sCodCausaRetiro != "")
-                {
-                    oSeguridad = new SeguridadBD(Motor);
-                    // The employee's directory user is set to inactive whenever the imported row
-                    // carries a retirement cause and security setting C_ACTIVACION_LDAP is yes.
-                    // This happens before prcVinculacion.Insertar runs its own validations.
-                    if (oSeguridad.LeerConfiguracionSeguridad(C_ACTIVACION_LDAP, Constantes.C_NO).Equals("S"))
-                    {
-                        string userName = "";
-                        string IdUserLDAP = "";
-                        string sTipoID = "";
-                        using (EmpleadoBD bdEmpleado = new EmpleadoBD(Motor))
-                        {
-                            IdUserLDAP = bdEmpleado.IdUsuarioLDAP(Convert.ToDecimal(sCodEmpleado));
-                            sTipoID = bdEmpleado.TipoDocEmpleado(Convert.ToDecimal(sCodEmpleado));
-                        }
-
-                        using (CargarUsuarioLdapPrc prcCargaLdap = new CargarUsuarioLdapPrc(Motor))
-                        {
-                            userName = prcCargaLdap.ActualizaUsuarioLDAP(
-                                IdUserLDAP,
-                                DBNull.Value,
-                                DBNull.Value,
-                                DBNull.Value,
-                                sTipoID,
-                                (decimal)OpcionesUSRLDAP.Inactivo);
-                        }
-                    }
-
-                }
-
-
                 if (!_esEsquemaPensionados.Value)
                 {
                     // The number is worked out again here with the same concatenation rule,
@@ -2218,6 +2186,38 @@ namespace EvbeLio.PP.Proceso
                                 oContinuidadMotivo, oCodEmpresaContinuidad, oCodEmpresaTraslado,
                                 sDesligar, sFechaPreeinscripcion, FechaEjecutoria, octVincIncremento,
                                 DBNull.Value, oCodActoAdminRevoc, oFechaActoAdminRevoc, oActoAdminNumeroRevoc);
+
+                if (sCodCausaRetiro != "")
+                {
+                    oSeguridad = new SeguridadBD(Motor);
+                    // The employee's directory user is set to inactive whenever the imported row
+                    // carries a retirement cause and security setting C_ACTIVACION_LDAP is yes.
+                    // This happens only after prcVinculacion.Insertar has stored the row.
+                    if (oSeguridad.LeerConfiguracionSeguridad(C_ACTIVACION_LDAP, Constantes.C_NO).Equals("S"))
+                    {
+                        string userName = "";
+                        string IdUserLDAP = "";
+                        string sTipoID = "";
+                        using (EmpleadoBD bdEmpleado = new EmpleadoBD(Motor))
+                        {
+                            IdUserLDAP = bdEmpleado.IdUsuarioLDAP(Convert.ToDecimal(sCodEmpleado));
+                            sTipoID = bdEmpleado.TipoDocEmpleado(Convert.ToDecimal(sCodEmpleado));
+                        }
+
+                        using (CargarUsuarioLdapPrc prcCargaLdap = new CargarUsuarioLdapPrc(Motor))
+                        {
+                            userName = prcCargaLdap.ActualizaUsuarioLDAP(
+                                IdUserLDAP,
+                                DBNull.Value,
+                                DBNull.Value,
+                                DBNull.Value,
+                                sTipoID,
+                                (decimal)OpcionesUSRLDAP.Inactivo);
+                        }
+                    }
+
+                }
+
 
                 if (sCodCausaRetiro == "Traslado a Secretaria" && sRetiroFecha != "" && sNoConfirmado != Constantes.C_NO)
                 {

@@ -583,7 +583,7 @@ namespace EvbeLio.PP.Web
                     )
                         throw new System.ApplicationException("Las fechas se cruzan con vinculación anterior.");
                 }
-                else if (chkContinuidad.Checked)
+                if (chkContinuidad.Checked)
                 {
                     if (this.txtContinuidadFecha.Text == "")
                         throw new System.ApplicationException("El campo Continuidad Fecha es obligatorio");
@@ -1841,31 +1841,6 @@ namespace EvbeLio.PP.Web
                     Motor.Seguridad.PermisoEmpleado(decimal.Parse(this.txtCodEmpleado.Text));
                     using (EvbeLio.PP.BD.VinculacionBD oVinc = new EvbeLio.PP.BD.VinculacionBD(Motor))
                     {
-                        // Verifica si el campo CausaRetiro ha sido seleccionado
-                        if(ddlCodCausaRetiro.SelectedItem.Value != "")
-                        {
-                            oSeguridad = new HG.BD.SeguridadBD(Motor);
-                            string aciva = oSeguridad.LeerConfiguracionSeguridad(C_ACTIVACION_LDAP, "N");
-                            if(aciva.Equals("S"))
-                            {
-                                /*USUARIO LDAP*/
-                                #region
-                                string errUsuLdap = "";
-                                string usu_ldap = "";
-                                string tipdoc = "";
-                                using (EmpleadoBD bd = new EmpleadoBD(Motor))
-                                {
-                                    usu_ldap = bd.IdUsuarioLDAP(decimal.Parse(this.txtCodEmpleado.Text));
-                                    tipdoc = bd.TipoDocEmpleado(decimal.Parse(this.txtCodEmpleado.Text));
-                                }
-                                using (CargarUsuarioLdapPrc bd = new CargarUsuarioLdapPrc(Motor))
-                                {
-                                    errUsuLdap = bd.ActualizaUsuarioLDAP(usu_ldap, DBNull.Value, DBNull.Value, DBNull.Value, tipdoc, 3);
-                                }
-                                #endregion
-                            }
-                        }
-
                         using (EvbeLio.PP.Proceso.VinculacionPrc oVinculacion = new VinculacionPrc(Motor))
                         {
                             decimal CodOrigen;
@@ -1953,6 +1928,7 @@ namespace EvbeLio.PP.Web
                                             }
                                         }
                                     }
+                                    ActualizarUsuarioLdapRetiro();
                                     this.Session["CodEmpleado"] = txtCodEmpleado.Text;
                                     this.Session["NumVinculacion"] = CodVinculacion;
                                     this.Session["FechaIngresoEmpresa"] = txtFechaIngresoEmpresa.Text;
@@ -2077,6 +2053,7 @@ namespace EvbeLio.PP.Web
                                                     oVinc.EnviarCorreoRetSit(txtCodEmpleado.Text, DateTime.Parse(txtRetiroFecha.Text));
                                                 }
                                             }
+                                            ActualizarUsuarioLdapRetiro();
                                             this.Session["ValidaRetiroSituacion"] = null;
                                             base.RedireccionDesdeCRUD();
                                         }
@@ -2096,6 +2073,7 @@ namespace EvbeLio.PP.Web
                                                 }
                                             }
                                         }
+                                        ActualizarUsuarioLdapRetiro();
                                         this.Session["ValidaRetiroSituacion"] = null;
                                         base.RedireccionDesdeCRUD();
                                     }
@@ -2164,6 +2142,34 @@ namespace EvbeLio.PP.Web
         protected void txtNombramientoNumero_TextChanged(object sender, EventArgs e)
         {
 
+        }
+
+        private void ActualizarUsuarioLdapRetiro()
+        {
+            // Verifica si el campo CausaRetiro ha sido seleccionado
+            if (ddlCodCausaRetiro.SelectedItem.Value != "")
+            {
+                oSeguridad = new HG.BD.SeguridadBD(Motor);
+                string aciva = oSeguridad.LeerConfiguracionSeguridad(C_ACTIVACION_LDAP, "N");
+                if (aciva.Equals("S"))
+                {
+                    /*USUARIO LDAP*/
+                    #region
+                    string errUsuLdap = "";
+                    string usu_ldap = "";
+                    string tipdoc = "";
+                    using (EmpleadoBD bd = new EmpleadoBD(Motor))
+                    {
+                        usu_ldap = bd.IdUsuarioLDAP(decimal.Parse(this.txtCodEmpleado.Text));
+                        tipdoc = bd.TipoDocEmpleado(decimal.Parse(this.txtCodEmpleado.Text));
+                    }
+                    using (CargarUsuarioLdapPrc bd = new CargarUsuarioLdapPrc(Motor))
+                    {
+                        errUsuLdap = bd.ActualizaUsuarioLDAP(usu_ldap, DBNull.Value, DBNull.Value, DBNull.Value, tipdoc, 3);
+                    }
+                    #endregion
+                }
+            }
         }
 
         public override void Configuracion()
