@@ -68,7 +68,7 @@ namespace EVROLIN.HG.Comun
 
     public string ObtenerGruposUsuario()
     {
-        DirectorySearcher search = new DirectorySearcher(_path);
+        DirectorySearcher search = new DirectorySearcher(new DirectoryEntry(_path));
         search.Filter = "(cn=" + EscaparFiltroLDAP(_filterAttribute) + ")";
         search.PropertiesToLoad.Add("memberOf");
         StringBuilder groupNames = new StringBuilder();
