@@ -382,22 +382,23 @@ namespace EVROLIN.HG.Comun
             int EndYear = OnDate.Year;
             double Year, Month, Day;
 
-            if (EndMonth >= StartMonth)
+            bool CumplioMes = EndMonth > StartMonth || (EndMonth == StartMonth && OnDate.Day >= DOB.Day);
+            if (CumplioMes)
                 Year = (double)(EndYear - StartYear);
             else
                 Year = (double)(EndYear - StartYear - 1);
 
-            if (EndMonth >= StartMonth)
-                Month = (double)(EndMonth - StartMonth);
-            else if (OnDate.Day > DOB.Day)
-                Month = (double)(12 - StartMonth + EndMonth - 1);
+            if (CumplioMes)
+                Month = (double)(EndMonth - StartMonth - ((OnDate.Day < DOB.Day) ? 1 : 0));
+            else if (OnDate.Day >= DOB.Day)
+                Month = (double)(12 - StartMonth + EndMonth);
             else
-                Month = (double)(12 - StartMonth + EndMonth - 2);
+                Month = (double)(12 - StartMonth + EndMonth - 1);
 
-            if (EndMonth == StartMonth || OnDate.Day == DOB.Day)
+            if (OnDate.Day == DOB.Day)
                 Day = 0.0;
             else if (OnDate.Day > DOB.Day)
-                Day = (double)(DateTime.DaysInMonth(OnDate.Year, OnDate.Month) - DOB.Day);
+                Day = (double)(OnDate.Day - DOB.Day);
             else
                 Day = (double)(DateTime.DaysInMonth(OnDate.AddMonths(-1).Year, OnDate.AddMonths(-1).Month) - DOB.Day + OnDate.Day);
 
@@ -473,7 +474,7 @@ namespace EVROLIN.HG.Comun
                     }
 
                     fechaConvertida = ParseFecha(fecha);
-                    return fechaConvertida.ToString();
+                    return fechaConvertida.ToString(formatofecha);
                 }
                 catch (FormatException)
                 {
