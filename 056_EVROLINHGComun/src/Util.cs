@@ -29,7 +29,7 @@ namespace EVROLIN.HG.Comun
         public static decimal Redondeo(decimal Valor, int Metodo, decimal Dec)
         {
             // Dec is the rounding step. Below 1, only the fractional part is rounded in steps of
-            // Dec, and the nearest integer is added back. Example, Metodo 2 with Valor 12.37 and
+            // Dec, and the integer part is added back. Example, Metodo 2 with Valor 12.37 and
             // Dec 0.05: 0.37 / 0.05 = 7.4, rounded up to 8, times 0.05 is 0.40, so the result is
             // 12.40. With Dec 100 and Metodo 1, 1234 becomes 1200.
             long Int = 0;
@@ -37,7 +37,7 @@ namespace EVROLIN.HG.Comun
 
             if (Dec < 1)
             {
-                Int = System.Convert.ToInt64(Valor);
+                Int = (Int64)Valor;
                 Valor = Valor - Int;
             }
 
@@ -51,9 +51,9 @@ namespace EVROLIN.HG.Comun
             if (Metodo == 1)
                 Valor = (Int64)Valor;
             else if (Metodo == 2)
-                Valor = (Int64)Valor + (((Int64)Valor != Valor) ? 1 : 0);
+                Valor = decimal.Ceiling(Valor);
             else if (Metodo == 3)
-                Valor = System.Convert.ToInt64(Valor - 0.1M) + System.Convert.ToInt64(Valor - System.Convert.ToInt64(Valor - 0.1M));
+                Valor = decimal.Round(Valor, MidpointRounding.AwayFromZero);
             else if (Metodo == 4)
             {
                 Valor = Valor * Dec;
