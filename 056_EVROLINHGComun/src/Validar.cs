@@ -351,7 +351,6 @@ namespace EVROLIN.HG.Comun
 								Validado = DateTime.ParseExact(Valor, formatoValor, null);
 							}
 
-							Validado = EVROLIN.HG.Comun.Fecha.ParseFecha(Valor);
 							break;
 						case "Object":
 							Validado = Valor;
