@@ -208,9 +208,9 @@ namespace EVROLIN.HG.Web
                             // Equal start and end dates are allowed.
                             if (dt1 <= dt2)
                             {
-                                // -1 and +1 are appended to the SQL date expressions, so the
-                                // BETWEEN reaches past both entered dates.
-                                aux1 = " (aud.FECHA between " + Motor.Sql.Fecha(tbx_fini.Text) + "-1 and " + Motor.Sql.Fecha(tbx_ffin.Text) + "+1)";
+                                // +1 is appended to the end date expression, so the
+                                // BETWEEN reaches past the entered end date.
+                                aux1 = " (aud.FECHA between " + Motor.Sql.Fecha(tbx_fini.Text) + " and " + Motor.Sql.Fecha(tbx_ffin.Text) + "+1)";
                                 error = false;
                             }
                             else
