@@ -693,7 +693,7 @@ namespace EVROLIN.HG.Web
         public void ConstruirRejilla()
         {
             if (!string.IsNullOrWhiteSpace(FiltroSqlFrom))
-                CargarDatosFrom(FiltroSqlFrom);
+                CargarDatosFrom(FiltroSqlFrom, IdControlManual);
             else
                 if (EsFiltroSqlCommand)
                 {
@@ -886,7 +886,7 @@ namespace EVROLIN.HG.Web
         {
             FiltroPaginaActual = gvFiltro.PageIndex = e.NewPageIndex;
             if (EsFiltroSqlFrom)
-                CargarDatosFrom(FiltroSqlFrom);
+                CargarDatosFrom(FiltroSqlFrom, IdControlManual);
             else
                 if (EsFiltroSqlCommand)
                 {
@@ -915,7 +915,7 @@ namespace EVROLIN.HG.Web
             }
 
             if (EsFiltroSqlFrom)
-                CargarDatosFrom(FiltroSqlFrom);
+                CargarDatosFrom(FiltroSqlFrom, IdControlManual);
             else
                 if (EsFiltroSqlCommand)
             {
@@ -1049,7 +1049,7 @@ namespace EVROLIN.HG.Web
                         {
                             if (gvFiltro.DataSource is DataTable && (gvFiltro.DataSource as DataTable).Columns[Campo].DataType == typeof(DateTime))
                             {
-                                object Fecha = (gvFiltro.DataSource as DataTable).Rows[e.Row.RowIndex][Campo];
+                                object Fecha = (gvFiltro.DataSource as DataTable).Rows[e.Row.DataItemIndex][Campo];
                                 if (Fecha != null && Fecha != DBNull.Value && !string.IsNullOrWhiteSpace(Fecha.ToString()))
                                 {
                                     if (ManejarFormatoFechaHora)
@@ -1070,7 +1070,7 @@ namespace EVROLIN.HG.Web
                     {
                         if (gvFiltro.DataSource is DataTable && (gvFiltro.DataSource as DataTable).Columns[i].DataType == typeof(DateTime))
                         {
-                            object Fecha = (gvFiltro.DataSource as DataTable).Rows[e.Row.RowIndex][i];
+                            object Fecha = (gvFiltro.DataSource as DataTable).Rows[e.Row.DataItemIndex][i];
                             if (Fecha != null && Fecha != DBNull.Value && !string.IsNullOrWhiteSpace(Fecha.ToString()))
                             {
                                 if (ManejarFormatoFechaHora)
@@ -1318,7 +1318,7 @@ namespace EVROLIN.HG.Web
             if (EsBusquedaHabilitada)
             {
                 if (EsFiltroSqlFrom)
-                    CargarDatosFrom(FiltroSqlFrom);
+                    CargarDatosFrom(FiltroSqlFrom, IdControlManual);
                 else
                     if (EsFiltroSqlCommand)
                 {
