@@ -228,6 +228,8 @@ namespace EVROLIN.HG.Web
         private void CargaCampos()
         {
             pnlCampos.Controls.Clear();
+            if (string.IsNullOrEmpty(sDocXML))
+                return;
             string sNombreCampo, sParametroTipo;
             System.Xml.XmlDocument objXML = new System.Xml.XmlDocument();
             objXML.LoadXml(sDocXML);
