@@ -99,7 +99,7 @@ namespace EVROLIN.HG.Web.HtmlHelper
                 int FinPaginacion;
 
                 // When every page fits, the whole range is shown. Otherwise the end is at least
-                // page 11. For example, 30 pages with 10 shown: Pagina 3 ends at 11 and Pagina 8
+                // page PaginasMostrar + 1. For example, 30 pages with 10 shown: Pagina 3 ends at 11 and Pagina 8
                 // ends at 13.
                 if (PaginasMostrar >= CantidadPaginas)
                 {
@@ -107,7 +107,7 @@ namespace EVROLIN.HG.Web.HtmlHelper
                     PaginasMostrar = FinPaginacion;
                 }
                 else
-                    FinPaginacion = Pagina + Convert.ToInt32(decimal.Truncate(decimal.Divide(PaginasMostrar, 2)) + 1) < 11 ? 11 : Pagina + Convert.ToInt32(decimal.Truncate(decimal.Divide(PaginasMostrar, 2)));
+                    FinPaginacion = Pagina + Convert.ToInt32(decimal.Truncate(decimal.Divide(PaginasMostrar, 2)) + 1) < PaginasMostrar + 1 ? PaginasMostrar + 1 : Pagina + Convert.ToInt32(decimal.Truncate(decimal.Divide(PaginasMostrar, 2)));
 
                 int Fin = FinPaginacion;
                 // A window past the last page is shifted left. For example, with 30 pages, 10
