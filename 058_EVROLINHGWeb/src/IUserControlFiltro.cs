@@ -122,10 +122,10 @@ namespace EVROLIN.HG.Web
         {
             if (IdControl.ToUpper().EndsWith("FLTUC"))
                 return IdControl.Substring(3, IdControl.Length - 8);
+            else if (IdControl.ToUpper().EndsWith("FLUC"))
+                return IdControl.Substring(3, IdControl.Length - 7);
             else if (IdControl.ToUpper().EndsWith("UC"))
                 return IdControl.Substring(3, IdControl.Length - 5);
-            else if (IdControl.ToUpper().EndsWith("FLUC"))
-                return IdControl.Substring(3, IdControl.Length - 9);
 
             // No known suffix gives an empty form name.
             return string.Empty;
