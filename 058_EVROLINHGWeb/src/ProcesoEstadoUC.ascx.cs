@@ -97,9 +97,9 @@ namespace EVROLIN.HG.Web
             Button btnDescargar = (Button)e.Row.Cells[1].FindControl("btnDescargar");
             if (btnEnviar == null)
                 return;
-            if (e.Row.Cells[5].Text.ToUpper() == "MSGET")
+            if (e.Row.Cells[6].Text.ToUpper() == "MSGET")
                 boolBotonEnviar=true;
-            if (boolBotonEnviar && e.Row.Cells[6].Text.ToUpper() == "T" )
+            if (boolBotonEnviar && e.Row.Cells[7].Text.ToUpper() == "T" )
             {
                 e.Row.Cells[0].Enabled = false;
             }
@@ -119,7 +119,7 @@ namespace EVROLIN.HG.Web
         protected void btnEnviar_Click(object sender, EventArgs e)
         {
 
-            string codProceso=((GridViewRow)((Button)sender).Parent.Parent).Cells[1].Text;
+            string codProceso=((GridViewRow)((Button)sender).Parent.Parent).Cells[2].Text;
             long numProceso = Convert.ToInt64(codProceso);
             this.prcProcesoEstado.EstadoSetReenvio(numProceso, "I", "Reenvio manual en proceso...", 0);
 
