@@ -188,7 +188,7 @@ namespace EVROLIN.HG.Web
             string Codigo = Encabezado() +
                         "function ConfirmarImportar()\r\n" +
                         "{\r\n" +
-                        "  if (confirm('!Va iniciar el proceso de cargue de archivos planos. El tiempo de procesamiento puede variar según de la cantidad de registros del archivo! \n ¡Desea Continuar!')==true)\r\n" +
+                        "  if (confirm('!Va iniciar el proceso de cargue de archivos planos. El tiempo de procesamiento puede variar según de la cantidad de registros del archivo! \\n ¡Desea Continuar!')==true)\r\n" +
                         "    return (true);\r\n" +
                         "  else\r\n" +
                         "    return (false);\r\n" +
