@@ -58,6 +58,10 @@ namespace EvbeLio.CL.Web
                 ddlProcesoLiquidacion.DataTextField = lsAnticipo.DataTextField;
                 ddlProcesoLiquidacion.DataValueField = lsAnticipo.DataValueField;
                 ddlProcesoLiquidacion.DataBind();
+                if (!string.IsNullOrWhiteSpace(ddlProcesoLiquidacion.SelectedValue))
+                {
+                    Session["BorrarCodNomina"] = ddlProcesoLiquidacion.SelectedValue;
+                }
             }
         }
 
