@@ -175,6 +175,7 @@ namespace EvbeLio.CL.Web
 
         private void txtCodigo_TextChanged(object sender, System.EventArgs e)
         {
+            txtDescripcion.Text = "";
             using (ClasesGeneralesBD clsBD = new ClasesGeneralesBD(Motor))
             {
                 #region Modulo RRHH
