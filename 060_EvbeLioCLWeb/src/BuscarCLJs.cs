@@ -196,7 +196,9 @@ function AsignarBuscar(ObjCodigo,ObjDescripcion,ValorCodigo,ValorDescripcion)
             sCondicion += Condicion;
 
             if (!string.IsNullOrEmpty(estado))
-                sCondicion += "PL." + "Estado='" + estado.Replace("'", "''") + "'";
+                sCondicion += (string.IsNullOrEmpty(sCondicion) ? "" : " and ") + "PL." + "Estado='" + estado.Replace("'", "''") + "'";
+            if (string.IsNullOrEmpty(sCondicion))
+                sCondicion = "1=1";
 
             // When false, only payroll runs with no detail tied to a process where EsManual='S'
             // are kept. When true, only runs with at least one such detail are kept.
