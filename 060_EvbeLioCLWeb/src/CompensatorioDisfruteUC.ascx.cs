@@ -178,7 +178,7 @@ namespace EvbeLio.CL.Web
                     // type and act fields, and these are the only fields CargarDatos leaves
                     // editable.
                     if (sModo == "I") dt.Insertar(decimal.Parse(ddlVinculacion.SelectedValue), ddlTipoDisfrute.SelectedValue, DateTime.Parse(txtFechaLiquidacion.Text), decimal.Parse(txtHoras.Text), oActoAdministrativo, oFechaActoAdministrativo, oNumeroActoAdministrativo);
-                    else if (sModo == "U") dt.Actualizar(decimal.Parse(ddlVinculacion.SelectedValue), decimal.Parse(txtSecuencia.Text), ddlTipoDisfrute.SelectedValue, oActoAdministrativo, oFechaActoAdministrativo, oNumeroActoAdministrativo);
+                    else if (sModo == "U") dt.Actualizar(decimal.Parse(hdNumVinculacion.Value), decimal.Parse(txtSecuencia.Text), ddlTipoDisfrute.SelectedValue, oActoAdministrativo, oFechaActoAdministrativo, oNumeroActoAdministrativo);
                     else throw new ApplicationException("Modo invalido. Consulte con su proveedor");
 
                     // Reached only when the save did not throw. A failed save keeps the user on

@@ -132,8 +132,9 @@ namespace EvbeLio.CL.Web
 
         #region EVENTOS CONTROLES
         /// <summary>
-        /// In update mode the key comes from the disabled list and box filled by CargarDatos. Any
-        /// mode other than "I" or "U" is refused with a message.
+        /// In update mode the employment comes from the key kept in hdNumVinculacion, not from the
+        /// list, whose first item may be another employment of the same employee. Any mode other
+        /// than "I" or "U" is refused with a message.
         /// </summary>
         private void btnAceptar_Click(object sender, System.EventArgs e)
         {
@@ -148,7 +149,7 @@ namespace EvbeLio.CL.Web
                     if (sModo == "I")
                         LcCompensatorio.Insertar(decimal.Parse(ddlVinculacion.SelectedValue), decimal.Parse(txtCodCompensatorioProceso.Text), decimal.Parse(txtHoras.Text));
                     else if (sModo == "U")
-                        LcCompensatorio.Actualizar(decimal.Parse(ddlVinculacion.SelectedValue), decimal.Parse(txtCodCompensatorioProceso.Text), decimal.Parse(txtHoras.Text));
+                        LcCompensatorio.Actualizar(decimal.Parse(hdNumVinculacion.Value), decimal.Parse(txtCodCompensatorioProceso.Text), decimal.Parse(txtHoras.Text));
                     else
                         throw new ApplicationException("Modo invalido. Consulte con su proveedor");
 
