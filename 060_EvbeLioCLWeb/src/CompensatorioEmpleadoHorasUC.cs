@@ -266,6 +266,7 @@ namespace EvbeLio.CL.Web
                 else
                 {
                     txtEmpleado.Text = LsEmpleado;
+                    btnAceptar.Enabled = true;
                     if (VinculacionActiva(decimal.Parse(this.txtCodVinculacion.Text)) == false)
                     {
                         btnAceptar.Enabled = false;
