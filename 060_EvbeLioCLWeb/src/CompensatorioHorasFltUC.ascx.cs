@@ -212,7 +212,18 @@ namespace EvbeLio.CL.Web
                 paCargoGrado.Visible = false;
                 paVinculacion.Visible = true;
             }
-            CargarDataGrid();
+            try
+            {
+                CargarDataGrid();
+            }
+            catch (ApplicationException ex)
+            {
+                lblMensajes.Text = EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "CompensatorioHorasFltUC");
+            }
+            catch (Exception ex)
+            {
+                lblMensajes.Text = EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "CompensatorioHorasFltUC");
+            }
         }
         
         /// <summary>
