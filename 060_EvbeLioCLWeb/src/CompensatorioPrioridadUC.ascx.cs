@@ -178,6 +178,13 @@ namespace EvbeLio.CL.Web
                 if (txtCodConcepto.Text == "")
                     throw new ApplicationException("Debe definir un concepto");
 
+                if (sModo == "I")
+                {
+                    ValidaConcepto();
+                    if (lblMensajes.Text != "")
+                        return;
+                }
+
                 try
                 {
                     int n = int.Parse(txtPrioridad.Text);
