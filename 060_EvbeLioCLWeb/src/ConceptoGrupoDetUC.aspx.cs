@@ -81,7 +81,10 @@ namespace EvbeLio.CL.Web
         /// </summary>
         private void btnAceptar_Click(object sender, EventArgs e)
         {
+            lblMensajes.Text = string.Empty;
             BorraConceptoGrupoDet();
+            if (!string.IsNullOrEmpty(lblMensajes.Text))
+                return;
             try
             {
                 using (EvbeLio.CL.BD.ConceptoGrupoDetBD sConceptoGrupo = new EvbeLio.CL.BD.ConceptoGrupoDetBD(Motor))
