@@ -585,6 +585,8 @@ namespace EvbeLio.CL.Web
                         sMensaje = "El Tipo Fondo no es válido";
                     else if (txtCodConceptoBase.Text != "" && ps.ValidaConcepto(txtCodConceptoBase.Text) == "")
                         sMensaje = "El Concepto Base no existe";
+                    else if (txtCodTercero.Text != "" && !HG.Comun.Validar.EsNumero(txtCodTercero.Text))
+                        sMensaje = "El Código del Tercero no es válido";
                     else if (txtCodTercero.Text != "" && ps.ValidaTercero(decimal.Parse(txtCodTercero.Text)) == "")
                         sMensaje = "El Tercero no existe";
                     else if (txtCodUnidadNovedad.Text != "" && ps.ValidaUnidadNovedad(txtCodUnidadNovedad.Text) == "")
@@ -604,7 +606,7 @@ namespace EvbeLio.CL.Web
                         oTercero = DBNull.Value;
 
                     Object oCodTercero;
-                    if (txtCodTercero.Text != "")
+                    if (txtCodTercero.Text != "" && HG.Comun.Validar.EsNumero(txtCodTercero.Text))
                         oCodTercero = decimal.Parse(txtCodTercero.Text);
                     else
                         oCodTercero = DBNull.Value;
