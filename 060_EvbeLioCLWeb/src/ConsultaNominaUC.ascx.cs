@@ -703,7 +703,9 @@ namespace EvbeLio.CL.Web
         private void btnCodEmpleado_Click(object sender, EventArgs e)
         {
             // Uses a link list that carries state, rather than the plain list used when the code
-            // text changes. txtCodEmpleado must hold a number.
+            // text changes. A code that is not a number loads no links.
+            if (!Validar.EsNumero(txtCodEmpleado.Text))
+                return;
             VinculacionesEstadoLsSel lsVinculacionEstado = new VinculacionesEstadoLsSel(Motor, false, long.Parse(txtCodEmpleado.Text));
             lsVinculacionEstado.CargarDatos();
             ddlVinculacion.DataSource = lsVinculacionEstado.DataSource;
@@ -1008,7 +1010,7 @@ namespace EvbeLio.CL.Web
                         pnlEncargo.Visible = true;
                         pnlDependenciaCentroCostoEncargo.Visible = true;
                         if (!drDatosNomina.IsDependenciaEncargoNull()) lblDependenciaEncargo.Text = drDatosNomina.DependenciaEncargo ?? "";
-                        if (!drDatosNomina.IsDependenciaEncargoNull()) lblCentroCostoEncargo.Text = drDatosNomina.CentroCostoEncargo ?? "";
+                        if (!drDatosNomina.IsCentroCostoEncargoNull()) lblCentroCostoEncargo.Text = drDatosNomina.CentroCostoEncargo ?? "";
                     }
 
                 if (Campos.Contains(14))
@@ -1201,7 +1203,7 @@ namespace EvbeLio.CL.Web
                             // the next-to-last item has an empty second cell ("&nbsp;" is what the
                             // grid renders for an empty value). Items holds only the current page,
                             // so this needs at least two items on the page being rendered.
-                            if (ddlTipoConcepto.SelectedValue.ToString() == "I,D" && dgConsultaNomina.Items[gridLength - 2].Cells[1].Text == "&nbsp;")
+                            if (ddlTipoConcepto.SelectedValue.ToString() == "I,D" && gridLength >= 2 && dgConsultaNomina.Items[gridLength - 2].Cells[1].Text == "&nbsp;")
                             {
                                 switch (ddlAgrupacion.SelectedValue.ToString())
                                 {
