@@ -309,12 +309,12 @@ namespace EvbeLio.CL.Web.Controllers
                     var lista = prc.ConsultarObservacionLista(codEntidad, codAsignado);
                     var nuevaLista = lista.Select(x => new { Codigo = x.CODASIGNADOOBSERVACION, Descripcion = x.OBSERVACION }).ToList();
 
-                    return this.Json(new { Resultado = 1, Lista = nuevaLista }, JsonRequestBehavior.DenyGet);
+                    return this.Json(new { Resultado = 1, Lista = nuevaLista }, JsonRequestBehavior.AllowGet);
                 }
             }
             catch (Exception excepcion)
             {
-                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.DenyGet);
+                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -389,12 +389,12 @@ namespace EvbeLio.CL.Web.Controllers
                     var lista = prc.ConsultarDocumentoLista(codEntidad, codAsignado);
                     var nuevaLista = lista.Select(x => new { Codigo = x.CODASIGNADODOCUMENTO, Descripcion = x.NOMBREORIGINAL, Usuario = x.USUARIO }).ToList();
 
-                    return this.Json(new { Resultado = 1, Lista = nuevaLista }, JsonRequestBehavior.DenyGet);
+                    return this.Json(new { Resultado = 1, Lista = nuevaLista }, JsonRequestBehavior.AllowGet);
                 }
             }
             catch (Exception excepcion)
             {
-                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.DenyGet);
+                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -461,12 +461,12 @@ namespace EvbeLio.CL.Web.Controllers
                                                                                     Valor = x.TIPOVALOR == "F" ? x.VALOR.ToString("N"):x.VALOR.ToString("0.00")+"%"
                                                                                 }).ToList();
 
-                    return this.Json(new { Resultado = 1, Lista = nuevaLista }, JsonRequestBehavior.DenyGet);
+                    return this.Json(new { Resultado = 1, Lista = nuevaLista }, JsonRequestBehavior.AllowGet);
                 }
             }
             catch (Exception excepcion)
             {
-                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.DenyGet);
+                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -478,12 +478,12 @@ namespace EvbeLio.CL.Web.Controllers
                 using (InteresesCesantiasPrc prc = new InteresesCesantiasPrc(Motor))
                 {
                     prc.EliminarNovedad(codAsignadoNovedad);
-                    return this.Json(new { Resultado = 1 }, JsonRequestBehavior.DenyGet);
+                    return this.Json(new { Resultado = 1 }, JsonRequestBehavior.AllowGet);
                 }
             }
             catch (Exception excepcion)
             {
-                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.DenyGet);
+                return this.Json(new { Resultado = 0, Mensaje = excepcion.Message }, JsonRequestBehavior.AllowGet);
             }
         }
     }
