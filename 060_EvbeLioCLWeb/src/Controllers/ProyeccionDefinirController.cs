@@ -266,6 +266,8 @@ namespace EvbeLio.CL.Web.Controllers
         /// </summary>
         /// <param name="Modelo">Modelo del proyeccion proceso</param>
         /// <returns>Vista - Resultado</returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Eliminar(ProyeccionProceso_MCL Modelo)
         {
             var EsFiltro = string.Compare(Request.QueryString["HGA"], "C", true) == 0;
