@@ -221,6 +221,7 @@ namespace EvbeLio.CL.Web.Controllers
         /// <param name="DetOrigen">El codigo del origen (cuando la opcion viene de otro formulario)</param>
         /// <returns>Vista - Resultado</returns>
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Editar(ProyeccionProceso_MCL Modelo, decimal DetOrigen = 0)
         {
             String ExceptionGeneral = String.Empty;

@@ -160,6 +160,7 @@ namespace EvbeLio.CL.Web.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Editar(VacacionesInterrumpidas_MCL Modelo, decimal DetOrigen = 0)
         {
             ActionResult rsl;
