@@ -214,7 +214,7 @@ namespace EvbeLio.CL.Web
                 int CodPlanillaTipo = int.Parse(ddlCodTipoPlanilla.SelectedValue);
                 int CodTipo = int.Parse(ddlCodTipo.SelectedValue);
 
-                if (ddlCodTipoPlanilla.SelectedValue != "1")
+                if (ddlCodTipoPlanilla.SelectedValue != "1" && ddlCodTipoPlanilla.SelectedValue != "4")
                     lsPeriodoFormulario = txtPeriodoFormulario.Text.Substring(0, 6);
                 else
                     lsPeriodoFormulario = lsPeriodo;
