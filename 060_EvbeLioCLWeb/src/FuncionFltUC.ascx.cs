@@ -147,11 +147,14 @@ namespace EvbeLio.CL.Web
                 Button btnEliminar = (Button)e.Row.FindControl(FiltroEstandarUC1.FiltroBotonEliminarID);
                 Button btnConsultar = (Button)e.Row.FindControl(FiltroEstandarUC1.FiltroBotonConsultarID);
 
-                // Rows whose reserved EDITABLE cell is exactly "N" get the view button disabled.
-                // The delete button is left as it is.
+                // Rows whose reserved EDITABLE cell is exactly "N" get the view and delete buttons
+                // disabled.
                 int iPosCampo = FiltroEstandarUC1.ObtenerPosicionCamposReservados("EDITABLE");
                 if (e.Row.Cells[iPosCampo].Text == "N")
+                {
                     btnConsultar.Enabled = false;
+                    btnEliminar.Enabled = false;
+                }
             }
         }
         #endregion
