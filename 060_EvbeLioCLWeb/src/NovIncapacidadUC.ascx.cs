@@ -417,7 +417,8 @@ hdEstado.Value = Page.Request.Params["Estado"];
                         // viewed but not saved.
                         using (UtilCLBD oUtilHGBD = new UtilCLBD(Motor))
                         {
-                            if (!oUtilHGBD.VinculacionActiva(Decimal.Parse(ddlVinculacion.SelectedValue)))
+                            if (Validar.EsNumero(ddlVinculacion.SelectedValue)
+                                && !oUtilHGBD.VinculacionActiva(Decimal.Parse(ddlVinculacion.SelectedValue)))
                                 btnAceptar.Enabled = false;
                         }
 

@@ -1107,9 +1107,13 @@ namespace EvbeLio.CL.Web
                     !hdSecuenciaNovOcasional.Value.Equals(string.Empty, StringComparison.OrdinalIgnoreCase) &&
                     !hdEstado.Value.Equals(string.Empty, StringComparison.OrdinalIgnoreCase))
                 {
+                    // The historic check reads the stored state, not the one the request carried.
+                    string sEstado;
+                    using (NovOcasionalBD ctBD = new NovOcasionalBD(Motor))
+                        sEstado = ctBD.Estado(decimal.Parse(hdNumVinculacion.Value), hdCodConcepto.Value, decimal.Parse(hdSecuenciaNovOcasional.Value));
                     using (NovOcasionalPrc ctPrc = new NovOcasionalPrc(Motor))
                     {
-                        if (hdEstado.Value == "H")
+                        if (sEstado == "H")
                             lblMensajes.Text = "No se puede borrar la novedad. Novedad con Estado Historico";
                         else if (ctPrc.ExisteLiquidacion(decimal.Parse(hdNumVinculacion.Value)))
                             lblMensajes.Text = "La novedad esta en un proceso de reliquidación no se puede eliminar.";

@@ -1025,9 +1025,13 @@ namespace EvbeLio.CL.Web
                     && !hdSecuenciaNovPeriodica.Value.Equals(string.Empty, StringComparison.OrdinalIgnoreCase)
                     && !hdEstado.Value.Equals(string.Empty, StringComparison.OrdinalIgnoreCase))
                 {
+                    // The historic check reads the stored state, not the one the request carried.
+                    string sEstado;
+                    using (NovPeriodicaBD vNovPeriodicaBD = new NovPeriodicaBD(Motor))
+                        sEstado = vNovPeriodicaBD.Estado(decimal.Parse(hdNumVinculacion.Value), hdCodConcepto.Value, decimal.Parse(hdSecuenciaNovPeriodica.Value));
                     using (NovPeriodicaPrc vNovPeriodicaPrc = new NovPeriodicaPrc(Motor))
                     {
-                        if (hdEstado.Value == "H")
+                        if (sEstado == "H")
                             lblMensajes.Text = "No se puede borrar la novedad. Novedad con Estado Historico";
                         else if (vNovPeriodicaPrc.validarLiquidacionHistoriConfirmado(decimal.Parse(hdNumVinculacion.Value), hdCodConcepto.Value, decimal.Parse(hdSecuenciaNovPeriodica.Value)))
                             lblMensajes.Text = "No se puede eliminar la novedad, ya tiene registros de liquidación históricos confirmados";
