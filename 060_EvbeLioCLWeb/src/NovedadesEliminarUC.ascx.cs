@@ -114,13 +114,15 @@ namespace EvbeLio.CL.Web
 				catch (ApplicationException eUs)	
 				{
                     lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, eUs, "CL", "NovedadesEliminarUC");
+                    return;
 				}
 				catch (Exception eEx)
 				{
                     lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, eEx, "CL", "NovedadesEliminarUC");
+                    return;
 				}
-                // The redirect is outside the try, so it runs after a successful delete and after
-                // a caught error alike.
+                // The redirect runs only after a successful delete; a caught error returns first
+                // so its message stays shown.
                 RedireccionDesdeCRUD(null, null, "S", "D");
 			}
 		}
