@@ -64,9 +64,6 @@ namespace EvbeLio.CL.Web
             sModo = Page.Request.Params["Modo"];
             Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
 
-            if (ddlCodProceso.SelectedItem.Value != "1")
-                btnCodConceptoGrupo.Attributes.Add("onclick", BuscarCLJs.BuscarConceptoGrupoConPostBackIl("CodProceso=" + ddlCodProceso.SelectedItem.Value, txtCodConceptoGrupo.ClientID, txtConceptoGrupo.ClientID));
-
             if (!Page.IsPostBack)
             {
                 //Cargar la lista de valores
@@ -80,7 +77,6 @@ namespace EvbeLio.CL.Web
                 ddlCodFrecuencia.DataBind();
 
                 txtCodNomina.Text = Page.Request.Params["CodNomina"].ToString();
-                AnalizaProceso();
                 using (ProcesoLiquidacionBD oProcesoLiquidacionBD = new ProcesoLiquidacionBD(Motor))
                 {
 
@@ -107,6 +103,7 @@ namespace EvbeLio.CL.Web
                         ddlCodProceso.DataBind();
                     }
                 }
+                AnalizaProceso();
 
                 if (sModo == "U")
                 {
@@ -118,6 +115,11 @@ namespace EvbeLio.CL.Web
                     CargarDatos(hdCodNomina.Value.ToString(), decimal.Parse(hdCodProcesoLiquidacionDet.Value.ToString()));
                 }
             }
+
+            // Runs after the process list is bound on the first load, so the lookup works from the
+            // first page on.
+            if (ddlCodProceso.SelectedItem != null && ddlCodProceso.SelectedItem.Value != "1")
+                btnCodConceptoGrupo.Attributes.Add("onclick", BuscarCLJs.BuscarConceptoGrupoConPostBackIl("CodProceso=" + ddlCodProceso.SelectedItem.Value, txtCodConceptoGrupo.ClientID, txtConceptoGrupo.ClientID));
         }
 
         protected override void OnInit(EventArgs e)
