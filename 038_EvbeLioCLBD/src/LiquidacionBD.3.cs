@@ -202,7 +202,7 @@ namespace EvbeLio.CL.BD
         public string CodNominaOtroProceso(decimal NumVinculacion, enumProcesoL CodProceso, DateTime FechaIni)
         {
 
-            Motor.ValorParam(dcSelCodNominaOtroProceso, "NumVinculacion", dNumVinculacion);
+            Motor.ValorParam(dcSelCodNominaOtroProceso, "NumVinculacion", NumVinculacion);
             Motor.ValorParam(dcSelCodNominaOtroProceso, "CodProceso", (int)CodProceso);
             Motor.ValorParam(dcSelCodNominaOtroProceso, "FechaIni", FechaIni);
             // "" is passed to LeerEscalar as the fallback, and the result is cast to string.
@@ -212,7 +212,7 @@ namespace EvbeLio.CL.BD
         public string CodNominaOtroProcesoLiqdef(decimal NumVinculacion, enumProcesoL CodProceso, DateTime FechaIni)
         {
 
-            Motor.ValorParam(dcSelCodNominaOtroProcesoLiqDef, "NumVinculacion", dNumVinculacion);
+            Motor.ValorParam(dcSelCodNominaOtroProcesoLiqDef, "NumVinculacion", NumVinculacion);
             Motor.ValorParam(dcSelCodNominaOtroProcesoLiqDef, "CodProceso", (int)CodProceso);
             Motor.ValorParam(dcSelCodNominaOtroProcesoLiqDef, "FechaIni", FechaIni);
             return (string)Motor.LeerEscalar(dcSelCodNominaOtroProcesoLiqDef, "");
@@ -221,7 +221,7 @@ namespace EvbeLio.CL.BD
         public string CodNominaOtroProcesoPen(decimal NumVinculacion, enumProcesoL CodProceso, DateTime FechaIni)
         {
 
-            Motor.ValorParam(dcSelCodNominaOtroProcesoPen, "NumVinculacion", dNumVinculacion);
+            Motor.ValorParam(dcSelCodNominaOtroProcesoPen, "NumVinculacion", NumVinculacion);
             Motor.ValorParam(dcSelCodNominaOtroProcesoPen, "CodProceso", (int)CodProceso);
             Motor.ValorParam(dcSelCodNominaOtroProcesoPen, "FechaIni", FechaIni);
             return (string)Motor.LeerEscalar(dcSelCodNominaOtroProcesoPen, "");

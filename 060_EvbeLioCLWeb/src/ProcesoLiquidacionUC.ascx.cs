@@ -339,6 +339,18 @@ namespace EvbeLio.CL.Web
                                         // starting value for the next.
                                         dtFechaIni = DateTime.MinValue;
                                         dtFechaFin = DateTime.MinValue;
+                                        // Every vinculación is checked against other processes
+                                        // before any state is changed.
+                                        foreach (System.Data.DataRow drPrevio in borradorLiq.dtVinculaciones.Rows)
+                                        {
+                                            decimal decNumVinculacionPrevio = Convert.ToDecimal(drPrevio[0]);
+                                            dbConfirmacionNomina.InfoLiqBaseFechas(decNumVinculacionPrevio, hdCodNomina.Value, ref dtFechaIni, ref dtFechaFin);
+                                            string sCodNominaPrevio = dbLiq.CodNominaOtroProceso(decNumVinculacionPrevio, (enumProcesoL)oCodProceso, dtFechaIni);
+                                            if (sCodNominaPrevio != "")
+                                                throw new ApplicationException("Ya existe otro proceso de liquidacion en CodNomina = " + sCodNominaPrevio);
+                                        }
+                                        dtFechaIni = DateTime.MinValue;
+                                        dtFechaFin = DateTime.MinValue;
                                         foreach (System.Data.DataRow dr in borradorLiq.dtVinculaciones.Rows)
                                         {
                                             decimal sNumVinculacion = Convert.ToDecimal(dr[0]);
