@@ -513,8 +513,8 @@ namespace EvbeLio.CL.Web
                             Motor.BeginTransaction();
                             // Update mode reads PROCESO and NUMVINCULACION from the query string,
                             // so both must still be present on this postback. The observation
-                            // update keys on the selected vinculación instead.
-                            myVacacionesTomadas2Prc.ActualizarObservacion(Decimal.Parse(ddlVinculacion.SelectedValue), Page.Request["PROCESO"].ToString(), Observacion);
+                            // update keys on the same vinculación.
+                            myVacacionesTomadas2Prc.ActualizarObservacion(Decimal.Parse(Page.Request["NUMVINCULACION"]), Page.Request["PROCESO"].ToString(), Observacion);
                             myVacacionesTomadas2Prc.EjecutarActualizacionEspecifica(Convert.ToDecimal(Page.Request["NUMVINCULACION"]),
                                 Convert.ToDecimal(Page.Request["PROCESO"]), vCodActoAdministrativo, vActoAdministrativoFecha, vActoAdministrativoNumero);
 
@@ -523,7 +523,7 @@ namespace EvbeLio.CL.Web
                             // decides between keeping and removing it.
                             if (chkEsReliq.Checked) myVacacionesTomadas2Prc.InsertarNovedadReliq(new CLModelo.NovReliquidacion_MCL()
                             {
-                                NUMVINCULACION = decimal.Parse(ddlVinculacion.SelectedItem.Value),
+                                NUMVINCULACION = decimal.Parse(Page.Request["NUMVINCULACION"]),
                                 FECHAINI = DateTime.Parse(txtFechaIni.Text),
                                 FECHAFIN = DateTime.Parse(txtFechaLiquidacion.Text),
                                 FECHALIQUIDACION = DateTime.Parse(txtFechaLiquidacion.Text)
@@ -531,7 +531,7 @@ namespace EvbeLio.CL.Web
                             else
                                 myVacacionesTomadas2Prc.BorrarNovReliquidacion(new CLModelo.NovReliquidacion_MCL()
                                 {
-                                    NUMVINCULACION = decimal.Parse(ddlVinculacion.SelectedItem.Value),
+                                    NUMVINCULACION = decimal.Parse(Page.Request["NUMVINCULACION"]),
                                     FECHAINI = Convert.ToDateTime(txtFechaLiquidacion.Text)
                                 });
 
@@ -1084,9 +1084,9 @@ namespace EvbeLio.CL.Web
             txtFechaFin.Text = "";
             txtFechaLiquidacion.Text = "";
             txtFechaRetorno.Text = "";
-            CargarVacacionesDerecho();
             try
             {
+                CargarVacacionesDerecho();
                 using (PPBD.VinculacionDetBD myVinculacionDetBD = new PPBD.VinculacionDetBD(Motor))
                 {
                     Object vSituacionLaboral = myVinculacionDetBD.CodSituacionLaboral(Convert.ToDecimal(ddlVinculacion.SelectedValue),
