@@ -221,6 +221,7 @@ namespace EvbeLio.CL.Web
                     // An empty result means the employee was not found.
                     if (Valida != "")
                     {
+                        txtEmpleado.Text = Valida;
                         VinculacionesLsSel2 vLs = new VinculacionesLsSel2(Motor, false, Int64.Parse(txtCodEmpleado.Text));
                         vLs.CargarDatos();
                         ddlVinculacion.DataSource = vLs.DataSource;
