@@ -49,7 +49,7 @@ namespace EvbeLio.CL.Web
         protected System.Web.UI.WebControls.Button btnCodEmpleado;
         protected System.Web.UI.WebControls.TextBox txtCodEmpleado;
         protected System.Web.UI.WebControls.TextBox txtEmpleado;
-        private int iCodCalendario;
+        private int iCodCalendario = 1;
        
 
 
@@ -301,7 +301,7 @@ namespace EvbeLio.CL.Web
                             }
                             else if (sModo == "U")
                                 da.Actualizar(decimal.Parse(ddlVinculacion.SelectedItem.Value),
-                                            decimal.Parse(txtProceso.Text),
+                                            (dDetOrigen = decimal.Parse(txtProceso.Text)),
                                             ddlEstado.SelectedItem.Value,
                                             Fecha.ParseFecha(txtFechaLiquidacion.Text),
                                             Fecha.ParseFecha(txtFechaIni.Text),
@@ -336,10 +336,11 @@ namespace EvbeLio.CL.Web
                                     tiniciodis = (TextBox)dgVacaciones.Items[i].FindControl("txtIniDis");
                                     tfindis = (TextBox)dgVacaciones.Items[i].FindControl("txtFinDis");
 
-                                    // A detail is skipped only when the box text is exactly "0".
+                                    // A detail is skipped when its box holds "0" or no number,
+                                    // which ValidarDiasVacaciones also counts as 0 days.
                                     // Rest ("T") and paid ("D") details are written independently
                                     // for the same period.
-                                    if (ttiempo.Text != "0")
+                                    if (ttiempo.Text != "0" && Validar.EsNumero(ttiempo.Text))
                                     {
 
                                         sTipo = "T";
@@ -353,7 +354,7 @@ namespace EvbeLio.CL.Web
 
                                     }
 
-                                    if (tdinero.Text != "0")
+                                    if (tdinero.Text != "0" && Validar.EsNumero(tdinero.Text))
                                     {
                                        
                                         // The paid detail starts the day after the rest detail
@@ -451,10 +452,10 @@ namespace EvbeLio.CL.Web
                     if (ch.Checked == true)
                     {
                         t = (TextBox)R.Cells[10].FindControl("txtTiempo");
-                        iDiasDisfrutados = int.Parse(t.Text);
+                        iDiasDisfrutados = Validar.EsNumero(t.Text) ? int.Parse(t.Text) : 0;
 
                         t = (TextBox)R.Cells[10].FindControl("txtDinero");
-                        iDiasDinero = int.Parse(t.Text);
+                        iDiasDinero = Validar.EsNumero(t.Text) ? int.Parse(t.Text) : 0;
 
                         if (iDiasDisfrutados > 0 || iDiasDinero >0)
                         {
