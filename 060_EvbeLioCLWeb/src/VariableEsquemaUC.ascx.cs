@@ -160,7 +160,7 @@ namespace EvbeLio.CL.Web
                         }
                         catch (Exception ex)
                         {
-                            lblMensajes.Text = ex.Message;
+                            sMensaje = ex.Message;
                         }
                     }
                     else if (txtFechaIni.Text != "" && Validar.EsFecha(txtFechaIni.Text)
@@ -180,11 +180,11 @@ namespace EvbeLio.CL.Web
                         }
                         catch (ApplicationException ex)
                         {
-                            lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, ex, "CL", "VariableEsquemaUC");
+                            sMensaje = UtilHGPrc.EventoCatch(Motor, ex, "CL", "VariableEsquemaUC");
                         }
                         catch (Exception ex)
                         {
-                            lblMensajes.Text = UtilHGPrc.EventoCatch(Motor, ex, "CL", "VariableEsquemaUC");
+                            sMensaje = UtilHGPrc.EventoCatch(Motor, ex, "CL", "VariableEsquemaUC");
                         }
                     }
 
