@@ -496,7 +496,11 @@ namespace EvbeLio.Rpt.CL
                     using (this.dcDel)
                     {
                         bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Eliminando retirados por tipo proceso Consolidado");
-                        this.dcDel.CommandText = "Delete from CesantiaDet_TCL Where Estado='2'";
+                        this.dcDel.CommandText = "Delete from CesantiaDet_TCL Where Estado='2'" +
+                            " And CodFondo between " + this.Motor.CrearParam(this.dcDel, "FondoIni", FondoIni) + " And " + this.Motor.CrearParam(this.dcDel, "FondoFin", FondoFin) +
+                            " And TipoProceso= " + this.Motor.CrearParam(this.dcDel, "TipoProceso", TipoProceso) +
+                            " And CodNomina= " + this.Motor.CrearParam(this.dcDel, "Liquidacion", Liquidacion) +
+                            " And Procedencias= " + this.Motor.CrearParam(this.dcDel, "Procedencias", Procedencias);
                         this.Motor.EjecutarNoQuery(dcDel);
                     }
                 }
