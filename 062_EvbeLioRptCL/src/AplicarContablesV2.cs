@@ -516,9 +516,9 @@ namespace EvbeLio.Rpt.CL
 
                                     // Runs over the candidate rows returned for this line and sets
                                     // sCuenta from their CODCUENTA.
+                                    sCuenta = "";
                                     foreach (DataRow row in ds.Tables["CuentaConcepto"].Rows)
                                     {
-                                        sCuenta = "";
                                         if (ds.Tables["CuentaConcepto"].Rows.Count == 1)
                                         {
                                             sCuenta = row["CODCUENTA"].ToString();
@@ -528,6 +528,7 @@ namespace EvbeLio.Rpt.CL
                                             if (row["CODCENTROCOSTO"].ToString() == row["CENTROCOSTOREAL"].ToString())
                                             {
                                                 sCuenta = row["CODCUENTA"].ToString();
+                                                break;
                                             }
                                             else if (ds.Tables["CuentaConcepto"].Rows.Count > 1)
                                             {
@@ -769,9 +770,9 @@ namespace EvbeLio.Rpt.CL
 
                                     // Runs over the credit candidates and sets sCuentac from their
                                     // CODCUENTA, following the debit rule.
+                                    sCuentac = "";
                                     foreach (DataRow row in ds.Tables["CuentaConceptoCredito"].Rows)
                                     {
-                                        sCuentac = "";
                                         if (ds.Tables["CuentaConceptoCredito"].Rows.Count == 1)
                                         {
                                             sCuentac = row["CODCUENTA"].ToString();
@@ -781,6 +782,7 @@ namespace EvbeLio.Rpt.CL
                                             if (row["CODCENTROCOSTO"].ToString() == row["CENTROCOSTOREAL"].ToString())
                                             {
                                                 sCuentac = row["CODCUENTA"].ToString();
+                                                break;
                                             }
                                             else if (ds.Tables["CuentaConceptoCredito"].Rows.Count > 1)
                                             {
