@@ -474,7 +474,7 @@ namespace EvbeLio.Rpt.CL
                                                                FROM Terceros_TCL t 
                                                               WHERE t.CodTercero=l.CodTercero ))
                                                               AND L.numvinculacion=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "NumVinculacion") + " AND L.vinculaciondet=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "VinculacionDet") + "         " +
-                                            "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "CodConcepto") + " " +
+                                            "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "CodConcepto") + " AND l.tipoconcepto=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "TipoConcepto") + " " +
                                             "AND L.CODNOMINA = " + Motor.Sql.Cadena(CodNomina.ToString()) + " " +
                                             @"and Exists (Select 'X' 
                                                           from ProcesoLiquidacion_TCL Lb 
@@ -503,6 +503,7 @@ namespace EvbeLio.Rpt.CL
                                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "NumVinculacion", NumVinculacion);
                                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "VinculacionDet", VinculacionDet);
                                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "CodConcepto", CodConcepto);
+                                    Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "TipoConcepto", TipoConcepto);
                                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "CodEsquemaGrupo", CodEsquemaGrupo);
                                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "CodGrupoProcedencia", CodGrupoCla);
 
@@ -730,7 +731,7 @@ namespace EvbeLio.Rpt.CL
                                                                FROM Terceros_TCL t 
                                                               WHERE t.CodTercero=l.CodTercero ))
                                                               AND L.numvinculacion=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "NumVinculacion") + " AND L.vinculaciondet=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "VinculacionDet") + "         " +
-                                            "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "CodConcepto") + " " +
+                                            "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "CodConcepto") + " AND l.tipoconcepto=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "TipoConcepto") + " " +
                                             "AND L.CODNOMINA=" + Motor.Sql.Cadena(CodNomina.ToString()) + " " +
                                             @"and Exists (Select 'X' 
                                                           from ProcesoLiquidacion_TCL Lb 
@@ -759,6 +760,7 @@ namespace EvbeLio.Rpt.CL
                                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "NumVinculacion", NumVinculacion);
                                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "VinculacionDet", VinculacionDet);
                                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "CodConcepto", CodConcepto);
+                                    Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "TipoConcepto", TipoConcepto);
                                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "CodEsquemaGrupo", CodEsquemaGrupo);
                                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "CodGrupoProcedencia", CodGrupoCla);
                                     // Same reuse rule as the debit table: "CuentaConceptoCredito"

@@ -456,6 +456,7 @@ namespace EvbeLio.Rpt.CL
                             else if (dr2["CODCENTROCOSTO"].ToString() == dr2["CENTROCOSTOREAL"].ToString())
                             {
                                 sCuenta = dr2["CODCUENTA"].ToString();
+                                break;
                             }
                             else if (dti.Rows.Count > 1)
                             {
@@ -556,6 +557,7 @@ namespace EvbeLio.Rpt.CL
                             else if (dr2["CODCENTROCOSTO"].ToString() == dr2["CENTROCOSTOREAL"].ToString())
                             {
                                 sCuentac = dr2["CODCUENTA"].ToString();
+                                break;
                             }
                             else if (dti.Rows.Count > 1)
                             {
@@ -709,7 +711,7 @@ namespace EvbeLio.Rpt.CL
                         "AND (Cta.CODTERCERO = L.CODTERCERO or Cta.CODTERCERO is null) "+
                         " AND (Cta.EsPublica IS NULL OR Cta.EsPublica=( SELECT t.Publica "+
                         " FROM Terceros_TCL t WHERE t.CodTercero=l.CodTercero )) AND L.numvinculacion=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "NumVinculacion") + " AND L.vinculaciondet=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "VinculacionDet") + " " +
-                        "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "CodConcepto") + " AND L.CODNOMINA = " + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "CodNomina") +
+                        "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "CodConcepto") + " AND l.tipoconcepto=" + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "TipoConcepto") + " AND L.CODNOMINA = " + Motor.CrearParam(dcUpdLiqDebito2CuentaConcepto, "CodNomina") +
                         " and Exists (Select 'X' from ProcesoLiquidacion_TCL Lb where Lb.CodNomina=l.CodNomina and Lb.Estado='P' "+
                         "and Lb.CodNomina=" + Motor.NombreParam("CodNomina") + ") "+
                         " and Exists( Select 'X' From EsquemaGrupoDet_TCL DGE, GrupoProcedenciaDet_TCL DGP "+
@@ -730,6 +732,7 @@ namespace EvbeLio.Rpt.CL
                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "NumVinculacion", numvinculacion);
                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "VinculacionDet", vinculaciondet);
                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "CodConcepto", Convert.ToString(codconcepto));
+                    Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "TipoConcepto", Convert.ToString(tipoconcepto));
                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "CodNomina", codnomina.ToString());
                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "CodEsquemaGrupo", codesquema);
                     Motor.ValorParam(dcUpdLiqDebito2CuentaConcepto, "CodGrupoProcedencia", codprocedencia);
@@ -833,7 +836,7 @@ namespace EvbeLio.Rpt.CL
                         "AND (Cta.CODTERCERO = L.CODTERCERO or Cta.CODTERCERO is null) "+
                         " AND (Cta.EsPublica IS NULL OR Cta.EsPublica=( SELECT t.Publica "+
                         " FROM Terceros_TCL t WHERE t.CodTercero=l.CodTercero )) AND L.numvinculacion=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "NumVinculacion") + " AND L.vinculaciondet=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "VinculacionDet") + " " +
-                        "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "CodConcepto") + " AND L.CODNOMINA=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "CodNomina") +
+                        "AND l.codconcepto=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "CodConcepto") + " AND l.tipoconcepto=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "TipoConcepto") + " AND L.CODNOMINA=" + Motor.CrearParam(dcUpdLiqCredito2CuentaConcepto, "CodNomina") +
                         " and Exists (Select 'X' from ProcesoLiquidacion_TCL Lb where Lb.CodNomina=l.CodNomina and Lb.Estado='P' " +
                         "and Lb.CodNomina="+Motor.NombreParam("CodNomina")+") "+
                         "and Exists( Select 'X' From EsquemaGrupoDet_TCL DGE, GrupoProcedenciaDet_TCL DGP "+
@@ -853,6 +856,7 @@ namespace EvbeLio.Rpt.CL
                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "NumVinculacion", numvinculacionc);
                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "VinculacionDet", vinculaciondetc);
                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "CodConcepto", Convert.ToString(codconceptoc));
+                    Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "TipoConcepto", Convert.ToString(tipoconceptoc));
                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "CodNomina", codnominac.ToString());
                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "CodEsquemaGrupo", codesquema);
                     Motor.ValorParam(dcUpdLiqCredito2CuentaConcepto, "CodGrupoProcedencia", codprocedencia);
