@@ -86,7 +86,7 @@ namespace EvbeLio.Rpt.CL
                             " And vd.VinculacionDet=l.VinculacionDet " +
                             " And ce.CodCargoEmpresa=Case When vd.CodEncargo is null Then vd.CodCargoEmpresa Else vd.CodEncargo End " +
                             " And c.CodCargo=ce.CodCargo " +
-                            " And c.CodCargoTipo=dbo.AliasNumero_FRTH('CODUNIDADPRESUPUESTO',p.CodUnidad) " +
+                            " And c.CodCargoTipo=AliasNumero_FRTH('CODUNIDADPRESUPUESTO',p.CodUnidad) " +
                             " And vd.CodArea=p.CodArea " +
                             " ) And (p.esPublica is NULL Or p.esPublica = ( " +
                             " Select t.Publica From Terceros_TCL t where t.CodTercero=l.CodTercero)) " +
@@ -108,7 +108,7 @@ namespace EvbeLio.Rpt.CL
                             " And vd.VinculacionDet=l.VinculacionDet " +
                             " And ce.CodCargoEmpresa = Case When vd.CodEncargo is null Then vd.CodCargoEmpresa Else vd.CodEncargo End " +
                             " And c.CodCargo = ce.CodCargo" +
-                            " And c.CodCargoTipo = dbo.AliasNumero_FRTH('CODUNIDADPRESUPUESTO',p.CodUnidad) " +
+                            " And c.CodCargoTipo = AliasNumero_FRTH('CODUNIDADPRESUPUESTO',p.CodUnidad) " +
                             " And vd.CodArea = p.CodArea" +
                             " ) And (p.esPublica is NULL Or p.esPublica = ( Select t.Publica From Terceros_TCL t where t.CodTercero = l.CodTercero))) ";
                         dcUpdPresupTc1.CommandTimeout = 3000;
