@@ -393,7 +393,7 @@ namespace EvbeLio.Rpt.PP
             }
             finally
             {
-                if (this.cnBD.State == ConnectionState.Open)
+                if (this.cnBD != null && this.cnBD.State == ConnectionState.Open)
                     this.cnBD.Close();
             }
         }

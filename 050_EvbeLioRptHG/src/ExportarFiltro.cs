@@ -102,7 +102,7 @@ namespace EvbeLio.Rpt.HG
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -855,7 +855,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // Runs on success and on failure, so the connection is left closed after Ejecutar
                 // returns.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

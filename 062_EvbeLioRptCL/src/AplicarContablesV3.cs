@@ -586,7 +586,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // Both connections are closed whatever the outcome, including after an error
                 // partway through a pass.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
                 if (cnBD2.State == ConnectionState.Open) cnBD2.Close();
             }
         }//fin ejecutar

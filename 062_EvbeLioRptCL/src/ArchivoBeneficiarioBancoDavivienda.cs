@@ -244,7 +244,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (this.cnBD.State == ConnectionState.Open)
+                if (this.cnBD != null && this.cnBD.State == ConnectionState.Open)
                     this.cnBD.Close();
             }
         }

@@ -212,7 +212,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (this.cnBD.State == ConnectionState.Open)
+                if (this.cnBD != null && this.cnBD.State == ConnectionState.Open)
                     this.cnBD.Close();
             }
         }

@@ -329,7 +329,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 //Cierra la conexión.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }
@@ -659,7 +659,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 //Cierra la conexión.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

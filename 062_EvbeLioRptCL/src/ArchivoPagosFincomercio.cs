@@ -174,7 +174,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // Runs on success and on error, so the connection is not left open after a failed
                 // step.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
         /// <summary>

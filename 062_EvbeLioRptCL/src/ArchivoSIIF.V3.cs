@@ -411,7 +411,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 // Both connections are closed whether generation succeeded or failed.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
                 if (cnBD2.State == ConnectionState.Open) cnBD2.Close();
             }
         }

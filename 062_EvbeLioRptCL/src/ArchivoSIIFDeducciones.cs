@@ -258,7 +258,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 // Runs after the using block and closes the connection only if it is still open.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 

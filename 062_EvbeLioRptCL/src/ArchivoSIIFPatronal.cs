@@ -440,7 +440,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 // Con todo finalizado, cierra la conexion con BD
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 

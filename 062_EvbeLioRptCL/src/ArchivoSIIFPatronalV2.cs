@@ -482,7 +482,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // cnBD is the connection from the using block, or the constructor's one if the
                 // failure came before it was replaced.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -323,7 +323,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // This runs after the using block has already disposed the connection, so it only
                 // acts if it is still open.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

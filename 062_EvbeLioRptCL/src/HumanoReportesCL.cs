@@ -348,7 +348,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }
@@ -494,7 +494,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

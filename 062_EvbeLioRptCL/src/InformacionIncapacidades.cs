@@ -267,7 +267,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 // The connection is closed here on both the success and the error paths.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
 

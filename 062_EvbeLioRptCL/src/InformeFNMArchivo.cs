@@ -184,7 +184,7 @@ SELECT
             // The full exception text is stored as the request's status message.
             bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
          }
-         finally { if (cnBD.State == System.Data.ConnectionState.Open) cnBD.Close(); }
+         finally { if (cnBD != null && cnBD.State == System.Data.ConnectionState.Open) cnBD.Close(); }
         }
 
         /// <summary>
@@ -480,7 +480,7 @@ vd.Basico,
                 UtilHG.EventoCatch(ex);
                 bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
-            finally { if (cnBD.State == System.Data.ConnectionState.Open) cnBD.Close(); }
+            finally { if (cnBD != null && cnBD.State == System.Data.ConnectionState.Open) cnBD.Close(); }
         }
 
         /// <summary>

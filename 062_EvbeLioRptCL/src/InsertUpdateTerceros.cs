@@ -1125,7 +1125,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // Closes the connection held in cnBD if it is still open. The using above disposes
                 // it as well.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -335,7 +335,7 @@ namespace EvbeLio.Rpt.CL {
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -361,7 +361,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 // Runs after the using block has already disposed the connection.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 

@@ -941,7 +941,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // This runs after a failure too, so the connection is closed even when a section
                 // throws.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 

@@ -503,7 +503,7 @@ Motor.NombreParam("FechaMovimiento"), Motor.NombreParam("FechaMovimiento"), Moto
             finally
             {
                 /* Se valida que la conexión se encuentre abierta, en caso de estarlo, se procede a cerrarla */
-                if (cnBD.State == System.Data.ConnectionState.Open)
+                if (cnBD != null && cnBD.State == System.Data.ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -48,7 +48,7 @@ namespace EvbeLio.Rpt.CL
 			}
 			finally
 			{
-				if (cnBD.State == ConnectionState.Open)
+				if (cnBD != null && cnBD.State == ConnectionState.Open)
 					cnBD.Close();
 			}
 		}
@@ -88,7 +88,7 @@ namespace EvbeLio.Rpt.CL
 			}
 			finally
 			{
-				if (cnBD.State == ConnectionState.Open)
+				if (cnBD != null && cnBD.State == ConnectionState.Open)
 					cnBD.Close();
 			}
 		}

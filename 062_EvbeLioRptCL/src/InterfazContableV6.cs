@@ -835,7 +835,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 // Closes cnBD whether or not the deletes succeeded.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }
@@ -1089,7 +1089,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -556,7 +556,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 //Cerrando la conexion
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -163,7 +163,7 @@ namespace EvbeLio.Rpt.CL
       }
       finally
       {
-        if (this.cnBD.State == System.Data.ConnectionState.Open)
+        if (this.cnBD != null && this.cnBD.State == System.Data.ConnectionState.Open)
           this.cnBD.Close();
       }
     }

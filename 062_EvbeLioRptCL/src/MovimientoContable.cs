@@ -154,7 +154,7 @@ namespace EvbeLio.Rpt.CL
                 bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, eReporteInfor.ToString());
             }
             finally {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

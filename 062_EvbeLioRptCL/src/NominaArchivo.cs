@@ -274,7 +274,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
                 if (cnBD2.State == ConnectionState.Open) cnBD2.Close();
             }
         }

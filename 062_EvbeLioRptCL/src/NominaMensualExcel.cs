@@ -1128,7 +1128,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // Runs after the catch as well, so the connection field is closed on both success
                 // and error.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                 {
                     cnBD.Close();
                 }

@@ -355,7 +355,7 @@ namespace EvbeLio.Rpt.CL
                 UtilHG.EventoCatch(ex);
                 bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
             }
-            finally { if (cnBD.State == ConnectionState.Open) cnBD.Close(); }
+            finally { if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close(); }
         }
 
         /// <summary>

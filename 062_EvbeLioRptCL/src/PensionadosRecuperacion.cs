@@ -448,7 +448,7 @@ namespace EvbeLio.Rpt.CL {
             {
                 // The header and data commands both run on this one connection, which is closed
                 // here whether or not an error occurred.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 

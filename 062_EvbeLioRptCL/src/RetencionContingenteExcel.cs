@@ -265,7 +265,7 @@ namespace EvbeLio.Rpt.CL {
 				bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
 			}//CATCH
 			finally {
-				if (this.cnBD.State == ConnectionState.Open)
+				if (this.cnBD != null && this.cnBD.State == ConnectionState.Open)
 					this.cnBD.Close();
 			}
 		}

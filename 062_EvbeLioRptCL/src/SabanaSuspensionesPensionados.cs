@@ -640,7 +640,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // Closes the connection only if it is still open. On the normal path the using
                 // block has already disposed it.
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }

@@ -326,7 +326,7 @@ namespace EvbeLio.Rpt.CL
             } //Catch Principal
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
 

@@ -206,7 +206,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // The connection is closed only if it is still open, whether the run ended
                 // normally or through the catch.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 

@@ -257,7 +257,7 @@ namespace EvbeLio.Rpt.CL
             finally
             {
                 // Closes the connection only if it is still open after success or failure.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 
