@@ -226,7 +226,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (this.cnBD.State == ConnectionState.Open)
+                if (this.cnBD != null && this.cnBD.State == ConnectionState.Open)
                     this.cnBD.Close();
             }
         }
