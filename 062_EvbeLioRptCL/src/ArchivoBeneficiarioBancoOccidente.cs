@@ -206,9 +206,9 @@ namespace EvbeLio.Rpt.CL
                                         break;
                                 }
                                 sbFila.Append(Funcion.LPad(drCuerpo.GetValue(6).ToString(), 2, '0'));
-                                // An empty CODSUPERBANCARIA is written as the literal 23.
+                                // An empty CODSUPERBANCARIA is written as 23, zero-padded to four.
                                 if (string.Equals(drCuerpo.GetValue(7).ToString(), ""))
-                                    sbFila.Append( 23 );
+                                    sbFila.Append(Funcion.LPad("23", 4, '0'));
                                 else
                                     sbFila.Append(Funcion.LPad(drCuerpo.GetValue(7).ToString(), 4, '0'));
                                 sbFila.Append(Funcion.LPad(drCuerpo.GetValue(8).ToString(), 17, '0'));
