@@ -49,6 +49,7 @@ namespace EvbeLio.Rpt.CL
             // Counts detail lines only; it drives both the progress messages and the trailer
             // total.
             decimal iNumRegistros = default(decimal);
+            decimal iNumEncabezados = 0;
             // Header and trailer lines pass this value to EscribirLinea and store what it returns.
             // Detail lines pass false and 0 instead.
             long lFilaEscrita = 0;
@@ -88,6 +89,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             while (drCab.Read())
                             {
+                                iNumEncabezados++;
                                 sbFila.Clear();
 
                                 // Widths sum to 168 characters when each value fits its field:
@@ -238,11 +240,11 @@ namespace EvbeLio.Rpt.CL
                     }
 
                     // The trailer is built after the reader closes, when iNumRegistros is final.
-                    // Its count adds 2 for the header and trailer lines, so 3 details give
-                    // 000000000000005.
+                    // Its count adds the header lines written and the trailer, so one header and
+                    // 3 details give 000000000000005.
                     sbFila.Clear();
                     sbFila.Append("99");
-                    sbFila.Append(Funcion.LPad((iNumRegistros + 2).ToString(), 15, '0'));
+                    sbFila.Append(Funcion.LPad((iNumRegistros + iNumEncabezados + 1).ToString(), 15, '0'));
                     sbFila.Append(Funcion.LPad("", 69, ' '));
 
                     if (bCterEspeciales)
@@ -252,7 +254,7 @@ namespace EvbeLio.Rpt.CL
 
                     // Must run after the trailer is written, because it uses the same padded
                     // total, which is known only once every detail line has been read.
-                    prcHerramientas.SobreEscribir(1, Funcion.LPad((iNumRegistros + 2).ToString(), 15, '0'));
+                    prcHerramientas.SobreEscribir(1, Funcion.LPad((iNumRegistros + iNumEncabezados + 1).ToString(), 15, '0'));
 
                     this.bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();

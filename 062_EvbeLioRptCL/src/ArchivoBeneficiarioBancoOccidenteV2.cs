@@ -49,6 +49,7 @@ namespace EvbeLio.Rpt.CL
             string sNombreGenerador = "ArchivoBeneficiarioBancoOccidente";
             decimal contador;
             contador = 0;
+            decimal contadorEncabezado = 0;
             string NumeroCuenta = "";
             string sFecha;
             const string sFormatoDiaMesAgno = "yyyyMMdd";
@@ -83,9 +84,10 @@ namespace EvbeLio.Rpt.CL
                         using (IDataReader drEncabezado = cmdEncabezado.ExecuteReader())
                         {
                             // One header is written per matching company bank row. With no row
-                            // there is no header, although the trailer still counts one.
+                            // there is no header, and the trailer counts the headers written.
                             while (drEncabezado.Read())
                             {
+                                contadorEncabezado++;
                                 sbDetalle.Clear();
                                 sbDetalle.Append("01");
                                 sbDetalle.Append(DateTime.Now.ToString("yyyyMMdd"));
@@ -178,9 +180,9 @@ namespace EvbeLio.Rpt.CL
 
                     sbDetalle.Clear();
                     sbDetalle.Append("99");
-                    // The +2 counts one header and the trailer. With 120 details this gives
-                    // "00122" and then "00120".
-                    sbDetalle.Append(Funcion.LPad((contador + 2).ToString(), 5, '0'));
+                    // The total counts the headers written and the trailer. With one header and
+                    // 120 details this gives "00122" and then "00120".
+                    sbDetalle.Append(Funcion.LPad((contador + contadorEncabezado + 1).ToString(), 5, '0'));
                     sbDetalle.Append(Funcion.LPad(contador.ToString(), 5, '0'));
                     sbDetalle.Append(Funcion.LPad("", 5, '0'));
                     // Eighteen padded zeros plus "00" make a 20-character zero field.

@@ -68,6 +68,7 @@ namespace EvbeLio.Rpt.CL
             string sTipoArchivo = "ArchivoBeneficiarioBancoOccidente";
 
             decimal iRegistros = 0;
+            decimal iEncabezados = 0;
 
             #endregion
             try
@@ -114,6 +115,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             while (dr.Read())
                             {
+                                iEncabezados++;
                                 sbRegistro.Clear();
                                 // Record type 1 becomes "01". The widths in this company line add
                                 // up to 168 characters.
@@ -293,10 +295,10 @@ namespace EvbeLio.Rpt.CL
                     #region SQL TRAILER
                     sbRegistro.Clear();
                     sbRegistro.Append("99");
-                    // The total line count is employee lines plus 2, for the company line and this
-                    // trailer. With 40 employees the field reads "000000000000042". The count
-                    // assumes exactly one company line.
-                    sbRegistro.Append(Funcion.LPad((iRegistros + 2).ToString(), 15, '0'));
+                    // The total line count is employee lines plus the company lines written and
+                    // this trailer. With one company line and 40 employees the field reads
+                    // "000000000000042".
+                    sbRegistro.Append(Funcion.LPad((iRegistros + iEncabezados + 1).ToString(), 15, '0'));
                     sbRegistro.Append(Funcion.LPad("", 69, ' '));
                     #endregion
                     if (bCterEspeciales)
@@ -304,7 +306,7 @@ namespace EvbeLio.Rpt.CL
                     iCantidadFilas = prcHerramientas.EscribirLinea(sbRegistro, true, true, iCantidadFilas);
                     // Passes the same 15-digit total as the trailer, with 1 as first argument. It
                     // runs after every line is written, since only then is the total known.
-                    prcHerramientas.SobreEscribir(1, Funcion.LPad((iRegistros + 2).ToString(), 15, '0'));
+                    prcHerramientas.SobreEscribir(1, Funcion.LPad((iRegistros + iEncabezados + 1).ToString(), 15, '0'));
 
                     // Order matters. Generation is ended before the file is stored, and Finalizado
                     // is set only after the insert. A failure while storing therefore leaves the
@@ -450,6 +452,7 @@ namespace EvbeLio.Rpt.CL
             string sTipoArchivo = "ArchivoBeneficiarioBancoOccidente";
 
             decimal iRegistros = 0;
+            decimal iEncabezados = 0;
             string sNumProveedor = "";
             string sFecha;
             string sPatronFecha = "yyyyMMdd";
@@ -497,6 +500,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             while (dr.Read())
                             {
+                                iEncabezados++;
                                 sbRegistro.Clear();
                                 sbRegistro.Append("01");
                                 // Header date and time come from the application clock, while the
@@ -619,10 +623,10 @@ namespace EvbeLio.Rpt.CL
                     #region SQL TRAILER
                     sbRegistro.Clear();
                     sbRegistro.Append("99");
-                    // The first count is all lines, details plus header and trailer. The second is
-                    // details only. With 1234 details they read "01236" and "01234". The total
-                    // assumes one header line.
-                    sbRegistro.Append(Funcion.LPad((iRegistros + 2).ToString(), 5, '0'));
+                    // The first count is all lines, details plus the header lines written and the
+                    // trailer. The second is details only. With one header and 1234 details they
+                    // read "01236" and "01234".
+                    sbRegistro.Append(Funcion.LPad((iRegistros + iEncabezados + 1).ToString(), 5, '0'));
                     sbRegistro.Append(Funcion.LPad(iRegistros.ToString(), 5, '0'));
                     sbRegistro.Append(Funcion.LPad("", 5, '0'));
 					// INICIO: AJUSTE 2020-AGOSTO-10 SE SACAN LOS SALDOS DEL ARCHIVO YA QUE NO ES NECESARIO SACARLOS DESDE NOMINA
