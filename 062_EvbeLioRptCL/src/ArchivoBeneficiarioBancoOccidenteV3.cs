@@ -258,10 +258,10 @@ namespace EvbeLio.Rpt.CL
                                 }
                                 
                                     sbRegistro.Append(Funcion.LPad(dr.GetValue(6).ToString(), 2, '0'));
-                                    // An empty bank code writes the literal 23, the same value the
-                                    // company query reports as CODIGOBANCO.
+                                    // An empty bank code writes 23 padded to four digits, the same
+                                    // value the company query reports as CODIGOBANCO.
                                     if (dr.GetValue(7).ToString().Equals(""))
-                                    sbRegistro.Append(23);
+                                    sbRegistro.Append(Funcion.LPad("23", 4, '0'));
                                 else
                                     sbRegistro.Append(Funcion.LPad(dr.GetValue(7).ToString(), 4, '0'));
                                 // VALORMAXIMO is configuration 1163, or "1000000000" when that is
