@@ -66,6 +66,26 @@ namespace EvbeLio.Rpt.CL
 
         public void Ejecutar()
         {
+            // A failure marks the request as Error instead of leaving it in Proceso; the EP's
+            // queue only writes the exception to the console.
+            try
+            {
+                this.EjecutarArchivo();
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Error, ex.ToString());
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        private void EjecutarArchivo()
+        {
             string NombreArchivo = "DepuracionRetencionFuente";
             string NombreArchivoAntiguo = "DepuracionRetencionAntiguoFuente";
             string rutaArchivoSalida = "";
