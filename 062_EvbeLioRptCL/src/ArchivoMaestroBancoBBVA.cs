@@ -298,7 +298,18 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     // This mirrors the employee branch but is keyed on the
                                     // guardian's bank code.
-                                    sb.Append(Funcion.LPad(infomaciontutor.Item2, 4, '0'));
+                                    string sSuperBancariaTutor;
+                                    using (IDbConnection cnBanco = this.Motor.CrearConnection())
+                                    {
+                                        using (IDbCommand cmdBanco = this.Motor.CrearCommand(cnBanco))
+                                        {
+                                            cnBanco.Open();
+                                            cmdBanco.CommandText = "select CODSUPERBANCARIA from banco_th where codbanco = " + Motor.CrearParam(cmdBanco, "CodBanco") + " ";
+                                            Motor.ValorParam(cmdBanco, "CodBanco", infomaciontutor.Item2);
+                                            sSuperBancariaTutor = Convert.ToString(cmdBanco.ExecuteScalar());
+                                        }
+                                    }
+                                    sb.Append(Funcion.LPad(sSuperBancariaTutor, 4, '0'));
                                     // informacion bancaria del tutor
                                     sb.Append(sOficina);
                                     sb.Append(Funcion.Decode(infomaciontutor.Item2,
@@ -411,8 +422,8 @@ namespace EvbeLio.Rpt.CL
         /// Returns account, bank code, account type, document number, document type and name from
         /// the guardian record in force on the date. A record counts if it is open-ended and starts
         /// on or before the date, or if the date falls between its start and end. With several
-        /// matches the last row read wins. With none, or on any error, all six values are empty,
-        /// which callers treat as no guardian.
+        /// matches the last row read wins. With none, all six values are empty, which callers
+        /// treat as no guardian. Errors reach the caller.
         /// </summary>
         private Tuple<string, string, string,string, string, string> traerTutor(string codEmpleado, DateTime fecha)
         {
@@ -461,6 +472,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }

@@ -534,8 +534,8 @@ namespace EvbeLio.Rpt.CL
         /// <summary>
         /// Returns the guardian row active on fecha: either open-ended (FECHAFIN null) and started
         /// on or before it, or with fecha inside FECHAINICIO..FECHAFIN inclusive. If several rows
-        /// match, the last one read wins. With no row, or on any exception, all seven strings are
-        /// empty and the caller falls back to employee data.
+        /// match, the last one read wins. With no row all seven strings are empty and the caller
+        /// falls back to employee data; errors reach the caller.
         /// </summary>
         private Tuple<string, string, string, string, string, string, string> traerTutor(string codEmpleado, DateTime fecha)
         {
@@ -586,6 +586,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
                 return Tuple.Create(NumCuenta, CodBanco, CodCuentaTipo, CedulaTutor, codtipodocumento, nombre_tutor, ape_tutor);

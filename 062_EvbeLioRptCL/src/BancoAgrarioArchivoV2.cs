@@ -805,6 +805,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
             var Prueba = new Tuple<string, string, string, string, string, string, string>(NroCuentabansoc, CodBancoTutor, CuentaTutorTipo, CedulaTutor, CodTipoDocumentoTutor, NombreTutor, ApellidoTutor);

@@ -484,8 +484,8 @@ namespace EvbeLio.Rpt.CL
         /// Returns account, bank, account type, document, document type and name for the guardian
         /// record that covers fecha. A record covers fecha when it is open-ended and started on or
         /// before fecha, or when fecha falls between its start and end inclusive. If several
-        /// records match, the last row read wins. Any exception is swallowed, and whatever was read
-        /// so far is returned, otherwise empty strings.
+        /// records match, the last row read wins. With none, empty strings are returned; errors
+        /// reach the caller.
         /// </summary>
         private Tuple<String, String, String, String, String, String> traerTutor(String codEmpleado, DateTime fecha)
         {
@@ -539,6 +539,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
