@@ -142,11 +142,11 @@ namespace EvbeLio.Rpt.CL
 
                                 while (dr.Read())
                                 {
-                                    // The header total truncates the running sum once, while each
-                                    // line truncates its own amount, so the two can differ. For
-                                    // example, 100.60 and 200.60 give lines of 100 and 200 but a
-                                    // header total of 301.
-                                    TotalOperacion = TotalOperacion + decimal.Parse(dr.GetValue(4).ToString());
+                                    // Each amount is truncated before it is added, so the header
+                                    // total matches the sum of the detail lines. For example,
+                                    // 100.60 and 200.60 give lines of 100 and 200 and a header
+                                    // total of 300.
+                                    TotalOperacion = TotalOperacion + Decimal.Truncate(decimal.Parse(dr.GetValue(4).ToString()));
                                     Registro++;
 
                                     Linea.Clear();
@@ -342,9 +342,9 @@ namespace EvbeLio.Rpt.CL
                             {
                                 while (dr.Read())
                                 {
-                                    // The sum is kept at full precision; the header receives
-                                    // Math.Truncate of the total.
-                                    TotalTerceros = TotalTerceros + decimal.Parse(dr.GetValue(7).ToString());
+                                    // Each amount is truncated before it is added, as on its
+                                    // detail line, so the header total matches their sum.
+                                    TotalTerceros = TotalTerceros + Decimal.Truncate(decimal.Parse(dr.GetValue(7).ToString()));
                                     Registro2++;
 
                                     Linea.Remove(0, Linea.Length);
@@ -355,7 +355,7 @@ namespace EvbeLio.Rpt.CL
                                     Linea.Append(Funcion.LPad(dr.GetValue(4).ToString(), 16, '0'));
                                     Linea.Append(Funcion.RPad(dr.GetValue(5).ToString(), 2, '0'));
                                     Linea.Append(Funcion.LPad(dr.GetValue(6).ToString(), 6, '0'));
-                                    Linea.Append(Funcion.LPad(dr.GetValue(7).ToString(), 16, '0') + "00");
+                                    Linea.Append(Funcion.LPad(Decimal.Truncate(Decimal.Parse(dr.GetValue(7).ToString())).ToString(), 16, '0') + "00");
                                     Linea.Append(Funcion.LPad("0", 6, '0'));
                                     Linea.Append("01");
                                     Linea.Append("1");
