@@ -84,7 +84,7 @@ namespace EvbeLio.Rpt.CL
                                           " Emp.Apellido2," +
                                           " Emp.Nombre1," +
                                           " Emp.Nombre2," +
-                                          " AliasNumero_FRTH('BANAGRATIPOCUEN', i.CODCUENTATIPO) AS TipoCuenta," +
+                                          " " + Motor.Sql.Owner() + " AliasNumero_FRTH('BANAGRATIPOCUEN', i.CODCUENTATIPO) AS TipoCuenta," +
                                           " LBa.NumCuenta," +
                                           " Sum(SIE.SumaIngresos)," +
                                           " Sum(SIE.SumaEgresos)," +

@@ -188,7 +188,7 @@ namespace EvbeLio.Rpt.CL
                                          " Emp.Nombre1, " +
                                          " Emp.Nombre2, " +
                                          " '0' AS Filler1, " +
-                                         " AliasNumero_FRTH('BANBOGTIPOCUEN',LBa.Tipocuenta) AS TipoCuenta, " +
+                                         " " + Motor.Sql.Owner() + " AliasNumero_FRTH('BANBOGTIPOCUEN',LBa.Tipocuenta) AS TipoCuenta, " +
                                          " LBa.NumCuenta, " +
                                          " Sum(SIE.SumaIngresos)," +
                                          " Sum(SIE.SumaEgresos), " +
