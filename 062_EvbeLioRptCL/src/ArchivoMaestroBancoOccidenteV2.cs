@@ -51,7 +51,7 @@ namespace EvbeLio.Rpt.CL
             string sNomReporte = "ArchivoMaestroBancoOccidente";
             string sCodConceptoFechas = "yyyyMMdd";
             string sFechaGeneracion, sCodCuenta, sNitEmpresa;
-            decimal lCantRegis=0, dcSumTotalValores=0;
+            decimal lCantRegis=0, dcSumTotalValores=0, lCantEncab=0;
             decimal dcNetoPago = 0, totalValor = 0;
 
             try
@@ -95,6 +95,7 @@ namespace EvbeLio.Rpt.CL
                             // account gives no header.
                             while (drdr.Read())
                             {
+                                lCantEncab = lCantEncab + 1;
                                 sbCadena.Clear();
                                 sbCadena.Append("01");
                                 sbCadena.Append(drdr.GetValue(0).ToString());
@@ -251,10 +252,9 @@ namespace EvbeLio.Rpt.CL
                     // The footer fields other than the counts and the total are zero-filled. The
                     // total uses the same 18 digits plus "00" layout as the detail amounts.
                     sbCadena.Append("99");
-                    // The first count is the detail count plus 2, for one header and this footer;
-                    // 10 detail lines give 00012. This matches the file only when the header query
-                    // returned exactly one row.
-                    sbCadena.Append(Funcion.LPad((lCantRegis+2).ToString(), 5, '0'));
+                    // The first count is the detail count plus the header lines written and this
+                    // footer; with one header, 10 detail lines give 00012.
+                    sbCadena.Append(Funcion.LPad((lCantRegis+lCantEncab+1).ToString(), 5, '0'));
                     sbCadena.Append( Funcion.LPad("",5,'0'));
                     sbCadena.Append(Funcion.LPad(lCantRegis.ToString(), 5, '0'));
                     sbCadena.Append(Funcion.LPad(long.Parse(dcSumTotalValores.ToString()).ToString(), 18, '0') + "00");
