@@ -93,9 +93,7 @@ namespace EvbeLio.Rpt.CL
                                     // DateTime.Parse, so the round trip depends on the current
                                     // culture.
                                     Linea.Append(DateTime.Parse(ResultadoParametro(4).ToString()).ToString("yyyyMMdd"));
-                                    // "hh" is the 12-hour clock, so a run at 15:30:00 writes
-                                    // 033000.
-                                    Linea.Append(DateTime.Now.ToString("hhmmss"));
+                                    Linea.Append(DateTime.Now.ToString("HHmmss"));
                                     Linea.Append("000099990000000000000000");
                                     Linea.Append("01");
                                     Linea.Append(Funcion.LPad("0", 56, '0'));

@@ -97,7 +97,7 @@ namespace EvbeLio.Rpt.CL
                                                         FORMAT(getdate(),'yyyyMMdd') FECHA,
                                                         (CASE WHEN EXISTS(SELECT 1 FROM BANCOSEMPRESA_TCL WHERE CODBANCO = (SELECT dbo.CONFIGURACION_FRH(6109)))
                                                         THEN Convert(varchar,BEm.Cuenta) ELSE '0' END) AS NumeroCuenta,
-                                                        FORMAT(getdate(),'hhmmss') HORA
+                                                        FORMAT(getdate(),'HHmmss') HORA
                                                         FROM
                                                         PersonaJuridica_TPP P 
                                                         inner JOIN TERCEROS_TCL T ON T.CODTERCERO = P.CODTERCERO 

@@ -72,7 +72,7 @@ namespace EvbeLio.Rpt.CL
                         {
                             // Date and time come from the database server clock. Dual returns
                             // exactly one row, so exactly one header line is written.
-                            oComando.CommandText = " Select to_Char(sysdate,'YYYYMMDD'), to_Char(sysdate,'HHMISS') From Dual";
+                            oComando.CommandText = " Select to_Char(sysdate,'YYYYMMDD'), to_Char(sysdate,'HH24MISS') From Dual";
                             oComando.Connection = cnBD;
 
                             using (IDataReader drDatos = oComando.ExecuteReader())

@@ -255,10 +255,8 @@ namespace EvbeLio.Rpt.CL
 
                             sbLinea.Append("01");
                             sbLinea.Append(dFecha.ToString("yyyyMMdd"));
-                            // "hh" is the 12-hour hour with no AM/PM marker, so 15:04:05 and
-                            // 03:04:05 both give 030405. Types 2, 3, 5 and 6 write a fixed 120000
-                            // instead.
-                            sbLinea.Append(dFecha.ToString("hhmmss"));
+                            // Types 2, 3, 5 and 6 write a fixed 120000 instead.
+                            sbLinea.Append(dFecha.ToString("HHmmss"));
                             sbLinea.Append("088");
                             sbLinea.Append("02");
                             sbLinea.Append(Funcion.LPad(" ", 50, ' '));
@@ -274,7 +272,7 @@ namespace EvbeLio.Rpt.CL
 
                             sbLinea.Append("01");
                             sbLinea.Append(dFecha.ToString("yyyyMMdd"));
-                            sbLinea.Append(dFecha.ToString("hhmmss"));
+                            sbLinea.Append(dFecha.ToString("HHmmss"));
                             sbLinea.Append("088");
                             sbLinea.Append("02");
                             sbLinea.Append(Funcion.LPad(" ", 50, ' '));

@@ -98,7 +98,7 @@ namespace EvbeLio.Rpt.CL
                             // as the padding given to the procedencia names written at the end.
                             sb.Append("PROCESO:"+Funcion.LPad("|",70,'|') + "\r\n");
                             sb.Append("DESDE: " + fechaini.ToString(sFormatoFecha) + " HASTA: " + fechafin.ToString(sFormatoFecha)+ "\r\n");
-                            sb.Append("FECHA Y HORA DE GENERACION: " +DateTime.Now.ToString(sFormatoFecha +" hh:mm:ss") + "\r\n");
+                            sb.Append("FECHA Y HORA DE GENERACION: " +DateTime.Now.ToString(sFormatoFecha +" HH:mm:ss") + "\r\n");
                      
                             sb.Append("\r\n");
                             // Reemplaza los encodes
