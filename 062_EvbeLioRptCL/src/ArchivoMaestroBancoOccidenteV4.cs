@@ -322,7 +322,8 @@ namespace EvbeLio.Rpt.CL
                 if (_connection != null && _connection.State == ConnectionState.Open)
                     _connection.Close();
                 
-                _connection.Dispose();
+                if (_connection != null)
+                    _connection.Dispose();
                 _connection = null;
                 _herramientasReportes.Dispose();
                 _herramientasReportes = null;
