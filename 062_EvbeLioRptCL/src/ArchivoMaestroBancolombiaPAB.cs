@@ -219,8 +219,8 @@ namespace EvbeLio.Rpt.CL
                                 // Name is first surname plus first given name, padded to 30.
                                 sb.Append(Funcion.RPad((dr.GetValue(4).ToString().Trim()) + " " + dr.GetValue(6).ToString().Trim(), 30, ' '));//NOMBRE COMPLETO DEL EMPLEADO
 
-                                // Column 15 is the bank's ACH code, zero-padded to 9.
-                                sb.Append(Funcion.LPad(dr.GetValue(15).ToString(), 9, '0'));//RUT DEL EMPLEADO
+                                // Column 16 is the bank's format-specific code, zero-padded to 9.
+                                sb.Append(Funcion.LPad(sCodACHDestino, 9, '0'));//RUT DEL EMPLEADO
 
 
                                 sb.Append(Funcion.RPad(sValor2, 17, ' '));//CUENTA BANCARIA DESTINO 
