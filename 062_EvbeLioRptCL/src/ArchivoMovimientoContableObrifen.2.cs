@@ -358,7 +358,7 @@ namespace EvbeLio.Rpt.CL
                                                                                      "'0' field17,\r\n" +
                                                                                      "'0' field18,\r\n" +
                                                                                      "'0' field19,\r\n" +
-                                                                                     "CAST ((SUM(CASE WHEN L.CTADEBITO IS NOT NULL THEN L.VALOR ELSE 0 END)) AS INT) field20,\r\n" +
+                                                                                     "CAST ((SUM(CASE WHEN L.TIPOCONCEPTO IN ('I') THEN L.VALOR ELSE 0 END)) AS INT) field20,\r\n" +
                                                                                      "CAST ((SUM(CASE WHEN L.TIPOCONCEPTO IN ('D') THEN L.VALOR ELSE 0 END)) AS INT)  field21,\r\n" +
                                                                                      "'0' field22,\r\n" +
                                                                                      "'0' field23,\r\n" +
