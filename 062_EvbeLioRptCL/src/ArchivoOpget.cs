@@ -752,7 +752,7 @@ namespace EvbeLio.Rpt.CL
                                     INNER JOIN TERCEROS_TCL T ON T.CODTERCERO = L.CODTERCERO
                                     WHERE A.CODAREA = " + Motor.CrearParam(dbCommand, "CodArea") + @" AND
                                           VD.CODCENTROCOSTO LIKE " + Motor.CrearParam(dbCommand, "CentroCosto") + Motor.Sql.Concat() + @"'%' AND
-                                          LB.CODNOMINA = " + Motor.CrearParam(dbCommand, "Liquidacion") + Motor.Sql.Concat() + @" ";
+                                          LB.CODNOMINA = " + Motor.CrearParam(dbCommand, "Liquidacion") + @" ";
 
                                     if (lCodGrupoProcedencia != null && lCodGrupoProcedencia > 0)
                                         dbCommand.CommandText += @" AND GP.CODGRUPOPROCEDENCIA = " + Motor.CrearParam(dbCommand, "CodGrupoProcedencia") + @" ";
@@ -1098,7 +1098,7 @@ namespace EvbeLio.Rpt.CL
                                 // iLinea is 0 here in two cases: no row was read, or the last row
                                 // closed a part exactly at the maximum. Only the second case has
                                 // dcmRegistros > 0.
-                                if (dcmRegistros > 0)
+                                if (dcmRegistros > 0 && iMaximoRegistros <= 0)
                                 {
 
                                     // **********************************************
