@@ -135,7 +135,7 @@ namespace EvbeLio.Rpt.CL
                                                 INNER JOIN LIQUIDACION_TCL LIQ ON VD.NUMVINCULACION = LIQ.NUMVINCULACION AND VD.VINCULACIONDET = LIQ.VINCULACIONDET
                                                 INNER JOIN PROCESOLIQUIDACION_TCL PL ON PL.CODNOMINA = LIQ.CODNOMINA
                                                 LEFT JOIN ALIASNUMERODET_TH TI ON EM.CODTIPODOCUMENTO = TI.CODENTRADA AND TI.CODALIASNUMERO = 'TIPODOCFONECA'
-                                                LEFT JOIN INFORMACIONBANCARIA_TPP INFO ON EM.CODEMPLEADO = INFO.CODEMPLEADO 
+                                                LEFT JOIN INFORMACIONBANCARIA_TPP INFO ON EM.CODEMPLEADO = INFO.CODEMPLEADO AND NOT EXISTS (SELECT 1 FROM PENSIONADOREPRESENTANTE_TPP PER WHERE PER.NUMVINCULACION = LIQ.NUMVINCULACION) 
                                                 LEFT JOIN BANCO_TH BA ON BA.CODBANCO = INFO.CODBANCO 
                                                 LEFT JOIN PENSIONADOREPRESENTANTE_TPP PE ON PE.NUMVINCULACION = LIQ.NUMVINCULACION
                                                 LEFT JOIN BANCO_TH BAP ON BAP.CODBANCO = PE.CODBANCO
@@ -235,7 +235,7 @@ namespace EvbeLio.Rpt.CL
                             // matches the mode 1 query, so the same write sequence below applies.
                             comando.CommandText = @"SELECT 
                             TER.NIT NITTERCERO,
-                            'NIT' TIPO, SUM(LIQ.VALOR) VALOR, UPPER(TRIM(TER.TERCERO)) PRIMERAPELLIDO,
+                            'NIT' TIPO, CAST(SUM(LIQ.VALOR) AS INT) VALOR, UPPER(TRIM(TER.TERCERO)) PRIMERAPELLIDO,
                             NULL SEGUNDOAPELLIDO, UPPER(TRIM(TER.TERCERO)) PRIMERNOMBRE,
                             NULL SEGUNDONOMBRE, 
                             UPPER(CASE WHEN TER.DIRECCION IS NULL THEN '0' ELSE TER.DIRECCION END) DIRECCION,
@@ -246,7 +246,7 @@ namespace EvbeLio.Rpt.CL
                             CASE WHEN LENGTH(BA.CODSUPERBANCARIA) = 1 THEN '0' || SUBSTR(BA.CODSUPERBANCARIA,1, 1) ELSE CAST(BA.CODSUPERBANCARIA AS VARCHAR2 (2))END CODIGOBANCO,
                             TCTER.CODSALIDA TIPOCUENTA, 
                             TER.NUMCUENTA NOCUENTA,   
-                            SUM(LIQ.VALOR) AS VALOR_PAGAR, 
+                            CAST(SUM(LIQ.VALOR) AS INT) AS VALOR_PAGAR, 
                             'PAGO TERCEROS ' || UPPER(PL.NOMINA) CONCEPTO
                             FROM LIQUIDACION_TCL LIQ
                             INNER JOIN PROCESOLIQUIDACION_TCL PL ON PL.CODNOMINA = LIQ.CODNOMINA
@@ -325,7 +325,7 @@ namespace EvbeLio.Rpt.CL
                             // Rows whose court third party has no city in CIUDAD_TH are dropped by
                             // the inner join. The country is always the literal 57.
                             comando.CommandText = @"SELECT
-                            EMB.NUMDOCDEMANDANTE IDENTIFICACION,TI.CODSALIDA TIPO,SUM(LIQ.VALOR) AS VALOR, 
+                            EMB.NUMDOCDEMANDANTE IDENTIFICACION,TI.CODSALIDA TIPO,CAST(SUM(LIQ.VALOR) AS INT) AS VALOR, 
                             SUBSTR(EMB.APELLIDOSDEMANDANTE,1,CASE WHEN INSTR(EMB.APELLIDOSDEMANDANTE,' ',-3,1)=0 THEN LENGTH(EMB.APELLIDOSDEMANDANTE) ELSE INSTR(EMB.APELLIDOSDEMANDANTE,' ',-3,1) END) AS PRIMERAPELLIDO,
                             CASE WHEN INSTR(EMB.APELLIDOSDEMANDANTE,' ',-3,1)=0 THEN NULL ELSE TRIM(SUBSTR(EMB.APELLIDOSDEMANDANTE,INSTR(EMB.APELLIDOSDEMANDANTE,' ',-3,1),LENGTH(EMB.APELLIDOSDEMANDANTE))) END AS SEGUNDOAPELLIDO,
                             SUBSTR(EMB.NOMBRESDEMANDANTE,1,CASE WHEN INSTR(EMB.NOMBRESDEMANDANTE,' ',-3,1)=0 THEN LENGTH(EMB.NOMBRESDEMANDANTE) ELSE INSTR(EMB.NOMBRESDEMANDANTE,' ',-3,1) END) AS PRIMERNOMBRE,
@@ -334,7 +334,7 @@ namespace EvbeLio.Rpt.CL
                             CASE WHEN LENGTH(CI.CODDEPARTAMENTO) = 1 THEN  '0' || CI.CODDEPARTAMENTO ELSE CAST(CI.CODDEPARTAMENTO AS CHAR(2)) END DPTO,
                             CASE WHEN LENGTH(TER.CODCIUDAD)= 5 THEN SUBSTR(TER.CODCIUDAD,3, 5) WHEN LENGTH(TER.CODCIUDAD) = 4 THEN SUBSTR(TER.CODCIUDAD,2, 4) ELSE '001' END CIUDAD,
                             CASE WHEN LENGTH(BA.CODSUPERBANCARIA)= 1 THEN '0'||SUBSTR(BA.CODSUPERBANCARIA,1,1) ELSE CAST(BA.CODSUPERBANCARIA AS VARCHAR2(2))END CODIGOBANCO,
-                            TCEMB.CODSALIDA TIPOCUENTA,EMB.NUMEROCUENTA NOCUENTA,SUM(LIQ.VALOR) AS VALOR_PAGAR,
+                            TCEMB.CODSALIDA TIPOCUENTA,EMB.NUMEROCUENTA NOCUENTA,CAST(SUM(LIQ.VALOR) AS INT) AS VALOR_PAGAR,
                             'EMB DIRECTOS ' || UPPER(PL.NOMINA) CONCEPTO
                             FROM EMPLEADO_TPP EM 
                             INNER JOIN VINCULACIONDET_TPP VD ON EM.CODEMPLEADO = VD.CODEMPLEADO 
@@ -434,7 +434,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
         }
