@@ -450,10 +450,10 @@ namespace EvbeLio.Rpt.CL
                             oDocumento.SetCellValue(iFila, iColumna++, (dr.GetValue(dr.GetOrdinal("NUMCUENTA"))).ToString());
                             oDocumento.SetCellValue(iFila, iColumna++, (dr.GetValue(dr.GetOrdinal("TIPOCUENTA"))).ToString());
                             oDocumento.SetCellValue(iFila, iColumna++, (dr.GetValue(dr.GetOrdinal("CODBANCO"))).ToString());
-                            // The cell holds the net truncated toward zero, while the total adds
-                            // the untruncated value. Rows of 100.60 and 200.70 therefore show 100
-                            // and 200, but the total shows 301.30.
-                            oDocumento.SetCellValue(iFila, iColumna++, Math.Truncate(Decimal.Parse((dr.GetValue(dr.GetOrdinal("NETO"))).ToString())));
+                            // The cell holds the net with its cents, the same value the total adds.
+                            // Rows of 100.60 and 200.70 therefore show 100.60 and 200.70, and the
+                            // total shows 301.30.
+                            oDocumento.SetCellValue(iFila, iColumna++, Decimal.Parse((dr.GetValue(dr.GetOrdinal("NETO"))).ToString()));
 
 
                             // Parsing the text form of the reader value throws on DBNull, because
