@@ -422,7 +422,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         public void ValidarDeducciones(string TipoDoc, string MedioPago, string TipoDocEnt, string NumeroDocEnt, string TipoCuenta, string NumeroCuenta)
         {
-            if (DTDED.Rows.Count > 0)
+            if (DTDED != null)
             {
                 if (DTDED.Select().ToList().Exists(row => row["NUMDOCUMENTO"].ToString().ToUpper() == sEmpleadoAnterior))
                 {
