@@ -82,7 +82,7 @@ namespace EvbeLio.Rpt.CL
             decimal cuantia;
             decimal acup;
             decimal retenida;
-            decimal lCodEmpleado;
+            decimal lCodEmpleado = 0;
             int FormatoGeneracion=0;
             int Secuencia = 0;
 
@@ -206,10 +206,12 @@ namespace EvbeLio.Rpt.CL
 
                                     if (FormatoGeneracion == 1)
                                     {
-                                        // Counts written rows from 1 in employee-code order. Each
-                                        // number is stored per employee so that layouts 2 and 3
-                                        // print the same number on their lines.
-                                        Secuencia = Secuencia + 1;
+                                        // Counts employees from 1 in employee-code order; rows of
+                                        // the same employee share one number. Each number is
+                                        // stored per employee so that layouts 2 and 3 print the
+                                        // same number on their lines.
+                                        bool bNuevoEmpleado = Secuencia == 0 || dr.GetDecimal(0) != lCodEmpleado;
+                                        if (bNuevoEmpleado) Secuencia = Secuencia + 1;
                                         sLinea.Append(Secuencia.ToString() + sSeparadorCampo);
                                         sLinea.Append(dr.GetValue(1).ToString() + sSeparadorCampo);
                                         sLinea.Append(dr.GetValue(2).ToString() + sSeparadorCampo);
@@ -225,9 +227,12 @@ namespace EvbeLio.Rpt.CL
                                         lCodEmpleado = dr.GetDecimal(0);
                                         // Inserted as each row is read, so the map holds exactly
                                         // the employees written to this file.
-                                        Motor.ValorParam(dcInsEmpleadoSecuencia, "CodEmpleado", dr.GetValue(0).ToString());
-                                        Motor.ValorParam(dcInsEmpleadoSecuencia, "Secuencia", Secuencia);
-                                        Motor.EjecutarNoQuery(dcInsEmpleadoSecuencia);
+                                        if (bNuevoEmpleado)
+                                        {
+                                            Motor.ValorParam(dcInsEmpleadoSecuencia, "CodEmpleado", dr.GetValue(0).ToString());
+                                            Motor.ValorParam(dcInsEmpleadoSecuencia, "Secuencia", Secuencia);
+                                            Motor.EjecutarNoQuery(dcInsEmpleadoSecuencia);
+                                        }
                                     }
                                     // Replacement runs on the finished line, so separators and the
                                     // ",00" suffixes go through it as well.
