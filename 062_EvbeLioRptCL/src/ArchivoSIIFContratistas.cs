@@ -118,6 +118,7 @@ namespace EvbeLio.Rpt.CL
                                                      "   SELECT 'X' FROM EsquemaGrupoDet_TCL eg,GrupoProcedenciaDet_TCL gp " +
                                                      "   WHERE eg.CodEsquema = l.CodEsquema" +
                                                      "   AND eg.CodEsquemaGrupo = " + Motor.CrearParam(dcPeticion, "Esquemas") +
+                                                     " AND gp.CodProcedencia = l.CodProcedencia " +
                                                      " AND gp.CodGrupoProcedencia = " + Motor.CrearParam(dcPeticion, "Procedencias")  +
                                                      " )  "+
                                                      " and l.codempleado = e.codempleado " +
