@@ -224,7 +224,7 @@ namespace EvbeLio.Rpt.CL
                         // filtrar por grupo de procedencias
                         if (CodGrupoProcedencia.HasValue && CodGrupoProcedencia.Value > 0)
                             dbCommand.CommandText += @"
-                            INNER JOIN GRUPOPROCEDENCIADET_TCL GP ON GP.CODPROCEDENCIA = L.CODPROCEDENCIA AND GP.CODGRUPOPROCEDENCIA = " + Motor.CrearParam(dbCommand, "CodGrupoProcedencia") + " ";
+                            INNER JOIN GRUPOPROCEDENCIADET_TCL GP ON GP.CODPROCEDENCIA = L.CODPROCEDENCIA AND GP.CODGRUPOPROCEDENCIA = " + Motor.NombreParam("CodGrupoProcedencia") + " ";
 
                         // Second block: one net-pay credit per group, earnings ('I') minus
                         // deductions ('D'). Account and NIT come from aliases keyed by area plus
@@ -294,7 +294,7 @@ namespace EvbeLio.Rpt.CL
                         // filtrar por grupo de procedencias
                         if (CodGrupoProcedencia.HasValue && CodGrupoProcedencia.Value > 0)
                             dbCommand.CommandText += @"
-                            INNER JOIN GRUPOPROCEDENCIADET_TCL GP ON GP.CODPROCEDENCIA = L.CODPROCEDENCIA AND GP.CODGRUPOPROCEDENCIA = " + Motor.CrearParam(dbCommand, "CodGrupoProcedencia") + " ";
+                            INNER JOIN GRUPOPROCEDENCIADET_TCL GP ON GP.CODPROCEDENCIA = L.CODPROCEDENCIA AND GP.CODGRUPOPROCEDENCIA = " + Motor.NombreParam("CodGrupoProcedencia") + " ";
 
                         // Third block: earnings ('I') summed as debits to L.CTADEBITO. Its NIT has
                         // no embargo branch. The final ORDER BY CUENTA, NIT sorts the whole union,
