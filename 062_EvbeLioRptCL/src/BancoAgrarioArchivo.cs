@@ -29,6 +29,8 @@ namespace EvbeLio.Rpt.CL
 
         string sParamXML = "";
 
+        private static readonly System.Globalization.NumberFormatInfo FormatoComa = new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = "," };
+
         public BancoAgrarioArchivo(Motor MotorBD) : base(MotorBD)
         {
             prcHerramientas = new HerramientasReportes(Motor);
@@ -282,7 +284,7 @@ namespace EvbeLio.Rpt.CL
                                 using (IDbCommand dcEmpleado = Motor.CrearCommand(cnEmpleado))
                                 {
                                     cnEmpleado.Open();
-                                    dcEmpleado.CommandText = "select CODEMPLEADO from EMPLEADO_TPP where NUMDOCUMENTO = " + Motor.CrearParam(dcEmpleado, "NumDocumento");
+                                    dcEmpleado.CommandText = "select CODEMPLEADO from EMPLEADO_TPP where lpad(trim(NUMDOCUMENTO),11,'0') = " + Motor.CrearParam(dcEmpleado, "NumDocumento");
                                     Motor.ValorParam(dcEmpleado, "NumDocumento", dr["NUMDOCUMENTO"].ToString());
                                     codEmpleado = Convert.ToString(dcEmpleado.ExecuteScalar());
                                 }
@@ -364,7 +366,7 @@ namespace EvbeLio.Rpt.CL
                                     sb.Append("ERROR - Numero Invalido: " + dr.GetValue(19)?.ToString() + sSeparador);//20 numero cuenta informacion empleado
                                 }
 
-                                sb.Append(dr.GetValue(15)?.ToString() + ",00" + sSeparador);//informative empleado valor giro
+                                sb.Append(Convert.ToDecimal(dr.GetValue(15)).ToString("0.00", FormatoComa) + sSeparador);//informative empleado valor giro
                                 if (Validar.EsNumero(dr.GetValue(17).ToString()))
                                 {
                                     sb.Append(dr.GetValue(17)?.ToString() + ",00" + sSeparador);//informative empleado VALOR COMISION
@@ -441,7 +443,7 @@ namespace EvbeLio.Rpt.CL
                         // and 12 plus ",00" gives 15 for the last three. For example, 42 rows
                         // gives "000000000000000042". PadLeft never truncates, so a longer value
                         // is wider than its run of asterisks.
-                        prcHerramientas.SobreEscribir(5, nSumValor2.ToString().PadLeft(12, '0') + ",00");
+                        prcHerramientas.SobreEscribir(5, nSumValor2.ToString("0.00", FormatoComa).PadLeft(15, '0'));
                         prcHerramientas.SobreEscribir(6, nSumaValor2.ToString().PadLeft(12, '0') + ",00");
                         prcHerramientas.SobreEscribir(7, nSumaValorSinConcepIncapac.ToString().PadLeft(12, '0') + ",00");
                     }
@@ -451,7 +453,7 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.SobreEscribir(1, nContTotReg.ToString().PadLeft(18, '0'));
                         prcHerramientas.SobreEscribir(2, nSumaTotVrComision.ToString().PadLeft(10, '0'));
                         prcHerramientas.SobreEscribir(3, nSumaTotVrIva.ToString().PadLeft(15, '0'));
-                        prcHerramientas.SobreEscribir(4, nSumValor2.ToString().PadLeft(12, '0') + ",00");
+                        prcHerramientas.SobreEscribir(4, nSumValor2.ToString("0.00", FormatoComa).PadLeft(15, '0'));
                     }
 
                     
