@@ -329,8 +329,8 @@ namespace EvbeLio.Rpt.CL
                                             sLinea.Append($"{Funcion.LPad(Util.AliasNumero("BANAGRA_TIPODOC",drSelect.GetValue(2).ToString(),"0"),2,'0')}" + Separador); // Tipo de documento del beneficiario. 2 dígitos
                                             sLinea.Append($"{drSelect.GetValue(1)}" + Separador); // Número del documento del beneficiario. "numérico entre 1 y 14 dígitos"
                                             sLinea.Append("0" + Separador); // Digito de verificación del beneficiario. "entero 1 dígito" Opcional
-                                            sLinea.Append($"{drSelect.GetValue(4).ToString()+ drSelect.GetValue(5).ToString()}" + Separador); // Apellidos del beneficiario. "carácter 1 a 50"
-                                            sLinea.Append($"{drSelect.GetValue(6).ToString()+ drSelect.GetValue(7).ToString()}" + Separador); // Nombre del Beneficiario. "carácter 1 a 50" Opcional
+                                            sLinea.Append($"{(drSelect.GetValue(4).ToString() + " " + drSelect.GetValue(5).ToString()).Trim()}" + Separador); // Apellidos del beneficiario. "carácter 1 a 50"
+                                            sLinea.Append($"{(drSelect.GetValue(6).ToString() + " " + drSelect.GetValue(7).ToString()).Trim()}" + Separador); // Nombre del Beneficiario. "carácter 1 a 50" Opcional
                                             // When the employee's address or phone is "ND", the
                                             // company's value is used instead. A null phone is
                                             // treated as "ND" too.
@@ -370,8 +370,8 @@ namespace EvbeLio.Rpt.CL
                                             sLinea.Append("01" + Separador); // Tipo de documento del beneficiario. 2 dígitos en blanco
                                             sLinea.Append($"{drSelect.GetValue(1)}" + Separador); // Número del documento del beneficiario. "numérico entre 1 y 14 dígitos"
                                             sLinea.Append("0" + Separador); // Digito de verificación del beneficiario. "entero 1 dígito" Opcional
-                                            sLinea.Append($"{drSelect.GetValue(4).ToString()+ drSelect.GetValue(5).ToString()}" + Separador); // Apellidos del beneficiario. "carácter 1 a 50"
-                                            sLinea.Append($"{drSelect.GetValue(6).ToString()+ drSelect.GetValue(7).ToString()}" + Separador); // Nombre del Beneficiario. "carácter 1 a 50" Opcional
+                                            sLinea.Append($"{(drSelect.GetValue(4).ToString() + " " + drSelect.GetValue(5).ToString()).Trim()}" + Separador); // Apellidos del beneficiario. "carácter 1 a 50"
+                                            sLinea.Append($"{(drSelect.GetValue(6).ToString() + " " + drSelect.GetValue(7).ToString()).Trim()}" + Separador); // Nombre del Beneficiario. "carácter 1 a 50" Opcional
                                             sLinea.Append(Separador); // Dirección del Beneficiario "carácter 1 a 30" vacío
                                             sLinea.Append(Separador); // Teléfono del Beneficiario "carácter 1 a 10 dígitos" Opcional vacío
                                             sLinea.Append("1" + Separador); // Tipo de Beneficiario "numérico 1 dígito"
@@ -395,6 +395,7 @@ namespace EvbeLio.Rpt.CL
                                         nSumaValoresNeto = nSumaValoresNeto + nCodConvenio;
                                         nTotalRegistros = nTotalRegistros + decimal.Parse(drSelect.GetValue(1).ToString());
                                         nSumaCuentas = nSumaCuentas + decimal.Parse(drSelect.GetValue(10).ToString());
+                                        nSumaIva = nSumaIva + montoAhorro;
 
                                         if (bCterEspeciales)
                                             sLinea = prcHerramientas.ReemplazarCaracteresEspeciales(sLinea);
@@ -406,7 +407,6 @@ namespace EvbeLio.Rpt.CL
 
                                 } // Find del Reader de Detalle
                                 nSumaPortes = numRegistro * nSumaPortes;
-                                nSumaIva = numRegistro * nSumaIva;
                             } //Using del reader de detalle
                         }//Using del comando de detalle
 
