@@ -623,11 +623,11 @@ namespace EvbeLio.Rpt.CL
                             {
                                 sbLinea = new StringBuilder();
                                     sbLinea.Append("4");
-                                    // Type 7 writes the count in 8 digits and the sum in 18 with
-                                    // no appended zeros. Type 10 pads the sum to 16 and then adds
-                                    // "00", so both trailers are 27 characters for whole amounts.
+                                    // Type 7 writes the count in 8 digits and, like type 10, pads
+                                    // the sum to 16 and then adds "00", so both trailers are 27
+                                    // characters for whole amounts.
                                     sbLinea.Append(Registros.ToString().PadLeft(8, '0'));
-                                    sbLinea.Append(SumaNeto.ToString().PadLeft(18, '0'));
+                                    sbLinea.Append(SumaNeto.ToString().PadLeft(16, '0') + "00");
 
 
                                 if (bCterEspeciales)
