@@ -111,7 +111,7 @@ namespace EvbeLio.Rpt.CL
                                              "        '3' as TipoNit, " +
                                              "        ' ' as Filler," +
                                              "        '000001' as Secuencia, '00000' as Clave, " +
-                                             "        nitempresa, cuentaempresa_frcl(codempresa,"+ Motor.CrearParam(cm, "Banco") + ",1), decode(cuentaempresa_frcl(codempresa,"+ Motor.CrearParam(cm, "Banco") + ",2),'C','CC','A','CA','CA'), to_Char("+ Motor.NombreParam("FechaAbono") + ",'hhmmss') " + 
+                                             "        nitempresa, cuentaempresa_frcl(codempresa,"+ Motor.CrearParam(cm, "Banco") + ",1), decode(cuentaempresa_frcl(codempresa,"+ Motor.CrearParam(cm, "Banco") + ",2),'C','CC','A','CA','CA'), to_Char("+ Motor.NombreParam("FechaAbono") + ",'hh24miss') " + 
                                              " From Empresa_TPP Emp";
 
                             Motor.ValorParam(cm, "Banco", ResultadoParametro(1));
@@ -569,6 +569,7 @@ namespace EvbeLio.Rpt.CL
                                             "   And SIE.CodNomina = " + Motor.CrearParam(cm, "Liquidacion") +
                                             "   And LBa.CodBanco = " + Motor.CrearParam(cm, "Banco") +
                                             " Group by Emp.NumDocumento, " +
+                                            "          LBa.CodBanco, " +
                                             "          Emp.CodTipoDocumento, " +
                                             "          LBa.NumCuenta, " +
                                             "          LBa.TipoCuenta, " +
