@@ -113,8 +113,9 @@ namespace EvbeLio.Rpt.CL
                                 bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Detalle - Fila: " + iFilas.ToString());
 
                                 // The dates are reformatted only when they validate. Otherwise
-                                // fec_ini and fec_fin keep the previous row's text, or stay empty
-                                // on the first row.
+                                // fec_ini and fec_fin stay empty for this row.
+                                fec_ini = "";
+                                fec_fin = "";
                                 if (Validar.EsFecha(dr.GetValue(17).ToString()))
                                     fec_ini=DateTime.Parse(dr.GetValue(17).ToString()).ToString("dd-MM-yyyy");
                                 if(Validar.EsFecha(dr.GetValue(18).ToString()))
