@@ -104,10 +104,10 @@ namespace EvbeLio.Rpt.CL
                                     vstrLinea.Append(Funcion.LPad("|", 16, '|') + "00"); //referencia 2, identificacion del tutor
                                     vstrLinea.Append(Funcion.LPad("|", 6, '|')); //Referencia 3, a donde va el regist
                                     // Date and time both come from parameter 4, turned to text and
-                                    // parsed back in the current culture. "hh" is the 12-hour
-                                    // clock, so 14:30:00 prints as 023000.
+                                    // parsed back in the current culture. "HH" is the 24-hour
+                                    // clock, so 14:30:00 prints as 143000.
                                     vstrLinea.Append(DateTime.Parse(ResultadoParametro(4).ToString()).ToString("yyyyMMdd"));  //fecha
-                                    vstrLinea.Append(DateTime.Parse(ResultadoParametro(4).ToString()).ToString("hhmmss"));  //hora
+                                    vstrLinea.Append(DateTime.Parse(ResultadoParametro(4).ToString()).ToString("HHmmss"));  //hora
                                     vstrLinea.Append("000099990000000000000000");  //filler 24posiciones
                                     vstrLinea.Append("01");   //id del servicio
                                     vstrLinea.Append(Funcion.LPad("0", 56, '0'));  //filler
@@ -177,7 +177,7 @@ namespace EvbeLio.Rpt.CL
                                     vstrLinea.Append(Funcion.LPad("|", 16, '|') + "00"); //referencia 2, identificacion del tutor
                                     vstrLinea.Append(Funcion.LPad("|", 6, '|')); //Referencia 3, a donde va el regist
                                     vstrLinea.Append(DateTime.Parse(ResultadoParametro(4).ToString()).ToString("yyyyMMdd"));  //fecha
-                                    vstrLinea.Append(DateTime.Parse(ResultadoParametro(4).ToString()).ToString("hhmmss"));  //hora
+                                    vstrLinea.Append(DateTime.Parse(ResultadoParametro(4).ToString()).ToString("HHmmss"));  //hora
                                     vstrLinea.Append(Funcion.LPad("0", 4, '0'));  //filler 4 posiciones
                                     vstrLinea.Append("9999");   //filler 4 posiciones
                                     vstrLinea.Append(Funcion.LPad("0", 8, '0'));  //filler 8 pos 
@@ -265,9 +265,9 @@ namespace EvbeLio.Rpt.CL
                                     String Traer_empTutorDocTip = uno.Item5;
                                     String Traer_empTutorName = uno.Item6;
 
-                                    // suma keeps decimals. The header total is truncated only
-                                    // once, after all rows.
-                                    suma=suma + decimal.Parse(dr2.GetValue(4).ToString());
+                                    // suma adds each row's truncated amount, as written on the
+                                    // detail line.
+                                    suma=suma + decimal.Truncate(decimal.Parse(dr2.GetValue(4).ToString()));
                                     var_conteo += 1;
                                     vstrLinea.Remove(0, vstrLinea.Length);
                                     // neto drops the decimals, so 1234.99 goes on the line as
