@@ -438,9 +438,9 @@ namespace EvbeLio.Rpt.CL
 
                                 StrLinea.Append(Funcion.LPad(" ", 25, ' '));
 
-                                // The detail sequence here is the row count itself: the first
-                                // detail gets 000001.
-                                StrLinea.Append(Funcion.LPad(lTotalRegistros.ToString(), 6, '0'));
+                                // The detail sequence here is the row count plus the header: the
+                                // first detail gets 000002.
+                                StrLinea.Append(Funcion.LPad((lTotalRegistros + 1).ToString(), 6, '0'));
                                 StrLinea.Append("00000");
                             }
 
