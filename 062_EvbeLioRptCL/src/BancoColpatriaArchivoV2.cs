@@ -375,7 +375,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == System.Data.ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == System.Data.ConnectionState.Open) cnBD.Close();
             }
 
         }

@@ -438,7 +438,7 @@ namespace EvbeLio.Rpt.CL
             {
                 // The using block disposes the connection as well; this only closes it if it is
                 // still open.
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 

@@ -179,7 +179,7 @@ having sum(SIE.SumaIngresos-SIE.SumaEgresos) > 0";
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
         }
 
