@@ -93,7 +93,7 @@ namespace EvbeLio.Rpt.CL
                                 "      SumaIngresosEgresos_VICL SIE, " +
                                 "      EsquemaGrupoDet_TCL EGD, " +
                                 "      GrupoProcedenciaDet_TCL GPD, " +
-                                "      Empresa_TPP Emp, " +
+                                "      Empresa_TPP Epr, " +
                                 "      BancosEmpresa_TCL BEm " +
                                 "Where " +
                                 "      LBa.CodNomina = SIE.CodNomina And " +
@@ -106,7 +106,7 @@ namespace EvbeLio.Rpt.CL
                                 "      GPD.CodGrupoProcedencia =" + Motor.CrearParam(dbCommand, "Procedencias") + " And " +
                                 "      SIE.CodNomina =" + Motor.CrearParam(dbCommand, "Liquidacion") + " And " +
                                 "      Ban.CodBanco =" + Motor.CrearParam(dbCommand, "Banco") + " And " +
-                                "      Emp.CodEmpresa = BEm.CodEmpresa And " +
+                                "      Epr.CodEmpresa = BEm.CodEmpresa And " +
                                 "      bem.codbanco=ban.codbanco And " +
                                 "      BEm.Cuenta =" + Motor.NombreParam("Cuenta") + " Group by " +
                                 "      LBa.NumCuenta, " +
