@@ -337,7 +337,7 @@ namespace EvbeLio.Rpt.CL
                     sb = new StringBuilder();
                     sb.Append(Funcion.LPad(aux.ToString(), 5, '0'));
                     sb.Append("03");
-                    sb.Append(_intVal);
+                    sb.Append(Funcion.LPad(_intVal.ToString(), 6, '0'));
                     sb.Append(Funcion.LPad(" ", 187, ' '));
                     if (bCterEspeciales) sb = prcHerramientas.ReemplazarCaracteresEspeciales(sb);
                     prcHerramientas.GenerarNodoGuia(reader);
