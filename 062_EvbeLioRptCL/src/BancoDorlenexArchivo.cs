@@ -646,10 +646,9 @@ namespace EvbeLio.Rpt.CL
 									deSuma = decimal.Parse(drr.GetValue(4).ToString()) - decimal.Parse(drr.GetValue(5).ToString());
 									deSuma = decimal.Truncate(deSuma * new decimal(100));
 									strTipoDocumento = drr.GetValue(2).ToString();
-									// The running total is kept in pesos and is not truncated.
-									// Each detail line instead writes truncated cents, so
-									// fractions below a cent still reach the footer total.
-									deSumaTot = deSumaTot + decimal.Parse(drr.GetValue(4).ToString()) - decimal.Parse(drr.GetValue(5).ToString());
+									// The running total is kept in the same truncated cents that
+									// each detail line writes.
+									deSumaTot = deSumaTot + deSuma;
 									// TotRegistros counts detail lines only, and the footer does
 									// not count itself.
 									TotRegistros++;
@@ -679,11 +678,11 @@ namespace EvbeLio.Rpt.CL
                             Linea = new StringBuilder();
                             Linea.Append("FOOTER");
                             Linea.Append(TotRegistros.ToString().PadLeft(15,'0'));
-                            // The footer writes the total's text padded to 13 and appends "00".
+                            // The footer writes the total in cents padded to 15.
                             // For example, a total of 1500 gives 000000000150000. With zero rows
                             // the footer carries 15 zeros for the count and 15 zeros for the
                             // total.
-                            Linea.Append(deSumaTot.ToString().PadLeft(13,'0')+"00");
+                            Linea.Append(deSumaTot.ToString().PadLeft(15,'0'));
                             // A detail line is 6+13+12+3+17+1+16+45+42 = 155 characters. The
                             // footer is 6+15+15+119 = 155 characters, as long as its fields stay
                             // within their widths.
