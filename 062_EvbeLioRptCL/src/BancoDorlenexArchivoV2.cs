@@ -746,10 +746,9 @@ namespace EvbeLio.Rpt.CL
                                     // This is overwritten on every row, so after the loop it holds
                                     // the last row's account, which the footer writes.
                                     cNumCuenta = myReader2.GetValue(2).ToString();
-                                    // The running total stays in whole currency units and is
-                                    // neither scaled nor truncated. The footer appends the two
-                                    // decimal zeros itself.
-                                    nTotNomina = nTotNomina + decimal.Parse(myReader2.GetValue(4).ToString()) - decimal.Parse(myReader2.GetValue(5).ToString());
+                                    // The running total sums the same truncated cents written on
+                                    // each detail line.
+                                    nTotNomina = nTotNomina + nSumaIngresos;
 
                                     sb.Append("L00645");
                                     sb.Append(Funcion.LPad(myReader2.GetValue(0).ToString(), 13, '0'));
@@ -783,9 +782,9 @@ namespace EvbeLio.Rpt.CL
                         // With no detail rows the account is still its initial "0", so the footer
                         // carries 15 zeros and a zero total.
                         sb.Append(cNumCuenta.ToString().PadLeft(15, '0'));
-                        // A total of 2500000 is written as "0000002500000" followed by "00". The
+                        // A total of 250000000 cents is written as "000000250000000". The
                         // footer is 6 + 15 + 15 + 119 = 155 characters.
-                        sb.Append(nTotNomina.ToString().PadLeft(13, '0') + "00"); //Total Nomina
+                        sb.Append(nTotNomina.ToString().PadLeft(15, '0')); //Total Nomina
                         sb.Append(" ".PadLeft(119, ' '));
 
                         if (bCterEspeciales)
