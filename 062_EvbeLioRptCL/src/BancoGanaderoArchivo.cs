@@ -140,12 +140,11 @@ namespace EvbeLio.Rpt.CL
                                         sbLinea.Append(reader["CodBancoE3"]);
                                         sbLinea.Append(reader["NumCuentaE3"]);
                                         sbLinea.Append(reader["TipoCuentaNacham"]);
-                                        // The 17-wide left-padded account is trimmed and 8 spaces
-                                        // are appended, so the field width now depends on the
-                                        // account length. For example, "12345" becomes "12345"
-                                        // followed by 8 spaces.
-                                        sbLinea.Append(reader["NumCuentaNacham"].ToString().Trim());
-                                        sbLinea.Append("        ");
+                                        // The 17-wide left-padded account is trimmed and
+                                        // right-padded back to 17, the width that bank 13 and
+                                        // layouts 4, 7 and 8 write. For example, "12345" becomes
+                                        // "12345" followed by 12 spaces.
+                                        sbLinea.Append(reader["NumCuentaNacham"].ToString().Trim().PadRight(17));
                                         sbLinea.Append(reader["ValorE3"]);
                                         sbLinea.Append("000000000000");
                                         sbLinea.Append(reader["EmpleadoE3"]);
