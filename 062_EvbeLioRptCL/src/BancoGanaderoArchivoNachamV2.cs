@@ -128,9 +128,9 @@ namespace EvbeLio.Rpt.CL
                                     Linea.Append("00013" + Funcion.RPad(" ",5,' '));
                                     Linea.Append("00001");
                                     Linea.Append("013");
-                                    // The account type becomes a code: C gives 1, A gives 02, 2
+                                    // The account type becomes a code: C gives 01, A gives 02, 2
                                     // gives 01, 1 gives 02, and anything else gives 01.
-                                    Linea.Append(Funcion.Decode(clave, "C", "1", "A","02", "2","01", "1", "02", "01"));
+                                    Linea.Append(Funcion.Decode(clave, "C", "01", "A","02", "2","01", "1", "02", "01"));
                                     Linea.Append(Funcion.RPad(dr.GetValue(1).ToString(), 20, ' '));
                                     Linea.Append(Funcion.RPad(dr.GetValue(2).ToString(), 15, ' '));
                                     Linea.Append(Funcion.RPad(Nombre.Trim(), 22, ' '));
@@ -148,7 +148,7 @@ namespace EvbeLio.Rpt.CL
                                     Linea.Append(Funcion.LPad(total.ToString(), 16, '0'));
                                     Linea.Append(Funcion.LPad(dr.GetValue(1).ToString(), 17, ' '));
                                     Linea.Append(Funcion.LPad(dr.GetValue(2).ToString(), 15, ' '));
-                                    Linea.Append(Funcion.Decode(clave, "C", "1", "A", "02", "2", "01", "1", "02", "01"));
+                                    Linea.Append(Funcion.Decode(clave, "C", "01", "A", "02", "2", "01", "1", "02", "01"));
                                     Linea.Append(Funcion.LPad(dr.GetValue(7).ToString(), 4, '0'));
                                     Linea.Append(Funcion.RPad(Nombre.Trim(), 22, ' '));
                                 }
@@ -262,7 +262,7 @@ namespace EvbeLio.Rpt.CL
                                     Linea.Append("0000004463");
                                     Linea.Append("00001");
                                     Linea.Append("013");
-                                    Linea.Append(Funcion.Decode(clave, "C", "1", "A", "02", "2", "01", "1", "02", "01"));
+                                    Linea.Append(Funcion.Decode(clave, "C", "01", "A", "02", "2", "01", "1", "02", "01"));
                                     Linea.Append(Funcion.RPad(dr.GetValue(1).ToString(), 20, ' '));
                                     Linea.Append(Funcion.RPad(dr.GetValue(2).ToString(), 15, ' '));
                                     Linea.Append(Funcion.RPad(Nombre.Trim(), 22, ' '));
