@@ -71,16 +71,16 @@ namespace EvbeLio.Rpt.CL
                         int.TryParse(ResultadoParametro(6).ToString(), out iTipoCuenta);
                         // The CASE maps 1, 2 and 3 to that exact type and 9 to '%'. Any other
                         // value gives NULL, and LIKE NULL matches no row. Bank 13 gets '00' as the
-                        // type and '0' as the account in the Nacham columns. ValorE3 truncates
-                        // each row's net before multiplying by 100, so cents are dropped: 1234.56
-                        // gives 123400.
+                        // type and '0' as the account in the Nacham columns. ValorE3 is the summed
+                        // net multiplied by 100 and truncated, so cents are kept: 1234.56
+                        // gives 123456.
                         cmd.CommandText = @" Select nvl(AliasNumero_FRTH('BANGANTIPODOC',Emp.CodTipoDocumento),'00') as tipodocumento,
 trim(Emp.NumDocumento) as NumeroDocumentoE3,
 Ban.CodBanco as CodBancoE3,
 LBa.NumCuenta as NumCuentaE3,
 Decode(Ban.CodBanco,13,'00',Decode(LBa.TipoCuenta,'C','01','A','02','2','01','1','02')) as TipoCuentaNacham,
 Decode(Ban.CodBanco,13,'0',LBa.NumCuenta) as NumCuentaNacham,
-sum(trunc(SIE.SumaIngresos-SIE.SumaEgresos)*100) as ValorE3,
+trunc(sum(SIE.SumaIngresos-SIE.SumaEgresos)*100) as ValorE3,
 trim(Apellido1) || ' ' || trim(Apellido2) || ' ' || trim(Nombre1) || ' ' || trim(Nombre2) as EmpleadoE3,
 Emp.Direccion as Direccion,
 lpad(' ',84) as FillerE3,
@@ -105,7 +105,7 @@ WHEN " + iTipoCuenta + @" = 3 THEN '3'
 WHEN " + iTipoCuenta + @" = 9 THEN '%' END)
 And LBa.CodNomina =" + Motor.CrearParam(cmd, "Liquidacion") + @"
 And Ban.CodBanco =" + Motor.CrearParam(cmd, "Banco") + @"
-And LBa.TipoCuenta =" + Motor.CrearParam(cmd, "TipoCuenta") +
+And (LBa.TipoCuenta =" + Motor.CrearParam(cmd, "TipoCuenta") + (iTipoCuenta == 9 ? " Or 1 = 1" : "") + ")" +
 @" And vd.CodCentroCosto like " + Motor.CrearParam(cmd, "CentroCosto") + @"||'%'
 And Exists (
 Select * From EsquemaGrupoDet_TCL EGD
