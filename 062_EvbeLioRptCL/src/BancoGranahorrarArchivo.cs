@@ -193,7 +193,7 @@ namespace EvbeLio.Rpt.CL
 							// Substring keeps the field at six characters. A count above six
 							// digits keeps its leading digits, so 1234567 is written as 123456.
 							Registro.Append(Registros.ToString().PadLeft(6, '0').Substring(0, 6)); 
-							Registro.Append(SumaValor.ToString().PadLeft(14, '0').Substring(0, 14) + "00"); 
+							Registro.Append(SumaValor.ToString().PadLeft(16, '0').Substring(0, 16)); 
 							Registro.Append(dr["Filler"]); 
 							// Adds the header and control lines, so the last consecutive equals
 							// the number of lines in the file. For example, 10 details give 000012
