@@ -233,10 +233,13 @@ namespace EvbeLio.Rpt.CL
                                 // built. The builder returned here is the one that gets written.
                                 if (bCterEspeciales)
                                     sbImprimir = prcHerramientas.ReemplazarCaracteresEspeciales(sbImprimir);
-                                prcHerramientas.GenerarNodoGuia(rdLector);
-                                // The header write passes and receives the running counter
-                                // iContador. Detail writes below pass 0 and ignore the result.
-                                iContador = prcHerramientas.EscribirLinea(sbImprimir, true, true, iContador);
+                                if (sbImprimir.Length > 0)
+                                {
+                                    prcHerramientas.GenerarNodoGuia(rdLector);
+                                    // The header write passes and receives the running counter
+                                    // iContador. Detail writes below pass 0 and ignore the result.
+                                    iContador = prcHerramientas.EscribirLinea(sbImprimir, true, true, iContador);
+                                }
                             }
                         }
                     }
@@ -726,7 +729,7 @@ namespace EvbeLio.Rpt.CL
                         // employee has been read. The count is six digits, so 37 rows are written
                         // as "000037".
                         prcHerramientas.SobreEscribir(1, iCantidad.ToString().PadLeft(6,'0').Substring(0,6)); //Sobreescribe Registros
-                        prcHerramientas.SobreEscribir(2, iTotal.ToString().PadLeft(16, '0').Substring(0, 15)+"00"); //Sobreescribe Registros
+                        prcHerramientas.SobreEscribir(2, iTotal.ToString().PadLeft(15, '0').Substring(0, 15)+"00"); //Sobreescribe Registros
                     }
                     if (iReporte == 6 || iReporte == 12 || iReporte == 14)
                     {
