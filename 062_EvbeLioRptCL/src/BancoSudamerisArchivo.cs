@@ -114,7 +114,7 @@ namespace EvbeLio.Rpt.CL
                                                             and e.codempleado=s.codempleado 
                                                             and ev.codempleado=e.codempleado
                                                             and bg.codbanco=b.codbanco
-                                                            group by be.cuenta,be.tipocuenta,lb.codbanco,lb.numcuenta,lb.tipocuenta,e.numdocumento,ev.empleado,s.sumaingresos,s.sumaegresos,b.codach,e.email";
+                                                            group by be.cuenta,be.tipocuenta,lb.codbanco,lb.numcuenta,lb.tipocuenta,e.numdocumento,ev.empleado,b.codach,e.email";
                                     // Parameter positions here differ from the consolidated list:
                                     // 0 liquidation, 1 scheme group, 2 origin group, 3 bank group,
                                     // 4 debit bank. Position 5 selects the layout and 6 is the
@@ -218,7 +218,7 @@ namespace EvbeLio.Rpt.CL
                                                             and e.codempleado=s.codempleado 
                                                             and ev.codempleado=e.codempleado
                                                             and bg.codbanco=b.codbanco
-                                                            group by be.cuenta,be.tipocuenta,lb.codbanco,lb.numcuenta,lb.tipocuenta,e.numdocumento,ev.empleado,s.sumaingresos,s.sumaegresos,b.codach,e.email";
+                                                            group by be.cuenta,be.tipocuenta,lb.codbanco,lb.numcuenta,lb.tipocuenta,e.numdocumento,ev.empleado,b.codach,e.email";
                                     
                                     Motor.ValorParam(dr, "Liquidacion", ResultadoParametro(0));
                                     Motor.ValorParam(dr, "Esquemas", ResultadoParametro(1));
@@ -312,7 +312,7 @@ namespace EvbeLio.Rpt.CL
                                                             and e.codempleado=s.codempleado 
                                                             and ev.codempleado=e.codempleado
                                                             and bg.codbanco=b.codbanco
-                                                            group by be.cuenta,be.tipocuenta,lb.codbanco,lb.numcuenta,lb.tipocuenta,e.numdocumento,ev.empleado,s.sumaingresos,s.sumaegresos,b.codach,e.email";
+                                                            group by be.cuenta,be.tipocuenta,lb.codbanco,lb.numcuenta,lb.tipocuenta,e.numdocumento,ev.empleado,b.codach,e.email";
                                     
                                     Motor.ValorParam(dr, "Liquidacion", ResultadoParametro(0));
                                     Motor.ValorParam(dr, "Esquemas", ResultadoParametro(1));
