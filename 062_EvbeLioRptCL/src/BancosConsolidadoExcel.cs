@@ -332,7 +332,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open) cnBD.Close();
+                if (cnBD != null && cnBD.State == ConnectionState.Open) cnBD.Close();
             }
 
         }
