@@ -450,8 +450,8 @@ namespace EvbeLio.Rpt.CL
         /// <summary>
         /// The value is the date's digits followed by Valor's digits, so yyyyMMdd with 64 gives ten
         /// digits. This runs on cnBD, so it only works while the connection opened in Ejecutar is
-        /// still open. Failures are not thrown; ErrorControlado writes the message into the file
-        /// being generated.
+        /// still open. On failure ErrorControlado writes the message into the file being generated,
+        /// and the exception is then rethrown to the caller.
         /// </summary>
         public void ActualizarSecuencia(DateTime Fecha, decimal Valor)
         {
@@ -468,6 +468,7 @@ namespace EvbeLio.Rpt.CL
             catch (Exception e)
             {
                 ErrorControlado("Error: " + e);
+                throw;
             }
         }
 
