@@ -29,11 +29,13 @@ namespace EvbeLio.Rpt.CL
         private string sParamXML = "";
 
         /// <summary>
-        /// These two fields carry state across rows. dContador is reset after each total, but
-        /// dEmpleadoAnterior is not.
+        /// These fields carry state across rows. dContador is reset after each total, but the
+        /// previous document number (sEmpleadoAnterior, or dEmpleadoAnterior for the decimal
+        /// overload) is not.
         /// </summary>
         private decimal dEmpleadoAnterior = 0;
         private decimal dContador = 0;
+        private string sEmpleadoAnterior = null;
 
         public BancosConsolidadoExcel(Motor MotorBD)
             : base(MotorBD)
@@ -282,9 +284,9 @@ namespace EvbeLio.Rpt.CL
 
                                 if (cantidad == 1 || cantidad % 500 == 0) bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "En Proceso Fila: " + cantidad.ToString());
 
-                                // A non-numeric document number throws here, and the request ends
-                                // in Error.
-                                ConteoPorEmpleado(decimal.Parse(dr.GetValue(dr.GetOrdinal("NUMDOCUMENTO")).ToString()));
+                                // The document number is compared as text, so letters are
+                                // accepted.
+                                ConteoPorEmpleado(dr.GetValue(dr.GetOrdinal("NUMDOCUMENTO")).ToString());
 
                                 sl.SetCellValue(iFilaInicRepor, j++, dr.GetValue(dr.GetOrdinal("TIPODOCUMENTO")).ToString());
                                 sl.SetCellValue(iFilaInicRepor, j++, dr.GetValue(dr.GetOrdinal("NUMDOCUMENTO")).ToString());
@@ -386,6 +388,15 @@ namespace EvbeLio.Rpt.CL
         /// For example, documents A, A, B, A give 3, because the rows are ordered by bank and
         /// account type before employee.
         /// </summary>
+        private void ConteoPorEmpleado(string EmpleadoActual)
+        {
+            if (sEmpleadoAnterior != EmpleadoActual)
+            {
+                sEmpleadoAnterior = EmpleadoActual;
+                dContador++;
+            }
+        }
+
         public void ConteoPorEmpleado(decimal EmpleadoActual)
         {
             if (dEmpleadoAnterior != EmpleadoActual)
