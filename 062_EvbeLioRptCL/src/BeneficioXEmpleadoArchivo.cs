@@ -116,6 +116,7 @@ namespace EvbeLio.Rpt.CL
                             " AND ( (BD.FECHAOCURRENCIADISFRUTE BETWEEN " + Motor.CrearParam(cmd, "FechaIni") + "  AND " + Motor.CrearParam(cmd, "FechaFin") + " ) " +
                             " OR ( " + Motor.NombreParam("FechaIni") +  "   between BD.fechaIni AND BD.fechaFin )  " +
                             " OR ( " + Motor.NombreParam("FechaFin") + "   between BD.fechaIni AND BD.fechaFin )" +
+                            " OR ( BD.fechaIni between " + Motor.NombreParam("FechaIni") + " AND " + Motor.NombreParam("FechaFin") + " )" +
                              " OR (BD.fechaIni <= " + Motor.NombreParam("FechaFin") + "  AND   BD.fechaFin IS NULL) ) " +
                              " AND ( (BS.FECHAINI BETWEEN " + Motor.NombreParam("FECHAINI") + " AND " + Motor.NombreParam("FECHAFIN") + " ) " +
                             " OR (" + Motor.NombreParam("FECHAINI") + " between BS.fechaIni AND BS.fechaFin )  " +

@@ -96,9 +96,10 @@ namespace EvbeLio.Rpt.CL
 
                     // Rows are contracts that had a usage of any benefit of the class touching the
                     // period: the occurrence date falls inside it, the period start or end falls
-                    // inside a usage range, or an open-ended usage starts on or before the period
-                    // end. Only the latest contract detail row (highest FECHAINI) is joined, and
-                    // the GROUP BY collapses a contract's many usages to one line.
+                    // inside a usage range, a usage range starts inside the period, or an
+                    // open-ended usage starts on or before the period end. Only the latest
+                    // contract detail row (highest FECHAINI) is joined, and the GROUP BY
+                    // collapses a contract's many usages to one line.
                     cmdTransaccionFactory.CommandText = "SELECT DB.NUMVINCULACION, EV.CODEMPLEADO, EV.EMPLEADO, VD.CODVINCULACIONTIPO, VT.VINCULACIONTIPO, VD.CODNIVELCONTRATACION, NC.NIVELCONTRATACION, VD.CODCARGOEMPRESA, CE.CARGOEMPRESA, VD.GRADO, V.FECHAINGRESOEMPRESA  " +
                         "FROM DISFRUTENOVEDAD_VRBE DB, VINCULACION_TPP V, VINCULACIONDET_TPP VD, EMPLEADO_VIPP EV, VINCULACIONTIPO_TPP VT, NIVELCONTRATACION_TPP NC, CARGOEMPRESA_TPP ce, BENEFICIO_TBE B " +
                         "WHERE DB.NUMVINCULACION = V.NUMVINCULACION AND V.CODEMPLEADO = EV.CODEMPLEADO AND VD.NUMVINCULACION = V.NUMVINCULACION AND NC.CODNIVELCONTRATACION = VD.CODNIVELCONTRATACION AND VD.CODVINCULACIONTIPO = VT.CODVINCULACIONTIPO AND VD.CODCARGOEMPRESA = CE.CODCARGOEMPRESA AND DB.CODBENEFICIO=B.CODBENEFICIO " +
@@ -107,6 +108,7 @@ namespace EvbeLio.Rpt.CL
             "			(DB.FECHAOCURRENCIADISFRUTE between   " + Motor.CrearParam(cmdTransaccionFactory, "FECHAINI", DbType.DateTime, 0) + " AND   " + Motor.CrearParam(cmdTransaccionFactory, "FECHAFIN", DbType.DateTime, 0) + " ) " +
                     "			OR (  " + Motor.NombreParam("FECHAINI") + "   between DB.fechaIni AND DB.fechaFin ) " +
                     "			OR (  " + Motor.NombreParam("FECHAFIN") + "    between DB.fechaIni AND DB.fechaFin  ) " +
+                    "			OR (  DB.fechaIni between " + Motor.NombreParam("FECHAINI") + " AND " + Motor.NombreParam("FECHAFIN") + " ) " +
                     "			OR (DB.fechaIni <=  " + Motor.NombreParam("FECHAFIN") + "    and  DB.fechaFin is null) " +
                     "		)  " +
                     "and EV.CODEMPLEADO between " + Motor.CrearParam(cmdTransaccionFactory, "EMPLEADOINI") + " AND " + Motor.CrearParam(cmdTransaccionFactory, "EMPLEADOFIN") + sFiltroVincu + Filtro_Estado +
@@ -430,7 +432,7 @@ namespace EvbeLio.Rpt.CL
                     using (cmdConsultarValores = Motor.CrearCommand(cnConsultarValores))
                     {
 
-                        // These four period conditions match the ones in the main query. If they
+                        // These five period conditions match the ones in the main query. If they
                         // drift apart, an employee can be listed but get no sequence here, and
                         // then prints as N for every benefit.
                         cmdConsultarValores.CommandText =
@@ -442,6 +444,7 @@ namespace EvbeLio.Rpt.CL
                     "	(DB.FECHAOCURRENCIADISFRUTE between  " + Motor.CrearParam(cmdConsultarValores, "FECHAINI", DbType.DateTime, 0) + " and " + Motor.CrearParam(cmdConsultarValores, "FECHAFIN", DbType.DateTime, 0) + ") " +
                     " OR ( " + Motor.NombreParam("FECHAINI") + " between DB.fechaIni AND DB.fechaFin ) " +
                     " OR ( " + Motor.NombreParam("FECHAFIN") + "  between DB.fechaIni AND DB.fechaFin ) " +
+                    " OR ( DB.fechaIni between " + Motor.NombreParam("FECHAINI") + " AND " + Motor.NombreParam("FECHAFIN") + " ) " +
                     " OR (DB.fechaIni <= " + Motor.NombreParam("FECHAFIN") + " and  DB.fechaFin is null) " +
                     "	)" +
 

@@ -83,10 +83,10 @@ namespace EvbeLio.Rpt.CL
                         // vinculación, only the detail row with the latest start inside the date
                         // range. A vinculación with no detail row starting in the range is left
                         // out. A novelty qualifies if its enjoyment occurrence date is in the
-                        // range, or the range start or end falls within its period, or it has no
-                        // end and began by FECHAFIN. Each parameter is created once with
-                        // CrearParam; later occurrences of FECHAINI and FECHAFIN only use
-                        // NombreParam.
+                        // range, or the range start or end falls within its period, or its period
+                        // starts inside the range, or it has no end and began by FECHAFIN. Each
+                        // parameter is created once with CrearParam; later occurrences of FECHAINI
+                        // and FECHAFIN only use NombreParam.
                         cmdConsulta.CommandText =
                             " SELECT " +
                             " E.CODEMPLEADO, " +
@@ -129,6 +129,7 @@ namespace EvbeLio.Rpt.CL
                             "   (BD.FECHAOCURRENCIADISFRUTE between " + Motor.NombreParam("FECHAINI") + " AND " + Motor.NombreParam("FECHAFIN") + ")        " +
                             "   OR ( " + Motor.NombreParam("FECHAINI") + " between BD.fechaIni AND BD.fechaFin )        " +
                             "   OR ( " + Motor.NombreParam("FECHAFIN") + " between BD.fechaIni AND BD.fechaFin )        " +
+                            "   OR ( BD.fechaIni between " + Motor.NombreParam("FECHAINI") + " AND " + Motor.NombreParam("FECHAFIN") + " )        " +
                             "   OR (BD.fechaIni <= " + Motor.NombreParam("FECHAFIN") + " and  BD.fechaFin is null)      " +
                             " ) ";
 
