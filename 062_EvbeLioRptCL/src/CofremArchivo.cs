@@ -191,7 +191,7 @@ namespace EvbeLio.Rpt.CL
 			}
 			finally
 			{
-				if (cnBD.State == System.Data.ConnectionState.Open)
+				if (cnBD != null && cnBD.State == System.Data.ConnectionState.Open)
 					cnBD.Close();
 			}
 
