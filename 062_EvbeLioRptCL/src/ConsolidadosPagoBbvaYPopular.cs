@@ -131,7 +131,7 @@ namespace EvbeLio.Rpt.CL
                                 SELECT 
                                     CONCAT('00',MAX(FECHAFIN)) AS FECHAFIN,
                                     COUNT(DISTINCT COMPROBANTE) AS CONTADORCOMPROBANTES,
-                                    CONCAT(SUM(PAGO_NETO),2) TOTALNETOS
+                                    ROUND(SUM(PAGO_NETO),2) TOTALNETOS
                                 FROM Unicos
                                 WHERE RN = 1";
 
