@@ -490,7 +490,8 @@ namespace EvbeLio.Rpt.CL
 
                         cmdConsultarValores.CommandText = "select DBC.VALOR " +
                                 "from BENEFICIODISFRUTECAMPO_TBE DBC, BENEFICIODISFRUTE_TBE DB, BENEFICIO_TBE B " +
-                                "where DBC.NUMVINCULACION= DB.NUMVINCULACION and DB.CODBENEFICIO = B.CODBENEFICIO " +
+                                "where DBC.NUMVINCULACION= DB.NUMVINCULACION and DBC.SECBENEFICIODISFRUTE = DB.SECBENEFICIODISFRUTE and DB.CODBENEFICIO = B.CODBENEFICIO " +
+                                "and DB.CODBENEFICIO = " + Motor.CrearParam(cmdConsultarValores, "CODBENEFICIO") + " " +
                                 "and DBC.NUMVINCULACION= " + Motor.CrearParam(cmdConsultarValores, "NUMVINCULACION") +
                                 " and DBC.SECBENEFICIODISFRUTE= " + Motor.CrearParam(cmdConsultarValores, "SECBENEFICIODISFRUTE") +
                                 " and DBC.CODCAMPO = " + Motor.CrearParam(cmdConsultarValores, "CODCAMPO");
@@ -500,6 +501,7 @@ namespace EvbeLio.Rpt.CL
                         Motor.ValorParam(cmdConsultarValores, "NUMVINCULACION", iNumVinculacion);
                         Motor.ValorParam(cmdConsultarValores, "SECBENEFICIODISFRUTE", sSecuenciaDisfrute);
                         Motor.ValorParam(cmdConsultarValores, "CODCAMPO", sCodCampo);
+                        Motor.ValorParam(cmdConsultarValores, "CODBENEFICIO", sCodBeneficio);
                         sValor = Motor.LeerEscalar(cmdConsultarValores, "").ToString();
 
                     }
