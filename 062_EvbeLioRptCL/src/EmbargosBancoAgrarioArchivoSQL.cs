@@ -148,9 +148,9 @@ namespace EvbeLio.Rpt.CL
                         // change: 0 is the empty rank literal, 1 the court's CodAlterno, 2 embargo
                         // type, 3 reference, 4 court third party, 5 EsCuentaDemandante, 6 the
                         // summed amount, 7 and 8 the claimant's document type and number, 9 and 10
-                        // the employee's, 11 to 16 the names.
+                        // the employee's, 11 to 16 the names, 17 the claimant's account number.
                         cmd.CommandText = "select ''  as rank, TerJ.CodAlterno, Emb.CodEmbargoTipo, Emb.Referencia, Emb.CodTerceroJuzgado, Emb.EsCuentaDemandante, Sum(Liq.Valor), dbo.AliasNumero_FRTH('EMBARTIPODOC',Emb.TipoDoc), Emb.NumDocDemandante, dbo.AliasNumero_FRTH('EMBARTIPODOC',Emp.CodTipoDocumento), Emp.NumDocumento, "+
-                                          "Emb.ApellidosDemandante, Emb.NombresDemandante, Emp.Apellido1,Emp.Apellido2, Emp.Nombre1,Emp.Nombre2 " +
+                                          "Emb.ApellidosDemandante, Emb.NombresDemandante, Emp.Apellido1,Emp.Apellido2, Emp.Nombre1,Emp.Nombre2, Emb.NumeroCuenta " +
                              "From " +
                              "Empleado_TPP Emp, Liquidacion_TCL Liq, EsquemaGrupoDet_TCL EGd, EsquemaGrupo_TCL EGr, " +
                              "GrupoProcedenciaDet_TCL GPd, GrupoProcedencia_TCL GPr, Terceros_TCL Ter, Terceros_TCL TerJ, " +
@@ -233,7 +233,7 @@ namespace EvbeLio.Rpt.CL
                                     sbLinea.Append(Funcion.Nvl(rd, 2, "0"));
                                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(rd, 3, "0").ToString(), 10, '0'));
                                     sbLinea.Append(Funcion.LPad(rd.GetValue(4).ToString(), 12, '0'));
-                                    sbLinea.Append(Funcion.LPad(Funcion.Decode(rd.GetValue(5), "N", 0, null, 0, rd.GetValue(7)).ToString(), 12, '0'));
+                                    sbLinea.Append(Funcion.LPad(Funcion.Decode(rd.GetValue(5), "N", 0, null, 0, rd.GetValue(17)).ToString(), 12, '0'));
                                     sbLinea.Append(Funcion.LPad(iValorEmbargo.ToString(), 13, '0')+".00"); //aca es donde va el valor del embargo
                                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(rd, 7, "0").ToString(), 1, '0'));
                                     sbLinea.Append(Funcion.LPad(rd.GetValue(8).ToString(), 11, '0'));
@@ -265,7 +265,7 @@ namespace EvbeLio.Rpt.CL
                                     // Layouts 1 and 3 right-align it.
                                     sbLinea.Append(Funcion.RPad(Funcion.Nvl(rd, 3, " ").ToString(), 10, ' '));
                                     sbLinea.Append(Funcion.LPad(rd.GetValue(4).ToString(), 12, '0'));
-                                    sbLinea.Append(Funcion.LPad(Funcion.Decode(rd.GetValue(5), "N", 0, null, 0, rd.GetValue(7)).ToString(), 12, '0'));
+                                    sbLinea.Append(Funcion.LPad(Funcion.Decode(rd.GetValue(5), "N", 0, null, 0, rd.GetValue(17)).ToString(), 12, '0'));
                                     sbLinea.Append(Funcion.LPad(iValorEmbargo.ToString(), 13, '0') + ".00"); //aca es donde va el valor del embargo
                                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(rd, 7, "0").ToString(), 1, '0'));
                                     sbLinea.Append(Funcion.LPad(rd.GetValue(8).ToString(), 11, '0'));
@@ -298,7 +298,7 @@ namespace EvbeLio.Rpt.CL
                                     sbLinea.Append(Funcion.LPad(rd.GetValue(4).ToString(), 12, ' '));
                                     // Layout 3 passes " " instead of 0 to Decode, to match its
                                     // space padding.
-                                    sbLinea.Append(Funcion.LPad(Funcion.Decode(rd.GetValue(5), "N", " ", null, " ", rd.GetValue(7)).ToString(), 12, ' '));
+                                    sbLinea.Append(Funcion.LPad(Funcion.Decode(rd.GetValue(5), "N", " ", null, " ", rd.GetValue(17)).ToString(), 12, ' '));
                                     sbLinea.Append(Funcion.LPad(iValorEmbargo.ToString(), 13, '0') + ".00"); //aca es donde va el valor del embargo
                                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(rd, 7, "0").ToString(), 1, '0'));
                                     sbLinea.Append(Funcion.LPad(rd.GetValue(8).ToString(), 11, ' '));
