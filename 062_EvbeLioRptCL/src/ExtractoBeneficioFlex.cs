@@ -265,9 +265,11 @@ namespace EvbeLio.Rpt.CL
 								sCambioSusc = dr.GetValue(5).ToString();
 								sCambioNom = dr.GetValue(6).ToString();
 								// Rows from the unpaid branch have a null date, and in that case
-								// the field keeps its previous content.
+								// the field is left empty.
 								if (!dr.IsDBNull(7))
 									sCambioFechaLiq = dr.GetDateTime(7).ToString(formatoFecha);
+								else
+									sCambioFechaLiq = "";
 								sCambioNomina = dr.GetValue(8).ToString() + SeparadorCampo;
 								sCambioCto = dr.GetValue(10).ToString();
 								sCambioFechaSusc = dr.GetDateTime(11).ToString(formatoFecha);
