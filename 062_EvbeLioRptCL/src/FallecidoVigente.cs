@@ -94,7 +94,7 @@ namespace EvbeLio.Rpt.CL
                                         "LEFT JOIN CUENTATIPO_TPP CT ON LB.TIPOCUENTA = CT.CODCUENTATIPO " +
                                         "WHERE L.TIPOCONCEPTO IN ('I', 'D') " +
                                         "AND V.RETIROFECHA IS NOT NULL " +
-                                        "AND V.RETIROFECHA BETWEEN L.FECHAINI AND L.FECHANOMINA AND V.RETIROCONFIRMADO = 'S' AND V.CODCAUSARETIRO = 5 AND LB.CODNOMINA = " + Motor.CrearParam(dcSel, "CodCentroCosto") + " AND VD.CODCENTROCOSTO = " + Motor.CrearParam(dcSel, "CodNomina") + " " +
+                                        "AND V.RETIROFECHA BETWEEN L.FECHAINI AND L.FECHANOMINA AND V.RETIROCONFIRMADO = 'S' AND V.CODCAUSARETIRO = 5 AND LB.CODNOMINA = " + Motor.CrearParam(dcSel, "CodNomina") + " AND VD.CODCENTROCOSTO = " + Motor.CrearParam(dcSel, "CodCentroCosto") + " " +
                                         "GROUP BY " +
                                         "CASE PE.CODPENSIONADOTIPO WHEN 1 THEN E.NUMDOCUMENTO ELSE E2.NUMDOCUMENTO END, " +
                                         "CASE PE.CODPENSIONADOTIPO WHEN 1 THEN E.EMPLEADO ELSE E2.EMPLEADO END, " +
@@ -198,7 +198,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (cnBD.State == ConnectionState.Open)
+                if (cnBD != null && cnBD.State == ConnectionState.Open)
                     cnBD.Close();
             }
 
