@@ -139,7 +139,7 @@ namespace EvbeLio.Rpt.CL
                 iDebugError = 18;
                 // Per diem total is column 119 plus column 120.
                 decimal TotViaticos = decimal.Parse(Funcion.Nvl(dtPlanillaNReader, 119, 0).ToString()) + decimal.Parse(Funcion.Nvl(dtPlanillaNReader, 120, 0).ToString());
-                sbLinea.Append(Funcion.LPad(TotViaticos.ToString(), 9, '0'));
+                sbLinea.Append(Funcion.LPad(TotViaticos.ToString(), 9, '0') + (Excel ? Separador : ""));
                 iDebugError = 19;
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 51, 0).ToString(), 9, '0') + (Excel ? Separador : ""));
                 //valor total pago en dinero parte mayor 
@@ -236,7 +236,7 @@ namespace EvbeLio.Rpt.CL
                     EscribirFechaConValidacion(dtPlanillaNReader.GetValue(98).ToString(), sbLinea, Excel, Separador);
                     EscribirFechaConValidacion(dtPlanillaNReader.GetValue(99).ToString(), sbLinea, Excel, Separador);
                     //ley aeron o fondo eolico ahorro eolico - aeronautico
-                    sbLinea.Append(Funcion.LPad(dtPlanillaNReader.GetValue(145).ToString(), 9, '0'));
+                    sbLinea.Append(Funcion.LPad(dtPlanillaNReader.GetValue(145).ToString(), 9, '0') + (Excel ? Separador : ""));
                     //meses de ahorro aeronautico
                     sbLinea.Append(Funcion.LPad("0", 3, '0') + (Excel ? Separador : ""));
                     EscribirFechaConValidacion("", sbLinea, Excel, Separador);
