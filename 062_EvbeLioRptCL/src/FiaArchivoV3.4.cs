@@ -95,7 +95,7 @@ namespace EvbeLio.Rpt.CL
                 // except for EsDocente cases.
                 sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString() : (EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) == true ? "00" : Funcion.Nvl(dtPlanillaNReader, 125, 0)).ToString(), 2, '0') + (Excel == true ? Separador : ""));
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString(), 2, '0') + (Excel == true ? Separador : ""));
-                sbLinea.Append(Funcion.LPad(dtPlanillaNReader.GetDecimal(36).ToString(), 9, '0'));
+                sbLinea.Append(Funcion.LPad(dtPlanillaNReader.GetDecimal(36).ToString(), 9, '0') + (Excel == true ? Separador : ""));
                 sbLinea.Append(dtPlanillaNReader.GetString(37) + (Excel == true ? Separador : ""));
 
                 // iDebugError records the last step reached, so a failure after this point reports
