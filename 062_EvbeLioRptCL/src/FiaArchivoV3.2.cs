@@ -326,6 +326,7 @@ namespace EvbeLio.Rpt.CL
                 sbLinea.Append(Funcion.RPad(" ", 16, ' ') + (Excel ? Separador : ""));
                 sbLinea.Append("N" + (Excel ? Separador : ""));
                 sbLinea.Append(Funcion.RPad(dtPlanillaNReader.GetValue(83).ToString(), 6, ' ') + (Excel ? Separador : ""));
+                int iLargoAntesRecibo = sbLinea.Length;
                 try
                 {
                     // Column 84 is written only when it is non-null, not blank and not "0". Every
@@ -372,9 +373,10 @@ namespace EvbeLio.Rpt.CL
                 }
                 catch (Exception)
                 {
-                    // Anything that fails from column 84 onward lands here. The catch appends 174
-                    // blanks after whatever this block had already written, so the line is still
-                    // emitted instead of aborting the whole file.
+                    // Anything that fails from column 84 onward lands here. The catch drops what
+                    // this block had already written and appends 174 blanks in its place, so the
+                    // line is still emitted instead of aborting the whole file.
+                    sbLinea.Length = iLargoAntesRecibo;
                     sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel ? Separador : ""));
                 }
 

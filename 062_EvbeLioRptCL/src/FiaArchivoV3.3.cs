@@ -203,8 +203,9 @@ namespace EvbeLio.Rpt.CL
                 sbLinea.Append(dtPlanillaNReader.GetString(78) + (Excel ? Separador : ""));
                 //pension obligatoria
                 sbLinea.Append(Funcion.RPad(dtPlanillaNReader.GetValue(83).ToString(), 6, ' ') + (Excel ? Separador : ""));
-                // When a field in this block throws, whatever was already appended stays in the
-                // line, and the 174 blanks from the catch follow it.
+                // When a field in this block throws, whatever it already appended is dropped and
+                // the 174 blanks from the catch take its place.
+                int iLargoAntesRecibo = sbLinea.Length;
                 try
                 {
                     // Column 84 writes one space when it is null, blank or "0". The leave flag
@@ -245,7 +246,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 catch (Exception)
                 {
-
+                    sbLinea.Length = iLargoAntesRecibo;
                     sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel ? Separador : ""));
                 }
                 #endregion

@@ -169,8 +169,9 @@ namespace EvbeLio.Rpt.CL
                 // A DBNull value gives an empty string, which pads to six blanks.
                 sbLinea.Append(Funcion.RPad((dtPlanillaNReader.GetValue(83)).ToString(), 6, ' ') + (Excel == true ? Separador : ""));
 
-                // If any exception occurs in this block, the catch appends 174 blanks after
-                // whatever this block had already added to the line.
+                // If any exception occurs in this block, whatever it had already added to the
+                // line is dropped and the catch appends 174 blanks in its place.
+                int iLargoAntesRecibo = sbLinea.Length;
                 try
                 {
                     // Column 84 is written only when it is present, not blank and not "0". In
@@ -223,7 +224,7 @@ namespace EvbeLio.Rpt.CL
                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 176, 0).ToString(), 7, '0') + (Excel == true ? Separador : ""));
 
                 }
-                catch (Exception) { sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel == true ? Separador : "")); }
+                catch (Exception) { sbLinea.Length = iLargoAntesRecibo; sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel == true ? Separador : "")); }
 
                 //Marcar las cadenas con caracteres especiales
                 if (bCterEspeciales) sbLinea = prcHerramientas.ReemplazarCaracteresEspeciales(sbLinea);

@@ -176,8 +176,9 @@ namespace EvbeLio.Rpt.CL
                     sbLinea.Append(dtPlanillaNReader.GetString(78) + (Excel ? Separador : ""));                                                 // Columna 554 - 556.  Indicador Ausencias Injustificadas               
                     sbLinea.Append(Funcion.RPad(dtPlanillaNReader.GetValue(83).ToString(), 6, ' ') + (Excel ? Separador : ""));                 // Centro de Costo del Empleado
                     // Only the fields from "Día de Recibo" onward are guarded. If anything in this
-                    // block throws, a filler of 174 spaces and one separator is appended, and the
-                    // line is still written.
+                    // block throws, the fields it already wrote are dropped, a filler of 174 spaces
+                    // and one separator is appended, and the line is still written.
+                    int iLargoAntesRecibo = sbLinea.Length;
                     try
                     {
                         // The day is left blank when column 84 is null, DBNull, whitespace or "0".
@@ -219,6 +220,7 @@ namespace EvbeLio.Rpt.CL
                     }
                     catch (Exception)
                     {
+                        sbLinea.Length = iLargoAntesRecibo;
                         sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel ? Separador : ""));
                     }
                     // The replacement runs on the finished line, separators included. It returns a

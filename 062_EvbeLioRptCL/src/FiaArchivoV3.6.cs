@@ -163,8 +163,9 @@ namespace EvbeLio.Rpt.CL
                 sbLinea.Append(dtPlanillaNReader.GetString(78) + (Excel ? Separador : "")); //Primer Apellido del Cotizante Principal (Obligado si el  Tipo documento del cotizante principal (número 69) contiene alguno de los siguientes valores: CC, CE, CD, PA, PE, SC, TI, NR)
                 sbLinea.Append(Funcion.RPad(dtPlanillaNReader.GetValue(83).ToString(), 6, ' ') + (Excel ? Separador : ""));//Tipo cotizante, del cotizante principal.
 
-                // If any tail field throws, 174 blanks are appended after whatever tail fields
-                // were already written, and the line is still emitted.
+                // If any tail field throws, the tail fields already written are dropped, 174
+                // blanks are appended in their place, and the line is still emitted.
+                int iLargoAntesRecibo = sbLinea.Length;
                 try
                 {
                     // The subtype is written only when column 84 is not null, not blank and not
@@ -203,6 +204,7 @@ namespace EvbeLio.Rpt.CL
                 }
                 catch (Exception)
                 {
+                    sbLinea.Length = iLargoAntesRecibo;
                     sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel ? Separador : ""));
                 }
                 //con CterEspeciales

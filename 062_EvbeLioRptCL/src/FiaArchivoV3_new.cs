@@ -165,11 +165,12 @@ namespace EvbeLio.Rpt.CL
                 sbLinea.Append(Funcion.RPad(Funcion.Nvl(dtPlanillaNReader, 83, 0).ToString(), 6, ' ') + (Excel ? Separador : ""));    // 70 Fecha radicado de incapacidad --> ANTERIORMENTE "FechaIBCIrl"
 
                 // 71  CLASE DE Novedad
+                int iLargoAntesRecibo = sbLinea.Length;
                 try
                 {
                     // Novelty class stays blank for null, DBNull, whitespace or "0". If anything
-                    // in this block throws, 174 spaces are appended in its place, and whatever was
-                    // already appended before the failure stays on the line.
+                    // in this block throws, what it already appended is dropped and 174 spaces
+                    // are appended in its place.
                     if (dtPlanillaNReader.GetValue(84) == null || dtPlanillaNReader.GetValue(84) == DBNull.Value || string.IsNullOrWhiteSpace(dtPlanillaNReader.GetValue(84).ToString()) || string.Compare(dtPlanillaNReader.GetValue(84).ToString(), "0", true) == 0)
                         sbLinea.Append(" " + (Excel ? Separador : ""));
                     else
@@ -214,7 +215,7 @@ namespace EvbeLio.Rpt.CL
                     // Column 176 is zero-padded to 7, with null taken as 0.
                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 176, 0).ToString(), 7, '0') + (Excel ? Separador : "")); // Efem Pension
                 }
-                catch (Exception) { sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel ? Separador : "")); }
+                catch (Exception) { sbLinea.Length = iLargoAntesRecibo; sbLinea.Append(Funcion.LPad(" ", 174, ' ') + (Excel ? Separador : "")); }
 
                 // Special characters are replaced only after the whole line is built, so every
                 // field, separators included, goes through the replacement.
