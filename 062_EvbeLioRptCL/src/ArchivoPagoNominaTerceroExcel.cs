@@ -441,10 +441,13 @@ namespace EvbeLio.Rpt.CL
 
                             // The row number is the running count of rows read, starting at 1.
                             oDocumento.SetCellValue(iFila, iColumna++, Math.Truncate(Decimal.Parse(NumeroFila.ToString())));
-                            // The document number must be numeric, since it is parsed as a decimal
-                            // to be written as a number. A non-numeric or null value throws and
-                            // ends the request in ERROR.
-                            oDocumento.SetCellValue(iFila, iColumna++, Math.Truncate(Decimal.Parse((dr.GetValue(dr.GetOrdinal("NUMDOCUMENTO"))).ToString())));
+                            // A numeric document number is written as a number; one with letters
+                            // is written as text.
+                            decimal dNumDocumento;
+                            if (Decimal.TryParse((dr.GetValue(dr.GetOrdinal("NUMDOCUMENTO"))).ToString(), out dNumDocumento))
+                                oDocumento.SetCellValue(iFila, iColumna++, Math.Truncate(dNumDocumento));
+                            else
+                                oDocumento.SetCellValue(iFila, iColumna++, (dr.GetValue(dr.GetOrdinal("NUMDOCUMENTO"))).ToString());
                             
                             oDocumento.SetCellValue(iFila, iColumna++, (dr.GetValue(dr.GetOrdinal("TIPODOCUMENTO"))).ToString());
                             oDocumento.SetCellValue(iFila, iColumna++, (dr.GetValue(dr.GetOrdinal("NUMCUENTA"))).ToString());

@@ -94,9 +94,9 @@ namespace EvbeLio.Rpt.CL
                 {
 
                     // In this mode a teaching employee gets "00" in both middle fields. Column 2
-                    // must hold a numeric string here, or Convert.ToDecimal throws.
-                    sbLinea.Append(Funcion.LPad(EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) ? "00" : Funcion.Nvl(dtPlanillaNReader, 115, 0).ToString(), 2, '0') + (Excel ? Separador : ""));
-                    sbLinea.Append(Funcion.LPad(EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) ? "00" : Funcion.Nvl(dtPlanillaNReader, 115, 0).ToString(), 2, '0') + (Excel ? Separador : ""));
+                    // text that is not numeric is taken as not a teacher.
+                    sbLinea.Append(Funcion.LPad(EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 115, 0).ToString(), 2, '0') + (Excel ? Separador : ""));
+                    sbLinea.Append(Funcion.LPad(EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 115, 0).ToString(), 2, '0') + (Excel ? Separador : ""));
                 }
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 115, 0).ToString(), 2, '0') + (Excel ? Separador : ""));
                 sbLinea.Append(Funcion.LPad(dtPlanillaNReader.GetDecimal(36).ToString(), 9, '0') + (Excel ? Separador : ""));

@@ -88,12 +88,11 @@ namespace EvbeLio.Rpt.CL
 
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString(), 2, '0') + (Excel == true ? Separador : ""));
                 // When bReportarDiasESPARL is false and EsDocente holds, the field becomes "00".
-                // Column 2 is converted to decimal for that test, and this happens outside the try
-                // block. A non-numeric identifier therefore throws out of the method.
-                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString() : (EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) == true ? "00" : Funcion.Nvl(dtPlanillaNReader, 128, 0)).ToString(), 2, '0') + (Excel == true ? Separador : ""));
+                // A non-numeric column 2 identifier is taken as not EsDocente.
+                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString() : (EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) == true ? "00" : Funcion.Nvl(dtPlanillaNReader, 128, 0)).ToString(), 2, '0') + (Excel == true ? Separador : ""));
                 // With the flag set, this field repeats column 128. Otherwise it takes column 125,
                 // except for EsDocente cases.
-                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString() : (EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) == true ? "00" : Funcion.Nvl(dtPlanillaNReader, 125, 0)).ToString(), 2, '0') + (Excel == true ? Separador : ""));
+                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString() : (EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) == true ? "00" : Funcion.Nvl(dtPlanillaNReader, 125, 0)).ToString(), 2, '0') + (Excel == true ? Separador : ""));
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 128, 0).ToString(), 2, '0') + (Excel == true ? Separador : ""));
                 sbLinea.Append(Funcion.LPad(dtPlanillaNReader.GetDecimal(36).ToString(), 9, '0') + (Excel == true ? Separador : ""));
                 sbLinea.Append(dtPlanillaNReader.GetString(37) + (Excel == true ? Separador : ""));

@@ -91,14 +91,13 @@ namespace EvbeLio.Rpt.CL
                     sbLinea.Append(Funcion.RPad(Funcion.Nvl(dtPlanillaNReader, 30, ' ').ToString(), 6, ' ') + (Excel ? Separador : ""));        // 0504 – Banco BICE     1056 – Banco Security     1624 BBVA
                     sbLinea.Append(Funcion.RPad(Funcion.Nvl(dtPlanillaNReader, 31, ' ').ToString(), 6, ' ') + (Excel ? Separador : ""));        // 2097 – HSBC          2088 - Nuevo Itaú-Corpbanca  16 Scotiabank Azul, 17 Tarjeta de Crédito BanChile Elite
                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString(), 2, '0') + (Excel ? Separador : ""));         // Total Días Trabajados
-                    // When bReportarDiasESPARL is false, column 2 must parse as a decimal.
-                    // Otherwise Convert.ToDecimal throws, and the throw escapes the method because
-                    // it is outside the try. Rows for which EsDocente is true then report "00"
-                    // paid days. Otherwise column 102 is used.
-                    sbLinea.Append(Funcion.LPad((bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString() : EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) ? "00" : Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString()), 2, '0') + (Excel ? Separador : ""));         // Total Días Pagados
+                    // When bReportarDiasESPARL is false, rows for which EsDocente is true (a
+                    // non-numeric column 2 is taken as not EsDocente) report "00" paid days.
+                    // Otherwise column 102 is used.
+                    sbLinea.Append(Funcion.LPad((bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString() : EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString()), 2, '0') + (Excel ? Separador : ""));         // Total Días Pagados
                     // Uses the same rule as "Total Días Pagados", so the two fields always hold
                     // the same value.
-                    sbLinea.Append(Funcion.LPad((bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString() : EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) ? "00" : Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString()), 2, '0') + (Excel ? Separador : ""));         // Total Días Pagados sin Colación ni Factor 
+                    sbLinea.Append(Funcion.LPad((bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString() : EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString()), 2, '0') + (Excel ? Separador : ""));         // Total Días Pagados sin Colación ni Factor 
                     // All four day fields come from column 102. Changing that column changes
                     // worked, paid and IAS days together.
                     sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 102, 0).ToString(), 2, '0') + (Excel ? Separador : ""));         // Total de Días IAS *** Obligatorio*     Validación: No debe ser mayor a “30”.

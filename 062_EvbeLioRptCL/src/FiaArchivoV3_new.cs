@@ -87,10 +87,10 @@ namespace EvbeLio.Rpt.CL
                 //// DIAS ACTUALES
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString(), 2, '0') + (Excel ? Separador : ""));                                                       // 32. NUMERO DE DIAS COTIZADOS A PENSIONES
                 // When bReportarDiasESPARL is false, a person for whom EsDocente is true reports
-                // "00" days here. The identification is converted with Convert.ToDecimal, so it
-                // must be numeric. This call sits outside the try, so a failure leaves the method.
-                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString() : (EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) ? "00" : Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString()), 2, '0') + (Excel ? Separador : ""));  // 33. DIAS COTIZADOS A SALUD
-                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString() : (EsDocente(Convert.ToDecimal(dtPlanillaNReader.GetString(2))) ? "00" : Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString()), 2, '0') + (Excel ? Separador : ""));    // 34. DIAS COTIZADOS A RIESGOS PROFESIONALES
+                // "00" days here. An identification that is not numeric is treated as not a
+                // teacher. This call sits outside the try, so a failure leaves the method.
+                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString() : (EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString()), 2, '0') + (Excel ? Separador : ""));  // 33. DIAS COTIZADOS A SALUD
+                sbLinea.Append(Funcion.LPad(bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString() : (EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString()), 2, '0') + (Excel ? Separador : ""));    // 34. DIAS COTIZADOS A RIESGOS PROFESIONALES
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 67, 0).ToString(), 2, '0') + (Excel ? Separador : ""));                                                       // 35. DIAS COTIZADOS A CCF
 
                 // Column 36 is read without a null check and is zero-padded to 9.
@@ -229,6 +229,12 @@ namespace EvbeLio.Rpt.CL
                 // continues from there.
                 posicion = prcHerramientas.EscribirLinea(sbLinea, true, false, posicion);
             }
+        }
+
+        private bool EsDocenteIdentificacionPlanilla(string identificacion)
+        {
+            decimal numero;
+            return decimal.TryParse(identificacion, out numero) && EsDocente(numero);
         }
 
         #endregion

@@ -665,10 +665,13 @@ namespace EvbeLio.Rpt.CL
 
                             // ITEM starts at 1 in the first data row and goes up by one per row.
                             sl.SetCellValue(filaInicial, iColeccion++, Math.Truncate(decimal.Parse(j.ToString())));
-                            // The document number is written as a number cell, so it must parse as
-                            // a decimal. A document number with letters or separators ends the run
-                            // in the catch. Truncate drops any fractional part.
-                            sl.SetCellValue(filaInicial, iColeccion++, Math.Truncate(decimal.Parse(drFACTURA.GetValue(drFACTURA.GetOrdinal("NUMDOCUMENTO")).ToString())));
+                            // A numeric document number is written as a number cell (Truncate drops
+                            // any fractional part); one with letters or separators is written as text.
+                            decimal dNumDocumento;
+                            if (decimal.TryParse(drFACTURA.GetValue(drFACTURA.GetOrdinal("NUMDOCUMENTO")).ToString(), out dNumDocumento))
+                                sl.SetCellValue(filaInicial, iColeccion++, Math.Truncate(dNumDocumento));
+                            else
+                                sl.SetCellValue(filaInicial, iColeccion++, drFACTURA.GetValue(drFACTURA.GetOrdinal("NUMDOCUMENTO")).ToString());
                             // Text columns use ToString, so a database null writes an empty string
                             // instead of failing.
                             sl.SetCellValue(filaInicial, iColeccion++, drFACTURA.GetValue(drFACTURA.GetOrdinal("EMPLEADO")).ToString());
