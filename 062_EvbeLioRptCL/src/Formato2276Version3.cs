@@ -376,8 +376,7 @@ GROUP BY
                         // the CSV trims it off again. An empty or NULL CODTIPODOCUMENTO becomes
                         // "0", since DBNull converts to an empty string. Amounts are parsed, then
                         // truncated toward zero, e.g. 1234.99 gives "1234" and -5.7 gives "-5",
-                        // then padded to 18. Dpto is padded twice: first with zeros to 2 ("5"
-                        // becomes "05"), then with spaces to 199.
+                        // then padded to 18. Dpto is padded with zeros to 2 ("5" becomes "05").
                         var rentra = new Rentra
                         {
                             Entinfo = sPorcIva,
@@ -388,7 +387,7 @@ GROUP BY
                             Pno = Funcion.LPad(drDetalle.GetValue(drDetalle.GetOrdinal("NOMBRE1")).ToString().Trim(), 60, ' '),
                             Ono = Funcion.LPad(drDetalle.GetValue(drDetalle.GetOrdinal("NOMBRE2")).ToString().Trim(), 60, ' '),                            
                             Dir = Funcion.LPad(drDetalle.GetValue(drDetalle.GetOrdinal("DIRECCION")).ToString().Trim(), 200, ' '),
-                            Dpto = Funcion.LPad(Funcion.LPad(drDetalle.GetValue(drDetalle.GetOrdinal("CODDEPARTAMENTO")).ToString().Trim(), 2, '0'), 199, ' '),
+                            Dpto = Funcion.LPad(drDetalle.GetValue(drDetalle.GetOrdinal("CODDEPARTAMENTO")).ToString().Trim(), 2, '0'),
                             Mun = Funcion.LPad(drDetalle.GetValue(drDetalle.GetOrdinal("CODMUNICIPIO")).ToString(), 3, '0'),
                             Pais = Funcion.LPad(drDetalle.GetValue(drDetalle.GetOrdinal("CODPAIS")).ToString(), 4, ' '),
                             Pasa = Funcion.LPad(Decimal.Truncate(Decimal.Parse(drDetalle.GetValue(drDetalle.GetOrdinal("SALARIOS")).ToString())).ToString(), 18, ' '),                            
