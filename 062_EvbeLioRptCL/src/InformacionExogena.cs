@@ -119,7 +119,7 @@ namespace EvbeLio.Rpt.CL
                             "And Exists( Select 'X' From EsquemaGrupoDet_TCL eg " +
                             $"Where eg.CodEsquema=vd.CodEsquema And eg.CodEsquemaGrupo={Motor.CrearParam(dc, "Esquemas")} " +
                             ") ) " +
-                            "WHERE INTCE " + OpVal + " " + ConcIni.ToString();
+                            "WHERE INTCE " + OpVal + " " + ConcIni.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                         Motor.ValorParam(dc, "Periodo", Ano);
                         Motor.ValorParam(dc, "Esquemas", ResultadoParametro(1));

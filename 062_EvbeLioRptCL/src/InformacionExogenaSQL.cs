@@ -131,7 +131,7 @@ namespace EvbeLio.Rpt.CL
                             "Where eg.CodEsquema=vd.CodEsquema " +
                             "And eg.CodEsquemaGrupo=" + Motor.CrearParam(cmd, "Esquemas") +" " +
                             ") " +
-                            " )t WHERE ING " + icaod + " " + ivr_tope_ing.ToString();
+                            " )t WHERE ING " + icaod + " " + ivr_tope_ing.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                         //Se crean los parametros
                         Motor.ValorParam(cmd, "Periodo", iperiodo);
