@@ -148,7 +148,7 @@ namespace EvbeLio.Rpt.CL
                                 sbLinea.Append(dr.GetValue(4) + Separador);
                                 sbLinea.Append(dr.GetValue(5) + Separador);
                                 sbLinea.Append(Separador);
-                                sbLinea.Append(dr.GetValue(6) + Separador);
+                                sbLinea.Append(InformacionExogena1001SQL.CampoCsv(dr.GetValue(6)) + Separador);
                                 sbLinea.Append(dr.GetValue(7) + Separador);
                                 sbLinea.Append(Funcion.Substr(dr.GetValue(8).ToString(), -3) + Separador);
                                 sbLinea.Append(dr.GetValue(9) + Separador);

@@ -147,25 +147,25 @@ namespace EvbeLio.Rpt.CL
 								linea.Clear();
 								// A database null arrives as DBNull, which ToString() turns into
 								// an empty field; the ?. never applies.
-								linea.Append(rs.GetValue(0)?.ToString()+SeparadorArchivo); //concepto
-								linea.Append(rs.GetValue(1)?.ToString()+SeparadorArchivo); //TipoDocumento
-								linea.Append(rs.GetValue(2)?.ToString()+SeparadorArchivo); //numerodocumneto
-								linea.Append(rs.GetValue(3)?.ToString()+SeparadorArchivo); //digitoverificacion
-								linea.Append(rs.GetValue(4)?.ToString()+SeparadorArchivo); //apellido1
-								linea.Append(rs.GetValue(5)?.ToString()+SeparadorArchivo); //Apellido2
-								linea.Append(rs.GetValue(6)?.ToString()+SeparadorArchivo); //nombre1
-								linea.Append(rs.GetValue(7)?.ToString()+SeparadorArchivo); //Nombre2
-								linea.Append(rs.GetValue(8)?.ToString()+SeparadorArchivo); //Razon social
-								linea.Append(rs.GetValue(9)?.ToString()+SeparadorArchivo); //direccion
+								linea.Append(CampoCsv(rs.GetValue(0))+SeparadorArchivo); //concepto
+								linea.Append(CampoCsv(rs.GetValue(1))+SeparadorArchivo); //TipoDocumento
+								linea.Append(CampoCsv(rs.GetValue(2))+SeparadorArchivo); //numerodocumneto
+								linea.Append(CampoCsv(rs.GetValue(3))+SeparadorArchivo); //digitoverificacion
+								linea.Append(CampoCsv(rs.GetValue(4))+SeparadorArchivo); //apellido1
+								linea.Append(CampoCsv(rs.GetValue(5))+SeparadorArchivo); //Apellido2
+								linea.Append(CampoCsv(rs.GetValue(6))+SeparadorArchivo); //nombre1
+								linea.Append(CampoCsv(rs.GetValue(7))+SeparadorArchivo); //Nombre2
+								linea.Append(CampoCsv(rs.GetValue(8))+SeparadorArchivo); //Razon social
+								linea.Append(CampoCsv(rs.GetValue(9))+SeparadorArchivo); //direccion
 								// Every column goes through GetValue. A null department, country
 								// or amount therefore writes an empty field instead of throwing,
 								// and numbers use the provider's default text form.
-								linea.Append(rs.GetValue(10)?.ToString()+SeparadorArchivo); //depatamento
-								linea.Append(rs.GetValue(11)?.ToString()+SeparadorArchivo); //codciudad
-								linea.Append(rs.GetValue(12)?.ToString()+SeparadorArchivo); //codpais
-								linea.Append(rs.GetValue(13)?.ToString()+SeparadorArchivo); //valorpago
+								linea.Append(CampoCsv(rs.GetValue(10))+SeparadorArchivo); //depatamento
+								linea.Append(CampoCsv(rs.GetValue(11))+SeparadorArchivo); //codciudad
+								linea.Append(CampoCsv(rs.GetValue(12))+SeparadorArchivo); //codpais
+								linea.Append(CampoCsv(rs.GetValue(13))+SeparadorArchivo); //valorpago
 								// The last field carries no trailing separator.
-								linea.Append(rs.GetValue(14)); //valorotros
+								linea.Append(CampoCsv(rs.GetValue(14))); //valorotros
 
 								// The replacement returns the builder to keep, so it is reassigned
 								// before writing.
@@ -217,6 +217,17 @@ namespace EvbeLio.Rpt.CL
 			bArchivoBase = ArchivoBase;
 			bdPeticion = new PeticionBD(Motor);
 			bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Iniciando...");
+		}
+
+		/// <summary>
+		/// Quotes a field that holds a comma, a quote or a line break, as CSV does.
+		/// </summary>
+		internal static string CampoCsv(object valor)
+		{
+			string s = valor?.ToString() ?? "";
+			if (s.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+				s = "\"" + s.Replace("\"", "\"\"") + "\"";
+			return s;
 		}
 
 		/// <summary>

@@ -138,8 +138,8 @@ namespace EvbeLio.Rpt.CL
 								linea.Append(rs.GetValue(5)?.ToString()+SeparadorArchivo); //Apellido2
 								linea.Append(rs.GetValue(6)?.ToString()+SeparadorArchivo); //nombre1
 								linea.Append(rs.GetValue(7)?.ToString()+SeparadorArchivo); //Nombre2
-								linea.Append(rs.GetValue(8)?.ToString()+SeparadorArchivo); //Razon social
-								linea.Append(rs.GetValue(9)?.ToString()+SeparadorArchivo); //direccion
+								linea.Append(InformacionExogena1001SQL.CampoCsv(rs.GetValue(8))+SeparadorArchivo); //Razon social
+								linea.Append(InformacionExogena1001SQL.CampoCsv(rs.GetValue(9))+SeparadorArchivo); //direccion
 								// Department, country and both sums are read with GetDecimal, so a
 								// null or non-numeric value throws and fails the whole file.
 								linea.Append(rs.GetDecimal(10).ToString()+SeparadorArchivo); //depatamento

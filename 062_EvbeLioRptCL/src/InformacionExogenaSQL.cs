@@ -162,7 +162,7 @@ namespace EvbeLio.Rpt.CL
                                 strLinea.Append(rd.GetValue(4)?.ToString() + Separador);    //APELLIDO1
                                 strLinea.Append(rd.GetValue(5)?.ToString() + Separador);    //APELLIDO2
                                 strLinea.Append(Separador);
-                                strLinea.Append(rd.GetValue(6)?.ToString() + Separador);    //DIRECCION
+                                strLinea.Append(InformacionExogena1001SQL.CampoCsv(rd.GetValue(6)) + Separador);    //DIRECCION
                                 strLinea.Append(rd.GetValue(7)?.ToString() + Separador);    //CODDEPARTAMENTO
                                 strLinea.Append(Funcion.Substr(rd.GetValue(8).ToString(),-3) + Separador);    //CODCIUDAD
                                 strLinea.Append(rd.GetValue(9)?.ToString() + Separador);    //INTCE
