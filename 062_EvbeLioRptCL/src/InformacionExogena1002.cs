@@ -93,7 +93,7 @@ namespace EvbeLio.Rpt.CL
 						// "50,1000", while an INEXO_RETE sum of 0 gives no line. GROUP BY repeats
 						// the select expressions, so any change to one must be mirrored there.
 						cmd.CommandText =
-							"SELECT "+Motor.Sql.Owner()+"AliasNumero_FRH('INEXO_CONC', cc.CodColeccion) Concepto, "
+							"SELECT "+Motor.Sql.Owner()+"AliasNumero_FRH('INEXO_CONC', 'INEXO_RETE') Concepto, "
 							+Motor.Sql.Owner()+"AliasNumero_FRH('INEXO_TDOC', CAST(e.CodTipoDocumento AS VARCHAR(2))) TipoDocumento, e.NumDocumento, 0 DigitoVerificacion, e.Apellido1, "
 							+ "e.Apellido2, e.Nombre1, e.Nombre2, '' RazonSocial, e.Direccion, d.CodDepartamento, SUBSTR(c.CodCiudad, -3) CodCiudad, d.CodPais, "
 							+ "SUM(CASE cc.codcoleccion WHEN 'INEXO_RETEFTE' then l.valor * cc.signo ELSE 0 end) ValorRet, SUM(CASE cc.codcoleccion WHEN 'INEXO_RETE' then l.valor * cc.signo ELSE 0 end) valorpago "
@@ -107,7 +107,7 @@ namespace EvbeLio.Rpt.CL
 							+ sWhereFecha
 							+ " AND cc.CodColeccion IN ('INEXO_RETE','INEXO_RETEFTE') "
 							+ "GROUP BY "
-							+  "ALIASNUMERO_FRH('INEXO_CONC', CC.CODCOLECCION), "
+							+  "ALIASNUMERO_FRH('INEXO_CONC', 'INEXO_RETE'), "
 							+ "ALIASNUMERO_FRH('INEXO_TDOC', CAST(E.CODTIPODOCUMENTO AS VARCHAR(2))),  E.NUMDOCUMENTO, 0, "
 							+ "E.APELLIDO1, E.APELLIDO2, "
 							+ "E.NOMBRE1, E.NOMBRE2, '',  E.DIRECCION, D.CODDEPARTAMENTO,  SUBSTR(C.CODCIUDAD, -3), "
