@@ -456,7 +456,7 @@ namespace EvbeLio.Rpt.CL
                 if (_connection != null && _connection.State == ConnectionState.Open)
                     _connection.Close();
 
-                _connection.Dispose();
+                _connection?.Dispose();
                 _connection = null;
 
                 _herramientasReportes.Dispose();
@@ -584,7 +584,6 @@ namespace EvbeLio.Rpt.CL
                 r.TextoPosicion = string.Format("NOMINAQD{0:yyyy}{1} -{2}", item.FechaNomina, mesNomina, item.DescripcionTrx);
                 r.NoDocumento = noDocumento;
                 r.PosicionDocumento = posicion;
-                r.PosicionPresupuestal = "";
                 r.CentroCoste = "71101000";
             }
             else
