@@ -330,6 +330,7 @@ namespace EvbeLio.Rpt.CL
 
                             if (Formato.Equals("2") || Formato.Equals("3"))
                             {
+                                drBD.Close();
                                 cmdBD = Motor.CrearCommand(cnBD);
                                 // This matches the creation query except for the date test, which
                                 // uses V.FECHAMODIFICACION or E.FECHACAMBIO. The OR sits in
@@ -556,6 +557,7 @@ namespace EvbeLio.Rpt.CL
                                 // includes NOMBRESDEMANDANTE and APELLIDOSDEMANDANTE. Two records
                                 // for the same beneficiary and account that differ only in name
                                 // therefore produce two identical lines.
+                                drBD.Close();
                                 cmdBD = Motor.CrearCommand(cnBD);
                                 cmdBD.CommandText = @" SELECT 
                                                     T.TIPODOCUMENTO,
@@ -814,6 +816,7 @@ namespace EvbeLio.Rpt.CL
 
                             if (Formato.Equals("2") || Formato.Equals("3"))
                             {
+                                drBD.Close();
                                 cmdBD = Motor.CrearCommand(cnBD);
                                 // Unlike the creation query, this one tests FECHAMODIFICACION both
                                 // for the date range and for the format. Formato "2" keeps only
@@ -1020,6 +1023,7 @@ namespace EvbeLio.Rpt.CL
 
                             if (Formato.Equals("2") || Formato.Equals("3"))
                             {
+                                drBD.Close();
                                 cmdBD = Motor.CrearCommand(cnBD);
                                 cmdBD.CommandText = @" SELECT 
                                                     T.TIPODOCUMENTO,
@@ -1072,25 +1076,25 @@ namespace EvbeLio.Rpt.CL
                                     sSql.Append((TipoArchivo.ToUpper().Equals("TXT") ? "" : sSeparador)
                                         + drBD["TIPODOCUMENTO"].ToString() + sSeparador
                                         + drBD["NUMDOCUMENTO"].ToString() + sSeparador
-                                        + drBD["NOMBRE1"].ToString() + sSeparador
-                                        + drBD["NOMBRE2"].ToString() + sSeparador
-                                        + drBD["APELLIDO1"].ToString() + sSeparador
-                                        + drBD["APELLIDO2"].ToString() + sSeparador
+                                        + " " + sSeparador//NOMBRE
                                         + " " + sSeparador//DIRECCION
-                                        + drBD["PAIS"].ToString() + sSeparador
-                                        + drBD["DEPARTAMENTO"].ToString() + sSeparador
-                                        + drBD["CIUDAD"].ToString() + sSeparador
-                                        + drBD["PAIS"].ToString() + sSeparador
-                                        + drBD["DEPARTAMENTO"].ToString() + sSeparador
-                                        + drBD["CIUDAD"].ToString() + sSeparador
-                                        + drBD["MOVIL"].ToString() + sSeparador
-                                        + drBD["EMAIL"].ToString() + sSeparador
+                                        + " " + sSeparador//CODIGOPOSTAL
+                                        + " " + sSeparador//PAIS
+                                        + " " + sSeparador//CODDEPARTAMENTO
+                                        + " " + sSeparador//CODCIUDAD
+                                        + " " + sSeparador
+                                        + " " + sSeparador
+                                        + " " + sSeparador
+                                        + " " + sSeparador
                                         + "FLVN00" + sSeparador
-                                        + Motor.LeerConfiguracion(6406, string.Empty) + sSeparador
+                                        + Motor.LeerConfiguracion(6407, string.Empty) + sSeparador
                                         + Funcion.LPad(drBD["CODBANCO"].ToString(), 3, '0') + sSeparador
                                         + drBD["NUMCUENTA"].ToString() + sSeparador
                                         + " " + sSeparador//PAIS
-                                        + drBD["CUENTATIPO"].ToString()
+                                        + drBD["CUENTATIPO"].ToString() + sSeparador
+                                        + " " + sSeparador//ACTIVIDAD
+                                        + " " + sSeparador//IMPUESTO
+                                        + " "
                                         );
 
                                     if (bCterEspeciales)
@@ -1099,6 +1103,8 @@ namespace EvbeLio.Rpt.CL
                                     prcHerramientas.EscribirLinea(sSql, true, false);
                                 }
                             }
+
+                            drBD.Close();
                         }
 
                     } //fin using
