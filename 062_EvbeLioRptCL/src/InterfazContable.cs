@@ -201,7 +201,7 @@ namespace EvbeLio.Rpt.CL
                         "group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaDebito, Liq.CodConcepto, liq.codunidad, liq.codrecurso, liq.codgasto, VDe.NumVinculacion, usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion) " +
 
                         "Union " +
-                        "Select LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, sum(Liq.Valor), Liq.FechaNomina, Ter.CodTercero, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, 'C' TipoCuenta, VDe.NumVinculacion, liq.codunidad, liq.codrecurso, liq.codgasto, " +
+                        "Select LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, sum(Liq.Valor), Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, 'C' TipoCuenta, VDe.NumVinculacion, liq.codunidad, liq.codrecurso, liq.codgasto, " +
                         "usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion) " +
                         "From Liquidacion_TCL Liq, LiquidacionBase_TCL LBa, VinculacionDet_TPP VDe, Terceros_TCL Ter " +
                         "Where LBa.CodNomina=Liq.CodNomina And LBa.NumVinculacion=Liq.NumVinculacion And VDe.NumVinculacion=LBa.NumVinculacion " +
@@ -211,7 +211,7 @@ namespace EvbeLio.Rpt.CL
                         "And p.CodProcedencia=Liq.CodProcedencia And p.CodGrupoProcedencia=" + Motor.NombreParam("Procedencias") + ") And Exists (Select * from ProcesoLiquidacion_TCL " + 
                         "Lb where Lb.CodNomina=Liq.CodNomina and Lb.Estado='P' and Lb.CodNomina=" + Motor.NombreParam("Liquidacion") + ") " +
 
-                        "group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.CodTercero, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, liq.codunidad, liq.codrecurso, liq.codgasto, VDe.NumVinculacion, usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion)";
+                        "group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, liq.codunidad, liq.codrecurso, liq.codgasto, VDe.NumVinculacion, usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion)";
                         Motor.ValorParam(cmd, "Esquemas", ResultadoParametro(0));
                         Motor.ValorParam(cmd, "Procedencias", ResultadoParametro(1));
                         Motor.ValorParam(cmd, "Liquidacion", ResultadoParametro(2));
@@ -363,8 +363,8 @@ namespace EvbeLio.Rpt.CL
                     {
                          // Grouping here also includes CLASECONCEPTO, so this insert can produce
                          // more rows than the detail file for the same data. Both branches take
-                         // the third party's Nit. Only the credit branch holds a not-exists check;
-                         // under Oracle's statement-level read consistency it sees dnomina as of
+                         // the third party's Nit. Both branches hold a not-exists check;
+                         // under Oracle's statement-level read consistency each sees dnomina as of
                          // the statement's start, so debit rows inserted by this same statement do
                          // not suppress the credit rows.
                          cmd.CommandText =
@@ -378,7 +378,12 @@ namespace EvbeLio.Rpt.CL
                          " And Liq.CtaDebito is not null " + 
                          " And Exists ( Select * From EsquemaGrupoDet_TCL e, GrupoProcedenciaDet_TCL p Where e.CodEsquema=VDe.CodEsquema And e.CodEsquemaGrupo=" + Motor.CrearParam(cmd, "Esquemas") +
                          " And p.CodProcedencia=Liq.CodProcedencia And p.CodGrupoProcedencia=" + Motor.CrearParam(cmd, "Procedencias") + ") And Exists (Select * from ProcesoLiquidacion_TCL Lb " +
-                         " where Lb.CodNomina=Liq.CodNomina and Lb.Estado='P' and Lb.CodNomina=" + Motor.CrearParam(cmd, "Liquidacion") + ") " +
+                         " where Lb.CodNomina=Liq.CodNomina and Lb.Estado='P' and Lb.CodNomina=" + Motor.CrearParam(cmd, "Liquidacion") +
+                         " And not Exists (" +
+                         "  Select 'X' From dnomina dn" +
+                         "  Where dn.tipo_nomina =" + Motor.NombreParam("Liquidacion") +
+                         "\tAND dn.nit_Funcionario = Vde.codempleado" +
+                         "\t)) " +
                          
                          " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaDebito, Liq.CodConcepto, liq.codunidad, liq.codrecurso, liq.codgasto, VDe.NumVinculacion, usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion), liq.CLASECONCEPTO" +
 

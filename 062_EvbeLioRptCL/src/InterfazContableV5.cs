@@ -237,7 +237,7 @@ namespace EvbeLio.Rpt.CL
                     "       Exists (Select * from ProcesoLiquidacion_TCL Lb  where Lb.CodNomina=Liq.CodNomina and Lb.Estado='P' and Lb.CodNomina=" + this.Motor.CrearParam(cmd, "Liquidacion") + ")  " +
                     " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaDebito, Liq.CodConcepto, liq.codPresupuestoTipo, liq.codrecurso, liq.codgasto, SalidaPresupuestoTipo_FRCL(liq.codnomina,liq.numvinculacion), Liq.ClaseConcepto" +
                     " Union " +
-                    " Select LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, sum(Liq.Valor), Liq.FechaNomina, Ter.CodTercero, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, 'C' TipoCuenta, '1', liq.codPresupuestoTipo, liq.codrecurso, liq.codgasto, SalidaPresupuestoTipo_FRCL(liq.codnomina,liq.numvinculacion), Liq.ClaseConcepto " +
+                    " Select LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, sum(Liq.Valor), Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, 'C' TipoCuenta, '1', liq.codPresupuestoTipo, liq.codrecurso, liq.codgasto, SalidaPresupuestoTipo_FRCL(liq.codnomina,liq.numvinculacion), Liq.ClaseConcepto " +
                     " From Liquidacion_TCL Liq, LiquidacionBase_TCL LBa, VinculacionDet_TPP VDe, Terceros_TCL Ter " +
                     " Where LBa.CodNomina=Liq.CodNomina And " +
                     "       LBa.NumVinculacion=Liq.NumVinculacion And " +
@@ -254,7 +254,7 @@ namespace EvbeLio.Rpt.CL
                     "                     p.CodProcedencia=Liq.CodProcedencia And " +
                     "                     p.CodGrupoProcedencia=" + this.Motor.NombreParam("Procedencias") + ") And " +
                     "       Exists (Select * from ProcesoLiquidacion_TCL Lb where Lb.CodNomina=Liq.CodNomina and Lb.Estado='P' and Lb.CodNomina=" + this.Motor.NombreParam("Liquidacion") + ")  " +
-                    " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.CodTercero, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, liq.codPresupuestoTipo, liq.codrecurso, liq.codgasto, SalidaPresupuestoTipo_FRCL(liq.codnomina,liq.numvinculacion), Liq.ClaseConcepto";
+                    " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, liq.codPresupuestoTipo, liq.codrecurso, liq.codgasto, SalidaPresupuestoTipo_FRCL(liq.codnomina,liq.numvinculacion), Liq.ClaseConcepto";
 
                     Motor.ValorParam(cmd, "Esquemas", ResultadoParametro(0));
                     Motor.ValorParam(cmd, "Procedencias", ResultadoParametro(1));

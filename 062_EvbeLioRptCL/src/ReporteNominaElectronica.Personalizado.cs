@@ -263,7 +263,7 @@ namespace EvbeLio.Rpt.CL
                             " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, " +
                             "Liq.CtaDebito, Liq.CodConcepto, liq.codunidad, liq.codrecurso, liq.codgasto, VDe.NumVinculacion," + Motor.Sql.Owner() + " usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion)" +
                             " Union" +
-                            " Select LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, sum(Liq.Valor), Liq.FechaNomina, Ter.CodTercero, Ter.Tercero, " +
+                            " Select LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, sum(Liq.Valor), Liq.FechaNomina, Ter.Nit, Ter.Tercero, " +
                             "VDe.CodCentroCosto, Liq.CtaCredito, Liq.CodConcepto, 'C' TipoCuenta, VDe.NumVinculacion, liq.codunidad, liq.codrecurso, liq.codgasto," + Motor.Sql.Owner() + " usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion)" +
                             " From Liquidacion_TCL Liq left join Terceros_TCL Ter on Ter.CodTercero = Liq.CodTercero, " +
                             "LiquidacionBase_TCL LBa, VinculacionDet_TPP VDe" +
@@ -283,7 +283,7 @@ namespace EvbeLio.Rpt.CL
                             "where Lb.CodNomina=Liq.CodNomina and Lb.Estado='P' " +
                             "and Lb.CodNomina=" + Motor.NombreParam("Liquidacion") +
                             ")" +
-                            " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.CodTercero, Ter.Tercero, VDe.CodCentroCosto, " +
+                            " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, " +
                             "Liq.CtaCredito, Liq.CodConcepto, liq.codunidad, liq.codrecurso, liq.codgasto, VDe.NumVinculacion," + Motor.Sql.Owner() + " usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion)";
 
 
@@ -496,8 +496,8 @@ namespace EvbeLio.Rpt.CL
                     using (IDbCommand oCmdDNomina = Motor.CrearCommand(cnBD))
                     {
                         // tipo_nomina receives CodNomina, db_cr receives 'D' or 'C', and base_grv
-                        // is always 0. Only the credit half skips employees who already have
-                        // dnomina rows for this run.
+                        // is always 0. Both halves skip employees who already have dnomina rows
+                        // for this run.
                         oCmdDNomina.CommandText =
                             " insert into dnomina(tipo_nomina ,nit_funcionario,tipo,valor,fecha,nit_tercero,nom_tercero,centro_costos,cod_cta,par_cta,db_cr, base_grv,numvinculacion,cod_unidad,cod_recurso,cod_gasto,codpresupuesto,claseconcepto)" +
                             " select LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, sum(Liq.Valor), Liq.FechaNomina, Ter.Nit, Ter.Tercero, " +
@@ -522,6 +522,11 @@ namespace EvbeLio.Rpt.CL
                             " And p.CodGrupoProcedencia=" + Motor.CrearParam(oCmdDNomina, "Procedencias") +
                             ") And Exists (Select * from ProcesoLiquidacion_TCL Lb  where Lb.CodNomina=Liq.CodNomina and Lb.Estado='P' and Lb.CodNomina=" + Motor.CrearParam(oCmdDNomina, "Liquidacion") +
                             ")" +
+                            " And not Exists ( " +
+                            " Select 'X' From dnomina dn " +
+                            " Where dn.tipo_nomina =" + Motor.NombreParam("Liquidacion") +
+                            "\tAND dn.nit_Funcionario = Vde.codempleado" +
+                            "\t)" +
                             " group by LBa.CodNomina, VDe.CodEmpleado, Liq.TipoConcepto, Liq.FechaNomina, Ter.Nit, Ter.Tercero, VDe.CodCentroCosto, " +
                             "Liq.CtaDebito, Liq.CodConcepto, liq.codunidad, liq.codrecurso, liq.codgasto, VDe.NumVinculacion," + Motor.Sql.Owner() + " usopresupuestotipo_frcl(liq.codnomina,liq.numvinculacion), liq.CLASECONCEPTO" +
                             " Union" +
