@@ -155,7 +155,7 @@ namespace EvbeLio.Rpt.CL {
 " decode(aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'D',l.tipoconcepto,decode(l.codesquema,1,'1','2'),5),'S',nvl(t.nit,0),null), " +
 " aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'D',l.tipoconcepto,decode(l.codesquema,1,'1','2'),7), " +
 " aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'D',l.tipoconcepto,decode(l.codesquema,1,'1','2'),3) " +
-"union " +
+"union all " +
 "select to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'yyyy'), " +
 " to_number(to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm')), " +
 " case when to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm') < 7            and to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm') >= 1 then '1' else '2' end, " +
@@ -186,7 +186,7 @@ namespace EvbeLio.Rpt.CL {
 " decode(aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'C',l.tipoconcepto,decode(l.codesquema,1,1,2),5),'S',nvl(t.nit,0),null), " +
 " aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'C',l.tipoconcepto,decode(l.codesquema,1,1,2),7), " +
 " aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'C',l.tipoconcepto,decode(l.codesquema,1,1,2),3) " +
-"union " +
+"union all " +
 "select to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'yyyy'), " +
 " to_number(to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm')), " +
 " case when to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm') < 7            and to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm') >= 1 then '1' else '2' end, " +
@@ -218,7 +218,7 @@ namespace EvbeLio.Rpt.CL {
 " decode(aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'D','X',decode(l.codesquema,1,'1','2'),5),'S',nvl(t.nit,0),null), " +
 " aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'D','X',decode(l.codesquema,1,'1','2'),7), " +
 " aliasconceptointerfaz_frh('INTCONTABLE',l.codconcepto,'D','X',decode(l.codesquema,1,'1','2'),3) " +
-"union " +
+"union all " +
 "select to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'yyyy'), " +
 " to_number(to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm')), " +
 " case when to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm') < 7            and to_char(to_date(substr(l.codnomina,1,6)||'01','yyyymmdd'),'mm') >= 1 then '1' else '2' end, " +
