@@ -158,9 +158,6 @@ namespace EvbeLio.Rpt.CL
                         string sCodAsiento = oPeticionReporte.ResultadoParametro(5) != null ? oPeticionReporte.ResultadoParametro(5).ToString() : null;
                         string sDocumento = oPeticionReporte.ResultadoParametro(6) != null ? oPeticionReporte.ResultadoParametro(6).ToString() : null;
 
-                        if (sDocumento != null && sDocumento.Length > 2)
-                             sDocumento = sDocumento.Substring(0, 2);
-
                         if (sDocumento != null && sDocumento.Length > 8)
                         {
                             sDocumento = sDocumento.Substring(0,8);
@@ -286,7 +283,7 @@ namespace EvbeLio.Rpt.CL
                             string Dest  = drd["DESTINO"].ToString().Length > 2 ? drd["DESTINO"].ToString().Substring(0, 2) : drd["DESTINO"].ToString();
                             sLinea.Append(Dest + sPunto);
 
-                            Decimal BaseRet = Decimal.Parse(drd["BASE"].ToString());
+                            Decimal BaseRet = Math.Truncate(Decimal.Parse(drd["BASE"].ToString()));
 
                             if (BaseRet > 0 )
                             {
