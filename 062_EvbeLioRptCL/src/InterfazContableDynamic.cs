@@ -10,7 +10,7 @@ namespace EvbeLio.Rpt.CL
 {
     /// <summary>
     /// Writes the ledger journal file for one payroll run. It writes a header, then one line per
-    /// query row, then a net-pay line after each NumVinculacion group. Inicializar must run first,
+    /// query row, then a net-pay line after each CodEmpleado group. Inicializar must run first,
     /// because Ejecutar uses the request, parameters and file helper created there.
     /// </summary>
     public class InterfazContableDynamic : BaseBD, IArchivosPLanos
@@ -46,8 +46,8 @@ namespace EvbeLio.Rpt.CL
         private string DatosRegActual(IDataReader drDatos)
         {
             // This is the group key for the net-line break: consecutive rows with the same
-            // NumVinculacion form one group.
-            return drDatos["NumVinculacion"].ToString();
+            // CodEmpleado form one group.
+            return drDatos["CodEmpleado"].ToString();
         }
         public void Ejecutar(object o)
         {
@@ -96,7 +96,7 @@ namespace EvbeLio.Rpt.CL
                         FinCursor = false;
                         // This is a read-ahead loop: each pass writes the current row, then reads
                         // the next one to see whether the group ended. At end of data la_cuenta
-                        // becomes "", which never equals a decimal's text, so the last group
+                        // becomes "", which never equals an employee code, so the last group
                         // always gets its net line.
                         while (FinCursor == false)
                         {
