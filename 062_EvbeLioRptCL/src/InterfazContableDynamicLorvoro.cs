@@ -44,9 +44,9 @@ namespace EvbeLio.Rpt.CL
 
         private string DatosRegActual(IDataReader drDatos)
         {
-            // This is the group key: a change in NumVinculacion between consecutive rows triggers
+            // This is the group key: a change in CodEmpleado between consecutive rows triggers
             // a net line.
-            return drDatos["NumVinculacion"].ToString();
+            return drDatos["CodEmpleado"].ToString();
         }
         public void Ejecutar(object o)
         {
@@ -95,7 +95,7 @@ namespace EvbeLio.Rpt.CL
                         FinCursor = false;
                         // This is a read-ahead loop: each pass writes a row, then reads the next
                         // one to detect the end of the group. The "" set at end of data never
-                        // matches a decimal's text, so the last group always gets a net line.
+                        // matches a non-empty key, so the last group always gets a net line.
                         while (FinCursor == false)
                         {
                             indice++;
@@ -309,11 +309,11 @@ namespace EvbeLio.Rpt.CL
             using (dcSel = Motor.CrearCommand(dbConexion))
             {
                 dcSel.CommandText =
-                    " Select Sum(L.Valor) Valor" +
+                    " Select Coalesce(Sum(L.Valor), 0) Valor" +
                     "                                            From Liquidacion_TCL L" +
                     "                                            Inner Join ColeccionConcepto_TCL CC On CC.CodConcepto = L.CodConcepto " +
                     "                                            Where CC.CodColeccion = 'DYNAMICNETO' " +
-                    "                                            And L.CodNomina = " + Motor.CrearParam(dcSel, "CodNomina") + " And L.CodEmpleado = " + Motor.CrearParam(dcSel, "CodEmpleado") + " Group By L.CodCentroCosto ";
+                    "                                            And L.CodNomina = " + Motor.CrearParam(dcSel, "CodNomina") + " And L.CodEmpleado = " + Motor.CrearParam(dcSel, "CodEmpleado") + " ";
                 Motor.ValorParam(dcSel, "CodNomina", codNomina);
                 Motor.ValorParam(dcSel, "CodEmpleado", codEmpleado);
                 dcSel.CommandTimeout = 1000;
