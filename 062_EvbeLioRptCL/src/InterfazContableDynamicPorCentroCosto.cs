@@ -11,7 +11,7 @@ namespace EvbeLio.Rpt.CL
 {
     /// <summary>
     /// Builds the accounting journal file for one payroll run, with one line per posted account
-    /// amount and a net-pay line after each employment record.
+    /// amount and a net-pay line after each employee.
     /// </summary>
     public class InterfazContableDynamicPorCentroCosto : BaseBD, IArchivosPLanos
     {
@@ -36,8 +36,8 @@ namespace EvbeLio.Rpt.CL
 
         private string DatosRegActual(IDataReader drDatos)
         {
-            // The grouping key is NumVinculacion as text.
-            return (drDatos["NumVinculacion"].ToString());
+            // The grouping key is CodEmpleado, the key of the net line's amount.
+            return (drDatos["CodEmpleado"].ToString());
         }
 
         /// <summary>
@@ -199,9 +199,9 @@ namespace EvbeLio.Rpt.CL
                             // The cast requires NumVinculacion to come back as decimal, otherwise
                             // InvalidCastException.
                             dNumVincAux = (decimal)drSel["NumVinculacion"];
-                            // Reads one row ahead. When the next row's NumVinculacion differs from
+                            // Reads one row ahead. When the next row's CodEmpleado differs from
                             // the current one, or there are no rows left, a net line closes the
-                            // record, so rows of one NumVinculacion must arrive together.
+                            // employee, so rows of one CodEmpleado must arrive together.
                             sRegKeyAux = sRegKey;
                             if (drSel.Read())
                                 sRegKey = DatosRegActual(drSel);
@@ -219,7 +219,7 @@ namespace EvbeLio.Rpt.CL
                                 NumViculacion++;
                                 sb.Clear();
                                 // The net line reuses the department, company, payroll, cost
-                                // centre, purpose, dimension and employee of the record's last
+                                // centre, purpose, dimension and employee of the employee's last
                                 // detail row. Its amount goes in the credit column without N0
                                 // grouping.
                                 sb.AppendFormat("{0}{1}{2}{3}{4}{5}{6}{7}{8}{9}{10}{11}{12}{13}{14}{15}",
@@ -340,7 +340,7 @@ namespace EvbeLio.Rpt.CL
 
         /// <summary>
         /// Sums the concepts in collection DYNAMICNETO for one payroll and employee. It opens its
-        /// own connection, so it runs one query per employment record.
+        /// own connection, so it runs one query per employee.
         /// </summary>
         private int ObtenerValorNeto(string codNomina,string codEmpleado)
         {
