@@ -604,19 +604,22 @@ namespace EvbeLio.PP.Web
                 {
                     using (VinculacionDetPrc vinDetPrc = new VinculacionDetPrc(Motor))
                     {
-                        if (!string.IsNullOrWhiteSpace(ddlNumVinculacion.SelectedValue) && !string.IsNullOrWhiteSpace(txtFechaInicial.Text))
-                            chkProrroga.Enabled = vinDetPrc.EncargadoPorFecha(Convert.ToDecimal(ddlNumVinculacion.SelectedValue), Convert.ToDateTime(txtFechaInicial.Text));
+                        DateTime dFechaProrroga;
+                        bool bFechaProrroga = DateTime.TryParse(txtFechaInicial.Text, out dFechaProrroga);
+                        decimal dCodOcurrenciaProrroga, dCodEmpleadoProrroga;
+                        if (!string.IsNullOrWhiteSpace(ddlNumVinculacion.SelectedValue) && bFechaProrroga)
+                            chkProrroga.Enabled = vinDetPrc.EncargadoPorFecha(Convert.ToDecimal(ddlNumVinculacion.SelectedValue), dFechaProrroga);
 
-                        if (!chkProrroga.Checked && !string.IsNullOrWhiteSpace(txtCodOcurrencia.Text) && !string.IsNullOrWhiteSpace(txtCodEmpleado.Text) && !string.IsNullOrWhiteSpace(txtFechaInicial.Text))
-                            chkProrroga.Checked = vinDetPrc.EsProrroga(Convert.ToDecimal(txtCodOcurrencia.Text), Convert.ToDecimal(txtCodEmpleado.Text), Convert.ToDateTime(txtFechaInicial.Text));
+                        if (!chkProrroga.Checked && bFechaProrroga && decimal.TryParse(txtCodOcurrencia.Text, out dCodOcurrenciaProrroga) && decimal.TryParse(txtCodEmpleado.Text, out dCodEmpleadoProrroga))
+                            chkProrroga.Checked = vinDetPrc.EsProrroga(dCodOcurrenciaProrroga, dCodEmpleadoProrroga, dFechaProrroga);
 
                         //Obtengo los tipos de situaciones Laborales configurados por encargo.
                         var sitLaboral = Motor.LeerConfiguracion(9126, "0");
                         var aListaSitLaboral = sitLaboral.Split(',').Select(x => x.Trim()).ToArray();
 
                         if (!string.IsNullOrWhiteSpace(ddlCodSituacionLaboral.SelectedValue) &&
-                             aListaSitLaboral.Contains(ddlCodSituacionLaboral.SelectedValue.Trim()) && !string.IsNullOrWhiteSpace(txtFechaInicial.Text))
-                            chkProrroga.Enabled = vinDetPrc.EncargadoPorTipoSituacionLaboral(Convert.ToDecimal(ddlNumVinculacion.SelectedValue), Convert.ToDateTime(txtFechaInicial.Text));
+                             aListaSitLaboral.Contains(ddlCodSituacionLaboral.SelectedValue.Trim()) && bFechaProrroga)
+                            chkProrroga.Enabled = vinDetPrc.EncargadoPorTipoSituacionLaboral(Convert.ToDecimal(ddlNumVinculacion.SelectedValue), dFechaProrroga);
                     }
                 }
             }
