@@ -124,6 +124,8 @@ namespace EVROLIN.HG.Web
                 sParamTipoX = NodoCampo.Attributes["ParametroTipo"].Value;
 
                 ReporteDs.ParametroTipo_THRow drTipo = tbParametroTipo.FindByCodParametroTipo(sParamTipoX);
+                // A field whose type has no row gets no control.
+                if (drTipo == null) continue;
 
                 // Reset per field so a condition from the previous field never carries over; it
                 // stays empty when the type row is missing or its Condicion is null.
@@ -371,10 +373,10 @@ namespace EVROLIN.HG.Web
                     sParamTipo = NodoCampo.Attributes["ParametroTipo"].Value;
                     //Obtengo valor del campo por su id
                     sValor = ObtieneValorCampo(sIdParam);
-                    sFila = string.Format("<Campo Id='{0}' Valor='{1}' />", sIdParam, sValor);
+                    sFila = string.Format("<Campo Id='{0}' Valor='{1}' />", System.Security.SecurityElement.Escape(sIdParam), System.Security.SecurityElement.Escape(sValor));
                     sXML += sFila + "\r\n";
                     //Asigna el valor a la sentencia postfija
-                    if (sFormula != "")
+                    if (sFormula != "" || sFormula2 != "")
                     {
                         // The data type is read per field; a type not found defaults to "C". Only
                         // F, C and N are accepted, and anything else throws.
@@ -390,7 +392,7 @@ namespace EVROLIN.HG.Web
                             case "N":
                                 // Values come from ObtieneValorCampo already converted to the
                                 // neutral number format.
-                                m_miniEval.AgregarSimbolo(sIdParam, decimal.Parse(sValor));
+                                m_miniEval.AgregarSimbolo(sIdParam, Convertir.NumeroNeutralALocal(sValor));
                                 break;
                             default:
                                 throw new ApplicationException("Tipo no soportado");
