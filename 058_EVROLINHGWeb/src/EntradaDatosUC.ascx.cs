@@ -262,9 +262,8 @@ namespace EVROLIN.HG.Web
             string sValor;
             string sParametro;
             TextBox txt = (TextBox)sender;
-            // The name is the segment between the first and second '_'. It matches the txtDesc_ ID
-            // only when the field Id contains no '_'.
-            sParametro = txt.ID.Split('_')[1];
+            // The name is everything after the first '_', so it matches the txtDesc_ ID.
+            sParametro = txt.ID.Substring(txt.ID.IndexOf('_') + 1);
 
             TextBox txtDesc;
             

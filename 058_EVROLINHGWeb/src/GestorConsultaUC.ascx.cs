@@ -71,22 +71,16 @@ namespace EVROLIN.HG.Web
 
         private void Page_Load(object sender, EventArgs e)
         {
-            try
+            if (IsPostBack)
             {
-                if (IsPostBack)
-                {
-                    AntiForgery.Validate();
-                }
-            }
-            catch (HttpAntiForgeryException)
-            {
+                AntiForgery.Validate();
             }
 
             this.Page.RegisterStartupScript("Buscar", BuscarJs.Buscar());
 
             lblMensaje.Text = "";
             sCodConsultaBase = this.Page.Request.Params["CodConsultaBase"];
-            Session["CodConsulta"] = sCodConsultaBase;
+            if (!this.Page.IsPostBack) Session["CodConsulta"] = sCodConsultaBase;
             if (this.Page.IsPostBack)
             {
                 this.dtgDatos.DataSource = null;
@@ -145,6 +139,7 @@ namespace EVROLIN.HG.Web
             else
             {
                 lblMensaje.Text = "Ingreso Erroneo,El usuario no tiene Rol para Revisar el Modulo";
+                if (this.Page.IsPostBack) throw new HttpException(403, lblMensaje.Text);
             }
 
         }
@@ -365,7 +360,11 @@ namespace EVROLIN.HG.Web
         {
             string sUsuarioCreo = "";
             if (!this.TxtSQL.Visible)
+            {
                 AplicarCambios(ModoGestor.N);
+                if (this.lblMensaje.Text != "") return;
+            }
+            sCodConsulta = Convert.ToString(Session["CodConsulta"]);
 
             PeticionBD bdPeticion = new PeticionBD(Motor);
             long NumeroPeticionPadre;
@@ -932,7 +931,7 @@ namespace EVROLIN.HG.Web
                                     TextBox txtParam = (TextBox)o;
                                     sTipoDato = txtParam.Attributes["TipoDato"].ToString();
                                     sValor = txtParam.Text;
-                                    if (txtParam.Attributes["TipoDato"] == "N")
+                                    if (txtParam.Attributes["TipoDato"] == "N" || txtParam.Attributes["TipoDato"] == "C")
                                     {
                                         sValor = txtParam.Text;
                                         sID += string.Format("<{0}><Valor>{1}</Valor></{0}>", txtParam.Attributes["Parametro"], sValor);
@@ -1246,7 +1245,7 @@ namespace EVROLIN.HG.Web
             string strCodigo;
             string strColumna;
             TextBox txt = (TextBox)sender;
-            strColumna = txt.ID.Split('_')[1];
+            strColumna = txt.ID.Substring(txt.ID.IndexOf('_') + 1);
             TextBox desc;
             BuscarDescripcion bd = new BuscarDescripcion(Motor);
 
@@ -1446,7 +1445,7 @@ namespace EVROLIN.HG.Web
                                         }
                                         sValor = Motor.Sql.Fecha(ddlParam.SelectedValue);
                                     }
-                                    sValor = Motor.Sql.Cadena(ddlParam.SelectedValue);
+                                    if (sValor == "") sValor = Motor.Sql.Cadena(ddlParam.SelectedValue);
                                     AdicionarFiltro(lstColumnasFiltro.SelectedItem.Text, lstColumnasFiltro.SelectedItem.Value, this.ddlOperador.SelectedItem.Value, sValor);
 
                                 }
