@@ -14,5 +14,14 @@ namespace EvbeLio.Tests.HG
         {
             Assert.Equal(esperado, Fecha.DiferenciaDias(DateTime.Parse(inicio), DateTime.Parse(fin)));
         }
+
+        [Theory]
+        [InlineData("2000-05-15", "2020-03-10", "19/9/24")]   // end month and day before the birth month and day
+        [InlineData("2000-03-15", "2020-03-20", "20/0/5")]    // same month, later day: the days count
+        [InlineData("1969-03-20", "2025-03-10", "55/11/18")]  // same month, earlier day: the year is not yet complete
+        public void Age_da_anos_meses_y_dias_cumplidos(string nacimiento, string fecha, string esperado)
+        {
+            Assert.Equal(esperado, Fecha.Age(DateTime.Parse(nacimiento), DateTime.Parse(fecha)));
+        }
     }
 }

@@ -30,6 +30,16 @@ namespace EvbeLio.Tests.HG
             Assert.Equal(esperado, Funcion.Substr(texto, inicio, largo));
         }
 
+        [Theory]
+        [InlineData("12.73", 1, "0.05", "12.70")]   // truncating the fraction in steps keeps the integer part
+        [InlineData("-12.37", 2, "1", "-12")]       // rounding up a negative goes to its ceiling
+        [InlineData("5.5", 3, "1", "6")]            // the common method takes a half up
+        public void Redondeo_sigue_su_metodo(string valor, int metodo, string paso, string esperado)
+        {
+            var c = System.Globalization.CultureInfo.InvariantCulture;
+            Assert.Equal(decimal.Parse(esperado, c), Util.Redondeo(decimal.Parse(valor, c), metodo, decimal.Parse(paso, c)));
+        }
+
         [Fact]
         public void Decode_compara_numeros_por_valor_y_usa_el_defecto()
         {
