@@ -119,7 +119,7 @@ namespace EvbeLio.CL.Web
                 using (CosteoProcesoBD DAT = new CosteoProcesoBD(Motor))
                 {
                     if (txtCodCosteoProceso.Text == "") sError = "Se requiere un Codigo de Costeo Proceso";
-                    else if (DAT.ValidaCosteoProceso(txtCosteoProceso.Text) != "") sError = "El Codigo de Costeo Proceso ya esta asignado";
+                    else if (sModo == "I" && DAT.ValidaCosteoProceso(txtCodCosteoProceso.Text) != "") sError = "El Codigo de Costeo Proceso ya esta asignado";
                     else if (!Validar.EsFecha(txtFechaCorte.Text)) sError = "Fecha de Corte no valida"; 
                     else if (ddlCodConceptoGrupo.Items.Count < 1) sError = "Seleccione un Grupo Concepto";
                     else if (txtCodGrado.Text == "") sError = "Se requiere un Grado por Defecto";
