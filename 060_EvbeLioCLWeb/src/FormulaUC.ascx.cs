@@ -114,6 +114,10 @@ namespace EvbeLio.CL.Web
             // rather than the displayed name.
             lstConceptos.Attributes.Add("ondblclick", "insertbbcode(" + txtFormula.ClientID + ",document.getElementById('" + lstConceptos.ClientID + "').value);");
 
+            // Event handlers run after Load, so their messages are written after this reset and
+            // still show; so does a message that the edit-mode load below writes.
+            lblMensajes.Text = "";
+
             // Lists are filled only on the first request. Postbacks rely on view state to keep
             // their items and selections.
             if (!this.Page.IsPostBack)
@@ -149,9 +153,6 @@ namespace EvbeLio.CL.Web
                     hdCodConcepto.Value = this.Page.Request.Params["CodConcepto"];
                 }
             }
-            // Event handlers run after Load, so their messages are written after this reset and
-            // still show.
-            lblMensajes.Text = "";
         }
 
         private void FormulaUC_Init(object sender, EventArgs e)
