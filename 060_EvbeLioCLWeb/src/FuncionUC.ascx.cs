@@ -79,7 +79,7 @@ namespace EvbeLio.CL.Web {
         private void InitializeComponent() {
             this.txtCodFuncion.TextChanged += new System.EventHandler(this.txtCodFuncion_TextChanged);
             this.ddlTabla.SelectedIndexChanged += new System.EventHandler(this.ddlTabla_SelectedIndexChanged);
-            this.ddlOperador.SelectedIndexChanged += new System.EventHandler(this.ddlOperadorParam_SelectedIndexChanged);
+            this.ddlOperadorParam.SelectedIndexChanged += new System.EventHandler(this.ddlOperadorParam_SelectedIndexChanged);
             this.ddlValor.SelectedIndexChanged += new System.EventHandler(this.ddlValor_SelectedIndexChanged);
             this.btnAgregar.Click += new System.EventHandler(this.btnAgregar_Click);
             this.dgFuncionParametros.DeleteCommand += new System.Web.UI.WebControls.DataGridCommandEventHandler(this.dgFuncionParametros_DeleteCommand);
@@ -261,7 +261,7 @@ namespace EvbeLio.CL.Web {
                                 break;
                             default:
                                 sCadCab = "S";
-                                return;
+                                break;
                         }
 
                         sParCad = sCadObj + this.dgFuncionParametros.Items[i].Cells[3].Text + this.dgFuncionParametros.Items[i].Cells[4].Text + "@VRVAR:" + this.dgFuncionParametros.Items[i].Cells[7].Text + ":" + sCadCab + "@";
