@@ -149,7 +149,7 @@ namespace EvbeLio.CL.Web
                     fileName = inFile.PostedFile.FileName.Substring(FinArchivo);
 
                     Motor.Auditoria.Pista("CL", "ImpNovedad", "E", "Inicio importacion");
-                    sDestino = Server.MapPath("Archivos") + Path.DirectorySeparatorChar + DateTime.Now.ToString("yyyyMMhhmmssffff") + Motor.Certificado.Entidad + "_" + fileName;
+                    sDestino = Server.MapPath("Archivos") + Path.DirectorySeparatorChar + DateTime.Now.ToString("yyyyMMhhmmssffff") + Motor.Certificado.Entidad + "_" + fileName + ".txt";
                     inFile.PostedFile.SaveAs(sDestino);
 
                     // Registrar o obtención del CodProceso
@@ -303,6 +303,11 @@ namespace EvbeLio.CL.Web
 
         private void btnDescargar_Click(object sender, EventArgs e)
         {
+            if (lstFiles.SelectedItem == null)
+            {
+                lblMensajes.Text = "Debe seleccionar un archivo para descargar.";
+                return;
+            }
             Descargar(txtserver.Text + "\\Archivos\\" + lstFiles.SelectedItem.ToString());
         }
 
