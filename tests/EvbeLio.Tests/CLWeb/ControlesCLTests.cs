@@ -33,5 +33,38 @@ namespace EvbeLio.Tests.CLWeb
             Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
             Assert.EndsWith("/Ingresar.aspx?ReturnUrl=%2fCL%2fVacacionesInterrumpidas%2fFiltro", respuesta.Headers.Location!.ToString());
         }
+
+        [Theory]
+        // the severance-interest candidate screen loads its observations, documents and novelties, and deletes a
+        // novelty, by GET (the only verb these actions take); with no database each reports the missing server
+        [InlineData("CargarObservaciones")]
+        [InlineData("CargarDocumentos")]
+        [InlineData("CargarNovedades")]
+        [InlineData("EliminarNovedad")]
+        public async Task Las_acciones_GET_de_candidatos_a_intereses_responden_en_JSON(string accion)
+        {
+            var respuesta = await Web012.PeticionFltUCTests.ConSonda(sitio, "SondaCL060.aspx", cliente =>
+                cliente.GetAsync("SondaCL060.aspx?accion=" + accion), SondaCandidatoIntCesantias);
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            Assert.StartsWith("{\"Resultado\":0,\"Mensaje\":", await respuesta.Content.ReadAsStringAsync());
+        }
+
+        // runs one GET action of CandidatoIntCesantiasController and executes its result as MVC does (the route itself asks
+        // for the sign-in first)
+        const string SondaCandidatoIntCesantias = @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Load(object s, EventArgs e) {
+  var c = new EvbeLio.CL.Web.Controllers.CandidatoIntCesantiasController();
+  c.ControllerContext = new System.Web.Mvc.ControllerContext(new HttpContextWrapper(Context), new System.Web.Routing.RouteData(), c);
+  System.Web.Mvc.JsonResult r;
+  switch (Request[""accion""]) {
+    case ""CargarObservaciones"": r = c.CargarObservaciones(1, 1); break;
+    case ""CargarDocumentos"": r = c.CargarDocumentos(1, 1); break;
+    case ""CargarNovedades"": r = c.CargarNovedades(1, 1); break;
+    default: r = c.EliminarNovedad(1); break;
+  }
+  r.ExecuteResult(c.ControllerContext);
+}
+</script>";
     }
 }
