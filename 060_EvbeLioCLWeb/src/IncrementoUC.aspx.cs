@@ -258,8 +258,10 @@ namespace EvbeLio.CL.Web
             hdCodIncremento.Value = Modelo.CODINCREMENTO.ToString();
             txtIncremento.Text = Modelo.INCREMENTO.ToString();
             // The selection must be set before ObtenerValorTipo, which looks up the type of the
-            // dropdown's current item.
+            // dropdown's current item. The handler then sets the labels, enabled fields and scheme
+            // list of the stored type, not those of the first type in the list.
             ddlCodIncrementoTipo.SelectedValue = Modelo.CODINCREMENTOTIPO.ToString();
+            ddlCodIncrementoTipo_SelectedIndexChanged(null, null);
             string ValorTipo = ObtenerValorTipo(Decimal.Parse(ddlCodIncrementoTipo.SelectedItem.Value));
             
             if (ValorTipo != "N")
@@ -287,9 +289,8 @@ namespace EvbeLio.CL.Web
             
             if (ValorTipo == "S")
             {
-                // The handler rebinds the scheme list before CODESQUEMA is selected. Setting
+                // The handler above bound the scheme list before CODESQUEMA is selected. Setting
                 // SelectedValue to an item that is not in the list throws.
-                ddlCodIncrementoTipo_SelectedIndexChanged(null, null);
                 ddlCodEsquema.SelectedValue = Modelo.CODESQUEMA.ToString();
                 pnlEsquema.Visible = true;
             }
