@@ -49,6 +49,7 @@ namespace EvbeLio.CL.Web
             catch (System.Web.Mvc.HttpAntiForgeryException)
             {
                 lblMensajes.Text = "La sesión expiró o la solicitud no es válida.";
+                throw;
             }
 
             lblMensajes.Text = "";
@@ -367,6 +368,8 @@ namespace EvbeLio.CL.Web
         private void txtCodigo_TextChanged(object sender, System.EventArgs e)
         {
             // Validar si Existe Empleado
+            // Cleared first, so a code that is not found never takes the previous description.
+            txtDescripcion.Text = "";
             using (ClasesGeneralesBD accion = new ClasesGeneralesBD(Motor))
             {
                 if (this.ddlOpcion.SelectedValue == "Empleado")
