@@ -313,10 +313,11 @@ namespace EvbeLio.CL.Web
             ddlCodFuentePresupuestal.DataTextField = lsFuentePresupuestal.DataTextField;
             ddlCodFuentePresupuestal.DataValueField = lsFuentePresupuestal.DataValueField;
             ddlCodFuentePresupuestal.DataBind();
-			// Clearing the attributes removes the account lookup onclick until a source change
-			// rebuilds it. The entered account is cleared because it may not belong to the new
-			// unit.
+			// Clearing the attributes removes the old account lookup onclick, which is then
+			// rebuilt for the new unit and source. The entered account is cleared because it may
+			// not belong to the new unit.
 			btnCodCuentaPresupuestal.Attributes.Clear();
+			ddlCodFuentePresupuestal_SelectedIndexChanged(this, EventArgs.Empty);
 
 			txtCodCuentaPresupuestal.Text = "";
             txtCuentaPresupuestal.Text = "";
