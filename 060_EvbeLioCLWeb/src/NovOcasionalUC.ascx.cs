@@ -399,7 +399,7 @@ namespace EvbeLio.CL.Web
                 // novedad se edita modulo que se origino excepto si se origina de la novedad Embargo Es Clase de ingreso que debe ser separada
                 if (decimal.Parse(txtOrigen.Text) != 1)
                 {
-                    if (decimal.Parse(Page.Request.Params["DetOrigen"].ToString()) == 0)
+                    if (decimal.Parse(Page.Request.Params["DetOrigen"] ?? "0") == 0)
                     {
                         sScript =
                             "<script> alert('Esta novedad se originó desde otro módulo, no se recomienda editarla por esta opción.'); </script>";

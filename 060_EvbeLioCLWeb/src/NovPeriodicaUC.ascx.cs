@@ -356,7 +356,7 @@ namespace EvbeLio.CL.Web
                     if (!vUtil.VinculacionActiva(decimal.Parse(ddlVinculacion.SelectedValue)))
                         btnAceptar.Enabled = false;
                 }
-                if (decimal.Parse(txtOrigen.Text) != 1 && decimal.Parse(this.Page.Request.Params["DetOrigen"].ToString()) == 0)
+                if (decimal.Parse(txtOrigen.Text) != 1 && decimal.Parse(this.Page.Request.Params["DetOrigen"] ?? "0") == 0)
                 {
                     cScript = "<script> alert('Esta novedad se originó desde otro módulo, no se recomienda editarla por esta opción.'); </script>";
                     this.Page.RegisterStartupScript("Ventana", cScript);
