@@ -100,8 +100,13 @@ namespace EvbeLio.CL.Web
                         this.txtCodCuentaPresupuestal.ReadOnly = true;
                         this.btnCodPresupuesto.Enabled = false;
                         this.btnCodCuentaPresupuestal.Enabled = false;
-                        // aplicar los permisos
-                        if ((int.Parse(this.Page.Request.Params["Opciones"].ToString()) & EDITAR) != EDITAR)
+                        // aplicar los permisos del estado guardado del presupuesto
+                        bool PermiteEditar;
+                        using (PresupuestoDetBD ObjEstado = new PresupuestoDetBD(this.Motor))
+                        {
+                            PermiteEditar = (ObjEstado.OpcionEstadoPresupuesto(decimal.Parse(this.Page.Request.Params["CodPresupuesto"])) & EDITAR) == EDITAR;
+                        }
+                        if (!PermiteEditar)
                         {
                             string Script = "<script> alert('Este Registro no se puede Editar, El Estado no lo permite'); </script>";
                             this.Page.RegisterStartupScript("Ventana", Script);
@@ -228,6 +233,8 @@ namespace EvbeLio.CL.Web
                         Mensaje = "Se Requiere una Cuenta Presupuestal";
                     if (this.txtCodPresupuesto.Text != "" && (MyObj.OpcionEstadoPresupuesto(decimal.Parse(this.txtCodPresupuesto.Text)) & MOVIMIENTOS) != MOVIMIENTOS)
                         Mensaje = "El Estado del presupuesto no admite Detalles";
+                    if (this.sModo == "U" && (MyObj.OpcionEstadoPresupuesto(decimal.Parse(this.Page.Request.Params["CodPresupuesto"])) & EDITAR) != EDITAR)
+                        Mensaje = "Este Registro no se puede Editar, El Estado no lo permite";
                 }
                 if (this.ddlCodUnidadPresupuestal.Items.Count < 1)
                     Mensaje = "Seleccione una Unidad Presupuestal";

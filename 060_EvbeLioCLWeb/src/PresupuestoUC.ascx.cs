@@ -92,12 +92,13 @@ namespace EvbeLio.CL.Web
                 if (sModo == "U")
                 {
                     this.hdCodPresupuesto.Value = this.Request.Params["CodPresupuesto"];
-                    this.hdOpciones.Value = this.Request.Params["Opciones"];
+                    // The options come from the stored state of the budget, not from the request.
+                    this.hdOpciones.Value = this.OpcionesEstado(decimal.Parse(this.Request.Params["CodPresupuesto"])).ToString();
 
                     this.txtCodPresupuesto.Enabled = false;
                     this.CargarDatos(decimal.Parse(this.Page.Request.Params["CodPresupuesto"]));
 
-                    if ((int.Parse(this.Page.Request.Params["Opciones"].ToString()) & EDITAR) != EDITAR)
+                    if ((int.Parse(this.hdOpciones.Value) & EDITAR) != EDITAR)
                     {
                         string oVentana = "<script> alert('Este Registro no se puede Editar, El Estado no lo permite'); </script>";
                         this.Page.RegisterStartupScript("Ventana", oVentana);
@@ -190,6 +191,10 @@ namespace EvbeLio.CL.Web
                     {
                         sMensaje = "Ya Existe un Presupuesto en Estado: "+ ddlCodPresupuestoEstado.SelectedItem.Text;
                     }
+                    else if (sModo == "U" && (this.OpcionesEstado(decimal.Parse(this.Page.Request.Params["CodPresupuesto"])) & EDITAR) != EDITAR)
+                    {
+                        sMensaje = "Este Registro no se puede Editar, El Estado no lo permite";
+                    }
 
                     if (sMensaje == "") //Si no hay mensaje , se guarda presupuesto
                     {
@@ -228,6 +233,17 @@ namespace EvbeLio.CL.Web
             }
         }
         
+
+        /// <summary>
+        /// Opciones (CRUDM) del estado guardado del presupuesto
+        /// </summary>
+        private int OpcionesEstado(decimal CodPresupuesto)
+        {
+            using (PresupuestoDetBD oPresupuestoDetBD = new PresupuestoDetBD(Motor))
+            {
+                return oPresupuestoDetBD.OpcionEstadoPresupuesto(CodPresupuesto);
+            }
+        }
 
         /// <summary>
         /// Metodo que carga los datos de un presupuesto
@@ -290,10 +306,8 @@ namespace EvbeLio.CL.Web
         {
             string oVentana;
 
-            // Opciones (CRUDM)
-            string sOpcion = this.hdOpciones.Value;
-
-            if ((int.Parse(sOpcion) & BORRAR) != BORRAR)
+            // Opciones (CRUDM) del estado guardado del presupuesto
+            if ((this.OpcionesEstado(decimal.Parse(this.hdCodPresupuesto.Value)) & BORRAR) != BORRAR)
             {
                 oVentana = "<script> alert('Este Registro no se puede Eliminar, El Estado no lo permite'); </script>";
                 this.Page.RegisterStartupScript("Ventana", oVentana);
