@@ -194,6 +194,8 @@ namespace EvbeLio.CL.Web
             try
             {
                 lblMensajes.Text = string.Empty;
+                // Cleared first, so only a successful lookup of this code fills the description.
+                txtDescripcion.Text = string.Empty;
                 string sDescripcion = string.Empty;
 
                 if (txtCodigo.Text.Trim() != string.Empty)
