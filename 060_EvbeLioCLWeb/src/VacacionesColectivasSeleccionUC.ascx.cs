@@ -210,6 +210,8 @@ namespace EvbeLio.CL.Web
             try
             {
                 lblMensajes.Text = String.Empty;
+                // Cleared first, so only a successful lookup of this code fills the description.
+                txtDescripcion.Text = String.Empty;
                 string scodOpcion = string.Empty;
                 if (!string.IsNullOrWhiteSpace(txtCodigo.Text))
                 {
