@@ -66,5 +66,16 @@ protected void Page_Load(object s, EventArgs e) {
   r.ExecuteResult(c.ControllerContext);
 }
 </script>";
+
+        [Fact]
+        // payroll process detail (IdControl=CL/ProcesoLiquidacionDetUC, "new detail" of ProcesoLiquidacionFltUC): its first
+        // load binds the process list before it reads the selected process, and so reaches the read of the frequency list,
+        // which fails here on the missing database server
+        public async Task El_detalle_de_proceso_de_liquidacion_abre_antes_de_cargar_los_procesos()
+        {
+            var texto = await Web012.PeticionFltUCTests.ConSonda(sitio, "SondaProcesoLiquidacionDetCL.aspx", cliente =>
+                cliente.GetStringAsync("SondaProcesoLiquidacionDetCL.aspx?IdControl=CL/ProcesoLiquidacionDetUC&Modo=I&CodNomina=1"));
+            Assert.StartsWith("Mensaje: Snix_Connect", texto);
+        }
     }
 }
