@@ -105,5 +105,21 @@ namespace EvbeLio.Tests.Rpt
 
             Assert.Equal(esperado, valor is DateTime fecha ? fecha.ToString("yyyy-MM-dd") : valor);
         }
+
+        [Fact]
+        public void Fallecidos_vigentes_busca_la_nomina_y_el_centro_de_costo_cada_uno_en_su_columna()
+        {
+            // Ejecutar reads request parameter 0 as the cost centre and 1 as the payroll, and hands them on in that order.
+            var reporte = (EvbeLio.Rpt.CL.FallecidoVigente)RuntimeHelpers.GetUninitializedObject(typeof(EvbeLio.Rpt.CL.FallecidoVigente));
+            reporte.Motor = SinServidor.NuevoMotor();
+            var consulta = reporte.Motor.CrearCommand();
+            typeof(EvbeLio.Rpt.CL.FallecidoVigente).GetMethod("PrepararSentencia", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(reporte, new object[] { consulta, "CC01", "NOM07" });
+
+            object ValorDe(string columna) => ((System.Data.IDataParameter)consulta.Parameters[
+                System.Text.RegularExpressions.Regex.Match(consulta.CommandText, columna + @" = (@\w+)").Groups[1].Value]).Value;
+            Assert.Equal("NOM07", ValorDe("LB.CODNOMINA"));
+            Assert.Equal("CC01", ValorDe("VD.CODCENTROCOSTO"));
+        }
     }
 }
