@@ -84,6 +84,19 @@ namespace EvbeLio.Tests.Rpt
         }
 
         [Theory]
+        [InlineData("CALLE 10, 5-20", "\"CALLE 10, 5-20\"")]   // the comma stays inside one field
+        [InlineData("CARRERA \"7\", SUR", "\"CARRERA \"\"7\"\", SUR\"")]
+        [InlineData("CALLE 10 # 5-20", "CALLE 10 # 5-20")]
+        public void La_informacion_exogena_no_parte_una_direccion_con_coma(string direccion, string campo)
+        {
+            // InformacionExogena, InformacionExogenaSQL, 1001, 1002 and 1001SQL quote the address through this rule.
+            MethodInfo regla = typeof(EvbeLio.Rpt.CL.InformacionExogena1001SQL).GetMethod("CampoCsv", BindingFlags.Static | BindingFlags.NonPublic);
+
+            Assert.NotNull(regla);
+            Assert.Equal(campo, regla.Invoke(null, new object[] { direccion }));
+        }
+
+        [Theory]
         [InlineData(0, "SELECT CODEMPLEADO FROM EMPLEADO_TH")]
         [InlineData(1, "2024-03-31")] // type F is read as a yyyy/MM/dd date
         public void ExportarFiltro_lee_los_parametros_de_la_peticion_que_deja_el_filtro_web(int posicion, string esperado)
