@@ -212,18 +212,8 @@ namespace EvbeLio.CL.Web
                 paCargoGrado.Visible = false;
                 paVinculacion.Visible = true;
             }
-            try
-            {
-                CargarDataGrid();
-            }
-            catch (ApplicationException ex)
-            {
-                lblMensajes.Text = EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "CompensatorioHorasFltUC");
-            }
-            catch (Exception ex)
-            {
-                lblMensajes.Text = EVROLIN.HG.Proceso.UtilHGPrc.EventoCatch(Motor, ex, "CL", "CompensatorioHorasFltUC");
-            }
+            // the search button's load, with its messages
+            btnAceptar_Click(sender, e);
         }
         
         /// <summary>

@@ -340,7 +340,9 @@ namespace EvbeLio.CL.Web
                                         dtFechaIni = DateTime.MinValue;
                                         dtFechaFin = DateTime.MinValue;
                                         // Every vinculación is checked against other processes
-                                        // before any state is changed.
+                                        // before any state is changed: a non-empty code means it
+                                        // is already settled in another process for the same
+                                        // start date.
                                         foreach (System.Data.DataRow drPrevio in borradorLiq.dtVinculaciones.Rows)
                                         {
                                             decimal decNumVinculacionPrevio = Convert.ToDecimal(drPrevio[0]);
@@ -355,14 +357,6 @@ namespace EvbeLio.CL.Web
                                         {
                                             decimal sNumVinculacion = Convert.ToDecimal(dr[0]);
                                             dbConfirmacionNomina.InfoLiqBaseFechas(sNumVinculacion, hdCodNomina.Value, ref dtFechaIni, ref dtFechaFin);
-
-                                            // A non-empty code means the vinculación is already
-                                            // settled in another process for the same start date.
-                                            // Confirmation stops before this vinculación's states
-                                            // are changed.
-                                            string sCodNomina = dbLiq.CodNominaOtroProceso(sNumVinculacion, (enumProcesoL)oCodProceso, dtFechaIni);
-                                            if (sCodNomina != "")
-                                                throw new ApplicationException("Ya existe otro proceso de liquidacion en CodNomina = " + sCodNomina);
 
                                             // The base and detail liquidations move to P before
                                             // the process-specific branch, for every vinculación
