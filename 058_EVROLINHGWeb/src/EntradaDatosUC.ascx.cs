@@ -128,12 +128,9 @@ namespace EVROLIN.HG.Web
                 if (drTipo == null) continue;
 
                 // Reset per field so a condition from the previous field never carries over; it
-                // stays empty when the type row is missing or its Condicion is null.
+                // stays empty when the type row's Condicion is null.
                 sCondicion = "";
-                if (drTipo != null)
-                {
-                    if (!drTipo.IsCondicionNull()) sCondicion = drTipo.Condicion;
-                }
+                if (!drTipo.IsCondicionNull()) sCondicion = drTipo.Condicion;
                 
                 tr = new TableRow();
                 td = new TableCell();
