@@ -567,14 +567,14 @@ namespace EvbeLio.PP.Web
                         }
 
                         // Validacion de la ocurrencia en Vacante temporal pórroga
-                        if (Motor.LeerConfiguracion(9107, "N").Equals("S"))                         
+                        if (Motor.LeerConfiguracion(9107, "N").Equals("S") && !string.IsNullOrEmpty(txtCodOcurrenciaRef.Text))
                         {
                             using (CaracteristicaOcurrenciaPrc preCarOcur = new CaracteristicaOcurrenciaPrc(Motor))
                             {                              
-                                if (!string.IsNullOrEmpty(txtCodOcurrenciaRef.Text) && preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtCodOcurrenciaRef.Text), true, false, Convert.ToDecimal(txtCodEmpleado.Text)))
+                                if (preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtCodOcurrenciaRef.Text), true, false, Convert.ToDecimal(txtCodEmpleado.Text)))
                                     throw new System.ApplicationException("la ocurrencia se encuentra en Vacante temporal prórroga");
                                 // Validacion de la ocurrencia en vacante definitiva continuidad
-                                if (!string.IsNullOrEmpty(txtCodOcurrenciaRef.Text) && preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtCodOcurrenciaRef.Text), false, true, Convert.ToDecimal(txtCodEmpleado.Text)))
+                                if (preCarOcur.EstadoVacante(dNumVinculacion, Convert.ToDecimal(txtCodOcurrenciaRef.Text), false, true, Convert.ToDecimal(txtCodEmpleado.Text)))
                                     throw new System.ApplicationException("la ocurrencia se encuentra en vacante definitiva continuidad");
 
 
