@@ -58,10 +58,8 @@ namespace EvbeLio.CL.Web
                 ddlProcesoLiquidacion.DataTextField = lsAnticipo.DataTextField;
                 ddlProcesoLiquidacion.DataValueField = lsAnticipo.DataValueField;
                 ddlProcesoLiquidacion.DataBind();
-                if (!string.IsNullOrWhiteSpace(ddlProcesoLiquidacion.SelectedValue))
-                {
-                    Session["BorrarCodNomina"] = ddlProcesoLiquidacion.SelectedValue;
-                }
+                // The default selection sets BorrarCodNomina as a change of selection does.
+                ddlProcesoLiquidacion_SelectedIndexChanged(this, EventArgs.Empty);
             }
         }
 
