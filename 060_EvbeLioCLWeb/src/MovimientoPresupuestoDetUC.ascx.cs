@@ -93,22 +93,13 @@ namespace EvbeLio.CL.Web
                     ddlCodUnidadPresupuestal.DataBind();
 
                     // Must follow the unit binding, because the funding sources are filtered on
-                    // the selected unit.
+                    // the selected unit. Through ddlCodFuentePresupuestal_SelectedIndexChanged it
+                    // also points the account lookup at this budget's accounts for the unit and
+                    // source, so it must follow CargarDatosMovimiento too.
                     CargarFuentes();
                     // Must follow CargarDatosMovimiento, because the grid query reads the budget
                     // code from txtCodPresupuesto.
                     CargarDataGrid();
-
-					// Points the account lookup at accounts in this budget for the current unit
-					// and source. It needs both lists bound first.
-					// ddlCodFuentePresupuestal_SelectedIndexChanged rebuilds it.
-					btnCodCuentaPresupuestal.Attributes.Add("onclick", BuscarCLJs.BuscarCuentaPresupuestalIl(
-						"exists(select * from PresupuestoDet_TCL PD " +
-						" Where PD.CodPresupuesto=" + Motor.Sql.Numero(txtCodPresupuesto.Text) +
-						" And PD.CodUnidadPresupuestal=" + Motor.Sql.Cadena(ddlCodUnidadPresupuestal.SelectedValue) +
-						" And PD.CodFuentePresupuestal=" + Motor.Sql.Cadena(ddlCodFuentePresupuestal.SelectedValue) +
-						" And PD.CodCuentaPresupuestal=CP.CodCuentaPresupuestal)", txtCodCuentaPresupuestal.ClientID,
-						txtCuentaPresupuestal.ClientID));
 
 					
                 }
