@@ -1076,6 +1076,8 @@ namespace EvbeLio.Rpt.CL
 
                             // A part is still open, either because splitting is off or because the
                             // last part is not full. It is closed and stored under its number.
+                            // With iLinea at 0 nothing is left to store: either no row was read,
+                            // or the last row closed and stored a part exactly at the maximum.
                             if (iLinea > 0)
                             {
                                 bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
@@ -1091,24 +1093,6 @@ namespace EvbeLio.Rpt.CL
                                     // Inserta tabla de archivo Plano
                                     // **********************************************
                                     prcHerramientas.InsertarArchivoPlanoTipoArchivo(bArchivoBase, CodPeticion, "txt", iNumParte.ToString(), "BASE" + iNumParte.ToString());
-                                }
-                            }
-                            else
-                            {
-                                // iLinea is 0 here in two cases: no row was read, or the last row
-                                // closed a part exactly at the maximum. Only the second case has
-                                // dcmRegistros > 0.
-                                if (dcmRegistros > 0 && iMaximoRegistros <= 0)
-                                {
-
-                                    // **********************************************
-                                    // Termina Generacion Archivo
-                                    // **********************************************
-                                    prcHerramientas.TerminarGeneracionArchivo();
-                                    // **********************************************
-                                    // Inserta tabla de archivo Plano
-                                    // **********************************************
-                                    prcHerramientas.InsertarArchivoPlano(bArchivoBase, CodPeticion, "txt", null);
                                 }
                             }
 
