@@ -144,13 +144,13 @@ namespace EvbeLio.Rpt.CL
                                     // total matches the sum of the detail lines. For example,
                                     // 100.60 and 200.60 give lines of 100 and 200 and a header
                                     // total of 300.
-                                    TotalOperacion = TotalOperacion + Decimal.Truncate(decimal.Parse(dr.GetValue(4).ToString()));
-                                    Registro++;
-
-                                    Linea.Clear();
                                     // Decimal.Parse reads the value's string form in the current
                                     // culture.
                                     ValorTotal = Decimal.Truncate(Decimal.Parse(dr.GetValue(4).ToString()));
+                                    TotalOperacion = TotalOperacion + ValorTotal;
+                                    Registro++;
+
+                                    Linea.Clear();
                                     //PreImpreso
                                     Linea.Append("TR");
                                     Linea.Append(Funcion.LPad(dr.GetValue(0).ToString(), 16, '0'));
@@ -342,7 +342,8 @@ namespace EvbeLio.Rpt.CL
                                 {
                                     // Each amount is truncated before it is added, as on its
                                     // detail line, so the header total matches their sum.
-                                    TotalTerceros = TotalTerceros + Decimal.Truncate(decimal.Parse(dr.GetValue(7).ToString()));
+                                    ValorTotal = Decimal.Truncate(Decimal.Parse(dr.GetValue(7).ToString()));
+                                    TotalTerceros = TotalTerceros + ValorTotal;
                                     Registro2++;
 
                                     Linea.Remove(0, Linea.Length);
@@ -353,7 +354,7 @@ namespace EvbeLio.Rpt.CL
                                     Linea.Append(Funcion.LPad(dr.GetValue(4).ToString(), 16, '0'));
                                     Linea.Append(Funcion.RPad(dr.GetValue(5).ToString(), 2, '0'));
                                     Linea.Append(Funcion.LPad(dr.GetValue(6).ToString(), 6, '0'));
-                                    Linea.Append(Funcion.LPad(Decimal.Truncate(Decimal.Parse(dr.GetValue(7).ToString())).ToString(), 16, '0') + "00");
+                                    Linea.Append(Funcion.LPad(ValorTotal.ToString(), 16, '0') + "00");
                                     Linea.Append(Funcion.LPad("0", 6, '0'));
                                     Linea.Append("01");
                                     Linea.Append("1");
