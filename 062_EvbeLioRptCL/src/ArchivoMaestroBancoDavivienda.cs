@@ -175,8 +175,9 @@ namespace EvbeLio.Rpt.CL
                         #endregion
                         // The totals are known only after the detail loop, so the header is
                         // patched afterwards. Widths 16 and 6 match the two pipe placeholders
-                        // written in the header. Math.Truncate drops the cents, so 1234567.89
-                        // becomes 0000000001234567, and the header keeps its literal "00".
+                        // written in the header. The total is already in whole units, since each
+                        // amount was truncated before it was added, so 1234567 is written as
+                        // 0000000001234567 and the header keeps its literal "00".
                         prcHerramientas.SobreEscribir(1, Funcion.LPad(Math.Truncate(TotalOperacion).ToString(), 16, '0'));
                         prcHerramientas.SobreEscribir(2, Funcion.LPad(Registro.ToString(), 6, '0'));
 
