@@ -319,11 +319,12 @@ namespace EvbeLio.Rpt.CL
             {
                 // The connection and helpers are disposed and set to null here, so each instance
                 // serves one run. Inicializar recreates only _peticionBD.
-                if (_connection != null && _connection.State == ConnectionState.Open)
-                    _connection.Close();
-                
                 if (_connection != null)
+                {
+                    if (_connection.State == ConnectionState.Open)
+                        _connection.Close();
                     _connection.Dispose();
+                }
                 _connection = null;
                 _herramientasReportes.Dispose();
                 _herramientasReportes = null;
