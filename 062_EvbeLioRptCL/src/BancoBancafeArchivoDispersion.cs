@@ -265,14 +265,13 @@ namespace EvbeLio.Rpt.CL
                                     String Traer_empTutorDocTip = uno.Item5;
                                     String Traer_empTutorName = uno.Item6;
 
-                                    // suma adds each row's truncated amount, as written on the
-                                    // detail line.
-                                    suma=suma + decimal.Truncate(decimal.Parse(dr2.GetValue(4).ToString()));
+                                    // neto drops the decimals, so 1234.99 goes on the line as
+                                    // 1234. suma adds each row's truncated amount, as written on
+                                    // the detail line.
+                                    neto = decimal.Truncate(decimal.Parse(dr2.GetValue(4).ToString()));
+                                    suma=suma + neto;
                                     var_conteo += 1;
                                     vstrLinea.Remove(0, vstrLinea.Length);
-                                    // neto drops the decimals, so 1234.99 goes on the line as
-                                    // 1234.
-                                    neto = decimal.Truncate(decimal.Parse(dr2.GetValue(4).ToString()));
                                     vstrLinea.Append("TR");  //Clase de Transaccion
                                     vstrLinea.Append(Funcion.LPad(dr2.GetValue(0).ToString(), 16, '0')); //Nit del Empleado
 
