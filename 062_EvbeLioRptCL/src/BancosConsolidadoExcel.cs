@@ -29,13 +29,11 @@ namespace EvbeLio.Rpt.CL
         private string sParamXML = "";
 
         /// <summary>
-        /// These fields carry state across rows. dContador is reset after each total, but the
-        /// previous document number (sEmpleadoAnterior, or dEmpleadoAnterior for the decimal
-        /// overload) is not.
+        /// These two fields carry state across rows. dContador is reset after each total, but
+        /// sEmpleadoAnterior is not.
         /// </summary>
-        private decimal dEmpleadoAnterior = 0;
-        private decimal dContador = 0;
         private string sEmpleadoAnterior = null;
+        private decimal dContador = 0;
 
         public BancosConsolidadoExcel(Motor MotorBD)
             : base(MotorBD)
@@ -388,20 +386,11 @@ namespace EvbeLio.Rpt.CL
         /// For example, documents A, A, B, A give 3, because the rows are ordered by bank and
         /// account type before employee.
         /// </summary>
-        private void ConteoPorEmpleado(string EmpleadoActual)
+        public void ConteoPorEmpleado(string EmpleadoActual)
         {
             if (sEmpleadoAnterior != EmpleadoActual)
             {
                 sEmpleadoAnterior = EmpleadoActual;
-                dContador++;
-            }
-        }
-
-        public void ConteoPorEmpleado(decimal EmpleadoActual)
-        {
-            if (dEmpleadoAnterior != EmpleadoActual)
-            {
-                dEmpleadoAnterior = EmpleadoActual;
                 dContador++;
             }
         }
