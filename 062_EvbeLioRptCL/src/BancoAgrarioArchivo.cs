@@ -440,9 +440,10 @@ namespace EvbeLio.Rpt.CL
                         prcHerramientas.SobreEscribir(3, nSumaTotVrIva.ToString().PadLeft(15, '0'));
                         prcHerramientas.SobreEscribir(4, nSumaCuentaCompleta.ToString().PadLeft(20, '0'));
                         // Each value is padded to its placeholder width: 18, 10, 15 and 20 here,
-                        // and 12 plus ",00" gives 15 for the last three. For example, 42 rows
-                        // gives "000000000000000042". PadLeft never truncates, so a longer value
-                        // is wider than its run of asterisks.
+                        // and 15 for the last three: the net total with its own two decimals
+                        // after a comma, the other two as 12 digits plus ",00". For example, 42
+                        // rows gives "000000000000000042". PadLeft never truncates, so a longer
+                        // value is wider than its run of asterisks.
                         prcHerramientas.SobreEscribir(5, nSumValor2.ToString("0.00", FormatoComa).PadLeft(15, '0'));
                         prcHerramientas.SobreEscribir(6, nSumaValor2.ToString().PadLeft(12, '0') + ",00");
                         prcHerramientas.SobreEscribir(7, nSumaValorSinConcepIncapac.ToString().PadLeft(12, '0') + ",00");
