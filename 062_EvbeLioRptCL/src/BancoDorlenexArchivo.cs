@@ -678,10 +678,10 @@ namespace EvbeLio.Rpt.CL
                             Linea = new StringBuilder();
                             Linea.Append("FOOTER");
                             Linea.Append(TotRegistros.ToString().PadLeft(15,'0'));
-                            // The footer writes the total in cents padded to 15.
-                            // For example, a total of 1500 gives 000000000150000. With zero rows
-                            // the footer carries 15 zeros for the count and 15 zeros for the
-                            // total.
+                            // The footer writes the total in cents padded to 15. For example,
+                            // a net total of 1500.00 is 150000 cents and gives 000000000150000.
+                            // With zero rows the footer carries 15 zeros for the count and 15
+                            // zeros for the total.
                             Linea.Append(deSumaTot.ToString().PadLeft(15,'0'));
                             // A detail line is 6+13+12+3+17+1+16+45+42 = 155 characters. The
                             // footer is 6+15+15+119 = 155 characters, as long as its fields stay
