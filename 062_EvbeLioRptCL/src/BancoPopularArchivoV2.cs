@@ -125,8 +125,10 @@ namespace EvbeLio.Rpt.CL
                     using (IDbCommand comando = Motor.CrearCommand())
                     {
 
-                        // Each company row returned yields one header line, from column 0 (name)
-                        // and column 1 (NIT). If no row is returned, no header line is written.
+                        // For the variants that fill the header builder, each company row
+                        // returned yields one header line, from column 0 (name) and column 1
+                        // (NIT); the other variants write none. If no row is returned, no header
+                        // line is written.
                         comando.CommandText = 
                             " Select pj.PersonaJuridica, pj.NitPersonaJuridica From " +
                             " PersonaJuridica_TPP pj Where pj.CodPersonaJuridica=" + Motor.CrearParam(comando, "PersonaJuridica");
