@@ -86,10 +86,10 @@ namespace EvbeLio.Rpt.CL
                 // not numeric is taken as not EsDocente. Each EsDocente call runs its own
                 // query, so this makes two queries per line.
                 sbLinea.Append(Funcion.LPad((bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 159, 0).ToString()
-                    : decimal.TryParse(dtPlanillaNReader.GetString(2), out decimal dCodDocente) && EsDocente(dCodDocente) ? "00" : Funcion.Nvl(dtPlanillaNReader, 159, 0).ToString()
+                    : EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 159, 0).ToString()
                 ), 2, '0') + (Excel ? Separador : ""));
                 sbLinea.Append(Funcion.LPad((bReportarDiasESPARL ? Funcion.Nvl(dtPlanillaNReader, 159, 0).ToString()
-                    : decimal.TryParse(dtPlanillaNReader.GetString(2), out decimal dCodDocenteNom) && EsDocente(dCodDocenteNom) ? "00" : Funcion.Nvl(dtPlanillaNReader, 159, 0).ToString()
+                    : EsDocenteIdentificacionPlanilla(dtPlanillaNReader.GetString(2)) ? "00" : Funcion.Nvl(dtPlanillaNReader, 159, 0).ToString()
                 ), 2, '0') + (Excel ? Separador : ""));     //Nomina
                 sbLinea.Append(Funcion.LPad(Funcion.Nvl(dtPlanillaNReader, 159, 0).ToString(), 2, '0') + (Excel ? Separador : ""));    //ESP AFC
                 sbLinea.Append(Funcion.LPad(dtPlanillaNReader.GetDecimal(36).ToString(), 9, '0') + (Excel ? Separador : ""));
