@@ -309,7 +309,7 @@ namespace EvbeLio.Rpt.CL
             using (dcSel = Motor.CrearCommand(dbConexion))
             {
                 dcSel.CommandText =
-                    " Select Coalesce(Sum(L.Valor), 0) Valor" +
+                    " Select Sum(L.Valor) Valor" +
                     "                                            From Liquidacion_TCL L" +
                     "                                            Inner Join ColeccionConcepto_TCL CC On CC.CodConcepto = L.CodConcepto " +
                     "                                            Where CC.CodColeccion = 'DYNAMICNETO' " +
