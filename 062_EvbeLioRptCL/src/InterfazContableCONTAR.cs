@@ -287,8 +287,9 @@ namespace EvbeLio.Rpt.CL
 
                             if (BaseRet > 0 )
                             {
-                                // Only a positive base is written, followed by a literal ".00".
-                                // Zero or negative writes "0". BASE must parse as a decimal,
+                                // The base is cut to whole units; only a positive result is
+                                // written, followed by a literal ".00" (1234.56 gives "1234.00").
+                                // A base under one writes "0". BASE must parse as a decimal,
                                 // otherwise the exception ends the run with ERROR status.
                                 sLinea.Append(BaseRet + ".00" + sPunto);
                             }
