@@ -116,9 +116,7 @@ namespace FendaNo.Proceso.PE.TO
                 ESPREVIO = modeloEntrada.EsPrevio
             };
             //Calcula días
-            List<decimal> codFondoColpensionesLista = _prestacionPensionPrc
-                .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList()
-                .Select(x => Convert.ToDecimal(x)).ToList();
+            List<decimal> codFondoColpensionesLista = _prestacionPensionPrc.CodigosFondoColpensiones().ToList();
 
             // Colpensiones funds are counted by the weeks entered. Every other fund is counted by
             // the days between its dates.
@@ -212,12 +210,9 @@ namespace FendaNo.Proceso.PE.TO
             foreach (var item in historiaOtros.Where(x => x.FECHAFIN == null))
                 item.FECHAFIN = fechaCorte;
 
-            List<string> codFondoColpensionesLista = _prestacionPensionPrc
-                    .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-
             // The setting must hold comma-separated numbers only; empty entries are dropped. A
             // non-numeric entry makes Convert.ToDecimal throw.
-            var codFondoColpensioneLi = codFondoColpensionesLista.Select(x => Convert.ToDecimal(x));
+            var codFondoColpensioneLi = _prestacionPensionPrc.CodigosFondoColpensiones();
             int diasCompartidos;
             bool tieneFraccion = true;
             foreach (var itemOtros in historiaOtros.OrderBy(x => x.FECHAINI))
@@ -301,9 +296,7 @@ namespace FendaNo.Proceso.PE.TO
         public string EsCuotaParte(decimal codPrestacion)
         {
             //CuotaParte es cuando existe un fondo diferente a colpensiones
-            List<string> codFondoColpensionesLista = _prestacionPensionPrc
-                                                        .ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var codFondoColpensionesLis = codFondoColpensionesLista.Select(x => Convert.ToDecimal(x));
+            var codFondoColpensionesLis = _prestacionPensionPrc.CodigosFondoColpensiones();
 
 
             var fondosprivados = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");

@@ -69,8 +69,7 @@ namespace FendaNo.Proceso.PE.TO
                             };
                         // Each entry must be a number, or Convert.ToDecimal throws
                         // FormatException. The setting is read again for every trimmed item.
-                        var codConfigFondo = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                        var lstCodConfigFondo = codConfigFondo.Select(x => Convert.ToDecimal(x));
+                        var lstCodConfigFondo = _prestacionPensionPrc.CodigosFondoColpensiones();
                         
                         // Funds listed in CODFONCOLPENSIONES get their days from the reported
                         // weeks, so Semanas is required for them. Other funds count the days

@@ -599,6 +599,16 @@ namespace FendaNo.Proceso.PE.TO
             return _prestacionPensionBD.CargarHistoriaFondosPrivados(codPrestacion, fechaDesde);
         }
 
+        /// <summary>
+        /// Fund codes listed in CODFONCOLPENSIONES, empty entries dropped. The configuration is
+        /// read and split at once; each code is converted with Convert.ToDecimal only when the
+        /// result is enumerated, so a non-numeric code throws at that point.
+        /// </summary>
+        public IEnumerable<decimal> CodigosFondoColpensiones()
+        {
+            return ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToDecimal(x));
+        }
+
         public decimal[] ObtenerArrayDecimal(string valor, string valorDefecto)
         {
             var item = ConfiguracionPrestacionPension(Motor, valor, valorDefecto);
@@ -656,8 +666,7 @@ namespace FendaNo.Proceso.PE.TO
                         };
 
                         // The Colpensiones codes are read again for every trimmed piece.
-                        var listaParam = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                        IEnumerable<decimal> codFondoColpensionesLista = listaParam.Select(x => Convert.ToDecimal(x));
+                        IEnumerable<decimal> codFondoColpensionesLista = CodigosFondoColpensiones();
 
                         if (codFondoColpensionesLista.Contains(itemNormalizado.CodFondoPrivado))
                         {
@@ -782,7 +791,7 @@ namespace FendaNo.Proceso.PE.TO
             var listaHistoriaLab = _historiaLabConsolidadaPrc.SeleccionarListaXEmpleado(datosPrestacion.CODEMPLEADO, fechaDesde).FindAll(x => x.ESNOVEDADVINCULACION == "S" && !x.EsNovedadRetiro);
             var listaPrivados = new List<HistoriaFondoPrivado_M_TO>();
 
-            var codFondoColpensionesLista = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList().Select(x => Convert.ToDecimal(x));
+            var codFondoColpensionesLista = CodigosFondoColpensiones();
 
             if (contarDelistaFondoPrivado.Value)
             {
@@ -941,8 +950,7 @@ namespace FendaNo.Proceso.PE.TO
         public string EsCuotaParte(decimal codPrestacion)
         {
 
-            var codFondoColpensiones = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var codFondoColpensionesLista = codFondoColpensiones.Select(x => Convert.ToDecimal(x));
+            var codFondoColpensionesLista = CodigosFondoColpensiones();
             var fondosprivados = ObtenerArrayDecimal("CODFONPRIVADO", "");
 
             // aplica para Cuota_Parte de pensionados o de activos
@@ -1000,8 +1008,7 @@ namespace FendaNo.Proceso.PE.TO
             foreach (var item in historiaOtros.Where(x => !x.FECHAFIN.HasValue))
                 item.FECHAFIN = fechaCorte;
 
-            var fondoprivados = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            var colpensionesPublico = fondoprivados.Select(x => Convert.ToDecimal(x));
+            var colpensionesPublico = CodigosFondoColpensiones();
 
             foreach (var itemOtros in historiaOtros.OrderBy(x => x.FECHAINI))
             {
@@ -1173,8 +1180,7 @@ namespace FendaNo.Proceso.PE.TO
                 FECHAFIN = modeloEntrada.FechaFin
             };
 
-            var codFondoColpensiones = ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-            IEnumerable<decimal> codFondoColpensionesLista = codFondoColpensiones.Select(x => Convert.ToDecimal(x));
+            IEnumerable<decimal> codFondoColpensionesLista = CodigosFondoColpensiones();
 
             // SI EL FONDO ES COLPENSIONES O COMPAÑÏA DE SEGUROS, CALCULA CON SEMANAS
             if (codFondoColpensionesLista.Contains(modeloEntrada.CodFondoPrivado))

@@ -443,7 +443,7 @@ namespace FendaNo.Proceso.PE.TO
                 // Select is lazy, so the setting is parsed only when Contains runs inside the
                 // loop, and only for periods that carry a fund code. A non-numeric entry
                 // throws there, not here.
-                var codFondosColpensiones = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Convert.ToDecimal(x));
+                var codFondosColpensiones = _prestacionPensionPrc.CodigosFondoColpensiones();
                 var fondosprivados = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
 
                 if (mpinf.CODREGIMENPENSION.HasValue && regimenFondosPrivados.Contains(mpinf.CODREGIMENPENSION.Value)) fondoPrivado = fondoPrivado.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));

@@ -644,8 +644,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 {
                     var codRegimenNoValidos = _prestacionPensionPrc.ObtenerArrayDecimal("LEY33DE1985", "202");
                     var fondosprivados = _prestacionPensionPrc.ObtenerArrayDecimal("CODFONPRIVADO", "");
-                    var codFodosPensiones = _prestacionPensionPrc.ConfiguracionPrestacionPension(Motor, "CODFONCOLPENSIONES", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                    var listaFondos = codFodosPensiones.Select(x => System.Convert.ToDecimal(x));
+                    var listaFondos = _prestacionPensionPrc.CodigosFondoColpensiones();
                     if (CodRegimenPension.HasValue && codRegimenNoValidos.Contains(CodRegimenPension.Value))
                         lstHistoria = lstHistoria.FindAll(x => !fondosprivados.Contains(x.CodFondoPrivado));
 
