@@ -119,7 +119,7 @@ namespace EvbeLio.Rpt.CL
                                 "{6}{7}{8}{9}{10}{11}" +
                                 "{12}{13}{14}",
                                 Company, cSeparador,
-                                "23350595-------" + NitEmpresa, cSeparador,
+                                LimitarCaracteres("23350595", 6) + "-" + SubstraerUltimosCaracteres("23350595", 4) + "-------" + NitEmpresa, cSeparador,
                                 0, cSeparador,
                                 decimal.ToInt32(iTotalDebito), cSeparador,
                                 "NETO", cSeparador,
