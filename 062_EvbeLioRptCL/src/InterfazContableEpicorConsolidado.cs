@@ -221,7 +221,8 @@ namespace EvbeLio.Rpt.CL {
              + " L.TipoConcepto in ('I','D') And "
              + " (L.CtaDebito Is Not Null Or L.CtaCredito Is Not Null) "
              + " And L.CodConcepto In ('APESD','APEPE') "
-             + " Group By V.NumVinculacion,L.CtaDebito,L.CtaCredito,VD.CodCentroCosto,VD.CodCiudadUbicacionLaboral,E.NumDocumento,T.Nit ,C.Concepto, IAL.Valor, IAC.Valor, L.CodConcepto, L.CodConceptoBase, L.TipoConcepto ";
+             + " Group By V.NumVinculacion,L.CtaDebito,L.CtaCredito,VD.CodCentroCosto,VD.CodCiudadUbicacionLaboral,E.NumDocumento,T.Nit ,C.Concepto, IAL.Valor, IAC.Valor, L.CodConcepto, L.CodConceptoBase, L.TipoConcepto "
+             + " Order By NumVinculacion ";
             Motor.ValorParam(dcSel, "CodNomina", oPeticionReporte.ResultadoParametro(0));
             // CommandTimeout is in seconds.
             dcSel.CommandTimeout = 2000;
