@@ -348,7 +348,7 @@ namespace EvbeLio.Rpt.CL
                                                      '109' AS CENTRO_COSTO, 
                                                      L.CODEMPLEADO AS IDENTIFICACION, 
                                                      'NETO-Neto de Liquidación' AS CONCEPTO, 
-                                                     CASE WHEN  SUM(L.VALOR) < 0 THEN 'D' ELSE 'C' END AS TIPO_MOVIMIENTO,
+                                                     CASE WHEN SUM(CASE WHEN L.TIPOCONCEPTO = 'I' THEN VALOR WHEN L.TIPOCONCEPTO = 'D' THEN -VALOR END) < 0 THEN 'D' ELSE 'C' END AS TIPO_MOVIMIENTO,
                                                        CAST(SUM(CASE 
                                                      	WHEN L.TIPOCONCEPTO = 'I' THEN VALOR 
                                                      	WHEN L.TIPOCONCEPTO = 'D' THEN -VALOR
@@ -605,7 +605,7 @@ namespace EvbeLio.Rpt.CL
                                                      '109' AS CENTRO_COSTO, 
                                                      L.CODEMPLEADO AS IDENTIFICACION, 
                                                      'NETO-Neto de Liquidación' AS CONCEPTO, 
-                                                     CASE WHEN  SUM(L.VALOR) < 0 THEN 'D' ELSE 'C' END AS TIPO_MOVIMIENTO,
+                                                     CASE WHEN SUM(CASE WHEN L.TIPOCONCEPTO = 'I' THEN VALOR WHEN L.TIPOCONCEPTO = 'D' THEN -VALOR END) < 0 THEN 'D' ELSE 'C' END AS TIPO_MOVIMIENTO,
                                                        CAST(SUM(CASE 
                                                      	WHEN L.TIPOCONCEPTO = 'I' THEN VALOR 
                                                      	WHEN L.TIPOCONCEPTO = 'D' THEN -VALOR
