@@ -141,9 +141,9 @@ namespace EvbeLio.Rpt.CL
                             // Opciones is a bit mask on the account. Bits 4 and 16 split earnings
                             // into three branches: with cost center, without cost center, and with
                             // cost center plus third party.
-                            sBitAnd1 = " AND ((" + Motor.Sql.BitAnd("cc.Opciones", 4) + " <> 4) ";
-                            sBitAnd1 += " AND ((" + Motor.Sql.BitAnd("cc.Opciones", 16) +
-                                " <> 16) OR cc.Opciones IS null))";
+                            sBitAnd1 = " AND (((" + Motor.Sql.BitAnd("cc.Opciones", 4) + " <> 4) ";
+                            sBitAnd1 += " AND (" + Motor.Sql.BitAnd("cc.Opciones", 16) +
+                                " <> 16)) OR cc.Opciones IS null)";
                             sBitAnd2 = " AND " + Motor.Sql.BitAnd("cc.Opciones", 4) + " = 4";
                             sBitAnd3 = " AND " + Motor.Sql.BitAnd("cc.Opciones", 16) + " = 16";
                         }
@@ -159,8 +159,8 @@ namespace EvbeLio.Rpt.CL
 
                         // Three UNION branches share one column shape: center, account, value,
                         // third party. 'RI' concepts are negated inside SUM. The branch without
-                        // center returns '' rather than null, and the row loop tests for exactly
-                        // that. UNION also merges identical rows coming from different branches.
+                        // center returns '' (null on Oracle), and the row loop tests for both.
+                        // UNION also merges identical rows coming from different branches.
                         cmdIngresos.CommandText =
                         "SELECT vd.CodCentroCosto, l.CtaDebito Cuenta, SUM(l.Valor * (CASE l.ClaseConcepto WHEN 'RI' THEN -1 ELSE 1 END)) Valor, '' CodTercero " +
                         "FROM Liquidacion_TCL l, LiquidacionBase_TCL lb, VinculacionDet_TPP vd, CUENTASCONTABLES_TCL cc " +
@@ -286,11 +286,11 @@ namespace EvbeLio.Rpt.CL
                                 //Document Type
                                 lineaSalida.Append("G ");
                                 //Account
-                                lineaSalida.Append(Funcion.RPad(rdrIngresos.GetString(0) != "" ? rdrIngresos.GetString(0) + "."    + rdrIngresos.GetString(1) : rdrIngresos.GetString(1), 29, ' '));
+                                lineaSalida.Append(Funcion.RPad(!rdrIngresos.IsDBNull(0) && rdrIngresos.GetString(0) != "" ? rdrIngresos.GetString(0) + "."    + rdrIngresos.GetString(1) : rdrIngresos.GetString(1), 29, ' '));
                                 //SubAccount
                                 lineaSalida.Append(Funcion.RPad(Funcion.Nvl(rdrIngresos, 3, " ").ToString(), 8, ' '));
                                 //Amount
-                                if (rdrIngresos.GetString(3) != "")
+                                if (!rdrIngresos.IsDBNull(3) && rdrIngresos.GetString(3) != "")
                                     lineaSalida.Append("A");
                                 else
                                     lineaSalida.Append(" ");
@@ -443,7 +443,7 @@ namespace EvbeLio.Rpt.CL
                                 //SubAccount
                                 lineaSalida.Append(Funcion.RPad(Funcion.Nvl(rdrDeducciones, 1, " ").ToString(), 8, ' '));
                                 //Amount
-                                if (rdrDeducciones.GetString(1) != "")
+                                if (!rdrDeducciones.IsDBNull(1) && rdrDeducciones.GetString(1) != "")
                                     lineaSalida.Append("A");
                                 else
                                     lineaSalida.Append(" ");
@@ -469,18 +469,18 @@ namespace EvbeLio.Rpt.CL
                     using (IDbCommand cmdDeducciones = Motor.CrearCommand(cnBD))
                     {
                         // Second deductions: credit lines grouped by cost center and account, for
-                        // accounts with bit 8 set or no options.
+                        // accounts with bit 8 set.
                         sModCalculando = ". Seccion Deducciones 2";
 
                         #region Busca Deducciones
 
                         if (Motor.Certificado.TipoBD == EnumTipoBD.Oracle)
                         {
-                            sBitAnd1 = " AND ((" + Motor.Sql.BitAnd("cc.Opciones", 8) + " = 8) OR cc.Opciones IS null)";
+                            sBitAnd1 = " AND ((" + Motor.Sql.BitAnd("cc.Opciones", 8) + " = 8))";
                         }
                         if (Motor.Certificado.TipoBD == EnumTipoBD.SqlServer)
                         {
-                            sBitAnd1 = " AND (((convert(int, cc.Opciones) & 8) = 8) OR cc.Opciones IS null)";
+                            sBitAnd1 = " AND (((convert(int, cc.Opciones) & 8) = 8))";
                         }
 
                         // Column 0 is the cost center and column 1 the account. The row loop joins
