@@ -240,7 +240,7 @@ namespace EvbeLio.Rpt.CL
                                     // third-party NIT followed by its verification digit paired
                                     // with D.
                                     if (string.IsNullOrWhiteSpace(drBD.GetValue(1).ToString()) && String.Compare(drBD.GetValue(0).ToString(), "D", true) == 0)
-                                        sbLinea.Append(Funcion.RPad(drBD.GetValue(9).ToString(), 10, ' '));
+                                        sbLinea.Append(Funcion.RPad(drBD.GetValue(9).ToString(), 10, ' ') + Separador);
                                     else
                                         sbLinea.Append(Funcion.RPad(Funcion.Decode(drBD.GetValue(0), "D", drBD.GetValue(4).ToString() + drBD.GetValue(3).ToString(), ' ').ToString(), 10, ' ') + Separador);
                                     // The amount is truncated toward zero, so 1234.99 gives 1234
