@@ -221,6 +221,7 @@ namespace EvbeLio.Rpt.CL
                         object oINTERCON_EN6 = "";
 
                         object oINTERCON_SOCIEDAD = Motor.LeerConfiguracion(6058, "0");
+                        object oSociedadDetalle = oINTERCON_SOCIEDAD;
                         object oINTERCON_LOCALIDAD = "";
 
                         object oINTERCON_DOCU1 = "";
@@ -251,8 +252,8 @@ namespace EvbeLio.Rpt.CL
 
                         // Running signed balances: DEB amounts add and everything else subtracts.
                         // They become the two value columns of the closing line.
-                        Int64 iValorNatu = 0;
-                        Int64 iValorTot = 0;
+                        decimal iValorNatu = 0;
+                        decimal iValorTot = 0;
 
                         using (IDataReader dr = cmd.ExecuteReader())
                         {
@@ -341,7 +342,7 @@ namespace EvbeLio.Rpt.CL
                                 Linea.Append(dr["INTERCON_CC4"].ToString() + Delimitador);
                                 Linea.Append(dr["INTERCON_EN5"].ToString() + Delimitador);
                                 Linea.Append(dr["INTERCON_EN6"].ToString() + Delimitador);
-                                Linea.Append(oINTERCON_SOCIEDAD + Delimitador);
+                                Linea.Append(oSociedadDetalle + Delimitador);
                                 Linea.Append(dr["INTERCON_LOCALIDAD"].ToString() + Delimitador);
                                 Linea.Append(dr["INTERCON_DOCU1"].ToString() + Delimitador);
                                 // Constant "N.A" on every detail line and on the closing line.
@@ -374,10 +375,10 @@ namespace EvbeLio.Rpt.CL
                                 oINTERCON_FECHA_DESDE = dr["INTERCON_FECHA_DESDE"].ToString();
                                 oINTERCON_FECHA_HASTA = dr["INTERCON_FECHA_HASTA"].ToString();
                                 // The sign comes from the nature column. For example, DEB 1000 and
-                                // CRE 700 give 300. Both sums are parsed as Int64 from the
-                                // reader's string form of the SUM.
-                                iValorNatu += Convert.ToInt64(dr["INTERCON_VALOR_ORIGEN"].ToString()) * (dr["INTERCON_CUENTA_NATU"].ToString().Equals("DEB") ? 1 : -1);
-                                iValorTot += Convert.ToInt64(dr["INTERCON_VALOR"].ToString()) * (dr["INTERCON_CUENTA_NATU"].ToString().Equals("DEB") ? 1 : -1);
+                                // CRE 700 give 300. Both sums are read as decimal from the
+                                // reader's value of the SUM.
+                                iValorNatu += Convert.ToDecimal(dr["INTERCON_VALOR_ORIGEN"]) * (dr["INTERCON_CUENTA_NATU"].ToString().Equals("DEB") ? 1 : -1);
+                                iValorTot += Convert.ToDecimal(dr["INTERCON_VALOR"]) * (dr["INTERCON_CUENTA_NATU"].ToString().Equals("DEB") ? 1 : -1);
                                 oINTERCON_SOCIEDAD = dr["NITEMPRESA"].ToString();
                                 oINTERCON_OTROS1 = dr["INTERCON_OTROS1"].ToString();
                                 oFORM_LIQ = dr["FORM_LIQ"].ToString();
