@@ -155,16 +155,16 @@ namespace EvbeLio.Rpt.CL
                             if (string.IsNullOrWhiteSpace(entidad))
                             {
                                 entidad = empleados[indiceFilas]["CodNomina"].ToString();
-                                if (oPeticionReporte.ResultadoParametro(5).ToString().Equals("1"))
+                                if (oPeticionReporte.ResultadoParametro(5).ToString().Equals("001"))
                                     entidad = empleados[indiceFilas]["CodNomina"].ToString() + 1.ToString();
-                                else if (oPeticionReporte.ResultadoParametro(5).ToString().Equals("2"))
+                                else if (oPeticionReporte.ResultadoParametro(5).ToString().Equals("002"))
                                     entidad = empleados[indiceFilas]["CodNomina"].ToString() + 2.ToString();
-                                else if (oPeticionReporte.ResultadoParametro(5).ToString().Equals("12"))
+                                else if (oPeticionReporte.ResultadoParametro(5).ToString().Equals("012"))
                                     entidad = empleados[indiceFilas]["CodNomina"].ToString() + 3.ToString();
                                 // The part number is appended to the entity code, so every part
                                 // carries its own entity. With CodNomina 45, parameter 5 equal to
-                                // "2" and part 3, entidad is "4523" before padding to 11. Only the
-                                // exact strings "1", "2" and "12" add a digit; any other value
+                                // "002" and part 3, entidad is "4523" before padding to 11. Only the
+                                // exact strings "001", "002" and "012" add a digit; any other value
                                 // adds none.
                                 entidad += _cantidadArchivosGenerados.ToString();
                             }
