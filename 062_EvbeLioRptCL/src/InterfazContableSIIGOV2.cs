@@ -158,9 +158,9 @@ namespace EvbeLio.Rpt.CL
                                         secuencia = 0;
 
                                         // When the payroll is in process and grouping is '012',
-                                        // the stored counter row is written with secXML + 1 after
+                                        // the stored counter row is advanced by one after
                                         // each file. Otherwise only the local secXML advances.
-                                        if (NominaEnProceso() && this.oPeticionReporte.ResultadoParametro(5).ToString() == "012") this.ActualizarConsecutivo(secXML + 1); else secXML += 1;
+                                        if (NominaEnProceso() && this.oPeticionReporte.ResultadoParametro(5).ToString() == "012") this.ActualizarConsecutivo(ObtenerConsecutivo() + 1); else secXML += 1;
 
                                         // Removes the employees just written so the next Take
                                         // starts with the following ones. Rows filled by
