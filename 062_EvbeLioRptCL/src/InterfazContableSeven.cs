@@ -165,6 +165,9 @@ namespace EvbeLio.Rpt.CL
                                         "AND l.codnomina =   " + this.Motor.NombreParam("Liquidacion") + "\r\n" +
                                         "and prg.codgrupoprocedencia  = " + this.Motor.NombreParam("Procedencias") + "\r\n" +
                                         "and es.codesquemagrupo =   " + this.Motor.NombreParam("Esquemas") + "\r\n" +
+                                        "and exists (select 'X' from EmpleadoJerarquia_TPP ej where ej.codempleado = l.codempleado and ej.fechaini <= l.fechaini " +
+                                        "and (ej.fechafin >=  l.fechanomina or ej.fechafin is null) " +
+                                        "and ej.codjerarquia like CONCAT(" + this.Motor.NombreParam("JerarquiaArea") + ", '%')) \r\n" +
                                         "Group by\r\n" +
                                         "esg.esquemagrupo,  \r\n" +
                                         "pr.grupoprocedencia,   \r\n" +
@@ -192,7 +195,7 @@ namespace EvbeLio.Rpt.CL
 
                         // Values are bound after CommandText because the parameters are created by
                         // the CrearParam calls while the SQL is built. The credit half reuses
-                        // Liquidacion, Procedencias and Esquemas by name through NombreParam, so
+                        // Liquidacion, Procedencias, Esquemas and JerarquiaArea by name through NombreParam, so
                         // those calls depend on the debit half having created them.
                         this.Motor.ValorParam(cm, "Esquemas", ResultadoParametro(1));
                         this.Motor.ValorParam(cm, "Procedencias", ResultadoParametro(2));
