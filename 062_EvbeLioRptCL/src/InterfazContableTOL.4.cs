@@ -173,17 +173,15 @@ namespace EvbeLio.Rpt.CL
                                                 PROCESO = Maestras.FirstOrDefault(x => x.PROCESO == "Nomina").PROCESO,
                                             };
                                         }
-                                        else if (Maestras.Exists(x => x.PROCESO == "Prima"))
+                                        else if (Maestras.Exists(x => x.PROCESO == "Prima" && !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)))
                                         {
                                             // With no Nomina row, the first Prima row with a
                                             // non-empty CODCONCEPTOGRUPO supplies every field,
                                             // totals included, and the other rows of the contract
                                             // are not added in. Example: a Prima row of 800000
                                             // next to another row of 200000 gives 800000, not
-                                            // 1000000. If no Prima row has a concept group,
-                                            // FirstOrDefault returns null, the first member access
-                                            // throws, and the whole request ends in the error
-                                            // state.
+                                            // 1000000. A contract whose Prima rows all lack a
+                                            // concept group does not enter this branch.
                                             Maestra = new MNomina
                                             {
                                                 TIPO_NOMINA = Maestras.FirstOrDefault(x => x.PROCESO == "Prima" && !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)).TIPO_NOMINA,
@@ -211,8 +209,9 @@ namespace EvbeLio.Rpt.CL
                                         }
                                         else if(Maestras.Exists(x => !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)))
                                         {
-                                            // With no Nomina or Prima row but at least one row
-                                            // carrying a concept group: identity and bank fields
+                                            // With no Nomina row and no Prima row with a concept
+                                            // group, but at least one row carrying a concept group:
+                                            // identity and bank fields
                                             // come from the first row and the totals are summed.
                                             // CODPROCESO, CODCENTROCOSTO, CODCONCEPTOGRUPO,
                                             // CODCARGOTIPO and PROCESO come from the first row
@@ -479,14 +478,14 @@ namespace EvbeLio.Rpt.CL
                                     var RemoveRIDebitoOGasto = Vinculacion.ToList();
 
                                     // Removes from the copy every RI debit line that meets the
-                                    // netting filter, in any cost center. For the two configured
-                                    // cost centers, their amounts were already subtracted from the
+                                    // netting filter in a configured cost center that has a fund
+                                    // line, since its amount was already subtracted from that
                                     // fund line above. Keeping the two filters identical stops an
                                     // amount from being both subtracted and written as its own
                                     // line.
-                                    if (RemoveRIDebitoOGasto.Exists(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA) && x.CODPROCEDENCIA != "13"))
+                                    if (RemoveRIDebitoOGasto.Exists(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA) && x.CODPROCEDENCIA != "13" && (x.CODCENTROCOSTO == configuracion6344 || x.CODCENTROCOSTO == configuracion6345) && Vinculacion.Any(y => y.PAR_CTA == configuracion6364 && y.CODCENTROCOSTO == x.CODCENTROCOSTO)))
                                     {
-                                        List<DNomina> remover = RemoveRIDebitoOGasto.FindAll(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA) && x.CODPROCEDENCIA != "13");
+                                        List<DNomina> remover = RemoveRIDebitoOGasto.FindAll(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA) && x.CODPROCEDENCIA != "13" && (x.CODCENTROCOSTO == configuracion6344 || x.CODCENTROCOSTO == configuracion6345) && Vinculacion.Any(y => y.PAR_CTA == configuracion6364 && y.CODCENTROCOSTO == x.CODCENTROCOSTO));
 
                                         foreach (var item in remover)
                                         {
@@ -946,7 +945,7 @@ namespace EvbeLio.Rpt.CL
                                                 CODCOLECCION = Maestras.FirstOrDefault().CODCOLECCION,
                                             };
                                         }
-                                        else if (Maestras.Exists(x => x.PROCESO == "Prima"))
+                                        else if (Maestras.Exists(x => x.PROCESO == "Prima" && !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)))
                                         {
                                             Maestra = new MNomina
                                             {
@@ -971,12 +970,14 @@ namespace EvbeLio.Rpt.CL
                                                 CODCONCEPTOGRUPO = Maestras.FirstOrDefault(x => x.PROCESO == "Prima" && !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)).CODCONCEPTOGRUPO,
                                                 CODCARGOTIPO = Maestras.FirstOrDefault(x => x.PROCESO == "Prima" && !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)).CODCARGOTIPO,
                                                 PROCESO = Maestras.FirstOrDefault(x => x.PROCESO == "Prima" && !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)).PROCESO,
+                                                CODCOLECCION = Maestras.FirstOrDefault(x => x.PROCESO == "Prima" && !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)).CODCOLECCION,
                                             };
                                         }
                                         else if (Maestras.Exists(x => !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)))
                                         {
                                             Maestra = new MNomina
                                             {
+                                                CODCOLECCION = Maestras.FirstOrDefault(x => !string.IsNullOrEmpty(x.CODCONCEPTOGRUPO)).CODCOLECCION,
                                                 TIPO_NOMINA = Maestras.First().TIPO_NOMINA,
                                                 NUMVINCULACION = Maestras.First().NUMVINCULACION,
                                                 NIT_FUNCIONARIO = Maestras.First().NIT_FUNCIONARIO,
@@ -1167,6 +1168,8 @@ namespace EvbeLio.Rpt.CL
                                 foreach (var Vinculacion in query)
                                 {
 
+                                    var Detalles = Vinculacion.ToList();
+
                                     // Teachers' netting is keyed by CODCARGOTIPO "2" and "1" on
                                     // account configuracion6365, not by cost center. The
                                     // arithmetic is the same as for administrative staff: VALOR
@@ -1184,7 +1187,7 @@ namespace EvbeLio.Rpt.CL
 
                                             foreach(var item in Vinculacion.ToList().FindAll(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && x.CODCARGOTIPO == "2" && x.CODPROCEDENCIA != "13" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA)))
                                             {
-                                                Vinculacion.ToList().Remove(item);
+                                                Detalles.Remove(item);
                                             }
                                         }
 
@@ -1207,17 +1210,17 @@ namespace EvbeLio.Rpt.CL
 
                                             foreach (var item in Vinculacion.ToList().FindAll(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && x.CODCARGOTIPO == "1" && x.CODPROCEDENCIA != "13" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA)))
                                             {
-                                                Vinculacion.ToList().Remove(item);
+                                                Detalles.Remove(item);
                                             }
                                         }
 
                                         Vinculacion.First(x => x.PAR_CTA == configuracion6365 && x.CODCARGOTIPO == "1").VALOR = (sumCredOGas - sumConcSalarialDeb).ToString();
                                     }
 
-                                    // Iterates the group itself, so the netted VALOR set above is
-                                    // the value written. No fund consolidation is applied to this
-                                    // scheme.
-                                    foreach (var Detalle in Vinculacion)
+                                    // Iterates the copy of the group, so the netted VALOR set
+                                    // above is the value written. No fund consolidation is applied
+                                    // to this scheme.
+                                    foreach (var Detalle in Detalles)
                                     {
                                         if (Detalle.PROCESO == "Prima" && string.IsNullOrEmpty(Detalle.CODCONCEPTOGRUPO)) continue;
 
