@@ -50,8 +50,8 @@ namespace EvbeLio.Rpt.CL
         /// acting assignment when there is one, and otherwise from the regular position. When the
         /// run has more than one process detail row, CODPROCESO becomes 1 and PROCESO becomes
         /// 'Nomina'. With a single row they are the liquidation's own process. Joining the run's
-        /// process details multiplies rows per concept group, and the GROUP BY folds them back to
-        /// one row per employee link and concept group.
+        /// process details multiplies rows, and the GROUP BY folds them back to one row per
+        /// employee link, process and origin, whose concept group a subquery reads.
         /// </summary>
         public string CommandTextMaestraAdministrativos(IDbCommand dcMaestraNomina)
         {
@@ -75,7 +75,9 @@ namespace EvbeLio.Rpt.CL
                         CASE WHEN (SELECT count(CODPROCESO) PROCESO FROM PROCESOLIQUIDACIONDET_TCL PLD where LB.CODNOMINA = PLD.CODNOMINA) > 1 THEN 1 ELSE LIQ.CODPROCESO
                          END CODPROCESO,
                         LIQ.CODCENTROCOSTO, 
-                        CG.CODCONCEPTOGRUPO,
+                        (SELECT CG2.CODCONCEPTOGRUPO FROM PROCESOLIQUIDACIONDET_TCL PLD2       
+                            LEFT JOIN CONCEPTOGRUPODET_TCL CG2 ON CG2.CODCONCEPTOGRUPO = PLD2.CODCONCEPTOGRUPO inner JOIN CONCEPTOGRUPO_TCL CGI2 ON CGI2.CODCONCEPTOGRUPO = CG2.CODCONCEPTOGRUPO 
+                            WHERE LB.CODNOMINA = PLD2.CODNOMINA and CGI2.CODPROCEDENCIA = LIQ.CODPROCEDENCIA AND LIQ.CODPROCESO = CGI2.CODPROCESO GROUP BY CG2.CODCONCEPTOGRUPO) CODCONCEPTOGRUPO,
 	                    CAR.CODCARGOTIPO,
                         CASE WHEN (SELECT count(CODPROCESO) PROCESO FROM PROCESOLIQUIDACIONDET_TCL PLD where LB.CODNOMINA = PLD.CODNOMINA) > 1 THEN 'Nomina' ELSE (SELECT PC.PROCESO from PROCESO_TCL PC WHERE PC.CODPROCESO = LIQ.CODPROCESO GROUP BY PC.PROCESO)
                          END PROCESO
@@ -109,7 +111,7 @@ namespace EvbeLio.Rpt.CL
                         SIE.SUMAEGRESOS,
                         LIQ.CODPROCESO,
                         LIQ.CODCENTROCOSTO, 
-                        CG.CODCONCEPTOGRUPO,
+                        LIQ.CODPROCEDENCIA,
 	                    CAR.CODCARGOTIPO, 
 	                    PC.PROCESO,
                         LB.CODNOMINA
