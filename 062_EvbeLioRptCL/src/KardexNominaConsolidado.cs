@@ -581,6 +581,7 @@ namespace EvbeLio.Rpt.CL
                             decimal aportePensionEmpleado = drDatos["AportePensionEmpleado"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["AportePensionEmpleado"] : Convert.ToDecimal((double)drDatos["AportePensionEmpleado"]) : decimal.Zero;
                             decimal aporteFondoSolidaridad = drDatos["AporteFondoSolidaridad"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["AporteFondoSolidaridad"] : Convert.ToDecimal((double)drDatos["AporteFondoSolidaridad"]) : decimal.Zero;
                             decimal aportePensionVoluntaria = drDatos["AportePensionVoluntaria"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["AportePensionVoluntaria"] : Convert.ToDecimal((double)drDatos["AportePensionVoluntaria"]) : decimal.Zero;
+                            decimal retencionArticulo383 = drDatos["RetencionArticulo383"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["RetencionArticulo383"] : Convert.ToDecimal((double)drDatos["RetencionArticulo383"]) : decimal.Zero;
                             decimal retencionArticulo384 = drDatos["RetencionArticulo384"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["RetencionArticulo384"] : Convert.ToDecimal((double)drDatos["RetencionArticulo384"]) : decimal.Zero;
                             decimal compBancol = drDatos["CompBancol"] != DBNull.Value ? DBIsMySql ? (decimal)drDatos["CompBancol"] : Convert.ToDecimal((double)drDatos["CompBancol"]) : decimal.Zero;
 
@@ -622,8 +623,8 @@ namespace EvbeLio.Rpt.CL
                             pensionT += aportePensionEmpleado;
                             solidaridadT += aporteFondoSolidaridad;
                             aportePensionVoluntariaT += aportePensionVoluntaria;
-                            // The RETE FUENTE column is filled from RetencionArticulo384 alone.
-                            reteFuenteT += retencionArticulo384;
+                            // The RETE FUENTE column adds the article 383 and 384 withholdings.
+                            reteFuenteT += retencionArticulo383 + retencionArticulo384;
                             compBancolT += compBancol;
                             minComunT += minComun;
                             ahorrosMinCoT += ahorrosMinCom;

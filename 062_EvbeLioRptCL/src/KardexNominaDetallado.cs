@@ -639,9 +639,11 @@ namespace EvbeLio.Rpt.CL
                         decimal AportePensionVoluntaria;
                         AportePensionVoluntaria = (drDatos["AportePensionVoluntaria"] != DBNull.Value) ? ((certifica) ? ((decimal)drDatos["AportePensionVoluntaria"]) : Convert.ToDecimal((double)drDatos["AportePensionVoluntaria"])) : 0;
                         sb.Append(string.Format("{0:0}", AportePensionVoluntaria) +delimitador);
+                        decimal RetencionArticulo383;
+                        RetencionArticulo383 = (drDatos["RetencionArticulo383"] != DBNull.Value) ? ((certifica) ? ((decimal)drDatos["RetencionArticulo383"]) : Convert.ToDecimal((double)drDatos["RetencionArticulo383"])) : 0;
                         decimal RetencionArticulo384;
                         RetencionArticulo384 = (drDatos["RetencionArticulo384"] != DBNull.Value) ? ((certifica) ? ((decimal)drDatos["RetencionArticulo384"]) : Convert.ToDecimal((double)drDatos["RetencionArticulo384"])) : 0;
-                        sb.Append(string.Format("{0:0}", RetencionArticulo384) +delimitador);
+                        sb.Append(string.Format("{0:0}", RetencionArticulo383 + RetencionArticulo384) +delimitador);
                         decimal CompBancol;
                         CompBancol = (drDatos["CompBancol"] != DBNull.Value) ? ((certifica) ? ((decimal)drDatos["CompBancol"]) : Convert.ToDecimal((double)drDatos["CompBancol"])) : 0;
                         sb.Append(string.Format("{0:0}", CompBancol) +delimitador);
