@@ -115,7 +115,7 @@ namespace EvbeLio.Rpt.CL
                             + " and Liq.Fecha between decode(" + Motor.NombreParam("Semestre") + ",1,to_date('01/01/'||" + Motor.NombreParam("Anio") + ",'dd/mm/yyyy'),to_date('01/07/'||" + Motor.NombreParam("Anio") + ",'dd/mm/yyyy')) "
                             + " And decode(" + Motor.NombreParam("Semestre") + ",1,to_date('30/06/'||" + Motor.NombreParam("Anio") + ",'dd/mm/yyyy'),to_date('31/12/'||" + Motor.NombreParam("Anio") + ",'dd/mm/yyyy')) "
                             + " Group by Ciu.CodDepartamento,  Ciu.CodCiudad,  VDe.CodArea, "
-                            + " Car.CodCargoTipo,  VDe.Grado, Cl.ColeccionAlias";
+                            + " Car.CodCargoTipo,  Cl.ColeccionAlias";
 
                         // Bound by position from the request XML: 0 Anio, 1 Semestre, 2 CiudadIni,
                         // 3 CiudadFin, 4 Esquemas.
