@@ -52,7 +52,7 @@ namespace EvbeLio.Rpt.CL
             // Only the letters and digits of parameter 0 are kept, so separators are dropped, and
             // the first six characters must be the year and month. This runs outside the try, so a
             // bad value throws to the caller and is not recorded on the request.
-            Nomina[0] = new string(ResultadoParametro(0).ToString().Where(ch => char.IsLetterOrDigit(ch)).ToArray());
+            Nomina[0] = new string(ResultadoParametro(0).ToString().Where(ch => char.IsLetterOrDigit(ch)).Take(6).ToArray());
 
             this.CalcularTresUltimasNominas(Nomina);
 
