@@ -26,6 +26,7 @@ namespace EvbeLio.Rpt.CL
         private bool bCterEspeciales;
         private bool bArchivoBase;
         private readonly UtilRptBD Util;
+        private int codConfigConsecutivo = 6384;
 
         #endregion Fields
 
@@ -126,6 +127,7 @@ namespace EvbeLio.Rpt.CL
                     // tipoNomina 2 reads its starting consecutive from setting 9103; every other
                     // payroll type reads setting 6384.
                     var codConfigConseNumLiq = (tipoNomina == "2" ? 9103 : 6384);
+                    codConfigConsecutivo = codConfigConseNumLiq;
                     // The alias settings are pasted into an IN list. An empty or malformed setting
                     // makes the SQL fail, and the code stays empty. The value read is CODSALIDA,
                     // the alias output. ObtenerIncapacidades maps CodAusenciaSubTipo through the
@@ -566,7 +568,7 @@ namespace EvbeLio.Rpt.CL
                                 sb.Append(dr["Idioma"].ToString() + separator);
                                 sb.Append(separator);
                                 sb.Append(fechaEmision.ToString("yyyy-MM-dd") + separator);
-                                sb.Append(fechaEmision.ToString("HH:mm:ssdhh:mm") + separator);
+                                sb.Append(fechaEmision.ToString("HH:mm:sszzz") + separator);
                                 sb.Append(dr["PeriodoNomina"].ToString() + separator);
                                 sb.Append(dr["TipoMoneda"].ToString() + separator);
                                 sb.Append(sValorTRM + separator);
@@ -1066,7 +1068,7 @@ namespace EvbeLio.Rpt.CL
                                 // the period end. An unreadable date gives an empty cell, and no
                                 // row gives two empty cells. Quantity and payment still come from
                                 // the payroll.
-                                DataRow drLicMP = dtLicMP.Rows.Find(dr["NUMVINCULACION"].ToString());
+                                DataRow drLicMP = dtLicMP.PrimaryKey.Length > 0 ? dtLicMP.Rows.Find(dr["NUMVINCULACION"].ToString()) : null;
                                 if (drLicMP != null)
                                 {
                                     try
@@ -1103,7 +1105,7 @@ namespace EvbeLio.Rpt.CL
                                 sb.Append(separator);
 
                                 // Same clipping and empty-cell rules as Licencias_MP.
-                                DataRow drLicR = dtLicR.Rows.Find(dr["NUMVINCULACION"].ToString());
+                                DataRow drLicR = dtLicR.PrimaryKey.Length > 0 ? dtLicR.Rows.Find(dr["NUMVINCULACION"].ToString()) : null;
                                 if (drLicR != null)
                                 {
                                     try
@@ -1151,7 +1153,7 @@ namespace EvbeLio.Rpt.CL
                                     DateTime? sLicNR_Fin = null;
                                     DateTime? sLicNR_Fin2 = null;
 
-                                    DataRow drLicNR = dtLicNR.Rows.Find(dr["NUMVINCULACION"].ToString());
+                                    DataRow drLicNR = dtLicNR.PrimaryKey.Length > 0 ? dtLicNR.Rows.Find(dr["NUMVINCULACION"].ToString()) : null;
                                     if (drLicNR != null)
                                     {
                                         try
@@ -1285,7 +1287,7 @@ namespace EvbeLio.Rpt.CL
                                 //Huelgas legales
                                 //---------------------------------------
 
-                                DataRow drLicHuelga = dtLicHuelga.Rows.Find(dr["NUMVINCULACION"].ToString());
+                                DataRow drLicHuelga = dtLicHuelga.PrimaryKey.Length > 0 ? dtLicHuelga.Rows.Find(dr["NUMVINCULACION"].ToString()) : null;
                                 // Same clipping and empty-cell rules as Licencias_MP; only the day
                                 // count follows.
                                 if (drLicHuelga != null)
@@ -1587,6 +1589,8 @@ namespace EvbeLio.Rpt.CL
                                                 sb.Append(separator);
                                             }
                                         }
+                                        else
+                                            sb.Append(separator);
                                     }
                                     catch (Exception ex)
                                     {
@@ -1690,13 +1694,17 @@ namespace EvbeLio.Rpt.CL
                             + pagoVAC + sVacacionesC_Pago + sPago_PR + sPagoNS_PR + sPago_CESAN + ssPago_intereses_CESAN
                             + pago_INCAP + pago_INCAPROF + pago_INCAPLAB + sLicencia_Pago + sLicR_Pago
                             + sBonificacionS + sBonificacionNS + sAuxilios + sAuxiliosNS + sOtros_Salarial + sOtros_NSalarial
+                            + sOtros_Salarial1 + sOtros_NSalarial1 + sOtros_Salarial2 + sOtros_NSalarial2 + sOtros_Salarial3 + sOtros_NSalarial3
+                            + sOtros_Salarial4 + sOtros_NSalarial4 + sOtros_Salarial5 + sOtros_NSalarial5 + sOtros_Salarial6 + sOtros_NSalarial6
+                            + sOtros_Salarial7 + sOtros_NSalarial7 + sOtros_Salarial8 + sOtros_NSalarial8 + sOtros_Salarial9 + sOtros_NSalarial9
+                            + sOtros_Salarial10 + sOtros_NSalarial10 + sOtros_Salarial11 + sOtros_NSalarial11 + sOtros_Salarial12 + sOtros_NSalarial12
                             + sCompensacionO + sCompensacionE + sPagoS + sPagoNS + sPagoAlimentacionS + sPagoAlimentacionNS + sComision + sPagoTercero
                             + sAnticipo + sDotacion + sApoyoSost + sTeletrabajo + sBonifRetiro + sIndemnizacion + sReintegro;
 
                                 // The devengados total sums the unrounded payment values written
-                                // above. Of the other-concept pairs, only ConceptoS and ConceptoN
-                                // are included. ConceptoS1 to ConceptoS12, ConceptoN1 to
-                                // ConceptoN12 and all day or hour quantities are not part of it.
+                                // above. All other-concept pairs, ConceptoS and ConceptoN through
+                                // ConceptoS12 and ConceptoN12, are included. Day or hour
+                                // quantities are not part of it.
                                 sb.Append(String.Format("{0:0}", sDevengadosTotal) + separator);
 
                                 //Deducción
@@ -1812,7 +1820,7 @@ namespace EvbeLio.Rpt.CL
                     #region Cerrar archivo y subir
 
                     // Stores the last number handed out, so the next run continues after it. It
-                    // writes setting 6384 whatever tipoNomina is. This runs only when both passes
+                    // writes the setting the starting number was read from. This runs only when both passes
                     // over the query finished without an exception.
                     ActualizarConfiguracion(consecutivo);
 
@@ -2211,8 +2219,8 @@ namespace EvbeLio.Rpt.CL
         }
 
         /// <summary>
-        /// Writes the consecutive as text to setting 6384. Any error returns false instead of
-        /// throwing.
+        /// Writes the consecutive as text to the setting the starting number was read from (6384
+        /// or 9103). Any error returns false instead of throwing.
         /// </summary>
         private bool ActualizarConfiguracion(long consecutivo)
         {
@@ -2221,7 +2229,7 @@ namespace EvbeLio.Rpt.CL
                 using (IDbConnection cnBD = Motor.CrearConnection())
                 using (IDbCommand dbCommand = Motor.CrearCommand(cnBD))
                 {
-                    dbCommand.CommandText = @" Update Configuracion_TH Set Configuracion = '" + consecutivo.ToString() + @"' Where CodConfiguracion = 6384 ";
+                    dbCommand.CommandText = @" Update Configuracion_TH Set Configuracion = '" + consecutivo.ToString() + @"' Where CodConfiguracion = " + codConfigConsecutivo.ToString() + @" ";
                     dbCommand.CommandTimeout = 1000;
                     Motor.EjecutarNoQuery(dbCommand);
                     return true;
@@ -2343,10 +2351,10 @@ namespace EvbeLio.Rpt.CL
             , String subTipoIncap, String subTipoIncapProf, String subTipoIncapLaboral)
         {
             var subAusAll = subTipoIncap + "," + subTipoIncapProf + "," + subTipoIncapLaboral;
-            // Removes one empty entry in the middle, so a,,c becomes a,c. Empty entries at the
-            // ends stay: with only the first list set, a,, becomes a, and the IN list fails, which
-            // the caller in Ejecutar swallows.
+            // Removes one empty entry in the middle, so a,,c becomes a,c. Commas left at the
+            // ends are then trimmed, so a,, becomes a.
             subAusAll = subAusAll.Replace(",,", ",");
+            subAusAll = subAusAll.Trim(',');
 
             if (!string.IsNullOrWhiteSpace(tipoIncap) && !string.IsNullOrWhiteSpace(subAusAll))
             {
