@@ -295,9 +295,10 @@ namespace EvbeLio.Rpt.CL
                         if (this.dFila == 1 || this.dFila % 500 == 0)
                             bdPeticion.CambiarEstado(this.CodPeticion, enumPeticionEstado.Proceso,
                                 "En Proceso Detalle - Fila: " + this.dFila.ToString());
-                        // RESPONSE (column 7) is stored as Base64-encoded UTF-8 JSON. Text that is
-                        // not valid Base64 or JSON throws here, which stops the whole export and
-                        // puts the request in the Error state.
+                        // RESPONSE (column 7) is stored as Base64-encoded UTF-8 JSON. An empty
+                        // value gives an empty field. Other text that is not valid Base64 or JSON
+                        // throws here, which stops the whole export and puts the request in the
+                        // Error state.
                         var Response = ConvertBase(drDetalle.GetValue(7).ToString());
                         
                         /* AGREGAR LÍNEAS. UTILIZAR ESTE FORMATO*/
@@ -327,6 +328,8 @@ namespace EvbeLio.Rpt.CL
 
         public string ConvertBase(string info)
         {
+            if (string.IsNullOrWhiteSpace(info))
+                return "";
             // Convertir cadena Base64 en bytes
             byte[] decodedBytes = Convert.FromBase64String(info);
             string jsonString = Encoding.UTF8.GetString(decodedBytes);
