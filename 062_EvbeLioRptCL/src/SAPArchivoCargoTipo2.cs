@@ -70,9 +70,9 @@ namespace EvbeLio.Rpt.CL
                         // The first branch sums concepts in a group under INTCONSAP, under the
                         // group alias. A group applies when its variable1, variable2 and variable3
                         // equal the effective position type, the scheme and the concept class. The
-                        // second branch lists every other concept under its own code. A concept
-                        // listed in any INTCONSAP group is left out of the second branch, even
-                        // when no group's variables matched its row in the first. UNION merges
+                        // second branch lists every other concept under its own code. A row is
+                        // left out of the second branch only when an INTCONSAP group matched it
+                        // in the first. UNION merges
                         // rows equal in all five columns into one. ORDER BY takes the first
                         // branch's column names, so grupoalias also sorts concept codes. The
                         // second branch uses NombreParam, so both branches share one value per
@@ -145,6 +145,10 @@ namespace EvbeLio.Rpt.CL
                             " INNER JOIN GrupoConceptoDet_TCL gcd ON gc.codgrupoconcepto = gcd.codgrupoconcepto " +
                             " WHERE gc.codpadre = 'INTCONSAP' " +
                             " AND gcd.codconcepto = l.codconcepto " +
+                            " AND gcd.claseconcepto = l.claseconcepto " +
+                            " AND gc.variable1 = CASE WHEN vc.codencargo IS NULL THEN vc.codcargotipo ELSE vc.codcargotipoencargo END " +
+                            " AND gc.variable2 = l.codesquema " +
+                            " AND gc.variable3 = l.claseconcepto " +
                             ") " +
                             "GROUP BY l.codconcepto, l.tipoconcepto, t.nit, t.dv " +
                             "ORDER BY " +
