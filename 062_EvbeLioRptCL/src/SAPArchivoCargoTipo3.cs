@@ -365,7 +365,7 @@ namespace EvbeLio.Rpt.CL
                                 CARGOTIPO,
                                 CASE WHEN SIGNO = '-' THEN '' ELSE 
                                     CASE WHEN " + Motor.Sql.Owner() + "ALIASNUMERO_FRH('SAPNOMCENCOSTOEXP', CARGOTIPO " + Motor.Sql.Concat() + @" CODCONCEPTO) IS NULL OR " + Motor.Sql.Owner() + "ALIASNUMERO_FRH('SAPNOMCENCOSTOEXP', CARGOTIPO " + Motor.Sql.Concat() + @" CODCONCEPTO) = '' THEN 
-                                        CASE WHEN " + Motor.Sql.Owner() + "ALIASNUMERO_FRH('SAPNOMCENCOSTO', " + Motor.Sql.ConvChar("CARGOTIPO") + Motor.Sql.Concat() + Motor.Sql.ConvChar("CODFRECUENCIA ") + Motor.Sql.Concat() + Motor.Sql.ConvChar("ZONA") +" ) IS NOT NULL OR "+ Motor.Sql.Owner() +"ALIASNUMERO_FRH('SAPNOMCENCOSTO', + "+Motor.Sql.ConvChar("CARGOTIPO") + Motor.Sql.Concat()   + Motor.Sql.ConvChar(" CODFRECUENCIA ")  + Motor.Sql.Concat() +Motor.Sql.ConvChar("ZONA") + " ) != '' THEN " + @"
+                                        CASE WHEN " + Motor.Sql.Owner() + "ALIASNUMERO_FRH('SAPNOMCENCOSTO', " + Motor.Sql.ConvChar("CARGOTIPO") + Motor.Sql.Concat() + Motor.Sql.ConvChar("CODFRECUENCIA ") + Motor.Sql.Concat() + Motor.Sql.ConvChar("ZONA") +" ) IS NOT NULL OR "+ Motor.Sql.Owner() +"ALIASNUMERO_FRH('SAPNOMCENCOSTO', "+Motor.Sql.ConvChar("CARGOTIPO") + Motor.Sql.Concat()   + Motor.Sql.ConvChar(" CODFRECUENCIA ")  + Motor.Sql.Concat() +Motor.Sql.ConvChar("ZONA") + " ) != '' THEN " + @"
                                             " + Motor.Sql.Owner() + "ALIASNUMERO_FRH('SAPNOMCENCOSTO', "+ Motor.Sql.ConvChar("CARGOTIPO") + Motor.Sql.Concat() + Motor.Sql.ConvChar(" CODFRECUENCIA ")+ Motor.Sql.Concat()+ Motor.Sql.ConvChar("ZONA") + @" )
                                         ELSE
                                             " + Motor.Sql.Owner() + "ALIASNUMERO_FRH('SAPNOMCENCOSTOQ', " + Motor.Sql.ConvChar("CARGOTIPO") + Motor.Sql.Concat()+ Motor.Sql.ConvChar("CODCENTROCOSTO") + @" )
@@ -528,9 +528,9 @@ namespace EvbeLio.Rpt.CL
                                          // income and 'D' rows to debits, each value truncated
                                          // first so the net matches the printed figures. A
                                          // negative income concept arrives already made positive
-                                         // under an 'RI' code, so it still adds to income: a
-                                         // concept summing -300 adds 300.
-                                         if (drDetalle.GetValue(7).ToString().Equals("I") || drDetalle.GetValue(7).ToString().Equals("F")) totalIngresos += Math.Truncate(Decimal.Parse(drDetalle.GetValue(2).ToString()));
+                                         // under an 'RI' code with sign '-', so it is subtracted
+                                         // from income: a concept summing -300 subtracts 300.
+                                         if (drDetalle.GetValue(7).ToString().Equals("I") || drDetalle.GetValue(7).ToString().Equals("F")) totalIngresos += (drDetalle.GetValue(3).ToString().Equals("-") ? -1 : 1) * Math.Truncate(Decimal.Parse(drDetalle.GetValue(2).ToString()));
                                          if (drDetalle.GetValue(7).ToString().Equals("D")) totalDebito += Math.Truncate(Decimal.Parse(drDetalle.GetValue(2).ToString()));
                                     }
 
