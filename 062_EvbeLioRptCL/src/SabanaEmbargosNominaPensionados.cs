@@ -189,7 +189,7 @@ namespace EvbeLio.Rpt.CL
                                 EMBF.FECHARADICADO FECHA_REGISTRO,
                                 EMBF.VALORTOTAL CAPITAL_LIMITE,
                                 EMBF.VALORACUMULADO VALOR_ACUMULADO,
-                                ROUND(EMBF.VALORACUMULADO/LIQ.VALOR, 0) NO_PAGOS_EFECTUADOS,
+                                ROUND(EMBF.VALORACUMULADO/NULLIF(LIQ.VALOR, 0), 0) NO_PAGOS_EFECTUADOS,
                                 LIQ.VALOR VALOR_DESCONTADO_MENSUAL,
                                 LIQ.CODCONCEPTO CONCEPTO
                             FROM LIQUIDACIONBASE_TCL LB
@@ -352,7 +352,7 @@ namespace EvbeLio.Rpt.CL
                                 EMBF.FECHARADICADO,
                                 EMBF.VALORTOTAL,
                                 EMBF.VALORACUMULADO,
-                                EMBF.VALORACUMULADO/LIQ.VALOR,
+                                EMBF.VALORACUMULADO/NULLIF(LIQ.VALOR, 0),
                                 LIQ.VALOR,
                                 LIQ.CODCONCEPTO";
                             // Parameters are read by position in the request XML. Param 0 must be
