@@ -320,8 +320,8 @@ namespace EvbeLio.Rpt.CL
         }
 
         /// <summary>
-        /// Writes Nit and Tercero for each requested fund type at the position that type has in
-        /// parameter 2. A type with no affiliation writes two empty cells so later columns do not
+        /// Writes Nit and Tercero for each requested fund type in CodFondoTipo order, as the header
+        /// does. A type with no affiliation writes two empty cells so later columns do not
         /// shift. If an employee has more than one row for a type, the last one read wins.
         /// </summary>
         private string ConstruirDetalleFondos(IDbCommand dcSelFondo, decimal CodEmpleado, DateTime Fecha)
@@ -333,6 +333,7 @@ namespace EvbeLio.Rpt.CL
                 IDataReader drFondos;
                 string sCodFondoTipo = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""; 
                 string[] sAuxCodFondoTipo = sCodFondoTipo.Split(new char[] { ',' });
+                Array.Sort(sAuxCodFondoTipo, (a, b) => decimal.Parse(a).CompareTo(decimal.Parse(b)));
                 string[] sRespFondos = new string[sAuxCodFondoTipo.Length];
 
                 // The command runs on cnBD2. That connection is opened for each employee and

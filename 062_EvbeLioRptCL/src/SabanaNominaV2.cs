@@ -300,7 +300,7 @@ namespace EvbeLio.Rpt.CL
 
             if (ValidarSiFondoValido)
             {
-                string CodFondoTipo = oPeticionReporte.Params.Count == 4 ? (oPeticionReporte.ResultadoParametro(2)).ToString() : "";
+                string CodFondoTipo = oPeticionReporte.Params.Count > 2 ? (oPeticionReporte.ResultadoParametro(2)).ToString() : "";
                 using (IDbConnection cnFondo = cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -344,8 +344,9 @@ namespace EvbeLio.Rpt.CL
 
             try
             {
-                string CodFondoTipo = oPeticionReporte.Params.Count == 4 ? (oPeticionReporte.ResultadoParametro(2)).ToString() : "";
+                string CodFondoTipo = oPeticionReporte.Params.Count > 2 ? (oPeticionReporte.ResultadoParametro(2)).ToString() : "";
                 string[] sCodFondoTipo = CodFondoTipo.Split(new char[] { ',' });
+                Array.Sort(sCodFondoTipo, (a, b) => decimal.Parse(a).CompareTo(decimal.Parse(b)));
                 string[] arregloFondos = new string[sCodFondoTipo.Length];
                 cnBD2.Open();
 
@@ -424,7 +425,7 @@ namespace EvbeLio.Rpt.CL
 
         private void PrepararSentenciaFondoTipo(IDbCommand dcSelFondo)
         {
-            string CodFondoTipo = oPeticionReporte.Params.Count == 4 ? ((oPeticionReporte.ResultadoParametro(2)).ToString() == null ? "" : (oPeticionReporte.ResultadoParametro(2)).ToString() ) : "";
+            string CodFondoTipo = oPeticionReporte.Params.Count > 2 ? ((oPeticionReporte.ResultadoParametro(2)).ToString() == null ? "" : (oPeticionReporte.ResultadoParametro(2)).ToString() ) : "";
             dcSelFondo.CommandText = "Select T.Nit,T.Tercero, FE.CodFondoTipo\r\n" +
                                             "From FondoXEmpleado_tpp FE\r\n"+
                                             "    Inner Join Terceros_TCL T On FE.CodFondo = T.CodTercero" +
@@ -601,7 +602,7 @@ namespace EvbeLio.Rpt.CL
                             StringBuilder cad = new StringBuilder();
 
                             fondosValidos = true;
-                            string CodFondoTipo = oPeticionReporte.Params.Count == 4 ? (oPeticionReporte.ResultadoParametro(2)).ToString() : "";
+                            string CodFondoTipo = oPeticionReporte.Params.Count > 2 ? (oPeticionReporte.ResultadoParametro(2)).ToString() : "";
                             string[] sCodFondoTipo = CodFondoTipo.Split(new char[] { ',' });
                             for (int i = 0; i < sCodFondoTipo.Length; i++)
                             {

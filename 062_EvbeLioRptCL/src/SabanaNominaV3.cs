@@ -324,7 +324,8 @@ namespace EvbeLio.Rpt.CL
         }
 
         /// <summary>
-        /// Writes Nit and fund name for each requested fund type in request order, two empty cells
+        /// Writes Nit and fund name for each requested fund type in CodFondoTipo order, as the
+        /// header does, two empty cells
         /// when the employee has none of that type. The command's parameters were created once in
         /// PrepararSentenciaFondoTipo; only CodEmpleado and Fecha change per call.
         /// </summary>
@@ -336,6 +337,7 @@ namespace EvbeLio.Rpt.CL
             {
                 var FondoTipo = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
                 var sFondoTipo = FondoTipo.Split(',');
+                Array.Sort(sFondoTipo, (a, b) => decimal.Parse(a).CompareTo(decimal.Parse(b)));
                 var sFondos = new string[sFondoTipo.Length];
                 // The connection is opened for each employee. The finally block closes it so the
                 // next call can open it again.
