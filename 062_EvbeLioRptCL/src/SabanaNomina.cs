@@ -278,9 +278,9 @@ namespace EvbeLio.Rpt.CL
             string sTipoFondo = "";
             if (ValidarSiFondoValido)
             {
-                // Fund types come from request parameter 2, and only when the request has exactly
-                // four parameters.
-                string sCodFondoTipo = FiltrarCodigosNumericos(oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""); 
+                // Fund types come from request parameter 2, when the request includes that
+                // parameter.
+                string sCodFondoTipo = FiltrarCodigosNumericos(oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""); 
                 using (cnBD = Motor.CrearConnection())
                 {
                     cnBD.Open();
@@ -307,13 +307,13 @@ namespace EvbeLio.Rpt.CL
             return sTipoFondo + sN + sF + sIng + "Total Ingresos" + "\t" + sDes + "Total Deducciones" + "\t" + "Neto a Pagar" + "\t" + sAp + "Total Aportes" + "\t" + sRec + "Total Recuperaciones" + "\t" + "Neto Aportes" + "\t" + "Costo Empleado (I+A-R)" + "\t" + sProv + "Total Provisiones" + "\t";
         }
         /// <summary>
-        /// Exact string match against the raw parameter list. Returns -1 when absent.
+        /// Matches against the parameter list with its entries trimmed. Returns -1 when absent.
         /// </summary>
         private int BuscarIndiceTipoFondo(String[] sCodFondoTipo, String TipoFondo)
         {
             for (int i = 0; i < sCodFondoTipo.Length; i++)
             {
-                if (sCodFondoTipo[i] == TipoFondo)
+                if (sCodFondoTipo[i].Trim() == TipoFondo)
                     return i;
             }
             return -1;
@@ -331,7 +331,7 @@ namespace EvbeLio.Rpt.CL
             {
                 
                 IDataReader drFondos;
-                string sCodFondoTipo = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""; 
+                string sCodFondoTipo = oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""; 
                 string[] sAuxCodFondoTipo = sCodFondoTipo.Split(new char[] { ',' });
                 Array.Sort(sAuxCodFondoTipo, (a, b) => decimal.Parse(a).CompareTo(decimal.Parse(b)));
                 string[] sRespFondos = new string[sAuxCodFondoTipo.Length];
@@ -346,8 +346,8 @@ namespace EvbeLio.Rpt.CL
 
                 while (drFondos.Read())
                 {
-                    // Relies on each returned CodFondoTipo matching one entry of the raw parameter
-                    // text exactly.
+                    // Relies on each returned CodFondoTipo matching one trimmed entry of the
+                    // parameter text.
                     int posicionCodFondoTipo = BuscarIndiceTipoFondo(sAuxCodFondoTipo, drFondos["CodFondoTipo"].ToString());
 
                     sRespFondos[posicionCodFondoTipo] = drFondos["Nit"].ToString() + "\t" + drFondos["Tercero"].ToString();
@@ -425,7 +425,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         private void PrepararSentenciaFondoTipo(IDbCommand dcSelFondo)
         {
-             string sCodFondoTipo = FiltrarCodigosNumericos(oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""); 
+             string sCodFondoTipo = FiltrarCodigosNumericos(oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""); 
             dcSelFondo.CommandText =
                         @"Select T.Nit,T.Tercero, FE.CodFondoTipo
 									From FondoXEmpleado_tpp FE
@@ -517,7 +517,7 @@ namespace EvbeLio.Rpt.CL
                                 // Fund columns are written only if every comma-separated part of
                                 // parameter 2 passes Validar.EsNumero.
                                 bool ValidarSiFondoValido = true;
-                                string sCategoriasFondos = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""; 
+                                string sCategoriasFondos = oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : ""; 
 
                                 //Valida si en la cadena de CodFondoTipo , hay como minimo un tipo de fondo valido
                                 string[] aCategoriasFondos = sCategoriasFondos.Split(new char[] { ',' });

@@ -331,7 +331,7 @@ namespace EvbeLio.Rpt.CL
         {
             for (int i = 0; i < sCodFondoTipo.Length; i++)
             {
-                if (sCodFondoTipo[i] == TipoFondo)
+                if (sCodFondoTipo[i].Trim() == TipoFondo)
                     return i;
             }
             return -1;
@@ -359,7 +359,7 @@ namespace EvbeLio.Rpt.CL
                     int indiceFondo = BuscarIndiceTipoFondo(sCodFondoTipo, _drFondo["CodFondoTipo"].ToString());
                     arregloFondos[indiceFondo] = _drFondo["Nit"].ToString() + "\t" + _drFondo["Tercero"].ToString();
                 }
-                dcSelFondo.Dispose();
+                _drFondo.Close();
 
                 for (int i = 0; i < arregloFondos.Length; i++)
                 {

@@ -268,8 +268,8 @@ namespace EvbeLio.Rpt.CL
             if (ValidarSiFondoValido)
             {
                 // Parameter 2 is the comma-separated list of fund types. It is read only when the
-                // request has exactly four parameters.
-                var FondoTipo = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
+                // request includes that parameter.
+                var FondoTipo = oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
                 // This assigns the cnBD field. From here on, cnBD no longer refers to the
                 // connection Ejecutar opened, while commands created earlier keep their own
                 // connection.
@@ -318,7 +318,7 @@ namespace EvbeLio.Rpt.CL
         private int BuscarIndiceTipoFondo(string[] sCodFondoTipo, string TipoFondo)
         {
             for (int Ind = 0; Ind < sCodFondoTipo.Length; Ind++)
-                if (sCodFondoTipo[Ind] == TipoFondo)
+                if (sCodFondoTipo[Ind].Trim() == TipoFondo)
                     return Ind;
             return -1;
         }
@@ -335,7 +335,7 @@ namespace EvbeLio.Rpt.CL
             /*Cargar detalle de Fondos*/
             try
             {
-                var FondoTipo = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
+                var FondoTipo = oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
                 var sFondoTipo = FondoTipo.Split(',');
                 Array.Sort(sFondoTipo, (a, b) => decimal.Parse(a).CompareTo(decimal.Parse(b)));
                 var sFondos = new string[sFondoTipo.Length];
@@ -351,7 +351,7 @@ namespace EvbeLio.Rpt.CL
                     // If two affiliations share a type, the later row replaces the earlier one.
                     sFondos[Ind] = drSelFondo["Nit"].ToString() + "\t" + drSelFondo["Tercero"].ToString();
                 }
-                dcSelFondo.Dispose();
+                drSelFondo.Close();
                 for (int Ind = 0; Ind < sFondos.Length; Ind++)
                     if (sFondos[Ind] != null)
                         FoC = FoC + sFondos[Ind] + "\t";
@@ -385,7 +385,7 @@ namespace EvbeLio.Rpt.CL
         /// </summary>
         private void PrepararSentenciaFondoTipo(IDbCommand dcSelFondo)
         {
-            var FondoTipo = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
+            var FondoTipo = oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
             // Fecha is created once as a date parameter; the second use refers to it by
             // NombreParam so no duplicate parameter is added.
             dcSelFondo.CommandText = @"Select T.Nit,T.Tercero, FE.CodFondoTipo
@@ -563,7 +563,7 @@ namespace EvbeLio.Rpt.CL
                                 hr.inicializarGeneracionArchivo(sNombreClase, sNombreClase + "XML", bArchivoBase);
                                 var sb = new System.Text.StringBuilder();
                                 bool bEmpleadosEspeciales = true;
-                                var FondoTipo = oPeticionReporte.Params.Count == 4 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
+                                var FondoTipo = oPeticionReporte.Params.Count > 2 ? oPeticionReporte.ResultadoParametro(2).ToString() : "";
                                 var sFondoTipo = FondoTipo.Split(',');
                                 for (int i = 0; i < sFondoTipo.Length; i++)
                                 {
