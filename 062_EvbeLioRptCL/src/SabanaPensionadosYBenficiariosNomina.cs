@@ -658,7 +658,7 @@ namespace EvbeLio.Rpt.CL
 
         /// <summary>
         /// Returns whole years between the birth date and now, or an empty string when the text
-        /// does not have the exact dd/MM/yy shape. The text comes from ToString() on a reader
+        /// is neither in the exact dd/MM/yy shape nor a date in the current culture's format. The text comes from ToString() on a reader
         /// value, so whether it parses depends on how the current culture formats that value. A
         /// NULL column also yields an empty result.
         /// </summary>
@@ -666,7 +666,8 @@ namespace EvbeLio.Rpt.CL
         {
             string edad = string.Empty;
             DateTime fechaNacimiento;
-            if (DateTime.TryParseExact(fechaNacimientoStr, "dd/MM/yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fechaNacimiento))
+            if (DateTime.TryParseExact(fechaNacimientoStr, "dd/MM/yy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fechaNacimiento)
+                || DateTime.TryParse(fechaNacimientoStr, CultureInfo.CurrentCulture, DateTimeStyles.None, out fechaNacimiento))
             {
                 // A yy year alone cannot tell which century is meant, so a parsed birth date that
                 // lies ahead of today is moved back 100 years.
