@@ -543,71 +543,71 @@ namespace EvbeLio.Rpt.CL
                                 // the SQL select list.
                                 sb.Clear();
                                 // Campos
-                                sb.Append(reader["PENSIONADO_NUEVO"]?.ToString() + separador);
-                                sb.Append(reader["VINCULACIONCATEGORIA"]?.ToString() + separador);
-                                sb.Append(reader["VINCULACION"]?.ToString() + separador);
-                                sb.Append(reader["CODPENSION"]?.ToString() + separador);
-                                sb.Append(reader["CODPRESTACION"]?.ToString() + separador);
-                                sb.Append(reader["CODENTIDAD"]?.ToString() + separador);
-                                sb.Append(reader["ENTIDAD"]?.ToString() + separador);
-                                sb.Append(reader["TIPO_DOCUMENTO_PENSIONADO"]?.ToString() + separador);
-                                sb.Append(reader["NUMDOCUMENTO_PENSIONADO"]?.ToString() + separador);
-                                sb.Append(reader["NOMBRE_PENSIONADO"]?.ToString() + separador);
-                                sb.Append(reader["TELEFONO_PENSIONADO"]?.ToString() + separador);
-                                sb.Append(reader["CORREO_PENSIONADO"]?.ToString() + separador);
-                                sb.Append(reader["TIPO_DE_VINCULACION"]?.ToString() + separador);
-                                sb.Append(reader["CODREGIMEN_PENSION"]?.ToString() + separador);
-                                sb.Append(reader["REGIMEN"]?.ToString() + separador);
-                                sb.Append(reader["SUBTIPO_PRESTACION"]?.ToString() + separador);
-                                sb.Append(reader["TIPO_TRAMITE"]?.ToString() + separador);
-                                sb.Append(reader["RESOLUCION"]?.ToString() + separador);
-                                sb.Append(reader["FECHA_RESOLUCION"]?.ToString() + separador);
-                                sb.Append(reader["DEPARTAMENTO"]?.ToString() + separador);
-                                sb.Append(reader["TIPO_DOCUMENTO_REPRESENTANTE"]?.ToString() + separador);
-                                sb.Append(reader["NUMDOCUMENTO_REPRESENTANTE"]?.ToString() + separador);
-                                sb.Append(reader["NOMBRE_REPRESENTANTE"]?.ToString() + separador);
-                                sb.Append(reader["TIPO_DOCUMENTO_BENEFICIARIO"]?.ToString() + separador);
-                                sb.Append(reader["NUMDOCUMENTO_BENEFICIARIO"]?.ToString() + separador);
-                                sb.Append(reader["NOMBRE_BENEFICIARIO"]?.ToString() + separador);
-                                sb.Append(reader["GENERO_BENEFICIARIO"]?.ToString() + separador);
-                                sb.Append(reader["FECHA_NACIMIENTO_BENEFICIARIO"]?.ToString() + separador);
-                                sb.Append(reader["EDAD_BENEFICIARIO"]?.ToString() + separador);
-                                sb.Append(reader["PARENTESCO_CON_DOCENTE_FALL"]?.ToString() + separador);
-                                sb.Append(reader["PORCENTAJE_PARTICIPACION"]?.ToString() + separador);
-                                sb.Append(reader["VALOR_MESADA"]?.ToString() + separador);
-                                sb.Append(reader["COD_CRONOGRAMA_PAGO"]?.ToString() + separador);
-                                sb.Append(reader["TIPO_SUSPENSION"]?.ToString() + separador);
-                                sb.Append(reader["FECHA_SUSPENSION"]?.ToString() + separador);
-                                sb.Append(reader["FECHA_INICIAL_LIQUIDACION"]?.ToString() + separador);
-                                sb.Append(reader["FEC_ULT_CERT_ESCOLARIDAD"]?.ToString() + separador);
-                                sb.Append(reader["FEC_ULT_ACT_DOC_IDEN"]?.ToString() + separador);
-                                sb.Append(reader["FEC_ULT_SUPERVIVENCIA"]?.ToString() + separador);
-                                sb.Append(reader["FEC_VEN_ULT_DOC_SUPERVI"]?.ToString() + separador);
-                                sb.Append(reader["PORCENTAJE_INVALIDEZ"]?.ToString() + separador);
-                                sb.Append(reader["FECHA_DICTAMEN_VALORACION"]?.ToString() + separador);
-                                sb.Append(reader["FEC_VEN_VALORACION"]?.ToString() + separador);
-                                sb.Append(reader["NOMBRE_ENTIDAD_MEDICA"]?.ToString() + separador);
+                                sb.Append(Campo(reader["PENSIONADO_NUEVO"], separador) + separador);
+                                sb.Append(Campo(reader["VINCULACIONCATEGORIA"], separador) + separador);
+                                sb.Append(Campo(reader["VINCULACION"], separador) + separador);
+                                sb.Append(Campo(reader["CODPENSION"], separador) + separador);
+                                sb.Append(Campo(reader["CODPRESTACION"], separador) + separador);
+                                sb.Append(Campo(reader["CODENTIDAD"], separador) + separador);
+                                sb.Append(Campo(reader["ENTIDAD"], separador) + separador);
+                                sb.Append(Campo(reader["TIPO_DOCUMENTO_PENSIONADO"], separador) + separador);
+                                sb.Append(Campo(reader["NUMDOCUMENTO_PENSIONADO"], separador) + separador);
+                                sb.Append(Campo(reader["NOMBRE_PENSIONADO"], separador) + separador);
+                                sb.Append(Campo(reader["TELEFONO_PENSIONADO"], separador) + separador);
+                                sb.Append(Campo(reader["CORREO_PENSIONADO"], separador) + separador);
+                                sb.Append(Campo(reader["TIPO_DE_VINCULACION"], separador) + separador);
+                                sb.Append(Campo(reader["CODREGIMEN_PENSION"], separador) + separador);
+                                sb.Append(Campo(reader["REGIMEN"], separador) + separador);
+                                sb.Append(Campo(reader["SUBTIPO_PRESTACION"], separador) + separador);
+                                sb.Append(Campo(reader["TIPO_TRAMITE"], separador) + separador);
+                                sb.Append(Campo(reader["RESOLUCION"], separador) + separador);
+                                sb.Append(Campo(reader["FECHA_RESOLUCION"], separador) + separador);
+                                sb.Append(Campo(reader["DEPARTAMENTO"], separador) + separador);
+                                sb.Append(Campo(reader["TIPO_DOCUMENTO_REPRESENTANTE"], separador) + separador);
+                                sb.Append(Campo(reader["NUMDOCUMENTO_REPRESENTANTE"], separador) + separador);
+                                sb.Append(Campo(reader["NOMBRE_REPRESENTANTE"], separador) + separador);
+                                sb.Append(Campo(reader["TIPO_DOCUMENTO_BENEFICIARIO"], separador) + separador);
+                                sb.Append(Campo(reader["NUMDOCUMENTO_BENEFICIARIO"], separador) + separador);
+                                sb.Append(Campo(reader["NOMBRE_BENEFICIARIO"], separador) + separador);
+                                sb.Append(Campo(reader["GENERO_BENEFICIARIO"], separador) + separador);
+                                sb.Append(Campo(reader["FECHA_NACIMIENTO_BENEFICIARIO"], separador) + separador);
+                                sb.Append(Campo(reader["EDAD_BENEFICIARIO"], separador) + separador);
+                                sb.Append(Campo(reader["PARENTESCO_CON_DOCENTE_FALL"], separador) + separador);
+                                sb.Append(Campo(reader["PORCENTAJE_PARTICIPACION"], separador) + separador);
+                                sb.Append(Campo(reader["VALOR_MESADA"], separador) + separador);
+                                sb.Append(Campo(reader["COD_CRONOGRAMA_PAGO"], separador) + separador);
+                                sb.Append(Campo(reader["TIPO_SUSPENSION"], separador) + separador);
+                                sb.Append(Campo(reader["FECHA_SUSPENSION"], separador) + separador);
+                                sb.Append(Campo(reader["FECHA_INICIAL_LIQUIDACION"], separador) + separador);
+                                sb.Append(Campo(reader["FEC_ULT_CERT_ESCOLARIDAD"], separador) + separador);
+                                sb.Append(Campo(reader["FEC_ULT_ACT_DOC_IDEN"], separador) + separador);
+                                sb.Append(Campo(reader["FEC_ULT_SUPERVIVENCIA"], separador) + separador);
+                                sb.Append(Campo(reader["FEC_VEN_ULT_DOC_SUPERVI"], separador) + separador);
+                                sb.Append(Campo(reader["PORCENTAJE_INVALIDEZ"], separador) + separador);
+                                sb.Append(Campo(reader["FECHA_DICTAMEN_VALORACION"], separador) + separador);
+                                sb.Append(Campo(reader["FEC_VEN_VALORACION"], separador) + separador);
+                                sb.Append(Campo(reader["NOMBRE_ENTIDAD_MEDICA"], separador) + separador);
                                 // NMS rounds months up with CEIL, so 2.3 months since FECHAINI
                                 // gives 3 and exactly 2 gives 2. REPLACE turns any comma decimal
                                 // mark into a dot so the value cannot split this comma-separated
                                 // line.
-                                sb.Append(reader["NUMERO_MESADAS_SUSPENDIDAS"]?.ToString() + separador);
+                                sb.Append(Campo(reader["NUMERO_MESADAS_SUSPENDIDAS"], separador) + separador);
                                 // Wrapping the voucher as ="..." makes a spreadsheet read it as
                                 // text instead of a number. A null voucher still reads as DBNull,
                                 // whose ToString is empty, so it prints as ="".
                                 sb.Append("=\"" + reader["NUMERO_COMPROBANTE"].ToString() + "\"" + separador);
-                                sb.Append(reader["PERIODO"]?.ToString() + separador);
-                                sb.Append(reader["ESTADO"]?.ToString() + separador);
-                                sb.Append(reader["VALOR_RECUPERAR"]?.ToString() + separador);
-                                sb.Append(reader["FECHA_INICIO_MESADA_RECUPERAR"]?.ToString() + separador);
-                                sb.Append(reader["FECHA_FIN_MESADA_RECUPERAR"]?.ToString() + separador);
-                                sb.Append(reader["SITIO_PAGO"]?.ToString() + separador);
-                                sb.Append(reader["BANCO"]?.ToString() + separador);
-                                sb.Append(reader["TIPO_CUENTA"]?.ToString() + separador);
-                                sb.Append(reader["NUMERO_CUENTA"]?.ToString() + separador);
+                                sb.Append(Campo(reader["PERIODO"], separador) + separador);
+                                sb.Append(Campo(reader["ESTADO"], separador) + separador);
+                                sb.Append(Campo(reader["VALOR_RECUPERAR"], separador) + separador);
+                                sb.Append(Campo(reader["FECHA_INICIO_MESADA_RECUPERAR"], separador) + separador);
+                                sb.Append(Campo(reader["FECHA_FIN_MESADA_RECUPERAR"], separador) + separador);
+                                sb.Append(Campo(reader["SITIO_PAGO"], separador) + separador);
+                                sb.Append(Campo(reader["BANCO"], separador) + separador);
+                                sb.Append(Campo(reader["TIPO_CUENTA"], separador) + separador);
+                                sb.Append(Campo(reader["NUMERO_CUENTA"], separador) + separador);
                                 // The last field has no trailing separator, so a line never ends
                                 // in an empty extra column.
-                                sb.Append(reader["SUCURSAL_BANCO"]);
+                                sb.Append(Campo(reader["SUCURSAL_BANCO"], separador));
 
                                 if (this.bCterEspeciales)
                                     sb = prcHerramientas.ReemplazarCaracteresEspeciales(sb);
@@ -693,6 +693,17 @@ namespace EvbeLio.Rpt.CL
             else
                 Resultado = Par.SelectSingleNode("Valor").InnerText.ToString();
             return Resultado;
+        }
+
+        /// <summary>
+        /// Devuelve el texto del campo, entre comillas si contiene el separador
+        /// </summary>
+        private static string Campo(object valor, string separador)
+        {
+            string texto = valor?.ToString() ?? "";
+            if (texto.Contains(separador))
+                texto = "\"" + texto.Replace("\"", "\"\"") + "\"";
+            return texto;
         }
     }
 }
