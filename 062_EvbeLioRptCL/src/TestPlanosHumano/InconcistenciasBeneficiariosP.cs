@@ -125,9 +125,9 @@ namespace TestPlanosHumano
             {
                 sTipoNomina = oPeticionReporte.ResultadoParametro(0).ToString();
                 sCentroCosto = oPeticionReporte.ResultadoParametro(1).ToString();
-                sNumVinculacionIni = oPeticionReporte.ResultadoParametro(1).ToString();
-                sNumVinculacionFin = oPeticionReporte.ResultadoParametro(2).ToString();
-                sCodEstadoPensionado = oPeticionReporte.ResultadoParametro(3).ToString();
+                sNumVinculacionIni = oPeticionReporte.ResultadoParametro(2).ToString();
+                sNumVinculacionFin = oPeticionReporte.ResultadoParametro(3).ToString();
+                sCodEstadoPensionado = oPeticionReporte.ResultadoParametro(4).ToString();
 
                 using (cnBD = Motor.CrearConnection())
                 {
