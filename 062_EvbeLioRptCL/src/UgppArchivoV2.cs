@@ -102,7 +102,7 @@ namespace EvbeLio.Rpt.CL
                         // down. The name has the shape alias-colección-cuenta-cuenta
                         // contable-concepto, which the header code splits on '-'. RI amounts are
                         // negated, and each vacation group counts for only one kind of
-                        // procedencia. Any row whose amount is not above zero is dropped here,
+                        // procedencia. Any row whose amount is zero is dropped here,
                         // before Pivote adds the amounts together.
                         cmdConsulta.CommandText = " SELECT  l.numvinculacion " + Motor.Sql.Concat() + " '-' " +
                                     " " + Motor.Sql.Concat() + Motor.Sql.SubStr() + "(l.codnomina,0,6) " +
@@ -147,7 +147,7 @@ namespace EvbeLio.Rpt.CL
                                     " OR " +
                                     " (co.coleccionAlias in ('UGPP01IBC','UGPP02NOIBC','UGPP031INCAP','UGPP032REMLSSP','UGPP033LSSP','UGPP042VACDIVIG')) " +
                                     " THEN " +
-                                    " (CASE WHEN l.ClaseConcepto = 'RI' THEN l.Valor*(-1) ELSE l.Valor END) ELSE 0 END) > 0 " +
+                                    " (CASE WHEN l.ClaseConcepto = 'RI' THEN l.Valor*(-1) ELSE l.Valor END) ELSE 0 END) <> 0 " +
                                     " ORDER BY l.numvinculacion ,l.codnomina,vd.codnivelcontratacion,case when vd.codencargo is null then vd.codcargoempresa else vd.codencargo end";
 
                         // Parameters are read by position in the XML. 0 and 1 are the start and
@@ -169,6 +169,7 @@ namespace EvbeLio.Rpt.CL
 
                         //Llamado al metodo Pivote
                         DataTable dt = Pivote(drConsulta);
+                        drConsulta.Close();
 
                         // especificamos que la columna a utilizar es la primera columna del datatable
                         dt.PrimaryKey = new DataColumn[] { dt.Columns[0] };
