@@ -349,6 +349,8 @@ namespace EvbeLio.Rpt.CL
                                     aliasQ = sSplit.GetValue(1).ToString() + "-" + sSplit.GetValue(2).ToString() + "-" + sSplit.GetValue(20).ToString() + "-" + sSplit.GetValue(21).ToString();
                                     DataRow drEncontrado = dt.Rows.Find(aliasQ);
                                     bool acumuladorDias = false;
+                                    bool bFechasPendiente = true;
+                                    string aliasSumado = "";
                                     while (drDatos.Read())
                                     {
                                         RecNum++;
@@ -361,18 +363,23 @@ namespace EvbeLio.Rpt.CL
 
                                         liquidacionC = drDatos.GetValue(0).ToString() + "-" + drDatos.GetValue(2).ToString() + "-" + drDatos.GetValue(20).ToString() + "-" + drDatos.GetValue(21).ToString();
 
-                                        // Dates are recomputed from the pending row on every pass,
-                                        // before any write or merge. An empty date becomes the
-                                        // current time.
-                                        if (sSplit.GetValue(9).ToString() != "")
-                                            dtfechaDesde = DateTime.Parse(sSplit.GetValue(9).ToString());
-                                        else
-                                            dtfechaDesde = DateTime.Now;
+                                        // Dates are taken from the pending row on the first pass
+                                        // after it becomes pending, before any write or merge, and
+                                        // are then folded. An empty hire date becomes the current
+                                        // time and an empty retirement date stays unset.
+                                        if (bFechasPendiente)
+                                        {
+                                            if (sSplit.GetValue(9).ToString() != "")
+                                                dtfechaDesde = DateTime.Parse(sSplit.GetValue(9).ToString());
+                                            else
+                                                dtfechaDesde = DateTime.Now;
 
-                                        if (sSplit.GetValue(10).ToString() != "")
-                                            dtFechaHasta = DateTime.Parse(sSplit.GetValue(10).ToString());
-                                        else
-                                            dtFechaHasta = DateTime.Now;
+                                            if (sSplit.GetValue(10).ToString() != "")
+                                                dtFechaHasta = DateTime.Parse(sSplit.GetValue(10).ToString());
+                                            else
+                                                dtFechaHasta = default(DateTime);
+                                            bFechasPendiente = false;
+                                        }
 
 
                                         if (aliasL != liquidacionC)
@@ -402,6 +409,7 @@ namespace EvbeLio.Rpt.CL
                                                     // The forced "Ingreso - Retiro" flag applies only to
                                                     // the line just written.
                                                     acumuladorDias = false;
+                                                    bFechasPendiente = true;
                                                     txtLinea = drDatos.GetValue(0).ToString();
 
                                                     // lectura columnas campos estáticos
@@ -426,7 +434,7 @@ namespace EvbeLio.Rpt.CL
                                                 {
                                                     if (drDatos.GetValue(9).ToString() != "")
                                                         dtIngresoUgpp = DateTime.Parse(drDatos.GetValue(9).ToString());
-                                                    else dtIngresoUgpp = default(DateTime);
+                                                    else dtIngresoUgpp = DateTime.Now;
 
                                                     if (drDatos.GetValue(10).ToString() != "")
                                                         dtRetiroUgpp = DateTime.Parse(drDatos.GetValue(10).ToString());
@@ -442,6 +450,12 @@ namespace EvbeLio.Rpt.CL
 
                                                     dtfechaDesde = dtfechaDesde < dtIngresoUgpp ? dtfechaDesde : dtIngresoUgpp;
                                                     dtFechaHasta = dtFechaHasta > dtRetiroUgpp ? dtFechaHasta : dtRetiroUgpp;
+                                                    // The pivot amounts of this row are added to the pending line's amounts,
+                                                    // once for each pivot row.
+                                                    string aliasM = drDatos.GetValue(1).ToString() + "-" + drDatos.GetValue(2).ToString() + "-" + drDatos.GetValue(20).ToString() + "-" + drDatos.GetValue(21).ToString();
+                                                    if (aliasM != aliasSumado)
+                                                        drEncontrado = SumarFilaPivote(dt, drEncontrado, dt.Rows.Find(aliasM));
+                                                    aliasSumado = aliasM;
                                                     // Days are summed into the pending line, for example
                                                     // 10 worked days plus 20 gives 30.
                                                     numDiasNovedad = numDiasNovedad + int.Parse(drDatos.GetValue(12).ToString().Equals("") ? "0" : decimal.Truncate(decimal.Parse(drDatos.GetValue(12).ToString())).ToString());
@@ -464,6 +478,7 @@ namespace EvbeLio.Rpt.CL
                                                 sSplit[17] = TotalDiasNovedad == 0 ? "" : TotalDiasNovedad.ToString();
                                                 EscribirLinea(sSplit, cSeparador.ToString(), dt, drDatos, iTotalColumnasDinamicas, dtfechaDesde, dtFechaHasta, drEncontrado, acumuladorDias);
                                                 acumuladorDias = false;
+                                                bFechasPendiente = true;
 
                                                 // volvemos a inicializar
                                                 txtLinea = drDatos.GetValue(0).ToString();
@@ -490,15 +505,15 @@ namespace EvbeLio.Rpt.CL
                                         {
 
                                             // Same key as the pending row, so only the day counts
-                                            // and dates are folded in. Empty dates become the
-                                            // current time here.
+                                            // and dates are folded in. An empty hire date becomes
+                                            // the current time here.
                                             if (drDatos.GetValue(9).ToString() != "")
                                                 dtIngresoUgpp = DateTime.Parse(drDatos.GetValue(9).ToString());
                                             else dtIngresoUgpp = DateTime.Now;
 
                                             if (drDatos.GetValue(10).ToString() != "")
                                                 dtRetiroUgpp = DateTime.Parse(drDatos.GetValue(10).ToString());
-                                            else dtRetiroUgpp = DateTime.Now;
+                                            else dtRetiroUgpp = default(DateTime);
 
                                             if (dtFechaHasta.Year == dtIngresoUgpp.Year && dtFechaHasta.Month == dtIngresoUgpp.Month)
                                                 acumuladorDias = true;
@@ -520,8 +535,11 @@ namespace EvbeLio.Rpt.CL
                                     }
                                     // Writes the last pending row, which is also the only row when
                                     // the reader returned one. It never forces "Ingreso - Retiro".
-                                    dtfechaDesde = sSplit.GetValue(9).ToString() != "" ? DateTime.Parse(sSplit.GetValue(9).ToString()) : DateTime.Now;
-                                    dtFechaHasta = sSplit.GetValue(10).ToString() != "" ? DateTime.Parse(sSplit.GetValue(10).ToString()) : DateTime.Now;
+                                    if (bFechasPendiente)
+                                    {
+                                        dtfechaDesde = sSplit.GetValue(9).ToString() != "" ? DateTime.Parse(sSplit.GetValue(9).ToString()) : DateTime.Now;
+                                        dtFechaHasta = sSplit.GetValue(10).ToString() != "" ? DateTime.Parse(sSplit.GetValue(10).ToString()) : default(DateTime);
+                                    }
                                     sSplit[12] = numDiasNovedad == 0 ? "" : decimal.Truncate(decimal.Parse(numDiasNovedad.ToString())).ToString();
                                     sSplit[13] = vacAliasD == 0 ? "" : decimal.Truncate(decimal.Parse(vacAliasD.ToString())).ToString();
                                     sSplit[14] = ValNovedadDAPNR == 0 ? "" : decimal.Truncate(decimal.Parse(ValNovedadDAPNR.ToString())).ToString();
@@ -530,7 +548,7 @@ namespace EvbeLio.Rpt.CL
                                     sSplit[17] = TotalDiasNovedad == 0 ? "" : decimal.Truncate(decimal.Parse(TotalDiasNovedad.ToString())).ToString();
 
                                     aliasQ = sSplit.GetValue(1).ToString() + "-" + sSplit.GetValue(2).ToString() + "-" + sSplit.GetValue(20).ToString() + "-" + sSplit.GetValue(21).ToString();
-                                    drEncontrado = dt.Rows.Find(aliasQ);
+                                    // drEncontrado already holds the pending line's amounts, merged rows included.
                                     // escribimos la linea
                                     EscribirLinea(sSplit, cSeparador.ToString(), dt, drDatos, iTotalColumnasDinamicas, dtfechaDesde, dtFechaHasta, drEncontrado, false);
                                 }
@@ -602,6 +620,24 @@ namespace EvbeLio.Rpt.CL
                 }
             }
             return I;
+        }
+
+        /// <summary>
+        /// Returns a detached row holding, per pivot column, the sum of both rows. A missing row
+        /// counts as zero, and when drSuma is missing drBase is returned as is.
+        /// </summary>
+        private DataRow SumarFilaPivote(DataTable dt, DataRow drBase, DataRow drSuma)
+        {
+            if (drSuma == null)
+                return drBase;
+            DataRow drNueva = dt.NewRow();
+            for (int i = 1; i < dt.Columns.Count; i++)
+            {
+                decimal nBase = (drBase == null || drBase.IsNull(i)) ? 0 : (decimal)drBase[i];
+                decimal nSuma = drSuma.IsNull(i) ? 0 : (decimal)drSuma[i];
+                drNueva[i] = nBase + nSuma;
+            }
+            return drNueva;
         }
 
         /// <summary>
