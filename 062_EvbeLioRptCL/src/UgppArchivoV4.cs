@@ -504,8 +504,8 @@ namespace EvbeLio.Rpt.CL
                                   " + Motor.Sql.ConvCharConFormato(@"(
                                         SELECT 
                                         min(AU.FECHAOCURRENCIA) fechaini 
-                                        FROM EMPLEADO_TPP E INNER JOIN 
-                                        AUSENCIA_TSS AU ON E.CODEMPLEADO = AU.CODEMPLEADO
+                                        FROM EMPLEADO_TPP E2 INNER JOIN 
+                                        AUSENCIA_TSS AU ON E2.CODEMPLEADO = AU.CODEMPLEADO
                                         WHERE AU.CODEMPLEADO = E.CODEMPLEADO
                                         AND ( 
                                                 (AU.FECHAINICIO BETWEEN " + Motor.NombreParam("PeriodoIni") + " AND " + Motor.NombreParam("PeriodoFin") + " OR AU.FECHAFIN BETWEEN " + Motor.NombreParam("PeriodoIni") + " AND " + Motor.NombreParam("PeriodoFin") + @")
@@ -517,8 +517,8 @@ namespace EvbeLio.Rpt.CL
                                     " + Motor.Sql.ConvCharConFormato(@"(
                                         SELECT 
                                         min(AU.FECHAOCURRENCIA) fechaini 
-                                        FROM EMPLEADO_TPP E INNER JOIN 
-                                        AUSENCIA_TSS AU ON E.CODEMPLEADO = AU.CODEMPLEADO
+                                        FROM EMPLEADO_TPP E2 INNER JOIN 
+                                        AUSENCIA_TSS AU ON E2.CODEMPLEADO = AU.CODEMPLEADO
                                         WHERE AU.CODEMPLEADO = E.CODEMPLEADO
                                         AND ( 
                                                 (AU.FECHAINICIO BETWEEN " + Motor.NombreParam("PeriodoIni") + " AND " + Motor.NombreParam("PeriodoFin") + " OR AU.FECHAFIN BETWEEN " + Motor.NombreParam("PeriodoIni") + " AND " + Motor.NombreParam("PeriodoFin") + @")
@@ -644,7 +644,7 @@ namespace EvbeLio.Rpt.CL
 				                                CODEMPLEADO,
 				                                TPGRUPO,
 				                                TP,
-				                                VALOR,
+				                                SUM(VALOR) VALOR,
 				                                STUFF ((SELECT DISTINCT ', ' + INFO.CUENTAS
 					                                FROM INFO 
 					                                WHERE   INFO.TPGRUPO = INFODETALLE.TPGRUPO AND
@@ -656,8 +656,7 @@ namespace EvbeLio.Rpt.CL
 					                                MESLIQUIDACION,
 					                                CODEMPLEADO,
 					                                TPGRUPO,
-					                                TP,
-					                                VALOR
+					                                TP
                                 ) AS INFOGENERAL
                                 PIVOT
                                 (
@@ -677,7 +676,7 @@ namespace EvbeLio.Rpt.CL
                                                 TPGRUPO,
                                                 LISTAGG(CUENTACONTABLE, ';') WITHIN GROUP(ORDER BY CODEMPLEADO) CUENTAS,
                                                 TP,
-                                                VALOR
+                                                SUM(VALOR) VALOR
                                         FROM (
                                             SELECT  TP.CODCOLECCION TP,
                                                     L.CODEMPLEADO,
@@ -712,7 +711,6 @@ namespace EvbeLio.Rpt.CL
                                             ) 
                                         GROUP BY  TP,
                                                 CODEMPLEADO,
-                                                VALOR,
                                                 ANIOLIQUIDACION,
                                                 MESLIQUIDACION,
                                                 TPGRUPO
@@ -742,15 +740,16 @@ namespace EvbeLio.Rpt.CL
                 Motor.CrearParam(cmdPeriodoQuery, "Esquemas", ResultadoParametro(2));
                 Motor.CrearParam(cmdPeriodoQuery, "Procedencias", ResultadoParametro(3));
                 Motor.CrearParam(cmdPeriodoQuery, "CentroCosto", ResultadoParametro(4) + "%");
+                cmdPeriodoQuery.CommandTimeout = 1000;
                 drDetalleValores2 = Motor.EjecutarReader(cmdPeriodoQuery);
                 // First Read of the merge copy, done in the background like drDetalle's.
                 tskDetalleValores2 = Task.Factory.StartNew(() => this.EjecutarDetalleValores2Async());
 
                 // This reader only feeds the header columns. It is read to the end before the
                 // header rows are written.
+                cmdTipoPago.CommandTimeout = 1000;
                 using (IDataReader dr = drDetalleValores = Motor.EjecutarReader(cmdTipoPago))
                 {
-                    cmdTipoPago.CommandTimeout = 1000;
                     while (drDetalleValores.Read())
                     {
                         // Rows without a group are ignored when collecting header columns.
@@ -960,11 +959,12 @@ namespace EvbeLio.Rpt.CL
                     {
                         // bxTermino true means the current drDetalleValores2 row has been used and
                         // the next one must be read first. It starts false because the task
-                        // already read the first row. On a key mismatch it is set back to false,
-                        // so the unmatched row is kept for the next drDetalle row instead of being
-                        // skipped.
+                        // already read the first row. On a key mismatch where the payment row
+                        // sorts after drDetalle's row it is set back to false, so the row is kept
+                        // for the next drDetalle row; a payment row that sorts before is skipped.
                         if (bxTermino && !(bxTermino = drDetalleValores2.Read()))
                         {
+                            bDetalleValores2HayDatos = false;
                             break;
                         }
                         bxTermino = true;
@@ -977,6 +977,8 @@ namespace EvbeLio.Rpt.CL
 
                         if (string.Compare(xActualInfo, drDetalle["ANIOLIQUIDACION"].ToString() + "_" + drDetalle["MESLIQUIDACION"].ToString() + "_" + drDetalle["CODEMPLEADO"].ToString()) != 0)
                         {
+                            if (CompararLlave(drDetalleValores2, drDetalle) < 0)
+                                continue;
                             bxTermino = false;
                             break;
                         }
@@ -1165,6 +1167,21 @@ namespace EvbeLio.Rpt.CL
         {
             if (drDetalleValores2 != null)
                 bDetalleValores2HayDatos = drDetalleValores2.Read();
+        }
+
+        /// <summary>
+        /// Compares the year, month and employee key of two readers in their sort order.
+        /// </summary>
+        private int CompararLlave(IDataReader drA, IDataReader drB)
+        {
+            foreach (string sCampo in new string[] { "ANIOLIQUIDACION", "MESLIQUIDACION", "CODEMPLEADO" })
+            {
+                object a = drA[sCampo], b = drB[sCampo];
+                decimal nA, nB;
+                int iRes = decimal.TryParse(a.ToString(), out nA) && decimal.TryParse(b.ToString(), out nB) ? nA.CompareTo(nB) : string.CompareOrdinal(a.ToString(), b.ToString());
+                if (iRes != 0) return iRes;
+            }
+            return 0;
         }
 
         /// <summary>
