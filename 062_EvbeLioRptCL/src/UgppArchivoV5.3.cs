@@ -611,10 +611,10 @@ namespace EvbeLio.Rpt.CL
                     }
                     else
                     {
-                        // xiNumColumDetalleCon is compared with xcontadorCon, which starts at 11
+                        // xfilaDetalleCon is compared with xcontadorCon, which starts at 11
                         // and grows only when a row is finished. While it is smaller, a new group
                         // moves to the next row and starts a fresh account list.
-                        if (xiNumColumDetalleCon < xcontadorCon)
+                        if (xfilaDetalleCon < xcontadorCon)
                         {
                             xfilaDetalleCon = xfilaDetalleCon + 1;
                             xiNumColumDetalleCon = xiNumColumDetalleCon + 1;
