@@ -176,8 +176,8 @@ namespace EvbeLio.Rpt.CL
                             linea.Append(dr.GetDateTime(12).ToString(sFormatoFecha) + sSeparador);
                             linea.Append(dr.GetDateTime(13).ToString(sFormatoFecha) + sSeparador);
                             linea.Append(Convert.ToDecimal(dr.GetValue(14)).ToString("0.000", nfi) + sSeparador);
-                            linea.Append(Convert.ToDecimal(dr.GetValue(15)).ToString("0.000", nfi) + sSeparador);
-                            linea.Append(Convert.ToDecimal(dr.GetValue(16)).ToString("0.000", nfi) + sSeparador);
+                            linea.Append((dr.IsDBNull(15) ? 0m : Convert.ToDecimal(dr.GetValue(15))).ToString("0.000", nfi) + sSeparador);
+                            linea.Append((dr.IsDBNull(16) ? Convert.ToDecimal(dr.GetValue(14)) : Convert.ToDecimal(dr.GetValue(16))).ToString("0.000", nfi) + sSeparador);
                             // Character replacement is applied to each finished line, the same as
                             // for the header.
                             if (bCterEspeciales)
