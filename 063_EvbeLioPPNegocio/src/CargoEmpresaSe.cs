@@ -117,6 +117,11 @@ namespace EvbeLio.PP.Negocio
                 if (pCodCargoOficial != null)
                     query = query.Where(x => x.CODCLASIFICACIONMEDICA == pCodCargoOficial);
 
+                // The standard position is joined on the position code, so pCargoEstandar is
+                // compared with CodCargo.
+                if (pCargoEstandar != null)
+                    query = query.Where(x => x.CodCargo == pCargoEstandar);
+
                 // Rows are read first and then sorted in memory by CodCargo as text, so "10" comes
                 // before "9".
                 var lista =
