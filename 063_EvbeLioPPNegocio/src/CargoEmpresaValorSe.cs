@@ -213,6 +213,7 @@ namespace EvbeLio.PP.Negocio
                             && (string.IsNullOrEmpty(pCargoClase) || cargoEmpresa.CargoClase.Equals(pCargoClase))
                             && (string.IsNullOrEmpty(pCargoTipo) || cargoEmpresa.CargoTipo.Equals(pCargoTipo))
                             && (string.IsNullOrEmpty(pCodCargoOficial) || cargoEmpresa.CodigoOficial.Equals(pCodCargoOficial))
+                            && (string.IsNullOrEmpty(pCargoEstandar) || cargoEmpresa.CargoEstandar.Equals(pCargoEstandar))
                         select new
                         {
                             cargoEmpresa.CodCargo,
