@@ -179,6 +179,12 @@ namespace EvbeLio.PP.Negocio
                     if (!string.IsNullOrEmpty(pCargoNivel))
                         query = query.Where(x => x.CodCargoNivel.Contains(pCargoNivel));
 
+                    if (pFechaCreacion.HasValue)
+                        query = query.Where(x => x.FechaCreacion == pFechaCreacion);
+
+                    if (!string.IsNullOrEmpty(pGrado))
+                        query = query.Where(x => x.Grado.Equals(pGrado));
+
                     // The Activo filter is an exact match, and rows with a null Activo always pass
                     // it.
                     if (!string.IsNullOrEmpty(pActivo))
@@ -352,6 +358,12 @@ namespace EvbeLio.PP.Negocio
                                                              x.TituloObtener,
                                                              x.OrganismosGestionMunicipal
                                                          }).FirstOrDefault());
+
+                    if (registro == null)
+                    {
+                        _responseService.EstablecerRespuesta(false);
+                        return _responseService;
+                    }
 
                     Cargo_TPP entidad = new Cargo_TPP()
                     {
