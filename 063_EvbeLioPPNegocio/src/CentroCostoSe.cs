@@ -122,7 +122,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                _contexto.Motor.Seguridad.Permiso("Cargo", "I");
+                _contexto.Motor.Seguridad.Permiso("centrocosto", "I");
                 using (var PPContext = new PPContext(_contexto.Motor))
                 {
                     List<string> validaciones = new List<string>();
@@ -245,7 +245,7 @@ namespace EvbeLio.PP.Negocio
                     registro.CODALTERNO = posicion.CODALTERNO;
                     // CODCENTROCOSTOTIPO is not required. Convert.ToDecimal on a null string
                     // yields 0, so a missing type is stored as 0.
-                    registro.CODCENTROCOSTOTIPO = Convert.ToDecimal(posicion.CODCENTROCOSTOTIPO);
+                    registro.CODCENTROCOSTOTIPO = string.IsNullOrEmpty(posicion.CODCENTROCOSTOTIPO) ? 0 : Convert.ToDecimal(posicion.CODCENTROCOSTOTIPO);
                     // ZONA is written only when text was sent. On insert an empty ZONA leaves the
                     // entity default, and on update it keeps the stored value.
                     if (!string.IsNullOrEmpty(posicion.ZONA))
@@ -272,7 +272,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                _contexto.Motor.Seguridad.Permiso("Cargo", "U");
+                _contexto.Motor.Seguridad.Permiso("centrocosto", "U");
                 using (var PPContext = new PPContext(_contexto.Motor))
                 {
                     List<string> validaciones = new List<string>();
@@ -387,7 +387,7 @@ namespace EvbeLio.PP.Negocio
                             registro.NIVEL = Convert.ToDecimal(posicion.NIVEL);
                             registro.CODARBOLFORMATO = Convert.ToDecimal(posicion.CODARBOLFORMATO);
                             registro.CODALTERNO = posicion.CODALTERNO;
-                            registro.CODCENTROCOSTOTIPO = Convert.ToDecimal(posicion.CODCENTROCOSTOTIPO);
+                            registro.CODCENTROCOSTOTIPO = string.IsNullOrEmpty(posicion.CODCENTROCOSTOTIPO) ? 0 : Convert.ToDecimal(posicion.CODCENTROCOSTOTIPO);
                             if (!string.IsNullOrEmpty(posicion.ZONA))
                                 registro.ZONA = Convert.ToInt32(posicion.ZONA);
                             registro.ACTIVO = posicion.ACTIVO;
@@ -414,7 +414,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                _contexto.Motor.Seguridad.Permiso("Cargo", "D");
+                _contexto.Motor.Seguridad.Permiso("centrocosto", "D");
                 using (var PPContext = new PPContext(_contexto.Motor))
                 {
                     // Any detail row that references the code blocks deletion.
