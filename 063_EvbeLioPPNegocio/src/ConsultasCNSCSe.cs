@@ -311,10 +311,9 @@ namespace EvbeLio.PP.Negocio
                             {
                                 if (item.Continuidad.Equals("S"))
                                 {
-                                    // Contains is a substring test on text. With configmotivo
-                                    // "12,15", a motive of "2" or "1" matches, and an empty motive
-                                    // always matches.
-                                    if (item.Configmotivo.Contains(item.CodContinuidadMotivo))
+                                    // configmotivo is split on commas and each code is compared
+                                    // whole. With configmotivo "12,15", only "12" or "15" matches.
+                                    if (item.Configmotivo.Split(',').Select(m => m.Trim()).Contains(item.CodContinuidadMotivo))
                                     {
                                         // Copies into the base model so that Configmotivo never
                                         // reaches the output.
