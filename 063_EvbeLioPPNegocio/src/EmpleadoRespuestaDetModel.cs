@@ -42,7 +42,7 @@ namespace EvbeLio.PP.Negocio
         public decimal codciudadexpedicion { get; set; }
         public string ciudadexpedicion { get; set; }
         public decimal codaccesogrupo { get; set; }
-        public decimal accesogrupo { get; set; }
+        public string accesogrupo { get; set; }
         public string fechacambio { get; set; }
         public string fechainsercion { get; set; }
         public decimal codpaisnacionalidad { get; set; }
