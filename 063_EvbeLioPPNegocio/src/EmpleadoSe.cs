@@ -226,7 +226,7 @@ namespace EvbeLio.PP.Negocio
 
                     if (sDireccion.Length > 40)
                     {
-                        object oDireccion = sDireccion.Substring(0, 40);
+                        sDireccion = sDireccion.Substring(0, 40);
                     }
                     else
                     {
@@ -540,7 +540,7 @@ namespace EvbeLio.PP.Negocio
 
                     if (sDireccion.Length > 40)
                     {
-                        object oDireccion = sDireccion.Substring(0, 40);
+                        sDireccion = sDireccion.Substring(0, 40);
                     }
                     else
                     {
