@@ -120,7 +120,7 @@ namespace EvbeLio.PP.Negocio
                     {
                         // The new key is the current maximum plus one, e.g. existing keys 7, 12
                         // and 41 give 42.
-                        equipo.CODEQUIPOTRABAJO = PPContext.EquipoTrabajo_TEO.Select(x => x.CODEQUIPOTRABAJO).Max() + 1;
+                        equipo.CODEQUIPOTRABAJO = PPContext.EquipoTrabajo_TEO.Any() ? PPContext.EquipoTrabajo_TEO.Select(x => x.CODEQUIPOTRABAJO).Max() + 1 : 1;
 
                         PPContext.EquipoTrabajo_TEO.Add(equipo);
                         // Success means at least one row was written.
