@@ -69,10 +69,10 @@ namespace EvbeLio.PP.Negocio
 
 
 
-                // The old affiliation ends the day before the new one starts, so the two periods
-                // never overlap. For example, a new start on the 1st closes the old one on the
-                // last day of the previous month.
-                if (fondoPorEmpleadoFecDesafiliacion != null)
+                // An old affiliation that is still open ends the day before the new one starts, so
+                // the two periods never overlap. For example, a new start on the 1st closes the old
+                // one on the last day of the previous month.
+                if (fondoPorEmpleadoFecDesafiliacion != null && fondoPorEmpleadoFecDesafiliacion.FECHADESAFILIACION == null)
                     fondoPorEmpleadoFecDesafiliacion.FECHADESAFILIACION = fechaAfiliacion.AddDays(-1);
 
                 var afilicacion = new FondoPorEmpleado_TPP
