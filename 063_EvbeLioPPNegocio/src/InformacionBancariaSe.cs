@@ -87,6 +87,7 @@ namespace EvbeLio.PP.Negocio
                     }
                     else
                     {
+                        var transaccion = PPContext.Database.BeginTransaction();
 
                         // An open record has a null FECHAFIN. The match also requires the same
                         // CUENTANOMINA value as the incoming account.
@@ -100,8 +101,8 @@ namespace EvbeLio.PP.Negocio
                             // on the 1st of a month closes the old one on the last day of the
                             // previous month.
                             registro.FECHAFIN = informacionBancaria.FECHAINI.AddDays(-1);
-                            // The closing is saved on its own, before the new record is added. If
-                            // the later save fails, the old account stays closed.
+                            // The closing is saved on its own, before the new record is added, in
+                            // the same transaction as the new record.
                             var res = await PPContext.SaveChangesAsync();
                             _responseService.EstablecerRespuesta(res > 0, registro, 1);
                         }
@@ -110,6 +111,7 @@ namespace EvbeLio.PP.Negocio
                         PPContext.InformacionBancaria_TPP.Add(informacionBancaria);
 
                         var result = await PPContext.SaveChangesAsync();
+                        transaccion.Commit();
 
                         // This call comes last, so its result replaces the one set for the closed
                         // record.
