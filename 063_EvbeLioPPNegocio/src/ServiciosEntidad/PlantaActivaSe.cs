@@ -169,8 +169,8 @@ namespace EvbeLio.PP.Negocio.ServiciosEntidad
                 var vacaciones = (await functions.SP_IDVACACTOM(FecInic.ToString("MM/dd/yyyy"), FecFina.ToString("MM/dd/yyyy")).ToListAsync()).Select(x => new ModeloAusentismoPersonal()
                 {
                     Cedula = x.NUMDOCUMENTO,
-                    Apellido = x.Nombre,
-                    Nombre = x.Apellido,
+                    Apellido = x.Apellido,
+                    Nombre = x.Nombre,
                     CodTipoAusencia = 0M,
                     TipoAusencia = "Vacaciones",
                     CodSubtipoAusencia = 0M,
