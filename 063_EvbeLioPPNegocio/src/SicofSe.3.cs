@@ -1,6 +1,7 @@
 using System;
 using System.Data.Entity;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Security.Principal;
@@ -199,7 +200,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                string FechaActual = DateTime.Now.ToString("dd/MM/yyyy");
+                string FechaActual = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 // The date text is split on '/' and joined in reverse order, so day dd, month MM
                 // and year yyyy become "yyyyMMdd". The date is the server's local date.
                 string FechaActualSqlSever = FechaActual.Split('/')[2] + FechaActual.Split('/')[1] + FechaActual.Split('/')[0];
