@@ -296,12 +296,12 @@ namespace EvbeLio.PP.Negocio
                         fechaFinal = DateTime.Now;
                     }
 
-                    // An absence counts when it is active, began on or before fechaInicio and has
-                    // not ended as of the current time. fechaFinal plays no part in this filter.
+                    // An absence counts when it is active and its dates overlap the range from
+                    // fechaInicio to fechaFinal.
                     var queryAusentismos = ppContext.ausentismo.Where(x =>
                         x.estado == true
-                        && fechaInicio >= x.fechaInicial
-                        && DateTime.Now <= x.fechaFinal).
+                        && x.fechaInicial <= fechaFinal
+                        && x.fechaFinal >= fechaInicio).
                         ToList();
 
                     // Besides having an active absence, the person's contract must also start
