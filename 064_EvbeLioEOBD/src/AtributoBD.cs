@@ -128,6 +128,7 @@ namespace EvbeLio.EO.BD
 				Motor.CargarDatos(dsAtributo,daDatos,"Atributo_TEO");
 				Motor.Auditoria.Pista("EO","Atributo","S",Valores);
 			}catch{
+				throw;
 			}
 		}
 		public void Borrar(decimal CodAtributo)
@@ -147,7 +148,7 @@ namespace EvbeLio.EO.BD
 			IDbCommand result;
 			// Builds only a condition fragment. The text starts empty and each non-blank filter
 			// appends " AND ...", so two blank filters give empty text.
-			using (result = Motor.CrearCommand(cnBD))
+			result = Motor.CrearCommand(cnBD);
 			{
 				if (!string.IsNullOrWhiteSpace(CodigoAtributo))
 					result.CommandText += " AND CODATRIBUTO = " + Motor.CrearParam(result, "CODATRIBUTO", CodigoAtributo);
