@@ -269,6 +269,7 @@ namespace EvbeLio.EO.BD
             Motor.ValorParam(dcSel, "CodManualCargo", CodManualCargo);
             Motor.ValorParam(dcSel, "CodAtributo", CodAtributo);
             Motor.ValorParam(dcSel, "CodCargo", CodCargo);
+            daDatos.SelectCommand = dcSel;
             Motor.CargarDatos(dsAtributoCargo, daDatos, "AtributoCargo_TEO");
             Motor.Auditoria.Pista("EO", "AtributoCargo", "S", sLlave);
         }
@@ -586,9 +587,8 @@ AND ACE.CODATRIBUTO=" + Motor.CrearParam(dcEval, "CODATRIBUTO", CodAtributo) + (
                 // false, closed links are counted too.
                 dcAtributos.CommandText = "SELECT COUNT(*) FROM ATRIBUTOCARGO_TEO WHERE CODMANUALCARGO=" + Motor.CrearParam(dcAtributos, "CODMANUALCARGO", CodManualCargo) + " AND CODATRIBUTO=" + Motor.CrearParam(dcAtributos, "CODATRIBUTO", CodAtributo) + " AND CODCARGO=" + Motor.CrearParam(dcAtributos, "CODCARGO", CodCargo) + (esNuevoModelo ? " AND FECHAFIN IS NULL" : string.Empty);
                 decimal cant = Convert.ToDecimal(Motor.LeerEscalar(dcAtributos, 0));
-                // Only a count of exactly one gives true. Zero matching rows, and also two or
-                // more, give false.
-                if (cant == 1)
+                // A count of one or more gives true. Zero matching rows give false.
+                if (cant >= 1)
                     return true;
                 else
                     return false;
@@ -598,11 +598,10 @@ AND ACE.CODATRIBUTO=" + Motor.CrearParam(dcEval, "CODATRIBUTO", CodAtributo) + (
         {
             using (IDbCommand dcAtributos = Motor.CrearCommand(cnBD))
             {
-                // Same rules as ExisteAtributoCargoAbierto, with Nivel added to the match. Only a
-                // count of exactly one gives true.
+                // Same rules as ExisteAtributoCargoAbierto, with Nivel added to the match.
                 dcAtributos.CommandText = "SELECT COUNT(*) FROM ATRIBUTOCARGOEMPRESA_TEO WHERE CODMANUALCARGO=" + Motor.CrearParam(dcAtributos, "CODMANUALCARGO", CodManualCargo) + " AND CODATRIBUTO=" + Motor.CrearParam(dcAtributos, "CODATRIBUTO", CodAtributo) + " AND CODCARGOEMPRESA=" + Motor.CrearParam(dcAtributos, "CODCARGOEMPRESA", CodCargoEmpresa) + " AND NIVEL = " + Motor.CrearParam(dcAtributos, "NIVEL", Nivel) + (esNuevoModelo ? " AND FECHAFIN IS NULL" : string.Empty);
                 decimal cant = Convert.ToDecimal(Motor.LeerEscalar(dcAtributos, 0));
-                if (cant == 1)
+                if (cant >= 1)
                     return true;
                 else
                     return false;

@@ -438,9 +438,8 @@ namespace EvbeLio.EO.BD
 
                 decExiste = Convert.ToDecimal(Motor.LeerEscalar(dbcComando, 0));
             }
-            // True only when exactly one row matches. Zero rows and two or more rows both give
-            // false.
-            if (decExiste == 1)
+            // True when one or more rows match. Zero rows give false.
+            if (decExiste >= 1)
                 return true;
             else
                 return false;
