@@ -167,6 +167,7 @@ namespace EvbeLio.EO.BD
             Motor.ValorParam(dcSel, "CodAtributo", CodAtributo);
             // Results land in the AtributoCargoOcurrencia_TEO table of dsAtributoCargo, which is
             // what DataSource returns.
+            daDatos = Motor.CrearDataAdapter(dcSel);
             Motor.CargarDatos(dsAtributoCargo, daDatos, "AtributoCargoOcurrencia_TEO");
             Motor.Auditoria.Pista("EO", "AtributoCargoOcurrencia", "S", strPista);
         }
