@@ -109,7 +109,7 @@ namespace EvbeLio.EO.BD
                               AND NOT EXISTS (
                                 SELECT 1
                                 FROM VINCULACIONDET_TPP VD1X
-                                INNER JOIN VINCULACIONDET_TPP VD2X ON VD1X.CODOCURRENCIA = VD2X.CODOCURRENCIAREF
+                                INNER JOIN VINCULACIONDET_TPP VD2X ON VD2X.CODOCURRENCIA = VD1X.CODOCURRENCIAREF
                                 WHERE 
                                   VD1X.NUMVINCULACION = {Numvinculacion}
                                   AND {Motor.Sql.Fecha(Fecha)} BETWEEN VD2X.FECHAINI AND (VD2X.FECHAFIN + 1)
