@@ -63,7 +63,7 @@ namespace EvbeLio.EO.BD
         public IDbCommand CargarFiltro(string CodigoCargo, string Descripcion)
         {
 
-            using (IDbCommand Comando = Motor.CrearCommand(cnBD))
+            IDbCommand Comando = Motor.CrearCommand(cnBD);
             {
                 if (!String.IsNullOrWhiteSpace(CodigoCargo))
                     Comando.CommandText += " AND CODCARGO = " + Motor.CrearParam(Comando, "CODCARGO", CodigoCargo);
