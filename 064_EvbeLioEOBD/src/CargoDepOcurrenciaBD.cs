@@ -130,7 +130,7 @@ namespace EvbeLio.EO.BD
         /// </summary>
         public IDbCommand CargarFiltroHistoria(string codOcurrencia, string codEmpleado)
         {
-            using (IDbCommand filtros = Motor.CrearCommand(cnBD))
+            IDbCommand filtros = Motor.CrearCommand(cnBD);
             {
                 // This keeps the fragment non-empty even when both arguments are blank.
                 filtros.CommandText = " AND CODOCURRENCIA > 0 ";
@@ -151,7 +151,7 @@ namespace EvbeLio.EO.BD
 
         public IDbCommand CargarFiltroReservarOcurrencia(object codOcurrencia)
         {
-            using (IDbCommand filtros = Motor.CrearCommand(cnBD))
+            IDbCommand filtros = Motor.CrearCommand(cnBD);
             {
                 // DBNull.Value means no occurrence filter, and CommandText stays empty.
                 if (codOcurrencia != DBNull.Value)
@@ -163,7 +163,7 @@ namespace EvbeLio.EO.BD
 
         public IDbCommand CargarHistorial(string CodOcurrencia)
         {
-            using (IDbCommand filtro = Motor.CrearCommand(cnBD))
+            IDbCommand filtro = Motor.CrearCommand(cnBD);
             {
                 // A blank code yields a command with no filter text.
                 if (!string.IsNullOrWhiteSpace(CodOcurrencia))
@@ -244,8 +244,10 @@ namespace EvbeLio.EO.BD
         /// </summary>
         public void Actualizar(decimal codOcurrencia, decimal codPlantaViabilizadaTipo, object codTurno, object codNivelDicta, object perfil, object codProyecto, object grado, object codFuncion, string esReserva, object codEmpleadoReserva, object fechaReserva)
         {
-            // The permission is checked against the type being written, not the one currently
-            // stored.
+            // The permission is checked against the type currently stored and the type being
+            // written.
+            decimal codPlantaViabilizadaTipoActual = ObtenerCodPlantaViabilizadaTipo(codOcurrencia);
+            Motor.Seguridad.Permiso(string.Format("{0}-{1}", Motor.Certificado.Entidad, codPlantaViabilizadaTipoActual), "U");
             Motor.Seguridad.Permiso(string.Format("{0}-{1}", Motor.Certificado.Entidad,codPlantaViabilizadaTipo), "U");
 
             dcUpd.Parameters.Clear();
@@ -371,7 +373,7 @@ namespace EvbeLio.EO.BD
         {
             // Only plants with codestadoplanta = 2 count. The connection code is compared in upper
             // case on both sides, so case differences in the entity do not matter.
-            string consulta = "SELECT pvce.plantaaprobada " +
+            string consulta = "SELECT COALESCE(SUM(pvce.plantaaprobada), 0) " +
                     "FROM PlantaViaCargoEmpresa_TAH pvce " +
                     " INNER JOIN PlantaViabilizada2_TAH pv ON pvce.codconexion = pv.codconexion AND pvce.codplantaviabilizadatipo = pv.codplantaviabilizadatipo " +
                         "AND pvce.consecutivo = pv.consecutivo " +
