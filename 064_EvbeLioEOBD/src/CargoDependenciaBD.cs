@@ -146,17 +146,18 @@ namespace EvbeLio.EO.BD
         public void ActualizarSoloValoresValidos(string CodDependencia, string sCodCargoEmpresa, decimal dConsecutivo, object oOcurrenciaCargo, object oCodDedicacionLaboral, object oFechaIni, object oFechaFin, object oObs, object CodActoAdministrativo, object ActoAdministrativoFecha, object ActoAdministrativoNumero)
         {
             string sClaves;
-            sClaves = " CodDependencia=" + CodDependencia.ToString() + " CodCargoEmpresa=" + sCodCargoEmpresa.ToString() + " Consecutivo=" + dConsecutivo.ToString() + " OcurrenciaCargo=" + oOcurrenciaCargo.ToString() + " CodDedicacionLaboral=" + oCodDedicacionLaboral.ToString() + " FechaIni=" + oFechaIni.ToString() + " FechaFin=" + oFechaFin.ToString() + " Obs=" + oObs.ToString()+" CodActoAdministrativo="+ CodActoAdministrativo.ToString() + " ActoAdministrativoFecha="+ ActoAdministrativoFecha.ToString() + " ActoAdministrativoNumero="+ ActoAdministrativoNumero.ToString();
+            sClaves = " CodDependencia=" + CodDependencia.ToString() + " CodCargoEmpresa=" + sCodCargoEmpresa.ToString() + " Consecutivo=" + dConsecutivo.ToString() + " OcurrenciaCargo=" + Convert.ToString(oOcurrenciaCargo) + " CodDedicacionLaboral=" + Convert.ToString(oCodDedicacionLaboral) + " FechaIni=" + Convert.ToString(oFechaIni) + " FechaFin=" + Convert.ToString(oFechaFin) + " Obs=" + Convert.ToString(oObs)+" CodActoAdministrativo="+ Convert.ToString(CodActoAdministrativo) + " ActoAdministrativoFecha="+ Convert.ToString(ActoAdministrativoFecha) + " ActoAdministrativoNumero="+ Convert.ToString(ActoAdministrativoNumero);
             IDbCommand dcCommand = Motor.CrearCommand(cnBD);
             string vSalto = System.Environment.NewLine;            string vQuery = "UPDATE CARGODEPENDENCIA_TEO "+ vSalto + " SET ";
             // This assignment does nothing, but it keeps the SET list from being empty and lets
             // every optional column be added with a leading comma.
             string vSets = " CODDEPENDENCIA = CODDEPENDENCIA ";
-            // Matches on CodDependencia and CodCargoEmpresa only, so every Consecutivo row of that
-            // pair receives the same values.
+            // Matches on CodDependencia, CodCargoEmpresa and Consecutivo, so only that one row
+            // receives the values.
             string vWhere = vSalto + " WHERE CODDEPENDENCIA = " + Motor.CrearParam(dcCommand, "CODDEPENDENCIA", CodDependencia) +
                                           " AND\r\n" +
-                                          "                                          CODCARGOEMPRESA = " + Motor.CrearParam(dcCommand, "CODCARGOEMPRESA", sCodCargoEmpresa);
+                                          "                                          CODCARGOEMPRESA = " + Motor.CrearParam(dcCommand, "CODCARGOEMPRESA", sCodCargoEmpresa) +
+                                          " AND CONSECUTIVO = " + Motor.CrearParam(dcCommand, "CONSECUTIVO", dConsecutivo);
 
             if (oOcurrenciaCargo != null && oOcurrenciaCargo != DBNull.Value && !String.IsNullOrWhiteSpace(oOcurrenciaCargo.ToString()))
                 vSets += "," + vSalto + " OCURRENCIACARGO = " + Motor.CrearParam(dcCommand, "OCURRENCIACARGO", oOcurrenciaCargo);
@@ -207,7 +208,7 @@ namespace EvbeLio.EO.BD
 
             // With only Obs given, the text becomes UPDATE CARGODEPENDENCIA_TEO SET CODDEPENDENCIA
             // = CODDEPENDENCIA, OBS = <param> WHERE CODDEPENDENCIA = <param> AND CODCARGOEMPRESA =
-            // <param>.
+            // <param> AND CONSECUTIVO = <param>.
             dcCommand.CommandText = vQuery + " " + vSets + " " + vWhere;
             // The permission check comes after the command text is built but before it runs, so a
             // refused check changes nothing.
