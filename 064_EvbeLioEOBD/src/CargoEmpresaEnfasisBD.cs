@@ -57,7 +57,7 @@ namespace EvbeLio.EO.BD
         {
             IDbCommand comando;
 
-            using (comando = Motor.CrearCommand(cnBD))
+            comando = Motor.CrearCommand(cnBD);
             {
 
                 // Each condition starts with " AND ", so the text must be appended after a WHERE
@@ -90,6 +90,7 @@ namespace EvbeLio.EO.BD
         {
             Motor.Seguridad.Permiso("CargoEmpresaEnfasis", "I");
 
+            dcIns.Parameters.Clear();
             dcIns.CommandText = "INSERT INTO CargoEmpresaEnfasis_TEO (codcargoempresa, codenfasis)" +
             " VALUES (" + Motor.CrearParam(dcIns, "CodCargoEmpresa", codCargoEmpresa) +
             ", " + Motor.CrearParam(dcIns, "CodEnfasis", codEnfasis) + ")";
@@ -108,6 +109,7 @@ namespace EvbeLio.EO.BD
         {
             Motor.Seguridad.Permiso("CargoEmpresaEnfasis", "D");
 
+            dcDel.Parameters.Clear();
             dcDel.CommandText = "DELETE FROM CargoEmpresaEnfasis_TEO" +
             " WHERE codcargoempresa = " + Motor.CrearParam(dcDel, "CodCargoEmpresa", codCargoEmpresa) +
             " AND codenfasis = " + Motor.CrearParam(dcDel, "CodEnfasis", codEnfasis);
