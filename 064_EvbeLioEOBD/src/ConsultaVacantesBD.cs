@@ -179,11 +179,10 @@ namespace EvbeLio.EO.BD
 
         public List<EstablecimientoFiltro_E> Filtrar(List<DependenciaItem> ConsultaDependencias, EstablecimientoEducativo_MEO Modelo)
         {
-            // Each code is wrapped in single quotes and joined with commas, so codes A1 and B2
-            // give "'A1','B2'". The quoting keeps a code from running into its neighbour in the
-            // joined text.
-            string ListaDependencias = string.Join(",", ConsultaDependencias.Select(d => @"'" + d.CODDEPENDENCIA + @"'"));
-            string ListaAlternos = string.Join(",", ConsultaDependencias.Select(d => @"'" + d.CODALTERNO + @"'"));
+            // The codes are collected into lists, so each row is compared against whole codes, and
+            // the code pairs are checked together once the rows are loaded.
+            List<string> ListaDependencias = ConsultaDependencias.Select(d => d.CODDEPENDENCIA).ToList();
+            List<string> ListaAlternos = ConsultaDependencias.Select(d => d.CODALTERNO).ToList();
 
             //LINQ PRINCIPAL
             var ConsultaEducativa = BDContexto.ConsultaEstablecimiento_VUEO
@@ -201,6 +200,8 @@ namespace EvbeLio.EO.BD
                             DEPENDENCIA = x.DEPENDENCIA
                         })
                     .ToList();
+
+            ConsultaEducativa = ConsultaEducativa.Where(x => ConsultaDependencias.Any(d => d.CODDEPENDENCIA == x.CODDEPENDENCIA && d.CODALTERNO == x.CODALTERNO)).ToList();
 
             // ToList has already run, so this name filter runs in memory. A whitespace-only name
             // trims to an empty string, which every name contains, so no rows are removed.
