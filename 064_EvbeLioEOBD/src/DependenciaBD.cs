@@ -105,7 +105,7 @@ namespace EvbeLio.EO.BD
 
         public void ActualizarSoloValoresValidos(string CodDependencia, object Dependencia, object CodPadre, object Nivel, object EsGrupo, object CodEstructura, object CodDependenciaTipo, object Activa, object FechaIni, object FechaFin, object Obs, object CodActoAdministrativo, object ActoAdministrativoFecha, object ActoAdministrativoNumero, object CodAlterno)
         {
-            string sPista = " CodDependencia=" + CodDependencia.ToString() + " Dependencia=" + Dependencia.ToString() + " CodPadre=" + CodPadre.ToString() + " Nivel=" + Nivel.ToString() + " EsGrupo=" + EsGrupo.ToString() + " CodEstructura=" + CodEstructura.ToString() + " CodDependenciaTipo=" + CodDependenciaTipo.ToString() + " Activa=" + Activa.ToString() + " FechaIni=" + FechaIni.ToString() + " FechaFin=" + FechaFin.ToString() + " Obs=" + Obs.ToString() + " CodActoAdministrativo=" + CodActoAdministrativo.ToString() + " ActoAdministrativoFecha=" + ActoAdministrativoFecha.ToString() + " ActoAdministrativoNumero=" + ActoAdministrativoNumero.ToString() + " CodAlterno=" + CodAlterno.ToString();
+            string sPista = " CodDependencia=" + CodDependencia.ToString() + " Dependencia=" + Dependencia + " CodPadre=" + CodPadre + " Nivel=" + Nivel + " EsGrupo=" + EsGrupo + " CodEstructura=" + CodEstructura + " CodDependenciaTipo=" + CodDependenciaTipo + " Activa=" + Activa + " FechaIni=" + FechaIni + " FechaFin=" + FechaFin + " Obs=" + Obs + " CodActoAdministrativo=" + CodActoAdministrativo + " ActoAdministrativoFecha=" + ActoAdministrativoFecha + " ActoAdministrativoNumero=" + ActoAdministrativoNumero + " CodAlterno=" + CodAlterno;
 
             IDbCommand dcUpdate = Motor.CrearCommand(cnBD);
             string sSaltoLinea = System.Environment.NewLine;
@@ -174,11 +174,14 @@ namespace EvbeLio.EO.BD
             Motor.EjecutarNoQuery(dcUpdate);
 
             //ACTUALIZA HIJOS
+            if ((Activa != null && Activa != DBNull.Value) && !string.IsNullOrWhiteSpace(Activa.ToString()))
+            {
             IDbCommand dcUpdateHijos = Motor.CrearCommand(cnBD);
             Campos = sSaltoLinea + " ACTIVA = " + Motor.CrearParam(dcUpdateHijos, "ACTIVA", ( Activa != null ? Activa.ToString() : "" ));
             Where = sSaltoLinea + " WHERE CODPADRE = " + Motor.CrearParam(dcUpdateHijos, "CODPADRE", CodDependencia);
             dcUpdateHijos.CommandText = Comando + " " + Campos + " " + Where; 
             Motor.EjecutarNoQuery(dcUpdateHijos);
+            }
             Motor.Auditoria.Pista("EO", "Dependencia", "U", sPista);
 
             dcUpdate.Dispose();
