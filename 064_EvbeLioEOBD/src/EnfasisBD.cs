@@ -40,6 +40,7 @@ namespace EvbeLio.EO.BD {
 			// Every read through here writes its own "S" audit entry. Insertar, Actualizar and
 			// Eliminar call this method, so each of them also leaves an "S" entry.
 			this.Motor.Seguridad.Permiso("Enfasis", "S");
+			this.dcSel.Parameters.Clear();
 			this.dcSel.CommandText = "SELECT codenfasis, enfasis FROM Enfasis_TEO WHERE codenfasis = " + 
 				this.Motor.CrearParam(this.dcSel, "CodEnfasis", codEnfasis);
 			this.Motor.CargarDatos(this.dsEnfasis, this.daDatos, "Enfasis_TEO");
@@ -57,7 +58,8 @@ namespace EvbeLio.EO.BD {
 			System.Data.IDbCommand dcFiltro;
 			// Each filter that is not System.DBNull.Value adds an " AND ..." clause. The text
 			// therefore begins with " AND" and has to follow an existing WHERE condition.
-			using (dcFiltro = this.Motor.CrearCommand(this.cnBD)) {
+			dcFiltro = this.Motor.CrearCommand(this.cnBD);
+			{
 				if (codEnfasis != System.DBNull.Value) dcFiltro.CommandText = dcFiltro.CommandText + " AND codenfasis = " + this.Motor.CrearParam(dcFiltro, "CodEnfasis", codEnfasis);
 				// The name filter is a case-insensitive contains match. For example, "lid" becomes
 				// '%' || 'LID' || '%' and matches "Liderazgo".
@@ -86,6 +88,7 @@ namespace EvbeLio.EO.BD {
 		/// <param name = "enfasis">Énfasis.</param>
 		public void Insertar(decimal codEnfasis, string enfasis) {
 			this.Motor.Seguridad.Permiso("Enfasis", "I");
+			this.dcIns.Parameters.Clear();
 			this.dcIns.CommandText = "INSERT INTO Enfasis_TEO (codenfasis, enfasis) VALUES (" + this.Motor.CrearParam(this.dcIns, "CodEnfasis", codEnfasis) 
 				+ ", " + this.Motor.CrearParam(this.dcIns, "Enfasis", enfasis) + ")";
 			this.Motor.EjecutarNoQuery(this.dcIns);
@@ -102,6 +105,7 @@ namespace EvbeLio.EO.BD {
 		/// <param name = "enfasis">Énfasis.</param>
 		public void Actualizar(decimal codEnfasis, string enfasis) {
 			this.Motor.Seguridad.Permiso("Enfasis", "U");
+			this.dcUpd.Parameters.Clear();
 			this.dcUpd.CommandText = "UPDATE Enfasis_TEO SET enfasis = " + this.Motor.CrearParam(this.dcUpd, "Enfasis", enfasis) + 
 				" WHERE codenfasis = " + this.Motor.CrearParam(this.dcUpd, "CodEnfasis", codEnfasis);
 			// The row is read before the update so that pistaAnt holds the old values. It is then
@@ -120,6 +124,7 @@ namespace EvbeLio.EO.BD {
 		/// <param name = "codEnfasis">Código.</param>
 		public void Eliminar(decimal codEnfasis) {
 			this.Motor.Seguridad.Permiso("Enfasis", "D");
+			this.dcDel.Parameters.Clear();
 			this.dcDel.CommandText = "DELETE FROM Enfasis_TEO WHERE codenfasis = " + 
 				this.Motor.CrearParam(this.dcDel, "CodEnfasis", codEnfasis);
 			// The row has to be read before the DELETE runs, because afterwards it is gone. The
