@@ -202,8 +202,10 @@ namespace EvbeLio.EO.BD
         {
             using (IDbCommand cm = Motor.CrearCommand(cnBD))
             {
+                Motor.Seguridad.Permiso(ESTABLECIMIENTOEDUCATIVO, "D");
                 cm.CommandText = "DELETE From Establecimientoeducativo_Teo Where CodDependencia=" + Motor.CrearParam(cm, "CODDEPENDENCIA", codDependencia);
                 Motor.EjecutarNoQuery(cm);
+                Motor.Auditoria.Pista("EO", "EstablecimientoEducativo", "D", ESTABLECIMIENTOEDUCATIVO + " CodDependencia=" + codDependencia);
             }
         }
         public decimal ObtenerCampoDecimal(string campo, string coddependencia)
@@ -764,7 +766,7 @@ namespace EvbeLio.EO.BD
         {
             IDbCommand cm;
 
-            using (cm = Motor.CrearCommand(cnBD))
+            cm = Motor.CrearCommand(cnBD);
             {
                 if (!string.IsNullOrWhiteSpace(CodDependencia))
                     cm.CommandText += " AND CODDEPENDENCIA = " + Motor.CrearParam(cm, "CODDEPENDENCIA", CodDependencia);
