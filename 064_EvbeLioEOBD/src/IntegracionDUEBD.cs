@@ -160,10 +160,8 @@ namespace EvbeLio.EO.BD
         #region CargarFiltro
         public IDbCommand CargarFiltro()
         {
-            using (IDbCommand cmdFiltro = Motor.CrearCommand(cnBD))
-            {
-                return cmdFiltro;
-            }
+            IDbCommand cmdFiltro = Motor.CrearCommand(cnBD);
+            return cmdFiltro;
         }
         #endregion
 
@@ -323,7 +321,7 @@ namespace EvbeLio.EO.BD
 
                 Motor.ValorParam(cmd, "CodDependencia", codDependencia);
 
-                existe = bool.Parse(Motor.LeerEscalar(cmd, true).ToString());
+                existe = !String.IsNullOrEmpty(Motor.LeerEscalar(cmd, String.Empty).ToString());
             }
             return existe;
         }
@@ -636,7 +634,7 @@ namespace EvbeLio.EO.BD
                 // 'Jornada'.
                 cmd.CommandText = "Select Min(CodTransaccion) " + 
                 " From IntegracionDUE_TEO " +
-                @" Where Estado = 'C' And TipoObjetoModificado not in 'Jornada' And (Select d.Dependencia 
+                @" Where Estado = 'C' And TipoObjetoModificado not in ('Jornada') And (Select d.Dependencia 
                         From Dependencia_TEO d
                         Inner Join Estructura_TEO e on d.CodEstructura = e.CodEstructura
                         Where e.Estado = 'A' and d.Nivel = 1 and d.Activa = 'S') like '%'" + 
