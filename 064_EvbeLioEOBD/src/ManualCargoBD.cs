@@ -245,7 +245,7 @@ namespace EvbeLio.EO.BD
 		public IDbCommand CargarFiltro(object CodManualCargo,string Estado)
 		{
 			IDbCommand dc;
-			using (dc = Motor.CrearCommand(cnBD))
+			dc = Motor.CrearCommand(cnBD);
 			{
 				// Each filled criterion adds its own " AND " condition, and blank criteria add
 				// nothing. CodManualCargo is converted with ToString(), so it must not be null.
