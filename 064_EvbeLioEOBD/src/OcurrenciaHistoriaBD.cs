@@ -684,12 +684,13 @@ namespace EvbeLio.EO.BD
                                         ORDER BY CA.fechaactualizacion DESC
                                     ) AS rn
                                 FROM CARACTERISTICAOCURRENCIA_TEO CA INNER JOIN 
-                                OcurrenciaHistoria_VEO OH ON 1=1 AND oh.codocurrenciahistoria = OCURRENCIAXFECHACORTE_FEO(CA.codocurrencia, " + this.Motor.NombreParam("FechaCorte") + ") " +
+                                OcurrenciaHistoria_VEO OH ON 1=1 AND oh.codocurrenciahistoria = " + this.Motor.Sql.Owner() + "OCURRENCIAXFECHACORTE_FEO(CA.codocurrencia, " + this.Motor.NombreParam("FechaCorte") + ") " +
                                 "AND oh.codocurrencia=ca.codocurrencia" + @"
                                 WHERE 
                                     ((CA.FECHAFINAL IS NOT NULL AND " + this.Motor.NombreParam("FechaCorte") + @" BETWEEN CA.FECHAINICIAL AND CA.FECHAFINAL) 
                                         OR (CA.FECHAFINAL IS NULL AND CA.FECHAINICIAL <= " + this.Motor.NombreParam("FechaCorte") + @" AND codestadoocurrencia = 1)
-                                    )");
+                                    )",
+                    String.IsNullOrEmpty(columnas) ? String.Empty : ", " + columnas);
 
             if (codOcurrencia != DBNull.Value)
                 this.dcSel.CommandText += " AND ca.codocurrencia = " + this.Motor.CrearParam(this.dcSel, "codOcurrencia", codOcurrencia);
@@ -709,7 +710,7 @@ namespace EvbeLio.EO.BD
                                                    "AND codestadoocurrencia IN (" + estadosVacante + ")";
 
             if (codOcurrencia != DBNull.Value)
-                this.dcSel.CommandText += " AND codocurrencia = " + this.Motor.CrearParam(this.dcSel, "codOcurrencia", codOcurrencia);
+                this.dcSel.CommandText += " AND codocurrencia = " + this.Motor.NombreParam("codOcurrencia");
 
             if (codCargoEmpresa != DBNull.Value)
                 this.dcSel.CommandText += " AND codcargoempresa = " + this.Motor.CrearParam(this.dcSel, "codCargoEmpresa", codCargoEmpresa);
@@ -768,7 +769,7 @@ namespace EvbeLio.EO.BD
             this.Motor.Seguridad.Permiso("OcurrenciaHistoria", "S");
 
             IDbCommand dcEvolucion;
-            using (dcEvolucion = this.Motor.CrearCommand(this.cnBD))
+            dcEvolucion = this.Motor.CrearCommand(this.cnBD);
             {
                 dcEvolucion.CommandText = " AND CODOCURRENCIA = " + this.Motor.CrearParam(dcEvolucion, "CodOcurrencia", codOcurrencia) + " ORDER BY FECHAINI ASC";
             }
