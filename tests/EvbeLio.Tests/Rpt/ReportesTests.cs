@@ -120,6 +120,15 @@ namespace EvbeLio.Tests.Rpt
         }
 
         [Fact]
+        public void La_exportacion_de_nomina_electronica_deja_vacia_una_respuesta_sin_guardar()
+        {
+            // A stored submission whose RESPONSE is NULL reaches ConvertBase as "" (DBNull.ToString()).
+            var reporte = (EvbeLio.Rpt.CL.NominaElectronicaExcel)RuntimeHelpers.GetUninitializedObject(typeof(EvbeLio.Rpt.CL.NominaElectronicaExcel));
+
+            Assert.Equal("", reporte.ConvertBase(""));
+        }
+
+        [Fact]
         public void Fallecidos_vigentes_busca_la_nomina_y_el_centro_de_costo_cada_uno_en_su_columna()
         {
             // Ejecutar reads request parameter 0 as the cost centre and 1 as the payroll, and hands them on in that order.
