@@ -183,7 +183,7 @@ namespace EvbeLio.Rpt.CL
                                 if (iFormato == 1 || iFormato == 3)
                                 {
                                     LineaTotal.Append(iconnomina);
-                                    LineaTotal.Append("NPAGO ");
+                                    LineaTotal.Append(Funcion.RPad("NPAGO", iFormato == 3 ? 10 : 6, ' '));
                                     LineaTotal.Append(Funcion.RPad(" ", 16, ' '));
                                     // The net keeps whatever sign ToString gives it. The "-" after
                                     // it is written regardless of that sign.

@@ -243,7 +243,7 @@ namespace EvbeLio.Rpt.CL
             }
             finally
             {
-                if (_cnBd.State.Equals(System.Data.ConnectionState.Open))
+                if (_cnBd != null && _cnBd.State.Equals(System.Data.ConnectionState.Open))
                     _cnBd.Close();
             }
         }
