@@ -143,5 +143,25 @@ namespace EvbeLio.Tests.Rpt
             Assert.Equal("NOM07", ValorDe("LB.CODNOMINA"));
             Assert.Equal("CC01", ValorDe("VD.CODCENTROCOSTO"));
         }
+
+        [Fact]
+        public void La_sabana_de_pensionados_da_la_edad_de_una_fecha_de_nacimiento_leida_del_lector()
+        {
+            // Ejecutar hands the birth date column on as the reader value's ToString(), with its time part.
+            var reporte = (EvbeLio.Rpt.CL.SabanaPensionadosYBenficiariosNomina)RuntimeHelpers.GetUninitializedObject(typeof(EvbeLio.Rpt.CL.SabanaPensionadosYBenficiariosNomina));
+            var nacimiento = DateTime.Today.AddYears(-70).AddDays(-1);
+
+            Assert.Equal("70", reporte.EdadPensionado(nacimiento.ToString()));
+        }
+
+        [Fact]
+        public void La_sabana_de_nomina_V3_ubica_el_fondo_de_una_lista_con_espacios_tras_las_comas()
+        {
+            // Parameter 2 "1, 3": the query binds the trimmed codes, so the database answers "3".
+            MethodInfo buscar = typeof(EvbeLio.Rpt.CL.SabanaNominaV3).GetMethod("BuscarIndiceTipoFondo", BindingFlags.Instance | BindingFlags.NonPublic);
+            object reporte = RuntimeHelpers.GetUninitializedObject(typeof(EvbeLio.Rpt.CL.SabanaNominaV3));
+
+            Assert.Equal(1, buscar.Invoke(reporte, new object[] { "1, 3".Split(','), "3" }));
+        }
     }
 }
