@@ -97,6 +97,43 @@ namespace EvbeLio.Tests.Rpt
         }
 
         [Theory]
+        [InlineData("BANCO DE BOGOTA, S.A.", "\"BANCO DE BOGOTA, S.A.\"")]   // the comma stays inside one field
+        [InlineData("PEREZ GOMEZ JUAN", "PEREZ GOMEZ JUAN")]
+        public void La_sabana_de_suspensiones_no_parte_un_campo_con_coma(string valor, string campo)
+        {
+            // Every field of a SabanaSuspensionesPensionados line goes through this rule before its comma.
+            MethodInfo regla = typeof(EvbeLio.Rpt.CL.SabanaSuspensionesPensionados).GetMethod("Campo", BindingFlags.Static | BindingFlags.NonPublic);
+
+            Assert.NotNull(regla);
+            Assert.Equal(campo, regla.Invoke(null, new object[] { valor, "," }));
+        }
+
+        [Fact]
+        public void La_hoja_de_conceptos_UGPP_V5_numera_desde_la_fila_11()
+        {
+            // The concept sheet of UgppArchivoV5: its detail starts at row 11, numbered 1, one row per concept.
+            var reporte = (EvbeLio.Rpt.CL.UgppArchivoV5)RuntimeHelpers.GetUninitializedObject(typeof(EvbeLio.Rpt.CL.UgppArchivoV5));
+            var conceptos = new List<EvbeLio.Rpt.CL.InfoDatosConceptos_M>
+            {
+                new EvbeLio.Rpt.CL.InfoDatosConceptos_M { CodConcepto = "C1", NomConcepto = "SUELDO", CuentaContable = "5105", TipoPago = "1", Clasificacion = "A" },
+                new EvbeLio.Rpt.CL.InfoDatosConceptos_M { CodConcepto = "C2", NomConcepto = "HORAS EXTRA", CuentaContable = "5110", TipoPago = "1", Clasificacion = "A" }
+            };
+            string ruta = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            var archivo = new SpreadsheetLight.SLDocument();
+            reporte.DetalleConceptos(archivo, conceptos);
+            archivo.SaveAs(ruta);
+
+            try
+            {
+                using var libro = new ClosedXML.Excel.XLWorkbook(ruta);
+                var hoja = libro.Worksheet(1);
+                Assert.Equal(new[] { "1", "SUELDO", "2", "HORAS EXTRA", "" },
+                    new[] { hoja.Cell(11, 1).GetString(), hoja.Cell(11, 4).GetString(), hoja.Cell(12, 1).GetString(), hoja.Cell(12, 4).GetString(), hoja.Cell(13, 4).GetString() });
+            }
+            finally { File.Delete(ruta); }
+        }
+
+        [Theory]
         [InlineData(0, "SELECT CODEMPLEADO FROM EMPLEADO_TH")]
         [InlineData(1, "2024-03-31")] // type F is read as a yyyy/MM/dd date
         public void ExportarFiltro_lee_los_parametros_de_la_peticion_que_deja_el_filtro_web(int posicion, string esperado)
