@@ -49,4 +49,19 @@ namespace EvbeLio.Tests.EOProceso
             Assert.Equal(new DateTime(anio, mes, dia), prc.ConvertirFecha(dato, "FechaIni"));
         }
     }
+
+    public class CargoDependenciaBDTests
+    {
+        [Fact]
+        // a null column value means "leave it untouched" (the partial update of a post in a unit): the update goes
+        // on to the database (none here) instead of failing while it writes the audit keys
+        public void Actualizar_solo_valores_validos_con_nulos_llega_a_la_BD()
+        {
+            using (var bd = new global::EvbeLio.EO.BD.CargoDependenciaBD(SinServidor.NuevoMotor()))
+            {
+                Exception ex = Assert.ThrowsAny<Exception>(() => bd.ActualizarSoloValoresValidos("01", "C1", 0, null, null, null, null, "OBS", null, null, null));
+                Assert.Contains("SQL Server", ex.ToString());
+            }
+        }
+    }
 }
