@@ -80,7 +80,6 @@ namespace EvbeLio.Rpt.CL
                 int cantEmpleados = 0; // cantidad de cedulas que se procesan por ciclo
                 int cantEmpTotal = 0; // Registros totales a procesar
                 int cantRegistrosProc = 0; // cantidad de registros procesados - control de archivos
-                long secXML = 0; // consecutivo
                 decimal cantlineas;
                 cantlineas = 0;
 
@@ -159,8 +158,8 @@ namespace EvbeLio.Rpt.CL
 
                                         // When the payroll is in process and grouping is '012',
                                         // the stored counter row is advanced by one after
-                                        // each file. Otherwise only the local secXML advances.
-                                        if (NominaEnProceso() && this.oPeticionReporte.ResultadoParametro(5).ToString() == "012") this.ActualizarConsecutivo(ObtenerConsecutivo() + 1); else secXML += 1;
+                                        // each file.
+                                        if (NominaEnProceso() && this.oPeticionReporte.ResultadoParametro(5).ToString() == "012") this.ActualizarConsecutivo(ObtenerConsecutivo() + 1);
 
                                         // Removes the employees just written so the next Take
                                         // starts with the following ones. Rows filled by
