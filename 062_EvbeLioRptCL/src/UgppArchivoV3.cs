@@ -547,7 +547,6 @@ namespace EvbeLio.Rpt.CL
                                     sSplit[16] = ValNovedadDIAGIN == 0 ? "" : decimal.Truncate(decimal.Parse(ValNovedadDIAGIN.ToString())).ToString();
                                     sSplit[17] = TotalDiasNovedad == 0 ? "" : decimal.Truncate(decimal.Parse(TotalDiasNovedad.ToString())).ToString();
 
-                                    aliasQ = sSplit.GetValue(1).ToString() + "-" + sSplit.GetValue(2).ToString() + "-" + sSplit.GetValue(20).ToString() + "-" + sSplit.GetValue(21).ToString();
                                     // drEncontrado already holds the pending line's amounts, merged rows included.
                                     // escribimos la linea
                                     EscribirLinea(sSplit, cSeparador.ToString(), dt, drDatos, iTotalColumnasDinamicas, dtfechaDesde, dtFechaHasta, drEncontrado, false);
