@@ -543,71 +543,71 @@ namespace EvbeLio.Rpt.CL
                                 // the SQL select list.
                                 sb.Clear();
                                 // Campos
-                                sb.Append(Campo(reader["PENSIONADO_NUEVO"], separador) + separador);
-                                sb.Append(Campo(reader["VINCULACIONCATEGORIA"], separador) + separador);
-                                sb.Append(Campo(reader["VINCULACION"], separador) + separador);
-                                sb.Append(Campo(reader["CODPENSION"], separador) + separador);
-                                sb.Append(Campo(reader["CODPRESTACION"], separador) + separador);
-                                sb.Append(Campo(reader["CODENTIDAD"], separador) + separador);
-                                sb.Append(Campo(reader["ENTIDAD"], separador) + separador);
-                                sb.Append(Campo(reader["TIPO_DOCUMENTO_PENSIONADO"], separador) + separador);
-                                sb.Append(Campo(reader["NUMDOCUMENTO_PENSIONADO"], separador) + separador);
-                                sb.Append(Campo(reader["NOMBRE_PENSIONADO"], separador) + separador);
-                                sb.Append(Campo(reader["TELEFONO_PENSIONADO"], separador) + separador);
-                                sb.Append(Campo(reader["CORREO_PENSIONADO"], separador) + separador);
-                                sb.Append(Campo(reader["TIPO_DE_VINCULACION"], separador) + separador);
-                                sb.Append(Campo(reader["CODREGIMEN_PENSION"], separador) + separador);
-                                sb.Append(Campo(reader["REGIMEN"], separador) + separador);
-                                sb.Append(Campo(reader["SUBTIPO_PRESTACION"], separador) + separador);
-                                sb.Append(Campo(reader["TIPO_TRAMITE"], separador) + separador);
-                                sb.Append(Campo(reader["RESOLUCION"], separador) + separador);
-                                sb.Append(Campo(reader["FECHA_RESOLUCION"], separador) + separador);
-                                sb.Append(Campo(reader["DEPARTAMENTO"], separador) + separador);
-                                sb.Append(Campo(reader["TIPO_DOCUMENTO_REPRESENTANTE"], separador) + separador);
-                                sb.Append(Campo(reader["NUMDOCUMENTO_REPRESENTANTE"], separador) + separador);
-                                sb.Append(Campo(reader["NOMBRE_REPRESENTANTE"], separador) + separador);
-                                sb.Append(Campo(reader["TIPO_DOCUMENTO_BENEFICIARIO"], separador) + separador);
-                                sb.Append(Campo(reader["NUMDOCUMENTO_BENEFICIARIO"], separador) + separador);
-                                sb.Append(Campo(reader["NOMBRE_BENEFICIARIO"], separador) + separador);
-                                sb.Append(Campo(reader["GENERO_BENEFICIARIO"], separador) + separador);
-                                sb.Append(Campo(reader["FECHA_NACIMIENTO_BENEFICIARIO"], separador) + separador);
-                                sb.Append(Campo(reader["EDAD_BENEFICIARIO"], separador) + separador);
-                                sb.Append(Campo(reader["PARENTESCO_CON_DOCENTE_FALL"], separador) + separador);
-                                sb.Append(Campo(reader["PORCENTAJE_PARTICIPACION"], separador) + separador);
-                                sb.Append(Campo(reader["VALOR_MESADA"], separador) + separador);
-                                sb.Append(Campo(reader["COD_CRONOGRAMA_PAGO"], separador) + separador);
-                                sb.Append(Campo(reader["TIPO_SUSPENSION"], separador) + separador);
-                                sb.Append(Campo(reader["FECHA_SUSPENSION"], separador) + separador);
-                                sb.Append(Campo(reader["FECHA_INICIAL_LIQUIDACION"], separador) + separador);
-                                sb.Append(Campo(reader["FEC_ULT_CERT_ESCOLARIDAD"], separador) + separador);
-                                sb.Append(Campo(reader["FEC_ULT_ACT_DOC_IDEN"], separador) + separador);
-                                sb.Append(Campo(reader["FEC_ULT_SUPERVIVENCIA"], separador) + separador);
-                                sb.Append(Campo(reader["FEC_VEN_ULT_DOC_SUPERVI"], separador) + separador);
-                                sb.Append(Campo(reader["PORCENTAJE_INVALIDEZ"], separador) + separador);
-                                sb.Append(Campo(reader["FECHA_DICTAMEN_VALORACION"], separador) + separador);
-                                sb.Append(Campo(reader["FEC_VEN_VALORACION"], separador) + separador);
-                                sb.Append(Campo(reader["NOMBRE_ENTIDAD_MEDICA"], separador) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["PENSIONADO_NUEVO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["VINCULACIONCATEGORIA"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["VINCULACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["CODPENSION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["CODPRESTACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["CODENTIDAD"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["ENTIDAD"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TIPO_DOCUMENTO_PENSIONADO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NUMDOCUMENTO_PENSIONADO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NOMBRE_PENSIONADO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TELEFONO_PENSIONADO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["CORREO_PENSIONADO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TIPO_DE_VINCULACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["CODREGIMEN_PENSION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["REGIMEN"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["SUBTIPO_PRESTACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TIPO_TRAMITE"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["RESOLUCION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FECHA_RESOLUCION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["DEPARTAMENTO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TIPO_DOCUMENTO_REPRESENTANTE"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NUMDOCUMENTO_REPRESENTANTE"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NOMBRE_REPRESENTANTE"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TIPO_DOCUMENTO_BENEFICIARIO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NUMDOCUMENTO_BENEFICIARIO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NOMBRE_BENEFICIARIO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["GENERO_BENEFICIARIO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FECHA_NACIMIENTO_BENEFICIARIO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["EDAD_BENEFICIARIO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["PARENTESCO_CON_DOCENTE_FALL"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["PORCENTAJE_PARTICIPACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["VALOR_MESADA"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["COD_CRONOGRAMA_PAGO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TIPO_SUSPENSION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FECHA_SUSPENSION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FECHA_INICIAL_LIQUIDACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FEC_ULT_CERT_ESCOLARIDAD"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FEC_ULT_ACT_DOC_IDEN"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FEC_ULT_SUPERVIVENCIA"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FEC_VEN_ULT_DOC_SUPERVI"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["PORCENTAJE_INVALIDEZ"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FECHA_DICTAMEN_VALORACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FEC_VEN_VALORACION"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NOMBRE_ENTIDAD_MEDICA"]) + separador);
                                 // NMS rounds months up with CEIL, so 2.3 months since FECHAINI
                                 // gives 3 and exactly 2 gives 2. REPLACE turns any comma decimal
                                 // mark into a dot so the value cannot split this comma-separated
                                 // line.
-                                sb.Append(Campo(reader["NUMERO_MESADAS_SUSPENDIDAS"], separador) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NUMERO_MESADAS_SUSPENDIDAS"]) + separador);
                                 // Wrapping the voucher as ="..." makes a spreadsheet read it as
                                 // text instead of a number. A null voucher still reads as DBNull,
                                 // whose ToString is empty, so it prints as ="".
                                 sb.Append("=\"" + reader["NUMERO_COMPROBANTE"].ToString() + "\"" + separador);
-                                sb.Append(Campo(reader["PERIODO"], separador) + separador);
-                                sb.Append(Campo(reader["ESTADO"], separador) + separador);
-                                sb.Append(Campo(reader["VALOR_RECUPERAR"], separador) + separador);
-                                sb.Append(Campo(reader["FECHA_INICIO_MESADA_RECUPERAR"], separador) + separador);
-                                sb.Append(Campo(reader["FECHA_FIN_MESADA_RECUPERAR"], separador) + separador);
-                                sb.Append(Campo(reader["SITIO_PAGO"], separador) + separador);
-                                sb.Append(Campo(reader["BANCO"], separador) + separador);
-                                sb.Append(Campo(reader["TIPO_CUENTA"], separador) + separador);
-                                sb.Append(Campo(reader["NUMERO_CUENTA"], separador) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["PERIODO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["ESTADO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["VALOR_RECUPERAR"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FECHA_INICIO_MESADA_RECUPERAR"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["FECHA_FIN_MESADA_RECUPERAR"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["SITIO_PAGO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["BANCO"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["TIPO_CUENTA"]) + separador);
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["NUMERO_CUENTA"]) + separador);
                                 // The last field has no trailing separator, so a line never ends
                                 // in an empty extra column.
-                                sb.Append(Campo(reader["SUCURSAL_BANCO"], separador));
+                                sb.Append(InformacionExogena1001SQL.CampoCsv(reader["SUCURSAL_BANCO"]));
 
                                 if (this.bCterEspeciales)
                                     sb = prcHerramientas.ReemplazarCaracteresEspeciales(sb);
@@ -693,17 +693,6 @@ namespace EvbeLio.Rpt.CL
             else
                 Resultado = Par.SelectSingleNode("Valor").InnerText.ToString();
             return Resultado;
-        }
-
-        /// <summary>
-        /// Devuelve el texto del campo, entre comillas si contiene el separador
-        /// </summary>
-        private static string Campo(object valor, string separador)
-        {
-            string texto = valor?.ToString() ?? "";
-            if (texto.Contains(separador))
-                texto = "\"" + texto.Replace("\"", "\"\"") + "\"";
-            return texto;
         }
     }
 }

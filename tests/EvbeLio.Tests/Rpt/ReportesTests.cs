@@ -102,10 +102,10 @@ namespace EvbeLio.Tests.Rpt
         public void La_sabana_de_suspensiones_no_parte_un_campo_con_coma(string valor, string campo)
         {
             // Every field of a SabanaSuspensionesPensionados line goes through this rule before its comma.
-            MethodInfo regla = typeof(EvbeLio.Rpt.CL.SabanaSuspensionesPensionados).GetMethod("Campo", BindingFlags.Static | BindingFlags.NonPublic);
+            MethodInfo regla = typeof(EvbeLio.Rpt.CL.InformacionExogena1001SQL).GetMethod("CampoCsv", BindingFlags.Static | BindingFlags.NonPublic);
 
             Assert.NotNull(regla);
-            Assert.Equal(campo, regla.Invoke(null, new object[] { valor, "," }));
+            Assert.Equal(campo, regla.Invoke(null, new object[] { valor }));
         }
 
         [Fact]
