@@ -41,9 +41,6 @@ namespace EvbeLio.EO.BD
             dcDel = Motor.CrearCommand(cnBD);
             dcSel = Motor.CrearCommand(cnBD);
             dcUpdDatosCargoEmpresa = Motor.CrearCommand(cnBD);
-            // This adapter reads through dcSel. The Consultar methods replace daDatos with an
-            // adapter over their own command.
-            daDatos = Motor.CrearDataAdapter(dcSel);
 
             // Every fixed command shares cnBD. The parameter names registered here must match the
             // names later passed to Motor.ValorParam.
