@@ -177,7 +177,7 @@ namespace EvbeLio.EO.BD
             if ((Activa != null && Activa != DBNull.Value) && !string.IsNullOrWhiteSpace(Activa.ToString()))
             {
             IDbCommand dcUpdateHijos = Motor.CrearCommand(cnBD);
-            Campos = sSaltoLinea + " ACTIVA = " + Motor.CrearParam(dcUpdateHijos, "ACTIVA", ( Activa != null ? Activa.ToString() : "" ));
+            Campos = sSaltoLinea + " ACTIVA = " + Motor.CrearParam(dcUpdateHijos, "ACTIVA", Activa.ToString());
             Where = sSaltoLinea + " WHERE CODPADRE = " + Motor.CrearParam(dcUpdateHijos, "CODPADRE", CodDependencia);
             dcUpdateHijos.CommandText = Comando + " " + Campos + " " + Where; 
             Motor.EjecutarNoQuery(dcUpdateHijos);
