@@ -1155,7 +1155,7 @@ namespace EvbeLio.Rpt.CL
                                         CODCOLECCION = dr.GetValue(29).ToString(),
                                         DESCUENTOSALARIAL = dr.GetValue(32).ToString(),
                                         CODCARGOTIPO = dr.GetValue(27).ToString(),
-                                        CODPROCEDENCIA = dr.GetValue(31).ToString(),
+                                        CODPROCEDENCIA = dr.GetValue(34).ToString(),
                                     });
 
                                     prcHerramientas2.GenerarNodoGuia(dr);
