@@ -171,8 +171,8 @@ namespace EvbeLio.PP.Negocio
                                     x.TituloObtener,
                                     x.OrganismosGestionMunicipal
                                 };
-                    // Text filters are substring matches through Contains. A null or empty
-                    // argument leaves that filter off.
+                    // Text filters are substring matches through Contains, except the grade,
+                    // which must match exactly. A null or empty argument leaves that filter off.
                     if (!string.IsNullOrEmpty(pCargo))
                         query = query.Where(x => x.Cargo.Contains(pCargo));
 
