@@ -243,8 +243,7 @@ namespace EvbeLio.PP.Negocio
                     registro.NIVEL = Convert.ToDecimal(posicion.NIVEL);
                     registro.CODARBOLFORMATO = Convert.ToDecimal(posicion.CODARBOLFORMATO);
                     registro.CODALTERNO = posicion.CODALTERNO;
-                    // CODCENTROCOSTOTIPO is not required. Convert.ToDecimal on a null string
-                    // yields 0, so a missing type is stored as 0.
+                    // CODCENTROCOSTOTIPO is not required. A null or empty type is stored as 0.
                     registro.CODCENTROCOSTOTIPO = string.IsNullOrEmpty(posicion.CODCENTROCOSTOTIPO) ? 0 : Convert.ToDecimal(posicion.CODCENTROCOSTOTIPO);
                     // ZONA is written only when text was sent. On insert an empty ZONA leaves the
                     // entity default, and on update it keeps the stored value.
