@@ -931,12 +931,7 @@ namespace EVROLIN.HG.Web
                                     TextBox txtParam = (TextBox)o;
                                     sTipoDato = txtParam.Attributes["TipoDato"].ToString();
                                     sValor = txtParam.Text;
-                                    if (txtParam.Attributes["TipoDato"] == "N" || txtParam.Attributes["TipoDato"] == "C")
-                                    {
-                                        sValor = txtParam.Text;
-                                        sID += string.Format("<{0}><Valor>{1}</Valor></{0}>", txtParam.Attributes["Parametro"], sValor);
-                                    }
-                                    if (txtParam.Attributes["TipoDato"] == "F")
+                                    if (txtParam.Attributes["TipoDato"] == "N" || txtParam.Attributes["TipoDato"] == "C" || txtParam.Attributes["TipoDato"] == "F")
                                     {
                                         sValor = txtParam.Text;
                                         sID += string.Format("<{0}><Valor>{1}</Valor></{0}>", txtParam.Attributes["Parametro"], sValor);
