@@ -795,11 +795,12 @@ namespace EvbeLio.PP.Web
                                         }
                                     }
 
-                                    // For origins other than 6 and 2, confirmation runs here
-                                    // once, and only when chkNoConfirmado is not checked.
+                                    // For origins other than 6, confirmation runs here once, and
+                                    // only when chkNoConfirmado is not checked. Origin 2 confirms
+                                    // only a record that was not confirmed before.
                                     if (sOrigen != "6")
                                     {
-                                        if (chkNoConfirmado.Checked == false && !Confirmado)
+                                        if (chkNoConfirmado.Checked == false && (!Confirmado || sOrigen != "2"))
                                         {
                                             using (Confirmar code = new Confirmar(Motor))
                                             {
@@ -812,12 +813,6 @@ namespace EvbeLio.PP.Web
                                         }
                                         else
                                         {
-                                        
-                                            if (chkNoConfirmado.Checked == false && Confirmado)
-                                            using (Confirmar code = new Confirmar(Motor))
-                                            {
-                                                code.Ejecutar(decimal.Parse(ddlNumVinculacion.SelectedItem.Value), vinculacionDet);
-                                            }
                                             Session["VinculacionDet"] = vinculacionDet;
                                             RedireccionDesdeCRUD("Default.aspx?IdMenu=PPVI&IdControl=PP/VinculacionDetFltUC", null, "S");
                                         }
