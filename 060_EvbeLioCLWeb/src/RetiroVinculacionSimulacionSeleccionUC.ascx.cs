@@ -252,7 +252,6 @@ namespace EvbeLio.CL.Web
                 else
                 {
                     txtCodigo.Text = string.Empty;
-                    txtDescripcion.Text = string.Empty;
                 }
 
             }
