@@ -291,7 +291,6 @@ namespace EvbeLio.CL.Web
                 {
                     // Whitespace-only input is cleared without a lookup or a message.
                     txtCodigo.Text = string.Empty;
-                    txtDescripcion.Text = string.Empty;
                 }
             }
             catch (ApplicationException Ex)
