@@ -26,7 +26,6 @@ namespace EvbeLio.Rpt.CL
         private bool bCterEspeciales;
         private bool bArchivoBase;
         private readonly UtilRptBD Util;
-        private int codConfigConsecutivo = 6384;
 
         #endregion Fields
 
@@ -127,7 +126,6 @@ namespace EvbeLio.Rpt.CL
                     // tipoNomina 2 reads its starting consecutive from setting 9103; every other
                     // payroll type reads setting 6384.
                     var codConfigConseNumLiq = (tipoNomina == "2" ? 9103 : 6384);
-                    codConfigConsecutivo = codConfigConseNumLiq;
                     // The alias settings are pasted into an IN list. An empty or malformed setting
                     // makes the SQL fail, and the code stays empty. The value read is CODSALIDA,
                     // the alias output. ObtenerIncapacidades maps CodAusenciaSubTipo through the
@@ -1822,7 +1820,7 @@ namespace EvbeLio.Rpt.CL
                     // Stores the last number handed out, so the next run continues after it. It
                     // writes the setting the starting number was read from. This runs only when both passes
                     // over the query finished without an exception.
-                    ActualizarConfiguracion(consecutivo);
+                    ActualizarConfiguracion(consecutivo, codConfigConseNumLiq);
 
                     bdPeticion.CambiarEstado(CodPeticion, enumPeticionEstado.Proceso, "Termina Generacion de Archivo");
                     prcHerramientas.TerminarGeneracionArchivo();
@@ -2222,14 +2220,14 @@ namespace EvbeLio.Rpt.CL
         /// Writes the consecutive as text to the setting the starting number was read from (6384
         /// or 9103). Any error returns false instead of throwing.
         /// </summary>
-        private bool ActualizarConfiguracion(long consecutivo)
+        private bool ActualizarConfiguracion(long consecutivo, int codConfiguracion)
         {
             try
             {
                 using (IDbConnection cnBD = Motor.CrearConnection())
                 using (IDbCommand dbCommand = Motor.CrearCommand(cnBD))
                 {
-                    dbCommand.CommandText = @" Update Configuracion_TH Set Configuracion = '" + consecutivo.ToString() + @"' Where CodConfiguracion = " + codConfigConsecutivo.ToString() + @" ";
+                    dbCommand.CommandText = @" Update Configuracion_TH Set Configuracion = '" + consecutivo.ToString() + @"' Where CodConfiguracion = " + codConfiguracion.ToString() + @" ";
                     dbCommand.CommandTimeout = 1000;
                     Motor.EjecutarNoQuery(dbCommand);
                     return true;
