@@ -483,16 +483,7 @@ namespace EvbeLio.Rpt.CL
                                     // fund line above. Keeping the two filters identical stops an
                                     // amount from being both subtracted and written as its own
                                     // line.
-                                    if (RemoveRIDebitoOGasto.Exists(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA) && x.CODPROCEDENCIA != "13" && (x.CODCENTROCOSTO == configuracion6344 || x.CODCENTROCOSTO == configuracion6345) && Vinculacion.Any(y => y.PAR_CTA == configuracion6364 && y.CODCENTROCOSTO == x.CODCENTROCOSTO)))
-                                    {
-                                        List<DNomina> remover = RemoveRIDebitoOGasto.FindAll(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA) && x.CODPROCEDENCIA != "13" && (x.CODCENTROCOSTO == configuracion6344 || x.CODCENTROCOSTO == configuracion6345) && Vinculacion.Any(y => y.PAR_CTA == configuracion6364 && y.CODCENTROCOSTO == x.CODCENTROCOSTO));
-
-                                        foreach (var item in remover)
-                                        {
-                                            RemoveRIDebitoOGasto.Remove(item);
-                                        }
-
-                                    }
+                                    RemoveRIDebitoOGasto.RemoveAll(x => x.CLASECONCEPTO == "RI" && x.TIPO == "D" && !conceptosReajustesExcluir.Exists(y => y.CODCONCEPTO == x.PAR_CTA) && x.CODPROCEDENCIA != "13" && (x.CODCENTROCOSTO == configuracion6344 || x.CODCENTROCOSTO == configuracion6345) && Vinculacion.Any(y => y.PAR_CTA == configuracion6364 && y.CODCENTROCOSTO == x.CODCENTROCOSTO));
 
                                     // Both groupings are deferred, so they are re-evaluated on
                                     // every pass of the fund loops against the list as it stands
