@@ -120,16 +120,12 @@ namespace EvbeLio.EO.BD
 
 		public void Seleccionar(decimal CodAtributo)
 		{
-			try{
-				string Valores= " CodAtributo=" + CodAtributo.ToString();
-				Motor.Seguridad.Permiso("Atributo","S");
-				Motor.ValorParam(dcSel,"CodAtributo",CodAtributo);
-				// Loads into the "Atributo_TEO" table, which DataSource returns.
-				Motor.CargarDatos(dsAtributo,daDatos,"Atributo_TEO");
-				Motor.Auditoria.Pista("EO","Atributo","S",Valores);
-			}catch{
-				throw;
-			}
+			string Valores= " CodAtributo=" + CodAtributo.ToString();
+			Motor.Seguridad.Permiso("Atributo","S");
+			Motor.ValorParam(dcSel,"CodAtributo",CodAtributo);
+			// Loads into the "Atributo_TEO" table, which DataSource returns.
+			Motor.CargarDatos(dsAtributo,daDatos,"Atributo_TEO");
+			Motor.Auditoria.Pista("EO","Atributo","S",Valores);
 		}
 		public void Borrar(decimal CodAtributo)
 		{
