@@ -60,12 +60,6 @@ namespace EvbeLio.EO.BD
                 Consulta = Consulta.Where(m => m.FECHAFINAL <= Modelo.FECHAFINAL || Modelo.FECHAFINAL > m.FECHAFINAL);
             }
 
-            // The Where calls add up, so whenever an end date is given, only rows ending on or
-            // before it remain, whatever the other date checks allow.
-            if (Modelo.FECHAFINAL.HasValue == true)
-            {
-                Consulta = Consulta.Where(m => m.FECHAFINAL <= Modelo.FECHAFINAL);
-            }
             if (Modelo.FECHAINICIAL != DateTime.MinValue && Modelo.FECHAFINAL.HasValue == true)
             {
                 Consulta = Consulta.Where(m => m.FECHAFINAL <= Modelo.FECHAFINAL && m.FECHAINICIAL >= Modelo.FECHAINICIAL);
