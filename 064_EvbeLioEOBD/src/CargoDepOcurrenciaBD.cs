@@ -245,10 +245,13 @@ namespace EvbeLio.EO.BD
         public void Actualizar(decimal codOcurrencia, decimal codPlantaViabilizadaTipo, object codTurno, object codNivelDicta, object perfil, object codProyecto, object grado, object codFuncion, string esReserva, object codEmpleadoReserva, object fechaReserva)
         {
             // The permission is checked against the type currently stored and the type being
-            // written.
+            // written; when both give the same key it is checked once.
             decimal codPlantaViabilizadaTipoActual = ObtenerCodPlantaViabilizadaTipo(codOcurrencia);
-            Motor.Seguridad.Permiso(string.Format("{0}-{1}", Motor.Certificado.Entidad, codPlantaViabilizadaTipoActual), "U");
-            Motor.Seguridad.Permiso(string.Format("{0}-{1}", Motor.Certificado.Entidad,codPlantaViabilizadaTipo), "U");
+            string objetoActual = string.Format("{0}-{1}", Motor.Certificado.Entidad, codPlantaViabilizadaTipoActual);
+            string objetoNuevo = string.Format("{0}-{1}", Motor.Certificado.Entidad, codPlantaViabilizadaTipo);
+            Motor.Seguridad.Permiso(objetoActual, "U");
+            if (objetoNuevo != objetoActual)
+                Motor.Seguridad.Permiso(objetoNuevo, "U");
 
             dcUpd.Parameters.Clear();
             dcUpd.CommandText = "UPDATE CargoDepOcurrencia_TEO " +
