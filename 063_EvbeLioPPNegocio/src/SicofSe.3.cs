@@ -200,10 +200,8 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                string FechaActual = DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
-                // The date text is split on '/' and joined in reverse order, so day dd, month MM
-                // and year yyyy become "yyyyMMdd". The date is the server's local date.
-                string FechaActualSqlSever = FechaActual.Split('/')[2] + FechaActual.Split('/')[1] + FechaActual.Split('/')[0];
+                // The server's local date as "yyyyMMdd", in the invariant culture.
+                string FechaActualSqlSever = DateTime.Now.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
 
                 using (PPContext dbContext = new PPContext(_contexto.Motor))
                 {
