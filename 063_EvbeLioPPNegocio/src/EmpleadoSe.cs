@@ -228,10 +228,6 @@ namespace EvbeLio.PP.Negocio
                     {
                         sDireccion = sDireccion.Substring(0, 40);
                     }
-                    else
-                    {
-                        object oDireccion = sDireccion;
-                    }
                 }
 
                 object oNumViaPrincipal = ObtenerValor(sNumTipoViaPrincipal);
@@ -541,10 +537,6 @@ namespace EvbeLio.PP.Negocio
                     if (sDireccion.Length > 40)
                     {
                         sDireccion = sDireccion.Substring(0, 40);
-                    }
-                    else
-                    {
-                        object oDireccion = sDireccion;
                     }
                 }
 
