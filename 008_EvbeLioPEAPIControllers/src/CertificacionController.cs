@@ -16,7 +16,7 @@ namespace EvbeLio.PE.API.Controllers
     /// Renaming the class changes every route. Each action also requires a Bearer token.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class CertificacionController : ControllerBase
     {

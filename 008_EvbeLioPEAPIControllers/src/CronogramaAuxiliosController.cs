@@ -15,7 +15,7 @@ namespace EvbeLio.PE.API.Controllers
     /// api/CronogramaAuxilios/V1/&lt;action&gt;.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class CronogramaAuxiliosController : ControllerBase
     {

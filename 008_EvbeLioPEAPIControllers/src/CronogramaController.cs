@@ -16,7 +16,7 @@ namespace EvbeLio.PE.API.Controllers
     /// </summary>
     [Authorize(AuthenticationSchemes = "Bearer")]
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     public class CronogramaController : ControllerBase
     {
         private readonly ICronogramaService _cronogramaService;
@@ -29,7 +29,7 @@ namespace EvbeLio.PE.API.Controllers
         [HttpPost("V1/AsignarPagoPrestacion")]
         public async Task<ActionResult> AsignarPagoPrestacion([FromBody] AsignarPagoPrestacionRequest request)
         {
-            // With [ApdaldaReller], a body that fails binding is usually rejected before the
+            // With [ApiController], a body that fails binding is usually rejected before the
             // action runs. This check covers a null request that still gets through, giving the
             // same error shape as a service failure.
             if (request != null)

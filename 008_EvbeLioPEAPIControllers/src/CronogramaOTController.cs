@@ -22,7 +22,7 @@ namespace EvbeLio.PE.API.Controllers
     /// Controlador CronogramaOT
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class CronogramaOTController : ControllerBase
     {

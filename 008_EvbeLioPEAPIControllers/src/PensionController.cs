@@ -14,7 +14,7 @@ namespace EvbeLio.PE.API.Controllers
     /// api/Pension/V1/UltimaAfiliacion.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class PensionController : ControllerBase
     {

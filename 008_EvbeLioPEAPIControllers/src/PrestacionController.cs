@@ -15,7 +15,7 @@ namespace EvbeLio.PE.API.Controllers
     /// overrides this with AllowAnonymous.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class PrestacionController : ControllerBase
     {

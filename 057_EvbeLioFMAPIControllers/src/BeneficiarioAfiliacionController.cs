@@ -16,7 +16,7 @@ namespace EvbeLio.FM.API.Controllers
     /// because its input is read from the body.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class BeneficiarioAfiliacionController : ControllerBase
     {
@@ -119,7 +119,7 @@ namespace EvbeLio.FM.API.Controllers
         public async Task<ActionResult> AfiliacionBeneficiario([FromBody] BeneficiarioViewModel beneficiarioViewModel)
         {
             // Only null is rejected here; field-level checks are left to the service. With
-            // ApdaldaReller, a body that fails model binding is answered with 400 before this
+            // [ApiController], a body that fails model binding is answered with 400 before this
             // method runs.
             if (beneficiarioViewModel != null)
             {

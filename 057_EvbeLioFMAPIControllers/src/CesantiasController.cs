@@ -14,7 +14,7 @@ namespace EvbeLio.FM.API.Controllers
     /// response; the controller holds no state of its own.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class CesantiasController : ControllerBase
     {

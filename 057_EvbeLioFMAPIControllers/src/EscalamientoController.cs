@@ -21,7 +21,7 @@ namespace EvbeLio.FM.API.Controllers
     /// scheme, so calls without one are rejected before any action runs.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
 
     public class EscalamientoController : ControllerBase

@@ -11,7 +11,7 @@ namespace EvbeLio.FM.API.Controllers
     /// archivos (ConsultaArchivoPrc), que los llaman por HTTP.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class ProcesoGALBEDEXController : ControllerBase
     {

@@ -11,7 +11,7 @@ namespace EvbeLio.FM.API.Controllers
     /// </summary>
     /// <remarks>Este controlador está protegido y requiere autenticación con el esquema Bearer para acceder a sus endpoints.</remarks>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class ProcesoNovedadController : ControllerBase
     {

@@ -12,7 +12,7 @@ namespace EvbeLio.FM.API.Controllers
     /// </summary>
     [Authorize(AuthenticationSchemes = "Bearer")]
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     public class UtilController : ControllerBase
     {
         private readonly IUtilService _utilService;
@@ -43,7 +43,7 @@ namespace EvbeLio.FM.API.Controllers
         }
 
         /// <summary>
-        /// With [ApdaldaReller], the request is read from the body, and an invalid model gets an
+        /// With [ApiController], the request is read from the body, and an invalid model gets an
         /// automatic 400 before this method runs.
         /// </summary>
         [HttpPost("V1/ValidarAfiliacionEstadisticas")]

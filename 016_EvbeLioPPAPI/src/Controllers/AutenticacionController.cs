@@ -13,7 +13,7 @@ using System.Security.Claims;
 namespace EvbeLio.PP.API.Controllers
 {
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     public class AutenticacionController : ControllerBase
     {
         private readonly IConfiguration _configuration;

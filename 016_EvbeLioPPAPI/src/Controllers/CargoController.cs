@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace EvbeLio.PP.API.Controllers
 {
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class CargoController : ControllerBase
     {

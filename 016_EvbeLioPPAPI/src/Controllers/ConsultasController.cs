@@ -13,7 +13,7 @@ namespace EvbeLio.PP.API.Controllers
     /// scheme.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class ConsultasController : ControllerBase
     {

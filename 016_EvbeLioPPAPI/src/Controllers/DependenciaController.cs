@@ -20,7 +20,7 @@ using Mapster;
 namespace EvbeLio.PP.API.Controllers
 {
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = JwtBearerDefaults.AuthenticationScheme)]
     public class DependenciaController : ControllerBase
     {

@@ -12,7 +12,7 @@ namespace EvbeLio.PP.API.Controllers
     /// api/FondoEmpleado.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class FondoEmpleadoController : ControllerBase
     {

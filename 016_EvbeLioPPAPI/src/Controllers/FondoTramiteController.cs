@@ -11,7 +11,7 @@ namespace EvbeLio.PP.API.Controllers
     /// Every action requires a Bearer token, and routes resolve under api/FondoTramite.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class FondoTramiteController : ControllerBase
     {

@@ -15,7 +15,7 @@ namespace EvbeLio.PP.API.Controllers {
     /// api/InformacionBancaria.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class InformacionBancariaController : ControllerBase {
         private readonly IInformacionBancariaSe _service;

@@ -16,7 +16,7 @@ namespace EvbeLio.PP.API.Controllers {
     /// carrying the format message.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class IngresoDePersonalController : ControllerBase {
         private readonly IPlantaActivaSe _service;

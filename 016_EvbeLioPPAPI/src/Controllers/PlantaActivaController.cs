@@ -16,7 +16,7 @@ namespace EvbeLio.PP.API.Controllers {
     /// reach the service as sent.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class PlantaActivaController : ControllerBase {
         private readonly IPlantaActivaSe _service;

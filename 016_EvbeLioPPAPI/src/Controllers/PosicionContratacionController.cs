@@ -21,7 +21,7 @@ namespace EvbeLio.PP.API.Controllers
     /// Crea un nueva instancia de la clase <see cref="PosicionContratacionController"/>
     /// </remarks>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class PosicionContratacionController : ControllerBase
     {

@@ -14,7 +14,7 @@ namespace EvbeLio.PP.API.Controllers
   /// Every action requires a valid JWT bearer token.
   /// </summary>
   [Route("api/[controller]")]
-  [ApdaldaReller]
+  [ApiController]
   [Authorize(AuthenticationSchemes = JwtBearerDefaults.AuthenticationScheme)]
   public class PresupuestoController : ControllerBase
   {

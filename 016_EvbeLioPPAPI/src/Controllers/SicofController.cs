@@ -19,7 +19,7 @@ namespace EvbeLio.PP.API.Controllers
     /// repeated in each one.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class SicofController : ControllerBase
     {
@@ -42,7 +42,7 @@ namespace EvbeLio.PP.API.Controllers
             try
             {
                 // The route has no int constraint. A value that is not a number or is outside the
-                // int range fails binding, and ApdaldaReller answers 400 before this line runs.
+                // int range fails binding, and [ApiController] answers 400 before this line runs.
                 var response = await _service.FuncionariosActivos(Seccional);
 
                 // A successful reply is returned as is, with its data and count under data and

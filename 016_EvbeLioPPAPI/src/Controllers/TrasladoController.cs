@@ -8,7 +8,7 @@ using EvbeLio.PP.Interfaces;
 namespace EvbeLio.PP.API.Controllers
 {
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize(AuthenticationSchemes = "Bearer")]
     public class TrasladoController : ControllerBase
     {
@@ -62,7 +62,7 @@ namespace EvbeLio.PP.API.Controllers
 
         /// <summary>
         /// codEmpleado binds as decimal. A non-numeric segment fails model binding, and
-        /// [ApdaldaReller] answers 400 before this action runs.
+        /// [ApiController] answers 400 before this action runs.
         /// </summary>
         [HttpGet("V1/ObtenerInformacionPorCodEmpleado/{codEmpleado}")]
         public async Task<ActionResult> ObtenerInformacionPorCodEmpleado(decimal codEmpleado)

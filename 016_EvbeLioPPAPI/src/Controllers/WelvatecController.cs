@@ -9,7 +9,7 @@ namespace EvbeLio.PP.API.Controllers
 {
     [Authorize(AuthenticationSchemes = "Bearer")]
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     public class WelvatecController : ControllerBase
     {
         private readonly iWelvatec _service;

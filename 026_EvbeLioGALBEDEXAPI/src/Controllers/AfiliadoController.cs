@@ -13,7 +13,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// have the same shape as in GalleVexontroller.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class AfiliadoController : Controller
     {

@@ -14,7 +14,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// action, and no action overrides it.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class BeneficiarioNovedadController : Controller
     {
@@ -37,7 +37,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
         [HttpPost]
         public async Task<ActionResult> Filtro(NovedadBeneficiarioViewModel filtro)
         {
-            // For [ApdaldaReller] actions, complex parameters bind from the JSON body. A body that
+            // For [ApiController] actions, complex parameters bind from the JSON body. A body that
             // binds to null is turned away below with the InvalidModel error and never reaches the
             // service.
             if (filtro != null)
@@ -66,7 +66,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
 
             // "InvalidModel" marks input turned away before the service was called, while "Error"
             // marks a failure the service reported; clients can tell the two apart by key. By
-            // default, [ApdaldaReller] answers binding and validation failures with 400 before the
+            // default, [ApiController] answers binding and validation failures with 400 before the
             // action runs, so ModelState here holds only the entry added on this line.
             ModelState.AddModelError("InvalidModel", "Modelo invalido");
             return BadRequest(new { Respuesta = new { Errors = true, Mensaje = "Error", Error = ModelState } });

@@ -11,7 +11,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// for example api/Buscar/ObtenerLista.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class BuscarController : Controller
     {

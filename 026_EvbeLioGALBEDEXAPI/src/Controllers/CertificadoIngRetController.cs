@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 namespace EvbeLio.GALBEDEX.API.Controllers
 {
 	[Route("api/[controller]")]
-	[ApdaldaReller]
+	[ApiController]
 	[Authorize]
 	public class CertificadoIngRetController : ControllerBase
 	{

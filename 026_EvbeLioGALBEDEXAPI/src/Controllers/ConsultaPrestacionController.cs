@@ -19,7 +19,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// class-level [Authorize] covers all actions, and none of them opts out.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class ConsultaPrestacionController : Controller
     {
@@ -43,7 +43,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
         [HttpPost]
         public async Task<ActionResult> Filtro(ConsultaPrestacionFiltroRequest request)
         {
-            // With [ApdaldaReller], the body source is inferred for this complex parameter, and
+            // With [ApiController], the body source is inferred for this complex parameter, and
             // automatic model validation can answer 400 before the action runs. This check covers
             // a body that still binds to null.
             if (request != null)

@@ -11,7 +11,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// resolve as api/CronogramaAuxilios/{action}.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class CronogramaAuxiliosController : ControllerBase
     {

@@ -11,7 +11,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// action in CronogramaAuxiliosController. Every action requires an authenticated caller.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class CronogramaController : ControllerBase
     {
@@ -67,7 +67,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
 
         /// <summary>
         /// This is the only GET action. codEntidad has no attribute, but as a simple type under
-        /// [ApdaldaReller] it is also read from the query string.
+        /// [ApiController] it is also read from the query string.
         /// </summary>
         [Route("[action]")]
         [HttpGet]

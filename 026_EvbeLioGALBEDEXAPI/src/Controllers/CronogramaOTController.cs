@@ -11,7 +11,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// name}, so renaming a method changes its public URL.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class CronogramaOTController : ControllerBase
     {

@@ -12,7 +12,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers;
 /// Each one answers 200 with the service's Resultado when Estado is true. Otherwise it answers 400.
 /// </summary>
 [Route("api/[controller]")]
-[ApdaldaReller, Microsoft.AspNetCore.Authorization.Authorize]
+[ApiController, Microsoft.AspNetCore.Authorization.Authorize]
 public class EmbargoController : Controller
 {
     private readonly IEmbargoService _embargoService;

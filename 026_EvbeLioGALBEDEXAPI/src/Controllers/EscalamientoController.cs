@@ -11,7 +11,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// requires an authenticated caller for all of them.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class EscalamientoController : ControllerBase
     {

@@ -11,11 +11,11 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// <summary>
     /// Every action here uses the "[action]" route, so each one answers at api/Expediente/{method
     /// name}, and renaming a method changes its URL. [Authorize] on the class means every action
-    /// needs an authenticated caller. [ApdaldaReller] binds complex parameters from the JSON body
+    /// needs an authenticated caller. [ApiController] binds complex parameters from the JSON body
     /// and simple ones, such as decimal, from the query string.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class ExpedienteController : Controller
     {

@@ -15,7 +15,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// changes the JSON.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class GalleVexontroller : Controller
     {

@@ -15,7 +15,7 @@ using Microsoft.AspNetCore.Authorization;
 namespace EvbeLio.GALBEDEX.API.Controllers
 {
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [AllowAnonymous]
     public class LoginController : ControllerBase
     {

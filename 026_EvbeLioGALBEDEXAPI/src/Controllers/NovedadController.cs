@@ -14,7 +14,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// caller may use every action, because no role or policy is required.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize()]
     public class NovedadController : Controller
     {
@@ -27,7 +27,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
         [HttpPost]
         public async Task<ActionResult> Filtro(NovedadFiltro filtro)
         {
-            // [ApdaldaReller] binds this complex parameter from the body. This check covers a body
+            // [ApiController] binds this complex parameter from the body. This check covers a body
             // that binds to null.
             if (filtro != null)
             {

@@ -10,12 +10,12 @@ using System.Threading.Tasks;
 namespace EvbeLio.GALBEDEX.API.Controllers
 {
     /// <summary>
-    /// Every action needs an authenticated caller. [ApdaldaReller] binds the complex parameters
+    /// Every action needs an authenticated caller. [ApiController] binds the complex parameters
     /// below from the request body, and with [Route("[action]")] each endpoint is reached as POST
     /// api/PadreCotizanteNovedad/&lt;method name&gt;.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class PadreCotizanteNovedadController : Controller
     {

@@ -10,7 +10,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// name&gt;, so renaming a method changes its URL.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class ProcesoNovedadController : Controller
     {

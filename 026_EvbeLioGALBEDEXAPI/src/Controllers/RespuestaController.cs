@@ -12,7 +12,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// it returns 400 with the comma-joined errors under "Error".
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class RespuestaController : Controller
     {

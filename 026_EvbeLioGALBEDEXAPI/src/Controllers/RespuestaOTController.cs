@@ -14,7 +14,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// e.g. api/RespuestaOT/EditarRespuesta.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class RespuestaOTController : Controller
     {

@@ -13,7 +13,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     /// [Authorize] here means even the test e-mail needs an authenticated caller.
     /// </summary>
     [Route("api/[controller]")]
-    [ApdaldaReller]
+    [ApiController]
     [Authorize]
     public class UtilController : Controller
     {

@@ -117,7 +117,7 @@ namespace EvbeLio.Tests.PPAPI
             }
         }
 
-        // GenerarTokenUsuario reads its ConexionModel from a JSON body (the [ApdaldaReller] mark is [ApiController]): the
+        // GenerarTokenUsuario reads its ConexionModel from a JSON body ([ApiController]): the
         // configured keys reach the connection check (the missing database), wrong keys are refused before it.
         [Fact]
         public async Task GenerarTokenUsuario_lee_el_cuerpo_JSON_y_valida_las_claves()

@@ -9,7 +9,7 @@ using EvbeLio.PE.Proceso;
 namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 {
     [EnableCors(origins: "*", headers: "*", methods: "*")]
-    public class DocumentoSPController : ApdaldaReller
+    public class DocumentoSPController : ApiController
     {
         public HttpResponseMessage Get(decimal codigo, string ruta, string archivoNombre, string tipoDocumento = "P")
         {
