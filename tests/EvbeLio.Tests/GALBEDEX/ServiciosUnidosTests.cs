@@ -17,7 +17,7 @@ using Xunit;
 namespace EvbeLio.Tests.GALBEDEX
 {
     /// <summary>
-    /// Services joined in this session, each through its own first DB call: the certificate requests read the
+    /// Services joined to the API, each through its own first DB call: the certificate requests read the
     /// CIR_CODREP setting, the appointment search reads the entities before it opens each entity's database.
     /// </summary>
     public class ServiciosUnidosTests
