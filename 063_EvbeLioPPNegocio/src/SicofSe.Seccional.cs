@@ -138,7 +138,7 @@ namespace EvbeLio.PP.Negocio
         public VinculacionDetalle_TPP vinculaciondetalle { get; set; }
 
         // Columns of the Sicof model (modelopersonal) that SicofSe.cs filters and orders on, and
-        // the link code that SicofSe.2 compares.
+        // the link code that SicofSe.PersonalSe.cs compares.
         public decimal CodSitu { get; set; }
         public bool Estado { get; set; }
         public bool EsCargoLibreNombramiento { get; set; }

@@ -71,7 +71,7 @@ namespace EvbeLio.PP.Datos.Sicof
             modelBuilder.Entity<conceptoausentismo>().HasMany(x => x.afecta).WithOne();
             modelBuilder.Entity<dependencia>().ToTable("dependencia").HasKey(x => x.CODDEPE);
             modelBuilder.Entity<dependencia>().HasOne(x => x.dependenciasuperior).WithMany();
-            // La seccional con su director (SicofSe.6); PPContext no mapea DIRECTOR.
+            // La seccional con su director (SicofSe.Retirados.cs); PPContext no mapea DIRECTOR.
             modelBuilder.Entity<Sucursal_TPP>().ToTable("SUCURSAL_TPP").HasKey(x => x.CODSUCURSAL);
             modelBuilder.Entity<Sucursal_TPP>().Property(x => x.DIRECTOR);
         }
