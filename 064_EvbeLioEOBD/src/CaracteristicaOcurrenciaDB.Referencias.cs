@@ -60,7 +60,7 @@ namespace EvbeLio.EO.BD
         {
             using (BDContextoCaracteristicaOcurrencia Contexto = new BDContextoCaracteristicaOcurrencia(Motor))
             {
-                var consulta = Contexto.VinculacionDet_MPP.Where(vd => vd.REFNUMVINCULACION == (decimal?)Numvinculacion && vd.TIPOREG == 2);
+                var consulta = Contexto.VinculacionDet_MPP.Where(vd => vd.REFNUMVINCULACION == Numvinculacion && vd.TIPOREG == 2);
                 if (FechaIni != new DateTime())
                     consulta = consulta.Where(vd => vd.FECHAFIN == null || vd.FECHAFIN >= FechaIni);
                 if (FechaFin != new DateTime())
@@ -76,7 +76,7 @@ namespace EvbeLio.EO.BD
         {
             using (BDContextoCaracteristicaOcurrencia Contexto = new BDContextoCaracteristicaOcurrencia(Motor))
             {
-                return Contexto.VinculacionDet_MPP.Count(vd => vd.REFNUMVINCULACION == (decimal?)Numvinculacion && vd.TIPOREG == 2
+                return Contexto.VinculacionDet_MPP.Count(vd => vd.REFNUMVINCULACION == Numvinculacion && vd.TIPOREG == 2
                     && vd.FECHAINI <= RetiroFecha && (vd.FECHAFIN == null || vd.FECHAFIN >= RetiroFecha));
             }
         }
