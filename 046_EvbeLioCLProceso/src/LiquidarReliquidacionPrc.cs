@@ -58,8 +58,8 @@ namespace EvbeLio.CL.Proceso
                     // Process states written by this class: "P" in progress, "T" finished, "R"
                     // nothing to settle, "E" failed.
                     _procesoEstadoPrc.EstadoSet(configuracionProceso.CodProceso, "P", "Inicia ejecución del proceso de reliquidaciones. ", 0, false);
-                    int mesesAtras = Convert.ToInt32(Motor.LeerConfiguracion(6506, "12"));
-                    configuracionProceso.LimiteDiferencia = Convert.ToDecimal(Motor.LeerConfiguracion(106, "1"));
+                    int mesesAtras = Convert.ToInt32(Motor.LeerConfiguracion((int)MotorConfiguracion.RangoMesesRetroactivoDefaultAtrasMaximo, "12"));
+                    configuracionProceso.LimiteDiferencia = Convert.ToDecimal(Motor.LeerConfiguracion((int)MotorConfiguracion.LimiteDiferencia, "1"));
                     // FechaCorte must have a value here. It is only read once there are records to
                     // settle.
                     configuracionProceso.CargoMatriz = this._liquidacionBD.ObtenerCargoMatriz((DateTime)configuracionProceso.FechaCorte);

@@ -1,8 +1,7 @@
 namespace EvbeLio.CL.Proceso
 {
     /// <summary>
-    /// Codigos de configuracion (Motor.LeerConfiguracion) que lee LiquidarRetroactivoPrc; LiquidarReliquidacionPrc lee los mismos
-    /// con su numero (6506 meses hacia atras, 106 limite de diferencia).
+    /// Codigos de configuracion (Motor.LeerConfiguracion) que leen LiquidarRetroactivoPrc y LiquidarReliquidacionPrc.
     /// </summary>
     public enum MotorConfiguracion
     {
