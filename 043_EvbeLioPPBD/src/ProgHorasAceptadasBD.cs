@@ -133,8 +133,7 @@ namespace EvbeLio.PP.BD
             {
                 // The id is taken before the transaction starts, so a failed save does not give it
                 // back. Any id set by the caller is overwritten.
-                decimal nuevoId = Convert.ToDecimal(Motor.ValorSecuencia("ProgHorasAceptadas_TPP"));
-                modelo.CODPROGHORAACEPTADA = nuevoId;
+                modelo.CODPROGHORAACEPTADA = Convert.ToDecimal(Motor.ValorSecuencia("ProgHorasAceptadas_TPP"));
 
                 using (var transaccion = DBContexto.Database.BeginTransaction())
                 {

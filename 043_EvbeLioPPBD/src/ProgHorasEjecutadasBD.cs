@@ -18,8 +18,7 @@ namespace EvbeLio.PP.BD
         {
             using (BDContextoProgramacionHoras DBContexto = new BDContextoProgramacionHoras(Motor))
             {
-                decimal nuevoId = Convert.ToDecimal(Motor.ValorSecuencia("ProgHorasEjecutadas_TPP"));
-                modelo.CODPROGHORAEJECUTADA = nuevoId;
+                modelo.CODPROGHORAEJECUTADA = Convert.ToDecimal(Motor.ValorSecuencia("ProgHorasEjecutadas_TPP"));
                 if (string.IsNullOrEmpty(modelo.ESFINALIZADO)) modelo.ESFINALIZADO = "N";
 
                 using (var transaccion = DBContexto.Database.BeginTransaction())
