@@ -1,7 +1,7 @@
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de BonoActoBD, BonoRespuestaBD, PEPrestacionContexto.2.
+    /// Modelo que arman las consultas de BonoActoBD, BonoRespuestaBD, PEPrestacionContexto.BonoActos.
     /// </summary>
     public class BonoRecurso_MPE
     {

@@ -3,7 +3,7 @@ using System;
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de BonoRespuestaBD, PEPrestacionContexto.2.
+    /// Modelo que arman las consultas de BonoRespuestaBD, PEPrestacionContexto.BonoActos.
     /// </summary>
     public class BonoRespuesta_MPE
     {

@@ -1,7 +1,7 @@
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de BonoRespuestaBD, PEPrestacionContexto.2, TrasladoRespuestaBD.
+    /// Modelo que arman las consultas de BonoRespuestaBD, PEPrestacionContexto.BonoActos, TrasladoRespuestaBD.
     /// </summary>
     public class ResultBonosTraslados_MPE
     {

@@ -1,7 +1,7 @@
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoActoBD, TrasladoRespuestaBD.
+    /// Modelo que arman las consultas de PEPrestacionContexto.Humano, TrasladoActoBD, TrasladoRespuestaBD.
     /// </summary>
     public class TrasladoRecurso_MPE
     {

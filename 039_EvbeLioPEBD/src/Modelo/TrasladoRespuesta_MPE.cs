@@ -3,7 +3,7 @@ using System;
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoRespuestaBD.
+    /// Modelo que arman las consultas de PEPrestacionContexto.Humano, TrasladoRespuestaBD.
     /// </summary>
     public class TrasladoRespuesta_MPE
     {

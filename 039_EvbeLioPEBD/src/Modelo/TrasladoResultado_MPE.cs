@@ -1,7 +1,7 @@
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de PEPrestacionContexto.7, TrasladoRespuestaBD.
+    /// Modelo que arman las consultas de PEPrestacionContexto.Humano, TrasladoRespuestaBD.
     /// </summary>
     public class TrasladoResultado_MPE
     {
