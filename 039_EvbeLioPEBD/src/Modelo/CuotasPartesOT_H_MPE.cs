@@ -3,7 +3,7 @@ using System;
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de PEPrestacionContexto.Humano, PrestacionOTBD.7.
+    /// Modelo que arman las consultas de PEPrestacionContexto.Humano, PrestacionOTBD.CuotasPartesHistorico.
     /// </summary>
     public class CuotasPartesOT_H_MPE
     {
