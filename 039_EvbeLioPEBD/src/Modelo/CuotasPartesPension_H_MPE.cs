@@ -3,7 +3,7 @@ using System;
 namespace EvbeLio.PE.Modelo
 {
     /// <summary>
-    /// Modelo que arman las consultas de PEPrestacionContexto, PrestacionPensionBD, PrestacionPensionBD.2.
+    /// Modelo que arman las consultas de PEPrestacionContexto, PrestacionPensionBD, PrestacionPensionBD.CuotasPartes.
     /// </summary>
     public class CuotasPartesPension_H_MPE
     {
