@@ -19,7 +19,7 @@ namespace EvbeLio.PE.BD.Contexto
     {
         /// <summary>
         /// Notification sets for aid and pension acts. The bond counterpart, ActoNotifiBono_MPE, is
-        /// declared in PEbdPrestacionBono.cs.
+        /// declared in PEPrestacionContexto.BonoActos.cs.
         /// </summary>
         public DbSet<ActoNotifEstado_MPE> ActoNotifEstado_MPE { get; set; }
 

@@ -19,7 +19,7 @@ namespace EvbeLio.PE.BD.Contexto
     {
         /// <summary>
         /// A property name declared here must not reappear in any other part of this partial class,
-        /// or the class fails to compile. The remaining bond sets are in PEPrestacionBono.cs.
+        /// or the class fails to compile. The remaining bond sets are in PEPrestacionContexto.Bonos.cs.
         /// </summary>
         public DbSet<PrestacionTiempoBono_MPE> PrestacionTiempoBono_MPE { get; set; }
 
