@@ -84,8 +84,7 @@ namespace EvbeLio.PE.BD
         public ProcesoPrestacion_MPE SeleccionarProcesoPrestacionXCod(decimal codProcesoPrestacion)
         {
             // Returns null when no process step has the given code.
-            ProcesoPrestacion_MPE ProcesoPrestacion = _contexto.ProcesoPrestacion_MPE.FirstOrDefault(x => x.CODPROCESOPRESTACION == codProcesoPrestacion);
-            return ProcesoPrestacion;
+            return _contexto.ProcesoPrestacion_MPE.FirstOrDefault(x => x.CODPROCESOPRESTACION == codProcesoPrestacion);
         }
 
         #endregion
