@@ -13,8 +13,8 @@ namespace FendaNo.BD.PE
     /// (PEContexto, PensionadoContexto and the client's PEParticularContexto). PrestacionPensionBD.cs, .2, .4, .5 and .6 are
     /// of another version (PrestacionPension_PE with ProcesoPrestacion/ProcesoPasoPrestacion_MPE navigations,
     /// ObservacionPension_MPE, FondoPensional_MPE, ResponsablePrestacion_MPE, another PensionBeneficiario_L and
-    /// PensionRespuestaVM) and stay out of the build; each member here follows the logic of its namesake there. .3, .7 and
-    /// .8 build as they are.
+    /// PensionRespuestaVM) and stay out of the build; each member here follows the logic of its namesake there. .ReversoNomina, .Detalles and
+    /// .Seguimiento build as they are.
     /// </summary>
     public partial class PrestacionPensionBD : BaseBD
     {

@@ -113,7 +113,7 @@ namespace FendaNo.BD.PE
         public async Task<List<HistoriaFondoPrivado_M>> ConsultarHistoriaFondoPrivado(decimal codPrestacion, DateTime? fechaDesde = null)
         {
             // other version: a HistoriaFondoPrivado_M set (CODPRESTACION, FECHA) no kept context has; the kept history is
-            // PENSIONFONDOPRIVADO, read by ObtenerHistoriaFondo_PrivadoPorCodPrestacion (.5).
+            // PENSIONFONDOPRIVADO, read by ObtenerHistoriaFondo_PrivadoPorCodPrestacion (.Validaciones).
             return await ObtenerHistoriaFondo_PrivadoPorCodPrestacion(codPrestacion, fechaDesde);
             //var consulta = _contexto.HistoriaFondoPrivado_M.AsQueryable();
             //consulta = consulta.Where(x => x.CODPRESTACION == codPrestacion);

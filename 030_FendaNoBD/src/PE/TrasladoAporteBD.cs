@@ -122,7 +122,7 @@ namespace FendaNo.BD.PE
             // Each filter field goes to the procedure as a parameter. Their order here must match
             // the procedure's parameter order.
             // other version: the procedure's 13 filter fields and a TrasladosFiltroItem set no kept model/context has;
-            // the same work over the kept filter is ConsultarTrasladosReparto (.4).
+            // the same work over the kept filter is ConsultarTrasladosReparto (.Filtro).
             return await ConsultarTrasladosReparto(filtro);
             //return await _contexto.TrasladosFiltroItem.FromSql($"call QRY_TRASLADOS_REPARTO({filtro.ESTADOPRESTACION},{filtro.TIPODOCIDENTIDAD},{filtro.NUMDOCUMENTO},{filtro.CODEMPLEADO},{filtro.DESDERADICACION},{filtro.HASTARADICACION},{filtro.DESDENOVEDAD},{filtro.HASTANOVEDAD},{filtro.CODENTIDAD},{filtro.CODTIPOPROCESO},{filtro.CODPROCESOTRASLADO},{filtro.USUARIOPASO},{filtro.USUARIOASIGNADO})").ToListAsync();
         }
