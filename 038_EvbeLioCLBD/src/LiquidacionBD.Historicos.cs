@@ -581,7 +581,7 @@ namespace EvbeLio.CL.BD
             }
         }
 
-        // ParametrosLista: second copy left out; the kept copy is in LiquidacionBD.12.cs.
+        // ParametrosLista: second copy left out; the kept copy is in LiquidacionBD.DatosProceso.cs.
         #endregion
 
         #region SumaConceptoFecha
