@@ -666,34 +666,34 @@ private IDbCommand dcSel;
                     {
                         while (dr.Read())
                         {
-                            DateTime ValeSejh;
-                            DateTime ParametroDateudf = default(DateTime);
+                            DateTime FechaIniSituacion;
+                            DateTime FechaFinSituacion = default(DateTime);
 
-                            ValeSejh = dr.GetDateTime(0);
-                            Object Romansito = dr.GetValue(1);
-                            if (!(Romansito == DBNull.Value))
+                            FechaIniSituacion = dr.GetDateTime(0);
+                            Object ValorFechaFin = dr.GetValue(1);
+                            if (!(ValorFechaFin == DBNull.Value))
                             {
-                                ParametroDateudf = dr.GetDateTime(1);
-                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ValeSejh) && ((DateTime)FechaFin <= ParametroDateudf))
+                                FechaFinSituacion = dr.GetDateTime(1);
+                                if (FechaIni <= FechaIniSituacion && ((DateTime)FechaFin >= FechaIniSituacion) && ((DateTime)FechaFin <= FechaFinSituacion))
                                 {
                                     return true;
                                 }
-                                else if (FechaIni >= ValeSejh && FechaIni <= ParametroDateudf)
+                                else if (FechaIni >= FechaIniSituacion && FechaIni <= FechaFinSituacion)
                                 {
                                     return true;
                                 }
-                                else if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ParametroDateudf))
+                                else if (FechaIni <= FechaIniSituacion && ((DateTime)FechaFin >= FechaFinSituacion))
                                 {
                                     return true;
                                 }
                             }
                             else
                             {
-                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ValeSejh))
+                                if (FechaIni <= FechaIniSituacion && ((DateTime)FechaFin >= FechaIniSituacion))
                                 {
                                     return true;
                                 }
-                                else if (FechaIni >= ValeSejh)
+                                else if (FechaIni >= FechaIniSituacion)
                                 {
                                     return true;
                                 }
@@ -728,34 +728,34 @@ private IDbCommand dcSel;
                     {
                         if (dr.Read())
                         {
-                            DateTime ValeSejh;
-                            DateTime ParametroDateudf = default(DateTime);
+                            DateTime FechaIniSituacion;
+                            DateTime FechaFinSituacion = default(DateTime);
 
-                            ValeSejh = dr.GetDateTime(0);
-                            Object Romansito = dr.GetValue(1);
-                            if (!(Romansito == DBNull.Value))
+                            FechaIniSituacion = dr.GetDateTime(0);
+                            Object ValorFechaFin = dr.GetValue(1);
+                            if (!(ValorFechaFin == DBNull.Value))
                             {
-                                ParametroDateudf = dr.GetDateTime(1);
-                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ValeSejh) && ((DateTime)FechaFin <= ParametroDateudf))
+                                FechaFinSituacion = dr.GetDateTime(1);
+                                if (FechaIni <= FechaIniSituacion && ((DateTime)FechaFin >= FechaIniSituacion) && ((DateTime)FechaFin <= FechaFinSituacion))
                                 {
                                     return true;
                                 }
-                                else if (FechaIni >= ValeSejh && FechaIni <= ParametroDateudf)
+                                else if (FechaIni >= FechaIniSituacion && FechaIni <= FechaFinSituacion)
                                 {
                                     return true;
                                 }
-                                else if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ParametroDateudf))
+                                else if (FechaIni <= FechaIniSituacion && ((DateTime)FechaFin >= FechaFinSituacion))
                                 {
                                     return true;
                                 }
                             }
                             else
                             {
-                                if (FechaIni <= ValeSejh && ((DateTime)FechaFin >= ValeSejh))
+                                if (FechaIni <= FechaIniSituacion && ((DateTime)FechaFin >= FechaIniSituacion))
                                 {
                                     return true;
                                 }
-                                else if (FechaIni >= ValeSejh)
+                                else if (FechaIni >= FechaIniSituacion)
                                 {
                                     return true;
                                 }
@@ -962,34 +962,34 @@ private IDbCommand dcSel;
                     {
                         if (dr.Read())
                         {
-                            DateTime ValeSejh;
-                            DateTime ParametroDateudf = default(DateTime);
+                            DateTime FechaIniSituacion;
+                            DateTime FechaFinSituacion = default(DateTime);
 
-                            ValeSejh = dr.GetDateTime(0);
-                            Object Romansito = dr.GetValue(1);
-                            if (!(Romansito == DBNull.Value))
+                            FechaIniSituacion = dr.GetDateTime(0);
+                            Object ValorFechaFin = dr.GetValue(1);
+                            if (!(ValorFechaFin == DBNull.Value))
                             {
-                                ParametroDateudf = dr.GetDateTime(1);
-                                if (FechaIni <= ValeSejh && FechaFin >= ValeSejh && FechaFin <= ParametroDateudf)
+                                FechaFinSituacion = dr.GetDateTime(1);
+                                if (FechaIni <= FechaIniSituacion && FechaFin >= FechaIniSituacion && FechaFin <= FechaFinSituacion)
                                 {
                                     return true;
                                 }
-                                else if (FechaIni >= ValeSejh && FechaIni <= ParametroDateudf)
+                                else if (FechaIni >= FechaIniSituacion && FechaIni <= FechaFinSituacion)
                                 {
                                     return true;
                                 }
-                                else if (FechaIni <= ValeSejh && FechaFin >= ParametroDateudf)
+                                else if (FechaIni <= FechaIniSituacion && FechaFin >= FechaFinSituacion)
                                 {
                                     return true;
                                 }
                             }
                             else
                             {
-                                if (FechaIni <= ValeSejh && FechaFin >= ValeSejh)
+                                if (FechaIni <= FechaIniSituacion && FechaFin >= FechaIniSituacion)
                                 {
                                     return true;
                                 }
-                                else if (FechaIni >= ValeSejh)
+                                else if (FechaIni >= FechaIniSituacion)
                                 {
                                     return true;
                                 }
