@@ -90,8 +90,8 @@ namespace EvbeLio.CL.BD
             // arguments.
             Motor.ValorParam(dcSel, "CodFrecuencia", CodFrecuencia);
             Motor.CargarDatos(dsFrecuencia, daDatos, "Frecuencia_TCL");
-            string Desnues = Motor.Auditoria.SerializarJson(dsFrecuencia.Tables["Frecuencia_TCL"]);
-            Motor.Auditoria.Pista("CL", "FRECUENCIA", "I", Desnues);
+            string Despues = Motor.Auditoria.SerializarJson(dsFrecuencia.Tables["Frecuencia_TCL"]);
+            Motor.Auditoria.Pista("CL", "FRECUENCIA", "I", Despues);
         }
 
         public void Actualizar(decimal CodFrecuencia, string Frecuencia, decimal Dias, DateTime FechaIni, DateTime FechaFin, DateTime FechaCorte, decimal NumPeriodosMes, string EsCalendario)

@@ -217,9 +217,9 @@ namespace EvbeLio.CL.BD
                 // Stored rows get their last day from FechaIni+(NumeroDias-1), the same rule as
                 // above.
                 dcTmp.CommandText = "Select Count(*) from NovIncapacidad_TCL where NumVinculacion=" + NumVinculacion.ToString() + " and (FechaLiquidacion =" + Motor.Sql.Fecha(FechaLiq) + " or (FechaIni<=" + Motor.Sql.Fecha(FechaFin) + " and FechaIni+(NumeroDias-1) >= " + Motor.Sql.Fecha(FechaIni) + "))";
-                decimal daldaRel = decimal.Parse(Motor.LeerEscalar(dcTmp).ToString());
+                decimal Cantidad = decimal.Parse(Motor.LeerEscalar(dcTmp).ToString());
                 // Any count above zero, duplicates included, counts as an existing leave.
-                if (daldaRel == 0)
+                if (Cantidad == 0)
                     return false;
                 return true;
             }
@@ -241,8 +241,8 @@ namespace EvbeLio.CL.BD
             try
             {
                 dcTmp.CommandText = "Select Count(*) from NovIncapacidad_TCL where NumVinculacion=" + NumVinculacion.ToString() + " and Secuencia<>" + Motor.Sql.Numero(Secuencia) + " and (FechaLiquidacion =" + Motor.Sql.Fecha(FechaLiq) + " or (CodConcepto=" + Motor.Sql.Cadena(CodConcepto) + " and FechaIni =" + Motor.Sql.Fecha(FechaIni) + "))";
-                decimal daldaRel = decimal.Parse(Motor.LeerEscalar(dcTmp).ToString());
-                if (daldaRel == 0)
+                decimal Cantidad = decimal.Parse(Motor.LeerEscalar(dcTmp).ToString());
+                if (Cantidad == 0)
                     return false;
                 return true;
             }

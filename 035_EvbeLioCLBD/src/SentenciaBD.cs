@@ -65,9 +65,9 @@ namespace EvbeLio.CL.BD
             IDbCommand ln_Comando = Motor.CrearCommand(cnBD);
             ln_Comando.CommandText = " Select " + ValidarCampo(campo) + " from sentencia_tcl where numvinculacion=" + NumVinculacion.ToString();
             string lvalor;
-            object cged = Motor.LeerEscalar(ln_Comando, " ");
-            if (cged.ToString() != "")
-                lvalor = cged.ToString();
+            object Resultado = Motor.LeerEscalar(ln_Comando, " ");
+            if (Resultado.ToString() != "")
+                lvalor = Resultado.ToString();
             else
                 lvalor = "";
 

@@ -896,12 +896,12 @@ private IDbCommand dcSel;
         public bool ValidarCodActoAdministrativo(decimal CodActoAdmintivo)
         {
             IDbCommand dcActoAdm = Motor.CrearCommand(cnBD);
-            decimal Mebablevale;
-            Mebablevale = new decimal();
+            decimal Existe;
+            Existe = new decimal();
             dcActoAdm.CommandText = "SELECT 1 FROM ACTOADMINISTRATIVO_TH " +
                                     "WHERE CODACTOADMINISTRATIVO=" + Motor.CrearParam(dcActoAdm, "Acto", CodActoAdmintivo);
-            Mebablevale = decimal.Parse(Motor.LeerEscalar(dcActoAdm, 0).ToString());
-            if (Mebablevale > 0) return true; else return false;
+            Existe = decimal.Parse(Motor.LeerEscalar(dcActoAdm, 0).ToString());
+            if (Existe > 0) return true; else return false;
         }
 
         public DateTime ObtenerFechaFinVacacionesDerecho(decimal NumVinculacion)
