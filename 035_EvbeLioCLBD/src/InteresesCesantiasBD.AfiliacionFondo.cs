@@ -8,7 +8,7 @@ using EvbeLio.FM.Modelo;
 namespace EvbeLio.CL.BD
 {
     /// <summary>
-    /// Reads that the other pieces and InteresesCesantiasPrc call and no piece held.
+    /// Reads that the other pieces and InteresesCesantiasPrc call.
     /// </summary>
     public partial class InteresesCesantiasBD : BaseBD
     {

@@ -19,7 +19,7 @@ using ProcesoPasoIntCes_MFM = FendaNo.Modelo.FM.ProcesoPasoIntCes_MFM;
 namespace EvbeLio.CL.BD
 {
     /// <summary>
-    /// The reads and writes that InteresesCesantiasPrc calls and no piece held: assignees, their steps,
+    /// The reads and writes that InteresesCesantiasPrc calls: assignees, their steps,
     /// observations, documents and novelties, garnishments, severance payments and the temporary
     /// interest liquidation, all over BDContextoIntCesantias (liquidation values through Motor).
     /// </summary>

@@ -8,8 +8,8 @@ namespace EvbeLio.CL.BD
 {
     /// <summary>
     /// The reads and writes that the interest-on-severance processes of EvbeLio.FM.Proceso (AsignarIntCesantiasPrc,
-    /// LiquidarIntCesantiasPrc, LiquidarSaldoIntCesantiaPrc, RemoverIntCesantiasPrc) and CesantiasService call and no piece
-    /// held: the assignees of a period (the year of FECHA) by mark or entity, their schedule assignment and removal, the
+    /// LiquidarIntCesantiasPrc, LiquidarSaldoIntCesantiaPrc, RemoverIntCesantiasPrc) and CesantiasService call:
+    /// the assignees of a period (the year of FECHA) by mark or entity, their schedule assignment and removal, the
     /// deceased flag and the beneficiaries, all over BDContextoIntCesantias.
     /// </summary>
     public partial class InteresesCesantiasBD : BaseBD
