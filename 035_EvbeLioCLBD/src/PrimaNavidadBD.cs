@@ -30,8 +30,7 @@ namespace EvbeLio.CL.BD
                 Motor.ValorParam(command, "CodNomina", codNomina);
                 Motor.ValorParam(command, "NumVinculacion", numVinculacion);
                 Motor.ValorParam(command, "CodProceso", (int)EnumProceso.Provision_prima);
-                object valor = Motor.LeerEscalar(command, 0m);
-                return Convert.ToDecimal(valor);
+                return Convert.ToDecimal(Motor.LeerEscalar(command, 0m));
             }
         }
 
