@@ -219,9 +219,9 @@ namespace EvbeLio.VT.Proceso
             foreach (SolicitudTipoViatico tipo in tiposViatico)
                 Ejecutar(cn, "INSERT INTO SOLICITUDTIPOVIATICO_TVT (CODSOLICITUDVIATICO, CODTIPOVIATICO, CANTIDAD, VALOR, SOLOIDA, VALORADICIONAL, TOTAL)"
                     + " VALUES ({0}, {1}, {2}, {3}, {4}, {5}, {6})",
-                    "codSolicitudViatico", codSolicitudViatico, "codTipoViatico", tipo.CodTipoViatico, "cantidad", (object)tipo.Cantidad,
-                    "valor", (object)tipo.Valor, "soloIda", tipo.SoloIda.HasValue ? (tipo.SoloIda.Value ? "S" : "N") : null,
-                    "valorAdicional", (object)tipo.ValorAdicional, "total", (object)tipo.Total);
+                    "codSolicitudViatico", codSolicitudViatico, "codTipoViatico", tipo.CodTipoViatico, "cantidad", tipo.Cantidad,
+                    "valor", tipo.Valor, "soloIda", tipo.SoloIda.HasValue ? (tipo.SoloIda.Value ? "S" : "N") : null,
+                    "valorAdicional", tipo.ValorAdicional, "total", tipo.Total);
         }
 
         #endregion
