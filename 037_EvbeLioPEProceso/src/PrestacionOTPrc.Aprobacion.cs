@@ -301,7 +301,7 @@ namespace EvbeLio.PE.Proceso
                 // assigned.
                 var modeloSustituccion = ModeloSustitucion(solicitud.PensionSustitucion, solicitud.CodPrestacion, solicitud.EsPension, solicitud.CodTipoPrestacion, solicitud.CodEstadoPrestacion);
 
-                // Kept signature (PrestacionOTPrc.9): the filing number travels in the models and actualizarRadicado
+                // Kept signature (PrestacionOTPrc.SiguientePaso): the filing number travels in the models and actualizarRadicado
                 // writes it, the assigned user is the sustanciación one.
                 TransaccionSiguientePaso(
                     prestacionOTCes,
