@@ -25,7 +25,7 @@ namespace EvbeLio.PE.Proceso
 {
     public partial class LiquidacionPrestacionProcesoPrc : BasePrc
     {
-        // Los campos están en LiquidacionPrestacionProcesoPrc.cs; CalculoExitoso, ErrorCalculo y m_sErrMsg en LiquidacionPrestacionProcesoPrc.3.cs.
+        // Los campos están en LiquidacionPrestacionProcesoPrc.cs; CalculoExitoso, ErrorCalculo y m_sErrMsg en LiquidacionPrestacionProcesoPrc.CesantiasValores.cs.
 
         /// <summary>
         /// Inicia el calculo
