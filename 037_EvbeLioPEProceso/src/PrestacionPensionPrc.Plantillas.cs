@@ -59,7 +59,7 @@ namespace EvbeLio.PE.Proceso
                 // Values are chosen by parameter code: 1 gets the prestación id, 2 gets "0", and
                 // 3, 4 and 5 all get the substantiating user. Any other code gets an empty string.
                 // Adding a code to the report means adding a branch here.
-                var lstparametros = parametros.Select(a => new b<decimal, string, string>(a.Parametro.CODPARAMETRO, a.ParametroTipo.TIPODATO, a.Parametro.CODPARAMETRO == 1 ? codPrestacion.ToString() : a.Parametro.CODPARAMETRO == 2 ? "0" : a.Parametro.CODPARAMETRO == 3 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 4 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 5 ? pensionAsignacionDet.USUARIO : ""));
+                var lstparametros = parametros.Select(a => new { CodParametro = a.Parametro.CODPARAMETRO, TipoDato = a.ParametroTipo.TIPODATO, Valor = a.Parametro.CODPARAMETRO == 1 ? codPrestacion.ToString() : a.Parametro.CODPARAMETRO == 2 ? "0" : a.Parametro.CODPARAMETRO == 3 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 4 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 5 ? pensionAsignacionDet.USUARIO : "" });
 
                 // The declaration says utf-16 to match the StringWriter it is written to. It is
                 // rewritten after serialization.
@@ -130,7 +130,7 @@ namespace EvbeLio.PE.Proceso
                 if (pensionAsignacionDet == null) throw new ApplicationException("No fue posible cargar al usuario sustanciador");
 
                 List<ParametroReporte_M> parametros = repPrc.SeleccionarParametroConTipo(reporte.CODREPORTE);
-                var lstparametros = parametros.Select(a => new b<decimal, string, string>(a.Parametro.CODPARAMETRO, a.ParametroTipo.TIPODATO, a.Parametro.CODPARAMETRO == 1 ? codPrestacion.ToString() : a.Parametro.CODPARAMETRO == 2 ? "0" : a.Parametro.CODPARAMETRO == 3 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 4 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 5 ? pensionAsignacionDet.USUARIO : ""));
+                var lstparametros = parametros.Select(a => new { CodParametro = a.Parametro.CODPARAMETRO, TipoDato = a.ParametroTipo.TIPODATO, Valor = a.Parametro.CODPARAMETRO == 1 ? codPrestacion.ToString() : a.Parametro.CODPARAMETRO == 2 ? "0" : a.Parametro.CODPARAMETRO == 3 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 4 ? pensionAsignacionDet.USUARIO : a.Parametro.CODPARAMETRO == 5 ? pensionAsignacionDet.USUARIO : "" });
 
                 var xml = new XDocument(new XDeclaration("1.0", "utf-16", null), new XElement("PeticionReporte", new XElement("CodReporte", reporte.CODREPORTE), new XElement("Formato", "PDF"), new XElement("Params", from o in lstparametros.OrderBy(o => o.CodParametro) select new XElement("Param", new XElement("Cod", o.CodParametro), new XElement("Valor", o.Valor), new XElement("TipoDato", o.TipoDato)))));
 

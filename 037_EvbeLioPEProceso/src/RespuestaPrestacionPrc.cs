@@ -1049,10 +1049,10 @@ namespace EvbeLio.PE.Proceso
                         // and any other code gets an empty string. The query is lazy and is run
                         // twice, once for the XML and once for the file name. Both runs sort by
                         // CodParametro, so the two lists stay in the same order.
-                        IEnumerable<b<decimal, string, string>> beParametros = parametros.Select(a => new b<decimal, string, string>(a.Parametro.CODPARAMETRO, a.ParametroTipo.TIPODATO
-                            , a.Parametro.CODPARAMETRO == 1 ? prestacion.CODEMPLEADO.ToString()
+                        var beParametros = parametros.Select(a => new { CodParametro = a.Parametro.CODPARAMETRO, TipoDato = a.ParametroTipo.TIPODATO
+                            , Valor = a.Parametro.CODPARAMETRO == 1 ? prestacion.CODEMPLEADO.ToString()
                             : (a.Parametro.CODPARAMETRO == 2 ? prestacion.CODPRESTACIONECONOMICA.ToString()
-                            : (a.Parametro.CODPARAMETRO == 3 ? "Reviso" : ((a.Parametro.CODPARAMETRO == 4 ? "Elaboro" : (a.Parametro.CODPARAMETRO == 5 ? "Aprobo" : string.Empty)))))));
+                            : (a.Parametro.CODPARAMETRO == 3 ? "Reviso" : ((a.Parametro.CODPARAMETRO == 4 ? "Elaboro" : (a.Parametro.CODPARAMETRO == 5 ? "Aprobo" : string.Empty))))) });
 
                         //Armar cadena xml de envio
                         XDocument xmldoc = new XDocument(new XDeclaration("1.0", "utf-16", null),

@@ -1445,9 +1445,9 @@ namespace EvbeLio.PE.Proceso
                 // PREPEN_BENORDPAR. Unmapped relationships get 99 and sort last. OrderBy is
                 // stable, so ties keep their loaded order.
                 var listaOrdenadaPorParentescoConItem = lista.Select(x =>
-                    new aa<PensionBeneficiario, int>(x,
-                        Convert.ToInt32(ordenParentescoLista
-                            .FirstOrDefault(y => y.CODENTRADA == x.CODPARENTESCO.ToString("#0"))?.CODSALIDA ?? "99")))
+                    new { item = x,
+                        orden = Convert.ToInt32(ordenParentescoLista
+                            .FirstOrDefault(y => y.CODENTRADA == x.CODPARENTESCO.ToString("#0"))?.CODSALIDA ?? "99") })
                     .ToList();
                 var listaOrdenadaPorParentesco = listaOrdenadaPorParentescoConItem.OrderBy(x => x.orden).ToList()
                     .Select(x => x.item).ToList();
