@@ -426,13 +426,13 @@ namespace EvbeLio.PE.Proceso
                 // Dividing by 7m keeps two decimals: 1000 quoted days give 142.86 weeks. Service
                 // weeks, like service days, include DIASAUS. With 1000 quoted and 20 absent days:
                 // 1020 service days, 1000 total days, and 145.71 - 2.86 = 142.85 total weeks.
-                model.TiempoServicioSemanasSE = decimal.Round((decimal)((int)model.TiempoServicioDiasSE / 7m), 2);
-                model.TiempoAusenciaSemanasSE = decimal.Round((decimal)((int)model.TiempoAusenciaDiasSE / 7m), 2);
+                model.TiempoServicioSemanasSE = decimal.Round((int)model.TiempoServicioDiasSE / 7m, 2);
+                model.TiempoAusenciaSemanasSE = decimal.Round((int)model.TiempoAusenciaDiasSE / 7m, 2);
                 model.TiempoTotalDiasSE = model.TiempoServicioDiasSE - model.TiempoAusenciaDiasSE;
                 model.TiempoTotalSemanasSE = model.TiempoServicioSemanasSE - model.TiempoAusenciaSemanasSE;
 
                 //TIEMPO SERVICIO TOTAL
-                model.TiempoServicioTotalSemanas = decimal.Round((decimal)((int)(prestacionPen?.DIASCOTIZADOSTOTAL ?? prestacion?.DIASCOTIZADOSTOTAL ?? 0) / 7m), 2);
+                model.TiempoServicioTotalSemanas = decimal.Round((int)(prestacionPen?.DIASCOTIZADOSTOTAL ?? prestacion?.DIASCOTIZADOSTOTAL ?? 0) / 7m, 2);
                 model.TiempoServicioTotalDias = (prestacionPen?.DIASCOTIZADOSTOTAL ?? prestacion?.DIASCOTIZADOSTOTAL ?? 0);
 
                 // Procedure type 1 marks the claim as a ruling.
