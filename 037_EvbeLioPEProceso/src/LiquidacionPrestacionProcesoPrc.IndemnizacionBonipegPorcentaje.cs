@@ -281,7 +281,7 @@ namespace EvbeLio.PE.Proceso
 
             // Shares from different fractions that end in the same year are merged. Valor is not
             // carried over; only ValorConIPC and Dias are summed.
-            valorBonificacionesPrestacionales = valorBonificacionesPrestacionales.GroupBy(x => new JPeriodo<int>(x.Fecha.Year))
+            valorBonificacionesPrestacionales = valorBonificacionesPrestacionales.GroupBy(x => new { Periodo = x.Fecha.Year })
                 .Select(x => new ValorPeriodoFactor_M()
                 {
                     FechaIni = x.Min(y => y.FechaIni),
