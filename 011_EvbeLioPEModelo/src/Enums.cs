@@ -261,7 +261,7 @@ namespace EvbeLio.PE.Modelo
         AsignacionCronogramaPago = 22,
         SalidaCronogramaPago = 23,
         FinalizarPreviamente = 24,
-        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
+        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.Consultas): códigos que ningún archivo muestra, siguientes números libres.
         Desistida = 25,
         Expirada = 26,
         // Pasos del acto de pensión (PensionActoPrc): códigos que ningún archivo muestra, siguientes números libres.
@@ -488,7 +488,7 @@ namespace EvbeLio.PE.Modelo
         DevueltaSustanciacion = 111,
         DevueltaLiquidacion = 112,
         DevueltaCorreccion = 113,
-        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
+        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.Consultas): códigos que ningún archivo muestra, siguientes números libres.
         ActivadaConsignaSancionOT = 114,
         AjustePagoOT = 115,
         AjusteReintegroOT = 116,
@@ -979,7 +979,7 @@ namespace EvbeLio.PE.Modelo
         GestionPago = 11,
         PagoReportado = 12,
         Finalizada = 99,
-        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.13): códigos que ningún archivo muestra, siguientes números libres.
+        // Pasos/estados del flujo OT de carta de pensión y nómina (PrestacionOTPrc.Consultas): códigos que ningún archivo muestra, siguientes números libres.
         ActivacionNominaOT = 13,
         CobrarCartaOT = 14,
         ExpedirCartaPensionOT = 15,
@@ -1217,7 +1217,7 @@ namespace EvbeLio.PE.Modelo
         CesantiasPagoDirectoTrabajador = 41,
         CesantiasParcialesLeyMIF = 42,
         CesantiasParcialesMejorasVivienda = 43,
-        // tipo de PrestacionOTPrc.13: código supuesto (siguiente libre)
+        // tipo de PrestacionOTPrc.Consultas: código supuesto (siguiente libre)
         Sustitucion = 44,
         // benefit types of the 010 payment processes (PagoPrestacionPrc, PagoPrestacionArchivoPrc, ConsultarPagoPrestacionPrc):
         // codes guessed (next free); AuxiliarFunerario is PagoPrestacionPrc's name for AuxilioFunerario

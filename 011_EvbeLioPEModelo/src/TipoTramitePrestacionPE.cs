@@ -1,6 +1,6 @@
 namespace EvbeLio.PE.Modelo
 {
-    /// <summary>Tipos de trámite OT que PrestacionOTPrc distingue; el trámite 1 es el de fallo (PrestacionOTPrc.18: EsFallo = CODTIPOTRAMITE == 1).</summary>
+    /// <summary>Tipos de trámite OT que PrestacionOTPrc distingue; el trámite 1 es el de fallo (PrestacionOTPrc.TiemposServicio: EsFallo = CODTIPOTRAMITE == 1).</summary>
     public enum TipoTramitePrestacionPE
     {
         Tutela = 1

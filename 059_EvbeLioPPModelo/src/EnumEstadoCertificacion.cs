@@ -7,7 +7,7 @@ namespace EvbeLio.PP.Modelo
     public enum EnumEstadoCertificacion
     {
         Deshabilitada = 3,
-        // CANCELADA e INACTIVADA (037 PrestacionPensionPrc.10): ningún archivo las muestra, siguientes números libres.
+        // CANCELADA e INACTIVADA (037 PrestacionPensionPrc.Reverso): ningún archivo las muestra, siguientes números libres.
         CANCELADA = 4,
         INACTIVADA = 5
     }
