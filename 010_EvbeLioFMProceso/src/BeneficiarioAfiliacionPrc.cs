@@ -348,9 +348,9 @@ namespace EvbeLio.FM.Proceso
                 try
                 {
                     // Verificar contra la Registraduria
-                    using (RegistraduriaElraLiarc registraduriaElraLiarc = new RegistraduriaElraLiarc(this.Motor))
+                    using (RegistraduriaServicioPrc registraduriaServicioPrc = new RegistraduriaServicioPrc(this.Motor))
                     {
-                        registraduriaElraLiarc.ConsultaRegistraduriaIndividual(beneficiarioViewModel.NUMERODOCUMENTO, false, true);
+                        registraduriaServicioPrc.ConsultaRegistraduriaIndividual(beneficiarioViewModel.NUMERODOCUMENTO, false, true);
                     }
                 }
                 catch (HttpRequestException ex)

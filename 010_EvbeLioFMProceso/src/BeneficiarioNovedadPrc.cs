@@ -295,7 +295,7 @@ namespace EvbeLio.FM.Proceso
             {
                 try
                 {
-                    using (RegistraduriaElraLiarc registraduriaServicePrc = new RegistraduriaElraLiarc(this.Motor))
+                    using (RegistraduriaServicioPrc registraduriaServicePrc = new RegistraduriaServicioPrc(this.Motor))
                     {
                         registraduriaServicePrc.ConsultaRegistraduriaIndividual(novedadViewModel.NUEVONUMERODOCUMENTO, false, true);
                     }

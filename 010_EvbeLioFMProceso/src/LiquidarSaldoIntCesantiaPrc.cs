@@ -139,7 +139,7 @@ namespace EvbeLio.FM.Proceso
                             AsignadoIntCesantias_MFM candidato = lCanditos.FirstOrDefault();
                             if (_actualizarFallecido)
                             {
-                                RegistraduriaElraLiarc registServicio = new RegistraduriaElraLiarc(motorBDEntidad);
+                                RegistraduriaServicioPrc registServicio = new RegistraduriaServicioPrc(motorBDEntidad);
                                 // If the registry has no record, FECHADEFUNCION becomes null, and
                                 // that null is written by the update below.
                                 Registraduria_MH registroPensionado = registServicio.SeleccionarRegistroPensionado(candidato.NUMERODOCUMENTO);
@@ -367,7 +367,7 @@ namespace EvbeLio.FM.Proceso
             if (asignado.FALLECIDO == "S" && asignado.PROCESARFALLECIDO == "S")
             {
 
-                RegistraduriaElraLiarc registServicio = new RegistraduriaElraLiarc(motorGALBEDEX);
+                RegistraduriaServicioPrc registServicio = new RegistraduriaServicioPrc(motorGALBEDEX);
                 Registraduria_MH registroPensionado = registServicio.SeleccionarRegistroPensionado(candidato.NUMERODOCUMENTO);
                 candidato.FECHADEFUNCION = registroPensionado?.FECHADEFUNCION;
                 interesBD.ActualizarAsignadoFallecidoGalbedex(candidato);

@@ -35,14 +35,14 @@ namespace EvbeLio.PP.Proceso
             if (miercolesTarde == diaSemana && horaTarde == hora)
             {
                 // Opción 1: Pensionados
-                using (RegistraduriaElraLiarc registraduriaElraLiarc = new RegistraduriaElraLiarc(motorPensionado))
+                using (RegistraduriaServicioPrc registraduriaServicioPrc = new RegistraduriaServicioPrc(motorPensionado))
                 {
                     try
                     {
                         // If the query fails, the list stays empty and step two receives an empty
                         // list.
-                        registraduriaLista = registraduriaElraLiarc.ConsultaRegistraduriaMasiva();
-                        registraduriaElraLiarc.InsertarRegistrosRegistraduria(registraduriaLista);
+                        registraduriaLista = registraduriaServicioPrc.ConsultaRegistraduriaMasiva();
+                        registraduriaServicioPrc.InsertarRegistrosRegistraduria(registraduriaLista);
                     }
                     catch (Exception ex)
                     {
@@ -52,11 +52,11 @@ namespace EvbeLio.PP.Proceso
                 }
 
                 // Opción 2: Secretaria
-                using (RegistraduriaElraLiarc registraduriaElraLiarc = new RegistraduriaElraLiarc(_motor))
+                using (RegistraduriaServicioPrc registraduriaServicioPrc = new RegistraduriaServicioPrc(_motor))
                 {
                     try
                     {
-                        registraduriaElraLiarc.InsertarRegistrosRegistraduria(registraduriaLista);
+                        registraduriaServicioPrc.InsertarRegistrosRegistraduria(registraduriaLista);
                     }
                     catch (Exception ex)
                     {

@@ -266,9 +266,9 @@ namespace EvbeLio.PP.Proceso
                         if (registraduriaActivoM)
                         {
 
-                            using (var registraduriaElraLiarc = new RegistraduriaElraLiarc(Motor))
+                            using (var registraduriaServicioPrc = new RegistraduriaServicioPrc(Motor))
                             {
-                                var resultadoRegistraduria = registraduriaElraLiarc.ConsultaRegistraduriaIndividual(numeroDocumento.ToString(), true);
+                                var resultadoRegistraduria = registraduriaServicioPrc.ConsultaRegistraduriaIndividual(numeroDocumento.ToString(), true);
                             }
                         }
                     }

@@ -297,7 +297,7 @@ namespace EvbeLio.CL.Proceso
 
         public (bool fallecido, DateTime? feFechaDefuncion) EsAsignadoFallecido(Motor motor, String numeroDocumento, decimal numVinculacion, bool consultarEnLinea = false)
         {
-            using (var regProc = new RegistraduriaElraLiarc(motor))
+            using (var regProc = new RegistraduriaServicioPrc(motor))
             using (var proc = new InteresesCesantiasPrc(motor))
             {
                 var fallecido = false;

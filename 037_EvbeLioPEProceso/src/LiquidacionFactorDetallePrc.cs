@@ -59,7 +59,7 @@ namespace EvbeLio.PE.Proceso
         private DateTime _fechaIniLiq;
         private DateTime _fechaFinLiq;
         private SolicitarPrestacionDs.PrestacionEconomica_TPEDataTable _dtPrestacionEconomica;
-        private TiempoElraLiarc _prcTiempoServicio;
+        private TiempoServicioPrc _prcTiempoServicio;
         public DataView Detalle { get; set; }
         private Hashtable _simbolos;
         private Hashtable _funciones;
@@ -252,7 +252,7 @@ namespace EvbeLio.PE.Proceso
                     _prestacionEconomicaPrc.LimpiarValores(_codPrestacionEconomica);
                 }
 
-                _prcTiempoServicio = new TiempoElraLiarc(Motor);
+                _prcTiempoServicio = new TiempoServicioPrc(Motor);
                 _prcTiempoServicio.Seleccionar(_codPrestacionEconomica);
 
                 Calcular();

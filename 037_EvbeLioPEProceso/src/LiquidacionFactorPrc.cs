@@ -111,7 +111,7 @@ namespace EvbeLio.PE.Proceso
                 }
                 else
                 {
-                    using (TiempoElraLiarc prcTiempoServicio = new TiempoElraLiarc(motor))
+                    using (TiempoServicioPrc prcTiempoServicio = new TiempoServicioPrc(motor))
                     {
                         prcTiempoServicio.Seleccionar(codPrestacionEconomica);
                         bdLiquidacionFactorDetalle.CargarLiquidacionBase(prcSolicitarPrestacion.CodEmpleado, prcTiempoServicio.FechaIni, prcTiempoServicio.FechaFin);
@@ -181,7 +181,7 @@ namespace EvbeLio.PE.Proceso
         /// </summary>
         public void ObtenerFechasLiquidacion2(decimal codPrestacionEconomica, ref DateTime fechaIni, ref DateTime fechaFin)
         {
-            using (TiempoElraLiarc prcTiempoServicio = new TiempoElraLiarc(motor))
+            using (TiempoServicioPrc prcTiempoServicio = new TiempoServicioPrc(motor))
             {
                 prcTiempoServicio.Seleccionar(codPrestacionEconomica);
                 if (!prcTiempoServicio.Existe) throw new ApplicationException("No fue posible cargar la información de tiempos para definir las fechas.");

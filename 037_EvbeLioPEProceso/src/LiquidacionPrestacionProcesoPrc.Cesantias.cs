@@ -288,11 +288,11 @@ namespace EvbeLio.PE.Proceso
                     // Cargamos la lista de novedades periódicas
                     CargarNovPeriodicaListaCesantias();
 
-                    using (TiempoElraLiarc tiempoElraLiarc = new TiempoElraLiarc(Motor))
+                    using (TiempoServicioPrc tiempoServicioPrc = new TiempoServicioPrc(Motor))
                     {
                         // Service time defaults to 0 when no record exists for the reference.
-                        tiempoElraLiarc.Seleccionar(_codPrestacionRef.Value);
-                        _tiempoServicioCes = tiempoElraLiarc.Existe ? tiempoElraLiarc.TiempoServicio : 0;
+                        tiempoServicioPrc.Seleccionar(_codPrestacionRef.Value);
+                        _tiempoServicioCes = tiempoServicioPrc.Existe ? tiempoServicioPrc.TiempoServicio : 0;
                     }
 
                     // Set only after every load succeeds. The early returns above leave it as it

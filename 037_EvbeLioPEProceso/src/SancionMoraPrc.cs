@@ -1536,7 +1536,7 @@ namespace EvbeLio.PE.Proceso
         {
             try
             {
-                using (RegistraduriaElraLiarc registraduriaElraLiarc = new RegistraduriaElraLiarc(Motor))
+                using (RegistraduriaServicioPrc registraduriaServicioPrc = new RegistraduriaServicioPrc(Motor))
                 {
                     bool docenteFallecido = false;
                     decimal[] arrayCodFallecidos = Motor.LeerConfiguracion2("RNEC_COD_FALLECIDO", "21").Split(',').Select(s => decimal.Parse(s)).ToArray();
@@ -1544,7 +1544,7 @@ namespace EvbeLio.PE.Proceso
 
                     if (!validarConWebService)
                     {
-                        var registro = registraduriaElraLiarc.SeleccionarRegistroPensionado(numDocumento);
+                        var registro = registraduriaServicioPrc.SeleccionarRegistroPensionado(numDocumento);
                         if (registro != null)
                         {
                             docenteFallecido = (registro.FECHADEFUNCION != null || arrayCodFallecidos.Contains(Convert.ToDecimal(registro.ESTADOCEDULA)));
@@ -1566,7 +1566,7 @@ namespace EvbeLio.PE.Proceso
                         };
                     }
 
-                    var datosEmpleado = registraduriaElraLiarc.ConsultaRegistraduriaIndividual(numDocumento, false, false);
+                    var datosEmpleado = registraduriaServicioPrc.ConsultaRegistraduriaIndividual(numDocumento, false, false);
 
                     if (datosEmpleado != null)
                     {

@@ -343,14 +343,14 @@ namespace EvbeLio.PP.Web
                 // message, and the employee is still deleted.
                 try
                 {
-                    using (RegistraduriaElraLiarc RegistraduriaElraLiarc = new RegistraduriaElraLiarc(Motor))
+                    using (RegistraduriaServicioPrc RegistraduriaServicioPrc = new RegistraduriaServicioPrc(Motor))
                     {
 
-                        var respuesta = RegistraduriaElraLiarc.BuscarDocumentoRegistraduriaParaDescargar(decimal.Parse(CodEmpleado));
+                        var respuesta = RegistraduriaServicioPrc.BuscarDocumentoRegistraduriaParaDescargar(decimal.Parse(CodEmpleado));
                         // A document is deleted only when the lookup finds one.
                         if (respuesta != null)
                         {
-                            RegistraduriaElraLiarc.EliminarDocumento(decimal.Parse(CodEmpleado));
+                            RegistraduriaServicioPrc.EliminarDocumento(decimal.Parse(CodEmpleado));
                         }
                     }
                 }

@@ -351,7 +351,7 @@ namespace EvbeLio.PP.Web
                 bool slRegistraduria = (Motor.LeerConfiguracion2("SERVICIO_RNEC", "N") == "S");
                 if (slRegistraduria && !String.IsNullOrWhiteSpace(txtCodEmpleado.Text))
                 {
-                    using (RegistraduriaElraLiarc prRegistraduriaServicio = new RegistraduriaElraLiarc(this.Motor))
+                    using (RegistraduriaServicioPrc prRegistraduriaServicio = new RegistraduriaServicioPrc(this.Motor))
                     {
                         EvbeLio.PP.Modelo.DocumentoRegistraduria_MH modeloDocumento = prRegistraduriaServicio.BuscarDocumentoRegistraduriaParaDescargar(decimal.Parse(txtCodEmpleado.Text));
                         //Si existe archivo en base de datos se obliga a tenerlo, de lo contrario no y se oculta
@@ -737,7 +737,7 @@ namespace EvbeLio.PP.Web
                     {
                         if (!chkRegistraduria.Checked)
                         {
-                            using (RegistraduriaElraLiarc prRegistraduriaServicio = new RegistraduriaElraLiarc(this.Motor))
+                            using (RegistraduriaServicioPrc prRegistraduriaServicio = new RegistraduriaServicioPrc(this.Motor))
                             {
                                 RespuestaRegistraduria_M modeloRegistraduria = prRegistraduriaServicio.ConsultaRegistraduriaIndividual(txtCodEmpleado.Text, false, false);
                                 if (!String.IsNullOrWhiteSpace(txtFechaExpedicionDocumento.Text))
@@ -1783,7 +1783,7 @@ namespace EvbeLio.PP.Web
                     if (ddlCodTipoDocumento.SelectedValue == "1" && txtNumDocumento.Text != "")
                     {
                         if (txtNumDocumento.Text == "" || !Validar.EsNumero(txtNumDocumento.Text)) sMensajeError = "El numero de documento no es válido";
-                        using (EVROLIN.HG.Proceso.RegistraduriaElraLiarc prRegistraduriaServicio = new RegistraduriaElraLiarc(Motor))
+                        using (EVROLIN.HG.Proceso.RegistraduriaServicioPrc prRegistraduriaServicio = new RegistraduriaServicioPrc(Motor))
                         {
                             try
                             {
@@ -1841,7 +1841,7 @@ namespace EvbeLio.PP.Web
                     if (ddlCodTipoDocumento.SelectedValue == "1" && txtCodEmpleado.Text != "")
                     {
                         if (txtCodEmpleado.Text == "" || !Validar.EsNumero(txtCodEmpleado.Text)) sMensajeError = "El numero de documento no es válido";
-                        using (EVROLIN.HG.Proceso.RegistraduriaElraLiarc prRegistraduriaServicio = new RegistraduriaElraLiarc(Motor))
+                        using (EVROLIN.HG.Proceso.RegistraduriaServicioPrc prRegistraduriaServicio = new RegistraduriaServicioPrc(Motor))
                         {
                             try
                             {
@@ -2006,7 +2006,7 @@ namespace EvbeLio.PP.Web
         /// </summary>
         protected void btnDescargar_Click(object sender, EventArgs e)
         {
-            using (EVROLIN.HG.Proceso.RegistraduriaElraLiarc prRegistraduriaServicio = new RegistraduriaElraLiarc(Motor))
+            using (EVROLIN.HG.Proceso.RegistraduriaServicioPrc prRegistraduriaServicio = new RegistraduriaServicioPrc(Motor))
             {
                 if (String.IsNullOrWhiteSpace(txtCodEmpleado.Text))
                     return;
@@ -2119,7 +2119,7 @@ namespace EvbeLio.PP.Web
                             inFileRegistraduria.PostedFile.InputStream.CopyTo(memoryStream);
                             fileData = memoryStream.ToArray();
                         }
-                        using (EVROLIN.HG.Proceso.RegistraduriaElraLiarc prRegistraduriaServicio = new RegistraduriaElraLiarc(Motor))
+                        using (EVROLIN.HG.Proceso.RegistraduriaServicioPrc prRegistraduriaServicio = new RegistraduriaServicioPrc(Motor))
                         {
                             prRegistraduriaServicio.InsertarYActualizarArchivoEmpleado(Decimal.Parse(txtCodEmpleado.Text), sFileName, fileData, sExtensionArchivo, Motor.Certificado.Usuario, fileData.Length);
                         }

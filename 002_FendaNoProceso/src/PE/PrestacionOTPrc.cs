@@ -251,7 +251,7 @@ namespace FendaNo.Proceso.PE
             {
               // The flags are mutually exclusive, so at most one loader runs. The flags are copied
               // onto the result only when a loader returned a model.
-              if (modelo.EsPension) modelo.TiempoServicio = await ObtenerModeloTiemposDeElraLiaEN(codPrestacion);
+              if (modelo.EsPension) modelo.TiempoServicio = await ObtenerModeloTiemposDeServicioPEN(codPrestacion);
               if (modelo.EsAuxilio) modelo.TiempoServicio = await ObtenerModeloTiemposDeServicioAUX(codPrestacion);
               if (modelo.EsCesantia) modelo.TiempoServicio = await ObtenerModeloTiemposDeServicioCES(codPrestacion);
 
@@ -474,7 +474,7 @@ namespace FendaNo.Proceso.PE
         /// and each falls back to 0. CODPRESTACIONREF must have a value, or the cast throws
         /// InvalidOperationException.
         /// </summary>
-        private async Task<TiemposDeServicioViewModel> ObtenerModeloTiemposDeElraLiaEN(decimal codPrestacion)
+        private async Task<TiemposDeServicioViewModel> ObtenerModeloTiemposDeServicioPEN(decimal codPrestacion)
         {
             var prestacionPensionPrc = new PrestacionPensionPrc(Motor);
             TiemposDeServicioViewModel modelo = new();

@@ -1271,7 +1271,7 @@ namespace FendaNo.Proceso.PE
         {
             try
             {
-                RegistraduriaElraLiarc registraduriaElraLiarc = new RegistraduriaElraLiarc(Motor);
+                RegistraduriaServicioPrc registraduriaServicioPrc = new RegistraduriaServicioPrc(Motor);
                 bool esFallecido = false;
                 decimal[] estadosFallecidos = Motor.LeerConfiguracion2("RNEC_COD_FALLECIDO", "21").Split(',').Select(decimal.Parse).ToArray();
 
@@ -1290,7 +1290,7 @@ namespace FendaNo.Proceso.PE
                     };
                 }
 
-                var respuestaRegistraduria = await registraduriaElraLiarc.ConsultaRegistraduriaIndividual(numDocumento, false, true);
+                var respuestaRegistraduria = await registraduriaServicioPrc.ConsultaRegistraduriaIndividual(numDocumento, false, true);
 
                 // Deceased if a death date is present or the cédula state is in
                 // RNEC_COD_FALLECIDO, 21 by default. EstadoCedula must convert to a decimal.

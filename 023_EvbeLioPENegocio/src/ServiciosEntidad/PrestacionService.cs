@@ -124,9 +124,9 @@ namespace EvbeLio.PE.Negocio.ServiciosEntidad
         {
             try
             {
-                using (var tiempoElraLiarc = new TiempoElraLiarc(_contexto.Motor))
+                using (var tiempoServicioPrc = new TiempoServicioPrc(_contexto.Motor))
                 {
-                    List<TiempoVinculacion> cargarVinculacionesXEntidadLocal = tiempoElraLiarc
+                    List<TiempoVinculacion> cargarVinculacionesXEntidadLocal = tiempoServicioPrc
                         .CargarVinculacionesXEntidadLocal(Convert.ToDecimal(Convert.ToInt64(request.CodPrestacionEconomica))
                         , Convert.ToDecimal(Convert.ToInt64(request.CodEmpleado)), request.CargarVinculacionesInactivas
                         , request.FechaFin, false);

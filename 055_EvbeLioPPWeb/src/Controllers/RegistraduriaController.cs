@@ -39,7 +39,7 @@ namespace EvbeLio.PP.Web.Controllers
                 ViewBag.EstadosFallecido = (Motor.LeerConfiguracion2("RNEC_ESTADOS_FALLECIDO", "21"));
                 ViewBag.EstadosCancelado = (Motor.LeerConfiguracion2("RNEC_ESTADOS_CANCELADO", "22"));
 
-                using (RegistraduriaElraLiarc prc = new RegistraduriaElraLiarc(Motor))
+                using (RegistraduriaServicioPrc prc = new RegistraduriaServicioPrc(Motor))
                 {
                     modelo.modelo = prc.ConsultaRegistraduriaIndividual(modelo.NumeroDocumento.ToString(), false, false);
                 }

@@ -193,14 +193,14 @@ namespace EvbeLio.PE.Web
         {
             if(!pnlGestion.Visible)
                 return;
-            using (TiempoElraLiarc prcTiempoElraLiarc = new TiempoElraLiarc(motor))
+            using (TiempoServicioPrc prcTiempoServicio = new TiempoServicioPrc(motor))
             {
-                prcTiempoElraLiarc.Seleccionar(codPrestacionEconomica);
-                if(prcTiempoElraLiarc.Existe)
+                prcTiempoServicio.Seleccionar(codPrestacionEconomica);
+                if(prcTiempoServicio.Existe)
                 {
-                    txtFechaIngreso.Text=prcTiempoElraLiarc.FechaIni.ToShortDateString();
-                    txtFechaRetiro.Text=prcTiempoElraLiarc.FechaFin.ToShortDateString();
-                    txtTotalPeriodo.Text=prcTiempoElraLiarc.TiempoServicio.ToString();
+                    txtFechaIngreso.Text=prcTiempoServicio.FechaIni.ToShortDateString();
+                    txtFechaRetiro.Text=prcTiempoServicio.FechaFin.ToShortDateString();
+                    txtTotalPeriodo.Text=prcTiempoServicio.TiempoServicio.ToString();
                 }
             }
 		}
@@ -221,10 +221,10 @@ namespace EvbeLio.PE.Web
         {
             try
             {
-                using (TiempoElraLiarc prcTiempoElraLiarc = new TiempoElraLiarc(motor))
+                using (TiempoServicioPrc prcTiempoServicio = new TiempoServicioPrc(motor))
                 {
-                   prcTiempoElraLiarc.Seleccionar(codPrestacionEconomica);
-                   string modo = prcTiempoElraLiarc.Existe ? "U" : "I";
+                   prcTiempoServicio.Seleccionar(codPrestacionEconomica);
+                   string modo = prcTiempoServicio.Existe ? "U" : "I";
                    Response.Redirect("Default.aspx?IdMenu=PEDCGL&IdControl=PE/TiempoServicioUC&Modo=" + modo + "&CodPrestacionEconomica=" + codPrestacionEconomica);
                 }
             }

@@ -182,32 +182,32 @@ namespace EvbeLio.PE.Web
         /// </summary>
         private void CargarDatos()
         {
-            using (TiempoElraLiarc tiempoElraLiarc = new TiempoElraLiarc(motor))
+            using (TiempoServicioPrc tiempoServicioPrc = new TiempoServicioPrc(motor))
             {
-                tiempoElraLiarc.Seleccionar(codPrestacionEconomica);
-                if (tiempoElraLiarc.Existe)
+                tiempoServicioPrc.Seleccionar(codPrestacionEconomica);
+                if (tiempoServicioPrc.Existe)
                 {
-                    if (pnlFechaCorte.Visible && !tiempoElraLiarc.IsFechaCorteNull) txtFechaCorte.Text = tiempoElraLiarc.FechaCorte.ToShortDateString();
+                    if (pnlFechaCorte.Visible && !tiempoServicioPrc.IsFechaCorteNull) txtFechaCorte.Text = tiempoServicioPrc.FechaCorte.ToShortDateString();
                     // Marks the grid as holding saved periods, so paging reloads them instead of
                     // recalculating from plant data.
                     chkCargarVinculacionesGuardadas.Checked = Boolean.Parse("True");
                     CargarVinculacionesGuardadas();
-                    txtTiempoTotal.Text = tiempoElraLiarc.TiempoTotal.ToString();
-                    txtTiempoAusencias.Text = tiempoElraLiarc.TiempoAusencias.ToString();
-                    txtTiempoServicio.Text = tiempoElraLiarc.TiempoServicio.ToString();
-                    txtTotalSemanas.Text = tiempoElraLiarc.TotalSemanas.ToString();
+                    txtTiempoTotal.Text = tiempoServicioPrc.TiempoTotal.ToString();
+                    txtTiempoAusencias.Text = tiempoServicioPrc.TiempoAusencias.ToString();
+                    txtTiempoServicio.Text = tiempoServicioPrc.TiempoServicio.ToString();
+                    txtTotalSemanas.Text = tiempoServicioPrc.TotalSemanas.ToString();
                     // Years use a 360-day year and are truncated. For example, 7305 days gives 20
                     // and 7199 days gives 19.
                     txtTotalAnios.Text = decimal.Truncate(Convert.ToDecimal(txtTiempoServicio.Text) / 360).ToString();
                     // The observations label is shown as required only when an adjustment is
                     // stored, matching the rule in ValidarFormulario.
                     lblObservaciones.CssClass = "FormaEtiquetaOpcional";
-                    if (!tiempoElraLiarc.IsAjusteDiasNull)
+                    if (!tiempoServicioPrc.IsAjusteDiasNull)
                     {
                         lblObservaciones.CssClass = "FormaEtiqueta";
-                        txtAjusteDias.Text = tiempoElraLiarc.AjusteDias.ToString();
+                        txtAjusteDias.Text = tiempoServicioPrc.AjusteDias.ToString();
                     }
-                    if (!tiempoElraLiarc.IsObservacionesNull) txtObservaciones.Text = tiempoElraLiarc.Observaciones;
+                    if (!tiempoServicioPrc.IsObservacionesNull) txtObservaciones.Text = tiempoServicioPrc.Observaciones;
                 }
                 else
                 {
@@ -218,7 +218,7 @@ namespace EvbeLio.PE.Web
 
         private void CargarNovedades(int page = 0)
         {
-            using (TiempoElraLiarc tiempoPrc = new TiempoElraLiarc(motor))
+            using (TiempoServicioPrc tiempoPrc = new TiempoServicioPrc(motor))
             {
                 var lista = tiempoPrc.SeleccionarHistorial(codPrestacionEconomica);
                 // The page index must be set before DataBind for the right page to render.
@@ -239,13 +239,13 @@ namespace EvbeLio.PE.Web
             txtTiempoServicio.Text = string.Empty;
             txtTotalSemanas.Text = string.Empty;
             txtTotalAnios.Text = string.Empty;
-            using (TiempoElraLiarc tiempoElraLiarc = new TiempoElraLiarc(motor))
+            using (TiempoServicioPrc tiempoServicioPrc = new TiempoServicioPrc(motor))
             {
                 PrestacionEconomicaPrc.ValidarEstadoEfecto(motor, codPrestacionEconomica, "ACCHWGES", true);
-                var lista = tiempoElraLiarc.CargarVinculacionesXEntidadHL(codPrestacionEconomica);
+                var lista = tiempoServicioPrc.CargarVinculacionesXEntidadHL(codPrestacionEconomica);
                 // No periods is an error, which also keeps lista non-empty for CalcularTiempos.
                 if (lista == null || !lista.Any()) throw new ApplicationException("No se encontro información en planta que se pueda cargar para el tipo de prestación solicitada por el docente");
-                var dt = tiempoElraLiarc.ListaADataTable(lista);
+                var dt = tiempoServicioPrc.ListaADataTable(lista);
                 dgVinculaciones.CurrentPageIndex = page;
                 dgVinculaciones.DataSource = dt.DefaultView;
                 dgVinculaciones.DataBind();
@@ -258,7 +258,7 @@ namespace EvbeLio.PE.Web
                     chkSeleccionar.Enabled  = false;
                 }
                 // Totals come from the normalized list, not from the rows shown in the grid.
-                lista = tiempoElraLiarc.CargarVinculacionesNormalizadas(codPrestacionEconomica, lista);
+                lista = tiempoServicioPrc.CargarVinculacionesNormalizadas(codPrestacionEconomica, lista);
                 CalcularTiempos(lista);
             }
         }
@@ -298,10 +298,10 @@ namespace EvbeLio.PE.Web
         private void CargarVinculacionesGuardadas(int page = 0)
         {
             dgVinculaciones.DataSource = null;
-            using (TiempoElraLiarc tiempoElraLiarc = new TiempoElraLiarc(motor))
+            using (TiempoServicioPrc tiempoServicioPrc = new TiempoServicioPrc(motor))
             {
-                var lista = tiempoElraLiarc.CargarVinculacionesGuardadas(codPrestacionEconomica);
-                DataTable dt = tiempoElraLiarc.ListaADataTable(lista);
+                var lista = tiempoServicioPrc.CargarVinculacionesGuardadas(codPrestacionEconomica);
+                DataTable dt = tiempoServicioPrc.ListaADataTable(lista);
                 dgVinculaciones.CurrentPageIndex = page;
                 dgVinculaciones.DataSource = dt.DefaultView;
                 dgVinculaciones.DataBind();
@@ -320,7 +320,7 @@ namespace EvbeLio.PE.Web
         /// </summary>
         private void CargarTiempos()
         {
-            using (TiempoElraLiarc tiempoPrc = new TiempoElraLiarc(motor))
+            using (TiempoServicioPrc tiempoPrc = new TiempoServicioPrc(motor))
             {
                 var lista = DataGridAList();
                 if (lista.Count > 0)
@@ -408,14 +408,14 @@ namespace EvbeLio.PE.Web
                 ValidarFormulario();
                 var lista = DataGridAList();
                 if (lista.Count == 0) throw new ApplicationException("Debe seleccionar por lo menos una vinculación.");
-                using (TiempoElraLiarc tiempoElraLiarc = new TiempoElraLiarc(motor))
+                using (TiempoServicioPrc tiempoServicioPrc = new TiempoServicioPrc(motor))
                 {
                     PrestacionEconomicaPrc.ValidarEstadoEfecto(motor, codPrestacionEconomica, "ACCHWGES", true);
                     // Both branches return to the request management screen in edit mode for the
                     // same code.
                     if (modo.Equals("U"))
                     {
-                        tiempoElraLiarc.Actualizar(codPrestacionEconomica,
+                        tiempoServicioPrc.Actualizar(codPrestacionEconomica,
                             txtFechaCorte.Text.Trim(),
                             Convert.ToDecimal(txtTiempoTotal.Text),
                             Convert.ToDecimal(txtTiempoAusencias.Text),
@@ -430,7 +430,7 @@ namespace EvbeLio.PE.Web
                     }
                     else
                     {
-                        tiempoElraLiarc.Insertar(codPrestacionEconomica,
+                        tiempoServicioPrc.Insertar(codPrestacionEconomica,
                             txtFechaCorte.Text.Trim(),
                             Convert.ToDecimal(txtTiempoTotal.Text.Trim()),
                             Convert.ToDecimal(txtTiempoAusencias.Text.Trim()),

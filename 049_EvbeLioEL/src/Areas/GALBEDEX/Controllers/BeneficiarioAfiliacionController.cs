@@ -419,7 +419,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             RespuestaRegistraduria_M datosRegistraduria = new RespuestaRegistraduria_M();
             try
             {
-                using (RegistraduriaElraLiarc prc = new RegistraduriaElraLiarc(Motor))
+                using (RegistraduriaServicioPrc prc = new RegistraduriaServicioPrc(Motor))
                 {
                     datosRegistraduria = prc.ConsultaRegistraduriaIndividual(numeroDocumento, false, true);
                     prc.ValidacionRespuesta(datosRegistraduria, true);

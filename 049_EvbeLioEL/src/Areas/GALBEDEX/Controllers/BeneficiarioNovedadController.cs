@@ -2059,7 +2059,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
 
             try
             {
-                using (EVROLIN.HG.Proceso.RegistraduriaElraLiarc registraduriaPrc = new EVROLIN.HG.Proceso.RegistraduriaElraLiarc(Motor))
+                using (EVROLIN.HG.Proceso.RegistraduriaServicioPrc registraduriaPrc = new EVROLIN.HG.Proceso.RegistraduriaServicioPrc(Motor))
                 {
                     response = registraduriaPrc.ConsultaRegistraduriaIndividual(numeroDocumento, false, true);
 

@@ -6,7 +6,7 @@ using EvbeLio.GALBEDEX.Interfaces.ServiciosEntidad;
 
 namespace EvbeLio.GALBEDEX.Negocio.ServiciosEntidad;
 /// <summary>
-/// Queries the civil registry for benefits through RegistraduriaElraLiarc.
+/// Queries the civil registry for benefits through RegistraduriaServicioPrc.
 /// </summary>
 public class ServicioExternoService : IServicioExternoService
 {
@@ -25,10 +25,10 @@ public class ServicioExternoService : IServicioExternoService
     {
         try
         {
-            RegistraduriaElraLiarc registraduriaElraLiarc = new RegistraduriaElraLiarc(_motor);
+            RegistraduriaServicioPrc registraduriaServicioPrc = new RegistraduriaServicioPrc(_motor);
             // The query result is not kept. The response always carries null data and a count of
             // 0, so callers learn only whether the call threw.
-            await registraduriaElraLiarc.ConsultarPrestacionesPorTipoPrestacion(prestaciones.Pretaciones, prestaciones.TipoPrestacion);
+            await registraduriaServicioPrc.ConsultarPrestacionesPorTipoPrestacion(prestaciones.Pretaciones, prestaciones.TipoPrestacion);
 
             _responseService.Estado = true;
             _responseService.EstablecerRespuesta(true, null, 0);

@@ -25,13 +25,13 @@ namespace FendaNo.Web.Areas.PE.Controllers
     public class AuxiliosController : FendaNo.Web.Controllers.BaseController
     {
         private readonly PrestacionAuxilioPrc _prestacionAuxilioPrc;
-        private readonly RegistraduriaElraLiarc _registraduriaPrc;
+        private readonly RegistraduriaServicioPrc _registraduriaPrc;
         private readonly EscalamientoPrc _escalamientoPrc;
         public AuxiliosController(Motor motor) : base(motor)
         {
             // Each controller instance builds its own process objects over the injected Motor.
             _prestacionAuxilioPrc = new PrestacionAuxilioPrc(motor);
-            _registraduriaPrc = new RegistraduriaElraLiarc(motor);
+            _registraduriaPrc = new RegistraduriaServicioPrc(motor);
             _escalamientoPrc = new EscalamientoPrc(motor);
         }
 

@@ -20,11 +20,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
 	public class ExpedienteController : BaseController
 	{
 		private readonly PrestacionEconomicaPrc _prestacionEconomicaPrc;
-		private readonly RegistraduriaElraLiarc _registraduriaPrc;
+		private readonly RegistraduriaServicioPrc _registraduriaPrc;
 		public ExpedienteController(Motor motor) : base(motor)
 		{
 			_prestacionEconomicaPrc = new PrestacionEconomicaPrc(motor);
-			_registraduriaPrc = new RegistraduriaElraLiarc(motor);
+			_registraduriaPrc = new RegistraduriaServicioPrc(motor);
 		}
 		public async Task<IActionResult> Filtro()
 		{

@@ -19,11 +19,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
     public class PensionController : BaseController
     {
         private readonly PrestacionPensionPrc _prestacionPensionPrc = null;
-        private readonly RegistraduriaElraLiarc _registraduriaPrc = null;
+        private readonly RegistraduriaServicioPrc _registraduriaPrc = null;
         public PensionController(Motor motor) : base(motor)
         {
             _prestacionPensionPrc = new PrestacionPensionPrc(motor);
-            _registraduriaPrc=new RegistraduriaElraLiarc(motor);
+            _registraduriaPrc=new RegistraduriaServicioPrc(motor);
         }
 
         [HttpGet]

@@ -34,7 +34,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
     public class PrestacionOTController : BaseController
     {
         private readonly PrestacionOTPrc _prestacionOTPrc;
-        private readonly RegistraduriaElraLiarc _registraduriaPrc;
+        private readonly RegistraduriaServicioPrc _registraduriaPrc;
 
         /// <summary>
         /// Both process objects are built from the same Motor, so they share its user and
@@ -43,7 +43,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
         public PrestacionOTController(Motor motor) : base(motor)
         {
             _prestacionOTPrc = new PrestacionOTPrc(motor);
-            _registraduriaPrc = new RegistraduriaElraLiarc(motor);
+            _registraduriaPrc = new RegistraduriaServicioPrc(motor);
         }
 
         [HttpGet]

@@ -26,11 +26,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
   {
    private readonly PrestacionSXMPrc  _prestacionSXMPrc;
      
-     private readonly RegistraduriaElraLiarc _registraduriaPrc;
+     private readonly RegistraduriaServicioPrc _registraduriaPrc;
 
    public PrestacionSXMController(Motor motor) : base(motor) {
       _prestacionSXMPrc = new PrestacionSXMPrc(motor);
-      _registraduriaPrc = new RegistraduriaElraLiarc(motor);
+      _registraduriaPrc = new RegistraduriaServicioPrc(motor);
    } 
 
   [HttpGet]

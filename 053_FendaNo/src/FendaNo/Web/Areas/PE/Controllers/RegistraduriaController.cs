@@ -14,11 +14,11 @@ namespace FendaNo.Web.Areas.PE.Controllers
     [Authorize(Policy = "GalbedexAuthorization")]
     public class RegistraduriaController : Web.Controllers.BaseController
     {
-        private readonly RegistraduriaElraLiarc _registraduriaElraLiarc;
+        private readonly RegistraduriaServicioPrc _registraduriaServicioPrc;
 
         public RegistraduriaController(Motor motor) : base(motor)
         {
-            _registraduriaElraLiarc = new RegistraduriaElraLiarc(motor);
+            _registraduriaServicioPrc = new RegistraduriaServicioPrc(motor);
         }
 
         [HttpGet]
@@ -44,7 +44,7 @@ namespace FendaNo.Web.Areas.PE.Controllers
                 // view still gets them if the lookup fails.
                 ViewBag.EstadosFallecido = Motor.LeerConfiguracion2("RNEC_ESTADOS_FALLECIDO", "21");
                 ViewBag.EstadosCancelado = Motor.LeerConfiguracion2("RNEC_ESTADOS_CANCELADO", "22");
-                consulta.modelo = await _registraduriaElraLiarc.ConsultaRegistraduriaIndividual(consulta.NumeroDocumento.ToString(),false,true);
+                consulta.modelo = await _registraduriaServicioPrc.ConsultaRegistraduriaIndividual(consulta.NumeroDocumento.ToString(),false,true);
             }
             catch (ApplicationException ex)
             {

@@ -17,7 +17,7 @@ namespace EVROLIN.HG.Proceso
     /// Queries the civil registry, either one document at a time or in bulk by pages. It also reads
     /// and stores registry rows and employee documents.
     /// </summary>
-    public class RegistraduriaElraLiarc : BasePrc
+    public class RegistraduriaServicioPrc : BasePrc
     {
         private readonly string apiUrlIndividual;
         private readonly string apiUrlMasivo;
@@ -26,7 +26,7 @@ namespace EVROLIN.HG.Proceso
         private readonly HttpClient httpClient;
         private readonly RegistraduriaBD _registraduriaBD;
 
-        public RegistraduriaElraLiarc(Motor MotorBD) : base(MotorBD)
+        public RegistraduriaServicioPrc(Motor MotorBD) : base(MotorBD)
         {
             // Endpoints come from settings RNEC_API_I and RNEC_API_M, with built-in defaults when
             // unset.

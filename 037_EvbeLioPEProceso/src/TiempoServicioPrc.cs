@@ -19,7 +19,7 @@ namespace EvbeLio.PE.Proceso
     /// <summary>
     /// Clase que implementa las reglas de negocio de Tiempo de Servicio
     /// </summary>
-    public class TiempoElraLiarc : IDisposable
+    public class TiempoServicioPrc : IDisposable
     {
         #region Private
         /// <summary>
@@ -123,7 +123,7 @@ namespace EvbeLio.PE.Proceso
         /// Constructor de clase
         /// </summary>
         /// <param name="motor">Objeto que contiene los datos de conexión</param>
-        public TiempoElraLiarc(Motor motor)
+        public TiempoServicioPrc(Motor motor)
         {
             // Every helper gets the same Motor instance that the transaction methods below use.
             this.motor = motor;

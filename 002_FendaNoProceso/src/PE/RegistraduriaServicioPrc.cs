@@ -23,7 +23,7 @@ namespace FendaNo.Proceso.PE
     /// onto benefit records. Entities with USARAPI "S" hand the lookup to the configured external
     /// API instead.
     /// </summary>
-    public class RegistraduriaElraLiarc : BasePrc
+    public class RegistraduriaServicioPrc : BasePrc
     {
         private readonly string _apiUrl;
         private readonly string _usuario;
@@ -32,7 +32,7 @@ namespace FendaNo.Proceso.PE
         private readonly RegistraduriaBD _registraduriaBD;
         private readonly PrestacionEconomicaPrc _prestacionEconomicaPrc;
 
-        public RegistraduriaElraLiarc(Motor motor) : base(motor)
+        public RegistraduriaServicioPrc(Motor motor) : base(motor)
         {
             // The client settings value wins; the RNEC_API configuration is used only when it is
             // blank. The request path is this base plus "individual", so the base must end with a
