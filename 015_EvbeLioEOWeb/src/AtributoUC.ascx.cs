@@ -285,7 +285,7 @@ namespace EvbeLio.EO.Web
             }
         }
 
-        #region Evento DaldaRelador
+        #region Evento IUserControl
 
         public override void Configuracion()
         {

@@ -13,7 +13,7 @@ namespace EVROLIN.HG.BD
     {
         #region Evento
         public delegate void ControladorEvento(object o, EventArgs e);
-        private ControladorEvento _MdaldaReladorEvento = null;
+        private ControladorEvento _ManejadorEvento = null;
 
         /// <summary>
         /// Raised at the end of every BeginRequest, even when the check below has already completed
@@ -23,11 +23,11 @@ namespace EVROLIN.HG.BD
         {
             add
             {
-                _MdaldaReladorEvento += value;
+                _ManejadorEvento += value;
             }
             remove
             {
-                _MdaldaReladorEvento -= value;
+                _ManejadorEvento -= value;
             }
         }
         #endregion
@@ -82,7 +82,7 @@ namespace EVROLIN.HG.BD
             }
             #endregion
 
-            if (_MdaldaReladorEvento != null) _MdaldaReladorEvento(this, null);
+            if (_ManejadorEvento != null) _ManejadorEvento(this, null);
         }
         #endregion
     }

@@ -541,7 +541,7 @@ namespace EvbeLio.PP.Web
             }
         }
 
-        #region  Eventos Heredados DaldaRelBase
+        #region  Eventos Heredados IUserControl
 
         public override void Configuracion()
         {

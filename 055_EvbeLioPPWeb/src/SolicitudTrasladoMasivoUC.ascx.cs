@@ -594,7 +594,7 @@ namespace EvbeLio.PP.Web
             Response.Redirect("Default.aspx?IdMenu=PPTM&IdControl=PP/SolicitudFormularioUC");
         }
 
-        #region "DaldaRelBase y de Acciones basicas"
+        #region "IUserControl y de Acciones basicas"
 
         public override void Configuracion()
         {
@@ -632,6 +632,6 @@ namespace EvbeLio.PP.Web
 
         }
 
-        #endregion "DaldaRelBase y de Acciones basicas"
+        #endregion "IUserControl y de Acciones basicas"
     }
 }

@@ -267,7 +267,7 @@ namespace EvbeLio.CL.Web
                 o.Selected = Valor;
         }
 
-        #region DaldaRelBase Miembros
+        #region IUserControl Miembros
         public override void Configuracion()
         {
             base.ConfigurarBotones(false, true, true, true);

@@ -201,7 +201,7 @@ namespace EvbeLio.CL.Web
             }
         }
 
-        #region DaldaRelBase Miembros
+        #region IUserControl Miembros
         public override void Configuracion()
         {
             base.ConfigurarBotones(false, true, true);

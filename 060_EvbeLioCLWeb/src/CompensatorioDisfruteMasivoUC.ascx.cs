@@ -208,7 +208,7 @@ namespace EvbeLio.CL.Web
             Motor = new Motor((Certificado)this.Page.Session["Certificado"]);
         }
 
-        #region DaldaRelBase Miembros
+        #region IUserControl Miembros
 
         public override void Configuracion()
         {

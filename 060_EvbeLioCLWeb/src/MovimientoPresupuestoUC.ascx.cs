@@ -308,7 +308,7 @@ namespace EvbeLio.CL.Web
 		#endregion	
 		#endregion
 
-		#region Miembros de DaldaRelBase
+		#region Miembros de IUserControl
 
         public override void Configuracion()
         {

@@ -127,7 +127,7 @@ namespace EvbeLio.CL.Web
 			}
 		}
 		#endregion	
-		#region Miembros de DaldaRelBase
+		#region Miembros de IUserControl
 
         public override void Configuracion()
         {

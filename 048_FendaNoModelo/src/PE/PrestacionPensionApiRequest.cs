@@ -46,7 +46,7 @@ namespace FendaNo.Modelo.PE
         public decimal CODTIPODOCUMENTO { get; set; }
     }
     #endregion $BASE
-    #region $ApdaldaRelador
+    #region $ApiRequest
 
     /// <summary>
     /// Envelope with one property per operation. Unlike the response, no sub-request is created up

@@ -10,24 +10,24 @@ using EVROLIN.PRC.MD;
 
 namespace EVROLIN.HG.Web.Areas.Servicios.Controllers
 {
-    public class PeticionAPDaldaReller : HGServiciosController
+    public class ProcesoAPIController : HGServiciosController
     {
         /// <summary>
         /// Unlike the favourites actions, this passes the posted model on without setting USUARIO.
         /// </summary>
-        public async Task<JsonResult> Seleccionar(PeticionMD Modelo)
+        public async Task<JsonResult> Seleccionar(ProcesoMD Modelo)
         {
             try
             {
-                List<PeticionMD> ProcesoMD;
+                List<ProcesoMD> ProcesoMD;
    
-                using (PeticionPrc PeticionPrc = new PeticionPrc(Motor))
+                using (ProcesoPrc ProcesoPrc = new ProcesoPrc(Motor))
                 {
-                    ProcesoMD = await PeticionPrc.Buscar("5", Modelo);
+                    ProcesoMD = await ProcesoPrc.Buscar("5", Modelo);
                 }
                 // A null or empty list and any exception both answer Resultado 0.
                 if (ProcesoMD != null && ProcesoMD.Count() > 0)
-                    return Json(new { Resultado = 1, PeticionMdLista = ProcesoMD });
+                    return Json(new { Resultado = 1, ProcesoMdLista = ProcesoMD });
                 else
                     return Json(new { Resultado = 0 });
             }

@@ -14,7 +14,7 @@ namespace EVROLIN.HG.Web.Areas.Servicios.Controllers
     /// Every action overwrites the model's USUARIO with the signed-in user from Motor.Certificado,
     /// replacing whatever the client posted.
     /// </summary>
-    public class FavoritosAPDaldaReller : HGServiciosController
+    public class FavoritosAPIController : HGServiciosController
     {
         [HttpPost]
         public async Task<JsonResult> Seleccionar(MenuFavoritoMD Modelo)

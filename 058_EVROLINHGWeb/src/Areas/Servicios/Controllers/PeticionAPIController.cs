@@ -10,24 +10,24 @@ using EVROLIN.PRC.MD;
 
 namespace EVROLIN.HG.Web.Areas.Servicios.Controllers
 {
-    public class ProcesoAPDaldaReller : HGServiciosController
+    public class PeticionAPIController : HGServiciosController
     {
         /// <summary>
         /// Unlike the favourites actions, this passes the posted model on without setting USUARIO.
         /// </summary>
-        public async Task<JsonResult> Seleccionar(ProcesoMD Modelo)
+        public async Task<JsonResult> Seleccionar(PeticionMD Modelo)
         {
             try
             {
-                List<ProcesoMD> ProcesoMD;
+                List<PeticionMD> ProcesoMD;
    
-                using (ProcesoPrc ProcesoPrc = new ProcesoPrc(Motor))
+                using (PeticionPrc PeticionPrc = new PeticionPrc(Motor))
                 {
-                    ProcesoMD = await ProcesoPrc.Buscar("5", Modelo);
+                    ProcesoMD = await PeticionPrc.Buscar("5", Modelo);
                 }
                 // A null or empty list and any exception both answer Resultado 0.
                 if (ProcesoMD != null && ProcesoMD.Count() > 0)
-                    return Json(new { Resultado = 1, ProcesoMdLista = ProcesoMD });
+                    return Json(new { Resultado = 1, PeticionMdLista = ProcesoMD });
                 else
                     return Json(new { Resultado = 0 });
             }

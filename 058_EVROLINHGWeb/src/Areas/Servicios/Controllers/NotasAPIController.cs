@@ -7,7 +7,7 @@ using EVROLIN.HG.Proceso;
 
 namespace EVROLIN.HG.Web.Areas.Servicios.Controllers
 {
-    public class NotasAPDaldaReller : EVROLIN.HG.Web.Controllers.HGServiciosController
+    public class NotasAPIController : EVROLIN.HG.Web.Controllers.HGServiciosController
     {
         #region Acciones
 
