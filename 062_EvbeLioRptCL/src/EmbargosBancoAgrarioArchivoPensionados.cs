@@ -42,7 +42,7 @@ namespace EvbeLio.Rpt.CL
             const string archivo = "EmbargosBancoAgrario";
 
             // Read with "N" as the default; only the value "S" changes the sequence format below.
-            var trackFlaflek = Motor.LeerConfiguracion(102, "N");
+            var archivoLinea = Motor.LeerConfiguracion(102, "N");
 
             long rowCount = 0;
             int TotalRegistros = 0;
@@ -191,7 +191,7 @@ namespace EvbeLio.Rpt.CL
                                 string secuencia;
                                 // Both forms are six characters. For row 42, "S" gives "500042";
                                 // any other setting gives "000042".
-                                if (trackFlaflek == "S")
+                                if (archivoLinea == "S")
                                     secuencia = "5" + _utilHG.LPad(TotalRegistros.ToString(), 5, '0');
                                 else
                                     secuencia = _utilHG.LPad(TotalRegistros.ToString(), 6, '0');
