@@ -68,7 +68,7 @@ namespace EvbeLio.Rpt.CL
 
             decinum = 0;
 
-            string sAyir = "";
+            string sGrupoRiesgo = "";
             string sOtrosPagos = "";
             string sNoConstSal = "";
             string alto = "";
@@ -93,7 +93,7 @@ namespace EvbeLio.Rpt.CL
 
                     // Configuration 1119 supplies the risk group used for the high-risk flag in
                     // column 2, with "0" passed as the default.
-                    sAyir = Motor.LeerConfiguracion(1119, "0");
+                    sGrupoRiesgo = Motor.LeerConfiguracion(1119, "0");
 
                     string strCentroCosto = "";
 
@@ -254,7 +254,7 @@ namespace EvbeLio.Rpt.CL
                                 // the AFP name for column 31.
                                 sFondoEps = ObtenerDescFondo(((decimal)dr["codempleado"]), decimal.One, FechaInicial, FechaFinal);
                                 sFondoAFP = ObtenerDescFondo(((decimal)dr["codempleado"]), new decimal(2),FechaInicial,FechaFinal);
-                                alto = ObtenerAltoRiesgo(((decimal)dr["codempleado"]), sAyir);
+                                alto = ObtenerAltoRiesgo(((decimal)dr["codempleado"]), sGrupoRiesgo);
 
                                 stbLinea = new StringBuilder();
                               
