@@ -260,7 +260,7 @@ namespace EvbeLio.Rpt.CL
                                     Tuple <String, String, String, String, String, String> uno = traerTutor(empCodigo, aux_date_ini);
                                     String Traer_empTutorCuenta = uno.Item1;
                                     String Traer_empTutorBanco = uno.Item2;
-                                    String Traer_empTrautTipoCuenta = uno.Item3;
+                                    String Traer_empTutorTipoCuenta = uno.Item3;
                                     String Traer_empTutorDocNum = uno.Item4;
                                     String Traer_empTutorDocTip = uno.Item5;
                                     String Traer_empTutorName = uno.Item6;
@@ -290,7 +290,7 @@ namespace EvbeLio.Rpt.CL
                                         vstrLinea.Append(Funcion.Decode(dr2.GetValue(2).ToString(), "A", "CA", "1",
                                            "CA", "C", "CC", "2", "CC", "OP"));
                                     else
-                                        vstrLinea.Append(Funcion.Decode(Traer_empTrautTipoCuenta.ToString(), "A", "CA", "1",
+                                        vstrLinea.Append(Funcion.Decode(Traer_empTutorTipoCuenta.ToString(), "A", "CA", "1",
                                            "CA", "C", "CC", "2", "CC", "OP"));
 
                                     //cuentades
