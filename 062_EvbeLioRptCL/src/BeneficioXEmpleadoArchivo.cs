@@ -38,7 +38,7 @@ namespace EvbeLio.Rpt.CL
 
             // Every field, the last included, is followed by this separator, so each row ends with
             // ";".
-            string sPuntoAmarillo = ";";
+            string sPuntoComa = ";";
             string sVinculacionTipo = "";
             string sTipoBeneficio = "";
             
@@ -56,17 +56,17 @@ namespace EvbeLio.Rpt.CL
                     StringBuilder sQuery = new StringBuilder();
                     // The header names the 11 columns written per row. The query's 12th column
                     // (CODBENEFICIO) only orders the rows and is never written.
-                    sQuery.Append("CODEMPLEADO" + sPuntoAmarillo);
-                    sQuery.Append("NUMERODOCUMENTO" + sPuntoAmarillo);
-                    sQuery.Append("NOMBRE" + sPuntoAmarillo);
-                    sQuery.Append("CARGO" + sPuntoAmarillo);
-                    sQuery.Append("GRADO" + sPuntoAmarillo);
-                    sQuery.Append("BENEFICIO" + sPuntoAmarillo);
-                    sQuery.Append("PORTAFOLIO" + sPuntoAmarillo);
-                    sQuery.Append("FECHAINICIAL" + sPuntoAmarillo);
-                    sQuery.Append("DIAS" + sPuntoAmarillo);
-                    sQuery.Append("VALOR" + sPuntoAmarillo);
-                    sQuery.Append("OBSERVACIONES" + sPuntoAmarillo);
+                    sQuery.Append("CODEMPLEADO" + sPuntoComa);
+                    sQuery.Append("NUMERODOCUMENTO" + sPuntoComa);
+                    sQuery.Append("NOMBRE" + sPuntoComa);
+                    sQuery.Append("CARGO" + sPuntoComa);
+                    sQuery.Append("GRADO" + sPuntoComa);
+                    sQuery.Append("BENEFICIO" + sPuntoComa);
+                    sQuery.Append("PORTAFOLIO" + sPuntoComa);
+                    sQuery.Append("FECHAINICIAL" + sPuntoComa);
+                    sQuery.Append("DIAS" + sPuntoComa);
+                    sQuery.Append("VALOR" + sPuntoComa);
+                    sQuery.Append("OBSERVACIONES" + sPuntoComa);
 
                     prcHerramientas.EscribirLinea(sQuery, true,false,0);
                     cnBD.Open();
@@ -152,22 +152,22 @@ namespace EvbeLio.Rpt.CL
                                 // The builder still holds the header, which has already been
                                 // written, so it is cleared and reused for each row.
                                 sQuery.Clear();
-                                sQuery.Append(drLectura.GetValue(0) + sPuntoAmarillo);
-                                sQuery.Append(drLectura.GetValue(1) + sPuntoAmarillo);
-                                sQuery.Append(drLectura.GetValue(2) + sPuntoAmarillo);
-                                sQuery.Append(drLectura.GetValue(3) + sPuntoAmarillo);
-                                sQuery.Append(drLectura.GetValue(4) + sPuntoAmarillo);
-                                sQuery.Append(drLectura.GetValue(5) + sPuntoAmarillo);
-                                sQuery.Append(drLectura.GetValue(6) + sPuntoAmarillo);
+                                sQuery.Append(drLectura.GetValue(0) + sPuntoComa);
+                                sQuery.Append(drLectura.GetValue(1) + sPuntoComa);
+                                sQuery.Append(drLectura.GetValue(2) + sPuntoComa);
+                                sQuery.Append(drLectura.GetValue(3) + sPuntoComa);
+                                sQuery.Append(drLectura.GetValue(4) + sPuntoComa);
+                                sQuery.Append(drLectura.GetValue(5) + sPuntoComa);
+                                sQuery.Append(drLectura.GetValue(6) + sPuntoComa);
                                 // Column 7 must be a non-null date or GetDateTime throws.
-                                sQuery.Append(drLectura.GetDateTime(7).ToString(sFormatoFecha) + sPuntoAmarillo);
+                                sQuery.Append(drLectura.GetDateTime(7).ToString(sFormatoFecha) + sPuntoComa);
                                 // A NULL DIAS comes back as DBNull, whose ToString is empty, so
                                 // the field is left blank.
-                                sQuery.Append(drLectura.GetValue(8).ToString().Trim() + sPuntoAmarillo);
+                                sQuery.Append(drLectura.GetValue(8).ToString().Trim() + sPuntoComa);
                                 // The fraction is dropped, not rounded: 1234.99 is written as
                                 // 1234. The column must be non-null.
-                                sQuery.Append(Decimal.Truncate(drLectura.GetDecimal(9)).ToString() + sPuntoAmarillo);
-                                sQuery.Append(drLectura.GetValue(10).ToString().Trim() + sPuntoAmarillo);
+                                sQuery.Append(Decimal.Truncate(drLectura.GetDecimal(9)).ToString() + sPuntoComa);
+                                sQuery.Append(drLectura.GetValue(10).ToString().Trim() + sPuntoComa);
 
                                 if (bCterEspeciales)
                                     sQuery = prcHerramientas.ReemplazarCaracteresEspeciales(sQuery);
