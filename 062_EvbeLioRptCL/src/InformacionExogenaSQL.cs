@@ -63,7 +63,7 @@ namespace EvbeLio.Rpt.CL
                     int iperiodo = int.Parse(ResultadoParametro(0).ToString());
                     int icodprorrogaagregadoeconomico = int.Parse(ResultadoParametro(2).ToString());
                     decimal ivr_tope_ing = decimal.Parse(ResultadoParametro(5).ToString());
-                    string icaod = "";
+                    string ioperador = "";
 
                     // The concept values add up the whole calendar year: year Y runs from 1
                     // January Y to 31 December Y.
@@ -77,25 +77,25 @@ namespace EvbeLio.Rpt.CL
                     switch (int.Parse(ResultadoParametro(4).ToString()))
                     {
                         case 1:
-                            icaod = "=";
+                            ioperador = "=";
                             break;
                         case 2:
-                            icaod = "<";
+                            ioperador = "<";
                             break;
                         case 3:
-                            icaod = "<=";
+                            ioperador = "<=";
                             break;
                         case 4:
-                            icaod = ">";
+                            ioperador = ">";
                             break;
                         case 5:
-                            icaod = ">=";
+                            ioperador = ">=";
                             break;
                         case 6:
-                            icaod = "<>";
+                            ioperador = "<>";
                             break;
                         default:
-                            icaod = "";
+                            ioperador = "";
                             break;
                     }
 
@@ -131,7 +131,7 @@ namespace EvbeLio.Rpt.CL
                             "Where eg.CodEsquema=vd.CodEsquema " +
                             "And eg.CodEsquemaGrupo=" + Motor.CrearParam(cmd, "Esquemas") +" " +
                             ") " +
-                            " )t WHERE ING " + icaod + " " + ivr_tope_ing.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                            " )t WHERE ING " + ioperador + " " + ivr_tope_ing.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                         //Se crean los parametros
                         Motor.ValorParam(cmd, "Periodo", iperiodo);
