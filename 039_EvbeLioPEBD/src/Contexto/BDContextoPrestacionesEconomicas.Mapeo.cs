@@ -194,15 +194,15 @@ namespace EvbeLio.PE.BD.Contexto
 
             // A benefit holds at most one PRESTACIONDOCUMENTO_TPE row per CODTIPODOCUMENTO.
             // PRESTACIONFALLODOC_TPE below uses the same pair.
-            EntityTypeConfiguration<PrestacionDocumento_MPE> PrestacionDocumento_MPEnfig = modelBuilder.Entity<PrestacionDocumento_MPE>().ToTable("PRESTACIONDOCUMENTO_TPE");
-            PrestacionDocumento_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<PrestacionDocumento_MPE> PrestacionDocumento_MPEConfig = modelBuilder.Entity<PrestacionDocumento_MPE>().ToTable("PRESTACIONDOCUMENTO_TPE");
+            PrestacionDocumento_MPEConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA,
                 m.CODTIPODOCUMENTO
             });
 
-            EntityTypeConfiguration<PrestacionDocumentoFallo_MPE> PrestacionDocumentoFallo_MPEnfig = modelBuilder.Entity<PrestacionDocumentoFallo_MPE>().ToTable("PRESTACIONFALLODOC_TPE");
-            PrestacionDocumentoFallo_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<PrestacionDocumentoFallo_MPE> PrestacionDocumentoFallo_MPEConfig = modelBuilder.Entity<PrestacionDocumentoFallo_MPE>().ToTable("PRESTACIONFALLODOC_TPE");
+            PrestacionDocumentoFallo_MPEConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA,
                 m.CODTIPODOCUMENTO
@@ -210,8 +210,8 @@ namespace EvbeLio.PE.BD.Contexto
 
             // The generic argument spells out the namespace while Entity<> uses the imported name.
             // Both must resolve to the same type or this line does not compile.
-            EntityTypeConfiguration<PrestacionDocumentoObs_MPE> PrestacionDocumentoObs_MPEnfig = modelBuilder.Entity<PrestacionDocumentoObs_MPE>().ToTable("PRESTACIONDOCUMENTOOBS_TPE");
-            PrestacionDocumentoObs_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<PrestacionDocumentoObs_MPE> PrestacionDocumentoObs_MPEConfig = modelBuilder.Entity<PrestacionDocumentoObs_MPE>().ToTable("PRESTACIONDOCUMENTOOBS_TPE");
+            PrestacionDocumentoObs_MPEConfig.HasKey(m => new
             {
                 m.CODPRESTACIONDOCUMENTOOBS
             });
@@ -237,8 +237,8 @@ namespace EvbeLio.PE.BD.Contexto
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<BeneficiarioEducacion> BeneficiarioEducacionEnfig = modelBuilder.Entity<BeneficiarioEducacion>().ToTable("BENEFICIARIOSOLICITUD_TPE");
-            BeneficiarioEducacionEnfig.HasKey(m => new
+            EntityTypeConfiguration<BeneficiarioEducacion> BeneficiarioEducacionConfig = modelBuilder.Entity<BeneficiarioEducacion>().ToTable("BENEFICIARIOSOLICITUD_TPE");
+            BeneficiarioEducacionConfig.HasKey(m => new
             {
                 m.CODBENEFICIARIOSOLICITUD
             });
@@ -249,158 +249,158 @@ namespace EvbeLio.PE.BD.Contexto
             // the database as 33.33.
             modelBuilder.Entity<BeneficiarioEducacion>().Property(m => m.PORCENTAJE).HasPrecision(8, 5);
 
-            EntityTypeConfiguration<ProcesoAccion_MPE> ProcesoAccion_MPEnfig = modelBuilder.Entity<ProcesoAccion_MPE>().ToTable("PROCESOACCION_TPE");
-            ProcesoAccion_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<ProcesoAccion_MPE> ProcesoAccion_MPEConfig = modelBuilder.Entity<ProcesoAccion_MPE>().ToTable("PROCESOACCION_TPE");
+            ProcesoAccion_MPEConfig.HasKey(m => new
             {
                 m.CODPROCESOACCION
             });
 
-            EntityTypeConfiguration<HistoriaSalarial_MPE> HistoriaSalarialEnfig = modelBuilder.Entity<HistoriaSalarial_MPE>().ToTable("HISTORIASALARIAL_TPE");
-            HistoriaSalarialEnfig.HasKey(m => new
+            EntityTypeConfiguration<HistoriaSalarial_MPE> HistoriaSalarialConfig = modelBuilder.Entity<HistoriaSalarial_MPE>().ToTable("HISTORIASALARIAL_TPE");
+            HistoriaSalarialConfig.HasKey(m => new
             {
                 m.CODHISTORIASALARIAL
             });
 
-            EntityTypeConfiguration<InfoBancariaTercero_MPE> HistoriainfoBancariaSalarialEnfig = modelBuilder.Entity<InfoBancariaTercero_MPE>().ToTable("INFOBANCARIATERCERO_TPE");
-            HistoriainfoBancariaSalarialEnfig.HasKey(m => new
+            EntityTypeConfiguration<InfoBancariaTercero_MPE> InfoBancariaTerceroConfig = modelBuilder.Entity<InfoBancariaTercero_MPE>().ToTable("INFOBANCARIATERCERO_TPE");
+            InfoBancariaTerceroConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<PrestacionActo_MPE> PrestacionActoEnfig = modelBuilder.Entity<PrestacionActo_MPE>().ToTable("PRESTACIONACTO_TPE");
-            PrestacionActoEnfig.HasKey(m => new
+            EntityTypeConfiguration<PrestacionActo_MPE> PrestacionActoConfig = modelBuilder.Entity<PrestacionActo_MPE>().ToTable("PRESTACIONACTO_TPE");
+            PrestacionActoConfig.HasKey(m => new
             {
                 m.CODPRESTACIONACTO
             });
 
-            EntityTypeConfiguration<EstadoActo_MPE> EstadoActoEnfig = modelBuilder.Entity<EstadoActo_MPE>().ToTable("ESTADOACTO_TPE");
-            EstadoActoEnfig.HasKey(m => new
+            EntityTypeConfiguration<EstadoActo_MPE> EstadoActoConfig = modelBuilder.Entity<EstadoActo_MPE>().ToTable("ESTADOACTO_TPE");
+            EstadoActoConfig.HasKey(m => new
             {
                 m.CODESTADOACTO
             });
 
-            EntityTypeConfiguration<PrestacionRecurso_MPE> PrestacionRecursoEnfig = modelBuilder.Entity<PrestacionRecurso_MPE>().ToTable("PRESTACIONRECURSO_TPE");
-            PrestacionRecursoEnfig.HasKey(m => new
+            EntityTypeConfiguration<PrestacionRecurso_MPE> PrestacionRecursoConfig = modelBuilder.Entity<PrestacionRecurso_MPE>().ToTable("PRESTACIONRECURSO_TPE");
+            PrestacionRecursoConfig.HasKey(m => new
             {
                 m.CODPRESTACIONRECURSO
             });
 
-            EntityTypeConfiguration<PrestacionObservacion_MPE> PrestacionObservacionEnfig = modelBuilder.Entity<PrestacionObservacion_MPE>().ToTable("PRESTACIONOBSERVACION_TPE");
+            EntityTypeConfiguration<PrestacionObservacion_MPE> PrestacionObservacionConfig = modelBuilder.Entity<PrestacionObservacion_MPE>().ToTable("PRESTACIONOBSERVACION_TPE");
             // One observation row per pair of CODPRESTACIONECONOMICA and CODOBSERVACION.
-            PrestacionObservacionEnfig.HasKey(m => new
+            PrestacionObservacionConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA,
                 m.CODOBSERVACION
             });
 
-            EntityTypeConfiguration<PrestacionFallo_MPE> PrestacionFalloEnfig = modelBuilder.Entity<PrestacionFallo_MPE>().ToTable("PRESTACIONFALLO_TPE");
-            PrestacionFalloEnfig.HasKey(m => new
+            EntityTypeConfiguration<PrestacionFallo_MPE> PrestacionFalloConfig = modelBuilder.Entity<PrestacionFallo_MPE>().ToTable("PRESTACIONFALLO_TPE");
+            PrestacionFalloConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<TipoSolicitante_MPE> TipoSolicitanteEnfig = modelBuilder.Entity<TipoSolicitante_MPE>().ToTable("TIPOSOLICITANTE_TPE");
-            TipoSolicitanteEnfig.HasKey(m => new
+            EntityTypeConfiguration<TipoSolicitante_MPE> TipoSolicitanteConfig = modelBuilder.Entity<TipoSolicitante_MPE>().ToTable("TIPOSOLICITANTE_TPE");
+            TipoSolicitanteConfig.HasKey(m => new
             {
                 m.CODTIPOSOLICITANTE
             });
 
-            EntityTypeConfiguration<TipoFallo_MPE> TipoFalloEnfig = modelBuilder.Entity<TipoFallo_MPE>().ToTable("TIPOFALLO_TPE");
-            TipoFalloEnfig.HasKey(m => new
+            EntityTypeConfiguration<TipoFallo_MPE> TipoFalloConfig = modelBuilder.Entity<TipoFallo_MPE>().ToTable("TIPOFALLO_TPE");
+            TipoFalloConfig.HasKey(m => new
             {
                 m.CODTIPOFALLO,
             });
 
-            EntityTypeConfiguration<PrestacionAjuste_MPE> PrestacionAjusteEnfig = modelBuilder.Entity<PrestacionAjuste_MPE>().ToTable("PRESTACIONAJUSTE_TPE");
-            PrestacionAjusteEnfig.HasKey(m => new
+            EntityTypeConfiguration<PrestacionAjuste_MPE> PrestacionAjusteConfig = modelBuilder.Entity<PrestacionAjuste_MPE>().ToTable("PRESTACIONAJUSTE_TPE");
+            PrestacionAjusteConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<MotivoAjuste_MPE> MotivoAjusteEnfig = modelBuilder.Entity<MotivoAjuste_MPE>().ToTable("MOTIVOAJUSTE_TPE");
-            MotivoAjusteEnfig.HasKey(m => new
+            EntityTypeConfiguration<MotivoAjuste_MPE> MotivoAjusteConfig = modelBuilder.Entity<MotivoAjuste_MPE>().ToTable("MOTIVOAJUSTE_TPE");
+            MotivoAjusteConfig.HasKey(m => new
             {
                 m.CODMOTIVOAJUSTE,
             });
 
-            EntityTypeConfiguration<EstadoPrestacion_MPE> EstadoPrestacionEnfig = modelBuilder.Entity<EstadoPrestacion_MPE>().ToTable("ESTADOPRESTACION_TPE");
-            EstadoPrestacionEnfig.HasKey(m => new
+            EntityTypeConfiguration<EstadoPrestacion_MPE> EstadoPrestacionConfig = modelBuilder.Entity<EstadoPrestacion_MPE>().ToTable("ESTADOPRESTACION_TPE");
+            EstadoPrestacionConfig.HasKey(m => new
             {
                 m.CODESTADOPRESTACION,
             });
 
-            EntityTypeConfiguration<PagoCesantia_MCL> PagoCesantiaEnfig = modelBuilder.Entity<PagoCesantia_MCL>().ToTable("PAGOCESANTIA_TCL");
-            PagoCesantiaEnfig.HasKey(m => new
+            EntityTypeConfiguration<PagoCesantia_MCL> PagoCesantiaConfig = modelBuilder.Entity<PagoCesantia_MCL>().ToTable("PAGOCESANTIA_TCL");
+            PagoCesantiaConfig.HasKey(m => new
             {
                 m.CODPAGOCESANTIA,
             });
 
-            EntityTypeConfiguration<FNA_MCL> FNAEnfig = modelBuilder.Entity<FNA_MCL>().ToTable("FNA_TCL");
-            FNAEnfig.HasKey(m => new
+            EntityTypeConfiguration<FNA_MCL> FNAConfig = modelBuilder.Entity<FNA_MCL>().ToTable("FNA_TCL");
+            FNAConfig.HasKey(m => new
             {
                 m.CODFNA,
             });
 
             // Detail lines of a benefit are told apart by CONSECUTIVO, so each new line needs a
             // CONSECUTIVO not yet used for that benefit.
-            EntityTypeConfiguration<LiquidacionFactorDetalle_MPE> LiquidacionFactorDetalle_MPEnfig = modelBuilder.Entity<LiquidacionFactorDetalle_MPE>().ToTable("LIQUIDACIONFACTORDETALLE_TPE");
-            LiquidacionFactorDetalle_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<LiquidacionFactorDetalle_MPE> LiquidacionFactorDetalle_MPEConfig = modelBuilder.Entity<LiquidacionFactorDetalle_MPE>().ToTable("LIQUIDACIONFACTORDETALLE_TPE");
+            LiquidacionFactorDetalle_MPEConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA,
                 m.CONSECUTIVO
             });
 
             // One row per CODALIASNUMERO and CODENTRADA. Find takes them in that order.
-            EntityTypeConfiguration<AliasNumeroDet_MH> AliasNumeroDet_MHnfig = modelBuilder.Entity<AliasNumeroDet_MH>().ToTable("ALIASNUMERODET_TH");
-            AliasNumeroDet_MHnfig.HasKey(m => new
+            EntityTypeConfiguration<AliasNumeroDet_MH> AliasNumeroDet_MHConfig = modelBuilder.Entity<AliasNumeroDet_MH>().ToTable("ALIASNUMERODET_TH");
+            AliasNumeroDet_MHConfig.HasKey(m => new
             {
                 m.CODALIASNUMERO,
                 m.CODENTRADA
             });
 
-            EntityTypeConfiguration<TiempoServicio_MPE> TiempoServicioEnfig = modelBuilder.Entity<TiempoServicio_MPE>().ToTable("TIEMPOSERVICIO_TPE");
-            TiempoServicioEnfig.HasKey(m => new
+            EntityTypeConfiguration<TiempoServicio_MPE> TiempoServicioConfig = modelBuilder.Entity<TiempoServicio_MPE>().ToTable("TIEMPOSERVICIO_TPE");
+            TiempoServicioConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<TiempoServicioVinculacion_MPE> TiempoServicioVinculacionEnfig = modelBuilder.Entity<TiempoServicioVinculacion_MPE>().ToTable("TIEMPOSERVICIOVINCULACION_TPE");
+            EntityTypeConfiguration<TiempoServicioVinculacion_MPE> TiempoServicioVinculacionConfig = modelBuilder.Entity<TiempoServicioVinculacion_MPE>().ToTable("TIEMPOSERVICIOVINCULACION_TPE");
             // Three-part key: one row per benefit, NUMVINCULACION and CODENTIDAD, and Find takes
             // the values in that order. TIEMPOSERVICIO_TPE above keeps one row per benefit, while
             // this table can hold several per benefit.
-            TiempoServicioVinculacionEnfig.HasKey(m => new
+            TiempoServicioVinculacionConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA,
                 m.NUMVINCULACION,
                 m.CODENTIDAD
             });
 
-            EntityTypeConfiguration<LiquidacionFactor_MPE> LiquidacionFactorEnfig = modelBuilder.Entity<LiquidacionFactor_MPE>().ToTable("LIQUIDACIONFACTOR_TPE");
-            LiquidacionFactorEnfig.HasKey(m => new
+            EntityTypeConfiguration<LiquidacionFactor_MPE> LiquidacionFactorConfig = modelBuilder.Entity<LiquidacionFactor_MPE>().ToTable("LIQUIDACIONFACTOR_TPE");
+            LiquidacionFactorConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<Factor_MPE> Factor_MPEnfig = modelBuilder.Entity<Factor_MPE>().ToTable("FACTOR_TPE");
-            Factor_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<Factor_MPE> Factor_MPEConfig = modelBuilder.Entity<Factor_MPE>().ToTable("FACTOR_TPE");
+            Factor_MPEConfig.HasKey(m => new
             {
                 m.CODFACTOR
             });
 
-            EntityTypeConfiguration<RespuestaPrestacion_MPE> RespuestaPrestacion_MPEnfig = modelBuilder.Entity<RespuestaPrestacion_MPE>().ToTable("RESPUESTAPRESTACION_TPE");
-            RespuestaPrestacion_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<RespuestaPrestacion_MPE> RespuestaPrestacion_MPEConfig = modelBuilder.Entity<RespuestaPrestacion_MPE>().ToTable("RESPUESTAPRESTACION_TPE");
+            RespuestaPrestacion_MPEConfig.HasKey(m => new
             {
                 m.CODPRESTACIONECONOMICA
             });
 
-            EntityTypeConfiguration<EmpleadoPrestacion_MPE> EmpleadoPrestacion_MPEnfig = modelBuilder.Entity<EmpleadoPrestacion_MPE>().ToTable("EMPLEADOPRESTACION_TPE");
-            EmpleadoPrestacion_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<EmpleadoPrestacion_MPE> EmpleadoPrestacion_MPEConfig = modelBuilder.Entity<EmpleadoPrestacion_MPE>().ToTable("EMPLEADOPRESTACION_TPE");
+            EmpleadoPrestacion_MPEConfig.HasKey(m => new
             {
                 m.CODEMPLEADO
             });
 
-            EntityTypeConfiguration<ResultadoPrestacion_MPE> ResultadoPrestacion_MPEnfig = modelBuilder.Entity<ResultadoPrestacion_MPE>().ToTable("RESULTADOPRESTACION_TPE");
-            ResultadoPrestacion_MPEnfig.HasKey(m => new
+            EntityTypeConfiguration<ResultadoPrestacion_MPE> ResultadoPrestacion_MPEConfig = modelBuilder.Entity<ResultadoPrestacion_MPE>().ToTable("RESULTADOPRESTACION_TPE");
+            ResultadoPrestacion_MPEConfig.HasKey(m => new
             {
                 m.CODRESULTADOPRESTACION
             });
