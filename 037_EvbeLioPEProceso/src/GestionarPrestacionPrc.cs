@@ -252,7 +252,7 @@ namespace EvbeLio.PE.Proceso
         {
             // Nothing is validated here. Null converts to 0, and any non-numeric employee code or
             // document number throws FormatException.
-            string result = bdGestionarPrestacion.ConsecutivoBeneficiarioPrestaciontivoBene(Convert.ToDecimal(CodEmpleado) ,Convert.ToDecimal(Numdocumento), Nombre);
+            string result = bdGestionarPrestacion.ConsecutivoBeneficiarioPrestacion(Convert.ToDecimal(CodEmpleado) ,Convert.ToDecimal(Numdocumento), Nombre);
             return result;
         }
 

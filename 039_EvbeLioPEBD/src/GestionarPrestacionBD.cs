@@ -166,7 +166,7 @@ namespace EvbeLio.PE.BD
             return Motor.LeerEscalar(_dc, string.Empty).ToString();
         }
 
-        public string ConsecutivoBeneficiarioPrestaciontivoBene(decimal CodEmpleado, decimal Numdocumento, string Nombre)
+        public string ConsecutivoBeneficiarioPrestacion(decimal CodEmpleado, decimal Numdocumento, string Nombre)
         {
             _dc.Parameters.Clear();
             _dc.CommandText = "SELECT CONSECUTIVO FROM FAMILIARPRESTACION_VIPP " +
