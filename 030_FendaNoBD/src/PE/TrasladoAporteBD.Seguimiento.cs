@@ -11,7 +11,7 @@ namespace FendaNo.BD.PE
 {
     public partial class TrasladoAporteBD : BaseBD
     {
-        public async Task<TrasladoAsignacionDet_MPE> TomarTrasladoAsignacionDetomarTrasladoAsignacionDet(decimal codPrestacion, int codBonoAsignacion)
+        public async Task<TrasladoAsignacionDet_MPE> TomarTrasladoAsignacionDet(decimal codPrestacion, int codBonoAsignacion)
         {
             // Returns null when no row has both codes. With no ordering, the database decides
             // which row comes back when several match.
