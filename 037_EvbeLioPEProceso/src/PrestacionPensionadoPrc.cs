@@ -1059,13 +1059,13 @@ namespace EvbeLio.PE.Proceso
                 esNomina = true;
             }
 
-            var estadosGeadoriaPermitidas = PrestacionOTPrc.ObtenerListaDecimal(Motor, "ESTGES", "3,7");
+            var estadosGestionPermitidas = PrestacionOTPrc.ObtenerListaDecimal(Motor, "ESTGES", "3,7");
             var estadosConciliacionPermitidas = PrestacionOTPrc.ObtenerListaDecimal(Motor, "ESTCON", "4,5");
             var rolesPermitdos = new List<decimal>();
 
             if (filtro.TipoConsulta == "G")
             {
-                rolesPermitdos = estadosGeadoriaPermitidas;
+                rolesPermitdos = estadosGestionPermitidas;
             }
             else if (filtro.TipoConsulta == "C")
             {
@@ -1073,7 +1073,7 @@ namespace EvbeLio.PE.Proceso
             }
             else if (filtro.TipoConsulta == "T")
             {
-                rolesPermitdos = estadosGeadoriaPermitidas;
+                rolesPermitdos = estadosGestionPermitidas;
                 rolesPermitdos.AddRange(estadosConciliacionPermitidas);
             }
 
