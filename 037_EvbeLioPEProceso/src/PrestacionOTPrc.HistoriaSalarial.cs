@@ -69,10 +69,10 @@ namespace EvbeLio.PE.Proceso
             // At most one of EsCes, EsPen and EsAux ends up true. Any other code leaves all three
             // false, so the pension and severance date blocks and the certification list are
             // skipped.
-            string expblanca = SelectTipoPresXCodTipoPrestacion(prestacionOT.CODTIPOPRESTACION);
-            modelo.EsCes = expblanca == "CES";
-            modelo.EsPen = expblanca == "PEN";
-            modelo.EsAux = expblanca == "AUX";
+            string tipoPrestacion = SelectTipoPresXCodTipoPrestacion(prestacionOT.CODTIPOPRESTACION);
+            modelo.EsCes = tipoPrestacion == "CES";
+            modelo.EsPen = tipoPrestacion == "PEN";
+            modelo.EsAux = tipoPrestacion == "AUX";
 
             if (modelo.EsCes)
             {
