@@ -151,9 +151,9 @@ namespace EvbeLio.PE.Proceso
 
         public void GuardarRespuestaHistoriaLaboralCes(HistoriaLaboralViewModel historiaLaboral)
         {
-            using (var ceseticto = new CertificacionCesantiasPrc(Motor))
+            using (var certificacionCesantiasPrc = new CertificacionCesantiasPrc(Motor))
             {
-                var certificacionCesantias = ceseticto.Seleccionar(historiaLaboral.CodPrestacionEconomica);
+                var certificacionCesantias = certificacionCesantiasPrc.Seleccionar(historiaLaboral.CodPrestacionEconomica);
                 EnumEstadoPaso estadoPaso = historiaLaboral.Respuesta ? EnumEstadoPaso.Aprobado : EnumEstadoPaso.RevalidarHistoriaLaboral;
                 // The certification record uses its own state set: yes means approved, no means
                 // returned.
@@ -162,17 +162,17 @@ namespace EvbeLio.PE.Proceso
                 string valorUsuarioCertificado = null;
                 if (string.IsNullOrWhiteSpace(certificacionCesantias.USUARIOCERTIFICADO))
                 {
-                    Tuple<string, string> usuarioCertificado = ceseticto.BuscarUsuarioCertificado();
+                    Tuple<string, string> usuarioCertificado = certificacionCesantiasPrc.BuscarUsuarioCertificado();
                     valorUsuarioCertificado = usuarioCertificado.Item1 + "|" + usuarioCertificado.Item2;
                     capturarUsuarioCertificado = true;
                 }
                 // The step is saved before the email. A mail failure below cannot undo it.
-                ceseticto.AgregarProcesoPaso(historiaLaboral.CodPrestacionEconomica, estadoPaso, CertificacionCesPasoEnum.Validar, certificacionCesEstado, EnumEstadoPaso.Pendiente, capturarUsuarioCertificado, valorUsuarioCertificado);
+                certificacionCesantiasPrc.AgregarProcesoPaso(historiaLaboral.CodPrestacionEconomica, estadoPaso, CertificacionCesPasoEnum.Validar, certificacionCesEstado, EnumEstadoPaso.Pendiente, capturarUsuarioCertificado, valorUsuarioCertificado);
                 // Mail errors are not rethrown. They are saved as the certification's last error
                 // so the validation request stays recorded.
                 try
                 {
-                    string paraDestinatario = ceseticto.ObtenerEmail(historiaLaboral.CodPrestacionEconomica);
+                    string paraDestinatario = certificacionCesantiasPrc.ObtenerEmail(historiaLaboral.CodPrestacionEconomica);
                     using (PrestacionPrc prestacionPrc = new PrestacionPrc(Motor))
                     {
                         // The message text comes from the "CERCES_SOLVAL" template. Only the
@@ -191,7 +191,7 @@ namespace EvbeLio.PE.Proceso
                 catch (Exception exc)
                 {
                     string descripcionError = UtilHGPrc.ObtenerCadenaMensajeException(exc);
-                    ceseticto.ActualizarUltimoError(historiaLaboral.CodPrestacionEconomica, "Enviando correo en la solicitud de validación: " + descripcionError);
+                    certificacionCesantiasPrc.ActualizarUltimoError(historiaLaboral.CodPrestacionEconomica, "Enviando correo en la solicitud de validación: " + descripcionError);
                 }
             }
         }
