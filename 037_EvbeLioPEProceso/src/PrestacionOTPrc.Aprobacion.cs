@@ -420,11 +420,11 @@ namespace EvbeLio.PE.Proceso
             }
             if (modo == "D")
             {
-                var apofinados = CargarPresOTFondosPrivado(codPrestacion);
+                var fondosPrivados = CargarPresOTFondosPrivado(codPrestacion);
                 // Only entries flagged ESPREVIO = "S" are deleted, so history entered directly on
                 // this prestación is kept. FindAll yields a separate list, so deleting does not
                 // disturb the loop.
-                foreach (PresOTFondoPrivado_MPE item in apofinados.FindAll(x => x.ESPREVIO == "S"))
+                foreach (PresOTFondoPrivado_MPE item in fondosPrivados.FindAll(x => x.ESPREVIO == "S"))
                 {
                     EliminarPresOTFondosPrivado(item.CODPENSIONFONDOPRIVADO); 
                 }
