@@ -401,15 +401,15 @@ namespace EvbeLio.PE.Proceso
             if (modo == "I")
             {
                 List<HistoriaFondoPrivado_M> historiafondoprivado = new List<HistoriaFondoPrivado_M>();
-                List<HistoriaOTFondoPrivado_M> historiafactOTfondoprivado = new List<HistoriaOTFondoPrivado_M>();
+                List<HistoriaOTFondoPrivado_M> historiaOTfondoprivado = new List<HistoriaOTFondoPrivado_M>();
                 using (var prc = new PrestacionPensionPrc(Motor))
                 { 
                     historiafondoprivado = prc.CargarHistoriaFondosPrivados(codPrestacionRef, null);
-                    historiafactOTfondoprivado = ConvertAPresOTFondoPrivado(codPrestacion, historiafondoprivado);
+                    historiaOTfondoprivado = ConvertAPresOTFondoPrivado(codPrestacion, historiafondoprivado);
 
                     var prestacionOT = SeleccionarPrestacionPen(codPrestacion);
                     var prestacion = prc.SeleccionarPrestacionPension(codPrestacionRef);
-                    foreach (HistoriaOTFondoPrivado_M prestOT in historiafactOTfondoprivado)
+                    foreach (HistoriaOTFondoPrivado_M prestOT in historiaOTfondoprivado)
                     {
                         // The OT status date takes priority, and the referenced pension's date is
                         // used only when the OT date is null. The OT pension must exist, or
