@@ -242,8 +242,8 @@ namespace EvbeLio.PE.Proceso
             // 15 the result is "NOM-REV15.pdf". A name without a dot is used whole, giving
             // "NOM-REV15.acta" for "acta".
             string [] nombreArchivo = nombreActual.Split('.');
-            string extenInsc = nombreArchivo[nombreArchivo.Length - 1];
-            return $"NOM-REV{codReversoNomina}.{extenInsc}";
+            string extension = nombreArchivo[nombreArchivo.Length - 1];
+            return $"NOM-REV{codReversoNomina}.{extension}";
         } 
 
         public void GuardarDocReversoNom(decimal codReversoNomina, string nombre, string nombreOriginal, string ruta)

@@ -351,8 +351,8 @@ namespace EvbeLio.PE.Proceso {
             // "NOM-REV15.pdf". A name with no dot uses the whole name as the extension, so "acta"
             // gives "NOM-REV15.acta".
             string[] nombreActualPartes = nombreActual.Split('.');
-            string extensiA3n = nombreActualPartes[nombreActualPartes.Length - 1];
-            return $"NOM-REV{codReversoNomina}.{extensiA3n}";
+            string extension = nombreActualPartes[nombreActualPartes.Length - 1];
+            return $"NOM-REV{codReversoNomina}.{extension}";
         }
 
         /// <summary>
