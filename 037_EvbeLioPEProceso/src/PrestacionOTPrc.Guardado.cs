@@ -439,11 +439,11 @@ namespace EvbeLio.PE.Proceso
         {
             // If the setting is missing, NO is used, so no edit happens. The value is trimmed and
             // upper-cased before it is compared.
-            var breOperativos =
+            var editarAlAprobar =
                 Motor.LeerConfiguracion2("PREOT_EDIT_APROB", ValidacionesGenericas.NO);
 
             // A null setting skips the edit.
-            if (breOperativos?.Trim().ToUpper() == ValidacionesGenericas.SI) EditarSustanciacionHW(solicitud);
+            if (editarAlAprobar?.Trim().ToUpper() == ValidacionesGenericas.SI) EditarSustanciacionHW(solicitud);
         }
 
         private void DevolverSustanciacionOT(OTSustanciacion_DTO solicitud)
