@@ -2010,8 +2010,8 @@ namespace EvbeLio.PP.BD
         /// <returns>Existe o no</returns>
         public bool ObtenerCodCalendario(decimal dCodCalendario)
         {
-            decimal dCinteCalend;
-            dCinteCalend = 0;
+            decimal dExisteCalend;
+            dExisteCalend = 0;
 
             using (IDbCommand dcTemp = Motor.CrearCommand(cnBD))
             {
@@ -2019,10 +2019,10 @@ namespace EvbeLio.PP.BD
                                                             FROM
                                                             CALENDARIO_TH  C
                                                             WHERE C.CODCALENDARIO = " + Motor.CrearParam(dcTemp, "CODCALENDARIO", dCodCalendario);
-                dCinteCalend = decimal.Parse((Motor.LeerEscalar(dcTemp, "0")).ToString());
+                dExisteCalend = decimal.Parse((Motor.LeerEscalar(dcTemp, "0")).ToString());
             }
 
-            if (dCinteCalend > decimal.Zero)
+            if (dExisteCalend > decimal.Zero)
                 return true;
             else
                 return false;
