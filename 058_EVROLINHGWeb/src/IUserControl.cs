@@ -244,15 +244,15 @@ namespace EVROLIN.HG.Web
 
         public void MostrarMensajes(Exception ex)
         {
-            ExcepcionGeneral vanexpir = null;
+            ExcepcionGeneral excepcionGeneral = null;
 
             // versión para integrar a la forma, en lugar de la ventana emergente
             if (ex != null)
             {
                 if (ex.GetType() == typeof(ExcepcionGeneral))
                 {
-                    vanexpir = (ExcepcionGeneral)ex;
-                    foreach (var m in vanexpir.ObtenerMensajes())
+                    excepcionGeneral = (ExcepcionGeneral)ex;
+                    foreach (var m in excepcionGeneral.ObtenerMensajes())
                     {
                         // Only error, information and warning messages that carry a non-empty code
                         // are stored. Each stored one overwrites the previous, so the last one
@@ -288,11 +288,11 @@ namespace EVROLIN.HG.Web
 
         public void MostrarMensajes(string Mensaje, ExcepcionTipo TipoMensaje = ExcepcionTipo.Informacion)
         {
-            ExcepcionGeneral vanexpir = new ExcepcionGeneral();
+            ExcepcionGeneral excepcionGeneral = new ExcepcionGeneral();
             // Code "0" is passed so the message passes the non-empty-code filter in the overload
             // it calls.
-            vanexpir.Agregar(Mensaje, "0", TipoMensaje, null);
-            MostrarMensajes(vanexpir);
+            excepcionGeneral.Agregar(Mensaje, "0", TipoMensaje, null);
+            MostrarMensajes(excepcionGeneral);
         }
     }
 }

@@ -133,7 +133,7 @@ namespace EVROLIN.HG.Web
 
         public void MostrarMensajes(Exception ex)
         {
-            ExcepcionGeneral vanexpir = null;
+            ExcepcionGeneral excepcionGeneral = null;
 
             // versión para integrar a la forma, en lugar de la ventana emergente
             if (ex != null)
@@ -142,8 +142,8 @@ namespace EVROLIN.HG.Web
                 // exceptions store nothing.
                 if (ex.GetType() == typeof(ExcepcionGeneral))
                 {
-                    vanexpir = (ExcepcionGeneral)ex;
-                    foreach (var m in vanexpir.ObtenerMensajes())
+                    excepcionGeneral = (ExcepcionGeneral)ex;
+                    foreach (var m in excepcionGeneral.ObtenerMensajes())
                     {
                         string sTipoMsg = string.Empty;
                         switch (m.Tipo)
@@ -176,10 +176,10 @@ namespace EVROLIN.HG.Web
 
         public void MostrarMensajes(string Mensaje, ExcepcionTipo TipoMensaje = ExcepcionTipo.Informacion)
         {
-            ExcepcionGeneral vanexpir = new ExcepcionGeneral();
+            ExcepcionGeneral excepcionGeneral = new ExcepcionGeneral();
             // The code passed is null. This overload applies no filter on code.
-            vanexpir.Agregar(Mensaje, null, TipoMensaje, null);
-            MostrarMensajes(vanexpir);
+            excepcionGeneral.Agregar(Mensaje, null, TipoMensaje, null);
+            MostrarMensajes(excepcionGeneral);
         }
 
         protected void NoImplementaNavegacion()
