@@ -168,7 +168,7 @@ namespace EvbeLio.CL.Proceso
             // the 12th, not the 13th. With 0 days nothing is subtracted.
             if (NumeroDias > 0) NumeroDias -= 1;
              int limitacion;
-            Object InaptitudInicio = System.DBNull.Value;
+            Object MaxFechaVacaciones = System.DBNull.Value;
             FechLiqTemp = FechaLiquidacion.AddDays((double)NumeroDias);
             using (ClasesGeneralesBD clasesGeneralesBD = new ClasesGeneralesBD(Motor))
             {
@@ -178,12 +178,12 @@ namespace EvbeLio.CL.Proceso
                 // with that bit set blocks the incapacity.
                 if ((limitacion & Convert.ToInt16(T_REF_NOVTIPO)) == T_REF_NOVTIPO)
                     throw new ApplicationException("El Funcionario en esta fecha tiene un tipo de Novedad de Planta que no permite " + "ingresar Incapacidad, Favor revisar");
-                InaptitudInicio = clasesGeneralesBD.ObtieneMaxFechaVacaionesTomadas(NumVinculacion);
+                MaxFechaVacaciones = clasesGeneralesBD.ObtieneMaxFechaVacaionesTomadas(NumVinculacion);
                 // The vacation check applies only when setting 1104 is "S" (it defaults to "N"). A
                 // settlement date earlier than the latest vacation date is then rejected.
-                if (InaptitudInicio != System.DBNull.Value)
+                if (MaxFechaVacaciones != System.DBNull.Value)
                     if (Motor.LeerConfiguracion(1104, "N") == "S")
-                        if (FechaLiquidacion < (DateTime)InaptitudInicio)
+                        if (FechaLiquidacion < (DateTime)MaxFechaVacaciones)
                             throw new ApplicationException(
                                 "No se puede ingresar este tipo de " + " Novedad de Planta. El Funcionario se encuentra en vacaciones");
                 
