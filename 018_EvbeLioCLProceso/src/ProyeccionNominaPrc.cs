@@ -1114,12 +1114,12 @@ namespace EvbeLio.CL.Proceso
                         // but the condition must be a decimal.
                         case "si":
                             var Resultado = aStack.Pop();
-                            var SintHsi = aStack.Pop();
+                            var ResultadoVerdadero = aStack.Pop();
                             dcmvalorp = (decimal)aStack.Pop();
 
                             if (dcmvalorp != 0)
                             {
-                                aStack.Push(SintHsi);
+                                aStack.Push(ResultadoVerdadero);
                             }
                             else
                             {
