@@ -55,13 +55,13 @@ namespace EvbeLio.PP.Proceso
             bool VerificaCronograma;
             ParamProcesar oParamProcesar = (ParamProcesar)EVROLIN.HG.Comun.Xml.Deserializar(typeof(ParamProcesar), ParamXML);
             // char.Parse throws unless Separador is exactly one character.
-            object[] aTestigo = oParamProcesar.Registro.Split(char.Parse(oParamProcesar.Separador));
+            object[] aValoresRegistro = oParamProcesar.Registro.Split(char.Parse(oParamProcesar.Separador));
 
-            object[] aExistenciarypo = new object[aTestigo.Length];
+            object[] aExistenciarypo = new object[aValoresRegistro.Length];
 
             // GetUpperBound is Length - 1, so 0 means the split produced a single field. That
             // happens when the separator does not occur in the record, or the record is empty.
-            Cont = aTestigo.GetUpperBound(0);
+            Cont = aValoresRegistro.GetUpperBound(0);
             if (Cont == 0) throw new System.ApplicationException("Al parecer no tiene la estructura  correcta o Separador Incorrecto");
 
             XmlDocument xDoc = new XmlDocument();
@@ -71,16 +71,16 @@ namespace EvbeLio.PP.Proceso
             XmlNodeList nodos2 = nodoEstructura.SelectNodes("Columna");
             // Every field needs a matching Columna node, because the field index selects its
             // column in ValidarxEstrucXML2.
-            if (aTestigo.Length != nodos2.Count)
-                throw new ApplicationException(String.Format("Numero de Campos Requeridos'{0}' Numero de Campos del Registro '{1}'", nodos2.Count, aTestigo.Length));
+            if (aValoresRegistro.Length != nodos2.Count)
+                throw new ApplicationException(String.Format("Numero de Campos Requeridos'{0}' Numero de Campos del Registro '{1}'", nodos2.Count, aValoresRegistro.Length));
 
             switch (oParamProcesar.Accion)
             {
                 case "I":  //Importar
 
-                    for (Ind = 0; Ind < aTestigo.Length; Ind++)
+                    for (Ind = 0; Ind < aValoresRegistro.Length; Ind++)
                     {
-                        aExistenciarypo[Ind] = Herramientas.ValidarxEstrucXML2(oParamProcesar.EstructuraXML, Ind, aTestigo[Ind].ToString());
+                        aExistenciarypo[Ind] = Herramientas.ValidarxEstrucXML2(oParamProcesar.EstructuraXML, Ind, aValoresRegistro[Ind].ToString());
                     }
 
                     //Para traer los datos
