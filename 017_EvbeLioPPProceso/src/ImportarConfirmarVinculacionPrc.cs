@@ -57,7 +57,7 @@ namespace EvbeLio.PP.Proceso
             // char.Parse throws unless Separador is exactly one character.
             object[] aValoresRegistro = oParamProcesar.Registro.Split(char.Parse(oParamProcesar.Separador));
 
-            object[] aExistenciarypo = new object[aValoresRegistro.Length];
+            object[] aValoresValidados = new object[aValoresRegistro.Length];
 
             // GetUpperBound is Length - 1, so 0 means the split produced a single field. That
             // happens when the separator does not occur in the record, or the record is empty.
@@ -80,25 +80,25 @@ namespace EvbeLio.PP.Proceso
 
                     for (Ind = 0; Ind < aValoresRegistro.Length; Ind++)
                     {
-                        aExistenciarypo[Ind] = Herramientas.ValidarxEstrucXML2(oParamProcesar.EstructuraXML, Ind, aValoresRegistro[Ind].ToString());
+                        aValoresValidados[Ind] = Herramientas.ValidarxEstrucXML2(oParamProcesar.EstructuraXML, Ind, aValoresRegistro[Ind].ToString());
                     }
 
                     //Para traer los datos
-                    Modelo = bdVinculacion.SeleccionarModelo(Convert.ToDecimal(aExistenciarypo[1]), Convert.ToDecimal(aExistenciarypo[0]));
+                    Modelo = bdVinculacion.SeleccionarModelo(Convert.ToDecimal(aValoresValidados[1]), Convert.ToDecimal(aValoresValidados[0]));
 
                     // A state of 2 (reported as inactive) is rejected unless the detail is still
                     // not confirmed.
-                    if (Modelo != null && (Modelo.CODVINCULACIONESTADO.Equals(2m)) && !bdVinculacionDet.VerificaNoConfirmado(Convert.ToDecimal(aExistenciarypo[1])))
+                    if (Modelo != null && (Modelo.CODVINCULACIONESTADO.Equals(2m)) && !bdVinculacionDet.VerificaNoConfirmado(Convert.ToDecimal(aValoresValidados[1])))
                     {
                         throw new System.ApplicationException(String.Format("La vinculación [{0}] se encuentra en estado INACTIVA y el detalle de vinculación se encuentra en estado NO CONFIRMADO.",
-                            aExistenciarypo[1]));
+                            aValoresValidados[1]));
                     }
 
                     // State 2 combined with withdrawal cause 19 is rejected outright.
                     if (Modelo != null && (Modelo.CODCAUSARETIRO.HasValue && Modelo.CODCAUSARETIRO.Value == 19m) && Modelo.CODVINCULACIONESTADO.Equals(2m))
                     {
                         throw new System.ApplicationException(String.Format("La vinculación [{0}] se encuentra en estado INACTIVA y la causal de retiro fue REVOCATORIA.",
-                            aExistenciarypo[1]));
+                            aValoresValidados[1]));
                     }
 
                     // The schedule is checked only when both a withdrawal date and an origin
@@ -120,62 +120,62 @@ namespace EvbeLio.PP.Proceso
 
                     // When the link exists, work continues for state 4, or whenever the detail is still not confirmed.
                     // Otherwise the else branch reports which lookup failed.
-                    if (Modelo != null && (Modelo.CODVINCULACIONESTADO.Equals(4m) || !bdVinculacionDet.VerificaNoConfirmado(Convert.ToDecimal(aExistenciarypo[1]))))
+                    if (Modelo != null && (Modelo.CODVINCULACIONESTADO.Equals(4m) || !bdVinculacionDet.VerificaNoConfirmado(Convert.ToDecimal(aValoresValidados[1]))))
                     {
                         // A missing entry date arrives as DBNull, whose ToString is empty, so the
                         // date-order checks are skipped.
-                        if (aExistenciarypo[2].ToString() != string.Empty)
+                        if (aValoresValidados[2].ToString() != string.Empty)
                         {
-                            if (aExistenciarypo[4] != DBNull.Value && Convert.ToDateTime(aExistenciarypo[4]) > Convert.ToDateTime(aExistenciarypo[2]))
+                            if (aValoresValidados[4] != DBNull.Value && Convert.ToDateTime(aValoresValidados[4]) > Convert.ToDateTime(aValoresValidados[2]))
                                 throw new System.ApplicationException(String.Format("La fecha de posesión [{0}] no puede ser mayor a la fecha de ingreso a empresa [{1}] .",
-                                aExistenciarypo[4], aExistenciarypo[2]));
+                                aValoresValidados[4], aValoresValidados[2]));
 
-                            if (Modelo.NOMBRAMIENTOFECHA != null && Modelo.NOMBRAMIENTOFECHA > Convert.ToDateTime(aExistenciarypo[2]))
+                            if (Modelo.NOMBRAMIENTOFECHA != null && Modelo.NOMBRAMIENTOFECHA > Convert.ToDateTime(aValoresValidados[2]))
                             {
                                 throw new System.ApplicationException(String.Format("La fecha de nombreamiento [{0}] no puede ser mayor a la fecha de ingreso a empresa [{1}] .",
-                                Modelo.NOMBRAMIENTOFECHA, aExistenciarypo[2]));
+                                Modelo.NOMBRAMIENTOFECHA, aValoresValidados[2]));
                             }
 
-                            if (Modelo.RETIROFECHA != null && Modelo.RETIROFECHA < Convert.ToDateTime(aExistenciarypo[2]))
+                            if (Modelo.RETIROFECHA != null && Modelo.RETIROFECHA < Convert.ToDateTime(aValoresValidados[2]))
                             {
                                 throw new System.ApplicationException(String.Format("La fecha de retiro [{0}] no puede ser menor a la fecha de ingreso a empresa [{1}] .",
-                                Modelo.RETIROFECHA, aExistenciarypo[2]));
+                                Modelo.RETIROFECHA, aValoresValidados[2]));
                             }
                         }
 
-                        dVinculacionDet = bdVinculacionDet.ObtieneVinculacionReal(Convert.ToDecimal(aExistenciarypo[1]));
+                        dVinculacionDet = bdVinculacionDet.ObtieneVinculacionReal(Convert.ToDecimal(aValoresValidados[1]));
 
                         // This must run before ActualizarVinculacionPosesion, because it sets
                         // FechaIngresoNomina and FechaIniLiq, which are passed on below.
-                        ValidarCronograma(Convert.ToDecimal(aExistenciarypo[1]), aExistenciarypo[2]);
+                        ValidarCronograma(Convert.ToDecimal(aValoresValidados[1]), aValoresValidados[2]);
 
                         // Absent dates are sent as DateTime.MinValue rather than DBNull.
-                        bdVinculacion.ActualizarVinculacionPosesion(Convert.ToDecimal(aExistenciarypo[1]), aExistenciarypo[3],
-                            (aExistenciarypo[4] != DBNull.Value) ? Convert.ToDateTime(aExistenciarypo[4]) : DateTime.MinValue,
-                            (aExistenciarypo[2] != DBNull.Value) ? Convert.ToDateTime(aExistenciarypo[2]) : DateTime.MinValue,
-                            aExistenciarypo[5], FechaIngresoNomina, FechaRetiro, FechaRetiroLiq);
+                        bdVinculacion.ActualizarVinculacionPosesion(Convert.ToDecimal(aValoresValidados[1]), aValoresValidados[3],
+                            (aValoresValidados[4] != DBNull.Value) ? Convert.ToDateTime(aValoresValidados[4]) : DateTime.MinValue,
+                            (aValoresValidados[2] != DBNull.Value) ? Convert.ToDateTime(aValoresValidados[2]) : DateTime.MinValue,
+                            aValoresValidados[5], FechaIngresoNomina, FechaRetiro, FechaRetiroLiq);
 
 
                         // The administrative-act data is stored only when ObtieneVinculacionReal
                         // returned a detail id above zero.
                         if (dVinculacionDet > 0)
-                            bdVinculacionDet.ActualizarVinculacinActoAdministrativo(Convert.ToDecimal(aExistenciarypo[1]), dVinculacionDet,
-                            (aExistenciarypo[2] != DBNull.Value) ? Convert.ToDateTime(aExistenciarypo[2]) : DateTime.MinValue,
+                            bdVinculacionDet.ActualizarVinculacinActoAdministrativo(Convert.ToDecimal(aValoresValidados[1]), dVinculacionDet,
+                            (aValoresValidados[2] != DBNull.Value) ? Convert.ToDateTime(aValoresValidados[2]) : DateTime.MinValue,
                             FechaIniLiq, DBNull.Value,
-                            aExistenciarypo[8], (aExistenciarypo[7] != DBNull.Value) ? Convert.ToDateTime(aExistenciarypo[7]) : DateTime.MinValue, aExistenciarypo[6]);
+                            aValoresValidados[8], (aValoresValidados[7] != DBNull.Value) ? Convert.ToDateTime(aValoresValidados[7]) : DateTime.MinValue, aValoresValidados[6]);
 
                         // The confirmation runs last, after the possession and act data have been
                         // written.
-                        PrcConfirmar.Ejecutar(Convert.ToDecimal(aExistenciarypo[1]), dVinculacionDet);
+                        PrcConfirmar.Ejecutar(Convert.ToDecimal(aValoresValidados[1]), dVinculacionDet);
                     }
                     else
                     {
                         if (Modelo == null)
                             throw new System.ApplicationException(String.Format(
-                        "Número de Empleado '{0}' o numvinculación '{1}' no se encuentra en vinculación.", aExistenciarypo[0], aExistenciarypo[1]));
+                        "Número de Empleado '{0}' o numvinculación '{1}' no se encuentra en vinculación.", aValoresValidados[0], aValoresValidados[1]));
                         else
                             throw new System.ApplicationException(String.Format(
-                        "Número de Empleado '{0}' no se encuentra en estado no confirmado.", aExistenciarypo[0]));
+                        "Número de Empleado '{0}' no se encuentra en estado no confirmado.", aValoresValidados[0]));
                     }
                     break;
                 // The U, D and E actions, and any unlisted action, return without doing anything.
