@@ -181,11 +181,11 @@ namespace EvbeLio.PP.Proceso
                     }
 
                     sLinea = sLinea.Replace("\n", "");
-                    using (PeticionBD blahhhh = new PeticionBD(Motor))
+                    using (PeticionBD bdPeticion = new PeticionBD(Motor))
                     {
                         // Request status is updated once for every non-empty line, before that
                         // line is validated.
-                        blahhhh.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Procesando Linea:" + iTotalLineas.ToString());
+                        bdPeticion.CambiarEstado(Peticion, enumPeticionEstado.Proceso, "Procesando Linea:" + iTotalLineas.ToString());
                     }
 
                     if (bProcesarLineaSPImportarDependencia(sLinea, sSeparador, sCaso, decimal.Parse(iTotalLineas.ToString())) == true)
