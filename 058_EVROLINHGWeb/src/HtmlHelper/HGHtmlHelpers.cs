@@ -84,7 +84,7 @@ namespace EVROLIN.HG.Web.HtmlHelper
         /// <param name="PaginasMostrar">Cantidad de páginas a mostrar en el paginador</param>
         /// <param name="IdFormulario">(OPCIONAL) Indica el ID del formulario que contendrá el evento de navegación del paginador</param>
         /// <returns>MvcHTMLString con código de paginación</returns>
-        public static MvcHtmlString Paginas(this System.Web.Mvc.HtmlHelper htmlj, int CantidadPaginas, int Pagina, int PaginasMostrar, string IdFormulario = null)
+        public static MvcHtmlString Paginas(this System.Web.Mvc.HtmlHelper html, int CantidadPaginas, int Pagina, int PaginasMostrar, string IdFormulario = null)
         {
             StringBuilder HTMLPaginacion = new StringBuilder();
 
