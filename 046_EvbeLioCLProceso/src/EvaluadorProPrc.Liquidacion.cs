@@ -18,7 +18,7 @@ namespace EvbeLio.CL.Proceso
         /// </summary>
         public void InsertarVacacionesTomadasPendientes(DateTime FechaRetiro, DateTime FechaLiqNovOcasional)
         {
-            int iMetDiaCompensa;
+            int iCodCalendario;
             int iPeriodoCorto = 0;
             decimal dDiasHabilesPEAct, dDiasFestVnPD = 0, dDiasFestVnPT = 0, dDiasActivoPE, dDiaFijos, dDiasTotal = 0, dDiasAux, dDiasFebrero = 0, dUltimoPeriodo;
             DateTime dtFecha = DateTime.Now, dtFechaActivo = DateTime.Now, dtFechaIniAct, dtFechaFinAct;
@@ -68,7 +68,7 @@ namespace EvbeLio.CL.Proceso
                         // Counting starts at the retirement date and is carried from one period to
                         // the next.
                         dtFecha = FechaRetiro;
-                        iMetDiaCompensa = (int)bdLiq.CodCalendarioVinculacion();
+                        iCodCalendario = (int)bdLiq.CodCalendarioVinculacion();
                         sTipoDiaCompensa = bdLiq.MetodoCompensacionRetiro(drVinculacion.CodVacacionesMetodo);
                         /// Se cargan vacaciones pendientes a cada período y hasta la fecha de vinculación
                         foreach (LiquidacionDs.VacacionesPendientesRow drVacPend in bdLiq.TablaVacacionesPendientes)
@@ -88,7 +88,7 @@ namespace EvbeLio.CL.Proceso
                                         // 2.5 pending days advances 3 working days. The calendar
                                         // span covered by those working days is what accumulates
                                         // into dDiasFestVnPD.
-                                        dtFechaActivo = utilHGBD.SumaDiasHabiles(iMetDiaCompensa, dtFecha, (int)decimal.Ceiling(drVacPend.Dias));
+                                        dtFechaActivo = utilHGBD.SumaDiasHabiles(iCodCalendario, dtFecha, (int)decimal.Ceiling(drVacPend.Dias));
                                         // dDecRedondeo is the number of decimals to round to, and
                                         // it is parsed through its text form. With 0, the span is
                                         // added unrounded.
@@ -98,7 +98,7 @@ namespace EvbeLio.CL.Proceso
                                             dDiasFestVnPD += Fecha.DiferenciaDias(dtFecha, dtFechaActivo);
                                         // The next period starts on the working day after this one
                                         // ends, so chained periods never overlap.
-                                        dtFecha = utilHGBD.FechaHabilSiguiente(iMetDiaCompensa, dtFechaActivo);
+                                        dtFecha = utilHGBD.FechaHabilSiguiente(iCodCalendario, dtFechaActivo);
                                     }
                                     break;
                                 case "C":
@@ -146,9 +146,9 @@ namespace EvbeLio.CL.Proceso
                                         {
                                             // The int cast drops fractions here, so 2.5 days
                                             // advances 2 working days.
-                                            dtFechaActivo = utilHGBD.SumaDiasHabiles(iMetDiaCompensa, dtFecha, (int)dt.Dias);
+                                            dtFechaActivo = utilHGBD.SumaDiasHabiles(iCodCalendario, dtFecha, (int)dt.Dias);
                                             dDiasFestVnPD += Fecha.DiferenciaDias(dtFecha, dtFechaActivo);
-                                            dtFecha = utilHGBD.FechaHabilSiguiente(iMetDiaCompensa, dtFechaActivo);
+                                            dtFecha = utilHGBD.FechaHabilSiguiente(iCodCalendario, dtFechaActivo);
                                         }
                                         break;
                                     case "C":
