@@ -380,7 +380,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                         Id = 0,
                         Error = "Carpeta prestación incorrecta"
                     }, JsonRequestBehavior.AllowGet);
-                string nombreAlmacenarISBN = string.Empty;
+                string nombreArchivo = string.Empty;
                 string nombreOriginal = string.Empty;
                 if (PrestacionCarpetaEnum.Auxilio.Nombre == prestacionCarpeta)
                 {
@@ -390,7 +390,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                         if (registro == null)
                             throw new ApplicationException($"No se encontró documento");
 
-                        nombreAlmacenarISBN = registro.EDICTOARCHIVO;
+                        nombreArchivo = registro.EDICTOARCHIVO;
                         nombreOriginal = registro.EDICTOORIGINAL;
                     }
                 }
@@ -408,7 +408,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                                 if (registro == null)
                                     throw new ApplicationException($"No se encontró documento");
 
-                                nombreAlmacenarISBN = registro.EDICTOARCHIVO;
+                                nombreArchivo = registro.EDICTOARCHIVO;
                                 nombreOriginal = registro.EDICTOORIGINAL;
                             }
                         }
@@ -421,7 +421,7 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                                 if (registro == null)
                                     throw new ApplicationException($"No se encontró documento");
 
-                                nombreAlmacenarISBN = registro.EDICTOARCHIVO;
+                                nombreArchivo = registro.EDICTOARCHIVO;
                                 nombreOriginal = registro.EDICTOORIGINAL;
                             }
                         }
@@ -432,9 +432,9 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
                     return Json(new { Id = 0, Error = "Carpeta prestación no implementada" }, JsonRequestBehavior.AllowGet);
                 }
                 PrestacionDocumentoNasPrc pdPrc = new PrestacionDocumentoNasPrc();
-                Stream stream = pdPrc.DescargarDocumentoEdicto(codPrestacion, codActo, prestacionCarpeta, EnumPECarpeta.Acto, nombreAlmacenarISBN);
+                Stream stream = pdPrc.DescargarDocumentoEdicto(codPrestacion, codActo, prestacionCarpeta, EnumPECarpeta.Acto, nombreArchivo);
 
-                string contentType = MimeTypes.GetContentType(nombreAlmacenarISBN);
+                string contentType = MimeTypes.GetContentType(nombreArchivo);
                 return File(stream, contentType, nombreOriginal);
 
 
