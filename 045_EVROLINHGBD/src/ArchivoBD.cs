@@ -611,9 +611,9 @@ namespace EVROLIN.HG.BD
         {
             // A dedicated connection and two commands; the finally block disposes them even when a
             // statement fails.
-            IDbConnection cnEscuadra = this.Motor.CrearConnection();
-            IDbCommand dcAuxiliar = this.Motor.CrearCommand(cnEscuadra);
-            IDbCommand dcExiste = this.Motor.CrearCommand(cnEscuadra);
+            IDbConnection cn = this.Motor.CrearConnection();
+            IDbCommand dcAuxiliar = this.Motor.CrearCommand(cn);
+            IDbCommand dcExiste = this.Motor.CrearCommand(cn);
             try
             {
 
@@ -639,7 +639,7 @@ namespace EVROLIN.HG.BD
             }
             finally
             {
-                cnEscuadra.Dispose();
+                cn.Dispose();
                 dcAuxiliar.Dispose();
                 dcExiste.Dispose();
             }
