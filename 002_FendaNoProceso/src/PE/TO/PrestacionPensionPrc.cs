@@ -1107,7 +1107,7 @@ namespace FendaNo.Proceso.PE.TO
                 // only against documents not yet provided.
                 foreach (var item in listaBeneficiarios.FindAll(x => hijos.Contains(x.CODPARENTESCO)))
                 {
-                    var teskt = string.Empty;
+                    var rangoEdad = string.Empty;
                     foreach (var itemValidar in listaDocumentos.FindAll(x => x.Existe == 0))
                     {
                         if (item.TIENEDISCAPACIDAD == "S")
@@ -1115,18 +1115,18 @@ namespace FendaNo.Proceso.PE.TO
                             // Disabled children are checked with PENBENDOCOBLINV and the rest with
                             // PENBENDOCOBL. Each alias value holds an age range for its document
                             // type.
-                            teskt = Motor.LeerAliasNumero_TO("PENBENDOCOBLINV", itemValidar.CodTipoDocumento.ToString());
-                            if (!string.IsNullOrEmpty(teskt))
+                            rangoEdad = Motor.LeerAliasNumero_TO("PENBENDOCOBLINV", itemValidar.CodTipoDocumento.ToString());
+                            if (!string.IsNullOrEmpty(rangoEdad))
                             {
-                                ValidarRangoEdad(teskt, item.EDAD.Value, "Al relacionar un beneficiario con discapacidad es obligatorio aportar " + itemValidar.TipoDocumento + " ");
+                                ValidarRangoEdad(rangoEdad, item.EDAD.Value, "Al relacionar un beneficiario con discapacidad es obligatorio aportar " + itemValidar.TipoDocumento + " ");
                             }
                         }
                         else
                         {
-                            teskt = Motor.LeerAliasNumero_TO("PENBENDOCOBL", itemValidar.CodTipoDocumento.ToString());
-                            if (!string.IsNullOrEmpty(teskt))
+                            rangoEdad = Motor.LeerAliasNumero_TO("PENBENDOCOBL", itemValidar.CodTipoDocumento.ToString());
+                            if (!string.IsNullOrEmpty(rangoEdad))
                             {
-                                ValidarRangoEdad(teskt, item.EDAD.Value, "Al relacionar un beneficiario mayor de edad es obligatorio aportar " + itemValidar.TipoDocumento + " ");
+                                ValidarRangoEdad(rangoEdad, item.EDAD.Value, "Al relacionar un beneficiario mayor de edad es obligatorio aportar " + itemValidar.TipoDocumento + " ");
                             }
                         }
                     }
