@@ -70,8 +70,8 @@ namespace FendaNo.Proceso.PE.TO
                 throw new ApplicationException($"No existe una prestación con código {codPrestacion}");
 
             var prc = new AuxiliosPrc(Motor);
-            var enea = datosGenerales.PrestacionInfo.CODEMPLEADO;
-            var listaCodEmpleados = new List<decimal> { enea };
+            var codEmpleado = datosGenerales.PrestacionInfo.CODEMPLEADO;
+            var listaCodEmpleados = new List<decimal> { codEmpleado };
             var codEntidad = prc.ObtenerUltimaEntidad(listaCodEmpleados);
             var cadenaConexion = prc.ObtenerCadenaConexion(Motor, codEntidad);
 
