@@ -318,15 +318,15 @@ namespace EvbeLio.SS.Proceso
                         // Total days of the chain including this segment. Example: 30 accumulated
                         // plus 10 new gives 40.
                         dDias = DiasCalendario + decDiasAcumulados;
-                        bool lucto = false;
+                        bool esEducador = false;
                         using (VinculacionDetBD vinculacioDetDB = new VinculacionDetBD(Motor))
                         {
-                            lucto = vinculacioDetDB.ValidaEducador(ObtenerCodEsquema(NumVinculacion, dVincDet)) > 0;
+                            esEducador = vinculacioDetDB.ValidaEducador(ObtenerCodEsquema(NumVinculacion, dVincDet)) > 0;
                         }
                         // When ValidaEducador returns zero for the scheme, or a caso novelty
                         // exists at the cursor date, the cap read from key 1138 applies; otherwise
                         // the cap from key 1234 applies.
-                        if (!lucto || TieneNovedadCaso(NumVinculacion, FHSOLICITUD))
+                        if (!esEducador || TieneNovedadCaso(NumVinculacion, FHSOLICITUD))
                         {
 
                             // Employer days still owed are the cap minus the days the chain
