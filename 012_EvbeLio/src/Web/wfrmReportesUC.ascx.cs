@@ -465,7 +465,7 @@ namespace EvbeLio.Web
             lblMensaje.Text = "";
 
             List<string> lpatrones = new List<string>();
-            string iJiji = "";
+            string sComodin = "";
             foreach (Control control in pnlParametros.Controls)
             {
                 Panel p;
@@ -486,7 +486,7 @@ namespace EvbeLio.Web
                             continue;
                         sTipoParam = controlInterno3.ID.Split('_')[0];
                         sCod = controlInterno3.ID.Split('_')[1];
-                        iJiji = "";
+                        sComodin = "";
                         sParam = "";
 
 
@@ -540,10 +540,10 @@ namespace EvbeLio.Web
 
                         if (sParam != "")
                         {
-                            iJiji = "";
+                            sComodin = "";
                             var iop = Convert.ToInt32(bdParametro.FindByCodParametro(decimal.Parse(sCod)).Parametros);
                             if ((iop & 16) == 16)
-                                iJiji = "%";
+                                sComodin = "%";
 
 
                             if (!lpatrones.Contains(sCod))
@@ -554,7 +554,7 @@ namespace EvbeLio.Web
                                 }
 
                                 lpatrones.Add(sCod);
-                                sParametros += "<Param><Cod>" + sCod + "</Cod><Valor>" + System.Security.SecurityElement.Escape(sParam + iJiji) + "</Valor><TipoDato>" + sCategoriaParam + "</TipoDato></Param>";
+                                sParametros += "<Param><Cod>" + sCod + "</Cod><Valor>" + System.Security.SecurityElement.Escape(sParam + sComodin) + "</Valor><TipoDato>" + sCategoriaParam + "</TipoDato></Param>";
                                 sQueryString += sParam + ",";
                             }
 
