@@ -606,7 +606,7 @@ namespace EvbeLio.Web
                     estPet = "P";
 
 
-                long etic = petBd.Insertar(sQueryString, sTipo, sXML, "ND", estPet, PesoPeticion, int.Parse(lstReportes.SelectedValue));
+                long numeroPeticion = petBd.Insertar(sQueryString, sTipo, sXML, "ND", estPet, PesoPeticion, int.Parse(lstReportes.SelectedValue));
 
                 if (new int[] { 100222, 100223 }.Contains(CodReporte))
                 {
@@ -616,11 +616,11 @@ namespace EvbeLio.Web
                     string datos = cesBd.ConsultarPeticionTramite(cod);
                     if (datos == "")
                     {
-                        cesBd.InsertarPeticionTramite(cod, etic);
+                        cesBd.InsertarPeticionTramite(cod, numeroPeticion);
                     }
                     else
                     {
-                        cesBd.ActualizarPeticionTramite(cod, etic);
+                        cesBd.ActualizarPeticionTramite(cod, numeroPeticion);
                     }
                 }
 
@@ -631,11 +631,11 @@ namespace EvbeLio.Web
                         bReporteFOP = false;
                     }
                     var efs = new ReportePrc(Motor);
-                    efs.ProcesarPeticion(sXML, etic, chkReemplazar.Checked, chkArchivoBase.Checked, bReporteFOP);
+                    efs.ProcesarPeticion(sXML, numeroPeticion, chkReemplazar.Checked, chkArchivoBase.Checked, bReporteFOP);
                 }
 
                 lblMensaje.Attributes["data-hg-mensaje-tipo"] = "success";
-                lblMensaje.Text += "Se generó la petición " + etic + ".";
+                lblMensaje.Text += "Se generó la petición " + numeroPeticion + ".";
             }
 
 
