@@ -568,10 +568,10 @@ namespace EvbeLio.Web
             }
 
             bool add = false;
-            var wer = Motor.LeerConfiguracion(5039, "0").Split(',');
-            for (int i = 0; i < wer.Length; i++)
+            var mensajesCplantilla = Motor.LeerConfiguracion(5039, "0").Split(',');
+            for (int i = 0; i < mensajesCplantilla.Length; i++)
             {
-                if (wer[i] == lstReportes.SelectedValue && !add)
+                if (mensajesCplantilla[i] == lstReportes.SelectedValue && !add)
                     add = true;
             }
             if (!add)
