@@ -96,7 +96,7 @@ namespace EvbeLio.SS.Proceso
             var recobroDatosList = await _recobroBD.ObtenerTodosAusenciaValor(numVinculacion, secuenciaAusencia);
             // Read before AusenciaRecobro may be replaced below, so TieneRecobro reflects the
             // stored recovery record rather than the one built from the payroll values.
-            var recobroLos = ausencia.AusenciaRecobro != null;
+            var tieneRecobro = ausencia.AusenciaRecobro != null;
             var recobroDatos = await _recobroBD.ObtenerAusenciaValor(numVinculacion, secuenciaAusencia);
             if (recobroDatos != null)
             {
@@ -174,7 +174,7 @@ namespace EvbeLio.SS.Proceso
                 CodCiudad = ausencia.CODCIUDADENTIDAD,
                 Ciudad = ausencia.CIUDAD,
                 Entidad = ausencia.ENTIDAD,
-                TieneRecobro = recobroLos,
+                TieneRecobro = tieneRecobro,
                 RecobroDatos = recobroDatosList
             };
         }
