@@ -305,12 +305,12 @@ namespace EvbeLio.Web
                                         {
                                             Continuar = false;
                                             //ObtenemosValor
-                                            string fff = ObtenerValorParametroXCodInterno("CodEmpleado");
+                                            string sCodEmpleado = ObtenerValorParametroXCodInterno("CodEmpleado");
 
-                                            if (!string.IsNullOrWhiteSpace(fff))
+                                            if (!string.IsNullOrWhiteSpace(sCodEmpleado))
                                             {
                                                 Continuar = true;
-                                                cond = cond.Replace("$P{CodEmpleado}", fff);
+                                                cond = cond.Replace("$P{CodEmpleado}", sCodEmpleado);
                                             }
                                         }
                                     }
