@@ -1000,17 +1000,17 @@ namespace FendaNo.Proceso.PE.TO
             if (vinculacion == null)
                 throw new ApplicationException("No se encontro vinculación para validar Control amparo");
 
-            int km = 0;
+            int mesesGracia = 0;
 
             // Cause 2 adds six months, cause 1 adds three, and any other cause adds none, so the
             // event must precede the retirement date itself.
-            if (2 == auxilio.CODCAUSAFALLECIMIENTO) km = 6;
-            if (1 == auxilio.CODCAUSAFALLECIMIENTO) km = 3;
+            if (2 == auxilio.CODCAUSAFALLECIMIENTO) mesesGracia = 6;
+            if (1 == auxilio.CODCAUSAFALLECIMIENTO) mesesGracia = 3;
 
             // The event must come before retirement plus the grace months, or the step is routed
             // to rejection. AddMonths clamps to month end. Example: cause 2, retired on 31 August,
             // gives 28 or 29 February, and an event on that day or later returns true.
-            if (auxilio.FECHAOCURRENCIAEVENTO.Value >= vinculacion.RETIROFECHA.Value.AddMonths(km))
+            if (auxilio.FECHAOCURRENCIAEVENTO.Value >= vinculacion.RETIROFECHA.Value.AddMonths(mesesGracia))
                 return true;
 
 
