@@ -148,24 +148,24 @@ namespace EvbeLio.PP.Web
                 // Codes are upper-cased before use, the same way txtCodProceso_TextChanged does
                 // it.
                 txtCodProceso.Text = txtCodProceso.Text.ToUpperInvariant();
-                string censages = "";
+                string sMensaje = "";
 
                 // The checks stop at the first failure, so only one message is shown per search.
                 if (string.IsNullOrEmpty(ddlCodTipoProceso.SelectedValue))
-                    censages = "El tipo de proceso no es válido";
+                    sMensaje = "El tipo de proceso no es válido";
                 else if (txtCodProceso.Text == "")
-                    censages = "Debe ingresar el codigo del proceso de depuración.";
-                else if (txtFechaDeCorte.Text != "" && !Validar.EsFecha(txtFechaDeCorte.Text)) censages = "Fecha de Corte no valida";
-                else if (txtFechaDeInicio.Text != "" && !Validar.EsFecha(txtFechaDeInicio.Text)) censages = "Fecha de Inicio no valida";
-                else if (!string.IsNullOrEmpty(txtCodDependencia.Text) && string.IsNullOrEmpty(txtDependencia.Text)) censages = "No se encuentra la dependencia seleccionada";
+                    sMensaje = "Debe ingresar el codigo del proceso de depuración.";
+                else if (txtFechaDeCorte.Text != "" && !Validar.EsFecha(txtFechaDeCorte.Text)) sMensaje = "Fecha de Corte no valida";
+                else if (txtFechaDeInicio.Text != "" && !Validar.EsFecha(txtFechaDeInicio.Text)) sMensaje = "Fecha de Inicio no valida";
+                else if (!string.IsNullOrEmpty(txtCodDependencia.Text) && string.IsNullOrEmpty(txtDependencia.Text)) sMensaje = "No se encuentra la dependencia seleccionada";
 
-                if (censages == "")
+                if (sMensaje == "")
                 {
                     CargarDataGridDeResultados();
                 }
                 else
                 {
-                    this.lblMensajes.Text = censages;
+                    this.lblMensajes.Text = sMensaje;
                 }
 
 
