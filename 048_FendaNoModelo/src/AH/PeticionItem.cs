@@ -33,8 +33,7 @@ namespace FendaNo.Modelo.AH
                 // MIME type comes from PETICION with FORMATO as the extension, e.g. "Listado" and
                 // "pdf" give "Listado.pdf".
                 var mimeType = MimeTypes.GetContentType(this.PETICION + "." + this.FORMATO);
-                var imreStr = "data:" + mimeType + ";base64," + Convert.ToBase64String(this.ARCHIVO, 0, this.ARCHIVO.Length);
-                return imreStr;
+                return "data:" + mimeType + ";base64," + Convert.ToBase64String(this.ARCHIVO, 0, this.ARCHIVO.Length);
             }
             else
                 return "#";
