@@ -273,17 +273,17 @@ namespace EOProceso
 			// a new copy, so callers must use the return value.
 			foreach (DataRow fila in temp.Rows)
 			{
-				string codeven = fila.Field<string>("CODDEPENDENCIA");
-				if (string.IsNullOrWhiteSpace(codeven))
+				string codDependencia = fila.Field<string>("CODDEPENDENCIA");
+				if (string.IsNullOrWhiteSpace(codDependencia))
 					continue;
 
-				codeven = codeven.Trim();
+				codDependencia = codDependencia.Trim();
 
-				if (existentes.Contains(codeven))
+				if (existentes.Contains(codDependencia))
 					continue;
 
 				DatosTabla.ImportRow(fila);
-				existentes.Add(codeven);
+				existentes.Add(codDependencia);
 			}
 			return DatosTabla;
 		}
