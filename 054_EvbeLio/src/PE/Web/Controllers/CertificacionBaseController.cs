@@ -263,11 +263,11 @@ namespace EvbeLio.PE.Web.Controllers
 
                     CertificacionDocumentosNasPrc service = new CertificacionDocumentosNasPrc();
 
-                    Stream castream = service.DescargarDocumento(codCertificacion, EnumPPCarpeta.Principal, item.NOMBRE);
+                    Stream stream = service.DescargarDocumento(codCertificacion, EnumPPCarpeta.Principal, item.NOMBRE);
 
                     string contentType = MimeTypes.GetContentType(item.NOMBRE);
 
-                    return File(castream, contentType, item.NOMBREORIGINAL);
+                    return File(stream, contentType, item.NOMBREORIGINAL);
                 }
 
             }
@@ -285,11 +285,11 @@ namespace EvbeLio.PE.Web.Controllers
 
                 GestionHistoriaDocumentosNasPrc service = new GestionHistoriaDocumentosNasPrc();
 
-                Stream castream = service.DescargarDocumento(codHistoriaLaboral, EnumPPCarpeta.Principal, nombreArchivo, EnumTipoHistoria.Laboral);
+                Stream stream = service.DescargarDocumento(codHistoriaLaboral, EnumPPCarpeta.Principal, nombreArchivo, EnumTipoHistoria.Laboral);
 
                 string contentType = MimeTypes.GetContentType(nombreArchivo);
 
-                return File(castream, contentType, nombreArchivo);
+                return File(stream, contentType, nombreArchivo);
 
             }
             catch (Exception ex)
@@ -305,11 +305,11 @@ namespace EvbeLio.PE.Web.Controllers
 
                 GestionHistoriaDocumentosNasPrc service = new GestionHistoriaDocumentosNasPrc();
 
-                Stream castream = service.DescargarDocumento(codHistoriaSalarial, EnumPPCarpeta.Principal, nombreArchivo, EnumTipoHistoria.Salarial);
+                Stream stream = service.DescargarDocumento(codHistoriaSalarial, EnumPPCarpeta.Principal, nombreArchivo, EnumTipoHistoria.Salarial);
 
                 string contentType = MimeTypes.GetContentType(nombreArchivo);
 
-                return File(castream, contentType, nombreArchivo);
+                return File(stream, contentType, nombreArchivo);
 
             }
             catch (Exception ex)
