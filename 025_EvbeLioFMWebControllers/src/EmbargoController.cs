@@ -75,11 +75,11 @@ public class EmbargoController : FMBaseController
             // call throws.
             CargarListaEstado();
 
-            using (EmbargoPrc dafnProcess = new EmbargoPrc(Motor))
+            using (EmbargoPrc procesoEmbargo = new EmbargoPrc(Motor))
             {
                 // The results travel back inside the same filter model, so the submitted criteria
                 // stay in the form.
-                filtro.ResultadoFiltro = dafnProcess.CargarFiltroAPI(filtro);
+                filtro.ResultadoFiltro = procesoEmbargo.CargarFiltroAPI(filtro);
             }
         }
         catch (Exception ex)
@@ -133,9 +133,9 @@ public class EmbargoController : FMBaseController
             CargarListaEmbargoTipo();
             CargarListaSiNo();
 
-            using (EmbargoPrc dafnProcess = new EmbargoPrc(Motor))
+            using (EmbargoPrc procesoEmbargo = new EmbargoPrc(Motor))
             {
-                var codEmbargo = dafnProcess.CrearEmbargoAPI(embargoEditar.Embargo, embargoEditar);
+                var codEmbargo = procesoEmbargo.CrearEmbargoAPI(embargoEditar.Embargo, embargoEditar);
                 // Cargar mensaje de exitoso
                 Mensajes.AgregarExitoso("I");
                 MostrarMensajes(Mensajes);
@@ -172,9 +172,9 @@ public class EmbargoController : FMBaseController
             CargarListaEmbargoTipo();
             CargarListaSiNo();
 
-            using (EmbargoPrc dafnProcess = new EmbargoPrc(Motor))
+            using (EmbargoPrc procesoEmbargo = new EmbargoPrc(Motor))
             {
-                embargoEditar = dafnProcess.CargarEmbargoAPI(codEmbargo);
+                embargoEditar = procesoEmbargo.CargarEmbargoAPI(codEmbargo);
             }
         }
         catch (Exception ex)
@@ -201,10 +201,10 @@ public class EmbargoController : FMBaseController
             CargarListaEmbargoTipo();
             CargarListaSiNo();
 
-            using (EmbargoPrc dafnProcess = new EmbargoPrc(Motor))
+            using (EmbargoPrc procesoEmbargo = new EmbargoPrc(Motor))
             {
                 // Editar
-                dafnProcess.EditarEmbargoAPI(embargoEditar.Embargo, embargoEditar);
+                procesoEmbargo.EditarEmbargoAPI(embargoEditar.Embargo, embargoEditar);
                 // Cargar mensaje de exitoso
                 Mensajes.AgregarExitoso("U");
                 MostrarMensajes(Mensajes);
@@ -237,9 +237,9 @@ public class EmbargoController : FMBaseController
         var HGA = string.Compare(Request.QueryString["HGA"], "C", true) == 0;
         try
         {
-            using (EmbargoPrc dafnProcess = new EmbargoPrc(Motor))
+            using (EmbargoPrc procesoEmbargo = new EmbargoPrc(Motor))
             {
-                dafnProcess.EliminarEmbargoAPI(codEmbargo);
+                procesoEmbargo.EliminarEmbargoAPI(codEmbargo);
 
                 // Cargar mensaje de exitoso
                 if (HGA)
