@@ -237,8 +237,8 @@ namespace EvbeLio.BS.Web
         {
             if (!String.IsNullOrWhiteSpace(sOpciones))
             {
-                Boolean aBocetoNodos = (Int32.Parse(sOpciones) & FINALIZA) == FINALIZA ? false : true;
-                this.ConfigurarBotones((Int32.Parse(sOpciones) & INSCRIBE) != INSCRIBE ? false : true, aBocetoNodos, true, true);
+                Boolean bImplementaEditar = (Int32.Parse(sOpciones) & FINALIZA) == FINALIZA ? false : true;
+                this.ConfigurarBotones((Int32.Parse(sOpciones) & INSCRIBE) != INSCRIBE ? false : true, bImplementaEditar, true, true);
             }
             else
             {
