@@ -75,10 +75,10 @@ namespace EvbeLio.BS.Web
         {
             try
             {
-                using (ConvenioBD Alpd = new ConvenioBD(Motor))
+                using (ConvenioBD Conv = new ConvenioBD(Motor))
                 {
-                    Alpd.Seleccionar(sConsecutivo);
-                    ConvenioDs.Convenio_TBSDataTable Temporal = (ConvenioDs.Convenio_TBSDataTable)Alpd.DataSource;
+                    Conv.Seleccionar(sConsecutivo);
+                    ConvenioDs.Convenio_TBSDataTable Temporal = (ConvenioDs.Convenio_TBSDataTable)Conv.DataSource;
 
                     if (Temporal.Rows.Count == 1)
                     {
