@@ -85,12 +85,12 @@ namespace EvbeLio.ED.Web
             {
                 //Carga de las variables los detalles del registro acutal de la tabla
                 obEvaluacionMeta.Seleccionar(dConsecutivo);
-                EvaluacionMetaDs.EvaluacionMeta_TEDDataTable LataBD = (EvaluacionMetaDs.EvaluacionMeta_TEDDataTable)obEvaluacionMeta.DataSource;
+                EvaluacionMetaDs.EvaluacionMeta_TEDDataTable LTabla = (EvaluacionMetaDs.EvaluacionMeta_TEDDataTable)obEvaluacionMeta.DataSource;
                 // Exactly one row is needed. With zero or several rows, the count is reported and
                 // the controls stay empty.
-                if (LataBD.Rows.Count == 1)
+                if (LTabla.Rows.Count == 1)
                 {
-                    EvaluacionMetaDs.EvaluacionMeta_TEDRow LRow = (EvaluacionMetaDs.EvaluacionMeta_TEDRow)LataBD.Rows[0];
+                    EvaluacionMetaDs.EvaluacionMeta_TEDRow LRow = (EvaluacionMetaDs.EvaluacionMeta_TEDRow)LTabla.Rows[0];
                     // Carga actual de los datos del dataset
                     txtCodEvaluacionMeta.Text = dConsecutivo.ToString();
                     txtEvaluacionMeta.Text = LRow.EvaluacionMeta;
@@ -105,7 +105,7 @@ namespace EvbeLio.ED.Web
                 }
                 else
                 {
-                    lblMensajes.Text = "No se puede editar. Registros leidos=" + LataBD.Rows.Count.ToString();
+                    lblMensajes.Text = "No se puede editar. Registros leidos=" + LTabla.Rows.Count.ToString();
                 }
             }
             catch (Exception ex) { lblMensajes.Text = ex.Message; }

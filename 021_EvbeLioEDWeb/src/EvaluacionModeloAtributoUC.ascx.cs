@@ -149,10 +149,10 @@ namespace EvbeLio.ED.Web
                 {
                     //Carga de las variables los detalles del registro acutal de la tabla
                     oData.Seleccionar(CodEvaluacionModelo);
-                    EvaluacionModeloDs.EvaluacionModelo_TEDDataTable LataBD = (EvaluacionModeloDs.EvaluacionModelo_TEDDataTable)oData.DataSource;
-                    if (LataBD.Rows.Count == 1)
+                    EvaluacionModeloDs.EvaluacionModelo_TEDDataTable LTabla = (EvaluacionModeloDs.EvaluacionModelo_TEDDataTable)oData.DataSource;
+                    if (LTabla.Rows.Count == 1)
                     {
-                        EvaluacionModeloDs.EvaluacionModelo_TEDRow LRow = (EvaluacionModeloDs.EvaluacionModelo_TEDRow)LataBD.Rows[0];
+                        EvaluacionModeloDs.EvaluacionModelo_TEDRow LRow = (EvaluacionModeloDs.EvaluacionModelo_TEDRow)LTabla.Rows[0];
                         // Carga actual de los datos del dataset
                         txtCodigoEvaluacionModelo.Text = CodEvaluacionModelo;
                         txtDescripcion.Text = LRow.DESCRIPCION;
@@ -191,7 +191,7 @@ namespace EvbeLio.ED.Web
                     }
                     else
                     {
-                        lblMensajes.Text = "No se puede editar. Registros leídos=" + LataBD.Rows.Count.ToString();
+                        lblMensajes.Text = "No se puede editar. Registros leídos=" + LTabla.Rows.Count.ToString();
                     }
                 }
             }
