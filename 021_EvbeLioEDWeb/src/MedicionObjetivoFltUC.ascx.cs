@@ -159,7 +159,7 @@ namespace EvbeLio.ED.Web {
         }
 
         private void dgMedicionObjetivoFlt_DeleteCommand(object source, DataGridCommandEventArgs e) {
-            EvaluarPrc empoEvaluarPrc = new EvaluarPrc(this.Motor);
+            EvaluarPrc evaluarPrc = new EvaluarPrc(this.Motor);
 
             string CodEmpleado = e.Item.Cells[2].Text;
             string iCodEvaluacion = e.Item.Cells[3].Text;
