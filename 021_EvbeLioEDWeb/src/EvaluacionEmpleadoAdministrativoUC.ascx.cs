@@ -1762,8 +1762,8 @@ namespace EvbeLio.ED.Web
             EvaluacionDesempeno ed = new EvaluacionDesempeno(Motor);
 
             //valida que la fecha de evaluación sea mayor 30 días
-            int diferenciadediasseventa = Fecha.DiferenciaDias(FechaIni, FechaFin);
-            if (diferenciadediasseventa < 30)
+            int diferenciadedias = Fecha.DiferenciaDias(FechaIni, FechaFin);
+            if (diferenciadedias < 30)
             {
                 lblMensajes.Text = "Verifique las fecha Incial y Final. Recuerde que el período de evaluación no puede ser inferior a 30 días";
                 respuesta = false;
@@ -1771,7 +1771,7 @@ namespace EvbeLio.ED.Web
             else
             { 
                 lblMensajes.Text = "";
-                txtDias.Text = diferenciadediasseventa.ToString();
+                txtDias.Text = diferenciadedias.ToString();
                 respuesta = true;
             }
 
