@@ -8,7 +8,7 @@ namespace EvbeLio.PE.Modelo
     {
         Administracion = 1,
         Supervisor = 2,
-        GalleVexertificado = 3,
+        AdministracionCertificado = 3,
         SupervisorCertificado = 4,
         AdministracionDocumentos = 5,
         AdministracionGalbedex = 6,

@@ -1100,7 +1100,7 @@ namespace EvbeLio.PE.Proceso
         {
             var filtroSolicitante = new List<decimal>
                                     {
-                                         (decimal) EnumTipoPermiso.GalleVexertificado,
+                                         (decimal) EnumTipoPermiso.AdministracionCertificado,
                                          (decimal) EnumTipoPermiso.SupervisorCertificado
                                     };
 

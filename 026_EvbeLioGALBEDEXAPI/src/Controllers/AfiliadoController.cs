@@ -10,7 +10,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
 
     /// <summary>
     /// Member lookups for authenticated callers, by numeric code or by text filter. Error bodies
-    /// have the same shape as in GalleVexontroller.
+    /// have the same shape as in AdministracionController.
     /// </summary>
     [Route("api/[controller]")]
     [ApiController]
@@ -46,7 +46,7 @@ namespace EvbeLio.GALBEDEX.API.Controllers
             }
             else
             {
-                // This is the same key a null model gets in GalleVexontroller, so clients
+                // This is the same key a null model gets in AdministracionController, so clients
                 // can tell bad input apart from a failed lookup.
                 ModelState.AddModelError(Error.InvalidModel_T.ToString(), Error.InvalidModel_M);
                 return BadRequest(new { errors = new { error = true, Error.ERROR_T, ModelState } });

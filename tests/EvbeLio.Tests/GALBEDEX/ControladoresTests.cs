@@ -7,7 +7,7 @@ namespace EvbeLio.Tests.GALBEDEX
 {
     public class ControladoresTests
     {
-        public static TheoryData<string> Controladores => new() { "Afiliado", "Buscar", "GalleVex", "Escalamiento" };
+        public static TheoryData<string> Controladores => new() { "Afiliado", "Buscar", "Administracion", "Escalamiento" };
 
         [Theory]
         [MemberData(nameof(Controladores))]
@@ -20,7 +20,7 @@ namespace EvbeLio.Tests.GALBEDEX
             {
                 case "Afiliado": { var x = new AfiliadoController(null); c = x; resultado = await x.SeleccionarAfiliado(0); break; }
                 case "Buscar": { var x = new BuscarController(null); c = x; resultado = await x.ObtenerLista(null); break; }
-                case "GalleVex": { var x = new GalleVexontroller(null); c = x; resultado = await x.ReplicarUsuario(null); break; }
+                case "Administracion": { var x = new AdministracionController(null); c = x; resultado = await x.ReplicarUsuario(null); break; }
                 default: { var x = new EscalamientoController(null); c = x; resultado = await x.CargarFiltro(null); break; }
             }
             Assert.IsType<BadRequestObjectResult>(resultado);

@@ -17,11 +17,11 @@ namespace EvbeLio.GALBEDEX.API.Controllers
     [Route("api/[controller]")]
     [ApiController]
     [Authorize]
-    public class GalleVexontroller : Controller
+    public class AdministracionController : Controller
     {
         private readonly IAdministraciontService _administracionService;
 
-        public GalleVexontroller(IAdministraciontService administracionService)
+        public AdministracionController(IAdministraciontService administracionService)
         {
             _administracionService = administracionService;
         }
