@@ -86,5 +86,12 @@ namespace EvbeLio.Tests.EOWeb
         {
             Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));
         }
+
+        [Fact]
+        // a postback of the unit screen (IdControl=EO/DependenciaUC) without the anti-forgery token field stops at its check
+        public async Task Una_devolucion_de_dependencias_sin_el_token_se_detiene_en_la_validacion()
+        {
+            Assert.Contains("anti-forgery", await Web012.PeticionFltUCTests.DevolucionSinToken(sitio, "SondaTokenEO.aspx", "EO/DependenciaUC"));
+        }
     }
 }

@@ -54,6 +54,11 @@ protected void Page_Error(object s, EventArgs e) {
             finally { File.Delete(sonda); }
         }
 
+        // posts to the probe a postback of IdControl (a view state field and no anti-forgery token field) and gives what it wrote
+        internal static Task<string> DevolucionSinToken(SitioHG sitio, string nombre, string idControl) =>
+            ConSonda(sitio, nombre, async cliente => await (await cliente.PostAsync(nombre + "?IdControl=" + idControl,
+                new FormUrlEncodedContent(new Dictionary<string, string> { ["__VIEWSTATE"] = "" }))).Content.ReadAsStringAsync());
+
         [Fact]
         // the screen renders its search form; Buscar (btnBuscar_Click -> PeticionBD.CargarFiltro) asks first whether the user
         // sees every request (SeguridadBD.EsSuperUsuario), whose read of security setting 4 fails here with its own message
