@@ -84,5 +84,12 @@ protected void Page_Init(object s, EventArgs e) {
         {
             Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));
         }
+
+        [Fact]
+        // a postback of the administrative evaluation screen without the anti-forgery token field stops at its check
+        public async Task Una_devolucion_de_la_evaluacion_administrativa_sin_el_token_se_detiene_en_la_validacion()
+        {
+            Assert.Contains("anti-forgery", await Web012.PeticionFltUCTests.DevolucionSinToken(sitio, "SondaTokenED.aspx", "ED/EvaluacionEmpleadoAdministrativoUC"));
+        }
     }
 }
