@@ -30,5 +30,12 @@ namespace EvbeLio.Tests.SS
             Assert.Equal(System.Net.HttpStatusCode.Found, respuesta.StatusCode);
             Assert.Contains("/Ingresar.aspx?ReturnUrl=%2fSS%2f" + controlador + "%2fEditar", respuesta.Headers.Location!.ToString());
         }
+
+        [Fact]
+        // a postback of the absence screen (IdControl=SS/AusenciaUC) without the anti-forgery token field stops at its check
+        public async Task Una_devolucion_de_ausencias_sin_el_token_se_detiene_en_la_validacion()
+        {
+            Assert.Contains("anti-forgery", await Web012.PeticionFltUCTests.DevolucionSinToken(sitio, "SondaTokenSS.aspx", "SS/AusenciaUC"));
+        }
     }
 }
