@@ -175,5 +175,13 @@ protected void Page_Load(object s, EventArgs e) {
                 cliente => cliente.GetStringAsync("SondaHistoria054.aspx?controlador=" + controlador), SondaHistoria);
             Assert.Equal("[07][]", texto.Trim());
         }
+
+        [Theory]
+        // a postback of the beneficiaries, discounts or evolution screen of a benefit without the anti-forgery token field stops at its check
+        [InlineData("PE/BeneficiarioPrestacionUC")] [InlineData("PE/DescuentosPrestacionUC")] [InlineData("PE/EvolucionPrestacionUC")]
+        public async Task Una_devolucion_de_las_pantallas_de_la_prestacion_sin_el_token_se_detiene_en_la_validacion(string control)
+        {
+            Assert.Contains("anti-forgery", await Web012.PeticionFltUCTests.DevolucionSinToken(sitio, "SondaTokenPE.aspx", control));
+        }
     }
 }
