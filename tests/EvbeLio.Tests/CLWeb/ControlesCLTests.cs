@@ -77,5 +77,12 @@ protected void Page_Load(object s, EventArgs e) {
                 cliente.GetStringAsync("SondaProcesoLiquidacionDetCL.aspx?IdControl=CL/ProcesoLiquidacionDetUC&Modo=I&CodNomina=1"));
             Assert.StartsWith("Mensaje: Snix_Connect", texto);
         }
+
+        [Fact]
+        // a postback of the vacations taken screen (IdControl=CL/VacacionesTomadas2UC) without the anti-forgery token field stops at its check
+        public async Task Una_devolucion_de_vacaciones_tomadas_sin_el_token_se_detiene_en_la_validacion()
+        {
+            Assert.Contains("anti-forgery", await Web012.PeticionFltUCTests.DevolucionSinToken(sitio, "SondaTokenCL.aspx", "CL/VacacionesTomadas2UC"));
+        }
     }
 }
