@@ -441,7 +441,8 @@ namespace EvbeLio.SS.Web.Controllers
             }
         }
 
-        [System.Web.Mvc.HttpGet]
+        [System.Web.Mvc.HttpPost]
+        [ValidateAntiForgeryToken]
         public async System.Threading.Tasks.Task<JsonResult> EliminarPago(decimal secuenciaAusencia, decimal numVinculacion, decimal secuenciaPago, string codNomina)
         {
             try
