@@ -105,7 +105,8 @@ namespace EvbeLio.Tests.PEWeb
         }
 
         [Theory]
-        // the actions that delete a beneficiary or a court-claim document, or hand claims to a user, are taken by POST only:
+        // the actions that delete a beneficiary or a court-claim document, mark a beneficiary without right, or hand claims
+        // to a user, are taken by POST only:
         // a GET finds no action (the site's Application_Error logs that 404 and answers an empty page), while a POST reaches
         // the controller, which asks for the sign-in first
         [InlineData("PE/SolicitudAuxilio/EliminarBeneficiario?codBeneficiario=1")]
@@ -114,6 +115,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/SolicitudPrestacionCesantias/EliminarBeneficiario?codBeneficiarioSolicitud=1")]
         [InlineData("PE/Tutela/EliminarDocumentoST?codTramite=1&codTipoDocumento=1")]
         [InlineData("PE/Tutela/AsignarUsuarios?prestaciones=1&usuarioAsig=1")]
+        [InlineData("PE/PrestacionAuxilio/ActualizarNoTieneDerecho?codAuxilioBeneficiario=1&noTieneDerecho=S")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

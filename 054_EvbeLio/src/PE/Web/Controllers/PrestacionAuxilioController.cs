@@ -308,6 +308,7 @@ using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try
@@ -331,6 +332,8 @@ using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarDocumentoAuxilio(decimal codPrestacion, decimal codTipoDocumento, decimal codCriterio, decimal fase, bool cumple)
         {
             try
@@ -351,6 +354,8 @@ using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult PorcentajeBeneficiario(decimal codBeneficiario, decimal porcentaje)
         {
             try
@@ -993,6 +998,8 @@ using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum
             return Content(CodigoDescripcion);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarNoTieneDerecho(decimal codAuxilioBeneficiario, string noTieneDerecho)
         {
             try
@@ -1013,6 +1020,8 @@ using TipoPrestacionAuxilioEnum = FendaNo.Modelo.PE.TO.TipoPrestacionAuxilioEnum
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarSuspendido(decimal codAuxilioBeneficiario, string suspendido)
         {
             try
