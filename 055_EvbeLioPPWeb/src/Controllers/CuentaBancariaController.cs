@@ -202,7 +202,8 @@ namespace EvbeLio.PP.Web.Controllers
             return View(modelo);
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Eliminar(decimal codCuentaBancaria)
         {
             try
