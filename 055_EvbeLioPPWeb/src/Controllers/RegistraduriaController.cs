@@ -117,7 +117,8 @@ namespace EvbeLio.PP.Web.Controllers
             return View("FiltroFallecidos", modelo);
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ReportarFallecidoIndividual(decimal numVinculacion, string numeroDocumento, decimal tipoPersona)
         {
             try
