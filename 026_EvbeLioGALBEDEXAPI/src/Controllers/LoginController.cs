@@ -48,6 +48,9 @@ namespace EvbeLio.GALBEDEX.API.Controllers
 
         private User AuthenticateUser(UserLogin userLogin)
         {
+            if (_configuration["Jwt:Password"]?.Equals(userLogin.Password) != true)
+                return null;
+
             var user = new User { UserName = userLogin.UserName, FullName = userLogin.UserName, UserRole = "Administrador" };
             return user;
         }

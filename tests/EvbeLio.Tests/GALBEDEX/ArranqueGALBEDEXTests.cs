@@ -33,7 +33,7 @@ namespace EvbeLio.Tests.GALBEDEX
                     .ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string>
                     {
                         ["Jwt:Key"] = "clave-de-prueba-del-api-galbedex-de-al-menos-32-caracteres",
-                        ["Jwt:Subject"] = "HumanoGALBEDEX", ["Jwt:Issuer"] = "http://127.0.0.1", ["Jwt:Audience"] = "http://127.0.0.1", ["Jwt:Expire"] = "60",
+                        ["Jwt:Subject"] = "HumanoGALBEDEX", ["Jwt:Issuer"] = "http://127.0.0.1", ["Jwt:Audience"] = "http://127.0.0.1", ["Jwt:Expire"] = "60", ["Jwt:Password"] = "humano",
                         ["Swagger:Carpeta"] = "", ["Swagger:Title"] = "Humano GALBEDEX", ["Swagger:Version"] = "v1",
                         ["Settings:ProveedorBD"] = "1",
                         ["Settings:ClienteHttpConfig:PollyConfig:IntentosMaximos"] = "1", ["Settings:ClienteHttpConfig:PollyConfig:TiempoEspera"] = "1",

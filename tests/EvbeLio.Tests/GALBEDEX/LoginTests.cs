@@ -19,6 +19,7 @@ namespace EvbeLio.Tests.GALBEDEX
                 ["Jwt:Issuer"] = "http://127.0.0.1",
                 ["Jwt:Audience"] = "http://127.0.0.1",
                 ["Jwt:Expire"] = "60",
+                ["Jwt:Password"] = "clave-del-api",
             }).Build();
 
         [Fact]
@@ -32,7 +33,7 @@ namespace EvbeLio.Tests.GALBEDEX
         public void Login_entrega_token_firmado_con_Jwt_Key_para_el_usuario()
         {
             var configuracion = Configuracion();
-            var resultado = Assert.IsType<OkObjectResult>(new LoginController(configuracion).Login(new UserLogin { UserName = "humano", Password = "x" }));
+            var resultado = Assert.IsType<OkObjectResult>(new LoginController(configuracion).Login(new UserLogin { UserName = "humano", Password = "clave-del-api" }));
             var respuesta = Assert.IsType<RespuestaExitosaLogica<string, User>>(resultado.Value);
             Assert.Equal("Administrador", respuesta.UserDetails.UserRole);
 
@@ -50,6 +51,13 @@ namespace EvbeLio.Tests.GALBEDEX
 
             parametros.IssuerSigningKey = new SymmetricSecurityKey(Encoding.ASCII.GetBytes("OtraClaveDistintaDeFirmaJwtGalbedex98765"));
             Assert.ThrowsAny<SecurityTokenException>(() => new JwtSecurityTokenHandler().ValidateToken(respuesta.Token, parametros, out _));
+        }
+
+        [Fact]
+        public void Login_con_otra_clave_no_entrega_token()
+        {
+            var resultado = new LoginController(Configuracion()).Login(new UserLogin { UserName = "humano", Password = "otra-clave" });
+            Assert.IsType<BadRequestObjectResult>(resultado);
         }
     }
 }
