@@ -325,8 +325,12 @@ namespace EvbeLio.ED.Proceso
         /// <param name="secuencia"></param>
         /// <param name="codAtributoTipo"></param>
         /// <param name="codActividad"></param>
-        public void EliminarActividad(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codAtributoTipo, decimal codActividad)
+        /// <param name="codEvaluador"></param>
+        public void EliminarActividad(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codAtributoTipo, decimal codActividad, decimal codEvaluador)
         {
+            if (_evaluacionAdmProvisionalPrc.SeleccionarModelo(codEvaluacion, codEmpleado, secuencia)?.CODEVALUADOR != codEvaluador)
+                throw new ApplicationException("No le corresponde calificar esta evaluación");
+
             EvaCalAtributoTipoActividad_MED evaCalAtributoTipoActividadMED = _evaluacionAdmProvisionalELBD.SeleccionarActividad(codEvaluacion, codEmpleado, secuencia, codAtributoTipo, codActividad);
             if (evaCalAtributoTipoActividadMED != null)
             {
@@ -349,8 +353,12 @@ namespace EvbeLio.ED.Proceso
         /// <param name="secuencia"></param>
         /// <param name="codAtributoGrupo"></param>
         /// <param name="codAtributoTipo"></param>
-        public void EliminarEntregable(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codAtributoGrupo, decimal codAtributoTipo)
+        /// <param name="codEvaluador"></param>
+        public void EliminarEntregable(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codAtributoGrupo, decimal codAtributoTipo, decimal codEvaluador)
         {
+            if (_evaluacionAdmProvisionalPrc.SeleccionarModelo(codEvaluacion, codEmpleado, secuencia)?.CODEVALUADOR != codEvaluador)
+                throw new ApplicationException("No le corresponde calificar esta evaluación");
+
             EvaCalAtributoTipo_MED evaCalAtributoTipoMED = _evaluacionAdmProvisionalELBD.SeleccionarCalificacionAtributoTipo(codEvaluacion, codEmpleado, secuencia, codAtributoTipo);
 
             if (evaCalAtributoTipoMED == null)

@@ -166,6 +166,16 @@ protected void Page_Load(object s, EventArgs e) {
         }
 
         [Fact]
+        // EvaluacionAdmProvisional's EliminarActividad deletes only on a POST with the form's token: a signed-in GET finds no action.
+        public async Task Eliminar_una_actividad_de_la_evaluacion_no_se_atiende_por_GET()
+        {
+            using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
+            await cliente.GetStringAsync("SondaEL049.aspx?ingreso=1");
+            var respuesta = await cliente.GetAsync("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/EliminarActividad?codEvaluacion=1&codEmpleado=1&secuencia=1&codComponenteTipo=1&codActividad=1");
+            Assert.Equal(HttpStatusCode.NotFound, respuesta.StatusCode);
+        }
+
+        [Fact]
         // BaseController.OnException: an action of a root controller over it (TuLadoHumano/Index, the donation form) whose
         // first database call fails here ends, signed in through the probe, in the redirect to Default.aspx, not in an error page.
         public async Task La_excepcion_de_una_accion_lleva_a_Default()

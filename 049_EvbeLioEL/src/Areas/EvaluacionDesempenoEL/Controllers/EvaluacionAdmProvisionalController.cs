@@ -217,6 +217,8 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
         #endregion
 
         #region EliminarEntregable
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarActividad(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codComponenteTipo, decimal codActividad)
         {
             Resultado resultado = new Resultado();
@@ -225,7 +227,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             {
                 using (EvaluacionAdmProvisionalELPrc prc = new EvaluacionAdmProvisionalELPrc(this.Motor))
                 {
-                    prc.EliminarActividad(codEvaluacion, codEmpleado, secuencia, codComponenteTipo, codActividad);
+                    prc.EliminarActividad(codEvaluacion, codEmpleado, secuencia, codComponenteTipo, codActividad, Convert.ToDecimal(this.Motor.Certificado.Usuario));
                 }
 
                 resultado.Valido = 1;
@@ -240,6 +242,8 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             return Json(resultado, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarEntregable(decimal codEvaluacion, decimal codEmpleado, decimal secuencia, decimal codAtributoGrupo, decimal codAtributoTipo)
         {
             Resultado resultado = new Resultado();
@@ -248,7 +252,7 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             {
                 using (EvaluacionAdmProvisionalELPrc prc = new EvaluacionAdmProvisionalELPrc(this.Motor))
                 {
-                    prc.EliminarEntregable(codEvaluacion, codEmpleado, secuencia, codAtributoGrupo, codAtributoTipo);
+                    prc.EliminarEntregable(codEvaluacion, codEmpleado, secuencia, codAtributoGrupo, codAtributoTipo, Convert.ToDecimal(this.Motor.Certificado.Usuario));
                     Mensajes.AgregarExitoso("D");
                     MostrarMensajes(Mensajes);
                 }
