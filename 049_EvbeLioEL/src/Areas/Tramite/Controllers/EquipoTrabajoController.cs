@@ -82,7 +82,12 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
                 using (var prcGenerales = new EquipoTrabajoPrc(Motor, true))
                 {
                     var datosEmpleado = prcGenerales.SeleccionarEmpleado(CodEmpleado);
-                    if (datosEmpleado != null)
+                    // Only the team shown in Consultar: the user's boss, those under that boss and the user's own people.
+                    var equipo = prcGenerales.CargarEquipoTrabajo(decimal.Parse(Motor.Certificado.Usuario));
+                    var miembros = prcGenerales.CargarPersonasACargo(decimal.Parse(Motor.Certificado.Usuario));
+                    if (equipo != null)
+                        miembros.AddRange(prcGenerales.CargarGrupoTrabajo(decimal.Parse(Motor.Certificado.Usuario), equipo.EquipoTrabajo.CODEMPLEADOPADRE));
+                    if (datosEmpleado != null && (CodEmpleado == equipo?.EquipoTrabajo.CODEMPLEADOPADRE || miembros.Exists(m => m.EquipoTrabajo.CODEMPLEADO == CodEmpleado)))
                     {
                             datSalida.InformacionBasica = prcGenerales.ObtenerInformacionBasica(CodEmpleado) ?? new InformacionBasicaVM();
                             datSalida.InformacionAcademica = prcGenerales.ObtenerInformacionAcademica(CodEmpleado) ?? new List<InformacionAcademicaVM>();
