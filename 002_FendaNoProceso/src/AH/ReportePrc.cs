@@ -184,8 +184,16 @@ public class ReportePrc : BasePrc
             var reporteConsulta = await _reporteBD.SeleccionarReporteConsulta(codReporte);
             if (reporteConsulta == null) return null;
             var consulta = $"{reporteConsulta.CAMPOSELECT} {reporteConsulta.CAMPOFROM} {reporteConsulta.CAMPOWHERE} {reporteConsulta.CAMPOORDERBY}".Trim();
-            consulta = Comun.Util.ReemplazarDiccionarioEnTexto(consulta, parametros);
-            var resultado = await dapperBD.SeleccionarListaDinamica(consulta);
+            // Each @(KEY) of the query, quoted or not, becomes a bind variable with the key's value.
+            var parametrosConsulta = new Dapper.DynamicParameters();
+            foreach (var parametro in parametros ?? new Dictionary<string, object>())
+            {
+                if (!consulta.Contains("@(" + parametro.Key + ")")) continue;
+                var nombre = "P" + parametrosConsulta.ParameterNames.Count();
+                consulta = consulta.Replace("'@(" + parametro.Key + ")'", ":" + nombre).Replace("@(" + parametro.Key + ")", ":" + nombre);
+                parametrosConsulta.Add(nombre, parametro.Value ?? " ");
+            }
+            var resultado = await dapperBD.SeleccionarListaDinamica(consulta, parametrosConsulta);
             return resultado;
         };
     }

@@ -49,9 +49,9 @@ namespace FendaNo.BD.FM
             var queryResult = await this._dbConnection.QueryAsync<T>(query);
             return queryResult.FirstOrDefault();
         }
-        public async Task<List<IDictionary<string, object>>> SeleccionarListaDinamica(string query)
+        public async Task<List<IDictionary<string, object>>> SeleccionarListaDinamica(string query, object parametros = null)
         {
-            var queryResult = await this._dbConnection.QueryAsync<object>(query);
+            var queryResult = await this._dbConnection.QueryAsync<object>(query, parametros);
             List<IDictionary<string, object>> lista = new List<IDictionary<string, object>>();
             foreach (var item in queryResult)
             {
