@@ -157,7 +157,7 @@ namespace FendaNo.Proceso.FM
                         parametroDiccionario.Add($"@p{item.CodParametro}@", fechaCadena);
                         break;
                     case "Z":
-                        parametroDiccionario.Add($"@p{item.CodParametro}@", item.Valor ?? "");
+                        parametroDiccionario.Add($"@p{item.CodParametro}@", (item.Valor ?? "").Replace("'", "''"));
                         break;
                 }
             }
