@@ -178,8 +178,7 @@ namespace FendaNo.Proceso.FM
         private bool ValidarFiltro(string filtro)
         {
             filtro = filtro.ToUpperInvariant();
-            if (filtro.Contains("SELECT ") || filtro.Contains("INSERT ") || filtro.Contains("UPDATE ") || filtro.Contains("DELETE ")
-                || filtro.Contains("CREATE ") || filtro.Contains("DROP ") || filtro.Contains("ALTER ") || filtro.Contains("EXEC "))
+            if (System.Text.RegularExpressions.Regex.IsMatch(filtro, @"\b(SELECT|INSERT|UPDATE|DELETE|CREATE|DROP|ALTER|EXEC)\b"))
                 return true;
 
             return false;
