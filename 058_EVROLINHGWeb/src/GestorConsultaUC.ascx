@@ -25,7 +25,7 @@
 <asp:DropDownList ID="ddlSeparador" runat="server" />
 <asp:Button ID="btnGenerarPeticion" runat="server" />
 <asp:CheckBox ID="ChkVerTextoSQL" runat="server" />
-<asp:TextBox ID="TxtSQL" runat="server" />
+<asp:TextBox ID="TxtSQL" runat="server" ReadOnly="true" />
 <asp:Label ID="lblMensaje" runat="server" />
 <asp:DataGrid ID="dtgDatos" runat="server" />
 <asp:Button ID="btnAceptar" runat="server" />
