@@ -298,6 +298,38 @@ namespace EVROLIN.HG.BD
             }
         }
 
+        /// <summary>
+        /// Método para validar que el menú del usuario conceda el control: si opciones activas del menú abren el control
+        /// (IdControl de su Url), el usuario debe tener el permiso (Objeto, Permiso) de alguna de ellas
+        /// </summary>
+        public void PermisoControl(params string[] IdControles)
+        {
+            ApplicationException eSinPermiso = null;
+
+            using (dcSel = Motor.CrearCommand(cnBD))
+            {
+                dcSel.CommandText = "Select Url, Objeto, Permiso from MenuWeb_TH where Activo = 'S' and " + Motor.Sql.Upper("Url") + " like '%IDCONTROL=%'";
+
+                foreach (DataRow Fila in Motor.CargarDatos(dcSel).Rows)
+                {
+                    string sIdControl = System.Text.RegularExpressions.Regex.Match(Fila["Url"].ToString(), "[?&]IdControl=([^&#]*)", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Groups[1].Value;
+                    if (!IdControles.Any(x => string.Compare(x, sIdControl, true) == 0)) continue;
+                    if (Fila.IsNull("Objeto")) return;
+
+                    try
+                    {
+                        Motor.Seguridad.Permiso(Fila["Objeto"].ToString(), Fila["Permiso"].ToString());
+                        return;
+                    }
+                    catch (ApplicationException eEx)
+                    {
+                        eSinPermiso = eEx;
+                    }
+                }
+            }
+            if (eSinPermiso != null) throw eSinPermiso;
+        }
+
         public void AgregarFavorito(string MenuFavorito, string Url)
         {
             IDbCommand dcCmd;

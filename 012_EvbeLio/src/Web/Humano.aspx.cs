@@ -234,6 +234,23 @@ namespace EvbeLio.Web
                 sIdUC = IdControl;
             }
 
+            // el control que abre una opcion del menu solo se carga si el menu del usuario la concede
+            try
+            {
+                using (MenuWebBD oMenuWebBD = new MenuWebBD(this.Motor))
+                    oMenuWebBD.PermisoControl(sIdUC, sIdFilUC);
+            }
+            catch (ApplicationException eExApp)
+            {
+                lblMsgCarga.Text = UtilHGPrc.EventoCatch(this.Motor, eExApp, "HG", "Default");
+                return;
+            }
+            catch (Exception eEx)
+            {
+                lblMsgCarga.Text = UtilHGPrc.EventoCatch(this.Motor, eEx, "HG", "Default");
+                return;
+            }
+
             try
             {
                 lblMsgCarga.Text = "";
