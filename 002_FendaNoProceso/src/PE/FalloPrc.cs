@@ -431,10 +431,6 @@ namespace FendaNo.Proceso.PE {
         public async Task AprobarValidacionDocumentos(decimal codFallo, string obs, Fallo_M modelo) {
             // Consulto el fallo
             Fallo_MPE modeloFallo = SeleccionarFallo(codFallo);
-            // The start date is computed before the values are saved, because it is stored through
-            // the same update.
-            modelo.FechaIniSancionMoraGalbedex = await ObtenerFechaIniSXMFOMAG(codFallo);
-            await _falloBD.ActualizarValoresFallo(modelo, codFallo, false);
             // Obtengo si el usuario tiene el rol para aprobar
             UsuarioBD usuarioBD = new UsuarioBD(this.Motor);
             bool tieneRol = await usuarioBD.TieneAlgunRol(this.Motor.Usuario, new[] { "ValidadorDocFallo", "CoordinadorFallo" });
@@ -443,6 +439,10 @@ namespace FendaNo.Proceso.PE {
             if (!tieneRol && Motor.Usuario != modeloFallo.USUARIO) {
                 throw new ApplicationException("No tiene permisos para realizar esa accion");
             }
+            // The start date is computed before the values are saved, because it is stored through
+            // the same update.
+            modelo.FechaIniSancionMoraGalbedex = await ObtenerFechaIniSXMFOMAG(codFallo);
+            await _falloBD.ActualizarValoresFallo(modelo, codFallo, false);
             // Selecciono las confirmaciones del proceso
             ProcesoFalloPrc procesoFallo = new ProcesoFalloPrc(Motor);
             // Selecciono número Radicado
