@@ -552,15 +552,15 @@ namespace FendaNo.Proceso.PE {
             // Consulto el fallo
             Fallo_MPE modeloFallo = SeleccionarFallo(model.CodPrestacion);
 
-            // Unlike document approval, this update is made with the last flag set to true.
-            await _falloBD.ActualizarValoresFallo(modelo, model.CodPrestacion, true);
-
             // Obtengo si el usuario tiene el rol para aprobar
             UsuarioBD usuarioBD = new UsuarioBD(this.Motor);
             bool tieneRol = await usuarioBD.TieneAlgunRol(this.Motor.Usuario, new[] { "ValidadorDocFallo", "CoordinadorFallo" });
             if (!tieneRol && Motor.Usuario != modeloFallo.USUARIO) {
                 throw new ApplicationException("No tiene permisos para realizar esa accion");
             }
+
+            // Unlike document approval, this update is made with the last flag set to true.
+            await _falloBD.ActualizarValoresFallo(modelo, model.CodPrestacion, true);
             // Selecciono el proceso
             ProcesoFalloPrc procesoFallo = new ProcesoFalloPrc(Motor);
             ProcesoFallo_MPE procesoActual = procesoFallo.SeleccionarProcesoActual(model.CodPrestacion);
