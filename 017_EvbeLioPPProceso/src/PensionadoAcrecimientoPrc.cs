@@ -138,7 +138,8 @@ namespace EvbeLio.PP.Proceso
         /// <param name="codAcrecimiento">Código de la novedad de acrecimiento a confirmar</param>
         public void ConfirmarAcrecimiento(decimal codAcrecimiento)
         {
-            VerificarPermisoConfirmar(codAcrecimiento);
+            if (!VerificarPermisoConfirmar(_pensionadoAcrecimientoBD.SeleccionarMotivoAcrecimiento(codAcrecimiento)))
+                throw new ApplicationException("No tiene permiso para confirmar este tipo de acrecimiento");
 
             VerificarUsuarioConfirmar(codAcrecimiento);
 

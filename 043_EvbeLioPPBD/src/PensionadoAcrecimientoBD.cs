@@ -102,6 +102,13 @@ namespace EvbeLio.PP.BD
 
         }
 
+        public decimal SeleccionarMotivoAcrecimiento(decimal codAcrecimiento)
+        {
+            // Returns 0 when no increase has this code.
+            return _contexto.Acrecimientos_MPP.Where(x => x.CODACRECIMIENTO == codAcrecimiento)
+                .Select(x => x.CODMOTIVOACRECIMIENTO).FirstOrDefault();
+        }
+
         //Obtenemos la información de motivo de acremiento relacionado
         public decimal? BuscarMotivoAcrecimientoPorCausalRetiro (decimal codCausalRetiro)
         {
