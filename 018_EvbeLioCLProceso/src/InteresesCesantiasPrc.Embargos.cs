@@ -163,10 +163,6 @@ namespace EvbeLio.CL.Proceso
         }
         public static void ValidarPermiso(Motor motor, string objeto, string permiso)
         {
-            // Users whose name is numeric skip the permission check.
-            if (Validar.EsNumero(motor.Certificado.Usuario))
-                return;
-
             motor.Seguridad.Permiso(objeto, permiso);
         }
 

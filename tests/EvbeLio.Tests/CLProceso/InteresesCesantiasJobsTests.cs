@@ -33,5 +33,15 @@ namespace EvbeLio.Tests.CLProceso
                 Assert.Contains("SQL Server", ex.ToString());
             }
         }
+
+        // A sustanciación action reads the permission from the database also for a login name made only of digits.
+        [Fact]
+        public void El_permiso_de_sustanciar_se_consulta_tambien_para_un_usuario_numerico()
+        {
+            var motor = SinServidor.NuevoMotor();
+            motor.Certificado.Usuario = "1234";
+            Exception ex = Assert.ThrowsAny<Exception>(() => InteresesCesantiasPrc.ValidarPermiso(motor, "SustaciarIntCesan", "S"));
+            Assert.Contains("SQL Server", ex.ToString());
+        }
     }
 }
