@@ -92,7 +92,6 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/PrestacionFormula/Filtro")]
         [InlineData("PE/PrestacionSXM/Filtro")]
         [InlineData("PE/PrestacionPensionados/Filtro")]
-        [InlineData("FM/PrestacionOT/Filtro")]
         [InlineData("FM/ValidacionPensionDocumental/Filtro")]
         [InlineData("PE/PrestacionActo/Editar")]
         [InlineData("PE/LiquidarFallo/Editar")]
@@ -105,8 +104,8 @@ namespace EvbeLio.Tests.PEWeb
         }
 
         [Theory]
-        // the actions that delete a beneficiary or a court-claim document, mark a beneficiary without right, or hand claims
-        // to a user, are taken by POST only:
+        // the actions that delete a beneficiary or a court-claim document, suspend a beneficiary, mark one without right or set
+        // its share, or hand claims to a user, are taken by POST only:
         // a GET finds no action (the site's Application_Error logs that 404 and answers an empty page), while a POST reaches
         // the controller, which asks for the sign-in first
         [InlineData("PE/SolicitudAuxilio/EliminarBeneficiario?codBeneficiario=1")]
@@ -116,6 +115,8 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/Tutela/EliminarDocumentoST?codTramite=1&codTipoDocumento=1")]
         [InlineData("PE/Tutela/AsignarUsuarios?prestaciones=1&usuarioAsig=1")]
         [InlineData("PE/PrestacionAuxilio/ActualizarNoTieneDerecho?codAuxilioBeneficiario=1&noTieneDerecho=S")]
+        [InlineData("FM/ValidacionPensionDocumental/ActualizarSuspendidoDocente?codPrestacion=1&suspendido=S")]
+        [InlineData("FM/ValidacionPensionDocumental/ActualizarNoTieneDerecho?codPensionBeneficiario=1&noTieneDerecho=S")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

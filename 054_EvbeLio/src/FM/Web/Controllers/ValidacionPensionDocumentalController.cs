@@ -758,6 +758,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarPorcentaje(decimal codPensionBeneficiario, string porcentaje)
         {
             try
@@ -778,6 +780,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarSuspendido(decimal codPensionBeneficiario, string suspendido)
         {
             try
@@ -798,6 +802,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarSuspendidoDocente(decimal codPrestacion, string suspendido)
         {
             try
@@ -1079,6 +1085,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarNoTieneDerecho(decimal codPensionBeneficiario, string noTieneDerecho)
         {
             try
