@@ -115,6 +115,8 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/Tutela/EliminarDocumentoST?codTramite=1&codTipoDocumento=1")]
         [InlineData("PE/Tutela/AsignarUsuarios?prestaciones=1&usuarioAsig=1")]
         [InlineData("PE/PrestacionAuxilio/ActualizarNoTieneDerecho?codAuxilioBeneficiario=1&noTieneDerecho=S")]
+        [InlineData("PE/PrestacionSXM/ActualizarSuspendido?codPrestacionOTBeneficiario=1&suspendido=S")]
+        [InlineData("PE/PrestacionSXM/AsignarUsuarios?prestaciones=1&usuarioAsig=1")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarSuspendidoDocente?codPrestacion=1&suspendido=S")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarNoTieneDerecho?codPensionBeneficiario=1&noTieneDerecho=S")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)

@@ -350,6 +350,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarSuspendido(decimal codPrestacionOTBeneficiario, string suspendido)
         {
             try
@@ -902,6 +904,8 @@ namespace EvbeLio.PE.Web.Controllers
             return View(filtro);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try
