@@ -92,6 +92,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/PrestacionFormula/Filtro")]
         [InlineData("PE/PrestacionSXM/Filtro")]
         [InlineData("PE/PrestacionPensionados/Filtro")]
+        [InlineData("FM/PrestacionOT/Filtro")]
         [InlineData("FM/ValidacionPensionDocumental/Filtro")]
         [InlineData("PE/PrestacionActo/Editar")]
         [InlineData("PE/LiquidarFallo/Editar")]
@@ -117,6 +118,9 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/PrestacionAuxilio/ActualizarNoTieneDerecho?codAuxilioBeneficiario=1&noTieneDerecho=S")]
         [InlineData("PE/PrestacionSXM/ActualizarSuspendido?codPrestacionOTBeneficiario=1&suspendido=S")]
         [InlineData("PE/PrestacionSXM/AsignarUsuarios?prestaciones=1&usuarioAsig=1")]
+        [InlineData("FM/PrestacionOT/ActualizarNoTieneDerecho?codBeneficiario=1&noTieneDerecho=S")]
+        [InlineData("FM/PrestacionOT/ActualizarPorcentaje?codPrestacionOTBeneficiario=1&porcentaje=50")]
+        [InlineData("FM/PrestacionOT/EliminarBeneficiario?codBeneficiario=1")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarSuspendidoDocente?codPrestacion=1&suspendido=S")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarNoTieneDerecho?codPensionBeneficiario=1&noTieneDerecho=S")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)

@@ -122,6 +122,8 @@ namespace EvbeLio.FM.Web.Controllers
         /// <param name="codPrestacion">Código de la prestación.</param>
         /// <param name="porcentaje">Porcentaje de la pensión sobre PCL.</param>
         /// <returns>Json con estado del proceso.</returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarPensionPCL(decimal codPrestacion, decimal porcentaje)
         {
             // Callers get id 1 on success, or id 0 with mensaje holding the exception text. Errors
@@ -141,6 +143,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarPorcentaje(decimal codPrestacionOTBeneficiario, string porcentaje)
         {
             try

@@ -177,6 +177,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
@@ -198,6 +200,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarSuspendido(decimal codPrestacionOTBeneficiario, string suspendido)
         {
 
@@ -269,6 +273,7 @@ namespace EvbeLio.FM.Web.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult AsignarUsuarios(List<decimal> prestaciones, string usuarioAsig)
         {
             try

@@ -114,6 +114,8 @@ namespace EvbeLio.FM.Web.Controllers
         }
 
         // Actualiza el campo NO_TIENE_DERECHO de un beneficiario
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarNoTieneDerecho(decimal codBeneficiario, string noTieneDerecho)
         {
             try
