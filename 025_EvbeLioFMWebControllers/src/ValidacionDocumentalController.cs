@@ -1012,6 +1012,8 @@ namespace EvbeLio.FM.Web.Controllers
             return PartialView("_ListaBeneficiarioEducacion", listaBeneficiariosEducacion);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarBeneficiario(decimal codBeneficiarioSolicitud)
         {
             try
@@ -1113,6 +1115,8 @@ namespace EvbeLio.FM.Web.Controllers
 
         #region Eventos
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarPorcentaje(decimal codBeneficiarioSolicitud, decimal porcentaje)
         {
             try
@@ -1317,6 +1321,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarSuspendido(decimal codBeneficiarioSolicitud, string suspendido)
         {
             try
