@@ -105,8 +105,8 @@ namespace EvbeLio.Tests.PEWeb
         }
 
         [Theory]
-        // the actions that delete a beneficiary or a court-claim document, suspend a beneficiary, mark one without right or set
-        // its share, or hand claims to a user, are taken by POST only:
+        // the actions that delete a beneficiary, a court-claim document, a manual factor or a private-fund period, suspend a
+        // beneficiary, mark one without right or set its share, or hand claims to a user, are taken by POST only:
         // a GET finds no action (the site's Application_Error logs that 404 and answers an empty page), while a POST reaches
         // the controller, which asks for the sign-in first
         [InlineData("PE/SolicitudAuxilio/EliminarBeneficiario?codBeneficiario=1")]
@@ -121,6 +121,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("FM/PrestacionOT/ActualizarNoTieneDerecho?codBeneficiario=1&noTieneDerecho=S")]
         [InlineData("FM/PrestacionOT/ActualizarPorcentaje?codPrestacionOTBeneficiario=1&porcentaje=50")]
         [InlineData("FM/PrestacionOT/EliminarBeneficiario?codBeneficiario=1")]
+        [InlineData("FM/PrestacionOT/EliminarFactorManualRef?codPrestacion=1&codFactor=F1")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarSuspendidoDocente?codPrestacion=1&suspendido=S")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarNoTieneDerecho?codPensionBeneficiario=1&noTieneDerecho=S")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)

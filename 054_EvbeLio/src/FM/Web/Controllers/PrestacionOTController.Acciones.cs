@@ -172,6 +172,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarLiquidar(decimal codPrestacion, decimal codTipoPrestacion, string liquidar)
         {
             try

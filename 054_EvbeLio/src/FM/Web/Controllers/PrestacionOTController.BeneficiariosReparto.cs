@@ -79,6 +79,8 @@ namespace EvbeLio.FM.Web.Controllers
         }
 
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarHistoriaFondoPrivado(decimal codPensionFondoPrivado)
         {
             try

@@ -358,6 +358,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarFactorManualRef(decimal codPrestacion, string codFactor)
         {
             try
@@ -511,6 +513,8 @@ namespace EvbeLio.FM.Web.Controllers
         }
         #endregion
         
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarHistoriaFondoPrivado(decimal codFondoPrivado, decimal salario)
         {
             try
@@ -643,6 +647,8 @@ namespace EvbeLio.FM.Web.Controllers
 
         #endregion
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarFechaPrescripcion(decimal codPrestacion, DateTime? fechaPrescripcion)
         {
              try {
