@@ -124,6 +124,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("FM/PrestacionOT/EliminarFactorManualRef?codPrestacion=1&codFactor=F1")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarSuspendidoDocente?codPrestacion=1&suspendido=S")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarNoTieneDerecho?codPensionBeneficiario=1&noTieneDerecho=S")]
+        [InlineData("FM/ValidacionPensionDocumental/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

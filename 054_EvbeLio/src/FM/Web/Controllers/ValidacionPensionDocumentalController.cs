@@ -1044,6 +1044,8 @@ namespace EvbeLio.FM.Web.Controllers
             return PartialView("_ListaHistoriaFondosPrivados", lista);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarHistoriaFondoPrivado(decimal codPensionFondoPrivado)
         {
             try
@@ -1069,6 +1071,8 @@ namespace EvbeLio.FM.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ActualizarHistoriaFondoPrivado(decimal codPensionFondoPrivado, decimal salario)
         {
             try
