@@ -118,6 +118,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/PrestacionAuxilio/ActualizarNoTieneDerecho?codAuxilioBeneficiario=1&noTieneDerecho=S")]
         [InlineData("PE/PrestacionSXM/ActualizarSuspendido?codPrestacionOTBeneficiario=1&suspendido=S")]
         [InlineData("PE/PrestacionSXM/AsignarUsuarios?prestaciones=1&usuarioAsig=1")]
+        [InlineData("PE/PrestacionSXM/EliminarFactorManualRef?codPrestacion=1&codFactor=F1")]
         [InlineData("FM/PrestacionOT/ActualizarNoTieneDerecho?codBeneficiario=1&noTieneDerecho=S")]
         [InlineData("FM/PrestacionOT/ActualizarPorcentaje?codPrestacionOTBeneficiario=1&porcentaje=50")]
         [InlineData("FM/PrestacionOT/EliminarBeneficiario?codBeneficiario=1")]

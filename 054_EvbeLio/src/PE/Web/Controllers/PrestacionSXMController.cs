@@ -331,6 +331,7 @@ namespace EvbeLio.PE.Web.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
@@ -597,6 +598,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarFactorManualRef(decimal codPrestacion, string codFactor)
         {
             try
