@@ -717,6 +717,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
