@@ -235,10 +235,13 @@ namespace EvbeLio.Web
             }
 
             // el control que abre una opcion del menu solo se carga si el menu del usuario la concede
+            // (el nombre se compara como lo resuelve la carga: ./, .., // y \ no lo cambian)
             try
             {
+                string sRaiz = Path.GetFullPath(Server.MapPath("~") + Path.DirectorySeparatorChar);
+                Func<string, string> fCanonico = s => s == null ? null : Path.GetFullPath(Path.Combine(sRaiz, s)).Replace(sRaiz, "").Replace('\\', '/');
                 using (MenuWebBD oMenuWebBD = new MenuWebBD(this.Motor))
-                    oMenuWebBD.PermisoControl(sIdUC, sIdFilUC);
+                    oMenuWebBD.PermisoControl(fCanonico(sIdUC), fCanonico(sIdFilUC));
             }
             catch (ApplicationException eExApp)
             {
