@@ -97,13 +97,11 @@ namespace EvbeLio.PP.API.Controllers
             {
                 DateTime issuedAt = System.DateTime.UtcNow;
 
+                // Sin cadena, usuario ni clave de la BD: el payload se lee sin la clave del token y el API no los usa
                 var claims = new Claim[] {
                     new Claim("sub", _configuration["Jwt:Subject"]),
                     new Claim("jti", Guid.NewGuid().ToString()),
                     new Claim("iat", new DateTimeOffset(issuedAt).ToUnixTimeSeconds().ToString(), ClaimValueTypes.Integer64),
-                    new Claim("CadenaConexion", _configuration["Test:CadenaConexion"]),
-                    new Claim("UsuarioBD", _configuration["Test:UsuarioBD"]),
-                    new Claim("ClaveBD", _configuration["Test:ClaveBD"]),
                     new Claim("ProveedorBD", _configuration["Test:ProveedorBD"]),
                     new Claim("TipoBD", _configuration["Test:TipoBD"]),
                     new Claim("Usuario", "humano"),

@@ -117,6 +117,30 @@ namespace EvbeLio.Tests.PPAPI
             }
         }
 
+        // The payload of a JWT is read by anyone who holds it: GenerarToken's token carries no database connection, user or password.
+        [Fact]
+        public async Task El_token_de_GenerarToken_no_lleva_la_conexion_de_la_base_de_datos()
+        {
+            IWebHost host = Programa();
+            await host.StartAsync();
+            try
+            {
+                using var cliente = new HttpClient { BaseAddress = new Uri(host.ServerFeatures.Get<IServerAddressesFeature>().Addresses.First()) };
+                HttpResponseMessage token = await cliente.SendAsync(PedirToken(TokenDeUsuario()));
+                string valor = System.Text.Json.JsonDocument.Parse(await token.Content.ReadAsStringAsync()).RootElement.GetProperty("token").GetString();
+
+                var claims = new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler().ReadJwtToken(valor).Claims.Select(c => c.Type).ToList();
+                Assert.Contains("TipoBD", claims);
+                Assert.DoesNotContain("CadenaConexion", claims);
+                Assert.DoesNotContain("UsuarioBD", claims);
+                Assert.DoesNotContain("ClaveBD", claims);
+            }
+            finally
+            {
+                await host.StopAsync();
+            }
+        }
+
         // GenerarTokenUsuario reads its ConexionModel from a JSON body ([ApiController]): the
         // configured keys reach the connection check (the missing database), wrong keys are refused before it.
         [Fact]
