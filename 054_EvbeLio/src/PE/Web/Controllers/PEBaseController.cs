@@ -211,7 +211,7 @@ namespace EvbeLio.PE.Web.Controllers
         /// </summary>
         public ContentResult Configuracion2(String codConfiguracion, String valorDefecto)
         {
-            return Content(Motor.LeerConfiguracion2(codConfiguracion, valorDefecto));
+            return Content(Motor.LeerConfiguracion2(codConfiguracion, valorDefecto), "text/plain");
         }
 
         public PartialViewResult CargarEncabezadoPrestacion(decimal codPrestacionEconomica)

@@ -200,7 +200,7 @@ namespace EvbeLio.PE.Web.Controllers
 
         public ContentResult Configuracion2(string codConfiguracion, string valorDefecto)
         {
-            return Content(Motor.LeerConfiguracion2(codConfiguracion, valorDefecto));
+            return Content(Motor.LeerConfiguracion2(codConfiguracion, valorDefecto), "text/plain");
         }
 
         public string ObtenerMensaje(string codMensaje)
