@@ -239,6 +239,15 @@ namespace EvbeLio.EO.BD
             return this.dcSel;
         }
 
+        /// <summary>
+        /// Binds each item of a comma list as its own parameter (name plus index) and returns
+        /// the parameter names joined by commas, for an IN list. "1,2" gives two parameters.
+        /// </summary>
+        private string ParametrosLista(string nombre, object lista)
+        {
+            return string.Join(",", lista.ToString().Split(',').Select((valor, i) => this.Motor.CrearParam(this.dcSel, nombre + i, valor)));
+        }
+
         public IDbCommand CargarFiltroMVC(string columnas, string orden, string codCargoTipo, string estadosVacante,
             object codOcurrencia, object codCargoEmpresa, object codDependencia,
             object codDependenciaTipoNivel1, object codDependenciaNivel2, object codDependenciaNivel3, object codDependenciaTipoNivel4,
@@ -285,7 +294,7 @@ namespace EvbeLio.EO.BD
 
                 if (codDependenciaTipoNivel4 != DBNull.Value)
                 {
-                    codDependenciaTipoNivel4 = string.Join(",", codDependenciaTipoNivel4.ToString().Split(',').Select(x => "'" + x + "'"));
+                    codDependenciaTipoNivel4 = ParametrosLista("CODDEPENDENCIATIPONIVEL4", codDependenciaTipoNivel4);
                     jointance = " AND " + this.Motor.Sql.SubStrRight("CDO.CODDEPENDENCIA", 3) + String.Format(" IN ({0})", codDependenciaTipoNivel4);
                     codDependenciaTipoNivel4 = DBNull.Value;
                 }
@@ -351,7 +360,7 @@ namespace EvbeLio.EO.BD
                     LEFT JOIN VINCULACIONDET_TPP VD ON VD.NUMVINCULACION = OH.NUMVINCULACION  AND OH.FECHAINI = VD.FECHAINI
                     LEFT JOIN OCURRENCIAHISTORIA_TEO OHC ON CDO.CODOCURRENCIA = OHC.CODOCURRENCIA AND OHC.CODOCURRENCIAHISTORIA = " + this.Motor.Sql.Owner() + "OCURRENCIACUBRIMIENTO_FEO(CDO.CODOCURRENCIA," + this.Motor.Sql.Now() + @")
                     " + CaracteristicaOcurrencia + @"
-                    WHERE DEP.ACTIVA = 'S' " + jointance + " ) Datos WHERE CODCARGOTIPO = " + codCargoTipo + @" AND CODESTADOOCURRENCIA IN (" + estadosVacante + ")";
+                    WHERE DEP.ACTIVA = 'S' " + jointance + " ) Datos WHERE CODCARGOTIPO = " + this.Motor.CrearParam(this.dcSel, "CODCARGOTIPO", codCargoTipo) + @" AND CODESTADOOCURRENCIA IN (" + ParametrosLista("CODESTADOOCURRENCIA", estadosVacante) + ")";
 
             if (codOcurrencia != DBNull.Value)
                 this.dcSel.CommandText += " AND CODOCURRENCIA = " + this.Motor.CrearParam(this.dcSel, "CODOCURRENCIA", codOcurrencia);
@@ -363,7 +372,7 @@ namespace EvbeLio.EO.BD
                 this.dcSel.CommandText += " AND CODDEPENDENCIA = " + this.Motor.CrearParam(this.dcSel, "CODDEPENDENCIA", codDependencia);
 
             if (codDependenciaTipoNivel1 != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL1 IN ({0})", codDependenciaTipoNivel1);
+                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL1 IN ({0})", ParametrosLista("CODDEPENDENCIATIPONIVEL1", codDependenciaTipoNivel1));
 
             if (codDependenciaNivel2 != DBNull.Value)
                 this.dcSel.CommandText += " AND CODDEPENDENCIANIVEL2 = " + this.Motor.CrearParam(this.dcSel, "CODDEPENDENCIANIVEL2", codDependenciaNivel2);
@@ -372,25 +381,25 @@ namespace EvbeLio.EO.BD
                 this.dcSel.CommandText += " AND CODDEPENDENCIANIVEL3 = " + this.Motor.CrearParam(this.dcSel, "CODDEPENDENCIANIVEL3", codDependenciaNivel3);
 
             if (codDependenciaTipoNivel4 != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL4 IN ({0})", codDependenciaTipoNivel4);
+                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL4 IN ({0})", ParametrosLista("CODDEPENDENCIATIPONIVEL4", codDependenciaTipoNivel4));
 
             if (codProyecto != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODPROYECTO IN ({0})", codProyecto);
+                this.dcSel.CommandText += String.Format(" AND CODPROYECTO IN ({0})", ParametrosLista("CODPROYECTO", codProyecto));
 
             if (codTurno != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODTURNO IN ({0})", codTurno);
+                this.dcSel.CommandText += String.Format(" AND CODTURNO IN ({0})", ParametrosLista("CODTURNO", codTurno));
 
             if (codCargoNivel != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODCARGONIVEL IN ({0})", codCargoNivel);
+                this.dcSel.CommandText += String.Format(" AND CODCARGONIVEL IN ({0})", ParametrosLista("CODCARGONIVEL", codCargoNivel));
 
             if (grado != DBNull.Value)
                 this.dcSel.CommandText += " AND GRADO = " + this.Motor.CrearParam(this.dcSel, "GRADO", grado);
 
             if (codNivelDicta != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODNIVELDICTA IN ({0})", codNivelDicta);
+                this.dcSel.CommandText += String.Format(" AND CODNIVELDICTA IN ({0})", ParametrosLista("CODNIVELDICTA", codNivelDicta));
 
             if (codFuncion != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODFUNCION IN ({0})", codFuncion);
+                this.dcSel.CommandText += String.Format(" AND CODFUNCION IN ({0})", ParametrosLista("CODFUNCION", codFuncion));
 
             if (reservada != DBNull.Value)
                 this.dcSel.CommandText += " AND ESRESERVA = " + this.Motor.CrearParam(this.dcSel, "reservada", reservada);
@@ -426,7 +435,7 @@ namespace EvbeLio.EO.BD
             {
                 if (codDependenciaTipoNivel4 != DBNull.Value)
                 {
-                    codDependenciaTipoNivel4 = string.Join(",", codDependenciaTipoNivel4.ToString().Split(',').Select(x => "'" + x + "'"));
+                    codDependenciaTipoNivel4 = ParametrosLista("CODDEPENDENCIATIPONIVEL4", codDependenciaTipoNivel4);
                     jointance = " AND " + this.Motor.Sql.SubStrRight("CDO.CODDEPENDENCIA", 3) + String.Format(" IN ({0})", codDependenciaTipoNivel4);
                     codDependenciaTipoNivel4 = DBNull.Value;
                 }
@@ -598,7 +607,7 @@ namespace EvbeLio.EO.BD
                             ORDER BY FECHAACTUALIZACION DESC
                             FETCH FIRST 1 ROW ONLY
                         ) CA
-                            WHERE DEP.ACTIVA= 'S' " + jointance + " ) Datos WHERE CODCARGOTIPO = " + codCargoTipo + @" AND CODESTADOOCURRENCIA IN (" + estadosVacante + ")";
+                            WHERE DEP.ACTIVA= 'S' " + jointance + " ) Datos WHERE CODCARGOTIPO = " + this.Motor.CrearParam(this.dcSel, "CODCARGOTIPO", codCargoTipo) + @" AND CODESTADOOCURRENCIA IN (" + ParametrosLista("CODESTADOOCURRENCIA", estadosVacante) + ")";
 
             if (codOcurrencia != DBNull.Value)
                 this.dcSel.CommandText += " AND CODOCURRENCIA = " + this.Motor.CrearParam(this.dcSel, "CODOCURRENCIA", codOcurrencia);
@@ -610,7 +619,7 @@ namespace EvbeLio.EO.BD
                 this.dcSel.CommandText += " AND CODDEPENDENCIA = " + this.Motor.CrearParam(this.dcSel, "CODDEPENDENCIA", codDependencia);
 
             if (codDependenciaTipoNivel1 != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL1 IN ({0})", codDependenciaTipoNivel1);
+                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL1 IN ({0})", ParametrosLista("CODDEPENDENCIATIPONIVEL1", codDependenciaTipoNivel1));
 
             if (codDependenciaNivel2 != DBNull.Value)
                 this.dcSel.CommandText += " AND CODDEPENDENCIANIVEL2 = " + this.Motor.CrearParam(this.dcSel, "CODDEPENDENCIANIVEL2", codDependenciaNivel2);
@@ -619,25 +628,25 @@ namespace EvbeLio.EO.BD
                 this.dcSel.CommandText += " AND CODDEPENDENCIANIVEL3 = " + this.Motor.CrearParam(this.dcSel, "CODDEPENDENCIANIVEL3", codDependenciaNivel3);
 
             if (codDependenciaTipoNivel4 != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL4 IN ({0})", codDependenciaTipoNivel4);
+                this.dcSel.CommandText += String.Format(" AND CODDEPENDENCIATIPONIVEL4 IN ({0})", ParametrosLista("CODDEPENDENCIATIPONIVEL4", codDependenciaTipoNivel4));
 
             if (codProyecto != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODPROYECTO IN ({0})", codProyecto);
+                this.dcSel.CommandText += String.Format(" AND CODPROYECTO IN ({0})", ParametrosLista("CODPROYECTO", codProyecto));
 
             if (codTurno != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODTURNO IN ({0})", codTurno);
+                this.dcSel.CommandText += String.Format(" AND CODTURNO IN ({0})", ParametrosLista("CODTURNO", codTurno));
 
             if (codCargoNivel != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODCARGONIVEL IN ({0})", codCargoNivel);
+                this.dcSel.CommandText += String.Format(" AND CODCARGONIVEL IN ({0})", ParametrosLista("CODCARGONIVEL", codCargoNivel));
 
             if (grado != DBNull.Value)
                 this.dcSel.CommandText += " AND GRADO = " + this.Motor.CrearParam(this.dcSel, "GRADO", grado);
 
             if (codNivelDicta != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODNIVELDICTA IN ({0})", codNivelDicta);
+                this.dcSel.CommandText += String.Format(" AND CODNIVELDICTA IN ({0})", ParametrosLista("CODNIVELDICTA", codNivelDicta));
 
             if (codFuncion != DBNull.Value)
-                this.dcSel.CommandText += String.Format(" AND CODFUNCION IN ({0})", codFuncion);
+                this.dcSel.CommandText += String.Format(" AND CODFUNCION IN ({0})", ParametrosLista("CODFUNCION", codFuncion));
 
             if (reservada != DBNull.Value)
                 this.dcSel.CommandText += " AND ESRESERVA = " + this.Motor.CrearParam(this.dcSel, "reservada", reservada);
