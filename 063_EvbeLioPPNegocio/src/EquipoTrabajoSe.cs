@@ -209,7 +209,7 @@ namespace EvbeLio.PP.Negocio
         {
             try
             {
-                _contexto.Motor.Seguridad.Permiso("Cargo", "D");
+                _contexto.Motor.Seguridad.Permiso("Vinculacion", "D");
                 using (PPContext PPContext = new PPContext(_contexto.Motor))
                 {
                     // This is a physical delete of the row found by key, not a change of ESTADO.
