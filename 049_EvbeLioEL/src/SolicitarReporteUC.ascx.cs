@@ -808,6 +808,7 @@ namespace EvbeLio.EL
 
             bdReporte.CargarParametros(int.Parse(lstReportes.SelectedValue));
             ReporteDs.ParametroDataTable dtParametros = (ReporteDs.ParametroDataTable)bdReporte.DataSourceParametro;
+            string sDepuracionP = Motor.LeerEscalar("OpcionesOrdenar", "Reporte_th", "codreporte= " + lstReportes.SelectedValue, "").ToString();
             lblMensaje.Text = "";
             foreach (Control co1 in tbParametros.Controls)
             {
@@ -856,7 +857,8 @@ namespace EvbeLio.EL
                             if (sValor != "")
                             {
                                 //seguridad que guarda el codigo del empleado para no puedan consultar los reportes de otras personas
-                                if (sCodParam == "CodEmpleado")
+                                //(el evaluador (E) y el responsable de la depuracion (D) eligen los empleados que tienen asignados)
+                                if (string.Compare(dtParametros.FindByCodParametro(decimal.Parse(sCodParam)).NombreInterno, "CodEmpleado", true) == 0 && sDepuracionP != "E" && sDepuracionP != "D")
                                 {
                                     if (sValor != Session["Usuario"].ToString())
                                         throw new ApplicationException("Empleado NO valido");
