@@ -22,6 +22,8 @@ namespace EvbeLio.PP.BD
         #region Metodos Publicos
         public string DescargarArchivoEmpleado(long CodArchivo, string Path)
         {
+            Motor.Seguridad.Permiso(DATODIGITAL, "S");
+
             long startIndex = 0;
             long retval;
             byte[] Buffer = new byte[1024 * 128];

@@ -95,5 +95,26 @@ namespace EvbeLio.Tests.PPBD
                 LlegaALaBD(() => bd.ValidaEmpleado(10412m, "01", 7m));
             }
         }
+
+        [Fact]
+        public void Descargar_un_archivo_por_su_codigo_pide_el_permiso_antes_de_escribir_en_disco()
+        {
+            // A user who is not the super user: the DATODIGITAL "S" check comes first and reaches the
+            // database, so nothing is written in the folder.
+            string carpeta = Path.Combine(Path.GetTempPath(), "datodigital-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(carpeta);
+            try
+            {
+                Motor motor = NuevoMotor();
+                motor.Certificado.Usuario = "analista";
+                using (var bd = new DatoDigitalEmpleadoBD(motor))
+                    LlegaALaBD(() => bd.DescargarArchivoEmpleado(15L, carpeta));
+                Assert.Empty(Directory.GetFiles(carpeta));
+            }
+            finally
+            {
+                Directory.Delete(carpeta, true);
+            }
+        }
     }
 }
