@@ -165,13 +165,16 @@ protected void Page_Load(object s, EventArgs e) {
             Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
         }
 
-        [Fact]
-        // EvaluacionAdmProvisional's EliminarActividad deletes only on a POST with the form's token: a signed-in GET finds no action.
-        public async Task Eliminar_una_actividad_de_la_evaluacion_no_se_atiende_por_GET()
+        [Theory]
+        // Actions that delete take only a POST with the form's token: a signed-in GET finds no action.
+        // EvaluacionAdmProvisional's activity and deliverable of an evaluation.
+        [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/EliminarActividad?codEvaluacion=1&codEmpleado=1&secuencia=1&codComponenteTipo=1&codActividad=1")]
+        [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/EliminarEntregable?codEvaluacion=1&codEmpleado=1&secuencia=1&codAtributoGrupo=1&codAtributoTipo=1")]
+        public async Task Eliminar_no_se_atiende_por_GET(string url)
         {
             using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };
             await cliente.GetStringAsync("SondaEL049.aspx?ingreso=1");
-            var respuesta = await cliente.GetAsync("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/EliminarActividad?codEvaluacion=1&codEmpleado=1&secuencia=1&codComponenteTipo=1&codActividad=1");
+            var respuesta = await cliente.GetAsync(url);
             Assert.Equal(HttpStatusCode.NotFound, respuesta.StatusCode);
         }
 
