@@ -170,6 +170,9 @@ protected void Page_Load(object s, EventArgs e) {
         // EvaluacionAdmProvisional's activity and deliverable of an evaluation.
         [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/EliminarActividad?codEvaluacion=1&codEmpleado=1&secuencia=1&codComponenteTipo=1&codActividad=1")]
         [InlineData("ED/EvaluacionDesempenoEL/EvaluacionAdmProvisional/EliminarEntregable?codEvaluacion=1&codEmpleado=1&secuencia=1&codAtributoGrupo=1&codAtributoTipo=1")]
+        // The documents of a change request (NovedadBaseController, here through ProcesoNovedad), with its monthly-payment ones.
+        [InlineData("GALBEDEX/ProcesoNovedad/EliminarDocumentoSP?codNovedad=1&codTipoDocumento=1")]
+        [InlineData("GALBEDEX/ProcesoNovedad/EliminarDocumentoMP?codNovedad=1&codTipoDocumento=1&periodoPago=202401")]
         public async Task Eliminar_no_se_atiende_por_GET(string url)
         {
             using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };

@@ -440,6 +440,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoSP(decimal codNovedad, decimal codTipoDocumento)
         {
             try
@@ -555,6 +557,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoMP(decimal codNovedad, decimal codTipoDocumento, string periodoPago)
         {
             try
