@@ -179,6 +179,8 @@ namespace EvbeLio.EL.Controllers
 
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> Eliminar(decimal codDatoDigital)
         {
             try
