@@ -144,6 +144,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             return View(prestacionRecurso);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumento(decimal codPrestacionRecurso)
         {
             try
