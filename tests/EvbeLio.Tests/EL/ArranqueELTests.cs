@@ -177,6 +177,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("DatoDigitalEL/Eliminar?codDatoDigital=1")]
         // GALBEDEX: the appeal file of a claim's act.
         [InlineData("GALBEDEX/PrestacionActo/EliminarDocumento?codPrestacionRecurso=1")]
+        // GALBEDEX: a pension bond's document.
+        [InlineData("GALBEDEX/BonoPensional/EliminarDocumento?codPrestacion=1&codTipoDocumento=1")]
         public async Task Eliminar_no_se_atiende_por_GET(string url)
         {
             using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };

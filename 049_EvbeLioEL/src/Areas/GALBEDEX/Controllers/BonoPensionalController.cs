@@ -407,6 +407,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumento(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
