@@ -179,6 +179,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("GALBEDEX/PrestacionActo/EliminarDocumento?codPrestacionRecurso=1")]
         // GALBEDEX: a pension bond's document.
         [InlineData("GALBEDEX/BonoPensional/EliminarDocumento?codPrestacion=1&codTipoDocumento=1")]
+        // GALBEDEX: a claim's inconsistency and its other document.
+        [InlineData("GALBEDEX/ValidacionInformacion/EliminarInconsistencia?codInconsistencia=1")]
+        [InlineData("GALBEDEX/ValidacionInformacion/EliminarOtroDocumento?codPrestacionOtroDocumento=1")]
         public async Task Eliminar_no_se_atiende_por_GET(string url)
         {
             using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };

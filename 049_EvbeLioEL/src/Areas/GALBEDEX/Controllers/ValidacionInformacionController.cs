@@ -240,7 +240,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         /// </summary>
         /// <param name="codInconsistencia"></param>
         /// <returns></returns>
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarInconsistencia(decimal codInconsistencia)
         {
             try
@@ -487,7 +488,8 @@ namespace EvbeLio.EL.Areas.GALBEDEX.Controllers
         /// </summary>
         /// <param name="codPrestacionOtroDocumento"></param>
         /// <returns></returns>
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarOtroDocumento(decimal codPrestacionOtroDocumento)
         {
             try
