@@ -182,6 +182,9 @@ protected void Page_Load(object s, EventArgs e) {
         // GALBEDEX: a claim's inconsistency and its other document.
         [InlineData("GALBEDEX/ValidacionInformacion/EliminarInconsistencia?codInconsistencia=1")]
         [InlineData("GALBEDEX/ValidacionInformacion/EliminarOtroDocumento?codPrestacionOtroDocumento=1")]
+        // An evaluation's evidence file, on the provisional and the managers' screens.
+        [InlineData("ED/EvaluacionDesempenoEL/ProvisionalEvidencias/EliminarEvidenciaArchivo?codEvaluacion=1&codEmpleado=1&secuencia=1&codEvidencia=1&codArchivo=1")]
+        [InlineData("ED/EvaluacionDesempenoEL/GerentesEvidenciaEL/EliminarEvidenciaArchivo?codEvaluacion=1&codEmpleado=1&secuencia=1&codEvidencia=1&codArchivo=1")]
         public async Task Eliminar_no_se_atiende_por_GET(string url)
         {
             using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };

@@ -95,7 +95,8 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             return View(gerentesEvidenciaViewModel);
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarEvidenciaArchivo(decimal codEvaluacion, decimal codEmpleado, decimal secuencia,
             decimal codEvidencia, decimal codArchivo)
         {

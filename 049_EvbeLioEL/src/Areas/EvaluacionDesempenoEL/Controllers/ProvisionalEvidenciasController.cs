@@ -126,7 +126,8 @@ namespace EvbeLio.EL.Areas.EvaluacionDesempenoEL.Controllers
             return View(evidenciaViewModel);
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarEvidenciaArchivo(decimal codEvaluacion, decimal codEmpleado, decimal secuencia,
             decimal codEvidencia, decimal codArchivo)
         {
