@@ -185,6 +185,8 @@ protected void Page_Load(object s, EventArgs e) {
         // An evaluation's evidence file, on the provisional and the managers' screens.
         [InlineData("ED/EvaluacionDesempenoEL/ProvisionalEvidencias/EliminarEvidenciaArchivo?codEvaluacion=1&codEmpleado=1&secuencia=1&codEvidencia=1&codArchivo=1")]
         [InlineData("ED/EvaluacionDesempenoEL/GerentesEvidenciaEL/EliminarEvidenciaArchivo?codEvaluacion=1&codEmpleado=1&secuencia=1&codEvidencia=1&codArchivo=1")]
+        // A transfer request's file.
+        [InlineData("Tramite/Traslado/EliminarArchivo?CodArchivo=1")]
         public async Task Eliminar_no_se_atiende_por_GET(string url)
         {
             using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };

@@ -355,6 +355,8 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarArchivo(decimal CodArchivo)
         {
             try
