@@ -140,6 +140,8 @@ namespace EVROLIN.HG.Web.Controllers
 
             
         }
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> Eliminar(decimal codDatoDigital)
         {
             try

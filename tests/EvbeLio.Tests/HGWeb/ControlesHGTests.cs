@@ -372,6 +372,16 @@ protected void Page_Load(object s, EventArgs e) {
         }
 
         [Fact]
+        public async Task Borrar_un_documento_digital_no_se_alcanza_con_un_GET()
+        {
+            // DocumentoLista's Eliminar is a form POST with the token: a followed link finds no action, a POST meets the sign-in
+            var get = await sitio.Cliente.GetAsync("HG/DatoDigital/Eliminar?codDatoDigital=1");
+            Assert.Null(get.Headers.Location);
+            var post = await sitio.Cliente.PostAsync("HG/DatoDigital/Eliminar?codDatoDigital=1", new StringContent(""));
+            Assert.Contains("Ingresar.aspx", post.Headers.Location?.ToString());
+        }
+
+        [Fact]
         public async Task RecursosController_es_servido_por_la_ruta_del_modulo()
         {
             // HG/Recursos/Obtener reads the labels service (localhost:54197, absent here): MVC serves the route.
