@@ -105,8 +105,9 @@ namespace EvbeLio.Tests.PEWeb
         }
 
         [Theory]
-        // the actions that delete a beneficiary, a court-claim document, a manual factor or a private-fund period, suspend a
-        // beneficiary, mark one without right or set its share, or hand claims to a user, are taken by POST only:
+        // the actions that delete a beneficiary, a court-claim or certification document, a manual factor, a private-fund period,
+        // an inconsistency or another document, suspend a beneficiary, mark one without right or set its share, hand claims to
+        // a user, or cancel a certification, answer its history or queue its file, are taken by POST only:
         // a GET finds no action (the site's Application_Error logs that 404 and answers an empty page), while a POST reaches
         // the controller, which asks for the sign-in first
         [InlineData("PE/SolicitudAuxilio/EliminarBeneficiario?codBeneficiario=1")]
@@ -126,6 +127,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("FM/ValidacionPensionDocumental/ActualizarSuspendidoDocente?codPrestacion=1&suspendido=S")]
         [InlineData("FM/ValidacionPensionDocumental/ActualizarNoTieneDerecho?codPensionBeneficiario=1&noTieneDerecho=S")]
         [InlineData("FM/ValidacionPensionDocumental/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
+        [InlineData("PE/ProcesoCertificacion/EliminarDocumentoSP?codCertificacion=1&codTipoDocumento=1")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

@@ -330,6 +330,8 @@ namespace EvbeLio.PE.Web.Controllers
         /// <param name="codCertificacion"></param>
         /// <param name="codTipoDocumento"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoSP(decimal codCertificacion, decimal codTipoDocumento)
         {
             try
