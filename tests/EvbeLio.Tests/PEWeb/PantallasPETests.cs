@@ -128,6 +128,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("FM/ValidacionPensionDocumental/ActualizarNoTieneDerecho?codPensionBeneficiario=1&noTieneDerecho=S")]
         [InlineData("FM/ValidacionPensionDocumental/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
         [InlineData("PE/ProcesoCertificacion/EliminarDocumentoSP?codCertificacion=1&codTipoDocumento=1")]
+        [InlineData("PE/ProcesoCertificacion/Cancelar?codCertificacion=1")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

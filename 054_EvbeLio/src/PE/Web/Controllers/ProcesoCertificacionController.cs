@@ -306,6 +306,8 @@ namespace EvbeLio.PE.Web.Controllers
         /// </summary>
         /// <param name="codCertificacion"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Cancelar(decimal codCertificacion)
         {
             try
