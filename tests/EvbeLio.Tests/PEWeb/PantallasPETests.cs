@@ -129,6 +129,10 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("FM/ValidacionPensionDocumental/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
         [InlineData("PE/ProcesoCertificacion/EliminarDocumentoSP?codCertificacion=1&codTipoDocumento=1")]
         [InlineData("PE/ProcesoCertificacion/Cancelar?codCertificacion=1")]
+        [InlineData("PE/ValidacionInformacionCer/GuardarRespuestaHistoriaLab?CodHistoriaLabConsolidada=1&CodEstadoHistoriaLab=1&CodMotivoHistoriaLab=1")]
+        [InlineData("PE/ValidacionInformacionCer/Generar?codCertificacion=1")]
+        [InlineData("PE/ValidacionInformacionPension/GuardarRespuestaHistoriaSal?CodHistoriaSalConsolidada=1&CodEstadoHistoriaSal=1&CodMotivoHistoriaSal=1")]
+        [InlineData("PE/ValidacionInformacionPension/Generar?codCertificacion=1")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

@@ -121,6 +121,8 @@ namespace EvbeLio.PE.Web.Controllers
 
         #region Historia Lab Sal
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult GuardarRespuestaHistoriaLab()
         {
             try
@@ -178,6 +180,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult GuardarRespuestaHistoriaSal()
         {
             try
@@ -342,7 +346,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Generar(decimal codCertificacion)
         {
             try

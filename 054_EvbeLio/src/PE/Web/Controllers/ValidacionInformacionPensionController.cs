@@ -108,6 +108,8 @@ namespace EvbeLio.PE.Web.Controllers
 
         #region HISTORIA LABORAL
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult GuardarRespuestaHistoriaLab()
         {
             try
@@ -225,6 +227,8 @@ namespace EvbeLio.PE.Web.Controllers
 
         #region HISTORIA SALARIAL
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult GuardarRespuestaHistoriaSal()
         {
             try
@@ -358,7 +362,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Generar(decimal codCertificacion)
         {
             try
