@@ -133,6 +133,8 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/ValidacionInformacionCer/Generar?codCertificacion=1")]
         [InlineData("PE/ValidacionInformacionPension/GuardarRespuestaHistoriaSal?CodHistoriaSalConsolidada=1&CodEstadoHistoriaSal=1&CodMotivoHistoriaSal=1")]
         [InlineData("PE/ValidacionInformacionPension/Generar?codCertificacion=1")]
+        [InlineData("PE/ValidacionInformacionEl/EliminarInconsistencia?codInconsistencia=1")]
+        [InlineData("PE/ValidacionInformacionEl/EliminarOtroDocumento?codPrestacionOtroDocumento=1")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

@@ -160,7 +160,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarInconsistencia(decimal codInconsistencia)
         {
             try
@@ -169,6 +170,7 @@ namespace EvbeLio.PE.Web.Controllers
                 {
                     var i = pc.CargarInconsistencia(codInconsistencia);
                     if (i == null) throw new ApplicationException(String.Format("No se encontró la inconsistencia con código {0}", codInconsistencia));
+                    PrestacionEconomicaPrc.ValidarEstadoEfecto(Motor, i.CODPRESTACIONECONOMICA, "ACCHECER", true);
                     pc.EliminarInconsistencia(codInconsistencia);
 
                     if (!String.IsNullOrWhiteSpace(i.RUTA))
@@ -371,7 +373,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarOtroDocumento(decimal codPrestacionOtroDocumento)
         {
             try
