@@ -299,6 +299,7 @@ namespace EvbeLio.PP.Web.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Eliminar(CentroCostoSecundario_MPP Modelo)
         {
             // The query flag HGA=C selects redirect responses. Without it, the caller gets JSON.
