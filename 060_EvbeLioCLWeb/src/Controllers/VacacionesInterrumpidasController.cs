@@ -328,7 +328,8 @@ namespace EvbeLio.CL.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EliminarNovPeriodica(decimal NumVinculacion, decimal DetOrigen, decimal Secuencia)
         {
             try
@@ -358,7 +359,8 @@ namespace EvbeLio.CL.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EliminarNovOcasional(decimal NumVinculacion, decimal DetOrigen, decimal Secuencia)
         {
             try
@@ -388,7 +390,8 @@ namespace EvbeLio.CL.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EliminarHistoricoLiquidacion(decimal NumVinculacion, string CodNomina, decimal CodProceso, string CodConcepto, DateTime Fecha)
         {
             try

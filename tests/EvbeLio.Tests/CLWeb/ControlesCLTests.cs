@@ -35,6 +35,21 @@ namespace EvbeLio.Tests.CLWeb
         }
 
         [Theory]
+        // the interruption's refunds (periodic and occasional novelties, liquidation history) are deleted by POST only: a GET
+        // finds no action (the site's Application_Error answers an empty page), a POST meets the sign-in first
+        [InlineData("CL/VacacionesInterrumpidas/EliminarNovPeriodica?NumVinculacion=1&DetOrigen=1&Secuencia=1")]
+        [InlineData("CL/VacacionesInterrumpidas/EliminarNovOcasional?NumVinculacion=1&DetOrigen=1&Secuencia=1")]
+        [InlineData("CL/VacacionesInterrumpidas/EliminarHistoricoLiquidacion?NumVinculacion=1&CodNomina=1&CodProceso=1&CodConcepto=1&Fecha=2024-01-31")]
+        public async Task Los_reintegros_de_vacaciones_interrumpidas_se_borran_solo_por_POST(string url)
+        {
+            var lectura = await sitio.Cliente.GetAsync(url);
+            Assert.Equal(HttpStatusCode.OK, lectura.StatusCode);
+            Assert.Equal("", await lectura.Content.ReadAsStringAsync());
+            var envio = await sitio.Cliente.PostAsync(url, new StringContent(""));
+            Assert.Contains("/Ingresar.aspx?ReturnUrl=", envio.Headers.Location?.ToString());
+        }
+
+        [Theory]
         // the severance-interest candidate screen loads its observations, documents and novelties, and deletes a
         // novelty, by GET (the only verb these actions take); with no database each reports the missing server
         [InlineData("CargarObservaciones")]
