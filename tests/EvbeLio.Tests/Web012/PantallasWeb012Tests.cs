@@ -40,5 +40,15 @@ namespace EvbeLio.Tests.Web012
             var texto = await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString("~/Views/Traslado/Crear.cshtml"));
             Assert.Contains("WebViewPage`1", texto);
         }
+
+        [Theory]
+        // deleting a transfer request's file answers POST only: a GET finds no action (Global's
+        // Application_Error clears the 404), a POST reaches the controller, which asks for the sign-in
+        [InlineData("Tramite/Traslado/EliminarArchivo?CodArchivo=1")]
+        public async Task Borrar_no_se_alcanza_con_un_GET(string url)
+        {
+            Assert.NotEqual(System.Net.HttpStatusCode.Found, (await sitio.Cliente.GetAsync(url)).StatusCode);
+            Assert.Equal(System.Net.HttpStatusCode.Found, (await sitio.Cliente.PostAsync(url, new StringContent(""))).StatusCode);
+        }
     }
 }

@@ -213,6 +213,8 @@ namespace EvbeLio.Web.Areas.Tramite.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarArchivo(decimal CodArchivo)
         {
             try
