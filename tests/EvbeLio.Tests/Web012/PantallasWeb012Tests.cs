@@ -42,9 +42,10 @@ namespace EvbeLio.Tests.Web012
         }
 
         [Theory]
-        // deleting a transfer request's file answers POST only: a GET finds no action (Global's
+        // deleting a transfer request's file and a stored query answers POST only: a GET finds no action (Global's
         // Application_Error clears the 404), a POST reaches the controller, which asks for the sign-in
         [InlineData("Tramite/Traslado/EliminarArchivo?CodArchivo=1")]
+        [InlineData("HG/EditorConsultas/Eliminar?Id=1")]
         public async Task Borrar_no_se_alcanza_con_un_GET(string url)
         {
             Assert.NotEqual(System.Net.HttpStatusCode.Found, (await sitio.Cliente.GetAsync(url)).StatusCode);

@@ -241,6 +241,8 @@ namespace EvbeLio.Web.Areas.HG.Controllers
 		/// <summary>
 		/// Eliminar
 		/// </summary>
+		[HttpPost]
+		[ValidateAntiForgeryToken]
 		public ActionResult Eliminar(string Id)
 		{
 			Boolean _eliminarHG = (String.Compare(Request.QueryString["HGA"], "C", true) == 0);
