@@ -155,6 +155,8 @@ namespace EvbeLio.CL.Web.Controllers
             return View(model);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult Eliminar(decimal codEntidad, decimal codAsignado)
         {
             try
@@ -470,7 +472,8 @@ namespace EvbeLio.CL.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarNovedad(decimal codAsignadoNovedad)
         {
             try

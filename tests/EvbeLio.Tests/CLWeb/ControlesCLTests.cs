@@ -40,6 +40,9 @@ namespace EvbeLio.Tests.CLWeb
         [InlineData("CL/VacacionesInterrumpidas/EliminarNovPeriodica?NumVinculacion=1&DetOrigen=1&Secuencia=1")]
         [InlineData("CL/VacacionesInterrumpidas/EliminarNovOcasional?NumVinculacion=1&DetOrigen=1&Secuencia=1")]
         [InlineData("CL/VacacionesInterrumpidas/EliminarHistoricoLiquidacion?NumVinculacion=1&CodNomina=1&CodProceso=1&CodConcepto=1&Fecha=2024-01-31")]
+        // likewise a severance-interest assignee and its novelty
+        [InlineData("CL/CandidatoIntCesantias/Eliminar?codEntidad=1&codAsignado=1")]
+        [InlineData("CL/CandidatoIntCesantias/EliminarNovedad?codAsignadoNovedad=1")]
         public async Task Los_reintegros_de_vacaciones_interrumpidas_se_borran_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);
@@ -50,8 +53,8 @@ namespace EvbeLio.Tests.CLWeb
         }
 
         [Theory]
-        // the severance-interest candidate screen loads its observations, documents and novelties, and deletes a
-        // novelty, by GET (the only verb these actions take); with no database each reports the missing server
+        // the severance-interest candidate screen loads its observations, documents and novelties by GET (the only verb these
+        // actions take), and deletes a novelty (by POST); with no database each reports the missing server
         [InlineData("CargarObservaciones")]
         [InlineData("CargarDocumentos")]
         [InlineData("CargarNovedades")]
@@ -64,7 +67,7 @@ namespace EvbeLio.Tests.CLWeb
             Assert.StartsWith("{\"Resultado\":0,\"Mensaje\":", await respuesta.Content.ReadAsStringAsync());
         }
 
-        // runs one GET action of CandidatoIntCesantiasController and executes its result as MVC does (the route itself asks
+        // runs one JSON action of CandidatoIntCesantiasController and executes its result as MVC does (the route itself asks
         // for the sign-in first)
         const string SondaCandidatoIntCesantias = @"<%@ Page Language=""C#"" %>
 <script runat=""server"">
