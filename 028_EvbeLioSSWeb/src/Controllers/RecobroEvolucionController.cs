@@ -56,7 +56,8 @@ namespace EvbeLio.SS.Web.Controllers
             return View("Editar", recobro);
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> EliminarEstado(decimal secuenciaAusencia, decimal numVinculacion, decimal secuenciaEvolucion)
         {
             try

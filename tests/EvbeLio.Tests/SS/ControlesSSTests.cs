@@ -38,11 +38,12 @@ namespace EvbeLio.Tests.SS
             Assert.Contains("anti-forgery", await Web012.PeticionFltUCTests.DevolucionSinToken(sitio, "SondaTokenSS.aspx", "SS/AusenciaUC"));
         }
 
-        [Fact]
-        // deleting a payment of the claim changes data: a followed link (GET) does not reach it, a POST does (and meets the sign-in)
-        public async Task Borrar_un_pago_de_recobro_no_se_alcanza_con_un_GET()
+        [Theory]
+        // deleting a payment or a state of the claim changes data: a followed link (GET) does not reach it, a POST does (and meets the sign-in)
+        [InlineData("SS/Recobro/EliminarPago?secuenciaAusencia=1&numVinculacion=2&secuenciaPago=3&codNomina=N1")]
+        [InlineData("SS/RecobroEvolucion/EliminarEstado?secuenciaAusencia=1&numVinculacion=2&secuenciaEvolucion=3")]
+        public async Task Borrar_un_pago_de_recobro_no_se_alcanza_con_un_GET(string url)
         {
-            var url = "SS/Recobro/EliminarPago?secuenciaAusencia=1&numVinculacion=2&secuenciaPago=3&codNomina=N1";
             Assert.Null((await sitio.Cliente.GetAsync(url)).Headers.Location);
             var post = await sitio.Cliente.PostAsync(url, new StringContent(""));
             Assert.Contains("Ingresar.aspx", post.Headers.Location?.ToString());
