@@ -382,6 +382,16 @@ protected void Page_Load(object s, EventArgs e) {
         }
 
         [Fact]
+        public async Task Borrar_un_favorito_no_se_alcanza_con_un_GET_ni_sin_el_token()
+        {
+            // FavoritosAPI (HGServiciosController: the session's user, no sign-in filter) answers JSON; a followed link finds no
+            // action and a POST without the token stops at its check, where Global's Application_Error answers an empty page
+            var url = "Servicios/FavoritosAPI/Eliminar?CODMENUWEB=1";
+            Assert.Equal("", await (await sitio.Cliente.GetAsync(url)).Content.ReadAsStringAsync());
+            Assert.Equal("", await (await sitio.Cliente.PostAsync(url, new StringContent(""))).Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         public async Task RecursosController_es_servido_por_la_ruta_del_modulo()
         {
             // HG/Recursos/Obtener reads the labels service (localhost:54197, absent here): MVC serves the route.

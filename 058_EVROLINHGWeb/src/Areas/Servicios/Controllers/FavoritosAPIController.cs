@@ -67,6 +67,8 @@ namespace EVROLIN.HG.Web.Areas.Servicios.Controllers
         /// Resultado is the string "1" or "0" here, not the integer that Seleccionar and Crear
         /// return.
         /// </summary>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> Eliminar(MenuFavoritoMD Modelo)
         {
             try
