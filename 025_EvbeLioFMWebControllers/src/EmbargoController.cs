@@ -229,6 +229,8 @@ public class EmbargoController : FMBaseController
     /// </summary>
     /// <param name="codEmbargo"></param>
     /// <returns></returns>
+    [HttpPost]
+    [ValidateAntiForgeryToken]
     public ActionResult Eliminar(decimal codEmbargo)
     {
         // The comparison ignores case, and a missing HGA parameter counts as false. With HGA=C the
