@@ -177,6 +177,8 @@ namespace EvbeLio.FM.Web.Controllers
             return View(novedadEditar);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Eliminar(decimal codNovPeriodica)
         {
 

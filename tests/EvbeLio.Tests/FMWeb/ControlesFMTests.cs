@@ -57,7 +57,7 @@ namespace EvbeLio.Tests.FMWeb
 
         [Theory]
         // the JSON actions that delete or change a claim's documents, a beneficiary, its suspension or share, or a novelty's pension link,
-        // and the one that deletes a garnishment, answer POST only: a GET finds no action (Global's Application_Error
+        // and those that delete a garnishment or a periodic novelty, answer POST only: a GET finds no action (Global's Application_Error
         // clears the 404), a POST reaches the controller, which asks for the sign-in
         [InlineData("FM/GestionarFallo/EliminarDocumentoFalloSP?codPrestacionEconomica=1&codTipoDocumento=2")]
         [InlineData("FM/Novedad/EliminarNovedadVinculacionPension?codNovedad=1&numVinculacion=2")]
@@ -65,6 +65,7 @@ namespace EvbeLio.Tests.FMWeb
         [InlineData("FM/ValidacionDocumental/ActualizarPorcentaje?codBeneficiarioSolicitud=1&porcentaje=50")]
         [InlineData("FM/ValidacionDocumental/EliminarBeneficiario?codBeneficiarioSolicitud=1")]
         [InlineData("FM/Embargo/Eliminar?codEmbargo=1")]
+        [InlineData("FM/Novedad/Eliminar?codNovPeriodica=1")]
         public async Task Las_acciones_FM_que_borran_o_cambian_piden_POST(string ruta)
         {
             Assert.NotEqual(HttpStatusCode.Found, (await sitio.Cliente.GetAsync(ruta)).StatusCode);
