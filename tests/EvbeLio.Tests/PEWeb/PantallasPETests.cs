@@ -105,8 +105,8 @@ namespace EvbeLio.Tests.PEWeb
         }
 
         [Theory]
-        // the actions that delete a beneficiary, a court-claim or certification document, a manual factor, a private-fund period,
-        // an inconsistency or another document, suspend a beneficiary, mark one without right or set its share, hand claims to
+        // the actions that delete a beneficiary, a court-claim, certification or act document (or an act's edict), a manual factor,
+        // a private-fund period, an inconsistency or another document, suspend a beneficiary, mark one without right or set its share, hand claims to
         // a user, or cancel a certification, answer its history or queue its file, are taken by POST only:
         // a GET finds no action (the site's Application_Error logs that 404 and answers an empty page), while a POST reaches
         // the controller, which asks for the sign-in first
@@ -135,6 +135,7 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/ValidacionInformacionPension/Generar?codCertificacion=1")]
         [InlineData("PE/ValidacionInformacionEl/EliminarInconsistencia?codInconsistencia=1")]
         [InlineData("PE/ValidacionInformacionEl/EliminarOtroDocumento?codPrestacionOtroDocumento=1")]
+        [InlineData("PE/PrestacionActo/EliminarDocumento?codPrestacionActo=1")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

@@ -52,6 +52,8 @@ namespace EvbeLio.PE.Web.Controllers
             return View(_prestacionActo);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumento(decimal codPrestacionActo)
         {
             try
