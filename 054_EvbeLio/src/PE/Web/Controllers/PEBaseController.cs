@@ -979,7 +979,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoEdicto(decimal codPrestacion, decimal codActo, String prestacionCarpeta)
         {
             try
@@ -1630,7 +1631,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarFactorManual(decimal codPrestacion, String codFactor)
         {
             try
