@@ -139,6 +139,8 @@ namespace EvbeLio.Tests.PEWeb
         [InlineData("PE/PensionActo/EliminarDocumentoEdicto?codPrestacion=1&codActo=1&prestacionCarpeta=Pension")]
         [InlineData("PE/PrestacionPension/EliminarFactorManual?codPrestacion=1&codFactor=F1")]
         [InlineData("PE/SolicitudPrestacionPension/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
+        [InlineData("PE/PrestacionOtrosTramites/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
+        [InlineData("PE/PrestacionOtrosTramites/EliminarBeneficiario?codBeneficiario=1")]
         public async Task Los_cambios_de_beneficiarios_documentos_y_reparto_se_hacen_solo_por_POST(string url)
         {
             var lectura = await sitio.Cliente.GetAsync(url);

@@ -850,6 +850,8 @@ namespace EvbeLio.PE.Web.Controllers
             return PartialView("_ListaHistoriaFondosPrivados", fondos);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarHistoriaFondoPrivado(decimal codPensionFondoPrivado)
         {
             try
@@ -942,6 +944,8 @@ namespace EvbeLio.PE.Web.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarBeneficiario(decimal codBeneficiario)
         {
             try
