@@ -187,6 +187,9 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("ED/EvaluacionDesempenoEL/GerentesEvidenciaEL/EliminarEvidenciaArchivo?codEvaluacion=1&codEmpleado=1&secuencia=1&codEvidencia=1&codArchivo=1")]
         // A transfer request's file.
         [InlineData("Tramite/Traslado/EliminarArchivo?CodArchivo=1")]
+        // A request's deletion and its withdrawal.
+        [InlineData("Tramite/TramiteEL/EliminarTramiteAutorizacion?CodTramite=1&Accion=Eliminar")]
+        [InlineData("Tramite/TramiteEL/Desistir?codTramite=1")]
         public async Task Eliminar_no_se_atiende_por_GET(string url)
         {
             using var cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = sitio.Cliente.BaseAddress, Timeout = sitio.Cliente.Timeout };

@@ -312,6 +312,8 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
         #endregion Editar
 
         #region Desistir
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<ActionResult> Desistir(decimal codTramite)
         {
             try
@@ -338,6 +340,8 @@ namespace EvbeLio.EL.Areas.Tramite.Controllers
             return RedirectToAction("Editar", new { codTramite = codTramite });
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> EliminarTramiteAutorizacion(TramiteAutorizacionForm form)
         {
             try
