@@ -781,6 +781,8 @@ namespace EvbeLio.PP.Web.Controllers
         /// </summary>
         /// <param name="codTipoDocumento"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoSP(decimal codEscalamiento, decimal codTipoDocumento, bool esEntidadApi = false)
         {
             try

@@ -281,12 +281,14 @@ protected void Page_Load(object s, EventArgs e) {
         }
 
         [Theory]
-        // deleting a working day or a bank account, reassigning pensions and reporting a death change data: a followed
+        // deleting a working day, a bank account, an escalation's or employment origin's document or a schooling period,
+        // reassigning pensions and reporting a death change data: a followed
         // link (GET) does not reach them, a POST does (and meets the sign-in, as no user is signed in here)
         [InlineData("PP/JornadaLaboral/Eliminar/1")]
         [InlineData("PP/PensionadoConsulta/AsignarUsuarios?pensiones=1&usuarioAsig=ana")]
         [InlineData("PP/CuentaBancaria/Eliminar?codCuentaBancaria=1")]
         [InlineData("PP/Registraduria/ReportarFallecidoIndividual?numVinculacion=1&numeroDocumento=123&tipoPersona=1")]
+        [InlineData("PP/Escalamiento/EliminarDocumentoSP?codEscalamiento=1&codTipoDocumento=1")]
         public async Task Borrar_o_reasignar_no_se_alcanza_con_un_GET(string url)
         {
             var get = await sitio.Cliente.GetAsync(url);
