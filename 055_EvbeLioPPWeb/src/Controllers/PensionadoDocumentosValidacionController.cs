@@ -415,7 +415,8 @@ namespace EvbeLio.PP.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarPeriodoEscolaridad(decimal codPeriodoEscolaridad)
         {
             try
@@ -424,8 +425,7 @@ namespace EvbeLio.PP.Web.Controllers
                 {
                     prc.EliminarPeriodosEscolaridad(codPeriodoEscolaridad);
 
-                    // AllowGet is required because MVC refuses JSON responses to GET requests by
-                    // default.
+                    // AllowGet stays from when this action answered GET; it now takes only a POST.
                     return Json(new { success = 1 }, JsonRequestBehavior.AllowGet);
                 }
             }
