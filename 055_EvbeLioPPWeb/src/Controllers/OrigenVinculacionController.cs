@@ -100,6 +100,8 @@ namespace EvbeLio.PP.Web.Controllers {
 				return Json(new ResultadoWeb<int, string>(0, ex.Message));
 			}
 		}
+		[HttpPost]
+		[ValidateAntiForgeryToken]
 		public JsonResult EliminarDocumentoSP(decimal numVinculacion, decimal codTipoDocumento)
 		{
 			try

@@ -290,6 +290,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("PP/Registraduria/ReportarFallecidoIndividual?numVinculacion=1&numeroDocumento=123&tipoPersona=1")]
         [InlineData("PP/Escalamiento/EliminarDocumentoSP?codEscalamiento=1&codTipoDocumento=1")]
         [InlineData("PP/PensionadoDocumentosValidacion/EliminarPeriodoEscolaridad?codPeriodoEscolaridad=1")]
+        [InlineData("PP/OrigenVinculacion/EliminarDocumentoSP?numVinculacion=1&codTipoDocumento=1")]
         public async Task Borrar_o_reasignar_no_se_alcanza_con_un_GET(string url)
         {
             var get = await sitio.Cliente.GetAsync(url);
