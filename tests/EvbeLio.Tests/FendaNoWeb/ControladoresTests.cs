@@ -187,6 +187,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [Theory]
         [InlineData("/AH/Usuario/EliminarUsuario?usuario=jperez")]
         [InlineData("/AH/Usuario/EliminarRol?rol=FM.Embargo&usuario=jperez")]
+        [InlineData("/AH/GestorConsulta/Eliminar?codGestorConsulta=1")]
         [InlineData("/FM/Cronograma/EliminarCronograma?codCronograma=1")]
         [InlineData("/FM/Cronograma/ReversarCronograma?codCronograma=1")]
         [InlineData("/FM/CronogramaOT/EliminarCronograma?codCronograma=1")]

@@ -112,6 +112,8 @@ namespace FendaNo.Web.Areas.AH.Controllers
             return View(modelo);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<IActionResult> Eliminar(decimal codGestorConsulta)
         {
             try
