@@ -192,6 +192,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/Cronograma/ReversarCronograma?codCronograma=1")]
         [InlineData("/FM/CronogramaOT/EliminarCronograma?codCronograma=1")]
         [InlineData("/FM/CronogramaOT/ReversarCronograma?codCronograma=1")]
+        [InlineData("/FM/ConceptoEmbargo/Eliminar?codConcepto=EMB&codEntidad=1")]
         [InlineData("/FM/Embargo/EliminarEmbargo?codEmbargo=1")]
         [InlineData("/FM/FactorEmbargo/Eliminar?codFactor=1")]
         [InlineData("/FM/IntCesantias/EliminarNovedad?codAsignadoNovedad=1")]

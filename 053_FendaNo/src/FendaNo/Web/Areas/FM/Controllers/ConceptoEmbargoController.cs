@@ -175,6 +175,8 @@ namespace FendaNo.Web.Areas.FM.Controllers
                 throw new ApplicationException("El Fondo no es válido");
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<IActionResult> Eliminar(string codConcepto, decimal codEntidad)
         {
             try
