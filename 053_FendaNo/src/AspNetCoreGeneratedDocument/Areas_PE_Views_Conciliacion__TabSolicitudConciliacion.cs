@@ -1447,6 +1447,10 @@ WriteAttributeValue("", 15056, ViewData["repoDocumentos"], 15056, 27, false);
 	</div>
 </div>
 
+");
+            // The anti-forgery token that EliminarDocumento posts with the delete.
+            Write(Html.AntiForgeryToken());
+            WriteLiteral(@"
 <script>
 
 	function actualizarCriterio(codConciliacion, codTipoDocumento, codCriterioDocumento, fase, valor) {
@@ -1562,7 +1566,7 @@ Write(Url.Action("GuardarDocumento"));
 	function EliminarDocumento(e, codConciliacion, codTipoDocumento) {
 		e.preventDefault();
 		if (confirm(""¿Esta seguro de eliminar el documento?"")) {
-			$.get('");
+			$.post('");
 #nullable restore
 #line (514,8)-(514,42) "/Areas/PE/Views/Conciliacion/_TabSolicitudConciliacion.cshtml"
 Write(Url.Action("EliminarDocumento"));
@@ -1570,12 +1574,13 @@ Write(Url.Action("EliminarDocumento"));
 #line default
 #line hidden
 #nullable disable
-            // The delete goes out as a GET with both codes in the query string. On success the
+            // The delete goes out as a POST with both codes in the query string and the page's
+            // anti-forgery token in the body. On success the
             // controls return to the no-document state: Seleccionar is shown, Eliminar is hidden
             // and Validar is disabled. The status button goes back to docDefault, and both icon
             // class sets are removed from its span, matching the gray state rendered for documents
             // without a decided criterion.
-            WriteLiteral(@"' + ""?codConciliacion="" + codConciliacion + '&codTipoDocumento=' + codTipoDocumento, function (result) {
+            WriteLiteral(@"' + ""?codConciliacion="" + codConciliacion + '&codTipoDocumento=' + codTipoDocumento, { __RequestVerificationToken: $('input[name=""__RequestVerificationToken""]').val() }, function (result) {
 				if (result.esValido == 1) {
 					$(""#eli-doc"").prop('disabled', true);
 					$(""#sel-doc"").prop('disabled', false);

@@ -203,6 +203,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/FM/Terceros/EliminarDocumento?codTercero=1&codTipoDocumento=2")]
         [InlineData("/PE/GalbedexSolicitudPrestacionPension/EliminarHistoriaFondoPrivado?codPensionFondoPrivado=1")]
         [InlineData("/PE/PrestacionCesantias/EliminarDocumentoSP?codPrestacionEconomica=1&codTipoDocumento=1")]
+        [InlineData("/PE/Conciliacion/EliminarDocumento?codConciliacion=1&codTipoDocumento=1")]
         public async Task Borrado_por_enlace_GET_no_se_atiende(string ruta)
         {
             var (estado, _) = await Pedir(ruta);

@@ -224,6 +224,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return Json(new { success = 1 });
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumento(decimal codConciliacion, decimal codTipoDocumento)
         {
             try
