@@ -332,14 +332,15 @@ WriteLiteral("\',\r\n                type: \"POST\",\r\n                contentT
 "                    else {\r\n                        MostrarNotificacion(\"Atención!\", result.mensaje, \"warning\");\r\n                    }\r\n                },\r\n                error: function (err) {\r\n                    MostrarNotificacion(\"Atención!\", \"No se pudo subir el documento.\", \"warning\");\r\n" +
 "                }\r\n            });\r\n        }\r\n        else {\r\n            MostrarNotificacion(\"Atención!\", \"FormData is not supported.\", \"warning\");\r\n" +
 "        }\r\n    }\r\n\r\n    function EliminarDocumento(codEscalamiento, codTipoDocumento) {\r\n" +
-"        if (confirm(\"¿Esta seguro de eliminar el documento?\")) {\r\n            $.get(\'");
+"        if (confirm(\"¿Esta seguro de eliminar el documento?\")) {\r\n            $.post(\'");
 #line 126 "..\..\Areas\PE\Views\Shared\_EscalamientoDocumentos.cshtml"
              Write(Url.Action("EliminarDocumento"));
 
 #line default
 #line hidden
-// Deletion goes through a GET with the codes in the query string, and only after the user
-// confirms. Here too, the page reloads only when esValido == 1.
+// Deletion goes through a POST with the codes in the query string and the page's anti-forgery
+// token in the body, and only after the user confirms. Here too, the page reloads only when
+// esValido == 1.
 WriteLiteral("\' + \"?codEscalamiento=\" + codEscalamiento + \'&codTipoDocumento=\' + codTipoDocumento" +
 " + \'&esEntidadApi=\' + ");
 #line 126 "..\..\Areas\PE\Views\Shared\_EscalamientoDocumentos.cshtml"
@@ -347,7 +348,7 @@ WriteLiteral("\' + \"?codEscalamiento=\" + codEscalamiento + \'&codTipoDocumento
 
 #line default
 #line hidden
-WriteLiteral(", function (result) {\r\n                if (result.esValido == 1) {\r\n                    window.location.reload();\r\n" +
+WriteLiteral(", { __RequestVerificationToken: $(\'input[name=\"__RequestVerificationToken\"]\').val() }, function (result) {\r\n                if (result.esValido == 1) {\r\n                    window.location.reload();\r\n" +
 "                }\r\n                else {\r\n                }\r\n            });\r\n        }\r\n    }\r\n</script>\r\n\r\n");
         }
         #pragma warning restore 1998

@@ -427,6 +427,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<JsonResult> EliminarDocumento(decimal codEscalamiento, decimal codTipoDocumento, bool esEntidadApi = false)
         {
             try
