@@ -348,6 +348,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumento(decimal codFallo, decimal codTipoDocumento)
         {
             try
