@@ -206,6 +206,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/Conciliacion/EliminarDocumento?codConciliacion=1&codTipoDocumento=1")]
         [InlineData("/PE/Escalamiento/EliminarDocumento?codEscalamiento=1&codTipoDocumento=1")]
         [InlineData("/PE/Fallo/EliminarDocumento?codFallo=1&codTipoDocumento=1")]
+        [InlineData("/PE/PagoCesantia/EliminarPagoCesantia?codPagoCesantia=1")]
         public async Task Borrado_por_enlace_GET_no_se_atiende(string ruta)
         {
             var (estado, _) = await Pedir(ruta);

@@ -103,6 +103,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return View(pagoCesantiaEditar);
         }
      
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<IActionResult> EliminarPagoCesantia(decimal codPagoCesantia)
         {
             try
