@@ -124,6 +124,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return userAgent.Contains("Trident") || userAgent.Contains("MSIE");
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoSP(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
