@@ -208,6 +208,8 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/Fallo/EliminarDocumento?codFallo=1&codTipoDocumento=1")]
         [InlineData("/PE/PagoCesantia/EliminarPagoCesantia?codPagoCesantia=1")]
         [InlineData("/PE/PrestacionAuxilio/EliminarDocumentoSP?codPrestacion=1&codTipoDocumento=1")]
+        [InlineData("/PE/PrestacionOtrosTramites/EliminarDocumentoSPO?codPrestacion=1&codTipoDocumento=1")]
+        [InlineData("/PE/PrestacionPension/EliminarDocumentoSP?codPrestacion=1&codTipoDocumento=1")]
         public async Task Borrado_por_enlace_GET_no_se_atiende(string ruta)
         {
             var (estado, _) = await Pedir(ruta);

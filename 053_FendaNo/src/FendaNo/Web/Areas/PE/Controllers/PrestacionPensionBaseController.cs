@@ -223,6 +223,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
             return userAgent.Contains("Trident") || userAgent.Contains("MSIE");
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoSP(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
@@ -349,6 +351,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoSPO(decimal codPrestacion, decimal codTipoDocumento)
         {
             try
