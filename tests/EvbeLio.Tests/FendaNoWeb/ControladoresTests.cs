@@ -210,6 +210,7 @@ namespace EvbeLio.Tests.FendaNoWeb
         [InlineData("/PE/PrestacionAuxilio/EliminarDocumentoSP?codPrestacion=1&codTipoDocumento=1")]
         [InlineData("/PE/PrestacionOtrosTramites/EliminarDocumentoSPO?codPrestacion=1&codTipoDocumento=1")]
         [InlineData("/PE/PrestacionPension/EliminarDocumentoSP?codPrestacion=1&codTipoDocumento=1")]
+        [InlineData("/PE/Tutela/EliminarDocumentoST?codTramite=1&codTipoDocumento=1")]
         public async Task Borrado_por_enlace_GET_no_se_atiende(string ruta)
         {
             var (estado, _) = await Pedir(ruta);

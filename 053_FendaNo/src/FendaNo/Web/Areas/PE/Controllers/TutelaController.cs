@@ -416,6 +416,8 @@ namespace FendaNo.Web.Areas.PE.Controllers
         /// <summary>
         /// Elimina un documento de la Solicitud de Tutela en el Formulario y en NAS.
         /// </summary>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult EliminarDocumentoST(decimal codTramite, decimal codTipoDocumento)
         {
             try
