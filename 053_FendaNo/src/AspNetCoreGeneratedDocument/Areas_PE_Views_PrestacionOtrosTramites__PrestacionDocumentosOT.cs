@@ -579,6 +579,8 @@ WriteAttributeValue("", 10888, item.CodPrestacion, 10888, 19, false);
 #line default
 #line hidden
 #nullable disable
+            // The anti-forgery token that EliminarDocumento posts with the delete.
+            Write(Html.AntiForgeryToken());
             // The script block is written after both branches close, so these functions exist
             // whether the list or the error box was rendered.
             WriteLiteral(@"
@@ -641,7 +643,7 @@ WriteAttributeValue("", 10888, item.CodPrestacion, 10888, 19, false);
 
     function EliminarDocumento(codPrestacion, codTipoDocumento) {
         Confirmar(""¿Esta seguro de eliminar el documento?"",""warning"", function () {
-            $.get('");
+            $.post('");
 #nullable restore
 #line 447 "C:\Users\devuser\Desktop\Humano Activo - por probar 03-07-2025\App\FendaNo.Web\Areas\PE\Views\PrestacionOtrosTramites\_PrestacionDocumentosOT.cshtml"
               Write(Url.Action("EliminarDocumentoSPO"));
@@ -649,7 +651,7 @@ WriteAttributeValue("", 10888, item.CodPrestacion, 10888, 19, false);
 #line default
 #line hidden
 #nullable disable
-            WriteLiteral(@"' + ""?codPrestacion="" + codPrestacion + '&codTipoDocumento=' + codTipoDocumento, function (result) {
+            WriteLiteral(@"' + ""?codPrestacion="" + codPrestacion + '&codTipoDocumento=' + codTipoDocumento, { __RequestVerificationToken: $('input[name=""__RequestVerificationToken""]').val() }, function (result) {
                 if (result.esValido == 1) {
                     Alerta(""Se elimino el documento exitosamente"", ""info"");
                     CargarDocumentos();

@@ -569,6 +569,8 @@ Write(criterio.CriterioDocumento);
 #line hidden
 #nullable disable
 
+        // The anti-forgery token that EliminarDocumento posts with the delete.
+        Write(Html.AntiForgeryToken());
         WriteLiteral("\r\n<script>\r\n    function Seleccionar(codTipoDocumento) {\r\n        $(\"#documento\" + codTipoDocumento).find(\"input[type=\'file\']\").click();\r\n    }\r\n\r\n    function SeleccionarArchivo(codPrestacion, codTipoDocumento) {\r\n        var filename = $(\"#documento\" + codTipoDocumento).find(\"input[type=\'file\']\").val().split(\'\\\\\').pop();\r\n        $(\"#documento\" + codTipoDocumento).find(\"input[id=\'fileText\']\").val(filename);\r\n        SubirDocumento(codPrestacion, codTipoDocumento);\r\n    }\r\n\r\n    function SubirDocumento(codPrestacion, codTipoDocumento) {\r\n        if (window.FormData !== undefined) {\r\n            var fileUpload = $(\"#documento\" + codTipoDocumento).find(\"input[type=\'file\']\").get(0);\r\n            if (fileUpload.files.length == 0) {\r\n                Alerta(\"Debe seleccionar un archivo primero\", \"warning\");\r\n                return;\r\n            }\r\n\r\n            var files = fileUpload.files;\r\n            var fileData = new FormData();\r\n            fileData.append(files[0].name, files[0]);\r\n            fileData.appe");
             WriteLiteral("nd(\'CodPrestacion\', codPrestacion);\r\n            fileData.append(\'CodTipoDocumento\', codTipoDocumento);\r\n\r\n            $(\"body\").addClass(\"loading\");\r\n            $.ajax({\r\n                url: \'");
 #nullable restore
@@ -606,7 +608,7 @@ Write(Url.Action("GuardarDocumentoSP"));
 
     function EliminarDocumento(codPrestacion, codTipoDocumento) {
         Confirm");
-            WriteLiteral("ar(\"¿Esta seguro de eliminar el documento?\", function () {\r\n            $.get(\'");
+            WriteLiteral("ar(\"¿Esta seguro de eliminar el documento?\", function () {\r\n            $.post(\'");
 #nullable restore
 #line (322,18)-(322,52) 1 "D:\Reparacion_Soft_2025\Publico\Web.Solucion\Areas\PE\Views\Shared\_PrestacionDocumentosPension.cshtml"
 Write(Url.Action("EliminarDocumentoSP"));
@@ -614,7 +616,7 @@ Write(Url.Action("EliminarDocumentoSP"));
 #line default
 #line hidden
 #nullable disable
-            WriteLiteral(@"' + ""?codPrestacion="" + codPrestacion + '&codTipoDocumento=' + codTipoDocumento, function (result) {
+            WriteLiteral(@"' + ""?codPrestacion="" + codPrestacion + '&codTipoDocumento=' + codTipoDocumento, { __RequestVerificationToken: $('input[name=""__RequestVerificationToken""]').val() }, function (result) {
                 if (result.esValido == 1) {
                     Alerta(""Se elimino el documento exitosamente"", ""info"");
                     CargarDocumentos();

@@ -430,6 +430,8 @@ WriteAttributeValue("", 12452, item.Criterios?.Count ?? 0, 12452, 21, false);
 #line default
 #line hidden
 #nullable disable
+            // The anti-forgery token that EliminarDocumento posts with the delete.
+            Write(Html.AntiForgeryToken());
             WriteLiteral("\r\n<script>\r\n    function Alerta(mensajeConfirmacion,tipo) {\r\n        swal({\r\n            title: \'Atencion!\',\r\n            text: mensajeConfirmacion,\r\n            type: tipo,\r\n            padding: \'2em\'\r\n        }).then(function (result) {\r\n            if (result.value) {\r\n                $(\'#btn-hl\').addClass(\'d-none\');\r\n                $(\'#btn-hs\').removeClass(\'d-none\');\r\n                $(\'#tab-factores\').tab(\'show\');\r\n            }\r\n        });\r\n    }\r\n    function Seleccionar(codTipoDocumento) {\r\n        $(\"#documento\" + codTipoDocumento).find(\"input[type=\'file\']\").click();\r\n    }\r\n\r\n    function SeleccionarArchivo(codPrestacion, codTipoDocumento) {\r\n        var filename = $(\"#documento\" + codTipoDocumento).find(\"input[type=\'file\']\").val().split(\'\\\\\').pop();\r\n        $(\"#documento\" + codTipoDocumento).find(\"input[id=\'fileText\']\").val(filename);\r\n        SubirDocumento(codPrestacion, codTipoDocumento);\r\n    }\r\n\r\n    function SubirDocumento(codPrestacion, codTipoDocumento) {\r\n        if (window.FormData !==");
             WriteLiteral(" undefined) {\r\n            var fileUpload = $(\"#documento\" + codTipoDocumento).find(\"input[type=\'file\']\").get(0);\r\n            if (fileUpload.files.length == 0) {\r\n                Alerta(\"Debe seleccionar un archivo primero\", \"warning\");\r\n                return;\r\n            }\r\n\r\n            var files = fileUpload.files;\r\n            var fileData = new FormData();\r\n            fileData.append(files[0].name, files[0]);\r\n            fileData.append(\'CodPrestacion\', codPrestacion);\r\n            fileData.append(\'CodTipoDocumento\', codTipoDocumento);\r\n\r\n            $(\"body\").addClass(\"loading\");\r\n            $.ajax({\r\n                url: \'");
 #nullable restore
@@ -467,7 +469,7 @@ WriteAttributeValue("", 12452, item.Criterios?.Count ?? 0, 12452, 21, false);
 
     function EliminarDocumento(codPrestacion, codTipoDocumento) {
         Confirmar(""¿Esta seguro de eliminar el documento?"", function () {
-            $.get('");
+            $.post('");
 #nullable restore
 #line 415 "C:\src\Frontend\FendaNo\Areas\PE\Views\Shared\_AuxilioDocumentos.cshtml"
              Write(Url.Action("EliminarDocumentoSP",null));
@@ -475,7 +477,7 @@ WriteAttributeValue("", 12452, item.Criterios?.Count ?? 0, 12452, 21, false);
 #line default
 #line hidden
 #nullable disable
-            WriteLiteral("\' + \"?codPrestacion=\" + codPrestacion + \'&codTipoDocumento=\' + codTipoDocumento, function (result) {\r\n                if (result.esValido == 1) {\r\n                    Alerta(\"Se elimino el documento exitosamente\", \"info\");\r\n                    CargarDocumentos();\r\n                }\r\n                else {\r\n                    Alerta(result.mensaje, \"warning\");\r\n                }\r\n            });\r\n        });\r\n    }\r\n\r\n    function MostrarDocumento(codPrestacion, codTipoDocumento) {\r\n        var url = $(\"#RedirectTo\" + codPrestacion + codTipoDocumento).val();\r\n        window.open(url, \'_blank\');\r\n    }\r\n\r\n    function MostrarObservaciones(codPrestacion, codTipoDocumento) {\r\n        $.get(\'");
+            WriteLiteral("\' + \"?codPrestacion=\" + codPrestacion + \'&codTipoDocumento=\' + codTipoDocumento, { __RequestVerificationToken: $(\'input[name=\"__RequestVerificationToken\"]\').val() }, function (result) {\r\n                if (result.esValido == 1) {\r\n                    Alerta(\"Se elimino el documento exitosamente\", \"info\");\r\n                    CargarDocumentos();\r\n                }\r\n                else {\r\n                    Alerta(result.mensaje, \"warning\");\r\n                }\r\n            });\r\n        });\r\n    }\r\n\r\n    function MostrarDocumento(codPrestacion, codTipoDocumento) {\r\n        var url = $(\"#RedirectTo\" + codPrestacion + codTipoDocumento).val();\r\n        window.open(url, \'_blank\');\r\n    }\r\n\r\n    function MostrarObservaciones(codPrestacion, codTipoDocumento) {\r\n        $.get(\'");
 #nullable restore
 #line 442 "C:\src\Frontend\FendaNo\Areas\PE\Views\Shared\_AuxilioDocumentos.cshtml"
          Write(Url.Action("MostrarObservaciones",null));

@@ -1014,6 +1014,8 @@ WriteAttributeValue(" ", 13502, item.CodTipoDocumento, 13503, 22, false);
 #line default
 #line hidden
 #nullable disable
+            // The anti-forgery token that EliminarDocumento posts with the delete.
+            Write(Html.AntiForgeryToken());
             // Seleccionar clicks the hidden file input from code. SeleccionarArchivo keeps only
             // the part of the picker value after the last backslash, e.g. "C:\fakepath\a.pdf"
             // gives "a.pdf", and then uploads at once with no further confirmation.
@@ -1105,11 +1107,11 @@ WriteAttributeValue(" ", 13502, item.CodTipoDocumento, 13503, 22, false);
         }
 
         func");
-            // Delete asks for confirmation first, then sends a GET with both codes. Success
-            // reloads the list in staff mode.
+            // Delete asks for confirmation first, then sends a POST with both codes and the page's
+            // anti-forgery token. Success reloads the list in staff mode.
             WriteLiteral(@"tion EliminarDocumento(codTramite, codTipoDocumento) {
             if (confirm(""¿Esta seguro de eliminar el documento?"")) {
-                $.get('");
+                $.post('");
 #nullable restore
 #line 296 "/Areas/PE/Views/Shared/_TutelaDocumentos.cshtml"
                   Write(Url.Action("EliminarDocumentoST"));
@@ -1117,7 +1119,7 @@ WriteAttributeValue(" ", 13502, item.CodTipoDocumento, 13503, 22, false);
 #line default
 #line hidden
 #nullable disable
-            WriteLiteral(@"' + ""?codTramite="" + codTramite + '&codTipoDocumento=' + codTipoDocumento, function (result) {
+            WriteLiteral(@"' + ""?codTramite="" + codTramite + '&codTipoDocumento=' + codTipoDocumento, { __RequestVerificationToken: $('input[name=""__RequestVerificationToken""]').val() }, function (result) {
                     if (result.EsValido == 1) {
                         CargarDocumentos(""N"");
                         MostrarNotificacion(""Atención!"", ""Se eliminó el documento exitosamente."", ""success"")
