@@ -277,6 +277,8 @@ namespace EvbeLio.PP.Web.Controllers
         /// <summary>
         /// Assigns every listed document to the given user in a single call.
         /// </summary>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult AsignarUsuarios(List<decimal> documentos, string usuarioAsig)
         {
             try
@@ -435,7 +437,8 @@ namespace EvbeLio.PP.Web.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult ConfirmarPeriodoEscolaridad(decimal codPeriodoEscolaridad)
         {
             try

@@ -282,7 +282,7 @@ protected void Page_Load(object s, EventArgs e) {
 
         [Theory]
         // deleting a working day, a bank account, an escalation's or employment origin's document or a schooling period,
-        // reassigning pensions and reporting a death change data: a followed
+        // confirming a schooling period, reassigning pensions or pensioners' documents and reporting a death change data: a followed
         // link (GET) does not reach them, a POST does (and meets the sign-in, as no user is signed in here)
         [InlineData("PP/JornadaLaboral/Eliminar/1")]
         [InlineData("PP/PensionadoConsulta/AsignarUsuarios?pensiones=1&usuarioAsig=ana")]
@@ -290,6 +290,8 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("PP/Registraduria/ReportarFallecidoIndividual?numVinculacion=1&numeroDocumento=123&tipoPersona=1")]
         [InlineData("PP/Escalamiento/EliminarDocumentoSP?codEscalamiento=1&codTipoDocumento=1")]
         [InlineData("PP/PensionadoDocumentosValidacion/EliminarPeriodoEscolaridad?codPeriodoEscolaridad=1")]
+        [InlineData("PP/PensionadoDocumentosValidacion/ConfirmarPeriodoEscolaridad?codPeriodoEscolaridad=1")]
+        [InlineData("PP/PensionadoDocumentosValidacion/AsignarUsuarios?documentos=1&usuarioAsig=ana")]
         [InlineData("PP/OrigenVinculacion/EliminarDocumentoSP?numVinculacion=1&codTipoDocumento=1")]
         public async Task Borrar_o_reasignar_no_se_alcanza_con_un_GET(string url)
         {
