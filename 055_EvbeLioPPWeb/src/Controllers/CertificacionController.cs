@@ -320,6 +320,8 @@ namespace EvbeLio.PP.Web.Controllers
             return View(filtro);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult AsignarUsuarios(List<decimal> certificaciones, string certLaboral, string certSalarial)
         {
             try

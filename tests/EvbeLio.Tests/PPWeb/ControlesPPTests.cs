@@ -287,6 +287,7 @@ protected void Page_Load(object s, EventArgs e) {
         [InlineData("PP/JornadaLaboral/Eliminar/1")]
         [InlineData("PP/PensionadoConsulta/AsignarUsuarios?pensiones=1&usuarioAsig=ana")]
         [InlineData("PP/CuentaBancaria/Eliminar?codCuentaBancaria=1")]
+        [InlineData("PP/Certificacion/AsignarUsuarios?certificaciones=1&certLaboral=ana&certSalarial=ana")]
         [InlineData("PP/Registraduria/ReportarFallecidoIndividual?numVinculacion=1&numeroDocumento=123&tipoPersona=1")]
         [InlineData("PP/Escalamiento/EliminarDocumentoSP?codEscalamiento=1&codTipoDocumento=1")]
         [InlineData("PP/PensionadoDocumentosValidacion/EliminarPeriodoEscolaridad?codPeriodoEscolaridad=1")]
