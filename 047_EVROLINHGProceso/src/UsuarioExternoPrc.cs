@@ -149,6 +149,10 @@ namespace EVROLIN.HG.Proceso
             if (usuario == null)
                 throw new ApplicationException("El usuario o clave no es válido.");
 
+            // The password comes before the association, whose messages are only for a user with the right password
+            if (Motor.Seguridad.Encriptar(clave) != usuario.CLAVE)
+                throw new ApplicationException("El usuario o clave no es válido.");
+
             UsuarioExternoEmpleado_MH empleado = SeleccionarEmpleado(Convert.ToDecimal(codTipoDocumento), numeroDocumento,
                 Convert.ToDecimal(codEmpleado), Convert.ToDecimal(codMotivoAcceso));
             if (empleado == null)
@@ -156,9 +160,6 @@ namespace EVROLIN.HG.Proceso
                 MotivoAcceso_TH motivo = CargarListaMotivoAcceso().Find(a => a.CODMOTIVOACCESO == Convert.ToDecimal(codMotivoAcceso));
                 throw new ApplicationException("No tiene asociado al " + _nombreEtiqueta + " con código " + codEmpleado + " para el motivo de acceso " + motivo.MOTIVOACCESO + ".");
             }
-
-            if (Motor.Seguridad.Encriptar(clave) != usuario.CLAVE)
-                throw new ApplicationException("El usuario o clave no es válido.");
 
             return empleado.CODEMPLEADO;
         }
