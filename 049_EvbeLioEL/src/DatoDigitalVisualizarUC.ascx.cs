@@ -260,8 +260,10 @@ namespace EvbeLio.EL
                     UsuarioSSO_MH usuarioSSO = JsonConvert.DeserializeObject<UsuarioSSO_MH>(Encoding.UTF8.GetString(bytes));
 
                     decimal codigoUsuario = decimal.Parse(usuarioSSO.documento);
-                    using (EmpleadoPrc empleado = new EmpleadoPrc(Motor))
-                        ingresarUsuario = empleado.ValidarEmpleadoSSO(codigoUsuario);
+                    // SingleSignOnPrc writes the entity and the day of issue (dd-MM-yyyy) into the token: it holds for both only
+                    if (usuarioSSO.entidad == sEnt && usuarioSSO.fecha == DateTime.Now.ToString("dd-MM-yyyy"))
+                        using (EmpleadoPrc empleado = new EmpleadoPrc(Motor))
+                            ingresarUsuario = empleado.ValidarEmpleadoSSO(codigoUsuario);
 
                     if (ingresarUsuario)
                     {
