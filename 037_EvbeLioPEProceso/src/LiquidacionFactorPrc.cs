@@ -100,9 +100,9 @@ namespace EvbeLio.PE.Proceso
                 if (!string.IsNullOrEmpty(codConcepto))
                     codConceptoLocal = codConcepto;
                 string tiposConceptoNominaHistorica = prcClasesGenerales.Configuracion(Config.TiposConceptoNominasHistoricas, "I,D");
-                // Each configured type is quoted, so the default "I,D" becomes 'I','D'. Spaces
-                // around the commas are kept inside the quotes.
-                List<string> tiposConcepto = tiposConceptoNominaHistorica.Split(',').Select(p => "'" + p + "'").ToList();
+                // Each configured type is bound as its own parameter, so the default "I,D" gives
+                // 'I' and 'D'. Spaces around the commas are kept in the values.
+                List<string> tiposConcepto = tiposConceptoNominaHistorica.Split(',').ToList();
 
                 if (Validar.EsNumero(anio))
                 {

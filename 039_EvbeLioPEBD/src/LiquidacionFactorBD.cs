@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using EVROLIN.HG.BD;
 using System.Data;
 using EVROLIN.HG.Comun;
@@ -108,7 +109,7 @@ namespace EvbeLio.PE.BD
                 if (!string.IsNullOrWhiteSpace(codConcepto.ToString()))
                     command.CommandText += " AND CODCONCEPTO= " + Motor.CrearParam(command, "CODCONCEPTO", codConcepto.ToString());
 
-                command.CommandText += $" AND codnomina IN ({nominas}) AND tipoconcepto IN ({tiposConcepto})";
+                command.CommandText += $" AND codnomina IN ({nominas}) AND tipoconcepto IN ({ParametrosLista(command, "TIPOCONCEPTO", tiposConcepto)})";
                 return command;
             }
         }
@@ -125,10 +126,15 @@ namespace EvbeLio.PE.BD
                                            ")";
 
                 command.CommandText += " AND codnomina LIKE " + Motor.CrearParam(command, "CODNOMINA", codNomina + "%") +
-                                       " AND tipoconcepto IN (" + tiposConcepto +
+                                       " AND tipoconcepto IN (" + ParametrosLista(command, "TIPOCONCEPTO", tiposConcepto) +
                                        ") AND codprocedencia = 1";
                 return command;
             }
+        }
+
+        private string ParametrosLista(IDbCommand command, string nombre, string lista)
+        {
+            return string.Join(",", lista.Split(',').Select((valor, i) => Motor.CrearParam(command, nombre + i, valor)));
         }
 
         public decimal ObtenerValorFactorSalarial(decimal codPrestacionEconomica, string codFactor)

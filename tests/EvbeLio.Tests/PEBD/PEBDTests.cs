@@ -49,6 +49,17 @@ namespace EvbeLio.Tests.PEBD
             }
         }
 
+        [Fact]
+        public void Nomina_historica_lleva_cada_tipo_de_concepto_como_parametro()
+        {
+            using (var bd = new LiquidacionFactorBD(SinServidor.NuevoMotor()))
+            {
+                IDbCommand command = bd.CargarNominaHistorica(45m, DBNull.Value, "20241", "I,D");
+                Assert.DoesNotContain("I,D", command.CommandText);
+                Assert.Equal(new object[] { "45", "20241%", "I", "D" }, command.Parameters.Cast<IDataParameter>().Select(p => p.Value));
+            }
+        }
+
         [Theory]
         [InlineData(2024, 1, 3000)]
         [InlineData(2023, 2, 3000)]
