@@ -60,6 +60,17 @@ namespace EvbeLio.Tests.PEBD
             }
         }
 
+        [Fact]
+        public void Pasar_archivos_a_otra_prestacion_pide_el_permiso_de_actualizar()
+        {
+            using (var bd = new ArchivoSolicitudBD(SinServidor.NuevoMotor()))
+            {
+                // the permission check reads the security settings first; SeguridadBD reports the missing server in its own words
+                var ex = Assert.Throws<ApplicationException>(() => bd.ActualizarArchivos(7m, "15"));
+                Assert.StartsWith("Error en leerConfiguracionSeguridad", ex.Message);
+            }
+        }
+
         [Theory]
         [InlineData(2024, 1, 3000)]
         [InlineData(2023, 2, 3000)]
