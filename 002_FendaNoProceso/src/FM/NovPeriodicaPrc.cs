@@ -61,9 +61,9 @@ namespace FendaNo.Proceso.FM
         {
             var novedadLista = await _novPeriodicaBD.SeleccionarNovedadLista(codAfiliado);
 
-            // If the member already uses this factor, it is returned unchanged and ValidarNovedad
-            // then rejects the duplicate.
-            if (novedadLista.Any(x => x.CODFACTOR == codFactor)) return codFactor;
+            // If the member does not use this factor yet, it is returned unchanged. Otherwise a
+            // child factor of it is looked for below.
+            if (!novedadLista.Any(x => x.CODFACTOR == codFactor)) return codFactor;
 
             var dic = Motor.LeerAliasNumeroDet("FACEMB_HIJOS");
 
