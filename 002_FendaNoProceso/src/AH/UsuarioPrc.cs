@@ -51,8 +51,10 @@ namespace FendaNo.Proceso.AH
 
         public async Task<string> EliminarUsuario(string usuario)
         {
+            // The user is read before the local delete so the replication model still carries it.
+            var usuarioModelo = await _usuarioBD.SeleccionarAsync(usuario);
             await _usuarioBD.EliminarUsuario(usuario);
-            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.Eliminar, usuario);
+            var mensajeAlReplicar = await ReplicarUsuario(ReplicarUsuarioAccion.Eliminar, usuario, usuarioModelo: usuarioModelo);
 
             return mensajeAlReplicar;
         }
@@ -142,13 +144,11 @@ namespace FendaNo.Proceso.AH
             return mensajeAlReplicar;
         }
 
-        private async Task<string> ReplicarUsuario(ReplicarUsuarioAccion accion, string usuario = null, string rol = null, string rolPadre = null)
+        private async Task<string> ReplicarUsuario(ReplicarUsuarioAccion accion, string usuario = null, string rol = null, string rolPadre = null, Usuario_MH usuarioModelo = null)
         {
             try
             {
-                Usuario_MH usuarioModelo = null;
-
-                if (!string.IsNullOrWhiteSpace(usuario))
+                if (usuarioModelo == null && !string.IsNullOrWhiteSpace(usuario))
                     usuarioModelo = await _usuarioBD.SeleccionarAsync(usuario);
 
                 var entidad = await SeleccionarEntidadQueUsaAPI();
