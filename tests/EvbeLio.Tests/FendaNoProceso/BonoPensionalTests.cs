@@ -41,8 +41,10 @@ namespace EvbeLio.Tests.FendaNoProceso
         }
 
         // Un periodo que se cruza con dos ya tomados queda en un solo tramo, después del último.
-        [Fact]
-        public void Un_periodo_que_cruza_dos_anteriores_queda_en_un_solo_tramo()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Un_periodo_que_cruza_dos_anteriores_queda_en_un_solo_tramo(bool historiaConsolidada)
         {
             var prc = new BonoPensionalPrc(new Motor());
             var lista = new List<HistoriaLabConsolidada_MPP>
@@ -52,7 +54,8 @@ namespace EvbeLio.Tests.FendaNoProceso
                 new HistoriaLabConsolidada_MPP { CODHISTORIALABCONSOLIDADA = 3, FECHAINI = F("2020-03-01"), FECHAFIN = F("2020-06-30") }
             };
 
-            var tercero = Assert.Single(prc.CargarHistoriaLabNormalizada(lista, F("2020-06-30")), x => x.CODHISTORIALABCONSOLIDADA == 3);
+            var normalizada = historiaConsolidada ? new FendaNo.Proceso.PE.TO.HistoriaLabConsolidadaPrc(new Motor()).CargarHistoriaLabNormalizada(lista, F("2020-06-30")) : prc.CargarHistoriaLabNormalizada(lista, F("2020-06-30"));
+            var tercero = Assert.Single(normalizada, x => x.CODHISTORIALABCONSOLIDADA == 3);
             Assert.Equal((F("2020-05-01"), F("2020-06-30")), (tercero.FECHAINI, tercero.FECHAFIN!.Value));
         }
 
