@@ -64,5 +64,14 @@ namespace EvbeLio.Tests.FendaNoProceso
             var ex = Assert.Throws<ApplicationException>(() => prc.CalcularEdad(futura, out _));
             Assert.Contains("no puede ser mayor", ex.Message);
         }
+
+        // The remote benefits service (PrestacionEconomicaPrc.ClienteHttpPrestaciones) takes its settings from
+        // Motor.SettingsTO: with no service on the port the call fails at the connection.
+        [Fact]
+        public void Ajustes_TO_desde_Motor()
+        {
+            var motor = new Motor { SettingsTO = new Settings_M_TO { UrlEndpointBasePrestacion = "http://127.0.0.1:9/", UriPrestacionLogin = "api/login", IntentosMaximos = "0", TiempoEsperaPolly = "0" } };
+            Assert.Throws<HttpRequestException>(() => new PrestacionEconomicaPrc(motor).ClienteHttpPrestaciones<object, object>("api/x", new object(), new FendaNo.Modelo.PE.Conexion_MH()));
+        }
     }
 }

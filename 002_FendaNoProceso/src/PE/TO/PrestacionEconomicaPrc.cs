@@ -44,7 +44,7 @@ namespace FendaNo.Proceso.PE.TO
         public PrestacionEconomicaPrc(Motor motor) : base(motor)
         {
             _prestacionEconomicaBD = new PrestacionEconomicaBD_TO(motor);
-            _clienteHttpConfig = new ClienteHttpConfig();
+            _clienteHttpConfig = new ClienteHttpConfig { PollyConfig = new PollyConfig() };
             _procesoPrestacionBD = new ProcesoPrestacionBD_TO(motor);
             _validacionInformacionBD = new ValidacionInformacionBD_TO(motor);
             _prestacionPrc = new PrestacionPrc(motor);
@@ -612,7 +612,7 @@ namespace FendaNo.Proceso.PE.TO
 
         public TSalida ClienteHttpPrestaciones<TSalida, TEntrada>(string urlSolicitud, TEntrada objeto, Conexion_MH conexion)
         {
-            string baseUrl = ConfigurationManager.GetSection("SettingsTO").GetSection("UrlEndpointBasePrestacion").Value;
+            string baseUrl = Motor.SettingsTO.UrlEndpointBasePrestacion;
 
             // Base URL and path are joined as plain text, so exactly one of them must supply the
             // separating slash.
@@ -623,8 +623,8 @@ namespace FendaNo.Proceso.PE.TO
             // POLLY
             var pollyConfig = new PollyConfig
             {
-                IntentosMaximos = Convert.ToInt32(ConfigurationManager.GetSection("SettingsTO").GetSection("IntentosMaximos").Value),
-                TiempoEspera = Convert.ToInt32(ConfigurationManager.GetSection("SettingsTO").GetSection("TiempoEsperaPolly").Value)
+                IntentosMaximos = Convert.ToInt32(Motor.SettingsTO.IntentosMaximos),
+                TiempoEspera = Convert.ToInt32(Motor.SettingsTO.TiempoEsperaPolly)
             };
             // The policy is rebuilt from SettingsTO on every call and replaces the one on
             // _clienteHttpConfig, which ObtenerToken also uses. Convert.ToInt32 turns a missing
@@ -650,8 +650,8 @@ namespace FendaNo.Proceso.PE.TO
 
         private string ObtenerToken(ClienteHttpGeneral clienteHttp, PollyConfig pollyConfig, Conexion_MH conexion)
         {
-            string baseUrl = ConfigurationManager.GetSection("SettingsTO").GetSection("UrlEndpointBasePrestacion").Value;
-            string uriBase = ConfigurationManager.GetSection("SettingsTO").GetSection("UriPrestacionLogin").Value;
+            string baseUrl = Motor.SettingsTO.UrlEndpointBasePrestacion;
+            string uriBase = Motor.SettingsTO.UriPrestacionLogin;
             var uriSolicitud = new Uri(baseUrl + uriBase);
 
             // Login sends the connection's database details with the fixed user "humano", and the

@@ -219,6 +219,7 @@ namespace FendaNo.Web
                     CertificacionContexto = serviceProvider.GetService<CertificacionContexto>(),
                     PensionadoContexto = serviceProvider.GetService<PensionadoContexto>(),
                     Settings = serviceProvider.GetService<Settings_M>(),
+                    SettingsTO = serviceProvider.GetService<Settings_M_TO>(),
                     Usuario = contextoHttp.HttpContext.User?.Identity?.Name,
                     CadenaConexionFM = cadenaConexionFM,
                     CadenaConexionGeneral = cadenaConexionGN,
