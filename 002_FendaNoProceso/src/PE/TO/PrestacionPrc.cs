@@ -64,7 +64,7 @@ public class PrestacionPrc : BasePrc
             var conexion = prestacionEconomicaPrc.SeleccionarConexion(entidad.CODCONEXION);
             if (conexion != null)
             {
-                    string uri = ConfigurationManager.GetSection("SettingsTO").GetSection("UriAccionEsquemaPensionados").Value;
+                    string uri = Motor.SettingsTO.UriAccionEsquemaPensionados;
                     var parametrosAccionEsquemaPensionados = new AccionEsquemaPensionadosRequest_TO
                     {
                         AccionEsquemaPensionados = accionEsquemaPensionados,
