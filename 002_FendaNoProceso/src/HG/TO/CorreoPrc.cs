@@ -13,8 +13,8 @@ using System.Net.Mail;
 namespace FendaNo.Proceso.HG.TO
 {
     /// <summary>
-    /// Sends the queued mail rows over SMTP. Settings are re-read from the "SettingsTO" section on
-    /// every public Enviar call.
+    /// Sends the queued mail rows over SMTP. Settings are re-read from Motor.SettingsTO (the
+    /// "SettingsTO" section) on every public Enviar call.
     /// </summary>
     public class CorreoPrc : BasePrc
     {
@@ -36,7 +36,7 @@ namespace FendaNo.Proceso.HG.TO
         private String sCCO = "";
         /// <summary>
         /// Field defaults apply only until Configurar runs. A missing key then sets the field to
-        /// null, because reading Value never throws for an absent key.
+        /// null, because an absent key leaves its Motor.SettingsTO property null.
         /// </summary>
         private String sPortSmtp = "25";
         private String sMetodoEnvio = "2";
@@ -226,7 +226,7 @@ namespace FendaNo.Proceso.HG.TO
         {
             try
             {
-                sSmtpServer = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoSmtpServer").Value;
+                sSmtpServer = Motor.SettingsTO.CorreoSmtpServer;
             }
             catch (Exception ex)
             {
@@ -234,7 +234,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sSendUserName = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoSendUserName").Value;
+                sSendUserName = Motor.SettingsTO.CorreoSendUserName;
             }
             catch (Exception ex)
             {
@@ -242,7 +242,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sSendPassword = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoSendPassword").Value;
+                sSendPassword = Motor.SettingsTO.CorreoSendPassword;
             }
             catch (Exception ex)
             {
@@ -250,7 +250,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sFrom = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoFrom").Value;
+                sFrom = Motor.SettingsTO.CorreoFrom;
             }
             catch (Exception ex)
             {
@@ -258,7 +258,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sCCO = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoCCO").Value;
+                sCCO = Motor.SettingsTO.CorreoCCO;
             }
             catch (Exception ex)
             {
@@ -266,7 +266,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sFromRealName = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoFromRealName").Value;
+                sFromRealName = Motor.SettingsTO.CorreoFromRealName;
             }
             catch (Exception ex)
             {
@@ -274,7 +274,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sPortSmtp = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoSmtpServerPort").Value;
+                sPortSmtp = Motor.SettingsTO.CorreoSmtpServerPort;
             }
             catch (Exception ex)
             {
@@ -282,7 +282,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sMetodoEnvio = ConfigurationManager.GetSection("SettingsTO").GetSection("MetodoEnvio").Value;
+                sMetodoEnvio = Motor.SettingsTO.MetodoEnvio;
             }
             catch (Exception ex)
             {
@@ -290,7 +290,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sCorreoSSL = ConfigurationManager.GetSection("SettingsTO").GetSection("CorreoSSL").Value;
+                sCorreoSSL = Motor.SettingsTO.CorreoSSL;
             }
             catch (Exception ex)
             {
@@ -298,7 +298,7 @@ namespace FendaNo.Proceso.HG.TO
             }
             try
             {
-                sSecurityProtocol = ConfigurationManager.GetSection("SettingsTO").GetSection("SecurityProtocol").Value;
+                sSecurityProtocol = Motor.SettingsTO.SecurityProtocol;
             }
             catch (Exception ex)
             {
