@@ -547,9 +547,9 @@ namespace EvbeLio.FM.BD
             {
                 Afiliado_MFM afiliadoInactivo = null;
                 // A non-zero CODAFILIADO means the caller passed an existing affiliation. A fresh
-                // active copy with today's affiliation date is then inserted under that same code
-                // instead of the passed entity. CrearAfiliado leaves the code at 0, which takes
-                // the Max+1 path below.
+                // active copy with today's affiliation date is then inserted under the new Max+1
+                // code instead of the passed entity. CrearAfiliado leaves the code at 0, so the
+                // passed entity itself is inserted under that code.
                 if (afiliado.CODAFILIADO != 0)
                 {
                     afiliadoInactivo = ObtenerNuevoAfiliado(afiliado);
@@ -567,7 +567,7 @@ namespace EvbeLio.FM.BD
 
                     if (afiliadoInactivo != null)
                     {
-                        afiliadoInactivo.CODAFILIADO = afiliado.CODAFILIADO;
+                        afiliadoInactivo.CODAFILIADO = codAfiliado;
                         _contexto.Afiliado_MFM.Add(afiliadoInactivo);
                     }
                     else
