@@ -46,7 +46,7 @@ namespace EvbeLio.BS.Proceso
 
         public string ValidaActividad(decimal CodActividad)
         {
-            string MensajeBorrar = bdActividad.ValidaCiudad(CodActividad);
+            string MensajeBorrar = bdActividad.ValidaActividad(CodActividad);
             return MensajeBorrar;
         }
 
