@@ -931,7 +931,8 @@ namespace EvbeLio.EL.BD
 		public IDbCommand CargarFiltro(string CodActividad, string CodProgramaTipo,string TipoDoc, string NumDocParticiparte,
         string CodEmpleado, string Relacion,string CodEquipo)
         {
-            using (IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD))
+            // Not disposed here: the caller puts its SELECT in front and reads this command later.
+            IDbCommand dcSelFiltro = Motor.CrearCommand(cnBD);
             {
                 if (!string.IsNullOrWhiteSpace(CodActividad))
                     dcSelFiltro.CommandText += " AND CODACTIVIDAD= " + Motor.CrearParam(dcSelFiltro, "CODACTIVIDAD", CodActividad.ToString());
