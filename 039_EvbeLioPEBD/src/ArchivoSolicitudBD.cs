@@ -107,7 +107,7 @@ namespace EvbeLio.PE.BD
 
         public void ActualizarArchivos(decimal codPrestacionEconomica, string codigosArchivo)
         {
-            Motor.Seguridad.Permiso("SolicitarPrestacion", "U");
+            Motor.Seguridad.Permiso("SolicitarPrestacion", "I");
             dcUpd.Parameters.Clear();
             dcUpd.CommandText = "UPDATE ArchivoSolicitud_TPE SET codprestacioneconomica = " + Motor.CrearParam(dcUpd, "codPrestacionEconomica", codPrestacionEconomica) + 
                 " WHERE codarchivosolicitud IN (" + ParametrosCodigos(dcUpd, codigosArchivo) + ")";

@@ -61,7 +61,7 @@ namespace EvbeLio.Tests.PEBD
         }
 
         [Fact]
-        public void Pasar_archivos_a_otra_prestacion_pide_el_permiso_de_actualizar()
+        public void Pasar_archivos_a_la_prestacion_nueva_pide_el_permiso_de_insertar()
         {
             using (var bd = new ArchivoSolicitudBD(SinServidor.NuevoMotor()))
             {
