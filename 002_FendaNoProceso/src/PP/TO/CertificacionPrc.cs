@@ -297,13 +297,13 @@ namespace FendaNo.Proceso.PP.TO
             // The base URL and urlSolicitud are joined as plain text, so exactly one of them
             // should supply the slash between them. The token endpoint below is built the same
             // way.
-            string endPoint = System.Configuration.ConfigurationManager.AppSettings["UrlEndpointBasePrestacion"];
+            string endPoint = Motor.SettingsTO.UrlEndpointBasePrestacion;
             var uriSolicitud = new Uri(endPoint + urlSolicitud);
             var clienteHttp = new ClienteHttpGeneral(string.Format(CultureInfo.InvariantCulture, endPoint, Array.Empty<object>()), "", EnumModoConexionApi.Produccion);
 
             var pollyConfig = new PollyConfig();
-            var intentosMaximos = System.Configuration.ConfigurationManager.AppSettings["IntentosMaximos"];
-            var tiempoEspera = System.Configuration.ConfigurationManager.AppSettings["TiempoEsperaPolly"];
+            var intentosMaximos = Motor.SettingsTO.IntentosMaximos;
+            var tiempoEspera = Motor.SettingsTO.TiempoEsperaPolly;
             // Convert.ToInt32 returns 0 for a missing setting (null) and throws FormatException
             // for non-numeric text.
             pollyConfig.IntentosMaximos = Convert.ToInt32(intentosMaximos);
@@ -327,8 +327,8 @@ namespace FendaNo.Proceso.PP.TO
         private string ObtenerToken(ClienteHttpGeneral clienteHttp, PollyConfig pollyConfig, Conexion_MH conexion)
         {
             // Armaremos la URL del endpoint de autenticación
-            string endPoint = System.Configuration.ConfigurationManager.AppSettings["UrlEndpointBasePrestacion"];
-            string EndPointTokenCreacion = System.Configuration.ConfigurationManager.AppSettings["UriPrestacionLogin"];
+            string endPoint = Motor.SettingsTO.UrlEndpointBasePrestacion;
+            string EndPointTokenCreacion = Motor.SettingsTO.UriPrestacionLogin;
 
             // The token request sends the connection details of conexion together with the fixed
             // user "humano". The login call itself carries an empty bearer token.
