@@ -140,7 +140,7 @@ namespace EvbeLio.Web.Areas.HG.Controllers
 				string _TextoOrderBy = string.Empty;
 				string _textoTmp = string.Empty;
 
-				if (ConsultaSql.ToUpper().Contains("FROM"))
+				if (ConsultaSql != null && ConsultaSql.ToUpper().Contains("FROM"))
 				{
 					_TextoSelect = DividirSql(ConsultaSql, "FROM")[0];
 					_TextoFrom = "FROM" + DividirSql(ConsultaSql, "FROM")[1];
