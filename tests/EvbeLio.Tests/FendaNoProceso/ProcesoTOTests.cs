@@ -65,14 +65,15 @@ namespace EvbeLio.Tests.FendaNoProceso
             Assert.Contains("no puede ser mayor", ex.Message);
         }
 
-        // The remote benefits service (PrestacionEconomicaPrc.ClienteHttpPrestaciones) and the mail sender (CorreoPrc)
-        // take their settings from Motor.SettingsTO: with no service on the port the call fails at the connection, and a
-        // MetodoEnvio other than 1 or 2 sends nothing and reads no queue.
+        // The remote benefits service (ClienteHttpPrestaciones of PrestacionEconomicaPrc and PP CertificacionPrc) and the mail
+        // sender (CorreoPrc) take their settings from Motor.SettingsTO: with no service on the port the call fails at the
+        // connection, and a MetodoEnvio other than 1 or 2 sends nothing and reads no queue.
         [Fact]
         public void Ajustes_TO_desde_Motor()
         {
             var motor = new Motor { SettingsTO = new Settings_M_TO { UrlEndpointBasePrestacion = "http://127.0.0.1:9/", UriPrestacionLogin = "api/login", IntentosMaximos = "0", TiempoEsperaPolly = "0", MetodoEnvio = "0" } };
             Assert.Throws<HttpRequestException>(() => new PrestacionEconomicaPrc(motor).ClienteHttpPrestaciones<object, object>("api/x", new object(), new FendaNo.Modelo.PE.Conexion_MH()));
+            Assert.Throws<HttpRequestException>(() => new FendaNo.Proceso.PP.TO.CertificacionPrc(motor).ClienteHttpPrestaciones<object, object>("api/x", new object(), new FendaNo.Modelo.PE.Conexion_MH()));
             new FendaNo.Proceso.HG.TO.CorreoPrc(motor).Enviar();
         }
     }
