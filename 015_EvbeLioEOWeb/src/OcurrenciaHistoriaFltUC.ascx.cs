@@ -302,7 +302,7 @@ namespace EvbeLio.EO.Web
                         // The selections listed here and in the other branch are cleared when the
                         // type switches, so they are not sent to the search afterwards.
                         ddlGrado.SelectedValue = string.Empty;
-                        lstNivelDicta.ClearSelection();
+                        lstCargoNivel.ClearSelection();
                         lstFuncion.ClearSelection();
                     }
                     else
@@ -313,7 +313,7 @@ namespace EvbeLio.EO.Web
                         lstDependenciaTipoNivel4.ClearSelection();
                         lstProyecto.ClearSelection();
                         lstTurno.ClearSelection();
-                        lstCargoNivel.ClearSelection();
+                        lstNivelDicta.ClearSelection();
                     }
                 }
             }
