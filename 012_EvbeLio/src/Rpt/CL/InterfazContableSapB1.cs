@@ -178,6 +178,8 @@ namespace EvbeLio.Rpt.CL
         {
 
 
+            journalEntry.DueDate = DateTime.Now.ToString("yyyy-MM-dd");
+            journalEntry.ReferenceDate = DateTime.Now.ToString("yyyy-MM-dd");
             string requestUriAddress = "JournalEntries";
             string json = JsonConvert.SerializeObject(journalEntry,
                            new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
@@ -187,9 +189,6 @@ namespace EvbeLio.Rpt.CL
             string SL_USER = Motor.LeerConfiguracion(6438, "");
             string SL_PASSWORD = Motor.LeerConfiguracion(6439, "");
             string SL_COMPANY = Motor.LeerConfiguracion(6440, "");
-
-            journalEntry.DueDate = DateTime.Now.ToString("yyyy-MM-dd");
-            journalEntry.ReferenceDate = DateTime.Now.ToString("yyyy-MM-dd");
 
             if (SEND_DRAFT) 
             {
