@@ -42,20 +42,18 @@ namespace EvbeLio.PP.Proceso
         /// </summary>
         public void Insertar(JornadaLaboral_MPP Modelo)
         {
+            // The new record is validated before the one in force is closed, so a rejected record
+            // leaves the current schedule as it was.
+            this.ValidarInsertar(Modelo);
             JornadaLaboral_MPP Model = this.ValidarVigencia(Modelo);
             if (Model != null)
             {
-                // If FECHAINI is DateTime.MinValue and a schedule in force exists, AddDays throws
-                // ArgumentOutOfRangeException here, before ValidarInsertar can report the date.
                 Model.FECHAFIN = new DateTime?(Modelo.FECHAINI.AddDays(-1.0));
                 Model.ESTADO = "H";
                 // The closed schedule is revalidated. If it started on or after the new start day,
                 // its start now exceeds its end, ValidarInsertar throws, and nothing is inserted.
                 this.Actualizar(Model);
             }
-            // The old schedule is already updated when the new one is validated. A failing new
-            // record leaves it closed unless the caller's transaction is rolled back.
-            this.ValidarInsertar(Modelo);
             using (JornadaLaboralBD jornadaLaboralBd = new JornadaLaboralBD(Motor))
                 jornadaLaboralBd.Insertar(Modelo);
         }

@@ -104,6 +104,15 @@ namespace EvbeLio.Tests.PPProceso
         }
 
         [Fact]
+        public void Jornada_sin_descripcion_se_rechaza_antes_de_cerrar_la_vigente()
+        {
+            // PP JornadaLaboral/Crear: the schedule in force is read and closed only after the new one is valid.
+            var modelo = new JornadaLaboral_MPP { JORNADALABORAL = "", HORAS = 8m, FECHAINI = new DateTime(2026, 3, 10) };
+            using (var prc = new JornadaLaboralPrc(NuevoMotor()))
+                Assert.Equal("La descripcion de la jornada laboral es obligatoria.", Assert.Throws<ApplicationException>(() => prc.Insertar(modelo)).Message);
+        }
+
+        [Fact]
         public void Rechazo_automatico_del_EP_lee_su_configuracion_en_la_BD()
         {
             LlegaALaBD(() => new ValidarProgramacionHorasPrc(NuevoMotor()).Ejecutar());
