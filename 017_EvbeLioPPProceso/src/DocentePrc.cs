@@ -150,11 +150,10 @@ namespace EvbeLio.PP.Proceso
             object dblCodRegimenCesantiasFMG= DBNull.Value;
             if (Validar.EsNumero(codRegimenCesantiasFMG)) dblCodRegimenCesantiasFMG = decimal.Parse(codRegimenCesantiasFMG);
 
-            return bdDocente.CargarFiltro(columnas, orden, dblNumVinculacion, dblCodRegimenPension, dblcodRegimenCesantias,CodEmpleado);
+            return bdDocente.CargarFiltro(columnas, orden, dblNumVinculacion, dblCodRegimenPension, dblcodRegimenCesantias,CodEmpleado, dblCodRegimenCesantiasFMG);
         }
         /// <summary>
-        /// Same conversion as the overload above; this one also passes the severance-regime code as
-        /// a filter.
+        /// Same conversion as the overload above, with the query's own columns and order.
         /// </summary>
         public IDbCommand CargarFiltro(string numVinculacion, string codRegimenPension, string codRegimenCesantias, object CodEmpleado,string codRegimenCesantiasFMG)
         {

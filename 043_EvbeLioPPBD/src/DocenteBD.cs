@@ -75,7 +75,7 @@ namespace EvbeLio.PP.BD
             return CargarFiltro("D." + COLUMNAS.Replace(",", ",D."), "D.NumVinculacion", NumVinculacion, CodRegimenPension, CodRegimenCesantia, CodEmpleado, CodRegimenCesantiasFG);
         }
 
-        private IDbCommand CargarFiltro(string Columnas, string Orden, object NumVinculacion, object CodRegimenPension, object CodRegimenCesantia, object CodEmpleado, object CodRegimenCesantiasFG)
+        public IDbCommand CargarFiltro(string Columnas, string Orden, object NumVinculacion, object CodRegimenPension, object CodRegimenCesantia, object CodEmpleado, object CodRegimenCesantiasFG)
         {
             Motor.Seguridad.Permiso(DOCENTE, "S");
             IDbCommand comando = Motor.CrearCommand(cnBD);

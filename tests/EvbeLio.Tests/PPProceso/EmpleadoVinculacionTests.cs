@@ -63,6 +63,17 @@ namespace EvbeLio.Tests.PPProceso
         }
 
         [Fact]
+        public void Filtro_de_docentes_por_columnas_lleva_el_regimen_de_cesantias_GALBEDEX()
+        {
+            // The user "humano" holds every right, so the command is built without reading the BD.
+            Motor motor = NuevoMotor();
+            motor.Certificado.Usuario = "humano";
+            using (var prc = new DocentePrc(motor))
+            using (var comando = prc.CargarFiltro("D.NumVinculacion", "D.NumVinculacion", "", "", "", null, "3"))
+                Assert.Contains(" and D.CodRegimenCesantiasFG=", comando.CommandText);
+        }
+
+        [Fact]
         public void Certificaciones_del_documento_se_filtran_en_la_BD()
         {
             using (var prc = new ProcesoCertificacionPrc(NuevoMotor()))
