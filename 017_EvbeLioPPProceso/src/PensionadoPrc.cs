@@ -797,19 +797,15 @@ namespace EvbeLio.PP.Proceso
             #region Regla 2: Si es fallecido, se establece una nómina con solo el mes de la fecha de fallecimiento
             if (pensionadoRetiro.CodCausalRetiro == 10)
             {
-                using (PensionadoBD objPensionado = new PensionadoBD(Motor))
-                {
-                    Empleado_MPP modelo = objPensionado.SeleccionarEmpleadoXVinculacion(pensionadoRetiro.NumVinculacion);
+                // The retirement date of a deceased pensioner is the date of death (both callers
+                // require it). A day up to 5 passes a date of the previous month to
+                // Fecha.UltimoDiaMes; a later day passes the same month. Example: the 4th of March
+                // gives a February date, and the 20th gives a March date.
+                DateTime fechaFallecimiento = pensionadoRetiro.FechaRetiro.Value;
+                if (fechaFallecimiento.Day <= 5)
+                    return Fecha.UltimoDiaMes(fechaFallecimiento.AddMonths(-1));
 
-                    // The day test reads FECHANACIMIENTO. A day up to 5 passes a date of the
-                    // previous month to Fecha.UltimoDiaMes; a later day passes the same month.
-                    // Example: the 4th of March gives a February date, and the 20th gives a March
-                    // date.
-                    if (modelo.FECHANACIMIENTO.Day <= 5)
-                        return Fecha.UltimoDiaMes(modelo.FECHANACIMIENTO.AddMonths(-1));
-
-                    return Fecha.UltimoDiaMes(modelo.FECHANACIMIENTO);
-                }
+                return Fecha.UltimoDiaMes(fechaFallecimiento);
             }
             #endregion
 
