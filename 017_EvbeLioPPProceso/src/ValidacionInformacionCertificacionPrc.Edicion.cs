@@ -71,6 +71,10 @@ namespace EvbeLio.PP.Proceso
                 {
                     HistoriaSalConsolidadaViewModel historiaSalConsolidada = ObtenerModeloHistoriaSalConsolidadaViewModel(editar.CodEmpleado, certificacion.CANTIDADPERIODOSVALIDAR, null);
 
+                    // An empty history gets the message of the check below before its entity is read.
+                    if (historiaSalConsolidada.HistoriaSalarialLista == null || !historiaSalConsolidada.HistoriaSalarialLista.Any())
+                        throw new ApplicationException("No se pudo cargar la información salarial consolidada o tiene registros pendientes de revisión externa");
+
                     // The entity of the salary item with the latest FechaFin is stamped on every
                     // new item inserted below.
                     decimal codEntidad = historiaSalConsolidada.HistoriaSalarialLista.OrderByDescending(x => x.FechaFin).FirstOrDefault().CodEntidad;
