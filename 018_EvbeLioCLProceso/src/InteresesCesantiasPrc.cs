@@ -276,10 +276,10 @@ namespace EvbeLio.CL.Proceso
             {
                 foreach (var periodo in lista.Where(x => x.CODENTIDAD == item.CODENTIDAD).Select(x => x.PERIODO).Distinct())
                 {
-                    // A period adds a line only when its total is above zero; a null total also
-                    // adds none. For example, payments of 100 and -100 in one period total 0, so
-                    // no line is produced.
-                    var suma = lista.Where(x => x.PERIODO == periodo)?.Sum(x => x.VALOR);
+                    // A period adds a line only when this entity's total for it is above zero; a
+                    // null total also adds none. For example, payments of 100 and -100 in one
+                    // period total 0, so no line is produced.
+                    var suma = lista.Where(x => x.PERIODO == periodo && x.CODENTIDAD == item.CODENTIDAD)?.Sum(x => x.VALOR);
                     if (suma > 0)
                     {
                         result.PagoCesantiaLista.Add(new PagoCesantiaItem_M()
