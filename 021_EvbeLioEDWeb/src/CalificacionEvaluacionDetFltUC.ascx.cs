@@ -192,6 +192,8 @@ public partial class CalificacionEvaluacionDetFltUC : System.Web.UI.UserControl
         
         try
         {
+            CalificacionEvaluacionDetBD CalificacionEvaluacionDetBD = new CalificacionEvaluacionDetBD(Motor);
+            CalificacionEvaluacionDetBD.Borrar(decimal.Parse(sCodEmpleado), decimal.Parse(sCodEvaluacion), decimal.Parse(sCodCalificacion), sCodIndicador);
             // The grid is rebuilt from the current filters, and any error text goes to the label.
             CargarDataGrid();
         }
