@@ -145,7 +145,12 @@ public partial class CalificacionEvaluacionDetUC : System.Web.UI.UserControl
                     txtSustentoCalificacion = (TextBox)dgInterno.Cells[6].FindControl("txtLimitaciones");
                     sCodCalificacion = txtSustentoCalificacion.Text;
                     
-                    
+                    // Each row is saved as it is read: cell 0 (sCodEmpleado) is the indicator, and
+                    // the three remarks were read into sCodEvaluacion, sCodIndicador and sCodCalificacion.
+                    if (sModo == "U")
+                        CalificacionEvaluacionDetBD.Actualizar(decimal.Parse(txtCodEmpleado.Text), decimal.Parse(ddlCodEvaluacion.SelectedItem.Value), decimal.Parse(ddlCodCalificacion.SelectedItem.Value), sCodEmpleado, dNumeroNota, dValorCalificacion, sCodEvaluacion, sCodIndicador, sCodCalificacion);
+                    else
+                        CalificacionEvaluacionDetBD.Insertar(decimal.Parse(txtCodEmpleado.Text), decimal.Parse(ddlCodEvaluacion.SelectedItem.Value), decimal.Parse(ddlCodCalificacion.SelectedItem.Value), sCodEmpleado, dNumeroNota, dValorCalificacion, sCodEvaluacion, sCodIndicador, sCodCalificacion);
                 }
                 // Redirect ends the response by raising ThreadAbortException. The catch below sees
                 // it, but the runtime rethrows it when the catch ends, so the redirect still
