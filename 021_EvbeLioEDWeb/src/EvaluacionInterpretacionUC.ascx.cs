@@ -16,6 +16,8 @@ namespace EvbeLio.ED.Web
     {
         #region Definición de campos privados
 
+        protected System.Web.UI.WebControls.TextBox txtCodEvaluacionInterpretacion;
+
         protected System.Web.UI.WebControls.TextBox txtEvaluacionInterpretacion;
 
         protected System.Web.UI.WebControls.Button btnAceptar;
@@ -122,13 +124,12 @@ namespace EvbeLio.ED.Web
 
             try
             {
-                // txtEvaluacionInterpretacion feeds both the decimal argument and the text
-                // argument, so the entry must be numeric. "3" is sent as 3 and as "3"; non-numeric
-                // text throws and its message is shown.
+                // The code comes from txtCodEvaluacionInterpretacion and the description from
+                // txtEvaluacionInterpretacion; a non-numeric code throws and its message is shown.
                 if (this.sModo == "I")
-                    _EvaluacionInterpretacionBD.Insertar(decimal.Parse(this.ddlCodEvaluacionTipo.SelectedItem.Value), decimal.Parse(this.txtEvaluacionInterpretacion.Text), this.txtEvaluacionInterpretacion.Text);
+                    _EvaluacionInterpretacionBD.Insertar(decimal.Parse(this.ddlCodEvaluacionTipo.SelectedItem.Value), decimal.Parse(this.txtCodEvaluacionInterpretacion.Text), this.txtEvaluacionInterpretacion.Text);
                 else if (this.sModo == "U")
-                    _EvaluacionInterpretacionBD.Actualizar(decimal.Parse(this.ddlCodEvaluacionTipo.SelectedItem.Value), decimal.Parse(this.txtEvaluacionInterpretacion.Text), this.txtEvaluacionInterpretacion.Text);
+                    _EvaluacionInterpretacionBD.Actualizar(decimal.Parse(this.ddlCodEvaluacionTipo.SelectedItem.Value), decimal.Parse(this.txtCodEvaluacionInterpretacion.Text), this.txtEvaluacionInterpretacion.Text);
                 else
                     this.lblMensajes.Text = "Falta parametro Modo. Consulte con su proveedor del programa";
             }

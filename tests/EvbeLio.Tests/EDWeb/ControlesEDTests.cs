@@ -55,6 +55,33 @@ protected void Page_Init(object s, EventArgs e) {
             finally { File.Delete(sonda); }
         }
 
+        // presses accept on an ED screen in insert mode, its form filled by 'llenar' (code run on the control c), with no
+        // database: answers the screen's message, or the status when the screen navigates away instead
+        async Task<string> Aceptar(string control, string llenar)
+        {
+            string raiz = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln"))) raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
+            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaAceptarED021.aspx");
+            File.WriteAllText(sonda, @"<%@ Page Language=""C#"" %><script runat=""server"">
+protected void Page_Init(object s, EventArgs e) {
+  Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(""u"", ""p"", ""Data Source=127.0.0.1;Connect Timeout=3"", EVROLIN.HG.BD.EnumProveedorBD.SqlClient, EVROLIN.HG.BD.EnumTipoBD.SqlServer, ""humano"", ""localhost"", null, ""127.0.0.1"", ""127.0.0.1"");
+  var c = LoadControl(""~/ED/" + control + @".ascx"");
+  Controls.Add(c);
+  var F = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+  c.GetType().BaseType.GetField(""sModo"", F).SetValue(c, ""I"");
+  " + llenar + @"
+  c.GetType().BaseType.GetMethod(""btnAceptar_Click"", F).Invoke(c, new object[] { null, EventArgs.Empty });
+  Response.Write(((Label)c.FindControl(""lblMensajes"")).Text);
+  Controls.Remove(c);
+}</script>");
+            try
+            {
+                var respuesta = await sitio.Cliente.GetAsync("SondaAceptarED021.aspx");
+                return respuesta.StatusCode == System.Net.HttpStatusCode.OK ? await respuesta.Content.ReadAsStringAsync() : respuesta.StatusCode.ToString();
+            }
+            finally { File.Delete(sonda); }
+        }
+
         [Theory]
         // menu entries ED/<controller>/Filtro: the entry view compiles where MotorVistasPersonalizado looks (~/ED/Views/{controller}/,
         // ~/ED/Areas/EvaluacionDesempeno/Views/{controller}/), and 012's Default route reaches the controller, which as an
@@ -83,6 +110,17 @@ protected void Page_Init(object s, EventArgs e) {
         public async Task Cada_vista_MVC_de_ED_compila(string vista)
         {
             Assert.Equal("WebViewPage`1", await sitio.Cliente.GetStringAsync("SondaHG058.aspx?vista=" + Uri.EscapeDataString(vista)));
+        }
+
+        [Fact]
+        // an interpretation is saved under the code typed in its code box, with its text as description: a plain text reaches
+        // the save (here the missing server) instead of failing as a number
+        public async Task La_interpretacion_guarda_su_texto_como_descripcion()
+        {
+            string mensaje = await Aceptar("EvaluacionInterpretacionUC", @"((DropDownList)c.FindControl(""ddlCodEvaluacionTipo"")).Items.Add(new ListItem(""Anual"", ""1""));
+  var codigo = c.FindControl(""txtCodEvaluacionInterpretacion"") as TextBox; if (codigo != null) codigo.Text = ""3"";
+  ((TextBox)c.FindControl(""txtEvaluacionInterpretacion"")).Text = ""Sobresaliente"";");
+            Assert.StartsWith("Error en leerConfiguracionSeguridad", mensaje);
         }
 
         [Fact]
