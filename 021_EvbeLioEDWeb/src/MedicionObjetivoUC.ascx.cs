@@ -113,13 +113,16 @@ namespace EvbeLio.ED.Web
             {
                 try
                 {
+                    MedicionObjetivoBD medicionObjetivoBD = new MedicionObjetivoBD(Motor);
                     // Any Modo other than "I" or "U" shows a message and does not navigate.
                     if (sModo == "I")
                     {
+                        medicionObjetivoBD.Insertar(decimal.Parse(txtCodEmpleado.Text), decimal.Parse(ddlCodEvaluacion.SelectedItem.Value), decimal.Parse(ddlCodObjetivo.SelectedItem.Value), decimal.Parse(ddlCodCalificacion.SelectedItem.Value), decimal.Parse(txtMedicionObjetivo.Text), oObservacion);
                         this.Page.Response.Redirect(EVROLIN.HG.Web.NavegarControl.Ejecutar(this, "Medición Objetivos", sModo));
                     }
                     else if (sModo == "U")
                     {
+                        medicionObjetivoBD.Actualizar(decimal.Parse(txtCodEmpleado.Text), decimal.Parse(ddlCodEvaluacion.SelectedItem.Value), decimal.Parse(ddlCodObjetivo.SelectedItem.Value), decimal.Parse(ddlCodCalificacion.SelectedItem.Value), decimal.Parse(txtMedicionObjetivo.Text), oObservacion);
                         this.Page.Response.Redirect(EVROLIN.HG.Web.NavegarControl.Ejecutar(this, "Medición Objetivos", sModo));
                     }
                     else

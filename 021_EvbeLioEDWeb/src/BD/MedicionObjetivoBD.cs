@@ -6,7 +6,7 @@ using EVROLIN.HG.BD;
 namespace EvbeLio.ED.BD
 {
     /// <summary>
-    /// Lee las mediciones de los objetivos de un empleado en MedicionObjetivo_TED, por empleado, evaluacion, objetivo y
+    /// Lee y guarda las mediciones de los objetivos de un empleado en MedicionObjetivo_TED, por empleado, evaluacion, objetivo y
     /// calificacion (MedicionObjetivoFltUC, MedicionObjetivoUC).
     /// </summary>
     public class MedicionObjetivoBD : BaseBD
@@ -37,6 +37,42 @@ namespace EvbeLio.ED.BD
             Motor.ValorParam(dcSel, "CodObjetivo", CodObjetivo);
             Motor.ValorParam(dcSel, "CodCalificacion", CodCalificacion);
             Motor.CargarDatos(dsMedicionObjetivo, Motor.CrearDataAdapter(dcSel), "MedicionObjetivo_TED");
+        }
+
+        public void Insertar(decimal CodEmpleado, decimal CodEvaluacion, decimal CodObjetivo, decimal CodCalificacion, decimal MedicionObjetivo, object Obs)
+        {
+            IDbCommand dcIns = Motor.CrearCommand(cnBD);
+            dcIns.CommandText = "Insert into MedicionObjetivo_TED(CodEmpleado,CodEvaluacion,CodObjetivo,CodCalificacion,MedicionObjetivo,Obs) values(" +
+                Motor.CrearParam(dcIns, "CodEmpleado") + "," + Motor.CrearParam(dcIns, "CodEvaluacion") + "," + Motor.CrearParam(dcIns, "CodObjetivo") + "," +
+                Motor.CrearParam(dcIns, "CodCalificacion") + "," + Motor.CrearParam(dcIns, "MedicionObjetivo") + "," + Motor.CrearParam(dcIns, "Obs") + ")";
+            Motor.Seguridad.Permiso("MedicionObjetivo", "I");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
+            Motor.ValorParam(dcIns, "CodEmpleado", CodEmpleado);
+            Motor.ValorParam(dcIns, "CodEvaluacion", CodEvaluacion);
+            Motor.ValorParam(dcIns, "CodObjetivo", CodObjetivo);
+            Motor.ValorParam(dcIns, "CodCalificacion", CodCalificacion);
+            Motor.ValorParam(dcIns, "MedicionObjetivo", MedicionObjetivo);
+            Motor.ValorParam(dcIns, "Obs", Obs);
+            Motor.EjecutarNoQuery(dcIns);
+        }
+
+        public void Actualizar(decimal CodEmpleado, decimal CodEvaluacion, decimal CodObjetivo, decimal CodCalificacion, decimal MedicionObjetivo, object Obs)
+        {
+            IDbCommand dcUpd = Motor.CrearCommand(cnBD);
+            dcUpd.CommandText = "Update MedicionObjetivo_TED set MedicionObjetivo=" + Motor.CrearParam(dcUpd, "MedicionObjetivo") + ",Obs=" + Motor.CrearParam(dcUpd, "Obs") +
+                " where CodEmpleado=" + Motor.CrearParam(dcUpd, "CodEmpleado") +
+                " And CodEvaluacion=" + Motor.CrearParam(dcUpd, "CodEvaluacion") +
+                " And CodObjetivo=" + Motor.CrearParam(dcUpd, "CodObjetivo") +
+                " And CodCalificacion=" + Motor.CrearParam(dcUpd, "CodCalificacion");
+            Motor.Seguridad.Permiso("MedicionObjetivo", "U");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
+            Motor.ValorParam(dcUpd, "MedicionObjetivo", MedicionObjetivo);
+            Motor.ValorParam(dcUpd, "Obs", Obs);
+            Motor.ValorParam(dcUpd, "CodEmpleado", CodEmpleado);
+            Motor.ValorParam(dcUpd, "CodEvaluacion", CodEvaluacion);
+            Motor.ValorParam(dcUpd, "CodObjetivo", CodObjetivo);
+            Motor.ValorParam(dcUpd, "CodCalificacion", CodCalificacion);
+            Motor.EjecutarNoQuery(dcUpd);
         }
 
         /// <summary>

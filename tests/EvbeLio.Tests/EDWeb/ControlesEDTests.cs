@@ -124,6 +124,18 @@ protected void Page_Init(object s, EventArgs e) {
         }
 
         [Fact]
+        // accept on a filled objective measurement saves it before it navigates: with no server the save's own message
+        // shows on the screen, instead of a redirect as if it had been saved
+        public async Task La_medicion_de_objetivo_se_guarda_antes_de_regresar()
+        {
+            string mensaje = await Aceptar("MedicionObjetivoUC", @"((TextBox)c.FindControl(""txtCodEmpleado"")).Text = ""7"";
+  ((TextBox)c.FindControl(""txtEmpleado"")).Text = ""Ana"";
+  foreach (var l in new[] { ""ddlCodEvaluacion"", ""ddlCodCalificacion"", ""ddlCodObjetivo"" }) ((DropDownList)c.FindControl(l)).Items.Add(new ListItem(""Uno"", ""1""));
+  ((TextBox)c.FindControl(""txtMedicionObjetivo"")).Text = ""80"";");
+            Assert.StartsWith("Error en leerConfiguracionSeguridad", mensaje);
+        }
+
+        [Fact]
         // a postback of the administrative evaluation screen without the anti-forgery token field stops at its check
         public async Task Una_devolucion_de_la_evaluacion_administrativa_sin_el_token_se_detiene_en_la_validacion()
         {
