@@ -167,6 +167,8 @@ namespace EvbeLio.ED.Web {
             string iCodCalificacion = e.Item.Cells[5].Text;
 
             try {
+                MedicionObjetivoBD medicionObjetivoBD = new MedicionObjetivoBD(this.Motor);
+                medicionObjetivoBD.Borrar(decimal.Parse(CodEmpleado), decimal.Parse(iCodEvaluacion), decimal.Parse(iCodObjetivo), decimal.Parse(iCodCalificacion));
                 CargarDataGrid();
             } catch (Exception oError) {
                 this.lblMensajes.Text = oError.Message;

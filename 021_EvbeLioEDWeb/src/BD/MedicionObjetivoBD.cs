@@ -6,7 +6,7 @@ using EVROLIN.HG.BD;
 namespace EvbeLio.ED.BD
 {
     /// <summary>
-    /// Lee y guarda las mediciones de los objetivos de un empleado en MedicionObjetivo_TED, por empleado, evaluacion, objetivo y
+    /// Lee, guarda y borra las mediciones de los objetivos de un empleado en MedicionObjetivo_TED, por empleado, evaluacion, objetivo y
     /// calificacion (MedicionObjetivoFltUC, MedicionObjetivoUC).
     /// </summary>
     public class MedicionObjetivoBD : BaseBD
@@ -73,6 +73,23 @@ namespace EvbeLio.ED.BD
             Motor.ValorParam(dcUpd, "CodObjetivo", CodObjetivo);
             Motor.ValorParam(dcUpd, "CodCalificacion", CodCalificacion);
             Motor.EjecutarNoQuery(dcUpd);
+        }
+
+        public void Borrar(decimal CodEmpleado, decimal CodEvaluacion, decimal CodObjetivo, decimal CodCalificacion)
+        {
+            IDbCommand dcDel = Motor.CrearCommand(cnBD);
+            dcDel.CommandText = "Delete from MedicionObjetivo_TED" +
+                " where CodEmpleado=" + Motor.CrearParam(dcDel, "CodEmpleado") +
+                " And CodEvaluacion=" + Motor.CrearParam(dcDel, "CodEvaluacion") +
+                " And CodObjetivo=" + Motor.CrearParam(dcDel, "CodObjetivo") +
+                " And CodCalificacion=" + Motor.CrearParam(dcDel, "CodCalificacion");
+            Motor.Seguridad.Permiso("MedicionObjetivo", "D");
+            Motor.Seguridad.PermisoEmpleado(CodEmpleado);
+            Motor.ValorParam(dcDel, "CodEmpleado", CodEmpleado);
+            Motor.ValorParam(dcDel, "CodEvaluacion", CodEvaluacion);
+            Motor.ValorParam(dcDel, "CodObjetivo", CodObjetivo);
+            Motor.ValorParam(dcDel, "CodCalificacion", CodCalificacion);
+            Motor.EjecutarNoQuery(dcDel);
         }
 
         /// <summary>
