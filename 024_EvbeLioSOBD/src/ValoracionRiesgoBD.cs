@@ -66,12 +66,14 @@ namespace EvbeLio.SO.BD
 
       Motor.Seguridad.Permiso("ValoracionRiesgo", "S");
 
+      dcSelFiltro.Parameters.Clear();
+      dcSelFiltro.CommandText = string.Empty;
+
       // DBNull.Value means "no filter on this column". Any other value adds an AND condition.
       if (codMatrizPeligros != DBNull.Value)
       {
-        // Conditions are appended to the command's current text rather than replacing it. The text
-        // must already end in a WHERE clause, and each call adds to whatever earlier calls left
-        // there.
+        // Each call starts from an empty text and builds only the conditions, each starting with
+        // " AND ", for the caller to append after a WHERE clause.
         dcSelFiltro.CommandText = dcSelFiltro.CommandText + " AND CODMATRIZPELIGRO = " + Motor.CrearParam(dcSelFiltro, "CODMATRIZPELIGRO", codMatrizPeligros);
       }
       if (codZona != DBNull.Value)

@@ -76,5 +76,20 @@ namespace EvbeLio.Tests.SOBD
                 Assert.Equal(4, dcIns.Parameters.Count);
             }
         }
+
+        [Fact]
+        public void Filtro_de_valoracion_repetido_no_acumula_condiciones()
+        {
+            var motor = SinServidor.NuevoMotor();
+            motor.Certificado.Usuario = "humano";
+            using (var bd = new ValoracionRiesgoBD(motor))
+            {
+                bd.CargarFiltro(5m, "Z1");
+                IDbCommand dc = bd.CargarFiltro(5m, "Z1");
+                Assert.Equal(2, dc.Parameters.Count);
+                Assert.StartsWith(" AND CODMATRIZPELIGRO = ", dc.CommandText);
+                Assert.Equal(1, dc.CommandText.Split(new[] { " AND CODZONA =" }, StringSplitOptions.None).Length - 1);
+            }
+        }
     }
 }
