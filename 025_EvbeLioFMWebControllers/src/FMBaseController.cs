@@ -99,7 +99,7 @@ namespace EvbeLio.FM.Web.Controllers
 
         public PartialViewResult BuscarEmpleadoPE(string CampoCodigo = "CodEmpleado", string CampoDescripcion = "Empleado", string CodEmpleado = "", string Empleado = "", string CampoEtiqueta = "Empleado", bool EsRequerido = false, bool disabled = false)
         {
-            ViewBag.JsBuscar = BuscarPEJs.BuscarSolicitante(CampoCodigo,CampoDescripcion);
+            ViewBag.JsBuscar = BuscarPEJs.BuscarEmpleadoPE(CampoCodigo,CampoDescripcion);
             ViewBag.CampoCodigo = CampoCodigo;
             ViewBag.CampoDescripcion = CampoDescripcion;
             ViewBag.Codigo = CodEmpleado;

@@ -71,5 +71,29 @@ namespace EvbeLio.Tests.FMWeb
             Assert.NotEqual(HttpStatusCode.Found, (await sitio.Cliente.GetAsync(ruta)).StatusCode);
             Assert.Equal(HttpStatusCode.Found, (await sitio.Cliente.PostAsync(ruta, new StringContent(""))).StatusCode);
         }
+
+        [Fact]
+        // the employee search partial (FMBaseController.BuscarEmpleadoPE) opens the popup over the employees with a claim, the
+        // list that its description lookup (ClasesGeneralesPrc.ValidarEmpleadoPE) checks, not over the applicants
+        public async Task La_busqueda_de_empleado_FM_abre_la_lista_de_empleados()
+        {
+            var texto = await Web012.PeticionFltUCTests.ConSonda(sitio, "SondaBuscarEmpleadoFM.aspx", cliente =>
+                cliente.GetStringAsync("SondaBuscarEmpleadoFM.aspx"), SondaBuscarEmpleado);
+            Assert.Equal("True", texto);
+        }
+
+        // runs BuscarEmpleadoPE on an FM controller (the route itself asks for the sign-in first) and compares the popup's script
+        const string SondaBuscarEmpleado = @"<%@ Page Language=""C#"" %>
+<script runat=""server"">
+protected void Page_Load(object s, EventArgs e) {
+  Response.ContentType = ""text/plain"";
+  var c = new EvbeLio.FM.Web.Controllers.EmbargoController();
+  var rc = new System.Web.Routing.RequestContext(new HttpContextWrapper(Context), new System.Web.Routing.RouteData());
+  c.ControllerContext = new System.Web.Mvc.ControllerContext(rc, c);
+  c.Url = new System.Web.Mvc.UrlHelper(rc);
+  c.BuscarEmpleadoPE();
+  Response.Write((string)c.ViewData[""JsBuscar""] == EvbeLio.PE.Web.BuscarPEJs.BuscarEmpleadoPE(""CodEmpleado"", ""Empleado""));
+}
+</script>";
     }
 }
