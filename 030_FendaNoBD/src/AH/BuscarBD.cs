@@ -25,7 +25,7 @@ namespace FendaNo.BD.AH
 
         public BuscarBD(Motor motor, string cadenaConexion) : base(motor)
         {
-            _AHcontexto = motor.AHContexto;
+            _AHcontexto = new AHContexto(motor, cadenaConexion);
         }
         public async Task<Buscar_MH> SeleccionarAsync(string codBuscar)
         {

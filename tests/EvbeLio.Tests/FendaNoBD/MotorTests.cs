@@ -42,6 +42,17 @@ namespace EvbeLio.Tests.FendaNoBD
             Assert.Equal("ESTADOTIEMPO_TPE", contexto.Model.FindEntityType(typeof(FendaNo.Modelo.PE.EstadoTiempo_MPE))!.GetTableName());
         }
 
+        // El buscador construido con su propia cadena consulta esa base y no la del contexto del motor.
+        [Fact]
+        public void Buscar_con_cadena_propia_usa_esa_cadena()
+        {
+            var motor = CrearMotor(EnumProveedorBD.SQLServer);
+            motor.AHContexto = new AHContexto(motor, "Data Source=127.0.0.1;Initial Catalog=FM");
+            var bd = new FendaNo.BD.AH.BuscarBD(motor, "Data Source=127.0.0.1;Initial Catalog=PENSIONADOS");
+            var contexto = (AHContexto)typeof(FendaNo.BD.AH.BuscarBD).GetField("_AHcontexto", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(bd)!;
+            Assert.StartsWith("Data Source=127.0.0.1;Initial Catalog=PENSIONADOS", contexto.Database.GetConnectionString());
+        }
+
         // Los parametros de las consultas llevan el prefijo del proveedor del certificado.
         [Theory]
         [InlineData(EnumProveedorBD.SQLServer, "@p0", typeof(System.Data.SqlClient.SqlParameter))]
