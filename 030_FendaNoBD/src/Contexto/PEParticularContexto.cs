@@ -213,7 +213,7 @@ namespace FendaNo.BD.Contexto
         public DbSet<MensualidadPago_MFM> MensualidadPago_MFM { get; set; }
         public DbSet<EstadoPago_MFM> EstadoPago_MFM { get; set; }
         public DbSet<Concepto_MCL> Concepto_MCL { get; set; }
-        public DbSet<Terceros_MFM> Terceros_MCL { get; set; }
+        public DbSet<Terceros_MCL> Terceros_MCL { get; set; }
         public DbSet<UnidadNovedad_MCL> UnidadNovedad_MCL { get; set; }
         public DbSet<ReglaValidacion_MCL> ReglaValidacion_MCL { get; set; }
         public DbSet<Dominio_MCL> Dominio_MCL { get; set; }
@@ -878,7 +878,8 @@ namespace FendaNo.BD.Contexto
                         .ToTable("CONCEPTO_TCL")
                         .HasKey(m => new { m.CODCONCEPTO });
 
-            modelBuilder.Entity<Terceros_MFM>()
+            modelBuilder.Entity<Terceros_MCL>()
+                        .HasBaseType((Type)null)
                         .ToTable("TERCEROS_TCL")
                         .HasKey(m => new { m.CODTERCERO });
 

@@ -42,6 +42,15 @@ namespace EvbeLio.Tests.FendaNoBD
             Assert.Equal("ESTADOTIEMPO_TPE", contexto.Model.FindEntityType(typeof(FendaNo.Modelo.PE.EstadoTiempo_MPE))!.GetTableName());
         }
 
+        // Los terceros de FM se leen de TERCEROS_TFM y los de CL (Terceros_MCL) de TERCEROS_TCL, cada set en su tabla.
+        [Fact]
+        public void Terceros_FM_y_CL_se_mapean_a_su_tabla()
+        {
+            using var contexto = new PEParticularContexto("Data Source=127.0.0.1", new Settings_M { ProveedorBD = (int)EnumProveedorBD.SQLServer });
+            Assert.Equal("TERCEROS_TFM", contexto.Terceros_MFM.EntityType.GetTableName());
+            Assert.Equal("TERCEROS_TCL", contexto.Terceros_MCL.EntityType.GetTableName());
+        }
+
         // El buscador construido con su propia cadena consulta esa base y no la del contexto del motor.
         [Fact]
         public void Buscar_con_cadena_propia_usa_esa_cadena()
