@@ -146,7 +146,7 @@ namespace FendaNo.BD
         public static decimal LeerEscalar_TO(this Motor motor, string entidad)
         {
             var escalar = motor.FMContexto.Entidad_MH.FirstOrDefault(x => x.CODCONEXION == entidad);
-            return (escalar.CODENTIDAD);
+            return (escalar?.CODENTIDAD ?? 0);
         }
         #endregion "Entidad"
 

@@ -2,6 +2,9 @@ using FendaNo.BD;
 using FendaNo.BD.Contexto;
 using FendaNo.Comun;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
+using System.Data;
+using System.Data.Common;
 using Xunit;
 
 namespace EvbeLio.Tests.FendaNoBD
@@ -83,6 +86,15 @@ namespace EvbeLio.Tests.FendaNoBD
             Assert.Equal(esperado, new Motor(certificado).Sql.ConvChar("CAMPO"));
         }
 
+        // Una conexion sin fila en ENTIDAD_TH lee 0, como sus pares de EvbeLio (LeerEscalar(..., 0)).
+        [Fact]
+        public void LeerEscalar_TO_sin_entidad_devuelve_cero()
+        {
+            var motor = CrearMotor(EnumProveedorBD.SQLServer);
+            motor.FMContexto = ServidorVacio.NuevoFMContexto(new ServidorVacio());
+            Assert.Equal(0m, motor.LeerEscalar_TO("SINFILA"));
+        }
+
         [Fact]
         public void Sql_escapa_cadenas_y_deja_NULL_para_numeros_invalidos()
         {
@@ -100,5 +112,30 @@ namespace EvbeLio.Tests.FendaNoBD
             var oracle = new Certificado("usuario", "clave", "127.0.0.1", EnumProveedorBD.Oracle, EnumTipoBD.Oracle, "1", "maquina", "127.0.0.1", "127.0.0.1");
             Assert.Equal("to_date('2024/05/10 15:30','yyyy/MM/dd HH24:MI')", new Motor(oracle).Sql.FechaHora("2024/05/10 15:30"));
         }
+    }
+
+    /// <summary>
+    /// A server that answers every query with no rows: the connection is taken as open, and the SQL of each query is kept.
+    /// </summary>
+    internal sealed class ServidorVacio : IDbConnectionInterceptor, IDbCommandInterceptor
+    {
+        internal readonly List<string> Consultas = new();
+
+        internal static FMContexto NuevoFMContexto(ServidorVacio servidor) =>
+            new FMContexto(new DbContextOptionsBuilder<FMContexto>().UseSqlServer("Data Source=127.0.0.1").AddInterceptors(servidor).Options, new FendaNo.Modelo.AH.AuditoriaInfo_M());
+
+        public InterceptionResult ConnectionOpening(DbConnection connection, ConnectionEventData eventData, InterceptionResult result) => InterceptionResult.Suppress();
+
+        public ValueTask<InterceptionResult> ConnectionOpeningAsync(DbConnection connection, ConnectionEventData eventData, InterceptionResult result, CancellationToken cancellationToken = default) =>
+            new(InterceptionResult.Suppress());
+
+        public InterceptionResult<DbDataReader> ReaderExecuting(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result)
+        {
+            Consultas.Add(command.CommandText);
+            return InterceptionResult<DbDataReader>.SuppressWithResult(new DataTable().CreateDataReader());
+        }
+
+        public ValueTask<InterceptionResult<DbDataReader>> ReaderExecutingAsync(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result, CancellationToken cancellationToken = default) =>
+            new(ReaderExecuting(command, eventData, result));
     }
 }
