@@ -752,8 +752,35 @@ namespace FendaNo.BD.FM
                 }
             }
 
-            // This query runs again after the save, and the filter argument is not applied to it.
-            return await consulta.ToListAsync();
+            // This query runs again after the save; the filter narrows only the rows returned,
+            // not the inserts above.
+            IQueryable<AplicarCronogramaOTItem> query = consulta;
+            if (filtro.CodEntidad.HasValue)
+                query = query.Where(x => x.CodEntidad == filtro.CodEntidad.Value);
+            if (filtro.FechaIniSolicitud.HasValue)
+                query = query.Where(x => x.FechaSolicitud >= filtro.FechaIniSolicitud.Value);
+            if (filtro.FechaFinSolicitud.HasValue)
+                query = query.Where(x => x.FechaSolicitud <= filtro.FechaFinSolicitud.Value);
+            if (filtro.FechaNURF.HasValue)
+                query = query.Where(x => x.FechaRadicado == filtro.FechaNURF.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.NumeroNURF))
+                query = query.Where(x => x.NumeroRadicado == filtro.NumeroNURF);
+            if (filtro.CodTipoPrestacionPadre.HasValue)
+                query = query.Where(x => x.CodTipoPrestacionPadre == filtro.CodTipoPrestacionPadre.Value);
+            if (filtro.CodTipoPrestacion.HasValue)
+                query = query.Where(x => x.CodTipoPrestacion == filtro.CodTipoPrestacion.Value);
+            if (filtro.CodEstadoPrestacion.HasValue)
+                query = query.Where(x => x.CodEstadoPrestacion == filtro.CodEstadoPrestacion.Value);
+            if (filtro.CodEmpleado.HasValue)
+                query = query.Where(x => x.CodEmpleado == filtro.CodEmpleado.Value);
+            if (filtro.CodTipoTramite.HasValue)
+                query = query.Where(x => x.CodTipoTramite == filtro.CodTipoTramite.Value);
+            if (filtro.CodTipoSolicitante.HasValue)
+                query = query.Where(x => x.CodTipoSolicitante == filtro.CodTipoSolicitante.Value);
+            if (!string.IsNullOrWhiteSpace(filtro.CodCronogramaFiltro))
+                query = query.Where(x => x.CodCronograma == filtro.CodCronogramaFiltro);
+
+            return await query.ToListAsync();
         }
 
         /// <summary>

@@ -20,6 +20,16 @@ namespace EvbeLio.Tests.FendaNoBD
                 await prc.RemoverCronogramaEmpleado(new[] { item });
         }
 
+        // La lista de OT lleva los filtros pedidos; sin estados validos no inserta nada.
+        [Fact]
+        public async Task CargarFiltroOT_aplica_el_filtro()
+        {
+            var servidor = new ServidorVacio();
+            var motor = new Motor { FMContexto = ServidorVacio.NuevoFMContexto(servidor) };
+            await new FendaNo.BD.FM.CronogramaBD(motor).CargarFiltroOTAsync(new FendaNo.Modelo.FM.AplicarCronogramaOTFiltro { CodEmpleado = 7 }, new List<decimal>());
+            Assert.Contains("WHERE", Assert.Single(servidor.Consultas));
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
