@@ -58,6 +58,7 @@ namespace FendaNo.BD.FM
                     PensionMensual = (double)(s.prestacion.MONTOORD ?? 0) + (double)(s.prestacion.MONTOVAC??0) + (double)(s.prestacion.MONTOJEF??0) + (double)(s.prestacion.MONTODES??0),
                     PagoTotal = s.prestacion.TOTALPAGO??0,
                     AFP = s.prestacion.TIPOAFP,
+                    TipoPension = s.prestacion.TIPOPENSION,
                     CUSPP = s.numeroCUSPP,
                     Estado = s.prestacion.ESTADOPAGO == null? "" : ((EnumEstadosPagosBono)s.prestacion.E_ESTADOPAGOSBONO).StringValue(),
                     FechaEstado = s.prestacion.FECHAESTADO,
