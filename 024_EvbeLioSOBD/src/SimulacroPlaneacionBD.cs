@@ -211,7 +211,7 @@ namespace EvbeLio.SO.BD
 
 		public void InsertarEvaluacion(object CodPlaneacion)
 		{
-			string Secuencia = this.Motor.ValorSecuencia("SIMULACROEVALUACION_TSS").ToString();
+			string Secuencia = this.Motor.ValorSecuencia("SIMULACROGUION_TSS").ToString();
 			string str_auditoria = " CodRegistro=" + Secuencia.ToString() + " CodPlaneacion=" + CodPlaneacion.ToString();
 			this.Motor.Seguridad.Permiso("SIMULACROEVALUACION_TSS", "I");
 			this.Motor.ValorParam(this.dcInsEvaluacion, "CodRegistro", Secuencia);
