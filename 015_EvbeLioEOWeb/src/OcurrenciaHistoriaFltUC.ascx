@@ -45,6 +45,6 @@
 <eo:OpcionesFiltroUC ID="opcionesFiltroUC" runat="server" />
 <asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
 <asp:Label ID="lblMensajes" runat="server" />
-<asp:DataGrid ID="dgOcurrenciaHistoria" runat="server" OnEditCommand="dgOcurrenciaHistoria_EditCommand" OnPageIndexChanged="dgOcurrenciaHistoria_PageIndexChanged">
+<asp:DataGrid ID="dgOcurrenciaHistoria" runat="server" AllowPaging="true" OnEditCommand="dgOcurrenciaHistoria_EditCommand" OnPageIndexChanged="dgOcurrenciaHistoria_PageIndexChanged">
     <Columns><asp:EditCommandColumn EditText="Seleccionar" /></Columns>
 </asp:DataGrid>
