@@ -1,10 +1,10 @@
-<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EO.Web.CargoEmpresaEnfasisFltUC" %>
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EO.Web.CargoEmpresaEnfasisFltUC" %>
 <%@ Register TagPrefix="eo" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
 <eo:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
 <asp:TextBox ID="txtCodCargoEmpresa" runat="server" />
 <asp:TextBox ID="txtCargoEmpresa" runat="server" />
 <asp:TextBox ID="txtCodEnfasis" runat="server" />
 <asp:TextBox ID="txtEnfasis" runat="server" />
-<asp:Button ID="btnBuscar" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
 <asp:LinkButton ID="lkbNuevo" runat="server" />
 <asp:Label ID="lblMensajes" runat="server" />

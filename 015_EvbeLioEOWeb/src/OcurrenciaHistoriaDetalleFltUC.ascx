@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EO.Web.OcurrenciaHistoriaDetalleFltUC" %>
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EO.Web.OcurrenciaHistoriaDetalleFltUC" %>
 <%@ Register TagPrefix="eo" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
 <eo:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
 <asp:TextBox ID="txtCodOcurrencia" runat="server" />
