@@ -14,7 +14,7 @@
 <asp:TextBox ID="txtObservacionRector" runat="server" />
 <asp:Panel ID="pnlObservacionesEntidad" runat="server" />
 <asp:TextBox ID="txtObservacionEntidad" runat="server" />
-<asp:Button ID="btnAceptar" runat="server" />
+<asp:Button ID="btnAceptar" runat="server" OnClick="btnAceptar_Click" />
 <asp:TextBox ID="txtTipoProceso" runat="server" />
 <asp:TextBox ID="txtCodPasoValidacion" runat="server" />
 <asp:Label ID="lblMensajes" runat="server" />

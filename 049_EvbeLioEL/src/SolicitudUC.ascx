@@ -2,5 +2,5 @@
 <asp:Panel ID="Panel1" runat="server" />
 <asp:DropDownList ID="ddlTipoSolicitud" runat="server" />
 <asp:FileUpload ID="solArchivo" runat="server" />
-<asp:Button ID="btnAceptar" runat="server" />
+<asp:Button ID="btnAceptar" runat="server" OnClick="btnAceptar_Click" />
 <asp:Label ID="lblMensaje" runat="server" />

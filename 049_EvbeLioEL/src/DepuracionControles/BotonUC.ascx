@@ -3,8 +3,8 @@
 <asp:CheckBox ID="chkMostrarActual" runat="server" />
 <asp:Label ID="lblReportadoAR" runat="server" />
 <asp:Label ID="lblReportadoR" runat="server" />
-<asp:TextBox ID="txtCodReportadoAR" runat="server" />
-<asp:TextBox ID="txtCodReportadoR" runat="server" />
+<asp:TextBox ID="txtCodReportadoAR" runat="server" AutoPostBack="true" OnTextChanged="txtCodReportado_TextChanged" />
+<asp:TextBox ID="txtCodReportadoR" runat="server" AutoPostBack="true" OnTextChanged="txtCodReportado_TextChanged" />
 <asp:TextBox ID="txtDesReportadoAR" runat="server" />
 <asp:TextBox ID="txtDesReportadoR" runat="server" />
 <asp:TextBox ID="txtCodActual" runat="server" />
