@@ -1,13 +1,13 @@
-<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.PE.Web.NovedadFltUC" %>
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.PE.Web.NovedadFltUC" %>
 <%@ Register TagPrefix="hg" TagName="FiltroEstandarUC" Src="~/HG/FiltroEstandarUC.ascx" %>
 <hg:FiltroEstandarUC ID="FiltroEstandarUC1" runat="server" />
-<asp:TextBox ID="txtCodFactor" runat="server" />
+<asp:TextBox ID="txtCodFactor" runat="server" AutoPostBack="true" OnTextChanged="txtCodFactor_TextChanged" />
 <asp:Button ID="btnFactor" runat="server" />
 <asp:TextBox ID="txtFactor" runat="server" />
-<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" AutoPostBack="true" OnTextChanged="txtCodEmpleado_TextChanged" />
 <asp:Button ID="btnEmpleado" runat="server" />
 <asp:TextBox ID="txtEmpleado" runat="server" />
 <asp:TextBox ID="txtFecha" runat="server" />
-<asp:Button ID="btnBuscar" runat="server" />
+<asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
 <asp:Label ID="lblMensajes" runat="server" />
-<asp:LinkButton ID="lkbNuevo" runat="server" />
+<asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
