@@ -14,10 +14,16 @@
 <asp:TextBox ID="txtEmpleado" runat="server" />
 <asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click1" />
 <asp:Label ID="lblMensajes" runat="server" />
-<asp:DataGrid ID="dgEvaluacionEmpleadoFlt" runat="server" OnItemCommand="dgEvaluacionEmpleadoFlt_ItemCommand" OnPageIndexChanged="dgEvaluacionEmpleadoFlt_PageIndexChanged">
+<asp:DataGrid ID="dgEvaluacionEmpleadoFlt" runat="server" AutoGenerateColumns="false" AllowPaging="true" OnItemCommand="dgEvaluacionEmpleadoFlt_ItemCommand" OnPageIndexChanged="dgEvaluacionEmpleadoFlt_PageIndexChanged">
   <Columns>
     <asp:ButtonColumn CommandName="Evidencia" Text="Evidencia" />
     <asp:ButtonColumn CommandName="Evaluar" Text="Evaluar" />
     <asp:ButtonColumn CommandName="PlanDesarrollo" Text="Plan de desarrollo" />
+    <asp:BoundColumn DataField="codempleado" HeaderText="Código" />
+    <asp:BoundColumn DataField="nombreevaluado" HeaderText="Evaluado" />
+    <asp:BoundColumn DataField="dependencia" HeaderText="Dependencia" />
+    <asp:BoundColumn DataField="evaluacionorigen" HeaderText="Evaluación origen" />
+    <asp:BoundColumn DataField="PorcentajeEvaluado" HeaderText="% evaluado" />
+    <asp:BoundColumn DataField="Secuencia" HeaderText="Secuencia" />
   </Columns>
 </asp:DataGrid>

@@ -9,4 +9,4 @@
 <asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
 <asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
 <asp:Label ID="lblMensajes" runat="server" />
-<asp:DataGrid ID="dgEvaluacionFlt" runat="server" OnPageIndexChanged="dgEvaluacionFlt_PageIndexChanged" />
+<asp:DataGrid ID="dgEvaluacionFlt" runat="server" AllowPaging="true" OnPageIndexChanged="dgEvaluacionFlt_PageIndexChanged" />

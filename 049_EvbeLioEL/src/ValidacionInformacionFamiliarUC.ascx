@@ -8,7 +8,7 @@
 <asp:TextBox ID="txtEmpleado" runat="server" />
 <asp:Panel ID="pnlGrid" runat="server" />
 <asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
-<asp:DataGrid ID="dgFamiliar" runat="server" OnEditCommand="dgFamiliar_EditCommand" OnDeleteCommand="dgFamiliar_DeleteCommand" OnItemDataBound="dgFamiliar_ItemDataBound" OnPageIndexChanged="dgFamiliar_PageIndexChanged">
+<asp:DataGrid ID="dgFamiliar" runat="server" AllowPaging="true" OnEditCommand="dgFamiliar_EditCommand" OnDeleteCommand="dgFamiliar_DeleteCommand" OnItemDataBound="dgFamiliar_ItemDataBound" OnPageIndexChanged="dgFamiliar_PageIndexChanged">
   <Columns>
     <asp:EditCommandColumn EditText="Editar" />
     <asp:TemplateColumn><ItemTemplate><asp:LinkButton ID="lkbEliminar" runat="server" CommandName="Delete" Text="Eliminar" /></ItemTemplate></asp:TemplateColumn>

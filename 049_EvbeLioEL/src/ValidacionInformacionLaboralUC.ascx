@@ -7,7 +7,7 @@
 <asp:TextBox ID="txtCodEmpleado" runat="server" />
 <asp:TextBox ID="txtEmpleado" runat="server" />
 <asp:Panel ID="pnlGrid" runat="server" />
-<asp:DataGrid ID="dgLaboral" runat="server" OnEditCommand="dgLaboral_EditCommand" OnPageIndexChanged="dgLaboral_PageIndexChanged">
+<asp:DataGrid ID="dgLaboral" runat="server" AllowPaging="true" OnEditCommand="dgLaboral_EditCommand" OnPageIndexChanged="dgLaboral_PageIndexChanged">
   <Columns>
     <asp:EditCommandColumn EditText="Editar" />
   </Columns>
