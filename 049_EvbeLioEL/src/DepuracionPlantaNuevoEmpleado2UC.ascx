@@ -5,13 +5,13 @@
 <asp:TextBox ID="txtCodDependencia" runat="server" />
 <asp:Button ID="btnDependencia" runat="server" />
 <asp:TextBox ID="txtDependencia" runat="server" />
-<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" AutoPostBack="true" OnTextChanged="txtCodEmpleado_TextChanged" />
 <asp:Button ID="btnEmpleado" runat="server" />
 <asp:TextBox ID="txtEmpleado" runat="server" />
 <asp:Panel ID="pnlColumnas" runat="server" />
 <asp:TextBox ID="txtObservacionRector" runat="server" />
 <asp:Panel ID="pnlObservacionesEntidad" runat="server" />
 <asp:TextBox ID="txtObservacionEntidad" runat="server" />
-<asp:Button ID="btnAceptar" runat="server" />
+<asp:Button ID="btnAceptar" runat="server" OnClick="btnAceptar_Click" />
 <asp:CheckBox ID="chkEsActualizacion" runat="server" />
 <asp:Label ID="lblMensajes" runat="server" />

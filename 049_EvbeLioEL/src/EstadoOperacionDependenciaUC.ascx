@@ -12,5 +12,5 @@
 <asp:TextBox ID="txtObs" runat="server" />
 <asp:Button ID="btnAceptar" runat="server" OnClick="btnAceptar_Click" />
 <asp:TextBox ID="txtTextoReferencia" runat="server" />
-<asp:DataGrid ID="dgBoletinDet" runat="server" OnPageIndexChanged="dgBoletinDet_PageIndexChanged" />
+<asp:DataGrid ID="dgBoletinDet" runat="server" AllowPaging="true" OnPageIndexChanged="dgBoletinDet_PageIndexChanged" />
 <asp:Label ID="lblMensajes" runat="server" />

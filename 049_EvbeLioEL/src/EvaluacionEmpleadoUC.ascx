@@ -23,24 +23,24 @@
 <asp:TextBox ID="txtPorcentaje" runat="server" />
 <asp:Panel ID="pnlDiasEvaluados" runat="server" />
 <asp:TextBox ID="txtDiasEvaluados" runat="server" />
-<asp:TextBox ID="txtFechaNotificacion" runat="server" />
+<asp:TextBox ID="txtFechaNotificacion" runat="server" AutoPostBack="true" OnTextChanged="txtFechaNotificacion_TextChanged" />
 <asp:Panel ID="pnlPorcentaje" runat="server" />
-<asp:DropDownList ID="ddlGrupo" runat="server" />
-<asp:DropDownList ID="ddlTipo" runat="server" />
-<asp:TextBox ID="txtPorcentajeAtributoTipo" runat="server" />
-<asp:DropDownList ID="ddlAtributo" runat="server" />
-<asp:CheckBox ID="chkNoAplicaCalificacion" runat="server" />
-<asp:TextBox ID="txtPuntajeAtributo" runat="server" />
+<asp:DropDownList ID="ddlGrupo" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlGrupo_SelectedIndexChanged" />
+<asp:DropDownList ID="ddlTipo" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlTipo_SelectedIndexChanged" />
+<asp:TextBox ID="txtPorcentajeAtributoTipo" runat="server" AutoPostBack="true" OnTextChanged="txtPorcentajeAtributoTipo_TextChanged" />
+<asp:DropDownList ID="ddlAtributo" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlAtributo_SelectedIndexChanged" />
+<asp:CheckBox ID="chkNoAplicaCalificacion" runat="server" AutoPostBack="true" OnCheckedChanged="chkNoAplicaCalificacion_CheckedChanged" />
+<asp:TextBox ID="txtPuntajeAtributo" runat="server" AutoPostBack="true" OnTextChanged="txtPuntajeAtributo_TextChanged" />
 <asp:Panel ID="pnlControlesCalificacion" runat="server" />
 <asp:Panel ID="pnlContribucion" runat="server" />
-<asp:DropDownList ID="ddlContribucion" runat="server" />
+<asp:DropDownList ID="ddlContribucion" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlContribucion_SelectedIndexChanged" />
 <asp:TextBox ID="txtContribucion" runat="server" />
 <asp:Panel ID="pnlCriterios" runat="server" />
 <asp:TextBox ID="txtCriterios" runat="server" />
 <asp:TextBox ID="txtObservaciones" runat="server" />
 <asp:DataGrid ID="dgConductasAsociadas" runat="server" />
 <asp:DropDownList ID="ddlEvidencia" runat="server" />
-<asp:Button ID="btnAgregar" runat="server" />
+<asp:Button ID="btnAgregar" runat="server" OnClick="btnAgregar_Click" />
 <asp:DataGrid ID="dgEvidencias" runat="server" />
 <asp:Panel ID="pnlCalificacionPeriodoPrueba" runat="server" />
 <asp:Panel ID="pnlPonderacion" runat="server" />
@@ -50,7 +50,7 @@
 <asp:Label ID="lblRangoCalificacion" runat="server" />
 <asp:Panel ID="pnlObservaciones" runat="server" />
 <asp:TextBox ID="txtObs" runat="server" />
-<asp:Button ID="btnGuardar" runat="server" />
+<asp:Button ID="btnGuardar" runat="server" OnClick="btnGuardar_Click" />
 <asp:Panel ID="pnlCalificacionAnual" runat="server" />
 <asp:TextBox ID="txtPromedioAtributoTipo" runat="server" />
 <asp:TextBox ID="txtPonderacionAtributoTipo" runat="server" />
@@ -58,8 +58,8 @@
 <asp:TextBox ID="txtCalificacionComportamentales" runat="server" />
 <asp:TextBox ID="txtCalificacionFinal" runat="server" />
 <asp:TextBox ID="txtValoracion" runat="server" />
-<asp:Button ID="btnGuardarAnual" runat="server" />
-<asp:Button ID="btnNuevoSeguimiento" runat="server" />
+<asp:Button ID="btnGuardarAnual" runat="server" OnClick="btnGuardarAnual_Click" />
+<asp:Button ID="btnNuevoSeguimiento" runat="server" OnClick="btnNuevoSeguimiento_Click" />
 <asp:DataGrid ID="dgEvalEmpleadoSeguimientoFlt" runat="server" />
-<asp:Button ID="btnVolver" runat="server" />
+<asp:Button ID="btnVolver" runat="server" OnClick="btnVolver_Click" />
 <asp:Label ID="lblMensajes" runat="server" />

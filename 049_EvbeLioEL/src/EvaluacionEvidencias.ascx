@@ -10,4 +10,4 @@
 <asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
 <asp:Button ID="btnVolver" runat="server" OnClick="btnVolver_Click" />
 <asp:Label ID="lblmensaje" runat="server" />
-<asp:DataGrid ID="dgEvaluacionEmpleadoFlt" runat="server" OnPageIndexChanged="dgEvaluacionEmpleadoFlt_PageIndexChanged" OnItemDataBound="dgEvaluacionEmpleadoFlt_ItemDataBound" />
+<asp:DataGrid ID="dgEvaluacionEmpleadoFlt" runat="server" AllowPaging="true" OnPageIndexChanged="dgEvaluacionEmpleadoFlt_PageIndexChanged" OnItemDataBound="dgEvaluacionEmpleadoFlt_ItemDataBound" />

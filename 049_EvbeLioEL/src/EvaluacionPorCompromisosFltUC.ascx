@@ -10,4 +10,4 @@
 <asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
 <asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
 <asp:Label ID="lblMensajes" runat="server" />
-<asp:DataGrid ID="dgEvaluacionEmpleado2Flt" runat="server" OnPageIndexChanged="dgEvaluacionEmpleado2Flt_PageIndexChanged" OnItemDataBound="dgEvaluacionEmpleado2Flt_ItemDataBound" />
+<asp:DataGrid ID="dgEvaluacionEmpleado2Flt" runat="server" AllowPaging="true" OnPageIndexChanged="dgEvaluacionEmpleado2Flt_PageIndexChanged" OnItemDataBound="dgEvaluacionEmpleado2Flt_ItemDataBound" />

@@ -7,4 +7,4 @@
 <asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
 <asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
 <asp:Label ID="lblMensaje" runat="server" />
-<asp:DataGrid ID="dgvNovedades" runat="server" OnPageIndexChanged="dgvNovedades_PageIndexChanged" />
+<asp:DataGrid ID="dgvNovedades" runat="server" AllowPaging="true" OnPageIndexChanged="dgvNovedades_PageIndexChanged" />

@@ -6,7 +6,7 @@
 <asp:CheckBox ID="chkConfirmar" runat="server" />
 <asp:Panel ID="pnlEstado" runat="server" />
 <asp:Label ID="lblEstado" runat="server" />
-<asp:Button ID="btnValidar" runat="server" />
+<asp:Button ID="btnValidar" runat="server" OnClick="btnValidar_Click" />
 <asp:TextBox ID="txtCodProceso" runat="server" />
 <asp:TextBox ID="txtCodDependencia" runat="server" />
 <asp:Label ID="lblMensajes" runat="server" />
