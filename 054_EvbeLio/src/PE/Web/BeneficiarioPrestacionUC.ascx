@@ -4,11 +4,11 @@
 <asp:Panel ID="pnlRegistros" runat="server"></asp:Panel>
 <asp:HiddenField ID="txtfamiliarConsecutivo" runat="server" />
 <asp:HiddenField ID="txtBenefisario" runat="server" />
-<asp:DataGrid ID="dgBeneficiarios" runat="server" />
+<asp:DataGrid ID="dgBeneficiarios" runat="server" AllowPaging="true" OnPageIndexChanged="dgBeneficiarios_PageIndexChanged" />
 <asp:Button ID="btnvolver" runat="server" OnClick="btnvolver_Click" />
 <asp:Button ID="btnNuevo" runat="server" OnClick="btnNuevo_Click" />
 <asp:Panel ID="pnlEditar" runat="server"></asp:Panel>
-<asp:TextBox ID="txtCodBeneficiario" runat="server" />
+<asp:TextBox ID="txtCodBeneficiario" runat="server" AutoPostBack="true" OnTextChanged="txtCodBeneficiario_TextChanged" />
 <asp:Button ID="btnBeneficiario" runat="server" />
 <asp:TextBox ID="txtBeneficiario" runat="server" />
 <asp:LinkButton ID="lkbNuevoFamiliar" runat="server" OnClick="lkbNuevoFamiliar_Click" />

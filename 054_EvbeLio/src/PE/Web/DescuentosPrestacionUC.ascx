@@ -9,5 +9,5 @@
 <asp:TextBox ID="txtNumeroActoAdministrativo" runat="server" />
 <asp:Button ID="btnAceptar" runat="server" OnClick="btnAceptar_Click" />
 <asp:Label ID="lblMensajes" runat="server" />
-<asp:DataGrid ID="dgDescuentos" runat="server" />
+<asp:DataGrid ID="dgDescuentos" runat="server" AllowPaging="true" OnPageIndexChanged="dgDescuentos_PageIndexChanged" />
 <asp:LinkButton ID="lkbVolver" runat="server" OnClick="lkbVolver_Click" />

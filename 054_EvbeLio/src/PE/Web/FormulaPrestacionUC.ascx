@@ -1,5 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.PE.Web.FormulaPrestacionUC" %>
-<asp:TextBox ID="txtCodFactor" runat="server" />
+<asp:TextBox ID="txtCodFactor" runat="server" AutoPostBack="true" OnTextChanged="txtCodFactor_TextChanged" />
 <asp:Button ID="btnFactor" runat="server" />
 <asp:TextBox ID="txtFactor" runat="server" />
 <asp:DropDownList ID="ddlPrestacionPrincipal" runat="server" />

@@ -5,7 +5,7 @@
 <asp:TextBox ID="txtNumeroSolicitud" runat="server" />
 <asp:TextBox ID="txtFechaRadicacionNURF" runat="server" />
 <asp:TextBox ID="txtNumeroRadicacionNURF" runat="server" />
-<asp:DropDownList ID="ddlGenericoPrestacion" runat="server" />
+<asp:DropDownList ID="ddlGenericoPrestacion" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlGenericoPrestacion_SelectedIndexChanged" />
 <asp:DropDownList ID="ddlPrestacionPrincipal" runat="server" />
 <asp:DropDownList ID="ddlClasificacion" runat="server" />
 <asp:DropDownList ID="ddlEstadoPrestacion" runat="server" />

@@ -10,10 +10,10 @@
 <asp:TextBox ID="txtTotalPeriodo" runat="server" />
 <asp:TextBox ID="txtTotalSalarioBase" runat="server" />
 <asp:Panel ID="pnlUsuarioAsignado" runat="server"></asp:Panel>
-<asp:TextBox ID="txtCodUsuarioAsignado" runat="server" />
+<asp:TextBox ID="txtCodUsuarioAsignado" runat="server" AutoPostBack="true" OnTextChanged="txtCodUsuarioAsignado_TextChanged" />
 <asp:Button ID="btnUsuarioAsignado" runat="server" />
 <asp:TextBox ID="txtUsuarioAsignado" runat="server" />
-<asp:Button ID="btnGuardar" runat="server" />
+<asp:Button ID="btnGuardar" runat="server" OnClick="btnGuardarUsuarioAsignado_Click" />
 <asp:Panel ID="pnlValidacionDocumentacion" runat="server"></asp:Panel>
 <asp:LinkButton ID="lnkValidacionDocumentacion" runat="server" OnClick="lnkValidacionDocumentacion_Click" />
 <asp:Panel ID="pnlGestion" runat="server"></asp:Panel>

@@ -5,11 +5,11 @@
 <asp:TextBox ID="txtNumeroSolicitud" runat="server" />
 <asp:TextBox ID="txtFechaRadicacionNURF" runat="server" />
 <asp:TextBox ID="txtNumeroRadicacionNURF" runat="server" />
-<asp:DropDownList ID="ddlGenericoPrestacion" runat="server" />
+<asp:DropDownList ID="ddlGenericoPrestacion" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlGenericoPrestacion_SelectedIndexChanged" />
 <asp:DropDownList ID="ddlPrestacionPrincipal" runat="server" />
 <asp:DropDownList ID="ddlClasificacion" runat="server" />
 <asp:DropDownList ID="ddlEstadoPrestacion" runat="server" />
-<asp:TextBox ID="txtCodEmpleado" runat="server" />
+<asp:TextBox ID="txtCodEmpleado" runat="server" AutoPostBack="true" OnTextChanged="txtCodEmpleado_TextChanged" />
 <asp:Button ID="btnEmpleado" runat="server" />
 <asp:TextBox ID="txtEmpleado" runat="server" />
 <asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />

@@ -7,15 +7,15 @@
 <asp:TextBox ID="txtEdad" runat="server" />
 <asp:TextBox ID="txtFechaStatus" runat="server" />
 <asp:Button ID="btnCalcular" runat="server" OnClick="btnCalcular_Click" />
-<asp:DataGrid ID="dgVinculaciones" runat="server" />
-<asp:DataGrid ID="dgNovedades" runat="server" />
+<asp:DataGrid ID="dgVinculaciones" runat="server" AllowPaging="true" OnPageIndexChanged="dgVinculaciones_PageIndexChanged" />
+<asp:DataGrid ID="dgNovedades" runat="server" AllowPaging="true" OnPageIndexChanged="dgNovedades_PageIndexChanged" />
 <asp:TextBox ID="txtTiempoTotal" runat="server" />
 <asp:TextBox ID="txtTiempoAusencias" runat="server" />
 <asp:TextBox ID="txtTiempoServicio" runat="server" />
 <asp:Panel ID="pnlTotalSemanas" runat="server"></asp:Panel>
 <asp:TextBox ID="txtTotalSemanas" runat="server" />
 <asp:TextBox ID="txtTotalAnios" runat="server" />
-<asp:TextBox ID="txtAjusteDias" runat="server" />
+<asp:TextBox ID="txtAjusteDias" runat="server" AutoPostBack="true" OnTextChanged="txtAjusteDias_TextChanged" />
 <asp:CheckBox ID="chkCargarVinculacionesGuardadas" runat="server" />
 <asp:Label ID="lblObservaciones" runat="server" />
 <asp:TextBox ID="txtObservaciones" runat="server" />
