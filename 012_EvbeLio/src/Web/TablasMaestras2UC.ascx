@@ -1,6 +1,6 @@
 <%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.Web.TablasMaestras2UC" %>
 <asp:DropDownList ID="ddlModulo" runat="server" />
-<asp:TextBox ID="txtDescripcion" runat="server" />
+<asp:TextBox ID="txtDescripcion" runat="server" AutoPostBack="true" OnTextChanged="txtDescripcion_TextChanged" />
 <asp:Button ID="btnBuscar" runat="server" Text="Buscar" />
 <asp:ListBox ID="lstTablas" runat="server" AutoPostBack="true" />
 <asp:DropDownList ID="ddlColumnas" runat="server" />
