@@ -4,7 +4,7 @@
   <Columns>
     <asp:TemplateColumn>
       <ItemTemplate>
-        <asp:CheckBox ID="chkAtributoAsignado" runat="server" />
+        <asp:CheckBox ID="chkAtributoAsignado" runat="server" AutoPostBack="true" OnCheckedChanged="chkAtributoAsignado_CheckedChanged" />
         <asp:TextBox ID="txtFechaFin" runat="server" />
         <asp:DropDownList ID="ddlCodActoAdmin1" runat="server" />
         <asp:TextBox ID="txtNumeroActoAdmin1" runat="server" />
@@ -19,8 +19,8 @@
   <Columns>
     <asp:TemplateColumn>
       <ItemTemplate>
-        <asp:CheckBox ID="chkAtributo" runat="server" />
-        <asp:CheckBox ID="chkActualizar" runat="server" />
+        <asp:CheckBox ID="chkAtributo" runat="server" AutoPostBack="true" OnCheckedChanged="chkAtributo_CheckedChanged" />
+        <asp:CheckBox ID="chkActualizar" runat="server" AutoPostBack="true" OnCheckedChanged="chkActualizar_CheckedChanged" />
         <asp:TextBox ID="txtFechaIni" runat="server" />
         <asp:DropDownList ID="ddlCodActoAdmin2" runat="server" />
         <asp:TextBox ID="txtNumActoAdmin2" runat="server" />

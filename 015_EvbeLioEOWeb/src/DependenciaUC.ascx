@@ -5,7 +5,7 @@
 </asp:Panel>
 <asp:TextBox ID="txtCodigoDependencia" runat="server" />
 <asp:TextBox ID="txtDescripcion" runat="server" />
-<asp:DropDownList ID="ddlTipo" runat="server" />
+<asp:DropDownList ID="ddlTipo" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlTipo_SelectedIndexChanged" />
 <asp:CheckBox ID="chkEsGrupo" runat="server" />
 <asp:CheckBox ID="chkEsActiva" runat="server" />
 <asp:TextBox ID="txtFechaInicial" runat="server" />
