@@ -9,4 +9,4 @@
 <asp:Button ID="btnBuscar" runat="server" OnClick="btnBuscar_Click" />
 <asp:LinkButton ID="lkbNuevo" runat="server" OnClick="lkbNuevo_Click" />
 <asp:Label ID="lblMensajes" runat="server" />
-<asp:DataGrid ID="dgEvaluacionFlt" runat="server" OnCancelCommand="dgEvaluacionFlt_CancelCommand" OnItemCommand="dgEvaluacionFlt_ItemCommand" OnItemDataBound="dgEvaluacionFlt_ItemDataBound" OnEditCommand="dgEvaluacionFlt_EditCommand" OnDeleteCommand="dgEvaluacionFlt_DeleteCommand" OnPageIndexChanged="dgEvaluacionFlt_PageIndexChanged" />
+<asp:DataGrid ID="dgEvaluacionFlt" runat="server" AllowPaging="true" OnCancelCommand="dgEvaluacionFlt_CancelCommand" OnItemCommand="dgEvaluacionFlt_ItemCommand" OnItemDataBound="dgEvaluacionFlt_ItemDataBound" OnEditCommand="dgEvaluacionFlt_EditCommand" OnDeleteCommand="dgEvaluacionFlt_DeleteCommand" OnPageIndexChanged="dgEvaluacionFlt_PageIndexChanged" />

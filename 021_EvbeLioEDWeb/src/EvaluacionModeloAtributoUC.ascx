@@ -15,7 +15,7 @@
 <asp:TextBox ID="txtCargoempresaDescripcion" runat="server" />
 <asp:Label ID="lblNivel" runat="server" />
 <asp:TextBox ID="txtNivel" runat="server" />
-<asp:DataGrid ID="dgAtributosModelo" runat="server" OnPageIndexChanged="dgAtributosModelo_PageIndexChanged" OnItemCommand="dgAtributosModelo_ItemCommand1" AutoGenerateColumns="false">
+<asp:DataGrid ID="dgAtributosModelo" runat="server" AllowPaging="true" OnPageIndexChanged="dgAtributosModelo_PageIndexChanged" OnItemCommand="dgAtributosModelo_ItemCommand1" AutoGenerateColumns="false">
   <Columns>
     <asp:BoundColumn DataField="CodAtributo" />
     <asp:BoundColumn DataField="AtributoGrupo" />
@@ -27,7 +27,7 @@
 </asp:DataGrid>
 <asp:DropDownList ID="ddlGrupo" runat="server" OnSelectedIndexChanged="ddlGrupo_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlTipo" runat="server" OnSelectedIndexChanged="ddlTipo_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DataGrid ID="dgAtributo" runat="server" OnPageIndexChanged="dgAtributo_PageIndexChanged" OnItemCommand="dgAtributo_ItemCommand" AutoGenerateColumns="false">
+<asp:DataGrid ID="dgAtributo" runat="server" AllowPaging="true" OnPageIndexChanged="dgAtributo_PageIndexChanged" OnItemCommand="dgAtributo_ItemCommand" AutoGenerateColumns="false">
   <Columns>
     <asp:BoundColumn DataField="CodAtributo" />
     <asp:BoundColumn DataField="Atributo" />
