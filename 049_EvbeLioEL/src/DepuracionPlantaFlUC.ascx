@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.DepuracionPlantaFlUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.DepuracionPlantaFlUC" %>
 <asp:DataGrid ID="dgProcesos" runat="server" />
 <asp:TextBox ID="txtDescripcion" runat="server" />
 <asp:TextBox ID="txtCodProceso" runat="server" />

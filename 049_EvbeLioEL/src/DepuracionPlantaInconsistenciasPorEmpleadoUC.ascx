@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.DepuracionPlantaInconsistenciasPorEmpleadoUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.DepuracionPlantaInconsistenciasPorEmpleadoUC" %>
 <asp:CheckBox ID="chkInconsistenciaRegistro" runat="server" />
 <asp:Panel ID="paNombre1" runat="server" />
 <asp:Panel ID="paNombre2" runat="server" />

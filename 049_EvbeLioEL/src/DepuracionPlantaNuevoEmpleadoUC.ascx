@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.DepuracionPlantaNuevoEmpleadoUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.DepuracionPlantaNuevoEmpleadoUC" %>
 <asp:CheckBox ID="chkInconsistenciaRegistro" runat="server" />
 <asp:Panel ID="paNumDocumento" runat="server" />
 <asp:Panel ID="paCodProfesion" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.DepuracionPlantaRegistrarInconsistenciasFlUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.DepuracionPlantaRegistrarInconsistenciasFlUC" %>
 <asp:TextBox ID="txtDescripcion" runat="server" />
 <asp:TextBox ID="txtFechaDeCorte" runat="server" />
 <asp:TextBox ID="txtCodProceso" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.DepuracionReportesUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.DepuracionReportesUC" %>
 <asp:ListBox ID="lstReportes" runat="server" />
 <asp:Button ID="btnAceptar" runat="server" />
 <asp:Label ID="lblMensaje" runat="server" />

@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.SolicitudUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.SolicitudUC" %>
 <asp:Panel ID="Panel1" runat="server" />
 <asp:DropDownList ID="ddlTipoSolicitud" runat="server" />
 <asp:FileUpload ID="solArchivo" runat="server" />

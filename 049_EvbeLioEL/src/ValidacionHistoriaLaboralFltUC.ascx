@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.ValidacionHistoriaLaboralFltUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.ValidacionHistoriaLaboralFltUC" %>
 <asp:Label ID="lbNombre" runat="server" />
 <asp:Label ID="lbEsquema" runat="server" />
 <asp:Label ID="lbDependencia" runat="server" />

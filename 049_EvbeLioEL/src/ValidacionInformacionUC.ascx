@@ -1,4 +1,4 @@
-<%@ Control Language="C#" AutoEventWireup="true" Inherits="EvbeLio.EL.ValidacionInformacionUC" %>
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="EvbeLio.EL.ValidacionInformacionUC" %>
 <asp:CheckBox ID="ckbHistoria" runat="server" />
 <asp:HyperLink ID="hlValidarHistoria" runat="server" />
 <asp:CheckBox ID="ckbInformacion" runat="server" />
