@@ -57,12 +57,12 @@ protected void Page_Init(object s, EventArgs e) {
 
         // presses accept on an ED screen in insert mode, its form filled by 'llenar' (code run on the control c), with no
         // database: answers the screen's message, or the status when the screen navigates away instead
-        async Task<string> Aceptar(string control, string llenar)
-        {
-            string raiz = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(raiz, "build", "EvbeLio.sln"))) raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar))!;
-            string sonda = Path.Combine(raiz, "build/EvbeLio.Web/bin/sitio/SondaAceptarED021.aspx");
-            File.WriteAllText(sonda, @"<%@ Page Language=""C#"" %><script runat=""server"">
+        Task<string> Aceptar(string control, string llenar) =>
+            Web012.PeticionFltUCTests.ConSonda(sitio, "SondaAceptarED021.aspx", async _ =>
+            {
+                var respuesta = await sitio.Cliente.GetAsync("SondaAceptarED021.aspx");
+                return respuesta.StatusCode == System.Net.HttpStatusCode.OK ? await respuesta.Content.ReadAsStringAsync() : respuesta.StatusCode.ToString();
+            }, @"<%@ Page Language=""C#"" %><script runat=""server"">
 protected void Page_Init(object s, EventArgs e) {
   Session[""Certificado""] = new EVROLIN.HG.BD.Certificado(""u"", ""p"", ""Data Source=127.0.0.1;Connect Timeout=3"", EVROLIN.HG.BD.EnumProveedorBD.SqlClient, EVROLIN.HG.BD.EnumTipoBD.SqlServer, ""humano"", ""localhost"", null, ""127.0.0.1"", ""127.0.0.1"");
   var c = LoadControl(""~/ED/" + control + @".ascx"");
@@ -74,13 +74,6 @@ protected void Page_Init(object s, EventArgs e) {
   Response.Write(((Label)c.FindControl(""lblMensajes"")).Text);
   Controls.Remove(c);
 }</script>");
-            try
-            {
-                var respuesta = await sitio.Cliente.GetAsync("SondaAceptarED021.aspx");
-                return respuesta.StatusCode == System.Net.HttpStatusCode.OK ? await respuesta.Content.ReadAsStringAsync() : respuesta.StatusCode.ToString();
-            }
-            finally { File.Delete(sonda); }
-        }
 
         [Theory]
         // menu entries ED/<controller>/Filtro: the entry view compiles where MotorVistasPersonalizado looks (~/ED/Views/{controller}/,
